@@ -1,0 +1,16 @@
+using Ixtarex.Sequences;
+using Ixtarex.Engine;
+using Ixtarex.Sequences.MethodBlock;
+using Ixtarex.Util;
+using Ixtarex.Util.Logging;
+
+namespace Game
+{
+    /// <summary>
+    /// Dragon boss variant that uses the base behaviour unchanged.
+    /// </summary>
+    [Scriptable]
+	class BossDragonAnimatorComponent : BossAnimatorComponent
+	{
+	}
+}

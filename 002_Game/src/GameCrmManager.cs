@@ -1,0 +1,22 @@
+using Ixtarex.Aspects;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Rook;
+using Ixtarex.Engine.Api;
+
+namespace Game {
+	internal class GameCrmManager : CrmManager, IFastAccess {
+		protected override CrmStandardData? GetStandardData(Session session) {
+			// Standard data comes from the profile keyed by the session's FedId; with no profile
+			// component the result is null.
+			return World!.GetProfileComponent(session.FedId)?.CrmStandardData;
+		}
+
+		/// <summary>
+		/// Every session is treated as needing CRM, with no filtering by session state.
+		/// </summary>
+		protected override bool NeedsCrmForSession(Session session) {
+			return true;
+		}
+	}
+}

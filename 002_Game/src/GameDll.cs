@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class GameDll
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using Ixtarex.Core.FileSystem;
+using Ixtarex.Engine;
+using Sequences;
+using Stats;
+
+namespace Game
+{
+    /// <summary>
+    /// Stops the sounds started for the named event.
+    /// </summary>
+    public interface ICharacterSFXComponent
+    {
+        void StopSFXForEvent(string eventName);
+    }
+}

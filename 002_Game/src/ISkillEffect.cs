@@ -1,0 +1,7 @@
+namespace Game
+{
+  internal interface ISkillEffect
+  {
+    bool EffectInProgress { get; }
+  }
+}

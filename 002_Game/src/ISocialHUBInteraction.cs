@@ -1,0 +1,7 @@
+namespace Game
+{
+  internal interface ISocialHUBInteraction
+  {
+    void Interact();
+  }
+}

@@ -1,0 +1,8 @@
+namespace Game
+{
+  public interface ITargetable : ISelectable
+  {
+    bool IsDead { get; }
+    HealthComponent Health { get; }
+  }
+}

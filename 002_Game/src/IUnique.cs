@@ -1,0 +1,7 @@
+namespace Game
+{
+  public interface IUnique
+  {
+    int GetUniqueID();
+  }
+}

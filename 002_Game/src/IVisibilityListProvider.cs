@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Game
+{
+  internal interface IVisibilityListProvider
+  {
+    IEnumerable<IFactionVisible> GetVisibilityListForFaction( FactionComponent faction );
+  }
+}

@@ -1,0 +1,181 @@
+using System.Linq;
+using Ixtarex.Aspects;
+using Ixtarex.Engine;
+using Ixtarex.Engine.Math;
+using Ixtarex.Util;
+
+namespace Game
+{
+	// Token: 0x0200082F RID: 2095
+	[KeepInHeadlessMode(false)]
+	[Component("MOBA/Tower Range", false)]
+	internal class TowerRangeVFXComponent : Component, IFastAccess
+	{
+		public GameObject GreenAggroCircle { get; set; }
+
+		public GameObject YellowAggroCircle { get; set; }
+
+		public GameObject RedAggroCircle { get; set; }
+
+		[Radius]
+		public float YellowCircleVisibilityRange { get; set; }
+
+		public float BufferRadius { get; set; }
+
+		// Token: 0x06002AA9 RID: 10921 RVA: 0x0008922E File Offset: 0x0008742E
+		protected override void OnCreate()
+		{
+			base.OnCreate();
+			this.character = base.GetComponent<CharacterComponent>();
+			this.character.PropertyChanged += this.CharacterPropertyChanged;
+			this.character.Health.DeathEvent += this.OnDeath;
+		}
+
+		// Token: 0x06002AAA RID: 10922 RVA: 0x0008926E File Offset: 0x0008746E
+		public override void OnPostStart()
+		{
+			base.OnPostStart();
+			this.character.AutoAttackSkill.OnTargetPicked += this.OnAutoAttackTargetPicked;
+			this.mainCharacterManager = base.World.EnumerateActiveComponents<MainCharacterManagerComponent>(0).FirstOrDefault<MainCharacterManagerComponent>();
+			// A tower allied with the local player never shows aggro rings.
+			this.isAllyWithPlayer = ((this.character.Faction != null) ? this.character.Faction.IsAllyWithPlayer() : false);
+			this.UpdateEnabled();
+		}
+
+		// Token: 0x06002AAB RID: 10923 RVA: 0x0008925C File Offset: 0x0008745C
+		public override void OnUpdate()
+		{
+			base.OnUpdate();
+			if (this.mainCharacterManager.CharacterFollowed != null)
+			{
+				// Every frame, shows the yellow ring when the followed character is within
+				// YellowCircleVisibilityRange. Squared distances are compared: a range of 10
+				// compares against 100.
+				this.UpdateCircleVFX(this.YellowAggroCircle, base.GameObject.WorldPosition.Distance2DSq(this.mainCharacterManager.CharacterFollowed.Transform.Position) < this.YellowCircleVisibilityRange * this.YellowCircleVisibilityRange);
+			}
+		}
+
+		// Token: 0x06002AAC RID: 10924 RVA: 0x000892A8 File Offset: 0x000874A8
+		public override void OnStop()
+		{
+			base.OnStop();
+			this.character.AutoAttackSkill.OnTargetPicked -= this.OnAutoAttackTargetPicked;
+		}
+
+		// Token: 0x06002AAD RID: 10925 RVA: 0x000892CC File Offset: 0x000874CC
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			this.character.PropertyChanged -= this.CharacterPropertyChanged;
+			this.character.Health.DeathEvent -= this.OnDeath;
+		}
+
+		// Token: 0x06002AAE RID: 10926 RVA: 0x0008930A File Offset: 0x0008750A
+		private void OnAutoAttackTargetPicked(object sender, SkillComponent.TargetPickedEventArgs e)
+		{
+			this.UpdateTarget(e.Target);
+			this.UpdateEnabled();
+		}
+
+		// Token: 0x06002AAF RID: 10927 RVA: 0x0008931E File Offset: 0x0008751E
+		private void OnDeath(object sender, DamageReceivedEventArgs e)
+		{
+			this.UpdateTarget(null);
+			this.UpdateEnabled();
+		}
+
+		// Token: 0x06002AB0 RID: 10928 RVA: 0x0008932D File Offset: 0x0008752D
+		private void CharacterPropertyChanged(Component sender, string propertyName)
+		{
+			if (propertyName == "Faction")
+			{
+				this.isAllyWithPlayer = ((this.character.Faction != null) ? this.character.Faction.IsAllyWithPlayer() : false);
+				this.UpdateEnabled();
+			}
+		}
+
+		// Token: 0x06002AB1 RID: 10929 RVA: 0x0008936C File Offset: 0x0008756C
+		private void UpdateTarget(GameObject newTargetGO)
+		{
+			// Hides all rings first, so at most one colour shows after a retarget.
+			this.UpdateCircleVFX(this.RedAggroCircle, false);
+			this.UpdateCircleVFX(this.YellowAggroCircle, false);
+			this.UpdateCircleVFX(this.GreenAggroCircle, false);
+			if (this.isAllyWithPlayer || this.character.IsDead)
+			{
+				this.currentTarget = null;
+				return;
+			}
+			this.currentTarget = ((newTargetGO != null) ? newTargetGO.AllComponents.OfType<ITargetable>().FirstOrDefault<ITargetable>() : null);
+			if (this.currentTarget != null)
+			{
+				// Red means the tower targets the character the camera follows. Yellow means it
+				// targets an allied champion and green an allied minion.
+				if (this.currentTarget == this.mainCharacterManager.CharacterFollowed)
+				{
+					this.UpdateCircleVFX(this.RedAggroCircle, true);
+					return;
+				}
+				CharacterComponent characterComponent = this.currentTarget as CharacterComponent;
+				// The cast assumes every targetable object here is a CharacterComponent. Otherwise
+				// this line throws.
+				if (characterComponent.Faction.IsAllyWithPlayer())
+				{
+					if (characterComponent.IsChampion)
+					{
+						this.UpdateCircleVFX(this.YellowAggroCircle, true);
+						return;
+					}
+					if (characterComponent.IsMinion)
+					{
+						this.UpdateCircleVFX(this.GreenAggroCircle, true);
+						return;
+					}
+				}
+			}
+			else if (this.mainCharacterManager.CharacterFollowed != null)
+			{
+				this.UpdateCircleVFX(this.YellowAggroCircle, base.GameObject.WorldPosition.Distance2DSq(this.mainCharacterManager.CharacterFollowed.Transform.Position) < this.YellowCircleVisibilityRange * this.YellowCircleVisibilityRange);
+			}
+		}
+
+		// Token: 0x06002AB2 RID: 10930 RVA: 0x000894B8 File Offset: 0x000876B8
+		private void UpdateCircleVFX(GameObject vfx, bool enable)
+		{
+			// Only acts on a change of state. Rescaling happens just then, so a range change while
+			// the ring stays visible is not reflected.
+			if (vfx != null && vfx.Enabled != enable)
+			{
+				vfx.Enabled = enable;
+				// Uniform scale equals attack range plus BufferRadius: range 6 and buffer 0.5 give
+				// 6.5.
+				Vector3 vector = Vector3.One * (this.character.AutoAttackSkill.Range + this.BufferRadius);
+				if (vector != vfx.LocalScale)
+				{
+					vfx.LocalScale = vector;
+				}
+			}
+		}
+
+		// Token: 0x06002AB3 RID: 10931 RVA: 0x0008951B File Offset: 0x0008771B
+		private void UpdateEnabled()
+		{
+			// Per-frame updates run only while the tower is alive, hostile and has no target. Once
+			// a target is picked, rings change only through events.
+			this.Enabled = (!this.character.IsDead && !this.isAllyWithPlayer && this.currentTarget == null);
+		}
+
+		// Token: 0x04001A94 RID: 6804
+		private CharacterComponent character;
+
+		// Token: 0x04001A95 RID: 6805
+		private MainCharacterManagerComponent mainCharacterManager;
+
+		// Token: 0x04001A96 RID: 6806
+		private ITargetable currentTarget;
+
+		// Token: 0x04001A97 RID: 6807
+		private bool isAllyWithPlayer;
+	}
+
+}

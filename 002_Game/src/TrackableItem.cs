@@ -1,0 +1,9 @@
+using Game.Tracking;
+
+namespace Game
+{
+  public interface TrackableItem
+  {
+    ItemName TrackingId { get; }
+  }
+}

@@ -1,0 +1,13 @@
+namespace Game.Tracking
+{
+    /// <summary>
+    /// Ranks are listed leader-first, but the codes do not rise with rank. Do not compare these
+    /// values to order ranks.
+    /// </summary>
+    public enum GuildRank
+    {
+        LEADER = 324438,
+        MEMBER = 324440,
+        OFFICER = 324439,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game.Tracking
+{
+    /// <summary>
+    /// ENTER and EXIT are adjacent codes. The default value 0 is neither of them.
+    /// </summary>
+    public enum HubAction
+    {
+        EXIT = 317254,
+        ENTER = 317253,
+    }
+}

@@ -1,0 +1,15 @@
+namespace Game.Tracking
+{
+    /// <summary>
+    /// Trigger codes are fixed and unordered. The default value 0 matches no trigger.
+    /// </summary>
+    public enum InventoryTrigger
+    {
+        GAME_LAUNCH = 193994,
+        CC_MESSAGE = 193997,
+        CONNECT_TO_SNS = 223739,
+        FRESH_INSTALL = 193996,
+        PROFILE_CHANGE = 193995,
+        RESET_GAME = 283491,
+    }
+}

@@ -1,0 +1,10 @@
+namespace UserInterface.Components.Interfaces
+{
+    /// <summary>
+    /// Implemented by elements that can be shown as locked.
+    /// </summary>
+    public interface ILockable
+    {
+        bool IsLocked { get; set; }
+    }
+}

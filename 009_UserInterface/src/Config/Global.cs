@@ -1,0 +1,31 @@
+using Ixtarex.Engine.UI.Flash.Geom;
+
+namespace UserInterface.Config
+{
+    /// <summary>
+    /// Screen sizes and timing values shared by the menus.
+    /// </summary>
+    public class Global
+    {
+        public const float FreemiumBarHeight = 102f;
+
+        public const float MinimizedChatHeight = 54f;
+        /// <summary>
+        /// Animation durations, 300 and 1500, share one unit; claim runs five times longer than the
+        /// default.
+        /// </summary>
+        public const float AnimationDurationDefault = 300f;
+        public const float AnimationDurationClaim = 1500f;
+        /// <summary>
+        /// A 24-bit RGB value with no alpha byte.
+        /// </summary>
+        public const uint InputBlockerColor = 0x1C1F34;
+
+        public readonly static string RootName = "root";
+
+        /// <summary>
+        /// Reference layout of 2048 by 1154 starting at the origin.
+        /// </summary>
+        public readonly static Rectangle Master = new Rectangle(0, 0, 2048, 1154);
+    }
+}

@@ -1,0 +1,82 @@
+using UserInterface.Components;
+using UserInterface.Config;
+using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Geom;
+using Ixtarex.Engine.UI.Flash.Text;
+using Ixtarex.Aspects;
+using UserInterface.Assets;
+
+namespace UserInterface.Menus.ActivityJournal.Controls
+{
+  public class CurrencyEventMilestoneItem : Sprite
+  {
+    private MilestoneState _state;
+
+    public string Milestone
+    {
+      get
+      {
+        return this.tf_milestone.Text;
+      }
+      set
+      {
+        this.tf_milestone.Text = value;
+      }
+    }
+
+    public MilestoneState State
+    {
+      get
+      {
+        return this._state;
+      }
+      set
+      {
+        // Because of this early return, assigning the enum's default value before any other state
+        // leaves the constructor's look in place. That look is colour 15396086 with the off notch.
+        if (this._state == value)
+          return;
+        this._state = value;
+        switch (this._state)
+        {
+          case MilestoneState.Complete:
+            this.tf_milestone.TextColor = 15396086U;
+            this.mc_notch.Img = menuEvent.event_currency_progressBar_separator_on;
+            break;
+          // Only Complete switches the notch image on, and Next keeps it off.
+          case MilestoneState.Next:
+            this.tf_milestone.TextColor = 9869556U;
+            this.mc_notch.Img = menuEvent.event_currency_progressBar_separator_off;
+            break;
+          // Any state other than Complete or Next gets the dimmed colour.
+          default:
+            this.tf_milestone.TextColor = 5529500U;
+            this.mc_notch.Img = menuEvent.event_currency_progressBar_separator_off;
+            break;
+        }
+      }
+    }
+
+    private BitmapBase mc_notch;
+    private TextBase tf_milestone;
+
+    public CurrencyEventMilestoneItem()
+    {
+      this.mc_notch = new BitmapBase(menuEvent.event_currency_progressBar_separator_off);
+      ((DisplayObject) this.mc_notch).Name = "mc_notch";
+      ((DisplayObject) this.mc_notch).X = -2f;
+      ((DisplayObject) this.mc_notch).Y = -2f;
+      base.AddChild((DisplayObject) this.mc_notch);
+
+      this.tf_milestone = new TextBase();
+      ((DisplayObject) this.tf_milestone).Name = "tf_milestone";
+      ((DisplayObject) this.tf_milestone).X = -75f;
+      ((DisplayObject) this.tf_milestone).Y = 100f;
+      ((DisplayObject) this.tf_milestone).Width = 150f;
+      this.tf_milestone.FontName = "BebasNeue";
+      this.tf_milestone.FontSize = 50;
+      this.tf_milestone.TextColor = 15396086U;
+      base.AddChild((DisplayObject) this.tf_milestone);
+    }
+  }
+}

@@ -1,0 +1,24 @@
+using System;
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface.Bridges.PlayerProfile.VO;
+using UserInterface.Bridges.Quest.VO;
+using UserInterface.Components;
+using UserInterface.Components.Attributes;
+using UserInterface.Controls.CommonButtons;
+using UserInterface.Controls.CommonHUD;
+using UserInterface.Data;
+using UserInterface.Managers;
+using UserInterface.Menus.ActivityJournal.Controls;
+using UserInterface.Utilities;
+
+namespace UserInterface.Menus.ActivityJournal
+{
+    /// <summary>
+    /// Goal is zero and so the first state.
+    /// </summary>
+    public enum RoadmapGoalPopUpState
+    {
+        Goal,
+        Action,
+    }
+}

@@ -1,0 +1,20 @@
+using UserInterface.Components;
+using UserInterface.Components.Attributes;
+
+namespace UserInterface.Menus.MOBA
+{
+    /// <summary>
+    /// Main/Local Tabs Named for State Clarity
+    /// </summary>
+    public enum MobaTab
+    {
+        /// <summary>
+        /// Lobby is zero and the default tab.
+        /// </summary>
+        Lobby = 0,
+        Rankings,
+
+        Rewards,
+        Progression,
+    }
+}
