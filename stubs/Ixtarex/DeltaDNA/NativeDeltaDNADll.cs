@@ -1,0 +1,7 @@
+// Stand-in for the analytics SDK binding's marker class (Ixtarex.DeltaDNA).
+namespace Ixtarex.DeltaDNA
+{
+	public class NativeDeltaDNADll
+	{
+	}
+}

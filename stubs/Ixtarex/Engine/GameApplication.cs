@@ -1,0 +1,32 @@
+// Stand-in for the engine runtime: the application that the main loop makes from the command
+// line; it holds the arguments and the world, and runs a frame of it at each tick until it quits.
+namespace Ixtarex.Engine
+{
+	public class GameApplication
+	{
+		public static GameApplication Instance { get; private set; }
+
+		public GameApplication(string[] args)
+		{
+			Args = new ApplicationArgs(args);
+			World = new World();
+			Instance = this;
+		}
+
+		public ApplicationArgs Args { get; private set; }
+
+		public World World { get; private set; }
+
+		public bool IsQuitting { get; private set; }
+
+		public void Update()
+		{
+			World.Update();
+		}
+
+		public void Quit()
+		{
+			IsQuitting = true;
+		}
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for the engine runtime's main loop. Start blocks: it makes the application from the
+// arguments and runs frames until the application quits. On this machine the end of standard
+// input is the user closing the app.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace Ixtarex.Engine
+{
+	public static class MainLoop
+	{
+		public enum ModeType
+		{
+			AndroidJava,
+			Headless,
+		}
+
+		const int FrameMilliseconds = 16;
+
+		public static ModeType Mode { get; private set; }
+
+		public static bool IsEditor { get; set; }
+
+		public static string Executable
+		{
+			get { return Environment.ProcessPath ?? Path.Combine(AppContext.BaseDirectory, "Client"); }
+		}
+
+		public static void Start(ModeType mode, string[] args, bool editor)
+		{
+			Mode = mode;
+			IsEditor = editor;
+			GameApplication application = new GameApplication(args);
+			Thread input = new Thread(() =>
+			{
+				while (Console.In.ReadLine() != null)
+				{
+				}
+				application.Quit();
+			});
+			input.IsBackground = true;
+			input.Start();
+			while (!application.IsQuitting)
+			{
+				application.Update();
+				Thread.Sleep(FrameMilliseconds);
+			}
+		}
+	}
+}
