@@ -31,6 +31,7 @@ namespace Ixtarex.Engine
 			Mode = mode;
 			IsEditor = editor;
 			GameApplication application = new GameApplication(args);
+			Console.WriteLine("MainLoop.Start ({0}): {1}", mode, string.Join(" ", args));
 			Thread input = new Thread(() =>
 			{
 				while (Console.In.ReadLine() != null)
