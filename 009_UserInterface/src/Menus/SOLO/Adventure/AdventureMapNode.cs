@@ -24,14 +24,6 @@ using UserInterface.Utilities;
 
 namespace UserInterface.Menus.SOLO.Adventure
 {
-    /// <summary>
-    /// The owning menu supplies these callbacks. Every call site null-checks them, so a missing
-    /// callback just skips that step.
-    /// </summary>
-    internal delegate AdventureMenuState GetCurrentMenuState();
-    internal delegate void UpdateMenuState(AdventureMenuState state, object param = null);
-    internal delegate void UpdatePathways();
-
     [Aspect(Aspects.GPS)]
     public class AdventureMapNode : ContainerBase, IVFXPlayable
     {
