@@ -1,0 +1,101 @@
+// Stand-in for the engine runtime's component model: a component of a game object. The world runs
+// its lifecycle: OnCreate when added, OnStart and OnPostStart at the next frame, OnUpdate and
+// OnPostUpdate each frame, OnStop and OnDestroy when it or its object is destroyed.
+using System.Threading;
+
+namespace Ixtarex.Engine
+{
+	public class Component : IRoutedEventNode
+	{
+		bool enabled = true;
+		CancellationTokenSource cancellation = new CancellationTokenSource();
+
+		public GameObject GameObject { get; internal set; }
+
+		public World World => GameObject?.World;
+
+		public string Name => GameObject?.Name;
+
+		public bool IsStarted { get; internal set; }
+
+		public bool IsDestroyed { get; internal set; }
+
+		public CancellationToken CancellationToken => cancellation.Token;
+
+		public bool Enabled
+		{
+			get { return enabled; }
+			set
+			{
+				if (enabled == value)
+					return;
+				enabled = value;
+				if (!IsStarted)
+					return;
+				if (value)
+					OnActivate();
+				else
+					OnDeactivate();
+			}
+		}
+
+		public T GetComponent<T>() where T : class => GameObject?.GetComponent<T>();
+
+		public void Destroy()
+		{
+			GameObject?.RemoveComponent(this);
+		}
+
+		internal void Create()
+		{
+			OnCreate();
+		}
+
+		internal void Stop()
+		{
+			if (IsDestroyed)
+				return;
+			IsDestroyed = true;
+			cancellation.Cancel();
+			if (IsStarted)
+				OnStop();
+			OnDestroy();
+		}
+
+		protected virtual void OnCreate()
+		{
+		}
+
+		protected virtual void OnDestroy()
+		{
+		}
+
+		public virtual void OnStart()
+		{
+		}
+
+		public virtual void OnPostStart()
+		{
+		}
+
+		public virtual void OnUpdate()
+		{
+		}
+
+		public virtual void OnPostUpdate()
+		{
+		}
+
+		public virtual void OnStop()
+		{
+		}
+
+		public virtual void OnActivate()
+		{
+		}
+
+		public virtual void OnDeactivate()
+		{
+		}
+	}
+}

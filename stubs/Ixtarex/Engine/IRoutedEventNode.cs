@@ -1,0 +1,7 @@
+// Stand-in for the engine runtime's routed events: what raises a routed event (the world, an object).
+namespace Ixtarex.Engine
+{
+	public interface IRoutedEventNode
+	{
+	}
+}

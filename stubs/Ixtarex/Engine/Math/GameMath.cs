@@ -1,0 +1,32 @@
+// Stand-in for the engine runtime's math helpers (Ixtarex.Engine.Math.GameMath).
+namespace Ixtarex.Engine.Math
+{
+	public static class GameMath
+	{
+		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+		public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
+		public static float Min(float a, float b) => a < b ? a : b;
+		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Abs(float a) => a < 0 ? -a : a;
+		public static int Abs(int a) => a < 0 ? -a : a;
+		public static float Sign(float a) => a < 0 ? -1f : a > 0 ? 1f : 0f;
+		public static float Lerp(float a, float b, float t) => a + (b - a) * t;
+		public static float LerpClamped(float a, float b, float t) => Lerp(a, b, Clamp01(t));
+		public static float SmootherStep(float t) => t * t * t * (t * (t * 6 - 15) + 10);
+		public static float Sin(Angle a) => (float)System.Math.Sin(a.Radians);
+		public static float Cos(Angle a) => (float)System.Math.Cos(a.Radians);
+		public static Angle Acos(float a) => Angle.FromRadians((float)System.Math.Acos(a));
+		public static float Sqrt(float a) => (float)System.Math.Sqrt(a);
+		public static float Pow(float a, float b) => (float)System.Math.Pow(a, b);
+		public static float Log(float a, float newBase) => (float)System.Math.Log(a, newBase);
+		public static float Floor(float a) => (float)System.Math.Floor(a);
+		public static float Round(float a) => (float)System.Math.Round(a);
+		public static int FloorInt(float a) => (int)System.Math.Floor(a);
+		public static int CeilInt(float a) => (int)System.Math.Ceiling(a);
+		public static int RoundInt(float a) => (int)System.Math.Round(a);
+		public static bool FPEqual(float a, float b) => Abs(a - b) < 1e-5f;
+	}
+}

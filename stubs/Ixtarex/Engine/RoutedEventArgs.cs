@@ -1,0 +1,9 @@
+// Stand-in for the engine runtime's routed events: the base of an event's arguments.
+using System;
+
+namespace Ixtarex.Engine
+{
+	public class RoutedEventArgs : EventArgs
+	{
+	}
+}

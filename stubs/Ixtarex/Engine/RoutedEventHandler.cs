@@ -1,0 +1,5 @@
+// Stand-in for the engine runtime's routed events: a handler of a routed event.
+namespace Ixtarex.Engine
+{
+	public delegate void RoutedEventHandler<in T>(IRoutedEventNode sender, T e);
+}

@@ -1,0 +1,84 @@
+// Stand-in for the engine runtime's math: a 3D vector.
+using System;
+
+namespace Ixtarex.Engine
+{
+	public struct Vector3 : IEquatable<Vector3>
+	{
+		public float X;
+		public float Y;
+		public float Z;
+
+		public Vector3(float x, float y, float z)
+		{
+			X = x;
+			Y = y;
+			Z = z;
+		}
+
+		public static readonly Vector3 Zero = new Vector3(0, 0, 0);
+		public static readonly Vector3 One = new Vector3(1, 1, 1);
+		public static readonly Vector3 Up = new Vector3(0, 1, 0);
+		public static readonly Vector3 Down = new Vector3(0, -1, 0);
+		public static readonly Vector3 Right = new Vector3(1, 0, 0);
+		public static readonly Vector3 Left = new Vector3(-1, 0, 0);
+		public static readonly Vector3 Front = new Vector3(0, 0, 1);
+		public static readonly Vector3 Back = new Vector3(0, 0, -1);
+
+		public float LengthSq => X * X + Y * Y + Z * Z;
+
+		public float Length => (float)System.Math.Sqrt(LengthSq);
+
+		public Vector3 Normalized
+		{
+			get
+			{
+				float length = Length;
+				return length > 0 ? this / length : Zero;
+			}
+		}
+
+		public static float Dot(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+
+		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
+
+		public static float Distance(Vector3 a, Vector3 b) => (a - b).Length;
+
+		public static float DistanceSq(Vector3 a, Vector3 b) => (a - b).LengthSq;
+
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
+
+		public static Vector3 Reflect(Vector3 v, Vector3 normal) => v - normal * (2 * Dot(v, normal));
+
+		public static Angle AngleBetween(Vector3 a, Vector3 b)
+		{
+			float d = a.Length * b.Length;
+			if (d == 0)
+				return Angle.Zero;
+			return Angle.FromRadians((float)System.Math.Acos(System.Math.Clamp(Dot(a, b) / d, -1f, 1f)));
+		}
+
+		public static Angle AngleAroundAxis(Vector3 a, Vector3 b, Vector3 axis)
+		{
+			Vector3 pa = a - axis * Dot(a, axis);
+			Vector3 pb = b - axis * Dot(b, axis);
+			Angle angle = AngleBetween(pa, pb);
+			return Dot(Cross(pa, pb), axis) < 0 ? -angle : angle;
+		}
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+		public static Vector3 operator -(Vector3 a) => new Vector3(-a.X, -a.Y, -a.Z);
+		public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.X * f, a.Y * f, a.Z * f);
+		public static Vector3 operator *(float f, Vector3 a) => a * f;
+		public static Vector3 operator *(Vector3 a, Vector3 b) => new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z);
+		public static Vector3 operator /(Vector3 a, float f) => new Vector3(a.X / f, a.Y / f, a.Z / f);
+		public static bool operator ==(Vector3 a, Vector3 b) => a.Equals(b);
+		public static bool operator !=(Vector3 a, Vector3 b) => !a.Equals(b);
+
+		public bool Equals(Vector3 other) => X == other.X && Y == other.Y && Z == other.Z;
+		public override bool Equals(object obj) => obj is Vector3 v && Equals(v);
+		public override int GetHashCode() => HashCode.Combine(X, Y, Z);
+		public override string ToString() => $"({X}, {Y}, {Z})";
+	}
+}

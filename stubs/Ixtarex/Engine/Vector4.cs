@@ -1,0 +1,19 @@
+// Stand-in for the engine runtime's math: a 4D vector.
+namespace Ixtarex.Engine
+{
+	public struct Vector4
+	{
+		public float X;
+		public float Y;
+		public float Z;
+		public float W;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			X = x;
+			Y = y;
+			Z = z;
+			W = w;
+		}
+	}
+}
