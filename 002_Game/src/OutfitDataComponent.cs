@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+using Ixtarex.Engine;
+
+namespace Game
+{
+	public class OutfitDataComponent : Component
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Game
+{
+	internal class SkillEventArgs : EventArgs
+	{
+	}
+}
