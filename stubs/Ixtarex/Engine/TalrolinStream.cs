@@ -1,0 +1,18 @@
+// Stand-in for the engine runtime's file streams: whether a file exists, on the file system.
+using System.IO;
+
+namespace Ixtarex.Engine
+{
+	public static class TalrolinStream
+	{
+		public static bool Exists(string path)
+		{
+			return File.Exists(path);
+		}
+
+		public static string ResolvePath(string path, TalrolinStream_private.LocationType location)
+		{
+			return path;
+		}
+	}
+}
