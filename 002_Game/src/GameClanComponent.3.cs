@@ -122,7 +122,6 @@ namespace Game
 	}
 
 		#region Items
-		private ClanUpgradeLimitDataCollection clanUpgradeLimitDataCollection;
 	#endregion
 
 		#region Methods

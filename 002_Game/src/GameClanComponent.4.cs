@@ -256,52 +256,6 @@ namespace Game
         }
 
         /// <summary>
-        /// Posts a member event to clan chat, trying up to 5 times with a 100 ms pause between
-        /// failures. It stops after the first send that does not throw. The last failure is dropped
-        /// silently.
-        /// </summary>
-        private async Task SentMemberEventMessage(
-            ClanChatMemberEvent member_event,
-            string clan_name,
-            string affected_id,
-            string affected_name,
-            string source_name,
-            string rep_hero_id)
-        {
-            // The tag is the member-event prefix followed by "notifications." and the enum name,
-            // for example "notifications.joined".
-            string chatMsgTag = $"[{ClanMemberEventMsgTag}]notifications." + member_event.ToString();
-            int tentative_count = 5;
-            do
-            {
-
-                // The parameters are rebuilt on every attempt, so each send gets a fresh set.
-                CustomProperties chatMsgParams = new CustomProperties();
-                chatMsgParams.Add("clan_name", clan_name);
-                chatMsgParams.Add("aff_id", affected_id);
-                chatMsgParams.Add("aff_name", affected_name);
-                chatMsgParams.Add("source_name", source_name);
-                // RepHeroId is added only when a value is given; empty means the key is absent.
-                if (!string.IsNullOrEmpty(rep_hero_id))
-                    chatMsgParams.AddOrReplace("RepHeroId", rep_hero_id);
-                try
-                {
-                    ((GameSocialManager)World.Social)?.SendMessage<GameClanChatComponent>(chatMsgTag, chatMsgParams);
-                    break;
-                }
-                catch
-                {
-
-                }
-
-                await Task.Delay(100).ConfigureAwait(false);
-
-                tentative_count--;
-            }
-
-            while (tentative_count > 0);
-        }
-        /// <summary>
         /// Leaves the current clan. Without a clan, the callback reports Failure and nothing is
         /// sent.
         /// </summary>

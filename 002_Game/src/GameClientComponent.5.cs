@@ -717,61 +717,6 @@ namespace Game
             }
         }
 
-        /// <summary>
-        /// Connects only when the link is down. An already connected link is instead checked for
-        /// ThreeVsThree mode availability and disconnected if that mode is unavailable.
-        /// </summary>
-        private async Task ConnectToTeamLobby(ClientLink link, CancellationToken ct = default(CancellationToken))
-        {
-            //not connect and have lobby info
-            if (!link.IsConnected) // Handshake: new connection is required
-            {
-                // Connect to lobby server
-
-                ServerData matchmakingServerData = null;
-
-                // The debug override takes the first matchmaking server in the list, and First
-                // throws if there is none. Otherwise the highest-priority valid server is used,
-                // and a null result skips the connection entirely.
-                if (DebugUtility.EnabledDeveloperMode && OverrideMatchmakingServerId)
-                {
-                    Trace.Log(">>>>>>>>>>>>>>>>>>>>>>> OverrideMatchmakingServerId", "Components\\Online\\GameClientComponent.GroupPlay.cs", "ConnectToTeamLobby", 1420);
-                    matchmakingServerData = link.Servers.First(IsMatchmakingGroupPlayServer);
-                }
-                else
-                {
-                    Authentication.CurrentApplicationVersion = GameApplication.Instance.Version.ToString("X");
-                    matchmakingServerData = ServerList.GetValidServerForPriorityInList(link.Servers, IsMatchmakingGroupPlayServer, DashboardPriority.EndlessRunner);
-                }
-
-                if (matchmakingServerData != null)
-                {
-                    Trace.Log($"[START_MOBA_AUTOMATCH] Matchmaking server ip: {matchmakingServerData.IPv4}:{matchmakingServerData.Port}", "Components\\Online\\GameClientComponent.GroupPlay.cs", "ConnectToTeamLobby", 1439);
-
-                    var previousPingCondition = link.Server.PingCondition;
-
-                    // set this to wait for initial ping
-                    link.Server.PingCondition = TimeSpan.FromMilliseconds(500);
-
-                    await link.Connect(link.GetServerAddresses(matchmakingServerData), ct);
-
-                    // restore default
-                    link.Server.PingCondition = previousPingCondition;
-                }
-            }
-            else
-            {
-                if (context.Type == GameMode.ThreeVsThree && !(await World.GetMainProfile().IsProfileModeAvaliableAsync((int)GameMode.ThreeVsThree)))
-                {
-                    await link.Disconnect();
-
-                    await World.Localization.ShowPopup(ct, "ERROR_MODE_UNAVAILABLE");
-
-                    return;
-                }
-            }
-        }
-
         #endregion
     }
 }

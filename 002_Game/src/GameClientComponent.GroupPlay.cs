@@ -245,85 +245,6 @@ namespace Game
             return GroupPlayTeamRoomCapacity;
         }
 
-        private async Task JoinGroupPlayTeamRoom(Room room, CancellationToken ct)
-        {
-            try
-            {
-                if (room != null)
-                {
-                    // Server address and user entry must be set before JoinRoom, which reads them
-                    // from Settings.
-                    GameplayServerLink.Settings.RoomId = room.Id;
-                    GameplayServerLink.Settings.RoomUser = MakeGroupPlayUser(room);
-
-                    GameplayServerLink.Settings.LobbyHost = room.LobbyHost;
-                    GameplayServerLink.Settings.LobbyPort = room.LobbyPort;
-
-                    await JoinRoom(GameplayServerLink, ct);
-
-                    ct.ThrowIfCancellationRequested();
-
-                    // A null room after joining means the join did not take, which is reported as
-                    // room not found.
-                    if (GameplayServerLink.Room != null)
-                    {
-                        if (GroupPlayRoomInviteAccepted != null)
-                        {
-                            GroupPlayRoomInviteAccepted(this, new GroupPlayRoomInviteAcceptedEventArgs
-                            {
-                                GameMode = CurrentGameMode,
-                                InviteType = GroupInviteType.MatchRoom,
-                                Room = GameMatchmaking.CreateLobbyInfo(GameplayServerLink.Room),
-                                MultiplayerDifficulty = room.GameModeDifficulty()
-                            });
-                        }
-
-                        GameMatchmaking.CurrentLobbyState = MultiplayerLobbyState.SearchingForMatch;
-                        StartGetAutomatchRoomInfo();
-                    }
-                    else
-                    {
-                        if (GroupPlayRoomError != null)
-                        {
-                            GroupPlayRoomError(this, GroupPlayErrorType.CouldNotFindRoom);
-                        }
-                    }
-                }
-                else
-                {
-                    if (GroupPlayRoomError != null)
-                    {
-                        GroupPlayRoomError(this, GroupPlayErrorType.CouldNotFindRoom);
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                // A "room_full" response code gets its own error, and the method returns without
-                // resetting group play, so the current team state survives. Every other failure
-                // reports room not found and then resets.
-                if (e is Ixtarex.Engine.AnubisRequestFailedException)
-                {
-                    Newtonsoft.Json.Linq.JObject error = (e as AnubisRequestFailedException).Response;
-                    if (!error["code"].IsNullOrEmpty() && error["code"].ToString() == "room_full")
-                    {
-                        if (GroupPlayRoomError != null)
-                        {
-                            GroupPlayRoomError(this, GroupPlayErrorType.RoomFull);
-                        }
-                        return;
-                    }
-                }
-                
-                if (GroupPlayRoomError != null)
-                {
-                    GroupPlayRoomError(this, GroupPlayErrorType.CouldNotFindRoom);
-                }
-                
-                ResetGroupPlay(e is System.Net.Sockets.SocketException);
-            }
-        }
-
         private async Task JoinMatchRoom(Room room, CancellationToken ct)
         {
             try
@@ -576,25 +497,6 @@ namespace Game
             if (GetGroupPlayTeamRoomInfoCancellationTokenSource != null)
             {
                 MoreAsync.CancelAndDispose(ref GetGroupPlayTeamRoomInfoCancellationTokenSource);
-            }
-        }
-
-        private async Task GetGroupPlayTeamRoomInfo(CancellationToken ct)
-        {
-            while (!ct.IsCancellationRequested)
-            {
-                await DoGroupPlayGetTeamRoomInfo(ct);
-
-                // A second check after the await avoids sending invites after a stop request.
-                if (ct.IsCancellationRequested)
-                {
-                    break;
-                }
-                ProcessInvitationQueue();
-
-                // The delay does not take the token, so a stop is noticed only after the current
-                // wait ends.
-                await Task.Delay(GameplayServerLink.Settings.GetTeamRoomInfoRecurringDelay);
             }
         }
 

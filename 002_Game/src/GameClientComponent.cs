@@ -120,18 +120,6 @@ namespace Game
         public static string GS => "gs";
 
         /// <summary>
-        /// Stages of an automatch attempt. Error is a separate terminal value, so None does not
-        /// mean a failure occurred.
-        /// </summary>
-        public enum AutoMatchState
-        {
-            None,
-            Connecting,
-            Connected,
-            Error,            
-        }
-        
-        /// <summary>
         /// Connection state of the client. The setter runs its side effects only when the value
         /// actually changes, so assigning the same state again neither shows the throbber nor
         /// raises the error.

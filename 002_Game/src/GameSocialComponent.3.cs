@@ -308,72 +308,6 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        [Remote(permission_on_client: RemoteAttribute.Permission.LoggedIn, permission_on_server: RemoteAttribute.Permission.LoggedOnFederation)]
-        public async Task<ValidateRecruitmentCodeResponse> ValidateRecruitmentCodeRequest(CancellationToken ct, Credential currentCredential, string currentAlias, string code)
-        {
-            return await this.RemoteRequest<ValidateRecruitmentCodeResponse>(nameof(ValidateRecruitmentCodeRequest), async delegate
-            {
-                ValidateRecruitmentCodeResponse validateResponse = new ValidateRecruitmentCodeResponse();
-
-                // Get the social profile data if the code matches any in the database
-                ExtraSocialData socialData = await GetSocialProfileRequest(ct, code);
-                if (socialData == null)
-                {
-                    validateResponse.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-                    validateResponse.errCode = ValidateRecruitmentCodeResponse.ERROR_CODE.CODE_NOT_EXIST;
-                    return validateResponse;
-                }
-
-                // Check if the code is ours
-                if (socialData.RecruitmentCode == currentCredential)
-                {
-                    validateResponse.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-                    validateResponse.errCode = ValidateRecruitmentCodeResponse.ERROR_CODE.FAILED_SELF_CODE;
-                    return validateResponse;
-                }
-
-                if ((int)socialData.player_level < 10)
-                {
-                    validateResponse.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-                    validateResponse.errCode = ValidateRecruitmentCodeResponse.ERROR_CODE.LOW_LEVEL;
-                    return validateResponse;
-                }
-
-
-                // Keyword search "AcceptRecruitmentCode"
-                var attributes = new Dictionary<string, object>()
-                {
-                    {"keyword", "AcceptRecruitmentCode"},
-                    {"value", 1},
-                };
-
-                var extraFields = new Dictionary<string, string>()
-                {
-                    {GameConstants.RECRUITMENT_CODE, code},
-                    {GameConstants.RECRUITMENT_NEW_ALIAS, currentAlias}
-                };
-
-                attributes.Add("extraData", extraFields);
-
-                EventResponse response = await PlatformService.KeywordSearchEvent(socialData.Credential, attributes, ct);
-
-                if (response.success || (response.errcode != null && response.errcode == StorageService.ERROR_CODE.NO_DATA_FOUND.ToString()))
-                {
-                    validateResponse.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-                    validateResponse.credentialRecruiter = socialData.Credential;
-                    validateResponse.recruiterName = socialData.Alias;
-                    validateResponse.errCode = ValidateRecruitmentCodeResponse.ERROR_CODE.VALIDATED;
-                }
-                else
-                {
-                    validateResponse.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-                    validateResponse.errCode = ValidateRecruitmentCodeResponse.ERROR_CODE.OTHER;
-                }
-
-                return validateResponse;
-            });
-        }
-
         public void ConfirmRecruitment(string recruiterCredential, string recruiterName, Action<UserInterfaceRequestResponse> callback = null)
         {
             GiveRecruitmentRewardTask((Credential)recruiterCredential, recruiterName, callback).FireAndForgetTask();
@@ -390,60 +324,6 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        [Remote(permission_on_client: RemoteAttribute.Permission.Everyone, permission_on_server: RemoteAttribute.Permission.LoggedOnFederation)]
-        public async Task<UserInterfaceRequestResponse> GiveRecruitmentRewardRequest(CancellationToken ct, Credential curCredential, Credential recruiterCredential, string recruiterName)
-        {
-            return await this.RemoteRequest<UserInterfaceRequestResponse>(nameof(GiveRecruitmentRewardRequest), async delegate
-            {
-                UserInterfaceRequestResponse response = new UserInterfaceRequestResponse();
-
-                var extraFields = new Dictionary<string, string>()
-                {
-                    {"AcceptedRecruitmentCodeCredential", curCredential}
-                };
-
-                string lockId = string.Format(LOCK_FEDERATION_FRIEND_SENDGIFT_FORMAT, curCredential, recruiterCredential);
-                var recruitRewardResult =
-                    await PlatformService.PerformActionLock(LockableActions.PossibleDoubleConfirmationGift, lockId: lockId, callback: () =>
-                    (PlatformService as SocialServiceExt).SendGift(recruiterCredential, "/sdcard/", 0, extraFields));
-
-                if (recruitRewardResult.Item1 == null || recruitRewardResult.Item1.Error != null)
-                {
-                    response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                    Context.LogError("Error while sending recruit's reward : {0}", recruitRewardResult.Item1?.Error?.Message);
-                    return response;
-                }
-
-                response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-
-                var attributes = new Dictionary<string, object>()
-                {
-                    {"keyword", DHCGetNotifInfo.NotificationKeyword}, // DHC_Notification_Information
-                    {"value", 1},
-                };
-
-                string farmingSceneId = "";
-
-                if (FightData != null && FightData.PVEFightParams != null && FightData.PVEFightParams.ProfileData != null && FightData.PVEFightParams.ProfileData.ProfileComponent != null)
-                {
-                    farmingSceneId = FightData.PVEFightParams.ProfileData.ProfileComponent.Alias;
-                }
-
-                var data = new Dictionary<string, object>()
-                {
-                    { GameConstants.DHC_Notification_Information.Local_SenderCredential, curCredential },
-                    { GameConstants.DHC_Notification_Information.Local_SenderName, Root.World.GetGlobalComponent<PlayerProfileComponent>().Alias },
-                    { GameConstants.DHC_Notification_Information.Local_SenderEnterFarmTime, DateTime.UtcNow.ConvertTimeToUnixMilliSecond() },
-                    { GameConstants.DHC_Notification_Information.Local_SenderFarmingScene, farmingSceneId },
-                    { GameConstants.DHC_Notification_Information.Local_MessageType, DHCGetNotifInfo.MessageReward }
-                };
-
-                var notifObject = new DHCGetNotifInfo.NotifObject(recruiterCredential, attributes, 30, data, 0, true);
-                DHCGetNotifInfo.LocalNotifications.Add(notifObject);
-                DHCGetNotifInfo.UpdateOnSocialRefresh(Root, Lock);
-                return response;
-            });
-        }
         #endregion
 
         public async Task SendGiftTask(CancellationToken ct, Credential targetCredential, string message, Action<SendGiftResponse> callback = null)
@@ -489,50 +369,6 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        [Remote(permission_on_client: RemoteAttribute.Permission.LoggedIn, permission_on_server: RemoteAttribute.Permission.LoggedOnFederation)]
-        public async Task<SendNotificationResponse> SendNotificationRequest(CancellationToken ct, Credential targetCredential, string message)
-        {
-            return await this.RemoteRequest<SendNotificationResponse>(nameof(SendNotificationRequest), async delegate
-            {
-                var response = new SendNotificationResponse();
-                try
-                {
-                    Credential credential = Root.GetComponent<NetworkDeviceComponent>().Credential;
-                    ResponseBase<EmptyResponse> resp = await PlatformService.SendChatMessage(targetCredential, message, string.Empty);
-                    if (!resp.Success)
-                    {
-                        if (resp.Error != null)
-                        {
-                            GLLogger.LogError("onError {0} - {1} - {2} - {3}", resp.Error.Errorcode, resp.Error.Message, targetCredential, credential);
-                            switch (resp.Error.Errorcode)
-                            {
-                                case NotificationService.ERROR_CODE.NOT_FOUND_USER_OFFLINE:
-                                case NotificationService.ERROR_CODE.INVALID_PARAMS:
-                                case NotificationService.ERROR_CODE.MISSING_PARAMS:
-                                    response.SubStatus = FriendRequestStatus.EERR_VITAL_ERROR;
-                                    break;
-                            }
-                        }
-                    }
-                    else
-                    {
-                        response.SubStatus = FriendRequestStatus.SUCESS;
-                    }
-                    response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-
-                }
-                catch (OperationCanceledException e)
-                {
-                    throw e;
-                }
-                catch (Exception e)
-                {
-
-                }
-                return response;
-            });
-        }
-
         [Debug("Journal")]
         public static void DBGJournal()
         {
@@ -561,24 +397,5 @@ namespace Game
             GameApplication.Instance.World.GetGlobalComponent<GameSocialComponent>().DebugResetRecruits().FireAndForgetTask();
         }
 
-        [Remote(permission_on_client: RemoteAttribute.Permission.LoggedIn, permission_on_server: RemoteAttribute.Permission.LoggedOnFederation)]
-        public async Task DebugResetRecruiter()
-        {
-            var socialService = Session.GetService<SocialService>();
-            var platformService = Session.GetService<NetworkService>();
-
-            string key = $"{RecruiterTask.CachePrefix}-{Cred}";
-            await Session.GetService<StorageService>().DeleteGeneric(Cred, enGCategory.PUBLIC, key);
-        }
-
-        [Remote(permission_on_client: RemoteAttribute.Permission.LoggedIn, permission_on_server: RemoteAttribute.Permission.LoggedOnFederation)]
-        public async Task DebugResetRecruits()
-        {
-            var socialService = Session.GetService<SocialService>();
-            var platformService = Session.GetService<NetworkService>();
-
-            string key = $"{RecruiterTask.CachePrefix}-{Cred}";
-            await Session.GetService<StorageService>().DeleteGeneric(Cred, enGCategory.PUBLIC, key);
-        }
     }
 }

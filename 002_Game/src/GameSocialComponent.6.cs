@@ -278,53 +278,5 @@ namespace Game
             callback?.Invoke(asyncRes);
         }
 
-        [RemoteMethod]
-        public async Task<UserInterfaceRequestResponse> GiveRecruitmentRewardRequest(CancellationToken ct, Ixtarex.OnlinePlatform.Credential curCredential, Ixtarex.OnlinePlatform.Credential recruiterCredential, string recruiterName)
-        {
-            if (this.RemoteRequest(nameof(GiveRecruitmentRewardRequest)).ShouldInvoke)
-            {
-                return (UserInterfaceRequestResponse)await (Task<object>)this.RemoteRequest(nameof(GiveRecruitmentRewardRequest)).InvokeAsync(ct, curCredential, recruiterCredential, recruiterName);
-            }
-
-            var playerProfileComponent = this.World.Profile.GetUserComponent<PlayerProfileComponent>(curCredential);
-            if (playerProfileComponent == null || playerProfileComponent.IsUnderLegalRestrictions || playerProfileComponent.RecruiterCredential != null)
-            {
-                return new UserInterfaceRequestResponse() { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
-            }
-
-            var crmTokenComponent = await this.World.Social.GetComponentAsync<SocialRequestComponent>(GameLoader.Instance.CurrentUser.Credential, this.World.CancellationToken);
-            var socialMetaComponent = await this.World.Social.GetComponentAsync<SocialMetaComponent>(GameLoader.Instance.CurrentUser.Credential, this.World.CancellationToken);
-
-            if (crmTokenComponent!=null)
-            {
-                await crmTokenComponent.GetLoyaltyRequest(this.World.CancellationToken, recruiterCredential, this.World.IsDev() ? "RecruitDevelopment" : "Recruit");
-                Func<MissionData.RecruitmentRewardID> getRewardId = () =>
-                {
-                    switch (this.World.IsDev() ? "RecruitDevelopment" : "Recruit")
-                    {
-                        case "Recruit":
-
-                            return MissionData.RecruitmentRewardID.FriendAccepted;
-
-                        case "RecruitDevelopment":
-
-                            return MissionData.RecruitmentRewardID.FriendAccepted;
-                    }
-
-                    return MissionData.RecruitmentRewardID.FriendAccepted;
-                };
-                await crmTokenComponent.PostTutorialCompleteRequest(this.World.CancellationToken, getRewardId());
-                playerProfileComponent.AddRecruiter(recruiterCredential);
-
-                await socialMetaComponent.tt_getProfile(this.World.CancellationToken, recruiterCredential);
-
-                return new UserInterfaceRequestResponse();
-            }
-            else
-            {
-                return new UserInterfaceRequestResponse() { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
-            }
-        }
-        
     }
 }

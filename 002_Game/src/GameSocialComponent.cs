@@ -28,77 +28,6 @@ namespace Game
             LastRefresh = DateTime.Now.AddMinutes(-5);
         }
 
-        public async Task Refresh(bool isLightRefresh = false, bool forceRefresh = false, Action<UserInterfaceRequestResponse> callback = null)
-        {
-            var result = new UserInterfaceRequestResponse();
-            try
-            {
-                var socialConnectionListRequest = await GetFriendListRequest(World.CancellationToken, null, null, null,null);
-                var socialRequestPendingResponse = await GetPendingRequestsRequest(World.CancellationToken);
-                var socialSentRequestsResponse = await GetSentRequestsRequest(World.CancellationToken);
-
-                if (socialConnectionListRequest != null)
-                {
-                    var friendList = socialConnectionListRequest.Connection.FindAll(item => item.ConnectionType == "friend");                    
-
-                    var allFriendList = socialConnectionListRequest;
-                    allFriendList.Connection.RemoveAll(x => !friendList.Contains(x));
-
-                    World.CRM.GetUser(World.Authentication.FedId)?.ProductionDataModel?.Clear();
-
-                    foreach (var friend in friendList)
-                    {
-                        if(friend != null)
-                        {
-                            var cred = new Credential(friend.Connector.FedId);
-                            cred.Sync(World.Authentication.ActiveRealm());
-                        }
-                    }
-                    
-                    SocialData.RemoveAll(item => item.Type.Equals(SocialConnectionType.Friend));
-                    SocialData.Add(allFriendList);         
-                    
-                    if (isLightRefresh == false)
-                    {
-                        // Get rejected request list
-                        var socialRejectedRequestResponse = await GetPendingRequestsRequest(World.CancellationToken, null, 10, "rejected");
-                        
-                        if (socialRejectedRequestResponse.RequestList != null)
-                        {
-                            SocialData.RemoveAll(item => item.Type.Equals(SocialConnectionType.RejectedRequest));
-                            SocialData.Add(socialRejectedRequestResponse.RequestList, SocialConnectionType.RejectedRequest);
-                        }
-
-                        if (socialRequestPendingResponse.RequestList != null)
-                        {
-                            SocialData.RemoveAll(item => item.Type.Equals(SocialConnectionType.PendingRequest));
-                            SocialData.Add(socialRequestPendingResponse.RequestList, SocialConnectionType.PendingRequest);
-                        }
-
-                        if (socialSentRequestsResponse.RequestList != null)
-                        {
-                            SocialData.RemoveAll(item => item.Type == SocialConnectionType.SentRequest);
-                            SocialData.Add(socialSentRequestsResponse.RequestList, SocialConnectionType.SentRequest);
-                        }
-
-                        LastRefresh = DateTime.Now;
-                        FriendsListRefreshed?.Invoke(this, EventArgs.Empty);
-                    }
-                }
-                result.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-                callback?.Invoke(result);
-
-            }
-            catch (Exception e)
-            {
-                result.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                if (e is OperationCanceledException)
-                {
-                    throw e;
-                }
-            }
-        }
-
         public bool IsFriend(string fedId)
         {
             return SocialData.Find(item => item.FedId == fedId && item.Type == SocialConnectionType.Friend) != null;
@@ -163,52 +92,6 @@ namespace Game
                 }
             }
             return response;
-        }
-
-        async Task<List<string>> GetRestrictedUsers(List<SocialConnection> connection)
-        {
-            List<string> list = new List<string>();
-
-            try
-            {
-                if (connection != null && connection.Count > 0)
-                {
-                    Logger.LogInformation($"{"FriendsList"} Get Restricted Users", new object[]
-                    {
-                            MetricsCounter.KEY_NEW_PLAYERS,
-                            "start",
-                            "FriendsList2"
-                    });
-                    var from = from x in connection
-                               where x.Connector.RealmType != Realms.ThisGame
-                               select x.Connector.FedId;
-                    var gAGS_Response = await World.Game.GameServices.GAGS_RPC_Service.BatchAgeCheckAndValidateAgeAsync(from.ToArray());
-                    if (gAGS_Response != null && gAGS_Response.result != null && gAGS_Response.result.HasStatusCode && gAGS_Response.result.statusCode == "200")
-                    {
-                        if (gAGS_Response.validAge != null)
-                        {
-                            foreach (var item in from x in connection
-                                                 where x.Connector.RealmType != Ixtarex.OnlinePlatform.Realms.ThisGame && x.Connector.FedId != null && !gAGS_Response.validAge.Any((string f) => f == x.Connector.FedId)
-                                                 select x)
-                            {
-                                list.Add(item.Connector.FedId);
-                            }
-                        }
-                    } 
-                    Logger.LogInformation($"{"FriendsList"} Get Restricted Users", new object[]
-                    {
-                            MetricsCounter.KEY_NEW_PLAYERS,
-                            "end",
-                                "restriction",
-                                    list.Count
-                                          });
-                }
-            }
-            catch
-            {
-            }          
-            
-            return list;
         }
 
         public void GetRejectedRequests(string requestType = null, uint limit = 10, uint offset = 0, Action<SocialRequestListResponse> callback = null)
@@ -516,33 +399,6 @@ namespace Game
                 FriendInteraction?.Invoke(this, args);
             }
         }        
-
-        [Remote(RemoteAttribute.Permission.Owner, RemoteAttribute.Permission.Servers, true, false)]
-        public async Task<SocialRequestResponse> AddFriendRequest(CancellationToken ct, Credential targetCredential, string connectionType = "friend", Credential? requesterCredential = null, bool requiredApproval = true, bool alertKairos = false)
-        {
-            var response = new SocialRequestResponse();
-            response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-            try
-            {
-                response.Request = await AddConnection(requesterCredential ?? World.Authentication.FedId, targetCredential, requiredApproval, ct, alertKairos);
-                if (response.Request == null)
-                {
-                    response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                    response.SubStatus = FriendRequestStatus.AlreadyFriends;
-                    return response;
-                }
-
-                response.Status = UserInterfaceRequestResponse.RequestStatus.Success;                
-            }
-            catch (Exception e)
-            {
-                if(e is OperationCanceledException)
-                {
-                    throw e;
-                }
-            }
-            return response;
-        }
 
         public void DeleteFriend(Credential targetCredential, string connectionType = "friend", Credential? requesterCredential = null, bool requiredApproval = true, bool alertKairos = false, Action<SocialRequestResponse> callback = null)
         {

@@ -11,18 +11,6 @@ namespace Game
 {
     public partial class PlayerProfileComponent : MainProfileComponent
     {
-        public async Task<int> GetArenaScore(CancellationToken ct, string fedId)
-        {
-            var _opponent = ArenaOpponentList.FirstOrDefault(x => x.FedId == fedId);
-            if (_opponent != null && _opponent.ArenaOpponentInfo != null)
-            {
-                return _opponent.ArenaOpponentInfo.Score;
-            }
-
-            var _score = await GetArenaScore(ct, fedId);
-            ct.ThrowIfCancellationRequested();
-            return _score;
-        }
 
         public async Task<int> RefreshArenaScore(CancellationToken ct, string forUser = null)
         {

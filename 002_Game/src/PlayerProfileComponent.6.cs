@@ -144,71 +144,6 @@ namespace Game
             }
         }
 
-        [Remote(RemoteAttribute.Permission.Client, RemoteAttribute.Permission.Server, true, true)]
-        async Task<AwakeningUserInterfaceRequestResponse> AwakenHeroRequest(CancellationToken ct, int heroToAwakenUID)
-        {
-#if UNITY_EDITOR
-            if (heroToAwakenUID == -1)
-            {
-                ClientValidateNotEnoughParams();
-            }
-#endif
-
-            AwakeningUserInterfaceRequestResponse returnValue = new AwakeningUserInterfaceRequestResponse();
-            HeroDef hero = GetHero(heroToAwakenUID);
-            if (hero == null)
-            {
-                returnValue.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-            }
-            else
-            {
-                HeroData currentHeroData = gameDatabase.GetHeroData(hero.HeroID);
-                OnAwakenHeroDelegateArgs onAwakenHeroDelegateArg = new OnAwakenHeroDelegateArgs();
-                OnAwakenHero?.Invoke(hero, ref onAwakenHeroDelegateArg);
-                if (!onAwakenHeroDelegateArg.Abort)
-                {
-                    Dictionary<string, int> costs = currentHeroData.GetAwakeningEssences();
-                    if (!HasEnoughCurrency(costs))
-                    {
-                        returnValue.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                    }
-                    else
-                    {
-                        SubEssencesEventArgs args = new SubEssencesEventArgs()
-                        {
-                            Tracking = new CurrencyTracking() { SpendAction = Tracking.SpendAction.AWAKEN_HERO, Screen = Tracking.Screen.CHAMPIONS, ItemIdentifier = currentHeroData.HeroID }
-                        };
-                        SpendCurrency(costs, args);
-
-                        foreach (var costPair in costs)
-                        {
-                            //scale value
-                            var param = new TrackingUtility.ParamResource(TrackingParamNames.param_item_name, costPair.Key)
-                                .AddResource(TrackingParamNames.param_amount, costPair.Value);
-
-                            Tracking.TrackingManager.Instance
-                                .SpendResource(Tracking.SpendAction.AWAKEN_HERO, Tracking.Screen.CHAMPIONS, currentHeroData.HeroID, param);
-
-                        }
-
-                        AwakenHero(hero);
-
-                        returnValue.AwakenedHero = hero;
-                        returnValue.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-
-                    }
-                }
-                else
-                {
-                    returnValue.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                }
-            }
-
-            await PostTransaction(ct, false);
-
-            return returnValue;
-        }
-
         public void EquipGear(int gearUID, int heroUID, Action<UserInterfaceRequestResponse> callback = null) 
         {
             MoreAsync.FireAndForgetTask(EquipGearTask(World.LevelCancellationToken, gearUID, heroUID, callback));
@@ -247,80 +182,6 @@ namespace Game
         public event NewGearSetEvent NewGearSet;
         public event MilestoneCompletedEvent MilestoneCompleted;
 
-
-        [Remote(RemoteAttribute.Permission.Client, RemoteAttribute.Permission.Server, true, true)]
-        async Task<UserInterfaceRequestResponse> EquipGearRequest(CancellationToken ct, int gearUID, int heroUID)
-        {
-            var response = new UserInterfaceRequestResponse();
-
-            var heroDef = GetHero(heroUID);
-            if (heroDef == null)
-            {
-                response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                DebugLog("HeroDef not found, returning error!");
-                return response;
-            }
-
-            var gear = GetGear(gearUID);
-            if (gear == null)
-            {
-                response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                DebugLog("Gear not found, returning error!");
-                return response;
-            }
-
-            var oldGuid = heroDef.GearUIDs[gear.SlotIndex];
-            var equipGearState = gear.IsAssigned ? EquipGearState.EquippedWithOtherHero : EquipGearState.EquippedFirstTime;
-            var previousGearSetCount = GetChampionActivatedGearSetEffects(heroUID).Count;
-            heroDef.GearUIDs[gear.SlotIndex] = gearUID;
-            var currentGearSetCount = GetChampionActivatedGearSetEffects(heroUID).Count;
-            if (gear.IsAssigned)
-            {
-                var oldHeroDef = GetHero(heroDef.GearUIDs[gear.SlotIndex]);
-                oldHeroDef.GearUIDs[gear.SlotIndex] = -1;
-                oldHeroDef.OnHeroDefChanged();
-            }
-            gear.MakeAssigned(heroUID, gear.SlotIndex);
-            heroDef.OnHeroDefChanged();
-            gameDatabase.SetHeroStats(heroDef);
-            await PostTransaction(ct, trackTransaction: false);
-
-            GearInstance oldGear = oldGuid >= 0 ? GetGear(oldGuid) : null;
-            response.SubStatus = (int)equipGearState;
-
-            ChampionGearTracking.GearChangedTrigger(heroDef.HeroID, gear, oldGear);
-            if (currentGearSetCount > previousGearSetCount)
-            {
-                // Track Gear set + find the old one
-                var oldGearSetTypeTrackingString = "NONE";
-                var gearSetCompleted = false;
-                var currentGearSetTypeTrackingString = GearInstance.TrackingGearSetType(
-                                            gameDatabase.GetGearSetData(gear.GearSetType).TrackingType,
-                                            GetChampionActivatedGearSetEffects(heroUID).Last().Value.Last().NumGear,
-                                            out gearSetCompleted);
-                if (oldGuid >= 0)
-                {
-                    var oldGear1 = FindGear(oldGuid);
-                    if (oldGear != null)
-                    {
-                        oldGearSetTypeTrackingString = gameDatabase.GetGearSetData(oldGear1.GearSetType).TrackingType;
-                    }
-                }
-                ChampionGearTracking.GearSetChangedTrigger(heroDef.HeroID, gear, oldGearSetTypeTrackingString, currentGearSetTypeTrackingString);
-                var gameClanBonusComponent = GetComponent<GameClanBonusComponent>();
-                if (gameClanBonusComponent != null)
-                {
-                    gameClanBonusComponent.MilestoneChecked = false;
-                }
-            }
-            if (!gear.Locked)
-            {
-                gear.SetLock(true);
-            }
-            EquipGear();
-            SendNotification(NotificationEvent.GearEquipped, heroUID);
-            return response;
-        }
 
         public void UnequipGear(int gearUID, int heroUID, bool isSellUnequip, Action<UserInterfaceRequestResponseUnequipGearStatus> callback = null)
         {
@@ -419,59 +280,6 @@ namespace Game
             {
                 callback(response);
             }
-        }
-
-        [Remote(RemoteAttribute.Permission.Client, RemoteAttribute.Permission.Server, true, true)]
-        async Task<UserInterfaceRequestResponse> SellGear(CancellationToken ct, int gearUID)
-        {
-            var response = new UserInterfaceRequestResponse();
-
-            var gear = GetGear(gearUID);
-
-            var hero = GetHero(gear.HeroUID);
-            if (hero != null)
-            {
-                var equippedGearSetType = GetChampionActivatedGearSetEffects(hero.Instance);
-                if (equippedGearSetType != null && equippedGearSetType.Count != 0)
-                {
-                    foreach (var key in equippedGearSetType)
-                    {
-                        foreach (var effect in key.Value)
-                        {
-                            if (key.Value.Count == 1)
-                            {
-                                response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                                DebugLogSanitized($"Not allowed to sell gear with set effect. hero.ID: {hero.Instance}; gear.UID: {gear.Instance}; set type: {key.Key}; gear set bonus count: {key.Value.Count}");
-                                return response;
-                            }
-                        }
-                    }
-                }
-            }
-
-            var price = gearDataComponent.GetGearSellPrice(gear.Star);
-            var sellArgs = new AwardCurrencyEventArgs
-            {
-                Tracking = new CurrencyTracking()
-                {
-                    SpendAction = Tracking.SpendAction.SELL_GEAR,
-                    Screen = Tracking.Screen.CHAMPIONS_GEAR,
-                    ItemIdentifier = gear.GearDefID
-                }
-            };
-            AwardCurrency("Mirax", price, sellArgs);
-            DeleteGear(gear.Instance);
-
-#if UNITY_EDITOR
-            if (gearUID == -1)
-            {
-                ClientValidateNotEnoughParams();
-            }
-#endif
-
-            await PostTransaction(ct, trackTransaction: false);
-
-            return response;
         }
 
         public async Task<UserInterfaceRequestResponse> SellMultipleGearTask(CancellationToken ct, List<int> gearUIDs)
@@ -723,45 +531,6 @@ namespace Game
             }
 
             ct.ThrowIfCancellationRequested();
-            return response;
-        }
-
-        [Remote(RemoteAttribute.Permission.Client, RemoteAttribute.Permission.Server, true, true)]
-        async Task<UserInterfaceRequestResponse> ChoosePendingRewardRequest(int choiceIndex, List<int> rewardIndexes)
-        {
-            UserInterfaceRequestResponse response = new UserInterfaceRequestResponse();
-#if UNITY_EDITOR
-            if (choiceIndex == -1)
-            {
-                ClientValidateNotEnoughParams();
-            }
-#endif
-            var choice = PendingRewardChoices.ElementAtOrDefault(choiceIndex);
-            bool valid = choice != null && rewardIndexes.Count <= choice.SelectionCount;
-            if (valid)
-            {
-                foreach (var rewardIndex in rewardIndexes)
-                {
-                    valid &= (rewardIndex >= 0 && rewardIndex < choice.RewardOptions.Count);
-                }
-            }
-            if (!valid)
-            {
-                response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-                DebugLog($"Invalid choose reward for RewardChoice, choiceIndex: {choiceIndex}, rewardIndexes: {string.Join(", ", rewardIndexes.Select(x => x.ToString()).ToArray())}");
-                return response;
-            }
-
-            ClaimRewards(choice.RewardOptions.Where((x, i) => rewardIndexes.Contains(i)).ToList(), false,
-                new Tracking.TrackingService.ItemGrantTrackingInfo("instant_tclaim_menu", "claim_message", "reward_choice"));
-
-            DebugLog($"ChoosePendingRewardRequest success, choiceIndex: {choiceIndex}, rewardIndexes: {string.Join(", ", rewardIndexes.Select(x => x.ToString()).ToArray())}");
-
-            PendingRewardChoices.RemoveAt(choiceIndex);
-            await PostTransaction(true);
-
-            TrackingService.TrackRewards(choice.RewardID, rewardIndexes.Count);
-
             return response;
         }
 

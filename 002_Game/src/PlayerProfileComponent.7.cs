@@ -187,13 +187,6 @@ namespace Game
             profile.ShowArenaMaintenanceInfoRequest().FireAndForgetTask();
         }
 
-        [Remote(RemoteAttribute.Permission.ServerOnly, RemoteAttribute.Permission.ClientOnly)]
-        private async Task<string> ShowArenaMaintenanceInfoRequest()
-        {
-            var info = await GetArenaMaintenanceCheatInfo();
-            return info;
-        }
-
         private async Task<string> GetArenaMaintenanceCheatInfo()
         {
             var profileComponent = World.GetGlobalComponent<PlayerProfileComponent>();
