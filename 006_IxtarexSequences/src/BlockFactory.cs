@@ -33,9 +33,10 @@ namespace Ixtarex.Sequences {
 			if (loadedAssemblies.Contains(assembly))
 				return;
 
-			// Only names starting with "Ixtarex." or the Game prefixes are scanned. Skipped
-			// assemblies are not recorded, so a later call checks them again.
-			if (!assembly.FullName.StartsWith("Ixtarex.") && !assembly.FullName.StartsWith("Game.dll") && !assembly.FullName.StartsWith("Game,"))
+			// Only names starting with "Ixtarex." or the Game prefixes are scanned, and the program's
+			// own assembly, which holds those parts here. Skipped assemblies are not recorded, so a
+			// later call checks them again.
+			if (assembly != typeof(BlockFactory).Assembly && !assembly.FullName.StartsWith("Ixtarex.") && !assembly.FullName.StartsWith("Game.dll") && !assembly.FullName.StartsWith("Game,"))
 				return;
 
 			loadedAssemblies.Add(assembly);

@@ -22,6 +22,6 @@ namespace Ixtarex.Sequences
 		}
 
 		public string Name { get; private set; }
-		public string Category { get; private set; }
+		public string Category { get; set; }
 	}
 }

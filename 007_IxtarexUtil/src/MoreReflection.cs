@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Ixtarex.Util
+{
+	public static class MoreReflection
+	{
+		/// <summary>
+		/// The assemblies loaded in the application domain, the dynamic ones left out.
+		/// </summary>
+		public static IEnumerable<Assembly> GetApplicationAssemblies()
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic);
+		}
+
+		/// <summary>
+		/// Fields first, then properties that are not indexers.
+		/// </summary>
+		public static IEnumerable<FieldOrPropertyInfo> GetFieldsOrProperties(Type type, BindingFlags flags)
+		{
+			foreach (FieldInfo field in type.GetFields(flags))
+			{
+				yield return new FieldOrPropertyInfo(field);
+			}
+			foreach (PropertyInfo property in type.GetProperties(flags))
+			{
+				if (property.GetIndexParameters().Length == 0)
+				{
+					yield return new FieldOrPropertyInfo(property);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The field or property of that name, or null. A property hidden with "new" in a subclass
+		/// resolves to the most derived one.
+		/// </summary>
+		public static FieldOrPropertyInfo GetFieldOrProperty(Type type, string name, BindingFlags flags)
+		{
+			FieldInfo field = type.GetField(name, flags);
+			if (field != null)
+			{
+				return new FieldOrPropertyInfo(field);
+			}
+			PropertyInfo property = type.GetProperties(flags).FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
+			return property != null ? new FieldOrPropertyInfo(property) : null;
+		}
+
+		public static bool IsEnum(Type type)
+		{
+			return type != null && type.IsEnum;
+		}
+
+		/// <summary>
+		/// Finds a type by its full name in every application assembly; null when none has it.
+		/// </summary>
+		public static Type GetType(string fullName)
+		{
+			if (string.IsNullOrEmpty(fullName))
+			{
+				return null;
+			}
+			Type type = Type.GetType(fullName);
+			if (type != null)
+			{
+				return type;
+			}
+			foreach (Assembly assembly in GetApplicationAssemblies())
+			{
+				type = assembly.GetType(fullName);
+				if (type != null)
+				{
+					return type;
+				}
+			}
+			return null;
+		}
+	}
+}
