@@ -513,7 +513,7 @@ namespace Ixtarex.Engine
 			// destructed here.
 			if (self != IntPtr.Zero && autoDestroy)
 			{
-				CharacterDef_Destruct(self);
+				NativeMorphemeLibrary.CharacterDef_Destruct(self);
 				self = IntPtr.Zero;
 			}
 		}
@@ -558,7 +558,7 @@ namespace Ixtarex.Engine
 
 		protected virtual void ConstructNative(IntPtr characterDef)
 		{
-			InitSelf(CharacterDef_Construct(characterDef), true);
+			InitSelf(NativeMorphemeLibrary.CharacterDef_Construct(characterDef), true);
 		}
 
 
@@ -577,7 +577,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_GetRigIndex. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetRigIndex. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetRigIndex. CharacterDef is disposed.");
 			}
-			return CharacterDef_GetRigIndex(obj, rigName);
+			return NativeMorphemeLibrary.CharacterDef_GetRigIndex(obj, rigName);
 		}
 
 		/// <summary>
@@ -593,7 +593,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_GetPhysicsRigDef_private. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetPhysicsRigDef_private. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetPhysicsRigDef_private. CharacterDef is disposed.");
 			}
-			return CharacterDef_GetPhysicsRigDef_private(obj, rigName);
+			return NativeMorphemeLibrary.CharacterDef_GetPhysicsRigDef_private(obj, rigName);
 		}
 
 		/// <summary>
@@ -608,7 +608,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_LoadAllAnimations_private. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_LoadAllAnimations_private. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_LoadAllAnimations_private. CharacterDef is disposed.");
 			}
-			CharacterDef_LoadAllAnimations_private(obj, animFilesDirectory);
+			NativeMorphemeLibrary.CharacterDef_LoadAllAnimations_private(obj, animFilesDirectory);
 		}
 
 		/// <summary>
@@ -624,7 +624,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_LoadAnimationsForRigName_private. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_LoadAnimationsForRigName_private. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_LoadAnimationsForRigName_private. CharacterDef is disposed.");
 			}
-			return CharacterDef_LoadAnimationsForRigName_private(obj, rigName, animFilesDirectory);
+			return NativeMorphemeLibrary.CharacterDef_LoadAnimationsForRigName_private(obj, rigName, animFilesDirectory);
 		}
 
 		/// <summary>
@@ -639,7 +639,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_UnloadAnimationsForRigName_private. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_UnloadAnimationsForRigName_private. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_UnloadAnimationsForRigName_private. CharacterDef is disposed.");
 			}
-			return CharacterDef_UnloadAnimationsForRigName_private(obj, rigName);
+			return NativeMorphemeLibrary.CharacterDef_UnloadAnimationsForRigName_private(obj, rigName);
 		}
 
 		public int GetNodeIDFromNodeName(string nodeName)
@@ -650,7 +650,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_GetNodeIDFromNodeName. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetNodeIDFromNodeName. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetNodeIDFromNodeName. CharacterDef is disposed.");
 			}
-			return CharacterDef_GetNodeIDFromNodeName(obj, nodeName);
+			return NativeMorphemeLibrary.CharacterDef_GetNodeIDFromNodeName(obj, nodeName);
 		}
 
 		/// <summary>
@@ -664,7 +664,7 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_GetNumberOfRigs_private. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetNumberOfRigs_private. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetNumberOfRigs_private. CharacterDef is disposed.");
 			}
-			return CharacterDef_GetNumberOfRigs_private(obj);
+			return NativeMorphemeLibrary.CharacterDef_GetNumberOfRigs_private(obj);
 		}
 
 		/// <summary>
@@ -680,7 +680,7 @@ namespace Ixtarex.Engine
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_GetRigNameFromIndex_private. CharacterDef is disposed.");
 			}
 			// The returned native string is copied as ANSI; the managed side does not free it.
-			return Marshal.PtrToStringAnsi(CharacterDef_GetRigNameFromIndex_private(obj, rigIndex));
+			return Marshal.PtrToStringAnsi(NativeMorphemeLibrary.CharacterDef_GetRigNameFromIndex_private(obj, rigIndex));
 		}
 
 		/// <summary>
@@ -700,12 +700,12 @@ namespace Ixtarex.Engine
 				Log.Error("CharacterDef", "Failed to call CharacterDef_Prediction_private. CharacterDef is disposed.", new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_Prediction_private. CharacterDef is disposed."));
 				throw new ObjectDisposedException("CharacterDef", "Failed to call CharacterDef_Prediction_private. CharacterDef is disposed.");
 			}
-			return CharacterDef_Prediction_private(obj, nodeId, modelName, rigName, dataTypeArray, dataArray, numberOfDataEntries);
+			return NativeMorphemeLibrary.CharacterDef_Prediction_private(obj, nodeId, modelName, rigName, dataTypeArray, dataArray, numberOfDataEntries);
 		}
 
 		public static void SetNativeCallbacks(OpenAnimFileFunc openAnimFileFunc, GetAnimFileSizeFunc getAnimFileSizeFunc, GetAnimFileFunc getAnimFileFunc, CloseAnimFileFunc closeAnimFileFunc)
 		{
-			CharacterDef_SetNativeCallbacks(openAnimFileFunc, getAnimFileSizeFunc, getAnimFileFunc, closeAnimFileFunc);
+			NativeMorphemeLibrary.CharacterDef_SetNativeCallbacks(openAnimFileFunc, getAnimFileSizeFunc, getAnimFileFunc, closeAnimFileFunc);
 		}
 
 		/// <summary>
@@ -716,7 +716,7 @@ namespace Ixtarex.Engine
 		/// <param name="filepath">Character Def Package (.bundle, multiple tagged character defs)</param>
 		protected static IntPtr CreateCharacterDef_private(IntPtr bundle, int bundleSize, string filepath)
 		{
-			return CharacterDef_CreateCharacterDef_private(bundle, bundleSize, filepath);
+			return NativeMorphemeLibrary.CharacterDef_CreateCharacterDef_private(bundle, bundleSize, filepath);
 		}
 
 		#endregion // GENERATED CODE ENDS HERE

@@ -536,7 +536,7 @@ namespace Ixtarex.Engine
             var worldRot = GameObject.WorldRotation * MorphemeToPhantom.Inverse();
 
             this.CharacterDef = this.morphemeSystem.GetCharacterNetwork(
-                                    path: this.MorphemeNetworkPath,
+                                    networkPath: this.MorphemeNetworkPath,
                                     loadAllAnimations: this.LoadAllAnimationsOnCreate);
 
             // Animations are reserved before the native character is created from this definition,
@@ -821,7 +821,7 @@ namespace Ixtarex.Engine
         {
             get
             {
-                return MorphemeComponent_GetIsNetworkSerializationEnabled(((INativeReference)this).Self);
+                return NativeMorphemeLibrary.MorphemeComponent_GetIsNetworkSerializationEnabled(((INativeReference)this).Self);
             }
         }
 
@@ -830,12 +830,12 @@ namespace Ixtarex.Engine
         {
             get
             {
-                return MorphemeComponent_GetControllerGravityEnabled(((INativeReference)this).Self);
+                return NativeMorphemeLibrary.MorphemeComponent_GetControllerGravityEnabled(((INativeReference)this).Self);
             }
 
             set
             {
-                MorphemeComponent_SetControllerGravityEnabled(((INativeReference)this).Self, value);
+                NativeMorphemeLibrary.MorphemeComponent_SetControllerGravityEnabled(((INativeReference)this).Self, value);
             }
         }
 
@@ -844,12 +844,12 @@ namespace Ixtarex.Engine
         {
             get
             {
-                return MorphemeComponent_GetUpdateBoneTransforms(((INativeReference)this).Self);
+                return NativeMorphemeLibrary.MorphemeComponent_GetUpdateBoneTransforms(((INativeReference)this).Self);
             }
 
             set
             {
-                MorphemeComponent_SetUpdateBoneTransforms(((INativeReference)this).Self, value);
+                NativeMorphemeLibrary.MorphemeComponent_SetUpdateBoneTransforms(((INativeReference)this).Self, value);
             }
         }
 
@@ -858,12 +858,12 @@ namespace Ixtarex.Engine
         {
             get
             {
-                return MorphemeComponent_GetUpdateTrajectory(((INativeReference)this).Self);
+                return NativeMorphemeLibrary.MorphemeComponent_GetUpdateTrajectory(((INativeReference)this).Self);
             }
 
             set
             {
-                MorphemeComponent_SetUpdateTrajectory(((INativeReference)this).Self, value);
+                NativeMorphemeLibrary.MorphemeComponent_SetUpdateTrajectory(((INativeReference)this).Self, value);
             }
         }
 
@@ -871,7 +871,7 @@ namespace Ixtarex.Engine
         {
             get
             {
-                return MorphemeComponent_GetBoneCount(((INativeReference)this).Self);
+                return NativeMorphemeLibrary.MorphemeComponent_GetBoneCount(((INativeReference)this).Self);
             }
         }
 
@@ -989,7 +989,7 @@ namespace Ixtarex.Engine
             // call, sees IntPtr.Zero.
             if (this.self != IntPtr.Zero && this.autoDestroy)
             {
-                MorphemeComponent_Destruct(this.self);
+                NativeMorphemeLibrary.MorphemeComponent_Destruct(this.self);
                 this.self = IntPtr.Zero;
             }
         }
@@ -1030,7 +1030,7 @@ namespace Ixtarex.Engine
 
         protected virtual void ConstructNative(IntPtr morphemeSystem)
         {
-            this.InitSelf(MorphemeComponent_Construct(morphemeSystem), true);
+            this.InitSelf(NativeMorphemeLibrary.MorphemeComponent_Construct(morphemeSystem), true);
         }
 
         /// <summary>
@@ -1053,343 +1053,343 @@ namespace Ixtarex.Engine
 
         public void SetActive(bool active)
         {
-            MorphemeComponent_SetActive(this.GetCheckedSelf("MorphemeComponent_SetActive"), active);
+            NativeMorphemeLibrary.MorphemeComponent_SetActive(this.GetCheckedSelf("MorphemeComponent_SetActive"), active);
         }
 
         public void Terminate()
         {
-            MorphemeComponent_Terminate(this.GetCheckedSelf("MorphemeComponent_Terminate"));
+            NativeMorphemeLibrary.MorphemeComponent_Terminate(this.GetCheckedSelf("MorphemeComponent_Terminate"));
         }
 
         protected bool CreateMorphemeCharacter_private(IntPtr characterDef, string rigName, float px, float py, float pz, float qx, float qy, float qz, float qw, float scale)
         {
-            return MorphemeComponent_CreateMorphemeCharacter_private(this.GetCheckedSelf("MorphemeComponent_CreateMorphemeCharacter_private"), characterDef, rigName, px, py, pz, qx, qy, qz, qw, scale);
+            return NativeMorphemeLibrary.MorphemeComponent_CreateMorphemeCharacter_private(this.GetCheckedSelf("MorphemeComponent_CreateMorphemeCharacter_private"), characterDef, rigName, px, py, pz, qx, qy, qz, qw, scale);
         }
 
         public void SetMorphemeThreadId(int idx)
         {
-            MorphemeComponent_SetMorphemeThreadId(this.GetCheckedSelf("MorphemeComponent_SetMorphemeThreadId"), idx);
+            NativeMorphemeLibrary.MorphemeComponent_SetMorphemeThreadId(this.GetCheckedSelf("MorphemeComponent_SetMorphemeThreadId"), idx);
         }
 
         public void UpdateNetworkPreCharacterControllerThreaded(float deltaTime)
         {
-            MorphemeComponent_UpdateNetworkPreCharacterControllerThreaded(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkPreCharacterControllerThreaded"), deltaTime);
+            NativeMorphemeLibrary.MorphemeComponent_UpdateNetworkPreCharacterControllerThreaded(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkPreCharacterControllerThreaded"), deltaTime);
         }
 
         public void UpdateNetworkCharacterControllerNotSafe(float deltaTime)
         {
-            MorphemeComponent_UpdateNetworkCharacterControllerNotSafe(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkCharacterControllerNotSafe"), deltaTime);
+            NativeMorphemeLibrary.MorphemeComponent_UpdateNetworkCharacterControllerNotSafe(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkCharacterControllerNotSafe"), deltaTime);
         }
 
         public void UpdateNetworkPostCharacterControllerThreaded(float deltaTime)
         {
-            MorphemeComponent_UpdateNetworkPostCharacterControllerThreaded(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkPostCharacterControllerThreaded"), deltaTime);
+            NativeMorphemeLibrary.MorphemeComponent_UpdateNetworkPostCharacterControllerThreaded(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkPostCharacterControllerThreaded"), deltaTime);
         }
 
         public void UpdateNetworkFinishNotSafe(float deltaTime)
         {
-            MorphemeComponent_UpdateNetworkFinishNotSafe(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkFinishNotSafe"), deltaTime);
+            NativeMorphemeLibrary.MorphemeComponent_UpdateNetworkFinishNotSafe(this.GetCheckedSelf("MorphemeComponent_UpdateNetworkFinishNotSafe"), deltaTime);
         }
 
         public void UpdateNetwork(float deltaTime)
         {
-            MorphemeComponent_UpdateNetwork(this.GetCheckedSelf("MorphemeComponent_UpdateNetwork"), deltaTime);
+            NativeMorphemeLibrary.MorphemeComponent_UpdateNetwork(this.GetCheckedSelf("MorphemeComponent_UpdateNetwork"), deltaTime);
         }
 
         public void PostUpdateNetwork()
         {
-            MorphemeComponent_PostUpdateNetwork(this.GetCheckedSelf("MorphemeComponent_PostUpdateNetwork"));
+            NativeMorphemeLibrary.MorphemeComponent_PostUpdateNetwork(this.GetCheckedSelf("MorphemeComponent_PostUpdateNetwork"));
         }
 
         protected void GetLocalBonePos_private(int id, IntPtr pos)
         {
-            MorphemeComponent_GetLocalBonePos_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonePos_private"), id, pos);
+            NativeMorphemeLibrary.MorphemeComponent_GetLocalBonePos_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonePos_private"), id, pos);
         }
 
         protected void GetLocalBoneScale_private(int id, IntPtr scale)
         {
-            MorphemeComponent_GetLocalBoneScale_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBoneScale_private"), id, scale);
+            NativeMorphemeLibrary.MorphemeComponent_GetLocalBoneScale_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBoneScale_private"), id, scale);
         }
 
         protected void GetLocalBoneQuat_private(int id, IntPtr q)
         {
-            MorphemeComponent_GetLocalBoneQuat_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBoneQuat_private"), id, q);
+            NativeMorphemeLibrary.MorphemeComponent_GetLocalBoneQuat_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBoneQuat_private"), id, q);
         }
 
         protected void GetLocalBonesPos_private(int bonesCount, IntPtr pos)
         {
-            MorphemeComponent_GetLocalBonesPos_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonesPos_private"), bonesCount, pos);
+            NativeMorphemeLibrary.MorphemeComponent_GetLocalBonesPos_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonesPos_private"), bonesCount, pos);
         }
 
         protected void GetLocalBonesScale_private(int bonesCount, IntPtr scale)
         {
-            MorphemeComponent_GetLocalBonesScale_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonesScale_private"), bonesCount, scale);
+            NativeMorphemeLibrary.MorphemeComponent_GetLocalBonesScale_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonesScale_private"), bonesCount, scale);
         }
 
         protected void GetLocalBonesQuat_private(int bonesCount, IntPtr q)
         {
-            MorphemeComponent_GetLocalBonesQuat_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonesQuat_private"), bonesCount, q);
+            NativeMorphemeLibrary.MorphemeComponent_GetLocalBonesQuat_private(this.GetCheckedSelf("MorphemeComponent_GetLocalBonesQuat_private"), bonesCount, q);
         }
 
         protected void GetWorldPhysicControllerPos_private(IntPtr pos)
         {
-            MorphemeComponent_GetWorldPhysicControllerPos_private(this.GetCheckedSelf("MorphemeComponent_GetWorldPhysicControllerPos_private"), pos);
+            NativeMorphemeLibrary.MorphemeComponent_GetWorldPhysicControllerPos_private(this.GetCheckedSelf("MorphemeComponent_GetWorldPhysicControllerPos_private"), pos);
         }
 
         protected void GetWorldPhysicControllerQuat_private(IntPtr q)
         {
-            MorphemeComponent_GetWorldPhysicControllerQuat_private(this.GetCheckedSelf("MorphemeComponent_GetWorldPhysicControllerQuat_private"), q);
+            NativeMorphemeLibrary.MorphemeComponent_GetWorldPhysicControllerQuat_private(this.GetCheckedSelf("MorphemeComponent_GetWorldPhysicControllerQuat_private"), q);
         }
 
         protected void SetWorldPhysicControllerQuat_private(IntPtr quat)
         {
-            MorphemeComponent_SetWorldPhysicControllerQuat_private(this.GetCheckedSelf("MorphemeComponent_SetWorldPhysicControllerQuat_private"), quat);
+            NativeMorphemeLibrary.MorphemeComponent_SetWorldPhysicControllerQuat_private(this.GetCheckedSelf("MorphemeComponent_SetWorldPhysicControllerQuat_private"), quat);
         }
 
         protected void SetWorldPhysicControllerPos_private(IntPtr pos)
         {
-            MorphemeComponent_SetWorldPhysicControllerPos_private(this.GetCheckedSelf("MorphemeComponent_SetWorldPhysicControllerPos_private"), pos);
+            NativeMorphemeLibrary.MorphemeComponent_SetWorldPhysicControllerPos_private(this.GetCheckedSelf("MorphemeComponent_SetWorldPhysicControllerPos_private"), pos);
         }
 
         protected void GetWorldVisualPos_private(IntPtr pos)
         {
-            MorphemeComponent_GetWorldVisualPos_private(this.GetCheckedSelf("MorphemeComponent_GetWorldVisualPos_private"), pos);
+            NativeMorphemeLibrary.MorphemeComponent_GetWorldVisualPos_private(this.GetCheckedSelf("MorphemeComponent_GetWorldVisualPos_private"), pos);
         }
 
         protected void SetWorldVisualPos_private(IntPtr pos)
         {
-            MorphemeComponent_SetWorldVisualPos_private(this.GetCheckedSelf("MorphemeComponent_SetWorldVisualPos_private"), pos);
+            NativeMorphemeLibrary.MorphemeComponent_SetWorldVisualPos_private(this.GetCheckedSelf("MorphemeComponent_SetWorldVisualPos_private"), pos);
         }
 
         protected void GetWorldVisualQuat_private(IntPtr q)
         {
-            MorphemeComponent_GetWorldVisualQuat_private(this.GetCheckedSelf("MorphemeComponent_GetWorldVisualQuat_private"), q);
+            NativeMorphemeLibrary.MorphemeComponent_GetWorldVisualQuat_private(this.GetCheckedSelf("MorphemeComponent_GetWorldVisualQuat_private"), q);
         }
 
         protected void SetWorldVisualQuat_private(IntPtr quat)
         {
-            MorphemeComponent_SetWorldVisualQuat_private(this.GetCheckedSelf("MorphemeComponent_SetWorldVisualQuat_private"), quat);
+            NativeMorphemeLibrary.MorphemeComponent_SetWorldVisualQuat_private(this.GetCheckedSelf("MorphemeComponent_SetWorldVisualQuat_private"), quat);
         }
 
         protected void SetVector3_private(int nodeId, IntPtr Value)
         {
-            MorphemeComponent_SetVector3_private(this.GetCheckedSelf("MorphemeComponent_SetVector3_private"), nodeId, Value);
+            NativeMorphemeLibrary.MorphemeComponent_SetVector3_private(this.GetCheckedSelf("MorphemeComponent_SetVector3_private"), nodeId, Value);
         }
 
         protected void GetVector3_private(int nodeId, IntPtr pos)
         {
-            MorphemeComponent_GetVector3_private(this.GetCheckedSelf("MorphemeComponent_GetVector3_private"), nodeId, pos);
+            NativeMorphemeLibrary.MorphemeComponent_GetVector3_private(this.GetCheckedSelf("MorphemeComponent_GetVector3_private"), nodeId, pos);
         }
 
         public string GetBoneName(int id)
         {
             // Returned native strings are copied as ANSI. A null pointer gives a null string.
-            return Marshal.PtrToStringAnsi(MorphemeComponent_GetBoneName(this.GetCheckedSelf("MorphemeComponent_GetBoneName"), id));
+            return Marshal.PtrToStringAnsi(NativeMorphemeLibrary.MorphemeComponent_GetBoneName(this.GetCheckedSelf("MorphemeComponent_GetBoneName"), id));
         }
 
         public void UpdateBonesTransforms(IntPtr worldTransforms)
         {
-            MorphemeComponent_UpdateBonesTransforms(this.GetCheckedSelf("MorphemeComponent_UpdateBonesTransforms"), worldTransforms);
+            NativeMorphemeLibrary.MorphemeComponent_UpdateBonesTransforms(this.GetCheckedSelf("MorphemeComponent_UpdateBonesTransforms"), worldTransforms);
         }
 
         public float GetAnimationDuration(int nodeId)
         {
-            return MorphemeComponent_GetAnimationDuration(this.GetCheckedSelf("MorphemeComponent_GetAnimationDuration"), nodeId);
+            return NativeMorphemeLibrary.MorphemeComponent_GetAnimationDuration(this.GetCheckedSelf("MorphemeComponent_GetAnimationDuration"), nodeId);
         }
 
         public string GetAnimSetName(int animSetIndex)
         {
-            return Marshal.PtrToStringAnsi(MorphemeComponent_GetAnimSetName(this.GetCheckedSelf("MorphemeComponent_GetAnimSetName"), animSetIndex));
+            return Marshal.PtrToStringAnsi(NativeMorphemeLibrary.MorphemeComponent_GetAnimSetName(this.GetCheckedSelf("MorphemeComponent_GetAnimSetName"), animSetIndex));
         }
 
         public bool IsInRagdoll()
         {
-            return MorphemeComponent_IsInRagdoll(this.GetCheckedSelf("MorphemeComponent_IsInRagdoll"));
+            return NativeMorphemeLibrary.MorphemeComponent_IsInRagdoll(this.GetCheckedSelf("MorphemeComponent_IsInRagdoll"));
         }
 
         public void InitNetworkSerialization()
         {
-            MorphemeComponent_InitNetworkSerialization(this.GetCheckedSelf("MorphemeComponent_InitNetworkSerialization"));
+            NativeMorphemeLibrary.MorphemeComponent_InitNetworkSerialization(this.GetCheckedSelf("MorphemeComponent_InitNetworkSerialization"));
         }
 
         public void InitNetworkSerializationPacket()
         {
-            MorphemeComponent_InitNetworkSerializationPacket(this.GetCheckedSelf("MorphemeComponent_InitNetworkSerializationPacket"));
+            NativeMorphemeLibrary.MorphemeComponent_InitNetworkSerializationPacket(this.GetCheckedSelf("MorphemeComponent_InitNetworkSerializationPacket"));
         }
 
         public void SetAllControlParamSerialization(bool serialize)
         {
-            MorphemeComponent_SetAllControlParamSerialization(this.GetCheckedSelf("MorphemeComponent_SetAllControlParamSerialization"), serialize);
+            NativeMorphemeLibrary.MorphemeComponent_SetAllControlParamSerialization(this.GetCheckedSelf("MorphemeComponent_SetAllControlParamSerialization"), serialize);
         }
 
         public void SetControlParamSerializationDesc(int nodeId, bool serialize, bool quantiseFloat, float quantiseFactor, float quantiseOffset, int bitsOfPrecision)
         {
-            MorphemeComponent_SetControlParamSerializationDesc(this.GetCheckedSelf("MorphemeComponent_SetControlParamSerializationDesc"), nodeId, serialize, quantiseFloat, quantiseFactor, quantiseOffset, bitsOfPrecision);
+            NativeMorphemeLibrary.MorphemeComponent_SetControlParamSerializationDesc(this.GetCheckedSelf("MorphemeComponent_SetControlParamSerializationDesc"), nodeId, serialize, quantiseFloat, quantiseFactor, quantiseOffset, bitsOfPrecision);
         }
 
         public void SetControlParamSerializationDescWithRange(int nodeId, bool serialize, bool quantiseFloat, float minValue, float maxValue, int bitsOfPrecision)
         {
-            MorphemeComponent_SetControlParamSerializationDescWithRange(this.GetCheckedSelf("MorphemeComponent_SetControlParamSerializationDescWithRange"), nodeId, serialize, quantiseFloat, minValue, maxValue, bitsOfPrecision);
+            NativeMorphemeLibrary.MorphemeComponent_SetControlParamSerializationDescWithRange(this.GetCheckedSelf("MorphemeComponent_SetControlParamSerializationDescWithRange"), nodeId, serialize, quantiseFloat, minValue, maxValue, bitsOfPrecision);
         }
 
         public void SetSerializeMessageID(int messageId, bool serialize)
         {
-            MorphemeComponent_SetSerializeMessageID(this.GetCheckedSelf("MorphemeComponent_SetSerializeMessageID"), messageId, serialize);
+            NativeMorphemeLibrary.MorphemeComponent_SetSerializeMessageID(this.GetCheckedSelf("MorphemeComponent_SetSerializeMessageID"), messageId, serialize);
         }
 
         public void SetNetworkSyncPacket(IntPtr data)
         {
-            MorphemeComponent_SetNetworkSyncPacket(this.GetCheckedSelf("MorphemeComponent_SetNetworkSyncPacket"), data);
+            NativeMorphemeLibrary.MorphemeComponent_SetNetworkSyncPacket(this.GetCheckedSelf("MorphemeComponent_SetNetworkSyncPacket"), data);
         }
 
         public IntPtr CreateNetworkSyncPacket()
         {
-            return MorphemeComponent_CreateNetworkSyncPacket(this.GetCheckedSelf("MorphemeComponent_CreateNetworkSyncPacket"));
+            return NativeMorphemeLibrary.MorphemeComponent_CreateNetworkSyncPacket(this.GetCheckedSelf("MorphemeComponent_CreateNetworkSyncPacket"));
         }
 
         public int GetNetworkSyncPacketSize()
         {
-            return MorphemeComponent_GetNetworkSyncPacketSize(this.GetCheckedSelf("MorphemeComponent_GetNetworkSyncPacketSize"));
+            return NativeMorphemeLibrary.MorphemeComponent_GetNetworkSyncPacketSize(this.GetCheckedSelf("MorphemeComponent_GetNetworkSyncPacketSize"));
         }
 
         public void ClearAllNetworkSerializationMessage()
         {
-            MorphemeComponent_ClearAllNetworkSerializationMessage(this.GetCheckedSelf("MorphemeComponent_ClearAllNetworkSerializationMessage"));
+            NativeMorphemeLibrary.MorphemeComponent_ClearAllNetworkSerializationMessage(this.GetCheckedSelf("MorphemeComponent_ClearAllNetworkSerializationMessage"));
         }
 
         public int GetNodeIDFromNodeName(string nodeName)
         {
-            return MorphemeComponent_GetNodeIDFromNodeName(this.GetCheckedSelf("MorphemeComponent_GetNodeIDFromNodeName"), nodeName);
+            return NativeMorphemeLibrary.MorphemeComponent_GetNodeIDFromNodeName(this.GetCheckedSelf("MorphemeComponent_GetNodeIDFromNodeName"), nodeName);
         }
 
         public int GetNodeIDFromTagName(string tagName)
         {
-            return MorphemeComponent_GetNodeIDFromTagName(this.GetCheckedSelf("MorphemeComponent_GetNodeIDFromTagName"), tagName);
+            return NativeMorphemeLibrary.MorphemeComponent_GetNodeIDFromTagName(this.GetCheckedSelf("MorphemeComponent_GetNodeIDFromTagName"), tagName);
         }
 
         protected int GetNodeIDsFromTagName_private(string tagName, IntPtr nodeIDArray)
         {
-            return MorphemeComponent_GetNodeIDsFromTagName_private(this.GetCheckedSelf("MorphemeComponent_GetNodeIDsFromTagName_private"), tagName, nodeIDArray);
+            return NativeMorphemeLibrary.MorphemeComponent_GetNodeIDsFromTagName_private(this.GetCheckedSelf("MorphemeComponent_GetNodeIDsFromTagName_private"), tagName, nodeIDArray);
         }
 
         public string GetNodeNameFromNodeID(int nodeID)
         {
-            return Marshal.PtrToStringAnsi(MorphemeComponent_GetNodeNameFromNodeID(this.GetCheckedSelf("MorphemeComponent_GetNodeNameFromNodeID"), nodeID));
+            return Marshal.PtrToStringAnsi(NativeMorphemeLibrary.MorphemeComponent_GetNodeNameFromNodeID(this.GetCheckedSelf("MorphemeComponent_GetNodeNameFromNodeID"), nodeID));
         }
 
         protected int GetActiveNodes_private(IntPtr nodeIds, int maxLength)
         {
-            return MorphemeComponent_GetActiveNodes_private(this.GetCheckedSelf("MorphemeComponent_GetActiveNodes_private"), nodeIds, maxLength);
+            return NativeMorphemeLibrary.MorphemeComponent_GetActiveNodes_private(this.GetCheckedSelf("MorphemeComponent_GetActiveNodes_private"), nodeIds, maxLength);
         }
 
         public int GetMessageId(string msgName)
         {
-            return MorphemeComponent_GetMessageId(this.GetCheckedSelf("MorphemeComponent_GetMessageId"), msgName);
+            return NativeMorphemeLibrary.MorphemeComponent_GetMessageId(this.GetCheckedSelf("MorphemeComponent_GetMessageId"), msgName);
         }
 
         public bool SendMessage(int msgId)
         {
-            return MorphemeComponent_SendMessage(this.GetCheckedSelf("MorphemeComponent_SendMessage"), msgId);
+            return NativeMorphemeLibrary.MorphemeComponent_SendMessage(this.GetCheckedSelf("MorphemeComponent_SendMessage"), msgId);
         }
 
         public bool SendScalingMessage(int msgId, IntPtr scaleValues, int numberOfValues)
         {
-            return MorphemeComponent_SendScalingMessage(this.GetCheckedSelf("MorphemeComponent_SendScalingMessage"), msgId, scaleValues, numberOfValues);
+            return NativeMorphemeLibrary.MorphemeComponent_SendScalingMessage(this.GetCheckedSelf("MorphemeComponent_SendScalingMessage"), msgId, scaleValues, numberOfValues);
         }
 
         protected void SetFloat_private(int nodeId, float Value)
         {
-            MorphemeComponent_SetFloat_private(this.GetCheckedSelf("MorphemeComponent_SetFloat_private"), nodeId, Value);
+            NativeMorphemeLibrary.MorphemeComponent_SetFloat_private(this.GetCheckedSelf("MorphemeComponent_SetFloat_private"), nodeId, Value);
         }
 
         public void SetInt(int nodeId, int Value)
         {
-            MorphemeComponent_SetInt(this.GetCheckedSelf("MorphemeComponent_SetInt"), nodeId, Value);
+            NativeMorphemeLibrary.MorphemeComponent_SetInt(this.GetCheckedSelf("MorphemeComponent_SetInt"), nodeId, Value);
         }
 
         public void SetUInt(int nodeId, uint Value)
         {
-            MorphemeComponent_SetUInt(this.GetCheckedSelf("MorphemeComponent_SetUInt"), nodeId, Value);
+            NativeMorphemeLibrary.MorphemeComponent_SetUInt(this.GetCheckedSelf("MorphemeComponent_SetUInt"), nodeId, Value);
         }
 
         public void SetBool(int nodeId, bool Value)
         {
-            MorphemeComponent_SetBool(this.GetCheckedSelf("MorphemeComponent_SetBool"), nodeId, Value);
+            NativeMorphemeLibrary.MorphemeComponent_SetBool(this.GetCheckedSelf("MorphemeComponent_SetBool"), nodeId, Value);
         }
 
         protected float GetFloat_private(int nodeId)
         {
-            return MorphemeComponent_GetFloat_private(this.GetCheckedSelf("MorphemeComponent_GetFloat_private"), nodeId);
+            return NativeMorphemeLibrary.MorphemeComponent_GetFloat_private(this.GetCheckedSelf("MorphemeComponent_GetFloat_private"), nodeId);
         }
 
         public int GetInt(int nodeId)
         {
-            return MorphemeComponent_GetInt(this.GetCheckedSelf("MorphemeComponent_GetInt"), nodeId);
+            return NativeMorphemeLibrary.MorphemeComponent_GetInt(this.GetCheckedSelf("MorphemeComponent_GetInt"), nodeId);
         }
 
         public uint GetUInt(int nodeId)
         {
-            return MorphemeComponent_GetUInt(this.GetCheckedSelf("MorphemeComponent_GetUInt"), nodeId);
+            return NativeMorphemeLibrary.MorphemeComponent_GetUInt(this.GetCheckedSelf("MorphemeComponent_GetUInt"), nodeId);
         }
 
         public bool GetBool(int nodeId)
         {
-            return MorphemeComponent_GetBool(this.GetCheckedSelf("MorphemeComponent_GetBool"), nodeId);
+            return NativeMorphemeLibrary.MorphemeComponent_GetBool(this.GetCheckedSelf("MorphemeComponent_GetBool"), nodeId);
         }
 
         public int FillEventList()
         {
-            return MorphemeComponent_FillEventList(this.GetCheckedSelf("MorphemeComponent_FillEventList"));
+            return NativeMorphemeLibrary.MorphemeComponent_FillEventList(this.GetCheckedSelf("MorphemeComponent_FillEventList"));
         }
 
         public int GetEventTrackId(int index)
         {
-            return MorphemeComponent_GetEventTrackId(this.GetCheckedSelf("MorphemeComponent_GetEventTrackId"), index);
+            return NativeMorphemeLibrary.MorphemeComponent_GetEventTrackId(this.GetCheckedSelf("MorphemeComponent_GetEventTrackId"), index);
         }
 
         public int GetEventNameId(int index)
         {
-            return MorphemeComponent_GetEventNameId(this.GetCheckedSelf("MorphemeComponent_GetEventNameId"), index);
+            return NativeMorphemeLibrary.MorphemeComponent_GetEventNameId(this.GetCheckedSelf("MorphemeComponent_GetEventNameId"), index);
         }
 
         public float GetEventValue(int index)
         {
-            return MorphemeComponent_GetEventValue(this.GetCheckedSelf("MorphemeComponent_GetEventValue"), index);
+            return NativeMorphemeLibrary.MorphemeComponent_GetEventValue(this.GetCheckedSelf("MorphemeComponent_GetEventValue"), index);
         }
 
         public float GetEventBlendWeight(int index)
         {
-            return MorphemeComponent_GetEventBlendWeight(this.GetCheckedSelf("MorphemeComponent_GetEventBlendWeight"), index);
+            return NativeMorphemeLibrary.MorphemeComponent_GetEventBlendWeight(this.GetCheckedSelf("MorphemeComponent_GetEventBlendWeight"), index);
         }
 
         public bool IsEventDiscrete(int index)
         {
-            return MorphemeComponent_IsEventDiscrete(this.GetCheckedSelf("MorphemeComponent_IsEventDiscrete"), index);
+            return NativeMorphemeLibrary.MorphemeComponent_IsEventDiscrete(this.GetCheckedSelf("MorphemeComponent_IsEventDiscrete"), index);
         }
 
         public string GetEventTrackName(int id)
         {
-            return Marshal.PtrToStringAnsi(MorphemeComponent_GetEventTrackName(this.GetCheckedSelf("MorphemeComponent_GetEventTrackName"), id));
+            return Marshal.PtrToStringAnsi(NativeMorphemeLibrary.MorphemeComponent_GetEventTrackName(this.GetCheckedSelf("MorphemeComponent_GetEventTrackName"), id));
         }
 
         protected string GetEventName_private(int id)
         {
-            return Marshal.PtrToStringAnsi(MorphemeComponent_GetEventName_private(this.GetCheckedSelf("MorphemeComponent_GetEventName_private"), id));
+            return Marshal.PtrToStringAnsi(NativeMorphemeLibrary.MorphemeComponent_GetEventName_private(this.GetCheckedSelf("MorphemeComponent_GetEventName_private"), id));
         }
 
         public void ClearEventList()
         {
-            MorphemeComponent_ClearEventList(this.GetCheckedSelf("MorphemeComponent_ClearEventList"));
+            NativeMorphemeLibrary.MorphemeComponent_ClearEventList(this.GetCheckedSelf("MorphemeComponent_ClearEventList"));
         }
 
         public int GetBroadcastedMessageCount()
         {
-            return MorphemeComponent_GetBroadcastedMessageCount(this.GetCheckedSelf("MorphemeComponent_GetBroadcastedMessageCount"));
+            return NativeMorphemeLibrary.MorphemeComponent_GetBroadcastedMessageCount(this.GetCheckedSelf("MorphemeComponent_GetBroadcastedMessageCount"));
         }
 
         public void GetBroadcastedMessageIDs(IntPtr messageIds, int size)
         {
-            MorphemeComponent_GetBroadcastedMessageIDs(this.GetCheckedSelf("MorphemeComponent_GetBroadcastedMessageIDs"), messageIds, size);
+            NativeMorphemeLibrary.MorphemeComponent_GetBroadcastedMessageIDs(this.GetCheckedSelf("MorphemeComponent_GetBroadcastedMessageIDs"), messageIds, size);
         }
 
         [DllImport("nativemorpheme", EntryPoint = "MorphemeComponent_Destruct", CallingConvention = CallingConvention.Cdecl)]

@@ -436,7 +436,7 @@ namespace Ixtarex.Engine
 		{
 			if (self != IntPtr.Zero && autoDestroy)
 			{
-				MorphemeSystemComponent_Destruct(self);
+				NativeMorphemeLibrary.MorphemeSystemComponent_Destruct(self);
 				self = IntPtr.Zero;
 			}
 		}
@@ -480,7 +480,7 @@ namespace Ixtarex.Engine
 
 		protected virtual void ConstructNative()
 		{
-			InitSelf(MorphemeSystemComponent_Construct(), true);
+			InitSelf(NativeMorphemeLibrary.MorphemeSystemComponent_Construct(), true);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -490,35 +490,35 @@ namespace Ixtarex.Engine
 		static extern IntPtr MorphemeSystemComponent_Construct();
 		public static void SetNativeCallbacks(BeginProfilingFunc beginProfilingFunc, EndProfilingFunc endProfilingFunc, LogWarningFunc logWarningFunc)
 		{
-			MorphemeSystemComponent_SetNativeCallbacks(beginProfilingFunc, endProfilingFunc, logWarningFunc);
+			NativeMorphemeLibrary.MorphemeSystemComponent_SetNativeCallbacks(beginProfilingFunc, endProfilingFunc, logWarningFunc);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
 		static extern void MorphemeSystemComponent_SetNativeCallbacks(BeginProfilingFunc beginProfilingFunc, EndProfilingFunc endProfilingFunc, LogWarningFunc logWarningFunc);
 		public static void SystemInit()
 		{
-			MorphemeSystemComponent_SystemInit();
+			NativeMorphemeLibrary.MorphemeSystemComponent_SystemInit();
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
 		static extern void MorphemeSystemComponent_SystemInit();
 		public static void SystemQuit()
 		{
-			MorphemeSystemComponent_SystemQuit();
+			NativeMorphemeLibrary.MorphemeSystemComponent_SystemQuit();
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
 		static extern void MorphemeSystemComponent_SystemQuit();
 		public static void ThreadInit()
 		{
-			MorphemeSystemComponent_ThreadInit();
+			NativeMorphemeLibrary.MorphemeSystemComponent_ThreadInit();
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
 		static extern void MorphemeSystemComponent_ThreadInit();
 		public static void ThreadQuit()
 		{
-			MorphemeSystemComponent_ThreadQuit();
+			NativeMorphemeLibrary.MorphemeSystemComponent_ThreadQuit();
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -531,7 +531,7 @@ namespace Ixtarex.Engine
 				Log.Error("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_Initialize_private. MorphemeSystemComponent is disposed.", new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_Initialize_private. MorphemeSystemComponent is disposed."));
 				throw new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_Initialize_private. MorphemeSystemComponent is disposed.");
 			}
-			MorphemeSystemComponent_Initialize_private(self_, havokWorld, heapAllocator);
+			NativeMorphemeLibrary.MorphemeSystemComponent_Initialize_private(self_, havokWorld, heapAllocator);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -545,7 +545,7 @@ namespace Ixtarex.Engine
 				Log.Error("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_DeInitialize_private. MorphemeSystemComponent is disposed.", new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_DeInitialize_private. MorphemeSystemComponent is disposed."));
 				throw new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_DeInitialize_private. MorphemeSystemComponent is disposed.");
 			}
-			MorphemeSystemComponent_DeInitialize_private(self_);
+			NativeMorphemeLibrary.MorphemeSystemComponent_DeInitialize_private(self_);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -559,7 +559,7 @@ namespace Ixtarex.Engine
 				Log.Error("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_ResetMem. MorphemeSystemComponent is disposed.", new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_ResetMem. MorphemeSystemComponent is disposed."));
 				throw new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_ResetMem. MorphemeSystemComponent is disposed.");
 			}
-			MorphemeSystemComponent_ResetMem(self_);
+			NativeMorphemeLibrary.MorphemeSystemComponent_ResetMem(self_);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -569,8 +569,8 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public static int MorphemeThreadCount
 		{
-			get { return MorphemeSystemComponent_GetMorphemeThreadCount(); }
-			set { MorphemeSystemComponent_SetMorphemeThreadCount(value); }
+			get { return NativeMorphemeLibrary.MorphemeSystemComponent_GetMorphemeThreadCount(); }
+			set { NativeMorphemeLibrary.MorphemeSystemComponent_SetMorphemeThreadCount(value); }
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -586,7 +586,7 @@ namespace Ixtarex.Engine
 				Log.Error("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_IsInitialized. MorphemeSystemComponent is disposed.", new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_IsInitialized. MorphemeSystemComponent is disposed."));
 				throw new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_IsInitialized. MorphemeSystemComponent is disposed.");
 			}
-			bool __ret = MorphemeSystemComponent_IsInitialized(self_);
+			bool __ret = NativeMorphemeLibrary.MorphemeSystemComponent_IsInitialized(self_);
 			return __ret;
 		}
 
@@ -603,7 +603,7 @@ namespace Ixtarex.Engine
 			}
 			// The native string is copied into a managed string; the pointer itself is not freed
 			// here.
-			string __ret = Marshal.PtrToStringAnsi(MorphemeSystemComponent_GetFormatedNetworkFilename(self_));
+			string __ret = Marshal.PtrToStringAnsi(NativeMorphemeLibrary.MorphemeSystemComponent_GetFormatedNetworkFilename(self_));
 			return __ret;
 		}
 
@@ -617,7 +617,7 @@ namespace Ixtarex.Engine
 				Log.Error("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_PreSimulationPhysics. MorphemeSystemComponent is disposed.", new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_PreSimulationPhysics. MorphemeSystemComponent is disposed."));
 				throw new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_PreSimulationPhysics. MorphemeSystemComponent is disposed.");
 			}
-			MorphemeSystemComponent_PreSimulationPhysics(self_, timestep);
+			NativeMorphemeLibrary.MorphemeSystemComponent_PreSimulationPhysics(self_, timestep);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]
@@ -630,7 +630,7 @@ namespace Ixtarex.Engine
 				Log.Error("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_PostSimulationPhysics. MorphemeSystemComponent is disposed.", new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_PostSimulationPhysics. MorphemeSystemComponent is disposed."));
 				throw new ObjectDisposedException("MorphemeSystemComponent", "Failed to call MorphemeSystemComponent_PostSimulationPhysics. MorphemeSystemComponent is disposed.");
 			}
-			MorphemeSystemComponent_PostSimulationPhysics(self_, timestep);
+			NativeMorphemeLibrary.MorphemeSystemComponent_PostSimulationPhysics(self_, timestep);
 		}
 
 		[DllImport ("nativemorpheme", CallingConvention=CallingConvention.Cdecl)]

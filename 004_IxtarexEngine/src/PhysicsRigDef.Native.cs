@@ -130,7 +130,7 @@ namespace Ixtarex.Engine
         {
             if (self != IntPtr.Zero && autoDestroy)
             {
-                NativePhysicsRigDef.DestructNative ( self );
+                NativeMorphemeLibrary.PhysicsRigDef_Destruct ( self );
                 self = IntPtr.Zero;
             }
         }
@@ -203,7 +203,7 @@ namespace Ixtarex.Engine
         protected virtual void ConstructNative(IntPtr physicsRigDef)
         {
             // true means this wrapper owns the native object and frees it on Dispose.
-            InitSelf(NativePhysicsRigDef.ConstructNative(physicsRigDef), true);
+            InitSelf(NativeMorphemeLibrary.PhysicsRigDef_Construct(physicsRigDef), true);
         }
     }
 }
@@ -237,7 +237,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetNumberOfBones. PhysicsRigDef is disposed.");
             }
             
-            Int32 __result = NativePhysicsRigDef.PhysicsRigDef_GetNumberOfBones(_self);
+            Int32 __result = NativeMorphemeLibrary.PhysicsRigDef_GetNumberOfBones(_self);
             return __result;
         }
     }
@@ -267,7 +267,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetBoneName_private. PhysicsRigDef is disposed.");
             }
             
-            IntPtr __result = NativePhysicsRigDef.PhysicsRigDef_GetBoneName_private(_self, boneIndex);
+            IntPtr __result = NativeMorphemeLibrary.PhysicsRigDef_GetBoneName_private(_self, boneIndex);
             // The native string is read as ANSI and copied; a zero pointer gives null.
             return Marshal.PtrToStringAnsi(__result);
         }
@@ -298,7 +298,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetBoneTransform_private. PhysicsRigDef is disposed.");
             }
             
-            Transform __result = NativePhysicsRigDef.PhysicsRigDef_GetBoneTransform_private(_self, boneIndex);
+            Transform __result = NativeMorphemeLibrary.PhysicsRigDef_GetBoneTransform_private(_self, boneIndex);
             return __result;
         }
     }
@@ -329,7 +329,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetNumberOfCapsuleShapes. PhysicsRigDef is disposed.");
             }
             
-            Int32 __result = NativePhysicsRigDef.PhysicsRigDef_GetNumberOfCapsuleShapes(_self, boneIndex);
+            Int32 __result = NativeMorphemeLibrary.PhysicsRigDef_GetNumberOfCapsuleShapes(_self, boneIndex);
             return __result;
         }
     }
@@ -364,7 +364,7 @@ namespace Ixtarex.Engine
             // ret lives on the stack, so its address stays fixed for the native call without
             // pinning.
             IntPtr __ret = (IntPtr) (&ret);
-            NativePhysicsRigDef.PhysicsRigDef_GetCapsule(_self, boneIndex, capsuleIndex, __ret);
+            NativeMorphemeLibrary.PhysicsRigDef_GetCapsule(_self, boneIndex, capsuleIndex, __ret);
             return ret;
         }
     }
@@ -395,7 +395,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetNumberOfBoxShapes. PhysicsRigDef is disposed.");
             }
             
-            Int32 __result = NativePhysicsRigDef.PhysicsRigDef_GetNumberOfBoxShapes(_self, boneIndex);
+            Int32 __result = NativeMorphemeLibrary.PhysicsRigDef_GetNumberOfBoxShapes(_self, boneIndex);
             return __result;
         }
     }
@@ -429,7 +429,7 @@ namespace Ixtarex.Engine
             BoxShape ret;
             // Stack local, so the address passed to native code needs no pinning.
             IntPtr __ret = (IntPtr) (&ret);
-            NativePhysicsRigDef.PhysicsRigDef_GetBox(_self, boneIndex, boxIndex, __ret);
+            NativeMorphemeLibrary.PhysicsRigDef_GetBox(_self, boneIndex, boxIndex, __ret);
             return ret;
         }
     }
@@ -460,7 +460,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetNumberOfJoints. PhysicsRigDef is disposed.");
             }
             
-            Int32 __result = NativePhysicsRigDef.PhysicsRigDef_GetNumberOfJoints(_self);
+            Int32 __result = NativeMorphemeLibrary.PhysicsRigDef_GetNumberOfJoints(_self);
             return __result;
         }
     }
@@ -491,7 +491,7 @@ namespace Ixtarex.Engine
                 throw new ObjectDisposedException("PhysicsRigDef", "Failed to call PhysicsRigDef_GetJointName_private. PhysicsRigDef is disposed.");
             }
             
-            IntPtr __result = NativePhysicsRigDef.PhysicsRigDef_GetJointName_private(_self, jointIndex);
+            IntPtr __result = NativeMorphemeLibrary.PhysicsRigDef_GetJointName_private(_self, jointIndex);
             return Marshal.PtrToStringAnsi(__result);
         }
     }
@@ -525,7 +525,7 @@ namespace Ixtarex.Engine
             JointData ret;
             // Stack local, so the address passed to native code needs no pinning.
             IntPtr __ret = (IntPtr) (&ret);
-            NativePhysicsRigDef.PhysicsRigDef_GetJointData_private(_self, jointIndex, __ret);
+            NativeMorphemeLibrary.PhysicsRigDef_GetJointData_private(_self, jointIndex, __ret);
             return ret;
         }
     }

@@ -9,18 +9,22 @@ namespace Ixtarex.Engine
 		public GameApplication(string[] args)
 		{
 			Args = new ApplicationArgs(args);
-			World = new World();
+			Context = new GameSynchronizationContext();
 			Instance = this;
+			World = new World();
 		}
 
 		public ApplicationArgs Args { get; private set; }
 
 		public World World { get; private set; }
 
+		public GameSynchronizationContext Context { get; private set; }
+
 		public bool IsQuitting { get; private set; }
 
 		public void Update()
 		{
+			Context.Run();
 			World.Update();
 		}
 

@@ -1,0 +1,48 @@
+// Stand-in for the engine runtime's synchronization context: callbacks posted to it run at the
+// next frame of its owner, those delayed-posted at the frame after; Send runs at once.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace Ixtarex.Engine
+{
+	public class GameSynchronizationContext : SynchronizationContext
+	{
+		readonly object gate = new object();
+		List<Tuple<SendOrPostCallback, object>> posted = new List<Tuple<SendOrPostCallback, object>>();
+		List<Tuple<SendOrPostCallback, object>> delayed = new List<Tuple<SendOrPostCallback, object>>();
+
+		public override void Post(SendOrPostCallback d, object state)
+		{
+			lock (gate)
+				posted.Add(Tuple.Create(d, state));
+		}
+
+		public void DelayedPost(SendOrPostCallback d, object state)
+		{
+			lock (gate)
+				delayed.Add(Tuple.Create(d, state));
+		}
+
+		public override void Send(SendOrPostCallback d, object state)
+		{
+			d(state);
+		}
+
+		/// <summary>
+		/// Runs what was posted before this frame; delayed posts become due at the next frame.
+		/// </summary>
+		public void Run()
+		{
+			List<Tuple<SendOrPostCallback, object>> due;
+			lock (gate)
+			{
+				due = posted;
+				posted = delayed;
+				delayed = new List<Tuple<SendOrPostCallback, object>>();
+			}
+			foreach (var callback in due)
+				callback.Item1(callback.Item2);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for the engine's templates: marks a property that holds a file name, with its editor
+// caption and filter.
+using System;
+
+namespace Ixtarex.Templates
+{
+	[AttributeUsage(AttributeTargets.Property)]
+	public class FileNameAttribute : Attribute
+	{
+		public FileNameAttribute(string caption, string filter)
+		{
+			Caption = caption;
+			Filter = filter;
+		}
+
+		public string Caption { get; private set; }
+
+		public string Filter { get; private set; }
+	}
+}
