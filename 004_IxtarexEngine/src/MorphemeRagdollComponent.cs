@@ -1,6 +1,7 @@
 using Ixtarex.Util;
 using Ixtarex.Logs;
 using Ixtarex.Engine;
+using Ixtarex.Engine.Math;
 using System.Collections.Generic;
 
 namespace Ixtarex.Engine

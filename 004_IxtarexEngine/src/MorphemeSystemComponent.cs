@@ -237,7 +237,7 @@ namespace Ixtarex.Engine
 
 		    for (int i = 0; i < locations.Count; i += nSize) 
 		    {
-		        list.Add(locations.GetRange(i, Math.Min(nSize, locations.Count - i)));
+		        list.Add(locations.GetRange(i, System.Math.Min(nSize, locations.Count - i)));
 		    }
 	
 		    return list;

@@ -2,6 +2,7 @@
 // its lifecycle: OnCreate when added, OnStart and OnPostStart at the next frame, OnUpdate and
 // OnPostUpdate each frame, OnStop and OnDestroy when it or its object is destroyed.
 using System.Threading;
+using Ixtarex.Logs;
 
 namespace Ixtarex.Engine
 {
@@ -9,10 +10,12 @@ namespace Ixtarex.Engine
 	{
 		bool enabled = true;
 		CancellationTokenSource cancellation = new CancellationTokenSource();
+		Logger log;
 
 		public GameObject GameObject { get; internal set; }
 
-		public World World => GameObject?.World;
+		// Before it is added to an object, a component belongs to the application's world.
+		public World World => GameObject?.World ?? GameApplication.Instance?.World;
 
 		public string Name => GameObject?.Name;
 
@@ -38,6 +41,16 @@ namespace Ixtarex.Engine
 					OnDeactivate();
 			}
 		}
+
+		public bool Active
+		{
+			get { return Enabled; }
+			set { Enabled = value; }
+		}
+
+		public bool CanSave { get; set; } = true;
+
+		public Logger Log => log ?? (log = new Logger(GetType().Name));
 
 		public T GetComponent<T>() where T : class => GameObject?.GetComponent<T>();
 
@@ -75,6 +88,10 @@ namespace Ixtarex.Engine
 		}
 
 		public virtual void OnPostStart()
+		{
+		}
+
+		public virtual void OnPhysicsUpdate()
 		{
 		}
 

@@ -31,6 +31,23 @@ namespace Ixtarex.Engine
 
 		public Quaternion WorldRotation { get; set; } = Quaternion.Identity;
 
+		public Vector3 LocalPosition { get; set; }
+
+		public Quaternion LocalRotation { get; set; } = Quaternion.Identity;
+
+		public Vector3 LocalScale { get; set; } = Vector3.One;
+
+		public Vector3 AppliedScale => Parent == null ? LocalScale : Parent.AppliedScale * LocalScale;
+
+		public IEnumerable<GameObject> ParentsAndSelf
+		{
+			get
+			{
+				for (GameObject o = this; o != null; o = o.Parent)
+					yield return o;
+			}
+		}
+
 		public Vector3 Front => WorldRotation * Vector3.Front;
 
 		public Vector3 Up => WorldRotation * Vector3.Up;
@@ -57,7 +74,21 @@ namespace Ixtarex.Engine
 
 		public GameObject GetChildByName(string name) => children.FirstOrDefault(c => c.Name == name);
 
+		public GameObject GetChildByName(string name, bool recursive) => GetChildByName(name) ?? (recursive ? children.Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);
+
+		// A path of child names separated by '/'.
+		public GameObject FindObject(string path)
+		{
+			GameObject current = this;
+			foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+				if ((current = current.GetChildByName(name)) == null)
+					return null;
+			return current;
+		}
+
 		public T AddComponent<T>() where T : Component, new() => (T)AddComponent(new T());
+
+		public T AddComponent<T>(params object[] args) where T : Component => (T)AddComponent((Component)Activator.CreateInstance(typeof(T), args));
 
 		public Component AddComponent(Type type) => AddComponent((Component)Activator.CreateInstance(type));
 
@@ -79,6 +110,15 @@ namespace Ixtarex.Engine
 		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
 		public IEnumerable<T> GetComponents<T>() where T : class => components.OfType<T>();
+
+		// Brackets a batch of transform writes; each write is applied at once here.
+		public void BeginTransformUpdate()
+		{
+		}
+
+		public void EndTransformUpdate()
+		{
+		}
 
 		public void Destroy()
 		{

@@ -20,7 +20,9 @@ namespace Ixtarex.Engine
 
 		public static readonly Quaternion Identity = new Quaternion(0, 0, 0, 1);
 
-		public Quaternion Inverse => new Quaternion(-X, -Y, -Z, W);
+		public Quaternion Inverse() => new Quaternion(-X, -Y, -Z, W);
+
+		public bool IsValid => float.IsFinite(X) && float.IsFinite(Y) && float.IsFinite(Z) && float.IsFinite(W);
 
 		public static Quaternion FromAngleAxis(Angle angle, Vector3 axis)
 		{

@@ -25,6 +25,8 @@ namespace Ixtarex.Engine
 		public static readonly Vector3 Front = new Vector3(0, 0, 1);
 		public static readonly Vector3 Back = new Vector3(0, 0, -1);
 
+		public bool IsValid => float.IsFinite(X) && float.IsFinite(Y) && float.IsFinite(Z);
+
 		public float LengthSq => X * X + Y * Y + Z * Z;
 
 		public float Length => (float)System.Math.Sqrt(LengthSq);

@@ -15,5 +15,9 @@ namespace Ixtarex.Engine
 			Z = z;
 			W = w;
 		}
+
+		public Vector4(Vector3 v, float w) : this(v.X, v.Y, v.Z, w)
+		{
+		}
 	}
 }

@@ -30,6 +30,22 @@ namespace Ixtarex.Engine
 
 		public Time TotalTime { get; private set; }
 
+		public GameSynchronizationContext Context { get; } = new GameSynchronizationContext();
+
+		public PhysicsComponent Physics => GetGlobalComponent<PhysicsComponent>();
+
+		// Raised on each worker thread before it runs a task of this world.
+		public event Action ThreadInit;
+
+		public System.Threading.Tasks.Task RunTask(Action action, Ixtarex.Util.ThreadPool.Priority priority)
+		{
+			return System.Threading.Tasks.Task.Run(() =>
+			{
+				ThreadInit?.Invoke();
+				action();
+			});
+		}
+
 		public CancellationToken CancellationToken => cancellation.Token;
 
 		public T GetGlobalComponent<T>() where T : Component, new()
@@ -81,10 +97,14 @@ namespace Ixtarex.Engine
 			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted).ToList();
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
+					component.OnPhysicsUpdate();
+			foreach (Component component in active)
+				if (!component.IsDestroyed)
 					component.OnUpdate();
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
 					component.OnPostUpdate();
+			Context.Run();
 		}
 
 		public void Destroy()
