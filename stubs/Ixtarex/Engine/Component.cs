@@ -1,6 +1,8 @@
 // Stand-in for the engine runtime's component model: a component of a game object. The world runs
 // its lifecycle: OnCreate when added, OnStart and OnPostStart at the next frame, OnUpdate and
 // OnPostUpdate each frame, OnStop and OnDestroy when it or its object is destroyed.
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Ixtarex.Logs;
 
@@ -53,6 +55,27 @@ namespace Ixtarex.Engine
 		public Logger Log => log ?? (log = new Logger(GetType().Name));
 
 		public T GetComponent<T>() where T : class => GameObject?.GetComponent<T>();
+
+		public delegate void PropertyChangedDelegate(Component sender, string propertyName);
+
+		public event PropertyChangedDelegate PropertyChanged;
+
+		protected virtual void OnPropertyChanged(string propertyName)
+		{
+			PropertyChanged?.Invoke(this, propertyName);
+		}
+
+		/// <summary>
+		/// Stores the value and tells of the change; false when the value was already there.
+		/// </summary>
+		protected bool NotifySet<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+		{
+			if (EqualityComparer<T>.Default.Equals(field, value))
+				return false;
+			field = value;
+			OnPropertyChanged(propertyName);
+			return true;
+		}
 
 		public void Destroy()
 		{
