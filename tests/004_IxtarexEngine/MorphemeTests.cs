@@ -92,7 +92,7 @@ namespace Tests.Morpheme
 		}
 
 		[Fact]
-		public void TheSystemPutsEachComponentInTheLeastFilledThreadBucketOnce()
+		public void TheSystemSharesANetworkPerPlatformPathAndPutsEachComponentInTheLeastFilledBucketOnce()
 		{
 			int threads = MorphemeSystemComponent.MorphemeThreadCount;
 			MorphemeSystemComponent.MorphemeThreadCount = 2;
@@ -107,6 +107,12 @@ namespace Tests.Morpheme
 				system.UnregisterMorpheme(a);
 				Assert.False(a.IsRegistered);
 				Assert.Equal(0, system.RegisterMorpheme(a));
+
+				// This machine reads little-endian 64-bit networks: any platform tag names that file.
+				File.WriteAllBytes(Path.Combine(dir, "hero_LE64.nmb"), new byte[] { 1 });
+				var network = system.GetCharacterNetwork(Path.Combine(dir, "hero_BE32.nmb"), false);
+				Assert.Same(network, system.GetCharacterNetwork(Path.Combine(dir, "hero_LE32.nmb"), false));
+				Assert.Equal(2, network.NumberOfUses);
 			}
 			finally
 			{
