@@ -10,6 +10,7 @@ namespace Ixtarex.Sequences
         public Connection NextConnection;
         public bool Terminated;
         public BehaviorTreeFlowResult FlowResult;
+        public bool EndCoroutine;
         public RunResult()
         {
             NextConnection = null;
@@ -33,8 +34,9 @@ namespace Ixtarex.Sequences
         /// <summary>
         /// With the defaults this gives a completed, non-terminated step with an Undefined result.
         /// </summary>
-        public void Set(Connection nextConnection, BehaviorTreeFlowResult flowResult = BehaviorTreeFlowResult.Undefined, bool completed = true, bool terminated = false)
+        public void Set(Connection nextConnection, BehaviorTreeFlowResult flowResult = BehaviorTreeFlowResult.Undefined, bool completed = true, bool terminated = false, bool endCoroutine = false)
         {
+            EndCoroutine = endCoroutine;
             NextConnection = nextConnection;
             Completed = completed;
             Terminated = terminated;

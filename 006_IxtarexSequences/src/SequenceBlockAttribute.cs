@@ -23,5 +23,6 @@ namespace Ixtarex.Sequences
 
 		public string Name { get; private set; }
 		public string Category { get; set; }
+		public string DisplayPath { get; set; }
 	}
 }

@@ -27,6 +27,16 @@ namespace Tests.Sequences
 		}
 
 		[Fact]
+		public void MethodAndSetPropertyBlocksActOnTheirComponent()
+		{
+			SequenceComponent owner = new SequenceComponent() { SequencePath = DataPath("method.seq") };
+			owner.OnStart();
+
+			Assert.Equal("Jump", owner.State);
+			Assert.Equal("done", owner.SequencePath);
+		}
+
+		[Fact]
 		public void StateMachineTurnsIntoSequenceAndLoadsSubMachine()
 		{
 			SequenceComponent owner = new SequenceComponent() { SequencePath = DataPath("machine.seq") };
