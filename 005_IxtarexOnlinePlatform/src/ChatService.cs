@@ -66,7 +66,7 @@ namespace Ixtarex.OnlinePlatform
         /// <param name="language"> __required__ - Room Language
         /// <param name="reconnectKey">  Reconnect key
         /// <param name="ct">Cancel token.
-        public async Task<ChatRoom> SubscribeToRoom(Room room, Language language, string reconnectKey = null,
+        public async Task<ChatRoom> SubscribeToRoom(string room, Language language, string reconnectKey = null,
             CancellationToken ct = default(CancellationToken))
         {
             // Same contract as SubscribeToChannel: null on any failure, a ChatRoom of type Room on

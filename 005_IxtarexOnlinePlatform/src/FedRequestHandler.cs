@@ -60,7 +60,7 @@ namespace Ixtarex.OnlinePlatform
 
 					Log.Error($"SendAsync {fedRequest} timeout", tag:fedRequest.LogContext);
 					// Throw our exception with the original exception as the inner exception
-					throw new OnlineRequestTimeout($"SendAsync {fedRequest} timeout", null, fedRequest, ocex);
+					throw new OnlineRequestTimeout($"SendAsync {fedRequest} timeout", (HttpResponseMessage)null, fedRequest, ocex);
 				}
 			}
 		}

@@ -13,7 +13,7 @@ namespace Ixtarex.OnlinePlatform
         /// </summary>
         public async Task<JsonResponse> SendRequest(string request, RequestParameters parameters, CancellationToken ct)
         {
-            var token = await Session.GetAccessToken(new string[] { "auth" }, cancellationToken: ct);
+            var token = await Session.GetAccessToken(new string[] { "auth" }, ct: ct);
             using (var fedRequest = GamePortalApi.SendRequest(Session, request, token, parameters))
             {
                 var response = await JsonRequest(fedRequest, ct);

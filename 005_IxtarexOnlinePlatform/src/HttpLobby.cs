@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using Ixtarex.Util;
 using Ixtarex.OnlinePlatform.Lobby;
 using Newtonsoft.Json.Linq;
-using Federation;
-using Federation.HTTP;
 
 namespace Ixtarex.OnlinePlatform
 {

@@ -17,7 +17,7 @@ namespace Ixtarex.OnlinePlatform
 			if (token.IsCancellationRequested)
 			{
 				Log.Error($"[{request.Session?.FedId}] Request {request.RequestUri} cancelled", LogCategory.Online);
-				throw new OnlineRequestCanceledException($"Request {request.RequestUri} cancelled", null, request);
+				throw new OnlineRequestCanceledException($"Request {request.RequestUri} cancelled", (HttpResponseMessage)null, request);
 			}
 		}
 	}

@@ -297,7 +297,7 @@ namespace Ixtarex.OnlinePlatform
                         else
                         {
                             // Timeout
-                            throw new OnlineRequestTimeout( "CreateAlias timeout", null, request, null );
+                            throw new OnlineRequestTimeout( "CreateAlias timeout", (HttpResponseMessage)null, request, null );
                         }
                     }
                 }
@@ -395,7 +395,7 @@ namespace Ixtarex.OnlinePlatform
                                "[{0}] Send request [{1}] failed.", Credential, request.RequestUri ), LogCategory.Online );
                 // Timeouts and HTTP transport errors are wrapped as OnlineRequestFailedException,
                 // so callers need to handle only one failure type.
-                throw new OnlineRequestFailedException( "JsonRequest request failed", null, null, e );
+                throw new OnlineRequestFailedException( "JsonRequest request failed", (HttpResponseMessage)null, null, e );
             }
             catch ( HttpRequestException e )
             {
@@ -403,7 +403,7 @@ namespace Ixtarex.OnlinePlatform
                                "[{0}] Send request [{1}] failed: {2}", Credential, request.RequestUri,
                                e.Message ), LogCategory.Online );
                 throw new OnlineRequestFailedException(
-                    string.Format( "JsonRequest request failed: {0}", e.Message ), null, null, e );
+                    string.Format( "JsonRequest request failed: {0}", e.Message ), (HttpResponseMessage)null, null, e );
             }
         }
 
@@ -814,7 +814,7 @@ namespace Ixtarex.OnlinePlatform
                     string res = await response.Content.ReadAsStringAsync();
                     // Every top-level property of the response must be an object; any other value
                     // makes the cast throw.
-                    return ( from x in Json.LoadObject( res )
+                    return ( from x in ( IEnumerable< KeyValuePair< string, JToken > > )Json.LoadObject( res )
                              select new { x.Key, Compliance = Compliance.FromJson( ( JObject )x.Value ) } )
                         .ToDictionary( x => x.Key,
                                        x => x.Compliance );
@@ -836,7 +836,7 @@ namespace Ixtarex.OnlinePlatform
                         LogCategory.Online );
 
                     string res = await response.Content.ReadAsStringAsync();
-                    return ( from x in Json.LoadObject( res )
+                    return ( from x in ( IEnumerable< KeyValuePair< string, JToken > > )Json.LoadObject( res )
                              select new { x.Key, Compliance = Compliance.FromJson( ( JObject )x.Value ) } )
                         .ToDictionary( x => x.Key,
                                        x => x.Compliance );
@@ -1023,7 +1023,7 @@ namespace Ixtarex.OnlinePlatform
                         }
 
                         // Timeout
-                        throw new OnlineRequestTimeout( "AuthorizeTransferCode timeout", null, request );
+                        throw new OnlineRequestTimeout( "AuthorizeTransferCode timeout", (HttpResponseMessage)null, request );
                     }
                 }
             }
@@ -1059,7 +1059,7 @@ namespace Ixtarex.OnlinePlatform
                         }
 
                         // Timeout
-                        throw new OnlineRequestTimeout( "AuthorizeTransferCode timeout", null, request );
+                        throw new OnlineRequestTimeout( "AuthorizeTransferCode timeout", (HttpResponseMessage)null, request );
                     }
                 }
             }
@@ -1086,7 +1086,7 @@ namespace Ixtarex.OnlinePlatform
                         ct.ThrowIfCancellationRequested();
 
                         // Timeout
-                        throw new OnlineRequestTimeout( "CreateAlias timeout", null, request );
+                        throw new OnlineRequestTimeout( "CreateAlias timeout", (HttpResponseMessage)null, request );
                     }
                 }
             }
@@ -1114,7 +1114,7 @@ namespace Ixtarex.OnlinePlatform
                         }
 
                         // Timeout
-                        throw new OnlineRequestTimeout( "CreateAlias timeout", null, request );
+                        throw new OnlineRequestTimeout( "CreateAlias timeout", (HttpResponseMessage)null, request );
                     }
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace Ixtarex.Util
 {
@@ -76,6 +77,14 @@ namespace Ixtarex.Util
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The name of the calling member.
+		/// </summary>
+		public static string GetCaller([CallerMemberName] string memberName = "")
+		{
+			return memberName;
 		}
 	}
 }

@@ -1,0 +1,46 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Util;
+using Newtonsoft.Json.Linq;
+
+namespace Ixtarex.OnlinePlatform
+{
+	/// <summary>
+	/// Reads the game's assets: files the assets service holds for this client.
+	/// </summary>
+	public class AssetsService : Service
+	{
+		/// <summary>
+		/// The asset's bytes, or the given range of them.
+		/// </summary>
+		public async Task<byte[]> GetAsset(string assetName, RangeHeaderValue range, CancellationToken ct)
+		{
+			using (var request = AssetsApi.GetGetAssetRequest(Session, assetName))
+			{
+				request.Headers.Range = range;
+				using (var response = await Federation.SendRequest(request, ct))
+				{
+					return await response.Content.ReadAsByteArrayAsync();
+				}
+			}
+		}
+
+		public async Task<JToken> GetJsonAsset(string assetName, CancellationToken ct)
+		{
+			using (var request = AssetsApi.GetGetAssetRequest(Session, assetName))
+			{
+				return (await JsonRequest(request, ct)).Token;
+			}
+		}
+
+		public async Task<JToken> GetAssetMetadata(string assetName, string attribute, CancellationToken ct)
+		{
+			using (var request = AssetsApi.GetGetAssetMetadataRequest(Session, assetName, attribute))
+			{
+				return (await JsonRequest(request, ct)).Token;
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Ixtarex.OnlinePlatform
+{
+	/// <summary>
+	/// Why a chat user is reported.
+	/// </summary>
+	public enum ReportType
+	{
+		spam,
+		abuse,
+		other
+	}
+}
