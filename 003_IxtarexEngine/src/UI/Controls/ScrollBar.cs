@@ -106,7 +106,7 @@ namespace Ixtarex.Engine.UI.Controls
             // A mostly horizontal move takes the drag over: the handler moves from TouchMove to
             // CaptureTouchMove and later moves stop propagating, so a scrolling parent no longer
             // sees them.
-            if(!captureInputs && Math.Abs(deltaPos.X) > Math.Abs(deltaPos.Y))
+            if(!captureInputs && System.Math.Abs(deltaPos.X) > System.Math.Abs(deltaPos.Y))
             {
                 Stage.TouchMove -= new TouchEventHandler(TouchMoveHandler);
                 Stage.CaptureTouchMove += new TouchEventHandler(TouchMoveHandler);

@@ -1,0 +1,7 @@
+namespace Ixtarex.Engine.UI.Controls
+{
+	/// <summary>A control made to hold other display objects.</summary>
+	public class ContainerControl : Control
+	{
+	}
+}

@@ -1,0 +1,77 @@
+using Ixtarex.Engine.UI.Flash.Display;
+
+namespace Ixtarex.Engine.UI.Controls
+{
+	/// <summary>
+	/// Base of the UI controls: a sprite that can be shown, hidden and anchored to an edge or the
+	/// centre of its stage with a padding.
+	/// </summary>
+	public class Control : Sprite
+	{
+		public enum VAnchorType
+		{
+			None,
+			Top,
+			Bottom,
+			Center
+		}
+
+		public enum HAnchorType
+		{
+			None,
+			Left,
+			Right,
+			Center
+		}
+
+		public VAnchorType VAnchor { get; protected set; }
+		public HAnchorType HAnchor { get; protected set; }
+		public float VPadding { get; protected set; }
+		public float HPadding { get; protected set; }
+		public bool Shown => Visible;
+
+		public virtual void Show()
+		{
+			Visible = true;
+		}
+
+		public virtual void Hide()
+		{
+			Visible = false;
+		}
+
+		/// <summary>Places the control against the given edge of the stage, padding away from it.</summary>
+		public void Anchor(VAnchorType anchor, float padding)
+		{
+			VAnchor = anchor;
+			VPadding = padding;
+			if (Stage == null)
+				return;
+			switch (anchor)
+			{
+				case VAnchorType.Top: Y = padding; break;
+				case VAnchorType.Bottom: Y = Stage.StageHeight - Height - padding; break;
+				case VAnchorType.Center: Y = (Stage.StageHeight - Height) * 0.5f + padding; break;
+			}
+		}
+
+		public void Anchor(HAnchorType anchor, float padding)
+		{
+			HAnchor = anchor;
+			HPadding = padding;
+			if (Stage == null)
+				return;
+			switch (anchor)
+			{
+				case HAnchorType.Left: X = padding; break;
+				case HAnchorType.Right: X = Stage.StageWidth - Width - padding; break;
+				case HAnchorType.Center: X = (Stage.StageWidth - Width) * 0.5f + padding; break;
+			}
+		}
+
+		public virtual void Dispose()
+		{
+			Parent?.RemoveChild(this);
+		}
+	}
+}

@@ -1,0 +1,133 @@
+// Stand-in for the engine's Flash UI runtime: an object of the display list, with its name,
+// transform, visibility and bounds. Nothing is rendered.
+using System;
+using System.Collections.Generic;
+using Ixtarex.Engine.UI.Flash.Events;
+using Ixtarex.Engine.UI.Flash.Geom;
+
+namespace Ixtarex.Engine.UI.Flash.Display
+{
+	public class DisplayObject : EventDispatcher
+	{
+		private float _width;
+		private float _height;
+
+		public string Name { get; set; }
+		public float X { get; set; }
+		public float Y { get; set; }
+		public float Z { get; set; }
+		public float ScaleX { get; set; } = 1f;
+		public float ScaleY { get; set; } = 1f;
+		public float Rotation { get; set; }
+		public float RotationZ { get; set; }
+		public float Alpha { get; set; } = 1f;
+		public bool Visible { get; set; } = true;
+		public DisplayObject Mask { get; set; }
+		public List<object> Filters { get; set; } = new List<object>();
+		public DisplayObjectContainer Parent { get; internal set; }
+		public Stage Stage { get; internal set; }
+
+		/// <summary>Raised when this object joins a display list that is on the stage.</summary>
+		public event EventHandler AddedToStage;
+		/// <summary>Raised when this object leaves the stage.</summary>
+		public event EventHandler RemovedFromStage;
+
+		/// <summary>The object's own size before scaling; containers measure their children.</summary>
+		public virtual Rectangle LocalBounds
+		{
+			get { return new Rectangle(0, 0, _width, _height); }
+		}
+
+		public virtual float Width
+		{
+			get { return LocalBounds.Width * ScaleX; }
+			set { SetSize(value, true); }
+		}
+
+		public virtual float Height
+		{
+			get { return LocalBounds.Height * ScaleY; }
+			set { SetSize(value, false); }
+		}
+
+		/// <summary>
+		/// A container with content is scaled to the new size, as in Flash; an empty object keeps
+		/// the size as its own.
+		/// </summary>
+		private void SetSize(float value, bool horizontal)
+		{
+			float local = horizontal ? LocalBounds.Width : LocalBounds.Height;
+			if (ScalesOnResize && local > 0)
+			{
+				if (horizontal) ScaleX = value / local; else ScaleY = value / local;
+				return;
+			}
+			if (horizontal) _width = value / (ScaleX == 0 ? 1 : ScaleX); else _height = value / (ScaleY == 0 ? 1 : ScaleY);
+		}
+
+		protected virtual bool ScalesOnResize => false;
+
+		public Rectangle UpdateLocalBounds()
+		{
+			return LocalBounds;
+		}
+
+		/// <summary>Bounds in the space of the given object (translation and scale only).</summary>
+		public Rectangle GetBounds(DisplayObject targetSpace)
+		{
+			Rectangle local = LocalBounds;
+			if (!local.IsValid)
+				return local;
+			float x1 = local.Left, y1 = local.Top, x2 = local.Right, y2 = local.Bottom;
+			for (DisplayObject o = this; o != null && o != targetSpace; o = o.Parent)
+			{
+				x1 = o.X + x1 * o.ScaleX; x2 = o.X + x2 * o.ScaleX;
+				y1 = o.Y + y1 * o.ScaleY; y2 = o.Y + y2 * o.ScaleY;
+			}
+			return new Rectangle(System.Math.Min(x1, x2), System.Math.Min(y1, y2), System.Math.Abs(x2 - x1), System.Math.Abs(y2 - y1));
+		}
+
+		public Vector2 LocalToGlobal(Vector2 p)
+		{
+			for (DisplayObject o = this; o != null && !(o is Stage); o = o.Parent)
+				p = new Vector2(o.X + p.X * o.ScaleX, o.Y + p.Y * o.ScaleY);
+			return p;
+		}
+
+		public Vector2 GlobalToLocal(Vector2 p)
+		{
+			var chain = new List<DisplayObject>();
+			for (DisplayObject o = this; o != null && !(o is Stage); o = o.Parent)
+				chain.Add(o);
+			for (int i = chain.Count - 1; i >= 0; i--)
+			{
+				DisplayObject o = chain[i];
+				p = new Vector2((p.X - o.X) / (o.ScaleX == 0 ? 1 : o.ScaleX), (p.Y - o.Y) / (o.ScaleY == 0 ? 1 : o.ScaleY));
+			}
+			return p;
+		}
+
+		internal void SetStage(Stage stage)
+		{
+			if (Stage == stage)
+				return;
+			if (Stage != null && stage == null)
+			{
+				if (this is DisplayObjectContainer c)
+					foreach (DisplayObject child in c.Children)
+						child.SetStage(null);
+				OnRemovedFromStage();
+				Stage = null;
+				return;
+			}
+			Stage = stage;
+			OnAddedToStage();
+			if (this is DisplayObjectContainer container)
+				foreach (DisplayObject child in container.Children)
+					child.SetStage(stage);
+		}
+
+		protected virtual void OnAddedToStage() { AddedToStage?.Invoke(this, EventArgs.Empty); }
+		protected virtual void OnRemovedFromStage() { RemovedFromStage?.Invoke(this, EventArgs.Empty); }
+	}
+}

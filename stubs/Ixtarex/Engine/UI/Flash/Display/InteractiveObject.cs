@@ -1,0 +1,91 @@
+// Stand-in for the engine's Flash UI runtime: a display object that takes touches. A touch runs
+// its capture handlers from the stage down, then the target's handlers, then bubbles up.
+using System.Collections.Generic;
+using Ixtarex.Engine.UI.Flash.Events;
+using Ixtarex.Engine.UI.Flash.Geom;
+
+namespace Ixtarex.Engine.UI.Flash.Display
+{
+	public class InteractiveObject : DisplayObject
+	{
+		public bool MouseEnabled { get; set; } = true;
+		public Rectangle HitRect { get; set; } = Rectangle.Invalid;
+
+		public event TouchEventHandler TouchBegin;
+		public event TouchEventHandler TouchEnd;
+		public event TouchEventHandler TouchMove;
+		public event TouchEventHandler TouchOver;
+		public event TouchEventHandler TouchOut;
+		public event TouchEventHandler TouchTap;
+		public event TouchEventHandler TouchHold;
+		public event TouchEventHandler MouseIn;
+		public event TouchEventHandler MouseOut;
+		public event TouchEventHandler CaptureTouchBegin;
+		public event TouchEventHandler CaptureTouchEnd;
+		public event TouchEventHandler CaptureTouchMove;
+		public event TouchEventHandler CaptureTouchOver;
+		public event TouchEventHandler CaptureTouchOut;
+		public event TouchEventHandler CaptureTouchTap;
+		public event TouchEventHandler CaptureTouchHold;
+
+		private enum Kind { Begin, End, Move, Over, Out, Tap, Hold, MouseIn, MouseOut }
+
+		public void DispatchTouchBegin(TouchEventArgs e) { Dispatch(Kind.Begin, e); }
+		public void DispatchTouchEnd(TouchEventArgs e) { Dispatch(Kind.End, e); }
+		public void DispatchTouchMove(TouchEventArgs e) { Dispatch(Kind.Move, e); }
+		public void DispatchTouchOver(TouchEventArgs e) { Dispatch(Kind.Over, e); }
+		public void DispatchTouchOut(TouchEventArgs e) { Dispatch(Kind.Out, e); }
+		public void DispatchTouchTap(TouchEventArgs e) { Dispatch(Kind.Tap, e); }
+		public void DispatchTouchHold(TouchEventArgs e) { Dispatch(Kind.Hold, e); }
+		public void DispatchMouseIn(TouchEventArgs e) { Dispatch(Kind.MouseIn, e); }
+		public void DispatchMouseOut(TouchEventArgs e) { Dispatch(Kind.MouseOut, e); }
+
+		private TouchEventHandler Handler(Kind kind, bool capture)
+		{
+			switch (kind)
+			{
+				case Kind.Begin: return capture ? CaptureTouchBegin : TouchBegin;
+				case Kind.End: return capture ? CaptureTouchEnd : TouchEnd;
+				case Kind.Move: return capture ? CaptureTouchMove : TouchMove;
+				case Kind.Over: return capture ? CaptureTouchOver : TouchOver;
+				case Kind.Out: return capture ? CaptureTouchOut : TouchOut;
+				case Kind.Tap: return capture ? CaptureTouchTap : TouchTap;
+				case Kind.Hold: return capture ? CaptureTouchHold : TouchHold;
+				case Kind.MouseIn: return capture ? null : MouseIn;
+				default: return capture ? null : MouseOut;
+			}
+		}
+
+		private void Dispatch(Kind kind, TouchEventArgs e)
+		{
+			if (e.Target == null)
+				e.Target = this;
+			var chain = new List<InteractiveObject>();
+			for (DisplayObject o = this; o != null; o = o.Parent)
+				if (o is InteractiveObject io)
+					chain.Add(io);
+			for (int i = chain.Count - 1; i >= 0 && !e.IsPropagationStopped; i--)
+				Invoke(chain[i], kind, true, e);
+			for (int i = 0; i < chain.Count && !e.IsPropagationStopped; i++)
+			{
+				if (i > 0 && !e.Bubbles)
+					break;
+				Invoke(chain[i], kind, false, e);
+			}
+		}
+
+		private static void Invoke(InteractiveObject o, Kind kind, bool capture, TouchEventArgs e)
+		{
+			TouchEventHandler handler = o.Handler(kind, capture);
+			if (handler == null)
+				return;
+			e.CurrentTarget = o;
+			foreach (TouchEventHandler h in handler.GetInvocationList())
+			{
+				h(o, e);
+				if (e.IsPropagationStopped)
+					return;
+			}
+		}
+	}
+}

@@ -1,0 +1,40 @@
+// Stand-in for the engine's Flash UI runtime: the top of a display list, with its size, the
+// component that owns it and the world it shows.
+using System;
+using Ixtarex.Engine.UI.Flash.Geom;
+
+namespace Ixtarex.Engine.UI.Flash.Display
+{
+	public class Stage : DisplayObjectContainer
+	{
+		private float _stageWidth;
+		private float _stageHeight;
+
+		public SWFComponent Component { get; private set; }
+		public World World { get; set; }
+
+		public event EventHandler StageResized;
+
+		public Stage(SWFComponent component, World world, float width, float height)
+		{
+			Component = component;
+			World = world;
+			_stageWidth = width;
+			_stageHeight = height;
+			Stage = this;
+		}
+
+		public float StageWidth => _stageWidth;
+		public float StageHeight => _stageHeight;
+		public Vector2 StageSize => new Vector2(_stageWidth, _stageHeight);
+		public Vector2 Size => StageSize;
+		public Rectangle StageRect => new Rectangle(0, 0, _stageWidth, _stageHeight);
+
+		public void Resize(float width, float height)
+		{
+			_stageWidth = width;
+			_stageHeight = height;
+			StageResized?.Invoke(this, EventArgs.Empty);
+		}
+	}
+}
