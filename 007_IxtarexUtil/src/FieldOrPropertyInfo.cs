@@ -26,6 +26,18 @@ namespace Ixtarex.Util
 			}
 		}
 
+		/// <summary>
+		/// False for a read-only or constant field and for a property without a setter.
+		/// </summary>
+		public bool Settable
+		{
+			get
+			{
+				FieldInfo fieldInfo = Member as FieldInfo;
+				return fieldInfo != null ? !fieldInfo.IsInitOnly && !fieldInfo.IsLiteral : ((PropertyInfo)Member).CanWrite;
+			}
+		}
+
 		public object GetValue(object instance)
 		{
 			FieldInfo field = Member as FieldInfo;

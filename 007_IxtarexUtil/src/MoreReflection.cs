@@ -19,7 +19,7 @@ namespace Ixtarex.Util
 		/// <summary>
 		/// Fields first, then properties that are not indexers.
 		/// </summary>
-		public static IEnumerable<FieldOrPropertyInfo> GetFieldsOrProperties(Type type, BindingFlags flags)
+		public static IEnumerable<FieldOrPropertyInfo> GetFieldsOrProperties(this Type type, BindingFlags flags)
 		{
 			foreach (FieldInfo field in type.GetFields(flags))
 			{
@@ -47,6 +47,14 @@ namespace Ixtarex.Util
 			}
 			PropertyInfo property = type.GetProperties(flags).FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
 			return property != null ? new FieldOrPropertyInfo(property) : null;
+		}
+
+		/// <summary>
+		/// The name of the calling member, or the name given.
+		/// </summary>
+		public static string GetCaller([CallerMemberName] string caller = "")
+		{
+			return caller;
 		}
 
 		public static bool IsEnum(Type type)
