@@ -49,14 +49,6 @@ namespace Ixtarex.Util
 			return property != null ? new FieldOrPropertyInfo(property) : null;
 		}
 
-		/// <summary>
-		/// The name of the calling member, or the name given.
-		/// </summary>
-		public static string GetCaller([CallerMemberName] string caller = "")
-		{
-			return caller;
-		}
-
 		public static bool IsEnum(Type type)
 		{
 			return type != null && type.IsEnum;
