@@ -37,7 +37,7 @@ namespace Ixtarex.Sequences
 		{
 			get
 			{
-				return Type == ConnectionType.Output || Type == ConnectionType.FlowOutput || Type == ConnectionType.EventOutput || Type == ConnectionType.Result;
+				return Type == ConnectionType.Output || Type == ConnectionType.FlowOutput || Type == ConnectionType.EventOutput || Type == ConnectionType.Action || Type == ConnectionType.Result;
 			}
 		}
 
@@ -72,11 +72,6 @@ namespace Ixtarex.Sequences
 		public void SetValue(object value, IScriptContext context)
 		{
 			values[context] = value;
-		}
-
-		public override string ToString()
-		{
-			return Name;
 		}
 	}
 }

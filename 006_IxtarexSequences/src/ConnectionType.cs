@@ -1,8 +1,8 @@
 namespace Ixtarex.Sequences
 {
 	/// <summary>
-	/// What a connection carries. Outputs (flow, events, results) are the source end of a link.
-	/// The upper-case names are the same kinds under the names some blocks use.
+	/// What a connection carries. Outputs (flow, events, actions, results) are the source end of
+	/// a link. The upper-case names are the same kinds under the names some blocks use.
 	/// </summary>
 	public enum ConnectionType
 	{
@@ -15,8 +15,8 @@ namespace Ixtarex.Sequences
 		Instance,
 		Parameter,
 		Result,
+		Action,
 
-		Action = Output,
 		PARAMETER = Parameter,
 		RESULT = Result,
 		EVENT_OUTPUT = EventOutput,
