@@ -107,6 +107,17 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return p;
 		}
 
+		/// <summary>Fast access to the engine's own members: the stand-in has none, so every token is unknown.</summary>
+		protected virtual void __SetFastValue(int token, int level, object value)
+		{
+			throw new Ixtarex.Aspects.FastAccessException(token);
+		}
+
+		protected virtual object __GetFastValue(int token, int level)
+		{
+			throw new Ixtarex.Aspects.FastAccessException(token);
+		}
+
 		internal void SetStage(Stage stage)
 		{
 			if (Stage == stage)

@@ -1,0 +1,20 @@
+// Stand-in for the maker's aspect library: shows a member in the debug menu, under a category.
+using System;
+
+namespace Ixtarex.Aspects
+{
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
+	public class DebugAttribute : Attribute
+	{
+		public string Category { get; private set; }
+
+		public DebugAttribute()
+		{
+		}
+
+		public DebugAttribute(string category)
+		{
+			Category = category;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for the maker's aspect library: marks a member for fast access.
+using System;
+
+namespace Ixtarex.Aspects
+{
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
+	public class FastAccessAttribute : Attribute
+	{
+		public string Name { get; set; }
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for the maker's aspect library: the key of a fast-access member (its type and name).
+using System;
+
+namespace Ixtarex.Aspects
+{
+	public struct FastTokenKey : IEquatable<FastTokenKey>
+	{
+		public string TypeKey { get; private set; }
+		public string MemberName { get; private set; }
+
+		public FastTokenKey(string typeKey, string memberName)
+		{
+			TypeKey = typeKey;
+			MemberName = memberName;
+		}
+
+		public bool Equals(FastTokenKey other) => TypeKey == other.TypeKey && MemberName == other.MemberName;
+		public override bool Equals(object obj) => obj is FastTokenKey k && Equals(k);
+		public override int GetHashCode() => HashCode.Combine(TypeKey, MemberName);
+	}
+}
