@@ -1,0 +1,77 @@
+using System;
+using Ixtarex.Engine.UI.Controls;
+using Ixtarex.Engine.UI.Controls.List;
+using Ixtarex.Engine.UI.Flash.Geom;
+using UserInterface.Bridges.Chat;
+using UserInterface.Bridges.Chat.VO;
+using UserInterface.Components;
+using UserInterface.Menus.Chat.Controls;
+
+namespace UserInterface.Menus.Chat
+{
+	/// <summary>
+	/// The chat screen: the general room's messages, as the chat bridge holds them, one ChatItem a
+	/// message; a message received while it is open is added at the end.
+	/// </summary>
+	public class Chat : MenuBase
+	{
+		private ChatBridge _chatBridge;
+		private ScrollableListBase list_chat;
+
+		public ScrollableListBase ChatItems
+		{
+			get { return list_chat; }
+		}
+
+		public Chat()
+		{
+			Name = "menu_chat";
+		}
+
+		protected override void Init()
+		{
+			base.Init();
+			_chatBridge = Root.GetBridge<ChatBridge>();
+			list_chat = new ScrollableListBase(ListStrategies.STRATEGY_LIST, typeof(ChatItem), new Rectangle(0f, 0f, 1952f, 875f), new Rectangle(0f, 0f, 1952f, 875f));
+			list_chat.Name = "list_chat";
+			list_chat.X = 48f;
+			list_chat.Y = 176f;
+			AddChild(list_chat);
+		}
+
+		protected override void RegisterFocusedListeners()
+		{
+			base.RegisterFocusedListeners();
+			list_chat.ItemData += ChatItemDataHandler;
+			_chatBridge.ChatMessageReceived += ChatMessageReceivedHandler;
+		}
+
+		protected override void UnregisterFocusedListeners()
+		{
+			base.UnregisterFocusedListeners();
+			list_chat.ItemData -= ChatItemDataHandler;
+			_chatBridge.ChatMessageReceived -= ChatMessageReceivedHandler;
+		}
+
+		protected override void OnFocusIn(object sender, EventArgs e)
+		{
+			base.OnFocusIn(sender, e);
+			list_chat.ItemCount = _chatBridge.GetGlobalChatItemCount();
+		}
+
+		private void ChatItemDataHandler(object sender, ListViewItemEventArgs e)
+		{
+			var item = e.DisplayItem as ChatItem;
+			item.ItemVO = _chatBridge.GetGlobalChatItem(e.ItemIndex);
+			item.RefreshDisplay(false);
+		}
+
+		private void ChatMessageReceivedHandler(ChatBridge sender, ChatMessageVO message, ChatTab tab)
+		{
+			if (tab == ChatTab.General)
+			{
+				list_chat.ItemCount = _chatBridge.GetGlobalChatItemCount();
+			}
+		}
+	}
+}
