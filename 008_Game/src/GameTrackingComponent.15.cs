@@ -23,7 +23,7 @@ namespace Game
         protected void TrackTutorialInteraction(TutorialAction tutorial_action, TutorialProgress tutorial_progress)
         {
             // The tutorial action and its progress are sent together as one event.
-            TrackEvent(TrackingEvents.AD_TUTORIAL_INTERACTION, new TutorialEventPayload<TutorialAction, TutorialProgress>(tutorial_action, tutorial_progress));
+            TrackEvent(TrackingEvents.TUTORIAL_INTERACTION, new TutorialEventPayload<TutorialAction, TutorialProgress>(tutorial_action, tutorial_progress));
         }
 
         protected void TrackAchievementsUnlockedThroughGamePlay(AchievementStatus achievement_status, AchievementType achievement_type, Achievements achievements, int progression, T_Type type)
@@ -34,7 +34,7 @@ namespace Game
             {
                 return;
             }
-            TrackEvent(TrackingEvents.AUD_ACHIEVEMENT_INTERACTION, new AchievementEventPayload<AchievementStatus, AchievementType, Achievements, int, T_Type>(achievement_status, achievement_type, achievements, progression, type));
+            TrackEvent(TrackingEvents.ACHIEVEMENTS_UNLOCKED_THROUGH_GAME_PLAY, new AchievementEventPayload<AchievementStatus, AchievementType, Achievements, int, T_Type>(achievement_status, achievement_type, achievements, progression, type));
         }
 
         protected void TrackChampionSetup(
@@ -60,7 +60,7 @@ namespace Game
             // The payload's type arguments must match the parameter order one for one: the item,
             // four skill levels, six slot ids, six slot levels and the star count.
             TrackEvent(
-                TrackingEvents.CHA_CHAMPION_SETUP,
+                TrackingEvents.CHAMPION_SETUP,
                 new ChampionSetupPayload<ItemName, int, int, int, int, string, string, string, string, string, string, int, int, int, int, int, int, int>(
                 item_name,
                 skill_level01,
@@ -87,71 +87,71 @@ namespace Game
             // The nullable result is sent as a uint, so a null result goes out as 0. The payload's
             // type arguments put talent_list before the result, unlike the parameter order, so the
             // argument order here has to follow the payload and not this method's signature.
-            TrackEvent(TrackingEvents.MOB_MATCH_INTERACTION, new MobaMatchPayload<int, int, int, ItemName, int, T_GameMode, int, int, string, MissionDificulty, MobaAction, long, string, int, string, uint, int, int>(champ_deaths, champ_kills, champ_level, champ_slected, champ_star, game_mode, loading_time, lobby, match_guid, mission_difficulty, moba_action, peak_memory, preset, rank, talent_list, (uint)(result ?? 0), team, time_spent));
+            TrackEvent(TrackingEvents.MOBA_MATCH_INTERACTION, new MobaMatchPayload<int, int, int, ItemName, int, T_GameMode, int, int, string, MissionDificulty, MobaAction, long, string, int, string, uint, int, int>(champ_deaths, champ_kills, champ_level, champ_slected, champ_star, game_mode, loading_time, lobby, match_guid, mission_difficulty, moba_action, peak_memory, preset, rank, talent_list, (uint)(result ?? 0), team, time_spent));
         }
         //tracks guildhall and user guild member(self and other members) actions
         protected void TrackGuildInteraction(int battle_rating, int battle_rating_edited, GuildAction guild_action, int guild_level, string guild_name, GuildRank guild_rank, string guild_tag, int guild_xp, int guild_xp_earned, int guild_xp_spent, int is_private, int members_count, GuildRank new_rank, int player_level_edited, string subject_player)
         {
             // The arguments are passed in the same order as the payload's type arguments, so
             // adding a field means changing both in step.
-            TrackEvent(TrackingEvents.MOB_GUILD_INTERACTION, new GuildInteractionPayload<int, int, GuildAction, int, string, GuildRank, string, int, int, int, int, int, GuildRank, int, string>(battle_rating, battle_rating_edited, guild_action, guild_level, guild_name, guild_rank, guild_tag, guild_xp, guild_xp_earned, guild_xp_spent, is_private, members_count, new_rank, player_level_edited, subject_player));
+            TrackEvent(TrackingEvents.GUILD_INTERACTION, new GuildInteractionPayload<int, int, GuildAction, int, string, GuildRank, string, int, int, int, int, int, GuildRank, int, string>(battle_rating, battle_rating_edited, guild_action, guild_level, guild_name, guild_rank, guild_tag, guild_xp, guild_xp_earned, guild_xp_spent, is_private, members_count, new_rank, player_level_edited, subject_player));
         }
         //tracks results of GW matches
         protected void TrackGuildWarsPlayed(ItemName champion01, ItemName champion02, ItemName champion03, string enemy_guild_id, string guild_id, Result result, int time_spent)
         {
             // Exactly three champions are recorded for each guild war match.
-            TrackEvent(TrackingEvents.MOB_GUILD_WARS_PLAYED, new GuildWarsPayload<ItemName, ItemName, ItemName, string, string, Result, int>(champion01, champion02, champion03, enemy_guild_id, guild_id, result, time_spent));
+            TrackEvent(TrackingEvents.GUILD_WARS_PLAYED, new GuildWarsPayload<ItemName, ItemName, ItemName, string, string, Result, int>(champion01, champion02, champion03, enemy_guild_id, guild_id, result, time_spent));
         }
         //track after login to get user demographics
         protected void TrackUserDemographicsInfo(int user_age, UserGender user_gender)
         {
-            TrackEvent(TrackingEvents.MOB_USER_DEMOGRAPHICS, new UserDemographicsPayload<int, UserGender>(user_age, user_gender));
+            TrackEvent(TrackingEvents.USER_DEMOGRAPHICS_INFO, new UserDemographicsPayload<int, UserGender>(user_age, user_gender));
         }
         protected void TrackGearItemIncomes(string content_id, string gear_id01, string gear_id02, string gear_id03, string gear_id04, string gear_id05, string gear_id06, IncomeSource income_source, MissionName? mission_name, MissionType? mission_type, string tle_event_id)
         {
             // mission_name and mission_type are passed through as nullable here rather than
             // flattened to 0, so an income from outside a mission can be sent without them.
-            TrackEvent(TrackingEvents.NOT_GEAR_INCOME, new GearIncomePayload<string, string, string, string, string, string, string, IncomeSource, MissionName?, MissionType?, string>(content_id, gear_id01, gear_id02, gear_id03, gear_id04, gear_id05, gear_id06, income_source, mission_name, mission_type, tle_event_id));
+            TrackEvent(TrackingEvents.GEAR_ITEM_INCOMES, new GearIncomePayload<string, string, string, string, string, string, string, IncomeSource, MissionName?, MissionType?, string>(content_id, gear_id01, gear_id02, gear_id03, gear_id04, gear_id05, gear_id06, income_source, mission_name, mission_type, tle_event_id));
         }
         protected void TrackItemInteraction(int item_amount01, int item_amount02, int item_amount03, int item_amount04, int item_amount05, int item_amount06, ItemName item_name, ItemName? item_name01, ItemName? item_name02, ItemName? item_name03, ItemName? item_name04, ItemName? item_name05, ItemName? item_name06, ItemName? item_name_new, int item_star, int item_star01, int item_star02, int item_star03, int item_star04, int item_star05, int item_star06, int item_xp_earned, string outfit_id, string powerup_id, TransactionSource transaction_source)
         {
             // Every optional item name is sent as a uint, and a null slot becomes 0, so empty
             // slots in the six-slot layout still fill their columns. item_name itself is not
             // nullable and keeps its enum type.
-            TrackEvent(TrackingEvents.NOT_ITEM_INTERACTION, new ItemInteractionPayload<int, int, int, int, int, int, ItemName, uint, uint, uint, uint, uint, uint, uint, int, int, int, int, int, int, int, int, string, string, TransactionSource>(item_amount01, item_amount02, item_amount03, item_amount04, item_amount05, item_amount06, item_name, (uint)(item_name01 ?? 0), (uint)(item_name02 ?? 0), (uint)(item_name03 ?? 0), (uint)(item_name04 ?? 0), (uint)(item_name05 ?? 0), (uint)(item_name06 ?? 0), (uint)(item_name_new ?? 0), item_star, item_star01, item_star02, item_star03, item_star04, item_star05, item_star06, item_xp_earned, outfit_id, powerup_id, transaction_source));
+            TrackEvent(TrackingEvents.ITEM_INTERACTION, new ItemInteractionPayload<int, int, int, int, int, int, ItemName, uint, uint, uint, uint, uint, uint, uint, int, int, int, int, int, int, int, int, string, string, TransactionSource>(item_amount01, item_amount02, item_amount03, item_amount04, item_amount05, item_amount06, item_name, (uint)(item_name01 ?? 0), (uint)(item_name02 ?? 0), (uint)(item_name03 ?? 0), (uint)(item_name04 ?? 0), (uint)(item_name05 ?? 0), (uint)(item_name06 ?? 0), (uint)(item_name_new ?? 0), item_star, item_star01, item_star02, item_star03, item_star04, item_star05, item_star06, item_xp_earned, outfit_id, powerup_id, transaction_source));
         }
         protected void TrackClickOnIapPacks(string content_id, InteractionResult interaction_result, Screen purchase_location, int reason)
         {
             // reason is passed on as a plain int and is not mapped here.
-            TrackEvent(TrackingEvents.AC_CLICK_IAP_PACKS, new IapClickPayload<string, InteractionResult, Screen, int>(content_id, interaction_result, purchase_location, reason));
+            TrackEvent(TrackingEvents.CLICK_ON_IAP_PACKS, new IapClickPayload<string, InteractionResult, Screen, int>(content_id, interaction_result, purchase_location, reason));
         }
         protected void TrackFriendInteraction(FriendAction friend_action, string invited_friend_id)
         {
-            TrackEvent(TrackingEvents.AC_FRIEND_INTERACTION, new FriendInteractionPayload<FriendAction, string>(friend_action, invited_friend_id));
+            TrackEvent(TrackingEvents.FRIEND_INTERACTION, new FriendInteractionPayload<FriendAction, string>(friend_action, invited_friend_id));
         }
         protected void TrackFriendListChange(int friend_amount)
         {
-            TrackEvent(TrackingEvents.AC_FRIEND_LIST_CHANGE, new FriendListPayload<int>(friend_amount));
+            TrackEvent(TrackingEvents.FRIEND_LIST_CHANGE, new FriendListPayload<int>(friend_amount));
         }
         protected void TrackChatInteraction(int global_message_number, int guild_message_number, ChatInteraction interaction_type)
         {
-            TrackEvent(TrackingEvents.EVT_CHAT_INTERACTION, new ChatInteractionPayload<int, int, ChatInteraction>(global_message_number, guild_message_number, interaction_type));
+            TrackEvent(TrackingEvents.CHAT_INTERACTION, new ChatInteractionPayload<int, int, ChatInteraction>(global_message_number, guild_message_number, interaction_type));
         }
         protected void TrackMissionStatus(int destroyed_breakables, int enemies_killed, int gem_random_loot, int gold_from_goblin, int gold_goblin_killed, int gold_random_loot, int is_slow_motion, int nb_potions_used, int open_chest, long peak_memory, int potion_random_loot, int target_focus)
         {
-            TrackEvent(TrackingEvents.EVT_MISSION_STATUS, new MissionStatusPayload<int, int, int, int, int, int, int, int, int, long, int, int>(destroyed_breakables, enemies_killed, gem_random_loot, gold_from_goblin, gold_goblin_killed, gold_random_loot, is_slow_motion, nb_potions_used, open_chest, peak_memory, potion_random_loot, target_focus));
+            TrackEvent(TrackingEvents.MISSION_STATUS, new MissionStatusPayload<int, int, int, int, int, int, int, int, int, long, int, int>(destroyed_breakables, enemies_killed, gem_random_loot, gold_from_goblin, gold_goblin_killed, gold_random_loot, is_slow_motion, nb_potions_used, open_chest, peak_memory, potion_random_loot, target_focus));
         }
 
         //reports to DDNA gifts received due to events
         protected void TrackHermesMessageReceived(string gift_source)
         {
-            TrackEvent(TrackingEvents.AC_HERMES_MESSAGE_RECEIVED, new HermesMessagePayload<string>(gift_source));
+            TrackEvent(TrackingEvents.HERMES_MESSAGE_RECEIVED, new HermesMessagePayload<string>(gift_source));
         }
 
         //reports to DDNA bans
         protected void TrackBanEvent(BanAction ban_action)
         {
-            TrackEvent(TrackingEvents.AC_USER_BAN, new BanEventPayload<BanAction>(ban_action));
+            TrackEvent(TrackingEvents.BAN_EVENT, new BanEventPayload<BanAction>(ban_action));
         }
 
         protected void TrackItemIncomes(string content_id, IncomeCriteria? income_criteria, IncomeSource income_source, int income_step, int item_amount01, int item_amount02, int item_amount03, int item_amount04, int item_amount05, int item_amount06, ItemName? item_name01, ItemName? item_name02, ItemName? item_name03, ItemName? item_name04, ItemName? item_name05, ItemName? item_name06, int item_star01, int item_star02, int item_star03, int item_star04, int item_star05, int item_star06, MissionName mission_name, MissionType mission_type, string outfit_id, string tle_event_id, string transaction_id)
@@ -160,7 +160,7 @@ namespace Game
             // Only the six item names and the criteria are flattened this way; mission_name and
             // mission_type are required here, while the gear income event accepts them as
             // nullable.
-            TrackEvent(TrackingEvents.AC_ITEM_INCOME, new ItemIncomePayload<string, uint, IncomeSource, int, int, int, int, int, int, int, uint, uint, uint, uint, uint, uint, int, int, int, int, int, int, MissionName, MissionType, string, string, string>(content_id, (uint)(income_criteria ?? 0), income_source, income_step, item_amount01, item_amount02, item_amount03, item_amount04, item_amount05, item_amount06, (uint)(item_name01 ?? 0), (uint)(item_name02 ?? 0), (uint)(item_name03 ?? 0), (uint)(item_name04 ?? 0), (uint)(item_name05 ?? 0), (uint)(item_name06 ?? 0), item_star01, item_star02, item_star03, item_star04, item_star05, item_star06, mission_name, mission_type, outfit_id, tle_event_id, transaction_id));
+            TrackEvent(TrackingEvents.ITEM_INCOMES, new ItemIncomePayload<string, uint, IncomeSource, int, int, int, int, int, int, int, uint, uint, uint, uint, uint, uint, int, int, int, int, int, int, MissionName, MissionType, string, string, string>(content_id, (uint)(income_criteria ?? 0), income_source, income_step, item_amount01, item_amount02, item_amount03, item_amount04, item_amount05, item_amount06, (uint)(item_name01 ?? 0), (uint)(item_name02 ?? 0), (uint)(item_name03 ?? 0), (uint)(item_name04 ?? 0), (uint)(item_name05 ?? 0), (uint)(item_name06 ?? 0), item_star01, item_star02, item_star03, item_star04, item_star05, item_star06, mission_name, mission_type, outfit_id, tle_event_id, transaction_id));
         }
 
         protected void TrackCurrencyIncomes(YesNo ads_muted, string content_id, int common_disc_balance, string gear_id, int hard_currency_balance, int hard_currency_earned, IncomeSource income_source, int income_step, MissionName mission_name, MissionType mission_type, int rare_disc_balance, int rare_shard_balance, int soft_currency1_balance, int soft_currency1_earned, int soft_currency2_balance, int soft_currency2_earned, int soft_currency3_balance, int soft_currency3_earned, int soft_currency4_balance, int soft_currency4_earned, int soft_currency5_balance, int soft_currency5_earned, int soft_currency6_balance, int soft_currency6_earned, int soft_currency7_balance, int soft_currency7_earned, int soft_currency8_balance, int soft_currency8_earned, int soft_currency9_balance, int soft_currency9_earned, string tle_event_id, string transaction_id, int xp_earned)
@@ -168,7 +168,7 @@ namespace Game
             // The payload takes common_disc_balance before content_id, which is the reverse of the
             // parameter order, so the arguments are reordered here on purpose. Keep the two lists
             // in step whenever a field is added.
-            TrackEvent(TrackingEvents.EVT_CURRENCY_INCOME, new CurrencyIncomePayload<YesNo, int, string, string, int, int, IncomeSource, int, MissionName, MissionType, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, string, string, int>(ads_muted, common_disc_balance, content_id, gear_id, hard_currency_balance, hard_currency_earned, income_source, income_step, mission_name, mission_type, rare_disc_balance, rare_shard_balance, soft_currency1_balance, soft_currency1_earned, soft_currency2_balance, soft_currency2_earned, soft_currency3_balance, soft_currency3_earned, soft_currency4_balance, soft_currency4_earned, soft_currency5_balance, soft_currency5_earned, soft_currency6_balance, soft_currency6_earned, soft_currency7_balance, soft_currency7_earned, soft_currency8_balance, soft_currency8_earned, soft_currency9_balance, soft_currency9_earned, tle_event_id, transaction_id, xp_earned));
+            TrackEvent(TrackingEvents.CURRENCY_INCOMES, new CurrencyIncomePayload<YesNo, int, string, string, int, int, IncomeSource, int, MissionName, MissionType, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, string, string, int>(ads_muted, common_disc_balance, content_id, gear_id, hard_currency_balance, hard_currency_earned, income_source, income_step, mission_name, mission_type, rare_disc_balance, rare_shard_balance, soft_currency1_balance, soft_currency1_earned, soft_currency2_balance, soft_currency2_earned, soft_currency3_balance, soft_currency3_earned, soft_currency4_balance, soft_currency4_earned, soft_currency5_balance, soft_currency5_earned, soft_currency6_balance, soft_currency6_earned, soft_currency7_balance, soft_currency7_earned, soft_currency8_balance, soft_currency8_earned, soft_currency9_balance, soft_currency9_earned, tle_event_id, transaction_id, xp_earned));
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Game
         {
             // Only the first selected champion is required. Slots two to five may be empty and go
             // out as 0 through the uint casts, so a team of one still fills all five columns.
-            TrackEvent(TrackingEvents.EVT_TEAM_EQUIPPED, new TeamEquippedPayload<int, int, int, int, int, ItemName, int, int, int, int, int, ItemName, uint, uint, uint, uint, int, int, int, int, int, T_GameMode, MissionName, MissionType>(champion_battle_rating01, champion_battle_rating02, champion_battle_rating03, champion_battle_rating04, champion_battle_rating05, champion_lend, champion_level01, champion_level02, champion_level03, champion_level04, champion_level05, champion_selected01, (uint)(champion_selected02 ?? 0), (uint)(champion_selected03 ?? 0), (uint)(champion_selected04 ?? 0), (uint)(champion_selected05 ?? 0), champion_star01, champion_star02, champion_star03, champion_star04, champion_star05, game_mode, mission_name, mission_type));
+            TrackEvent(TrackingEvents.TEAM_EQUIPPED, new TeamEquippedPayload<int, int, int, int, int, ItemName, int, int, int, int, int, ItemName, uint, uint, uint, uint, int, int, int, int, int, T_GameMode, MissionName, MissionType>(champion_battle_rating01, champion_battle_rating02, champion_battle_rating03, champion_battle_rating04, champion_battle_rating05, champion_lend, champion_level01, champion_level02, champion_level03, champion_level04, champion_level05, champion_selected01, (uint)(champion_selected02 ?? 0), (uint)(champion_selected03 ?? 0), (uint)(champion_selected04 ?? 0), (uint)(champion_selected05 ?? 0), champion_star01, champion_star02, champion_star03, champion_star04, champion_star05, game_mode, mission_name, mission_type));
         }
 
         /// <summary>
@@ -197,12 +197,12 @@ namespace Game
 
         protected void TrackProgression(int hard_currency_earned, int progress_index)
         {
-            TrackEvent(TrackingEvents.EVT_PROGRESSION, new ProgressionPayload<int, int>(hard_currency_earned, progress_index));
+            TrackEvent(TrackingEvents.PROGRESSION, new ProgressionPayload<int, int>(hard_currency_earned, progress_index));
         }
 
         protected void TrackNumberOfClicks(int hub_iap_icon, int hub_newsfeed, int nb_adventure, int nb_adventure_btn, int nb_champions_click, int nb_click_collectionbook, int nb_friends, int nb_friends_btn, int nb_invocation, int nb_invocation_btn, int nb_leaderboards_button, int nb_leaderboards_view, int nb_loot_table_hints, int nb_moba, int nb_moba_btn, int news_redirect, int opened_hints, int piedestal_shop, int piedestal_summon)
         {
-            TrackEvent(TrackingEvents.EVT_NUMBER_OF_CLICKS, new ClickCountPayload<int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int>(hub_iap_icon, hub_newsfeed, nb_adventure, nb_adventure_btn, nb_champions_click, nb_click_collectionbook, nb_friends, nb_friends_btn, nb_invocation, nb_invocation_btn, nb_leaderboards_button, nb_leaderboards_view, nb_loot_table_hints, nb_moba, nb_moba_btn, news_redirect, opened_hints, piedestal_shop, piedestal_summon));
+            TrackEvent(TrackingEvents.NUMBER_OF_CLICKS, new ClickCountPayload<int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int, int>(hub_iap_icon, hub_newsfeed, nb_adventure, nb_adventure_btn, nb_champions_click, nb_click_collectionbook, nb_friends, nb_friends_btn, nb_invocation, nb_invocation_btn, nb_leaderboards_button, nb_leaderboards_view, nb_loot_table_hints, nb_moba, nb_moba_btn, news_redirect, opened_hints, piedestal_shop, piedestal_summon));
         }
 
         //reports to DDNA IAP refunds
@@ -210,7 +210,7 @@ namespace Game
         {
             // price_paid is a float and is sent together with the currency code, so its value only
             // makes sense in that currency.
-            TrackEvent(TrackingEvents.EVT_IAP_REFUND, new IapRefundPayload<string, string, string, int, float, int, RefundReason, int, string>(content_currency_code, content_id, country_code, hard_currency_refunded, price_paid, progress_index, refund_reason, soft_currency1_refunded, transaction_id));
+            TrackEvent(TrackingEvents.IAP_REFUND, new IapRefundPayload<string, string, string, int, float, int, RefundReason, int, string>(content_currency_code, content_id, country_code, hard_currency_refunded, price_paid, progress_index, refund_reason, soft_currency1_refunded, transaction_id));
         }
 
         //reports to DDNA key code redeemption
@@ -218,31 +218,31 @@ namespace Game
         {
             // The payload orders redeem_result before soft_currency1_earned, which differs from
             // this method's parameter order; the arguments follow the payload.
-            TrackEvent(TrackingEvents.EVT_IRIS_REDEEM_CODE, new IrisRedeemCodePayload<string, int, RedeemResult, int>(code_redeemed, hard_currency_earned, redeem_result, soft_currency1_earned));
+            TrackEvent(TrackingEvents.IRIS_REDEEM_CODE_REWARD, new IrisRedeemCodePayload<string, int, RedeemResult, int>(code_redeemed, hard_currency_earned, redeem_result, soft_currency1_earned));
         }
 
         //reports to DDNA results of rivals refreshment
         protected void TrackAdsReplacementRivalRefresh(string button_tap_result, string challenger_name)
         {
-            TrackEvent(TrackingEvents.EVT_ADS_REPLACEMENT_RIVAL_REFRESH, new RivalRefreshPayload<string, string>(button_tap_result, challenger_name));
+            TrackEvent(TrackingEvents.ADS_REPLACEMENT_RIVAL_REFRESH, new RivalRefreshPayload<string, string>(button_tap_result, challenger_name));
         }
 
         //reports to DDNA results of double rewards
         protected void TrackAdsReplacementDoubleRewards(string button_tap_result, MissionName mission_name, MissionType mission_type, int remaining_times)
         {
-            TrackEvent(TrackingEvents.EVT_ADS_REPLACEMENT_DOUBLE_REWARDS, new DoubleRewardsPayload<string, MissionName, MissionType, int>(button_tap_result, mission_name, mission_type, remaining_times));
+            TrackEvent(TrackingEvents.ADS_REPLACEMENT_DOUBLE_REWARD, new DoubleRewardsPayload<string, MissionName, MissionType, int>(button_tap_result, mission_name, mission_type, remaining_times));
         }
 
         //reports to DDNA results of free renewal of blackmarket offerings
         protected void TrackAdsReplacementRenewBlackmarket(string button_tap_result)
         {
-            TrackEvent(TrackingEvents.EVT_ADS_REPLACEMENT_RENEW_BLACKMARKET, new BlackmarketRenewPayload<string>(button_tap_result));
+            TrackEvent(TrackingEvents.ADS_REPLACEMENT_RENEW_BLACKMARKET, new BlackmarketRenewPayload<string>(button_tap_result));
         }
 
         //reports to DDNA results of free daily shop refresh 
         protected void TrackAdsReplacementShopFreeDaily(string button_tap_result, ItemName item_name, int common_remaining_times, int mystical_remaining_times)
         {
-            TrackEvent(TrackingEvents.EVT_ADS_REPLACEMENT_SHOP_FREE_DAILY, new ShopFreeDailyPayload<string, ItemName, int, int>(button_tap_result, item_name, common_remaining_times, mystical_remaining_times));
+            TrackEvent(TrackingEvents.ADS_REPLACEMENT_SHOP_FREE_DAILY, new ShopFreeDailyPayload<string, ItemName, int, int>(button_tap_result, item_name, common_remaining_times, mystical_remaining_times));
         }
 
         /// <summary>
