@@ -2,7 +2,7 @@ using System;
 
 namespace Game
 {
-	internal class SkillEventArgs : EventArgs
+	public class SkillEventArgs : EventArgs
 	{
 	}
 }

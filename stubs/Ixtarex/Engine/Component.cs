@@ -137,5 +137,22 @@ namespace Ixtarex.Engine
 		public virtual void OnDeactivate()
 		{
 		}
+
+		// The engine's fast field access by token: a component of the stand-in has no field of its
+		// own to reach, so every token that reaches the base is unknown.
+		protected static int __ne3d4c169e652bd281002979e(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)
+		{
+			throw new System.Collections.Generic.KeyNotFoundException(fastTokenKey.MemberName);
+		}
+
+		protected void __n93c51a8a61f0a7dde6eca4fe(int token, int level, object value)
+		{
+			throw new Ixtarex.Aspects.FastAccessException(token);
+		}
+
+		protected object __n7e112281d370f3d69a0cd4d1(int token, int level)
+		{
+			throw new Ixtarex.Aspects.FastAccessException(token);
+		}
 	}
 }
