@@ -24,6 +24,28 @@ namespace Ixtarex.OnlinePlatform
 			HttpPost
 		}
 
+		private static readonly HttpRequestOptionsKey<bool> BufferContent = new HttpRequestOptionsKey<bool>(nameof(BufferContent));
+
+		/// <summary>
+		/// Reads the body within the send, so that the request's timeout covers it too.
+		/// </summary>
+		private class BufferingHandler : DelegatingHandler
+		{
+			public BufferingHandler(HttpMessageHandler innerHandler) : base(innerHandler)
+			{
+			}
+
+			protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
+			{
+				var response = await base.SendAsync(request, ct);
+				if (request.Options.TryGetValue(BufferContent, out bool buffer) && buffer)
+				{
+					await response.Content.LoadIntoBufferAsync(ct);
+				}
+				return response;
+			}
+		}
+
 		private readonly Uri environmentSwitcherUri;
 		private readonly HttpClient client;
 		private readonly Dictionary<Session, int> pendingRequests = new Dictionary<Session, int>();
@@ -37,7 +59,7 @@ namespace Ixtarex.OnlinePlatform
 			DefaultTimeout = new AsyncTimeout(defaultTimeoutMS);
 			RetryCount = retryCount;
 			LobbyProtocol = protocol;
-			client = new HttpClient(new FedRequestHandler(new HttpClientHandler(), this)) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+			client = new HttpClient(new FedRequestHandler(new BufferingHandler(new HttpClientHandler()), this)) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 		}
 
 		public string ClientId { get; private set; }
@@ -183,6 +205,7 @@ namespace Ixtarex.OnlinePlatform
 				}
 				ct.ThrowIfCancellationRequested(request);
 				await request.ResolveUri(this, ct);
+				request.Options.Set(BufferContent, completionOption == HttpCompletionOption.ResponseContentRead);
 				response = await client.SendAsync(request, completionOption, ct);
 			}
 			finally

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.OnlinePlatform
+{
+	/// <summary>
+	/// Each test starts the online servers' stand-in on a free loopback port, points a Federation
+	/// at its environment switcher, and stops it at the end.
+	/// </summary>
+	public class OnlinePlatformTests : IDisposable
+	{
+		private readonly OnlineServer.Server server = new OnlineServer.Server().Start();
+		private readonly Federation fed;
+		private readonly CancellationToken ct = new CancellationTokenSource(TimeSpan.FromSeconds(30)).Token;
+
+		public OnlinePlatformTests()
+		{
+			fed = new Federation("test-client", server.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
+		}
+
+		public void Dispose()
+		{
+			server.Dispose();
+		}
+
+		private Task<Session> Open(string user, string password = "secret")
+		{
+			return fed.OpenSession(new Credential(CredentialType.anonymous, user), password, "device-" + user, null, null, ct);
+		}
+
+		[Fact]
+		public async Task SessionOpensAndReusesItsTokenForTheSameScopes()
+		{
+			var session = await Open("alice");
+			Assert.True(session.IsOpen);
+			Assert.Equal(CredentialType.fed_id, session.FedId.CredentialType);
+			Assert.Equal(new[] { session.Credential }, await session.GetCredentialList(ct));
+			Assert.Same(session.GetService<LeaderboardService>(), session.GetService<LeaderboardService>());
+			int issued = server.TokensIssued;
+
+			string auth = await session.GetAccessToken(new[] { "auth" }, ct: ct);
+			string board = await session.GetAccessToken(new[] { "leaderboard" }, ct: ct);
+			Assert.Equal(board, await session.GetAccessToken(new[] { "leaderboard" }, ct: ct));
+			Assert.NotEqual(auth, board);
+			Assert.Equal(issued + 1, server.TokensIssued);
+
+			session.Close();
+			Assert.False(session.IsOpen);
+			await session.GetAccessToken(new[] { "auth" }, ct: ct);
+			Assert.Equal(issued + 2, server.TokensIssued);
+
+			var again = await Open("alice");
+			Assert.Equal(session.FedId, again.FedId);
+		}
+
+		[Fact]
+		public async Task RoomIsCreatedJoinedAndListed()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			string host = server.Url.Host;
+			var created = await alice.GetService<HttpLobby>().CreateRoom("coop", new Dictionary<string, object> { ["mode"] = "hard" }, null, null, ct, host, server.Port, true);
+			string roomId = (string)created["room_id"];
+
+			await bob.GetService<HttpLobby>().JoinRoom(roomId, null, ct, host, server.Port, true);
+			var rooms = await bob.GetService<MatchmakerService>().FindRooms("coop", new Dictionary<string, object> { ["mode"] = "hard" }, 10, ct);
+			var room = Assert.Single(rooms);
+			Assert.Equal(roomId, room.Id);
+			Assert.Equal(alice.FedId, room.Owner.FedId);
+			Assert.Equal(new[] { alice.FedId, bob.FedId }, room.Members.Select(x => x.FedId));
+			Assert.Empty(await bob.GetService<MatchmakerService>().FindRooms("coop", new Dictionary<string, object> { ["mode"] = "easy" }, 10, ct));
+
+			// A quick launch puts the caller in the open room of that type; a started one is not open.
+			Assert.Equal(roomId, (await alice.GetService<MatchmakerService>().QuickLaunch("coop", ct)).Id);
+			await alice.GetService<HttpLobby>().LaunchGame(roomId, ct, room.LobbyHost, room.LobbyHttpPort, room.IsLocal);
+			var info = new Room((await bob.GetService<HttpLobby>().GetRoomInfo(roomId, ct, host, server.Port, true))["room"]);
+			Assert.True(info.GameStarted);
+			Assert.NotEqual(roomId, (await (await Open("carol")).GetService<MatchmakerService>().QuickLaunch("coop", ct)).Id);
+
+			var failed = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => bob.GetService<HttpLobby>().JoinRoom("missing", null, ct, host, server.Port, true));
+			Assert.Equal(HttpStatusCode.OK, failed.Response.StatusCode);
+		}
+
+		[Fact]
+		public async Task ScoreIsPostedAndReadBackInTheTopList()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			var aliceBoard = alice.GetService<LeaderboardService>().GetLeaderboard("weekly");
+			await aliceBoard.PostScore(120, "Alice", ct: ct);
+			await bob.GetService<LeaderboardService>().GetLeaderboard("weekly").PostScore(300, "Bob", ct: ct);
+			await aliceBoard.PostScore(100, "Alice", replaceWhen: Leaderboard.ReplaceWhen.Higher, ct: ct);
+
+			var top = await aliceBoard.Top(0, 10, ct);
+			Assert.Equal(new[] { "Bob", "Alice" }, top.entries.Select(x => x.Name));
+			Assert.Equal(new[] { 300, 120 }, top.entries.Select(x => x.Score));
+			Assert.Equal(2, top.totalEntries);
+			Assert.Equal(2, top.myEntry.Rank);
+
+			var ascending = await alice.GetService<LeaderboardService>().GetLeaderboard("weekly", Leaderboard.LeaderboardSort.Ascending).Top(0, 10, ct);
+			Assert.Empty(ascending.entries);
+		}
+
+		[Fact]
+		public async Task ChatMessageSentIsReceivedByASecondSubscriber()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			var aliceRoom = await alice.GetService<ChatService>().SubscribeToChannel("general", "en", ct: ct);
+			var bobRoom = await bob.GetService<ChatService>().SubscribeToChannel("general", "en", ct: ct);
+			var received = new TaskCompletionSource<ChatMessage>();
+			var joined = new TaskCompletionSource<bool>();
+			bobRoom.ChatMessageReceived += (room, message) => received.TrySetResult(message);
+			bobRoom.Changed += room => joined.TrySetResult(true);
+			var listening = bobRoom.StartListening(ct);
+			await joined.Task.WithCancellation(false, ct);
+
+			Assert.True(await aliceRoom.SendMessage(new ChatUser(alice.FedId, "Alice"), "hello", ChatApi.MessageType.message, null, ct));
+			var message = await received.Task.WithCancellation(false, ct);
+			Assert.Equal("hello", message.Text);
+			Assert.Equal("Alice", message.Sender.Name);
+			Assert.False(message.IsHistorical);
+			Assert.Single(bobRoom.ChatMessages);
+
+			bobRoom.StopListening();
+			Assert.Equal(ChatRoomState.Idle, await listening);
+
+			// A kicked user's messages are refused.
+			await aliceRoom.KickUser(bob.FedId, "spam", ct: ct);
+			Assert.True((await bob.GetService<ChatService>().SubscribeToChannel("general", "en", ct: ct)).IsKicked);
+			await Assert.ThrowsAsync<OnlineRequestFailedException>(() => bobRoom.SendMessage(new ChatUser(bob.FedId, "Bob"), "hi", ChatApi.MessageType.message, null, ct));
+		}
+
+		[Fact]
+		public async Task FailingRequestsSurfaceAsTheExceptionsCallersCatch()
+		{
+			await Open("alice");
+			var refused = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => Open("alice", "wrong"));
+			Assert.Equal(HttpStatusCode.Unauthorized, refused.Response.StatusCode);
+
+			// A request that does not end within its timeout.
+			var session = await Open("bob");
+			var room = await session.GetService<ChatService>().SubscribeToChannel("general", "en", ct: ct);
+			using (var listen = ChatApi.Listen(session, room.ListenUri))
+			{
+				listen.Timeout = new AsyncTimeout(300);
+				var failed = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => session.JsonRequest(listen, ct));
+				Assert.IsType<OnlineRequestTimeout>(failed.InnerException);
+			}
+			await Assert.ThrowsAsync<OnlineRequestCanceledException>(() => session.JsonRequest(ChatApi.Listen(session, room.ListenUri), new CancellationToken(true)));
+
+			// A user the ban tool bans is refused new tokens, and the session learns the ban.
+			var banned = new List<UserBannedException>();
+			session.UserBanned += (sender, e) => banned.Add(e);
+			var oldUrl = BanToolApi.BanToolUrl;
+			BanToolApi.BanToolUrl = new Uri(server.Url, "bantool/");
+			try
+			{
+				var banTool = session.GetService<BanToolService>();
+				banTool.BanToolCredential = "moderator";
+				banTool.BanToolPassword = "secret";
+				await banTool.ApplyActions(ct, new List<SuspiciousUser> { new SuspiciousUser(session.Credential, BanToolReason.ChatModeration) },
+					new List<BanToolCampaign.SanctionType> { new BanToolCampaign.SanctionType(BanToolAction.Ban) }, "test");
+			}
+			finally
+			{
+				BanToolApi.BanToolUrl = oldUrl;
+			}
+			var ban = await Assert.ThrowsAsync<UserBannedException>(() => session.GetAccessToken(new[] { "social" }, ct: ct));
+			Assert.Equal("auth", ban.BanInfo.From);
+			Assert.True(session.IsFullyBanned);
+			Assert.Single(banned);
+			await Assert.ThrowsAsync<UserBannedException>(() => Open("bob"));
+		}
+	}
+}
