@@ -7,8 +7,9 @@ namespace Ixtarex.Engine
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
 	public class ComponentAttribute : Attribute
 	{
-		public ComponentAttribute(string path, bool isCastable = true, bool isActivated = true)
+		public ComponentAttribute(string path, bool isCastable = true, bool isActivated = true, bool editorInstantiation = true)
 		{
+			EditorInstantiation = editorInstantiation;
 			Path = path;
 			IsCastable = isCastable;
 			IsActivated = isActivated;
@@ -19,5 +20,7 @@ namespace Ixtarex.Engine
 		public bool IsCastable { get; private set; }
 
 		public bool IsActivated { get; private set; }
+
+		public bool EditorInstantiation { get; private set; }
 	}
 }

@@ -1,0 +1,11 @@
+using System;
+
+namespace Game
+{
+	/// <summary>
+	/// Base of the events a zone raises.
+	/// </summary>
+	public class ZoneEventArgs : EventArgs
+	{
+	}
+}
