@@ -22,7 +22,7 @@ namespace Ixtarex.OnlinePlatform
     /// Clan Clan = await ClanService.CreateClan(ct, ClanName, ClanCathegory);
     /// </code>
     /// </example>
-    public class ClanService : Service
+    public partial class ClanService : Service
     {
         /// <summary>
         /// Create Clan

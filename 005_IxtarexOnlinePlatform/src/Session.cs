@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Ixtarex.OnlinePlatform
 {
-    public class Session
+    public partial class Session
     {
         #region Const values and definitions
 

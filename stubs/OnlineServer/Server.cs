@@ -169,6 +169,9 @@ namespace OnlineServer
 					return Reply(call, Auth(call, rest));
 				case "bantool":
 					return Reply(call, BanTool(call, rest));
+				case "asset":
+					Asset(call, rest);
+					return Task.CompletedTask;
 			}
 			if (call.Account == null)
 			{
@@ -186,7 +189,9 @@ namespace OnlineServer
 				case "commands":
 					return Reply(call, LobbyCommand(call));
 				case "groupchat":
-					return GroupChat(call, rest);
+					return rest.FirstOrDefault() == "profanity" ? Reply(call, Profanity(call, rest)) : GroupChat(call, rest);
+				case "social":
+					return Reply(call, Social(call, rest));
 			}
 			return Reply(call, NotFound);
 		}

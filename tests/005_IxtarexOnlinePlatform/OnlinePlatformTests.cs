@@ -180,5 +180,66 @@ namespace Tests.OnlinePlatform
 			Assert.Single(banned);
 			await Assert.ThrowsAsync<UserBannedException>(() => Open("bob"));
 		}
+
+		[Fact]
+		public async Task ClanIsCreatedJoinedFoundAndLeft()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			var clan = await alice.GetService<ClanService>().CreateClan(ct, "Wolves", clanDescription: "Night hunters", clanMaxSize: 10, clanMembership: ClanMembership.Open);
+			await bob.GetService<ClanService>().JoinClan(ct, clan.Id);
+
+			var mine = await bob.GetService<ClanService>().InitializeUserClan(ct);
+			Assert.Same(mine, bob.MyClan);
+			Assert.Equal(clan.Id, mine.Id);
+			Assert.Equal(new[] { alice.FedId, bob.FedId }, mine.Members.Select(x => x.FedId));
+			Assert.Equal(bob.FedId, mine.Me.FedId);
+			Assert.Equal(clan.Id, Assert.Single(await bob.GetService<ClanService>().SearchClanByKeywords("Clan", "hunt", ct: ct)).Id);
+
+			await bob.GetService<ClanService>().LeaveClan(clan.Id, ct);
+			Assert.Null(await bob.GetService<ClanService>().InitializeUserClan(ct));
+
+			var closed = await alice.GetService<ClanService>().CreateClan(ct, "Owls", clanMembership: ClanMembership.OwnerApproved);
+			var refused = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => bob.GetService<ClanService>().JoinClan(ct, closed.Id));
+			Assert.Equal(HttpStatusCode.Forbidden, refused.Response.StatusCode);
+		}
+
+		[Fact]
+		public async Task ProfileFieldsAreSavedAndABanFromLeaderboardsKeepsScoresOut()
+		{
+			var session = await Open("alice");
+			var profile = await session.GetService<StorageService>().GetProfile().GetStandardProfile(ct);
+			profile.Level = 7;
+			profile.Country = "FR";
+			await profile.Save(ct);
+			var read = await session.GetService<StorageService>().GetProfile().GetStandardProfile(ct);
+			Assert.Equal(7, read.Level);
+			Assert.Equal("FR", read.Country);
+
+			server.Assets["test-client/bans"] = System.Text.Encoding.UTF8.GetBytes("{\"cheat\": {\"en\": \"No scores for you\"}}");
+			var oldUrl = BanToolApi.BanToolUrl;
+			BanToolApi.BanToolUrl = new Uri(server.Url, "bantool/");
+			try
+			{
+				var banTool = session.GetService<BanToolService>();
+				banTool.BanToolCredential = "moderator";
+				banTool.BanToolPassword = "secret";
+				var sanction = new JObject { ["from"] = "leaderboard", ["message"] = new JObject { ["asset_name"] = "bans", ["text_id"] = "cheat" } };
+				await banTool.ApplyActions(ct, new List<SuspiciousUser> { new SuspiciousUser(session.Credential, BanToolReason.CurrencyBalance) },
+					new List<BanToolCampaign.SanctionType> { new BanToolCampaign.SanctionType(BanToolAction.Ban, sanction) }, "test");
+			}
+			finally
+			{
+				BanToolApi.BanToolUrl = oldUrl;
+			}
+			await session.UpdateUserBannedFrom(ct);
+			var ban = Assert.Single(session.BannedFroms);
+			Assert.Equal("No scores for you", ban.GetLocalizedMessage("en"));
+			Assert.False(session.IsFullyBanned);
+
+			var board = session.GetService<LeaderboardService>().GetLeaderboard("weekly");
+			await board.PostScore(500, "Alice", ct: ct);
+			Assert.Empty((await board.Top(0, 10, ct)).entries);
+		}
 	}
 }

@@ -1,0 +1,255 @@
+// Stand-in for the maker's online servers: clans (groups), social profiles, walls, the profanity filter and assets.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace OnlineServer
+{
+	public partial class Server
+	{
+		private readonly List<JObject> groups = new List<JObject>();
+		private readonly Dictionary<string, List<JObject>> walls = new Dictionary<string, List<JObject>>();
+		private readonly Dictionary<string, JObject> profanity = new Dictionary<string, JObject>();
+
+		/// <summary>
+		/// The assets the maker publishes for a client, by client id and name.
+		/// </summary>
+		public Dictionary<string, byte[]> Assets { get; } = new Dictionary<string, byte[]>();
+
+		private static readonly string[] ClanFields = { "name", "category", "description", "membership", "type", "visibility", "avatar", "recommendation_filter" };
+		private static readonly string[] ClanNumbers = { "member_limit", "score", "matchmaking_score", "recommendation_score", "days_offline_before_demotion" };
+
+		private JObject ClanMember(Account account, string role)
+		{
+			var member = Member(account);
+			member["fed_id"] = "fed_id:" + account.FedId;
+			member["name"] = account.Profile["name"];
+			member["role"] = role;
+			return member;
+		}
+
+		private static JObject PublicClan(JObject clan)
+		{
+			var copy = (JObject)clan.DeepClone();
+			copy.Remove("members");
+			copy["member_count"] = ((JArray)clan["members"]).Count;
+			return copy;
+		}
+
+		private (int, JToken) Social(Call call, string[] path)
+		{
+			lock (state)
+			{
+				switch (path.FirstOrDefault())
+				{
+					case "groups":
+						return Groups(call, path);
+					case "profiles":
+						return SocialProfile(call, path);
+					case "walls":
+						return Wall(call, path);
+				}
+				return NotFound;
+			}
+		}
+
+		private (int, JToken) Groups(Call call, string[] path)
+		{
+			if (path.Length == 1 && call.Method == "POST")
+			{
+				var clan = new JObject { ["id"] = Guid.NewGuid().ToString("N"), ["custom"] = JObject.Parse(call.Arg("custom") ?? "{}") };
+				foreach (var field in ClanFields.Where(x => call.Arg(x) != null))
+				{
+					clan[field] = call.Arg(field);
+				}
+				foreach (var field in ClanNumbers.Where(x => call.Arg(x) != null))
+				{
+					clan[field] = int.Parse(call.Arg(field));
+				}
+				clan["members"] = new JArray(ClanMember(call.Account, "owner"));
+				groups.Add(clan);
+				call.Account.Profile["clan"] = clan["id"];
+				return Ok(PublicClan(clan));
+			}
+			if (path.Length == 1 && call.Method == "GET")
+			{
+				string category = call.Arg("category");
+				var keywords = (call.Arg("keywords") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				var found = groups.Where(x => (category == null || (string)x["category"] == category)
+					&& keywords.All(k => ((string)x["name"] ?? "").Contains(k, StringComparison.OrdinalIgnoreCase) || ((string)x["description"] ?? "").Contains(k, StringComparison.OrdinalIgnoreCase)));
+				return Ok(new JArray(found.Skip(int.Parse(call.Arg("offset") ?? "0")).Take(int.Parse(call.Arg("limit") ?? "100")).Select(PublicClan)));
+			}
+			var group = groups.FirstOrDefault(x => (string)x["id"] == path[1]);
+			if (group == null)
+			{
+				return NotFound;
+			}
+			var members = (JArray)group["members"];
+			string route = string.Join("/", path.Skip(2));
+			if (route == "" && call.Method == "GET")
+			{
+				return Ok(PublicClan(group));
+			}
+			if (route == "members" && call.Method == "GET")
+			{
+				return Ok(members.DeepClone());
+			}
+			if (route == "increment" && call.Method == "POST")
+			{
+				string field = call.Arg("field");
+				group[field] = (group.Value<int?>(field) ?? 0) + int.Parse(call.Arg("by"));
+				return Ok(PublicClan(group));
+			}
+			var mine = members.FirstOrDefault(x => (string)x["fed_id"] == "fed_id:" + call.Account.FedId);
+			if (route == "members/me" && call.Method == "POST")
+			{
+				if (mine == null)
+				{
+					if ((string)group["membership"] == "approval" || members.Count >= (group.Value<int?>("member_limit") ?? int.MaxValue))
+					{
+						return (403, new JObject { ["error"] = "clan is closed or full" });
+					}
+					members.Add(ClanMember(call.Account, "member"));
+					call.Account.Profile["clan"] = group["id"];
+				}
+				return Ok(PublicClan(group));
+			}
+			if (route == "members/me" && call.Method == "DELETE")
+			{
+				if (mine == null)
+				{
+					return NotFound;
+				}
+				mine.Remove();
+				call.Account.Profile.Remove("clan");
+				return Ok(PublicClan(group));
+			}
+			if (path.Length == 4 && path[2] == "members" && call.Method == "GET")
+			{
+				var target = Resolve(call, path[3]);
+				var member = members.FirstOrDefault(x => target != null && (string)x["fed_id"] == "fed_id:" + target.FedId);
+				return member == null ? NotFound : Ok(member.DeepClone());
+			}
+			return NotFound;
+		}
+
+		private (int, JToken) SocialProfile(Call call, string[] path)
+		{
+			var account = path.Length == 2 ? Resolve(call, path[1]) : null;
+			if (account == null)
+			{
+				return NotFound;
+			}
+			if (call.Method == "POST" && account == call.Account)
+			{
+				foreach (var field in new[] { "name", "language", "country", "status_line" }.Where(x => call.Arg(x) != null))
+				{
+					account.Profile[field] = call.Arg(field);
+				}
+				return Ok(new JObject());
+			}
+			var clans = groups.Where(g => g["members"].Any(m => (string)m["fed_id"] == "fed_id:" + account.FedId)).Select(g => g["id"]);
+			return Ok(new JObject { ["credential"] = "fed_id:" + account.FedId, ["name"] = account.Profile["name"], ["groups"] = new JArray(clans) });
+		}
+
+		/// <summary>
+		/// walls/TYPE/ID: POST adds a post, GET reads the newest first.
+		/// </summary>
+		private (int, JToken) Wall(Call call, string[] path)
+		{
+			if (path.Length != 3)
+			{
+				return NotFound;
+			}
+			string key = path[1] + "/" + path[2];
+			if (!walls.TryGetValue(key, out var posts))
+			{
+				posts = walls[key] = new List<JObject>();
+			}
+			if (call.Method == "POST")
+			{
+				posts.Add(new JObject
+				{
+					["id"] = (posts.Count + 1).ToString(),
+					["type"] = call.Arg("type"),
+					["text"] = call.Arg("text"),
+					["language"] = call.Arg("language"),
+					["actor"] = new JObject { ["credential"] = "fed_id:" + call.Account.FedId, ["name"] = call.Account.Profile["name"] },
+					["creation"] = DateTimeOffset.UtcNow.ToString("o"),
+				});
+				return Ok(new JObject());
+			}
+			string language = call.Arg("language");
+			var read = posts.AsEnumerable().Reverse().Where(x => language == null || (string)x["language"] == language);
+			return Ok(new JArray(read.Take(int.Parse(call.Arg("limit") ?? "50"))));
+		}
+
+		/// <summary>
+		/// profanity/LANGUAGE: POST adds a word, DELETE removes it, POST .../filter stars the
+		/// blacklisted words of a message; GET profanity lists every language's words.
+		/// </summary>
+		private (int, JToken) Profanity(Call call, string[] path)
+		{
+			lock (state)
+			{
+				if (path.Length == 1 && call.Method == "GET")
+				{
+					return Ok(new JObject(profanity.Select(x => new JProperty(x.Key, x.Value.DeepClone()))));
+				}
+				string language = path[1];
+				if (!profanity.TryGetValue(language, out var words))
+				{
+					words = profanity[language] = new JObject { ["blacklisted"] = new JArray(), ["whitelisted"] = new JArray() };
+				}
+				string word = call.Arg("word");
+				if (path.Length == 2 && call.Method == "POST")
+				{
+					((JArray)words[call.Arg("blacklisted") == "true" ? "blacklisted" : "whitelisted"]).Add(word);
+					return Ok(new JObject());
+				}
+				if (path.Length == 2 && call.Method == "DELETE")
+				{
+					foreach (var list in new[] { "blacklisted", "whitelisted" })
+					{
+						words[list].Where(x => (string)x == word).ToList().ForEach(x => x.Remove());
+					}
+					return Ok(new JObject());
+				}
+				if (path.Length == 3 && path[2] == "filter")
+				{
+					var black = words["blacklisted"].Select(x => (string)x).ToList();
+					var parts = (call.Arg("message") ?? "").Split(' ');
+					bool matches = parts.Any(x => black.Contains(x.ToLowerInvariant()));
+					var result = string.Join(" ", parts.Select(x => black.Contains(x.ToLowerInvariant()) ? new string('*', x.Length) : x));
+					return Ok(new JObject { ["matches"] = matches, ["result"] = result });
+				}
+				return NotFound;
+			}
+		}
+
+		/// <summary>
+		/// assets/CLIENT/NAME: the asset's bytes.
+		/// </summary>
+		private void Asset(Call call, string[] path)
+		{
+			byte[] bytes = null;
+			lock (state)
+			{
+				if (path.Length == 3 && path[0] == "assets")
+				{
+					Assets.TryGetValue(path[1] + "/" + path[2], out bytes);
+				}
+			}
+			if (bytes == null)
+			{
+				Reply(call, NotFound);
+				return;
+			}
+			call.Context.Response.StatusCode = 200;
+			call.Context.Response.ContentLength64 = bytes.Length;
+			call.Context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			call.Context.Response.Close();
+		}
+	}
+}
