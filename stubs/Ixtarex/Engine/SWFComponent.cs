@@ -28,6 +28,13 @@ namespace Ixtarex.Engine
 			Stage = new Stage(this, world, width, height);
 		}
 
+		/// <summary>One frame of the UI: the tweens, then the display list.</summary>
+		public void Update(TimeSpan dt)
+		{
+			Ixtarex.Engine.UI.Animation.Tween.UpdateAll((float)dt.TotalMilliseconds);
+			Stage.AdvanceFrame(dt);
+		}
+
 		/// <summary>Puts the UI root on the stage, where it starts itself.</summary>
 		public void SetRoot(DisplayObject root)
 		{

@@ -17,15 +17,12 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			BitmapData = bitmapData;
 		}
 
-		public override Rectangle LocalBounds
+		public override Rectangle UpdateLocalBounds()
 		{
-			get
-			{
-				Rectangle own = base.LocalBounds;
-				if (own.Width == 0 && own.Height == 0 && BitmapData != null)
-					return new Rectangle(0, 0, BitmapData.Width, BitmapData.Height);
-				return own;
-			}
+			Rectangle own = base.UpdateLocalBounds();
+			if (own.Width == 0 && own.Height == 0 && BitmapData != null)
+				return new Rectangle(0, 0, BitmapData.Width, BitmapData.Height);
+			return own;
 		}
 	}
 }

@@ -33,10 +33,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public event EventHandler RemovedFromStage;
 
 		/// <summary>The object's own size before scaling; containers measure their children.</summary>
-		public virtual Rectangle LocalBounds
-		{
-			get { return new Rectangle(0, 0, _width, _height); }
-		}
+		public Rectangle LocalBounds => UpdateLocalBounds();
 
 		public virtual float Width
 		{
@@ -67,9 +64,21 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		protected virtual bool ScalesOnResize => false;
 
-		public Rectangle UpdateLocalBounds()
+		public virtual Rectangle UpdateLocalBounds()
 		{
-			return LocalBounds;
+			return new Rectangle(0, 0, _width, _height);
+		}
+
+		/// <summary>Set when the object wants Advance on every frame.</summary>
+		public bool NeedsAdvance { get; set; }
+
+		/// <summary>One frame of the display list, for the objects that need it.</summary>
+		public virtual void Advance(ref TimeSpan dt)
+		{
+		}
+
+		protected virtual void UpdateNeedsAdvance()
+		{
 		}
 
 		/// <summary>Bounds in the space of the given object (translation and scale only).</summary>

@@ -16,16 +16,13 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		protected override bool ScalesOnResize => _children.Count > 0;
 
-		public override Rectangle LocalBounds
+		public override Rectangle UpdateLocalBounds()
 		{
-			get
-			{
-				Rectangle own = base.LocalBounds;
-				Rectangle r = own.Width > 0 || own.Height > 0 ? own : Rectangle.Invalid;
-				foreach (DisplayObject child in _children)
-					r.Expand(child.GetBounds(this));
-				return r.IsValid ? r : new Rectangle();
-			}
+			Rectangle own = base.UpdateLocalBounds();
+			Rectangle r = own.Width > 0 || own.Height > 0 ? own : Rectangle.Invalid;
+			foreach (DisplayObject child in _children)
+				r.Expand(child.GetBounds(this));
+			return r.IsValid ? r : new Rectangle();
 		}
 
 		public DisplayObject AddChild(DisplayObject child)

@@ -7,6 +7,6 @@ namespace Ixtarex.Engine.UI.Flash.Display
 	{
 		public Graphics Graphics { get; } = new Graphics();
 
-		public override Rectangle LocalBounds => Graphics.Bounds.IsValid ? Graphics.Bounds : base.LocalBounds;
+		public override Rectangle UpdateLocalBounds() => Graphics.Bounds.IsValid ? Graphics.Bounds : base.UpdateLocalBounds();
 	}
 }

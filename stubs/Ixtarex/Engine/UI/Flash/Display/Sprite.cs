@@ -8,19 +8,16 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public Graphics Graphics { get; } = new Graphics();
 		public bool ButtonMode { get; set; }
 
-		public override Rectangle LocalBounds
+		public override Rectangle UpdateLocalBounds()
 		{
-			get
+			Rectangle r = base.UpdateLocalBounds();
+			if (Graphics.Bounds.IsValid)
 			{
-				Rectangle r = base.LocalBounds;
-				if (Graphics.Bounds.IsValid)
-				{
-					if (r.Width == 0 && r.Height == 0 && NumChildren == 0)
-						return Graphics.Bounds;
-					r.Expand(Graphics.Bounds);
-				}
-				return r;
+				if (r.Width == 0 && r.Height == 0 && NumChildren == 0)
+					return Graphics.Bounds;
+				r.Expand(Graphics.Bounds);
 			}
+			return r;
 		}
 
 		protected override bool ScalesOnResize => base.ScalesOnResize || Graphics.Bounds.IsValid;

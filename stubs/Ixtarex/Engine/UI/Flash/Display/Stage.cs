@@ -30,6 +30,21 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public Vector2 Size => StageSize;
 		public Rectangle StageRect => new Rectangle(0, 0, _stageWidth, _stageHeight);
 
+		/// <summary>One frame: advances every object on the stage that needs it.</summary>
+		public void AdvanceFrame(TimeSpan dt)
+		{
+			AdvanceTree(this, ref dt);
+		}
+
+		private static void AdvanceTree(DisplayObject o, ref TimeSpan dt)
+		{
+			if (o.NeedsAdvance)
+				o.Advance(ref dt);
+			if (o is DisplayObjectContainer c)
+				foreach (DisplayObject child in c.Children)
+					AdvanceTree(child, ref dt);
+		}
+
 		public void Resize(float width, float height)
 		{
 			_stageWidth = width;

@@ -1,4 +1,4 @@
-namespace Ixtarex.Engine.UI.Controls
+namespace Ixtarex.Engine.UI.Controls.List
 {
 	public delegate void ItemCreatedDelegate(object sender, ListViewItemEventArgs e);
 	public delegate void ItemDisposedDelegate(object sender, ListViewItemEventArgs e);

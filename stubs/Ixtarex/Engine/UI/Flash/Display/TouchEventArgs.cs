@@ -1,5 +1,6 @@
 // Stand-in for the engine's Flash UI runtime: a touch (or mouse) event on the display list.
-namespace Ixtarex.Engine.UI.Flash.Events
+using Ixtarex.Engine.UI.Flash.Events;
+namespace Ixtarex.Engine.UI.Flash.Display
 {
 	public class TouchEventArgs : Event
 	{

@@ -1,0 +1,54 @@
+using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Geom;
+
+namespace Ixtarex.Engine.UI.Controls
+{
+	/// <summary>A control that loads an image file from BasePath into its bitmap, fitted to its bounds.</summary>
+	public class ImageLoader : Control
+	{
+		public enum ScaleModes
+		{
+			NoScale,
+			ExactFit,
+			ShowAll,
+			NO_SCALE_OR_CROP = NoScale
+		}
+
+		protected string _imagePath;
+
+		public Bitmap Bitmap { get; private set; }
+		public Rectangle ImageBounds { get; set; }
+		public ScaleModes ScaleMode { get; set; }
+		public string BasePath { get; set; } = "";
+
+		public virtual string ImagePath
+		{
+			get { return _imagePath; }
+			set
+			{
+				_imagePath = value;
+				Load(value);
+			}
+		}
+
+		public ImageLoader(Rectangle bounds)
+		{
+			ImageBounds = bounds;
+			Bitmap = new Bitmap();
+			Bitmap.Name = "bitmap";
+			Bitmap.X = bounds.X;
+			Bitmap.Y = bounds.Y;
+			AddChild(Bitmap);
+		}
+
+		public void Load(string path)
+		{
+			Bitmap.BitmapData = path == null ? null : BitmapData.FromFile(BasePath + path);
+			if (ScaleMode != ScaleModes.NoScale && ImageBounds.Width > 0 && ImageBounds.Height > 0)
+			{
+				Bitmap.Width = ImageBounds.Width;
+				Bitmap.Height = ImageBounds.Height;
+			}
+		}
+	}
+}

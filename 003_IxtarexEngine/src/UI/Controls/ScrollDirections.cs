@@ -1,0 +1,8 @@
+namespace Ixtarex.Engine.UI.Controls
+{
+	public enum ScrollDirections
+	{
+		VERTICAL,
+		HORIZONTAL
+	}
+}
