@@ -63,6 +63,10 @@ namespace OnlineServer
 		{
 			lock (state)
 			{
+				if (path.FirstOrDefault() == "sessions")
+				{
+					return HolosSessions(call, path);
+				}
 				if (path.Length == 2 && path[0] == "rooms" && call.Method == "GET")
 				{
 					int limit = int.Parse(call.Arg("limit") ?? "100");

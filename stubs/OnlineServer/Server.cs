@@ -172,6 +172,8 @@ namespace OnlineServer
 				case "asset":
 					Asset(call, rest);
 					return Task.CompletedTask;
+				case "alert":
+					return Alerts(call, rest);
 			}
 			if (call.Account == null)
 			{

@@ -241,5 +241,49 @@ namespace Tests.OnlinePlatform
 			await board.PostScore(500, "Alice", ct: ct);
 			Assert.Empty((await board.Top(0, 10, ct)).entries);
 		}
+
+		[Fact]
+		public async Task GameServerOpensSessionsForItsUsers()
+		{
+			var alice = await Open("alice");
+			var gameServer = new Credential(CredentialType.game_server, "gs1");
+			var gs = await fed.OpenSession(gameServer, "gs-secret", "gs", null, null, ct);
+			Assert.True(gs.IsGameServer);
+
+			var forAlice = await fed.OpenSessionForUser(gameServer, "gs-secret", alice.Credential, null, null, new List<string> { "auth" }, ct);
+			Assert.Equal(alice.FedId, forAlice.FedId);
+			await forAlice.GetService<LeaderboardService>().GetLeaderboard("weekly").PostScore(42, ct: ct);
+			Assert.Equal(42, (await alice.GetService<LeaderboardService>().GetLeaderboard("weekly").Top(0, 10, ct)).myEntry.Score);
+
+			var readOnly = SessionForUser.GetReadOnlySessionForUser(gs, alice.FedId);
+			Assert.True(readOnly.IsReadOnly);
+			Assert.Throws<ArgumentException>(() => SessionForUser.GetReadOnlySessionForUser(gs, alice.Credential));
+			var refused = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => fed.OpenSessionForUser(alice.Credential, "secret", gameServer, "x", null, null, ct));
+			Assert.Equal(HttpStatusCode.Forbidden, refused.Response.StatusCode);
+		}
+
+		[Fact]
+		public async Task HolosSessionIsFoundAndAlertsItsWatchers()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			var alerts = new TaskCompletionSource<Alert>();
+			using (var listener = alice.GetService<AlertService>().GetAlert())
+			{
+				listener.AlertReceived += (sender, alert) => alerts.TrySetResult(alert);
+				listener.StartListening(new[] { bob.FedId }, new List<AlertType> { AlertType.HolosSession });
+				while (server.AlertStreams == 0)
+				{
+					await Task.Delay(10, ct);
+				}
+				var room = await bob.GetService<HolosSessionService>().HolosSession("hub", ct);
+				var alert = Assert.IsType<HolosSessionAlert>(await alerts.Task);
+				Assert.Equal(bob.FedId, alert.Credential);
+				Assert.Equal(HolosSessionAlert.HolosSessionAction.SessionCreated, alert.SessionAction);
+				Assert.Equal(bob.FedId, room.Owner.FedId);
+				await listener.StopListening(ct);
+			}
+			Assert.Equal(new[] { bob.FedId }, await alice.GetService<HolosSessionService>().FindHolosSessions(new List<Credential> { alice.FedId, bob.FedId }, ct));
+		}
 	}
 }
