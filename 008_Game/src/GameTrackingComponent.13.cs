@@ -258,7 +258,7 @@ namespace Game
 			OnAchievementsTrackingProgress(args.Data.Id, args.Type, args.FedId, args.CanTrack);
 		}
 
-		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Reliable, true, false)]
+		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
 		private void OnAchievementsTracking(Tracking.AchievementStatus status, string achievementId, AchievementType Type, string fedId = "", bool canTrack = false, string nextAch = "")
 		{
 			if(IsClient)
@@ -359,7 +359,7 @@ namespace Game
 		/// This follows the same client-to-server forwarding as OnAchievementsTracking. Progress
 		/// events are not deduplicated, so every call is sent.
 		/// </summary>
-		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Reliable, true, false)]
+		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
 		private void OnAchievementsTrackingProgress(string achievementId, AchievementType Type, string fedId = "", bool canTrack = false)
 		{
 			if(IsClient)
@@ -638,7 +638,7 @@ namespace Game
 			TrackAdsReplacementShopFreeDaily(result, name, remaining_times_common, remaining_times_mystical);
 		}
 
-		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Reliable, true, false)]
+		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
 		private void OnHermesMessageReceived(object sender, HermesMessageReceivedEventArgs e)
 		{
 			if(IsClient)

@@ -4,17 +4,10 @@ using System.Collections.Generic;
 using System.IO;
 using Ixtarex.Engine;
 using Game.Tracking;
-using Game.FactionRelated;
 using Ixtarex.OnlinePlatform;
-using Game.AchievementRelated;
-using ChampionStats = Game.Tracking.ChampionStats;
 using UserGender = Game.Tracking.UserGender;
-using Game.LootRelated;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Game.GearRelated;
-using Game.SkuRelated;
-using MatchType = Game.Tracking.MatchType;
 
 namespace Game
 {

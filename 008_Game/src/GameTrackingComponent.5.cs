@@ -210,7 +210,7 @@ namespace Game
 		/// Stateful remote call. The server side sends the call to the client whose FedId matches,
 		/// and that client records the progression.
 		/// </summary>
-		[Remote(Host = Permission.Server, Client = Permission.Authority, Stateful = true)]
+		[Remote(RemoteAttribute.Permission.Server, RemoteAttribute.Permission.Client, true, false)]
 		private void OnProgressionEvent(PlayerLevelUpEventArgs e, string fedId = "")
 		{
 			RemoteCallContext ctx = this.RemoteCall();

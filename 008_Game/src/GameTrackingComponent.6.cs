@@ -10,7 +10,6 @@ using UserInterface.Bridges.DataObjects;
 using UserInterface.Bridges.Chat;
 using UserInterface.Bridges;
 using UserInterface.Managers;
-using static Game.Tracking.Enums;
 using Game.Tracking;
 using Ixtarex.Engine.Utility;
 using Newtonsoft.Json.Converters;
@@ -556,7 +555,7 @@ namespace Game
         /// channel whose connection FedId matches and returns. The rest of the method runs where
         /// the remote call lands. If no connection matches, nothing is sent.
         /// </summary>
-        [Remote(Ixtarex.Engine.RemoteAttribute.Permission.SERVER, Ixtarex.Engine.RemoteAttribute.Permission.SERVER_ONLY, true, false)]
+        [Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
            private void StartMissionEvent(MissionState state, string fedId=""){
                var call = this.RemoteCall();
                if (call.ShouldInvoke)

@@ -20,7 +20,7 @@ namespace Game
         /// Marked so the server invokes it on clients; a client with no profile or storage returns
         /// without tracking.
         /// </summary>
-        [Remote(RemotePermission.ServerInvokesClients, RemotePermission.Anyone, isReliable: true)]
+        [Remote(RemoteAttribute.Permission.Server, RemoteAttribute.Permission.Client, true, false)]
         private void EndMissionEvent(MissionState state, List<LevelRewardData> rewards, MissionResult.Status status, string fedId = "")
         {
             // On the server ShouldInvoke is true: the call is forwarded to the one client whose

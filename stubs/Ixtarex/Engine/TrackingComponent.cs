@@ -4,6 +4,11 @@ namespace Ixtarex.Engine
 {
 	public class TrackingComponent : Component
 	{
+		// When set, the server side sends no tracking.
+		public bool DisableServerTracking { get; set; }
+
+		protected IOfflineStorage storage => World?.LocalStorage;
+
 		public enum BaseInventoryTrigger
 		{
 		}

@@ -34,6 +34,8 @@ namespace Ixtarex.Engine
 
 		public PhysicsComponent Physics => GetGlobalComponent<PhysicsComponent>();
 
+		public IOfflineStorage LocalStorage { get; set; } = new OfflineStorage();
+
 		// Raised on each worker thread before it runs a task of this world.
 		public event Action ThreadInit;
 
