@@ -1,10 +1,40 @@
-using System;
-using System.Collections.Generic;
-using Ixtarex.Engine;
-
 namespace Game
 {
-	public class GearInstance
+	/// <summary>
+	/// An owned gear: its slot, progression and the hero it is equipped on (-1 when none).
+	/// </summary>
+	public class GearInstance : InventoryInstance
 	{
+		public const int MAX_LEVEL = 14;
+
+		public const int MaxStar = 5;
+
+		public int SlotIndex { get; set; }
+
+		public int DisplaySlot => SlotIndex + 1;
+
+		public int Xp { get; set; }
+
+		public string GearDefID { get; set; }
+
+		public int SubStatsUpgradeCount { get; set; }
+
+		public int HeroUniqueID { get; set; } = -1;
+
+		public int HeroUID => HeroUniqueID;
+
+		public bool Equipped => HeroUniqueID != -1;
+
+		public bool IsAssigned => HeroUniqueID != -1;
+
+		public bool IsUnassigned() => HeroUniqueID == -1;
+
+		public void MakeAssigned(int heroUID, int slotIndex)
+		{
+			HeroUniqueID = heroUID;
+			SlotIndex = slotIndex;
+		}
+
+		public bool IsMaxLevel() => Level >= MAX_LEVEL;
 	}
 }

@@ -1,10 +1,75 @@
 using System;
 using System.Collections.Generic;
-using Ixtarex.Engine;
+using System.Linq;
 
 namespace Game
 {
-	public class HeroDef
+	/// <summary>
+	/// An owned hero: its design id, progression, equipped gear (by gear instance, -1 for an empty
+	/// slot), skill-ups and outfit.
+	/// </summary>
+	public class HeroDef : InventoryInstance
 	{
+		public const int MaxGear = 6;
+
+		public const int MaxStar = 5;
+
+		readonly List<GearInstance> gear = new List<GearInstance>();
+
+		public string HeroID { get; set; }
+
+		public int XP { get; set; }
+
+		public DateTime Obtained { get; set; }
+
+		public List<int> GearUIDs { get; set; } = Enumerable.Repeat(-1, MaxGear).ToList();
+
+		public Dictionary<string, int> Skillups { get; set; } = new Dictionary<string, int>();
+
+		public string EquippedOutfit { get; set; }
+
+		public OutfitDef Outfit { get; set; }
+
+		public bool IsClone { get; set; }
+
+		public bool IsLocked => Locked;
+
+		public int UniqueID => Instance;
+
+		public IEnumerable<GearInstance> Gear => gear;
+
+		public event EventHandler HeroDefChangedEvent;
+
+		public void OnHeroDefChanged()
+		{
+			HeroDefChangedEvent?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Pads the gear lists to one entry a slot, so they can be read by slot index.
+		/// </summary>
+		public void EnsureGearSize()
+		{
+			while (GearUIDs.Count < MaxGear)
+				GearUIDs.Add(-1);
+			while (gear.Count < MaxGear)
+				gear.Add(null);
+		}
+
+		public void SetGear(int slotIndex, GearInstance gearInstance)
+		{
+			EnsureGearSize();
+			gear[slotIndex] = gearInstance;
+			GearUIDs[slotIndex] = gearInstance?.Instance ?? -1;
+		}
+
+		public override InventoryInstance Clone()
+		{
+			HeroDef clone = (HeroDef)base.Clone();
+			clone.GearUIDs = GearUIDs.ToList();
+			clone.Skillups = new Dictionary<string, int>(Skillups);
+			clone.IsClone = true;
+			return clone;
+		}
 	}
 }
