@@ -32,6 +32,25 @@ namespace Ixtarex.OnlinePlatform
 			return request;
 		}
 
+		/// <summary>
+		/// The given fields (dotted paths, comma separated) of several accounts' profiles.
+		/// </summary>
+		public static FedRequestMessage GetBatchProfilesRequest(Session session, string credentials, string includeFields, string scope = "storage")
+		{
+			var request = new FedRequestMessage(OnlineService.Storage, "profiles/batch", session, scope) { Method = HttpMethod.Get };
+			request.Parameters["credentials"] = credentials;
+			request.Parameters["include_fields"] = includeFields;
+			return request;
+		}
+
+		/// <summary>
+		/// A data file kept for an account (e.g. "game:admin").
+		/// </summary>
+		public static FedRequestMessage GetDataRequest(Session session, string credential, string scope, string key)
+		{
+			return new FedRequestMessage(OnlineService.Storage, $"data/{System.Uri.EscapeDataString(credential)}/{System.Uri.EscapeDataString(key)}", session, scope) { Method = HttpMethod.Get };
+		}
+
 		public static FedRequestMessage SetProfileRequest(Session session, Credential credential, string scope, string data, string selector, byte[] binaryData = null, Operation operation = Operation.Set, EntityTagHeaderValue etag = null)
 		{
 			var request = new FedRequestMessage(OnlineService.Storage, Path(credential), session, scope) { Method = HttpMethod.Post };

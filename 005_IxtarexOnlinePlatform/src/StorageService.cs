@@ -1,7 +1,12 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace Ixtarex.OnlinePlatform
 {
 	/// <summary>
-	/// Gives the stored profiles.
+	/// Gives the stored profiles, their single fields and the stored data files.
 	/// </summary>
 	public class StorageService : Service
 	{
@@ -13,6 +18,51 @@ namespace Ixtarex.OnlinePlatform
 		public Profile GetProfile(Credential credential)
 		{
 			return new Profile(Session, credential);
+		}
+
+		/// <summary>
+		/// One field of a profile (a dotted path) as the JSON text the service answers.
+		/// </summary>
+		public async Task<string> GetProfileField(string field, string scope, Credential credential, CancellationToken ct)
+		{
+			using (var request = StorageApi.GetProfileRequest(Session, credential, scope, field, null))
+			using (var response = await Federation.SendRequest(request, ct))
+			{
+				return await response.GetMessage();
+			}
+		}
+
+		/// <summary>
+		/// Writes one field of a profile; the answer holds the field as stored.
+		/// </summary>
+		public async Task<HttpResponseMessage> SetProfileFieldWithResponse(string field, string value, string scope, Credential credential, EntityTagHeaderValue etag, StorageApi.Operation operation, CancellationToken ct)
+		{
+			using (var request = StorageApi.SetProfileRequest(Session, credential, scope, value, field, null, operation, etag))
+			{
+				return await Federation.SendRequest(request, ct);
+			}
+		}
+
+		/// <summary>
+		/// A JSON array: for each of the comma-separated credentials, its profile with the given
+		/// fields.
+		/// </summary>
+		public async Task<string> GetBatchProfiles(string credentials, string fields, CancellationToken ct)
+		{
+			using (var request = StorageApi.GetBatchProfilesRequest(Session, credentials, fields))
+			using (var response = await Federation.SendRequest(request, ct))
+			{
+				return await response.GetMessage();
+			}
+		}
+
+		public async Task<byte[]> GetData(string key, string scope, Credential credential, CancellationToken ct)
+		{
+			using (var request = StorageApi.GetDataRequest(Session, credential.ToString(), scope, key))
+			using (var response = await Federation.SendRequest(request, ct))
+			{
+				return await response.Content.ReadAsByteArrayAsync();
+			}
 		}
 	}
 }

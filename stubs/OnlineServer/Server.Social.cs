@@ -229,16 +229,16 @@ namespace OnlineServer
 		}
 
 		/// <summary>
-		/// assets/CLIENT/NAME: the asset's bytes.
+		/// assets/CLIENT/NAME, or storage's data/CREDENTIAL/KEY: the file's bytes.
 		/// </summary>
-		private void Asset(Call call, string[] path)
+		private void File(Call call, Dictionary<string, byte[]> files, string[] path, string kind)
 		{
 			byte[] bytes = null;
 			lock (state)
 			{
-				if (path.Length == 3 && path[0] == "assets")
+				if (path.Length == 3 && path[0] == kind)
 				{
-					Assets.TryGetValue(path[1] + "/" + path[2], out bytes);
+					files.TryGetValue(path[1] + "/" + path[2], out bytes);
 				}
 			}
 			if (bytes == null)

@@ -11,48 +11,103 @@ namespace OnlineServer
 		private readonly Dictionary<string, Dictionary<string, JObject>> boards = new Dictionary<string, Dictionary<string, JObject>>();
 
 		/// <summary>
-		/// profiles/CREDENTIAL/myprofile: GET reads the selected section (only the included
-		/// fields), POST sets it or merges into it.
+		/// The data files kept for accounts, by "CREDENTIAL/KEY" (e.g. "game:admin/dlc").
+		/// </summary>
+		public Dictionary<string, byte[]> Data { get; } = new Dictionary<string, byte[]>();
+
+		/// <summary>
+		/// A copy of the profile holding only the given dotted paths.
+		/// </summary>
+		private static JObject Fields(JObject profile, IEnumerable<string> paths)
+		{
+			var copy = new JObject();
+			foreach (var path in paths)
+			{
+				var value = profile.SelectToken(path);
+				if (value == null)
+				{
+					continue;
+				}
+				var keys = path.Split('.');
+				var node = copy;
+				foreach (var key in keys.Take(keys.Length - 1))
+				{
+					node = node[key] as JObject ?? (JObject)(node[key] = new JObject());
+				}
+				node[keys.Last()] = value.DeepClone();
+			}
+			return copy;
+		}
+
+		/// <summary>
+		/// profiles/CREDENTIAL/myprofile: GET reads the selected section or field (only the
+		/// included fields of a section), POST sets it or merges into it and answers what is
+		/// stored; profiles/batch reads fields of several profiles.
 		/// </summary>
 		private (int, JToken) Storage(Call call, string[] path)
 		{
-			if (path.Length != 3 || path[0] != "profiles" || path[2] != "myprofile")
-			{
-				return NotFound;
-			}
 			lock (state)
 			{
+				if (path.Length == 2 && path[0] == "profiles" && path[1] == "batch")
+				{
+					var fields = (call.Arg("include_fields") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+					var found = (call.Arg("credentials") ?? "").Split(',').Select(FindAccount).Where(x => x != null);
+					return Ok(new JArray(found.Select(x => Fields(x.Profile, fields))));
+				}
+				if (path.Length != 3 || path[0] != "profiles" || path[2] != "myprofile")
+				{
+					return NotFound;
+				}
 				var account = Resolve(call, path[1]);
 				if (account == null)
 				{
 					return NotFound;
 				}
 				string[] selector = (call.Arg("selector") ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries);
-				JObject section = account.Profile;
+				JObject parent = null;
+				JToken section = account.Profile;
 				foreach (var key in selector)
 				{
-					section = section[key] as JObject ?? (JObject)(section[key] = new JObject());
+					parent = section as JObject ?? new JObject();
+					section = parent[key] ?? (call.Method == "GET" ? null : parent[key] = new JObject());
 				}
 				if (call.Method == "GET")
 				{
 					string fields = call.Arg("include_fields");
-					if (fields == null)
+					if (section is JObject sectionObject && fields != null)
 					{
-						return Ok(section);
+						return Ok(Fields(sectionObject, fields.Split(',')));
 					}
-					var names = fields.Split(',');
-					return Ok(new JObject(section.Properties().Where(x => names.Contains(x.Name)).Select(x => new JProperty(x.Name, x.Value.DeepClone()))));
+					return Ok(section ?? new JObject());
 				}
-				var data = JObject.Parse(call.Arg("data") ?? "{}");
-				if (call.Arg("operation") != "merge")
+				string text = call.Arg("data") ?? "{}";
+				JToken data;
+				try
 				{
-					section.RemoveAll();
+					data = JToken.Parse(text);
 				}
-				foreach (var property in data.Properties().Where(x => x.Name != "banned_from"))
+				catch (Newtonsoft.Json.JsonReaderException)
 				{
-					section[property.Name] = property.Value;
+					data = text;
 				}
-				return Ok(new JObject());
+				if (data is JObject dataObject && section is JObject target)
+				{
+					if (call.Arg("operation") != "merge")
+					{
+						target.RemoveAll();
+					}
+					foreach (var property in dataObject.Properties().Where(x => x.Name != "banned_from"))
+					{
+						target[property.Name] = property.Value;
+					}
+					return Ok(target);
+				}
+				if (parent == null)
+				{
+					return (400, new JObject { ["error"] = "a profile is an object" });
+				}
+				parent[selector.Last()] = data;
+				return Ok(data);
 			}
 		}
 

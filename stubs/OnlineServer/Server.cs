@@ -170,7 +170,7 @@ namespace OnlineServer
 				case "bantool":
 					return Reply(call, BanTool(call, rest));
 				case "asset":
-					Asset(call, rest);
+					File(call, Assets, rest, "assets");
 					return Task.CompletedTask;
 				case "alert":
 					return Alerts(call, rest);
@@ -181,6 +181,9 @@ namespace OnlineServer
 			}
 			switch (service)
 			{
+				case "storage" when rest.FirstOrDefault() == "data":
+					File(call, Data, rest, "data");
+					return Task.CompletedTask;
 				case "storage":
 					return Reply(call, Storage(call, rest));
 				case "leaderboard":

@@ -215,6 +215,12 @@ namespace Tests.OnlinePlatform
 			var read = await session.GetService<StorageService>().GetProfile().GetStandardProfile(ct);
 			Assert.Equal(7, read.Level);
 			Assert.Equal("FR", read.Country);
+			var storage = session.GetService<StorageService>();
+			await storage.SetProfileFieldWithResponse("_game.arena.score", "15", "storage", Credential.Me, null, StorageApi.Operation.Set, ct);
+			Assert.Equal("15", await storage.GetProfileField("_game.arena.score", "storage", Credential.Me, ct));
+			var batch = JArray.Parse(await storage.GetBatchProfiles(session.FedId.ToString(), "level,_game.arena.score", ct));
+			Assert.Equal(15, (int)batch[0].SelectToken("_game.arena.score"));
+			Assert.Null(batch[0]["country"]);
 
 			server.Assets["test-client/bans"] = System.Text.Encoding.UTF8.GetBytes("{\"cheat\": {\"en\": \"No scores for you\"}}");
 			var oldUrl = BanToolApi.BanToolUrl;
