@@ -9,6 +9,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Contracts;
 using System.Runtime.CompilerServices;
 using Ixtarex.Sequences;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

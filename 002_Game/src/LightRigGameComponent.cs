@@ -303,6 +303,7 @@ namespace Game
 //<auto generated>
 namespace Game {
 using System;
+using Component = Ixtarex.Engine.Component;
 using global::Ixtarex.Engine;
 using global::Ixtarex.Util;
 using global::Ixtarex.Aspects;

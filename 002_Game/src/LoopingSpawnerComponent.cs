@@ -11,6 +11,7 @@ namespace Game
     using Ixtarex.Sequences;
     using Ixtarex.Templates;
     using Ixtarex.Util;
+using Component = Ixtarex.Engine.Component;
     using GameObject = Ixtarex.Engine.GameObject;
 
     [Component("Gameplay/Encounter/Looping Spawner", false)]

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Component = Ixtarex.Engine.Component;
 using LogCategory = Ixtarex.Logs.CategoryString;
 using LogLevel = Ixtarex.Logs.Level;
 

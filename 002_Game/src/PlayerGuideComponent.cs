@@ -11,6 +11,7 @@ using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
 using Game;
 using Game.Util;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

@@ -12,6 +12,7 @@ using Ixtarex.Sequences;
 using System.Threading.Tasks;
 using Game.RigAnimations;
 using System.Collections;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

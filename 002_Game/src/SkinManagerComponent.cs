@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

@@ -7,6 +7,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using Ixtarex.Templates;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

@@ -3,6 +3,7 @@ using Ixtarex.Templates;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

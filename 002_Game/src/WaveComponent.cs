@@ -12,6 +12,7 @@ using Ixtarex.Templates;
 using Ixtarex.DeltaDNA;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {

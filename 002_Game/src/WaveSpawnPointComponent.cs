@@ -7,6 +7,7 @@ using Ixtarex.Templates;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine.Morpheme;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {
