@@ -14,6 +14,7 @@ using Ixtarex.Sequences;
 using Ixtarex.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Ixtarex.Templates;
 using Attribute = Ixtarex.OnlinePlatform.Attribute;
 using Component = Ixtarex.Engine.Component;
 using Debug = Ixtarex.Engine.UI.Diagnostics.DebugAttribute;

@@ -6,5 +6,23 @@ namespace Game
 {
 	public class MainCharacterManagerComponent : Component
 	{
+		/// <summary>
+		/// The character the player controls and the camera follows; null while detached.
+		/// </summary>
+		public CharacterComponent CharacterFollowed { get; private set; }
+
+		public event EventHandler<MainCharacterChangedEventArgs> CharacterChangedEvent;
+
+		public void Attach(CharacterComponent character)
+		{
+			CharacterFollowed = character;
+			CharacterChangedEvent?.Invoke(this, new MainCharacterChangedEventArgs { CharacterFollowed = character });
+		}
+
+		public void Detach()
+		{
+			CharacterFollowed = null;
+			CharacterChangedEvent?.Invoke(this, new MainCharacterChangedEventArgs());
+		}
 	}
 }

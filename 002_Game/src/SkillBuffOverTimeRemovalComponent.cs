@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
+using Ixtarex.Templates;
 
 namespace Game
 {

@@ -4,6 +4,7 @@ using Ixtarex.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ixtarex.Templates;
 
 namespace Game.SequenceBlocks
 {

@@ -4,6 +4,7 @@ namespace Game.SequenceBlocks {
     using System.Linq;
     using Ixtarex.Sequences;
     using Ixtarex.Util;
+    using Ixtarex.Templates;
 
     [SequenceBlock("Custom Parameter", DisplayPath = "Skills")]
     class SkillCustomParameterBlock : ValueBlock {

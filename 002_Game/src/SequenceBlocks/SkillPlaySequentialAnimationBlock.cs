@@ -2,6 +2,7 @@ using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
+using Ixtarex.Templates;
 
 namespace Game.SequenceBlocks
 {

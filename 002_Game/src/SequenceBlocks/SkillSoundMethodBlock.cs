@@ -6,6 +6,7 @@ namespace Game.SequenceBlocks {
     using Ixtarex.Engine;
     using Ixtarex.Sequences;
     using Ixtarex.Util;
+    using Ixtarex.Templates;
 
     [SequenceBlock("Sound", DisplayPath = "Skills")]
     class SkillSoundMethodBlock : ActionBlock {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Ixtarex.Util;
 using Ixtarex.IO;
 using Ixtarex.Engine.Math;
+using Ixtarex.Templates;
 using Ixtarex.Engine.Renderer2D;
 
 namespace Ixtarex.Engine

@@ -33,7 +33,7 @@ namespace Ixtarex.Sequences
 			hud = actor.World.GetGlobalComponent<Game.HudComponent>();
 		}
 
-		public override void Run(Ixtarex.Engine.Connection input, IScriptContext context, RunResult result)
+		public override void Run(Connection input, IScriptContext context, RunResult result)
 		{
 			// The block stays Running unless a branch below sets Success or Failure.
 			result.Set(outConnection, BehaviorTreeFlowResult.Running);

@@ -22,7 +22,7 @@ namespace Ixtarex.Sequences
 			character = actor.GetComponent<Game.CharacterComponent>();
 		}
 
-		public override void Run(Ixtarex.Engine.Connection input, IScriptContext context, RunResult result)
+		public override void Run(Connection input, IScriptContext context, RunResult result)
 		{
 			// Passing true looks like it completes the result at once, and the block waits in
 			// Running until movement is allowed.

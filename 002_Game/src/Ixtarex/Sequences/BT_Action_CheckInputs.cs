@@ -21,7 +21,7 @@ namespace Ixtarex.Sequences
 			charCmp = actor.GetComponent<Game.CharacterComponent>();
 		}
 
-		public override void Run(Ixtarex.Engine.Connection input, IScriptContext context, RunResult result)
+		public override void Run(Connection input, IScriptContext context, RunResult result)
 		{
 			result.Set(outConnection, BehaviorTreeFlowResult.Running);
 			bool pressed = charCmp.IsMovedByPlayer(true);

@@ -20,7 +20,7 @@ namespace Ixtarex.Sequences
 			BB = actor.GetComponent<Game.BlackBoardComponent>();
 		}
 
-		public override void Run(Ixtarex.Engine.Connection input, IScriptContext context, RunResult result)
+		public override void Run(Connection input, IScriptContext context, RunResult result)
 		{
 			result.Set(outConnection, BehaviorTreeFlowResult.Running, true);
 			if (BB != null)

@@ -60,7 +60,7 @@ namespace Ixtarex.Sequences
 			BB = gameObject.GetComponent<Game.BlackBoardComponent>();
 		}
 
-		public override void Run(Ixtarex.Engine.Connection input, IScriptContext context, RunResult result)
+		public override void Run(Connection input, IScriptContext context, RunResult result)
 		{
 			result.Set(outConnection, BehaviorTreeFlowResult.Running);
 			if(BB == null)
