@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Logs;
+using Ixtarex.OnlinePlatform.Configuration;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 
@@ -90,6 +91,19 @@ namespace Ixtarex.OnlinePlatform
 		public Task<SessionForUser> OpenSessionForUser(Credential credential, string password, Credential forUser, string deviceId, IReadOnlyDictionary<string, object> deviceArgs = null, List<string> initialScopes = null, CancellationToken ct = default(CancellationToken))
 		{
 			return SessionForUser.GetSessionForUser(this, credential, password, forUser, deviceId, deviceArgs, initialScopes, ct);
+		}
+
+		/// <summary>
+		/// The environment switcher's status for this client; a name it does not know reads as Ok.
+		/// </summary>
+		public async Task<ConfigStatus> GetEveStatus(CancellationToken ct)
+		{
+			using (var request = new FedRequestMessage(OnlineService.EnvironmentSwitcher, $"config/{Uri.EscapeDataString(ClientId)}/status", (Session)null))
+			using (var response = await SendRequest(request, ct))
+			{
+				string status = Json.LoadObject(await response.GetMessage()).SafeGetString("status");
+				return Enum.TryParse(status, true, out ConfigStatus value) ? value : ConfigStatus.Ok;
+			}
 		}
 
 		public int PendingRequestCountForSession(Session session)

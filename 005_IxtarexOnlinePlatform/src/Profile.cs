@@ -23,5 +23,15 @@ namespace Ixtarex.OnlinePlatform
 			await profile.Load(ct);
 			return profile;
 		}
+
+		/// <summary>
+		/// Loads a game section of the profile; the section's type knows its selector.
+		/// </summary>
+		public async Task<T> GetProfileSection<T>(string name, CancellationToken ct) where T : ProfileSection
+		{
+			var section = (T)System.Activator.CreateInstance(typeof(T), this);
+			await section.Load(ct);
+			return section;
+		}
 	}
 }

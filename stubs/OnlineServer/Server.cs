@@ -40,6 +40,11 @@ namespace OnlineServer
 		public string EnvironmentSwitcherUrl => Url.AbsoluteUri + "eve/";
 		public string Datacenter { get; set; } = "local";
 
+		/// <summary>
+		/// What the environment switcher tells clients: "ok", "maintenance", "mandatoryupdate"...
+		/// </summary>
+		public string EveStatus { get; set; } = "ok";
+
 		public Server Start()
 		{
 			listener.Start();
@@ -163,6 +168,8 @@ namespace OnlineServer
 			var rest = call.Path.Skip(1).ToArray();
 			switch (service)
 			{
+				case "eve" when call.Path.Last() == "status":
+					return Reply(call, Ok(new JObject { ["status"] = EveStatus }));
 				case "eve":
 					return Reply(call, Catalogue(call));
 				case "auth":
