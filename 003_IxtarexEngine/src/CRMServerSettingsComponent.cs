@@ -60,7 +60,7 @@ namespace Ixtarex.Engine
 		{
 			base.OnCreate();
 
-			if (World.IsServer())
+			if (SceneExtentions.IsServer(World))
 			{
 				// Only a server fetches the config; clients disable the component.
 				MoreAsync.FireAndForgetTask(RetrieveServerConfig(CancellationToken, false));

@@ -104,7 +104,7 @@ namespace Ixtarex.Engine
         private void ProfileLoaded(object sender, ProfileComponent.ProfileEventArgs e)
         {
             // create clan in database if server
-            if (this.World.IsServer())
+            if (SceneExtentions.IsServer(this.World))
             {
                 // Only the server creates the record. The task is not awaited, so the handler
                 // returns at once and any failure surfaces through FireAndForgetTask rather than

@@ -282,7 +282,7 @@ namespace Ixtarex.Engine
             {
                 var filters = new Dictionary<string, Object>
                 {
-                    {"id", new RoomFilter(teamRoomId, RoomFilter.OperatorEnum.EqualEqual)}
+                    {"id", new RoomFilter(teamRoomId, RoomFilter.OperatorEnum.Equal)}
                 };
 
                 string host = args.SafeGetString("host");
@@ -329,7 +329,7 @@ namespace Ixtarex.Engine
                 if (null != room)
                 {
                     badRooms.Add(room.Id);
-                    settings.Filters["id"] = RoomFilter.CreateInstance(badRooms, RoomFilter.OperatorEnum.In);
+                    settings.Filters["id"] = RoomFilter.CreateInstance(badRooms, RoomFilter.OperatorEnum.Equal);
                 }
 
                 // Any non-empty "_teamAutomatch" value in args switches to TeamAutomatch. Both

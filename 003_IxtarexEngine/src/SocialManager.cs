@@ -57,7 +57,7 @@ namespace Ixtarex.Engine
 
 		void ProfileLoaded(object sender, ProfileComponent.ProfileEventArgs e)
 		{
-			if (World.IsServer())
+			if (SceneExtentions.IsServer(World))
 			{
 				// Runs without being awaited and stops with the level token, so a failure does not
 				// block profile loading.

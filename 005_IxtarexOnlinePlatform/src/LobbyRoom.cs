@@ -76,6 +76,12 @@ namespace Ixtarex.OnlinePlatform
 
 		public bool Empty => MembersArray.Count == 0;
 
+		public int MemberCount => MembersArray.Count;
+
+		public string ClientId => Owner?.ClientId;
+
+		public int MatchmakeScore => json.SafeGetInt("matchmake_score");
+
 		private JArray MembersArray => json["members"] as JArray ?? (JArray)(json["members"] = new JArray());
 
 		private JArray Reservations => json["reservations"] as JArray ?? (JArray)(json["reservations"] = new JArray());
@@ -115,6 +121,19 @@ namespace Ixtarex.OnlinePlatform
 		{
 			var member = MembersArray.FirstOrDefault(x => { var user = new RoomUser(x); return user.FedId == credential || user.Credential == credential; });
 			member?.Remove();
+		}
+
+		public void Leave(RoomUser user)
+		{
+			Leave(user.FedId);
+		}
+
+		/// <summary>
+		/// Reserves count places under one code.
+		/// </summary>
+		public void AddReservations(string reservationCode, int count)
+		{
+			AddReservations(Enumerable.Repeat(reservationCode, System.Math.Max(count, 0)));
 		}
 
 		public void AddReservations(IEnumerable<string> reservationCodes)

@@ -18,7 +18,7 @@ namespace Ixtarex.Util
 			return JObject.Parse(text);
 		}
 
-		public static string ToCompactString(JToken token)
+		public static string ToCompactString(this JToken token)
 		{
 			return token.ToString(Formatting.None);
 		}

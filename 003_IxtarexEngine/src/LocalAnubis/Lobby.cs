@@ -305,7 +305,7 @@ namespace Ixtarex.Engine.LocalAnubis
             {
                 ["created"] = DateTime.UtcNow.ToISO8601(),
                 ["_local"] = true,
-                ["timeout"] = (timeout != null) ? Math.Min(gameConfig.RoomTimeout, timeout.Value) : gameConfig.RoomTimeout,
+                ["timeout"] = (timeout != null) ? System.Math.Min(gameConfig.RoomTimeout, timeout.Value) : gameConfig.RoomTimeout,
                 ["launch_timeout"] = gameConfig.RoomLaunchTimeout,
             };
         }
@@ -425,8 +425,8 @@ namespace Ixtarex.Engine.LocalAnubis
             {
                 roomUser["matchmaking_score"] = settings.Score;
                 roomUser["matchmaking_starting_time"] = DateTime.UtcNow.ToEpoch();
-                candidates = candidates.Where(r => Math.Abs(r.MatchmakeScore - settings.Score.Value) < settings.ScoreMaxRange)
-                                       .OrderBy(r => Math.Abs(r.MatchmakeScore - settings.Score.Value));
+                candidates = candidates.Where(r => System.Math.Abs(r.MatchmakeScore - settings.Score.Value) < settings.ScoreMaxRange)
+                                       .OrderBy(r => System.Math.Abs(r.MatchmakeScore - settings.Score.Value));
             }
 
             if (candidates.Any())
@@ -619,7 +619,7 @@ namespace Ixtarex.Engine.LocalAnubis
             var credential = request["credential"]?.ToString();
             if (string.IsNullOrEmpty(credential))
             {
-                credential = connectionContext.FedId;
+                credential = (string)connectionContext.FedId;
             }
 
             if (room.GetMember(credential) == null)

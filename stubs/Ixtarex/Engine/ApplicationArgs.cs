@@ -9,5 +9,40 @@ namespace Ixtarex.Engine
 		}
 
 		public string[] Args { get; private set; }
+
+		/// <summary>
+		/// The value after "-name" on the command line (the name's case aside), or null.
+		/// </summary>
+		public string Get(string name)
+		{
+			for (int i = 0; i + 1 < Args.Length; i++)
+			{
+				if (string.Equals(Args[i], "-" + name, System.StringComparison.OrdinalIgnoreCase))
+					return Args[i + 1];
+			}
+			return null;
+		}
+
+		int? GetInt(string name) => int.TryParse(Get(name), out int value) ? value : (int?)null;
+
+		public string Level => Get("level");
+		public string ServerType => Get("serverType");
+		public string DeviceId => Get("deviceId");
+		public string DataCenter => Get("dataCenter");
+		public string SuperCredential => Get("superCredential");
+		public string SuperPassword => Get("superPassword");
+		public string LocalAnubisHost => Get("localAnubisHost");
+		public int? LocalAnubisLobbyPort => GetInt("localAnubisLobbyPort");
+		public int? LocalAnubisHttpLobbyPort => GetInt("localAnubisHttpLobbyPort");
+		public int? LocalAnubisFinderPort => GetInt("localAnubisFinderPort");
+		public int? LocalAnubisControllerPort => GetInt("localAnubisControllerPort");
+		public bool AllowP2P => Get("allowP2P") == "true";
+		public bool PerformIapCheck => Get("performIapCheck") == "true";
+
+		public ClientComponent.ServerLocation ServerLocation =>
+			System.Enum.TryParse(Get("serverLocation"), true, out ClientComponent.ServerLocation location) ? location : ClientComponent.ServerLocation.Auto;
+
+		public ClientComponent.AnubisCommand AnubisCommand =>
+			System.Enum.TryParse(Get("anubisCommand"), true, out ClientComponent.AnubisCommand command) ? command : ClientComponent.AnubisCommand.None;
 	}
 }

@@ -12,9 +12,14 @@ namespace Ixtarex.Engine
 
 		public bool IsOpen => CanRead;
 
-		public static AssetStream OpenRead(string path, bool compressed)
+		public static AssetStream OpenRead(string path, bool compressed = false)
 		{
 			return new AssetStream(path);
+		}
+
+		public static string ReadAllText(string path)
+		{
+			return File.ReadAllText(path);
 		}
 
 		public static byte[] ReadAllBytes(string path)

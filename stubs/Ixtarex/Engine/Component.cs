@@ -23,6 +23,11 @@ namespace Ixtarex.Engine
 
 		public bool IsStarted { get; internal set; }
 
+		/// <summary>
+		/// Whether the component is updated while its world loads a level.
+		/// </summary>
+		public bool UpdateOnLoad { get; set; }
+
 		public bool IsDestroyed { get; internal set; }
 
 		public CancellationToken CancellationToken => cancellation.Token;
@@ -93,6 +98,8 @@ namespace Ixtarex.Engine
 				return;
 			IsDestroyed = true;
 			cancellation.Cancel();
+			if (IsStarted && Enabled)
+				OnDeactivate();
 			if (IsStarted)
 				OnStop();
 			OnDestroy();

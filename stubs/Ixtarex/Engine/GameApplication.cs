@@ -12,9 +12,19 @@ namespace Ixtarex.Engine
 			Context = new GameSynchronizationContext();
 			Instance = this;
 			World = new World();
+			Worlds.Add(World);
 		}
 
 		public ApplicationArgs Args { get; private set; }
+
+		/// <summary>
+		/// The worlds this process runs: the first, and the server worlds a server hosts.
+		/// </summary>
+		public System.Collections.Generic.List<World> Worlds { get; } = new System.Collections.Generic.List<World>();
+
+		public string ClientId => Args.Get("clientId");
+
+		public string ServerClientId => Args.Get("serverClientId");
 
 		public World World { get; private set; }
 

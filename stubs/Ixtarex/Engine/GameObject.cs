@@ -21,6 +21,11 @@ namespace Ixtarex.Engine
 
 		public string Name { get; set; }
 
+		/// <summary>
+		/// The template the object was made from, if any.
+		/// </summary>
+		public Ixtarex.Templates.Template Template { get; set; }
+
 		public GameObject Parent { get; private set; }
 
 		public bool Enabled { get; set; } = true;

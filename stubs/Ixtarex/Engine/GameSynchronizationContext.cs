@@ -24,6 +24,28 @@ namespace Ixtarex.Engine
 				delayed.Add(Tuple.Create(d, state));
 		}
 
+		/// <summary>
+		/// Makes this the current context until the result is disposed.
+		/// </summary>
+		public IDisposable Scope()
+		{
+			SynchronizationContext previous = Current;
+			SetSynchronizationContext(this);
+			return new ScopeEnd(previous);
+		}
+
+		sealed class ScopeEnd : IDisposable
+		{
+			readonly SynchronizationContext previous;
+
+			public ScopeEnd(SynchronizationContext previous)
+			{
+				this.previous = previous;
+			}
+
+			public void Dispose() => SetSynchronizationContext(previous);
+		}
+
 		public override void Send(SendOrPostCallback d, object state)
 		{
 			d(state);

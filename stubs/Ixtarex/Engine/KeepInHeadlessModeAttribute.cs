@@ -7,7 +7,7 @@ namespace Ixtarex.Engine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class KeepInHeadlessModeAttribute : Attribute
 	{
-		public KeepInHeadlessModeAttribute(bool keep)
+		public KeepInHeadlessModeAttribute(bool keep = true)
 		{
 			Keep = keep;
 		}

@@ -87,7 +87,7 @@ namespace Ixtarex.Engine
 
 		public void scriptContext_EventTriggered(object sender, EventTriggeredEventArgs e)
 		{
-			foreach (KeyValuePair<Connection, object> value in e.Values)
+			foreach (KeyValuePair<Ixtarex.Sequences.Connection, object> value in e.Values)
 			{
 				value.Key.SetValue(value.Value, this);
 			}
@@ -98,7 +98,7 @@ namespace Ixtarex.Engine
 		/// Runs each action block linked from the output, and goes on from the output each run
 		/// names, until a run ends the flow.
 		/// </summary>
-		void RunFrom(Connection output)
+		void RunFrom(Ixtarex.Sequences.Connection output)
 		{
 			foreach (Link link in output.LinksList.Where(l => l.Source == output).ToList())
 			{

@@ -20,6 +20,7 @@ namespace Ixtarex.Engine
 		{
 			Root = new GameObject(this, "Root");
 			Global = new GameObject(this, "Global");
+			SceneComponents = new GameObject(this, "SceneComponents");
 		}
 
 		public GameObject Root { get; private set; }
@@ -49,6 +50,90 @@ namespace Ixtarex.Engine
 		}
 
 		public CancellationToken CancellationToken => cancellation.Token;
+
+		public CancellationToken LevelCancellationToken => cancellation.Token;
+
+		/// <summary>
+		/// True in a server's world, false in a client's, null when nobody said.
+		/// </summary>
+		public bool? IsServer { get; set; }
+
+		public PlayMode PlayMode { get; set; } = PlayMode.PLAY;
+
+		/// <summary>
+		/// The level the world last loaded (levels' content is the engine's; not loaded here).
+		/// </summary>
+		public LevelArguments CurrentLevelArguments { get; private set; }
+
+		public string CurrentLevelPath { get; set; }
+
+		/// <summary>
+		/// The scene's components (the engine's scene content is not rebuilt here).
+		/// </summary>
+		public GameObject SceneComponents { get; private set; }
+
+		public System.Threading.Tasks.Task LoadLevel(LevelArguments level, CancellationToken ct)
+		{
+			CurrentLevelArguments = level;
+			CurrentLevelPath = level?.TemplateFile;
+			return System.Threading.Tasks.Task.CompletedTask;
+		}
+
+		public ServerComponent Server => EnumerateActiveComponents<ServerComponent>().FirstOrDefault() ?? Global.AllComponents.Concat(Root.AllComponents).OfType<ServerComponent>().FirstOrDefault();
+
+		public ClientComponent Client => Global.AllComponents.Concat(Root.AllComponents).OfType<ClientComponent>().FirstOrDefault();
+
+		public AuthenticationComponent Authentication => Global.AllComponents.OfType<AuthenticationComponent>().FirstOrDefault() ?? GetGlobalComponent<AuthenticationComponent>();
+
+		public MatchmakingComponent Matchmaking => Global.AllComponents.OfType<MatchmakingComponent>().FirstOrDefault() ?? GetGlobalComponent<MatchmakingComponent>();
+
+		public event Action AppFocusGained;
+
+		public event Action AppFocusLost;
+
+		public void OnAppFocusGained() => AppFocusGained?.Invoke();
+
+		public void OnAppFocusLost() => AppFocusLost?.Invoke();
+
+		public class ExceptionOccuredArgs : EventArgs
+		{
+			public ExceptionOccuredArgs(Exception exception)
+			{
+				Exception = exception;
+			}
+
+			public Exception Exception { get; private set; }
+
+			/// <summary>
+			/// Set by a handler that dealt with the exception.
+			/// </summary>
+			public bool Cancel { get; set; }
+		}
+
+		/// <summary>
+		/// Raised when a component's step throws; unless a handler cancels it, it is thrown on.
+		/// </summary>
+		public event EventHandler<ExceptionOccuredArgs> ExceptionOccured;
+
+		void Run(Component component, Action<Component> step)
+		{
+			try
+			{
+				step(component);
+			}
+			catch (Exception e)
+			{
+				var args = new ExceptionOccuredArgs(e);
+				ExceptionOccured?.Invoke(this, args);
+				if (!args.Cancel)
+					throw;
+			}
+		}
+
+		public void Dispose()
+		{
+			Destroy();
+		}
 
 		public T GetGlobalComponent<T>() where T : Component, new()
 		{
@@ -92,20 +177,22 @@ namespace Ixtarex.Engine
 			foreach (Component component in started)
 			{
 				component.IsStarted = true;
-				component.OnStart();
+				Run(component, c => c.OnStart());
+				if (component.Enabled)
+					Run(component, c => c.OnActivate());
 			}
 			foreach (Component component in started)
-				component.OnPostStart();
+				Run(component, c => c.OnPostStart());
 			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted).ToList();
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
-					component.OnPhysicsUpdate();
+					Run(component, c => c.OnPhysicsUpdate());
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
-					component.OnUpdate();
+					Run(component, c => c.OnUpdate());
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
-					component.OnPostUpdate();
+					Run(component, c => c.OnPostUpdate());
 			Context.Run();
 		}
 

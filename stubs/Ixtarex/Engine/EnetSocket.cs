@@ -1,0 +1,46 @@
+// Stand-in for the engine runtime's ENet socket (UDP peers and channels of the native engine).
+// The connections of this program run over TCP (TcpSocket), so this keeps only the state its
+// owners read and tells when it is disposed.
+using System;
+
+namespace Ixtarex.Engine
+{
+	public class EnetSocket : IDisposable
+	{
+		public EnetSocket(bool threaded)
+		{
+			Threaded = threaded;
+		}
+
+		public bool Threaded { get; private set; }
+
+		public bool IsClientStarted { get; private set; }
+
+		public uint PeerCount { get; private set; }
+
+		public uint ChannelCount { get; private set; }
+
+		public event Action SocketDisposing;
+
+		public void StartClient(uint peerCount, uint channelCount)
+		{
+			PeerCount = peerCount;
+			ChannelCount = channelCount;
+			IsClientStarted = true;
+		}
+
+		public void Update()
+		{
+		}
+
+		public void Close()
+		{
+			IsClientStarted = false;
+		}
+
+		public void Dispose()
+		{
+			SocketDisposing?.Invoke();
+		}
+	}
+}

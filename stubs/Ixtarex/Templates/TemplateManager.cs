@@ -1,0 +1,16 @@
+// Stand-in for the engine's templates (Ixtarex.Templates): the templates the application has
+// loaded or set, by name.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Ixtarex.Templates
+{
+	public class TemplateManager
+	{
+		public static TemplateManager Default { get; } = new TemplateManager();
+
+		public List<Template> Templates { get; } = new List<Template>();
+
+		public Template GetTemplate(string name) => Templates.FirstOrDefault(x => x.Name == name);
+	}
+}
