@@ -1,5 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
+using Connection = Ixtarex.Sequences.Connection;
 using Ixtarex.Util;
 using Newtonsoft.Json;
 using System;
