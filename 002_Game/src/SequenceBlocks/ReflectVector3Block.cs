@@ -1,5 +1,6 @@
 using System;
 using Ixtarex.Sequences;
+using Connection = Ixtarex.Sequences.Connection;
 using Ixtarex.Engine;
 
 namespace Game.SequenceBlocks
