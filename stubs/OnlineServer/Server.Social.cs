@@ -11,6 +11,8 @@ namespace OnlineServer
 		private readonly List<JObject> groups = new List<JObject>();
 		private readonly Dictionary<string, List<JObject>> walls = new Dictionary<string, List<JObject>>();
 		private readonly Dictionary<string, JObject> profanity = new Dictionary<string, JObject>();
+		private readonly List<JObject> socialRequests = new List<JObject>();
+		private readonly HashSet<(string, string, string)> connections = new HashSet<(string, string, string)>();
 
 		/// <summary>
 		/// The assets the maker publishes for a client, by client id and name.
@@ -49,6 +51,10 @@ namespace OnlineServer
 						return SocialProfile(call, path);
 					case "walls":
 						return Wall(call, path);
+					case "connections":
+						return Connections(call, path);
+					case "requests":
+						return Requests(call, path);
 				}
 				return NotFound;
 			}
@@ -151,6 +157,96 @@ namespace OnlineServer
 			}
 			var clans = groups.Where(g => g["members"].Any(m => (string)m["fed_id"] == "fed_id:" + account.FedId)).Select(g => g["id"]);
 			return Ok(new JObject { ["credential"] = "fed_id:" + account.FedId, ["name"] = account.Profile["name"], ["groups"] = new JArray(clans) });
+		}
+
+		/// <summary>
+		/// connections/TYPE[/CREDENTIAL]: GET lists the caller's connections, POST asks for one
+		/// (a pending request when it needs approval), DELETE ends one both ways.
+		/// </summary>
+		private (int, JToken) Connections(Call call, string[] path)
+		{
+			string type = path.Length > 1 ? path[1] : "friend";
+			string me = call.Account.FedId;
+			if (path.Length == 2 && call.Method == "GET")
+			{
+				var friends = connections.Where(x => x.Item1 == type && x.Item2 == me).Select(x => accounts.First(a => a.FedId == x.Item3));
+				return Ok(new JArray(friends.Select(x => new JObject
+				{
+					["credential"] = "fed_id:" + x.FedId,
+					["fed_id"] = x.FedId,
+					["name"] = x.Profile["name"],
+					["status_line"] = x.Profile["status_line"],
+					["credentials"] = new JArray(x.Credentials),
+				})));
+			}
+			var target = path.Length == 3 ? Resolve(call, path[2]) : null;
+			if (target == null)
+			{
+				return NotFound;
+			}
+			if (call.Method == "DELETE")
+			{
+				connections.Remove((type, me, target.FedId));
+				connections.Remove((type, target.FedId, me));
+				return Ok(new JObject());
+			}
+			if (call.Arg("required_approval") == "false")
+			{
+				connections.Add((type, me, target.FedId));
+				connections.Add((type, target.FedId, me));
+				return Ok(new JObject());
+			}
+			var request = new JObject
+			{
+				["id"] = Guid.NewGuid().ToString("N"),
+				["type"] = "connection_approval",
+				["status"] = "pending",
+				["requester"] = "fed_id:" + me,
+				["target"] = "fed_id:" + target.FedId,
+				["data"] = new JObject { ["connection_type"] = type },
+			};
+			socialRequests.Add(request);
+			return Ok(request);
+		}
+
+		/// <summary>
+		/// requests/received and requests/sent list the caller's pending requests;
+		/// requests/received/ID/accept (or reject) answers one, DELETE requests/sent/ID withdraws it.
+		/// </summary>
+		private (int, JToken) Requests(Call call, string[] path)
+		{
+			string me = "fed_id:" + call.Account.FedId;
+			bool received = path.Length > 1 && path[1] == "received";
+			var mine = socialRequests.Where(x => (string)x[received ? "target" : "requester"] == me).ToList();
+			if (path.Length == 2 && call.Method == "GET")
+			{
+				string status = call.Arg("status") ?? "pending";
+				return Ok(new JArray(mine.Where(x => (string)x["status"] == status)));
+			}
+			var request = path.Length > 2 ? mine.FirstOrDefault(x => (string)x["id"] == path[2]) : null;
+			if (request == null)
+			{
+				return NotFound;
+			}
+			if (!received && call.Method == "DELETE")
+			{
+				socialRequests.Remove(request);
+				return Ok(new JObject());
+			}
+			if (received && path.Length == 4 && call.Method == "POST")
+			{
+				bool accept = path[3] == "accept";
+				request["status"] = accept ? "accepted" : "rejected";
+				if (accept)
+				{
+					string type = (string)request["data"]["connection_type"];
+					string requester = ((string)request["requester"]).Substring(7);
+					connections.Add((type, requester, call.Account.FedId));
+					connections.Add((type, call.Account.FedId, requester));
+				}
+				return Ok(request);
+			}
+			return NotFound;
 		}
 
 		/// <summary>

@@ -291,5 +291,53 @@ namespace Tests.OnlinePlatform
 			}
 			Assert.Equal(new[] { bob.FedId }, await alice.GetService<HolosSessionService>().FindHolosSessions(new List<Credential> { alice.FedId, bob.FedId }, ct));
 		}
+
+		[Fact]
+		public async Task FriendRequestIsAcceptedAndTheFriendListed()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			await bob.GetService<SocialProfileService>().UpdateSocialProfile(ct, "Bob");
+			Assert.Equal("Bob", (await alice.GetService<SocialProfileService>().GetSocialProfile(ct, bob.FedId)).Name);
+
+			var asked = await alice.GetService<SocialService>().GetAddConnectionRequest(bob.FedId, ct: ct);
+			Assert.Equal(alice.FedId, Assert.Single(await alice.GetService<SocialService>().GetSentPendingRequests(ct: ct)).Requester);
+			var pending = Assert.Single(await bob.GetService<SocialService>().GetPendingRequests(ct: ct));
+			Assert.Equal(asked.Id, pending.Id);
+			Assert.Equal((string)RequestObjectType.ConnectionApproval, pending.Type);
+			var answer = await bob.GetService<SocialService>().MakeChoiceOnPendingRequest(SocialApi.RequestOperation.Accept, pending.Id, ct);
+			Assert.Equal("accepted", answer.Status);
+
+			var friend = Assert.Single(await alice.GetService<SocialService>().ListConnections(ct: ct));
+			Assert.Equal("Bob", friend.Name);
+			Assert.Equal(bob.FedId.ToString(), friend.FedId);
+			Assert.Empty(await bob.GetService<SocialService>().GetPendingRequests(ct: ct));
+			Assert.Null(await bob.GetService<SocialService>().MakeChoiceOnPendingRequest(SocialApi.RequestOperation.Accept, "missing", ct));
+
+			await bob.GetService<SocialService>().GetDeleteConnectionRequest(alice.FedId, ct: ct);
+			Assert.Empty(await alice.GetService<SocialService>().ListConnections(ct: ct));
+		}
+
+		[Fact]
+		public async Task WallPostIsReadBackAndProfanityIsFiltered()
+		{
+			var alice = await Open("alice");
+			var wall = alice.GetService<WallService>();
+			await wall.PostOnWall(ct, "clan", "wolves", "first", "en", "status");
+			await wall.PostOnWall(ct, "clan", "wolves", "second", "en", "status");
+			var posts = await wall.ViewWall(ct, "clan", "wolves");
+			Assert.Equal(new[] { "second", "first" }, posts.Select(x => x.Message));
+			Assert.Equal(alice.FedId, posts[0].Sender.Credential);
+
+			var profanity = alice.GetService<ProfanityService>();
+			await profanity.AddWord("darn", "en", true, ct);
+			var filtered = await profanity.FilterMessage("en", "well darn it", ct);
+			Assert.True(filtered.HasBadWords);
+			Assert.Equal("well **** it", filtered.CensoredMessage);
+			Assert.Equal("well darn it", filtered.UnfilteredMessage);
+			Assert.False((await profanity.FilterMessage("en", "well done", ct)).HasBadWords);
+			await profanity.RemoveWord("darn", "en", ct);
+			Assert.False((await profanity.FilterMessage("en", "well darn it", ct)).HasBadWords);
+		}
 	}
 }
