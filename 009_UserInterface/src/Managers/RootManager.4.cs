@@ -365,17 +365,6 @@ namespace UserInterface.Managers
 		}
 
 		/// <summary>
-		/// Starts each bridge's dependency load and returns without awaiting them, so callers
-		/// cannot rely on any bridge having loaded when this completes.
-		/// </summary>
-		public async Task AsyncLoadDeps() {
-			foreach(var bridge in BridgesByType.Values) {
-				var tk = new CancellationTokenSource();
-				_ = LoadDependencies(bridge, tk.Token);
-			}
-		}
-
-		/// <summary>
 		/// Only cancellation is routed to the bridge's failure handler; any other exception stays
 		/// on the returned task.
 		/// </summary>

@@ -39,33 +39,6 @@ namespace UserInterface.Managers
 {
 	public partial class RootManager : MovieClip, IFastAccess
 	{
-		public delegate void RootEventHandler(object sender, EventArgs e);
-
-		public enum EnvironmentTypes
-		{
-			Rebuilding,
-			Menus,
-			Loading,
-			Game,
-			Preloading,
-			Shutdown
-		}
-
-		public enum ExtraScreen
-		{
-			HUD,
-			LevelMap,
-			ExtraScreenNone
-		}
-
-		public enum MenuGameMode
-		{
-			NONE,
-			SOLO,
-			COOPERATIVE,
-			ARENA
-		}
-
 		public ExtraScreen mPreviousScreenID = ExtraScreen.ExtraScreenNone;
 
 		public bool mThrobberVisibility = true;
@@ -307,8 +280,10 @@ namespace UserInterface.Managers
 
 		/// <summary>
 		/// Only one root may be active at a time. A new root waits for the current one to raise
-		/// RootInitialized and loops until no other root holds the slot, so two roots never run
-		/// Init at the same moment.
+		/// RootInitialized and loops until no other root holds the slot, so two roots never
+		/// initialize at the same moment. A loading root starts without a profile; the others
+		/// wait for the player's profile first (none on a multiplayer server, and no start without
+		/// one). Initialize raises RootInitialized when it is done.
 		/// </summary>
 		private async Task _WaitForStage()
 		{
@@ -316,20 +291,31 @@ namespace UserInterface.Managers
 			{
 				await MoreAsync.WaitUntilSignal(RootManager.RootInstance.RootInitialized, 0f);
 			}
-			// The static instance is claimed before Init runs, so code reached from Init and
-			// UpdateLayout can already see this root through RootInstance.
+			// The static instance is claimed before Initialize runs, so code reached from it can
+			// already see this root through RootInstance.
 			_rootInstance = this;
-			UpdateLayout();
+			VfxManager = new VFXManager(Stage.World);
+			if (Environment != EnvironmentTypes.Loading)
+			{
+				if (Stage.World.IsMultiplayerServer())
+				{
+					return;
+				}
+				Profile = await Stage.World.GetAsyncProfile(Stage.World.LevelCancellationToken);
+				if (Profile == null)
+				{
+					return;
+				}
+			}
 			if (!MovieClipMixerInstaller.WasMixerActivated())
 			{
 				MovieClipMixerInstaller.ActivateMixer();
 			}
-			// RootInitialized is raised only after Init has finished. Any root waiting in the loop
-			// above wakes up on this signal.
-			await Init();
-			if (RootInitialized != null)
+			await Initialize();
+			if (DebugTweakers.ShowTouchEventTarget)
 			{
-				RootInitialized(this, new EventArgs());
+				base.Stage.CaptureTouchEnd -= StageCaptureTouchEndHandler;
+				base.Stage.CaptureTouchEnd += StageCaptureTouchEndHandler;
 			}
 		}
 

@@ -23,7 +23,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public float Alpha { get; set; } = 1f;
 		public bool Visible { get; set; } = true;
 		public DisplayObject Mask { get; set; }
-		public List<object> Filters { get; set; } = new List<object>();
+		public Ixtarex.Engine.UI.Flash.Filters.Filter[] Filters { get; set; } = new Ixtarex.Engine.UI.Flash.Filters.Filter[0];
 		public DisplayObjectContainer Parent { get; internal set; }
 		public Stage Stage { get; internal set; }
 

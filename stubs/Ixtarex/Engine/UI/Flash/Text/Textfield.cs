@@ -52,6 +52,13 @@ namespace Ixtarex.Engine.UI.Flash.Text
 			set { Text = System.Text.RegularExpressions.Regex.Replace(value ?? "", "<[^>]*>", ""); }
 		}
 
+		/// <summary>The text without markup; setting it sets the text as it is.</summary>
+		public string PlainText
+		{
+			get { return Text; }
+			set { Text = value; }
+		}
+
 		public int NumLines => Text.Length == 0 ? 0 : Text.Split('\n').Length;
 
 		public float TextWidth

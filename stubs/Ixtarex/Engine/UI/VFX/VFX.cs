@@ -1,0 +1,18 @@
+// Stand-in for the engine's UI visual effects: a 3D effect shown in the display list. Nothing is
+// rendered; it keeps the file it was made from and its settings.
+using Ixtarex.Engine.UI.Flash.Display;
+
+namespace Ixtarex.Engine.UI.VFX
+{
+	public class VFX : DisplayObjectContainer
+	{
+		public string FileName { get; private set; }
+		public bool Loop { get; set; }
+		public float UniformScale { get; set; } = 100f;
+
+		public VFX(string fileName)
+		{
+			FileName = fileName;
+		}
+	}
+}

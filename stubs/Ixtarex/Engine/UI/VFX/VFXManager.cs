@@ -1,0 +1,48 @@
+// Stand-in for the engine's UI visual effects: hands out effect instances by file, and takes
+// released ones back for reuse.
+using System.Collections.Generic;
+
+namespace Ixtarex.Engine.UI.VFX
+{
+	public class VFXManager
+	{
+		public enum ReleaseMode
+		{
+			Remove,
+			Keep
+		}
+
+		private readonly Dictionary<string, Stack<VFX>> _released = new Dictionary<string, Stack<VFX>>();
+
+		public World World { get; private set; }
+
+		public VFXManager(World world)
+		{
+			World = world;
+		}
+
+		public VFX GetInstance(string fileName, ReleaseMode releaseMode)
+		{
+			Stack<VFX> pool;
+			if (_released.TryGetValue(fileName, out pool) && pool.Count > 0)
+				return pool.Pop();
+			return new VFX(fileName);
+		}
+
+		public void ReleaseInstance(VFX vfx)
+		{
+			if (vfx == null)
+				return;
+			Stack<VFX> pool;
+			if (!_released.TryGetValue(vfx.FileName, out pool))
+				_released[vfx.FileName] = pool = new Stack<VFX>();
+			if (!pool.Contains(vfx))
+				pool.Push(vfx);
+		}
+
+		public void Destroy()
+		{
+			_released.Clear();
+		}
+	}
+}
