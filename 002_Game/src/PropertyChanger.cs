@@ -1,11 +1,13 @@
-// Stand-in for the engine's property-change base: raises PropertyChanged with the name a subclass
-// reports.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace Ixtarex.Engine
+namespace Game
 {
+	/// <summary>
+	/// Base of the game's bindable data objects: a setter that changes a value raises PropertyChanged
+	/// with the property's name.
+	/// </summary>
 	public class PropertyChanger : INotifyPropertyChanged
 	{
 		public event PropertyChangedEventHandler PropertyChanged;
