@@ -1,7 +1,7 @@
-// Stand-in for the maker's aspect library: shows a member in the debug menu, under a category.
+// Stand-in for the engine's debug menu: shows a member in the debug menu, under a category.
 using System;
 
-namespace Ixtarex.Aspects
+namespace Ixtarex.Engine.UI.Diagnostics
 {
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 	public class DebugAttribute : Attribute
