@@ -51,7 +51,7 @@ namespace OnlineServer
 			lock (state)
 			{
 				string route = string.Join("/", path);
-				if (route == "authorize" && call.Method == "POST")
+				if (route == "authorize")
 				{
 					return Authorize(call);
 				}

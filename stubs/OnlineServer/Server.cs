@@ -41,7 +41,8 @@ namespace OnlineServer
 		public string Datacenter { get; set; } = "local";
 
 		/// <summary>
-		/// What the environment switcher tells clients: "ok", "maintenance", "mandatoryupdate"...
+		/// What the environment switcher tells clients: "ok", "maintenance", "mandatoryupdate"...;
+		/// while an update is mandatory it refuses them the catalogue.
 		/// </summary>
 		public string EveStatus { get; set; } = "ok";
 
@@ -214,6 +215,10 @@ namespace OnlineServer
 
 		private (int, JToken) Catalogue(Call call)
 		{
+			if (EveStatus.EndsWith("mandatoryupdate", StringComparison.OrdinalIgnoreCase))
+			{
+				return (403, new JObject { ["error"] = "upgrade required", ["status"] = EveStatus });
+			}
 			string datacenter = call.Arg("datacenter");
 			var services = new JObject();
 			foreach (var name in new[] { "auth", "storage", "leaderboard", "matchmaker", "groupchat", "social", "asset", "alert", "message" })

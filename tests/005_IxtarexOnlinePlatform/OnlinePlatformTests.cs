@@ -59,6 +59,16 @@ namespace Tests.OnlinePlatform
 
 			var again = await Open("alice");
 			Assert.Equal(session.FedId, again.FedId);
+
+			// A linked credential and a transfer code reach the same account.
+			var facebook = new Credential(CredentialType.facebook, "alice.fb");
+			await again.LinkCredential(facebook, "secret", LinkAction.fail, ct);
+			Assert.Contains(facebook, await again.GetCredentialList(again.FedId, ct));
+			Assert.Equal(again.FedId, (await fed.OpenSession(facebook, "secret", "phone", null, null, ct)).FedId);
+			var code = await again.GetTransferCode(ct);
+			var other = await Open("newcomer");
+			Assert.False(string.IsNullOrEmpty(await other.AuthorizeTransferCode(code.Code, ct)));
+			await Assert.ThrowsAsync<OnlineRequestFailedException>(() => other.AuthorizeTransferCode("nonsense", ct));
 		}
 
 		[Fact]
@@ -145,6 +155,12 @@ namespace Tests.OnlinePlatform
 			await Open("alice");
 			var refused = await Assert.ThrowsAsync<OnlineRequestFailedException>(() => Open("alice", "wrong"));
 			Assert.Equal(HttpStatusCode.Unauthorized, refused.Response.StatusCode);
+
+			server.EveStatus = "MandatoryUpdate";
+			var outdated = new Federation("test-client", server.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
+			await Assert.ThrowsAsync<UpgradeRequiredException>(() => outdated.OpenSession(new Credential(CredentialType.anonymous, "alice"), "secret", "d", null, null, ct));
+			Assert.Equal(Ixtarex.OnlinePlatform.Configuration.ConfigStatus.MandatoryUpdate, await outdated.GetEveStatus(ct));
+			server.EveStatus = "ok";
 
 			// A request that does not end within its timeout.
 			var session = await Open("bob");
