@@ -24,6 +24,7 @@ namespace OnlineServer
 		private readonly List<Account> accounts = new List<Account>();
 		private readonly Dictionary<string, (Account Account, string[] Scopes)> tokens = new Dictionary<string, (Account, string[])>();
 		private readonly Dictionary<string, Account> transferCodes = new Dictionary<string, Account>();
+		private readonly Dictionary<string, (Account Account, string Nonce)> nonceTokens = new Dictionary<string, (Account, string)>();
 		private readonly Dictionary<string, Account> aliases = new Dictionary<string, Account>();
 		private int nextId;
 
@@ -55,9 +56,33 @@ namespace OnlineServer
 				{
 					return Authorize(call);
 				}
+				// Verify carries the token it checks in place of the caller's own.
+				if (route == "verify")
+				{
+					string token = call.Arg("access_token") ?? "";
+					Account verified = null;
+					if (nonceTokens.TryGetValue(token, out var nonceToken) && (call.Arg("nonce") == null || call.Arg("nonce") == nonceToken.Nonce))
+					{
+						verified = nonceToken.Account;
+					}
+					else if (tokens.TryGetValue(token, out var plain))
+					{
+						verified = plain.Account;
+					}
+					return verified == null
+						? (401, new JObject { ["error"] = "invalid access token" })
+						: Ok(new JObject { ["account"] = verified.FedId, ["credential"] = verified.Credentials.FirstOrDefault(), ["client_id"] = call.Arg("client_id") ?? "" });
+				}
 				if (call.Account == null)
 				{
 					return (401, new JObject { ["error"] = "invalid access token" });
+				}
+				if (route == "encrypt_token" && call.Method == "POST")
+				{
+					// A token that proves the caller to a server which sent it this nonce.
+					string encrypted = Guid.NewGuid().ToString("N");
+					nonceTokens[encrypted] = (call.Account, call.Arg("nonce"));
+					return Ok(encrypted);
 				}
 				if (path.Length == 2 && path[0] == "users" && call.Method == "GET")
 				{

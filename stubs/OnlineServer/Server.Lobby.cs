@@ -59,6 +59,11 @@ namespace OnlineServer
 		/// rooms/TYPE: GET lists rooms; POST rooms/TYPE/quick_launch (or automatch) puts the caller
 		/// in an open room of that type, made when none is open.
 		/// </summary>
+		/// <summary>
+		/// The games' matchmaking configs by server type.
+		/// </summary>
+		public Dictionary<string, JObject> GameConfigs { get; } = new Dictionary<string, JObject>();
+
 		private (int, JToken) Matchmaker(Call call, string[] path)
 		{
 			lock (state)
@@ -66,6 +71,11 @@ namespace OnlineServer
 				if (path.FirstOrDefault() == "sessions")
 				{
 					return HolosSessions(call, path);
+				}
+				if (path.Length == 2 && path[0] == "games" && call.Method == "GET")
+				{
+					// A game's matchmaking config: what a test set, else only its server type.
+					return Ok(GameConfigs.TryGetValue(path[1], out var config) ? config : new JObject { ["game"] = new JObject { ["server_type"] = path[1] } });
 				}
 				if (path.Length == 2 && path[0] == "rooms" && call.Method == "GET")
 				{

@@ -237,7 +237,9 @@ namespace OnlineServer
 
 		private static void Reply(HttpListenerContext context, int status, JToken body)
 		{
-			var bytes = Encoding.UTF8.GetBytes(body?.ToString(Formatting.None) ?? "");
+			// A bare string (a token) goes out as plain text.
+			var text = body is JValue value && value.Type == JTokenType.String ? (string)value : body?.ToString(Formatting.None) ?? "";
+			var bytes = Encoding.UTF8.GetBytes(text);
 			context.Response.StatusCode = status;
 			context.Response.ContentType = "application/json";
 			context.Response.ContentLength64 = bytes.Length;

@@ -1,0 +1,118 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.Engine
+{
+	public class NetworkTests
+	{
+		static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// Runs frames of the world and of the client's connection until the task ends.
+		/// </summary>
+		static async Task<T> Pump<T>(World world, Connection client, Task<T> task)
+		{
+			for (int i = 0; i < 500 && !task.IsCompleted; i++)
+			{
+				world.Update();
+				client.Update();
+				await Task.Delay(10);
+			}
+			return await task;
+		}
+
+		[Fact]
+		public async Task ServerAcceptsAClientOverLoopbackPausesOnceAndClosesItWhenDestroyed()
+		{
+			new GameApplication(new string[0]);
+			var world = new World { IsServer = true };
+			var server = world.Root.AddGameObject("Server").AddComponent<ServerComponent>();
+			int pausing = 0;
+			server.PausingServer += (sender, connection) => pausing++;
+
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var socket = new TcpClient();
+			await socket.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+			var accepted = await listener.AcceptSocketAsync();
+			listener.Stop();
+			world.Update();
+			server.AddClient("anonymous:p1", "anonymous:p1", new TcpSocket(accepted));
+			var client = new Connection(null, new TcpSocket(socket.Client), (Session)null, null);
+
+			await Pump(world, client, client.SendControlRequest(Connection.RequestName.PauseServer, new JObject(), CancellationToken.None));
+			await Pump(world, client, client.SendControlRequest(Connection.RequestName.PauseServer, new JObject(), CancellationToken.None));
+			Assert.True(server.IsPaused);
+			Assert.Equal(1, pausing);
+			Assert.Equal(1, server.ConnectedClientCount);
+
+			world.Root.Destroy();
+			await Pump(world, client, Task.Delay(300).ContinueWith(_ => 0));
+			Assert.Equal(Connection.ConnectionState.Closed, client.State);
+			Assert.Empty(server.Connections);
+		}
+
+		[Fact]
+		public async Task EmbeddedLobbyStartedByPrepareAnswersLoginRoomsAndHttpCommandsWithAToken()
+		{
+			using var online = new OnlineServer.Server().Start();
+			int httpPort = FreePort();
+			new GameApplication(new[]
+			{
+				"-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-superCredential", "game_server:local", "-superPassword", "secret",
+				"-localAnubisHttpLobbyPort", httpPort.ToString(), "-localAnubisFinderPort", FreePort().ToString(),
+			});
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			var link = new ClientLink { Id = "local", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			try
+			{
+				await client.Prepare(link, CancellationToken.None);
+				Assert.True(LocalAnubisManager.Started);
+				var session = client.Authentication.Session;
+
+				var lobby = new Lobby(session);
+				await lobby.Login("127.0.0.1", LocalAnubisManager.Lobby.Port, new RoomUser(session), CancellationToken.None);
+				var created = await lobby.Request(new JObject { ["action"] = "create room", ["server_type"] = "test" }, CancellationToken.None);
+				string roomId = created.Value<string>("room_id");
+				Assert.StartsWith("LocalAnubis-Room-", roomId);
+				lobby.Close();
+
+				var command = Uri.EscapeDataString(new JObject { ["action"] = "get room info", ["room_id"] = roomId }.ToString());
+				using var http = new HttpClient();
+				var anonymous = await http.GetAsync($"http://localhost:{httpPort}/commands?command={command}");
+				Assert.Equal(HttpStatusCode.Unauthorized, anonymous.StatusCode);
+
+				var request = new HttpRequestMessage(HttpMethod.Get, $"http://localhost:{httpPort}/commands?command={command}");
+				request.Headers.TryAddWithoutValidation("Authorization", "GLFedToken " + await session.GetAccessToken(new[] { "lobby" }));
+				var answer = JObject.Parse(await (await http.SendAsync(request)).Content.ReadAsStringAsync());
+				Assert.True(answer.Value<bool>("success"));
+				Assert.Equal(roomId, answer["room"].Value<string>("id"));
+				Assert.Equal((string)session.FedId, new Room(answer["room"]).Owner.FedId.ToString());
+			}
+			finally
+			{
+				world.Destroy();
+			}
+			Assert.False(LocalAnubisManager.Started);
+		}
+	}
+}
