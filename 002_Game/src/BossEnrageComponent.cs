@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using Ixtarex.Engine;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 using Ixtarex.Util;
 using Ixtarex.Templates;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 using Ixtarex.Engine.Math;
 using Ixtarex.Engine.TableLoader;
 using Ixtarex.OnlinePlatform;

@@ -1,6 +1,6 @@
 using System;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 using Ixtarex.Engine.Math;
 using Ixtarex.Engine.TableLoader;
 

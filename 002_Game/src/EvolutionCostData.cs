@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 
 namespace Game
 {

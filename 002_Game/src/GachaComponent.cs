@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Numerics;
 using Game.Util;
 using Ixtarex.Util;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 using Ixtarex.Templates;
 using Game.Tracking;
 using Game.Hud;
