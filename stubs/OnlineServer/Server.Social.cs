@@ -1,4 +1,4 @@
-// Stand-in for the maker's online servers: clans (groups), social profiles, walls, the profanity filter and assets.
+// Stand-in for the maker's online servers: clans (groups), social profiles and connections, walls, messages, the profanity filter and assets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,7 @@ namespace OnlineServer
 		private readonly Dictionary<string, List<JObject>> walls = new Dictionary<string, List<JObject>>();
 		private readonly Dictionary<string, JObject> profanity = new Dictionary<string, JObject>();
 		private readonly List<JObject> socialRequests = new List<JObject>();
+		private readonly Dictionary<string, List<JObject>> inboxes = new Dictionary<string, List<JObject>>();
 		private readonly HashSet<(string, string, string)> connections = new HashSet<(string, string, string)>();
 
 		/// <summary>
@@ -247,6 +248,40 @@ namespace OnlineServer
 				return Ok(request);
 			}
 			return NotFound;
+		}
+
+		/// <summary>
+		/// messages/TRANSPORT/CREDENTIAL: POST puts a message in that user's inbox, GET
+		/// messages/TRANSPORT/me reads the caller's.
+		/// </summary>
+		private (int, JToken) Messages(Call call, string[] path)
+		{
+			lock (state)
+			{
+				var recipient = path.Length == 3 && path[0] == "messages" ? Resolve(call, path[2]) : null;
+				if (recipient == null)
+				{
+					return NotFound;
+				}
+				string key = path[1] + "/" + recipient.FedId;
+				if (!inboxes.TryGetValue(key, out var inbox))
+				{
+					inbox = inboxes[key] = new List<JObject>();
+				}
+				if (call.Method == "GET" && recipient == call.Account)
+				{
+					return Ok(new JArray(inbox.Select(x => x.DeepClone())));
+				}
+				if (call.Method == "POST")
+				{
+					var message = new JObject(call.Args.Properties().Where(x => x.Name != "access_token"));
+					message["id"] = Guid.NewGuid().ToString("N");
+					message["from"] = "fed_id:" + call.Account.FedId;
+					inbox.Add(message);
+					return Ok(new JObject { ["id"] = message["id"] });
+				}
+				return NotFound;
+			}
 		}
 
 		/// <summary>

@@ -205,6 +205,8 @@ namespace OnlineServer
 					return rest.FirstOrDefault() == "profanity" ? Reply(call, Profanity(call, rest)) : GroupChat(call, rest);
 				case "social":
 					return Reply(call, Social(call, rest));
+				case "message":
+					return Reply(call, Messages(call, rest));
 			}
 			return Reply(call, NotFound);
 		}

@@ -5,6 +5,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.OnlinePlatform.Api;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -354,6 +355,22 @@ namespace Tests.OnlinePlatform
 			Assert.False((await profanity.FilterMessage("en", "well done", ct)).HasBadWords);
 			await profanity.RemoveWord("darn", "en", ct);
 			Assert.False((await profanity.FilterMessage("en", "well darn it", ct)).HasBadWords);
+		}
+
+		[Fact]
+		public async Task MessagePostedReachesTheRecipientsInbox()
+		{
+			var alice = await Open("alice");
+			var bob = await Open("bob");
+			var fields = new Dictionary<string, string> { ["type"] = "refundIAP", ["body"] = "{\"transaction\":\"t1\"}" };
+			Assert.True(await alice.GetService<MessagingService>().GetMessaging("default").PostMessage(bob.FedId, "refund", type: "ignored", message: fields, token: ct));
+
+			var message = Assert.Single((await bob.GetService<MessagingService>().GetMessaging("default").RetrieveMessages(ct)).Messages);
+			Assert.Equal("refundIAP", message.Type);
+			Assert.Equal(alice.FedId, message.Sender);
+			Assert.Equal("t1", (string)JObject.Parse(message.AdditionalData.SafeGetString("body"))["transaction"]);
+			Assert.Empty((await bob.GetService<MessagingService>().GetMessaging("gcm").RetrieveMessages(ct)).Messages);
+			Assert.Empty((await alice.GetService<MessagingService>().GetMessaging("default").RetrieveMessages(ct)).Messages);
 		}
 	}
 }
