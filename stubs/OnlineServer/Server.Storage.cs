@@ -112,7 +112,8 @@ namespace OnlineServer
 		}
 
 		/// <summary>
-		/// SORT/NAME: POST SORT/NAME/me posts the caller's score, GET SORT/NAME reads the top.
+		/// SORT/NAME: POST SORT/NAME/me posts the caller's score, GET SORT/NAME reads the top,
+		/// GET SORT/NAME/CREDENTIAL/around the page around an entry, SORT/NAME/CREDENTIAL one entry.
 		/// </summary>
 		private (int, JToken) Leaderboard(Call call, string[] path)
 		{
@@ -152,18 +153,31 @@ namespace OnlineServer
 					board.Remove(me);
 					return Ok(new JObject());
 				}
-				if (path.Length == 2 && call.Method == "GET")
+				var ranked = (descending ? board.Values.OrderByDescending(x => (int)x["score"]) : board.Values.OrderBy(x => (int)x["score"]))
+					.Select((x, i) => { var entry = (JObject)x.DeepClone(); entry["rank"] = i + 1; entry["index"] = i; return entry; }).ToList();
+				int offset = int.Parse(call.Arg("offset") ?? "0");
+				int limit = int.Parse(call.Arg("limit") ?? "100");
+				string who = path.Length >= 3 ? Resolve(call, path[2])?.FedId ?? path[2] : me;
+				int around = ranked.FindIndex(x => (string)x["_fed_id"] == who);
+				if (path.Length == 2 && call.Method == "GET" || path.Length == 4 && path[3] == "around" && call.Method == "GET")
 				{
-					var ranked = (descending ? board.Values.OrderByDescending(x => (int)x["score"]) : board.Values.OrderBy(x => (int)x["score"]))
-						.Select((x, i) => { var entry = (JObject)x.DeepClone(); entry["rank"] = i + 1; entry["index"] = i; return entry; }).ToList();
-					int offset = int.Parse(call.Arg("offset") ?? "0");
-					int limit = int.Parse(call.Arg("limit") ?? "100");
+					// Around an entry, the page starts half a page above it.
+					int start = path.Length == 4 ? Math.Max(0, around - limit / 2) + offset : offset;
 					return Ok(new JObject
 					{
-						["data"] = new JArray(ranked.Skip(offset).Take(limit)),
+						["data"] = new JArray(path.Length == 4 && around < 0 ? Enumerable.Empty<JObject>() : ranked.Skip(start).Take(limit)),
 						["total_entries"] = ranked.Count,
 						["my_entry"] = ranked.FirstOrDefault(x => (string)x["_fed_id"] == me) ?? new JObject(),
 					});
+				}
+				if (path.Length == 3 && call.Method == "GET")
+				{
+					return Ok(new JObject { ["data"] = new JArray(ranked.Where(x => (string)x["_fed_id"] == who)), ["total_entries"] = ranked.Count });
+				}
+				if (path.Length == 3 && call.Method == "DELETE")
+				{
+					board.Remove(who);
+					return Ok(new JObject());
 				}
 				return NotFound;
 			}

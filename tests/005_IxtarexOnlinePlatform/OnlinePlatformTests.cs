@@ -115,6 +115,9 @@ namespace Tests.OnlinePlatform
 			Assert.Equal(new[] { 300, 120 }, top.entries.Select(x => x.Score));
 			Assert.Equal(2, top.totalEntries);
 			Assert.Equal(2, top.myEntry.Rank);
+			Assert.Equal("Alice", Assert.Single((await aliceBoard.AroundMe(0, 1, ct)).entries).Name);
+			await aliceBoard.DeleteScore(ct);
+			Assert.Equal("Bob", Assert.Single((await aliceBoard.Top(0, 10, ct)).entries).Name);
 
 			var ascending = await alice.GetService<LeaderboardService>().GetLeaderboard("weekly", Leaderboard.LeaderboardSort.Ascending).Top(0, 10, ct);
 			Assert.Empty(ascending.entries);
