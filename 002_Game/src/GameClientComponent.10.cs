@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ixtarex.Logs;
+using Connection = Ixtarex.Engine.Connection;
 
 namespace Game
 {

@@ -14,6 +14,7 @@ using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
+using Connection = Ixtarex.Engine.Connection;
 
 namespace Game
 {

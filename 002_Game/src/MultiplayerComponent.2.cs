@@ -14,6 +14,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Game.Tracking;
 using System.Xml.Linq;
+using Connection = Ixtarex.Engine.Connection;
 
 namespace Game
 {

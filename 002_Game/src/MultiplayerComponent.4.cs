@@ -14,6 +14,7 @@ namespace Game
 	using Ixtarex.OnlinePlatform;
 	using Ixtarex.RunnerGame.BeastMode;
 	using Ixtarex.Aspects.FastComponentAccess;
+	using Connection = Ixtarex.Engine.Connection;
 	using BitStream = Ixtarex.Util.BitStream;
 	using Random = Ixtarex.Util.Random;
 	using Debug = Ixtarex.Logs.Debug;

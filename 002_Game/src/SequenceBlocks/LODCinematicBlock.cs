@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Templates;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

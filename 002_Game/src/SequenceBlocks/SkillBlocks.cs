@@ -6,6 +6,7 @@ using Ixtarex.Util;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Reflection;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

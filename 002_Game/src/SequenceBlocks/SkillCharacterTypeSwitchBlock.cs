@@ -2,6 +2,7 @@ using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using System;
 using System.Collections.Generic;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

@@ -5,6 +5,7 @@ using Ixtarex.Sequences;
 using Ixtarex.Util;
 
 using Newtonsoft.Json;
+using Connection = Ixtarex.Sequences.Connection;
 
 
 /**

@@ -1,5 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks {
     /// <summary>

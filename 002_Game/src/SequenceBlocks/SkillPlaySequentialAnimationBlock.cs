@@ -3,6 +3,7 @@ using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
 using Ixtarex.Templates;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

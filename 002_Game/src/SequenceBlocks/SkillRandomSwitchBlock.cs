@@ -4,6 +4,7 @@ namespace Game.SequenceBlocks {
     using System.Linq;
     using Ixtarex.Engine;
     using Ixtarex.Sequences;
+    using Connection = Ixtarex.Sequences.Connection;
 
     [SequenceBlock("Random switch", DisplayPath = "Skills")]
     public class SkillRandomSwitchBlock : ActionBlock {

@@ -7,6 +7,7 @@ namespace Game.SequenceBlocks {
     using Ixtarex.Sequences;
     using Ixtarex.Util;
     using Ixtarex.Templates;
+    using Connection = Ixtarex.Sequences.Connection;
 
     [SequenceBlock("Sound", DisplayPath = "Skills")]
     class SkillSoundMethodBlock : ActionBlock {

@@ -4,6 +4,7 @@ using Ixtarex.Sequences;
 using Ixtarex.Engine;
 using Ixtarex.Util;
 using System.Linq;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

@@ -4,6 +4,7 @@ namespace Game.SequenceBlocks {
     using System.Linq;
     using Ixtarex.Engine;
     using Ixtarex.Sequences;
+    using Connection = Ixtarex.Sequences.Connection;
 
     [SequenceBlock("Wait and Monitor Validity", DisplayPath = "Skills/Waits")]
     class SkillWaitAndMonitorValidityBlock : ActionBlock {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks
 {

@@ -1,5 +1,6 @@
 using Ixtarex.Sequences;
 using Ixtarex.Engine;
+using Connection = Ixtarex.Sequences.Connection;
 
 namespace Game.SequenceBlocks.SequenceBlocks
 {
