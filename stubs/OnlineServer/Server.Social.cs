@@ -1,4 +1,4 @@
-// Stand-in for the maker's online servers: clans (groups), social profiles and connections, walls, messages, the profanity filter and assets.
+// Stand-in for the maker's online servers: clans (groups), social profiles and connections, events, walls, messages, the profanity filter and assets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,11 @@ namespace OnlineServer
 		private readonly List<JObject> socialRequests = new List<JObject>();
 		private readonly Dictionary<string, List<JObject>> inboxes = new Dictionary<string, List<JObject>>();
 		private readonly HashSet<(string, string, string)> connections = new HashSet<(string, string, string)>();
+
+		/// <summary>
+		/// The events (tournaments) the maker's live operations publish, by id.
+		/// </summary>
+		public Dictionary<string, JObject> Events { get; } = new Dictionary<string, JObject>();
 
 		/// <summary>
 		/// The assets the maker publishes for a client, by client id and name.
@@ -56,6 +61,8 @@ namespace OnlineServer
 						return Connections(call, path);
 					case "requests":
 						return Requests(call, path);
+					case "events":
+						return SocialEvents(call, path);
 				}
 				return NotFound;
 			}
@@ -282,6 +289,43 @@ namespace OnlineServer
 				}
 				return NotFound;
 			}
+		}
+
+		/// <summary>
+		/// events/ID reads an event, events?ids=A,B several; events/ID/participants/CREDENTIAL
+		/// enters (POST) or leaves (DELETE) it.
+		/// </summary>
+		private (int, JToken) SocialEvents(Call call, string[] path)
+		{
+			if (path.Length == 1)
+			{
+				var ids = (call.Arg("ids") ?? "").Split(',');
+				return Ok(new JArray(ids.Where(Events.ContainsKey).Select(x => Events[x].DeepClone())));
+			}
+			if (!Events.TryGetValue(path[1], out var socialEvent))
+			{
+				return NotFound;
+			}
+			if (path.Length == 2)
+			{
+				return Ok(socialEvent.DeepClone());
+			}
+			var participant = path.Length == 4 && path[2] == "participants" ? Resolve(call, path[3]) : null;
+			if (participant == null)
+			{
+				return NotFound;
+			}
+			var participants = socialEvent["participants"] as JArray ?? (JArray)(socialEvent["participants"] = new JArray());
+			var entry = participants.FirstOrDefault(x => (string)x == "fed_id:" + participant.FedId);
+			if (call.Method == "POST" && entry == null)
+			{
+				participants.Add("fed_id:" + participant.FedId);
+			}
+			else if (call.Method == "DELETE")
+			{
+				entry?.Remove();
+			}
+			return Ok(new JObject { ["participants"] = participants.Count });
 		}
 
 		/// <summary>

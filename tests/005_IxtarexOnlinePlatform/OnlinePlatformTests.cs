@@ -375,5 +375,29 @@ namespace Tests.OnlinePlatform
 			Assert.Empty((await bob.GetService<MessagingService>().GetMessaging("gcm").RetrieveMessages(ct)).Messages);
 			Assert.Empty((await alice.GetService<MessagingService>().GetMessaging("default").RetrieveMessages(ct)).Messages);
 		}
+
+		[Fact]
+		public async Task TournamentEventIsReadWithItsRewardsInOrder()
+		{
+			var session = await Open("alice");
+			server.Events["cup"] = JObject.Parse(@"{ ""id"": ""cup"", ""name"": ""Cup"", ""_version"": ""3"", ""start_date"": ""2026-01-02 10:00:00Z"", ""banner"": ""red"",
+				""tournament"": { ""type"": ""award_by_rank_mixed"", ""leaderboard"": { ""name"": ""cup_lb"", ""order"": ""desc"" }, ""awards"": [
+					{ ""rank_interval"": [4, 10], ""gifts"": [ { ""name"": ""gold"", ""value"": 10 } ] },
+					{ ""percentile"": 50, ""gifts"": [ { ""name"": ""gold"", ""value"": 1 } ] },
+					{ ""rank_interval"": [1, 3], ""minimum_score"": 5, ""gifts"": [ { ""name"": ""gem"", ""value"": 2 } ] } ] } }");
+
+			var cup = await session.GetService<SocialService>().GetEvent("cup", "en", ct);
+			Assert.Equal(3, cup.Revision);
+			Assert.Equal(new DateTime(2026, 1, 2, 10, 0, 0), cup.StartDate);
+			Assert.Equal("cup_lb", cup.LeaderboardId);
+			Assert.Equal(SocialEvent.TournamentMethod.MixedByRank, cup.TournamentType);
+			Assert.Equal("red", (string)cup.Fields["banner"]);
+			Assert.IsType<SocialEvent.PercentileRewards>(cup.LeaderboardRewards[0]);
+			var first = Assert.IsType<SocialEvent.RankedRewards>(cup.LeaderboardRewards[1]);
+			Assert.Equal(new[] { 1, 3 }, first.RankInterval);
+			Assert.Equal(5, first.MinimumScore);
+			Assert.Equal(1, ((SocialEvent.RankedRewards)cup.LeaderboardRewards[2]).MinimumScore);
+			Assert.Single(await session.GetService<SocialService>().GetEvents(new[] { "cup", "other" }, "en", ct));
+		}
 	}
 }
