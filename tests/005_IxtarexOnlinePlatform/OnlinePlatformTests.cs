@@ -60,6 +60,8 @@ namespace Tests.OnlinePlatform
 
 			var again = await Open("alice");
 			Assert.Equal(session.FedId, again.FedId);
+			Assert.True(await again.HasAccountsForDeviceId("device-alice", ct));
+			Assert.False(await again.HasAccountsForDeviceId("device-nobody", ct));
 
 			// A linked credential and a transfer code reach the same account.
 			var facebook = new Credential(CredentialType.facebook, "alice.fb");
