@@ -7,6 +7,7 @@ using Ixtarex.Engine;
 using Ixtarex.Templates;
 using Ixtarex.Collections;
 using System.ComponentModel;
+using Component = Ixtarex.Engine.Component;
 using Ixtarex.Aspects;
 using Ixtarex.Contracts;
 using System.Runtime.CompilerServices;

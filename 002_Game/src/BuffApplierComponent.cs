@@ -8,6 +8,7 @@ namespace Game {
   using GameObject = Ixtarex.Engine.GameObject;
   using Ixtarex.Util;
   using System.ComponentModel;
+  using Component = Ixtarex.Engine.Component;
 
   [Scriptable]
   [Component("Util/Buff Applier")]

@@ -3,6 +3,7 @@ using Ixtarex.Logs;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Component = Ixtarex.Engine.Component;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Ixtarex.Aspects;

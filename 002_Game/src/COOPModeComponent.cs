@@ -7,10 +7,12 @@ namespace Game
     using Ixtarex.Logs;
     using Ixtarex.OnlinePlatform;
     using Ixtarex.Sequences;
+    using Connection = Ixtarex.Engine.Connection;
     using Ixtarex.Util;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using Component = Ixtarex.Engine.Component;
     using System.Linq;
 
     /// <summary>

@@ -4,6 +4,7 @@ using Ixtarex.Logs;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
 using System.ComponentModel;
+using Component = Ixtarex.Engine.Component;
 using System.Linq;
 
 namespace Game

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Game.Character;
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
+using Connection = Ixtarex.Engine.Connection;
 using Ixtarex.Util;
 using static Ixtarex.Engine.RemoteAttribute;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.ComponentModel;
+using Component = Ixtarex.Engine.Component;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
 using Ixtarex.Sequences;

@@ -4,6 +4,7 @@ using Ixtarex.Util;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Component = Ixtarex.Engine.Component;
 using System.IO;
 using System.Linq;
 
