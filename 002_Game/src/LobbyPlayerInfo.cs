@@ -21,7 +21,7 @@ namespace Game
 
         public bool IsProcessed { get; set; }
 
-        public UserLobbyState LobbyState = UserLobbyState.UNKNOWN;
+        public UserLobbyState LobbyState = UserLobbyState.Undefined;
 
         public LobbyPlayerInfo(JToken playerData)
         {

@@ -86,6 +86,11 @@ namespace Ixtarex.Util
 				|| (token is JContainer && !token.HasValues);
 		}
 
+		public static int ToInt32(this JToken token)
+		{
+			return token.ToObject<int>();
+		}
+
 		private static JToken Get(JToken token, string key)
 		{
 			var value = (token as JObject)?[key];

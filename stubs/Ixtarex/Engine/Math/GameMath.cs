@@ -1,5 +1,5 @@
-// Stand-in for the engine runtime's math helpers (Ixtarex.Engine.Math.GameMath).
-namespace Ixtarex.Engine.Math
+// Stand-in for the engine runtime's math helpers (Ixtarex.Engine.GameMath; the files name it from Ixtarex.Engine).
+namespace Ixtarex.Engine
 {
 	public static class GameMath
 	{
@@ -28,5 +28,35 @@ namespace Ixtarex.Engine.Math
 		public static int CeilInt(float a) => (int)System.Math.Ceiling(a);
 		public static int RoundInt(float a) => (int)System.Math.Round(a);
 		public static bool FPEqual(float a, float b) => Abs(a - b) < 1e-5f;
+
+		// Critically damped spring toward target; the change per call is capped at maxSpeed * smoothTime.
+		public static float SmoothDamp(float current, float target, ref float velocity, Time smoothTime, Time deltaTime, float maxSpeed)
+		{
+			float time = System.Math.Max(0.0001f, smoothTime.Seconds);
+			float dt = deltaTime.Seconds;
+			float omega = 2f / time;
+			float x = omega * dt;
+			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+			float maxChange = maxSpeed * time;
+			float change = Clamp(current - target, -maxChange, maxChange);
+			float goal = current - change;
+			float temp = (velocity + omega * change) * dt;
+			velocity = (velocity - omega * temp) * exp;
+			float result = goal + (change + temp) * exp;
+			if ((target - current > 0f) == (result > target))
+			{
+				result = target;
+				velocity = dt > 0f ? (result - target) / dt : 0f;
+			}
+			return result;
+		}
+
+		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 velocity, Time smoothTime, Time deltaTime, float maxSpeed)
+		{
+			float vx = velocity.X, vy = velocity.Y;
+			var result = new Vector2(SmoothDamp(current.X, target.X, ref vx, smoothTime, deltaTime, maxSpeed), SmoothDamp(current.Y, target.Y, ref vy, smoothTime, deltaTime, maxSpeed));
+			velocity = new Vector2(vx, vy);
+			return result;
+		}
 	}
 }
