@@ -713,6 +713,9 @@ namespace Ixtarex.Engine
                     OnCrmExpired();
                 }
             }
+
+            // The queued point cuts count down and are checked once a frame.
+            TryTriggerPendingPointcuts();
         }
 
         #region Point cuts
@@ -1027,7 +1030,7 @@ namespace Ixtarex.Engine
             {
                 // The stamp uses the longest interval among the limits. Limits of 60 s and 3600 s
                 // give a stamp that expires an hour from now, even for the 60 s limit.
-                intervalDuration = TimeSpan.FromSeconds(Math.Max(intervalDuration.TotalSeconds, l.Interval.TotalSeconds));
+                intervalDuration = TimeSpan.FromSeconds(System.Math.Max(intervalDuration.TotalSeconds, l.Interval.TotalSeconds));
             }
             // Add the current UTC time + Interval which was calculated above
             limit.TimeStamps.Add(DateTime.UtcNow + intervalDuration);

@@ -41,7 +41,7 @@ namespace Ixtarex.Engine
             // check self then throw ObjectDisposedException.
             if (self != IntPtr.Zero && autoDestroy)
             {
-                CRMComponent_Destruct(self);
+                NativeEngineLibrary.CRMComponent_Destruct(self);
                 self = IntPtr.Zero;
             }
         }
@@ -90,12 +90,12 @@ namespace Ixtarex.Engine
         {
             // PtrToStringAnsi copies the native string. The returned pointer itself is not freed
             // on this side.
-            return Marshal.PtrToStringAnsi(CRMComponent_GetJson());
+            return Marshal.PtrToStringAnsi(NativeEngineLibrary.CRMComponent_GetJson());
         }
 
         protected virtual void ConstructNative(Int32 instance)
         {
-			InitSelf(CRMComponent_Construct(instance));
+			InitSelf(NativeEngineLibrary.CRMComponent_Construct(instance));
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace Ixtarex.Engine
             
             // Runs on the client, called from the CrmDataSet handler, so native code receives the
             // raw JSON whenever the synced config changes.
-            CRMComponent_SetCRMConfig_private(self_, newCRMConfig, hasAds, hasBanners);
+            NativeEngineLibrary.CRMComponent_SetCRMConfig_private(self_, newCRMConfig, hasAds, hasBanners);
         }
 
         public  void SetDataCenter(string dataCenterName, string dataCenterCountry)
@@ -118,7 +118,7 @@ namespace Ixtarex.Engine
             if (self_ == IntPtr.Zero)
                 throw new ObjectDisposedException("CRMComponent", "Failed to call CRMComponent_SetDataCenter. CRMComponent is disposed.");
             
-            CRMComponent_SetDataCenter(self_, dataCenterName, dataCenterCountry);
+            NativeEngineLibrary.CRMComponent_SetDataCenter(self_, dataCenterName, dataCenterCountry);
         }
 
         public  string GetDataCenter()
@@ -127,7 +127,7 @@ namespace Ixtarex.Engine
             if (self_ == IntPtr.Zero)
                 throw new ObjectDisposedException("CRMComponent", "Failed to call CRMComponent_GetDataCenter. CRMComponent is disposed.");
             
-            return Marshal.PtrToStringAnsi(CRMComponent_GetDataCenter(self_));
+            return Marshal.PtrToStringAnsi(NativeEngineLibrary.CRMComponent_GetDataCenter(self_));
         }
 
         public  string GetClientId()
@@ -136,7 +136,7 @@ namespace Ixtarex.Engine
             if (self_ == IntPtr.Zero)
                 throw new ObjectDisposedException("CRMComponent", "Failed to call CRMComponent_GetClientId. CRMComponent is disposed.");
             
-            return Marshal.PtrToStringAnsi(CRMComponent_GetClientId(self_));
+            return Marshal.PtrToStringAnsi(NativeEngineLibrary.CRMComponent_GetClientId(self_));
         }
 
         /// <summary>

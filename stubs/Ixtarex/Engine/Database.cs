@@ -20,7 +20,25 @@ namespace Ixtarex.Engine
 				databases[file] = this;
 		}
 
+		/// <summary>
+		/// A copy of a design file kept apart (one player's): it is not found by its file name.
+		/// </summary>
+		public Database(string file, bool shared)
+		{
+			File = file;
+			if (shared)
+			{
+				lock (databases)
+					databases[file] = this;
+			}
+		}
+
 		public string File { get; private set; }
+
+		/// <summary>
+		/// What changes the values of this copy's cells, if anything.
+		/// </summary>
+		public IDatabaseChanger Changer { get; set; }
 
 		public Dictionary<string, Table> Tables { get; } = new Dictionary<string, Table>();
 

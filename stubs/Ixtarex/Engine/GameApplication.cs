@@ -24,6 +24,11 @@ namespace Ixtarex.Engine
 
 		public string ClientId => Args.Get("clientId");
 
+		/// <summary>
+		/// The key of the game's section in a player's stored profile.
+		/// </summary>
+		public string GameProfileSelector => Args.Get("gameProfileSelector") ?? "game";
+
 		public string ServerClientId => Args.Get("serverClientId");
 
 		public World World { get; private set; }

@@ -87,6 +87,22 @@ namespace Ixtarex.Engine
 
 		public MatchmakingComponent Matchmaking => Global.AllComponents.OfType<MatchmakingComponent>().FirstOrDefault() ?? GetGlobalComponent<MatchmakingComponent>();
 
+		public ProfileManagerComponent Profile => Global.AllComponents.OfType<ProfileManagerComponent>().FirstOrDefault() ?? GetGlobalComponent<ProfileManagerComponent>();
+
+		public CrmManager CRM => Global.AllComponents.OfType<CrmManager>().FirstOrDefault() ?? GetGlobalComponent<CrmManager>();
+
+		public SynchronizationComponent Synchronization => Global.AllComponents.OfType<SynchronizationComponent>().FirstOrDefault() ?? GetGlobalComponent<SynchronizationComponent>();
+
+		public LocalizationComponent Localization => Global.AllComponents.OfType<LocalizationComponent>().FirstOrDefault() ?? GetGlobalComponent<LocalizationComponent>();
+
+		public TemporaryCache TemporaryCache => TemporaryCache.Instance;
+
+		public Commander Commander { get; } = new Commander();
+
+		public event Action AppResumed;
+
+		public void OnAppResumed() => AppResumed?.Invoke();
+
 		public event Action AppFocusGained;
 
 		public event Action AppFocusLost;

@@ -1,0 +1,12 @@
+// Stand-in for the engine runtime's remoting: the call-site form of RemoteCall that the woven
+// code of a [Remote] method uses (no remote peer: the method runs where it is called).
+namespace Ixtarex.Engine
+{
+	public static class ComponentExtentions
+	{
+		public static RpcCallContext RemoteCall(Component component, bool direct, string method)
+		{
+			return new RpcCallContext(component, method);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for the engine runtime's localization: a language (its code, such as "en").
+namespace Ixtarex.Engine
+{
+	public class Culture
+	{
+		public Culture(string languageCode)
+		{
+			LanguageCode = languageCode;
+		}
+
+		public string LanguageCode { get; private set; }
+	}
+}
