@@ -25,6 +25,16 @@ namespace Ixtarex.Engine
 		public string ClientId => Args.Get("clientId");
 
 		/// <summary>
+		/// The engine's glitch tasks (work it spreads over frames) are not rebuilt: there are none
+		/// to run while a task is joined.
+		/// </summary>
+		public bool CanConsumeGlitchTasks() => false;
+
+		public void ConsumeGlitchTasks(double seconds)
+		{
+		}
+
+		/// <summary>
 		/// The key of the game's section in a player's stored profile.
 		/// </summary>
 		public string GameProfileSelector => Args.Get("gameProfileSelector") ?? "game";

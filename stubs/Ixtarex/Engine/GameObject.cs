@@ -79,7 +79,7 @@ namespace Ixtarex.Engine
 
 		public GameObject GetChildByName(string name) => children.FirstOrDefault(c => c.Name == name);
 
-		public GameObject GetChildByName(string name, bool recursive) => GetChildByName(name) ?? (recursive ? children.Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);
+		public GameObject GetChildByName(string name, bool isRecursive) => GetChildByName(name) ?? (isRecursive ? children.Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);
 
 		// A path of child names separated by '/'.
 		public GameObject FindObject(string path)

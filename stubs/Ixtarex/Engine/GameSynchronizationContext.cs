@@ -46,6 +46,20 @@ namespace Ixtarex.Engine
 			public void Dispose() => SetSynchronizationContext(previous);
 		}
 
+		/// <summary>
+		/// Blocks until the task ends, running meanwhile what is posted to the application's
+		/// context and the given step.
+		/// </summary>
+		public static void Join(System.Threading.Tasks.Task task, Action step)
+		{
+			while (!task.IsCompleted)
+			{
+				GameApplication.Instance?.Context.Run();
+				step?.Invoke();
+				Thread.Sleep(1);
+			}
+		}
+
 		public override void Send(SendOrPostCallback d, object state)
 		{
 			d(state);

@@ -89,6 +89,10 @@ namespace Ixtarex.Engine
 
 		public ProfileManagerComponent Profile => Global.AllComponents.OfType<ProfileManagerComponent>().FirstOrDefault() ?? GetGlobalComponent<ProfileManagerComponent>();
 
+		public SocialManager Social => Global.AllComponents.OfType<SocialManager>().FirstOrDefault() ?? GetGlobalComponent<SocialManager>();
+
+		public ClanManager Clan => Global.AllComponents.OfType<ClanManager>().FirstOrDefault() ?? GetGlobalComponent<ClanManager>();
+
 		public CrmManager CRM => Global.AllComponents.OfType<CrmManager>().FirstOrDefault() ?? GetGlobalComponent<CrmManager>();
 
 		public SynchronizationComponent Synchronization => Global.AllComponents.OfType<SynchronizationComponent>().FirstOrDefault() ?? GetGlobalComponent<SynchronizationComponent>();
