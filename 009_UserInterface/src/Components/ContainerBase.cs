@@ -3,7 +3,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Animation;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Managers;
-using UserInterface.Bridges.Audio;
 using UserInterface.Utilities;
 
 namespace UserInterface.Components

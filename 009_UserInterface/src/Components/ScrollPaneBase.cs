@@ -4,7 +4,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using System;
-using UserInterface.Events;
 using UserInterface.Utilities;
 
 namespace UserInterface.Components

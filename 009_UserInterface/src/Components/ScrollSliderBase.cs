@@ -1,6 +1,5 @@
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
-using UserInterface.Events;
 
 namespace UserInterface.Components
 {

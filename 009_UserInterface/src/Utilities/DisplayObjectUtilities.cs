@@ -7,13 +7,13 @@ using UserInterface.Managers;
 
 namespace UserInterface.Utilities
 {
-    public class DisplayObjectUtilities
+    public static class DisplayObjectUtilities
     {
         /// <summary>
         /// Returns null when the item is null or not on a stage; otherwise the root is found by
         /// name on that stage.
         /// </summary>
-        public static RootManager GetRoot(DisplayObject displayObject)
+        public static RootManager GetRoot(this DisplayObject displayObject)
         {
             if (displayObject == null)
             {

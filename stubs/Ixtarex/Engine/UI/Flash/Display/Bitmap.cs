@@ -7,6 +7,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 	{
 		public BitmapData BitmapData { get; set; }
 		public bool Smoothing { get; set; }
+		public Matrix Matrix { get; set; } = Matrix.Identity;
 
 		public Bitmap() : this(null)
 		{

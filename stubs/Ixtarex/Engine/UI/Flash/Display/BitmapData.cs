@@ -14,6 +14,15 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			Height = height;
 		}
 
+		public BitmapData(int width, int height, bool transparent) : this(width, height)
+		{
+		}
+
+		/// <summary>Draws a display object into the image; nothing is rendered, the image keeps its size.</summary>
+		public void Draw(DisplayObject source, Ixtarex.Engine.UI.Flash.Geom.Matrix matrix)
+		{
+		}
+
 		public static BitmapData FromFile(string path)
 		{
 			return new BitmapData(0, 0) { Path = path };

@@ -116,6 +116,20 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return p;
 		}
 
+		/// <summary>
+		/// Fast access by token (IFastAccess): a class that declares it and adds no members of its
+		/// own reaches the engine's, of which the stand-in has none, so every token is unknown.
+		/// </summary>
+		public virtual void SetFastValue(int token, int level, object value)
+		{
+			__SetFastValue(token, level, value);
+		}
+
+		public virtual object GetFastValue(int token, int level)
+		{
+			return __GetFastValue(token, level);
+		}
+
 		/// <summary>Fast access to the engine's own members: the stand-in has none, so every token is unknown.</summary>
 		protected virtual void __SetFastValue(int token, int level, object value)
 		{
@@ -125,6 +139,12 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		protected virtual object __GetFastValue(int token, int level)
 		{
 			throw new Ixtarex.Aspects.FastAccessException(token);
+		}
+
+		public Rectangle GlobalToLocal(Rectangle r)
+		{
+			Vector2 a = GlobalToLocal(new Vector2(r.Left, r.Top)), b = GlobalToLocal(new Vector2(r.Right, r.Bottom));
+			return new Rectangle(a.X, a.Y, b.X - a.X, b.Y - a.Y);
 		}
 
 		internal void SetStage(Stage stage)

@@ -5,7 +5,10 @@ namespace Ixtarex.Engine.UI.Flash.Display
 {
 	public class Graphics
 	{
+		private Vector2 _pen;
+
 		public Rectangle Bounds { get; private set; } = Rectangle.Invalid;
+		public bool EnableAntiAliasing { get; set; }
 
 		public void Clear()
 		{
@@ -34,6 +37,40 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public void DrawRect(float x, float y, float width, float height)
 		{
 			DrawRect(new Rectangle(x, y, width, height));
+		}
+
+		public void DrawRoundRect(Rectangle rect, float ellipseWidth, float ellipseHeight)
+		{
+			DrawRect(rect);
+		}
+
+		public void DrawCircle(float x, float y, float radius)
+		{
+			DrawRect(new Rectangle(x - radius, y - radius, radius * 2, radius * 2));
+		}
+
+		public void LineStyle(Color32 color, float thickness)
+		{
+		}
+
+		public void LineStyle(uint color, float thickness)
+		{
+		}
+
+		public void MoveTo(float x, float y)
+		{
+			_pen = new Vector2(x, y);
+		}
+
+		public void LineTo(float x, float y)
+		{
+			DrawRect(new Rectangle(System.Math.Min(_pen.X, x), System.Math.Min(_pen.Y, y), System.Math.Abs(x - _pen.X), System.Math.Abs(y - _pen.Y)));
+			_pen = new Vector2(x, y);
+		}
+
+		/// <summary>Fills with an image; the filled area is the image's, moved by the matrix.</summary>
+		public void BeginBitmapFill(BitmapData bitmapData, Matrix matrix, bool repeat, bool smooth = false)
+		{
 		}
 	}
 }

@@ -1,0 +1,31 @@
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface.Config;
+
+namespace UserInterface.Components
+{
+	/// <summary>
+	/// A pop-up control (not a menu of the stack): a full-screen blocker of BlockerAlpha under its
+	/// content, which takes the touches meant for what is below.
+	/// </summary>
+	public class PopUp : ContainerBase
+	{
+		protected Sprite mc_blocker;
+
+		public float BlockerAlpha
+		{
+			get { return mc_blocker.Alpha; }
+			set { mc_blocker.Alpha = value; }
+		}
+
+		public PopUp()
+		{
+			mc_blocker = new Sprite();
+			mc_blocker.Name = "mc_blocker";
+			mc_blocker.Graphics.BeginFill(0x000000u);
+			mc_blocker.Graphics.DrawRect(Global.Master);
+			mc_blocker.Graphics.EndFill();
+			AddChildAt(mc_blocker, 0);
+			BlockerAlpha = 0.8f;
+		}
+	}
+}

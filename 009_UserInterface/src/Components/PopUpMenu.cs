@@ -1,0 +1,42 @@
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface.Config;
+
+namespace UserInterface.Components
+{
+	/// <summary>
+	/// A menu shown over the one below it, which stays visible: a full-screen blocker (of
+	/// BlockerAlpha) under the pop-up's content, and no freemium bar. ContentY keeps the content's
+	/// resting position.
+	/// </summary>
+	public class PopUpMenu : MenuBase
+	{
+		protected Sprite mc_blocker;
+		protected Sprite mc_content;
+
+		protected float? ContentY { get; set; }
+
+		public float BlockerAlpha
+		{
+			get { return mc_blocker.Alpha; }
+			set { mc_blocker.Alpha = value; }
+		}
+
+		public PopUpMenu()
+		{
+			IsKeepingBelowVisible = true;
+			ShowFreemiumBar = false;
+
+			mc_blocker = new Sprite();
+			mc_blocker.Name = "mc_blocker";
+			mc_blocker.Graphics.BeginFill(0x000000u);
+			mc_blocker.Graphics.DrawRect(Global.Master);
+			mc_blocker.Graphics.EndFill();
+			AddChild(mc_blocker);
+			BlockerAlpha = 0.8f;
+
+			mc_content = new Sprite();
+			mc_content.Name = "mc_content";
+			AddChild(mc_content);
+		}
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for the engine's Flash UI runtime: a 2D transform (scale then translation).
+namespace Ixtarex.Engine.UI.Flash.Geom
+{
+	public class Matrix
+	{
+		public float ScaleX { get; set; } = 1f;
+		public float ScaleY { get; set; } = 1f;
+		public float TranslateX { get; set; }
+		public float TranslateY { get; set; }
+
+		public static Matrix Identity => new Matrix();
+
+		public static Matrix TranslationMatrix(Vector3 translation)
+		{
+			return new Matrix { TranslateX = translation.X, TranslateY = translation.Y };
+		}
+
+		public static Matrix ScaleTranslationMatrix(Vector3 scale, Vector3 translation)
+		{
+			return new Matrix { ScaleX = scale.X, ScaleY = scale.Y, TranslateX = translation.X, TranslateY = translation.Y };
+		}
+
+		public static float Deg2Rad(float degrees)
+		{
+			return degrees * (float)System.Math.PI / 180f;
+		}
+
+		public Vector2 Transform(Vector2 p)
+		{
+			return new Vector2(p.X * ScaleX + TranslateX, p.Y * ScaleY + TranslateY);
+		}
+	}
+}
