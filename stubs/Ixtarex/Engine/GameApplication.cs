@@ -43,6 +43,8 @@ namespace Ixtarex.Engine
 
 		public World World { get; private set; }
 
+		public float ScreenScale { get; set; } = 1f;
+
 		public GameSynchronizationContext Context { get; private set; }
 
 		public bool IsQuitting { get; private set; }

@@ -3,6 +3,12 @@ namespace Ixtarex.Engine
 {
 	public static class InputManager
 	{
+		public static Mouse Mouse { get; set; } = new Mouse();
+
+		public static float GetControllerCursorAxisX() => 0f;
+
+		public static float GetControllerCursorAxisY() => 0f;
+
 		public delegate void KeyboardEventHandler(int screenWidth, int screenHeight, int x, int y, int width, int height);
 
 		public static event KeyboardEventHandler KeyboardWillShow;

@@ -141,6 +141,27 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			throw new Ixtarex.Aspects.FastAccessException(token);
 		}
 
+		/// <summary>The transform from this object's space to the stage's.</summary>
+		public MatrixCache AbsoluteMatrixCache => new MatrixCache(this);
+
+		/// <summary>True when the local point lies inside the object's bounds.</summary>
+		public bool HitTest(Vector2 localPoint)
+		{
+			return LocalBounds.ContainsPoint(localPoint);
+		}
+
+		/// <summary>
+		/// The local point where a line from the camera meets the stage plane, seen through the
+		/// given matrix (no perspective: the line's end on the plane).
+		/// </summary>
+		protected Vector2 GetLocalPos(Matrix parentToComponent, Line3 line, out bool behind)
+		{
+			behind = false;
+			Vector2 p = new Vector2(line.End.X, line.End.Y);
+			p = new Vector2((p.X - parentToComponent.TranslateX) / parentToComponent.ScaleX, (p.Y - parentToComponent.TranslateY) / parentToComponent.ScaleY);
+			return new Vector2((p.X - X) / (ScaleX == 0 ? 1 : ScaleX), (p.Y - Y) / (ScaleY == 0 ? 1 : ScaleY));
+		}
+
 		public Rectangle GlobalToLocal(Rectangle r)
 		{
 			Vector2 a = GlobalToLocal(new Vector2(r.Left, r.Top)), b = GlobalToLocal(new Vector2(r.Right, r.Bottom));

@@ -11,6 +11,9 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public bool MouseEnabled { get; set; } = true;
 		public Rectangle HitRect { get; set; } = Rectangle.Invalid;
 
+		/// <summary>A shape whose bounds replace the object's own for hit tests.</summary>
+		protected Shape hitShape;
+
 		public event TouchEventHandler TouchBegin;
 		public event TouchEventHandler TouchEnd;
 		public event TouchEventHandler TouchMove;

@@ -1,0 +1,9 @@
+// Stand-in for the engine runtime's math: a line segment in 3D.
+namespace Ixtarex.Engine
+{
+	public struct Line3
+	{
+		public Vector3 Start;
+		public Vector3 End;
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for the engine runtime: the platform the game runs on. The host stand-in is the
+// Android activity, so the platform is Android.
+namespace Ixtarex.Engine
+{
+	public static class PlatformInfo
+	{
+		public enum PlatformType
+		{
+			Android,
+			IOS,
+			Windows,
+			ANDROID = Android,
+			IPHONE = IOS,
+			iOS = IOS,
+			WIN = Windows
+		}
+
+		public static PlatformType CurrentPlatform { get; set; } = PlatformType.Android;
+		public static bool DeviceHasNotch { get; set; }
+	}
+}
