@@ -1,8 +1,5 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.Animation;
-using UserInterface.Components.Attributes;
-using UserInterface.Data;
-using UserInterface.Data.Resources;
 using UserInterface.Menus.Inventory;
 using UserInterface.Utilities;
 

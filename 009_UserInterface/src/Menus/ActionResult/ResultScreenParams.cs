@@ -1,4 +1,3 @@
-using Ixtarex.Engine.UI.Flash.Text.Format;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;

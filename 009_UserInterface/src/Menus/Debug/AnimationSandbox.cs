@@ -2,7 +2,6 @@ namespace UserInterface.Menus.Debug
 {
 	using Bridges.Animation;
 	using Components;
-	using Controls.Background;
 	using System;
 	using Game;
 	using Ixtarex.Aspects;

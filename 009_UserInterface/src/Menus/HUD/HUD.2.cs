@@ -3,20 +3,14 @@ using System.Linq;
 using Game;
 using Game.KeyMapping;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.Keyboard;
 using Ixtarex.Util;
-using Ixtarex.Util.Localization;
-using Ixtarex.Engine.Gamepad;
-using Ixtarex.Engine.MainLoop;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
 
 using Ixtarex.Engine.UI.Flash.Events;
-using Ixtarex.Engine.UI.Flash.System;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Display.Interfaces;
 using Ixtarex.Engine.UI.Flash.Filters;
 
 using UserInterface.Components;
@@ -24,15 +18,10 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Utilities;
 using UserInterface.Managers;
 using UserInterface.Controls;
-using UserInterface.Controls.GenericDialog;
-using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.HUD.Controls;
-using UserInterface.Menus.HUD.Pools;
-using UserInterface.Bridges.Common;
 using UserInterface.Bridges.Tutorial;
 using Ixtarex.Engine.UI.Animation;
 
-using UserInterface.Menus.HUD.Components;
 
 namespace UserInterface.Menus.HUD
 {

@@ -2,36 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Timers;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Extensions;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Game;
 using Game.KeyMapping;
-using Game.LevelBossPath;
 using UserInterface.Assets;
-using UserInterface.Assets.Controls.Manager;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Controls.AlertQueue;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.CommonTextfields;
-using UserInterface.Controls.GenericAlert;
-using UserInterface.Controls.ListBaseInputs;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Setting;
-using UserInterface.Managers.SoundManager;
 using UserInterface.Utilities;
-using UserInterface.Views.Announcer.Controls;
-using Ixtarex.Engine.UI.Extras;
-using UserInterface.Menus.HUD.Controls.MyHero;
-using Ixtarex.Engine.UI.Extensions.Infinity;
-using UserInterface.Utilities.VisualModifiers;
-using Ixtarex.DeltaDNA.Tutorials;
 
 namespace UserInterface.Menus.HUD
 {

@@ -1,26 +1,18 @@
 using System.Collections.Generic;
 using Game;
-using Game.Bindings;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
-using UserInterface.AI;
 using UserInterface.Assets;
 using UserInterface.Bridges.Sound;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Components;
-using UserInterface.Components.Graphics;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.Shop;
 using UserInterface.Menus.HUD.Controls;
-using UserInterface.Menus.Profile;
-using UserInterface.Menus.Scoreboard;
-using UserInterface.Menus.Selectables;
 using UserInterface.Menus.Setting;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI;
-using Ixtarex.Engine.UI.ActionScript;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Filters;
@@ -28,7 +20,6 @@ using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace UserInterface.Menus.HUD
 {
-	using Game.ConsumablesSystem;
 	using Ixtarex.Engine.UI.Controls;
 	using UserInterface.Menus.HUD.Controls;
 	using UserInterface.Menus.HUD;

@@ -1,6 +1,5 @@
 using Ixtarex.Util;
 using UserInterface.Utilities;
-using UserInterface.Components.Attributes;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Menus.Inventory;
 using UserInterface.Components;

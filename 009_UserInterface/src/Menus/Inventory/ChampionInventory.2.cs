@@ -14,7 +14,6 @@ namespace UserInterface.Menus.Inventory
     using UserInterface.Config;
     using UserInterface.Controls.CommonButtons;
     using UserInterface.Menus.Inventory.Controls;
-    using UserInterface.Menus.Inventory.Controls.ElementTracker;
     using UserInterface.Utilities;
 
     public partial class ChampionInventory : MenuBase, IFastAccess

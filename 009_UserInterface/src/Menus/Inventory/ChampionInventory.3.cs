@@ -3,8 +3,6 @@ using System;
 using Ixtarex.Aspects;
 using System.Linq;
 using UserInterface.Bridges.PlayerProfile;
-using Ixtarex.Engine.Client;
-using Ixtarex.Engine.Model;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
@@ -13,14 +11,9 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Util;
-using UIComponents.ResAccess;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.ItemRenderers;
-using UserInterface.Menus.CommonPopups;
 using UserInterface.Menus.Inventory.Controls;
-using UserInterface.Tween;
-using UserInterface.Tween.Equations;
 
 namespace UserInterface.Menus.Inventory
 {

@@ -1,4 +1,3 @@
-using UserInterface.Dialogs.Simple;
 
 namespace UserInterface.Menus.Inventory
 {

@@ -1,17 +1,11 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Components.Attributes;
 using UserInterface.Components.Interfaces;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.CommonHUD;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Controls.MenuTabControl;
-using UserInterface.Data;
-using UserInterface.Data.Resources;
 using UserInterface.Managers;
-using UserInterface.Menus.Testing;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Inventory

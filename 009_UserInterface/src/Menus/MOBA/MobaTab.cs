@@ -1,5 +1,4 @@
 using UserInterface.Components;
-using UserInterface.Components.Attributes;
 
 namespace UserInterface.Menus.MOBA
 {

@@ -1,7 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Display;
-using UserInterface.Rendering;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Managers;

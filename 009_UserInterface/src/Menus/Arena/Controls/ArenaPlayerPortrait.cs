@@ -1,8 +1,6 @@
-using Ixtarex.Engine.UI.Controls.Button;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
-using UserInterface.Bridges.Tutorials;
 using UserInterface.Components;
 using UserInterface.Utilities;
 

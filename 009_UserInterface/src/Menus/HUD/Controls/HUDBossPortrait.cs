@@ -6,20 +6,14 @@ using UserInterface.Utilities;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine;
-using Ixtarex.Engine.UI.Animation.Tween;
-using Ixtarex.Engine.UI.Animation.Tween.Easing;
-using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
 using UserInterface.Managers;
 using Game;
-using UserInterface.Gameplay;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Text;
-using UserInterface.Menus.HUD.Components;
 using Ixtarex.Aspects;
 		
 		

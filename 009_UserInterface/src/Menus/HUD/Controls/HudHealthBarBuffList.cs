@@ -1,10 +1,8 @@
 namespace UserInterface.Menus.HUD.Controls;
 
 using UserInterface.Components;
-using UserInterface.Menus.HUD.Controls.HealthBar;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Display;
 using UserInterface.Assets;
 using Ixtarex.Aspects;
 

@@ -1,6 +1,5 @@
 using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Managers;
-using UserInterface.Menus.MOBA.States;
 using UserInterface.Components;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
@@ -8,7 +7,6 @@ using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Assets;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Bridges.Social.VO;
 
 namespace UserInterface.Menus.MOBA.Controls
 {

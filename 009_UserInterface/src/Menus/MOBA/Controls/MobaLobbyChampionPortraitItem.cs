@@ -1,6 +1,5 @@
 using UserInterface.Components;
 using UserInterface.Assets;
-using UserInterface.Controls.ChampionPortraitItem;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Menus.MOBA.Controls

@@ -2,14 +2,12 @@ namespace UserInterface.Menus.MOBA.Controls
 {
 	using System;
 
-	using Ixtarex.Engine.UI.Animation.Tween;
 	using Ixtarex.Engine.UI.Flash;
 	using Ixtarex.Engine.UI.Flash.Display;
 	using Ixtarex.Engine.UI.Flash.Text;
 	using Ixtarex.Engine.UI.Flash.Events;
 	using Ixtarex.Engine.UI.Flash.Geom;
 
-	using Game.MultiplayerLib.Moba;
 
 	using UserInterface.Utilities;
 

@@ -1,5 +1,4 @@
 using Ixtarex.Engine.UI.Controls;
-using UserInterface.Menus.Shop.VO;
 
 namespace UserInterface.Menus.Shop.Data
 {
