@@ -50,6 +50,10 @@ namespace Ixtarex.Engine
 
 		public static float DistanceSq(Vector3 a, Vector3 b) => (a - b).LengthSq;
 
+		public float Distance(Vector3 b) => Distance(this, b);
+
+		public float DistanceSq(Vector3 b) => DistanceSq(this, b);
+
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
 		public static Vector3 Reflect(Vector3 v, Vector3 normal) => v - normal * (2 * Dot(v, normal));
