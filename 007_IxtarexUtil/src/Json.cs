@@ -13,7 +13,7 @@ namespace Ixtarex.Util
 			return JToken.Parse(text);
 		}
 
-		public static JObject LoadObject(string text)
+		public static JObject LoadObject(this string text)
 		{
 			return JObject.Parse(text);
 		}

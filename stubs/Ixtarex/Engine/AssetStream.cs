@@ -19,12 +19,23 @@ namespace Ixtarex.Engine
 
 		public static string ReadAllText(string path)
 		{
-			return File.ReadAllText(path);
+			return System.Text.Encoding.UTF8.GetString(ReadAllBytes(path));
 		}
 
+		/// <summary>
+		/// From the file, or else from the mounted archives.
+		/// </summary>
 		public static byte[] ReadAllBytes(string path)
 		{
-			return File.ReadAllBytes(path);
+			return File.Exists(path) ? File.ReadAllBytes(path) : TalrolinStream_private.ReadFromZips(path) ?? File.ReadAllBytes(path);
+		}
+
+		/// <summary>
+		/// Mounts an archive as the first place files are looked up; false when there is none.
+		/// </summary>
+		public static bool PushZip(string relativePath, bool needsBuildOnWin)
+		{
+			return TalrolinStream_private.PushZipSearchPathFront(relativePath);
 		}
 	}
 }

@@ -28,6 +28,11 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public bool UpdateOnLoad { get; set; }
 
+		/// <summary>
+		/// Whether the component is updated while the game is paused.
+		/// </summary>
+		public bool UpdateOnPause { get; set; }
+
 		public bool IsDestroyed { get; internal set; }
 
 		public CancellationToken CancellationToken => cancellation.Token;

@@ -25,6 +25,11 @@ namespace Ixtarex.Engine
 		public string ClientId => Args.Get("clientId");
 
 		/// <summary>
+		/// The packs' downloads, when the command line gives where they are (-dlcUrl).
+		/// </summary>
+		public DownloadableContent DownloadableContent => Args.Get("dlcUrl") is string url ? new DownloadableContent(new System.Uri(url)) : null;
+
+		/// <summary>
 		/// The engine's glitch tasks (work it spreads over frames) are not rebuilt: there are none
 		/// to run while a task is joined.
 		/// </summary>

@@ -1,4 +1,9 @@
-// Stand-in for the engine runtime's input manager: the keyboard events the host reports.
+// Stand-in for the engine runtime's input manager: the keyboard events the host reports, and
+// the input devices that are connected.
+using System;
+using System.Collections.Generic;
+using Ixtarex.Engine.Input;
+
 namespace Ixtarex.Engine
 {
 	public static class InputManager
@@ -10,6 +15,42 @@ namespace Ixtarex.Engine
 		public static float GetControllerCursorAxisY() => 0f;
 
 		public delegate void KeyboardEventHandler(int screenWidth, int screenHeight, int x, int y, int width, int height);
+
+		static readonly List<IInputDevice> connectedDevices = new List<IInputDevice>();
+
+		public static GamepadSettings GamepadSettings { get; set; } = new GamepadSettings();
+
+		public static IReadOnlyList<IInputDevice> ConnectedDevices => connectedDevices;
+
+		public static event Action<IInputDevice> OnDeviceConnect;
+
+		public static event Action<IInputDevice> OnDeviceDisconnect;
+
+		/// <summary>
+		/// What the host reports: a device was plugged in, or was unplugged.
+		/// </summary>
+		public static void ConnectDevice(IInputDevice device)
+		{
+			connectedDevices.Add(device);
+			OnDeviceConnect?.Invoke(device);
+		}
+
+		public static void DisconnectDevice(IInputDevice device)
+		{
+			if (connectedDevices.Remove(device))
+				OnDeviceDisconnect?.Invoke(device);
+		}
+
+		/// <summary>
+		/// The host reports connections as they happen; there is nothing to poll.
+		/// </summary>
+		public static void CheckConnectedDevices()
+		{
+		}
+
+		public static void UpdateGamepadState()
+		{
+		}
 
 		public static event KeyboardEventHandler KeyboardWillShow;
 		public static event KeyboardEventHandler KeyboardWillHide;

@@ -7,7 +7,15 @@ namespace Ixtarex.Engine
 	{
 		public static bool Exists(string path)
 		{
-			return File.Exists(path);
+			return File.Exists(path) || TalrolinStream_private.ReadFromZips(path) != null;
+		}
+
+		/// <summary>
+		/// Unmounts the archive mounted last.
+		/// </summary>
+		public static void PopZip()
+		{
+			TalrolinStream_private.PopZipSearchPath();
 		}
 
 		public static string ResolvePath(string path, TalrolinStream_private.LocationType location)

@@ -1,0 +1,9 @@
+// Stand-in for the engine runtime's input: a device (keyboard, gamepad) that hands its state on
+// to the inputs bound to it once a frame.
+namespace Ixtarex.Engine.Input
+{
+	public interface IInputDevice
+	{
+		void Dispatch(Time dt);
+	}
+}

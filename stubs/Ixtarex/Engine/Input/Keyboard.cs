@@ -1,0 +1,45 @@
+// Stand-in for the engine runtime's input: the keyboard device, which reports each key that goes
+// down or up.
+using System;
+using System.Collections.Generic;
+
+namespace Ixtarex.Engine.Input
+{
+	public class Keyboard : IInputDevice
+	{
+		public enum Key
+		{
+			I,
+			KEY_6,
+			KEY_BACK,
+			KEY_K,
+			KEY_MENU,
+			NUMBER_3,
+			NUMBER_4,
+			NUMBER_6,
+			NUMBER_9,
+		}
+
+		readonly HashSet<Key> down = new HashSet<Key>();
+
+		public event Action<Key, bool> KeyChangedEvent;
+
+		public bool IsKeyDown(Key key) => down.Contains(key);
+
+		/// <summary>
+		/// What the host reports: a key went down (true) or up (false).
+		/// </summary>
+		public void SetKey(Key key, bool pressed)
+		{
+			if (pressed)
+				down.Add(key);
+			else
+				down.Remove(key);
+			KeyChangedEvent?.Invoke(key, pressed);
+		}
+
+		public void Dispatch(Time dt)
+		{
+		}
+	}
+}
