@@ -1,10 +1,143 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine;
 
 namespace Game
 {
-	public class CharacterComponent : Component
+	/// <summary>
+	/// A character of a fight (champion, minion, creep, boss, building): its identity, faction,
+	/// health, buffs and stats, and what can target it.
+	/// </summary>
+	[Component("Game Specific/Character")]
+	public class CharacterComponent : Component, ITargetable, IDamageable
 	{
+		public enum CharClass
+		{
+			NONE,
+			TANK,
+			MAGE,
+			RANGED,
+			ASSASSIN,
+			MELEE,
+			SUPPORT,
+			GUILD,
+			Ally,
+			Powerup,
+			UNDEFINED,
+			Unknown = UNDEFINED,
+			MAX,
+			Neutral = MAX,
+		}
+
+		/// <summary>
+		/// A death that counts for the progression of a match (a tower, a boss, a champion).
+		/// </summary>
+		public class TrackProgressionDeathEventArgs : EventArgs
+		{
+			public TrackProgressionDeathEventArgs(DamageReceivedEventArgs damage, HealthComponent health, Time time)
+			{
+				Damage = damage;
+				Health = health;
+				Time = time;
+			}
+
+			public DamageReceivedEventArgs Damage { get; private set; }
+
+			public HealthComponent Health { get; private set; }
+
+			public Time Time { get; private set; }
+		}
+
+		public string HeroID { get; set; }
+
+		public Element Element { get; set; }
+
+		public CharacterType CharacterType { get; set; }
+
+		public CharacterSpawnInfo SpawnInfo { get; set; }
+
+		public Stats Stats { get; set; } = new Stats();
+
+		public FactionComponent Faction { get; private set; }
+
+		public HealthComponent Health => GetComponent<HealthComponent>();
+
+		public BuffComponent Buff => GetComponent<BuffComponent>();
+
+		public BlackBoardComponent BlackBoard => GetComponent<BlackBoardComponent>();
+
+		public TransformComponent Transform => GetComponent<TransformComponent>();
+
+		internal IWakeUpTransmitter wakeUpTransmitter;
+
+		public bool IsPlayer { get; set; }
+
+		public bool IsChampion => CharacterType.HasFlag(CharacterType.Champion);
+
+		public bool IsMinion => CharacterType.HasFlag(CharacterType.TeamMinion);
+
+		public bool IsJungleCreep => (CharacterType & (CharacterType.NeutralCreep | CharacterType.NeutralBoss)) != 0;
+
+		public bool IsBuilding => (CharacterType & (CharacterType.Building | CharacterType.MobaBuilding)) != 0;
+
+		public bool IsDead => Health == null || !Health.Alive;
+
+		public float HitBoxRadius { get; set; }
+
+		public Vector3 HealthBarPositionOffset { get; set; }
+
+		public Vector2 MoveInput { get; set; }
+
+		public bool IsBeingMoved { get; set; }
+
+		public bool IsBeingPulled { get; set; }
+
+		public bool IsBeingPushed { get; set; }
+
+		public bool IsInvisible { get; set; }
+
+		public Angle HorizontalRotation { get; set; }
+
+		public bool CanBeSelected => !IsDead && !IsInvisible;
+
+		public event Action<Component, string> PropertyChanged;
+
+		protected void OnPropertyChanged(string propertyName)
+		{
+			PropertyChanged?.Invoke(this, propertyName);
+		}
+
+		public void SetFaction(FactionComponent faction)
+		{
+			if (Faction == faction)
+				return;
+			Faction?.RemoveCharacter(this);
+			Faction = faction;
+			faction?.AddCharacter(this);
+			OnPropertyChanged(nameof(Faction));
+		}
+
+		public void SetFactionWithName(string factionName)
+		{
+			SetFaction(World.EnumerateActiveComponents<FactionComponent>().FirstOrDefault(f => f.Name == factionName));
+		}
+
+		public void TeleportCharacter(Vector3 position, bool keepRotation)
+		{
+			GameObject.WorldPosition = position;
+		}
+
+		public void FaceCharacterInADirection(Vector3 direction)
+		{
+			Vector3 flat = new Vector3(direction.X, 0, direction.Z);
+			if (flat.LengthSq > 0)
+				GameObject.WorldRotation = Quaternion.LookRotation(flat);
+		}
+
+		public bool IsNearlyCircular() => true;
+
+		public float GetRadius() => HitBoxRadius;
+
+		public bool CanBeSelectedBy(CharacterComponent character, bool mustSee) => CanBeSelected && (!mustSee || character?.Faction == null || character.Faction.CanSee(this, false));
 	}
 }
