@@ -63,6 +63,8 @@ namespace Ixtarex.Engine
 
 		public IEnumerable<GameObject> Children => children;
 
+		public IEnumerable<GameObject> AllChildren => children.SelectMany(c => new[] { c }.Concat(c.AllChildren));
+
 		public IEnumerable<Component> Components => components;
 
 		public IEnumerable<Component> AllComponents => components.Concat(children.SelectMany(c => c.AllComponents));
