@@ -148,7 +148,7 @@ namespace Ixtarex.Engine
 		{
 			if(self != IntPtr.Zero && autoDestroy)
 			{
-				DeviceEventDispatcherComponent_Destruct(self);
+				NativeEngineLibrary.DeviceEventDispatcherComponent_Destruct(self);
 				self = IntPtr.Zero;
 			}
 		}
@@ -187,7 +187,7 @@ namespace Ixtarex.Engine
 
 		protected virtual void ConstructNative(ShowTextAlertCallback showTextAlertCallback)
 		{
-			InitSelf(DeviceEventDispatcherComponent_Construct(showTextAlertCallback), true);
+			InitSelf(NativeEngineLibrary.DeviceEventDispatcherComponent_Construct(showTextAlertCallback), true);
 		}
 
 		protected void ShowEmailAlert_private()
@@ -197,7 +197,7 @@ namespace Ixtarex.Engine
 			{
 				throw new ObjectDisposedException("DeviceEventDispatcherComponent", "Failed to call DeviceEventDispatcherComponent_ShowEmailAlert_private. DeviceEventDispatcherComponent is disposed.");
 			}
-			DeviceEventDispatcherComponent_ShowEmailAlert_private(_this);
+			NativeEngineLibrary.DeviceEventDispatcherComponent_ShowEmailAlert_private(_this);
 		}
 
 		#endregion

@@ -24,6 +24,24 @@ namespace Ixtarex.Engine
 
 		public string ClientId => Args.Get("clientId");
 
+		GameObject gameDefinition;
+
+		/// <summary>
+		/// The game's definition object: the components that configure the whole game.
+		/// </summary>
+		public GameObject GameDefinition => gameDefinition ?? (gameDefinition = new GameObject(World, "GameDefinition"));
+
+		/// <summary>
+		/// The host's reports that the application came to the front or left it.
+		/// </summary>
+		public event System.Action AppFocusGained;
+
+		public event System.Action AppFocusLost;
+
+		public void OnAppFocusGained() => AppFocusGained?.Invoke();
+
+		public void OnAppFocusLost() => AppFocusLost?.Invoke();
+
 		/// <summary>
 		/// The packs' downloads, when the command line gives where they are (-dlcUrl).
 		/// </summary>

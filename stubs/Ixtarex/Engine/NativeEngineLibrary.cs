@@ -31,6 +31,29 @@ namespace Ixtarex.Engine
 			text = value == null ? IntPtr.Zero : Marshal.StringToHGlobalAnsi(value);
 		}
 
+		class DeviceEventDispatcherState
+		{
+			public DeviceEventDispatcherComponent.ShowTextAlertCallback ShowTextAlert;
+		}
+
+		public static IntPtr DeviceEventDispatcherComponent_Construct(DeviceEventDispatcherComponent.ShowTextAlertCallback showTextAlertCallback)
+		{
+			return GCHandle.ToIntPtr(GCHandle.Alloc(new DeviceEventDispatcherState { ShowTextAlert = showTextAlertCallback }));
+		}
+
+		public static void DeviceEventDispatcherComponent_Destruct(IntPtr self)
+		{
+			GCHandle.FromIntPtr(self).Free();
+		}
+
+		/// <summary>
+		/// The device's e-mail prompt: nobody is there to type, so it closes with no text.
+		/// </summary>
+		public static void DeviceEventDispatcherComponent_ShowEmailAlert_private(IntPtr self)
+		{
+			State<DeviceEventDispatcherState>(self).ShowTextAlert?.Invoke("");
+		}
+
 		public static IntPtr CRMComponent_Construct(int instance)
 		{
 			var state = new CrmState { Instance = instance };

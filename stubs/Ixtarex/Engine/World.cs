@@ -93,6 +93,10 @@ namespace Ixtarex.Engine
 
 		public ClanManager Clan => Global.AllComponents.OfType<ClanManager>().FirstOrDefault() ?? GetGlobalComponent<ClanManager>();
 
+		public BrowserComponent Browser => Global.AllComponents.OfType<BrowserComponent>().FirstOrDefault();
+
+		public UserPreferencesComponent UserPreferences => Global.AllComponents.OfType<UserPreferencesComponent>().FirstOrDefault();
+
 		public CrmManager CRM => Global.AllComponents.OfType<CrmManager>().FirstOrDefault() ?? GetGlobalComponent<CrmManager>();
 
 		public SynchronizationComponent Synchronization => Global.AllComponents.OfType<SynchronizationComponent>().FirstOrDefault() ?? GetGlobalComponent<SynchronizationComponent>();

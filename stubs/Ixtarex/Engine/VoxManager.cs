@@ -1,0 +1,46 @@
+// Stand-in for the engine runtime's sound engine (Vox), which is not rebuilt: it keeps why sounds
+// and music are muted (a set of reasons each), the music volume, and whether the device's own
+// music plays, which the host reports.
+using System;
+using System.Collections.Generic;
+
+namespace Ixtarex.Engine
+{
+	public static class VoxManager
+	{
+		static readonly HashSet<string> soundMutes = new HashSet<string>();
+		static readonly HashSet<string> musicMutes = new HashSet<string>();
+		static bool userMusicPlaying;
+
+		public static float MusicVolume { get; private set; } = 1;
+
+		public static bool SoundsMuted => soundMutes.Count > 0;
+
+		public static bool MusicMuted => musicMutes.Count > 0;
+
+		public static event Action<bool> UserMusicStateChanged;
+
+		public static bool IsUserMusicPlaying() => userMusicPlaying;
+
+		/// <summary>
+		/// What the host reports: the device's own music started or stopped.
+		/// </summary>
+		public static void SetUserMusicPlaying(bool playing)
+		{
+			userMusicPlaying = playing;
+			UserMusicStateChanged?.Invoke(playing);
+		}
+
+		public static void MuteAllSounds(string reason) => soundMutes.Add(reason);
+
+		public static void UnmuteAllSounds(string reason) => soundMutes.Remove(reason);
+
+		public static void MuteAllMusic(string reason) => musicMutes.Add(reason);
+
+		public static void UnmuteAllMusic(string reason, float volume)
+		{
+			musicMutes.Remove(reason);
+			MusicVolume = volume;
+		}
+	}
+}
