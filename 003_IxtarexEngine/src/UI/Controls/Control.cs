@@ -13,7 +13,10 @@ namespace Ixtarex.Engine.UI.Controls
 			None,
 			Top,
 			Bottom,
-			Center
+			Center,
+			TOP = Top,
+			BOTTOM = Bottom,
+			CENTER = Center
 		}
 
 		public enum HAnchorType
@@ -21,7 +24,10 @@ namespace Ixtarex.Engine.UI.Controls
 			None,
 			Left,
 			Right,
-			Center
+			Center,
+			LEFT = Left,
+			RIGHT = Right,
+			CENTER = Center
 		}
 
 		public VAnchorType VAnchor { get; protected set; }

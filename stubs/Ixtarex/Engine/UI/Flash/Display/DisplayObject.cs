@@ -174,10 +174,10 @@ namespace Ixtarex.Engine.UI.Flash.Display
 				return;
 			if (Stage != null && stage == null)
 			{
+				OnRemovedFromStage();
 				if (this is DisplayObjectContainer c)
 					foreach (DisplayObject child in c.Children)
 						child.SetStage(null);
-				OnRemovedFromStage();
 				Stage = null;
 				return;
 			}
