@@ -124,7 +124,10 @@ namespace Game
 
 		public void TeleportCharacter(Vector3 position, bool keepRotation)
 		{
-			GameObject.WorldPosition = position;
+			if (Transform != null)
+				Transform.Position = position;
+			else
+				GameObject.WorldPosition = position;
 		}
 
 		public void FaceCharacterInADirection(Vector3 direction)

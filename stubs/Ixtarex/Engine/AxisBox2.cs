@@ -1,0 +1,15 @@
+// Stand-in for the engine's math: an axis-aligned 2D box between two corners.
+namespace Ixtarex.Engine
+{
+	public struct AxisBox2
+	{
+		public Vector2 MinEdge;
+		public Vector2 MaxEdge;
+
+		public AxisBox2(Vector2 minEdge, Vector2 maxEdge)
+		{
+			MinEdge = minEdge;
+			MaxEdge = maxEdge;
+		}
+	}
+}
