@@ -4,7 +4,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	public class GameCrmComponent
+	public class GameCrmComponent : CRMComponent
 	{
 	}
 }

@@ -6,5 +6,6 @@ namespace Game
 {
 	public class TutorialComponent : Component
 	{
+		public bool IsTutorialEnabled { get; set; }
 	}
 }
