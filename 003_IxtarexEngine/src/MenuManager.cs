@@ -412,47 +412,47 @@ namespace Ixtarex.Engine
 
 		public static void InitTargets(IntPtr rt1, IntPtr rt2)
 		{
-			MenuManager_InitTargets(rt1, rt2);
+			NativeEngineLibrary.MenuManager_InitTargets(rt1, rt2);
 		}
 
 		public static void OverrideText(string id, string text)
 		{
-			MenuManager_OverrideText(id, text);
+			NativeEngineLibrary.MenuManager_OverrideText(id, text);
 		}
 
 		public static void ClearFonts()
 		{
-			MenuManager_ClearFonts();
+			NativeEngineLibrary.MenuManager_ClearFonts();
 		}
 
 		public static void SetHyperlinkCallback(OnHyperlink onHyperlink)
 		{
-			MenuManager_SetHyperlinkCallback(onHyperlink);
+			NativeEngineLibrary.MenuManager_SetHyperlinkCallback(onHyperlink);
 		}
 
 		public static void SetGetFontParamsProc(GetFontParamProc getFontParamProc)
 		{
-			MenuManager_SetGetFontParamsProc(getFontParamProc);
+			NativeEngineLibrary.MenuManager_SetGetFontParamsProc(getFontParamProc);
 		}
 
 		public static void SetOnGameSwfRenderEventProc(OnGameSwfRenderProc onGameSwfBeforeRenderProc, OnGameSwfRenderProc onGameSwfAfterRenderProc)
 		{
-			MenuManager_SetOnGameSwfRenderEventProc(onGameSwfBeforeRenderProc, onGameSwfAfterRenderProc);
+			NativeEngineLibrary.MenuManager_SetOnGameSwfRenderEventProc(onGameSwfBeforeRenderProc, onGameSwfAfterRenderProc);
 		}
 
 		protected static void SetOnGetFile_private(OnGetFile onGetFile)
 		{
-			MenuManager_SetOnGetFile_private(onGetFile);
+			NativeEngineLibrary.MenuManager_SetOnGetFile_private(onGetFile);
 		}
 
 		public static void SetOnLoading(OnLoading onBeginLoading, OnLoading onEndLoading)
 		{
-			MenuManager_SetOnLoading(onBeginLoading, onEndLoading);
+			NativeEngineLibrary.MenuManager_SetOnLoading(onBeginLoading, onEndLoading);
 		}
 
 		public static void SetGetTextureProc(GetTextureProc getTextureProc)
 		{
-			MenuManager_SetGetTextureProc(getTextureProc);
+			NativeEngineLibrary.MenuManager_SetGetTextureProc(getTextureProc);
 		}
 
 		/// <summary>
@@ -461,17 +461,17 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public static string GetFont(int idx)
 		{
-			return Marshal.PtrToStringAnsi(MenuManager_GetFont(idx));
+			return Marshal.PtrToStringAnsi(NativeEngineLibrary.MenuManager_GetFont(idx));
 		}
 
 		public static int GetFontCount()
 		{
-			return MenuManager_GetFontCount();
+			return NativeEngineLibrary.MenuManager_GetFontCount();
 		}
 
 		public static void ResetMenuTexts(string tableName)
 		{
-			MenuManager_ResetMenuTexts(tableName);
+			NativeEngineLibrary.MenuManager_ResetMenuTexts(tableName);
 		}
 
 		/// <summary>
@@ -480,153 +480,153 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public static void ResetMenuTexts()
 		{
-			MenuManager_ResetMenuTexts0();
+			NativeEngineLibrary.MenuManager_ResetMenuTexts0();
 		}
 
 		protected static int GetIAPTimeLimit_private()
 		{
-			return MenuManager_GetIAPTimeLimit_private();
+			return NativeEngineLibrary.MenuManager_GetIAPTimeLimit_private();
 		}
 
 		public static void SetPushZip(PushZip pushZipProc)
 		{
-			MenuManager_SetPushZip(pushZipProc);
+			NativeEngineLibrary.MenuManager_SetPushZip(pushZipProc);
 		}
 
 		public static void SetPopZip(PopZip popZipProc)
 		{
-			MenuManager_SetPopZip(popZipProc);
+			NativeEngineLibrary.MenuManager_SetPopZip(popZipProc);
 		}
 
 		public static void SetScreenConnectionCallbacks(OnScreenConnectedFunction connected, OnScreenDisconnectedFunction disconnected)
 		{
-			MenuManager_SetScreenConnectionCallbacks(connected, disconnected);
+			NativeEngineLibrary.MenuManager_SetScreenConnectionCallbacks(connected, disconnected);
 		}
 
 		public static void RiseASElementEvent(string swfName, string elementName, string eventName)
 		{
-			MenuManager_RiseASElementEvent(swfName, elementName, eventName);
+			NativeEngineLibrary.MenuManager_RiseASElementEvent(swfName, elementName, eventName);
 		}
 
 		public static bool IsElementActive(string swfName, string elementName)
 		{
-			return MenuManager_IsElementActive(swfName, elementName);
+			return NativeEngineLibrary.MenuManager_IsElementActive(swfName, elementName);
 		}
 
 		public static void ExitAppAndroid()
 		{
-			MenuManager_ExitAppAndroid();
+			NativeEngineLibrary.MenuManager_ExitAppAndroid();
 		}
 
 		public static void MinimizeAppAndroid()
 		{
-			MenuManager_MinimizeAppAndroid();
+			NativeEngineLibrary.MenuManager_MinimizeAppAndroid();
 		}
 
 		public static void RestartAppAndroid()
 		{
-			MenuManager_RestartAppAndroid();
+			NativeEngineLibrary.MenuManager_RestartAppAndroid();
 		}
 
 		public static void ShowCannotGoBack()
 		{
-			MenuManager_ShowCannotGoBack();
+			NativeEngineLibrary.MenuManager_ShowCannotGoBack();
 		}
 
 		public static void ShowToastMessage(string key, int duration)
 		{
-			MenuManager_ShowToastMessage(key, duration);
+			NativeEngineLibrary.MenuManager_ShowToastMessage(key, duration);
 		}
 
 		public static void RecordFpsStart(string fpsLabel)
 		{
-			MenuManager_RecordFpsStart(fpsLabel);
+			NativeEngineLibrary.MenuManager_RecordFpsStart(fpsLabel);
 		}
 
 		public static void RecordFpsStop(string fpsLabel)
 		{
-			MenuManager_RecordFpsStop(fpsLabel);
+			NativeEngineLibrary.MenuManager_RecordFpsStop(fpsLabel);
 		}
 
 		public static void RecordFpsPause()
 		{
-			MenuManager_RecordFpsPause();
+			NativeEngineLibrary.MenuManager_RecordFpsPause();
 		}
 
 		public static void RecordFpsResume()
 		{
-			MenuManager_RecordFpsResume();
+			NativeEngineLibrary.MenuManager_RecordFpsResume();
 		}
 
 		public static bool HasKeyboardSupport()
 		{
-			return MenuManager_HasKeyboardSupport();
+			return NativeEngineLibrary.MenuManager_HasKeyboardSupport();
 		}
 
 		public static bool DeviceHasCutout()
 		{
-			return MenuManager_DeviceHasCutout();
+			return NativeEngineLibrary.MenuManager_DeviceHasCutout();
 		}
 
 		public static int GetCutoutSafeInset(int direction)
 		{
-			return MenuManager_GetCutoutSafeInset(direction);
+			return NativeEngineLibrary.MenuManager_GetCutoutSafeInset(direction);
 		}
 
 		public static void IGBShowNews()
 		{
-			MenuManager_IGBShowNews();
+			NativeEngineLibrary.MenuManager_IGBShowNews();
 		}
 
 		public static void IGBShowForum()
 		{
-			MenuManager_IGBShowForum();
+			NativeEngineLibrary.MenuManager_IGBShowForum();
 		}
 
 		public static void IGBShowCustomerCare(int banType)
 		{
-			MenuManager_IGBShowCustomerCare(banType);
+			NativeEngineLibrary.MenuManager_IGBShowCustomerCare(banType);
 		}
 
 		public static void IGBShowMoreGames()
 		{
-			MenuManager_IGBShowMoreGames();
+			NativeEngineLibrary.MenuManager_IGBShowMoreGames();
 		}
 
 		public static void IGBOpenURL()
 		{
-			MenuManager_IGBOpenURL();
+			NativeEngineLibrary.MenuManager_IGBOpenURL();
 		}
 
 		public static void IGBShowRating()
 		{
-			MenuManager_IGBShowRating();
+			NativeEngineLibrary.MenuManager_IGBShowRating();
 		}
 
 		public static void IGBShowPrivacyPolicy()
 		{
-			MenuManager_IGBShowPrivacyPolicy();
+			NativeEngineLibrary.MenuManager_IGBShowPrivacyPolicy();
 		}
 
 		public static void IGBShowGameUpdate()
 		{
-			MenuManager_IGBShowGameUpdate();
+			NativeEngineLibrary.MenuManager_IGBShowGameUpdate();
 		}
 
 		public static void IGBShowEula()
 		{
-			MenuManager_IGBShowEula();
+			NativeEngineLibrary.MenuManager_IGBShowEula();
 		}
 
 		public static bool UseLowResMenu
 		{
 			get
 			{
-				return MenuManager_GetUseLowResMenu();
+				return NativeEngineLibrary.MenuManager_GetUseLowResMenu();
 			}
 			set
 			{
-				MenuManager_SetUseLowResMenu(value);
+				NativeEngineLibrary.MenuManager_SetUseLowResMenu(value);
 			}
 		}
 
@@ -637,7 +637,7 @@ namespace Ixtarex.Engine
 		public static unsafe Vector2 GetGlyphTextureSize()
 		{
 			Vector2 result = default(Vector2);
-			MenuManager_GetGlyphTextureSize((IntPtr)(void*)(&result));
+			NativeEngineLibrary.MenuManager_GetGlyphTextureSize((IntPtr)(void*)(&result));
 			return result;
 		}
 
@@ -647,18 +647,18 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public static unsafe void SetGlyphTextureSize(Vector2 size)
 		{
-			MenuManager_SetGlyphTextureSize((IntPtr)(void*)(&size));
+			NativeEngineLibrary.MenuManager_SetGlyphTextureSize((IntPtr)(void*)(&size));
 		}
 
 		public static float FontScale
 		{
 			get
 			{
-				return MenuManager_GetFontScale();
+				return NativeEngineLibrary.MenuManager_GetFontScale();
 			}
 			set
 			{
-				MenuManager_SetFontScale(value);
+				NativeEngineLibrary.MenuManager_SetFontScale(value);
 			}
 		}
 
@@ -666,27 +666,27 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return MenuManager_GetInvertAlignmentRTL();
+				return NativeEngineLibrary.MenuManager_GetInvertAlignmentRTL();
 			}
 			set
 			{
-				MenuManager_SetInvertAlignmentRTL(value);
+				NativeEngineLibrary.MenuManager_SetInvertAlignmentRTL(value);
 			}
 		}
 
 		public static bool showPlusOneButton(int size, int annotation, int left, int top)
 		{
-			return MenuManager_showPlusOneButton(size, annotation, left, top);
+			return NativeEngineLibrary.MenuManager_showPlusOneButton(size, annotation, left, top);
 		}
 
 		public static void hidePlusOneButton()
 		{
-			MenuManager_hidePlusOneButton();
+			NativeEngineLibrary.MenuManager_hidePlusOneButton();
 		}
 
 		public static int getPlusOneButtonStatus()
 		{
-			return MenuManager_getPlusOneButtonStatus();
+			return NativeEngineLibrary.MenuManager_getPlusOneButtonStatus();
 		}
 	}
 }

@@ -546,7 +546,7 @@ namespace Ixtarex.Engine
             // Zeroing self turns repeat calls into no-ops and makes every wrapper below throw
             // ObjectDisposedException.
             if(this.self != IntPtr.Zero && this.autoDestroy) {
-                SocialLib_protected_Destruct(this.self);
+                NativeEngineLibrary.SocialLib_protected_Destruct(this.self);
                 this.self = IntPtr.Zero;
             }
         }
@@ -578,7 +578,7 @@ namespace Ixtarex.Engine
         }
         
         protected virtual void ConstructNative(int instance, OnSignInStateChangedCallback signinCallback) {
-            this.InitSelf(SocialLib_protected_Construct(instance, signinCallback), true);
+            this.InitSelf(NativeEngineLibrary.SocialLib_protected_Construct(instance, signinCallback), true);
         }
         /// <summary>
         /// ret lives on this stack frame, so the native call must finish writing it before
@@ -592,7 +592,7 @@ namespace Ixtarex.Engine
             
             SocialLib_protected.RequestResult ret = new SocialLib_protected.RequestResult();
             IntPtr ret_ = new IntPtr(&ret);
-            SocialLib_protected_Update_private(self_, ret_);
+            NativeEngineLibrary.SocialLib_protected_Update_private(self_, ret_);
             
             return ret;
         }
@@ -607,7 +607,7 @@ namespace Ixtarex.Engine
             try {
                 // A null pointer gives null. The managed side copies the string and never frees
                 // the native buffer, so that memory stays owned by the native library.
-                ret = Marshal.PtrToStringAnsi(SocialLib_protected_GetRequestData_private(self_));
+                ret = Marshal.PtrToStringAnsi(NativeEngineLibrary.SocialLib_protected_GetRequestData_private(self_));
             } finally {
             }
             
@@ -622,7 +622,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GetRequestIntData_private(self_);
+                ret = NativeEngineLibrary.SocialLib_protected_GetRequestIntData_private(self_);
             } finally {
             }
             
@@ -637,7 +637,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_Init_private(self_, sns, triggerAutoLogin);
+                ret = NativeEngineLibrary.SocialLib_protected_Init_private(self_, sns, triggerAutoLogin);
             } finally {
             }
             
@@ -652,7 +652,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_TriggerAutoLogin_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_TriggerAutoLogin_private(self_, sns);
             } finally {
             }
             
@@ -667,7 +667,7 @@ namespace Ixtarex.Engine
             bool ret;
             
             try {
-                ret = SocialLib_protected_NeedsAutoLogin_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_NeedsAutoLogin_private(self_, sns);
             } finally {
             }
             
@@ -682,7 +682,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_Login_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_Login_private(self_, sns);
             } finally {
             }
             
@@ -697,7 +697,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_Logout_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_Logout_private(self_, sns);
             } finally {
             }
             
@@ -712,7 +712,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GetAuthorizationCode_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_GetAuthorizationCode_private(self_, sns);
             } finally {
             }
             
@@ -727,7 +727,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GetUid_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_GetUid_private(self_, sns);
             } finally {
             }
             
@@ -742,7 +742,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GetUserName_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_GetUserName_private(self_, sns);
             } finally {
             }
             
@@ -757,7 +757,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GetFriends_private(self_, sns, friendType);
+                ret = NativeEngineLibrary.SocialLib_protected_GetFriends_private(self_, sns, friendType);
             } finally {
             }
             
@@ -772,7 +772,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GotAchievement_private(self_, sns, id);
+                ret = NativeEngineLibrary.SocialLib_protected_GotAchievement_private(self_, sns, id);
             } finally {
             }
             
@@ -785,7 +785,7 @@ namespace Ixtarex.Engine
             }
             
             try {
-                SocialLib_protected_ShowAchievement_private(self_, sns);
+                NativeEngineLibrary.SocialLib_protected_ShowAchievement_private(self_, sns);
             } finally {
             }
         }
@@ -798,7 +798,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_PostToWall_private(self_, sns, msg, link, title, picture, desc, actionLabel, gameName);
+                ret = NativeEngineLibrary.SocialLib_protected_PostToWall_private(self_, sns, msg, link, title, picture, desc, actionLabel, gameName);
             } finally {
             }
             
@@ -811,7 +811,7 @@ namespace Ixtarex.Engine
             }
             
             try {
-                SocialLib_protected_CancelAllRequests_private(self_);
+                NativeEngineLibrary.SocialLib_protected_CancelAllRequests_private(self_);
             } finally {
             }
         }
@@ -824,7 +824,7 @@ namespace Ixtarex.Engine
             bool ret;
             
             try {
-                ret = SocialLib_protected_IsLoggedIn(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_IsLoggedIn(self_, sns);
             } finally {
             }
             
@@ -839,7 +839,7 @@ namespace Ixtarex.Engine
             bool ret;
             
             try {
-                ret = SocialLib_protected_IsInitialized(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_IsInitialized(self_, sns);
             } finally {
             }
             
@@ -854,7 +854,7 @@ namespace Ixtarex.Engine
             String ret;
             
             try {
-                ret = Marshal.PtrToStringAnsi(SocialLib_protected_GetAccessToken(self_, sns));
+                ret = Marshal.PtrToStringAnsi(NativeEngineLibrary.SocialLib_protected_GetAccessToken(self_, sns));
             } finally {
             }
             
@@ -867,7 +867,7 @@ namespace Ixtarex.Engine
             }
             
             try {
-                SocialLib_protected_SetAccessToken(self_, sns, token);
+                NativeEngineLibrary.SocialLib_protected_SetAccessToken(self_, sns, token);
             } finally {
             }
         }
@@ -878,7 +878,7 @@ namespace Ixtarex.Engine
             }
             
             try {
-                SocialLib_protected_StopGPGames_private(self_);
+                NativeEngineLibrary.SocialLib_protected_StopGPGames_private(self_);
             } finally {
             }
         }
@@ -891,7 +891,7 @@ namespace Ixtarex.Engine
             int ret;
             
             try {
-                ret = SocialLib_protected_GetAuthenticationStatus_private(self_, sns);
+                ret = NativeEngineLibrary.SocialLib_protected_GetAuthenticationStatus_private(self_, sns);
             } finally {
             }
             
@@ -910,7 +910,7 @@ namespace Ixtarex.Engine
             String ret;
             
             try {
-                ret = Marshal.PtrToStringAnsi(SocialLib_protected_GetAppleRefreshToken(self_, uid, apple_auth_code));
+                ret = Marshal.PtrToStringAnsi(NativeEngineLibrary.SocialLib_protected_GetAppleRefreshToken(self_, uid, apple_auth_code));
             } finally {
             }
             

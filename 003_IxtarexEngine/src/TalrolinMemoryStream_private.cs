@@ -78,7 +78,7 @@ namespace Ixtarex.Engine
 		{
 			if (self != IntPtr.Zero && autoDestroy)
 			{
-				TalrolinMemoryStream_private_Destruct(self);
+				NativeEngineLibrary.TalrolinMemoryStream_private_Destruct(self);
 				self = IntPtr.Zero;
 			}
 		}
@@ -137,7 +137,7 @@ namespace Ixtarex.Engine
 		protected virtual void ConstructNative([MarshalAs(UnmanagedType.U1)]bool deleteWhenDestroyed,uint size,IntPtr buffer)
 		{
 			InitSelf(
-				TalrolinMemoryStream_private_Construct(deleteWhenDestroyed , size , buffer)
+				NativeEngineLibrary.TalrolinMemoryStream_private_Construct(deleteWhenDestroyed , size , buffer)
 				,true
 			);
 		}
@@ -151,7 +151,7 @@ namespace Ixtarex.Engine
 			{
 				throw new ObjectDisposedException("TalrolinMemoryStream_private", "Failed to call " + (("TalrolinMemoryStream_private_" + "SetLength")) + ". " + (("TalrolinMemoryStream_private" + " is disposed.")));
 			}
-			TalrolinMemoryStream_private_SetLength(self , length);
+			NativeEngineLibrary.TalrolinMemoryStream_private_SetLength(self , length);
 		}
 		
 		public void Flush()
@@ -161,7 +161,7 @@ namespace Ixtarex.Engine
 			{
 				throw new ObjectDisposedException("TalrolinMemoryStream_private", "Failed to call " + (("TalrolinMemoryStream_private_" + "Flush")) + ". " + (("TalrolinMemoryStream_private" + " is disposed.")));
 			}
-			TalrolinMemoryStream_private_Flush(self);
+			NativeEngineLibrary.TalrolinMemoryStream_private_Flush(self);
 		}
 		
 		public int Seek(int pos,int seekOrigin)
@@ -172,7 +172,7 @@ namespace Ixtarex.Engine
 				throw new ObjectDisposedException("TalrolinMemoryStream_private", "Failed to call " + (("TalrolinMemoryStream_private_" + "Seek")) + ". " + (("TalrolinMemoryStream_private" + " is disposed.")));
 			}
 			return 
-				TalrolinMemoryStream_private_Seek(self , pos , seekOrigin)
+				NativeEngineLibrary.TalrolinMemoryStream_private_Seek(self , pos , seekOrigin)
 			;
 		}
 		
@@ -184,7 +184,7 @@ namespace Ixtarex.Engine
 				throw new ObjectDisposedException("TalrolinMemoryStream_private", "Failed to call " + (("TalrolinMemoryStream_private_" + "Read")) + ". " + (("TalrolinMemoryStream_private" + " is disposed.")));
 			}
 			return 
-				TalrolinMemoryStream_private_Read(self , buffer , offset , count)
+				NativeEngineLibrary.TalrolinMemoryStream_private_Read(self , buffer , offset , count)
 			;
 		}
 		
@@ -195,7 +195,7 @@ namespace Ixtarex.Engine
 			{
 				throw new ObjectDisposedException("TalrolinMemoryStream_private", "Failed to call " + (("TalrolinMemoryStream_private_" + "Write")) + ". " + (("TalrolinMemoryStream_private" + " is disposed.")));
 			}
-			TalrolinMemoryStream_private_Write(self , buffer , offset , count);
+			NativeEngineLibrary.TalrolinMemoryStream_private_Write(self , buffer , offset , count);
 		}
 		
 		public IntPtr GetInternalStreamHandle()
@@ -206,7 +206,7 @@ namespace Ixtarex.Engine
 				throw new ObjectDisposedException("TalrolinMemoryStream_private", "Failed to call " + (("TalrolinMemoryStream_private_" + "GetInternalStreamHandle")) + ". " + (("TalrolinMemoryStream_private" + " is disposed.")));
 			}
 			return 
-				TalrolinMemoryStream_private_GetInternalStreamHandle(self)
+				NativeEngineLibrary.TalrolinMemoryStream_private_GetInternalStreamHandle(self)
 			;
 		}
 		
@@ -218,7 +218,7 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return TalrolinMemoryStream_private_GetIsOpen(((INativeReference)this).Self);
+				return NativeEngineLibrary.TalrolinMemoryStream_private_GetIsOpen(((INativeReference)this).Self);
 			}
 		}
 		
@@ -226,11 +226,11 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return TalrolinMemoryStream_private_GetPosition(((INativeReference)this).Self);
+				return NativeEngineLibrary.TalrolinMemoryStream_private_GetPosition(((INativeReference)this).Self);
 			}
 			set
 			{
-				TalrolinMemoryStream_private_SetPosition(((INativeReference)this).Self , value);
+				NativeEngineLibrary.TalrolinMemoryStream_private_SetPosition(((INativeReference)this).Self , value);
 			}
 		}
 		
@@ -238,7 +238,7 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return TalrolinMemoryStream_private_GetLength(((INativeReference)this).Self);
+				return NativeEngineLibrary.TalrolinMemoryStream_private_GetLength(((INativeReference)this).Self);
 			}
 		}
 		
@@ -246,7 +246,7 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return TalrolinMemoryStream_private_GetCanWrite(((INativeReference)this).Self);
+				return NativeEngineLibrary.TalrolinMemoryStream_private_GetCanWrite(((INativeReference)this).Self);
 			}
 		}
 		
@@ -254,7 +254,7 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return TalrolinMemoryStream_private_GetCanSeek(((INativeReference)this).Self);
+				return NativeEngineLibrary.TalrolinMemoryStream_private_GetCanSeek(((INativeReference)this).Self);
 			}
 		}
 		
@@ -262,7 +262,7 @@ namespace Ixtarex.Engine
 		{
 			get
 			{
-				return TalrolinMemoryStream_private_GetCanRead(((INativeReference)this).Self);
+				return NativeEngineLibrary.TalrolinMemoryStream_private_GetCanRead(((INativeReference)this).Self);
 			}
 		}
 	}
