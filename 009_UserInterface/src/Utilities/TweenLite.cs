@@ -1,21 +1,102 @@
+using System;
 using System.Collections.Generic;
+using Ixtarex.Engine.UI.Animation;
+using Ixtarex.Engine.UI.Flash.Display;
 
 namespace UserInterface.Utilities
 {
-	/// <summary>Tweens with typed settings; they run and are killed like TweenMax's.</summary>
-	public class TweenLite
+	/// <summary>
+	/// One of the UI's tweens: it runs on the engine's Tween and is kept in a list with its tag and
+	/// cancellation token, so that it can be killed by either (TweenMax.KillAllByTag,
+	/// KillAllByCancelationToken). Settings: delay, repeat (-1 for ever), yoyo, ease, onComplete
+	/// and onUpdate (TweenDelegates) with onCompleteParam, a cancellation token (or owner), tag,
+	/// hideAfterTween and removeAfterTween; every other number is a property of the target.
+	/// </summary>
+	public class TweenLite : ITween
 	{
-		public static ITween To(object target, float duration, TweenLiteArgs args, int tag = int.MinValue, object token = null)
+		protected static readonly List<ITween> tweens = new List<ITween>();
+
+		private Tween _tween;
+
+		public bool IsComplete { get; set; }
+		public int TagNum { get; set; }
+		public object CancellationToken { get; set; }
+		public int Repeat { get; set; }
+		public DisplayObject Target { get; set; }
+
+		public static TweenLite To(object target, float duration, TweenLiteArgs args, int tag = int.MinValue, object token = null)
 		{
-			return TweenMax.Start(target, duration, ToValues(args, token), false, tag, token ?? args?.token);
+			return Start(new TweenLite(), target, duration, ToValues(args), false, tag, token ?? args?.token);
 		}
 
-		public static ITween From(object target, float duration, TweenLiteArgs args, int tag = int.MinValue, object token = null)
+		public static TweenLite From(object target, float duration, TweenLiteArgs args, int tag = int.MinValue, object token = null)
 		{
-			return TweenMax.Start(target, duration, ToValues(args, token), true, tag, token ?? args?.token);
+			return Start(new TweenLite(), target, duration, ToValues(args), true, tag, token ?? args?.token);
 		}
 
-		private static Dictionary<string, object> ToValues(TweenLiteArgs args, object token)
+		protected static T Start<T>(T tween, object target, float duration, Dictionary<string, object> values, bool from, int tag, object token) where T : TweenLite
+		{
+			var engineTween = new Tween(target, duration);
+			tween._tween = engineTween;
+			tween.Target = target as DisplayObject;
+			tween.TagNum = tag;
+			tween.CancellationToken = token;
+			TweenDelegate onComplete = null, onUpdate = null;
+			object onCompleteParam = null;
+			bool hide = false, remove = false;
+			foreach (KeyValuePair<string, object> kv in values)
+			{
+				if (kv.Value == null)
+					continue;
+				switch (kv.Key.ToLowerInvariant())
+				{
+					case "delay": engineTween.Delay = Convert.ToSingle(kv.Value); break;
+					case "repeat": engineTween.Repeat = tween.Repeat = Convert.ToInt32(kv.Value); break;
+					case "yoyo": engineTween.Yoyo = (bool)kv.Value; break;
+					case "ease":
+					case "easefunction": engineTween.Ease = kv.Value as Tween.EaseDelegate; break;
+					case "oncomplete": onComplete = kv.Value as TweenDelegate; break;
+					case "onupdate": onUpdate = kv.Value as TweenDelegate; break;
+					case "oncompleteparam": onCompleteParam = kv.Value; break;
+					case "tag": tween.TagNum = Convert.ToInt32(kv.Value); break;
+					case "owner":
+					case "token":
+					case "cancelationtoken":
+					case "cancellationtoken":
+					case "tweencancellationtoken": tween.CancellationToken = kv.Value; break;
+					case "hideaftertween": hide = (bool)kv.Value; break;
+					case "removeaftertween": remove = (bool)kv.Value; break;
+					default:
+						if (kv.Value is IConvertible && !(kv.Value is bool) && !(kv.Value is string))
+						{
+							float v = Convert.ToSingle(kv.Value);
+							if (from)
+								engineTween.AddValueFrom(kv.Key, v);
+							else
+								engineTween.AddValue(kv.Key, v);
+						}
+						break;
+				}
+			}
+			engineTween.CancellationToken = tween.CancellationToken as TweenCancellationToken;
+			if (onUpdate != null)
+				engineTween.Updated = t => onUpdate(tween, onCompleteParam);
+			engineTween.Completed = t =>
+			{
+				tween.IsComplete = true;
+				tweens.Remove(tween);
+				if (hide && tween.Target != null)
+					tween.Target.Visible = false;
+				if (remove)
+					tween.Target?.Parent?.RemoveChild(tween.Target);
+				onComplete?.Invoke(tween, onCompleteParam);
+			};
+			tweens.Add(tween);
+			engineTween.Start();
+			return tween;
+		}
+
+		private static Dictionary<string, object> ToValues(TweenLiteArgs args)
 		{
 			var values = new Dictionary<string, object>();
 			if (args == null)
@@ -35,8 +116,19 @@ namespace UserInterface.Utilities
 			values["yoyo"] = args.yoyo;
 			values["ease"] = args.ease;
 			values["onComplete"] = args.onComplete;
+			values["onUpdate"] = args.onUpdate;
 			values["onCompleteParam"] = args.onCompleteParam;
 			return values;
+		}
+
+		public void Update()
+		{
+		}
+
+		public void Kill()
+		{
+			_tween?.Kill();
+			tweens.Remove(this);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 
@@ -11,7 +12,15 @@ namespace Ixtarex.Engine.UI.Controls
 			NoScale,
 			ExactFit,
 			ShowAll,
-			NO_SCALE_OR_CROP = NoScale
+			NO_SCALE_OR_CROP = NoScale,
+			EXACT_FIT = ExactFit,
+			Aspect = ShowAll
+		}
+
+		/// <summary>The outcome of a load.</summary>
+		public class LoadStatus
+		{
+			public bool Success { get; set; }
 		}
 
 		protected string _imagePath;
@@ -41,7 +50,8 @@ namespace Ixtarex.Engine.UI.Controls
 			AddChild(Bitmap);
 		}
 
-		public void Load(string path)
+		/// <summary>Loads the image (a blank placeholder: the art is not shipped) and fits it to the bounds.</summary>
+		public Task<LoadStatus> Load(string path)
 		{
 			Bitmap.BitmapData = path == null ? null : BitmapData.FromFile(BasePath + path);
 			if (ScaleMode != ScaleModes.NoScale && ImageBounds.Width > 0 && ImageBounds.Height > 0)
@@ -49,6 +59,7 @@ namespace Ixtarex.Engine.UI.Controls
 				Bitmap.Width = ImageBounds.Width;
 				Bitmap.Height = ImageBounds.Height;
 			}
+			return Task.FromResult(new LoadStatus { Success = path != null });
 		}
 	}
 }

@@ -15,6 +15,11 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 			return new Matrix { TranslateX = translation.X, TranslateY = translation.Y };
 		}
 
+		public static Matrix ScaleMatrix(Vector3 scale)
+		{
+			return new Matrix { ScaleX = scale.X, ScaleY = scale.Y };
+		}
+
 		public static Matrix ScaleTranslationMatrix(Vector3 scale, Vector3 translation)
 		{
 			return new Matrix { ScaleX = scale.X, ScaleY = scale.Y, TranslateX = translation.X, TranslateY = translation.Y };

@@ -26,6 +26,12 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 		public Vector2 Size => new Vector2(Width, Height);
 		public bool IsValid => Width >= 0 && Height >= 0;
 
+		public static bool operator ==(Rectangle a, Rectangle b) => a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height;
+		public static bool operator !=(Rectangle a, Rectangle b) => !(a == b);
+
+		public override bool Equals(object obj) => obj is Rectangle r && r == this;
+		public override int GetHashCode() => System.HashCode.Combine(X, Y, Width, Height);
+
 		public bool ContainsPoint(Vector2 p)
 		{
 			return p.X >= Left && p.X <= Right && p.Y >= Top && p.Y <= Bottom;
