@@ -68,6 +68,52 @@ namespace Tests.Engine
 		}
 
 		[Fact]
+		public async Task ClientCreatesARoomInTheEmbeddedLobbyAndHandshakesWithTheServerThatHostsIt()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new GameApplication(new[]
+			{
+				"-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-superCredential", "game_server:local", "-superPassword", "secret",
+				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString(),
+			});
+			var serverWorld = new World { IsServer = true };
+			GameApplication.Instance.Worlds.Add(serverWorld);
+			var server = serverWorld.Root.AddGameObject("Server").AddComponent<ServerComponent>();
+			serverWorld.Authentication.ToString();
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			var link = new ClientLink { Id = "game", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			link.Settings.AnubisCommand = ClientComponent.AnubisCommand.CreateRoom;
+			link.Settings.ServerType = "test";
+			client.Links.Add(link);
+			try
+			{
+				var connect = client.Connect(link, CancellationToken.None);
+				for (int i = 0; i < 1000 && !connect.IsCompleted; i++)
+				{
+					serverWorld.Update();
+					world.Update();
+					await Task.Delay(10);
+				}
+				var result = await connect;
+				Assert.True(result, result.Exception?.ToString());
+				Assert.Same(link, client.CurrentClientLink);
+				Assert.True(client.IsConnected);
+				Assert.Equal(1, server.ConnectedClientCount);
+				Assert.Equal(link.Room.Id, server.Room.Id);
+				Assert.False(link.InitialLifesign.Value<bool>("EnableCrashlytics"));
+			}
+			finally
+			{
+				world.Destroy();
+				serverWorld.Destroy();
+			}
+		}
+
+		[Fact]
 		public async Task EmbeddedLobbyStartedByPrepareAnswersLoginRoomsAndHttpCommandsWithAToken()
 		{
 			using var online = new OnlineServer.Server().Start();
