@@ -12,5 +12,52 @@ namespace Game
 		/// Set by the UI: shows or hides the throbber registered under a key.
 		/// </summary>
 		public ShowThrobberDelegate OnShowThrobber;
+
+		/// <summary>
+		/// A button of a popup: its text and what pressing it does (it gets the button's text id).
+		/// </summary>
+		public class ButtonAction
+		{
+			public string TextId { get; set; }
+
+			public Action<string> Callback { get; set; }
+		}
+
+		/// <summary>
+		/// The end of a fight, shown by the HUD's result screen.
+		/// </summary>
+		public class ResultScreenEventArgs : EventArgs
+		{
+			public enum Result
+			{
+				VICTORY,
+				Victory = VICTORY,
+				WIN = VICTORY,
+				DEFEAT,
+			}
+
+			public Result GameResult { get; set; }
+
+			public bool IsTimeout { get; set; }
+
+			public bool PlayAnimation { get; set; }
+		}
+
+		/// <summary>
+		/// The name under which the UI records the frame rate of the current fight.
+		/// </summary>
+		public static string recordFpsName;
+
+		/// <summary>
+		/// Set by the UI: shows an error popup (title, text, whether the text scrolls, buttons).
+		/// </summary>
+		public Action<string, string, bool, List<ButtonAction>> OnShowErrorPopup;
+
+		public Action<string, string, bool, List<ButtonAction>> OnShowErrorScrollablePopup;
+
+		/// <summary>
+		/// Set by the UI: tells that a handover code linked the profiles.
+		/// </summary>
+		public Action OnShowHandoverCodeSuccess;
 	}
 }
