@@ -1223,6 +1223,14 @@ namespace Ixtarex.Engine
             BeginConnectToServer?.Invoke(this, link);
         }
 
+        /// <summary>
+        /// What a game sets up on a server once the handshake is done; nothing by default.
+        /// </summary>
+        protected virtual Task InitializeServerCore(CancellationToken ct, ClientLink link)
+        {
+            return Task.CompletedTask;
+        }
+
         protected virtual Task Handshaking(ClientLink link, CancellationToken ct)
         {
             // The handler is detached in Connection_StateChanged when the connection closes.
@@ -1306,6 +1314,9 @@ namespace Ixtarex.Engine
 
             stopWatch = Stopwatch.StartNew();
             await Handshaking(link, ct);
+            ct.ThrowIfCancellationRequested();
+
+            await InitializeServerCore(ct, link);
             ct.ThrowIfCancellationRequested();
 
             // Data is forwarded only after the handshake has completed.

@@ -25,6 +25,7 @@ namespace OnlineServer
 		private readonly Dictionary<string, (Account Account, string[] Scopes)> tokens = new Dictionary<string, (Account, string[])>();
 		private readonly Dictionary<string, Account> transferCodes = new Dictionary<string, Account>();
 		private readonly Dictionary<string, (Account Account, string Nonce)> nonceTokens = new Dictionary<string, (Account, string)>();
+		private readonly Dictionary<string, string> tokenClients = new Dictionary<string, string>();
 		private readonly Dictionary<string, Account> aliases = new Dictionary<string, Account>();
 		private int nextId;
 
@@ -71,7 +72,7 @@ namespace OnlineServer
 					}
 					return verified == null
 						? (401, new JObject { ["error"] = "invalid access token" })
-						: Ok(new JObject { ["account"] = verified.FedId, ["credential"] = verified.Credentials.FirstOrDefault(), ["client_id"] = call.Arg("client_id") ?? "" });
+						: Ok(new JObject { ["account"] = verified.FedId, ["credential"] = verified.Credentials.FirstOrDefault(), ["client_id"] = tokenClients.TryGetValue(token, out var client) ? client : null });
 				}
 				if (call.Account == null)
 				{
@@ -82,6 +83,7 @@ namespace OnlineServer
 					// A token that proves the caller to a server which sent it this nonce.
 					string encrypted = Guid.NewGuid().ToString("N");
 					nonceTokens[encrypted] = (call.Account, call.Arg("nonce"));
+					tokenClients[encrypted] = tokenClients.TryGetValue(call.Token ?? "", out var caller) ? caller : null;
 					return Ok(encrypted);
 				}
 				if (path.Length == 2 && path[0] == "users" && call.Method == "GET")
@@ -189,6 +191,7 @@ namespace OnlineServer
 			string scope = call.Arg("scope") ?? "";
 			string token = Guid.NewGuid().ToString("N");
 			tokens[token] = (account, scope.Split(' '));
+			tokenClients[token] = call.Arg("client_id");
 			TokensIssued++;
 			return Ok(new JObject { ["access_token"] = token, ["scope"] = scope });
 		}

@@ -142,6 +142,21 @@ namespace Tests.Engine
 				Assert.StartsWith("LocalAnubis-Room-", roomId);
 				lobby.Close();
 
+				// The local matchmaker matches by score: near scores share a room, far ones do not.
+				async Task<Room> Automatch(string user, int score)
+				{
+					var player = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+						.OpenSession(new Credential(CredentialType.anonymous, user), "secret", "device-" + user, null, null, CancellationToken.None);
+					return await player.GetService<MatchmakerService>().Automatch("test", "dev", new RoomUser(player), score: score, scoreMaxRange: 10,
+						host: LocalAnubisManager.Finder.PublicHost, port: LocalAnubisManager.Finder.PublicPort);
+				}
+				var first = await Automatch("a", 100);
+				var near = await Automatch("b", 105);
+				var far = await Automatch("c", 300);
+				Assert.Equal(first.Id, near.Id);
+				Assert.Equal(2, near.MemberCount);
+				Assert.NotEqual(first.Id, far.Id);
+
 				var command = Uri.EscapeDataString(new JObject { ["action"] = "get room info", ["room_id"] = roomId }.ToString());
 				using var http = new HttpClient();
 				var anonymous = await http.GetAsync($"http://localhost:{httpPort}/commands?command={command}");

@@ -27,8 +27,12 @@ namespace Ixtarex.Engine.LocalAnubis
         /// Reads the parameters of a matchmaker automatch request ("filter_" names are the
         /// filters); the automatcher named there gives the defaults that the request does not set.
         /// </summary>
-        public static AutomatchSettings FromRequest(GameConfig gameConfig, string serverType, NameValueCollection parameters)
+        public static AutomatchSettings FromRequest(GameConfig gameConfig, string serverType, NameValueCollection query)
         {
+            // The values come escaped as the query carried them.
+            var parameters = new NameValueCollection();
+            foreach (string key in query.AllKeys)
+                parameters[key] = query[key]?.UnescapeDataString();
             var settings = new AutomatchSettings
             {
                 GameConfig = gameConfig,

@@ -41,7 +41,7 @@ namespace Ixtarex.Engine.LocalAnubis
                 {
                     int? limit = query["limit"] != null ? int.Parse(query["limit"]) : (int?)null;
                     var filters = query.AllKeys.Where(k => k != null && k.StartsWith("filter_"))
-                        .ToDictionary(k => k.Substring("filter_".Length), k => query[k]);
+                        .ToDictionary(k => k.Substring("filter_".Length), k => query[k].UnescapeDataString());
                     response = Lobby.FindRooms(clientId, filters, limit, serverType).ToCompactString();
                 }
                 else
