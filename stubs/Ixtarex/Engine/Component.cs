@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Ixtarex.Logs;
+using Ixtarex.Util;
 
 namespace Ixtarex.Engine
 {

@@ -29,6 +29,8 @@ namespace Ixtarex.Engine
 
 		public float LengthSq => X * X + Y * Y + Z * Z;
 
+		public bool IsZero => X == 0 && Y == 0 && Z == 0;
+
 		public float Length => (float)System.Math.Sqrt(LengthSq);
 
 		public Vector3 Normalized

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using Ixtarex.Util;
 
 namespace Ixtarex.Engine
 {
