@@ -1,6 +1,7 @@
 // Stand-in for the engine runtime's server manager: the game server worlds this process hosts
 // (one a room) and the slot each takes. A client that joins a room's game is handed to the server
-// of the world that hosts that room, or of the first server world without a room yet.
+// of the world that hosts that room, or of the first server world without a room yet, at that
+// world's next frame.
 using System.Linq;
 using Ixtarex.OnlinePlatform;
 
@@ -26,9 +27,13 @@ namespace Ixtarex.Engine
 				socket.Close();
 				return;
 			}
-			if (server.Room == null)
-				server.Room = room;
-			server.AddClient(fedId, credential, socket);
+			// The server takes the client at its world's next frame, on the world's own thread.
+			server.World.Context.Post(_ =>
+			{
+				if (server.Room == null)
+					server.Room = room;
+				server.AddClient(fedId, credential, socket);
+			}, null);
 		}
 	}
 }
