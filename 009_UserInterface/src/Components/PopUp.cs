@@ -1,5 +1,6 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Config;
+using UserInterface.Utilities;
 
 namespace UserInterface.Components
 {
@@ -10,6 +11,9 @@ namespace UserInterface.Components
 	public class PopUp : ContainerBase
 	{
 		protected Sprite mc_blocker;
+
+		/// <summary>When set, showing the pop-up fades the blocker in.</summary>
+		public bool AnimateBlocker { get; set; } = true;
 
 		public float BlockerAlpha
 		{
@@ -26,6 +30,17 @@ namespace UserInterface.Components
 			mc_blocker.Graphics.EndFill();
 			AddChildAt(mc_blocker, 0);
 			BlockerAlpha = 0.8f;
+		}
+
+		public override void Show()
+		{
+			base.Show();
+			if (AnimateBlocker)
+			{
+				float alpha = BlockerAlpha;
+				mc_blocker.Alpha = 0f;
+				TweenMax.To(mc_blocker, 300, new { alpha = alpha, cancelationToken = _cancellationToken });
+			}
 		}
 	}
 }

@@ -19,7 +19,6 @@ namespace UserInterface.Components
 		public bool Version2 { get; set; }
 		public bool CacheFormattedText { get; set; }
 		public string TextReplacmeant { get; set; }
-		public bool SupportsEmbeddedImage { get; set; } = true;
 
 		public TextBase()
 		{
@@ -47,12 +46,13 @@ namespace UserInterface.Components
 			}
 		}
 
-		public bool UseDefaultShadow
+		public new bool UseDefaultShadow
 		{
 			get { return useDefaultShadow; }
 			set
 			{
 				useDefaultShadow = value;
+				base.UseDefaultShadow = value;
 				Filters = value ? new Filter[] { DefaultShadow } : new Filter[0];
 			}
 		}

@@ -36,7 +36,7 @@ namespace UserInterface.Utilities
 			int delay = 0, int repeat = 0, bool yoyo = false, bool useFrames = false, Tween.EaseDelegate ease = null,
 			TweenDelegate onComplete = null, object onCompleteParam = null, TweenDelegate onStart = null, object onStartParam = null,
 			TweenDelegate onRepeat = null, object onRepeatParam = null, TweenDelegate onUpdate = null, object onUpdateParam = null,
-			object owner = null)
+			object cancelationToken = null)
 		{
 			this.x = x;
 			this.y = y;
@@ -57,7 +57,7 @@ namespace UserInterface.Utilities
 			this.onComplete = onComplete;
 			this.onCompleteParam = onCompleteParam;
 			this.onUpdate = onUpdate;
-			this.token = owner;
+			this.token = cancelationToken;
 		}
 	}
 }

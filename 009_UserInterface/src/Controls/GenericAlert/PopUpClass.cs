@@ -1,10 +1,7 @@
 using System;
-using Ixtarex.Engine.Patterns.Command;
 
 namespace UserInterface.Controls.GenericAlert
 {
-	public delegate void PopUpAnswerHandler(PopUpAnswer answer);
-	
 	/// <summary>
 	/// Carries the user's answer to a pop-up; Action says which button was pressed and Params holds
 	/// whatever the caller supplied.

@@ -7,7 +7,6 @@ using UserInterface.Utilities;
 using Ixtarex.Engine.UI;
 using System.Diagnostics.CodeAnalysis;
 using Ixtarex.Engine.UI.Animation;
-using UserInterface.Languages;
 namespace UserInterface.Controls.Throbber
 {
     /// <summary>

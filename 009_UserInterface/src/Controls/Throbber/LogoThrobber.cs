@@ -4,7 +4,6 @@ using UserInterface.Utilities;
 using Ixtarex.Engine.UI;
 using System.Diagnostics.CodeAnalysis;
 using Ixtarex.Engine.UI.Animation;
-using UserInterface.Languages;
 
 namespace UserInterface.Controls.Throbber
 {

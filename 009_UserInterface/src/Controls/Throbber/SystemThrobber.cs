@@ -4,7 +4,6 @@ using UserInterface.Utilities;
 using Ixtarex.Engine.UI;
 using System.Diagnostics.CodeAnalysis;
 using Ixtarex.Engine.UI.Animation;
-using UserInterface.Languages;
 using UserInterface.Menus.HUD;
 
 namespace UserInterface.Controls.Throbber

@@ -84,6 +84,8 @@ namespace Ixtarex.Engine.UI.Animation
 		public static Tween To(object target, float duration, object args)
 		{
 			Tween tween = new Tween(target, duration);
+			if (args is TweenProperties properties)
+				args = properties.Values;
 			object onComplete = null, onCompleteParam = null;
 			if (args != null)
 			{

@@ -4,5 +4,12 @@ namespace Ixtarex.Engine.UI.Flash.Display
 {
 	public class ContentContainer : Sprite
 	{
+		/// <summary>Bounds that replace the measured ones when set.</summary>
+		public Ixtarex.Engine.UI.Flash.Geom.Rectangle? ContentBounds { get; set; }
+
+		public override Ixtarex.Engine.UI.Flash.Geom.Rectangle UpdateLocalBounds()
+		{
+			return ContentBounds ?? base.UpdateLocalBounds();
+		}
 	}
 }

@@ -168,6 +168,17 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return new Rectangle(a.X, a.Y, b.X - a.X, b.Y - a.Y);
 		}
 
+		/// <summary>The same fast access under the names the generated code calls.</summary>
+		protected virtual void __n93c51a8a61f0a7dde6eca4fe(int token, int level, object value)
+		{
+			__SetFastValue(token, level, value);
+		}
+
+		protected virtual object __n7e112281d370f3d69a0cd4d1(int token, int level)
+		{
+			return __GetFastValue(token, level);
+		}
+
 		internal void SetStage(Stage stage)
 		{
 			if (Stage == stage)

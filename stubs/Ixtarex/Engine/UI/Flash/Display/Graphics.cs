@@ -44,6 +44,11 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			DrawRect(rect);
 		}
 
+		public void DrawRoundRect(float x, float y, float width, float height, float ellipseWidth, float ellipseHeight)
+		{
+			DrawRect(new Rectangle(x, y, width, height));
+		}
+
 		public void DrawCircle(float x, float y, float radius)
 		{
 			DrawRect(new Rectangle(x - radius, y - radius, radius * 2, radius * 2));

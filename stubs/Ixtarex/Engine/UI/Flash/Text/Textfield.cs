@@ -24,6 +24,8 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		public int MaxChars { get; set; }
 		public int MaxLines { get; set; }
 		public string Restrict { get; set; }
+		public bool UseDefaultShadow { get; set; }
+		public bool SupportsEmbeddedImage { get; set; } = true;
 
 		public string FontName { get { return TextFormat.FontName; } set { TextFormat.FontName = value; } }
 		public int FontSize { get { return TextFormat.FontSize; } set { TextFormat.FontSize = value; } }

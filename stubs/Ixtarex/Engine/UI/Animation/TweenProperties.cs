@@ -1,0 +1,14 @@
+// Stand-in for the engine's UI animation runtime: the end values and settings of a tween, given
+// as the properties of an object.
+namespace Ixtarex.Engine.UI.Animation
+{
+	public class TweenProperties
+	{
+		public object Values { get; private set; }
+
+		public TweenProperties(object values)
+		{
+			Values = values;
+		}
+	}
+}
