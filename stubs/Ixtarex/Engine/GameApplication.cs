@@ -48,6 +48,13 @@ namespace Ixtarex.Engine
 		public DownloadableContent DownloadableContent => Args.Get("dlcUrl") is string url ? new DownloadableContent(new System.Uri(url)) : null;
 
 		/// <summary>
+		/// The build's version and revision, as the host sets them.
+		/// </summary>
+		public string Version { get; set; }
+
+		public string Revision { get; set; }
+
+		/// <summary>
 		/// The engine's glitch tasks (work it spreads over frames) are not rebuilt: there are none
 		/// to run while a task is joined.
 		/// </summary>

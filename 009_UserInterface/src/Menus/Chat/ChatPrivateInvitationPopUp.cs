@@ -1,5 +1,4 @@
 using System;
-using Ixtarex.Engine.UI.Components;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;

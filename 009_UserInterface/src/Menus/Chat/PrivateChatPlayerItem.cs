@@ -15,7 +15,6 @@ using UserInterface.Bridges.Social.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.FreemiumBar.Controls;
-using UserInterface.Controls.Social;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

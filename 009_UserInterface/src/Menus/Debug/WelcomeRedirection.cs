@@ -12,7 +12,6 @@ using UserInterface.Controls.CommonMisc;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 using UserInterface.Bridges.LiveOps;
-using UserInterface.Bridges.GateKeeper;
 
 namespace UserInterface.Menus.Debug
 {

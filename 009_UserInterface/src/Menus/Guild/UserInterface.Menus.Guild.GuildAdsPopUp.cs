@@ -13,7 +13,6 @@ using UserInterface.Utilities;
 using Game;
 using System.Linq;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Game;
 using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;

@@ -1,18 +1,15 @@
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Services;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.Engine.Morpheme;
 using Ixtarex.DeltaDNA;
 using Ixtarex.Util;
 

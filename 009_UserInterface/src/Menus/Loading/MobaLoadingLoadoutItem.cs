@@ -1,7 +1,6 @@
 namespace UserInterface.Menus.Loading
 {
 	using Bridges.PlayerProfile.VO;
-	using Bridges.PlayerProfile.VO.Configuration;
 	using Components;
 	using global::System;
 	using global::System.Collections.Generic;

@@ -1,15 +1,11 @@
 namespace UserInterface.Menus.Loading
 {
-	using Bridges.Champion.VO;
 	using Bridges.PlayerProfile.VO;
 	using Components;
 	using UserInterface.Controls.Throbber;
-	using Core;
 	using Managers;
-	using Messages;
 	using System;
 	using System.Collections.Generic;
-	using UI.ChampionArsenal.Managers;
 	using UserInterface.Config;
 	using UserInterface.Controls.Background;
 	using Utilities;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UserInterface.Assets;
 using UserInterface.Bridges;
-using UserInterface.Bridges.Core;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
@@ -16,7 +15,6 @@ using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.Rewards;
 using UserInterface.Managers;
-using UserInterface.Menus.Core;
 namespace UserInterface.Menus.MOBA;
 
 /// <summary>

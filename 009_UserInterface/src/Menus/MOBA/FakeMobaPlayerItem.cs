@@ -1,13 +1,11 @@
 namespace UserInterface.Menus.MOBA;
 
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Common;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Display;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Assets;
 using Ixtarex.Aspects;

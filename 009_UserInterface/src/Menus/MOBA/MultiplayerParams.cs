@@ -5,14 +5,14 @@ namespace UserInterface.Menus.MOBA
 	public class MultiplayerParams
 	{
 		/// <summary>
-		/// GameMode.GM_MAX stands in for "no mode picked"; code reading MultiplayerGameMode must
+		/// GameMode.None stands in for "no mode picked"; code reading MultiplayerGameMode must
 		/// check for it before using the mode.
 		/// </summary>
-		public MultiplayerParams() : this(GameMode.GM_MAX, Difficulty.Normal, LobbyType.ANY)
+		public MultiplayerParams() : this(GameMode.None, Difficulty.Normal, LobbyType.Default)
 		{
 		}
 
-		public MultiplayerParams(GameMode mode, Difficulty difficulty = Difficulty.Normal, LobbyType lobbyType = LobbyType.ANY)
+		public MultiplayerParams(GameMode mode, Difficulty difficulty = Difficulty.Normal, LobbyType lobbyType = LobbyType.Default)
 		{
 			MultiplayerGameMode = mode;
 			MultiplayerDifficulty = difficulty;

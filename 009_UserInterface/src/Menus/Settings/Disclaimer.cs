@@ -1,6 +1,5 @@
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
-using UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus;
 using Ixtarex.Engine;

@@ -2,16 +2,13 @@ namespace UserInterface.Menus.TeamSelection
 {
     using Ixtarex.Engine;
     using Ixtarex.Engine.UI.Animation.Easing;
-    using Ixtarex.Engine.UI.Animation.Tween;
     using Ixtarex.Engine.UI.Controls;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Text;
     using Game;
-    using Game.PlayerProfileComponent;
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using UserInterface.Bridges.Gameplay;
     using UserInterface.Bridges.Mission;
     using UserInterface.Bridges.Mission.VO;
     using UserInterface.Bridges.PlayerProfile;

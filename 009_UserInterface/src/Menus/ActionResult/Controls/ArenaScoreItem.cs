@@ -8,12 +8,8 @@ using UserInterface.Bridges.AsyncPVP.VO;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 using UserInterface.Components;
-using UserInterface.Local;
 using UserInterface;
-using UserInterface.Variables;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Bridges.StatusBar;
-using UserInterface.Bridges.Currency;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Config;
 

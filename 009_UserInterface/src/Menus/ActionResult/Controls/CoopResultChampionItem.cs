@@ -3,15 +3,10 @@ using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Events;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.GameData;
 using UserInterface.Config;
-using UserInterface.Widget;
 using UserInterface.Components;
 using UserInterface.Utilities;
 using UserInterface.Managers;
-using UserInterface.Bridges.Dialog;
-using UserInterface.Local;
-using UserInterface.Display.SwfImports;
 
 namespace UserInterface.Menus.ActionResult.Controls
 {

@@ -1,7 +1,6 @@
 using Ixtarex.Engine.UI.Flash.Filters;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Components.TextField;
 using UserInterface.Controls.ChampionPortraitItem;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Text;

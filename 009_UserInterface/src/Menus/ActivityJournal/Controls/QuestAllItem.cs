@@ -4,6 +4,7 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Managers;
+using UserInterface.Menus.Quest.Controls;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Menus.ActivityJournal.Controls

@@ -13,7 +13,6 @@ namespace UserInterface.Menus.Debug.Controls
   using UserInterface.Components;
   using UserInterface.Controls.CommonButtons;
   using UserInterface.Controls.GenericAlert;
-  using UserInterface.Bridges.UI;
 
   /// <summary>
   /// Debug pop-up that shows the active tutorial and lets the tester end it and move on to the next

@@ -4,7 +4,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
-using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.ChampionPortraitItem;
@@ -20,8 +19,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Animation.Tween;
-using UserInterface.Bridges.Profile;
 using UserInterface.Bridges.Sound;
 
 namespace UserInterface.Menus.GuildWar.Controls

@@ -1,5 +1,4 @@
 using System;
-using UserInterface.Data;
 using UserInterface.Utilities;
 using UserInterface.Components;
 using UserInterface.Assets;
@@ -8,10 +7,8 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Controls.TeamLoadoutList;
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Flash.Core;
 using UserInterface.Bridges.PlayerProfile.VO;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Aspects;
 using UserInterface.Menus.ActivityJournal.Controls;
 

@@ -3,7 +3,6 @@ using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Components;
 
-using Ixtarex.Engine.UI.Flash.Event;
 
 namespace UserInterface.Menus.HUD.Controls
 {

@@ -1,7 +1,6 @@
 using Game.KeyMapping;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Keyboard;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -1,10 +1,8 @@
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface;
 using UserInterface.Components;
-using UserInterface.Controls.ActionButton;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Managers;
-using UserInterface.Tweener;
 using UserInterface.Assets;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;

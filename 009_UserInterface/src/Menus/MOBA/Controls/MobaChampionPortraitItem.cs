@@ -1,22 +1,16 @@
 namespace UserInterface.Menus.MOBA.Controls
 {
     using Ixtarex.Engine.UI.Animation;
-    using Ixtarex.Engine.UI.Animation.Tween;
     using Ixtarex.Engine.UI.Flash;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Events;
     using Ixtarex.Engine.UI.Flash.Geom;
-    using Ixtarex.Engine.UI.Flash.Ui;
     using Ixtarex.Engine.UI.Flash.Filters;
 
-    using Game.Component;
     using Game.Util;
-    using Game.MultiplayerLib;
-    using Game.MultiplayerLib.Moba;
 
     using UserInterface.Bridges.PlayerProfile.VO;
     using UserInterface.Menus.TeamSelection.Controls;
-    using UserInterface.Menus.TeamSelection.Events;
     using UserInterface.Components;
     using UserInterface.Utilities;
     using UserInterface.Assets;

@@ -4,7 +4,6 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Managers;
-using UserInterface.Tweener;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Aspects;

@@ -2,17 +2,13 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using UserInterface.Bridges.Friends.View;
 using UserInterface.Bridges.Social.VO;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.Social;
 using UserInterface.Managers;
-using UserInterface.Menus.MOBA.States;
 using UserInterface.Components;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Assets;
 using UserInterface.Utilities;
-using Ixtarex.Engine.Language;
 
 namespace UserInterface.Menus.MOBA.Controls
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.PlayerProfile.VO;

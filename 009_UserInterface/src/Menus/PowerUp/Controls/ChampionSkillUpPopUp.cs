@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;

@@ -203,7 +203,7 @@ namespace UserInterface.Menus.Quest.Controls
         /// Sets every style field in both branches, so a recycled row never keeps the look of the
         /// quest it showed before.
         /// </summary>
-        public void RefreshDisplay()
+        public virtual void RefreshDisplay()
         {
             if (ItemVO != null)
             {

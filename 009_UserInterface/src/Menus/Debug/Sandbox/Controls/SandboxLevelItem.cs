@@ -1,15 +1,10 @@
-using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Display.Components;
-using Ixtarex.Engine.UI.Flash.Display.Components.Text;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.StateButton;
-using UserInterface.Frame;
 using System;
 
 namespace UserInterface.Menus.Debug.Sandbox.Controls
