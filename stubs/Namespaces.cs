@@ -138,3 +138,6 @@ namespace Ixtarex.Util.Animators { }
 namespace Ixtarex.Util.DebugTools { }
 namespace Ixtarex.Util.Settings { }
 namespace Ixtarex.Util.Tweener { }
+namespace RewardUI { }
+namespace Sequences { }
+namespace GLLive { }

@@ -1,4 +1,3 @@
-using System.Runtime.Remoting.Contexts;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Game.Util;

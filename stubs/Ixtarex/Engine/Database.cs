@@ -49,6 +49,48 @@ namespace Ixtarex.Engine
 			return table;
 		}
 
+		/// <summary>
+		/// The named table loaded into a collection, or null when the database has no such table.
+		/// </summary>
+		public T GetTable<T>(string name) where T : TableLoader.TableBase, new()
+		{
+			if (!Tables.TryGetValue(name, out Table table))
+				return null;
+			T collection = new T();
+			collection.FillDataWithTable(table);
+			return collection;
+		}
+
+		/// <summary>
+		/// An object of the given type whose public members take the row's cells of the columns
+		/// that carry their names (or the names their ColumnName gives).
+		/// </summary>
+		public static object LoadRow(Table table, object[] row, Type type)
+		{
+			object element = Activator.CreateInstance(type);
+			foreach (System.Reflection.PropertyInfo property in type.GetProperties())
+			{
+				if (!property.CanWrite || property.GetIndexParameters().Length > 0)
+					continue;
+				int index = table.GetFieldIndex(ColumnFor(property));
+				object value = null;
+				if (index >= 0 && index < row.Length && TryConvert(property.PropertyType, row[index], ref value))
+					property.SetValue(element, value);
+			}
+			foreach (System.Reflection.FieldInfo field in type.GetFields())
+			{
+				if (field.IsInitOnly)
+					continue;
+				int index = table.GetFieldIndex(ColumnFor(field));
+				object value = null;
+				if (index >= 0 && index < row.Length && TryConvert(field.FieldType, row[index], ref value))
+					field.SetValue(element, value);
+			}
+			return element;
+		}
+
+		static string ColumnFor(System.Reflection.MemberInfo member) => ((ColumnNameAttribute)Attribute.GetCustomAttribute(member, typeof(ColumnNameAttribute)))?.Name ?? member.Name;
+
 		public static Database GetDatabase(string file)
 		{
 			lock (databases)

@@ -7,7 +7,7 @@ namespace Ixtarex.Engine.TableLoader
 {
 	public class GenericTable<K, V> : TableBase, IEnumerable<V> where V : GenericElement<K>
 	{
-		readonly Dictionary<K, V> items;
+		public Dictionary<K, V> Table { get; }
 
 		public GenericTable() : this(false, null)
 		{
@@ -15,28 +15,30 @@ namespace Ixtarex.Engine.TableLoader
 
 		protected GenericTable(bool caseInsensitive, IEqualityComparer<K> comparer) : base(caseInsensitive)
 		{
-			items = new Dictionary<K, V>(comparer ?? EqualityComparer<K>.Default);
+			Table = new Dictionary<K, V>(comparer ?? EqualityComparer<K>.Default);
 		}
 
-		public int Count => items.Count;
+		public int Count => Table.Count;
 
-		public V this[K key] => items.TryGetValue(key, out V value) ? value : null;
+		public V this[K key] => Table.TryGetValue(key, out V value) ? value : null;
 
-		public bool TryGetValue(K key, out V value) => items.TryGetValue(key, out value);
+		public bool HasKey(K key) => Table.ContainsKey(key);
+
+		public bool TryGetValue(K key, out V value) => Table.TryGetValue(key, out value);
 
 		public override void AddElement(object element)
 		{
 			V value = (V)element;
-			items[value.GetKey()] = value;
+			Table[value.GetKey()] = value;
 		}
 
 		public override Type GetElementType(string typeName) => typeof(V);
 
 		public override int GetElementTypeColumnIndex(Database.Table table) => -1;
 
-		public override void Clear() => items.Clear();
+		public override void Clear() => Table.Clear();
 
-		public IEnumerator<V> GetEnumerator() => items.Values.GetEnumerator();
+		public IEnumerator<V> GetEnumerator() => Table.Values.GetEnumerator();
 
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}

@@ -20,5 +20,26 @@ namespace Ixtarex.Engine.TableLoader
 		public abstract int GetElementTypeColumnIndex(Database.Table table);
 
 		public abstract void Clear();
+
+		public void FillDataWithTable(Database.Table table)
+		{
+			Clear();
+			FillDataWithTableImpl(table);
+		}
+
+		/// <summary>
+		/// Makes one element a row, of the type the row names (or the collection's), its members
+		/// read from the columns of their names.
+		/// </summary>
+		protected virtual void FillDataWithTableImpl(Database.Table table)
+		{
+			int typeColumn = GetElementTypeColumnIndex(table);
+			foreach (object[] row in table.Rows)
+			{
+				Type type = GetElementType(typeColumn < 0 ? null : row[typeColumn]?.ToString());
+				if (type != null)
+					AddElement(Database.LoadRow(table, row, type));
+			}
+		}
 	}
 }
