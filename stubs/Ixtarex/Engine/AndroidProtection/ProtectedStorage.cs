@@ -1,7 +1,7 @@
 // Stand-in for the engine's tamper-protected number slot: here the value is kept as a plain float.
 namespace Ixtarex.Engine.AndroidProtection
 {
-	public class ProtectedStorage
+	public struct ProtectedStorage
 	{
 		public float Value { get; set; }
 
