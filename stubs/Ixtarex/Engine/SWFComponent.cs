@@ -1,31 +1,44 @@
-// Stand-in for the engine runtime: the component that holds a Flash stage and its UI root.
+// Stand-in for the engine runtime: the component that holds a Flash stage and its UI root, and
+// runs a frame of the UI (its tweens and display list) on each update.
 using System;
-using System.Threading;
 using Ixtarex.Engine.UI.Flash.Display;
 
 namespace Ixtarex.Engine
 {
-	public class SWFComponent
+	public class SWFComponent : Component
 	{
 		public static float GlobalFontScale { get; set; } = 1f;
 
-		public Stage Stage { get; private set; }
-		public World World { get; private set; }
+		private readonly World world;
+		private Stage stage;
+
+		public float Width { get; set; } = 2048f;
+		public float Height { get; set; } = 1536f;
+		public new World World => base.World ?? world;
+		public Stage Stage => stage ?? (stage = new Stage(this, World, Width, Height));
 		public float FontScale { get; set; } = 1f;
 		public float FontMaxScale { get; set; } = 1f;
 		public bool MultiTouch { get; set; } = true;
 		public float CameraDistance { get; set; } = 1000f;
-		public CancellationToken CancellationToken => _cancellation.Token;
-
-		private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
 
 		public event EventHandler RootCreated;
 		public event EventHandler RootDestroyed;
 
+		public SWFComponent()
+		{
+		}
+
 		public SWFComponent(World world, float width, float height)
 		{
-			World = world;
-			Stage = new Stage(this, world, width, height);
+			this.world = world;
+			Width = width;
+			Height = height;
+		}
+
+		public override void OnUpdate()
+		{
+			base.OnUpdate();
+			Update(TimeSpan.FromSeconds(World.DeltaTime.Seconds));
 		}
 
 		/// <summary>One frame of the UI: the tweens, then the display list.</summary>
@@ -44,7 +57,6 @@ namespace Ixtarex.Engine
 
 		public void RemoveRoot(DisplayObject root)
 		{
-			_cancellation.Cancel();
 			Stage.RemoveChild(root);
 			RootDestroyed?.Invoke(this, EventArgs.Empty);
 		}
