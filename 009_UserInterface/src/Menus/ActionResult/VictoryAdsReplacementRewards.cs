@@ -4,7 +4,7 @@ using System.Linq;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Managers;
 using Ixtarex.Engine.UI.Flash.Text;

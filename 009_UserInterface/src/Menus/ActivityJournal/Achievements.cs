@@ -18,13 +18,9 @@ using UserInterface.Bridges.Shop;
 using UserInterface.Components;
 using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Controls.GameFinishedPopUp;
 using UserInterface.Controls.LevelUp;
-using UserInterface.Controls.PopUps;
-using UserInterface.Controls.StaticText;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.ActivityJournal.Controls;
-using UserInterface.Utils;
 
 namespace UserInterface.Menus.ActivityJournal
 {

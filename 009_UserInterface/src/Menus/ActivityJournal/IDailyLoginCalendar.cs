@@ -8,7 +8,6 @@ using UserInterface.Controls.CommonHUD;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Data;
 using UserInterface.Data.Resources;
-using UserInterface.Device;
 using UserInterface.Managers;
 using UserInterface.Menus.ActivityJournal.Controls;
 using UserInterface.Utilities;

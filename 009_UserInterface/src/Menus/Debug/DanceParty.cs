@@ -16,10 +16,7 @@ using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Controls.FreemiumBar;
-using UserInterface.Menus.Dialog;
-using UserInterface.Menus.MainMenu;
 using UserInterface.Menus.Inventory.Controls;
-using UserInterface.Menus.Popup;
 using UserInterface.Utilities;
 using RichTextField = UserInterface.Components.RichTextField;
 using VectorTextField = UserInterface.Components.VectorTextField;
@@ -27,7 +24,6 @@ using Rectangle = Ixtarex.Engine.UI.Flash.Geom.Rectangle;
 using DisplayObject = Ixtarex.Engine.UI.Flash.Display.DisplayObject;
 using Sprite = Ixtarex.Engine.UI.Flash.Display.Sprite;
 using Game;
-using UserInterface.Navigation;
 using Root = UserInterface.Navigation.Root;
 #endregion
 

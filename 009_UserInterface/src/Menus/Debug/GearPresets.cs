@@ -6,7 +6,7 @@ using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using Game;
 using Ixtarex.Engine.UI.Flash.Geom;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Bridges;
 using System;
 

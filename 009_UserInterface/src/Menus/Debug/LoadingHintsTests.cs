@@ -4,7 +4,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.Lore;
 using UserInterface.Bridges.Lore.VO;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Loading.Controls;

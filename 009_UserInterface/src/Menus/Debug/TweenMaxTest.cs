@@ -5,7 +5,7 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;

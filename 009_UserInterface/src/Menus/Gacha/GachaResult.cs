@@ -1,7 +1,7 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using System.Runtime.CompilerServices;
 using System;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Animation.Easing;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Flash.Media;

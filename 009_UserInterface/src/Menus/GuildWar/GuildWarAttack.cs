@@ -24,7 +24,6 @@ using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
-using UserInterface.Extensions;
 using UserInterface.Managers;
 using UserInterface.Menus;
 using UserInterface.Menus.Help;

@@ -18,7 +18,6 @@ using UserInterface.Bridges.Tutorial;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Events;
 using UserInterface.Managers;
-using UserInterface.Menus.Alerts.Controls;
 using UserInterface.Utilities;
 using MinimizedChat = UserInterface.Controls.FreemiumBar.MinimizedChat;
 using Utilities = Ixtarex.Util.Utilities;

@@ -19,43 +19,26 @@ namespace UserInterface.Menus.HUD
 	using Newtonsoft.Json.Linq;
 	using System.Collections.Generic;
 	using UserInterface.Bridges;
-	using UserInterface.Bridges.Action;
 	using UserInterface.Bridges.Gameplay;
 	using UserInterface.Bridges.Guild;
-	using UserInterface.Bridges.MetaGame;
 	using UserInterface.Bridges.Mission;
-	using UserInterface.Bridges.Online;
 	using UserInterface.Bridges.Profile;
-	using UserInterface.Bridges.Resources;
 	using UserInterface.Bridges.Sound;
 	using UserInterface.Components;
-	using UserInterface.Config.Global;
+	using static UserInterface.Config.Global;
 	using UserInterface.Config.Scene;
 	using UserInterface.Config.UI;
 	using UserInterface.Controls.CommonButtons;
-	using UserInterface.Controls.CommonTextfields;
 	using UserInterface.Controls.FreemiumBar;
-	using UserInterface.Controls.GachaTicket;
 	using UserInterface.Controls.GenericAlert;
-	using UserInterface.Controls.NotificationBubble;
-	using UserInterface.Controls.UnboxTicket;
 	using UserInterface.Managers;
 	using UserInterface.Menus.ActionResult;
 	using UserInterface.Menus.HUD.Controls;
-	using UserInterface.Menus.Mission;
-	using UserInterface.Menus.Mission.Controls.Events;
-	using UserInterface.Menus.SOLO.Championship;
-	using UserInterface.Menus.SOLO.Championship.Controls;
 	using UserInterface.Menus.SOLO.Controls;
 	using UserInterface.Menus.Setting;
-	using UserInterface.Menus.Tutorial;
 	using UserInterface.Utilities;
-	using UserInterface.Utilities.Analytics.ByGameMode;
-	using UserInterface.Utilities.Promotion;
 	using UserInterface.Utilities.Rewards;
 	using UserInterface.Utilities.Rewards.RewardTypes.UnboxableReward;
-	using UserInterface.Utilities.Scenes;
-	using UserInterface.Utilities.Share;
 	public partial class HUD : MenuBase, IFastAccess
 	{
 		protected virtual void ShowResultScreenDelayedCall(object param)

@@ -6,7 +6,6 @@ namespace UserInterface.Menus.HUD
     using Ixtarex.Engine.UI.Flash.Events;
     using Ixtarex.Engine.UI.Flash.Geom;
     using Game;
-    using UserInterface.Tutorial;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -11,32 +11,18 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Controls.Scroller;
 using Ixtarex.Engine.UI.Flash.Display;
-using UserInterface.Bridges.Analytics.DeltaDNA;
-using UserInterface.Bridges.Common;
-using UserInterface.Bridges.Language;
-using UserInterface.Bridges.Analytics;
-using UserInterface.Bridges.Commander;
-using UserInterface.Bridges.Common.User;
-using UserInterface.Bridges.EventTracking;
-using UserInterface.Bridges.Device;
 using UserInterface.Bridges.Multiplayer;
-using UserInterface.Bridges.Script;
 using UserInterface.Bridges.Sound;
-using UserInterface.Bridges.Warehouse;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 using UserInterface.Menus.ActionResult;
-using UserInterface.Menus.Assets.Multiplayer;
 using System.Collections.Generic;
-using UserInterface.Menus.Base;
-using UserInterface.Menus.ControlScheme;
 using UserInterface.Menus.Help;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Utilities;
 using System.Linq;
 using Game.PlayerProfileComponent;
-using UserInterface.Game;
 
 namespace UserInterface.Menus.HUD
 {

@@ -1,5 +1,5 @@
 using Game;
-using Game.HudComponent;
+using static Game.HudComponent;
 using Game.PlayerProfileComponent;
 using Ixtarex.Engine.UI.Flash.Display;
 using System.Collections.Generic;

@@ -17,11 +17,9 @@ using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Controls.CommonProgressBars;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
-using UserInterface.Managers.Events;
 using UserInterface.Menus.ActivityJournal;
 using UserInterface.Menus.Challenge;
 using UserInterface.Menus.Debug.Cheat;
@@ -29,7 +27,6 @@ using UserInterface.Menus.Gacha;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Leaderboards;
 using UserInterface.Menus.Main.Controls;
-using UserInterface.Menus.Main.EventArgs;
 using UserInterface.Menus.MOBA;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Social;
@@ -38,7 +35,6 @@ using UserInterface.Menus.SOLO;
 using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Utilities;
 using UserInterface.Managers;
-using UserInterface.Controls.RedDot;
 
 namespace UserInterface.Menus.HUD
 {

@@ -12,7 +12,7 @@ namespace UserInterface.Menus.HUD
     using UserInterface.Controls.FreemiumBar;
     using UserInterface.Controls.GenericAlert;
     using Game;
-    using Game.HudComponent;
+    using static Game.HudComponent;
     using Game.KeyMapping;
     using Ixtarex.Aspects;
     using Ixtarex.Engine;

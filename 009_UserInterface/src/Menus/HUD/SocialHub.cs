@@ -35,7 +35,6 @@ using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Main.Controls;
-using UserInterface.Menus.Main.Elements;
 using UserInterface.Utilities;
 using Localization = Ixtarex.Engine.Localization;
 

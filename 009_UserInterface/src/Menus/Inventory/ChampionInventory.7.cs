@@ -14,7 +14,6 @@ using UserInterface.Components;
 using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GearItem;
-using UserInterface.EventHandler;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Utilities;
 using FlashMovieClip = Ixtarex.Engine.UI.Flash.Display.MovieClip;

@@ -10,7 +10,6 @@ using UserInterface.Controls;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Inventory.Controls;
-using UserInterface.Utils;
 using System;
 using System.Collections.Generic;
 using CharClass = Game.CharacterComponent.CharClass;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Stats;
+using static Game.Stats;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -9,7 +9,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Bridges.TutorialBridge;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls.ChampionPortraitItem;

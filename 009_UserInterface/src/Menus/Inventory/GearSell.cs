@@ -15,7 +15,6 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GearItem;
 using UserInterface.Managers;
 using UserInterface.Menus.Inventory.Controls;
-using UserInterface.Utils;
 
 using Game;
 using UserInterface.Controls.Throbber;

@@ -9,14 +9,11 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonHUD;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar;
-using UserInterface.Controls.MenuTabControl;
 using UserInterface.Data;
 using UserInterface.Data.Resources;
-using UserInterface.Handlers;
 using UserInterface.Managers;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.Setting;
-using UserInterface.Menus.Testing;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Inventory

@@ -20,7 +20,6 @@ using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Managers;
-using UserInterface.Managers.Core;
 using UserInterface.Menus.Inventory.Controls;
 
 

@@ -1,16 +1,16 @@
 using System.Collections.Generic;
-using Game.Stats;
+using static Game.Stats;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Controls.View;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonButtons;
@@ -18,7 +18,6 @@ using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Utilities;
-using UserInterface.Tooltips;
 using UserInterface.Managers;
 
 namespace UserInterface.Menus.Inventory

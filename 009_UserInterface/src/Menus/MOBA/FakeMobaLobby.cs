@@ -2,12 +2,10 @@ namespace UserInterface.Menus.MOBA;
 
 using UserInterface.Bridges.MOBA;
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Communication;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
-using UserInterface.Helpers;
 using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Controls;

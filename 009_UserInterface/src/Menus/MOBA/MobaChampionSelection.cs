@@ -28,7 +28,6 @@ using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Menus.SOLO.Adventure.Controls;
 using UserInterface.Menus.TeamSelection;
 using UserInterface.Utilities;
-using UserInterface.Utilities.Localization;
 
 using Concepts.States;
 using Game;

@@ -5,7 +5,6 @@ using UserInterface.Assets;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.Multiplayer.VO;
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Bridges.Save;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Config;

@@ -3,7 +3,6 @@ using System;
 using Ixtarex.Engine.UI.Flash.Display;
 
 using UserInterface.Bridges;
-using UserInterface.Bridges.Freemium;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Components;
@@ -15,13 +14,10 @@ using UserInterface.Controls.Background;
 
 using UserInterface.DataManagers;
 using UserInterface.Events;
-using UserInterface.Localization;
 using UserInterface.Managers;
 using UserInterface.Menus.ActionResult;
 using UserInterface.Menus.MockActionPhase;
-using UserInterface.Session;
 using UserInterface.Utilities;
-using UserInterface.Utilities.AnimationUtilities;
 
 using Ixtarex.Engine.UI.Animation;
 using Game;

@@ -6,7 +6,6 @@ using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.VFX;
 using Ixtarex.Util;
 using UserInterface.Utilities;
-using UserInterface.Utilities.Extensions;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 using System.Collections.Generic;
@@ -26,8 +25,8 @@ using UserInterface.Menus.Inventory;
 using UserInterface.Controls.CommonButtons;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.ListView;
-using Ixtarex.Engine.UI.Controls.ScrollableListView;
+using static Ixtarex.Engine.UI.Controls.ListView;
+using static Ixtarex.Engine.UI.Controls.ScrollableListView;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.PowerUp.Controls;
@@ -44,7 +43,6 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.Sound;
 using Ixtarex.Engine.Json;
-using UserInterface.Extensions;
 
 namespace UserInterface.Menus.PowerUp
 {

@@ -15,7 +15,6 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
-using UserInterface.Resources;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Redeem

@@ -18,10 +18,8 @@ using UserInterface.Configurations;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
-using UserInterface.Environment;
 using UserInterface.Managers;
 using UserInterface.Menus.Setting.Controls;
-using UserInterface.Services;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Setting {

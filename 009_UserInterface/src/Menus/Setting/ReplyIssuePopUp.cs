@@ -7,8 +7,6 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 
-using UserInterface.Bridges.ABTesting;
-using UserInterface.Bridges.Analytics;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;

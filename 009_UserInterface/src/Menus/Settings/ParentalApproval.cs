@@ -10,7 +10,7 @@ using Ixtarex.OnlinePlatform;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Utilities;
 using UserInterface.Assets;

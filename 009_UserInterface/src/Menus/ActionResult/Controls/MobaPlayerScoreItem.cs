@@ -4,7 +4,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.Multiplayer.VO;
 using UserInterface.Components;
-using UserInterface.Components.TextField;
 using UserInterface.Config;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
@@ -17,7 +16,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.Social;
 using Ixtarex.Engine.UI.Flash.Events;
-using UserInterface.Components.Postprocess;
 using Ixtarex.Engine.UI.Controls;
 
 namespace UserInterface.Menus.ActionResult.Controls {

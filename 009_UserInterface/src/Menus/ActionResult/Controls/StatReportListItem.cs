@@ -14,7 +14,6 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Logic;
 using UserInterface.Utilities;
 using Assets = UserInterface.Assets;
 

@@ -11,8 +11,6 @@ using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.VFX;
 
 using EaseMethod = Ixtarex.Engine.UI.Animation.Tween.EaseDelegate;
-using UserInterface.Misc;
-using UserInterface.Controls.PortraitItem;
 using UserInterface.Controls.ChampionPortraitItem;
 
 namespace UserInterface.Menus.ActionResult.Controls

@@ -7,9 +7,7 @@ using UserInterface.Bridges;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Controls;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Logic;
 using UserInterface.Menus.Inventory.Controls;
-using UserInterface.Registry;
 
 namespace UserInterface.Menus.ActionResult.Controls
 {

@@ -11,12 +11,10 @@ using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Controls.EquipmentItem;
 using UserInterface.Controls.GearItem;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
-using UserInterface.Controls.Tooltip;
 using UserInterface.Managers;
 using UserInterface.Menus.Inbox;
 using UserInterface.Utilities;
@@ -28,7 +26,7 @@ using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
 using Ixtarex.Aspects;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 namespace UserInterface.Menus.ActivityJournal.Controls
 {
     /// <summary>

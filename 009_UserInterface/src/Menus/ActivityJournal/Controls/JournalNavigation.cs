@@ -6,9 +6,7 @@ using Logic;
 using Logic.Market;
 using Ixtarex.Engine.UI.Controls;
 using UserInterface.Config;
-using UserInterface.Bridges.Store;
 using UserInterface.Bridges.Tutorial;
-using UserInterface.Bridges.News;
 using UserInterface.Bridges.Quest;
 
 using Ixtarex.Engine.UI.Flash;

@@ -19,7 +19,6 @@ using UserInterface.Config;
 using UserInterface.Controls;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Logic;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 using Object = System.Object;

@@ -16,7 +16,6 @@ using UserInterface.Components;
 using UserInterface.Controls.Throbber;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
-using UserInterface.Controls.WorldHUD.Icons;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.GearItem;
 using UserInterface.Controls.CommonMisc;

@@ -9,11 +9,8 @@ namespace UserInterface.Menus.Debug.Cheat
   using SimpleButton = UserInterface.Controls.CommonButtons.SimpleButton;
 
   using UserInterface.Assets;
-  using UserInterface.Bridges.CharacterDevelopment;
-  using UserInterface.Bridges.CharacterDevelopment.VO;
   using UserInterface.Bridges.PlayerProfile;
   using UserInterface.Bridges.PlayerProfile.VO;
-  using UserInterface.Bridges.Stats;
   using UserInterface.Components;
   using UserInterface.Utilities;
 

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Ixtarex.Engine.UI.Flash.Display;
-using UserInterface.Menus.Debug.DebugDisplayContainer.Controls;
 
 #endregion
 

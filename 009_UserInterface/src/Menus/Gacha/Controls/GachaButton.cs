@@ -8,7 +8,6 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Game.PurchaseManager;
 using Game.Data;
 using UserInterface.Bridges.Throbber;
-using UserInterface.Menus.Store.Events;
 using UserInterface.Bridges.Gacha.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;

@@ -10,14 +10,12 @@ namespace UserInterface.Menus.Gacha.Controls {
 	using UserInterface.Assets;
 	using UserInterface.Bridges.Gacha.VO;
 	using UserInterface.Bridges.Multiplayer;
-	using UserInterface.Common;
 	using UserInterface.Components;
 	using UserInterface.Components.Interfaces;
 	using UserInterface.Config;
 	using UserInterface.Controls.CommonButtons;
 	using UserInterface.Controls.CommonMisc;
 	using UserInterface.Controls.GenericAlert;
-	using UserInterface.Localization.VO;
 	using UserInterface.Managers;
 	using UserInterface.Utilities;
 

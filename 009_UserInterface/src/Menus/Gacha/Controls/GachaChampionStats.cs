@@ -12,7 +12,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Controls;
 using Game.Engine.Util.BMFont;
-using Game.Stats;
+using static Game.Stats;
 
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile;
@@ -22,10 +22,8 @@ using UserInterface.Controls;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.ChampionPortraitItem;
-using UserInterface.Controls.FadingArrows;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Managers;
-using UserInterface.Menus.Gacha.Components;
 using UserInterface.Utilities;
 using UserInterface.Configurations;
 

@@ -8,7 +8,6 @@ using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Managers;
 using UserInterface.Menus.GuildWar.Controls;
-using UserInterface.Tutorial.Masters;
 using UserInterface.Utilities;
 using Data = Game.Data.CreatureData.Data;
 namespace UserInterface.Menus.GuildWar.Controls

@@ -6,7 +6,7 @@ using UserInterface.Utilities;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Animation.Tween.Easing;
 using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -15,11 +15,8 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Media;
 using UserInterface.Managers;
 using Game;
-using UserInterface.Gameplay;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Text;
-using UserInterface.Menus.HUD.Components;
 using Ixtarex.Aspects;
 		
 		

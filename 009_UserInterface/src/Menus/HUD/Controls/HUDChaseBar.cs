@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.ContentRetriever;
 using UserInterface.Data;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD.Controls;

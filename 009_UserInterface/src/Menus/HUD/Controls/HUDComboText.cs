@@ -11,7 +11,6 @@ using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Data;
 using UserInterface.Managers;
-using UserInterface.Managers.Bridge;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.HUD.Controls

@@ -9,8 +9,6 @@ using System;
 using System.Runtime.CompilerServices;
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Menus.Gameplay;
-using UserInterface.Menus.HUD.Popup;
 
 namespace UserInterface.Menus.HUD.Controls {
     public partial class MobaHUDChampionPortrait : HUDChampionPortrait, IFastAccess

@@ -4,7 +4,6 @@ using Game;
 
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Display.Animation;
 using UserInterface.Utilities;
 
 using Ixtarex.Engine.UI.Flash.Display;

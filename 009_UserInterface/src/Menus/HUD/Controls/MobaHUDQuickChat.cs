@@ -1,7 +1,7 @@
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Controls;
-using Game.MOBADataComponent;
+using static Game.MOBADataComponent;
 using UserInterface.Components;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Display;

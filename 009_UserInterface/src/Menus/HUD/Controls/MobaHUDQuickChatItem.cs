@@ -2,7 +2,7 @@ using UserInterface.Components;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Utilities;
 using Game;
-using Game.MOBADataComponent;
+using static Game.MOBADataComponent;
 using Ixtarex.Aspects;
 
 namespace UserInterface.Menus.HUD.Controls

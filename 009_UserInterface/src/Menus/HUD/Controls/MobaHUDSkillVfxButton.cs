@@ -16,7 +16,6 @@ using UserInterface.Managers;
 using UserInterface.Menus.WorldMap;
 using MathUtils = Ixtarex.Util.MathUtils;
 using TimerManager = UserInterface.Managers.TimerManager;
-using UserInterface.Menus.HUD.HUDController;
 
 
 namespace UserInterface.Menus.HUD.Controls

@@ -10,7 +10,6 @@ namespace UserInterface.Menus.MOBA.Controls
 
 	using UserInterface.Bridges.Multiplayer.VO;
 	using UserInterface.Components;
-	using UserInterface.Containers.MOBA;
 	using UserInterface.Utilities;
 	using Game.MultiplayerLib.Moba;
 	

@@ -20,9 +20,6 @@ using Newtonsoft.Json.Linq;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Data;
-using UserInterface.Effects;
-using UserInterface.Menus.Battle.Controls;
-using UserInterface.Menus.Main.Mode.PVE.Components;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Main.Controls

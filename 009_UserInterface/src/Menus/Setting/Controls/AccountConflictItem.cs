@@ -10,7 +10,6 @@ using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar.Controls;
-using UserInterface.Controls.Profile;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

@@ -9,7 +9,6 @@ using UserInterface.Bridges.Tutorial;
 using UserInterface.Managers;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Utilities;
-using UserInterface.Interfaces;
 
 namespace UserInterface.Menus.Setting.Controls
 {

@@ -4,7 +4,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Resources;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Shop.Controls

@@ -1,9 +1,6 @@
 using Ixtarex.Engine.UI.Flash.Display;
-using UserInterface.AssetsFlash.menuDialog_v3;
-using UserInterface.Assets.menuHUDmoba;
-using UserInterface.Assets.menuWorldMap_v2;
-using UserInterface.Assets.menuDialog;
-using UserInterface.AssetsFlash.spLive;
+using static UserInterface.Assets.menuWorldMap_v2;
+using static UserInterface.Assets.menuDialog;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Data;
