@@ -141,3 +141,4 @@ namespace Ixtarex.Util.Tweener { }
 namespace RewardUI { }
 namespace Sequences { }
 namespace GLLive { }
+namespace Ixtarex.IO { }
