@@ -36,7 +36,7 @@ namespace Ixtarex.Engine
 
 		public PhysicsComponent Physics => GetGlobalComponent<PhysicsComponent>();
 
-		public IOfflineStorage LocalStorage { get; set; } = new OfflineStorage();
+		public LocalStorageComponent LocalStorage => GetGlobalComponent<LocalStorageComponent>();
 
 		// Raised on each worker thread before it runs a task of this world.
 		public event Action ThreadInit;
