@@ -7,5 +7,19 @@ namespace Game
 	public class TutorialComponent : Component
 	{
 		public bool IsTutorialEnabled { get; set; }
+
+		/// <summary>
+		/// The sequence files that the tutorial replaces by its own variant, by original path.
+		/// </summary>
+		public Dictionary<string, string> AltFilenames { get; } = new Dictionary<string, string>();
+
+		/// <summary>
+		/// Swaps a sequence file for the tutorial's variant while the tutorial is on.
+		/// </summary>
+		public void GetAltFilename(ref string filename)
+		{
+			if (IsTutorialEnabled && filename != null && AltFilenames.TryGetValue(filename, out string alt))
+				filename = alt;
+		}
 	}
 }

@@ -1,8 +1,8 @@
-// Stand-in for the engine's templates: marks a property that holds a file name, with its editor
+// Stand-in for the engine's editor attributes: marks a property that holds a file name, with its editor
 // caption and filter.
 using System;
 
-namespace Ixtarex.Templates
+namespace Ixtarex.Util
 {
 	[AttributeUsage(AttributeTargets.Property)]
 	public class FileNameAttribute : Attribute
