@@ -75,6 +75,8 @@ namespace Ixtarex.Engine
 
 		public float ScreenScale { get; set; } = 1f;
 
+		public PlatformId PlatformId => PlatformId.Android;
+
 		public GameSynchronizationContext Context { get; private set; }
 
 		public bool IsQuitting { get; private set; }

@@ -14,6 +14,15 @@ namespace Ixtarex.Engine
 
 		public static float GetControllerCursorAxisY() => 0f;
 
+		/// <summary>A touch or mouse press injected as if from the device; no device reads them here.</summary>
+		public static void TouchPressEvent(bool pressed, int id, int x, int y)
+		{
+		}
+
+		public static void MousePressEvent(bool pressed, int id, int x, int y)
+		{
+		}
+
 		public delegate void KeyboardEventHandler(int screenWidth, int screenHeight, int x, int y, int width, int height);
 
 		static readonly List<IInputDevice> connectedDevices = new List<IInputDevice>();

@@ -162,6 +162,26 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return new Vector2((p.X - X) / (ScaleX == 0 ? 1 : ScaleX), (p.Y - Y) / (ScaleY == 0 ? 1 : ScaleY));
 		}
 
+		/// <summary>The transform from this object's space to the stage's.</summary>
+		public Matrix GetAbsoluteMatrix()
+		{
+			Matrix m = new Matrix();
+			for (DisplayObject o = this; o != null && !(o is Stage); o = o.Parent)
+			{
+				m.TranslateX = o.X + m.TranslateX * o.ScaleX;
+				m.TranslateY = o.Y + m.TranslateY * o.ScaleY;
+				m.ScaleX *= o.ScaleX;
+				m.ScaleY *= o.ScaleY;
+			}
+			return m;
+		}
+
+		public Rectangle LocalToGlobal(Rectangle r)
+		{
+			Vector2 a = LocalToGlobal(new Vector2(r.Left, r.Top)), b = LocalToGlobal(new Vector2(r.Right, r.Bottom));
+			return new Rectangle(System.Math.Min(a.X, b.X), System.Math.Min(a.Y, b.Y), System.Math.Abs(b.X - a.X), System.Math.Abs(b.Y - a.Y));
+		}
+
 		public Rectangle GlobalToLocal(Rectangle r)
 		{
 			Vector2 a = GlobalToLocal(new Vector2(r.Left, r.Top)), b = GlobalToLocal(new Vector2(r.Right, r.Bottom));

@@ -31,6 +31,17 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public event TouchEventHandler CaptureTouchTap;
 		public event TouchEventHandler CaptureTouchHold;
 
+		/// <summary>True when a touch can reach it: on the stage, visible and enabled, under parents that let touches through.</summary>
+		public bool CanTouchable()
+		{
+			if (Stage == null || !Visible || !MouseEnabled)
+				return false;
+			for (DisplayObjectContainer p = Parent; p != null; p = p.Parent)
+				if (!p.Visible || !p.MouseChildren)
+					return false;
+			return true;
+		}
+
 		private enum Kind { Begin, End, Move, Over, Out, Tap, Hold, MouseIn, MouseOut }
 
 		public void DispatchTouchBegin(TouchEventArgs e) { Dispatch(Kind.Begin, e); }

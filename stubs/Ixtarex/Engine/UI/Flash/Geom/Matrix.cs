@@ -30,6 +30,13 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 			return degrees * (float)System.Math.PI / 180f;
 		}
 
+		public Matrix Inverse()
+		{
+			return new Matrix { ScaleX = 1f / ScaleX, ScaleY = 1f / ScaleY, TranslateX = -TranslateX / ScaleX, TranslateY = -TranslateY / ScaleY };
+		}
+
+		public static Vector2 operator *(Matrix m, Vector2 p) => m.Transform(p);
+
 		public Vector2 Transform(Vector2 p)
 		{
 			return new Vector2(p.X * ScaleX + TranslateX, p.Y * ScaleY + TranslateY);

@@ -1,0 +1,14 @@
+// Stand-in for the engine runtime: the platform ids (the host stand-in is Android).
+namespace Ixtarex.Engine
+{
+	public enum PlatformId
+	{
+		Android,
+		Windows,
+		WinRT,
+		ANDROID = Android,
+		WIN32 = Windows,
+		WINDOWS = Windows,
+		WINRT = WinRT
+	}
+}
