@@ -2,7 +2,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges;
 using UserInterface.Utilities;
 using UserInterface.Components;
-using UserInterface.Menus.Attributes;
 
 namespace UserInterface.Controls.CommonMisc
 {
