@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Ixtarex.Engine;
 using Ixtarex.Util;
 using Ixtarex.Templates;
+using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {
@@ -303,7 +304,6 @@ namespace Game
 //<auto generated>
 namespace Game {
 using System;
-using Component = Ixtarex.Engine.Component;
 using global::Ixtarex.Engine;
 using global::Ixtarex.Util;
 using global::Ixtarex.Aspects;
