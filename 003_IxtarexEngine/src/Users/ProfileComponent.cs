@@ -1,3 +1,5 @@
+using Ixtarex.Util;
+
 namespace Ixtarex.Engine
 {
 	/// <summary>
