@@ -1,4 +1,5 @@
-// Stand-in for the engine's editor attributes: shows a method as a command button in the editor.
+// Stand-in for the engine's editor attributes: marks a method the editor offers as a button,
+// under its name or the one given.
 using System;
 
 namespace Ixtarex.Util
@@ -6,11 +7,15 @@ namespace Ixtarex.Util
 	[AttributeUsage(AttributeTargets.Method)]
 	public class VerbAttribute : Attribute
 	{
-		public string Name { get; private set; }
+		public VerbAttribute()
+		{
+		}
 
 		public VerbAttribute(string name)
 		{
 			Name = name;
 		}
+
+		public string Name { get; private set; }
 	}
 }
