@@ -22,7 +22,6 @@ using UserInterface.Menus.GuildWar.Controls;
 using UserInterface.Utilities;
 using UInt32 = System.UInt32;
 using UserInterface.Bridges.PlayerProfile;
-using UserInterface.Bridges.Gameplay;
 using Game;
 using UserInterface.Managers;
 using UserInterface.Assets;

@@ -2,14 +2,10 @@ using System;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Dependency;
-using Ixtarex.Engine.Gamepad;
 using Ixtarex.Engine.Math;
-using Ixtarex.Engine.Networking.GameServiceRequests.MOBA;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Controls.Scroller;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.Sound;
@@ -22,7 +18,6 @@ using UserInterface.Menus.Help;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Utilities;
 using System.Linq;
-using Game.PlayerProfileComponent;
 
 namespace UserInterface.Menus.HUD
 {

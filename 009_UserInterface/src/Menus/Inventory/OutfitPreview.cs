@@ -8,7 +8,6 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Media;
-using Ixtarex.Engine.UI.Utils.Extensions;
 using Ixtarex.Engine.UI.VFX;
 using Ixtarex.Util;
 

@@ -2,7 +2,6 @@ using UserInterface.Bridges.Quest;
 using UserInterface.Bridges.Quest.VO;
 using UserInterface.Components;
 using UserInterface.Components.Attributes;
-using UserInterface.Data;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

@@ -1,6 +1,5 @@
 using Ixtarex.Util;
 using UserInterface.Components.Attributes;
-using UserInterface.Data.Language;
 
 namespace UserInterface.Menus.Setting.Controls
 {

@@ -5,6 +5,7 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 using UserInterface.Components.Attributes;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 
 namespace UserInterface.Menus.Setting.Controls
@@ -43,6 +44,10 @@ namespace UserInterface.Menus.Setting.Controls
 
 		public void RefreshData()
 		{
+			foreach (var button in _buttons.Keys)
+			{
+				button.RefreshText();
+			}
 		}
 
 		public void RegisterFocusedListeners()

@@ -13,7 +13,6 @@ using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Sound;
-using UserInterface.Bridges.Throbber;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls;
