@@ -16,6 +16,7 @@ using Ixtarex.Logs;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
 using System.Net.Http;
+using Ixtarex.Aspects;
 
 namespace Game
 {

@@ -7,6 +7,7 @@ using Game.Logic;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Logs;
+using Ixtarex.Sequences;
 
 namespace Game
 {

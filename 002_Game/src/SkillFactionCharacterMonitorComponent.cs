@@ -4,6 +4,7 @@ using Ixtarex.Engine.Geometry;
 using Ixtarex.Logs;
 using Ixtarex.Sequences;
 using System.Threading;
+using Ixtarex.Templates;
 
 namespace Game
 {

@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.IO;
 using glitch.scene;
 using Ixtarex.Logs;
+using Ixtarex.Templates;
 using Component = Ixtarex.Engine.Component;
 
 namespace Game

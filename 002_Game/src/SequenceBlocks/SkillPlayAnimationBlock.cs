@@ -5,6 +5,7 @@ using Ixtarex.Sequences;
 using Ixtarex.Util;
 
 using Newtonsoft.Json;
+using Ixtarex.Templates;
 using Connection = Ixtarex.Sequences.Connection;
 
 
