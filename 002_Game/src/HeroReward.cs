@@ -1,10 +1,16 @@
-using System;
-using System.Collections.Generic;
-using Ixtarex.Engine;
-
 namespace Game
 {
-	public class HeroReward
+	/// <summary>
+	/// A reward of a hero (Id is the hero's), at a zero-based star and level.
+	/// </summary>
+	public class HeroReward : LevelRewardData
 	{
+		public int Star { get; set; }
+
+		public int Level { get; set; }
+
+		public int DisplayStar => Star + 1;
+
+		public CharacterComponent.CharClass Class { get; set; }
 	}
 }

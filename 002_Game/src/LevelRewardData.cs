@@ -13,6 +13,10 @@ namespace Game
 
 		public int Amount { get; set; }
 
+		public Tracking.IncomeSource Source { get; set; }
+
+		public int Step { get; set; }
+
 		public string DifficultyGroup { get; set; }
 
 		public LevelType LvlType { get; set; }
