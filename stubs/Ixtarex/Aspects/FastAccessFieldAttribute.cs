@@ -1,0 +1,10 @@
+// Stand-in for the maker's aspect library: marks a field for fast access.
+using System;
+
+namespace Ixtarex.Aspects
+{
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
+	public class FastAccessFieldAttribute : Attribute
+	{
+	}
+}
