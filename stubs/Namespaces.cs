@@ -142,3 +142,5 @@ namespace RewardUI { }
 namespace Sequences { }
 namespace GLLive { }
 namespace Ixtarex.IO { }
+namespace Sequences { }
+namespace Sequences.StatsPipeline { }
