@@ -405,7 +405,7 @@ namespace UserInterface.Menus.MOBA
             
             // The blocker covers the whole stage so that any tap outside the submenu reaches
             // BlockerTouchEndHandler and closes it.
-            mc_subMenu.TouchBlocker.SetFullScreen(Stage,0,0,0,0);
+            PositionUtilities.SetFullScreen(mc_subMenu.TouchBlocker, Stage, 0, 0, 0, 0);
             mc_subMenu.Visible = false;
             mc_lobbyHolder.AddChild(mc_subMenu);
 
