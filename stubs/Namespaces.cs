@@ -144,3 +144,5 @@ namespace GLLive { }
 namespace Ixtarex.IO { }
 namespace Sequences { }
 namespace Sequences.StatsPipeline { }
+namespace GameBase { }
+namespace Ixtarex.Network { }

@@ -4,7 +4,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	public class GameMatchmakingComponent : Component
+	public class GameMatchmakingComponent : MatchmakingComponent
 	{
 	}
 }

@@ -26,6 +26,9 @@ namespace Ixtarex.Engine
 
 		public GameObject Root { get; private set; }
 
+		// The server's clock: the game's server runs on this machine, so it is this machine's UTC time.
+		public DateTime GetWorldServerTime() => DateTime.UtcNow;
+
 		public GameObject Global { get; private set; }
 
 		public Time DeltaTime { get; private set; }
