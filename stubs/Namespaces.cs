@@ -146,3 +146,4 @@ namespace Sequences { }
 namespace Sequences.StatsPipeline { }
 namespace GameBase { }
 namespace Ixtarex.Network { }
+namespace Ixtarex.Engine.Memory { }
