@@ -22,6 +22,7 @@ namespace Ixtarex.Engine
 			Root = new GameObject(this, "Root");
 			Global = new GameObject(this, "Global");
 			SceneComponents = new GameObject(this, "SceneComponents");
+			LevelComponents = new GameObject(this, "LevelComponents");
 		}
 
 		public GameObject Root { get; private set; }
@@ -75,6 +76,11 @@ namespace Ixtarex.Engine
 		/// The scene's components (the engine's scene content is not rebuilt here).
 		/// </summary>
 		public GameObject SceneComponents { get; private set; }
+
+		/// <summary>
+		/// The current level's own components (the level's content is not rebuilt here).
+		/// </summary>
+		public GameObject LevelComponents { get; private set; }
 
 		public System.Threading.Tasks.Task LoadLevel(LevelArguments level, CancellationToken ct)
 		{
