@@ -106,14 +106,25 @@ namespace Ixtarex.Engine
 			components.Add(component);
 			component.Create();
 			World.Created(component);
+			for (GameObject o = this; o != null; o = o.Parent)
+				o.AnyChildComponentAdded?.Invoke(this, new ComponentListItemArgs(component));
 			return component;
 		}
 
 		public void RemoveComponent(Component component)
 		{
 			if (components.Remove(component))
+			{
 				component.Stop();
+				for (GameObject o = this; o != null; o = o.Parent)
+					o.AnyChildComponentRemoved?.Invoke(this, new ComponentListItemArgs(component));
+			}
 		}
+
+		// Raised on an object and on each of its parents when a component is added to it or below it.
+		public event EventHandler<ComponentListItemArgs> AnyChildComponentAdded;
+
+		public event EventHandler<ComponentListItemArgs> AnyChildComponentRemoved;
 
 		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
