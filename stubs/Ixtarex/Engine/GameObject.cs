@@ -31,6 +31,11 @@ namespace Ixtarex.Engine
 
 		public bool Enabled { get; set; } = true;
 
+		/// <summary>
+		/// Whether the object is written when its scene is saved.
+		/// </summary>
+		public bool CanSave { get; set; } = true;
+
 		public bool IsDisposed { get; private set; }
 
 		public Vector3 WorldPosition { get; set; }
