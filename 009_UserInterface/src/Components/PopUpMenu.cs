@@ -1,5 +1,7 @@
+using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Config;
+using UserInterface.Utilities;
 
 namespace UserInterface.Components
 {
@@ -14,6 +16,9 @@ namespace UserInterface.Components
 		protected Sprite mc_content;
 
 		protected float? ContentY { get; set; }
+
+		/// <summary>When set, PushAnimation fades the content in.</summary>
+		protected bool UseDefaultAnimation { get; set; }
 
 		public float BlockerAlpha
 		{
@@ -37,6 +42,20 @@ namespace UserInterface.Components
 			mc_content = new Sprite();
 			mc_content.Name = "mc_content";
 			AddChild(mc_content);
+		}
+
+		protected override void OnPush(object sender, MenuEventArgs e)
+		{
+			base.OnPush(sender, e);
+			PushAnimation();
+		}
+
+		protected virtual void PushAnimation()
+		{
+			if (!UseDefaultAnimation)
+				return;
+			mc_content.Alpha = 0f;
+			TweenMax.To(mc_content, 200, new { alpha = 1f, cancelationToken = tweenCancellationToken });
 		}
 	}
 }

@@ -11,9 +11,16 @@ namespace Ixtarex.Engine
 
 		public event Func<Culture, Task> LanguageChangedAsync;
 
+		public delegate void LanguageChangedDelegate(Culture from, Culture to);
+
+		/// <summary>Raised when the language changes, with the former one and the new one.</summary>
+		public event LanguageChangedDelegate LanguageChanged;
+
 		public async Task SetLanguage(Culture language)
 		{
+			Culture from = Language;
 			Language = language;
+			LanguageChanged?.Invoke(from, language);
 			var handlers = LanguageChangedAsync;
 			if (handlers == null)
 				return;

@@ -75,9 +75,11 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 		}
 
-		public virtual void Dispose()
+		/// <summary>Places the control again against its anchors (after the stage is resized).</summary>
+		public virtual void UpdateLayout()
 		{
-			Parent?.RemoveChild(this);
+			Anchor(VAnchor, VPadding);
+			Anchor(HAnchor, HPadding);
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 
 		/// <summary>Loads the image (a blank placeholder: the art is not shipped) and fits it to the bounds.</summary>
-		public Task<LoadStatus> Load(string path)
+		public virtual Task<LoadStatus> Load(string path)
 		{
 			Bitmap.BitmapData = path == null ? null : BitmapData.FromFile(BasePath + path);
 			if (ScaleMode != ScaleModes.NoScale && ImageBounds.Width > 0 && ImageBounds.Height > 0)

@@ -6,10 +6,27 @@ namespace Ixtarex.Engine.UI.VFX
 {
 	public class VFXManager
 	{
+		/// <summary>When an effect goes back to the manager; the stand-in pools every one alike.</summary>
 		public enum ReleaseMode
 		{
 			Remove,
-			Keep
+			Keep,
+			DEFAULT,
+			Manual,
+			ManualDelete,
+			NoAutoRelease,
+			AUTO_RELEASE,
+			DESTROY,
+			DELETE,
+			DestroyInPlace,
+			ON_STOP,
+			VFX_RELEASE_ON_STOP,
+			RELEASE_SIMPLE,
+			SKIP_ANIMATIONS,
+			AFTER_TIME,
+			AFTER_TIMER,
+			AT_MENU_EXIT,
+			e_ON_HIDE
 		}
 
 		private readonly Dictionary<string, Stack<VFX>> _released = new Dictionary<string, Stack<VFX>>();

@@ -116,6 +116,11 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return p;
 		}
 
+		/// <summary>Releases what the object holds; the stand-in holds nothing outside the display list.</summary>
+		public virtual void Dispose()
+		{
+		}
+
 		/// <summary>
 		/// Fast access by token (IFastAccess): a class that declares it and adds no members of its
 		/// own reaches the engine's, of which the stand-in has none, so every token is unknown.

@@ -13,8 +13,8 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		private string _text = "";
 
 		public event TextChangedDelegate TextChanged;
-		public event EventHandler FocusIn;
-		public event EventHandler FocusOut;
+		public event FocusEventHandler FocusIn;
+		public event FocusEventHandler FocusOut;
 
 		public TextFormat TextFormat { get; set; } = new TextFormat { FontSize = 12 };
 		public StyleSheet StyleSheet { get; set; }
@@ -76,12 +76,12 @@ namespace Ixtarex.Engine.UI.Flash.Text
 
 		public float TextHeight => NumLines * (FontSize + Leading);
 
-		public void DispatchFocusIn(EventArgs e)
+		public void DispatchFocusIn(FocusEventArgs e)
 		{
 			FocusIn?.Invoke(this, e);
 		}
 
-		public void DispatchFocusOut(EventArgs e)
+		public void DispatchFocusOut(FocusEventArgs e)
 		{
 			FocusOut?.Invoke(this, e);
 		}
