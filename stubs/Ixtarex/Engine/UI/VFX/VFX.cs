@@ -9,6 +9,7 @@ namespace Ixtarex.Engine.UI.VFX
 		public string FileName { get; private set; }
 		public bool Loop { get; set; }
 		public float UniformScale { get; set; } = 100f;
+		public AnimatorComponent AnimatorComponent { get; } = new AnimatorComponent();
 
 		public VFX(string fileName)
 		{
