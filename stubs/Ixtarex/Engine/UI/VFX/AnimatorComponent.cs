@@ -1,5 +1,5 @@
 // Stand-in for the engine's UI visual effects: the animator of an effect, playing a named clip.
-// Nothing is animated here; its events are raised by RaiseEvent.
+// Nothing is animated here, so no clip raises its events.
 namespace Ixtarex.Engine.UI.VFX
 {
 	public class AnimatorComponent
@@ -10,10 +10,5 @@ namespace Ixtarex.Engine.UI.VFX
 		public bool Loop { get; set; }
 
 		public event AnimatorEventHandler EventHandlers;
-
-		public void RaiseEvent(string name)
-		{
-			EventHandlers?.Invoke(this, new AnimatorEventArgs(name));
-		}
 	}
 }
