@@ -44,6 +44,12 @@ namespace Ixtarex.Engine
 
 		public Vector3 GetNormalized() => Normalized;
 
+		public Vector3 WithX(float x) => new Vector3(x, Y, Z);
+
+		public Vector3 WithY(float y) => new Vector3(X, y, Z);
+
+		public Vector3 WithZ(float z) => new Vector3(X, Y, z);
+
 		public static float Dot(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
 
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
