@@ -209,7 +209,7 @@ namespace Game
 
 	public class InboxMessageResponse : UserInterfaceRequestResponse
 	{
-		private InboxMessage.ClaimResult subStatus = InboxMessage.ClaimResult.SUCCESS;
+		private InboxMessage.ClaimResult subStatus = InboxMessage.ClaimResult.Success;
 
 		public InboxMessage.ClaimResult SubStatus
 		{
@@ -328,7 +328,7 @@ namespace Game
 
 	public class CollectSocialChestRequestResponse : UserInterfaceRequestResponse
 	{
-		private CollectSocialChestStatus subStatus = CollectSocialChestStatus.CSC_SUCCESS;
+		private CollectSocialChestStatus subStatus = CollectSocialChestStatus.Success;
 
 		public CollectSocialChestStatus SubStatus
 		{
