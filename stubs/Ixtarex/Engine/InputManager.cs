@@ -23,7 +23,7 @@ namespace Ixtarex.Engine
 		{
 		}
 
-		public delegate void KeyboardEventHandler(int screenWidth, int screenHeight, int x, int y, int width, int height);
+		public delegate void KeyboardEventHandler(object sender, KeyboardEventArgs e);
 
 		static readonly List<IInputDevice> connectedDevices = new List<IInputDevice>();
 
@@ -66,14 +66,12 @@ namespace Ixtarex.Engine
 
 		public static void OnKeyboardWillShow(int screenWidth, int screenHeight, int x, int y, int width, int height)
 		{
-			if (KeyboardWillShow != null)
-				KeyboardWillShow(screenWidth, screenHeight, x, y, width, height);
+			KeyboardWillShow?.Invoke(null, new KeyboardEventArgs(screenWidth, screenHeight, x, y, width, height));
 		}
 
 		public static void OnKeyboardWillHide(int screenWidth, int screenHeight, int x, int y, int width, int height)
 		{
-			if (KeyboardWillHide != null)
-				KeyboardWillHide(screenWidth, screenHeight, x, y, width, height);
+			KeyboardWillHide?.Invoke(null, new KeyboardEventArgs(screenWidth, screenHeight, x, y, width, height));
 		}
 	}
 }
