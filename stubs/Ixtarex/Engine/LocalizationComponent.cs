@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace Ixtarex.Engine
 {
-	public class LocalizationComponent : Component
+	public partial class LocalizationComponent : Component
 	{
 		public Culture Language { get; private set; } = new Culture("en");
 

@@ -1,0 +1,100 @@
+// Stand-in for the engine runtime's localization, continued: the string tables the game loads and
+// the formatting of their strings. A string that no loaded table holds is shown as its id.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace Ixtarex.Engine
+{
+	public partial class LocalizationComponent
+	{
+		readonly Dictionary<string, LocalizationTable> tables = new Dictionary<string, LocalizationTable>();
+
+		/// <summary>
+		/// Loads a table from a JSON object of string id to text; a later load of the same name
+		/// adds to it and replaces the texts it repeats.
+		/// </summary>
+		public void LoadTable(string name, JToken token)
+		{
+			if (!tables.TryGetValue(name, out LocalizationTable table))
+				tables[name] = table = new LocalizationTable();
+			if (token is JObject strings)
+			{
+				foreach (var pair in strings)
+					table.StringMap[pair.Key] = pair.Value?.ToString();
+			}
+		}
+
+		public LocalizationTable GetTable(string tableId)
+		{
+			return tableId != null && tables.TryGetValue(tableId, out LocalizationTable table) ? table : null;
+		}
+
+		/// <summary>
+		/// The text of id with its tags ("{name}") filled in order from args.
+		/// </summary>
+		public string FormatString(LocId id, params object[] args)
+		{
+			string text = Text(id);
+			if (args == null || args.Length == 0)
+				return text;
+			var result = new StringBuilder();
+			int next = 0, at = 0;
+			while (at < text.Length)
+			{
+				int open = text.IndexOf('{', at);
+				int close = open < 0 ? -1 : text.IndexOf('}', open);
+				if (close < 0 || next >= args.Length)
+					break;
+				result.Append(text, at, open - at).Append(args[next++]);
+				at = close + 1;
+			}
+			return result.Append(text, at, text.Length - at).ToString();
+		}
+
+		public string FormatString(string id, params object[] args)
+		{
+			return FormatString(new LocId(id), args);
+		}
+
+		/// <summary>
+		/// The text of id with each tag "{name}" that values holds replaced by its value.
+		/// </summary>
+		public string FormatString(LocId id, Dictionary<string, object> values)
+		{
+			string text = Text(id);
+			foreach (var pair in values)
+				text = text.Replace("{" + pair.Key + "}", pair.Value?.ToString());
+			return text;
+		}
+
+		public string FormatNumber(long value)
+		{
+			return value.ToString("N0", CultureInfo.InvariantCulture);
+		}
+
+		// The flag of the engine's number formatting changes nothing in this stand-in.
+		public string FormatNumber(float value, string format = "0.##", IFormatProvider provider = null, bool flag = false)
+		{
+			return value.ToString(format, provider ?? CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Prepares a player-typed name for the HUD's font; with no font renderer it is unchanged.
+		/// </summary>
+		public string ApplyFontAsLengthEncode(string text)
+		{
+			return text;
+		}
+
+		string Text(LocId id)
+		{
+			string text = null;
+			if (id.Valid)
+				GetTable(id.TableId)?.StringMap.TryGetValue(id.StringId, out text);
+			return text ?? id.Id;
+		}
+	}
+}
