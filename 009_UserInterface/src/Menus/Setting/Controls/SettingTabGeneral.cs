@@ -4,6 +4,7 @@ using UserInterface.Bridges.Setting;
 using UserInterface.Bridges.Setting.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
+using UserInterface.Controls.GenericAlert;
 using UserInterface.Managers;
 
 namespace UserInterface.Menus.Setting.Controls
@@ -23,6 +24,8 @@ namespace UserInterface.Menus.Setting.Controls
 		private CommonToggleButton btn_autoSkip;
 		private CommonToggleButton btn_advancedMobaHud;
 		private SimpleButton btn_customerCare;
+		private SimpleButton btn_createHandoverCode;
+		private SimpleButton btn_useHandoverCode;
 		private Sprite mc_customerCareRedDot;
 
 		public RootManager Root { get; set; }
@@ -39,6 +42,18 @@ namespace UserInterface.Menus.Setting.Controls
 			btn_customerCare.Y = 780f;
 			btn_customerCare.LabelID = "menu.settings_customer_care";
 			AddChild(btn_customerCare);
+			btn_createHandoverCode = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
+			btn_createHandoverCode.Name = "btn_createHandoverCode";
+			btn_createHandoverCode.X = 700f;
+			btn_createHandoverCode.Y = 780f;
+			btn_createHandoverCode.LabelID = "menu.settings_create_handover_code";
+			AddChild(btn_createHandoverCode);
+			btn_useHandoverCode = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
+			btn_useHandoverCode.Name = "btn_useHandoverCode";
+			btn_useHandoverCode.X = 1215f;
+			btn_useHandoverCode.Y = 780f;
+			btn_useHandoverCode.LabelID = "menu.settings_use_handover_code";
+			AddChild(btn_useHandoverCode);
 			mc_customerCareRedDot = new Sprite();
 			mc_customerCareRedDot.Name = "mc_customerCareRedDot";
 			mc_customerCareRedDot.Visible = false;
@@ -85,6 +100,8 @@ namespace UserInterface.Menus.Setting.Controls
 			btn_autoSkip.TouchEnd += AutoSkipTouchEndHandler;
 			btn_advancedMobaHud.TouchEnd += AdvancedMobaHudTouchEndHandler;
 			btn_customerCare.TouchEnd += CustomerCareTouchEndHandler;
+			btn_createHandoverCode.TouchEnd += CreateHandoverCodeTouchEndHandler;
+			btn_useHandoverCode.TouchEnd += UseHandoverCodeTouchEndHandler;
 		}
 
 		public void UnregisterFocusedListeners()
@@ -94,6 +111,8 @@ namespace UserInterface.Menus.Setting.Controls
 			btn_autoSkip.TouchEnd -= AutoSkipTouchEndHandler;
 			btn_advancedMobaHud.TouchEnd -= AdvancedMobaHudTouchEndHandler;
 			btn_customerCare.TouchEnd -= CustomerCareTouchEndHandler;
+			btn_createHandoverCode.TouchEnd -= CreateHandoverCodeTouchEndHandler;
+			btn_useHandoverCode.TouchEnd -= UseHandoverCodeTouchEndHandler;
 		}
 
 		/// <summary>
@@ -136,6 +155,24 @@ namespace UserInterface.Menus.Setting.Controls
 		private void CustomerCareTouchEndHandler(object sender, TouchEventArgs e)
 		{
 			Root.MenuStack.Push(typeof(CustomerCare));
+		}
+
+		private void CreateHandoverCodeTouchEndHandler(object sender, TouchEventArgs e)
+		{
+			Root.MenuStack.Push(typeof(HandoverCodeGenerationPopUp));
+		}
+
+		private void UseHandoverCodeTouchEndHandler(object sender, TouchEventArgs e)
+		{
+			Root.MenuStack.Push(typeof(HandoverCodeRetrievingPopUp));
+		}
+
+		/// <summary>
+		/// Tells the player that this device now plays the account of the handover code.
+		/// </summary>
+		public static void ShowHandoverCodeSuccessPopup(RootManager root)
+		{
+			root?.GetControl<GenericAlert>()?.Alert("menu.settings_handover_code_success", "menu.common_alert_title_success", "menu.common_btn_ok", "menu.common_btn_cancel");
 		}
 	}
 }
