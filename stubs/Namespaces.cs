@@ -147,3 +147,4 @@ namespace Sequences.StatsPipeline { }
 namespace GameBase { }
 namespace Ixtarex.Network { }
 namespace Ixtarex.Engine.Memory { }
+namespace Rook { }
