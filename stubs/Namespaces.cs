@@ -139,7 +139,6 @@ namespace Ixtarex.Util.DebugTools { }
 namespace Ixtarex.Util.Settings { }
 namespace Ixtarex.Util.Tweener { }
 namespace RewardUI { }
-namespace Sequences { }
 namespace GLLive { }
 namespace Ixtarex.IO { }
 namespace Sequences { }
