@@ -65,6 +65,7 @@ namespace UserInterface.Managers
         CustomerCare,
         RedeemCode,
         Inbox,
+        RoadmapGoal,
         /// <summary>
         /// New targets go above Count.
         /// </summary>
