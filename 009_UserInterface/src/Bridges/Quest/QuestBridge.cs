@@ -1,0 +1,212 @@
+using Game;
+using Ixtarex.Util;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using UserInterface.Assets;
+using UserInterface.Bridges.PlayerProfile;
+using UserInterface.Bridges.Quest.VO;
+using UserInterface.Managers;
+
+namespace UserInterface.Bridges.Quest
+{
+	/// <summary>
+	/// The quests by category (daily, achievement, recruitment, roadmap goals, weekly), read from
+	/// the achievement component's lists: counts, items, unclaimed checks, claiming and the links
+	/// to the screens where a quest is played.
+	/// </summary>
+	public class QuestBridge : Bridge
+	{
+		public delegate void QuestEventHandler(object sender, QuestEventArgs args);
+
+		/// <summary>
+		/// The categories by index; the first four follow QuestCategory.
+		/// </summary>
+		public enum QuestType : int
+		{
+			Daily = QuestCategory.Daily,
+			Achievement = QuestCategory.Achievement,
+			Recruitment = QuestCategory.Recruitment,
+			Roadmap = QuestCategory.Goal,
+			Weekly,
+			Guild,
+		}
+
+		private static readonly Dictionary<QuestType, AchievementType> CategoryTypes = new Dictionary<QuestType, AchievementType>
+		{
+			{ QuestType.Daily, AchievementType.Daily },
+			{ QuestType.Achievement, AchievementType.Achievement },
+			{ QuestType.Recruitment, AchievementType.RecruitmentMission },
+			{ QuestType.Roadmap, AchievementType.Goal },
+			{ QuestType.Weekly, AchievementType.Weekly },
+		};
+
+		/// <summary>
+		/// The titles the screens show; a category without one has none.
+		/// </summary>
+		private static readonly Dictionary<QuestType, string> CategoryLabels = new Dictionary<QuestType, string>
+		{
+			{ QuestType.Daily, "menu.quests_title_daily" },
+			{ QuestType.Achievement, "menu.quests_title_achievement" },
+		};
+
+		public event QuestEventHandler OnQuestEvent;
+
+		public bool IsInit { get; private set; }
+
+		/// <summary>
+		/// The parsed quests of each category, or null before ParseRawData.
+		/// </summary>
+		public List<List<QuestVO>> QuestItems { get; private set; }
+
+		private Dictionary<QuestType, List<AchievementData>> _rawData = new Dictionary<QuestType, List<AchievementData>>();
+
+		public QuestBridge(RootManager root) : base(root)
+		{
+		}
+
+		public void InitRawData(Action callback)
+		{
+			AchievementComponent achievements = Stage.World.GetGlobalComponent<AchievementComponent>();
+			_rawData = CategoryTypes.ToDictionary(x => x.Key, x => achievements?.GetAchievementList(x.Value) ?? new List<AchievementData>());
+			IsInit = achievements != null;
+			ParseRawData();
+			callback?.Invoke();
+		}
+
+		public void ParseRawData()
+		{
+			InventoryBridge inventory = Root.GetBridge<InventoryBridge>();
+			QuestItems = Enum.GetValues(typeof(QuestType)).Cast<QuestType>()
+				.Select(x => _rawData.TryGetValue(x, out var list) ? list.Select(y => new QuestVO(y, inventory) { AchievementType = CategoryTypes[x] }).OrderBy(y => y.Priority).ToList() : new List<QuestVO>())
+				.ToList();
+		}
+
+		public void DispatchEvent(object sender, QuestEventType type)
+		{
+			OnQuestEvent?.Invoke(sender, new QuestEventArgs(type));
+		}
+
+		public int GetCategoryCount()
+		{
+			return (int)QuestCategory.Count;
+		}
+
+		public string GetCategoryLabelId(int category)
+		{
+			return CategoryLabels.TryGetValue((QuestType)category, out string label) ? label : null;
+		}
+
+		public string GetCategoryTitleStrId(int category)
+		{
+			return GetCategoryLabelId(category);
+		}
+
+		private List<QuestVO> GetQuests(int category)
+		{
+			return QuestItems?.ElementAtOrDefault(category) ?? new List<QuestVO>();
+		}
+
+		public int GetQuestCount(int category)
+		{
+			return GetQuests(category).Count;
+		}
+
+		public QuestVO GetItem(int category, int index)
+		{
+			return GetQuests(category).ElementAtOrDefault(index);
+		}
+
+		/// <summary>
+		/// The daily "complete all" quest.
+		/// </summary>
+		public QuestVO GetTheCompleteAllItem()
+		{
+			return GetQuests((int)QuestType.Daily).FirstOrDefault(x => x.IsTheDailyCompleteAll);
+		}
+
+		/// <summary>
+		/// Whether a quest of the category (any category when -1) is completed and not claimed.
+		/// </summary>
+		public bool CheckUnclaimedQuest(int category = -1)
+		{
+			IEnumerable<QuestVO> quests = category < 0 ? (QuestItems ?? new List<List<QuestVO>>()).SelectMany(x => x) : GetQuests(category);
+			return quests.Any(x => x.IsCompleted && !x.IsClaimed);
+		}
+
+		public bool HasAnyActiveQuest(int category)
+		{
+			return GetQuests(category).Any(x => !x.IsClaimed);
+		}
+
+		public void ClaimReward(QuestVO vo, Action<UserInterfaceRequestResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(ClaimRewardTask(vo, callback));
+		}
+
+		private async Task ClaimRewardTask(QuestVO vo, Action<UserInterfaceRequestResponse> callback)
+		{
+			UserInterfaceRequestResponse response = await Profile.ClaimRequest(Stage.World.CancellationToken, vo.AchievementType, vo.Id);
+			ParseRawData();
+			callback?.Invoke(response);
+		}
+
+		/// <summary>
+		/// Opens the screen where the quest is played (its menu redirection).
+		/// </summary>
+		public void LinkTo(QuestVO vo, bool fromQuestMenu)
+		{
+			MissionRedirection(vo, fromQuestMenu);
+		}
+
+		public void MissionRedirection(QuestVO vo, bool fromQuestMenu)
+		{
+			RedirectionType type;
+			if (vo?.RawData != null && Enum.TryParse(vo.RawData.MenuRedirection, out type))
+				RedirectionManager.Redirect(Root, type, achievementDefinition: vo.RawData);
+		}
+
+		public string GetAchievementIcon(VO.QuestType type)
+		{
+			switch (type)
+			{
+				case VO.QuestType.Boss:
+					return "../" + menuAchievements.achievement_icon_boss;
+				case VO.QuestType.Moba:
+				case VO.QuestType.Rivals:
+				case VO.QuestType.Arena:
+				case VO.QuestType.Tower:
+				case VO.QuestType.Coop:
+					return "../" + menuAchievements.achievement_icon_pvp;
+				case VO.QuestType.Gear:
+				case VO.QuestType.PowerUpGear:
+					return "../" + menuAchievements.achievement_icon_gear;
+				case VO.QuestType.Shop:
+				case VO.QuestType.ShopRefill:
+				case VO.QuestType.ShopSpecial:
+				case VO.QuestType.ShopPvp:
+				case VO.QuestType.ShopBundle:
+				case VO.QuestType.BlackMarket:
+					return "../" + menuAchievements.achievement_icon_energy;
+				default:
+					return "../" + menuAchievements.achievement_icon_champion;
+			}
+		}
+
+		/// <summary>
+		/// Raises ShowPlayerLevelUp when the profile holds a level-up not shown yet.
+		/// </summary>
+		public void CheckLevelUp()
+		{
+			if (Root.GetBridge<PlayerProfileBridge>()?.PlayerLevelUpData != null)
+				DispatchEvent(this, QuestEventType.ShowPlayerLevelUp);
+		}
+
+		public void DebugClaimAllRequest(AchievementType type)
+		{
+			foreach (QuestVO vo in (QuestItems ?? new List<List<QuestVO>>()).SelectMany(x => x).Where(x => x.AchievementType == type && x.IsCompleted && !x.IsClaimed).ToList())
+				ClaimReward(vo, null);
+		}
+	}
+}
