@@ -24,7 +24,7 @@ namespace Game
 
 		public List<int> GearUIDs { get; set; } = Enumerable.Repeat(-1, MaxGear).ToList();
 
-		public Dictionary<string, int> Skillups { get; set; } = new Dictionary<string, int>();
+		public Dictionary<string, SkillInstance> Skillups { get; set; } = new Dictionary<string, SkillInstance>();
 
 		public string EquippedOutfit { get; set; }
 
@@ -67,7 +67,7 @@ namespace Game
 		{
 			HeroDef clone = (HeroDef)base.Clone();
 			clone.GearUIDs = GearUIDs.ToList();
-			clone.Skillups = new Dictionary<string, int>(Skillups);
+			clone.Skillups = Skillups.ToDictionary(s => s.Key, s => new SkillInstance { Level = s.Value.Level });
 			clone.IsClone = true;
 			return clone;
 		}
