@@ -147,3 +147,7 @@ namespace GameBase { }
 namespace Ixtarex.Network { }
 namespace Ixtarex.Engine.Memory { }
 namespace Rook { }
+namespace Ixtarex.Localization { }
+namespace Ixtarex.UI { }
+namespace Ixtarex.OnlinePlatform.Friend { }
+namespace Ixtarex.OnlinePlatform.Messageboard { }

@@ -10,7 +10,7 @@ using Ixtarex.Util;
 using Ixtarex.Sequences;
 using Ixtarex.Collections;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Leaderboard;
+using static Ixtarex.OnlinePlatform.Leaderboard;
 using Ixtarex.Logs;
 
 namespace Game

@@ -3,7 +3,7 @@ using Ixtarex.Collections.Extensions;
 using Ixtarex.DeltaDNA;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Morpheme;
-using Ixtarex.OnlinePlatform.Clan;
+using static Ixtarex.OnlinePlatform.Clan;
 using Ixtarex.OnlinePlatform.Friend;
 using Ixtarex.OnlinePlatform.Messageboard;
 using Ixtarex.Templates;

@@ -25,3 +25,6 @@ namespace Game.TargetingShapes { }
 namespace Game.Tasks { }
 namespace Game.UI.Battlefeed { }
 namespace Game.Weather { }
+namespace Game.Utils { }
+namespace Game.Localization { }
+namespace Game.DeltaDNA { }

@@ -6,7 +6,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Logs;
 using Ixtarex.Engine.Morpheme;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Leaderboard;
+using static Ixtarex.OnlinePlatform.Leaderboard;
 using Ixtarex.OnlinePlatform.Login;
 using Ixtarex.OnlinePlatform.Manager;
 

@@ -9,7 +9,7 @@ using Ixtarex.OnlinePlatform;
 using System.Threading.Tasks;
 using System.Threading;
 using Ixtarex.Aspects;
-using Ixtarex.OnlinePlatform.StorageApi;
+using static Ixtarex.OnlinePlatform.StorageApi;
 using static Ixtarex.OnlinePlatform.Leaderboard;
 
 namespace Game

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.StorageApi;
+using static Ixtarex.OnlinePlatform.StorageApi;
 
 namespace Game
 {

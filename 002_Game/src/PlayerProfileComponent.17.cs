@@ -7,7 +7,7 @@ namespace Game
 	using System.Threading.Tasks;
 	using Ixtarex.Engine;
 	using Ixtarex.OnlinePlatform;
-	using Ixtarex.OnlinePlatform.SocialApi;
+	using static Ixtarex.OnlinePlatform.SocialApi;
 	using Game.Tracking;
 
 	public partial class PlayerProfileComponent : MainProfileComponent

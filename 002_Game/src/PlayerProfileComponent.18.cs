@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Leaderboard;
+using static Ixtarex.OnlinePlatform.Leaderboard;
 
 namespace Game
 {

@@ -3,7 +3,7 @@ namespace Game
     using Ixtarex.Aspects;
     using Ixtarex.Engine;
     using Ixtarex.OnlinePlatform;
-    using Ixtarex.OnlinePlatform.Leaderboard;
+    using static Ixtarex.OnlinePlatform.Leaderboard;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System;

@@ -16,13 +16,13 @@ using Ixtarex.Logs;
 using Ixtarex.Logs.Manager;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.OnlinePlatform.Inventory;
-using Ixtarex.OnlinePlatform.Leaderboard;
+using static Ixtarex.OnlinePlatform.Leaderboard;
 using Ixtarex.Templates;
 using Ixtarex.Util;
 using Game.Notifications;
 using Game.UI.Battlefeed;
 using Game.Meta;
-using Ixtarex.OnlinePlatform.SocialEvent;
+using static Ixtarex.OnlinePlatform.SocialEvent;
 using Ixtarex.Logs.Timers;
 using Ixtarex.OnlinePlatform.Users;
 using Ixtarex.DeltaDNA.Core;
@@ -43,7 +43,7 @@ namespace Game
 
 		#region CoopMatchResult
 
-		[Remote(Remote.Permission.Owner, Remote.Permission.Server, true)]
+		[Remote(RemoteAttribute.Permission.Owner, RemoteAttribute.Permission.Server, true)]
 		public void ApplyCoopMatchResult(Difficulty difficulty, string eventId, bool success, string replayTeamId, List<LevelRewardData> rewards = null, List<LevelRewardData> coopCurrenciesReceived = null, Dictionary<string, CoopPlayerReport> playerMatchReport = null, bool isDev = false)
 		{
 			var remoteCall = this.RemoteCall(true);
@@ -318,7 +318,7 @@ namespace Game
 			}
 		}
 
-		[Remote(Remote.Permission.Server, Remote.Permission.Owner, true)]
+		[Remote(RemoteAttribute.Permission.Server, RemoteAttribute.Permission.Owner, true)]
 		private async Task PostInCoopLeaderboardDebug(Difficulty difficulty, string eventId)
 		{
 			var remoteCall = this.RemoteRequest();
@@ -368,7 +368,7 @@ namespace Game
 			}
 		}
 
-		[Remote(Remote.Permission.Server, Remote.Permission.Owner, true)]
+		[Remote(RemoteAttribute.Permission.Server, RemoteAttribute.Permission.Owner, true)]
 		private async Task GiveCoopEventLeaderboardRewardsDebug(string eventId, string leaderboardId, List<TournamentRewards> leaderboardRewards, string title, string subtitle, string messageDesc)
 		{
 			var remoteCall = this.RemoteRequest();
@@ -492,7 +492,7 @@ namespace Game
 			RefreshCoopChampionRequest(this.CancellationToken).FireAndForget();
 		}
 
-		[Remote(Remote.Permission.Server, Remote.Permission.Owner, true)]
+		[Remote(RemoteAttribute.Permission.Server, RemoteAttribute.Permission.Owner, true)]
 		private async Task RefreshCoopChampionRequest(CancellationToken ct)
 		{
 			var remoteCall = this.RemoteRequest();

@@ -21,7 +21,7 @@ using Ixtarex.OnlinePlatform;
 using Ixtarex.OnlinePlatform.DataApi;
 using Ixtarex.OnlinePlatform.IplApi;
 using Ixtarex.OnlinePlatform.IplApi.CRM;
-using Ixtarex.OnlinePlatform.SocialApi;
+using static Ixtarex.OnlinePlatform.SocialApi;
 using Ixtarex.OnlinePlatform.Tencent;
 using Ixtarex.Sequences;
 using Ixtarex.Templates;

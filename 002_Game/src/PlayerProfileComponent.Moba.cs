@@ -1,6 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Leaderboard;
+using static Ixtarex.OnlinePlatform.Leaderboard;
 using System;
 using System.Collections.Generic;
 using System.Linq;

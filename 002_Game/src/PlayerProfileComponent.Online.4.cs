@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Globalization;
 using Ixtarex.Engine;
+using static Ixtarex.Engine.RemoteAttribute;
 using Ixtarex.Engine.Math;
 using Ixtarex.CorePlugins;
 using Newtonsoft.Json;

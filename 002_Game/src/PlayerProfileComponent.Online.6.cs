@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 
 namespace Game
 {
-	[Component("Meta/Profile", false)]
 	/// <summary>
 	/// A profile to store all information that a player can change per bundle session.
 	/// (i.e. information that the server will need after the session recreates the profile)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Morpheme;
 using Ixtarex.Engine.Math;

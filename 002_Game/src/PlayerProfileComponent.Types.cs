@@ -18,6 +18,14 @@ namespace Game
 
 		public delegate void DefenseSetupDelegate(PlayerProfileComponent profile, List<int> heroesId);
 
+		// The events whose availability, maintenance and seasons the profile reads from the server.
+		public enum EventType
+		{
+			Arena,
+			Moba,
+			Guildwar,
+		}
+
 		public class SetAsyncTeamEventArgs : EventArgs
 		{
 			public List<int> Team { get; set; }

@@ -8,11 +8,13 @@ namespace Game
     using DeltaDNA;
     using Ixtarex.Aspects;
     using Ixtarex.Engine;
+    using static Ixtarex.Engine.RemoteAttribute;
     using Ixtarex.Engine.UI;
     using Ixtarex.Engine.UI.Diagnostics;
     using Ixtarex.OnlinePlatform;
-    using Ixtarex.OnlinePlatform.Leaderboard;
+    using static Ixtarex.OnlinePlatform.Leaderboard;
     using Ixtarex.Sequences;
+    using Ixtarex.Templates;
     using Ixtarex.Util;
     using Newtonsoft.Json.Linq;
 

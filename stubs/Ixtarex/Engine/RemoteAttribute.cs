@@ -31,6 +31,7 @@ namespace Ixtarex.Engine
 			OwnerUnreliable = 16384,
 			Runtime = 32768,
 			System = 65536,
+			Authority = 131072,
 		}
 
 		public enum Role
@@ -53,6 +54,18 @@ namespace Ixtarex.Engine
 			TargetRole = role;
 		}
 
+		// A call that waits at most this many milliseconds for its answer.
+		public RemoteAttribute(int timeout)
+		{
+			Timeout = timeout;
+		}
+
+		// A call that a client may make.
+		public RemoteAttribute(bool client)
+		{
+			Client = client;
+		}
+
 		public Permission PermissionOnClient { get; private set; }
 
 		public Permission PermissionOnServer { get; private set; }
@@ -64,5 +77,9 @@ namespace Ixtarex.Engine
 		public bool RunInMenu { get; private set; }
 
 		public Role? TargetRole { get; private set; }
+
+		public int Timeout { get; private set; }
+
+		public bool Client { get; private set; }
 	}
 }

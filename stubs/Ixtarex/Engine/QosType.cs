@@ -1,0 +1,8 @@
+// Stand-in for the engine runtime's network: the delivery of a message.
+namespace Ixtarex.Engine
+{
+	public enum QosType
+	{
+		Reliable,
+	}
+}
