@@ -70,7 +70,18 @@ namespace Game
 
 		internal IWakeUpTransmitter wakeUpTransmitter;
 
-		public bool IsPlayer { get; set; }
+		public bool IsPlayer
+		{
+			get { return isPlayer; }
+			set
+			{
+				if (isPlayer == value)
+					return;
+				isPlayer = value;
+				OnPropertyChanged(nameof(IsPlayer));
+			}
+		}
+		bool isPlayer;
 
 		public bool IsChampion => CharacterType.HasFlag(CharacterType.Champion);
 
