@@ -26,6 +26,64 @@ namespace Game
 			Guildwar,
 		}
 
+		// A guild war battle's outcome for this player; the battle log and the guild war hub name
+		// the same outcomes differently.
+		public enum GuildwarBattleResult
+		{
+			NotPlayedYet,
+			Win,
+			Lose,
+			Tie,
+			Loss = Lose,
+			Draw = Tie,
+			Empty = NotPlayedYet,
+		}
+
+		public class RivalEventArgs : EventArgs
+		{
+			public int MissionDataIdx { get; set; }
+		}
+
+		public class NewRivalEventArgs : RivalEventArgs
+		{
+		}
+
+		public class RivalAvailableEventArgs : RivalEventArgs
+		{
+		}
+
+		public class NewScenarioEventArgs : EventArgs
+		{
+			public NewScenarioEventArgs(LevelType gameModeType, int scenarioIdx)
+			{
+				GameModeType = gameModeType;
+				ScenarioIdx = scenarioIdx;
+			}
+
+			public LevelType GameModeType { get; private set; }
+			public int ScenarioIdx { get; private set; }
+		}
+
+		public class NewGameModeEventArgs : EventArgs
+		{
+			public LevelType GameModeType { get; set; }
+		}
+
+		public class NewInboxMessageEventArgs : EventArgs
+		{
+			public InboxMessage Message { get; set; }
+		}
+
+		public class MilestoneEventArgs : EventArgs
+		{
+			public MilestoneEventArgs(string eventId)
+			{
+				EventId = eventId;
+			}
+
+			public string EventId { get; private set; }
+		}
+
 		public class SetAsyncTeamEventArgs : EventArgs
 		{
 			public List<int> Team { get; set; }
