@@ -55,6 +55,8 @@ namespace Game
 
 		public bool IsAllyWithPlayer() => IsPlayerFaction || Allies.Any(f => f.IsPlayerFaction);
 
+		public bool IsSameFactionAsPlayer() => IsPlayerFaction;
+
 		/// <summary>
 		/// A faction sees its own characters and those of its allies, and the others while they
 		/// are not invisible.

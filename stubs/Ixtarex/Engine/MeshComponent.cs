@@ -4,5 +4,7 @@ namespace Ixtarex.Engine
 	public class MeshComponent : Component
 	{
 		public RenderUserData UserData { get; } = new RenderUserData();
+
+		public MaterialCollection Materials { get; } = new MaterialCollection();
 	}
 }
