@@ -26,6 +26,49 @@ namespace Game
 			Guildwar,
 		}
 
+		// The actions that earn a spending event's points. The event's template reads them in
+		// this order: the currency actions from LevelUp to ApexLevelUp, then the champion level
+		// ups, then the summoning sources from SummoningSourceRock to SummoningSourceCorrupted.
+		public enum PointActions
+		{
+			LevelUp,
+			SpendingEnergy,
+			GainingEnergy,
+			ApexLevelUp,
+			ChampionLevelUp,
+			ChampionLevelUpAtMorale,
+			ChampionLevelUpAnyoneAtMorale,
+			SummoningSourceRock,
+			SummoningSourceCorrupted,
+			SpecificSummonning,
+			PromoteChampion,
+			SatAwakenHero,
+			UpgradeGear,
+			SellGear,
+			PlayingSoloCampaignMission,
+			PlayingBossBattle,
+			PlayingUltimateBlitzBattle,
+			PlayingArenaDuel,
+			PlayingArenaTeamRoulette,
+			WinGuildWarRound,
+			WinGuildWar,
+		}
+
+		public delegate void MilestoneCompletedEvent(MilestoneEventArgs args);
+
+		public class NewGearSetEventArgs : EventArgs
+		{
+			public NewGearSetEventArgs(List<GearSetEffect> gearSetList)
+			{
+				GearSetList = gearSetList;
+			}
+
+			public List<GearSetEffect> GearSetList { get; private set; }
+		}
+
+		public delegate void NewGearSetEvent(NewGearSetEventArgs args);
+
+
 		// A guild war battle's outcome for this player; the battle log and the guild war hub name
 		// the same outcomes differently.
 		public enum GuildwarBattleResult

@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using Ixtarex.Engine;
+
+namespace Game
+{
+	// The answers of the profile's requests that its pieces build and the UI reads.
+	public partial class PlayerProfileComponent : MainProfileComponent
+	{
+		public class ArenaRankResult : UserInterfaceRequestResponse
+		{
+			public int Rank { get; set; }
+		}
+
+		public class RefreshArenaOpponentListResult : UserInterfaceRequestResponse
+		{
+			public enum Result
+			{
+				Success,
+				Failure,
+				Free,
+				InActivityTime,
+				OutOfActyity,
+			}
+
+			public Result ResultState { get; set; }
+		}
+
+		public class CalendarResult : UserInterfaceRequestResponse
+		{
+			public List<string> resultList = new List<string>();
+		}
+
+		public class VoteResult : UserInterfaceRequestResponse
+		{
+			public string HeroId { get; set; }
+			public HeroVote HeroVote { get; set; }
+		}
+
+		public class PrematuredEndMatchupResponse : TransactionResponse<PrematuredEndMatchupResponse.EndMatchupStatus>
+		{
+			public enum EndMatchupStatus
+			{
+				Success,
+				AlreadyEnded,
+				AlreadyOver,
+				Disqualified,
+				SurrenderForbidden,
+				ToSoon,
+				VictoryAlreadyEnded,
+				VictoryError,
+			}
+
+			public bool Victory { get; set; }
+		}
+
+		public class StartMatchupResponse : TransactionResponse<StartMatchupResponse.StartMatchupStatus>
+		{
+			public enum StartMatchupStatus
+			{
+				Success,
+				AlreadyMatchup,
+				AutomatchInvalid,
+				DevModeException,
+				Disqualified,
+				NoActiveGuildwar,
+				NoOpponentFound,
+				NotAClanMember,
+				NotEnoughEnergy,
+				PromotionNeeded,
+			}
+
+			public ResponseChatInfo ChatInfo { get; set; }
+			public string MatchupClanId { get; set; }
+			public string MatchupClanName { get; set; }
+			public bool Victory { get; set; }
+		}
+
+		public class GuildwarRegisterResponse : TransactionResponse<GuildwarRegisterResponse.GuildwarRegisterStatus>
+		{
+			public enum GuildwarRegisterStatus
+			{
+				Success,
+				AlreadyRegister,
+				CannotRegisterAtThisMoment,
+				DevModeException,
+				Disqualified,
+				InvalidBenchSize,
+				InvalidMember,
+				PromotionNeeded,
+			}
+
+			public ResponseChatInfo ChatInfo { get; set; }
+		}
+
+		public class GuildwarDefenseResponse : TransactionResponse<GuildwarDefenseResponse.GuildwarDefenseStatus>
+		{
+			public enum GuildwarDefenseStatus
+			{
+				Success,
+				DevModeException,
+				DuplicateChampion,
+				InvalidChampion,
+				InvalidChampionCount,
+			}
+
+			public ResponseChatInfo ChatInfo { get; set; }
+		}
+
+		public class CheckMatchupEndResponse : TransactionResponse<CheckMatchupEndResponse.CheckMatchupEndResponseStatus>
+		{
+			public enum CheckMatchupEndResponseStatus
+			{
+				Success,
+			}
+
+			public List<LevelRewardData> rewardList = new List<LevelRewardData>();
+		}
+
+		// A chat line that a guild war request posts to the clan: its text id and its parameters.
+		public class ResponseChatInfo
+		{
+			public string message;
+			public List<string> data = new List<string>();
+		}
+	}
+}
