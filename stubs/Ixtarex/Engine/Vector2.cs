@@ -33,6 +33,7 @@ namespace Ixtarex.Engine
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.X + b.X, a.Y + b.Y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);
 		public static Vector2 operator -(Vector2 a) => new Vector2(-a.X, -a.Y);
+		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.X * b.X, a.Y * b.Y);
 		public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.X * f, a.Y * f);
 		public static Vector2 operator *(float f, Vector2 a) => a * f;
 		public static Vector2 operator /(Vector2 a, float f) => new Vector2(a.X / f, a.Y / f);

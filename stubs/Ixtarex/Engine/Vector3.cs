@@ -16,6 +16,18 @@ namespace Ixtarex.Engine
 			Z = z;
 		}
 
+		public float this[int index]
+		{
+			get { return index == 0 ? X : index == 1 ? Y : index == 2 ? Z : throw new System.IndexOutOfRangeException(); }
+			set
+			{
+				if (index == 0) X = value;
+				else if (index == 1) Y = value;
+				else if (index == 2) Z = value;
+				else throw new System.IndexOutOfRangeException();
+			}
+		}
+
 		public static readonly Vector3 Zero = new Vector3(0, 0, 0);
 		public static readonly Vector3 One = new Vector3(1, 1, 1);
 		public static readonly Vector3 Up = new Vector3(0, 1, 0);
