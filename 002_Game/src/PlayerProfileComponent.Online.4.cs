@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Globalization;
+using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using static Ixtarex.Engine.RemoteAttribute;
 using Ixtarex.Engine.Math;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Ixtarex.Engine;
 
@@ -122,5 +123,20 @@ namespace Game
 			public string message;
 			public List<string> data = new List<string>();
 		}
+	}
+
+	// Tells the tracking that a gear was equipped on a hero, with the request's answer.
+	public class EquipGearEventArgs : EventArgs
+	{
+		public EquipGearEventArgs(int gearUID, int heroUID, UserInterfaceRequestResponse response)
+		{
+			GearUID = gearUID;
+			HeroUID = heroUID;
+			Response = response;
+		}
+
+		public int GearUID { get; private set; }
+		public int HeroUID { get; private set; }
+		public UserInterfaceRequestResponse Response { get; private set; }
 	}
 }

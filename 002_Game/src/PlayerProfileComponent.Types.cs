@@ -127,6 +127,25 @@ namespace Game
 			public string EventId { get; private set; }
 		}
 
+		// What a client asks the server to start a mission with.
+		public class StartMissionArgs
+		{
+			public LevelDescriptor LevelDesc { get; set; }
+			public List<int> CurrentTeamUniqueIDs { get; set; }
+			public string selectedFriend { get; set; }
+			public int LeaderTraitIdx { get; set; }
+			public MissionRedirection Redirection { get; set; }
+			public bool IsFake { get; set; }
+			public bool UseSpeedStone { get; set; }
+			public bool IsAutoReplay { get; set; }
+			public string TutorialStep { get; set; }
+		}
+
+		public class OpenBlackMarketArgs
+		{
+			public bool ForceRefresh { get; set; }
+		}
+
 		public class SetAsyncTeamEventArgs : EventArgs
 		{
 			public List<int> Team { get; set; }
