@@ -127,6 +127,26 @@ namespace Game
 			public string EventId { get; private set; }
 		}
 
+		// An energy's amount when it was last changed, and when: refills count from that time.
+		public class EnergyData
+		{
+			public EnergyData(int amount, DateTime lastUpdate)
+			{
+				Set(amount, lastUpdate);
+			}
+
+			public int LastUpdatedAmount { get; private set; }
+			public DateTime LastUpdate { get; private set; }
+
+			public void Set(int amount, DateTime lastUpdate)
+			{
+				LastUpdatedAmount = amount;
+				LastUpdate = lastUpdate;
+			}
+		}
+
+		public Dictionary<string, EnergyData> Energies { get; set; } = new Dictionary<string, EnergyData>();
+
 		// What a client asks the server to start a mission with.
 		public class StartMissionArgs
 		{
