@@ -147,6 +147,130 @@ namespace Game
 
 		public Dictionary<string, EnergyData> Energies { get; set; } = new Dictionary<string, EnergyData>();
 
+		// The version of the spending events' saved states that this build writes; an older
+		// state is brought up to it when its event loads.
+		public static int SpendingEventDataStateVersion;
+
+		// A spending event as its template describes it: texts, the currency it counts, the
+		// actions that earn points and the milestones with their rewards.
+		public class SpendingEventData
+		{
+			public class PointActionInfo
+			{
+				public PointActions Action { get; set; }
+				public string ExtraInfo { get; set; }
+				public string Loc { get; set; }
+				public int Points { get; set; }
+				public int Per { get; set; }
+				public int DailyLimit { get; set; }
+				public int EventLimit { get; set; }
+			}
+
+			public class Milestone
+			{
+				public int Objective { get; set; }
+				public bool Showcased { get; set; }
+				public List<Ixtarex.OnlinePlatform.Reward> Rewards { get; set; } = new List<Ixtarex.OnlinePlatform.Reward>();
+			}
+
+			public string Title { get; set; }
+			public string Text { get; set; }
+			public string Image { get; set; }
+			public string SpendingCurrency { get; set; }
+			public string PointActionLabel { get; set; }
+			public string PointActionDesc { get; set; }
+			public string LeaderboardRewardMessageTitle { get; set; }
+			public string LeaderboardRewardMessageSubitle { get; set; }
+			public string LeaderboardRewardMessageDesc { get; set; }
+			public bool DisplayScore { get; set; }
+			public TimeSpan LeaderboardResetTimeSpan { get; set; }
+			public int RewardExpiration { get; set; }
+			public int Recurrence { get; set; }
+			// A recurring event has one milestone that can be reached again and again.
+			public bool IsRecurring => Recurrence > 1;
+			public List<PointActionInfo> PointActionData { get; set; } = new List<PointActionInfo>();
+			public List<Milestone> Milestones { get; set; } = new List<Milestone>();
+		}
+
+		// A player's progress in one spending event, saved with the profile.
+		public class SpendingEventDataState
+		{
+			// How often an action earned points, today and over the event.
+			public class Action
+			{
+				public int Per { get; set; }
+				public int DailyCount { get; set; }
+				public int EventCount { get; set; }
+				public DateTime LastAction { get; set; }
+			}
+
+			public class Milestone
+			{
+				public bool Completed { get; set; }
+				public bool Claimed { get; set; }
+				public bool Displayed { get; set; }
+				public int Recurrence { get; set; }
+				public int ClaimedRecurrence { get; set; }
+			}
+
+			public string Id { get; set; }
+			public string CurrencyId { get; set; }
+			public int Version { get; set; }
+			public bool Expired { get; set; }
+			public int Amount { get; set; }
+			public int AmountAtLeaderboardReset { get; set; }
+			public int LastLeaderboardPostScore { get; set; }
+			public int LeaderboardResetIndex { get; set; }
+			public List<int> PostedLeaderboardIndexes { get; set; } = new List<int>();
+			public Dictionary<string, Action> Actions { get; set; } = new Dictionary<string, Action>();
+			public List<Milestone> Milestones { get; set; } = new List<Milestone>();
+		}
+
+		// A spending event as the UI shows it: the event's texts with the player's progress.
+		public class SpendingEventInfo
+		{
+			public class PointActionInfo
+			{
+				public PointActions Action { get; set; }
+				public string Loc { get; set; }
+				public int Points { get; set; }
+				public int Per { get; set; }
+				public int DailyLimit { get; set; }
+				public int EventLimit { get; set; }
+			}
+
+			public class Milestone
+			{
+				public int Objective { get; set; }
+				public bool Showcased { get; set; }
+				public bool Displayed { get; set; }
+				public bool Claimed { get; set; }
+				public List<LevelRewardData> Rewards { get; set; }
+			}
+
+			public string Id { get; set; }
+			public string Title { get; set; }
+			public string Text { get; set; }
+			public string Image { get; set; }
+			public string Currency { get; set; }
+			public string PointActionLabel { get; set; }
+			public string PointActionDesc { get; set; }
+			public int Amount { get; set; }
+			public DateTime StartDate { get; set; }
+			public DateTime EndDate { get; set; }
+			public bool CanClaim { get; set; }
+			public int Recurrence { get; set; }
+			public int Recurrences { get; set; }
+			public bool DisplayScore { get; set; }
+			public string LeaderboardId { get; set; }
+			public bool IsLeaderboardResettable { get; set; }
+			public DateTime LeaderboardReset { get; set; }
+			public List<Milestone> Milestones { get; set; }
+			public List<PointActionInfo> PointActionData { get; set; }
+			public List<Ixtarex.OnlinePlatform.SocialEvent.RankedRewards> LeaderboardRewards { get; set; }
+			public bool HasLeaderboardRewards => LeaderboardRewards != null && LeaderboardRewards.Count > 0;
+		}
+
 		// What a client asks the server to start a mission with.
 		public class StartMissionArgs
 		{
