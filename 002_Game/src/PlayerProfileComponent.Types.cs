@@ -271,6 +271,82 @@ namespace Game
 			public bool HasLeaderboardRewards => LeaderboardRewards != null && LeaderboardRewards.Count > 0;
 		}
 
+		// How often a champion was used in co-op, per difficulty (0 to 3), and until when it is
+		// locked; the champion's entry goes once its reset time has passed.
+		public class CoopChampionInfo
+		{
+			public class Availability
+			{
+				public DateTime ResetTime { get; set; } = DateTime.MinValue.Date;
+				public DateTime NextPossibleUse { get; set; } = DateTime.MinValue;
+				public int UseCount { get; set; }
+			}
+
+			public const int DifficultyCount = 4;
+
+			public CoopChampionInfo()
+			{
+			}
+
+			public CoopChampionInfo(DateTime nextResetTime)
+			{
+				NextResetTime = nextResetTime;
+				for (int i = 0; i < DifficultyCount; i++)
+				{
+					DifficultyAvailability[i] = new Availability();
+				}
+			}
+
+			public DateTime NextResetTime { get; set; }
+
+			public Dictionary<int, Availability> DifficultyAvailability { get; set; } = new Dictionary<int, Availability>();
+
+			public DateTime GetNextResetTime()
+			{
+				return NextResetTime;
+			}
+
+			public DateTime GetNextResetTime(int difficulty)
+			{
+				return DifficultyAvailability.TryGetValue(difficulty, out var availability) ? availability.ResetTime : DateTime.MinValue.Date;
+			}
+
+			public DateTime GetNextPossibleUse(int difficulty)
+			{
+				return DifficultyAvailability.TryGetValue(difficulty, out var availability) ? availability.NextPossibleUse : DateTime.MinValue;
+			}
+
+			public int GetGlobalUseCount()
+			{
+				int count = 0;
+				foreach (var availability in DifficultyAvailability.Values)
+				{
+					count += availability.UseCount;
+				}
+				return count;
+			}
+
+			// Locks every difficulty until the given time, which is also when the entry resets.
+			public void LockAllDifficulties(DateTime until)
+			{
+				NextResetTime = until;
+				foreach (var availability in DifficultyAvailability.Values)
+				{
+					availability.NextPossibleUse = until;
+				}
+			}
+		}
+
+		Dictionary<int, CoopChampionInfo> _coopChampionUsage;
+
+		// A saved team: its heroes' unique ids, the friend lent to it and its leader trait.
+		public class Loadout
+		{
+			public List<int> TeamIds { get; set; }
+			public string FriendFedId { get; set; }
+			public int LeaderTraitIdx { get; set; }
+		}
+
 		// What a client asks the server to start a mission with.
 		public class StartMissionArgs
 		{
