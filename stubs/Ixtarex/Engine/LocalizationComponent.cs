@@ -7,7 +7,7 @@ namespace Ixtarex.Engine
 {
 	public partial class LocalizationComponent : Component
 	{
-		public Culture Language { get; private set; } = new Culture("en");
+		public LanguageInfo Language { get; protected set; } = LanguageInfo.English;
 
 		public event Func<Culture, Task> LanguageChangedAsync;
 
@@ -16,9 +16,9 @@ namespace Ixtarex.Engine
 		/// <summary>Raised when the language changes, with the former one and the new one.</summary>
 		public event LanguageChangedDelegate LanguageChanged;
 
-		public async Task SetLanguage(Culture language)
+		public async Task SetLanguage(LanguageInfo language)
 		{
-			Culture from = Language;
+			LanguageInfo from = Language;
 			Language = language;
 			LanguageChanged?.Invoke(from, language);
 			var handlers = LanguageChangedAsync;
