@@ -339,6 +339,37 @@ namespace Game
 
 		Dictionary<int, CoopChampionInfo> _coopChampionUsage;
 
+		// A player's co-op result as the match report keeps it.
+		public class CoopPlayerReport
+		{
+			public int Deaths { get; set; }
+			public int Revives { get; set; }
+			public string HeroId { get; set; }
+			public int HeroStar { get; set; }
+			public int HeroLevel { get; set; }
+		}
+
+		// The player's place in the tutorial: the tutorial's version and the step to start from.
+		public class TutorialProfile
+		{
+			public string Version { get; set; }
+			public string StartingStep { get; set; }
+		}
+
+		// The fields behind the pieces' properties, and the global components they keep.
+		List<HeroDef> _heroes;
+		string playerName;
+		int recruitedAmount;
+		string recruiterCredential;
+		bool tutorialReady;
+		TutorialProfile tutorialSection;
+		List<InboxMessage> inboxMessages;
+		GameplayComponent gameplayComponent;
+		MetaComponent metaDatabase;
+		GearDataComponent gearDataComponent;
+		MOBADataComponent mobaDataComponent;
+		OutfitDataComponent outfitDataComponent;
+
 		// A saved team: its heroes' unique ids, the friend lent to it and its leader trait.
 		public class Loadout
 		{
