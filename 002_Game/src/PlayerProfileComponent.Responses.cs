@@ -117,12 +117,44 @@ namespace Game
 			public List<LevelRewardData> rewardList = new List<LevelRewardData>();
 		}
 
+		public class ClaimScenarioMissionResult : TransactionResponse<ClaimScenarioMissionStatus>
+		{
+			public ClanBonus ClanBonus { get; set; }
+			public string LevelToLoad { get; set; }
+			public string TutorialStep { get; set; }
+		}
+
+		public class UpgradeGuardianResponse : UserInterfaceRequestResponse
+		{
+			public enum UpgradeGuardianResponseStatus
+			{
+				Success,
+				MaxLevel,
+				NotEnoughCurrency,
+				NOT_ENOUGH_CURRENCY = NotEnoughCurrency,
+			}
+
+			public UpgradeGuardianResponseStatus UpgradeGuardianStatus { get; set; }
+		}
+
+		public class SetGuardianSkillsResponse : UserInterfaceRequestResponse
+		{
+		}
+
 		// A chat line that a guild war request posts to the clan: its text id and its parameters.
 		public class ResponseChatInfo
 		{
 			public string message;
 			public List<string> data = new List<string>();
 		}
+	}
+
+	// The server's answer to a mission start: the level to load and what the mission starts with.
+	public class StartMissionResult : TransactionResponse<StartMissionStatus>
+	{
+		public ClanBonus ClanBonus { get; set; }
+		public string LevelToLoad { get; set; }
+		public string TutorialStep { get; set; }
 	}
 
 	// Tells the tracking that a gear was equipped on a hero, with the request's answer.

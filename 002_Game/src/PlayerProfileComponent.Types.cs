@@ -392,6 +392,19 @@ namespace Game
 			public string TutorialStep { get; set; }
 		}
 
+		// What a client asks the server to start a guild war battle with: both rounds' teams.
+		public class StartGuildWarMissionArgs
+		{
+			public LevelDescriptor LevelDesc { get; set; }
+			public string OpponentFedId { get; set; }
+			public List<int> CurrentTeamUniqueIDs { get; set; }
+			public int LeaderTraitIdx { get; set; }
+			public List<int> CurrentTeamUniqueIDsRound2 { get; set; }
+			public int LeaderTraitIdxRound2 { get; set; }
+			public MissionRedirection Redirection { get; set; }
+			public bool IsFake { get; set; }
+		}
+
 		public class OpenBlackMarketArgs
 		{
 			public bool ForceRefresh { get; set; }
