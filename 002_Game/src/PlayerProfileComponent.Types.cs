@@ -370,6 +370,12 @@ namespace Game
 		MOBADataComponent mobaDataComponent;
 		OutfitDataComponent outfitDataComponent;
 
+		// The server's time, which the profile's timers and resets count in.
+		public DateTime GetServerTime()
+		{
+			return World.GetWorldServerTime();
+		}
+
 		// A saved team: its heroes' unique ids, the friend lent to it and its leader trait.
 		public class Loadout
 		{

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Ixtarex.Engine
 {
-	public static class EnumIntExtensions
+	public static class EnumExtensions
 	{
 		public static int ToInt(this Enum value) => Convert.ToInt32(value, CultureInfo.InvariantCulture);
 	}
