@@ -151,3 +151,6 @@ namespace Ixtarex.Localization { }
 namespace Ixtarex.UI { }
 namespace Ixtarex.OnlinePlatform.Friend { }
 namespace Ixtarex.OnlinePlatform.Messageboard { }
+namespace MessagePack { }
+namespace Giants { }
+namespace Utils { }
