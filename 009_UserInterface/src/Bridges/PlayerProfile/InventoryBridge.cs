@@ -107,6 +107,20 @@ namespace UserInterface.Bridges.PlayerProfile
 			return hero == null ? null : CreateChampionVO(null, hero);
 		}
 
+		public int GetChampionBattleRating(int uniqueId)
+		{
+			return Profile?.GetChampionBattleRating(uniqueId) ?? 0;
+		}
+
+		/// <summary>
+		/// The game data of a champion's strength tag (whether and from which quality the screens
+		/// name it).
+		/// </summary>
+		public StrengthData GetStrengthData(string tag)
+		{
+			return GameDataBase.GetStrengthData(tag);
+		}
+
 		public GearVO GetGearFromUniqueID(int uniqueId)
 		{
 			GearInstance gear = Profile?.GetGear(uniqueId);
