@@ -79,7 +79,7 @@ namespace UserInterface.Bridges.Multiplayer
 
 		public bool IsInviteInProgress(string fedId)
 		{
-			InvitedFriendInfo info = GameClientComponent?.GetInvitedFriendInfo((Ixtarex.OnlinePlatform.Credential)fedId);
+			InvitedFriendInfo info = GameClientComponent?.GetInvitedFriendInfo((Ixtarex.OnlinePlatform.Credential)fedId, MultiplayerGameMode);
 			return info != null && info.Status == GameClientComponent.GroupInviteFriendStatus.Pending && info.ExpireTime > DateTime.UtcNow;
 		}
 

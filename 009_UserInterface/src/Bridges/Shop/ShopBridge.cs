@@ -151,7 +151,7 @@ namespace UserInterface.Bridges.Shop
 			{
 				ShopBuyResponse buy = await Profile.BuyItemRequest(shopId, Stage.World.CancellationToken);
 				response.Result = buy.Result;
-				response.Rewards = buy.RewardList;
+				response.Rewards = buy.Rewards ?? new List<LevelRewardData>();
 			}
 			if (response.Result != ShopItem.BuyResult.Success)
 				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
