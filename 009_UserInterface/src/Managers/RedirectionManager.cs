@@ -16,9 +16,9 @@ namespace UserInterface.Managers
 	{
 		private static readonly Dictionary<string, Type> GotoMenus = new Dictionary<string, Type>
 		{
-			{ LiveOpsRedirections.MENU_ACHIEVEMENTS, typeof(UserInterface.Menus.Quest.Quest) },
-			{ LiveOpsRedirections.MENU_DAILIES, typeof(UserInterface.Menus.Quest.Quest) },
-			{ LiveOpsRedirections.MENU_MISSIONS, typeof(UserInterface.Menus.Quest.Quest) },
+			{ LiveOpsRedirections.MENU_ACHIEVEMENTS, typeof(UserInterface.Menus.ActivityJournal.Achievements) },
+			{ LiveOpsRedirections.MENU_DAILIES, typeof(UserInterface.Menus.ActivityJournal.DailyQuests) },
+			{ LiveOpsRedirections.MENU_MISSIONS, typeof(UserInterface.Menus.ActivityJournal.DailyQuests) },
 			{ LiveOpsRedirections.MENU_ADVENTURE, typeof(UserInterface.Menus.SOLO.Adventure.Adventure) },
 			{ LiveOpsRedirections.MENU_ARENA, typeof(UserInterface.Menus.Arena.Arena) },
 			{ LiveOpsRedirections.MENU_RIVALS, typeof(UserInterface.Menus.Arena.Rivals) },
@@ -45,7 +45,7 @@ namespace UserInterface.Managers
 			{ LiveOpsRedirections.MENU_NEWS, typeof(UserInterface.Menus.ActivityJournal.JournalToday) },
 			{ LiveOpsRedirections.MENU_NEWS_CURRENCY_EVENT, typeof(UserInterface.Menus.ActivityJournal.JournalToday) },
 			{ LiveOpsRedirections.MENU_EVENTBINGO, typeof(UserInterface.Menus.ActivityJournal.JournalToday) },
-			{ LiveOpsRedirections.MENU_PLAYER_GUIDE, typeof(UserInterface.Menus.ActivityJournal.JournalToday) },
+			{ LiveOpsRedirections.MENU_PLAYER_GUIDE, typeof(UserInterface.Menus.ActivityJournal.JournalGuide) },
 			{ LiveOpsRedirections.MENU_POWERUP, typeof(UserInterface.Menus.PowerUp.PowerUp) },
 			{ LiveOpsRedirections.MENU_PROMOTE, typeof(UserInterface.Menus.PowerUp.PowerUp) },
 			{ LiveOpsRedirections.MENU_SHOP, typeof(UserInterface.Menus.Shop.ShopView) },
@@ -108,8 +108,8 @@ namespace UserInterface.Managers
 			{ RedirectionType.Rivals, typeof(UserInterface.Menus.Arena.Rivals) },
 			{ RedirectionType.Tower, typeof(UserInterface.Menus.Tower.Tower) },
 			{ RedirectionType.Arena, typeof(UserInterface.Menus.Arena.Arena) },
-			{ RedirectionType.Missions, typeof(UserInterface.Menus.Quest.Quest) },
-			{ RedirectionType.ByAchievementData, typeof(UserInterface.Menus.Quest.Quest) },
+			{ RedirectionType.Missions, typeof(UserInterface.Menus.ActivityJournal.DailyQuests) },
+			{ RedirectionType.ByAchievementData, typeof(UserInterface.Menus.ActivityJournal.Achievements) },
 			{ RedirectionType.Leaderboard, typeof(UserInterface.Menus.Leaderboards.Leaderboards) },
 			{ RedirectionType.Roadmap, typeof(UserInterface.Menus.ActivityJournal.Roadmap) },
 			{ RedirectionType.RoadmapGoal, typeof(UserInterface.Menus.ActivityJournal.Roadmap) },
