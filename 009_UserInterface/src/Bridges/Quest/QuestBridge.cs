@@ -203,6 +203,72 @@ namespace UserInterface.Bridges.Quest
 				DispatchEvent(this, QuestEventType.ShowPlayerLevelUp);
 		}
 
+		private List<RoadmapTab> Roadmaps => Stage.World.GetGlobalComponent<AchievementComponent>()?.Roadmaps ?? new List<RoadmapTab>();
+
+		private MilestoneTab GetMilestone(int roadmap, int milestone)
+		{
+			return Roadmaps.ElementAtOrDefault(roadmap)?.MilestoneTabList?.ElementAtOrDefault(milestone);
+		}
+
+		private QuestVO CreateQuestVO(int category, AchievementData data)
+		{
+			if (data == null)
+				return null;
+			QuestVO vo = new QuestVO(data, Root.GetBridge<InventoryBridge>());
+			if (CategoryTypes.TryGetValue((QuestType)category, out AchievementType type))
+				vo.AchievementType = type;
+			return vo;
+		}
+
+		/// <summary>
+		/// The roadmaps (the goals' topics), each made of milestones of goals.
+		/// </summary>
+		public int GetRoadmapsCount()
+		{
+			return Roadmaps.Count;
+		}
+
+		public RoadmapTab GetRoadmapsItem(int roadmap)
+		{
+			return Roadmaps.ElementAtOrDefault(roadmap);
+		}
+
+		public int GetMilestonesCount(int roadmap)
+		{
+			return Roadmaps.ElementAtOrDefault(roadmap)?.MilestoneTabList?.Count ?? 0;
+		}
+
+		public MilestoneTab GetMilestoneItem(int roadmap, int milestone)
+		{
+			return GetMilestone(roadmap, milestone);
+		}
+
+		public int GetGoalQuestCount(int roadmap, int milestone)
+		{
+			return GetMilestone(roadmap, milestone)?.GoalList?.Count ?? 0;
+		}
+
+		public QuestVO GetGoalQuestItem(int category, int roadmap, int milestone, int index)
+		{
+			return CreateQuestVO(category, GetMilestone(roadmap, milestone)?.GoalList?.ElementAtOrDefault(index));
+		}
+
+		/// <summary>
+		/// The goal that completes the milestone.
+		/// </summary>
+		public QuestVO GetGoalQuestMilestoneItem(int category, int roadmap, int milestone)
+		{
+			return CreateQuestVO(category, GetMilestone(roadmap, milestone)?.CompleteGoalData);
+		}
+
+		/// <summary>
+		/// The goal that completes the roadmap.
+		/// </summary>
+		public QuestVO GetGoalQuestRoadmapItem(int category, int roadmap)
+		{
+			return CreateQuestVO(category, Roadmaps.ElementAtOrDefault(roadmap)?.CompleteGoalData);
+		}
+
 		public void DebugClaimAllRequest(AchievementType type)
 		{
 			foreach (QuestVO vo in (QuestItems ?? new List<List<QuestVO>>()).SelectMany(x => x).Where(x => x.AchievementType == type && x.IsCompleted && !x.IsClaimed).ToList())
