@@ -154,3 +154,4 @@ namespace Ixtarex.OnlinePlatform.Messageboard { }
 namespace MessagePack { }
 namespace Giants { }
 namespace Utils { }
+namespace Ixtarex.Engine.Tween { }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Sequences;
 using Ixtarex.Engine;
-using Ixtarex.Sequences.MethodBlock;
+using static Ixtarex.Sequences.MethodBlock;
 using Ixtarex.Engine.Components;
 using Ixtarex.Engine.Tween;
 using Ixtarex.Util;

@@ -88,6 +88,11 @@ namespace Game
 		}
 		GameObject skillOwner;
 
+		/// <summary>
+		/// The index of the animation the skill plays this time.
+		/// </summary>
+		public int CurrentSkillAnimation { get; set; }
+
 		public virtual float Range { get; set; }
 
 		public virtual float Cooldown { get; set; }

@@ -42,7 +42,7 @@ namespace Ixtarex.Engine
 		protected Task<GameObject> CreateUserObjectAsync(Session session, CancellationToken ct)
 		{
 			ct.ThrowIfCancellationRequested();
-			if (users.TryGetValue(session.FedId, out GameObject existing) && !existing.IsDisposed)
+			if (users.TryGetValue(session.FedId, out GameObject existing) && !existing.IsDisposed())
 				return Task.FromResult(existing);
 			var user = ManagerRoot.AddGameObject(name: (string)session.FedId);
 			users[session.FedId] = user;
@@ -61,7 +61,7 @@ namespace Ixtarex.Engine
 
 		public T GetUserComponent<T>(Credential fedId) where T : class
 		{
-			return users.TryGetValue(fedId, out GameObject user) && !user.IsDisposed ? user.GetComponent<T>() : null;
+			return users.TryGetValue(fedId, out GameObject user) && !user.IsDisposed() ? user.GetComponent<T>() : null;
 		}
 
 		/// <summary>
@@ -69,7 +69,7 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public T GetUserComponent<T>() where T : class
 		{
-			return users.Values.Where(x => !x.IsDisposed).Select(x => x.GetComponent<T>()).FirstOrDefault(x => x != null);
+			return users.Values.Where(x => !x.IsDisposed()).Select(x => x.GetComponent<T>()).FirstOrDefault(x => x != null);
 		}
 
 		public Task<T> GetUserComponentAsync<T>(Credential fedId, CancellationToken ct) where T : class

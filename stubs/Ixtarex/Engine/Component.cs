@@ -25,6 +25,11 @@ namespace Ixtarex.Engine
 		public bool IsStarted { get; internal set; }
 
 		/// <summary>
+		/// Whether OnCreate has run.
+		/// </summary>
+		public bool Created { get; private set; }
+
+		/// <summary>
 		/// Whether the component is updated while its world loads a level.
 		/// </summary>
 		public bool UpdateOnLoad { get; set; }
@@ -96,6 +101,7 @@ namespace Ixtarex.Engine
 		internal void Create()
 		{
 			OnCreate();
+			Created = true;
 		}
 
 		internal void Stop()

@@ -36,7 +36,9 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public bool CanSave { get; set; } = true;
 
-		public bool IsDisposed { get; private set; }
+		bool isDisposed;
+
+		public bool IsDisposed() => isDisposed;
 
 		public Vector3 WorldPosition { get; set; }
 
@@ -60,6 +62,11 @@ namespace Ixtarex.Engine
 		}
 
 		public Vector3 Front => WorldRotation * Vector3.Front;
+
+		/// <summary>
+		/// A world position in the object's own frame.
+		/// </summary>
+		public Vector3 WorldToObject(Vector3 position) => WorldRotation.Inverse() * (position - WorldPosition);
 
 		public Vector3 Up => WorldRotation * Vector3.Up;
 
@@ -146,9 +153,9 @@ namespace Ixtarex.Engine
 
 		public void Destroy()
 		{
-			if (IsDisposed)
+			if (isDisposed)
 				return;
-			IsDisposed = true;
+			isDisposed = true;
 			foreach (GameObject child in children.ToList())
 				child.Destroy();
 			foreach (Component component in components.ToList())
