@@ -1,6 +1,5 @@
 namespace UserInterface.Menus.HUD
 {
-    using Alignment;
     using Controls;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Events;

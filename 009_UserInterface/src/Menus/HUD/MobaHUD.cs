@@ -1,6 +1,6 @@
 using Game;
 using static Game.HudComponent;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using Ixtarex.Engine.UI.Flash.Display;
 using System.Collections.Generic;
 using UserInterface.Bridges.Multiplayer;

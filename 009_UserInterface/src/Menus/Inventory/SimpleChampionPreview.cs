@@ -4,7 +4,6 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using static Ixtarex.Engine.UI.Controls.ListView;
-using Ixtarex.Engine.UI.Controls.View;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;

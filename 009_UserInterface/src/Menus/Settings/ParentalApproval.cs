@@ -18,7 +18,6 @@ using UserInterface.Controls.GenericAlert;
 
 namespace UserInterface.Menus.Settings
 {
-    using Ixtarex.Engine.NativeTextfield;
 
     /// <summary>
     /// Consent pop-up that checks a parent's name and phone number locally, sends them to the

@@ -21,7 +21,6 @@ using Game;
 using Ixtarex.Aspects;
 using UserInterface.Menus.ActionResult.Controls;
 using UserInterface;
-using Ixtarex.Engine.NativeTextfield;
 
 namespace UserInterface.Menus.Settings
 {

@@ -1,19 +1,15 @@
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.UI.Config;
 using Ixtarex.Engine.UI.Controls;
 using static Ixtarex.Engine.UI.Controls.ListView;
-using Ixtarex.Engine.UI.Controls.ScrollablePager;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
-using Ixtarex.Engine.UI.Interfaces;
 using Ixtarex.Engine.Math;
 using Ixtarex.Util;
 using System;
 using System.Linq;
 using UserInterface.Assets;
-using UserInterface.Bridges.Profile;
 using UserInterface.Bridges.Shop;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
@@ -22,7 +18,6 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 using UserInterface.Menus.Shop.Controls;
 using UserInterface.Menus.Shop.Data;
-using UserInterface.Menus.Shop.VO;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Shop

@@ -1,5 +1,5 @@
 using Game;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Quest;
 using UserInterface.Bridges.PlayerProfile.VO;

@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using Ixtarex.Engine.UI.Controls;
 using System.Collections.Generic;
 using UserInterface.Bridges.Quest;

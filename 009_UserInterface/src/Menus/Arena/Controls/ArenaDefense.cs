@@ -23,7 +23,7 @@ using UserInterface.Menus.Inventory;
 using UserInterface.Menus.TeamSelection.Controls;
 using UserInterface.Utilities;
 using Game;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using UserInterface.Controls.Throbber;
 using Ixtarex.Aspects;
 

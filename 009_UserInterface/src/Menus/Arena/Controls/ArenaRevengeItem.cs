@@ -1,7 +1,7 @@
 using Game.ConfigurationComponent.VO;
 using Game.LocalServerComponent;
 using Game.OmniMocksComponent;
-using Game.PlayerProfileComponent;
+using static Game.PlayerProfileComponent;
 using Game.PlayerProfileComponent.ArenaRevengeOpponent;
 using Game.TipsComponent.VO;
 using Ixtarex.Engine;

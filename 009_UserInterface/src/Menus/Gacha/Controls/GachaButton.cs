@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
-using Ixtarex.Engine.Debug;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.PlayerProfile;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Game.PurchaseManager;
 using Game.Data;
-using UserInterface.Bridges.Throbber;
 using UserInterface.Bridges.Gacha.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;

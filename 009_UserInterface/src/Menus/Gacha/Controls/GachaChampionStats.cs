@@ -11,7 +11,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Controls;
-using Game.Engine.Util.BMFont;
 using static Game.Stats;
 
 using UserInterface.Assets;
@@ -25,7 +24,6 @@ using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.StarComponent;
 using UserInterface.Managers;
 using UserInterface.Utilities;
-using UserInterface.Configurations;
 
 using Type = Game.Stats.Type;
 

@@ -1,4 +1,3 @@
-using Game.Gameplay;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -7,7 +6,6 @@ using System.Runtime.CompilerServices;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Data;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Utilities;

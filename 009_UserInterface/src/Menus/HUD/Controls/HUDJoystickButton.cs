@@ -1,4 +1,3 @@
-using Game.Menus.Controls;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;

@@ -6,9 +6,7 @@ using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Utilities;
 
-using Ixtarex.Engine.Render.Animation2D;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Runtime.VisualFx;
 using Ixtarex.Util;
 using Ixtarex.Aspects;
 using Game;

@@ -1,4 +1,3 @@
-using UserInterface.Bridges.Lore.DAO;
 using UserInterface.Bridges.Lore.VO;
 using UserInterface.Components;
 using UserInterface.Config;

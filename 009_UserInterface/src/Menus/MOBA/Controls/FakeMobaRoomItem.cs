@@ -11,7 +11,6 @@ namespace UserInterface.Menus.MOBA.Controls
 	using UserInterface.Bridges.Multiplayer.VO;
 	using UserInterface.Components;
 	using UserInterface.Utilities;
-	using Game.MultiplayerLib.Moba;
 	
 	/// <summary>
 	/// One room entry in the lobby list, 300 by 200. The selection overlay sits above the

@@ -16,7 +16,7 @@ namespace UserInterface.Menus.PowerUp.Controls
         {
         }
 
-        protected override void RefreshDisplay()
+        public override void RefreshDisplay()
         {
             //Get Icon
             mc_currencyIcon.ImagePath = CurrencyData.GetCurrencyIconPath(_currencyId);
