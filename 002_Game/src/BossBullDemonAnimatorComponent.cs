@@ -1,6 +1,6 @@
 using Ixtarex.Sequences;
 using Ixtarex.Engine;
-using Ixtarex.Sequences.MethodBlock;
+using static Ixtarex.Sequences.MethodBlock;
 using Ixtarex.Util;
 using Ixtarex.Util.Logging;
 
