@@ -22,6 +22,8 @@ namespace Ixtarex.Engine
 			return System.Text.Encoding.UTF8.GetString(ReadAllBytes(path));
 		}
 
+		public static string ReadAllText(string path, bool compressed) => ReadAllText(path);
+
 		/// <summary>
 		/// From the file, or else from the mounted archives.
 		/// </summary>

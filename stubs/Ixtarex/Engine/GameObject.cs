@@ -10,7 +10,7 @@ namespace Ixtarex.Engine
 	public class GameObject : IRoutedEventNode
 	{
 		readonly List<GameObject> children = new List<GameObject>();
-		readonly List<Component> components = new List<Component>();
+		readonly ObservableComponentList components = new ObservableComponentList();
 
 		public GameObject(World world, string name)
 		{
@@ -139,6 +139,8 @@ namespace Ixtarex.Engine
 		public event EventHandler<ComponentListItemArgs> AnyChildComponentRemoved;
 
 		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
+
+		public int GetComponentIndex(Component component) => components.IndexOf(component);
 
 		public IEnumerable<T> GetComponents<T>() where T : class => components.OfType<T>();
 
