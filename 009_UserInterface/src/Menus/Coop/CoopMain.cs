@@ -14,15 +14,6 @@ using Game;
 
 using UI = Ixtarex.Engine.UI.Flash;
 
-using Menu.Coop;
-using Menu.Boss;
-using Menu.Misc;
-using Menu.MOBA;
-using Menu.NEWS;
-using Menu.SOLO;
-using Menu.Main;
-using Menu.Generic;
-using Menu.Pedia;
 using Events.GameMode;
 using Tutorial.Tags;
 

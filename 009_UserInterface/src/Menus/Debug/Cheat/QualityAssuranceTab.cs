@@ -18,6 +18,7 @@ using UserInterface.Menus.Debug.Controls;
 using UserInterface.Menus.Guild;
 using UserInterface.Menus.Shop;
 using UserInterface.Managers;
+using Ixtarex.Engine.UI.Flash.Display;
 using System.Linq;
 using Tween = Ixtarex.Engine.UI.Animation.Tween;
 
