@@ -1,0 +1,10 @@
+namespace Game
+{
+	/// <summary>
+	/// One row of the combat data's immunity presets, found by its name.
+	/// </summary>
+	public class ImmunityPreset
+	{
+		public string PresetName { get; set; }
+	}
+}
