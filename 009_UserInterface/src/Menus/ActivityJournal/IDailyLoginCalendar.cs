@@ -4,14 +4,10 @@ using UserInterface.Bridges;
 using UserInterface.Bridges.Quest;
 using UserInterface.Bridges.Quest.VO;
 using UserInterface.Components;
-using UserInterface.Controls.CommonHUD;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Data;
-using UserInterface.Data.Resources;
 using UserInterface.Managers;
 using UserInterface.Menus.ActivityJournal.Controls;
 using UserInterface.Utilities;
-using Component = UserInterface.Components.Component;
 
 namespace UserInterface.Menus.ActivityJournal
 {
