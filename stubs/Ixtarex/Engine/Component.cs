@@ -145,6 +145,13 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		/// <summary>
+		/// Run by the engine's editor each frame; there is no editor here.
+		/// </summary>
+		public virtual void OnEditorUpdate()
+		{
+		}
+
 		public virtual void OnStop()
 		{
 		}
