@@ -18,6 +18,7 @@ using UserInterface.Controls.FreemiumBar;
 using UserInterface.Controls.LevelUp;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.ActivityJournal.Controls;
+using UserInterface.Menus.Quest.Controls;
 
 namespace UserInterface.Menus.ActivityJournal
 {

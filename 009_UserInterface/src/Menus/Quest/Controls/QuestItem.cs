@@ -1,6 +1,6 @@
 using Game;
 using Ixtarex.Aspects;
-using Ixtarex.Aspects.Attributes;
+using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Flash.Display;

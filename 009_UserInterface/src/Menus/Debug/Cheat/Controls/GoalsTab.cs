@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Quest;
 using UserInterface.Components;
+using UserInterface.Menus.Quest.Controls;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.ActivityJournal.Controls;
