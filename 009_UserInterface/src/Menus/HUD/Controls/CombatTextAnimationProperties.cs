@@ -3,6 +3,7 @@ namespace UserInterface.Menus.HUD.Controls;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Aspects;
+using Game;
 
 /// <summary>
 /// Settings for one floating combat-text animation. Duration and Delay use the same unit, which by
@@ -28,8 +29,8 @@ public class CombatTextAnimationProperties
     public float StartAlpha = 4;
     public float EndAlpha = 0.05f;
     public bool IsBackward;
-    public TweenEasingBehaviorTypes EaseBehavior = TweenEasingBehaviorTypes.NO_EASE;
-    public TweenEasingTypes EaseType;
+    public CombatTextEasingBehaviorTypes EaseBehavior = CombatTextEasingBehaviorTypes.None;
+    public CombatTextEasingTypes EaseType;
     public Tween.EaseDelegate Ease = Linear.EaseNone;
     public float Delay = 550;
     public bool HasDelay;
