@@ -7,7 +7,7 @@ using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine;
 using static Ixtarex.Engine.UI.Animation.Tween;
-using Ixtarex.Engine.UI.Animation.Tween.Easing;
+using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
