@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Templates;
 
 namespace Game
 {
@@ -13,7 +14,7 @@ namespace Game
     /// Keeps each player's cached event list in step with the live events: finished ones are
     /// cleaned up first, then new ones are added and applied in priority order.
     /// </summary>
-    [Engine.Component("Game Specific/Meta/Time Limited Events")]
+    [Component("Game Specific/Meta/Time Limited Events")]
     public class GameTimeLimitedEventsComponent : TimeLimitedEventsComponent
     {
         #region Network Data

@@ -10,7 +10,6 @@ using Ixtarex.Templates;
 using Ixtarex.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Stats;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,10 +12,8 @@ using Ixtarex.OnlinePlatform.Messaging;
 using static Ixtarex.OnlinePlatform.SocialEvent;
 using Ixtarex.Templates;
 using Ixtarex.Util;
-using Debug = Ixtarex.Logs.Debug;
 using Game.Utils;
 using Game.Localization;
-using Game.Sequences;
 using Game.Tracking;
 
 namespace Game

@@ -15,7 +15,6 @@ using Ixtarex.Sequences;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 using OnlinePlatform = Ixtarex.OnlinePlatform;
-using Data = Ixtarex.Engine.Data;
 using Game.Tracking;
 #endregion
 namespace Game

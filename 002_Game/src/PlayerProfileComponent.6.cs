@@ -8,18 +8,9 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Diagnostics;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
-using Template;
-using static Game.CrmSettingsComponent;
-using static Template.MetaComponent;
 using Ixtarex.Collections;
 using static Game.SkillComponent;
-using static Template.LegacyGearSetData;
-using static Template.LegacyGearMainStatData;
-using static Template.LegacyGearSubStatData;
-using static Game.LegacyClanComponent;
 using Newtonsoft.Json;
-using Template.MTXSystem;
-using static Game.LegacyGameplayComponent;
 
 namespace Game
 {

@@ -11,7 +11,6 @@ using Ixtarex.Engine.Math;
 namespace Game
 {
 	using Giants;
-	using GLDebug = Ixtarex.Util.Debug;
 
 	public partial class PlayerProfileComponent
 	{
