@@ -60,15 +60,6 @@ namespace Game
             return ShowReviewPopUpCountdown == 0;
         }
 
-        [Category("Profile")]
-        [TemplateIgnore(false)]
-        [SyncReliable]
-        public DateTime AdsReplacementLastCheck
-        {
-            get { return adsReplacementLastCheck; }
-            set { adsReplacementLastCheck = value; }
-        }
-
         [TemplateIgnore(false)]
         [SyncReliable]
         [Category("Profile")]

@@ -8,6 +8,18 @@ namespace Game
 	// listen to.
 	public partial class PlayerProfileComponent : MainProfileComponent
 	{
+		private DateTime adsReplacementLastCheck;
+
+		// The day the ads' daily counters were last reset (PlayerProfileData's AdsReplacementUserDetails).
+		[System.ComponentModel.Category("Profile")]
+		[Ixtarex.Templates.TemplateIgnore(false)]
+		[SyncReliable]
+		public DateTime AdsReplacementLastCheck
+		{
+			get { return adsReplacementLastCheck; }
+			set { adsReplacementLastCheck = value; }
+		}
+
 		public delegate void AddHeroDelegate(PlayerProfileComponent profile, HeroDef hero);
 
 		public delegate void AwakenHeroDelegate(PlayerProfileComponent profile, HeroDef hero);
