@@ -8,7 +8,6 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Messaging;
 using Ixtarex.OnlinePlatform;
 using static Ixtarex.OnlinePlatform.Leaderboard;
-using Ixtarex.OnlinePlatform.Messaging;
 using static Ixtarex.OnlinePlatform.SocialEvent;
 using Ixtarex.Templates;
 using Ixtarex.Util;

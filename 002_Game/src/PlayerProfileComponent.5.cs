@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Messaging;
 using Ixtarex.Util;
 using Game.Tracking;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using Ixtarex.Engine;
 using Game.DHC.Utils;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Messaging;
 using Newtonsoft.Json.Linq;
 using Ixtarex.Util;
 using Ixtarex.OnlinePlatform.Entitlement;

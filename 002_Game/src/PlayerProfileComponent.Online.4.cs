@@ -10,7 +10,6 @@ using Ixtarex.CorePlugins;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Messaging;
 using System.Threading.Tasks;
 #if UNITY_PC
 using UnityEngine;

@@ -381,6 +381,21 @@ namespace Game
 		GearDataComponent gearDataComponent;
 		MOBADataComponent mobaDataComponent;
 		OutfitDataComponent outfitDataComponent;
+		int xp;
+		bool isPTRU;
+		int versionPTRU;
+		string privateAlias;
+		UserDetails userDetails;
+		bool wantsNonDevErrorMessages;
+		AdsReplacementUserDetails adsReplacementUserDetails;
+		List<OutfitDef> _outfits;
+		MissionState _missionState;
+		SynchronizationFriendlyList<PendingRewardChoice> _pendingRewardChoices;
+		Dictionary<int, int> skillLockValues;
+		ClanBonus _selectedArenaOpponentClanBonus;
+		bool checkItemOverflow;
+		// The inbox message sent for each auto-replay reward, by reward id.
+		Dictionary<string, string> _autoReplayMessages = new Dictionary<string, string>();
 
 		// The server's time, which the profile's timers and resets count in.
 		public DateTime GetServerTime()
