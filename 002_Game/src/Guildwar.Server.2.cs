@@ -161,7 +161,7 @@ namespace Game
 
         protected async Task<UserInterfaceRequestResponse> GW_ClaimWarTokenFromBankRequest()
         {
-            var api = RemoteRequest("GW_ClaimWarTokenFromBankRequest");
+            var api = this.RemoteRequest("GW_ClaimWarTokenFromBankRequest");
             if (api.ShouldInvoke)
             {
                 var resp = (UserInterfaceRequestResponse)await api.InvokeAsync();

@@ -1,3 +1,4 @@
+using Ixtarex.Engine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using Ixtarex.Engine;
 
 namespace Game
@@ -396,6 +398,29 @@ namespace Game
 		bool checkItemOverflow;
 		// The inbox message sent for each auto-replay reward, by reward id.
 		Dictionary<string, string> _autoReplayMessages = new Dictionary<string, string>();
+
+		// The call site that a remote request names for its log; this build does not record it.
+		const string __FILE__ = null;
+		const string __METHOD__ = null;
+		const int __LINE__ = 0;
+
+		// How long a request waits for the server's synchronization, in milliseconds.
+		const int WAIT_SYNC_MS = 4000;
+
+		// The context of a request that runs on the server side: the caller forwards it when
+		// ShouldInvoke says so, else it runs here.
+		RemoteRequestContext MakeRemote(CancellationToken ct = default(CancellationToken), bool isTransaction = false, [CallerMemberName] string method = null, string file = null, string member = null, int line = 0, int timeoutMS = 0)
+		{
+			RemoteRequestContext context = this.RemoteRequest(method, file, member, line);
+			if (timeoutMS > 0)
+				context.TimeoutMS = timeoutMS;
+			return context;
+		}
+
+		RemoteRequestContext MakeRemote(string method, string member)
+		{
+			return MakeRemote(default(CancellationToken), false, method, null, member);
+		}
 
 		// The server's time, which the profile's timers and resets count in.
 		public DateTime GetServerTime()

@@ -11,6 +11,12 @@ namespace Ixtarex.Engine
 			return new RemoteRequestContext(target, method);
 		}
 
+		// The typed form names the request's argument types; the stand-in runs it here all the same.
+		public static RemoteRequestContext RemoteRequest<T1, T2, T3, T4, T5, T6, T7>(this object target, string method)
+		{
+			return new RemoteRequestContext(target, method);
+		}
+
 		public static RpcCallContext RemoteCall(this object target, [CallerMemberName] string method = null)
 		{
 			return new RpcCallContext(target, method);

@@ -18,6 +18,12 @@ namespace Ixtarex.Engine
 
 		public bool ShouldInvoke => false;
 
+		// How long the caller waits for the remote answer, in milliseconds.
+		public int TimeoutMS { get; set; }
+
+		// Whether the request may wait in the queue behind others when the link is busy.
+		public bool Queueable { get; set; } = true;
+
 		public Task<object> InvokeAsync(params object[] args)
 		{
 			throw new System.InvalidOperationException("No remote peer for " + Method);
