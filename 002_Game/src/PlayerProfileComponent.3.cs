@@ -531,33 +531,6 @@ namespace Game
 
         public GameDatabase GetGameDatabase() { return gameDatabase; }
 
-        public IEnumerable<GameTimeLimitedEventData> GameTimeLimitedEvents
-        {
-            // Don't cache this value since we want a dynamic collection
-            get { return CachedGameTimeLimitedEvents.Where(x => x.IsProcessed); }
-        }  
-
-        //the difference between this and GameTimeLimitedEvents
-        //is this includes events that are yet to be processed (such as in the future)
-        [SyncReliable]
-        public List<GameTimeLimitedEventData> CachedGameTimeLimitedEvents { get; set; }
-
-        /// <summary>
-        /// Only processed events are included. Subclasses of T match as well.
-        /// </summary>
-        public IEnumerable<T> GetActiveTLE<T>() where T : GameTimeLimitedEvent
-        {
-            var type = typeof(T);
-            var matchingEvents = GameTimeLimitedEvents.Where(gameEventData => type.IsAssignableFrom(gameEventData.Event.GetType()));
-            List<T> runningEvents = new List<T>();
-            foreach (var item in matchingEvents)
-            {
-                runningEvents.Add((T)item.Event);
-            }
-
-            return runningEvents;
-        }
-
         /// <summary>
         /// Ordered by end date, soonest first; GetEventById therefore returns the earliest-ending
         /// match.

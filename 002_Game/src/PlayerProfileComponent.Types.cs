@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Ixtarex.Engine;
@@ -421,6 +422,33 @@ namespace Game
 		{
 			return MakeRemote(default(CancellationToken), false, method, null, member);
 		}
+
+        public IEnumerable<GameTimeLimitedEventData> GameTimeLimitedEvents
+        {
+            // Don't cache this value since we want a dynamic collection
+            get { return CachedGameTimeLimitedEvents.Where(x => x.IsProcessed); }
+        }  
+
+        //the difference between this and GameTimeLimitedEvents
+        //is this includes events that are yet to be processed (such as in the future)
+        [SyncReliable]
+        public List<GameTimeLimitedEventData> CachedGameTimeLimitedEvents { get; set; }
+
+        /// <summary>
+        /// Only processed events are included. Subclasses of T match as well.
+        /// </summary>
+        public IEnumerable<T> GetActiveTLE<T>() where T : GameTimeLimitedEvent
+        {
+            var type = typeof(T);
+            var matchingEvents = GameTimeLimitedEvents.Where(gameEventData => type.IsAssignableFrom(gameEventData.Event.GetType()));
+            List<T> runningEvents = new List<T>();
+            foreach (var item in matchingEvents)
+            {
+                runningEvents.Add((T)item.Event);
+            }
+
+            return runningEvents;
+        }
 
 		// The server's time, which the profile's timers and resets count in.
 		public DateTime GetServerTime()
