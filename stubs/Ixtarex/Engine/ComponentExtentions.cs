@@ -4,7 +4,7 @@ namespace Ixtarex.Engine
 {
 	public static class ComponentExtentions
 	{
-		public static RpcCallContext RemoteCall(Component component, bool direct, string method)
+		public static RpcCallContext RemoteCall(this Component component, bool direct, string method)
 		{
 			return new RpcCallContext(component, method);
 		}
