@@ -17,25 +17,6 @@ namespace Game
         bool VisualOnly { get; }
     }
 
-    public interface ICaptchaGenerator
-    {
-        /// <summary>
-        /// matrixElements sets the size of the generated captcha.
-        /// </summary>
-        CaptchaResult GetCaptchaResult(GameDatabase gameDatabase, int matrixElements);
-    }
-
-    public interface ICaptchaRepository
-    {
-        void Add(ServerCaptchaResult captcha);
-        void Remove(string id);
-        void CleanUp();
-        /// <summary>
-        /// Checks the answer pairs against the stored captcha with that id.
-        /// </summary>
-        bool Validate(string id, List<KeyValuePair<string, int>> answer);
-    }
-
     interface ICharacterStateEffect
     {
         bool CanMove { get; }
@@ -57,17 +38,6 @@ namespace Game
     {
         bool HealPlayerPartyWhenFinished { get; }
         bool RevivePlayerPartyWhenFinished { get; }
-    }
-
-    interface IFactionVisible
-    {
-        GameObject GameObject { get; }
-        FactionComponent Faction { get; }
-        BushComponent Bush { get; set; }
-        GridComponent.Cell Cell { get; set; }
-        Vector3 Position { get; }
-        bool IsDead { get; }
-        bool IsLocallyVisible();
     }
 
     interface IFireAndForgetVFX

@@ -3,6 +3,25 @@ using System.Linq;
 
 namespace Game
 {
+    public interface ICaptchaGenerator
+    {
+        /// <summary>
+        /// matrixElements sets the size of the generated captcha.
+        /// </summary>
+        CaptchaResult GetCaptchaResult(GameDatabase gameDatabase, int matrixElements);
+    }
+
+    public interface ICaptchaRepository
+    {
+        void Add(ServerCaptchaResult captcha);
+        void Remove(string id);
+        void CleanUp();
+        /// <summary>
+        /// Checks the answer pairs against the stored captcha with that id.
+        /// </summary>
+        bool Validate(string id, List<KeyValuePair<string, int>> answer);
+    }
+
     public struct Question
     {
         public Question(string element, string parity)
