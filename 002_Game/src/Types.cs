@@ -569,6 +569,7 @@ namespace Game
   public enum Saga
   {
     Normal,
+    None = Normal,
     Outer,
     Queen
   }
@@ -693,6 +694,7 @@ namespace Game
   public enum StackingType
   {
     Stacking,
+    SimpleStacking = Stacking,
     KeepNewest,
     KeepCurrent,
     KeepLongest,
