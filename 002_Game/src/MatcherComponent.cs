@@ -4,7 +4,54 @@ using Ixtarex.Engine;
 
 namespace Game
 {
+	/// <summary>
+	/// Finds other players for the arena and the social hub by their stored profiles, with the
+	/// settings of each kind of search.
+	/// </summary>
 	public class MatcherComponent : Component
 	{
+		/// <summary>
+		/// A search's settings: how many players it returns and the profile fields it asks for.
+		/// </summary>
+		public class MatcherConfig
+		{
+			public int Limit { get; set; }
+
+			public string Selector { get; set; }
+		}
+
+		/// <summary>
+		/// What another player's profile card shows: identity, level, ratings, ranks, clan, leagues
+		/// and defense teams.
+		/// </summary>
+		public class MatcherPlayerProfileItem
+		{
+			public string FedId { get; set; }
+			public string Avatar { get; set; }
+			public int Level { get; set; }
+			public string PlayerName { get; set; }
+			public int BattleRating { get; set; }
+			public int ArenaScore { get; set; }
+			public int ArenaRank { get; set; } = -1;
+			public int MobaScore { get; set; }
+			public int MobaRank { get; set; } = -1;
+			public string ClanId { get; set; }
+			public string ArenaLeagueImagePath { get; set; }
+			public string MobaLeagueImagePath { get; set; }
+			public List<LoadoutDataSimplified> HeroesDefenseList { get; set; }
+			public List<LoadoutDataSimplified> GuildwarDefenseList1 { get; set; }
+			public List<LoadoutDataSimplified> GuildwarDefenseList2 { get; set; }
+		}
+
+		public static MatcherConfig SocialMatcherConfig { get; set; } = new MatcherConfig();
+
+		public MatcherConfig ArenaMatcherConfig { get; set; } = new MatcherConfig();
+
+		public MatcherConfig DebugArenaMatcherConfig { get; set; } = new MatcherConfig();
+
+		/// <summary>
+		/// The profile fields that a player's card is read from.
+		/// </summary>
+		public string PlayerProfileSelector { get; set; }
 	}
 }
