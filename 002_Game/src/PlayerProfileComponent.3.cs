@@ -529,6 +529,8 @@ namespace Game
         [TemplateIgnore(false)]        
         public DateTime TowerSeasonEnd { get; private set; }
 
+        GameDatabase gameDatabase;
+
         public GameDatabase GetGameDatabase() { return gameDatabase; }
 
         /// <summary>

@@ -30,27 +30,27 @@ namespace Game
 
         public bool HasActiveTLESoftCurrencyBoostEvent()
         {
-            return GetActiveTLEBoostEvent(PlayerStats.Type.SoftCurrencyBoost) != null;
+            return GetActiveTLEBoostEvent(Game.PlayerStats.Type.SoftCurrencyBoost) != null;
         }
 
         public string GetCurrentTLEBoostActif(PlayerStats.Type type, bool isGacha = false)
         {
             var boostActif = "";
-            if (type == PlayerStats.Type.SoftCurrencyBoost && HasActiveTLESoftCurrencyBoostEvent())
+            if (type == Game.PlayerStats.Type.SoftCurrencyBoost && HasActiveTLESoftCurrencyBoostEvent())
             {
-                boostActif = GetActiveTLEBoostEvent(PlayerStats.Type.SoftCurrencyBoost).Id;
+                boostActif = GetActiveTLEBoostEvent(Game.PlayerStats.Type.SoftCurrencyBoost).Id;
             }
-            else if (type == PlayerStats.Type.XPBoost && HasActiveTLEXPBoostEvent())
+            else if (type == Game.PlayerStats.Type.XPBoost && HasActiveTLEXPBoostEvent())
             {
-                boostActif = GetActiveTLEBoostEvent(PlayerStats.Type.XPBoost).Id;
+                boostActif = GetActiveTLEBoostEvent(Game.PlayerStats.Type.XPBoost).Id;
             }
-            else if (type == PlayerStats.Type.PvpBoost && HasActiveTLEPVPBoostEvent())
+            else if (type == Game.PlayerStats.Type.PvpBoost && HasActiveTLEPVPBoostEvent())
             {
-                boostActif = GetActiveTLEBoostEvent(PlayerStats.Type.PvpBoost).Id;
+                boostActif = GetActiveTLEBoostEvent(Game.PlayerStats.Type.PvpBoost).Id;
             }
-            else if (type == PlayerStats.Type.ElixirBoost && HasActiveTLEElixirBoostEvent())
+            else if (type == Game.PlayerStats.Type.ElixirBoost && HasActiveTLEElixirBoostEvent())
             {
-                boostActif = GetActiveTLEBoostEvent(PlayerStats.Type.ElixirBoost).Id;
+                boostActif = GetActiveTLEBoostEvent(Game.PlayerStats.Type.ElixirBoost).Id;
             }
             // For gacha, the last in-progress exclusive summon replaces any boost id found above.
             if (isGacha)
@@ -66,15 +66,15 @@ namespace Game
 
         public bool HasActiveTLEXPBoostEvent()
         {
-            return GetActiveTLEBoostEvent(PlayerStats.Type.XPBoost) != null;
+            return GetActiveTLEBoostEvent(Game.PlayerStats.Type.XPBoost) != null;
         }
         public bool HasActiveTLEElixirBoostEvent()
         {
-            return GetActiveTLEBoostEvent(PlayerStats.Type.ElixirBoost) != null;
+            return GetActiveTLEBoostEvent(Game.PlayerStats.Type.ElixirBoost) != null;
         }
         public bool HasActiveTLEPVPBoostEvent()
         {
-            return GetActiveTLEBoostEvent(PlayerStats.Type.PvpBoost) != null;
+            return GetActiveTLEBoostEvent(Game.PlayerStats.Type.PvpBoost) != null;
         }
 
         public int GetAllActiveTLEBoost(PlayerStats.Type type)
