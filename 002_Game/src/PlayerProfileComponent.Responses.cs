@@ -149,6 +149,27 @@ namespace Game
 		}
 	}
 
+	// The server's answer to a guild war attack: the defender's two teams and guardian skills, its
+	// clan bonus and the level to load.
+	public class StartGuildWarMissionResult : TransactionResponse<GuildWarMissionStatus>
+	{
+		public List<LoadoutHeroCollection> SpawnInfos { get; set; }
+		public List<string> DefenseGuardianSkills { get; set; }
+		public Dictionary<Stats.Type, StatValue> ClanBonus { get; set; }
+		public string LevelToLoad { get; set; }
+		public string ArenaOpponentName { get; set; }
+	}
+
+	// A guild war opponent's defense as the server reads it: a team for each round, its guardian
+	// skills and its name.
+	public class GetGuildWarOpponentLoadoutResult : TransactionResponse<StartMissionStatus>
+	{
+		public LoadoutHeroCollection Round1SpawnInfos { get; set; }
+		public LoadoutHeroCollection Round2SpawnInfos { get; set; }
+		public List<string> DefenseGuardiansSkills { get; set; }
+		public string OpponentName { get; set; }
+	}
+
 	// The server's answer to a mission start: the level to load and what the mission starts with.
 	public class StartMissionResult : TransactionResponse<StartMissionStatus>
 	{
