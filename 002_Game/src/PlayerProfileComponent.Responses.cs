@@ -31,6 +31,12 @@ namespace Game
 			public List<string> resultList = new List<string>();
 		}
 
+		// The champions' votes that the server holds.
+		public class RefreshHeroesVoteResult : UserInterfaceRequestResponse
+		{
+			public Dictionary<string, HeroVotes> HeroVotes { get; set; }
+		}
+
 		public class VoteResult : UserInterfaceRequestResponse
 		{
 			public string HeroId { get; set; }

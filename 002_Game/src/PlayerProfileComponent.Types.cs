@@ -450,6 +450,11 @@ namespace Game
             return runningEvents;
         }
 
+		// The champions' votes by unawakened hero id, read once a session from the server.
+		public Dictionary<string, HeroVotes> HeroVotes { get; set; } = new Dictionary<string, HeroVotes>();
+
+		public bool IsVoteInfoInitialized { get; set; }
+
 		// The server's time, which the profile's timers and resets count in.
 		public DateTime GetServerTime()
 		{
