@@ -455,6 +455,33 @@ namespace Game
 
 		public bool IsVoteInfoInitialized { get; set; }
 
+		// The guild war mission under way: who attacks whom in which matchup, its reward and outcome.
+		public string GW_AttackerFedId { get; set; }
+		public string GW_AttackerName { get; set; }
+		public string GW_DefenderFedId { get; set; }
+		public string GW_DefenderName { get; set; }
+		public string GW_DefenderClanId { get; set; }
+		public int GW_MissionMatchupId { get; set; }
+		public int GW_MissionType { get; set; }
+		public DateTime GW_MissionStartTime { get; set; }
+		public int GW_MissionWarToken { get; set; }
+		public byte GW_IsMissionDone { get; set; }
+		public bool GW_IsGhost { get; set; }
+		public string GW_NotFoundClan { get; set; }
+
+		// The guild war's tokens kept for the player and the matchups last seen, played and rewarded.
+		public int GW_WarTokenBank { get; set; }
+		public int GW_LastSeenId { get; set; }
+		public int GW_LastPlayedId { get; set; }
+		public int GW_LastPlayedPts { get; set; }
+		public DateTime GW_LastMatchupRewardCheck { get; set; }
+
+		// The in-app purchase under way, and when the CRM's settings are read again.
+		public string CurrentItemId { get; set; }
+		public DateTime CrmConfigRefreshTimer { get; set; }
+
+		public List<SpendingEventDataState> SpendingEventStates { get; set; }
+
 		// The server's time, which the profile's timers and resets count in.
 		public DateTime GetServerTime()
 		{
