@@ -4,7 +4,20 @@ using Ixtarex.Engine;
 
 namespace Game
 {
+	/// <summary>
+	/// A level of the design tables: its kind, scenario and mission, the difficulty group its
+	/// rewards belong to, and whether it may be played again once cleared.
+	/// </summary>
 	public class LevelData
 	{
+		public LevelType LevelType { get; set; }
+
+		public string Scenario { get; set; }
+
+		public string Mission { get; set; }
+
+		public string DifficultyGroup { get; set; }
+
+		public bool IsRepeatable { get; set; }
 	}
 }
