@@ -482,6 +482,9 @@ namespace Game
 
 		public List<SpendingEventDataState> SpendingEventStates { get; set; }
 
+		// The player's MOBA record, read from the profile's MOBA section.
+		public MobaInfo MobaSection { get; set; } = new MobaInfo();
+
 		// The server's time, which the profile's timers and resets count in.
 		public DateTime GetServerTime()
 		{
