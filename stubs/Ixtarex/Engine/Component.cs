@@ -164,6 +164,15 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		// Called by the renderer for each view it draws (no renderer here: never called).
+		public virtual void OnRender(RenderInfo renderInfo)
+		{
+		}
+
+		public virtual void OnBefore3DRender(RenderInfo renderInfo)
+		{
+		}
+
 		// The engine's fast field access by token: a component of the stand-in has no field of its
 		// own to reach, so every token that reaches the base is unknown.
 		protected static int __ne3d4c169e652bd281002979e(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)

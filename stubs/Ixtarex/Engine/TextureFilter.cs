@@ -1,0 +1,9 @@
+// Stand-in for the renderer: how a texture is sampled.
+namespace Ixtarex.Engine
+{
+	public enum TextureFilter
+	{
+		Default,
+		NearestNeighbourTrilinear,
+	}
+}
