@@ -155,3 +155,7 @@ namespace MessagePack { }
 namespace Giants { }
 namespace Utils { }
 namespace Ixtarex.Engine.Tween { }
+namespace NPCs { }
+namespace Ixtarex.Sequences.Tasks { }
+namespace DeltaDNA { }
+namespace rds_sg { }

@@ -22,12 +22,11 @@ namespace Game
 	using Permission = Ixtarex.Engine.RemoteAttribute.Permission;
 	using LogCategory = Ixtarex.Logs.LogCategory;
 	using TransportProtocol = Ixtarex.Engine.TransportProtocol;
-	using Vector2 = Ixtarex.Engine.Math.Vector2;
-	using Quaternion = Ixtarex.Engine.Math.Quaternion;
-	using Vector3 = Ixtarex.Engine.Math.Vector3;
-	using Vector4 = Ixtarex.Engine.Math.Vector4;
+	using Vector2 = Ixtarex.Engine.Vector2;
+	using Quaternion = Ixtarex.Engine.Quaternion;
+	using Vector3 = Ixtarex.Engine.Vector3;
+	using Vector4 = Ixtarex.Engine.Vector4;
 
-	[Component("Multiplayer/Multiplayer", false), Scriptable]
 	public partial class MultiplayerComponent : Component, IFastAccess
 	{
 		[DebugAxe("Multiplayer")]

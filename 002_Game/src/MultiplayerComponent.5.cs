@@ -14,7 +14,6 @@ using Ixtarex.Engine.Physics;
 using DeltaDNA;
 
 using VectorI3 = Ixtarex.Engine.Math.Vector3I;
-using System.Runtime.Remoting.Channels;
 using Ixtarex.Logs;
 
 namespace Game

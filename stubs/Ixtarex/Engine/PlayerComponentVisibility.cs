@@ -1,0 +1,8 @@
+// Stand-in for the engine runtime's component model: where a player component shows.
+namespace Ixtarex.Engine
+{
+	public enum PlayerComponentVisibility
+	{
+		RuntimeOnly,
+	}
+}
