@@ -34,6 +34,25 @@ namespace Game
         }
 
         /// <summary>
+        /// The type a row is loaded as: the class its "__type__" cell names (in Game, or by its full
+        /// name) when that is a concrete elemType, else elemType.
+        /// </summary>
+        public static System.Type GetType(this Table table, object[] row, System.Type elemType)
+        {
+            int typeIndex = table.GetFieldIndex("__type__");
+            string typeName = typeIndex < 0 ? null : row[typeIndex] as string;
+            if (string.IsNullOrEmpty(typeName))
+                return elemType;
+            System.Type type = System.Type.GetType("Game." + typeName) ?? System.Type.GetType(typeName);
+            return type != null && !type.IsAbstract && elemType.IsAssignableFrom(type) ? type : elemType;
+        }
+
+        public static System.Type GetType<T>(this Table table, int rowIdx)
+        {
+            return table.GetType(table.Rows[rowIdx], typeof(T));
+        }
+
+        /// <summary>
         /// Builds one collection from the whole table. Each row may name its own concrete type in
         /// the type column; rows whose type cannot be resolved or is abstract are skipped silently.
         /// </summary>

@@ -1,5 +1,5 @@
 using System;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 
 namespace Game
 {

@@ -180,6 +180,8 @@ namespace Ixtarex.Engine
 
 			public object GetRowByFieldValue(int fieldIndex, string value) => fieldIndex < 0 ? null : Rows.FirstOrDefault(r => string.Equals(Convert.ToString(r[fieldIndex], CultureInfo.InvariantCulture), value));
 
+			public object GetRowByFieldValue(string field, string value) => GetRowByFieldValue(GetFieldIndex(field), value);
+
 			public object GetColumnForField(string field)
 			{
 				int index = GetFieldIndex(field);
