@@ -466,7 +466,6 @@ namespace Game
         public event EventHandler<PlayerLevelUpEventArgs> OnPlayerLevelUp;
         public event EventHandler<EventArgs> PlayerProfileUpdate;
         public event EventHandler<EventArgs> ItemPurchasedInInbox;
-        public event EventHandler<EventArgs> CrmRefreshed;
         public event EventHandler<EventArgs> InboxRefreshed;
         public event EventHandler<EventArgs> TutorialSectionSyncAttempt;
         public event EventHandler<EventArgs> SocialRefreshed;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
@@ -6,8 +7,8 @@ using Ixtarex.OnlinePlatform;
 namespace Ixtarex.Engine
 {
 	/// <summary>
-	/// The bridge to the device's in-app store. This machine has no store: no purchase is made and
-	/// no app receipt can be shown, so the receipt check always refuses.
+	/// The bridge to the device's in-app store (the billing stand-in DeviceStore): a purchase goes
+	/// to the store and ends paid only when the store says so; the receipt check always refuses.
 	/// </summary>
 	[Component("Online Platform/Business/Iap Store", false)]
 	public class IapStoreComponent : Component
@@ -15,8 +16,39 @@ namespace Ixtarex.Engine
 		public enum PurchaseResult
 		{
 			Unknown,
-			Cancelled,
-			Failed,
+			Ok,
+			Canceled,
+			PendingPurchase,
+			UnknownItem,
+			CRMOverLimit,
+			China_WrongAge,
+			China_AgeLess,
+			China_ReachedAmountLimit,
+			China_ReachedAmountMonthLimit,
+		}
+
+		public class PurchaseCanceledException : OperationCanceledException
+		{
+		}
+
+		public class PurchaseFailedException : Exception
+		{
+			public PurchaseFailedException(PurchaseResult result) : base("Purchase failed: " + result)
+			{
+				Result = result;
+			}
+
+			public PurchaseResult Result { get; private set; }
+		}
+
+		public class PurchaseCompletedArgs : EventArgs
+		{
+			public PurchaseCompletedArgs(string item)
+			{
+				Item = item;
+			}
+
+			public string Item { get; private set; }
 		}
 
 		public class PurchaseFailedArgs : EventArgs
@@ -30,6 +62,55 @@ namespace Ixtarex.Engine
 		}
 
 		public event EventHandler<PurchaseFailedArgs> PurchaseFailed;
+		public event EventHandler<PurchaseCompletedArgs> PurchaseCompleted;
+		public event EventHandler<StoreRefreshedArgs> StoreRefreshed;
+
+		public override void OnStart()
+		{
+			base.OnStart();
+			DeviceStore.Open(GetIapGameObject(), GetSignatures(), GetSignatureKey());
+		}
+
+		/// <summary>
+		/// The store opened at start is ready once every component has started.
+		/// </summary>
+		public override void OnPostStart()
+		{
+			base.OnPostStart();
+			StoreRefreshed?.Invoke(this, new StoreRefreshedArgs());
+		}
+
+		/// <summary>
+		/// Buys one item from the device's store: an unpaid answer is a cancel, a failure raises
+		/// PurchaseFailed; only a paid one completes.
+		/// </summary>
+		public virtual async Task BuyItem(string item, CancellationToken ct)
+		{
+			PurchaseResult result = await DeviceStore.Purchase(item, ct);
+			if (result == PurchaseResult.Canceled)
+				throw new PurchaseCanceledException();
+			if (result != PurchaseResult.Ok)
+			{
+				OnPurchaseFailed(result);
+				throw new PurchaseFailedException(result);
+			}
+			PurchaseCompleted?.Invoke(this, new PurchaseCompletedArgs(item));
+		}
+
+		protected virtual IAPGameObject GetIapGameObject()
+		{
+			return null;
+		}
+
+		protected virtual IEnumerable<Signature> GetSignatures()
+		{
+			yield break;
+		}
+
+		protected virtual uint[] GetSignatureKey()
+		{
+			return null;
+		}
 
 		protected void OnPurchaseFailed(PurchaseResult result)
 		{
