@@ -6,6 +6,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Graphics;
+using Rect = Android.Graphics.Rect;
 
 namespace XaLaunchANMP
 {
