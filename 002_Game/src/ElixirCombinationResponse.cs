@@ -23,9 +23,9 @@ namespace Game
 			set
 			{
 				subStatus = value;
-				// Setting SubStatus also sets Status: Ok maps to Success, anything else to
-				// RuleFailure.
-				Status = Convert.ToInt32(subStatus) == Convert.ToInt32(ElixirCombinationStatus.Ok) ? RequestStatus.Success : RequestStatus.RuleFailure;
+				// Setting SubStatus also sets Status: Success maps to Success, anything else to
+				// Failure.
+				Status = Convert.ToInt32(subStatus) == Convert.ToInt32(ElixirCombinationStatus.Success) ? RequestStatus.Success : RequestStatus.Failure;
 			}
 		}
 		public CurrencyReward Reward { get; set; }

@@ -23,7 +23,7 @@ namespace Game
             {
                 subStatus = value;
                 // Setting the sub status also sets Status: only the value 0 counts as valid.
-                Status = System.Convert.ToInt32(subStatus) == 0 ? RequestStatus.Valid : RequestStatus.NotValid;
+                Status = System.Convert.ToInt32(subStatus) == 0 ? RequestStatus.Success : RequestStatus.Failure;
             }
         }
     }

@@ -20,8 +20,8 @@ namespace Game
 			set
 			{
 				subStatus = value;
-				// Every non-Ok sub-status maps to RuleFailure, never to Failure.
-				Status = Convert.ToInt32(subStatus) == Convert.ToInt32(GearSubStatsRerollStatus.Ok) ? RequestStatus.Success : RequestStatus.RuleFailure;
+				// Every non-Success sub-status maps to Failure.
+				Status = Convert.ToInt32(subStatus) == Convert.ToInt32(GearSubStatsRerollStatus.Success) ? RequestStatus.Success : RequestStatus.Failure;
 			}
 		}
 		public List<SubStats> OldSubStats { get; set; }

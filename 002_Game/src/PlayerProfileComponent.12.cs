@@ -38,7 +38,7 @@ namespace Game
                         {
                             string leaderboardArenaId = this.GetCurrentLeaderboardId(EventType.Arena);
                             LeaderboardData leaderboardData = await this.Session.GetService<LeaderboardService>()
-                                          .GetLeaderboard(leaderboardArenaId, LeaderboardSort.High)
+                                          .GetLeaderboard(leaderboardArenaId, LeaderboardSort.Descending)
                                           .GetArbitraryEntry(result11.FedId, 1, ct);
                             if (leaderboardData.myEntry is object)
                                 result11.ArenaRank = leaderboardData.myEntry.Rank;
@@ -51,7 +51,7 @@ namespace Game
                         {
                             string leaderboardMobaId = this.GetCurrentLeaderboardId(EventType.Moba);
                             LeaderboardData leaderboardData2 = await this.Session.GetService<LeaderboardService>()
-                                          .GetLeaderboard(leaderboardMobaId, LeaderboardSort.High)
+                                          .GetLeaderboard(leaderboardMobaId, LeaderboardSort.Descending)
                                           .GetArbitraryEntry(result11.FedId, 1, ct);
                             if (leaderboardData2.myEntry is object)
                                 result11.MobaRank = leaderboardData2.myEntry.Rank;
@@ -112,7 +112,7 @@ namespace Game
                 string leaderboardId = this.GetCurrentLeaderboardId(EventType.Arena);
                 LeaderboardsComponent leaderboards = this.World.GetGlobalComponent<LeaderboardsComponent>();
                 await this.Session.GetService<LeaderboardService>()
-                          .GetLeaderboard(leaderboardId, LeaderboardSort.High)
+                          .GetLeaderboard(leaderboardId, LeaderboardSort.Descending)
                           .PostScore(myScore, this.SocialPlayerName, leaderboards.GetCustomPostData(this.FedId), default(ReplaceWhen), this.World.CancellationToken, null, null);
                 ct.ThrowIfCancellationRequested();
                 if (canPostOpp && !string.IsNullOrEmpty(this.PreMissionState?.SelectedArenaOpponent))
@@ -132,7 +132,7 @@ namespace Game
                             null,
                             ProfileManagerComponent.GetScopeList(),
                             ct);
-                        Leaderboard opponentLeaderboard = opponentSession.GetService<LeaderboardService>().GetLeaderboard(leaderboardId, LeaderboardSort.High);
+                        Leaderboard opponentLeaderboard = opponentSession.GetService<LeaderboardService>().GetLeaderboard(leaderboardId, LeaderboardSort.Descending);
                         LeaderboardData data = await opponentLeaderboard.GetArbitraryEntry(this.PreMissionState.SelectedArenaOpponent, 1, ct);
                         // An opponent entry is re-posted only if it is ranked and carries at least
                         // 7 data fields, so a bare or unranked entry is never overwritten.

@@ -45,7 +45,7 @@ namespace Game
                             {
                                 if (IsCurrentEventAvailable(EventType.Arena))
                                 {
-                                    await PostLeaderboardArena(ct, score);
+                                    await PostLeaderboardArena(ct, score, -1, false);
                                     ArenaAutoPostSeason = scoreEventValue;
                                 }
                             }

@@ -171,7 +171,7 @@ namespace Game
 				try
 				{
 					return await Session.GetService<LeaderboardService>()
-						.GetLeaderboard(eventId, Ixtarex.OnlinePlatform.Leaderboard.LeaderboardSort.HighToLow)
+						.GetLeaderboard(eventId, Ixtarex.OnlinePlatform.Leaderboard.LeaderboardSort.Descending)
 						.Top(0, 0, World.CancellationToken);
 				}
 				catch
@@ -189,7 +189,7 @@ namespace Game
 				try
 				{
 					return (await Session.GetService<LeaderboardService>()
-						.GetLeaderboard(leaderboardId, Ixtarex.OnlinePlatform.Leaderboard.LeaderboardSort.HighToLow)
+						.GetLeaderboard(leaderboardId, Ixtarex.OnlinePlatform.Leaderboard.LeaderboardSort.Descending)
 						.GetArbitraryEntry(entry_id, 1, World.CancellationToken))?.myEntry;
 				}
 				catch

@@ -196,9 +196,9 @@ namespace Game
 				// The null-conditional chain skips the post when the service or leaderboard is
 				// missing. Any failure is swallowed, so the midnight timer is still scheduled.
 				await Session.GetService<LeaderboardService>()
-						?.GetLeaderboard(lb_name, Leaderboard.LeaderboardSort.ASC)
+						?.GetLeaderboard(lb_name, Leaderboard.LeaderboardSort.Ascending)
 						?.PostScore(1, SocialPlayerName, null,
-							Leaderboard.ReplaceWhen.ALWAYS, CancellationToken, null, (int) TimeSpan.FromDays(10).TotalSeconds);
+							Leaderboard.ReplaceWhen.Always, CancellationToken, null, (int) TimeSpan.FromDays(10).TotalSeconds);
 			}
 			catch (Exception e)
 			{

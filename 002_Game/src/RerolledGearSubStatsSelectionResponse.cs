@@ -21,9 +21,9 @@ namespace Game
 			set
 			{
 				subStatus = value;
-				// Keeps Status consistent with SubStatus: Ok gives Success, other values give
-				// RuleFailure.
-				Status = Convert.ToInt32(subStatus) == Convert.ToInt32(RerolledGearSubStatsSelectionStatus.Ok) ? RequestStatus.Success : RequestStatus.RuleFailure;
+				// Keeps Status consistent with SubStatus: Success gives Success, other values give
+				// Failure.
+				Status = Convert.ToInt32(subStatus) == Convert.ToInt32(RerolledGearSubStatsSelectionStatus.Success) ? RequestStatus.Success : RequestStatus.Failure;
 			}
 		}
 	}
