@@ -47,6 +47,6 @@ namespace Game
         {
         }
 
-        internal delegate void BuffInstanceRemovalDelegate(GameObject affectedObject, BuffData buffData);
+        public delegate void BuffInstanceRemovalDelegate(GameObject affectedObject, BuffData buffData);
     }
 }

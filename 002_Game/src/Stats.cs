@@ -10,7 +10,7 @@ namespace Game
     /// Type. Every write through the setters or indexers raises a "stats" change notification. The
     /// one exception is Delta, which writes the storage directly.
     /// </summary>
-    public class Stats : PropertyChanger
+    public partial class Stats : PropertyChanger
     {
         [Scriptable]
         public enum Type
