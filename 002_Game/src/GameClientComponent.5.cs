@@ -46,6 +46,7 @@ using Ixtarex.Sequences;
 using Ixtarex.Sequences.Conditions;
 using Ixtarex.Sequences.Inputs;
 using Ixtarex.Templates;
+using Ixtarex.Util;
 using Ixtarex.Util.Tweener;
 using Newtonsoft.Json.Linq;
 using System;
@@ -60,6 +61,7 @@ using Game;
 
 namespace Game
 {
+	using Permission = Ixtarex.Engine.RemoteAttribute.Permission;
     public partial class GameClientComponent : ClientComponent
     {
         #region Debug

@@ -93,12 +93,10 @@ namespace Game
 				case 12:
 					OnRoomError = (EventHandler<UIRoomInfo>)value;
 					break;
-				// Tokens 80 and up address members inherited from the base class, written through
-				// base so that an override or hiding member in this class is bypassed.
+				// Tokens 80 and up address the properties of this class that wrap its fields.
 				case 13:
-					// Token 2 writes this class's own connectedState field while this token writes
-					// the base ConnectedState property; the two are kept as separate entries and a
-					// write to one does not go through the other.
+					// Token 2 writes the connectedState field directly, token 81 goes through the
+					// ConnectedState property and its side effects.
 					OnWaitingForReady = (EventHandler)value;
 					break;
 				case 14:
@@ -300,87 +298,87 @@ namespace Game
 					StartTeamAutomatchTokenSource = (CancellationTokenSource)value;
 					break;
 				case 80:
-					base.DelayBeforeMakingRoomPublicSec = (int)value;
+					this.DelayBeforeMakingRoomPublicSec = (int)value;
 					break;
 				case 81:
-					base.ConnectedState = (ClientConnectedState)value;
+					this.ConnectedState = (ClientConnectedState)value;
 					break;
 				case 82:
-					base.GameplayServerId = (string)value;
+					this.GameplayServerId = (string)value;
 					break;
 				case 84:
-					base.PrivateMatchRoomCapacity = (int)value;
+					this.PrivateMatchRoomCapacity = (int)value;
 					break;
 				case 85:
-					base.AllowReconnection = (bool)value;
+					this.AllowReconnection = (bool)value;
 					break;
 				case 86:
-					base.LastRequestExeption = (string)value;
+					this.LastRequestExeption = (string)value;
 					break;
 				case 87:
-					base.IsOptionalUpdate = (bool)value;
+					this.IsOptionalUpdate = (bool)value;
 					break;
 				case 88:
-					base.IsLinkingProfiles = (bool)value;
+					this.IsLinkingProfiles = (bool)value;
 					break;
 				case 92:
-					base.CurrentGameMode = (GameMode)value;
+					this.CurrentGameMode = (GameMode)value;
 					break;
 				case 93:
-					base.MultiplayerDifficulty = (Difficulty)value;
+					this.MultiplayerDifficulty = (Difficulty)value;
 					break;
 				case 94:
-					base.CurrentLobbyType = (LobbyType)value;
+					this.CurrentLobbyType = (LobbyType)value;
 					break;
 				case 99:
-					base.GameMatchmaking = (GameMatchmakingComponent)value;
+					this.GameMatchmaking = (GameMatchmakingComponent)value;
 					break;
 				case 100:
-					base.EnableTransactionServerInMatchmaking = (bool)value;
+					this.EnableTransactionServerInMatchmaking = (bool)value;
 					break;
 				case 104:
 					// The nullable cast accepts either a boxed int or null, so this is the one
 					// base entry that can be cleared.
-					base.ServerProcessId = (int?)value;
+					this.ServerProcessId = (int?)value;
 					break;
 				case 105:
-					base.IsProfileReleaseFromTS = (bool)value;
+					this.IsProfileReleaseFromTS = (bool)value;
 					break;
 				case 106:
-					base.GroupPlayTeamRoomCapacity = (int)value;
+					this.GroupPlayTeamRoomCapacity = (int)value;
 					break;
 				case 107:
 					// These delay and timeout values must arrive boxed as float; a boxed int or
 					// double fails the unboxing cast even though the number would fit.
-					base.GroupPlayInviteTimeoutSec = (float)value;
+					this.GroupPlayInviteTimeoutSec = (float)value;
 					break;
 				case 108:
-					base.GroupPlayNextInviteDelaySec = (float)value;
+					this.GroupPlayNextInviteDelaySec = (float)value;
 					break;
 				case 109:
-					base.GroupPlayReceivedNextInviteDelaySec = (float)value;
+					this.GroupPlayReceivedNextInviteDelaySec = (float)value;
 					break;
 				case 110:
-					base.GroupPlayInvalidStateNextInviteDelaySec = (float)value;
+					this.GroupPlayInvalidStateNextInviteDelaySec = (float)value;
 					break;
 				case 111:
-					base.GroupPlayNextInviteDeclineDelaySec = (float)value;
+					this.GroupPlayNextInviteDeclineDelaySec = (float)value;
 					break;
 				case 112:
-					base.GroupPlayNextInviteBlockDelaySec = (float)value;
+					this.GroupPlayNextInviteBlockDelaySec = (float)value;
 					break;
 				case 113:
-					base.GroupPlayIdleRoomDelaySec = (float)value;
+					this.GroupPlayIdleRoomDelaySec = (float)value;
 					break;
 				case 114:
-					base.GroupPlayAutoDeclineDelaySec = (float)value;
+					this.GroupPlayAutoDeclineDelaySec = (float)value;
 					break;
 				// Unlike the float delays around it, the room timeout is unboxed as int.
 				case 115:
-					base.GroupPlayRoomTimeoutSec = (int)value;
+					this.GroupPlayRoomTimeoutSec = (int)value;
 					break;
 				case 119:
-					base.EnableClientFixForTeamAutomatchRaceCondition = (bool)value;
+					this.EnableClientFixForTeamAutomatchRaceCondition = (bool)value;
 					break;
 				// Token 0, negative tokens and any number above 119 end here, so an unknown token
 				// is reported as an error rather than ignored.
@@ -570,85 +568,85 @@ namespace Game
 				case 79:
 					return (object)StartTeamAutomatchTokenSource;
 				case 80:
-					return (object)base.DelayBeforeMakingRoomPublicSec;
+					return (object)this.DelayBeforeMakingRoomPublicSec;
 				case 81:
-					return (object)base.ConnectedState;
+					return (object)this.ConnectedState;
 				case 82:
-					return base.GameplayServerId;
+					return this.GameplayServerId;
 				case 83:
-					return (object)base.ReconnectingToServer;
+					return (object)this.ReconnectingToServer;
 				case 84:
-					return (object)base.PrivateMatchRoomCapacity;
+					return (object)this.PrivateMatchRoomCapacity;
 				case 85:
-					return (object)base.AllowReconnection;
+					return (object)this.AllowReconnection;
 				case 86:
-					return base.LastRequestExeption;
+					return this.LastRequestExeption;
 				case 87:
-					return (object)base.IsOptionalUpdate;
+					return (object)this.IsOptionalUpdate;
 				case 88:
-					return (object)base.IsLinkingProfiles;
+					return (object)this.IsLinkingProfiles;
 				case 89:
-					return (object)base.GameplayServerLink;
+					return (object)this.GameplayServerLink;
 				case 90:
-					return (object)base.TransactionServerLink;
+					return (object)this.TransactionServerLink;
 				case 91:
-					return (object)base.IsInMultiplayerGame;
+					return (object)this.IsInMultiplayerGame;
 				case 92:
-					return (object)base.CurrentGameMode;
+					return (object)this.CurrentGameMode;
 				case 93:
-					return (object)base.MultiplayerDifficulty;
+					return (object)this.MultiplayerDifficulty;
 				case 94:
-					return (object)base.CurrentLobbyType;
+					return (object)this.CurrentLobbyType;
 				case 95:
-					return (object)base.ClientIdVersion;
+					return (object)this.ClientIdVersion;
 				case 96:
-					return (object)base.ServerClientIdVersion;
+					return (object)this.ServerClientIdVersion;
 				case 97:
-					return (object)base.UpTime;
+					return (object)this.UpTime;
 				case 98:
-					return (object)base.DlcSlot;
+					return (object)this.DlcSlot;
 				case 99:
-					return base.GameMatchmaking;
+					return this.GameMatchmaking;
 				case 100:
-					return (object)base.EnableTransactionServerInMatchmaking;
+					return (object)this.EnableTransactionServerInMatchmaking;
 				case 101:
-					return (object)base.DLCTask;
+					return (object)this.DLCTask;
 				case 102:
-					return (object)base.IsCurrentLinkTransactionServer;
+					return (object)this.IsCurrentLinkTransactionServer;
 				case 103:
-					return (object)base.IsCurrentLinkGameServer;
+					return (object)this.IsCurrentLinkGameServer;
 				case 104:
-					return (object)base.ServerProcessId;
+					return (object)this.ServerProcessId;
 				case 105:
-					return (object)base.IsProfileReleaseFromTS;
+					return (object)this.IsProfileReleaseFromTS;
 				case 106:
-					return (object)base.GroupPlayTeamRoomCapacity;
+					return (object)this.GroupPlayTeamRoomCapacity;
 				case 107:
-					return (object)base.GroupPlayInviteTimeoutSec;
+					return (object)this.GroupPlayInviteTimeoutSec;
 				case 108:
-					return (object)base.GroupPlayNextInviteDelaySec;
+					return (object)this.GroupPlayNextInviteDelaySec;
 				case 109:
-					return (object)base.GroupPlayReceivedNextInviteDelaySec;
+					return (object)this.GroupPlayReceivedNextInviteDelaySec;
 				case 110:
-					return (object)base.GroupPlayInvalidStateNextInviteDelaySec;
+					return (object)this.GroupPlayInvalidStateNextInviteDelaySec;
 				case 111:
-					return (object)base.GroupPlayNextInviteDeclineDelaySec;
+					return (object)this.GroupPlayNextInviteDeclineDelaySec;
 				case 112:
-					return (object)base.GroupPlayNextInviteBlockDelaySec;
+					return (object)this.GroupPlayNextInviteBlockDelaySec;
 				case 113:
-					return (object)base.GroupPlayIdleRoomDelaySec;
+					return (object)this.GroupPlayIdleRoomDelaySec;
 				case 114:
-					return (object)base.GroupPlayAutoDeclineDelaySec;
+					return (object)this.GroupPlayAutoDeclineDelaySec;
 				case 115:
-					return (object)base.GroupPlayRoomTimeoutSec;
+					return (object)this.GroupPlayRoomTimeoutSec;
 				case 116:
-					return (object)base.CanReceiveInvite;
+					return (object)this.CanReceiveInvite;
 				case 117:
-					return (object)base.CanAcceptInvite;
+					return (object)this.CanAcceptInvite;
 				case 118:
-					return (object)base.IsGroupPlayBattleStarted;
+					return (object)this.IsGroupPlayBattleStarted;
 				case 119:
-					return (object)base.EnableClientFixForTeamAutomatchRaceCondition;
+					return (object)this.EnableClientFixForTeamAutomatchRaceCondition;
 				// Unknown tokens throw here as in the setter, so a token valid for writing is
 				// always valid for reading too.
 				default:

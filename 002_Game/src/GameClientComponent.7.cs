@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using Ixtarex.DeltaDNA;
 using System.Net.Http;
 using Newtonsoft.Json;
-using Game.Tables;
 using Ixtarex.Aspects;
 using System.Runtime.CompilerServices;
 

@@ -1,7 +1,7 @@
 using Ixtarex.Aspects;
 using Ixtarex.Components;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Connection;
+using static Ixtarex.Engine.Connection;
 using Ixtarex.Engine.Instancing;
 using Ixtarex.Engine.Localization;
 using Ixtarex.Engine.Morpheme;

@@ -1,10 +1,216 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
 
 namespace Game
 {
-	public class GameMatchmakingComponent : MatchmakingComponent
+	/// <summary>
+	/// The game's side of matchmaking: the state of the player's multiplayer lobby, and the lobby
+	/// room and its players as the lobby reports them.
+	/// </summary>
+	public partial class GameMatchmakingComponent : MatchmakingComponent
 	{
+		/// <summary>
+		/// Where the player's multiplayer lobby stands, from the search to the match's start.
+		/// </summary>
+		public enum MultiplayerLobbyState
+		{
+			Undefined,
+			None,
+			LobbyInit,
+			LobbyLoadingStart,
+			CommitingToMatchmaking,
+			SearchingForMatch,
+			Matched,
+			MatchFound,
+			MatchFoundRoomBeingCreated,
+			GoToLobby,
+			WaitingForPlayers,
+			PendingWaitingForPlayers,
+			WaitingForReady,
+			CharacterSelection,
+			ChampionSelection,
+			MOBACustomMatchLobby,
+			HeroSelectionCountdown,
+			StartGameCountdown,
+			StartGameLoading,
+			MatchLoading,
+			MatchStart,
+			Launching
+		}
+
+		/// <summary>
+		/// Whether the champion that the player picked may enter the match.
+		/// </summary>
+		public enum ChampionSelectionState
+		{
+			Valid,
+			MobaInvalid,
+			Error,
+			Duplicate
+		}
+
+		private MultiplayerLobbyState currentLobbyState = MultiplayerLobbyState.None;
+		private UserLobbyState myLobbyState = UserLobbyState.Undefined;
+		private bool lobbyUpdatesStopped;
+		private readonly Dictionary<string, LobbyPlayerInfo> lobbyPlayers = new Dictionary<string, LobbyPlayerInfo>();
+
+		public event EventHandler<MultiplayerLobbyState> LobbyStateChanged;
+		public event EventHandler<UserLobbyState> UserLobbyStateChanged;
+		public event EventHandler<LobbyRoomInfo> LobbyRoomChanged;
+		public event EventHandler<LobbyPlayerInfo> LobbyPlayerAdded;
+		public event EventHandler<LobbyPlayerInfo> LobbyPlayerChanged;
+		public event EventHandler<Credential> LobbyPlayerRemoved;
+		public event EventHandler<object> OnLobbyInfoUpdated;
+		public event EventHandler MatchmakingCancelled;
+
+		/// <summary>
+		/// The lobby's state; listeners hear of each change once. A new search (SearchingForMatch)
+		/// starts from an empty lobby and takes the lobby's updates again.
+		/// </summary>
+		public MultiplayerLobbyState CurrentLobbyState
+		{
+			get => currentLobbyState;
+			set
+			{
+				if (currentLobbyState == value)
+					return;
+				currentLobbyState = value;
+				if (value == MultiplayerLobbyState.SearchingForMatch)
+				{
+					lobbyUpdatesStopped = false;
+					ClearLobby();
+				}
+				LobbyStateChanged?.Invoke(this, value);
+			}
+		}
+
+		/// <summary>
+		/// The local player's state in the lobby (connected, ready, ...).
+		/// </summary>
+		public UserLobbyState MyLobbyState
+		{
+			get => myLobbyState;
+			set
+			{
+				if (myLobbyState == value)
+					return;
+				myLobbyState = value;
+				UserLobbyStateChanged?.Invoke(this, value);
+			}
+		}
+
+		public LobbyRoomInfo CurrentLobbyRoomInfo { get; private set; }
+
+		public IEnumerable<LobbyPlayerInfo> LobbyPlayers => lobbyPlayers.Values;
+
+		/// <summary>
+		/// The lobby's room as the lobby screens read it; the lobby's room lists its members, the
+		/// snapshot keeps their count.
+		/// </summary>
+		public LobbyRoomInfo CreateLobbyInfo(Room room)
+		{
+			if (room == null)
+				return null;
+			var json = room.ToJObject();
+			json["member_count"] = room.MemberCount;
+			return new LobbyRoomInfo(json);
+		}
+
+		/// <summary>
+		/// Takes the lobby room as the lobby last reported it: the room's owner and counts, and
+		/// its members, each added, changed or removed once. Nothing is taken once the lobby's
+		/// updates were stopped.
+		/// </summary>
+		public void DispatchAnubisLobbyUpdatedEvent(Room room)
+		{
+			if (room == null || lobbyUpdatesStopped)
+				return;
+
+			var roomInfo = CreateLobbyInfo(room);
+			if (CurrentLobbyRoomInfo == null || CurrentLobbyRoomInfo.RoomId != roomInfo.RoomId)
+			{
+				CurrentLobbyRoomInfo = roomInfo;
+				LobbyRoomChanged?.Invoke(this, CurrentLobbyRoomInfo);
+			}
+			else if (CurrentLobbyRoomInfo.UpdateInfo(roomInfo))
+			{
+				LobbyRoomChanged?.Invoke(this, CurrentLobbyRoomInfo);
+			}
+
+			var present = new HashSet<string>();
+			foreach (var member in room.Members)
+			{
+				var info = new LobbyPlayerInfo(member.ToJObject());
+				string key = (string)info.PlayerCredential;
+				present.Add(key);
+				if (lobbyPlayers.TryGetValue(key, out var known))
+				{
+					if (known.UpdateInfo(info))
+						LobbyPlayerChanged?.Invoke(this, known);
+				}
+				else
+				{
+					lobbyPlayers[key] = info;
+					LobbyPlayerAdded?.Invoke(this, info);
+				}
+			}
+			foreach (var key in lobbyPlayers.Keys.Where(x => !present.Contains(x)).ToList())
+			{
+				var removed = lobbyPlayers[key];
+				lobbyPlayers.Remove(key);
+				LobbyPlayerRemoved?.Invoke(this, removed.PlayerCredential);
+			}
+		}
+
+		/// <summary>
+		/// Stops taking the lobby's updates, e.g. once the match loads.
+		/// </summary>
+		public void StopUpdateLobby()
+		{
+			lobbyUpdatesStopped = true;
+		}
+
+		/// <summary>
+		/// Ends the search: the lobby goes back to None, its room and players are dropped and
+		/// listeners hear of the cancellation.
+		/// </summary>
+		public void CancelMatchmaking(bool isUserAction = false)
+		{
+			MyLobbyState = UserLobbyState.Undefined;
+			CurrentLobbyState = MultiplayerLobbyState.None;
+			ClearLobby();
+			MatchmakingCancelled?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Checks the champion that the player picked against the lobby room: an error without a
+		/// room or a pick, a duplicate when a teammate picked the same champion.
+		/// </summary>
+		public Task<ChampionSelectionState> ConfirmChampionSelection(ClientLink link, CancellationToken ct)
+		{
+			ct.ThrowIfCancellationRequested();
+			var room = link?.Room;
+			var me = room?.GetMember(link.Settings.RoomUser?.FedId ?? default(Credential));
+			string hero = me?.GetAttributeOrDefault<string>("selectedHeroId");
+			if (me == null || string.IsNullOrEmpty(hero))
+				return Task.FromResult(ChampionSelectionState.Error);
+
+			string team = me.GetAttributeOrDefault<string>("teamName");
+			bool duplicate = room.Members.Any(x => (string)x.FedId != (string)me.FedId
+				&& x.GetAttributeOrDefault<string>("teamName") == team
+				&& x.GetAttributeOrDefault<string>("selectedHeroId") == hero);
+			return Task.FromResult(duplicate ? ChampionSelectionState.Duplicate : ChampionSelectionState.Valid);
+		}
+
+		private void ClearLobby()
+		{
+			CurrentLobbyRoomInfo = null;
+			lobbyPlayers.Clear();
+		}
 	}
 }

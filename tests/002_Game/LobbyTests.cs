@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Xunit;
+
+namespace Tests.Game
+{
+	public class LobbyTests
+	{
+		static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// The game's matchmaking searches the local lobby on loopback; the room it answers with,
+		/// and the lobby's later reports of it, become the client's lobby: its room and players
+		/// added, changed and removed once. Stopped updates are ignored and a cancel empties it.
+		/// </summary>
+		[Fact]
+		public async Task AutomatchInTheLocalLobbyFillsTheClientsLobbyUntilItIsCancelled()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new GameApplication(new[]
+			{
+				"-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-superCredential", "game_server:local", "-superPassword", "secret",
+				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString(),
+			});
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			var link = new ClientLink { Id = "local", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			var matchmaking = world.Global.AddComponent<GameMatchmakingComponent>();
+			try
+			{
+				await client.Prepare(link, CancellationToken.None);
+				Assert.Same(matchmaking, world.GameMatchmaking());
+				matchmaking.ServerType = "test";
+				matchmaking.Automatcher = "dev";
+				matchmaking.Host = LocalAnubisManager.Finder.PublicHost;
+				matchmaking.Port = LocalAnubisManager.Finder.PublicPort;
+				var states = new List<GameMatchmakingComponent.MultiplayerLobbyState>();
+				var added = new List<string>();
+				var removed = new List<string>();
+				int cancelled = 0;
+				matchmaking.LobbyStateChanged += (s, e) => states.Add(e);
+				matchmaking.LobbyPlayerAdded += (s, e) => added.Add((string)e.PlayerCredential);
+				matchmaking.LobbyPlayerRemoved += (s, e) => removed.Add((string)e);
+				matchmaking.MatchmakingCancelled += (s, e) => cancelled++;
+
+				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch;
+				Room mine = await matchmaking.Automatch(CancellationToken.None);
+				matchmaking.DispatchAnubisLobbyUpdatedEvent(mine);
+				string me = (string)client.Authentication.Session.FedId;
+				Assert.Equal(mine.Id, matchmaking.CurrentLobbyRoomInfo.RoomId);
+				Assert.Equal(new[] { me }, added);
+
+				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+					.OpenSession(new Credential(CredentialType.anonymous, "b"), "secret", "device-b", null, null, CancellationToken.None);
+				Room both = await other.GetService<MatchmakerService>().Automatch("test", "dev", new RoomUser(other),
+					host: LocalAnubisManager.Finder.PublicHost, port: LocalAnubisManager.Finder.PublicPort);
+				Assert.Equal(mine.Id, both.Id);
+				matchmaking.DispatchAnubisLobbyUpdatedEvent(both);
+				matchmaking.DispatchAnubisLobbyUpdatedEvent(both);
+				Assert.Equal(new[] { me, (string)other.FedId }, added);
+				Assert.Equal(2, matchmaking.CurrentLobbyRoomInfo.MemberCount);
+				matchmaking.DispatchAnubisLobbyUpdatedEvent(mine);
+				Assert.Equal(new[] { (string)other.FedId }, removed);
+
+				matchmaking.StopUpdateLobby();
+				matchmaking.DispatchAnubisLobbyUpdatedEvent(both);
+				Assert.Equal(1, matchmaking.CurrentLobbyRoomInfo.MemberCount);
+
+				matchmaking.CancelMatchmaking(true);
+				Assert.Null(matchmaking.CurrentLobbyRoomInfo);
+				Assert.Equal(1, cancelled);
+				Assert.Equal(new[] { GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch, GameMatchmakingComponent.MultiplayerLobbyState.None }, states);
+			}
+			finally
+			{
+				world.Destroy();
+			}
+		}
+	}
+}
