@@ -10,7 +10,7 @@ namespace Game
 {
     [DesignerType(typeof(AsyncPvPDesignerDescriptor), "Default", true)]
     [PlayerComponent(PlayerComponentVisibility.RuntimeOnly)]
-    [Engine("Gameplay/AsyncPvP", false), Scriptable]
+    [Component("Gameplay/AsyncPvP", false), Scriptable]
     public class AsyncPvPComponent : Component
     {
         /// <summary>

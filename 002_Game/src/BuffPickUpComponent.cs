@@ -4,7 +4,7 @@ using Ixtarex.Util;
 
 namespace Game
 {
-    [Engine.Component("MOBA/PickUps/Buff")]
+    [Component("MOBA/PickUps/Buff")]
     internal class BuffPickUpComponent : PickUpComponent
     {
         BuffData buffData = null;

@@ -5,7 +5,7 @@ using Ixtarex.Util;
 namespace Game
 {
 	[PlayerComponent(PlayerComponentVisibility.RuntimeOnly)]
-	[Engine("Graphics/PostProcess/Linear to Gamma", false)]
+	[Component("Graphics/PostProcess/Linear to Gamma", false)]
 	public class GammaPostProcessComponent : PostProcessComponent
 	{
 		/// <summary>

@@ -4,7 +4,7 @@ using Ixtarex.Util;
 
 namespace Game
 {
-    [Engine.Component("MOBA/PickUps/Health")]
+    [Component("MOBA/PickUps/Health")]
     internal class HealthPickUpComponent : PickUpComponent
     {
         public float HealthAmount { get; set; }

@@ -10,7 +10,7 @@ namespace Game
 {
 
   [DesignerType(typeof(GenericDesignerDescriptor<MOBASynchronizationComponent>), "Default", true)]
-  [Engine("Multiplayer/MOBA Sync Component", false)]
+  [Component("Multiplayer/MOBA Sync Component", false)]
   class MOBASynchronizationComponent : Component
   {
     /// <summary>

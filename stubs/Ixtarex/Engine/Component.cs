@@ -173,6 +173,14 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		// Called at the fixed simulation rate, before OnUpdate.
+		public virtual void OnConstantUpdate()
+		{
+		}
+
+		// The editor's switch for properties that are never edited by hand ([EnabledIf(nameof(Disabled))]).
+		protected bool Disabled => false;
+
 		// The engine's fast field access by token: a component of the stand-in has no field of its
 		// own to reach, so every token that reaches the base is unknown.
 		protected static int __ne3d4c169e652bd281002979e(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)

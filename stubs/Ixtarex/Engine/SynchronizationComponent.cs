@@ -26,5 +26,45 @@ namespace Ixtarex.Engine
 		{
 			SynchronizationRequests++;
 		}
+
+		// A level to load on the clients, by path, and the id it is loaded under.
+		public struct LevelInfo
+		{
+			public LevelInfo(string levelPath)
+			{
+				LevelPath = levelPath;
+				Id = null;
+			}
+
+			public string LevelPath { get; set; }
+
+			public string Id { get; set; }
+		}
+
+		protected LevelInfo levelPath;
+
+		public LevelInfo LevelPath
+		{
+			get { return levelPath; }
+			set
+			{
+				levelPath = value;
+				OnLevelPathChanged();
+			}
+		}
+
+		protected virtual void OnLevelPathChanged()
+		{
+		}
+
+		protected virtual System.Threading.Tasks.Task OnRPCSynchronizationException(Connection connection, System.Exception e, System.Threading.CancellationToken ct)
+		{
+			return System.Threading.Tasks.Task.CompletedTask;
+		}
+
+		// A packet of the game's own kind received from a connection.
+		public virtual void ProcessCustomMessage(Connection.DataReceivedEventArgs e, NetworkPacket message)
+		{
+		}
 	}
 }

@@ -223,6 +223,9 @@ namespace Ixtarex.Engine
 					Run(component, c => c.OnPhysicsUpdate());
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
+					Run(component, c => c.OnConstantUpdate());
+			foreach (Component component in active)
+				if (!component.IsDestroyed)
 					Run(component, c => c.OnUpdate());
 			foreach (Component component in active)
 				if (!component.IsDestroyed)

@@ -1,0 +1,15 @@
+// Stand-in for the engine's triggers: the object that entered or left a trigger zone.
+using System;
+
+namespace Ixtarex.Engine
+{
+	public class TriggerZoneEventArgs : EventArgs
+	{
+		public TriggerZoneEventArgs(GameObject target)
+		{
+			Target = target;
+		}
+
+		public GameObject Target { get; private set; }
+	}
+}

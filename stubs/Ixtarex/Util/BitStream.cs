@@ -1,0 +1,48 @@
+// Stand-in for the engine's network serialization: a stream of values written and read in order.
+using System;
+using System.IO;
+
+namespace Ixtarex.Util
+{
+	public class BitStream
+	{
+		readonly MemoryStream stream;
+		readonly BinaryWriter writer;
+		readonly BinaryReader reader;
+
+		public BitStream()
+			: this(new byte[0], null)
+		{
+		}
+
+		public BitStream(byte[] data, object settings)
+		{
+			stream = new MemoryStream();
+			stream.Write(data, 0, data.Length);
+			stream.Position = 0;
+			writer = new BinaryWriter(stream);
+			reader = new BinaryReader(stream);
+			Settings = settings;
+		}
+
+		public object Settings { get; private set; }
+
+		public void WriteInt(int value) => writer.Write(value);
+
+		public void WriteFloat(float value) => writer.Write(value);
+
+		public int ReadInt() => reader.ReadInt32();
+
+		public float ReadFloat() => reader.ReadSingle();
+
+		public void WritePaddedByteArray(byte[] data, int count)
+		{
+			writer.Write(count);
+			writer.Write(data, 0, count);
+		}
+
+		public byte[] ReadPaddedByteArray() => reader.ReadBytes(reader.ReadInt32());
+
+		public byte[] ToArray() => stream.ToArray();
+	}
+}
