@@ -119,7 +119,7 @@ namespace Game
             return vector;
         }
         
-        public static bool IsValidGameplayObject(GameObject go)
+        public static bool IsValidGameplayObject(this GameObject go)
         {
             return go != null && !go.IsDisposed() && go.Enabled;
         }
