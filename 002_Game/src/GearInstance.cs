@@ -3,7 +3,7 @@ namespace Game
 	/// <summary>
 	/// An owned gear: its slot, progression and the hero it is equipped on (-1 when none).
 	/// </summary>
-	public class GearInstance : InventoryInstance
+	public partial class GearInstance : InventoryInstance
 	{
 		public const int MAX_LEVEL = 14;
 

@@ -3,7 +3,7 @@ namespace Game
 	/// <summary>
 	/// One row of the combat data's immunity presets, found by its name.
 	/// </summary>
-	public class ImmunityPreset
+	public partial class ImmunityPreset
 	{
 		public string PresetName { get; set; }
 	}

@@ -16,5 +16,49 @@ namespace Ixtarex.Util
 			foreach (var item in source)
 			    action(item);
 		}
+
+		/// <summary>
+		/// The index of the first element that matches, or -1.
+		/// </summary>
+		public static int FindIndex<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+		{
+			int index = 0;
+			foreach (var item in source)
+			{
+				if (predicate(item))
+					return index;
+				index++;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// The first element with the greatest key, or the default when there is none.
+		/// </summary>
+		public static T MaxByOrDefault<T, K>(this IEnumerable<T> source, Func<T, K> selector)
+		{
+			T best = default(T);
+			K bestKey = default(K);
+			bool any = false;
+			foreach (var item in source)
+			{
+				K key = selector(item);
+				if (!any || Comparer<K>.Default.Compare(key, bestKey) > 0)
+				{
+					best = item;
+					bestKey = key;
+					any = true;
+				}
+			}
+			return best;
+		}
+
+		/// <summary>
+		/// A sequence of the one item.
+		/// </summary>
+		public static IEnumerable<T> Yield<T>(this T item)
+		{
+			yield return item;
+		}
 	}
 }

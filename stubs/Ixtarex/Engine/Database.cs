@@ -180,6 +180,11 @@ namespace Ixtarex.Engine
 
 			public object GetRowByFieldValue(int fieldIndex, string value) => fieldIndex < 0 ? null : Rows.FirstOrDefault(r => string.Equals(Convert.ToString(r[fieldIndex], CultureInfo.InvariantCulture), value));
 
+			/// <summary>
+			/// The table's cells column by column: each entry is the object[] of one field's cells.
+			/// </summary>
+			public object[] Columns => Enumerable.Range(0, Fields.Length).Select(i => (object)Rows.Select(r => i < r.Length ? r[i] : null).ToArray()).ToArray();
+
 			public object GetRowByFieldValue(string field, string value) => GetRowByFieldValue(GetFieldIndex(field), value);
 
 			public object GetColumnForField(string field)

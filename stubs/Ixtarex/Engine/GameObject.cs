@@ -92,6 +92,22 @@ namespace Ixtarex.Engine
 			return child;
 		}
 
+		/// <summary>
+		/// A child made from a template file: the template that the application registered under
+		/// that file's name is applied to it (the engine's template files are not read here).
+		/// </summary>
+		public GameObject AddGameObjectFromFile(string file, string name = null, Vector3? position = null, Quaternion? rotation = null, CreateOptions options = CreateOptions.Default)
+		{
+			GameObject child = AddGameObject(name ?? System.IO.Path.GetFileNameWithoutExtension(file));
+			child.Template = Ixtarex.Templates.TemplateManager.Default.GetTemplate(file);
+			child.Template?.ApplyTo(child);
+			if (position.HasValue)
+				child.WorldPosition = position.Value;
+			if (rotation.HasValue)
+				child.WorldRotation = rotation.Value;
+			return child;
+		}
+
 		public GameObject GetChildByName(string name) => children.FirstOrDefault(c => c.Name == name);
 
 		public GameObject GetChildByName(string name, bool isRecursive) => GetChildByName(name) ?? (isRecursive ? children.Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);

@@ -54,6 +54,20 @@ namespace Ixtarex.Engine
 			});
 		}
 
+		public System.Threading.Tasks.Task RunTask(Func<System.Threading.Tasks.Task> action, Ixtarex.Util.ThreadPool.Priority priority)
+		{
+			return System.Threading.Tasks.Task.Run(() =>
+			{
+				ThreadInit?.Invoke();
+				return action();
+			});
+		}
+
+		// Whether the world runs without a screen (a server or a bot), so it draws and plays nothing.
+		public bool Headless { get; set; }
+
+		public LocalizationFormatterComponent LocalizationFormatter => GetGlobalComponent<LocalizationFormatterComponent>();
+
 		public CancellationToken CancellationToken => cancellation.Token;
 
 		public CancellationToken LevelCancellationToken => cancellation.Token;

@@ -6,6 +6,7 @@ namespace Ixtarex.Util
 		public enum Priority
 		{
 			HIGH,
+			High,
 		}
 	}
 }

@@ -27,6 +27,17 @@ namespace Ixtarex.Engine
 		public static int FloorInt(float a) => (int)System.Math.Floor(a);
 		public static int CeilInt(float a) => (int)System.Math.Ceiling(a);
 		public static int RoundInt(float a) => (int)System.Math.Round(a);
+
+		// The value rounded to the given number of significant digits (none or fewer gives 0).
+		public static float RoundToSignificant(float value, int digits)
+		{
+			if (value == 0f || float.IsNaN(value) || float.IsInfinity(value))
+				return value;
+			if (digits <= 0)
+				return 0f;
+			double scale = System.Math.Pow(10, digits - (int)System.Math.Floor(System.Math.Log10(System.Math.Abs(value))) - 1);
+			return (float)(System.Math.Round(value * scale) / scale);
+		}
 		public static bool FPEqual(float a, float b) => Abs(a - b) < 1e-5f;
 
 		// Critically damped spring toward target; the change per call is capped at maxSpeed * smoothTime.
