@@ -104,7 +104,7 @@ namespace Game
 			Count = 4,
 		}
 
-		MultiplayerSynchronizationComponent multiSync { get { return character?.MultiplayerSynchronization; } }
+		MOBASynchronizationComponent multiSync { get { return character?.MultiplayerSynchronization; } }
 
 		int characterNetworkId = -1;
 

@@ -19,7 +19,7 @@ namespace Game
     /// </summary>
     public class GameSynchronizationComponent : SynchronizationComponent
     {
-        MultiplayerSynchronizationComponent multiSyncComponent;
+        MOBASynchronizationComponent multiSyncComponent;
 
         public event System.Action MultiplayerFirstSynchronizationRequested;
         public event System.Action MultiplayerFirstSynchronizationProcessed;
@@ -207,7 +207,7 @@ namespace Game
 
         public override void OnStart()
         {
-            multiSyncComponent = World.LevelComponents.GetComponent<MultiplayerSynchronizationComponent>();
+            multiSyncComponent = World.LevelComponents.GetComponent<MOBASynchronizationComponent>();
 
             // A client switching level keeps its running synchronization instead of restarting it.
             if (IsClient && DontStartStop)

@@ -123,7 +123,7 @@ namespace Game
 						this.gameDatabase = (global::Game.GameDatabase)value;
 						break;
 					case /*global::Game.MultiplayerComponent.multiSync*/ 20:
-						this.multiSync = (global::Game.MultiplayerSynchronizationComponent)value;
+						this.multiSync = (global::Game.MOBASynchronizationComponent)value;
 						break;
 					case /*global::Game.MultiplayerComponent.fightManager*/ 21:
 						this.fightManager = (global::Game.FightManagerComponent)value;

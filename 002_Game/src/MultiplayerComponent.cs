@@ -116,7 +116,7 @@ namespace Game
         /// <summary>
         /// The multiplayer synchronization component
         /// </summary>
-        private MultiplayerSynchronizationComponent multiSync;
+        private MOBASynchronizationComponent multiSync;
 
         /// <summary>
         /// The fight manager
@@ -716,7 +716,7 @@ namespace Game
                 return;
             }
                 
-            multiSync = this.World.LevelComponents.GetComponent<MultiplayerSynchronizationComponent>();
+            multiSync = this.World.LevelComponents.GetComponent<MOBASynchronizationComponent>();
             this.multiSync.Enabled = !this.SimulateOnline;
 
             mobaData = this.World.GetGlobalComponent<MOBADataComponent>();

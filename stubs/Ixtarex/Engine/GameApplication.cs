@@ -81,6 +81,11 @@ namespace Ixtarex.Engine
 
 		public bool IsQuitting { get; private set; }
 
+		// The renderer's warm-up: nothing is rendered in this stand-in.
+		public void CommitRenderWarmup()
+		{
+		}
+
 		public void Update()
 		{
 			Context.Run();

@@ -6,6 +6,7 @@ namespace Ixtarex.Engine
 		Android,
 		Windows,
 		WinRT,
+		Pc,
 		ANDROID = Android,
 		WIN32 = Windows,
 		WINDOWS = Windows,

@@ -1,7 +1,10 @@
 // Stand-in for the engine runtime's synchronization of components between a server and its
 // clients: which side the world is, and the properties marked for the next sync. No state is
 // sent: the stand-in keeps what is marked.
+using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Ixtarex.Engine
 {
@@ -60,6 +63,80 @@ namespace Ixtarex.Engine
 		protected virtual System.Threading.Tasks.Task OnRPCSynchronizationException(Connection connection, System.Exception e, System.Threading.CancellationToken ct)
 		{
 			return System.Threading.Tasks.Task.CompletedTask;
+		}
+
+		public SynchronizationMode Mode { get; set; }
+
+		public bool IgnoreSynchronizationTest { get; set; }
+
+		/// <summary>
+		/// Each client connection's synchronization settings (none: the stand-in sends nothing).
+		/// </summary>
+		protected Dictionary<Connection, SynchronizationSettings> SyncSettings { get; } = new Dictionary<Connection, SynchronizationSettings>();
+
+		/// <summary>
+		/// The synchronization requests still waiting for their answer, by id.
+		/// </summary>
+		protected Dictionary<int, SynchronizationRequest> Requests { get; } = new Dictionary<int, SynchronizationRequest>();
+
+		protected ComponentGroup synchronizedComponentsGroup;
+
+		public SyncInfo GetSyncInfo(Type type) => new SyncInfo(type);
+
+		/// <summary>
+		/// What the synchronization knows of a component kind: whether it carries synchronized
+		/// properties (and so needs a network id).
+		/// </summary>
+		public class SyncInfo
+		{
+			public SyncInfo(Type type)
+			{
+				foreach (var property in type.GetProperties())
+					if (property.IsDefined(typeof(SyncAttribute), true))
+						NeedNetworkId = true;
+			}
+
+			public bool NeedNetworkId { get; private set; }
+		}
+
+		protected void SynchronizedComponentAdded(Component component, ComponentGroup group)
+		{
+		}
+
+		protected void SynchronizedComponentRemoved(Component component, ComponentGroup group)
+		{
+		}
+
+		protected void AddAllComponentPropertiesToDirtyAttributeCache()
+		{
+		}
+
+		protected void ResetDirtyAttributeCacheForConnection(Connection connection)
+		{
+		}
+
+		public bool RPCSynchronizationStarted { get; private set; }
+
+		public void StartRPCSynchronization()
+		{
+			RPCSynchronizationStarted = true;
+		}
+
+		/// <summary>
+		/// A client's synchronization failed: the error goes to the log.
+		/// </summary>
+		protected void OnSynchronizationException(Exception e)
+		{
+			Log.Error(Name, "synchronization failed", e);
+		}
+
+		/// <summary>
+		/// A connection's synchronization failed on the server: the error goes to the log.
+		/// </summary>
+		protected Task OnSynchronizationException(Connection connection, Exception e, CancellationToken ct)
+		{
+			Log.Error(Name, "synchronization failed", e);
+			return Task.CompletedTask;
 		}
 
 		// A packet of the game's own kind received from a connection.

@@ -103,6 +103,31 @@ namespace Ixtarex.Engine
 			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
+		/// <summary>
+		/// Raised once a level's file is loaded.
+		/// </summary>
+		public event EventHandler LoadedScene;
+
+		/// <summary>
+		/// Loads a level by its file (the level's content is the engine's; not loaded here).
+		/// </summary>
+		public System.Threading.Tasks.Task LoadLevelFromFile(string levelPath, CancellationToken ct)
+		{
+			CurrentLevelPath = levelPath;
+			LoadedScene?.Invoke(this, EventArgs.Empty);
+			return System.Threading.Tasks.Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// The world's components of the kinds the filter accepts.
+		/// </summary>
+		public ComponentGroup GetGroup(Func<Type, bool> filter, ComponentGroupOptions options)
+		{
+			var group = new ComponentGroup(filter, options);
+			group.Components.AddRange(Global.AllComponents.Concat(Root.AllComponents).Where(c => filter(c.GetType())));
+			return group;
+		}
+
 		public ServerComponent Server => EnumerateActiveComponents<ServerComponent>().FirstOrDefault() ?? Global.AllComponents.Concat(Root.AllComponents).OfType<ServerComponent>().FirstOrDefault();
 
 		public ClientComponent Client => Global.AllComponents.Concat(Root.AllComponents).OfType<ClientComponent>().FirstOrDefault();
