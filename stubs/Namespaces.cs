@@ -159,3 +159,8 @@ namespace NPCs { }
 namespace Ixtarex.Sequences.Tasks { }
 namespace DeltaDNA { }
 namespace rds_sg { }
+namespace DataCollections { }
+namespace SequenceLite { }
+namespace GameLogical.Sequences.Custom { }
+namespace Ixtarex.OnlinePlatform.UsernameView { }
+namespace Torocorn.Data.Runtime { }

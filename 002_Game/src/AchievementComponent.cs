@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Diagnostics;
+using Ixtarex.Aspects;
 using Ixtarex.Util;
 using Ixtarex.OnlinePlatform;
 using System.Threading;

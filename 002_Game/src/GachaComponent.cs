@@ -1,5 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Diagnostics;
+using Ixtarex.Aspects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,6 @@ using Ixtarex.Templates;
 using Game.Tracking;
 using Game.Hud;
 using Ixtarex.Engine.DownloadableAssetsServiceHelpers;
-using static Game.Hud.PaymentTabPanelUI;
 
 namespace Game
 {

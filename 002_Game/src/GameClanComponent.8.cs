@@ -10,7 +10,6 @@ using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine;
 using Ixtarex.DataStructures;
 using Torocorn.Data.Runtime;
-using MathExtensions = Ixtarex.Engine.MathExtensions;
 
 namespace Game
 {

@@ -9,7 +9,7 @@ using global::System.Threading.Tasks;
 using global::Ixtarex.Engine;
 using global::Ixtarex.OnlinePlatform;
 using global::Ixtarex.OnlinePlatform.UsernameView;
-using global::Ixtarex.Util.Json;
+using static global::Ixtarex.Util.Json;
 using global::Ixtarex.Aspects;
 using global::Ixtarex.Sequences;
 using Ixtarex.Logs;

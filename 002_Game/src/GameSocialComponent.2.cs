@@ -9,7 +9,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
 using Ixtarex.Logs;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.SocialApi;
+using static Ixtarex.OnlinePlatform.SocialApi;
 using Newtonsoft.Json.Linq;
 
 namespace Game

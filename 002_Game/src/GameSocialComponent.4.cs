@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 
 namespace Game
 {
-    [Component("Meta/Social")]
     public partial class GameSocialComponent : SocialRequestComponent
     {
         /// <summary>
@@ -157,7 +156,7 @@ namespace Game
         /// the result. The built-in companion is then placed at the front if it is not already
         /// present.
         /// </summary>
-        public async Task<UserInterfaceRequestResponse> GetFriendList(CancellationToken ct, string connectionType = SocialConnectionType.Friend, TimeSpan? timeSinceLastLogin = null, uint? limit = null, bool? online = null, Action<SocialConnectionListResponse> callback = null)
+        public async Task<UserInterfaceRequestResponse> GetFriendList(CancellationToken ct, string connectionType = "friend", TimeSpan? timeSinceLastLogin = null, uint? limit = null, bool? online = null, Action<SocialConnectionListResponse> callback = null)
         {
             SocialConnectionListResponse response = new SocialConnectionListResponse();
             try
@@ -261,7 +260,7 @@ namespace Game
         /// When RemoteRequest says to forward, the call is delegated and none of the local handling
         /// below runs.
         /// </summary>
-        public async Task<SocialRequestResponse> AddFriendRequest(CancellationToken ct, Credential targetCredential, string connectionType = SocialConnectionType.FriendRequest, Credential? requesterCredential = null, bool requiredApproval = true, bool alertKairos = true)
+        public async Task<SocialRequestResponse> AddFriendRequest(CancellationToken ct, Credential targetCredential, string connectionType = "connection_approval", Credential? requesterCredential = null, bool requiredApproval = true, bool alertKairos = true)
         {
             SocialRequestResponse response = new SocialRequestResponse();
 

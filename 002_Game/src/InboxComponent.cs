@@ -8,8 +8,8 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Managed;
 using Ixtarex.Logs;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Messaging;
-using Ixtarex.OnlinePlatform.SocialApi;
+using static Ixtarex.OnlinePlatform.Api.Messaging;
+using static Ixtarex.OnlinePlatform.SocialApi;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 

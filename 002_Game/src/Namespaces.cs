@@ -28,3 +28,6 @@ namespace Game.Weather { }
 namespace Game.Utils { }
 namespace Game.Localization { }
 namespace Game.DeltaDNA { }
+namespace Game.App { }
+namespace Game.Cache { }
+namespace Game.Hud { }

@@ -3,7 +3,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
 using Ixtarex.Engine.Morpheme;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.OnlinePlatform.Leaderboard;
+using static Ixtarex.OnlinePlatform.Leaderboard;
 using Ixtarex.OnlinePlatform.Locked;
 using Ixtarex.Sequences;
 using Ixtarex.Util;

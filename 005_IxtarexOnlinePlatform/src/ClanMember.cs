@@ -33,5 +33,12 @@ namespace Ixtarex.OnlinePlatform
 
 		[JsonProperty("custom")]
 		public CustomProperties CustomProperties { get; set; } = new CustomProperties();
+
+		// What the game found of this member: under a legal age restriction, allowed to chat.
+		[JsonIgnore]
+		public bool IsUnderCOPPA_GDPRRestriction { get; set; }
+
+		[JsonIgnore]
+		public bool isChatUnlocked { get; set; }
 	}
 }

@@ -1,9 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.OnlinePlatform;
+
 namespace Ixtarex.Engine
 {
 	/// <summary>
-	/// A player's clan: the user component the clan manager makes for each player.
+	/// A player's clan: the user component the clan manager makes for each player. It reads the
+	/// player's clan from the clan service when it starts and after each change (create, join,
+	/// leave), keeps the clans read in its cache and tells each reload.
 	/// </summary>
 	public class ClanComponent : SocialBaseComponent
 	{
+		public delegate void ClanHandler(ClanComponent sender, Clan clan);
+
+		public delegate void ClanWallPostHandler(ClanComponent sender, ClanWallPost post);
+
+		/// <summary>The player's clan was read again (null: the player has no clan).</summary>
+		public event ClanHandler ClanReloaded;
+
+		public event ClanHandler KickedFromClan;
+
+		public event ClanHandler ClanJoinRequestAccepted;
+
+		public event ClanHandler ClanJoinRequestDeclined;
+
+		public event ClanHandler ClanJoinRequestReceived;
+
+		public event ClanWallPostHandler ClanWallPostReceived;
+
+		public Clan Clan { get; protected set; }
+
+		public bool HasClan => Clan != null;
+
+		public TimeSpan ClanCacheExpiration { get; set; } = TimeSpan.FromMinutes(5);
+
+		public ClanCache Cache { get; set; }
+
+		protected ClanService ClanService => Session?.GetService<ClanService>();
+
+		protected override void Init()
+		{
+			base.Init();
+			Cache = new ClanCache(ClanCacheExpiration);
+		}
+
+		protected override async Task InitAsync(CancellationToken ct)
+		{
+			await base.InitAsync(ct);
+			if (Session != null)
+				await ReloadClan(ct);
+		}
+
+		/// <summary>
+		/// Reads the player's clan, with its members, and tells it.
+		/// </summary>
+		public async Task<Clan> ReloadClan(CancellationToken ct)
+		{
+			Clan clan = await ClanService.InitializeUserClan(ct);
+			ct.ThrowIfCancellationRequested();
+			SetClan(clan);
+			return clan;
+		}
+
+		protected void SetClan(Clan clan)
+		{
+			Clan = clan;
+			if (clan != null)
+				Cache?.Add(clan);
+			ClanReloaded?.Invoke(this, clan);
+		}
+
+		/// <summary>
+		/// A clan by id: from the cache while it is fresh, else from the clan service. Reading the
+		/// player's own clan reloads it.
+		/// </summary>
+		public async Task<Clan> GetClan(CancellationToken ct, string clanId)
+		{
+			if (Clan != null && Clan.Id == clanId)
+				return await ReloadClan(ct);
+			Clan clan = Cache?.Get(clanId);
+			if (clan == null)
+			{
+				clan = await ClanService.GetClan(ct, clanId, false);
+				Cache?.Add(clan);
+			}
+			return clan;
+		}
+
+		public async Task<ClanOperationResult> CreateClan(CancellationToken ct, string name, string category, string description, int maxMembers, ClanMembership membership, string avatarUrl, CustomProperties customProperties)
+		{
+			if (HasClan)
+				return ClanOperationResult.Error;
+			await ClanService.CreateClan(ct, name, category, description, maxMembers, membership, clanAvatarUrl: avatarUrl, customParams: customProperties);
+			await ReloadClan(ct);
+			return HasClan ? ClanOperationResult.Success : ClanOperationResult.Error;
+		}
+
+		public async Task<ClanOperationResult> JoinClan(CancellationToken ct, string clanId)
+		{
+			if (HasClan)
+				return ClanOperationResult.Error;
+			try
+			{
+				await ClanService.JoinClan(ct, clanId);
+			}
+			catch (OnlineRequestFailedException)
+			{
+				return ClanOperationResult.Error;
+			}
+			await ReloadClan(ct);
+			return HasClan ? ClanOperationResult.Success : ClanOperationResult.Error;
+		}
+
+		public async Task<ClanOperationResult> LeaveClan(CancellationToken ct)
+		{
+			if (!HasClan)
+				return ClanOperationResult.Error;
+			await ClanService.LeaveClan(Clan.Id, ct);
+			Cache?.Remove(Clan.Id);
+			await ReloadClan(ct);
+			return HasClan ? ClanOperationResult.Error : ClanOperationResult.Success;
+		}
+
+		public Task<List<Clan>> SearchClans(CancellationToken ct, string category, string keywords, int limit = 100, int offset = 0)
+		{
+			return ClanService.SearchClanByKeywords(category, keywords, limit, offset, ct);
+		}
+
+		/// <summary>
+		/// Sets a member's custom fields in the player's clan copy (the clan service has no call for
+		/// them).
+		/// </summary>
+		public Task<ClanOperationResult> UpdateMemberCustomFields(CancellationToken ct, ClanMember member, CustomProperties newProperties, ClanNotifictionType? notification = ClanNotifictionType.Default)
+		{
+			if (member == null || newProperties == null)
+				return Task.FromResult(ClanOperationResult.Error);
+			foreach (KeyValuePair<string, object> property in newProperties)
+				member.CustomProperties.AddOrReplace(property.Key, property.Value);
+			return Task.FromResult(ClanOperationResult.Success);
+		}
+
+		protected virtual Task<ClanOperationResult> UpdateMemberCustomFieldsServer(CancellationToken ct, ClanMember member, CustomProperties newProperties, ClanNotifictionType? notification = ClanNotifictionType.Default)
+		{
+			return UpdateMemberCustomFields(ct, member, newProperties, notification);
+		}
 	}
 }

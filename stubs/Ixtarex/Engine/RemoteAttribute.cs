@@ -32,6 +32,7 @@ namespace Ixtarex.Engine
 			Runtime = 32768,
 			System = 65536,
 			Authority = 131072,
+			Both = Client | Server,
 		}
 
 		public enum Role
@@ -81,5 +82,15 @@ namespace Ixtarex.Engine
 		public int Timeout { get; private set; }
 
 		public bool Client { get; private set; }
+
+		// Who may call on the side that has authority over the component, and on the others.
+		public Permission Authority { get; set; }
+
+		public Permission Others { get; set; }
+
+		// The same, named for the user's side and the server's.
+		public Permission user { get; set; }
+
+		public Permission server { get; set; }
 	}
 }

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
+
+namespace Game
+{
+	/// <summary>
+	/// The game's fields of a clan and of its members, read from their custom properties under the
+	/// names GameClanComponent writes them with.
+	/// </summary>
+	public static class ClanExtensions
+	{
+		public static string GetClanAlias(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.ALIAS_PROPNAME, string.Empty);
+
+		public static int GetClanLevel(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.CLAN_LEVEL_PROPNAME, 1);
+
+		public static int GetClanBattleRating(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.BATTLE_RATING_PROPNAME, 0);
+
+		public static int GetClanGuildBankMoney(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.GUILDBANK_MONEY_PROPNAME, 0);
+
+		public static DateTime GetClanLastBattleRatingUpdate(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.LAST_BR_UPDATE_PROPNAME, DateTime.MinValue);
+
+		/// <summary>
+		/// The members kicked out of the clan, each with the time of the kick.
+		/// </summary>
+		public static JObject GetClanKickedMembers(this Clan clan) => clan.CustomProperties.Get<JObject>(GameClanComponent.KICKED_MEMBERS) ?? new JObject();
+
+		public static int GetMembersCount(this Clan clan) => Math.Max(clan.MemberCount, clan.Members.Count);
+
+		public static int GetMembersLimit(this Clan clan) => clan.MemberLimit;
+
+		public static ClanMember GetMember(this Clan clan, Credential? fedId)
+		{
+			return fedId == null ? null : clan.Members.FirstOrDefault(x => x.FedId == fedId.Value || x.Credential == fedId.Value);
+		}
+
+		public static bool IsInClan(this Clan clan, string fedId) => clan.GetMember(fedId) != null;
+
+		/// <summary>
+		/// The member's rank as the game set it; without one, the clan's owner leads and the others
+		/// are members.
+		/// </summary>
+		public static ClanHierarchy GetRank(this ClanMember member)
+		{
+			ClanHierarchy rank;
+			if (Enum.TryParse(member.CustomProperties.Get(GameClanComponent.RANK_PROPNAME, string.Empty), out rank))
+				return rank;
+			return member.Role == "owner" ? ClanHierarchy.Leader : ClanHierarchy.Member;
+		}
+
+		public static int GetLevel(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.LEVEL_PROPNAME, 1);
+
+		public static int GetBattleRating(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.BATTLE_RATING_PROPNAME, 0);
+
+		public static int GetContribution(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.CONTRIBUTION_PROPNAME, 0);
+
+		public static int GetArenaScore(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.ARENA_SCORE_PROPNAME, 0);
+
+		public static int GetMobaScore(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.MOBA_SCORE_PROPNAME, 0);
+
+		public static int GetGuildwarScore(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.GUILDWAR_SCORE_PROPNAME, 0);
+
+		public static DateTime GetCurrentSeasonEndDate(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.CURRENT_SEASON_PROPNAME, DateTime.MinValue);
+	}
+}
