@@ -26,6 +26,23 @@ namespace Ixtarex.Engine
 		int? GetInt(string name) => int.TryParse(Get(name), out int value) ? value : (int?)null;
 
 		public string Level => Get("level");
+		public bool UseDlc => Get("useDlc") == "true";
+		public string ClientId => Get("clientId");
+
+		string clientMode, remoteIp;
+
+		// Set by the game's definition from the debug preferences, else from the command line.
+		public string ClientMode
+		{
+			get { return clientMode ?? Get("clientMode"); }
+			set { clientMode = value; }
+		}
+
+		public string RemoteIp
+		{
+			get { return remoteIp ?? Get("remoteIp"); }
+			set { remoteIp = value; }
+		}
 		public string ServerType => Get("serverType");
 		public string DeviceId => Get("deviceId");
 		public string DataCenter => Get("dataCenter");

@@ -1,8 +1,38 @@
-// Stand-in for the renderer: a camera keeps its field of view (nothing is drawn).
+// Stand-in for the renderer: a camera keeps its field of view, clip planes and matrices (nothing is drawn).
 namespace Ixtarex.Engine
 {
 	public class CameraComponent : Component
 	{
+		public enum FOVModeType
+		{
+			Vertical,
+			Horizontal,
+		}
+
 		public Angle FOV { get; set; }
+
+		public float Near { get; set; } = 0.1f;
+
+		public float Far { get; set; } = 1000f;
+
+		// The matrices the renderer computes for the view; kept as set (identity until then).
+		public Matrix4 View { get; set; } = Matrix4.Identity;
+
+		public Matrix4 Projection { get; set; } = Matrix4.Identity;
+
+		public Matrix4 ProjectionInverse { get; set; } = Matrix4.Identity;
+
+		public Matrix4 ViewProjection { get; set; } = Matrix4.Identity;
+
+		public Matrix4 ViewProjectionInverse { get; set; } = Matrix4.Identity;
+
+		// Whether a point is between the clip planes, in front of the camera.
+		public bool IsInFrustum(Vector3 point)
+		{
+			if (GameObject == null)
+				return true;
+			float depth = Vector3.Dot(point - GameObject.WorldPosition, GameObject.Front);
+			return depth >= Near && depth <= Far;
+		}
 	}
 }

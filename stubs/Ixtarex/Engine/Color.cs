@@ -16,6 +16,11 @@ namespace Ixtarex.Engine
 			A = a;
 		}
 
+		public Vector3 ToVector3() => new Vector3(R, G, B);
+
+		// The colour in linear space (a gamma of 2.2 removed), alpha kept.
+		public Color ToLinearGamma() => new Color((float)System.Math.Pow(R, 2.2), (float)System.Math.Pow(G, 2.2), (float)System.Math.Pow(B, 2.2), A);
+
 		public static readonly Color White = new Color(1, 1, 1);
 		public static readonly Color Black = new Color(0, 0, 0);
 		public static readonly Color Grey = new Color(0.5f, 0.5f, 0.5f);

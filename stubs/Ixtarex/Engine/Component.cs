@@ -173,6 +173,17 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		// The properties whose value is saved in the object's template (the editor's overrides).
+		public HashSet<string> TemplateOverrides { get; } = new HashSet<string>();
+
+		public void SetTemplateOverride(Ixtarex.Templates.TName name, bool overridden)
+		{
+			if (overridden)
+				TemplateOverrides.Add(name.Name);
+			else
+				TemplateOverrides.Remove(name.Name);
+		}
+
 		// Called at the fixed simulation rate, before OnUpdate.
 		public virtual void OnConstantUpdate()
 		{

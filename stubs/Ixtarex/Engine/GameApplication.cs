@@ -17,6 +17,25 @@ namespace Ixtarex.Engine
 
 		public ApplicationArgs Args { get; private set; }
 
+		public static bool UseDlc => Instance?.Args.UseDlc == true;
+
+		GameObject settings;
+
+		// The application's settings object: the settings components (debug preferences, ...).
+		public GameObject Settings => settings ?? (settings = new GameObject(World, "Settings"));
+
+		public string DataCenter => Args.DataCenter;
+
+		public string Silo => Args.Get("silo");
+
+		// The time the last frame took.
+		public Time ApplicationDeltaTime => World.DeltaTime;
+
+		// The packs' features that are asked for by default (e.g. "lowres").
+		public System.Collections.Generic.HashSet<string> DefaultDLCFeatures { get; } = new System.Collections.Generic.HashSet<string>();
+
+		public void AddDefaultDLCFeatures(string feature) => DefaultDLCFeatures.Add(feature);
+
 		/// <summary>
 		/// The worlds this process runs: the first, and the server worlds a server hosts.
 		/// </summary>

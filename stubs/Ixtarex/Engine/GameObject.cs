@@ -89,6 +89,7 @@ namespace Ixtarex.Engine
 			GameObject child = new GameObject(World, name);
 			child.Parent = this;
 			children.Add(child);
+			World.ObjectAdded(child);
 			return child;
 		}
 
@@ -109,6 +110,32 @@ namespace Ixtarex.Engine
 		}
 
 		public GameObject GetChildByName(string name) => children.FirstOrDefault(c => c.Name == name);
+
+		// The object's parents, nearest first.
+		public IEnumerable<GameObject> Parents
+		{
+			get
+			{
+				for (GameObject p = Parent; p != null; p = p.Parent)
+					yield return p;
+			}
+		}
+
+		// A child made from a template file (the engine's scenes are not part of this build: the child is
+		// empty, named by the file).
+		public GameObject AddGameObjectFromFile(string file, Vector3? position = null)
+		{
+			GameObject child = AddGameObject(System.IO.Path.GetFileNameWithoutExtension(file ?? ""));
+			child.Template = new Ixtarex.Templates.Template(file);
+			if (position.HasValue)
+				child.WorldPosition = position.Value;
+			return child;
+		}
+
+		// Ends an object's creation that was left pending (its components start with the next frame).
+		public void FinishCreate()
+		{
+		}
 
 		public GameObject GetChildByName(string name, bool isRecursive) => GetChildByName(name) ?? (isRecursive ? children.Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);
 

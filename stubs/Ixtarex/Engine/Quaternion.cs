@@ -20,6 +20,19 @@ namespace Ixtarex.Engine
 
 		public static readonly Quaternion Identity = new Quaternion(0, 0, 0, 1);
 
+		// The rotation as Euler angles in radians (X: pitch, Y: yaw, Z: roll).
+		public Vector3 EuleurRad
+		{
+			get
+			{
+				double sinp = 2 * (W * X - Y * Z);
+				double pitch = System.Math.Abs(sinp) >= 1 ? System.Math.CopySign(System.Math.PI / 2, sinp) : System.Math.Asin(sinp);
+				double yaw = System.Math.Atan2(2 * (W * Y + X * Z), 1 - 2 * (X * X + Y * Y));
+				double roll = System.Math.Atan2(2 * (W * Z + X * Y), 1 - 2 * (X * X + Z * Z));
+				return new Vector3((float)pitch, (float)yaw, (float)roll);
+			}
+		}
+
 		public Quaternion Inverse() => new Quaternion(-X, -Y, -Z, W);
 
 		public bool IsValid => float.IsFinite(X) && float.IsFinite(Y) && float.IsFinite(Z) && float.IsFinite(W);

@@ -6,6 +6,8 @@ namespace Ixtarex.Engine
 	public struct Vector2 : IEquatable<Vector2>
 	{
 		public float X;
+
+		public bool IsZero => X == 0 && Y == 0;
 		public float Y;
 
 		public Vector2(float x, float y)

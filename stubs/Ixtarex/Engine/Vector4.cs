@@ -8,6 +8,8 @@ namespace Ixtarex.Engine
 		public float Z;
 		public float W;
 
+		public Color ToColor() => new Color(X, Y, Z, W);
+
 		public Vector4(float x, float y, float z, float w)
 		{
 			X = x;

@@ -98,8 +98,10 @@ namespace Ixtarex.Engine
 
 		public System.Threading.Tasks.Task LoadLevel(LevelArguments level, CancellationToken ct)
 		{
+			LoadingScene?.Invoke(this, EventArgs.Empty);
 			CurrentLevelArguments = level;
 			CurrentLevelPath = level?.TemplateFile;
+			LoadedScene?.Invoke(this, EventArgs.Empty);
 			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
@@ -220,7 +222,58 @@ namespace Ixtarex.Engine
 		internal void Created(Component component)
 		{
 			starting.Add(component);
+			AnyComponentAdded?.Invoke(new ComponentListItemArgs(component));
 		}
+
+		internal void ObjectAdded(GameObject gameObject)
+		{
+			AnyObjectAdded?.Invoke(new GameObjectListItemArgs(gameObject));
+		}
+
+		// Raised for every component and object added to the world.
+		public event Action<ComponentListItemArgs> AnyComponentAdded;
+
+		public event Action<GameObjectListItemArgs> AnyObjectAdded;
+
+		// Raised before and after a level's scene is loaded.
+		public event EventHandler LoadingScene;
+
+		public event EventHandler LoadedScene;
+
+		// A world without a renderer or audio (a server's).
+		public bool Headless { get; set; }
+
+		// A development build (the -dev command-line switch).
+		public bool IsDev() => GameApplication.Instance?.Args?.Get("dev") == "true";
+
+		public bool IsRunning => PlayMode == PlayMode.PLAY;
+
+		// The fixed step of OnConstantUpdate.
+		public Time ConstantDeltaTime { get; set; } = Time.FromSeconds(1f / 30f);
+
+		public bool Paused { get; private set; }
+
+		public void Pause() => Paused = true;
+
+		public void Unpause() => Paused = false;
+
+		public DateTime GetServerTime() => GetWorldServerTime();
+
+		public CameraComponent MainCamera => EnumerateActiveComponents<CameraComponent>().FirstOrDefault();
+
+		public AudioComponent Audio => Headless ? null : GetGlobalComponent<AudioComponent>();
+
+		// What the renderer counts per frame (nothing is drawn: the frame rate is the world's).
+		public class RenderStatsType
+		{
+			public int DrawCalls { get; set; }
+
+			public int Triangles { get; set; }
+
+			public float FPS { get; set; }
+		}
+
+		public RenderStatsType RenderStats { get; } = new RenderStatsType();
 
 		public void AddHandler<T>(RoutedEvent<T> routedEvent, RoutedEventHandler<T> handler)
 		{
@@ -244,6 +297,8 @@ namespace Ixtarex.Engine
 		{
 			Time total = Time.FromSeconds((float)clock.Elapsed.TotalSeconds);
 			DeltaTime = total - TotalTime;
+			if (DeltaTime.Seconds > 0)
+				RenderStats.FPS = 1f / DeltaTime.Seconds;
 			TotalTime = total;
 			List<Component> started = starting.Where(c => !c.IsDestroyed).ToList();
 			starting.Clear();

@@ -1,0 +1,25 @@
+// Stand-in for the engine's audio: plays sounds and makes emitters (nothing is heard); it keeps what plays.
+using System.Collections.Generic;
+
+namespace Ixtarex.Engine
+{
+	public class AudioComponent : Component
+	{
+		public List<SoundEmitter> Emitters { get; } = new List<SoundEmitter>();
+
+		public SoundEmitter PlaySound(string label, GameObject source)
+		{
+			SoundEmitter emitter = CreateEmitter(label, source?.WorldPosition ?? Vector3.Zero);
+			emitter.Play();
+			return emitter;
+		}
+
+		public SoundEmitter CreateEmitter(string label, Vector3 position, float minDistance = -1, float maxDistance = -1, bool loop = false, float volume = -1, bool autoDispose = true)
+		{
+			var emitter = new SoundEmitter(label, position);
+			Emitters.Add(emitter);
+			emitter.Disposed += e => Emitters.Remove(e);
+			return emitter;
+		}
+	}
+}
