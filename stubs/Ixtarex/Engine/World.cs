@@ -238,11 +238,6 @@ namespace Ixtarex.Engine
 		// Raised before and after a level's scene is loaded.
 		public event EventHandler LoadingScene;
 
-		public event EventHandler LoadedScene;
-
-		// A world without a renderer or audio (a server's).
-		public bool Headless { get; set; }
-
 		// A development build (the -dev command-line switch).
 		public bool IsDev() => GameApplication.Instance?.Args?.Get("dev") == "true";
 
