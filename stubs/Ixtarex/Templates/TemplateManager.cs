@@ -12,5 +12,13 @@ namespace Ixtarex.Templates
 		public List<Template> Templates { get; } = new List<Template>();
 
 		public Template GetTemplate(string name) => Templates.FirstOrDefault(x => x.Name == name);
+
+		/// <summary>
+		/// Lets go of a template read from a file; templates read here are not cached, so nothing is
+		/// kept for it.
+		/// </summary>
+		public void ReleaseTemplate(TObject template)
+		{
+		}
 	}
 }
