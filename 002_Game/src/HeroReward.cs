@@ -3,7 +3,7 @@ namespace Game
 	/// <summary>
 	/// A reward of a hero (Id is the hero's), at a zero-based star and level.
 	/// </summary>
-	public class HeroReward : LevelRewardData
+	public partial class HeroReward : LevelRewardData
 	{
 		public int Star { get; set; }
 

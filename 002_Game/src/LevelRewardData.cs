@@ -7,7 +7,7 @@ namespace Game
 	/// <summary>
 	/// A reward of an item by id and amount, with the mission it came from for tracking.
 	/// </summary>
-	public class LevelRewardData
+	public partial class LevelRewardData
 	{
 		public string Id { get; set; }
 
@@ -28,5 +28,10 @@ namespace Game
 		public string MessageTrId { get; set; }
 
 		public bool IsTracked { get; set; }
+
+		public LevelRewardData Clone()
+		{
+			return (LevelRewardData)MemberwiseClone();
+		}
 	}
 }

@@ -1,10 +1,215 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine;
+using Game.Util;
+using Ixtarex.Util;
 
 namespace Game
 {
+	/// <summary>
+	/// The meta game's design tables: the currencies and energies, the player's levels (the
+	/// experience each needs and the energy caps it gives), the heroes' and gear's experience per
+	/// level, the inventory upgrades and the evolution costs.
+	/// </summary>
 	public class MetaComponent : Component
 	{
+		// A level of the player: the experience it takes to reach it and the cap of each energy
+		// (by energy id) at that level.
+		public class PlayerLevelData
+		{
+			public int Level { get; set; }
+			public int Exp { get; set; }
+			public Dictionary<string, int> MaxEnergies { get; set; } = new Dictionary<string, int>();
+		}
+
+		// The experience a hero (or saga hero) of a star, or a gear of a star, needs to reach a
+		// level.
+		public class LevelXPData
+		{
+			public int Star { get; set; }
+			public int Level { get; set; }
+			public int XP { get; set; }
+			public bool Saga { get; set; }
+		}
+
+		readonly DatabaseLoader loader = new DatabaseLoader();
+
+		[FileName("All", "*.xlsx")]
+		public string MetaDatabase { get; set; } = "Design/Meta.xlsx";
+
+		public Dictionary<string, Currency> Currencies { get; set; } = new Dictionary<string, Currency>();
+
+		public Dictionary<string, Energy> Energies { get; set; } = new Dictionary<string, Energy>();
+
+		public List<PlayerLevelData> PlayerLevels { get; set; } = new List<PlayerLevelData>();
+
+		public List<LevelXPData> HeroLevels { get; set; } = new List<LevelXPData>();
+
+		public List<LevelXPData> GearLevels { get; set; } = new List<LevelXPData>();
+
+		public List<InventoryUpgrades> Upgrades { get; set; } = new List<InventoryUpgrades>();
+
+		public List<EvolutionCostData> EvolutionCosts { get; set; } = new List<EvolutionCostData>();
+
+		public List<string> CurrencyTypes => Currencies.Keys.ToList();
+
+		public List<string> EnergyTypes => Energies.Keys.ToList();
+
+		protected override void OnCreate()
+		{
+			base.OnCreate();
+			loader.TablesChanged += OnMetaDatabaseChanged;
+			loader.LoadAsync(MetaDatabase, World, true);
+		}
+
+		protected override void OnDestroy()
+		{
+			loader.Dispose();
+			base.OnDestroy();
+		}
+
+		static List<T> Rows<T>(Database database, string name)
+		{
+			Database.Table table;
+			if (!database.Tables.TryGetValue(name, out table))
+				return new List<T>();
+			return table.Rows.Select(r => (T)Database.LoadRow(table, r, typeof(T))).ToList();
+		}
+
+		void OnMetaDatabaseChanged(Database database)
+		{
+			Currencies = Rows<Currency>(database, "Currencies").Where(x => x.Id != null).ToDictionary(x => x.Id);
+			Energies = Rows<Energy>(database, "Energies").Where(x => x.Id != null).ToDictionary(x => x.Id);
+
+			// The player levels' table has a column per energy, named by the energy, with its cap.
+			PlayerLevels = Rows<PlayerLevelData>(database, "PlayerLevels");
+			Database.Table levels;
+			if (database.Tables.TryGetValue("PlayerLevels", out levels))
+			{
+				for (int i = 0; i < PlayerLevels.Count; i++)
+				{
+					foreach (string energy in Energies.Keys)
+					{
+						int index = levels.GetFieldIndex(energy);
+						int cap = 0;
+						if (index >= 0 && Database.TryConvert(levels.Rows[i][index], ref cap))
+							PlayerLevels[i].MaxEnergies[energy] = cap;
+					}
+				}
+			}
+			PlayerLevels = PlayerLevels.OrderBy(x => x.Level).ToList();
+
+			HeroLevels = Rows<LevelXPData>(database, "HeroLevels");
+			GearLevels = Rows<LevelXPData>(database, "GearLevels");
+			EvolutionCosts = Rows<EvolutionCostData>(database, "EvolutionCosts");
+			Upgrades = Rows<InventoryUpgradeRowData>(database, "InventoryUpgrades")
+				.GroupBy(x => x.Name)
+				.Select(g => new InventoryUpgrades { Name = g.Key, InventoryUpgradeTable = g.Select(x => new InventoryUpgradeRow { UpgradeLevel = x.UpgradeLevel, Currency = x.Currency, Cost = x.Cost, Bonus = x.Bonus }).OrderBy(x => x.UpgradeLevel).ToList() })
+				.ToList();
+		}
+
+		// A row of the inventory upgrades' table: the upgrade's name and one of its levels.
+		class InventoryUpgradeRowData : InventoryUpgradeRow
+		{
+			public string Name { get; set; }
+		}
+
+		#region Currencies and energies
+		public Currency GetCurrency(string id)
+		{
+			Currency currency;
+			return id != null && Currencies.TryGetValue(id, out currency) ? currency : null;
+		}
+
+		public List<Currency> GetCurrenciesByCategory(Currency.Type category)
+		{
+			return Currencies.Values.Where(x => x.Category == category).ToList();
+		}
+
+		public Energy GetEnergy(string id)
+		{
+			Energy energy;
+			return id != null && Energies.TryGetValue(id, out energy) ? energy : null;
+		}
+		#endregion
+
+		#region Player level
+		// The highest level whose experience the player has reached (0 before the first).
+		public int GetPlayerLevelByExp(int exp)
+		{
+			int level = 0;
+			foreach (var data in PlayerLevels)
+			{
+				if (data.Exp > exp)
+					break;
+				level = data.Level;
+			}
+			return level;
+		}
+
+		// The experience that reaching the level after this one takes (the last level's when
+		// there is none after it).
+		public int GetExpToNextLevel(int level)
+		{
+			var next = PlayerLevels.FirstOrDefault(x => x.Level == level + 1) ?? PlayerLevels.LastOrDefault();
+			return next?.Exp ?? 0;
+		}
+
+		// The cap of an energy at a level; -1 when the table gives none.
+		public int GetMaxEnergyByLevel(int level, string id)
+		{
+			var data = PlayerLevels.LastOrDefault(x => x.Level <= level);
+			int cap;
+			return data != null && id != null && data.MaxEnergies.TryGetValue(id, out cap) ? cap : -1;
+		}
+		#endregion
+
+		#region Hero and gear experience
+		IEnumerable<LevelXPData> HeroTable(int star, bool saga)
+		{
+			return HeroLevels.Where(x => x.Star == star && x.Saga == saga).OrderBy(x => x.Level);
+		}
+
+		public int GetXPForLevel(int star, int zeroBasedLevel, bool saga)
+		{
+			return HeroTable(star, saga).LastOrDefault(x => x.Level <= zeroBasedLevel)?.XP ?? 0;
+		}
+
+		public int GetMaxXPForStar(int star, bool saga)
+		{
+			return HeroTable(star, saga).LastOrDefault()?.XP ?? 0;
+		}
+
+		public int GetLevelForXP(int star, int xp, bool saga)
+		{
+			return HeroTable(star, saga).LastOrDefault(x => x.XP <= xp)?.Level ?? 0;
+		}
+
+		IEnumerable<LevelXPData> GearTable(int star)
+		{
+			return GearLevels.Where(x => x.Star == star).OrderBy(x => x.Level);
+		}
+
+		public int GetGearXPForLevel(int star, int level)
+		{
+			return GearTable(star).LastOrDefault(x => x.Level <= level)?.XP ?? 0;
+		}
+
+		public int GetGearLevelForXP(int star, int xp)
+		{
+			return GearTable(star).LastOrDefault(x => x.XP <= xp)?.Level ?? 0;
+		}
+		#endregion
+
+		public List<InventoryUpgrades> GetUpgradesTable()
+		{
+			return Upgrades;
+		}
+
+		public EvolutionCostData GetEvolutionCostByStar(int star)
+		{
+			return EvolutionCosts.FirstOrDefault(x => x.Star == star);
+		}
 	}
 }

@@ -70,7 +70,7 @@ namespace Game
                                                                List<int> loadout,
                                                                string selectedFriend = null,
                                                                int leaderTraitIdx = -1,
-                                                               MissionRedirection redirection = null,
+                                                               MissionRedirection redirection = default,
                                                                bool useSpeedStone = false,
                                                                bool isAutoReplay = false)
         {
@@ -88,7 +88,7 @@ namespace Game
                                                                List<int> loadout,
                                                                string selectedFriend = null,
                                                                int leaderTraitIdx = -1,
-                                                               MissionRedirection redirection = null,
+                                                               MissionRedirection redirection = default,
                                                                bool useSpeedStone = false,
                                                                bool isAutoReplay = false)
         {
@@ -390,7 +390,7 @@ namespace Game
                                 List<int> currentTeamUniqueIDs,
                                 bool useSpeedStone = false,
                                 int leaderTraitIdx = -1,
-                                MissionRedirection redirection = null,
+                                MissionRedirection redirection = default,
                                 bool isFake = false,
                                 bool isAutoReplay = false)
         {

@@ -281,7 +281,7 @@ namespace Game
 
 		[FastAccess]
 		public async Task<StartMissionResult> RequestStartMission(LevelDescriptor levelDesc, List<int> loadout, bool useSpeedStone, bool isAutoReplay,
-			string selectedFriend, int leaderTraitIdx, MissionRedirection redirection = null)
+			string selectedFriend, int leaderTraitIdx, MissionRedirection redirection = default)
 		{
 			var invoker = this.RemoteRequest<LevelDescriptor, List<int>, bool, bool, string, int, MissionRedirection>(nameof(RequestStartMission));
 			if (invoker.ShouldInvoke)

@@ -9,6 +9,17 @@ namespace Ixtarex.Engine
 	{
 		public bool IsDeveloper { get; set; }
 
+		// The profile's steady tick (energies' refills, timers): run on every update.
+		public virtual void OnConstantUpdate()
+		{
+		}
+
+		public override void OnUpdate()
+		{
+			base.OnUpdate();
+			OnConstantUpdate();
+		}
+
 		// Posts the profile's changes; the host's storage of profiles is not part of this program.
 		public Task PostTransaction(CancellationToken ct = default(CancellationToken), bool trackTransaction = true)
 		{

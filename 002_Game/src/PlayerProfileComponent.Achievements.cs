@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace Game
+{
+	// The profile's events that the achievements and the leaderboards' matchers count.
+	public partial class PlayerProfileComponent
+	{
+		public delegate void GenericAchievementDelegate(PlayerProfileComponent profile, string type, uint count = 1);
+
+		public delegate void PowerUpHeroDelegate(PlayerProfileComponent profile, HeroDef hero, int numSkillUps, int materialHeroesCount);
+
+		public delegate void EvolveHeroDelegate(PlayerProfileComponent profile, HeroDef hero, int numSkillUps);
+
+		public delegate void PowerUpGearDelegate(PlayerProfileComponent profile, GearInstance gear);
+
+		public delegate void RecruitAchievementDelegate(PlayerProfileComponent profile, string type, JObject extraData);
+
+		public delegate void RecruitPlayerDelegate(PlayerProfileComponent profile);
+
+		public delegate void SummonChampionDelegate(PlayerProfileComponent profile, HeroReward result);
+
+		public delegate void BuyBlackMarketItemDelegate(PlayerProfileComponent profile, BlackMarketSlot slot);
+
+		public delegate void BuyItemFromShopDelegate(PlayerProfileComponent profile, string tabName);
+
+		public delegate void AcquireNewHeroDelegate(PlayerProfileComponent profile, string heroId);
+
+		public delegate void EndMissionDelegate(PlayerProfileComponent profile, MissionState state, List<LevelRewardData> rewards, MissionResult.Status status, bool useSpeedStone = false);
+
+		public event GenericAchievementDelegate OnGenericAchievement;
+		public event PowerUpHeroDelegate OnPowerUpHero;
+		public event EvolveHeroDelegate OnEvolveHero;
+		public event PowerUpGearDelegate OnPowerUpGear;
+		public event RecruitAchievementDelegate OnRecruitAchievement;
+		public event RecruitPlayerDelegate OnRecruitPlayer;
+		public event SummonChampionDelegate OnSummonChampion;
+		public event BuyBlackMarketItemDelegate OnBuyBlackMarketItem;
+		public event BuyItemFromShopDelegate OnBuyItemFromShop;
+		public event AcquireNewHeroDelegate OnAcquireNewHero;
+		public event EndMissionDelegate OnEndMission;
+		public event EventHandler<AchievementArgs> OnCompletedAchievement;
+		public event EventHandler TutorialFinishedEvent;
+
+		// An achievement of this player was completed: its matchers and the leaderboards hear of it.
+		public void CompletedAchievement(AchievementData achievement, AchievementType type)
+		{
+			OnCompletedAchievement?.Invoke(this, new AchievementArgs { Achi = achievement, Type = type });
+		}
+	}
+}
