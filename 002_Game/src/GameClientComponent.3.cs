@@ -97,7 +97,7 @@ namespace Game
 				return;
 			}
 			HudComponent globalComponent = base.World.GetGlobalComponent<HudComponent>();
-			Action<bool, string, bool> onShowThrobber = (globalComponent != null) ? globalComponent.OnShowThrobber : null;
+			HudComponent.ShowThrobberDelegate onShowThrobber = (globalComponent != null) ? globalComponent.OnShowThrobber : null;
 			if (onShowThrobber != null)
 			{
 				onShowThrobber(isLoading, key, true);
@@ -114,7 +114,7 @@ namespace Game
 			this.ShowLoading(false, "ReconnectToMultiplayer");
 			string textId = (this.CurrentGameMode == GameMode.MOBA) ? "menu.error_moba_reconnect_game_over_body" : "menu.error_coop_reconnect_game_over_body";
 			HudComponent globalComponent = base.World.GetGlobalComponent<HudComponent>();
-			Action<string, string, bool, List<HudComponent.ButtonAction>, object, bool> onShowErrorPopup = (globalComponent != null) ? globalComponent.OnShowErrorPopup : null;
+			HudComponent.ShowErrorPopupDelegate onShowErrorPopup = (globalComponent != null) ? globalComponent.OnShowErrorPopup : null;
 			if (onShowErrorPopup != null)
 			{
 				onShowErrorPopup(base.World.Localization.FormatString(new LocId("menu.error_moba_reconnect_error_title", false)), base.World.Localization.FormatString(textId), false, new List<HudComponent.ButtonAction>
@@ -181,7 +181,7 @@ namespace Game
 			string text = (profile != null) ? profile.LevelToLoad : null;
 			// With no saved level to load, resuming falls back to the online social hub level.
 			string text2 = string.IsNullOrEmpty(text) ? "Scenes/socialhub/socialhub_online.level" : text;
-			MoreAsync.FireAndForgetTask(this.ResumeTSServer(base.CancellationToken, true, text2, null, true));
+			MoreAsync.FireAndForgetTask(this.ResumeTransactionServer(base.CancellationToken, true, text2, null, true));
 		}
 
 		public override Task<ResultWithException> CloseConnection(ClientLink link, CancellationToken ct)
@@ -200,7 +200,7 @@ namespace Game
 		{
 			this.GameplayServerLink.Room = null;
 			this.GameMatchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.None;
-			MoreAsync.FireAndForgetTask(this.ResumeTSServer(base.World.CancellationToken, forceResume, levelToLoadOnResume, failureCallback, true));
+			MoreAsync.FireAndForgetTask(this.ResumeTransactionServer(base.World.CancellationToken, true, levelToLoadOnResume, failureCallback, forceResume));
 		}
 
 		public async Task SwitchToGSServer(CancellationToken ct)
@@ -342,7 +342,7 @@ namespace Game
 					this.showingErrorPopup = true;
 					if (e is RemoteRequestException)
 					{
-						Action<string, string, bool, List<HudComponent.ButtonAction>, object, bool> onShowErrorPopup = globalComponent.OnShowErrorPopup;
+						HudComponent.ShowErrorPopupDelegate onShowErrorPopup = globalComponent.OnShowErrorPopup;
 						if (onShowErrorPopup != null)
 						{
 							onShowErrorPopup("server error", string.Format("{0}\n{1}", e.ToString().Truncate(300), e.StackTrace), false, new List<HudComponent.ButtonAction>
@@ -364,7 +364,7 @@ namespace Game
 					// A gameplay server error outside a game offers Cancel, which ends matchmaking
 					// and closes the lobby; otherwise the button reconnects.
 					string textId = (isGSError && !this.IsInMultiplayerGame) ? "menu.common_btn_cancel" : "tech.ReconnectButton";
-					Action<string, string, bool, List<HudComponent.ButtonAction>, object, bool> onShowErrorPopup2 = globalComponent.OnShowErrorPopup;
+					HudComponent.ShowErrorPopupDelegate onShowErrorPopup2 = globalComponent.OnShowErrorPopup;
 					if (onShowErrorPopup2 != null)
 					{
 						onShowErrorPopup2(base.World.Localization.FormatString("tech.error_connection_failed_title"), text, false, new List<HudComponent.ButtonAction>
@@ -474,7 +474,7 @@ namespace Game
 
 		public void KillProcess(string reason = null, int delay = 100)
 		{
-			MoreAsync.FireAndForgetTask(this.KillClient(reason, delay));
+			MoreAsync.FireAndForgetTask(this.DelayedKill(delay, reason));
 		}
 
 		[Debug("online")]

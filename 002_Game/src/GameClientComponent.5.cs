@@ -446,7 +446,7 @@ namespace Game
             {
                 //invite is still alive, but time is still not passed: ignore invitation
                 var timePassedSinceInvitation = mainProfile.GetCurrentTime() - aliveInvite.ExpirationTime;
-                if (timePassedSinceInvitation < GroupPlayReceivedInviteTimeoutSec)
+                if (timePassedSinceInvitation < GroupPlayInviteTimeoutSec)
                 {
                     return;
                 }

@@ -4,7 +4,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	public class HudComponent : Component
+	public partial class HudComponent : Component
 	{
 		public delegate void ShowThrobberDelegate(bool isVisible, string key, bool alwaysVisible);
 
@@ -51,7 +51,13 @@ namespace Game
 		/// <summary>
 		/// Set by the UI: shows an error popup (title, text, whether the text scrolls, buttons).
 		/// </summary>
-		public Action<string, string, bool, List<ButtonAction>> OnShowErrorPopup;
+		/// <summary>
+		/// The UI's error popup: title, message, whether the player may close it, its buttons,
+		/// an icon and whether it goes away by itself.
+		/// </summary>
+		public delegate void ShowErrorPopupDelegate(string title, string message, bool allowClose, List<ButtonAction> actions, string icon = null, bool dismissAfter = false);
+
+		public ShowErrorPopupDelegate OnShowErrorPopup;
 
 		public Action<string, string, bool, List<ButtonAction>> OnShowErrorScrollablePopup;
 

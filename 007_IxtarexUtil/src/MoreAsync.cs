@@ -63,5 +63,13 @@ namespace Ixtarex.Util
 		{
 			task?.ContinueWith(t => Ixtarex.Log.Error("Fire and forget task failed", t.Exception?.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
 		}
+
+		/// <summary>
+		/// As above; the log names the place that started the task.
+		/// </summary>
+		public static void FireAndForgetTask(Task task, string file, string member, int line)
+		{
+			task?.ContinueWith(t => Ixtarex.Log.Error($"Fire and forget task failed ({file}, {member}, {line})", t.Exception?.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
+		}
 	}
 }
