@@ -9,7 +9,7 @@ namespace Game
 	/// health, buffs and stats, and what can target it.
 	/// </summary>
 	[Component("Game Specific/Character")]
-	public class CharacterComponent : Component, ITargetable, IDamageable
+	public partial class CharacterComponent : Component, ITargetable, IDamageable
 	{
 		public enum CharClass
 		{

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Game.Character;
+using Game.Util;
+using Ixtarex.Engine;
+
+namespace Game
+{
+	/// <summary>
+	/// The character's control: its states and what they let it do, its speed, the zones it stands
+	/// in, its lane progress and the flags that skills and spawners set on it.
+	/// </summary>
+	public partial class CharacterComponent
+	{
+		ApplicationRole applicationRole;
+
+		internal CharacterStateMachine StateMachine { get; } = new CharacterStateMachine();
+
+		public ApplicationRole ApplicationRole => applicationRole ?? (applicationRole = new ApplicationRole(World));
+
+		public CharacterAnimatorComponent Animator => GetAnimator<CharacterAnimatorComponent>();
+
+		/// <summary>
+		/// The first animator of the given kind on the character or its visual objects.
+		/// </summary>
+		public T GetAnimator<T>() where T : class => GameObject?.AllComponents.OfType<T>().FirstOrDefault();
+
+		/// <summary>
+		/// Whether the character moves: alive, not locked and let by its state.
+		/// </summary>
+		public bool CanMove => !IsDead && !Locked && StateMachine.CanMove;
+
+		public bool CanRotate => !IsDead && !Locked && StateMachine.CanRotate;
+
+		public bool CanUseSkill(SkillComponent skill) => !IsDead && StateMachine.CanUseSkill(skill);
+
+		/// <summary>
+		/// Whether skills (pulls, pushes) may move the character.
+		/// </summary>
+		public bool CanBeMoved { get; set; } = true;
+
+		public bool Locked { get; set; }
+
+		public bool ControlsOverridden { get; set; }
+
+		public bool IsInTheAir { get; set; }
+
+		public bool StaticCharacter { get; set; }
+
+		public bool PVECharacter { get; set; }
+
+		public bool HasAI { get; set; }
+
+		public bool IsSpawned { get; set; }
+
+		public GameObject spawnPoint;
+
+		public ITargetable TauntTarget { get; set; }
+
+		public float MOBAVisionRecoveryDuration { get; set; } = 1f;
+
+		public MinimapIconType MinimapIconType { get; set; }
+
+		public HashSet<ZoneComponent> ZonesEntered { get; } = new HashSet<ZoneComponent>();
+
+		public HashSet<ZoneComponent> HarmfulZonesEntered { get; } = new HashSet<ZoneComponent>();
+
+		public int ClosestLaneSegmentIndex { get; set; }
+
+		public Vector3 ClosestPointOnLaneSegment { get; set; }
+
+		public float DistSqAlongLaneSegment { get; set; }
+
+		/// <summary>
+		/// The path the character follows (a lane), and its health when it started on it.
+		/// </summary>
+		public List<Vector3> FollowedPath { get; private set; }
+
+		public float HealthAtPathStart { get; private set; }
+
+		public event Action<PlayerComponent, FactionComponent> CharacterFactionChangedEvent;
+
+		public event EventHandler<GameObject> CharacterAffectedEvent;
+
+		/// <summary>
+		/// The move speed of the combat stats, times the factor.
+		/// </summary>
+		public float GetRealSpeed(float factor) => Stats.GetFinalStats().MoveSpeed * factor;
+
+		public float RealSpeed => GetRealSpeed(1f);
+
+		/// <summary>
+		/// The character played on this device (a player's character with no AI driving it).
+		/// </summary>
+		public bool IsControlledPlayer() => IsPlayer && !HasAI;
+
+		/// <summary>
+		/// Whether the player moves it now (with the stick, when the state lets player input in).
+		/// </summary>
+		public bool IsMovedByPlayer(bool checkState) => IsControlledPlayer() && !MoveInput.IsZero && (!checkState || StateMachine.CanUsePlayerMoveInput);
+
+		public void FaceCharacterTowardAPosition(Vector3 position)
+		{
+			FaceCharacterInADirection(position - GameObject.WorldPosition);
+		}
+
+		/// <summary>
+		/// A skill of the source moved or changed the character.
+		/// </summary>
+		public void NotifyCharacterAffected(GameObject source)
+		{
+			CharacterAffectedEvent?.Invoke(this, source);
+		}
+
+		public void StartFollowPath(List<Vector3> path, float health)
+		{
+			FollowedPath = path;
+			HealthAtPathStart = health;
+		}
+
+		void OnFactionChanged()
+		{
+			CharacterFactionChangedEvent?.Invoke(GetComponent<PlayerComponent>(), Faction);
+		}
+
+		public override void OnUpdate()
+		{
+			base.OnUpdate();
+			StateMachine.Update(World.DeltaTime);
+		}
+	}
+}
