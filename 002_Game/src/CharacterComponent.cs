@@ -126,6 +126,7 @@ namespace Game
 			Faction = faction;
 			faction?.AddCharacter(this);
 			OnPropertyChanged(nameof(Faction));
+			OnFactionChanged();
 		}
 
 		public void SetFactionWithName(string factionName)

@@ -33,8 +33,6 @@ namespace Game
 
 		public bool CanRotate => !IsDead && !Locked && StateMachine.CanRotate;
 
-		public bool CanUseSkill(SkillComponent skill) => !IsDead && StateMachine.CanUseSkill(skill);
-
 		/// <summary>
 		/// Whether skills (pulls, pushes) may move the character.
 		/// </summary>
@@ -122,6 +120,17 @@ namespace Game
 		void OnFactionChanged()
 		{
 			CharacterFactionChangedEvent?.Invoke(GetComponent<PlayerComponent>(), Faction);
+		}
+
+		/// <summary>
+		/// Fills the state machine with the character's states, by priority.
+		/// </summary>
+		partial void CreateStates();
+
+		public override void OnStart()
+		{
+			base.OnStart();
+			CreateStates();
 		}
 
 		public override void OnUpdate()
