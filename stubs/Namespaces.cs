@@ -164,3 +164,7 @@ namespace SequenceLite { }
 namespace GameLogical.Sequences.Custom { }
 namespace Ixtarex.OnlinePlatform.UsernameView { }
 namespace Torocorn.Data.Runtime { }
+namespace Stats { }
+namespace Ixtarex.Context { }
+namespace glitch.core { }
+namespace glitch.graphics { }

@@ -3,6 +3,7 @@ namespace Game
 	using System.Collections.Generic;
 	using System.Globalization;
 	using System.IO;
+	using System.Runtime.CompilerServices;
 	using global::Ixtarex.Aspects;
 	using global::Ixtarex.Engine;
 	using global::Ixtarex.Util;

@@ -1,3 +1,4 @@
+using Ixtarex.Engine.UI.VFX;
 using Ixtarex.Engine;
 using Ixtarex.Templates;
 using System;
