@@ -69,6 +69,20 @@ namespace Game
 
 		public static int GuildSendGiftMinLastLogin(UserComponentBase clan) => Get(clan, nameof(GuildSendGiftMinLastLogin), 0);
 
+		// Chats: a chat the config does not name is on; posts are limited only where it sets a limit.
+		public bool IsChatEnabled(string chat) => GetParameter("ChatEnabled", chat, null, true);
+
+		public double GetChatLimitationsTimePeriod() => GetParameter("ChatLimitationsTimePeriod", 0.0);
+
+		public int GetChatLimitationsMaxPosts() => GetParameter("ChatLimitationsMaxPosts", int.MaxValue);
+
+		public static int PrivateChatMaxListeningRooms(UserComponentBase chat) => Get(chat, nameof(PrivateChatMaxListeningRooms), 5);
+
+		public static double GuildMemberFieldsRefreshDelay(UserComponentBase clan) => Get(clan, nameof(GuildMemberFieldsRefreshDelay), 0.0);
+
+		// The hour of the day (UTC) at which the daily quests reset.
+		public int DailyQuestHourResetOffset() => GetParameter(nameof(DailyQuestHourResetOffset), 0);
+
 		/// <summary>
 		/// The level an upgrade stops at; with none set, the upgrade's table bounds it.
 		/// </summary>

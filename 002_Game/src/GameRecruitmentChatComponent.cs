@@ -48,7 +48,7 @@ namespace Game
             }
             // The room name is still computed on multiplayer clients, but listening is started
             // only when the world is not one.
-            if (!WorldExtensions.IsClientMultiplayer(World))
+            if (!SceneExtentions.IsClientMultiplayer(World))
                 base.StartListeningTask();
         }
         void global::Ixtarex.Aspects.IFastAccess.SetFastValue(int token, int level, object value) { if (level > 0) { base.__n93c51a8a61f0a7dde6eca4fe(token, level - 1, value); return; } switch (token) { case 1: this.playerProfile = (Game.PlayerProfileComponent)value; break; default: throw new global::Ixtarex.Aspects.FastAccessException(token); } }

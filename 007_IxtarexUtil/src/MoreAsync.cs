@@ -64,6 +64,8 @@ namespace Ixtarex.Util
 			task?.ContinueWith(t => Ixtarex.Log.Error("Fire and forget task failed", t.Exception?.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
 		}
 
+		public static void FireAndForget(this Task task) => FireAndForgetTask(task);
+
 		/// <summary>
 		/// As above; the log names the place that started the task.
 		/// </summary>

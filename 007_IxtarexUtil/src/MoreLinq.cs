@@ -9,6 +9,15 @@ namespace Ixtarex.Util
 	public static class MoreLinq
 	{
 		/// <summary>
+		/// Adds the item when the condition holds.
+		/// </summary>
+		public static void AddIf<T>(this ICollection<T> list, bool condition, T item)
+		{
+			if (condition)
+				list.Add(item);
+		}
+
+		/// <summary>
 		/// Runs the action on each element, in order.
 		/// </summary>
 		public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)

@@ -31,14 +31,27 @@ namespace Ixtarex.Engine
 		public string RoomLanguage { get; set; } = "en";
 
 		/// <summary>
-		/// A channel is joined instead of a room.
+		/// A public room: joined as a channel, open to everyone, instead of a room.
 		/// </summary>
-		public bool IsChannel { get; set; }
+		public bool IsPublicRoom { get; set; }
 
 		/// <summary>
 		/// The client starts listening on its own once the component is set up.
 		/// </summary>
-		public bool AutomaticSelfStart { get; set; }
+		public bool AutomaticSelfStart { get; set; } = true;
+
+		/// <summary>
+		/// The client stops listening on its own when the component stops.
+		/// </summary>
+		public bool AutomaticSelfStop { get; set; } = true;
+
+		/// <summary>
+		/// Names the room this component joins next.
+		/// </summary>
+		public void SetChatRoomInfo(string chatRoomName)
+		{
+			ChatRoomName = chatRoomName;
+		}
 
 		protected ChatRoom Room { get; private set; }
 
@@ -75,7 +88,7 @@ namespace Ixtarex.Engine
 			ct.ThrowIfCancellationRequested();
 			user = new ChatUser(Session.FedId, profile?.Name);
 			string reconnectKey = Room?.ChannelName == ChatRoomName ? Room.ReconnectKey : null;
-			ChatRoom room = IsChannel
+			ChatRoom room = IsPublicRoom
 				? await SubscribeToChannel(Session, ChatRoomName, RoomLanguage, reconnectKey, ct)
 				: await SubscribeToRoom(Session, ChatRoomName, RoomLanguage, reconnectKey, ct);
 			ct.ThrowIfCancellationRequested();
@@ -129,6 +142,13 @@ namespace Ixtarex.Engine
 		protected virtual Task<ChatRoom> SubscribeToChannel(Session session, string chatRoomName, string roomLanguage, string reconnectKey, CancellationToken ct)
 		{
 			return session.GetService<ChatService>().SubscribeToChannel(chatRoomName, roomLanguage, reconnectKey, ct);
+		}
+
+		public override void OnStop()
+		{
+			base.OnStop();
+			if (AutomaticSelfStop)
+				StopListeningTask();
 		}
 
 		protected override void OnDestroy()

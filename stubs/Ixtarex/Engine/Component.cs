@@ -199,6 +199,11 @@ namespace Ixtarex.Engine
 			throw new System.Collections.Generic.KeyNotFoundException(fastTokenKey.MemberName);
 		}
 
+		protected static int __n7dc579d22ecb15f43fb212af(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)
+		{
+			throw new System.Collections.Generic.KeyNotFoundException(fastTokenKey.MemberName);
+		}
+
 		protected void __n93c51a8a61f0a7dde6eca4fe(int token, int level, object value)
 		{
 			throw new Ixtarex.Aspects.FastAccessException(token);

@@ -94,6 +94,11 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
+		/// A child made from a template file, or an empty one when no file is named.
+		/// </summary>
+		public GameObject AddGameObject(string file, string name) => file == null ? AddGameObject(name) : AddGameObjectFromFile(file, name);
+
+		/// <summary>
 		/// A child made from a template file: the template that the application registered under
 		/// that file's name is applied to it (the engine's template files are not read here).
 		/// </summary>

@@ -36,6 +36,9 @@ namespace Ixtarex.Engine
 
 		public Time TotalTime { get; private set; }
 
+		/// <summary>The number of frames run so far.</summary>
+		public long TotalFrames { get; private set; }
+
 		public GameSynchronizationContext Context { get; } = new GameSynchronizationContext();
 
 		public PhysicsComponent Physics => GetGlobalComponent<PhysicsComponent>();
@@ -143,6 +146,8 @@ namespace Ixtarex.Engine
 		public SocialManager Social => Global.AllComponents.OfType<SocialManager>().FirstOrDefault() ?? GetGlobalComponent<SocialManager>();
 
 		public ClanManager Clan => Global.AllComponents.OfType<ClanManager>().FirstOrDefault() ?? GetGlobalComponent<ClanManager>();
+
+		public MessagingManager Messaging => Global.AllComponents.OfType<MessagingManager>().FirstOrDefault() ?? GetGlobalComponent<MessagingManager>();
 
 		public BrowserComponent Browser => Global.AllComponents.OfType<BrowserComponent>().FirstOrDefault();
 
@@ -295,6 +300,7 @@ namespace Ixtarex.Engine
 			if (DeltaTime.Seconds > 0)
 				RenderStats.FPS = 1f / DeltaTime.Seconds;
 			TotalTime = total;
+			TotalFrames++;
 			List<Component> started = starting.Where(c => !c.IsDestroyed).ToList();
 			starting.Clear();
 			foreach (Component component in started)
