@@ -175,7 +175,7 @@ namespace Game
                 else if (credential == (string)FedId)
                 {
                     // The local player's own profile is built from local data and is not cached.
-                    item = await GetMyPlayerProfileItem(ct);
+                    item = await GetBaseMatcherPlayerProfileItem(ct);
                 }
                 else
                 {
@@ -185,7 +185,7 @@ namespace Game
                     {
                         var result = await storageService.GetBatchProfiles(credential, mc.PlayerProfileSelector, ct);
 
-                        item = await ParsePlayerProfile(result, ct);
+                        item = await GetDataForMatcherAsync(result, ct);
                         // The item is cached after parsing even if it is null. If another call
                         // adds the same key first, Add throws, the empty catch swallows it, and
                         // the parsed item is still returned.

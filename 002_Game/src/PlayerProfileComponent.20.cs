@@ -41,7 +41,7 @@ namespace Game
 				int minGearLvl = metaCmp.GetGearReRollMinLevel();
 				GearInstance gear;
 				response.SubStatus = ValidateRerollGearSubStats( chaosOrbs, minGearLvl, gearToRerollSubStatsUID, costIndex, out gear );
-				if( response.Status != GearSubStatsRerollStatus.Success )
+				if( response.SubStatus != GearSubStatsRerollStatus.Success )
 					return response;
 
 
@@ -90,7 +90,7 @@ namespace Game
 				RerolledGearSubStatsSelectionResponse response = new RerolledGearSubStatsSelectionResponse();
 				GearInstance gear;
 				response.SubStatus = ValidateSelectRerolledGearSubStats( gearToRerollSubStatsUID, out gear );
-				if( response.Status != RerolledGearSubStatsSelectionStatus.Success )
+				if( response.SubStatus != RerolledGearSubStatsSelectionStatus.Success )
 					return response;
 
 				if( selectsNewSubStats )

@@ -5,6 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using static Ixtarex.OnlinePlatform.Leaderboard;
 
 namespace Game
@@ -294,6 +297,315 @@ namespace Game
 		public string GetArenaGroupName()
 		{
 			return GetCurrentEventId(EventType.Arena);
+		}
+
+		#endregion
+
+		#region Gear sub stats reroll
+
+		public class ClientTrackingReRollStatcAcceptedArgs : EventArgs
+		{
+			public string FedID { get; set; }
+			public bool Accepted { get; set; }
+		}
+
+		public event EventHandler<ClientTrackingReRollStatcAcceptedArgs> ClientTrackingReRollStatcAccepted;
+
+		// The sub stats rolled for a gear, kept until the player keeps or discards them.
+		[SyncReliable]
+		public GearSubStats RerollGearSubStats { get; set; }
+
+		// Only the gear whose roll is pending can take or drop it.
+		RerolledGearSubStatsSelectionStatus ValidateSelectRerolledGearSubStats(int gearUID, out GearInstance gear)
+		{
+			gear = GetGear(gearUID);
+			if (gear == null)
+				return RerolledGearSubStatsSelectionStatus.InvalidGearUID;
+			if (RerollGearSubStats == null || RerollGearSubStats.Instance != gear.Instance)
+				return RerolledGearSubStatsSelectionStatus.RerollNotDone;
+			return RerolledGearSubStatsSelectionStatus.Success;
+		}
+
+		#endregion
+
+		#region Gear power up
+
+		public delegate void PowerUpGearDelegate(PlayerProfileComponent profile, GearInstance gear);
+
+		public event PowerUpGearDelegate OnPowerUpGear;
+
+		// A developer's power ups never fail while this is set.
+		public bool DebugBoostedPowerUpRate { get; set; }
+
+		// The owned gear of each id, or null when one of them is not owned.
+		List<GearInstance> GearIdsToInstances(List<int> gearUIDs)
+		{
+			var gears = gearUIDs.Select(GetGear).ToList();
+			return gears.Contains(null) ? null : gears;
+		}
+
+		// What the materials give: the experience each holds plus that of a first level gear of
+		// its star.
+		int GetGearXp(GearInstance gear, List<GearInstance> materials)
+		{
+			return materials.Sum(material => material.Xp + metaComponent.GetGearXPForLevel(material.Star, 1));
+		}
+
+		// Each material costs the soft currency of one power up of the gear at its level.
+		int ComputeUpgradeCost(GearInstance gear, List<GearInstance> materials)
+		{
+			return materials.Count * metaComponent.GetGearPowerUpCostValueOld(gear.Star, gear.Level);
+		}
+
+		// Adds the experience and levels the gear up to the level it reaches, at most its maximum;
+		// gives the number of level ups.
+		int PowerUpGearWithXp(GearInstance gear, int xp)
+		{
+			gear.Xp += xp;
+			int level = Math.Min(GearInstance.MAX_LEVEL, metaComponent.GetGearLevelForXP(gear.Star, gear.Xp));
+			int levelUps = 0;
+			while (gear.Level < level)
+			{
+				LevelUpGear(gear);
+				levelUps++;
+			}
+			return levelUps;
+		}
+
+		// A material leaves the inventory and the hero that wore it.
+		void RemoveGear(GearInstance gear)
+		{
+			if (gear.Equipped)
+			{
+				var hero = GetHero(gear.HeroUniqueID);
+				if (hero != null && gear.SlotIndex < hero.GearUIDs.Count && hero.GearUIDs[gear.SlotIndex] == gear.Instance)
+					hero.GearUIDs[gear.SlotIndex] = -1;
+			}
+			Gear.Remove(gear);
+		}
+
+		#endregion
+
+		#region Saving and loading
+
+		GameProfileSection gameProfileSection;
+
+		// The game's section of the stored profile; none without a session (offline).
+		public GameProfileSection GameProfileSection
+		{
+			get
+			{
+				if (gameProfileSection == null && Session != null)
+					gameProfileSection = new GameProfileSection(Session.GetService<StorageService>().GetProfile());
+				return gameProfileSection;
+			}
+		}
+
+		MatchersSection matchersProfileSection;
+
+		public MatchersSection MatchersProfileSection
+		{
+			get
+			{
+				if (matchersProfileSection == null && Session != null)
+					matchersProfileSection = new MatchersSection(Session.GetService<StorageService>().GetProfile());
+				return matchersProfileSection;
+			}
+		}
+
+		// The chats the player keeps, saved in their own section.
+		public SavedChatsInfo SavedChatSection { get; set; } = new SavedChatsInfo();
+
+		public event EventHandler ProfileSaved;
+
+		public int TransactionCountSinceLastSave { get; set; }
+
+		bool autoSave;
+
+		// Whether the profile saves itself every AutoSaveIntervalMinutes while it changes.
+		public bool AutoSave
+		{
+			get { return autoSave; }
+			set { NotifySet(ref autoSave, value); }
+		}
+
+		public int AutoSaveIntervalMinutes { get; set; } = 5;
+
+		DateTime autoSaveTime;
+
+		void ResetAutoSaveTimer()
+		{
+			autoSaveTime = GetServerTime().AddMinutes(AutoSaveIntervalMinutes);
+		}
+
+		bool ShouldSave => AutoSave && TransactionCountSinceLastSave > 0 && GetServerTime() >= autoSaveTime;
+
+		// The highest version of the game that saved this profile, as major * 100 + minor.
+		public int HighestApplicationVersion { get; set; }
+
+		static int GetApplicationVersion()
+		{
+			var parts = (GameApplication.Instance?.Version ?? string.Empty).Split('.');
+			int major, minor;
+			int.TryParse(parts[0], out major);
+			int.TryParse(parts.Length > 1 ? parts[1] : "0", out minor);
+			return major * 100 + minor;
+		}
+
+		public bool NeedToRefreshCRM { get; set; }
+
+		async Task RefreshCrm(CancellationToken ct)
+		{
+			NeedToRefreshCRM = false;
+			var crm = World.CRM == null ? null : await World.CRM.GetUserComponentAsync<CRMComponent>(FedId, ct);
+			if (crm != null)
+				await crm.RefreshCrmConfig(ct, true);
+		}
+
+		// Waits, at most WAIT_SYNC_MS, for the profile's session.
+		async Task WaitForProfileReady(CancellationToken ct)
+		{
+			for (int waited = 0; Session == null && waited < WAIT_SYNC_MS && !ct.IsCancellationRequested; waited += 50)
+				await Task.Delay(50, ct);
+		}
+
+		public Task SaveProfile(CancellationToken ct, bool forceNoEtag)
+		{
+			return forceNoEtag ? GSForceSaveNoEtag(ct) : DoSaveProfile(ct);
+		}
+
+		public Task ForceSaveProfile(CancellationToken ct)
+		{
+			return DoSaveProfile(ct);
+		}
+
+		// Saves what changed since the last save, as when a player leaves the server.
+		public async Task SafetySaveProfileAsync(CancellationToken ct)
+		{
+			if (TransactionCountSinceLastSave > 0)
+				await DoSaveProfile(ct);
+		}
+
+		public void SafetySaveProfile()
+		{
+			MoreAsync.FireAndForgetTask(SafetySaveProfileAsync(World.CancellationToken));
+		}
+
+		const string LocalProfileKey = "localProfile";
+
+		// A developer's or an offline player's profile is also kept on the device.
+		void InnerSaveLocalProfile()
+		{
+			var storage = World.GetGlobalComponent<LocalStorageComponent>();
+			if (storage != null)
+			{
+				storage.Set(LocalProfileKey, GameProfileSection.ToJson(this));
+				storage.Save();
+			}
+		}
+
+		void SaveLocalProfile()
+		{
+			if (AutoSaveLocalProfile && IsDeveloper && World.IsServerOrClientOffline())
+				InnerSaveLocalProfile();
+		}
+
+		void PrepareStandard(StandardProfile standardProfile)
+		{
+			standardProfile.Level = GetPlayerLevel();
+			standardProfile.Xp = XP;
+		}
+
+		// The card that other players read of this one.
+		void PrepareSnapshot(SnapshotSection snapshot)
+		{
+			var json = snapshot.JsonProfile;
+			json["Name"] = SocialPlayerName;
+			json["SearchName"] = SocialPlayerName?.ToLowerInvariant();
+			json["Level"] = GetPlayerLevel();
+			json["FedId"] = (string)FedId;
+			json["Credential"] = (string)FedId;
+			json["BattleRating"] = GetPlayerProfileBattleRating();
+			json["LastLogin"] = GetServerTime();
+		}
+
+		async Task PrepareMatchers(MatchersSection matchers, CancellationToken ct)
+		{
+			var item = await GetBaseMatcherPlayerProfileItem(ct);
+			matchers.JsonProfile.Merge(JObject.FromObject(item), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+			matchers.JsonProfile["isRestricted"] = IsUnderLegalRestrictions;
+		}
+
+		void PrepareArenaDefenseSection(ArenaDefenseSection section)
+		{
+			section.JsonProfile["IsArenaUnlock"] = IsArenaUnlock() ? 1 : 0;
+			section.JsonProfile["HeroesDefenseList"] = JToken.FromObject(GetSimplifiedLoadoutHero(ArenaDefenseLoadoutName, false));
+			section.JsonProfile["ArenaDefenseStory"] = JsonConvert.SerializeObject(ArenaStory);
+		}
+
+		void PrepareGuildwarDefenseSection(GuildwarDefenseSection section)
+		{
+			section.SetProfileString(new GuildwarDefense
+			{
+				HeroesDefenseList = GetSimplifiedLoadoutHero(GuildwarDefenseLoadoutName, false),
+				HeroesDefenseList2 = GetSimplifiedLoadoutHero(GuildwarDefenseLoadoutName2, false),
+				IsDeveloper = IsDeveloper,
+			}.toJson());
+		}
+
+		// The hero the player lends to friends, with its gear.
+		void PrepareChampionLending(ChampionLendingSection section)
+		{
+			var hero = GetHero(HeroLendingInstance);
+			if (hero == null)
+				return;
+			var lending = new ChampionLending();
+			lending.Champion.Hero = hero;
+			lending.Champion.GearList = hero.GearUIDs.Select(GetGear).Where(x => x != null).ToList();
+			section.SetProfileString(lending.toJson());
+		}
+
+		void PrepareArenaDefenseLoadout(ArenaDefenseLoadoutSection section)
+		{
+			Loadout loadout;
+			if (LoadoutInfos.TryGetValue(ArenaDefenseLoadoutName, out loadout))
+				section.JsonProfile[ArenaDefenseLoadoutName] = JToken.FromObject(loadout);
+		}
+
+		void PrepareGuildwarDefenseLoadout(GuildwarDefenseLoadoutSection section)
+		{
+			foreach (var name in new[] { GuildwarDefenseLoadoutName, GuildwarDefenseLoadoutName2 })
+			{
+				Loadout loadout;
+				if (LoadoutInfos.TryGetValue(name, out loadout))
+					section.JsonProfile[name] = JToken.FromObject(loadout);
+			}
+		}
+
+		void PrepareChatSection(ChatSection section)
+		{
+			section.SetProfileString(SavedChatSection.toJson());
+		}
+
+		void PrepareMobaSection(MobaSection section)
+		{
+			section.SetProfileString(JsonConvert.SerializeObject(MobaSection));
+		}
+
+		#endregion
+
+		#region Server days
+
+		// 0 until decided, then 1 when the scores were reset for the Chinese servers, 2 when the
+		// account did not qualify.
+		public int ChinaReset { get; set; }
+
+		Timer DailyCalendarTimer;
+
+		// At each UTC midnight the new day is posted and the next midnight waited for.
+		void CheckNewServerDay(object state)
+		{
+			MoreAsync.FireAndForgetTask(ResetUrcDate());
 		}
 
 		#endregion

@@ -38,4 +38,40 @@ namespace Game
 			ProfileString = "{}";
 		}
 	}
+
+	// The public card of the player that others read (name, level, last login, ...).
+	public class SnapshotSection : ProfileSection
+	{
+		public SnapshotSection(Profile profile) : base(profile, string.Format("{0}.snapshot", GameApplication.Instance.GameProfileSelector))
+		{
+			ProfileString = "{}";
+		}
+	}
+
+	// The player's arena defense as others fight it; the server alone writes the score.
+	public class ArenaDefenseSection : ProfileSection
+	{
+		public ArenaDefenseSection(Profile profile) : base(profile, string.Format("{0}.ArenaDefense", GameApplication.Instance.GameProfileSelector))
+		{
+			includeFields = new System.Collections.Generic.List<Field> { new Field("ArenaScore", true), new Field("IsArenaUnlock", false), new Field("ArenaDefenseStory", false) };
+			ProfileString = "{}";
+		}
+	}
+
+	// The loadouts that defend the player in the arena and in the guild war.
+	public class ArenaDefenseLoadoutSection : ProfileSection
+	{
+		public ArenaDefenseLoadoutSection(Profile profile) : base(profile, string.Format("{0}.ArenaDefenseLoadout", GameApplication.Instance.GameProfileSelector))
+		{
+			ProfileString = "{}";
+		}
+	}
+
+	public class GuildwarDefenseLoadoutSection : ProfileSection
+	{
+		public GuildwarDefenseLoadoutSection(Profile profile) : base(profile, string.Format("{0}.GuildwarDefenseLoadout", GameApplication.Instance.GameProfileSelector))
+		{
+			ProfileString = "{}";
+		}
+	}
 }

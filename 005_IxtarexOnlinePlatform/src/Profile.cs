@@ -25,6 +25,14 @@ namespace Ixtarex.OnlinePlatform
 		}
 
 		/// <summary>
+		/// A game section of the profile, not loaded yet (ProfileSection.LoadSections loads several).
+		/// </summary>
+		public T GetProfileSection<T>(string name) where T : ProfileSection
+		{
+			return (T)System.Activator.CreateInstance(typeof(T), this);
+		}
+
+		/// <summary>
 		/// Loads a game section of the profile; the section's type knows its selector.
 		/// </summary>
 		public async Task<T> GetProfileSection<T>(string name, CancellationToken ct) where T : ProfileSection

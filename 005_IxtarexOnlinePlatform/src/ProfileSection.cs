@@ -68,6 +68,22 @@ namespace Ixtarex.OnlinePlatform
 			}
 		}
 
+		public static async Task LoadSections(IEnumerable<ProfileSection> sections, CancellationToken ct)
+		{
+			foreach (var section in sections)
+			{
+				await section.Load(ct);
+			}
+		}
+
+		public static async Task SaveSections(IEnumerable<ProfileSection> sections, CancellationToken ct, [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
+		{
+			foreach (var section in sections.Where(x => x != null))
+			{
+				await section.Save(ct, file, member, line);
+			}
+		}
+
 		public virtual Task Save(CancellationToken ct, [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
 		{
 			return Save(StorageApi.Operation.Set, ct, file, member, line);
