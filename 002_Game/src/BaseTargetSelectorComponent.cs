@@ -165,7 +165,7 @@ namespace Game
         {
             // Dead targets and objects that fail the gameplay-object check are rejected before any
             // shape test.
-            return Owner.IsFilterValid(targetable, targetFilters, checkForDead: true) && targetable.GameObject.IsValidGameplayObject();
+            return Owner.IsFilterValid(targetable, targetFilters, true, false) && targetable.GameObject.IsValidGameplayObject();
         }
 
         [Ixtarex.Engine.UI.Diagnostics.Debug("Gameplay")]

@@ -19,7 +19,7 @@ namespace Game
 
 		public ApplicationRole ApplicationRole => applicationRole ?? (applicationRole = new ApplicationRole(World));
 
-		public CharacterAnimatorComponent Animator => GetAnimator<CharacterAnimatorComponent>();
+		public GameMorphemeAnimatorComponent Animator => GetAnimator<GameMorphemeAnimatorComponent>();
 
 		/// <summary>
 		/// The first animator of the given kind on the character or its visual objects.

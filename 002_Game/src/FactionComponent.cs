@@ -10,7 +10,7 @@ namespace Game
 	/// allied to it. The last of its characters to die raises AllCharactersDead.
 	/// </summary>
 	[Component("Game Specific/Faction")]
-	public class FactionComponent : Component
+	public partial class FactionComponent : Component
 	{
 		readonly List<CharacterComponent> characters = new List<CharacterComponent>();
 

@@ -8,7 +8,7 @@ namespace Game
 	/// Cooldown seconds before it can be triggered again. Its owner is the character's object.
 	/// </summary>
 	[Component("Game Specific/Skill")]
-	public class SkillComponent : Component
+	public partial class SkillComponent : Component
 	{
 		public enum SkillHudPositionId
 		{
@@ -160,6 +160,7 @@ namespace Game
 			Random = new GameRandom(rngSeed);
 			SkillCurrentState = SkillState.SkillApplying;
 			UpdateEnabled();
+			OnStartSkill?.Invoke(this, EventArgs.Empty);
 			OnSkillActivation?.Invoke(this, new SkillTriggerEventArgs { GameObject = SkillOwner });
 		}
 
@@ -169,6 +170,7 @@ namespace Game
 		public void FinishSkill()
 		{
 			cooldownTimer = Time.FromSeconds(Cooldown);
+			InterruptDelayedCalls();
 			SkillCurrentState = cooldownTimer > Time.Zero ? SkillState.SkillInCooldown : SkillState.Ready;
 			UpdateEnabled();
 		}
@@ -176,11 +178,12 @@ namespace Game
 		public virtual void ResetSkill()
 		{
 			cooldownTimer = Time.Zero;
+			InterruptDelayedCalls();
 			SkillCurrentState = SkillState.Ready;
 			UpdateEnabled();
 		}
 
-		protected virtual bool ShouldBeEnabled() => SkillCurrentState != SkillState.Ready;
+		protected virtual bool ShouldBeEnabled() => SkillCurrentState != SkillState.Ready || delayedCalls.Count > 0;
 
 		protected void UpdateEnabled()
 		{
@@ -190,6 +193,7 @@ namespace Game
 		public override void OnUpdate()
 		{
 			base.OnUpdate();
+			UpdateDelayedCalls(World.DeltaTime);
 			if (SkillCurrentState != SkillState.SkillInCooldown)
 				return;
 			cooldownTimer -= World.DeltaTime;
