@@ -9,7 +9,7 @@ namespace Game
 	/// A clan's guild war record as the server saves it in the clan's storage: the season it
 	/// plays, its rating and defenses, its current matchup and who saved it last.
 	/// </summary>
-	public class GuildwarInfo
+	public partial class GuildwarInfo
 	{
 		[JsonIgnore]
 		public PlayerProfileComponent profile;

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtarex.Engine;
+
+namespace Game
+{
+	// The profile's guild war members that the guild war pieces, the battle logs and the screens
+	// read: the clan's record as the server last saved it, the season's phases, the mission's
+	// rewards and the champions that died in it.
+	public partial class PlayerProfileComponent
+	{
+		// Where a season of the guild war stands for the player's clan.
+		public enum GuildwarStatus
+		{
+			Unregistration,
+			Registration,
+			DecoyPeriod,
+			MatchmakingStarted,
+			AfterMatchup,
+			Register = Registration,
+			War = AfterMatchup,
+		}
+
+		// The names the two rounds' attacking teams are saved under.
+		public const string GuildwarRoundLoadoutParamName = "guildwar_round1";
+		public const string GuildwarRoundLoadoutParamName2 = "guildwar_round2";
+
+		// The clan's record the server read last (server only).
+		public GuildwarInfo GuildwarInfoCache { get; set; }
+
+		// The clan's record, as the server saved it last and synchronized to the client.
+		[SyncReliable]
+		public GuildwarInfo GuildwarData { get; set; }
+
+		// Per hero's unique id: how many guild war missions it died in this matchup.
+		[SyncReliable]
+		public Dictionary<int, int> GW_DeadChampions { get; set; } = new Dictionary<int, int>();
+
+		// The rounds the attacker won in the mission under way.
+		public int GW_MissionRoundWon { get; set; }
+
+		public GuildwarInfo GetGuildwarInfo()
+		{
+			if (GuildwarData != null && GuildwarData.profile == null)
+			{
+				GuildwarData.profile = this;
+				GuildwarData.PostLoad();
+			}
+			return GuildwarData;
+		}
+
+		protected void SetGuildwarInfoServer(GuildwarInfo info)
+		{
+			GuildwarData = info;
+		}
+
+		public GuildwarInfo.CombatStats GW_GetCombatStats(string fedId) => GetGuildwarInfo()?.GetCombatStats(fedId);
+
+		// The war tokens a defender earns for each round it won: the matchup's base reward.
+		public int GW_GetMissionDefendBonusReward() => GetGuildwarInfo()?.MatchupInfo?.EndMissionBaseReward ?? 0;
+
+		// The tokens kept for the player until it claims them.
+		public void GW_IncWarTokenBank(int amount)
+		{
+			if (amount > 0)
+				GW_WarTokenBank += amount;
+		}
+
+		// The champions (by unique id) that died at least once in the mission.
+		public List<int> GetDeadChampsIds(Dictionary<int, int> champDeadCount)
+		{
+			return champDeadCount?.Where(x => x.Value > 0).Select(x => x.Key).ToList() ?? new List<int>();
+		}
+
+		public void GW_RecordDeadChampions(List<int> deadChamps)
+		{
+			foreach (int uid in deadChamps)
+			{
+				GW_DeadChampions.TryGetValue(uid, out int count);
+				GW_DeadChampions[uid] = count + 1;
+			}
+		}
+
+		// Whether the battle is the one of the mission under way.
+		public bool IsCurrentMissionBattleLog(BattleLog log)
+		{
+			return log != null && log.AttFedId == GW_AttackerFedId && log.DefFedId == GW_DefenderFedId;
+		}
+
+		// The result of the mission's battle: won when the attacker won both rounds.
+		public BattleLog GW_GetEndMissionBattleLog(string attackerFedId, string defenderFedId, List<int> deadChamps, List<bool> roundResults)
+		{
+			BattleLog log = GetGuildwarInfo()?.MatchupInfo?.GetBattleLog(attackerFedId, defenderFedId) ?? new BattleLog { AttFedId = attackerFedId, DefFedId = defenderFedId, Date = GetServerTime() };
+			log.Rounds = new List<bool>(roundResults);
+			log.AttHurt1 = new List<int>(deadChamps);
+			GW_MissionRoundWon = log.RoundsWon;
+			return log;
+		}
+	}
+}
