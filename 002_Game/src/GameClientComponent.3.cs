@@ -152,7 +152,7 @@ namespace Game
 			{
 				startReconnectionToMultiplayerServer(this, null);
 			}
-			GameClientComponent.NativeSetMobaTeam(factionName);
+			this.NativeSetMobaTeam(factionName);
 			// The settings below must be filled in before Connect, which reads them from the link.
 			this.GameplayServerLink.Settings.PauseCurrentLinkUponConnection = true;
 			this.GameplayServerLink.Settings.AnubisCommand = ClientComponent.AnubisCommand.Reconnect;
@@ -176,7 +176,7 @@ namespace Game
 				this.GameplayServerLink.Room = null;
 			}
 			this.GameMatchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.None;
-			GameClientComponent.NativeStopAutomatch(true, false);
+			this.NativeStopAutomatch(true, false);
 			PlayerProfileComponent profile = base.World.GetProfile();
 			string text = (profile != null) ? profile.LevelToLoad : null;
 			// With no saved level to load, resuming falls back to the online social hub level.

@@ -86,9 +86,9 @@ namespace Game
         public int? ServerProcessId { get; private set; }
 
         /// <summary>
-        /// Handles server control messages after the base handler has run. Server-to-client
-        /// messages handle custom lobby actions and lifesign results (ban, upgrade, error popup).
-        /// Client-to-server RegisterRoomSession replies set up the reconnection state.
+        /// Handles server control messages after the base handler has run. Messages that the
+        /// server starts handle custom lobby actions and server errors (ban, upgrade, error popup).
+        /// The server's reply to the handshake sets up the reconnection state.
         /// </summary>
         protected override void ControlMessageReceived(object sender, JObject message, MessageType messageType, string requestName)
         {
@@ -100,7 +100,7 @@ namespace Game
 
             // Custom lobby actions are parsed first, case-insensitively. If one matches, the
             // method returns, so it never falls through to lifesign handling.
-            if (messageType == MessageType.ServerToClient)
+            if (messageType != MessageType.Reply)
             {
                 CustomRequestName action = CustomRequestName.LobbyUpdated;
                 if (Enum.TryParse($"{message["action"]}", true, out action))
@@ -156,9 +156,9 @@ namespace Game
                     }
                     return;
                 }
-                RequestName gameRequest = RequestName.Invalid;
+                RequestName gameRequest = default(RequestName);
                 // This parse is case-sensitive, unlike the custom-action parse above.
-                if (Enum.TryParse($"{message["action"]}", true, out gameRequest) && gameRequest == RequestName.ClientLifesign)
+                if (Enum.TryParse($"{message["action"]}", true, out gameRequest) && gameRequest == RequestName.ServerError)
                 {
                     JArray bans = message["BannedFroms"] as JArray;
                     JToken update = message["UpgradeRequired"];
@@ -207,11 +207,11 @@ namespace Game
                     }
                 }
             }
-            else if (messageType == MessageType.ClientToServer)
+            else if (messageType == MessageType.Reply)
             {
                 RequestName request;
-                // RegisterRoomSession reply from the server, parsed case-sensitively.
-                if (Enum.TryParse($"{message["action"]}", out request) && request == RequestName.RegisterRoomSession)
+                // The handshake's reply from the server, parsed case-sensitively.
+                if (Enum.TryParse($"{message["action"]}", out request) && request == RequestName.Handshake)
                 {
                     if (message.SafeGetBool("EnableCrashlytics"))
                     {

@@ -225,7 +225,7 @@ namespace Game
         {
             // A team room invite starts room creation without awaiting it. So the queued invite
             // may read TeamRoom before creation completes and carry a null RoomId.
-            if (inviteType == GroupInviteType.TeamRoom)
+            if (inviteType == GroupInviteType.GroupPlay)
             {
                 MoreAsync.FireAndForgetTask(CreateGroupPlayTeamRoom(CancellationToken), "Components\\Online\\GameClientComponent.GroupPlay.cs", "SendGroupPlayInvitation", 1271);
             }

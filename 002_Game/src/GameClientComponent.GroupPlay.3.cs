@@ -62,7 +62,9 @@ namespace Game
             ServerConnectionError,
             StartMatchError,
             StartCustomMobaMatchError,
-            EventNotAvailable
+            EventNotAvailable,
+            MatchError_COOP,
+            MatchError_MOBA
         }
 
         public enum GroupInviteType
@@ -86,7 +88,11 @@ namespace Game
             DeclineRevisionMissmatch,
             DeclineRestrictedPlayer,
             DeclineLowBR,
-            DeclineInGuildwar
+            DeclineInGuildwar,
+            NotFound,
+            InThisRoom,
+            DeclineInTournament,
+            DeclineInModeChange
         }
 		#endregion
 		#region Group Invitations

@@ -155,12 +155,12 @@ namespace Game
         }
 
         /// <summary>
-        /// The throbber is shown for every state except Undefined, Connected and Paused. For
+        /// The throbber is shown for every state except Unknown, Connected and Paused. For
         /// example, Reconnecting shows it and Connected hides it.
         /// </summary>
         private static bool ShowConnectedState(ClientConnectedState state)
         {
-            return state != ClientConnectedState.Undefined &&
+            return state != ClientConnectedState.Unknown &&
                    state != ClientConnectedState.Connected &&
                    state != ClientConnectedState.Paused;
         }

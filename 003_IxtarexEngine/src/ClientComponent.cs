@@ -212,7 +212,8 @@ namespace Ixtarex.Engine
             CreateRoom,
             JoinRoom,
             Reconnect,
-            HolosSession
+            HolosSession,
+            Spawn
         }
 
         public enum ServerLocation
@@ -224,7 +225,16 @@ namespace Ixtarex.Engine
             Embedded,
             SSH,
             Tunneling,
-            P2P
+            P2P,
+            Lab,
+            Offline,
+            Local,
+            Host,
+            HomeRegion,
+            // The game's names of the same places.
+            NotSet = Auto,
+            EmbeddedServer = Embedded,
+            RemoteServer = Remote
         }
 
         public int UpdateNetworkDelayDuringLoadingMS { get; set; } = 1000;
@@ -1084,6 +1094,11 @@ namespace Ixtarex.Engine
         public virtual async Task GetRoomInfo(ClientLink link, CancellationToken ct)
         {
             await link.GetRoomInfo(ct);
+        }
+
+        public virtual async Task GetTeamRoomInfo(ClientLink link, CancellationToken ct)
+        {
+            await link.GetTeamRoomInfo(ct);
         }
 
         public virtual async Task FindRooms(ClientLink link, CancellationToken ct)

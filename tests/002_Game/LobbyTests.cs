@@ -66,6 +66,11 @@ namespace Tests.Game
 				Assert.Equal(mine.Id, matchmaking.CurrentLobbyRoomInfo.RoomId);
 				Assert.Equal(new[] { me }, added);
 
+				// The client's room search keeps what the lobby found for the invite and group play paths.
+				link.Settings.ServerType = "test";
+				await client.FindRooms(link, CancellationToken.None);
+				Assert.Contains(link.AvailableRooms, x => x.Id == mine.Id);
+
 				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
 					.OpenSession(new Credential(CredentialType.anonymous, "b"), "secret", "device-b", null, null, CancellationToken.None);
 				Room both = await other.GetService<MatchmakerService>().Automatch("test", "dev", new RoomUser(other),

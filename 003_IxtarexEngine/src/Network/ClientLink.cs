@@ -177,6 +177,17 @@ namespace Ixtarex.Engine
 			IsReady = false;
 		}
 
+		/// <summary>
+		/// Disconnects the link through its owner, or stops it when it has none.
+		/// </summary>
+		public void Disconnect()
+		{
+			if (Owner != null && Owner.Links.Contains(this))
+				Owner.Disconnect(this);
+			else
+				Stop();
+		}
+
 		public void CloseLobby()
 		{
 			Lobby?.Close();
@@ -267,14 +278,31 @@ namespace Ixtarex.Engine
 				: await matchmaker.FindRooms(ServerType, filters, 10, ct);
 		}
 
+		/// <summary>
+		/// The rooms that the last search found; the link keeps them for its owner.
+		/// </summary>
+		public List<Room> AvailableRooms { get; private set; } = new List<Room>();
+
+		public List<Room> AvailableTeamRooms { get; private set; } = new List<Room>();
+
 		public async Task<List<Room>> FindRooms(CancellationToken ct)
 		{
-			return await FindRooms(Settings.FindRoomFilters, ct);
+			return AvailableRooms = await FindRooms(Settings.FindRoomFilters, ct);
 		}
 
 		public async Task<List<Room>> FindTeamRooms(CancellationToken ct)
 		{
-			return await FindRooms(Settings.FindTeamRoomFilters, ct);
+			return AvailableTeamRooms = await FindRooms(Settings.FindTeamRoomFilters, ct);
+		}
+
+		/// <summary>
+		/// The team room with that id among the link's team room and the ones last found.
+		/// </summary>
+		public Room FindTeamRoomByID(string roomId)
+		{
+			if (TeamRoom != null && TeamRoom.Id == roomId)
+				return TeamRoom;
+			return AvailableTeamRooms.FirstOrDefault(x => x.Id == roomId);
 		}
 
 		public async Task LeaveRoom(CancellationToken ct)
@@ -382,6 +410,12 @@ namespace Ixtarex.Engine
 		{
 			if (Room != null)
 				Room = await RoomInfo(Room.Id, ct);
+			if (TeamRoom != null)
+				TeamRoom = await RoomInfo(TeamRoom.Id, ct);
+		}
+
+		public async Task GetTeamRoomInfo(CancellationToken ct)
+		{
 			if (TeamRoom != null)
 				TeamRoom = await RoomInfo(TeamRoom.Id, ct);
 		}

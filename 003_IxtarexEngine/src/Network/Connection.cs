@@ -347,11 +347,11 @@ namespace Ixtarex.Engine
 					{
 						ct.ThrowIfCancellationRequested();
 						if (timeoutSource.IsCancellationRequested)
-							throw new ControlRequestException($"Control request {action} timed out");
+							throw new ControlRequestTimeoutException($"Control request {action} timed out");
 						throw new ControlRequestException($"Connection closed during control request {action}");
 					}
 					if (reply.Value<bool?>("success") != true)
-						throw new ControlRequestException($"Control request {action} failed: {reply.Value<string>("reason")}");
+						throw new ControlRequestFailedException($"Control request {action} failed: {reply.Value<string>("reason")}", request, reply);
 					if (handleReply != null && !await handleReply(reply, ct))
 						throw new ControlRequestException($"Reply to control request {action} was refused");
 					return reply;

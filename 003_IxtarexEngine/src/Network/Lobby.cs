@@ -66,7 +66,7 @@ namespace Ixtarex.Engine
 				await stream.WriteAsync(line, 0, line.Length, ct);
 				var reply = await ReadReply(ct);
 				if (reply.Value<bool?>("success") != true)
-					throw new ConnectionException($"Lobby request {request["action"]} failed: {reply.Value<string>("reason")}");
+					throw new AnubisRequestFailedException($"Lobby request {request["action"]} failed: {reply.Value<string>("reason")}", reply);
 				return reply;
 			}
 			finally
