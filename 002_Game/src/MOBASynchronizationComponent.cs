@@ -5,6 +5,7 @@ using System.IO;
 
 using Ixtarex.Engine;
 using Ixtarex.Aspects;
+using Ixtarex.Util;
 
 namespace Game
 {

@@ -549,7 +549,7 @@ namespace Game
         {
             if (World.Server.Room != null)
             {
-                RoomUser roomUser = World.Server.Room.GetMemberByFedId(player.FedId);
+                RoomUser roomUser = World.Server.Room.GetMemberByFedId((string)player.FedId);
                 if (roomUser != null)
                 {
                     player.SelectedHeroId = (string)roomUser["selectedHeroId"];

@@ -304,7 +304,7 @@ namespace Game
                     // indexes match team slots.
                     for (int i = faction.Value + 1; i <= info.NumberOfPlayers; ++i)
                     {
-                        if (this.UsePlayerPartySpawner)
+                        if (UsePlayerPartySpawner)
                         {
                             PlayerComponent player = PlayersGameObjectContainer.AddGameObjectFromFile(
                                 PlayerTemplate,

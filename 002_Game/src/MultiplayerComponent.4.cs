@@ -16,7 +16,7 @@ namespace Game
 	using Ixtarex.Aspects.FastComponentAccess;
 	using Connection = Ixtarex.Engine.Connection;
 	using BitStream = Ixtarex.Util.BitStream;
-	using Random = Ixtarex.Util.Random;
+	using Random = System.Random;
 	using Debug = Ixtarex.Logs.Debug;
 	using DebugAxe = Ixtarex.Engine.UI.Diagnostics.DebugAttribute;
 	using Permission = Ixtarex.Engine.RemoteAttribute.Permission;

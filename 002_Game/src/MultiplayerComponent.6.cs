@@ -19,6 +19,8 @@ namespace Game
 	{
 #region Fast Token Generated
 #pragma warning disable 414
+		private static Dictionary<FastTokenKey, int> __FastAccessMap;
+
 		/// <summary>
 		/// Synchronized locks on the type for static methods, so the lazy map build and the lookups
 		/// never run concurrently within this class.
@@ -85,7 +87,7 @@ namespace Game
             {
                 // Names not declared here are resolved by the base class with the level raised by
                 // one, so the high bits record how many types up the member was found.
-                return Component.nrv(fastTokenKey, level + 1);
+                return Component.__ne3d4c169e652bd281002979e(fastTokenKey, level + 1);
             }
             // The member index sits in the low 24 bits and the inheritance depth above it; a name
             // at index 3 resolved at level 2 gives 3 | (2 << 24) = 33554435.
@@ -320,7 +322,8 @@ namespace Game
         {
 			All,
 	        PropertyOnly, 
-            CurrentStateOnly
+            CurrentStateOnly,
+            NewPlayerConnected
         }
 
         /// <summary>

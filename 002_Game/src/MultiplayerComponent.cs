@@ -12,6 +12,7 @@ using System.Threading;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Logs;
 using Ixtarex.Aspects;
+using Connection = Ixtarex.Engine.Connection;
 
 namespace Game
 {
@@ -763,7 +764,7 @@ namespace Game
             
             var totalPlayers = this.MultiplayerTeamsInfo.Sum(item => item.NumberOfPlayers);
 
-            this.UseDebugRemoteServerFlow = this.UseDebugRemoteServerFlow || (World.GetGlobalComponent<GameServerComponent>()?.Room?.UseDebugFlow() ?? false);
+            UseDebugRemoteServerFlow = UseDebugRemoteServerFlow || (World.GetGlobalComponent<GameServerComponent>()?.Room?.UseDebugFlow() ?? false);
             InitQuickChat();
         }
 

@@ -6,7 +6,7 @@ namespace Ixtarex.OnlinePlatform
 	/// Marks a property that a room's saved state leaves out.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-	public class SerializeIgnoreAttribute : Attribute
+	public class SerializeIgnoreAttribute : System.Attribute
 	{
 	}
 }

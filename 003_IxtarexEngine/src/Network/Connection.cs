@@ -386,6 +386,18 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
+		/// Sends a control message of the given type that names its own action.
+		/// </summary>
+		public Task SendControlMessage(MessageType type, JObject message, CancellationToken ct)
+		{
+			ct.ThrowIfCancellationRequested();
+			JObject copy = (JObject)message.DeepClone();
+			copy["messageType"] = type.ToString();
+			SendControl(copy);
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
 		/// Reads what arrived and hands on each whole frame; pings the peer when it is due.
 		/// </summary>
 		public void Update()

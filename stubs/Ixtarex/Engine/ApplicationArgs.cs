@@ -55,6 +55,9 @@ namespace Ixtarex.Engine
 		public int? LocalAnubisControllerPort => GetInt("localAnubisControllerPort");
 		public bool AllowP2P => Get("allowP2P") == "true";
 		public bool PerformIapCheck => Get("performIapCheck") == "true";
+		public bool AutomatedTests => Get("automatedTests") == "true";
+		public int? AutomatedTestsPort => GetInt("automatedTestsPort");
+		public bool MemoryMonitor => Get("memoryMonitor") == "true";
 
 		public ClientComponent.ServerLocation ServerLocation =>
 			System.Enum.TryParse(Get("serverLocation"), true, out ClientComponent.ServerLocation location) ? location : ClientComponent.ServerLocation.Auto;

@@ -4,7 +4,7 @@ namespace Ixtarex.Engine
 {
 	public static class ComponentExtentions
 	{
-		public static RpcCallContext RemoteCall(this Component component, bool direct, string method)
+		public static RpcCallContext RemoteCall(this Component component, bool direct, [System.Runtime.CompilerServices.CallerMemberName] string method = null)
 		{
 			return new RpcCallContext(component, method);
 		}

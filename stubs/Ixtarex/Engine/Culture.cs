@@ -9,5 +9,10 @@ namespace Ixtarex.Engine
 		}
 
 		public string LanguageCode { get; private set; }
+
+		/// <summary>
+		/// The known language of the code, or null.
+		/// </summary>
+		public LanguageInfo Language => this as LanguageInfo ?? LanguageInfo.FindLanguage(LanguageCode);
 	}
 }

@@ -33,6 +33,11 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
+		/// How a number with decimals is written in the language.
+		/// </summary>
+		public string DoubleNumberFormat { get; set; } = "0.##";
+
+		/// <summary>
 		/// The language of the code (any case), or fallback when none has it.
 		/// </summary>
 		public static LanguageInfo FindLanguage(string languageCode, LanguageInfo fallback = null)

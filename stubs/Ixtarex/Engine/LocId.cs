@@ -24,9 +24,14 @@ namespace Ixtarex.Engine
 
 		public bool Valid => TableId != null && !string.IsNullOrEmpty(StringId);
 
-		public static explicit operator LocId(string id)
+		public static implicit operator LocId(string id)
 		{
 			return new LocId(id);
+		}
+
+		public static implicit operator string(LocId id)
+		{
+			return id.Id;
 		}
 
 		public override string ToString()

@@ -70,6 +70,11 @@ namespace Ixtarex.Engine
 			return text;
 		}
 
+		public string FormatString(string id, Dictionary<string, object> values)
+		{
+			return FormatString(new LocId(id), values);
+		}
+
 		public string FormatNumber(long value)
 		{
 			return value.ToString("N0", CultureInfo.InvariantCulture);

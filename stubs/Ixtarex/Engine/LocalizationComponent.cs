@@ -9,12 +9,23 @@ namespace Ixtarex.Engine
 	{
 		public LanguageInfo Language { get; protected set; } = LanguageInfo.English;
 
+		public Culture Culture => Language;
+
 		public event Func<Culture, Task> LanguageChangedAsync;
 
 		public delegate void LanguageChangedDelegate(Culture from, Culture to);
 
 		/// <summary>Raised when the language changes, with the former one and the new one.</summary>
 		public event LanguageChangedDelegate LanguageChanged;
+
+		public async Task<SetLanguageResult> SetLanguageAsync(LanguageInfo language, System.Threading.CancellationToken ct)
+		{
+			if (language == null)
+				return SetLanguageResult.UnknownLanguage;
+			ct.ThrowIfCancellationRequested();
+			await SetLanguage(language);
+			return SetLanguageResult.OK;
+		}
 
 		public async Task SetLanguage(LanguageInfo language)
 		{

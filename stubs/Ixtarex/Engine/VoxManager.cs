@@ -11,6 +11,16 @@ namespace Ixtarex.Engine
 		static readonly HashSet<string> soundMutes = new HashSet<string>();
 		static readonly HashSet<string> musicMutes = new HashSet<string>();
 		static bool userMusicPlaying;
+		static readonly HashSet<string> pausedGroups = new HashSet<string>();
+
+		public const string MasterGroupName = "Master";
+
+		public static bool IsGroupPaused(string group) => pausedGroups.Contains(group);
+
+		// The fade is the engine's; the stand-in pauses and resumes at once.
+		public static void PauseGroup(string group, float fade) => pausedGroups.Add(group);
+
+		public static void ResumeGroup(string group, float fade) => pausedGroups.Remove(group);
 
 		public static float MusicVolume { get; private set; } = 1;
 

@@ -210,6 +210,29 @@ namespace Ixtarex.Engine
 			}
 		}
 
+		/// <summary>
+		/// What the renderer drew in the last frame (nothing is rendered by the stand-in).
+		/// </summary>
+		public class RenderStatsType
+		{
+			public int DrawCalls { get; set; }
+
+			public int Triangles { get; set; }
+
+			public int FPS { get; set; }
+		}
+
+		public RenderStatsType RenderStats { get; } = new RenderStatsType();
+
+		/// <summary>
+		/// While paused, only the components that update on pause are updated.
+		/// </summary>
+		public bool IsPaused { get; private set; }
+
+		public void Pause() => IsPaused = true;
+
+		public void Unpause() => IsPaused = false;
+
 		public void Dispose()
 		{
 			Destroy();
@@ -312,7 +335,7 @@ namespace Ixtarex.Engine
 			}
 			foreach (Component component in started)
 				Run(component, c => c.OnPostStart());
-			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted).ToList();
+			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted && (!IsPaused || c.UpdateOnPause)).ToList();
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
 					Run(component, c => c.OnPhysicsUpdate());
