@@ -105,17 +105,8 @@ namespace Ixtarex.Engine
 		{
 		}
 
-		/// <summary>
-		/// The time between the last two updates of the application.
-		/// </summary>
-		public Time ApplicationDeltaTime { get; private set; }
-
-		readonly System.Diagnostics.Stopwatch updateClock = System.Diagnostics.Stopwatch.StartNew();
-
 		public void Update()
 		{
-			ApplicationDeltaTime = Time.FromSeconds((float)updateClock.Elapsed.TotalSeconds);
-			updateClock.Restart();
 			Context.Run();
 			World.Update();
 		}

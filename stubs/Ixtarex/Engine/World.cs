@@ -210,29 +210,6 @@ namespace Ixtarex.Engine
 			}
 		}
 
-		/// <summary>
-		/// What the renderer drew in the last frame (nothing is rendered by the stand-in).
-		/// </summary>
-		public class RenderStatsType
-		{
-			public int DrawCalls { get; set; }
-
-			public int Triangles { get; set; }
-
-			public int FPS { get; set; }
-		}
-
-		public RenderStatsType RenderStats { get; } = new RenderStatsType();
-
-		/// <summary>
-		/// While paused, only the components that update on pause are updated.
-		/// </summary>
-		public bool IsPaused { get; private set; }
-
-		public void Pause() => IsPaused = true;
-
-		public void Unpause() => IsPaused = false;
-
 		public void Dispose()
 		{
 			Destroy();
@@ -293,7 +270,7 @@ namespace Ixtarex.Engine
 
 			public int Triangles { get; set; }
 
-			public float FPS { get; set; }
+			public int FPS { get; set; }
 		}
 
 		public RenderStatsType RenderStats { get; } = new RenderStatsType();
@@ -321,7 +298,7 @@ namespace Ixtarex.Engine
 			Time total = Time.FromSeconds((float)clock.Elapsed.TotalSeconds);
 			DeltaTime = total - TotalTime;
 			if (DeltaTime.Seconds > 0)
-				RenderStats.FPS = 1f / DeltaTime.Seconds;
+				RenderStats.FPS = (int)(1f / DeltaTime.Seconds);
 			TotalTime = total;
 			TotalFrames++;
 			List<Component> started = starting.Where(c => !c.IsDestroyed).ToList();
@@ -335,7 +312,7 @@ namespace Ixtarex.Engine
 			}
 			foreach (Component component in started)
 				Run(component, c => c.OnPostStart());
-			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted && (!IsPaused || c.UpdateOnPause)).ToList();
+			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted && (!Paused || c.UpdateOnPause)).ToList();
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
 					Run(component, c => c.OnPhysicsUpdate());
