@@ -19,5 +19,9 @@ namespace Game
 		public string DifficultyGroup { get; set; }
 
 		public bool IsRepeatable { get; set; }
+
+		// The level's settings per difficulty: what it costs, how many heroes it takes, how long
+		// before it may be played again.
+		public List<LevelDifficultyData> Difficulties { get; set; } = new List<LevelDifficultyData>();
 	}
 }
