@@ -1,5 +1,9 @@
 // Stand-in for the engine runtime's in-game web browser, which is not rebuilt: it is never shown;
-// it keeps the last address it was asked to open.
+// it keeps the last address it was asked to open and hands its pages to the menus' in-game browser.
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+
 namespace Ixtarex.Engine
 {
 	public class BrowserComponent : Component
@@ -8,9 +12,47 @@ namespace Ixtarex.Engine
 
 		public string LastUrl { get; private set; }
 
+		/// <summary>
+		/// The last site opened outside the game.
+		/// </summary>
+		public static string LastWebSite { get; private set; }
+
 		public void OpenUrl(string url, bool external)
 		{
 			LastUrl = url;
+		}
+
+		public static void OpenWebSite(string url)
+		{
+			LastWebSite = url;
+		}
+
+		public void ShowGameUpdate()
+		{
+			MenuManager.IGBShowGameUpdate();
+		}
+
+		public void ShowMaintenanceNotice()
+		{
+			MenuManager.IGBShowNews();
+		}
+
+		public void ShowCoolBlueHelp()
+		{
+			MenuManager.IGBShowCustomerCare(0);
+		}
+
+		public Task ShowCustomerCareWithBanType(CancellationToken ct)
+		{
+			MenuManager.IGBShowCustomerCare(1);
+			return Task.CompletedTask;
+		}
+
+		public JObject LastGroupPlayInvite { get; private set; }
+
+		public void ShowGroupPlayInviteMessage(CancellationToken ct, JObject messageData, float seconds)
+		{
+			LastGroupPlayInvite = messageData;
 		}
 	}
 }
