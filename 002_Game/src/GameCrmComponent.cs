@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine;
 using Newtonsoft.Json.Linq;
 
@@ -161,6 +162,69 @@ namespace Game
 		/// A special event that the CRM lists for deletion.
 		/// </summary>
 		public bool IsSEMEventToDelete(string eventId) => GetParameter(nameof(IsSEMEventToDelete), new List<string>()).Contains(eventId);
+
+		public bool IsNoticeEnabled() => GetParameter(nameof(IsNoticeEnabled), false);
+
+		/// <summary>
+		/// A setting of the store item, or null when it has none.
+		/// </summary>
+		public string FindItemKey(StoreItem item, string key)
+		{
+			return item?.Keys != null && item.Keys.TryGetValue(key, out string value) ? value : null;
+		}
+
+		public string FindItemTab(StoreItem item) => item?.Tab;
+
+		IEnumerable<IapStoreItem> IapItems => CrmConfig?.IapStore?.Items ?? Enumerable.Empty<IapStoreItem>();
+
+		IEnumerable<StoreItem> AllItems => IapItems.Cast<StoreItem>().Concat(CrmConfig?.OfflineStore?.Items ?? Enumerable.Empty<OfflineStoreItem>());
+
+		public IapStoreItem GetItem(string entryId) => IapItems.FirstOrDefault(x => x.EntryId == entryId);
+
+		/// <summary>
+		/// The app store item whose bundle gives exactly these items.
+		/// </summary>
+		public IapStoreItem GetItem(IReadOnlyDictionary<string, int> items) => IapItems.FirstOrDefault(x => VerifyItems(x, items));
+
+		/// <summary>
+		/// Whether the item's bundle gives exactly these items, in these quantities.
+		/// </summary>
+		public bool VerifyItems(StoreItem item, IReadOnlyDictionary<string, int> items)
+		{
+			return item.BundleItems.Count == items.Count && item.BundleItems.All(x => items.TryGetValue(x.Item, out int quantity) && quantity == x.Quantity);
+		}
+
+		public OfflineStoreItem GetOfflineStoreItem(string entryId) => CrmConfig?.OfflineStore?.Items.FirstOrDefault(x => x.EntryId == entryId);
+
+		StoreItem FindItem(string entryId) => AllItems.FirstOrDefault(x => x.EntryId == entryId);
+
+		bool IsKeySet(StoreItem item, string key) => bool.TryParse(FindItemKey(item, key), out bool set) && set;
+
+		/// <summary>
+		/// An item of a cascade: offers of one cascade id that unlock one after the other, by index.
+		/// </summary>
+		public bool IsCascadeItem(StoreItem item) => FindItemKey(item, "cascade_id") != null;
+
+		public int GetCascadeIndex(StoreItem item) => int.TryParse(FindItemKey(item, "cascade_index"), out int index) ? index : -1;
+
+		public bool IsSubscription(StoreItem item) => IsKeySet(item, "subscription");
+
+		public bool IsStarterPack(StoreItem item) => IsKeySet(item, "starter_pack");
+
+		/// <summary>
+		/// A starter pack that the player's config marks as bought (the config is the player's own).
+		/// </summary>
+		public bool IsStarterPackBought(string entryId) => IsKeySet(FindItem(entryId), "bought");
+
+		public bool IsItemUnique(string entryId) => IsKeySet(FindItem(entryId), "unique");
+
+		public BuyLimitation GetLimitation(StoreItem item) => Enum.TryParse(FindItemKey(item, "limitation"), out BuyLimitation limitation) ? limitation : BuyLimitation.None;
+
+		public BuyLimitation GetLimitation(string entryId) => GetLimitation(FindItem(entryId));
+
+		public int GetLimitationCount(StoreItem item) => int.TryParse(FindItemKey(item, "limitation_count"), out int count) ? count : 0;
+
+		public int GetLimitationDays(StoreItem item) => int.TryParse(FindItemKey(item, "limitation_days"), out int days) ? days : 0;
 
 		public class CouponPool
 		{

@@ -6,6 +6,12 @@ using Ixtarex.Engine.Api;
 
 namespace Game {
 	internal class GameCrmManager : CrmManager, IFastAccess {
+		public GameCrmManager() {
+			// A player's CRM object holds the game's CRM component in place of the engine's.
+			UserComponentTypes.Remove(typeof(CRMComponent));
+			UserComponentTypes.Add(typeof(GameCrmComponent));
+		}
+
 		protected override CrmStandardData? GetStandardData(Session session) {
 			// Standard data comes from the profile keyed by the session's FedId; with no profile
 			// component the result is null.

@@ -60,6 +60,7 @@ namespace Game
     public enum BuyLimitation
     {
         None = 0,
+        NoLimitation = None,
         PerDay = 1,
         PerWeek = 2,
         Per2Weeks = 3,

@@ -145,7 +145,7 @@ namespace Game
 						UniqueIaps.Add(CurrentItemId);
 					}
 
-					if (gameCrm.GetLimitation(CurrentItemId) != LimitationType.None)
+					if (gameCrm.GetLimitation(CurrentItemId) != BuyLimitation.None)
 					{
 						UpdateItemsWithLimitations(CurrentItemId);
 					}

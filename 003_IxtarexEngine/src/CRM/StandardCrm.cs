@@ -13,7 +13,8 @@ namespace Ixtarex.Engine
 	{
 		/// <summary>
 		/// A configuration read from its JSON text: {"expiry": ISO date, "game": {...},
-		/// "fatigue_groups": {"name": [limits]}, "pointcut_actions": [actions]}.
+		/// "fatigue_groups": {"name": [limits]}, "pointcut_actions": [actions], "iap_store":
+		/// {"items": [items]}, "offline_store": {"items": [items]}}.
 		/// </summary>
 		public class Data
 		{
@@ -26,7 +27,13 @@ namespace Ixtarex.Engine
 				FatigueGroups = (config["fatigue_groups"] as JObject ?? new JObject()).Properties()
 					.ToDictionary(x => x.Name, x => (x.Value as JArray ?? new JArray()).OfType<JObject>().Select(l => new PointCutLimit(l)).ToList());
 				PointCutActions = (config["pointcut_actions"] as JArray ?? new JArray()).OfType<JObject>().Select(x => new PointCutAction(x)).ToList();
+				IapStore = config["iap_store"]?.ToObject<Store<IapStoreItem>>();
+				OfflineStore = config["offline_store"]?.ToObject<Store<OfflineStoreItem>>();
 			}
+
+			public Store<IapStoreItem> IapStore { get; private set; }
+
+			public Store<OfflineStoreItem> OfflineStore { get; private set; }
 
 			public string JsonConfigStr { get; private set; }
 			public DateTime Expiry { get; private set; }
