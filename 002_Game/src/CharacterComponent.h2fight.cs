@@ -4,6 +4,7 @@ using System.Linq;
 using Game.Character;
 using Game.Util;
 using Ixtarex.Engine;
+using Ixtarex.Engine.Morpheme;
 
 namespace Game
 {
@@ -18,6 +19,16 @@ namespace Game
 		internal CharacterStateMachine StateMachine { get; } = new CharacterStateMachine();
 
 		public ApplicationRole ApplicationRole => applicationRole ?? (applicationRole = new ApplicationRole(World));
+
+		CharacterInput input;
+
+		public CharacterInput Input => input ?? (input = new CharacterInput(this));
+
+		public SkillManagerComponent SkillManager => GetComponent<SkillManagerComponent>();
+
+		public AIControllerComponent AIController => GetComponent<AIControllerComponent>();
+
+		public MorphemeComponent Morpheme => GetAnimator<MorphemeComponent>();
 
 		public GameMorphemeAnimatorComponent Animator => GetAnimator<GameMorphemeAnimatorComponent>();
 

@@ -173,6 +173,7 @@ namespace Game
 			InterruptDelayedCalls();
 			SkillCurrentState = cooldownTimer > Time.Zero ? SkillState.SkillInCooldown : SkillState.Ready;
 			UpdateEnabled();
+			OnSkillFinished?.Invoke(this, new SkillFinishedEventArgs { Skill = this });
 		}
 
 		public virtual void ResetSkill()

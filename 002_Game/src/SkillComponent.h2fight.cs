@@ -115,6 +115,37 @@ namespace Game
 
 		public event EventHandler OnStartSkill;
 
+		public event EventHandler<SkillFinishedEventArgs> OnSkillFinished;
+
+		/// <summary>
+		/// Whether another skill may cut this one while it applies.
+		/// </summary>
+		public bool SkillCanBeInterrupted { get; set; }
+
+		/// <summary>
+		/// Set while the skill has started and its animation has not begun yet.
+		/// </summary>
+		public bool WaitingForSkillAnimationToStart { get; set; }
+
+		/// <summary>
+		/// Pulls and pushes do not break the skill's animation.
+		/// </summary>
+		public bool ShouldResistToPushAndPull { get; set; }
+
+		/// <summary>
+		/// The skill moves its owner, who is in the forced movement state while it applies.
+		/// </summary>
+		public bool UseForcedMovementState { get; set; }
+
+		/// <summary>
+		/// The AI's weight for the skill instead of its own (none when negative).
+		/// </summary>
+		public float WeightOverride { get; set; } = -1f;
+
+		public int SkillUpLevel { get; set; }
+
+		public bool IsSkillLocked { get; set; }
+
 		GameObject ITargetSelectorOwner.OwnerObject => SkillOwner;
 
 		/// <summary>

@@ -42,5 +42,36 @@ namespace Tests.Game
 			Assert.True(skill.TriggerSkill(near, false));
 			Assert.Equal(2, fired);
 		}
+			[Fact]
+		public void ASkillWaitsForTheApplyingOneAndItsDelayedStepsRunOnTime()
+		{
+			World world = new World();
+			CharacterComponent caster = Character(world, 0);
+			HealthComponent health = caster.GameObject.AddComponent<HealthComponent>();
+			health.Max = 10;
+			health.RestoreToFullHealth();
+			SkillManagerComponent skills = caster.GameObject.AddComponent<SkillManagerComponent>();
+			SkillComponent first = caster.GameObject.AddGameObject("First").AddComponent<SkillComponent>();
+			SkillComponent second = caster.GameObject.AddGameObject("Second").AddComponent<SkillComponent>();
+			world.Update();
+			Assert.True(first.TriggerSkill(null, false));
+			Assert.Same(first, skills.CurrentlyApplyingSkill);
+			int ran = 0, interrupted = 0;
+			first.AddDelay(Time.FromSeconds(0.01f), false, () => ran++);
+			first.AddDelay(Time.FromSeconds(10f), true, () => interrupted++);
+
+			bool? started = null;
+			SkillManagerComponent.StartSkillCancellationToken token = null;
+			Assert.False(skills.TryToStartSkill(second, ok => started = ok, false, ref token));
+			System.Threading.Thread.Sleep(30);
+			world.Update();
+			Assert.Equal(1, ran);
+			Assert.Null(started);
+
+			first.FinishSkill();
+			world.Update();
+			Assert.True(started);
+			Assert.Equal(0, interrupted);
+		}
 	}
 }

@@ -213,5 +213,9 @@ namespace Ixtarex.Engine
 		{
 			throw new Ixtarex.Aspects.FastAccessException(token);
 		}
+
+		protected void __internalSet(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+
+		protected object __internalGet(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
 	}
 }
