@@ -572,7 +572,7 @@ namespace Game
 			this.OnOnlineError(null);
 		}
 
-		internal async Task<ResultWithException> TryReconnectOnce(Exception e, CancellationToken ct)
+		internal async Task<ResultWithException> TryReconnectOnce(Exception e = null, CancellationToken ct = default(CancellationToken))
 		{
 			// All reconnect attempts go through reconnectTask, so concurrent callers share its
 			// RunTask handling instead of each starting a separate TryReconnectOnceInner.

@@ -488,7 +488,7 @@ namespace Game
         /// </summary>
         private async Task FirstTSConnection(System.Threading.CancellationToken ct, ClientLink link)
         {
-            await World.Client.PingOnce(link, ct);
+            await PingOnce(link, ct);
             if (link.Connection != null && CheckAndShowBansOnLifesignResponse(link.InitialLifesign))
             {
                 link.Disconnect();

@@ -1414,7 +1414,7 @@ namespace Ixtarex.Engine
             }
         }
 
-        protected async Task<ResultWithException> PingOnce(ClientLink link, CancellationToken ct)
+        protected async Task<ResultWithException> PingOnce(ClientLink link, CancellationToken ct = default(CancellationToken))
         {
             try
             {

@@ -550,6 +550,7 @@ namespace Ixtarex.Engine
 				["fed_id"] = (string)(Session?.FedId ?? default(Credential)),
 			}, ct);
 			RTT = stopwatch.ElapsedMilliseconds;
+			Connection.ServerClientId = InitialLifesign.Value<string>("server_client_id");
 		}
 
 		void Connection_DataReceived(object sender, Connection.DataReceivedEventArgs e)

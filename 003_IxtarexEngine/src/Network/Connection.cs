@@ -179,6 +179,18 @@ namespace Ixtarex.Engine
 
 		public EndPoint RemoteEndPoint => socket?.Socket?.RemoteEndPoint;
 
+		TimeSpan serverTimeOffset;
+
+		/// <summary>
+		/// The server's clock, as its last answer to a ping told it.
+		/// </summary>
+		public DateTime ServerTime => DateTime.UtcNow + serverTimeOffset;
+
+		/// <summary>
+		/// The id of the server instance, as its answer to the handshake told it.
+		/// </summary>
+		public string ServerClientId { get; set; }
+
 		public CancellationToken CancellationToken => cancellation.Token;
 
 		public IChannel ControlChannel => GetChannel(TransportProtocol.Tcp);
@@ -540,7 +552,9 @@ namespace Ixtarex.Engine
 		{
 			try
 			{
-				await SendControlRequest(RequestName.Ping, new JObject(), ct, TimeSpan.FromMilliseconds(System.Math.Max(pingDelayMilliseconds, 1000) * 2));
+				var reply = await SendControlRequest(RequestName.Ping, new JObject(), ct, TimeSpan.FromMilliseconds(System.Math.Max(pingDelayMilliseconds, 1000) * 2));
+				if (reply["serverTime"] != null)
+					serverTimeOffset = reply.Value<DateTime>("serverTime").ToUniversalTime() - DateTime.UtcNow;
 				return true;
 			}
 			catch (Exception e) when (!(e is OperationCanceledException))
@@ -552,7 +566,7 @@ namespace Ixtarex.Engine
 		/// <summary>
 		/// True when the peer answers a ping.
 		/// </summary>
-		public Task<ResultWithException> CheckLifesign(CancellationToken ct)
+		public Task<ResultWithException> CheckLifesign(CancellationToken ct = default(CancellationToken))
 		{
 			return PingOnce(ct);
 		}

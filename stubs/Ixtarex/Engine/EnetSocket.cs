@@ -33,6 +33,13 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		/// <summary>
+		/// Sends what the peers queued; nothing is queued here.
+		/// </summary>
+		public void FlushHost()
+		{
+		}
+
 		public void Close()
 		{
 			IsClientStarted = false;
