@@ -126,7 +126,7 @@ namespace Game
 						{
 							// The cached replay info is cleared before resuming so the ended game
 							// is not offered again.
-							EventHandler<EventArgs> clearCacheReplayInfo = this.ClearCacheReplayInfo;
+							EventHandler clearCacheReplayInfo = this.ClearCacheReplayInfo;
 							if (clearCacheReplayInfo != null)
 							{
 								clearCacheReplayInfo(this, EventArgs.Empty);

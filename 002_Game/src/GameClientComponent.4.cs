@@ -893,7 +893,7 @@ namespace Game
             };
             PlayerProfileComponent userProfile = World.GetProfile();
             World.Localization.UpdatePack(userProfile.ProfileLanguage);
-            await source.WithCancellation(ct);
+            await source.Task.WithCancellation(false, ct);
         }
 
         async Task ShowNoInternetPopup()

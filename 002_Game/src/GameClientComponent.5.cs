@@ -644,12 +644,12 @@ namespace Game
 
         private string GetGroupUserCredentialFromFedId(string fedId)
         {
-            return GameplayServerLink.TeamRoom?.GetMemberByFedId(new Credential(fedId))?.Credential.ToString() ?? "";
+            return GameplayServerLink.TeamRoom?.GetMember(new Credential(fedId))?.Credential.ToString() ?? "";
         }
 
         private string GetUserCredentialFromFedId(string fedId)
         {
-            return GameplayServerLink.Room?.GetMemberByFedId(new Credential(fedId))?.Credential.ToString() ?? "";
+            return GameplayServerLink.Room?.GetMember(new Credential(fedId))?.Credential.ToString() ?? "";
         }
 
         public void StartTeamAutomatch(string teamId)

@@ -169,6 +169,21 @@ namespace Game
 			return ResumeTransactionServer(ct, false, "", failureCallback, true);
 		}
 
+		/// <summary>
+		/// Each connection is remembered; a connection to the transaction server after an earlier
+		/// one takes the player back to the game it was in.
+		/// </summary>
+		private async Task _GameClientComponent_Connected(object sender, EventArgs e, CancellationToken ct)
+		{
+			bool reconnected = everBeenConnected;
+			everBeenConnected = true;
+			lastConnectTime = DateTime.Now;
+			if (reconnected && IsCurrentLinkTransactionServer)
+			{
+				await AutoResumeExistingMultiplayerGame(ct);
+			}
+		}
+
 		private Task<ResultWithException> TryReconnectOnceInner(Exception e, CancellationToken ct)
 		{
 			return Reconnect();

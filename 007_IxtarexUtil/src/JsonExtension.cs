@@ -29,6 +29,27 @@ namespace Ixtarex.Util
 			}
 		}
 
+		public static long SafeGetLong(this JToken token, string key, long defaultValue = 0)
+		{
+			var value = Get(token, key);
+			try
+			{
+				return value == null ? defaultValue : value.ToObject<long>();
+			}
+			catch (Exception)
+			{
+				return defaultValue;
+			}
+		}
+
+		/// <summary>
+		/// True when the key holds a value that is not empty.
+		/// </summary>
+		public static bool HasValue(this JToken token, string key)
+		{
+			return !Get(token, key).IsNullOrEmpty();
+		}
+
 		public static bool SafeGetBool(this JToken token, string key, bool defaultValue = false)
 		{
 			var value = Get(token, key);

@@ -10,6 +10,11 @@ namespace Ixtarex.Util
 	public static class MoreAsync
 	{
 		/// <summary>
+		/// A task that has already finished.
+		/// </summary>
+		public static Task CompletedTask => Task.CompletedTask;
+
+		/// <summary>
 		/// Cancels the source and puts a fresh one in its place.
 		/// </summary>
 		public static void CancelAndRenew(ref CancellationTokenSource cts)

@@ -26,6 +26,17 @@ namespace Ixtarex.Engine
 		int? GetInt(string name) => int.TryParse(Get(name), out int value) ? value : (int?)null;
 
 		public string Level => Get("level");
+		public bool Server => Get("server") == "true";
+
+		/// <summary>
+		/// Where the online platform's environment switcher is; the same setting as the online
+		/// libraries'.
+		/// </summary>
+		public string EnvironmentSwitcherUrl
+		{
+			get => OnlineLibsSettingsComponent.EnvironmentSwitcherUrl;
+			set => OnlineLibsSettingsComponent.EnvironmentSwitcherUrl = value;
+		}
 		public bool UseDlc => Get("useDlc") == "true";
 		public string ClientId => Get("clientId");
 
