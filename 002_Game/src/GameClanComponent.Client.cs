@@ -526,7 +526,7 @@ namespace Game
             callback?.Invoke(response);
         }
 
-        public async Task GetPendingInvitationsAsync(CancellationToken ct, Action<ClanOperationRequestResponse> callback)
+        public async Task GetPendingInvitationsAsync(CancellationToken ct, Action<ClanOperationRequestResponse> callback = null)
         {
             ClanOperationRequestResponse response = new ClanOperationRequestResponse();
             try

@@ -20,7 +20,7 @@ namespace Game
         /// While a refresh is running, a second call only queues its callback, and that callback is
         /// answered with the result of the running refresh.
         /// </summary>
-        public async Task Refresh(bool forceRefresh, bool isLightRefresh = false, Action<UserInterfaceRequestResponse> callback = null)
+        public async Task Refresh(bool forceRefresh = false, bool isLightRefresh = false, Action<UserInterfaceRequestResponse> callback = null)
         {
             CancellationToken ct = CancellationToken;
 
@@ -51,11 +51,11 @@ namespace Game
                             // only the friend list and the player's own extra info.
                             if (isLightRefresh == false)
                             {
-                                list.Add(await GetSentRequestsTask(ct, connectionType: "connection_approval", limit: 10));
+                                list.Add(await GetSentRequestsTask(ct, requestType: "connection_approval", limit: 10));
                                 ct.ThrowIfCancellationRequested();
-                                list.Add(await GetPendingRequestsTask(ct, connectionType: "connection_approval", limit: 10));
+                                list.Add(await GetPendingRequestsTask(ct, requestType: "connection_approval", limit: 10));
                                 ct.ThrowIfCancellationRequested();
-                                list.Add(await GetPendingRequestsTask(ct, connectionType: "connection_approval", status: "rejected", limit: 10));
+                                list.Add(await GetPendingRequestsTask(ct, requestType: "connection_approval", status: "rejected", limit: 10));
                                 ct.ThrowIfCancellationRequested();
 
                                 // Only the missing suggestions are requested. For example, with a
@@ -70,7 +70,7 @@ namespace Game
                             }
 
                             // Friends
-                            list.Add(await GetFriendListTask(ct, connectionType: SocialConnectionType.Friend));
+                            list.Add(await GetFriendListTask(ct, connectionType: "friend"));
                             ct.ThrowIfCancellationRequested();
 
                             list.Add(await GetExtraInfoTask(ct));

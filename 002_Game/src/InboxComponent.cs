@@ -8,7 +8,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Managed;
 using Ixtarex.Logs;
 using Ixtarex.OnlinePlatform;
-using static Ixtarex.OnlinePlatform.Api.Messaging;
+using Ixtarex.OnlinePlatform.Messaging;
 using static Ixtarex.OnlinePlatform.SocialApi;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;

@@ -29,6 +29,8 @@ namespace Game
 			Inbox,
 			SystemNotification,
 			SystemRestart,
+			Message,
+			Letter,
 
 			Count
 		}
@@ -107,7 +109,7 @@ namespace Game
 				Locs.Add(new LocPart(locId));
 			}
 
-			public LocInfo(string locId, object[] locParams)
+			public LocInfo(string locId, params object[] locParams)
 			{
 				Locs.Add(new LocPart(locId, locParams));
 			}

@@ -8,17 +8,17 @@ namespace Ixtarex.OnlinePlatform
     /// </summary>
     public class MessagingService : Service
     {
-        private Dictionary<string, Messaging> messaging = new Dictionary<string, Messaging>();
+        private Dictionary<string, Api.Messaging> messaging = new Dictionary<string, Api.Messaging>();
 
         /// <summary>
         /// Gets an instance of Messaging for the given reliable utility character.
         /// </summary>
         /// <param name="transport">URI reliable utility character.</param>
         /// <returns>An instance of Messaging.</returns>
-        public Messaging GetMessaging(string transport)
+        public Api.Messaging GetMessaging(string transport)
         {
             // A new instance per call, so two calls with the same transport share no state.
-            return new Messaging(Session, transport);
+            return new Api.Messaging(Session, transport);
         }
     }
     

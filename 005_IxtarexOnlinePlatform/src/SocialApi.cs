@@ -11,10 +11,34 @@ namespace Ixtarex.OnlinePlatform
 	{
 		public const string Scope = "social";
 
+		/// <summary>
+		/// What is done with a received request; the game names each by the request or by its id.
+		/// </summary>
 		public enum RequestOperation
 		{
 			Accept,
-			Reject
+			Reject,
+			AcceptRequest,
+			RejectRequest,
+			DeleteRequest,
+			AcceptId,
+			DeleteId
+		}
+
+		private static string OperationName(RequestOperation op)
+		{
+			switch (op)
+			{
+				case RequestOperation.Accept:
+				case RequestOperation.AcceptRequest:
+				case RequestOperation.AcceptId:
+					return "accept";
+				case RequestOperation.DeleteRequest:
+				case RequestOperation.DeleteId:
+					return "delete";
+				default:
+					return "reject";
+			}
 		}
 
 		private static FedRequestMessage Make(Session session, string path, HttpMethod method)
@@ -105,7 +129,7 @@ namespace Ixtarex.OnlinePlatform
 
 		public static FedRequestMessage MakeChoiceOnPendingRequest(Session session, RequestOperation op, string requestId)
 		{
-			return Make(session, $"requests/received/{Uri.EscapeDataString(requestId)}/{op.ToString().ToLower()}", HttpMethod.Post);
+			return Make(session, $"requests/received/{Uri.EscapeDataString(requestId)}/{OperationName(op)}", HttpMethod.Post);
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.OnlinePlatform.Api;
+using Ixtarex.OnlinePlatform.Messaging;
 
 namespace Ixtarex.Engine
 {
@@ -42,7 +43,7 @@ namespace Ixtarex.Engine
 		public async Task Receive(CancellationToken ct)
 		{
 			MessageList received = await messaging.RetrieveMessages(ct);
-			List<MessageData> messages = received.Messages.Select(x => new MessageData(x)).ToList();
+			List<MessageData> messages = received.Messages.Select(GiftData.From).ToList();
 			if (messages.Count > 0)
 				MessageReceived?.Invoke(this, messages);
 		}

@@ -8,5 +8,10 @@ namespace Ixtarex.Engine
 		{
 			return new RpcCallContext(component, method);
 		}
+
+		public static RemoteRequestContext RemoteRequest(this Component component, string method, string file, string member, int line)
+		{
+			return RemoteExtensions.RemoteRequest(component, method, file, member, line);
+		}
 	}
 }

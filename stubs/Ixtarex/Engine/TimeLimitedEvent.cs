@@ -48,5 +48,12 @@ namespace Ixtarex.Engine
 			JToken label = (template?[key]?["value"] as JArray)?.FirstOrDefault()?["label"];
 			return label == null ? defaultValue : label.ToObject<T>();
 		}
+
+		// A reward entry of a template: the item's label and its quantity.
+		protected static KeyValuePair<string, int> GetReward(JToken reward)
+		{
+			JObject entry = reward as JObject;
+			return new KeyValuePair<string, int>(GetLabel<string>(entry, "item"), entry?["qty"]?.ToObject<int>() ?? 0);
+		}
 	}
 }
