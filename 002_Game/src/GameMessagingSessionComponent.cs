@@ -5,6 +5,7 @@ using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
 using Ixtarex.OnlinePlatform.Messaging;
+using static Ixtarex.Engine.RemoteAttribute;
 
 
 namespace Game
