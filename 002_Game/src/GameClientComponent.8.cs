@@ -40,7 +40,7 @@ namespace Game
             var sw = Stopwatch.StartNew();
             await link.ConnectToServer(ct);
             ct.ThrowIfCancellationRequested();
-            var openAnonymousSessionResult = await Authentication.OpenAnonymousSession(ct);
+            await Authentication.OpenAnonymousSession(ct);
             ct.ThrowIfCancellationRequested();
             // Failure and disconnect handlers are attached only after the server connection and
             // anonymous session succeed; failures before this point reach the caller as exceptions

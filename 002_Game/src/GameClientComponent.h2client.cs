@@ -243,6 +243,14 @@ namespace Game
 			return true;
 		}
 
+		/// <summary>
+		/// The server's first answer on the current link asks for an update of the game.
+		/// </summary>
+		private bool CheckAndShowUpgradeRequired()
+		{
+			return CurrentClientLink?.InitialLifesign?.SafeGetBool("UpgradeRequired") ?? false;
+		}
+
 		private bool GetBans(JObject response, out BannedFrom from)
 		{
 			from = response?["ban"] is JObject ban ? ban.ToObject<BannedFrom>() : null;

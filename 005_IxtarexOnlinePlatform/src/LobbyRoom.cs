@@ -78,6 +78,10 @@ namespace Ixtarex.OnlinePlatform
 
 		public int MemberCount => MembersArray.Count;
 
+		public int AvailableSlots => Capacity - MemberCount;
+
+		public bool HasMember(Credential credential) => GetMember(credential) != null;
+
 		public string ClientId => Owner?.ClientId;
 
 		public int MatchmakeScore => json.SafeGetInt("matchmake_score");
