@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests.Game
@@ -96,6 +97,29 @@ namespace Tests.Game
 			{
 				world.Destroy();
 			}
+		}
+
+		/// <summary>
+		/// The champion check of the lobby: no pick is an error, a teammate's champion a duplicate,
+		/// the same champion on the other team is allowed.
+		/// </summary>
+		[Fact]
+		public async Task ChampionSelectionRefusesAMissingPickAndATeammatesChampion()
+		{
+			static JObject Member(string fedId, string team, string hero) =>
+				new JObject { ["fed_id"] = fedId, ["teamName"] = team, ["selectedHeroId"] = hero };
+			var room = new JObject { ["id"] = "r", ["members"] = new JArray(Member("me", "Player", "hero_a"), Member("foe", "Enemy", "hero_b")) };
+			var link = new ClientLink { Room = new Room(room) };
+			link.Settings.RoomUser = new RoomUser(new JObject { ["fed_id"] = "me" });
+			var matchmaking = new GameMatchmakingComponent();
+
+			Assert.Equal(GameMatchmakingComponent.ChampionSelectionState.Error, await matchmaking.ConfirmChampionSelection(new ClientLink(), CancellationToken.None));
+			((JArray)room["members"])[1]["selectedHeroId"] = "hero_a";
+			link.Room = new Room(room);
+			Assert.Equal(GameMatchmakingComponent.ChampionSelectionState.Valid, await matchmaking.ConfirmChampionSelection(link, CancellationToken.None));
+			((JArray)room["members"])[1]["teamName"] = "Player";
+			link.Room = new Room(room);
+			Assert.Equal(GameMatchmakingComponent.ChampionSelectionState.Duplicate, await matchmaking.ConfirmChampionSelection(link, CancellationToken.None));
 		}
 	}
 }
