@@ -7,6 +7,8 @@ namespace Ixtarex.Engine
 	{
 		public float Intensity { get; set; } = 1f;
 
+		public float Threshold { get; set; } = 1f;
+
 		public void UpdateBloom(RenderTarget source, RenderInfo renderInfo, int maxBlurCount)
 		{
 		}

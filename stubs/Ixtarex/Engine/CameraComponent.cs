@@ -11,6 +11,17 @@ namespace Ixtarex.Engine
 
 		public Angle FOV { get; set; }
 
+		// Which of the two fields of view is kept when the screen's shape changes.
+		public FOVModeType FOVMode { get; set; }
+
+		public Angle VerticalFov
+		{
+			get { return FOV; }
+			set { FOV = value; }
+		}
+
+		public Angle HorizontalFov { get; set; }
+
 		public float Near { get; set; } = 0.1f;
 
 		public float Far { get; set; } = 1000f;

@@ -3,9 +3,9 @@ namespace Ixtarex.Engine
 {
 	public class ColorAdjustParameters
 	{
-		public float BlackPoint { get; set; }
+		public Vector3 BlackPoint { get; set; }
 
-		public float WhitePoint { get; set; } = 1f;
+		public Vector3 WhitePoint { get; set; } = Vector3.One;
 
 		public float Saturation { get; set; } = 1f;
 	}

@@ -184,6 +184,13 @@ namespace Ixtarex.Engine
 				TemplateOverrides.Remove(name.Name);
 		}
 
+		// The fast access under the names that derived classes call on their base.
+		protected static int __IFastAccess_GetMemberToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+
+		protected void __IFastAccess_SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+
+		protected object __IFastAccess_GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+
 		// Called at the fixed simulation rate, before OnUpdate.
 		public virtual void OnConstantUpdate()
 		{

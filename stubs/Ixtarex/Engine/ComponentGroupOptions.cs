@@ -7,6 +7,7 @@ namespace Ixtarex.Engine
 	public enum ComponentGroupOptions
 	{
 		NONE = 0,
+		None = NONE,
 		IncludeLocalComponents = 1,
 		UpdateDirtyAttributes = 2,
 	}

@@ -126,17 +126,6 @@ namespace Ixtarex.Engine
 			}
 		}
 
-		// A child made from a template file (the engine's scenes are not part of this build: the child is
-		// empty, named by the file).
-		public GameObject AddGameObjectFromFile(string file, Vector3? position = null)
-		{
-			GameObject child = AddGameObject(System.IO.Path.GetFileNameWithoutExtension(file ?? ""));
-			child.Template = new Ixtarex.Templates.Template(file);
-			if (position.HasValue)
-				child.WorldPosition = position.Value;
-			return child;
-		}
-
 		// Ends an object's creation that was left pending (its components start with the next frame).
 		public void FinishCreate()
 		{

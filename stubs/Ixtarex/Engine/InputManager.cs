@@ -10,6 +10,11 @@ namespace Ixtarex.Engine
 	{
 		public static Mouse Mouse { get; set; } = new Mouse();
 
+		// The keyboard's layout as the host reports it.
+		public static bool KeyboardIsAZERTY { get; set; }
+
+		public static bool IsKeyboardAZERTY() => KeyboardIsAZERTY;
+
 		public static float GetControllerCursorAxisX() => 0f;
 
 		public static float GetControllerCursorAxisY() => 0f;

@@ -7,6 +7,7 @@ namespace Ixtarex.Engine
 		Windows,
 		WinRT,
 		Pc,
+		iOS,
 		ANDROID = Android,
 		WIN32 = Windows,
 		WINDOWS = Windows,

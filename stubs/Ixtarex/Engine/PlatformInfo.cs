@@ -9,6 +9,7 @@ namespace Ixtarex.Engine
 			Android,
 			IOS,
 			Windows,
+			MobileTv,
 			ANDROID = Android,
 			IPHONE = IOS,
 			iOS = IOS,

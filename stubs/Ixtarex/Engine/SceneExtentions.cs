@@ -21,5 +21,8 @@ namespace Ixtarex.Engine
 		public static bool Ts_IsServer(this World world) => world.IsServer();
 
 		public static bool Ts_IsServerOrClientOffline(this World world) => world.IsServerOrClientOffline();
+
+		// Whether a profile is the world's main one: its local player's (a server has none).
+		public static bool TS_IsMainProfile(this World world, ProfileComponent profile) => profile != null && profile.BelongsToLocalPlayer;
 	}
 }

@@ -5,6 +5,11 @@ namespace Ixtarex.Engine
 {
 	public static class TalrolinStream
 	{
+		// The device's directories for saved files and for downloaded caches.
+		public static string SavePath => SaveStream.SaveDirectory;
+
+		public static string CachePath { get; set; } = Path.Combine(System.AppContext.BaseDirectory, "Cache");
+
 		public static bool Exists(string path)
 		{
 			return File.Exists(path) || TalrolinStream_private.ReadFromZips(path) != null;

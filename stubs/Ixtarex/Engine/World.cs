@@ -224,6 +224,8 @@ namespace Ixtarex.Engine
 
 		public IEnumerable<T> EnumerateActiveComponents<T>() where T : class => EnumerateActiveComponents().OfType<T>();
 
+		public IEnumerable<T> EnumerateActiveComponents<T>(ComponentGroupOptions options) where T : class => EnumerateActiveComponents<T>();
+
 		internal void Created(Component component)
 		{
 			starting.Add(component);

@@ -27,11 +27,15 @@ namespace Ixtarex.Templates
 			set { Base = value; }
 		}
 
+		internal TemplateExtensions.LoadError LoadError { get; set; }
+
 		public static TObject FromFile(string path, object options = null)
 		{
+			if (path != null && TemplateManager.Default.GetTemplate(path)?.Value is TObject registered)
+				return registered;
 			if (path != null && File.Exists(path))
 				return FromJson(JToken.Parse(File.ReadAllText(path)), path);
-			return new TObject { SourceName = path };
+			return new TObject { SourceName = path, LoadError = TemplateExtensions.LoadError.TemplateNotFound };
 		}
 
 		public static Task<TObject> FromFileAsync(string path)

@@ -14,6 +14,7 @@ namespace Ixtarex.Engine
 		public static int Abs(int a) => a < 0 ? -a : a;
 		public static float Sign(float a) => a < 0 ? -1f : a > 0 ? 1f : 0f;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * t;
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 		public static float LerpClamped(float a, float b, float t) => Lerp(a, b, Clamp01(t));
 		public static float SmootherStep(float t) => t * t * t * (t * (t * 6 - 15) + 10);
 		public static float Sin(Angle a) => (float)System.Math.Sin(a.Radians);
