@@ -48,7 +48,7 @@ namespace Game
 
 				GameClanComponent clanUserComponent = await World.Clan.GetUserComponentAsync<GameClanComponent>(FedId, ct);
 
-				await ApplyScoreToClan(ct, clanUserComponent, EventType.Arena, clanUserComponent.Clan?.Id ?? string.Empty, points);
+				await ModifyClanEventScore(ct, clanUserComponent, clanUserComponent.Clan?.Id ?? string.Empty, EventType.Arena, points, null);
 
 				ct.ThrowIfCancellationRequested();
 
@@ -86,7 +86,7 @@ namespace Game
 
 					if (!string.IsNullOrEmpty(defenderClanId))
 					{
-						await ApplyScoreToClan(ct, clanUserComponent, EventType.Arena, defenderClanId,
+						await ModifyClanEventScore(ct, clanUserComponent, defenderClanId, EventType.Arena,
 							-points, PreMissionState.SelectedArenaOpponent);
 
 						ct.ThrowIfCancellationRequested();
@@ -141,7 +141,7 @@ namespace Game
 
 			ArenaTableComponent arenaTableComponent = World.GetGlobalComponent<ArenaTableComponent>();
 
-			newArenaScore = await AddArenaScore(ct, success ? arenaTableComponent.K_Rating : ArenaScoreFailureResult, true);
+			newArenaScore = await ApplyArenaScoreToServer(ct, success ? arenaTableComponent.K_Rating : ArenaScoreFailureResult, true);
 			ct.ThrowIfCancellationRequested();
 
 			return newArenaScore;

@@ -69,7 +69,7 @@ namespace Game
                     try
                     {
                         IsArenaScoreSet = false;
-                        await InitArenaScore(ct);
+                        await SetArenaScoreIfNotSetAszyncOnPrepareSystem(ct);
                     }
                     catch (Exception)
                     {

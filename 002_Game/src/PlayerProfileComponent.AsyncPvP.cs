@@ -139,7 +139,7 @@ namespace Game
 
                     // Every newly eligible player starts at 1000. The flag is set only after the
                     // write completes, so a cancelled write is retried on the next prepare.
-                    await SetArenaScore(ct, 1000);
+                    await UpdateArenaScore(ct, 1000, false);
                     ct.ThrowIfCancellationRequested();
 
                     IsArenaScoreSet = true;
@@ -162,7 +162,7 @@ namespace Game
             {
                 ct.ThrowIfCancellationRequested();
 
-                await SetArenaScore(ct, 0);
+                await UpdateArenaScore(ct, 0, false);
                 ct.ThrowIfCancellationRequested();
 
                 myScore = 0;

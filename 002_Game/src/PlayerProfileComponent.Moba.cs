@@ -73,7 +73,7 @@ namespace Game
             }
         }
 
-        private async Task InitMoba(System.Threading.CancellationToken ct)
+        private async Task InitMobaGameMode(System.Threading.CancellationToken ct)
         {
             if (this.World.IsServer == false)
                 return;

@@ -232,12 +232,12 @@ namespace Game
 					{
 						if (IsArenaScoreSet)
 						{
-							await SetArenaScore(CancellationToken, 1000, true);
+							await UpdateArenaScore(CancellationToken, 1000, true);
 						}
 
 						if (IsMobaScoreSet)
 						{
-							await InitMobaScore(CancellationToken, true);
+							await CheckMobaScore(CancellationToken, true);
 						}
 
 						ChinaReset = 1;

@@ -147,7 +147,7 @@ namespace Game
 			return result;
 		}
 
-		public async Task InitScenarios(CancellationToken ct)
+		public async Task InitArenaGameMode(CancellationToken ct)
 		{
             if (World.IsServer != false && IsArenaUnlock())
 			{
@@ -171,7 +171,7 @@ namespace Game
 			    }
 
 				// Setup score of the player.
-				await InitArenaScore(ct);
+				await SetArenaScoreIfNotSetAszyncOnPrepareSystem(ct);
 				ct.ThrowIfCancellationRequested();
 
 				await InitEvent(ct, EventType.Arena);
@@ -183,12 +183,12 @@ namespace Game
 				// Tell the server that this profile's arena score has been modified.
 				var arenaScore = await GetArenaScore(ct);
 				ct.ThrowIfCancellationRequested();
-				await CheckArenaScore(ct, arenaScore);
+				await ClearArenaScoreAszyncOnSpawn(ct, arenaScore);
 				ct.ThrowIfCancellationRequested();
 			}
 		}
 
-		public async Task InitScenariosGuildwar(CancellationToken ct)
+		public async Task InitGuildwarGameMode(CancellationToken ct = default(CancellationToken))
 		{
 			if (World.IsServer != false)
 			{
@@ -205,7 +205,7 @@ namespace Game
 
 					// This snapshot is taken once and is not refreshed after the first defence
 					// team is assigned below.
-					var availableHeroes = Heroes.Where(h => !Loadouts.Any(l => l.TeamIds.Contains((h as HeroData).Id))).ToList();
+					var availableHeroes = Heroes.Where(h => !Loadouts.Any(l => l.TeamIds.Contains(h.GetUniqueID()))).ToList();
 					// Setup guildwar defense loadout if needed.
 					if (!LoadoutInfos.ContainsKey(GuildwarDefenseLoadoutName) || LoadoutInfos[GuildwarDefenseLoadoutName].TeamIds.Count < 1)
 					{

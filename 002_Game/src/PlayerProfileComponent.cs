@@ -121,7 +121,7 @@ namespace Game
                     if (e.Response != null && e.Response.StatusCode == System.Net.HttpStatusCode.Forbidden)
                     {
                         this.IsArenaScoreSet = false;
-                        await this.InitArenaScore(ct);
+                        await this.SetArenaScoreIfNotSetAszyncOnPrepareSystem(ct);
 
                         int scoreServer = await GetArenaScoreServer(ct);
                         this.CachedArenaScore = scoreServer;
@@ -192,7 +192,7 @@ namespace Game
                     if (e.Response != null && e.Response.StatusCode == System.Net.HttpStatusCode.Forbidden)
                     {
                         this.IsArenaScoreSet = false;
-                        await this.InitArenaScore(ct);
+                        await this.SetArenaScoreIfNotSetAszyncOnPrepareSystem(ct);
                     }
                 }
                 catch (Exception)

@@ -330,10 +330,6 @@ namespace Game
 
 		#region Gear power up
 
-		public delegate void PowerUpGearDelegate(PlayerProfileComponent profile, GearInstance gear);
-
-		public event PowerUpGearDelegate OnPowerUpGear;
-
 		// A developer's power ups never fail while this is set.
 		public bool DebugBoostedPowerUpRate { get; set; }
 
@@ -606,6 +602,144 @@ namespace Game
 		void CheckNewServerDay(object state)
 		{
 			MoreAsync.FireAndForgetTask(ResetUrcDate());
+		}
+
+		#endregion
+
+		#region Arena fights
+
+		// The player's arena fights: attacks won and lost, and the gems spent on them.
+		public class ArenaStatistics
+		{
+			public int AttW { get; set; }
+			public int Att { get; set; }
+			public int Gem { get; set; }
+		}
+
+		public ArenaStatistics ArenaStats { get; set; } = new ArenaStatistics();
+
+		static async Task<string> TryReadResponseAsStringAsync(System.Net.Http.HttpResponseMessage response)
+		{
+			try
+			{
+				return response?.Content == null ? null : await response.Content.ReadAsStringAsync();
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		// The stored profile that a merge answers with: its arena score, -1 when it holds none.
+		static int ReadArenaScoreFromResponse(string data)
+		{
+			try
+			{
+				var token = string.IsNullOrEmpty(data) ? null : JToken.Parse(data).SelectToken("_dhc.ArenaDefense.ArenaScore");
+				return token == null ? -1 : token.Value<int>();
+			}
+			catch (Exception)
+			{
+				return -1;
+			}
+		}
+
+		static string ReadClanFromResponse(string data)
+		{
+			try
+			{
+				return string.IsNullOrEmpty(data) ? null : (string)JToken.Parse(data).SelectToken("clan");
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		// The points an arena fight gives: the table's K times the result less its expectation
+		// (Elo); a loss gives a negative number.
+		public int ComputeArenaPoint(bool victory, double myScore, int opponentScore)
+		{
+			var table = World.GetGlobalComponent<ArenaTableComponent>();
+			double expected = 1.0 / (1.0 + Math.Pow(10.0, (opponentScore - myScore) / 400.0));
+			return (int)Math.Round(table.K_Rating * ((victory ? 1.0 : 0.0) - expected));
+		}
+
+		// The score of the fight the player just ended.
+		async Task<MissionResult.Status> EndArenaMission(CancellationToken ct, MissionResult.Status status)
+		{
+			await CalculateNewArenaScore(ct, status == MissionResult.Status.Success, false);
+			return MissionResult.Status.Success;
+		}
+
+		#endregion
+
+		#region Missions' rewards
+
+		public Tracking.IncomeSource GetTrackingIncomeSourceFromLevelType(LevelType levelType)
+		{
+			switch (levelType)
+			{
+				case LevelType.Mission: return Tracking.IncomeSource.ADVENTURE;
+				case LevelType.Dungeon: return Tracking.IncomeSource.BOSS_RAIDS;
+				case LevelType.Tower: return Tracking.IncomeSource.ULTIMATE_BLITZ;
+				case LevelType.Rivals: return Tracking.IncomeSource.CHALLENGERS;
+				case LevelType.Arena: return Tracking.IncomeSource.ASYNC_ATTACK;
+				case LevelType.ChampionEvent: return Tracking.IncomeSource.CHAMPION_EVENT;
+				case LevelType.Moba: return Tracking.IncomeSource.MOBA;
+				case LevelType.Coop: return Tracking.IncomeSource.COOP;
+				case LevelType.GuildWar: return Tracking.IncomeSource.GUILD_WAR;
+				default: return Tracking.IncomeSource.DEFAULT_VAUE_INCOME_SOURCE;
+			}
+		}
+
+		// The running event currencies that a mission of this difficulty can drop, each by its
+		// rate, between its least and most.
+		void AddEventCurrencyRewards(List<LevelRewardData> rewards, LevelType levelType, string scenario, string mission, Difficulty difficulty)
+		{
+			foreach (var currencyEvent in GetInProgressEvents<TimeLimitedEventCurrencyEvent>())
+			{
+				foreach (var currency in currencyEvent.EventCurrencies)
+				{
+					foreach (var condition in currency.Conditions.Where(x => x.DifficultyOrBoss == difficulty.ToString()))
+					{
+						if (GachaRandom.NonDeterministic.NextFloat < condition.Rate)
+						{
+							int amount = GachaRandom.NonDeterministic.Next(condition.MinAmount, condition.MaxAmount + 1);
+							rewards.Add(new CurrencyReward(currency.Id, amount, GetTrackingIncomeSourceFromLevelType(levelType)));
+						}
+					}
+				}
+			}
+		}
+
+		#endregion
+
+		#region Event setup
+
+		// The first season the player took part in, and what the server knows of the event now.
+		async Task InitEvent(CancellationToken ct, EventType eventType)
+		{
+			await RefreshFirstEventSeasonIndex(ct, eventType);
+			ct.ThrowIfCancellationRequested();
+			await RefreshEventAvailabilityForEventType(ct, eventType);
+			ct.ThrowIfCancellationRequested();
+			await RefreshEventMaintenanceForEventType(ct, eventType);
+		}
+
+		// The arena defense that other players fight, stored once the arena opens for the player.
+		async Task CreateArenaDefenseSection(CancellationToken ct)
+		{
+			var section = new ArenaDefenseSection(Session.GetService<StorageService>().GetProfile());
+			PrepareArenaDefenseSection(section);
+			await section.Save(ct);
+		}
+
+		async Task CreateGuildwarDefenseSection(CancellationToken ct)
+		{
+			var section = new GuildwarDefenseSection(Session.GetService<StorageService>().GetProfile());
+			PrepareGuildwarDefenseSection(section);
+			await section.Save(ct);
 		}
 
 		#endregion
