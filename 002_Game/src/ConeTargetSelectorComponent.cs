@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Logs;
-using Ixtarex.Reflection;
 using Ixtarex.Sequences;
 using Ixtarex.Templates;
 using Ixtarex.Util;
@@ -12,10 +11,8 @@ using Ixtarex.Util.Base;
 using Ixtarex.Util.Optimization;
 using Newtonsoft.Json;
 using Game;
-using Game.Debug;
 using Game.TargetingShapes;
 using Ixtarex.DynamicCall;
-using Ixtarex.Math;
 using Ixtarex;
 
 namespace Game

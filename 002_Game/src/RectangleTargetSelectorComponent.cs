@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Ixtarex.Engine;
-using Ixtarex.Math;
 using Ixtarex.Sequences;
 using Game;
-using Game.Debug;
 using Game.TargetingShapes;
 using Ixtarex.Util;
 using Ixtarex;

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using Ixtarex.Engine;
 using Ixtarex.Sequences;
 using Game;
-using Game.Debug;
 using Game.TargetingShapes;
 using Ixtarex.Util;
 using Ixtarex;
