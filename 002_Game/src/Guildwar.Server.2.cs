@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine.Math;
+using Ixtarex.Util;
 using System.Net;
 
 namespace Game
@@ -16,9 +17,9 @@ namespace Game
             {
                 info.Version = 1;
                 info.SavedDate = GetServerTime();
-                info.ChangedBy = FedId;
+                info.ChangedBy = (string)FedId;
                 if (string.IsNullOrEmpty(info.CreatedBy))
-                    info.CreatedBy = FedId;
+                    info.CreatedBy = (string)FedId;
 
                 var json = Newtonsoft.Json.JsonConvert.SerializeObject(info);
                 info.IsNew = false;

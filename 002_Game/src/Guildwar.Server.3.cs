@@ -126,7 +126,7 @@ namespace Game
 					}
 				    names.Add(credential);
 				}
-				var info_list = await GetBatchProfilesForGuildwar(defensive_bench, clanCmp.Clan.Id);
+				var info_list = await GetBatchProfilesForGuildwar(string.Join(",", defensive_bench), clanCmp.Clan.Id);
 
 				// Drops bench entries whose stored profile shows they left the clan; an entry with
 				// no matching profile is kept here and is caught by the count comparison below.

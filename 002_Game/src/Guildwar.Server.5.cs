@@ -129,7 +129,7 @@ namespace Game
                     {
                         // ReplaceWhen.HighestScore keeps the stored score when the new ELO is
                         // lower.
-                        await leaderboard.PostArbitraryScore(clan.Id, info.ELO, clan.Name, customProperties, replaceWhen: Leaderboard.ReplaceWhen.HighestScore);
+                        await leaderboard.PostArbitraryScore(clan.Id, info.ELO, clan.Name, customProperties, replaceWhen: Leaderboard.ReplaceWhen.Higher);
                         break;
                     }
                     catch (OnlineRequestFailedException exception)

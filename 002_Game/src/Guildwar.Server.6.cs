@@ -157,7 +157,7 @@ namespace Game {
                         // log for this mission. A null state or a missing log means another update
                         // won or the attack was refused.
                         if (g == null || !g.MatchupInfo.CurrentLog.BattleLogs.Exists(IsCurrentMissionBattleLog)) {
-                            result.SubStatus = is_disqualified ? GuildWarMissionStatus.Disqualified : GuildWarMissionStatus.CannotAttack;
+                            result.SubStatus = is_disqualified ? GuildWarMissionStatus.Disqualified : GuildWarMissionStatus.Failed;
                             return result;
                         }
                         // Points for the last played matchup are reset when a new matchup starts.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixtarex.Engine;
+using System.Net.Http.Headers;
 using Newtonsoft.Json;
 
 namespace Game
@@ -24,7 +25,7 @@ namespace Game
 		/// The storage's version tag of the saved record, sent back on the next save.
 		/// </summary>
 		[JsonIgnore]
-		public string Etag { get; set; }
+		public EntityTagHeaderValue Etag { get; set; }
 
 		public int Version { get; set; }
 

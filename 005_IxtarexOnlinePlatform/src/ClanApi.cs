@@ -41,6 +41,21 @@ namespace Ixtarex.OnlinePlatform
 
 		public static FedRequestMessage ShowClan(Session session, string clanId) => Make(session, Group(clanId), HttpMethod.Get);
 
+		/// <summary>
+		/// One of the clan's stored fields.
+		/// </summary>
+		public static FedRequestMessage GetClanField(Session session, string clanId, string field) => Make(session, Group(clanId) + "/" + Uri.EscapeDataString(field), HttpMethod.Get);
+
+		/// <summary>
+		/// Replaces one of the clan's stored fields with the JSON data.
+		/// </summary>
+		public static FedRequestMessage SetClanField(Session session, string clanId, string field, string data)
+		{
+			var request = Make(session, Group(clanId) + "/" + Uri.EscapeDataString(field), HttpMethod.Put);
+			request.Parameters["data"] = data;
+			return request;
+		}
+
 		public static FedRequestMessage ListMembers(Session session, string clanId) => Make(session, Group(clanId) + "/members", HttpMethod.Get);
 
 		public static FedRequestMessage JoinClan(Session session, string clanId, bool alertKairos)

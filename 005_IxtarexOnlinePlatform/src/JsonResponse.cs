@@ -19,6 +19,11 @@ namespace Ixtarex.OnlinePlatform
 		public JToken Token { get; private set; }
 
 		/// <summary>
+		/// The version tag of what was read, for a later conditional write.
+		/// </summary>
+		public System.Net.Http.Headers.EntityTagHeaderValue Etag => HttpResponseMessage?.Headers.ETag;
+
+		/// <summary>
 		/// When the server answered, from its Date header, else now.
 		/// </summary>
 		public DateTimeOffset Date => HttpResponseMessage?.Headers.Date ?? DateTimeOffset.UtcNow;

@@ -13,5 +13,8 @@ namespace Ixtarex.Engine
 		{
 			return RemoteExtensions.RemoteRequest(component, method, file, member, line);
 		}
+
+		// Whether the component's world is the server's.
+		public static bool IsServer(this Component component) => component.World.IsServer();
 	}
 }

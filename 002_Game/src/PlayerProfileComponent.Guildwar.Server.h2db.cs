@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Game
+{
+	// What a guild war task does to a clan's record: true when it changed it and it is to be saved.
+	public delegate Task<bool> GuildwarAction(GuildwarInfo info);
+
+	// The keys of the players' stored snapshot that the guild war reads.
+	public static class SnapshotExtentions
+	{
+		public const string playerNameKey = "_dhc.snapshot.PlayerName";
+	}
+
+	public static class GuildwarDefenseExtensions
+	{
+		public const string gwDefKey = "_dhc.snapshot.GuildwarDefense";
+	}
+
+	// Who a clan's push notification goes to: the member, its language and its transports.
+	public class GW_RemoteNotificationData
+	{
+		public string FedId { get; set; }
+		public string Language { get; set; }
+		public List<string> Transports { get; set; } = new List<string>();
+	}
+
+	// The server side of the profile's guild war: the clan records read, changed and saved on the
+	// online platform, the missions' battles and rewards, the guardians.
+	public partial class PlayerProfileComponent
+	{
+		public class GuildwarPlayedEventArgs : EventArgs
+		{
+			public GuildwarPlayedEventArgs(string fedId, List<int> team1, List<int> team2, bool winRound1, bool winRound2, string clanId, string oppClanId, double battleDuration)
+			{
+				FedId = fedId;
+				Team1 = team1;
+				Team2 = team2;
+				WinRound1 = winRound1;
+				WinRound2 = winRound2;
+				this.clanId = clanId;
+				this.oppClanId = oppClanId;
+				this.battleDuration = battleDuration;
+			}
+
+			public string FedId { get; set; }
+			public List<int> Team1 { get; set; }
+			public List<int> Team2 { get; set; }
+			public bool WinRound1 { get; set; }
+			public bool WinRound2 { get; set; }
+			public string clanId { get; set; }
+			public string oppClanId { get; set; }
+			public double battleDuration { get; set; }
+		}
+
+		public event EventHandler<GuildwarPlayedEventArgs> GuildwarPlayedEvent;
+
+		// A guardian: the level of each of its skill rows and the skill chosen in each.
+		public class GuildWarGuardian
+		{
+			public List<int> LevelsPerRow { get; set; } = new List<int>();
+			public List<string> SelectedSkills { get; set; } = new List<string>();
+		}
+
+		[SyncReliable]
+		public GuildWarGuardian GuildWarAttackGuardian { get; set; } = new GuildWarGuardian();
+
+		[SyncReliable]
+		public GuildWarGuardian GuildWarDefenseGuardian { get; set; } = new GuildWarGuardian();
+
+		// The opponent's teams and guardian skills of the guild war mission under way.
+		public List<LoadoutHeroCollection> GuildWarOpponentSpawnInfoList { get; set; }
+
+		public List<string> GuildWarOpponentDefenseGuardianSkills { get; set; }
+
+		GuildWarDataComponent guildWarDataComponent => World.GetGlobalComponent<GuildWarDataComponent>();
+
+		public GuildwarStatus GuildwarEventStatus => GetGuildwarInfo()?.GetStatus() ?? GuildwarStatus.Unregistration;
+
+		async Task<string> GetMyClanIdServer()
+		{
+			GameClanComponent clan = await World.Clan.GetUserComponentAsync<GameClanComponent>(FedId, World.CancellationToken);
+			return clan?.Clan?.Id;
+		}
+
+		// The player's clan's record, read again from the platform (a new one when the clan has
+		// none and create is set); null without a clan.
+		public async Task<GuildwarInfo> GetGuildwarInfoServer(bool create = false, bool internalServerTask = false)
+		{
+			string clanId = await GetMyClanIdServer();
+			if (string.IsNullOrEmpty(clanId))
+			{
+				GuildwarInfoCache = null;
+				return null;
+			}
+			GuildwarInfo info = await RunGuildwarServerLoadTask(clanId, true);
+			if (info.IsNew && !create)
+				return null;
+			GuildwarInfoCache = info;
+			SetGuildwarInfoServer(info);
+			return info;
+		}
+
+		// Another clan's record, as its clan's data holds it.
+		public GuildwarInfo GetOpponentGuildwarInfoServer(Clan clan)
+		{
+			GuildwarInfo info = null;
+			if (clan?.CustomProperties != null && clan.CustomProperties.TryGetValue("_guildwar", out object value) && value != null)
+				info = (value as JToken ?? JToken.FromObject(value)).ToObject<GuildwarInfo>();
+			if (info == null)
+				info = new GuildwarInfo { IsNew = true };
+			info.profile = this;
+			info.ClanId = clan?.Id;
+			info.PostLoad();
+			return info;
+		}
+
+		// Reads the clan's record, runs the action on it and saves it when the action changed it.
+		// Null when there is no record to change or nothing changed.
+		async Task<GuildwarInfo> RunGuildwarTask(string clanId, bool isMyClan, bool create, GuildwarAction action)
+		{
+			if (string.IsNullOrEmpty(clanId))
+				return null;
+			GuildwarInfo info = await RunGuildwarServerLoadTask(clanId, isMyClan);
+			if (info.IsNew && !create)
+				return null;
+			if (!await action(info))
+				return null;
+			await PostGuildwarServerSaveTask(info);
+			return info;
+		}
+
+		public async Task<GuildwarInfo> RunGuildwarServerTask(GuildwarAction action, bool create = false, bool internalServerTask = false)
+		{
+			return await RunGuildwarTask(await GetMyClanIdServer(), true, create, action);
+		}
+
+		public Task<GuildwarInfo> RunGuildwarServerTask(Func<GuildwarInfo, bool> action, bool create = false, bool internalServerTask = false)
+		{
+			return RunGuildwarServerTask(info => Task.FromResult(action(info)), create, internalServerTask);
+		}
+
+		public Task<GuildwarInfo> RunGuildwarOpponentServerTask(string clanId, GuildwarAction action)
+		{
+			return RunGuildwarTask(clanId, false, false, action);
+		}
+
+		public Task<GuildwarInfo> RunGuildwarOpponentServerTask(string clanId, Func<GuildwarInfo, bool> action)
+		{
+			return RunGuildwarOpponentServerTask(clanId, info => Task.FromResult(action(info)));
+		}
+
+		// A test attack in another member's name: the record is the player's clan's.
+		public Task<GuildwarInfo> RunGuildwarServerTaskFake(string fakeAttackerFedId, Func<GuildwarInfo, bool> action, bool shouldIncrementScore, GameClanComponent clanComponent)
+		{
+			return RunGuildwarTask(clanComponent?.Clan?.Id, true, true, info => Task.FromResult(action(info)));
+		}
+
+		public Task<GuildwarInfo> RunGuildwarOpponentServerTaskFake(string oppFedId, string clanId, Func<GuildwarInfo, bool> action)
+		{
+			return RunGuildwarOpponentServerTask(clanId, action);
+		}
+
+		Task PostLeaderboardGuildwarServer(GuildwarInfo info, bool is_ghost)
+		{
+			return EndGuildwarMission_Server(info, is_ghost);
+		}
+
+		Task PostLeaderboardGuildwarServerFake(string fakeAttackerFedId, GuildwarInfo info, Clan clan, string leaderboardId)
+		{
+			return PostLeaderboardGuildwarServer(info, clan, leaderboardId, false);
+		}
+
+		// The player's war tokens, given now.
+		public LevelRewardData GiveWarTokenServer(int amount)
+		{
+			var reward = new CurrencyReward("WarToken", amount, Tracking.IncomeSource.GUILD_WAR);
+			AddCurrency(reward.Id, amount, Tracking.IncomeSource.GUILD_WAR);
+			return reward;
+		}
+
+		// The gold for a won matchup: its base mission reward for each opponent of its bench.
+		public int GW_GetMatchupWinGoldReward()
+		{
+			MatchupInfo matchup = GetGuildwarInfo()?.MatchupInfo;
+			return matchup == null ? 0 : matchup.EndMissionBaseReward * Math.Max(1, matchup.OpponentSeasonBenchSize);
+		}
+
+		// The tokens the player won defending, for the battles whose delay ended since the last check.
+		public async Task CheckMatchupDefenseRewards()
+		{
+			GuildwarInfo info = GetGuildwarInfo() ?? await GetGuildwarInfoServer();
+			if (info == null)
+				return;
+			DateTime now = GetServerTime();
+			var logs = info.MatchupLogs.Where(x => x.Defense).Concat(info.ActiveDefenseLog == null ? Enumerable.Empty<MatchupLog>() : new[] { info.ActiveDefenseLog }).Distinct();
+			int tokens = logs.SelectMany(x => x.BattleLogs).Where(x => x.DelayDate > GW_LastMatchupRewardCheck && x.DelayDate <= now).Sum(x => x.GetDefenseTokenWon(this));
+			GW_IncWarTokenBank(tokens);
+		}
+
+		// The battle that the mission under way opens, with both sides' names and teams.
+		async Task<List<BattleLog>> GW_GetStartMissionBattleLogs(string attackerFedId, string defenderFedId)
+		{
+			BattleLog log = await GW_GetDefenseBattleLog(attackerFedId, defenderFedId, null);
+			return log == null ? new List<BattleLog>() : new List<BattleLog> { log };
+		}
+
+		// Ends the guild war mission under way on the server, where its results are recorded.
+		public async Task<MissionResult> EndGuildwarMission(List<bool> combatRoundResults, Dictionary<int, int> champDeadCount)
+		{
+			var remote = MakeRemote();
+			if (remote.ShouldInvoke)
+				return (MissionResult)await remote.InvokeAsync(new object[] { combatRoundResults, champDeadCount });
+			return await EndGuildwarMissionAsync(combatRoundResults, champDeadCount);
+		}
+
+		// Opens the mission's matchup on the record: true while the matchup is on.
+		Task<bool> EndGuildwarMissionServerTask(GuildwarInfo info)
+		{
+			if (info?.MatchupInfo == null || !info.IsMatchupActive())
+				return Task.FromResult(false);
+			GW_MissionMatchupId = info.MatchupInfo.MatchupId;
+			GW_IsMissionDone = 0;
+			return Task.FromResult(true);
+		}
+
+		// Whether the attacker may attack the defender in the clan's matchup; sets the mission's
+		// matchup and the tokens each won round earns.
+		Task<GuildWarMissionStatus> ServerSideCanAttackGuildwar(GuildwarInfo info, string attackerFedId, string defenderFedId)
+		{
+			if (info == null || !info.CanAttack(attackerFedId, defenderFedId, false))
+				return Task.FromResult(GuildWarMissionStatus.Failed);
+			if (info.IsDisqualified())
+				return Task.FromResult(GuildWarMissionStatus.Disqualified);
+			GW_MissionMatchupId = info.MatchupInfo.MatchupId;
+			GW_MissionWarToken = info.MatchupInfo.EndMissionBaseReward + (info.MatchupInfo.FindOpponent(defenderFedId)?.BonusReward ?? 0);
+			return Task.FromResult(GuildWarMissionStatus.Success);
+		}
+
+		Task<GetGuildWarOpponentLoadoutResult> GetGuildWarOpponentLoadout(CancellationToken ct, string opponentFedId)
+		{
+			return HandleSearchGuildWarOpponentRequest(opponentFedId, ct);
+		}
+
+		// The defense the opponent saved in its stored snapshot; null when it has none.
+		async Task<GuildwarDefense> DownloadGuildwarDefenseLoadoutAsync(CancellationToken ct, string opponentFedId)
+		{
+			string output = await Session.GetService<StorageService>().GetBatchProfiles(opponentFedId, GuildwarDefenseExtensions.gwDefKey, ct);
+			List<JObject> profiles = JsonConvert.DeserializeObject<List<JObject>>(output);
+			return profiles?.FirstOrDefault()?.SelectToken(GuildwarDefenseExtensions.gwDefKey)?.ToObject<GuildwarDefense>();
+		}
+
+		// A defense guardian's skill must be one of the guardians' skills.
+		bool IsValidDefenseGuardianSkill(string skillId)
+		{
+			return guildWarDataComponent.GetRowForGuardianSkill(skillId) != -1;
+		}
+
+		// Chooses the guardian's skill of each row: one skill per unlocked row, each of its row.
+		SetGuardianSkillsResponse SetGuardianSkills(GuildWarGuardian guardian, List<string> skillIDs)
+		{
+			var response = new SetGuardianSkillsResponse();
+			if (skillIDs == null || skillIDs.Count != guardian.LevelsPerRow.Count)
+			{
+				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+				return response;
+			}
+			for (int row = 0; row < skillIDs.Count; row++)
+			{
+				if (guildWarDataComponent.GetRowForGuardianSkill(skillIDs[row]) != row)
+				{
+					response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+					return response;
+				}
+			}
+			guardian.SelectedSkills = new List<string>(skillIDs);
+			response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
+			return response;
+		}
+
+		// The row the next upgrade applies to: the lowest-level unlocked row below the table's
+		// last level, else the next row to unlock; null when all are at their last level.
+		public int? FindGuardianSkillRowToUpgrade(GuildWarGuardian guardian)
+		{
+			CurrencyCost[][] costs = guildWarDataComponent.GuardianUpgradeCost;
+			int rows = guildWarDataComponent.GuardianSkills?.Length ?? 0;
+			if (costs == null || rows == 0)
+				return null;
+			int? best = null;
+			for (int row = 0; row < guardian.LevelsPerRow.Count && row < rows; row++)
+			{
+				int level = guardian.LevelsPerRow[row];
+				if (level < costs.Length && row < costs[level].Length && (best == null || level < guardian.LevelsPerRow[best.Value]))
+					best = row;
+			}
+			if (best == null && guardian.LevelsPerRow.Count < rows)
+				best = guardian.LevelsPerRow.Count;
+			return best;
+		}
+
+		// Sends the clan's members a guild war event.
+		Task<bool> GW_PNEventToClanMembers(Clan clan, ResponseChatInfo message)
+		{
+			return GW_SendClanNotification(clan, message);
+		}
+
+		// A push notification to the member, on the first transport that takes it.
+		async Task GW_PNAnyPostMessage(Credential to, string text, CancellationToken ct)
+		{
+			MessagingSessionComponent messaging = await World.Messaging.GetUserComponentAsync<MessagingSessionComponent>(FedId, ct);
+			foreach (MessagingTransportType type in new[] { MessagingTransportType.GCM, MessagingTransportType.APNS, MessagingTransportType.FCM })
+			{
+				try
+				{
+					await messaging.GetTransport(type).PostMessage(to, text, false, false, default(TimeSpan), null, false, false, null, ct);
+					return;
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		// The notification's text with its parameters ("name:value"), in the game's language.
+		string GW_GetTranslatedString(ResponseChatInfo message, string language)
+		{
+			object[] parameters = message.data.Select(x => (object)(x.Contains(':') ? x.Substring(x.IndexOf(':') + 1) : x)).ToArray();
+			return World.Localization.FormatString(message.message, parameters);
+		}
+	}
+}
