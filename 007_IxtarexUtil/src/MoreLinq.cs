@@ -18,6 +18,17 @@ namespace Ixtarex.Util
 		}
 
 		/// <summary>
+		/// An element taken at random (the default value of an empty sequence).
+		/// </summary>
+		public static T RandomElement<T>(this IEnumerable<T> source)
+		{
+			var list = source as IList<T> ?? new List<T>(source);
+			return list.Count == 0 ? default(T) : list[random.Next(list.Count)];
+		}
+
+		static readonly Random random = new Random();
+
+		/// <summary>
 		/// Runs the action on each element, in order.
 		/// </summary>
 		public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)

@@ -14,6 +14,7 @@ namespace Ixtarex.Engine
 		FromEditor = 1 << 3,
 		Temporary = 1 << 4,
 		NoNetworking = 1 << 5,
+		AllowedForAll = 1 << 6,
 		DefaultNotWorldChild = SendToClients | Synchronizable,
 		Default = WorldChild | DefaultNotWorldChild,
 	}

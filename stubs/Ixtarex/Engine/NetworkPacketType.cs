@@ -6,5 +6,6 @@ namespace Ixtarex.Engine
 		GameState,
 		RPC,
 		Custom,
+		Control,
 	}
 }

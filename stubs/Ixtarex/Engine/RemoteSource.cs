@@ -8,5 +8,8 @@ namespace Ixtarex.Engine
 		public Session Session { get; set; }
 
 		public Credential FedId => Session?.FedId ?? default(Credential);
+
+		// The channel the call came on, that an answer goes back on.
+		public IChannel Channel { get; set; }
 	}
 }

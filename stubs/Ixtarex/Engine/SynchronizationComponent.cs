@@ -139,6 +139,27 @@ namespace Ixtarex.Engine
 			return Task.CompletedTask;
 		}
 
+		/// <summary>
+		/// The packets handed over to be sent (no peer: the stand-in keeps them).
+		/// </summary>
+		public List<NetworkPacket> SentPackets { get; } = new List<NetworkPacket>();
+
+		// To every client.
+		public void SendPacket(NetworkPacket packet, TransportProtocol protocol)
+		{
+			SentPackets.Add(packet);
+		}
+
+		public void SendPacket(NetworkPacket packet, IChannel channel)
+		{
+			SentPackets.Add(packet);
+		}
+
+		public void SendPacket(NetworkPacket packet, Connection connection, TransportProtocol protocol)
+		{
+			SentPackets.Add(packet);
+		}
+
 		// A packet of the game's own kind received from a connection.
 		public virtual void ProcessCustomMessage(Connection.DataReceivedEventArgs e, NetworkPacket message)
 		{

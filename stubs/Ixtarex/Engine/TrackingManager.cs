@@ -22,6 +22,13 @@ namespace Ixtarex.Engine
 			TrackedEvents.Add(new KeyValuePair<uint, object>(eventId, data));
 		}
 
+		public static List<Tuple<ConnectivityType, ConnectivityStatus, string>> TrackedConnectivity { get; } = new List<Tuple<ConnectivityType, ConnectivityStatus, string>>();
+
+		public static void TrackOnlineConnectivity(ConnectivityType type, ConnectivityStatus status, string reason = null)
+		{
+			TrackedConnectivity.Add(Tuple.Create(type, status, reason));
+		}
+
 		public static void SetFirstLaunchTracked()
 		{
 			IsFirstLaunchTracked = true;

@@ -43,6 +43,14 @@ namespace Ixtarex.Util
 
 		public byte[] ReadPaddedByteArray() => reader.ReadBytes(reader.ReadInt32());
 
+		// A remote call: its method's name and the number of its arguments (their values are the
+		// engine's serializers').
+		public void Write(Ixtarex.Engine.RPC rpc)
+		{
+			writer.Write(rpc.Method);
+			writer.Write(rpc.Args?.Length ?? 0);
+		}
+
 		public byte[] ToArray() => stream.ToArray();
 	}
 }

@@ -1,0 +1,9 @@
+// Stand-in for the engine runtime's tracking service: how a connection went.
+namespace Ixtarex.Engine
+{
+	public enum ConnectivityStatus
+	{
+		Success,
+		Fail,
+	}
+}
