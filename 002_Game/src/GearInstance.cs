@@ -11,6 +11,10 @@ namespace Game
 
 		public int SlotIndex { get; set; }
 
+		public GearSetData.Type GearSetType { get; set; }
+
+		public Rarity.Type RarityType { get; set; }
+
 		public int DisplaySlot => SlotIndex + 1;
 
 		public int Xp { get; set; }
@@ -36,5 +40,17 @@ namespace Game
 		}
 
 		public bool IsMaxLevel() => Level >= MAX_LEVEL;
+
+		// Takes the piece off its hero; it keeps its slot.
+		public void MakeUnassigned()
+		{
+			HeroUniqueID = -1;
+		}
+
+		// The piece as a chat message names it: slot, set, star, rarity and level.
+		public string GetChatStringFromInstance()
+		{
+			return $"{DisplaySlot}-{GearSetType}-{DisplayStar}-{RarityType}:{DisplayLevel}";
+		}
 	}
 }

@@ -32,6 +32,9 @@ namespace Game
 
 		public bool IsClone { get; set; }
 
+		// The hero's skills locked in its last fight, as the fight reported them.
+		public int SkillLockValues { get; set; }
+
 		public bool IsLocked => Locked;
 
 		public int UniqueID => Instance;

@@ -20,6 +20,9 @@ namespace Game
 
 		public bool IsRepeatable { get; set; }
 
+		// The level file that playing the level loads.
+		public string LevelFile { get; set; }
+
 		// The level's settings per difficulty: what it costs, how many heroes it takes, how long
 		// before it may be played again.
 		public List<LevelDifficultyData> Difficulties { get; set; } = new List<LevelDifficultyData>();

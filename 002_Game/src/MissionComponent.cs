@@ -20,7 +20,15 @@ namespace Game
 			public string Mission { get; set; }
 			public string DifficultyGroup { get; set; }
 			public bool IsRepeatable { get; set; }
+			public string LevelFile { get; set; }
 		}
+
+		// The levels of the dungeons' and champion events' tables by dungeon name; which of them
+		// are played, and in which place, follows what is open.
+		Dictionary<string, List<LevelData>> dungeonLevels = new Dictionary<string, List<LevelData>>();
+		Dictionary<string, List<LevelData>> championEventLevels = new Dictionary<string, List<LevelData>>();
+		readonly List<DungeonEnabledData> dungeons = new List<DungeonEnabledData>();
+		readonly List<DungeonEnabledData> championEvents = new List<DungeonEnabledData>();
 
 		readonly DatabaseLoader loader = new DatabaseLoader();
 
@@ -56,18 +64,187 @@ namespace Game
 				levels[type] = table.Rows
 					.Select(r => (LevelRow)Database.LoadRow(table, r, typeof(LevelRow)))
 					.GroupBy(x => new { x.Scenario, x.Mission })
-					.Select(g => new LevelData
-					{
-						LevelType = type,
-						Scenario = g.Key.Scenario,
-						Mission = g.Key.Mission,
-						DifficultyGroup = g.First().DifficultyGroup,
-						IsRepeatable = g.First().IsRepeatable,
-						Difficulties = g.OrderBy(x => x.Level).Cast<LevelDifficultyData>().ToList(),
-					})
+					.Select(g => Make(type, g.Key.Scenario, g.Key.Mission, g.ToList()))
 					.ToList();
 			}
+			// The dungeons' and champion events' tables name their dungeon in the Scenario column.
+			dungeonLevels = GetList(levels, LevelType.Dungeon).GroupBy(x => x.Scenario).ToDictionary(g => g.Key, g => g.ToList());
+			championEventLevels = GetList(levels, LevelType.ChampionEvent).GroupBy(x => x.Scenario).ToDictionary(g => g.Key, g => g.ToList());
 			Levels = levels;
+			RegenerateDungeons();
+			RegenerateChampionEvents();
+		}
+
+		static LevelData Make(LevelType type, string scenario, string mission, List<LevelRow> rows)
+		{
+			LevelData level = type == LevelType.Dungeon ? new DungeonData { DungeonName = scenario }
+				: type == LevelType.ChampionEvent ? new ChampionEventData { DungeonName = scenario }
+				: new LevelData();
+			level.LevelType = type;
+			level.Scenario = scenario;
+			level.Mission = mission;
+			level.DifficultyGroup = rows[0].DifficultyGroup;
+			level.IsRepeatable = rows[0].IsRepeatable;
+			level.LevelFile = rows[0].LevelFile;
+			level.Difficulties = rows.OrderBy(x => x.Level).Cast<LevelDifficultyData>().ToList();
+			return level;
+		}
+
+		static List<LevelData> GetList(Dictionary<LevelType, List<LevelData>> levels, LevelType type)
+		{
+			List<LevelData> list;
+			return levels.TryGetValue(type, out list) ? list : new List<LevelData>();
+		}
+
+		// The open dungeons' levels, each dungeon's scenario being its place (from 1) among them.
+		void RegenerateDungeons()
+		{
+			Levels[LevelType.Dungeon] = Regenerate(LevelType.Dungeon, dungeons, dungeonLevels);
+		}
+
+		void RegenerateChampionEvents()
+		{
+			Levels[LevelType.ChampionEvent] = Regenerate(LevelType.ChampionEvent, championEvents, championEventLevels);
+		}
+
+		static List<LevelData> Regenerate(LevelType type, List<DungeonEnabledData> open, Dictionary<string, List<LevelData>> byName)
+		{
+			var list = new List<LevelData>();
+			for (int i = 0; i < open.Count; i++)
+			{
+				List<LevelData> levels;
+				if (!byName.TryGetValue(open[i].Scenario ?? string.Empty, out levels))
+					continue;
+				foreach (var level in levels)
+				{
+					var copy = Make(type, (i + 1).ToString(), level.Mission, level.Difficulties.Select(d => new LevelRow { Level = d.Level, EnergyId = d.EnergyId, EnergyQty = d.EnergyQty, SpeedStonesQty = d.SpeedStonesQty, Capacity = d.Capacity, Cooldown = d.Cooldown, DifficultyGroup = level.DifficultyGroup, IsRepeatable = level.IsRepeatable, LevelFile = level.LevelFile }).ToList());
+					if (copy is DungeonData)
+						((DungeonData)copy).DungeonName = open[i].Scenario;
+					else if (copy is ChampionEventData)
+						((ChampionEventData)copy).DungeonName = open[i].Scenario;
+					list.Add(copy);
+				}
+			}
+			return list;
+		}
+
+		// Opens a dungeon; one already open by that name takes the new data (a live event's).
+		public void AddDungeonEnabledDayData(DungeonEnabledData data)
+		{
+			Add(dungeons, data);
+			RegenerateDungeons();
+		}
+
+		public void AddChampionEventEnabledDayData(DungeonEnabledData data)
+		{
+			Add(championEvents, data);
+			RegenerateChampionEvents();
+		}
+
+		static void Add(List<DungeonEnabledData> open, DungeonEnabledData data)
+		{
+			int index = open.FindIndex(x => x.Scenario == data.Scenario);
+			if (index >= 0)
+				open[index] = data;
+			else
+				open.Add(data);
+		}
+
+		public void RemoveAllDungeons()
+		{
+			dungeons.Clear();
+			RegenerateDungeons();
+		}
+
+		public void RemoveAllChampionEvents()
+		{
+			championEvents.Clear();
+			RegenerateChampionEvents();
+		}
+
+		// Opens every dungeon of the tables, every day.
+		public void AddAllDungeons()
+		{
+			foreach (var name in dungeonLevels.Keys)
+				Add(dungeons, new DungeonEnabledData(name));
+			RegenerateDungeons();
+		}
+
+		// Opens every champion event of the tables on a day of the week.
+		public void AddAllChampionEvents(DayOfWeek day)
+		{
+			foreach (var name in championEventLevels.Keys)
+				Add(championEvents, new DungeonEnabledData(name) { EnabledDays = new List<DayOfWeek> { day } });
+			RegenerateChampionEvents();
+		}
+
+		// The dungeon's place (from 1) among the open ones; null when it is not open.
+		public int? GetDungeonScenarioIndex(string dungeonName)
+		{
+			int index = dungeons.FindIndex(x => x.Scenario == dungeonName);
+			return index < 0 ? (int?)null : index + 1;
+		}
+
+		public string GetDungeonScenario(string dungeonName)
+		{
+			return GetDungeonScenarioIndex(dungeonName)?.ToString();
+		}
+
+		public DungeonData GetDungeon(string scenario)
+		{
+			return GetList(LevelType.Dungeon).OfType<DungeonData>().FirstOrDefault(x => x.Scenario == scenario);
+		}
+
+		static List<int> ActiveOn(List<DungeonEnabledData> open, DayOfWeek day)
+		{
+			var active = new List<int>();
+			for (int i = 0; i < open.Count; i++)
+			{
+				if (open[i].IsEnabledOn(day))
+					active.Add(i + 1);
+			}
+			return active;
+		}
+
+		// The scenarios of the dungeons open today, by the server's day.
+		public List<int> GetTodayActiveDungeonScenario(PlayerProfileComponent profile)
+		{
+			return ActiveOn(dungeons, profile.GetServerTime().DayOfWeek);
+		}
+
+		public List<int> GetTodayActiveChampionEventScenario(PlayerProfileComponent profile)
+		{
+			return ActiveOn(championEvents, profile.GetServerTime().DayOfWeek);
+		}
+
+		// The live event that opened a dungeon ("" and -1 for one that is always there).
+		public string GetDungeonSEMId(string dungeonName)
+		{
+			return dungeons.FirstOrDefault(x => x.Scenario == dungeonName)?.SEMId ?? "";
+		}
+
+		public int GetDungeonSEMRevision(string dungeonName)
+		{
+			return dungeons.FirstOrDefault(x => x.Scenario == dungeonName)?.SEMRevision ?? -1;
+		}
+
+		public string GetChampionEventSEMId(string dungeonName)
+		{
+			return championEvents.FirstOrDefault(x => x.Scenario == dungeonName)?.SEMId ?? "";
+		}
+
+		public int GetChampionEventSEMRevision(string dungeonName)
+		{
+			return championEvents.FirstOrDefault(x => x.Scenario == dungeonName)?.SEMRevision ?? -1;
+		}
+
+		// The level to play next: it takes its level file, and becomes the current one.
+		public void PlayLevel(ref LevelDescriptor levelDesc)
+		{
+			var level = GetLevelData(levelDesc.LevelType, levelDesc.Scenario, levelDesc.Mission);
+			if (level != null)
+				levelDesc.LevelPath = level.LevelFile;
+			CurrentLevelDescriptor = levelDesc;
 		}
 
 		public List<LevelData> GetList(LevelType type)
