@@ -5,6 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
+using Newtonsoft.Json.Linq;
 
 namespace Game
 {
@@ -205,6 +207,31 @@ namespace Game
 				&& x.GetAttributeOrDefault<string>("teamName") == team
 				&& x.GetAttributeOrDefault<string>("selectedHeroId") == hero);
 			return Task.FromResult(duplicate ? ChampionSelectionState.Duplicate : ChampionSelectionState.Valid);
+		}
+
+		/// <summary>
+		/// The game's search asks for a room of its mode and difficulty; the game's own arguments
+		/// (those named with "_": mode, difficulty, lobby, co-op preset, debug level, ...) become
+		/// the attributes of a room that the search opens.
+		/// </summary>
+		protected override async Task<AutomatchSettings> MakeAutomatchSettings(Session session, Room teamRoom, JObject args, CancellationToken ct)
+		{
+			var settings = await base.MakeAutomatchSettings(session, teamRoom, args, ct);
+			foreach (var key in new[] { "_gameMode", "_difficulty" })
+			{
+				if (!args[key].IsNullOrEmpty())
+					settings.Filters[key] = args[key].ToString();
+			}
+			if (settings.DefaultRoomArgs == null)
+			{
+				var roomArgs = new JObject();
+				foreach (var filter in settings.Filters.Where(x => x.Value is string))
+					roomArgs[filter.Key] = JToken.FromObject(filter.Value);
+				foreach (var arg in args.Properties().Where(x => x.Name.StartsWith("_") && x.Name != "_teamAutomatch"))
+					roomArgs[arg.Name] = arg.Value;
+				settings.DefaultRoomArgs = roomArgs;
+			}
+			return settings;
 		}
 
 		private void ClearLobby()

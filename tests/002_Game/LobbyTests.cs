@@ -92,6 +92,11 @@ namespace Tests.Game
 				Assert.Null(matchmaking.CurrentLobbyRoomInfo);
 				Assert.Equal(1, cancelled);
 				Assert.Equal(new[] { GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch, GameMatchmakingComponent.MultiplayerLobbyState.None }, states);
+
+				// A search of the game's mode finds or opens a room of that mode, which keeps the game's attributes.
+				Room coop = await matchmaking.Automatch(new JObject { ["_gameMode"] = "COOP", ["_difficulty"] = "Hard", ["_cooppresetid"] = "boss" }, CancellationToken.None);
+				Assert.NotEqual(mine.Id, coop.Id);
+				Assert.Equal((GameMode.COOP, Difficulty.Hard, "boss"), (coop.GameMode(), coop.GameModeDifficulty(), coop.GameModeCOOPPreset()));
 			}
 			finally
 			{
