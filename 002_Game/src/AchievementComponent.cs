@@ -595,7 +595,7 @@ namespace Game
             // made.
             try
             {
-                AchievementsEventArgs args = new AchievementsEventArgs(player?.FedId, id, type);
+                AchievementsEventArgs args = new AchievementsEventArgs(player?.FedId.ToString(), id, type);
                 AchievementsClaimedEvent?.Invoke(this, args);
             }
             catch (Exception) { }

@@ -191,12 +191,12 @@ namespace Game
                 if (achievement.progression == 0)
                 {
                     bool achievementcanTrack = this.CanTrackAchievement(profile, AchievementData.Id);
-                    profile.World.RaiseEvent<AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementProgressionStarted, new AchievementProgressionEventArgs(profile, AchievementData, Type, profile.FedId, achievementcanTrack, "", ""));
+                    profile.World.RaiseEvent<AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementProgressionStarted, new AchievementProgressionEventArgs(profile, AchievementData, Type, (string)profile.FedId, achievementcanTrack, "", ""));
                 }
                 else if (achievement.progression != newProgress)
                 {
                     bool canTrack = this.CanTrackAchievement(profile, AchievementData.Id);
-                    profile.World.RaiseEvent<AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementProgressionEvent, new AchievementProgressionEventArgs(profile, AchievementData, Type, profile.FedId, canTrack, "", ""));
+                    profile.World.RaiseEvent<AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementProgressionEvent, new AchievementProgressionEventArgs(profile, AchievementData, Type, (string)profile.FedId, canTrack, "", ""));
                 }
                 achievement.SetProgress(newProgress);
                 if (this.AchievementProgressionEvent != null)
@@ -227,7 +227,7 @@ namespace Game
                         profile.AddDeferredRecruitAchievement(AchievementData.Matcher.GetType().Name, extraData);
                     }
                     string id = this.FindNextAchievement(profile, AchievementData.Id);
-                    AchievementProgressionEventArgs args = new AchievementProgressionEventArgs(profile, AchievementData, Type, profile.FedId, true, id, eventId);
+                    AchievementProgressionEventArgs args = new AchievementProgressionEventArgs(profile, AchievementData, Type, (string)profile.FedId, true, id, eventId);
                     profile.World.RaiseEvent<AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementCompletedEvent, args);
                     // Unregister only queues the removal, so looping callers can keep enumerating
                     // safely.

@@ -104,7 +104,7 @@ namespace Game {
                 response.ClanOperationResult = await ChangeRank(credential, promote, ct);
                 if (response.ClanOperationResult == ClanOperationResult.Valid) {
                     GuildInteractionArgs args = new GuildInteractionArgs();
-                    args.GuildAction = promote ? GuildAction.PROMOTE_MEMBER : GuildAction.DEMOTED_MEMBER;
+                    args.GuildAction = promote ? GuildAction.PROMOTE : GuildAction.DEMOTE;
                     args.GuildLevel = Clan.GetClanLevel();
                     args.Rank = Clan.Me.GetRank();
                     EventHandler<GuildInteractionArgs> handler = GuildInteractionEvent;
@@ -235,7 +235,7 @@ namespace Game {
             if (result != null && result.ClanOperationResult == ClanOperationResult.Valid) {
                 var guild_member = result.Clan.Members;
                 var args = new GuildMemberInteractionArgs();
-                args.GuildAction = GuildAction.GUILD_CREATE_SUCCESS;
+                args.GuildAction = GuildAction.CREATE_GUILD;
                 args.GuildMembers = Clan.Members.Count;
                 args.GuildLevel = Clan.GetClanLevel();
                 args.GuildName = result.Clan.Name;

@@ -232,7 +232,7 @@ namespace Game
                         // Awaited, so the callback waits for the chat notification attempts to
                         // finish.
                         await SentMemberEventMessage(
-                            GameClanComponent.ClanChatMemberEvent.joined,
+                            GameClanComponent.ClanChatMemberEvent.guild_joined,
                             /* chat msg params */ Clan.Name,
                             FedId,
                             player_profile.PlayerName,

@@ -229,7 +229,7 @@ namespace Game
                 {
                     // Missing clan or profile names fall back to an empty string or null so the
                     // chat message is still sent.
-                    await SentMemberEventMessage(ClanChatMemberEvent.KICK, Clan?.Name ?? "", member.FedId, member.Name, World.Profile?.GetUserComponent<PlayerProfileComponent>().PlayerName);
+                    await SentMemberEventMessage(ClanChatMemberEvent.guild_kicked_chat, Clan?.Name ?? "", member.FedId, member.Name, World.Profile?.GetUserComponent<PlayerProfileComponent>().PlayerName);
                     GuildInteractionArgs args = new GuildInteractionArgs()
                     {
                         GuildAction = GuildAction.KICK,

@@ -71,14 +71,14 @@ namespace Game
 							rank = Game.Tracking.GuildRank.OFFICER;
 						}
 						arg.rank = rank;
-						Action<object, GameClanComponent.GuildInteractionArgs> guildInteractionEvent = this.GuildInteractionEvent;
+						EventHandler<GameClanComponent.GuildInteractionArgs> guildInteractionEvent = this.GuildInteractionEvent;
 						if (guildInteractionEvent != null)
 						{
 							guildInteractionEvent(this, arg);
 						}
 						// Sent last, after listeners and analytics have run. The avatar argument
 						// is empty here.
-						await this.SentMemberEventMessage(ClanChatMemberEvent.Joined, getResult.Clan.Name, (string)((UserComponentBase)this).FedId, profile.PlayerName, "", "");
+						await this.SentMemberEventMessage(ClanChatMemberEvent.guild_joined, getResult.Clan.Name, (string)((UserComponentBase)this).FedId, profile.PlayerName, "", "");
 					}
 				}
 			}
@@ -120,7 +120,7 @@ namespace Game
 							GameSocialRequestObject pendingreq = this.PendingRequests.Find((GameSocialRequestObject x) => x.RequestData.Id == id);
 							// Strips the folder and extension from the avatar path, e.g.
 							// "heroPortraits/knight.png" becomes "knight".
-							await this.SentMemberEventMessage(ClanChatMemberEvent.Joined, this.Clan?.Name ?? "", pendingreq.ExtraData.FedId, pendingreq.ExtraData.Name, "", pendingreq.ExtraData.Avatar.Replace("heroPortraits/", "").Replace(".png", ""));
+							await this.SentMemberEventMessage(ClanChatMemberEvent.guild_joined, this.Clan?.Name ?? "", pendingreq.ExtraData.FedId, pendingreq.ExtraData.Name, "", pendingreq.ExtraData.Avatar.Replace("heroPortraits/", "").Replace(".png", ""));
 							this.PendingRequests.RemoveAll((GameSocialRequestObject x) => x.RequestData.Id == id);
 						}
 					}
@@ -243,7 +243,7 @@ namespace Game
 					}
 					arg.NewRank = newRank;
 					arg.rank = myRank;
-					Action<object, GameClanComponent.GuildInteractionArgs> guildInteractionEvent = this.GuildInteractionEvent;
+					EventHandler<GameClanComponent.GuildInteractionArgs> guildInteractionEvent = this.GuildInteractionEvent;
 					if (guildInteractionEvent != null)
 					{
 						guildInteractionEvent(this, arg);

@@ -26,7 +26,8 @@ namespace Game
         {
             guild_joined,
             guild_kicked_chat,
-            guild_left
+            guild_left,
+            guild_join_request
         }
 
         /// <summary>

@@ -122,7 +122,7 @@ namespace Game
                 {
                     if (Clan.Membership == ClanMembership.OwnerApproved)
                     {
-                        await SentMemberEventMessage(ClanChatMemberEvent.RequestGuild, this.Clan.Name);
+                        await SentMemberEventMessage(ClanChatMemberEvent.guild_join_request, this.Clan.Name);
                     }
                     else
                     {
@@ -157,7 +157,7 @@ namespace Game
 
                         GuildInteractionEvent?.Invoke(this, args);
 
-                        await SentMemberEventMessage(ClanChatMemberEvent.MemberJoin, this.Clan.Name);
+                        await SentMemberEventMessage(ClanChatMemberEvent.guild_joined, this.Clan.Name);
 
                     }
                 }
@@ -210,7 +210,7 @@ namespace Game
             {
                 // The leave message is sent before leaving, while the player is still a member and
                 // Clan.Name is available; Clan is set to null only after the leave succeeds.
-                await SentMemberEventMessage(ClanChatMemberEvent.MemberLeave, this.Clan.Name);
+                await SentMemberEventMessage(ClanChatMemberEvent.guild_left, this.Clan.Name);
                 // This calls the instance-level overload without a callback, not this method, so
                 // there is no recursion.
                 response = await GameClanComponent.Instance.GameLeaveClan(ct);
@@ -219,7 +219,7 @@ namespace Game
                     Clan = null;
 
                     GuildInteractionArgs args = new GuildInteractionArgs();
-                    args.GuildAction = GuildAction.LEAVE_GUILD;
+                    args.GuildAction = GuildAction.LEAVE;
 
                     GuildInteractionEvent?.Invoke(this, args);
                 }
@@ -373,7 +373,7 @@ namespace Game
                 if (response.ClanOperationResult == GameClanOperationResult.Success)
                 {
                     GuildInteractionArgs args = new GuildInteractionArgs();
-                    args.GuildAction = GuildAction.EDIT_SETTING;
+                    args.GuildAction = GuildAction.EDIT;
                     args.GuildName = updateClan.ClanName;
                     args.GuildTag = updateClan.ClanAlias;
                     args.IsPrivate = updateClan.Membership == ClanMembership.OwnerApproved;
@@ -424,7 +424,7 @@ namespace Game
                     GuildInteractionArgs args = new GuildInteractionArgs();
                     // A kick is tracked under the LEAVE_GUILD action, with the acting player's
                     // guild stats and rank.
-                    args.GuildAction = GuildAction.LEAVE_GUILD;
+                    args.GuildAction = GuildAction.LEAVE;
                     args.GuildMembers = Clan.Members.Count;
                     args.GuildXpEarned = 0;
                     args.GuildXpSpent = 0;
@@ -599,7 +599,7 @@ namespace Game
                     
                     GuildInteractionArgs args = new GuildInteractionArgs();
                     
-                    args.GuildAction = GuildAction.ACCEPT_APPLY;
+                    args.GuildAction = GuildAction.ACCEPTING_APPLY;
                     args.GuildMembers = Clan.Members.Count;
                     args.GuildXpEarned = 0;
                     args.GuildXpSpent = 0;
@@ -632,7 +632,7 @@ namespace Game
                     // message, so a cancelled accept is still tracked but announces nothing.
                     ct.ThrowIfCancellationRequested();
                     
-                    await SentMemberEventMessage(ClanChatMemberEvent.MemberJoin, this.Clan.Name);
+                    await SentMemberEventMessage(ClanChatMemberEvent.guild_joined, this.Clan.Name);
                 }
             }
             catch (OperationCanceledException)

@@ -1,3 +1,6 @@
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace Ixtarex.Engine
 {
 	/// <summary>
@@ -6,6 +9,18 @@ namespace Ixtarex.Engine
 	/// </summary>
 	public class SocialComponent : SocialBaseComponent
 	{
+		/// <summary>
+		/// The device's social networks' library.
+		/// </summary>
+		protected static SocialLib_protected socialLib => SocialLib_protected.GetInstance();
+
+		public bool IsLoggedIn(Sns sns) => socialLib.IsLoggedIn(sns);
+
+		/// <summary>
+		/// Tells the social network that the player earned one of its achievements.
+		/// </summary>
+		public Task<SnsResult> GotAchievement(Sns sns, string id, CancellationToken ct) => socialLib.GotAchievement(sns, id, ct);
+
 		/// <summary>
 		/// A friend on a social network: its name and its credential there.
 		/// </summary>

@@ -9,6 +9,11 @@ namespace Ixtarex.Engine
 			return new RpcCallContext(component, method);
 		}
 
+		public static RpcCallContext RemoteCall(this Component component, bool direct, string method, string file, string member, int line)
+		{
+			return new RpcCallContext(component, method);
+		}
+
 		public static RemoteRequestContext RemoteRequest(this Component component, string method, string file, string member, int line)
 		{
 			return RemoteExtensions.RemoteRequest(component, method, file, member, line);
