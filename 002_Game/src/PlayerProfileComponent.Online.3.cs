@@ -26,7 +26,7 @@ namespace Game
 			await World.Clan.GetUserComponentAsync<ClanComponent>(FedId, ct);
 			ct.ThrowIfCancellationRequested();
 
-			await CheckBestSeason(ct);
+			await UpdateBestEventSeasonsServer(ct);
 			ct.ThrowIfCancellationRequested();
 
 			await InitArenaGameMode(ct);
