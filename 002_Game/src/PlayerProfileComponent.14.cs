@@ -91,7 +91,7 @@ namespace Game
                 ct.ThrowIfCancellationRequested();
                 ClanService ClanService = Session.GetService<ClanService>();
                 // Only the first search result is used as the arena group.
-                List<Clan> list = await ClanService.SearchClan(GetArenaGroupName(), 100, 0, useCountrySearch: false, World.CancellationToken);
+                List<Clan> list = await ClanService.SearchClan(GetArenaGroupName(), 100, 0, random: false, ct: World.CancellationToken);
                 ct.ThrowIfCancellationRequested();
                 if (list.Count > 0)
                 {

@@ -294,7 +294,7 @@ namespace Game
 				// The posted score counts only spending since the last reset. Example: Amount 500
 				// and AmountAtLeaderboardReset 200 post 300.
 				await Session.GetService<LeaderboardService>()?.GetLeaderboard( leaderboardId )?.
-						PostScore( state.Amount - state.AmountAtLeaderboardReset, SocialPlayerName, World.GetGlobalComponent<LeaderboardsComponent>()?.GetCustomPostData( FedId ), cancellationToken: CancellationToken );
+						PostScore( state.Amount - state.AmountAtLeaderboardReset, SocialPlayerName, World.GetGlobalComponent<LeaderboardsComponent>()?.GetCustomPostData( FedId ), ct: CancellationToken );
 
 				// The last posted score is recorded only after the post completes.
 				state.LastLeaderboardPostScore = state.Amount - state.AmountAtLeaderboardReset;

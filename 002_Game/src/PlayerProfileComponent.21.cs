@@ -373,7 +373,7 @@ namespace Game
 						if (args.Status == MissionResult.Status.Success)
 							UpdateActionPoints(PointActions.PlayingUltimateBlitzBattle, $"true");
 					}
-					else if (PreMissionState.LevelType == LevelType.Campaign)
+					else if (PreMissionState.LevelType == LevelType.Mission)
 					{
 						UpdateActionPoints(PointActions.PlayingSoloCampaignMission, $"false_{PreMissionState.Difficulty}");
 

@@ -48,7 +48,7 @@ namespace Game
 			// Works on a copy so refunds can be removed without changing the caller's dictionary.
 			var diffItems = diff.ToDictionary(k => k.Key, v => v.Value);
 
-			await RemoveRefundFromDiff(diffItems);
+			await OnRefundsComplete(diffItems);
 
 			// When refunds cancel out every item, nothing is delivered and no transaction is
 			// posted.

@@ -862,5 +862,27 @@ namespace Game
 		}
 
 		#endregion
+
+		#region Refunds, ads and coupons
+
+		// The refunded purchases already taken back, the refunds still to take back, and those
+		// that the tracking has still to tell.
+		public List<string> RefundTransactions { get; set; } = new List<string>();
+		public List<string> RefundMessages { get; set; } = new List<string>();
+		public List<MessageContentForIAPRefundArgs> RefundTracking { get; set; } = new List<MessageContentForIAPRefundArgs>();
+
+		// The rewards the ads gave since the player last saw them, by id.
+		public Dictionary<string, int> AdItems { get; set; } = new Dictionary<string, int>();
+
+		// The coupon pools the player redeemed (each pool once).
+		public List<string> RedeemedTwitchCouponPools { get; set; } = new List<string>();
+
+		// A developer's switch for the Twitch goods' processing.
+		public bool DebugTwitchGoodProcessAny { get; set; }
+
+		// Other players' matchmaking cards, by credential, once read.
+		Dictionary<string, MatcherComponent.MatcherPlayerProfileItem> MatcherPlayerProfileItemCache = new Dictionary<string, MatcherComponent.MatcherPlayerProfileItem>();
+
+		#endregion
 	}
 }

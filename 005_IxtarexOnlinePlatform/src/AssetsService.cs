@@ -42,5 +42,17 @@ namespace Ixtarex.OnlinePlatform
 				return (await JsonRequest(request, ct)).Token;
 			}
 		}
+
+		/// <summary>
+		/// Redeems a coupon code; the service answers with what the coupon gives.
+		/// </summary>
+		public async Task<byte[]> RedeemCoupon(string couponCode, CancellationToken ct)
+		{
+			using (var request = AssetsApi.GetRedeemCouponRequest(Session, couponCode))
+			using (var response = await Federation.SendRequest(request, ct))
+			{
+				return await response.Content.ReadAsByteArrayAsync();
+			}
+		}
 	}
 }
