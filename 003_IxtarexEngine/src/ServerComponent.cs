@@ -81,6 +81,14 @@ namespace Ixtarex.Engine
 		}
 		public bool IsPaused { get; private set; }
 
+		/// <summary>
+		/// Whether this world runs as the game server (the component runs only in a server's world).
+		/// </summary>
+		public bool IsGS()
+		{
+			return Enabled;
+		}
+
 		protected Geolocalization Geolocalization { get; private set; }
 
 		public event EventHandler<Connection> ConnectionAdded;

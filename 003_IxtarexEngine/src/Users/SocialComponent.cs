@@ -36,5 +36,13 @@ namespace Ixtarex.Engine
 
 			public Ixtarex.OnlinePlatform.Credential Credential { get; private set; }
 		}
+
+		/// <summary>
+		/// Signs the player in to a social network again without asking, as the device allows.
+		/// </summary>
+		public System.Threading.Tasks.Task<SnsResult> TriggerAutoLogin(Sns sns, System.Threading.CancellationToken ct)
+		{
+			return SocialLib_protected.GetInstance().TriggerAutoLogin(sns, ct);
+		}
 	}
 }
