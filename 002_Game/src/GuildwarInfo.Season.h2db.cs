@@ -15,7 +15,7 @@ namespace Game
 
 		public static readonly TimeSpan DecoyLength = TimeSpan.FromDays(1);
 
-		int CurrentSeason => profile?.GetCurrentEventIndex(EventType.Guildwar) ?? -1;
+		int CurrentSeason => profile?.GetCurrentEventIndex(PlayerProfileComponent.EventType.Guildwar) ?? -1;
 
 		/// <summary>
 		/// Registered for the season under way.
@@ -27,7 +27,7 @@ namespace Game
 			int season = CurrentSeason;
 			if (season < 0 || profile == null)
 				return PlayerProfileComponent.GuildwarStatus.Unregistration;
-			PlayerProfileComponent.EventSeasonSchedule schedule = PlayerProfileComponent.EventSeasons[EventType.Guildwar];
+			PlayerProfileComponent.EventSeasonSchedule schedule = PlayerProfileComponent.EventSeasons[PlayerProfileComponent.EventType.Guildwar];
 			DateTime start = schedule.First + TimeSpan.FromTicks(schedule.Length.Ticks * season) + schedule.MaintenanceLength;
 			DateTime now = profile.GetServerTime();
 			bool registered = IsSeasonActive();
@@ -58,7 +58,7 @@ namespace Game
 
 		public string GetClanLeaderboardId()
 		{
-			return profile?.CreateLeaderboardId(profile.CreateClanEventId(EventType.Guildwar, ActiveIndex));
+			return profile?.CreateLeaderboardId(profile.CreateClanEventId(PlayerProfileComponent.EventType.Guildwar, ActiveIndex));
 		}
 
 		/// <summary>

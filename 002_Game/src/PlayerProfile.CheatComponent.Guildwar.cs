@@ -101,7 +101,7 @@ namespace Game
                                 // The removal runs after Distinct, so a member who left is dropped
                                 // once even if listed twice.
                                 offensive_bench.RemoveAll(x => clanCmp.Clan.GetMember(x) == null);
-                                lambda_info.AutoMatchupStartedBy = FedId;
+                                lambda_info.AutoMatchupStartedBy = (string)FedId;
                             }
                             if (enable_automatchup != null)
                                 EnableAutomatchup(lambda_info, enable_automatchup);
@@ -145,7 +145,7 @@ namespace Game
                             GuildwarInfo opp_info = GetOpponentGuildwarInfoServer(oppClanResult.Clan);
 
                             List<string> clan_usernames = oppClanResult.Clan.Members.Where(x => (opp_info.DefBench.Contains(x.FedId.FormattedCredential))).Select(x => x.FedId.FormattedCredential).ToList();
-                            List<OpponentMatchupInfo> info_list = await GetBatchProfilesForGuildwar(clan_usernames, matchmaking_response.matchFound.ClanId);
+                            List<OpponentMatchupInfo> info_list = await GetBatchProfilesForGuildwar(string.Join(",", clan_usernames), matchmaking_response.matchFound.ClanId);
 
                             // Defenders whose profiles could not be loaded, such as players who
                             // left the opponent clan, still get an entry flagged as having left,

@@ -305,6 +305,70 @@ namespace Game
 			return best;
 		}
 
+		public delegate void GuildwarDefenseSetHandler(object sender, List<int> team, List<int> team2);
+
+		// Raised once the player's guild war defense is saved.
+		public event GuildwarDefenseSetHandler OnGuildwarDefenseSet;
+
+		// The guild war is open to the player and both of its defense teams are set.
+		public bool IsGuildwarUnlockAndHaveDefense()
+		{
+			return IsLevelTypeUnlocked(LevelType.GuildWar)
+				&& (GetLoadout(GuildwarDefenseLoadoutName)?.TeamIds?.Count ?? 0) > 0
+				&& (GetLoadout(GuildwarDefenseLoadoutName2)?.TeamIds?.Count ?? 0) > 0;
+		}
+
+		// Turns the clan's automatic matchups on or off; null leaves them as they are.
+		void EnableAutomatchup(GuildwarInfo info, bool? enable)
+		{
+			if (info == null || enable == null)
+				return;
+			info.AutoMatchup = enable.Value;
+			if (!enable.Value)
+				info.AutoMatchupStartedBy = null;
+		}
+
+		// An offensive bench must hold distinct members of the clan, no more than the season's
+		// bench.
+		Task<StartMatchupResponse.StartMatchupStatus> VerifyOffBench(List<string> bench, GuildwarInfo info, GameClanComponent clanCmp)
+		{
+			if (bench == null || bench.Count == 0 || bench.Distinct().Count() != bench.Count || (info.BenchSeasonSize > 0 && bench.Count > info.BenchSeasonSize))
+				return Task.FromResult(StartMatchupResponse.StartMatchupStatus.AutomatchInvalid);
+			if (bench.Any(x => clanCmp?.Clan?.Members?.Any(m => (string)m.FedId == x) != true))
+				return Task.FromResult(StartMatchupResponse.StartMatchupStatus.NotAClanMember);
+			return Task.FromResult(StartMatchupResponse.StartMatchupStatus.Success);
+		}
+
+		// Disqualifies the clan for the season: its matchup under way is marked, its leaderboard
+		// entry deleted.
+		async Task GW_Disqualify(GuildwarInfo info, string removed_fedid)
+		{
+			info.DisqualifiedSeasonId = info.ActiveIndex;
+			info.DisqualifiedTime = GetServerTime();
+			if (info.MatchupInfo?.CurrentLog != null && info.MatchupInfo.CurrentLog.EndDate > GetServerTime())
+				info.MatchupInfo.CurrentLog.Dsq = true;
+			await DeleteLeaderboardGuildwarServer(info.ClanId, info.GetClanLeaderboardId());
+		}
+
+		// The opponents' tiers by their arena score, by quarters of the bench (the strongest in
+		// Tier4); each tier above the first adds a token to each round won against them.
+		void GW_SetOppBonusReward(List<OpponentMatchupInfo> opponents, Clan clan)
+		{
+			List<OpponentMatchupInfo> sorted = opponents.OrderBy(x => x.ArenaScore).ToList();
+			for (int i = 0; i < sorted.Count; i++)
+			{
+				sorted[i].Tier = (GuildwarOpponentTier)Math.Min(3, i * 4 / Math.Max(1, sorted.Count));
+				sorted[i].BonusReward = (int)sorted[i].Tier;
+			}
+		}
+
+		// The war tokens of each round won in a matchup: 3, and one more for a clan in the upper
+		// half of the leaderboard.
+		int GW_GetEndMissionBaseReward(int rank, int totalEntries)
+		{
+			return 3 + (rank >= 0 && totalEntries > 0 && rank < totalEntries / 2 ? 1 : 0);
+		}
+
 		// Sends the clan's members a guild war event.
 		Task<bool> GW_PNEventToClanMembers(Clan clan, ResponseChatInfo message)
 		{
