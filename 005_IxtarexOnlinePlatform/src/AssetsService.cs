@@ -35,11 +35,11 @@ namespace Ixtarex.OnlinePlatform
 			}
 		}
 
-		public async Task<JToken> GetAssetMetadata(string assetName, string attribute, CancellationToken ct)
+		public async Task<string> GetAssetMetadata(string assetName, string attribute, CancellationToken ct)
 		{
 			using (var request = AssetsApi.GetGetAssetMetadataRequest(Session, assetName, attribute))
 			{
-				return (await JsonRequest(request, ct)).Token;
+				return (await JsonRequest(request, ct)).Token?.ToString(Newtonsoft.Json.Formatting.None);
 			}
 		}
 

@@ -191,6 +191,12 @@ namespace Ixtarex.Engine
 
 		protected object __IFastAccess_GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
 
+		protected static int __FastAccess(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+
+		protected void SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+
+		protected object GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+
 		// Called at the fixed simulation rate, before OnUpdate.
 		public virtual void OnConstantUpdate()
 		{
