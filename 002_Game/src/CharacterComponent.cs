@@ -109,7 +109,15 @@ namespace Game
 
 		public Angle HorizontalRotation { get; set; }
 
-		public bool CanBeSelected => !IsDead && !IsInvisible;
+		/// <summary>
+		/// Whether it may be picked as a target (spawners turn it off for untargetable ones).
+		/// </summary>
+		public bool CanBeSelected
+		{
+			get { return canBeSelected && !IsDead && !IsInvisible; }
+			set { canBeSelected = value; }
+		}
+		bool canBeSelected = true;
 
 		public event Action<Component, string> PropertyChanged;
 

@@ -24,6 +24,8 @@ namespace Game
 
 		public CharacterInput Input => input ?? (input = new CharacterInput(this));
 
+		public CharacterForcedMovementComponent CharacterForcedMovement => GetComponent<CharacterForcedMovementComponent>();
+
 		public SkillManagerComponent SkillManager => GetComponent<SkillManagerComponent>();
 
 		public AIControllerComponent AIController => GetComponent<AIControllerComponent>();

@@ -7,7 +7,7 @@ namespace Game
 	/// and the gameplay defaults.
 	/// </summary>
 	[Component("Game Specific/Gameplay")]
-	public class GameplayComponent : Component
+	public partial class GameplayComponent : Component
 	{
 		/// <summary>
 		/// The switch that lets the MOBA mode be offered on Android.

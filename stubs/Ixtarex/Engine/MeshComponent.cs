@@ -6,5 +6,7 @@ namespace Ixtarex.Engine
 		public RenderUserData UserData { get; } = new RenderUserData();
 
 		public MaterialCollection Materials { get; } = new MaterialCollection();
+
+		public bool CastShadow { get; set; } = true;
 	}
 }

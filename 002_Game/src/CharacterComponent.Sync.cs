@@ -1,0 +1,10 @@
+namespace Game
+{
+	/// <summary>
+	/// The character's network synchronization.
+	/// </summary>
+	public partial class CharacterComponent
+	{
+		public CharacterSynchronizationComponent CharacterSynchronization => GetComponent<CharacterSynchronizationComponent>();
+	}
+}
