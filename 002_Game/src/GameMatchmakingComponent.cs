@@ -222,12 +222,13 @@ namespace Game
 				if (!args[key].IsNullOrEmpty())
 					settings.Filters[key] = args[key].ToString();
 			}
-			if (settings.DefaultRoomArgs == null)
+			var gameArgs = args.Properties().Where(x => x.Name.StartsWith("_") && x.Name != "_teamAutomatch").ToList();
+			if (settings.DefaultRoomArgs == null && gameArgs.Count > 0)
 			{
 				var roomArgs = new JObject();
 				foreach (var filter in settings.Filters.Where(x => x.Value is string))
-					roomArgs[filter.Key] = JToken.FromObject(filter.Value);
-				foreach (var arg in args.Properties().Where(x => x.Name.StartsWith("_") && x.Name != "_teamAutomatch"))
+					roomArgs[filter.Key] = (string)filter.Value;
+				foreach (var arg in gameArgs)
 					roomArgs[arg.Name] = arg.Value;
 				settings.DefaultRoomArgs = roomArgs;
 			}
