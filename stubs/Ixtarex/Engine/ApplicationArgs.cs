@@ -10,11 +10,18 @@ namespace Ixtarex.Engine
 
 		public string[] Args { get; private set; }
 
+		// Values set by the game after the launch (its debug preferences), in place of the command line's.
+		readonly System.Collections.Generic.Dictionary<string, string> overrides = new System.Collections.Generic.Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+
+		public void Set(string name, string value) => overrides[name] = value;
+
 		/// <summary>
 		/// The value after "-name" on the command line (the name's case aside), or null.
 		/// </summary>
 		public string Get(string name)
 		{
+			if (overrides.TryGetValue(name, out string value))
+				return value;
 			for (int i = 0; i + 1 < Args.Length; i++)
 			{
 				if (string.Equals(Args[i], "-" + name, System.StringComparison.OrdinalIgnoreCase))
@@ -56,9 +63,21 @@ namespace Ixtarex.Engine
 		}
 		public string ServerType => Get("serverType");
 		public string DeviceId => Get("deviceId");
-		public string DataCenter => Get("dataCenter");
-		public string SuperCredential => Get("superCredential");
-		public string SuperPassword => Get("superPassword");
+		public string DataCenter
+		{
+			get { return Get("dataCenter"); }
+			set { Set("dataCenter", value); }
+		}
+		public string SuperCredential
+		{
+			get { return Get("superCredential"); }
+			set { Set("superCredential", value); }
+		}
+		public string SuperPassword
+		{
+			get { return Get("superPassword"); }
+			set { Set("superPassword", value); }
+		}
 		public string LocalAnubisHost => Get("localAnubisHost");
 		public int? LocalAnubisLobbyPort => GetInt("localAnubisLobbyPort");
 		public int? LocalAnubisHttpLobbyPort => GetInt("localAnubisHttpLobbyPort");
@@ -70,10 +89,34 @@ namespace Ixtarex.Engine
 		public int? AutomatedTestsPort => GetInt("automatedTestsPort");
 		public bool MemoryMonitor => Get("memoryMonitor") == "true";
 
-		public ClientComponent.ServerLocation ServerLocation =>
-			System.Enum.TryParse(Get("serverLocation"), true, out ClientComponent.ServerLocation location) ? location : ClientComponent.ServerLocation.Auto;
+		public ClientComponent.ServerLocation ServerLocation
+		{
+			get { return System.Enum.TryParse(Get("serverLocation"), true, out ClientComponent.ServerLocation location) ? location : ClientComponent.ServerLocation.Auto; }
+			set { Set("serverLocation", value.ToString()); }
+		}
 
-		public ClientComponent.AnubisCommand AnubisCommand =>
-			System.Enum.TryParse(Get("anubisCommand"), true, out ClientComponent.AnubisCommand command) ? command : ClientComponent.AnubisCommand.None;
+		public ClientComponent.AnubisCommand AnubisCommand
+		{
+			get { return System.Enum.TryParse(Get("anubisCommand"), true, out ClientComponent.AnubisCommand command) ? command : ClientComponent.AnubisCommand.None; }
+			set { Set("anubisCommand", value.ToString()); }
+		}
+
+		public string Credential
+		{
+			get { return Get("credential"); }
+			set { Set("credential", value); }
+		}
+
+		public string Password
+		{
+			get { return Get("password"); }
+			set { Set("password", value); }
+		}
+
+		public int Port
+		{
+			get { return GetInt("port") ?? 0; }
+			set { Set("port", value.ToString()); }
+		}
 	}
 }

@@ -3,6 +3,8 @@ namespace Ixtarex.Engine
 {
 	public class CinematicComponent : Component
 	{
+		public Cinematic Cinematic { get; } = new Cinematic();
+
 		public string CurrentClip { get; private set; }
 
 		public bool IsPlaying { get; private set; }

@@ -9,7 +9,7 @@ using Ixtarex.Util;
 
 namespace Ixtarex.Engine
 {
-	public class Component : IRoutedEventNode
+	public class Component : IRoutedEventNode, Ixtarex.Templates.ITemplatable
 	{
 		bool enabled = true;
 		CancellationTokenSource cancellation = new CancellationTokenSource();
@@ -172,6 +172,9 @@ namespace Ixtarex.Engine
 		public virtual void OnBefore3DRender(RenderInfo renderInfo)
 		{
 		}
+
+		// The template the component was made from.
+		public Ixtarex.Templates.TObject Template { get; set; }
 
 		// The properties whose value is saved in the object's template (the editor's overrides).
 		public HashSet<string> TemplateOverrides { get; } = new HashSet<string>();

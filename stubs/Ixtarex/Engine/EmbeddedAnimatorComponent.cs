@@ -1,5 +1,7 @@
-// Stand-in for the engine's animation: the animator embedded in an imported model (nothing is animated); it raises the events it is given.
+// Stand-in for the engine's animation: the animator embedded in an imported model (nothing is animated); it keeps
+// the clip chosen and raises the events it is given. The model's clips are not read here: they are the ones set.
 using System;
+using System.Collections.Generic;
 using Ixtarex.Engine.UI.VFX;
 
 namespace Ixtarex.Engine
@@ -7,6 +9,19 @@ namespace Ixtarex.Engine
 	public class EmbeddedAnimatorComponent : Component, IAnimator
 	{
 		public event EventHandler<AnimatorEventArgs> EventHandlers;
+
+		public List<string> Clips { get; } = new List<string>();
+
+		public int CurrentClip { get; set; } = -1;
+
+		public bool Loop { get; set; }
+
+		public int GetClipIndex(string name) => Clips.IndexOf(name);
+
+		// Advances the animation by a time (nothing to advance here).
+		public void FakeUpdate(float seconds)
+		{
+		}
 
 		public void RaiseEvent(string name) => EventHandlers?.Invoke(this, new AnimatorEventArgs(name));
 	}

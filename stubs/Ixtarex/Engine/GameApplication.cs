@@ -19,10 +19,9 @@ namespace Ixtarex.Engine
 
 		public static bool UseDlc => Instance?.Args.UseDlc == true;
 
-		GameObject settings;
-
-		// The application's settings object: the settings components (debug preferences, ...).
-		public GameObject Settings => settings ?? (settings = new GameObject(World, "Settings"));
+		// The application's settings object, the game definition's "Settings" child: the settings
+		// components (debug preferences, ...).
+		public GameObject Settings => GameDefinition.GetChildByName("Settings") ?? GameDefinition.AddGameObject("Settings");
 
 		public string DataCenter => Args.DataCenter;
 
@@ -72,6 +71,15 @@ namespace Ixtarex.Engine
 		public string Version { get; set; }
 
 		public string Revision { get; set; }
+
+		// The device's country (two letters).
+		public string Country => System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
+
+		// Whether crash logs are written (a debug preference).
+		public bool EnableCrashesLog { get; set; }
+
+		// The game's definition component (on the definition object).
+		public GameDefinitionComponent Defs => GameDefinition.GetComponent<GameDefinitionComponent>() ?? GameDefinition.AddComponent<GameDefinitionComponent>();
 
 		/// <summary>
 		/// The engine's glitch tasks (work it spreads over frames) are not rebuilt: there are none

@@ -1,4 +1,7 @@
-// Stand-in for the renderer: an object's mesh; it keeps its render settings (nothing is drawn).
+// Stand-in for the renderer: an object's mesh; it keeps its render settings and the vertex colours set (nothing is
+// drawn; the model's vertices are not read, so a mesh has none unless they are set).
+using glitch.scene;
+
 namespace Ixtarex.Engine
 {
 	public class MeshComponent : Component
@@ -8,5 +11,36 @@ namespace Ixtarex.Engine
 		public MaterialCollection Materials { get; } = new MaterialCollection();
 
 		public bool CastShadow { get; set; } = true;
+
+		public Vector3[] VertexPositions { get; set; } = new Vector3[0];
+
+		public Color32[] VertexColors { get; private set; }
+
+		public bool SkinningEnabled { get; private set; } = true;
+
+		public E_CULLING_TYPE Culling { get; private set; } = E_CULLING_TYPE.E_CT_BOX;
+
+		// The mesh's box in the world: its object's position (no vertices are read).
+		public AxisBox3 WorldBoundingBox => AxisBox3.FromPointSize(GameObject?.WorldPosition ?? Vector3.Zero, 0f);
+
+		public Vector3[] GetAllVertexPositions() => VertexPositions;
+
+		// Gives the mesh its own copy of vertex streams it shares with other meshes.
+		public void UnsharedVertexAttribute(VertexAttributes attributes)
+		{
+		}
+
+		public void SetAllVertexColors(Color32[] colors, int replaceFlags, VertexAttributes attributes)
+		{
+			VertexColors = colors;
+		}
+
+		public void SetTransformSceneNodePulseDirty(bool dirty)
+		{
+		}
+
+		public void SetAutomaticCulling(E_CULLING_TYPE culling) => Culling = culling;
+
+		public void SetSkinningEnabled(bool enabled) => SkinningEnabled = enabled;
 	}
 }

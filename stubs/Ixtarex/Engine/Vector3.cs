@@ -56,6 +56,13 @@ namespace Ixtarex.Engine
 
 		public Vector3 GetNormalized() => Normalized;
 
+		public void Normalize() => this = Normalized;
+
+		// Distances on the ground plane (Y left out).
+		public float Distance2DSq(Vector3 other) => (X - other.X) * (X - other.X) + (Z - other.Z) * (Z - other.Z);
+
+		public float Distance2D(Vector3 other) => (float)System.Math.Sqrt(Distance2DSq(other));
+
 		public Vector3 WithX(float x) => new Vector3(x, Y, Z);
 
 		public Vector3 WithY(float y) => new Vector3(X, y, Z);

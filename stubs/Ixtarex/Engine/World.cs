@@ -255,6 +255,13 @@ namespace Ixtarex.Engine
 
 		public bool Paused { get; private set; }
 
+		public Ixtarex.Templates.TemplateContext CreateTemplateContext() => new Ixtarex.Templates.TemplateContext(this);
+
+		public StaticBatchingComponent StaticBatchingComponent => EnumerateActiveComponents<StaticBatchingComponent>().FirstOrDefault();
+
+		// The layers whose objects are not drawn.
+		public HashSet<string> GlobalExcludeLayers { get; } = new HashSet<string>();
+
 		public void Pause() => Paused = true;
 
 		public void Unpause() => Paused = false;

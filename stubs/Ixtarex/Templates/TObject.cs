@@ -45,7 +45,39 @@ namespace Ixtarex.Templates
 
 		public static TObject FromObject(object value)
 		{
-			return FromJson(value == null ? JValue.CreateNull() : JToken.FromObject(value), null);
+			return FromJson(value == null ? JValue.CreateNull() : value is Ixtarex.Engine.Component component ? PropertiesOf(component) : JToken.FromObject(value), null);
+		}
+
+		// A component's template: its own public properties that can be read and written (the engine's
+		// base classes' are not part of it).
+		static JObject PropertiesOf(Ixtarex.Engine.Component component)
+		{
+			var values = new JObject();
+			foreach (var property in component.GetType().GetProperties())
+			{
+				if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0)
+					continue;
+				if (!typeof(Ixtarex.Engine.Component).IsAssignableFrom(property.DeclaringType) || property.DeclaringType.Namespace == typeof(Ixtarex.Engine.Component).Namespace)
+					continue;
+				object value = property.GetValue(component);
+				values[property.Name] = value == null ? JValue.CreateNull() : JToken.FromObject(value);
+			}
+			return values;
+		}
+
+		// Sets the properties of an object that this template's values name.
+		public void ApplyTo(ITemplatable target, ApplyOptions options, TemplateContext context)
+		{
+			foreach (TNode node in ExtendedNodes(TNameType.Property))
+			{
+				var property = target.GetType().GetProperty(node.Name.Name ?? "");
+				if (property == null || !property.CanWrite)
+					continue;
+				object value = node.Value;
+				property.SetValue(target, value == null ? null : JToken.FromObject(value).ToObject(property.PropertyType));
+			}
+			if ((options & ApplyOptions.SetTemplate) != 0)
+				target.Template = this;
 		}
 
 		internal static TObject FromJson(JToken token, string sourceName)
@@ -94,6 +126,9 @@ namespace Ixtarex.Templates
 			}
 			return o;
 		}
+
+		// An object of a type made from the template's values.
+		public T ToObject<T>() => ToJson().ToObject<T>();
 
 		// "j" writes the template as JSON.
 		public string ToString(string format)
