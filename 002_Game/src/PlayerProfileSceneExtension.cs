@@ -32,6 +32,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The object that holds a player's profile.
+		/// </summary>
+		public static GameObject GetProfileGameObject(this World world, Credential fedId)
+		{
+			return world.GetProfile(fedId)?.GameObject;
+		}
+
+		/// <summary>
 		/// Any thread may ask: the profile is read, never made.
 		/// </summary>
 		public static PlayerProfileComponent TS_GetMainProfile(this World world)
