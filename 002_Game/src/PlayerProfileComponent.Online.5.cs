@@ -325,7 +325,7 @@ namespace Game
 
                 if (result == ShopItem.BuyResult.Success)
                 {
-                    crm.OfflinePurchase(item.Name);
+                    crm.OfflinePurchase(item.Name, 1);
                     OnBuyItemFromShop?.Invoke(this, crm.FindItemTab(item));
                 }
 

@@ -43,6 +43,18 @@ namespace Ixtarex.OnlinePlatform
 			}
 		}
 
+		public async Task SetProfileField(string field, string value, string scope, Credential credential, EntityTagHeaderValue etag, StorageApi.Operation operation, CancellationToken ct)
+		{
+			using (await SetProfileFieldWithResponse(field, value, scope, credential, etag, operation, ct))
+			{
+			}
+		}
+
+		public Task SetProfileField(string field, string value, string scope, Credential credential, CancellationToken ct)
+		{
+			return SetProfileField(field, value, scope, credential, null, StorageApi.Operation.Set, ct);
+		}
+
 		/// <summary>
 		/// A JSON array: for each of the comma-separated credentials, its profile with the given
 		/// fields.
