@@ -211,8 +211,8 @@ namespace Game
 
 		private void GameHolosSessionsComponent_OnHolosSessionAlertReceived(object sender, HolosSessionAlertEventArgs e)
 		{
-			// Any action other than SessionOpened is treated as going offline.
-			if (RefreshOnlineStatus(e.SessionOwner, e.SessionAction == HolosSessionAlert.HolosSessionAction.SessionOpened))
+			// Any action other than SessionCreated is treated as going offline.
+			if (RefreshOnlineStatus(e.SessionOwner, e.SessionAction == HolosSessionAlert.HolosSessionAction.SessionCreated))
 			{
 				OnlineStatusChanged?.Invoke(this, e);
 			}

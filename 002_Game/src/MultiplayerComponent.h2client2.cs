@@ -91,7 +91,7 @@ namespace Game
 				: gameplayComp?.GameMode == GameMode.COOP ? COOPReviveSkillTemplate
 				: null;
 			if (!string.IsNullOrEmpty(template))
-				character.GameObject.AddGameObjectFromFile(template);
+				character.GameObject.AddGameObjectFromFile(template, name: null);
 		}
 
 		/// <summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using Ixtarex.Util;
 
 namespace Ixtarex.Engine
@@ -24,10 +26,21 @@ namespace Ixtarex.Engine
 			World.RemoveHandler<ProfileComponent.ProfileEventArgs>(ProfileComponent.ProfileLoaded, ProfileLoaded);
 		}
 
+		/// <summary>
+		/// Raised when a player's messaging has been made.
+		/// </summary>
+		public event EventHandler<MessagingSessionComponent> SessionCreated;
+
 		void ProfileLoaded(object sender, ProfileComponent.ProfileEventArgs e)
 		{
 			if (e.Profile.Session != null)
-				CreateUserObjectAsync(e.Profile.Session, World.LevelCancellationToken).FireAndForgetTask();
+				CreateSession(e.Profile.Session).FireAndForgetTask();
+		}
+
+		async Task CreateSession(Ixtarex.OnlinePlatform.Session session)
+		{
+			GameObject user = await CreateUserObjectAsync(session, World.LevelCancellationToken);
+			SessionCreated?.Invoke(this, user.GetComponent<MessagingSessionComponent>());
 		}
 	}
 }

@@ -18,6 +18,9 @@ namespace Ixtarex.Engine
 
 		public Vector3 ToVector3() => new Vector3(R, G, B);
 
+		// Packed as 0xRRGGBBAA.
+		public uint ToUint() => ((uint)(R * 255) << 24) | ((uint)(G * 255) << 16) | ((uint)(B * 255) << 8) | (uint)(A * 255);
+
 		// The colour in linear space (a gamma of 2.2 removed), alpha kept.
 		public Color ToLinearGamma() => new Color((float)System.Math.Pow(R, 2.2), (float)System.Math.Pow(G, 2.2), (float)System.Math.Pow(B, 2.2), A);
 

@@ -1,9 +1,16 @@
 // Stand-in for the engine runtime's remoting: the call-site form of RemoteCall that the woven
-// code of a [Remote] method uses (no remote peer: the method runs where it is called).
+// code of a [Remote] method uses (no remote peer: the method runs where it is called), and a
+// component's detached tasks.
 namespace Ixtarex.Engine
 {
 	public static class ComponentExtentions
 	{
+		// Lets a task of the component run on its own (a failure goes to the log).
+		public static void FireAndForgetTask(this Component component, System.Threading.Tasks.Task task)
+		{
+			Ixtarex.Util.MoreAsync.FireAndForgetTask(task);
+		}
+
 		public static RpcCallContext RemoteCall(this Component component, bool direct, [System.Runtime.CompilerServices.CallerMemberName] string method = null)
 		{
 			return new RpcCallContext(component, method);

@@ -8,7 +8,7 @@ namespace Ixtarex.Util
 	/// Reads typed values from JSON objects; a missing key, a null object or a value of another
 	/// type gives the default instead of throwing.
 	/// </summary>
-	public static class JsonExtension
+	public static class JTokenExtentions
 	{
 		public static string SafeGetString(this JToken token, string key, string defaultValue = null)
 		{
