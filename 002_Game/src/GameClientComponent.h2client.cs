@@ -67,6 +67,7 @@ namespace Game
 		/// </summary>
 		public void QuitMultiplayerLobby(bool isUserAction)
 		{
+			MoreAsync.CancelAndDispose(ref AutomatchTokenSource);
 			AutomatchStopByUser = isUserAction;
 			currentAutomatchState = AutoMatchState.None;
 			isLaunchingGame = false;
@@ -83,6 +84,73 @@ namespace Game
 			if (resumeTransactionServer)
 			{
 				SendResumeTSServer();
+			}
+		}
+
+		/// <summary>
+		/// The co-op difficulty that the menus picked for the next search.
+		/// </summary>
+		public static Difficulty CoopDifficulty { get; set; }
+
+		/// <summary>
+		/// The menus' search for a match of that mode and difficulty.
+		/// </summary>
+		public bool NativeStartAutomatch(GameMode gameMode, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)
+		{
+			CurrentGameMode = gameMode;
+			MultiplayerDifficulty = difficulty;
+			CurrentLobbyType = gameMode == GameMode.COOP ? LobbyType.Coop : LobbyType.Moba;
+			return NativeStartAutomatch(null, callback);
+		}
+
+		/// <summary>
+		/// Starts a search in the current mode, unless one runs; false when it does not start.
+		/// </summary>
+		public bool NativeStartAutomatch(string teamReplayId, Action<UserInterfaceRequestResponse> callback)
+		{
+			if (currentAutomatchState != AutoMatchState.None)
+				return false;
+			MoreAsync.CancelAndDispose(ref AutomatchTokenSource);
+			AutomatchTokenSource = new CancellationTokenSource();
+			MoreAsync.FireAndForgetTask(StartAutomatch(teamReplayId, callback, AutomatchTokenSource.Token));
+			return true;
+		}
+
+		/// <summary>
+		/// The player's room starts its game; the search's polling then takes the player to the
+		/// game server.
+		/// </summary>
+		public void NativeOnStartMatch()
+		{
+			if (GameplayServerLink?.Room != null)
+				MoreAsync.FireAndForgetTask(GameplayServerLink.LaunchGame(CancellationToken));
+		}
+
+		public void NativeOnStartPrivateMatch()
+		{
+			NativeOnStartMatch();
+		}
+
+		/// <summary>
+		/// The champion that the player picked, told to the lobby.
+		/// </summary>
+		public void NativeSetMobaChampion(int uniqueId, string heroId = null)
+		{
+			MultiplayerSelectedUniqueHeroId = uniqueId;
+			MultiplayerSelectedHeroId = heroId ?? World.GetProfile()?.Heroes.FirstOrDefault(x => x.UniqueID == uniqueId)?.HeroID;
+			MoreAsync.FireAndForgetTask(DeferUpdateData(CancellationToken));
+		}
+
+		/// <summary>
+		/// The hero that stands for the player in the lobby.
+		/// </summary>
+		public void NativeSetMobaAvatarHero(string heroId)
+		{
+			MobaAvatarHeroId = heroId;
+			if (GameplayServerLink?.Settings.RoomUser != null)
+			{
+				GameplayServerLink.Settings.RoomUser["avatarHeroId"] = heroId;
+				MoreAsync.FireAndForgetTask(DeferUpdateData(CancellationToken));
 			}
 		}
 
