@@ -15,6 +15,16 @@ namespace Ixtarex.Templates
 		public object Value { get; set; }
 
 		/// <summary>
+		/// The file the template was read from.
+		/// </summary>
+		public string SourceName { get; set; }
+
+		/// <summary>
+		/// The template this one derives from, if any.
+		/// </summary>
+		public Template Base { get; set; }
+
+		/// <summary>
 		/// Resets an object to the template; the engine's serialized content is not rebuilt here,
 		/// so there is nothing to apply.
 		/// </summary>
