@@ -60,7 +60,7 @@ namespace Game
 
         public float ReachRange { get; set; }
 
-        [Sequences.Scriptable]
+        [Scriptable]
         public bool IsMovingForAutoAttack { get; set; }
 
         #region Targets
@@ -95,7 +95,7 @@ namespace Game
         [Scriptable]
         public bool IsSingleTarget { get; set; }
 
-        [Sequences.Scriptable]
+        [Scriptable]
         public float AttackDelayFloat => AttackDelay.Seconds;
 
         public Time AttackDelay
@@ -121,7 +121,7 @@ namespace Game
 
         protected override bool CanHaveDifferentAnimationType => false;
 
-        [Sequences.Scriptable]
+        [Scriptable]
         [Obsolete("Do not use in code. This is for Sequence only. Use AutoAttackTarget instead", true)]
         public GameObject AutoAttackTargetGameObject => AutoAttackTarget?.GameObject;
 
@@ -133,7 +133,7 @@ namespace Game
         public bool IsCurrentAnimationSpecial { get; set; }
         #endregion
 
-        [Sequences.Scriptable]
+        [Scriptable]
         public bool IsAutoAttacking
         {
             get { return _isAutoAttacking; }
@@ -648,7 +648,7 @@ namespace Game
 
         #region Collateral target
 
-        [Sequences.Scriptable]
+        [Scriptable]
         public List<GameObject> GetCollateralTargets(float? rangeOverride)
         {
             if (collateralConeTargetSelector != null)

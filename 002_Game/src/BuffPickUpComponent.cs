@@ -1,6 +1,7 @@
 using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Util;
+using Ixtarex.Templates;
 
 namespace Game
 {

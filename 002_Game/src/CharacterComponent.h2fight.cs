@@ -140,10 +140,32 @@ namespace Game
 		/// </summary>
 		partial void CreateStates();
 
+		/// <summary>
+		/// Raised on the world when a character dies.
+		/// </summary>
+		public static readonly RoutedEvent<CharacterDeathEventArgs> CharacterDeathEvent = new RoutedEvent<CharacterDeathEventArgs>();
+
+		HealthComponent deathSource;
+
 		public override void OnStart()
 		{
 			base.OnStart();
+			deathSource = Health;
+			if (deathSource != null)
+				deathSource.DeathEvent += OnDeath;
 			CreateStates();
+		}
+
+		public override void OnStop()
+		{
+			if (deathSource != null)
+				deathSource.DeathEvent -= OnDeath;
+			base.OnStop();
+		}
+
+		void OnDeath(object sender, DamageReceivedEventArgs e)
+		{
+			World.RaiseEvent(CharacterDeathEvent, new CharacterDeathEventArgs { Character = this, Damage = e });
 		}
 
 		public override void OnUpdate()

@@ -4,7 +4,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	public class MOBADataComponent : Component
+	public partial class MOBADataComponent : Component
 	{
 	}
 }

@@ -1,6 +1,6 @@
 using Game.Util;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Database;
+using static Ixtarex.Engine.Database;
 using Ixtarex.Util;
 using System;
 using System.Collections.Generic;

@@ -8,6 +8,8 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Logs;
 using Ixtarex.Sequences;
+using Aspects = Ixtarex.Aspects;
+using Templates = Ixtarex.Templates;
 
 namespace Game
 {
