@@ -241,8 +241,8 @@ namespace Game
 	        // The local guild cache is tried first: index 0 holds the status and index 1 the JSON
 	        // of the guilds. It is used only while not outdated, and that path reports success and
 	        // tracks a search without any network call.
-	        var parentResult = GameCacheComponent.checkLocalGuild(filter.SearchString);
-	        var isOutdated = GameCacheComponent.checkOutdateLocalGuild(filter.SearchString);
+	        var parentResult = GameCacheComponent.checkLocalGuild(filter.Keyword);
+	        var isOutdated = GameCacheComponent.checkOutdateLocalGuild(filter.Keyword);
         	if (parentResult[0] == "success" && !isOutdated)
 	        {
 	        	ClanSearchRequestResponse response = new ClanSearchRequestResponse();
@@ -264,7 +264,7 @@ namespace Game
             // The storage cache is tried second, keyed by "search_clan" plus the search text; an
             // entry that fails to deserialize to a list falls through to a live search. This path
             // fires no analytics event.
-            CacheEntry cache = CheckCacheStatus(generalCacheKey, filter.SearchString);
+            CacheEntry cache = CheckCacheStatus(generalCacheKey, filter.Keyword);
             if (cache.IsValid)
             {
                 ClanSearchRequestResponse response = new ClanSearchRequestResponse();
@@ -296,7 +296,7 @@ namespace Game
                     // The results are written to storage with the standard expiry, so the same
                     // search text is served from cache until it expires.
                     Session.GetService<StorageService>().
-                        GetJsonStorage().Write<List<Clan>>(generalCacheKey, filter.SearchString, response.Clans, StorageCacheSpecs.CacheSpecs.CacheExpirationSecs);
+                        GetJsonStorage().Write<List<Clan>>(generalCacheKey, filter.Keyword, response.Clans, StorageCacheSpecs.CacheSpecs.CacheExpirationSecs);
                                           
                     ct.ThrowIfCancellationRequested();
                 }

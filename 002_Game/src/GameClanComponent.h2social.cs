@@ -1,8 +1,13 @@
 using System;
+using System.Linq;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Database = Ixtarex.Engine.Database;
 
 namespace Game
 {
-	// The clan's events that the achievements and the tracking listen to.
+	// The clan's events that the achievements and the tracking listen to, and the clan design
+	// (Design/Clan.xlsx): the general specs and each rank's rights.
 	public partial class GameClanComponent
 	{
 		/// <summary>
@@ -21,5 +26,66 @@ namespace Game
 		public event EventHandler CheckInEvent;
 
 		public event EventHandler<GuildMemberInteractionArgs> GuildMemberInteractionEvent;
+
+		private readonly Util.DatabaseLoader clanDatabaseLoader = new Util.DatabaseLoader();
+
+		/// <summary>
+		/// The clan design database, loaded on first use.
+		/// </summary>
+		public Database GetDatabase()
+		{
+			if (clanDatabaseLoader.LoadTask == null)
+				clanDatabaseLoader.LoadAsync(DatabasePath, World, true);
+			clanDatabaseLoader.EnsureLoaded();
+			return clanDatabaseLoader.Database;
+		}
+
+		public T GetTable<T>(string tableName) where T : Ixtarex.Engine.TableLoader.TableBase, new()
+		{
+			Database.Table table;
+			return GetDatabase()?.Tables.TryGetValue(tableName, out table) == true ? Util.TableLoader.LoadTable<T>(table) : null;
+		}
+
+		public ClanSpecsData GetClanSpecs()
+		{
+			return clanSpecsData ?? (clanSpecsData = GetTable<ClanSpecsDataCollection>(GeneralInfoTableName)?.FirstOrDefault() ?? new ClanSpecsData());
+		}
+
+		public ClanHierarchySpecsCollection GetClanHierarchySpecsCollection()
+		{
+			return hierarchySpecs ?? (hierarchySpecs = GetTable<ClanHierarchySpecsCollection>(ClanRightsTableName));
+		}
+
+		/// <summary>
+		/// Whether the player's rank has the right.
+		/// </summary>
+		public bool HasRight(GameClanRight right)
+		{
+			if (Clan?.Me == null)
+				return false;
+			bool allowed;
+			ClanHierarchySpecs rank = GetClanHierarchySpecsCollection()?[(int)Clan.Me.GetRank()];
+			return rank != null && rank.Rights.TryGetValue(right, out allowed) && allowed;
+		}
+
+		public bool CanAcceptRequests() => HasRight(GameClanRight.AcceptInvite);
+
+		// A member of a lower rank (a higher number) than the player's can be kicked, promoted or
+		// demoted by a player with the right; a member can be promoted up to the rank under the
+		// player's and demoted down to the lowest.
+		public bool CanKick(Clan clan, ClanHierarchy hierarchy) => clan?.Me != null && hierarchy > clan.Me.GetRank() && HasRight(GameClanRight.Kick);
+
+		public bool CanPromote(Clan clan, ClanHierarchy hierarchy) => clan?.Me != null && hierarchy - 1 > clan.Me.GetRank() && HasRight(GameClanRight.Promote);
+
+		public bool CanDemote(Clan clan, ClanHierarchy hierarchy) => clan?.Me != null && hierarchy > clan.Me.GetRank() && hierarchy < ClanHierarchy.Member && HasRight(GameClanRight.Demote);
+
+		/// <summary>
+		/// Server-only members call this first.
+		/// </summary>
+		public void AssertIsServer()
+		{
+			if (!World.IsServer())
+				throw new InvalidOperationException("A clan server operation ran on a client");
+		}
 	}
 }

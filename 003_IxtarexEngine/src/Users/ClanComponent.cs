@@ -130,6 +130,27 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
+		/// Answers a request of the social service about a clan (a player asking to join, or an
+		/// invitation to the player), then reads the player's clan again.
+		/// </summary>
+		private async Task<ClanRequestResult> AnswerRequest(CancellationToken ct, string requestId, SocialApi.RequestOperation op)
+		{
+			SocialRequestObject request = await Session.GetService<SocialService>().MakeChoiceOnPendingRequest(op, requestId, ct);
+			if (request == null)
+				return new ClanRequestResult(ClanOperationResult.Error);
+			await ReloadClan(ct);
+			return new ClanRequestResult(ClanOperationResult.Success, request);
+		}
+
+		public Task<ClanRequestResult> AcceptPendingInvitationRequest(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Accept);
+
+		public Task<ClanRequestResult> DeclinePendingInvitationRequest(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Reject);
+
+		protected Task<ClanRequestResult> AcceptPendingInvitationRequestServer(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Accept);
+
+		protected Task<ClanRequestResult> AcceptRequestsRequestServer(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Accept);
+
+		/// <summary>
 		/// Sets a member's custom fields in the player's clan copy (the clan service has no call for
 		/// them).
 		/// </summary>
