@@ -37,6 +37,7 @@ namespace Game
 		public bool CanBeAcquired { get; set; }
 		public bool DebugHero { get; set; }
 		public bool CanBeWonInGacha { get; set; }
+		public bool IsMythic { get; set; }
 		public List<HeroStrength> Strengths { get; set; } = new List<HeroStrength>();
 		public List<GearSetData.Type> RecommandedGear { get; set; } = new List<GearSetData.Type>();
 
