@@ -64,7 +64,8 @@ namespace Game
             StartCustomMobaMatchError,
             EventNotAvailable,
             MatchError_COOP,
-            MatchError_MOBA
+            MatchError_MOBA,
+            GroupPlayEnded
         }
 
         public enum GroupInviteType

@@ -31,6 +31,7 @@ namespace Game
 		public event EventHandler GroupPlayCoopReplayAutomatchStarted;
 		public event EventHandler<bool> GroupPlayCoopReplayAutomatchFound;
 		public event EventHandler<GroupPlayErrorType> GroupPlayRoomError;
+		public event EventHandler GroupPlayRoomUpdatedEvent;
 
 		/// <summary>
 		/// Set once the transaction server released the profile to the game server.

@@ -43,6 +43,11 @@ namespace Game
 			public List<LoadoutDataSimplified> GuildwarDefenseList2 { get; set; }
 		}
 
+		/// <summary>
+		/// The name under which the matcher asks for the clans it reads.
+		/// </summary>
+		public const string MATCHER_FUNCTIONALITY_NAME = "Matcher";
+
 		public static MatcherConfig SocialMatcherConfig { get; set; } = new MatcherConfig();
 
 		public MatcherConfig ArenaMatcherConfig { get; set; } = new MatcherConfig();
