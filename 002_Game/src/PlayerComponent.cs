@@ -77,6 +77,91 @@ namespace Game
 
 		public CharacterComponent Character => characterObject?.GetComponent<CharacterComponent>();
 
+		/// <summary>
+		/// The profile of a human player (none for a bot).
+		/// </summary>
+		public PlayerProfileComponent Profile { get; set; }
+
+		/// <summary>
+		/// The id of the team room the player came from, with the size of that team.
+		/// </summary>
+		public string TeamRoomId { get; set; }
+
+		public int TeamPlayerCount { get; set; }
+
+		/// <summary>
+		/// The player's numeric id in the match, as text.
+		/// </summary>
+		public string UniqueUserID { get; set; }
+
+		public bool IsAutoMode { get; private set; }
+
+		public PlayerActivityState ActivityState { get; set; } = PlayerActivityState.Active;
+
+		/// <summary>
+		/// How many times in a row the player was found idle.
+		/// </summary>
+		public int PlayerStateIdleCount { get; set; }
+
+		/// <summary>
+		/// A human player joining (again) over the connection; a joining player comes with its
+		/// profile.
+		/// </summary>
+		public void InitHumanPlayer(Credential fedId, PlayerProfileComponent profile, GameMode gameMode, Connection connection, bool isNewPlayer)
+		{
+			FedId = fedId;
+			Profile = profile;
+			Connection = connection;
+			IsBot = false;
+		}
+
+		public void InitBotPlayer()
+		{
+			IsBot = true;
+			Profile = null;
+			Connection = null;
+		}
+
+		/// <summary>
+		/// The player counts as active again.
+		/// </summary>
+		public void InitPlayerActivityFlag()
+		{
+			ActivityState = PlayerActivityState.Active;
+			PlayerStateIdleCount = 0;
+		}
+
+		public bool IsPlayerWasInative()
+		{
+			return (ActivityState & (PlayerActivityState.IdleStates | PlayerActivityState.Inactive)) != 0;
+		}
+
+		/// <summary>
+		/// The player's connection closed during the match: a bot plays the player's character
+		/// from now on.
+		/// </summary>
+		public void ReplacePlayerByBot()
+		{
+			IsBot = true;
+			Connection = null;
+		}
+
+		/// <summary>
+		/// The player's connection is gone; a seat about to be used (the match starting) is kept
+		/// as disconnected, otherwise the player is inactive as well.
+		/// </summary>
+		public void DisconnectPlayer(bool keepSeat)
+		{
+			State = PlayerState.Disconnected;
+			if (!keepSeat)
+				ActivityState = PlayerActivityState.Inactive;
+		}
+
+		public void ToogleAutoMode()
+		{
+			IsAutoMode = !IsAutoMode;
+		}
+
 		public event EventHandler<GameObject> CharacterChangedEvent;
 
 		protected override void OnCreate()

@@ -38,6 +38,14 @@ namespace Game
 			return room?.GetAttributeOrDefault<int>("_debugLevelIndex") ?? 0;
 		}
 
+		/// <summary>
+		/// Whether a debug search asked for the remote server's debug flow.
+		/// </summary>
+		public static bool UseDebugFlow(this Room room)
+		{
+			return room.GetAttributeOrDefault<bool>("_useDebugFlow");
+		}
+
 		public static bool IsJoinable(this Room room)
 		{
 			return room.GetAttributeOrDefault<int>("_joinable", 1) == 1;
