@@ -418,7 +418,7 @@ namespace Game
                     if (currentClientLink != null && currentClientLink.Settings != null)
                     {
 
-                        ClientSettings currentClientLinkSettings = currentClientLink.Settings;
+                        ClientLink.LinkSettings currentClientLinkSettings = currentClientLink.Settings;
                         string noIt = currentClientLink.IsConnected ? "is connected" : "is not connected";
                         result += $"{currentClientLinkSettings.ServerType} {noIt} ({CurrentAnubisCommand}/{CurrentServerLocation})\n";
 
@@ -799,7 +799,7 @@ namespace Game
 
                 // A ban with no unban date finishes the matchmaking flow. The popup's single
                 // button always passes true, so the help site always opens.
-                if (from.UnbanDate == null)
+                if (from.Expiration == null)
                 {
                     HandleFinalizeDoClientMatchmaking();
                 }

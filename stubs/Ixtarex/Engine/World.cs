@@ -163,9 +163,28 @@ namespace Ixtarex.Engine
 
 		public Commander Commander { get; } = new Commander();
 
-		public event Action AppResumed;
+		/// <summary>
+		/// The host's pause and resume of the application; the game may clear them, so they are
+		/// plain delegates.
+		/// </summary>
+		public Action AppResumed;
 
 		public void OnAppResumed() => AppResumed?.Invoke();
+
+		public Action AppPause;
+
+		public void OnAppPause() => AppPause?.Invoke();
+
+		public bool ShowUnuloadVariable { get; set; }
+
+		/// <summary>
+		/// Loads the level from its file after the delay.
+		/// </summary>
+		public async System.Threading.Tasks.Task StartDelayedLoadLevel(string levelPath, float delaySeconds, bool unloadCurrent = false)
+		{
+			await System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(delaySeconds));
+			await LoadLevelFromFile(levelPath, LevelCancellationToken);
+		}
 
 		public event Action AppFocusGained;
 
