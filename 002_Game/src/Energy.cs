@@ -16,8 +16,10 @@ namespace Game
 
 		public string Id { get; set; }
 
-		// Seconds to refill one unit.
+		// Seconds to refill, and how much each refill gives.
 		public int RefillInterval { get; set; }
+
+		public int RefillAmount { get; set; } = 1;
 
 		public string LocId { get; set; }
 

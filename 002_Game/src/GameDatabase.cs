@@ -360,7 +360,7 @@ namespace Game
 
         /// <param name="isMyHero">Should this hero get his Clan's relevant boni</param>
         /// <param name="clanBonusOverride"> Not always using his own clan's bonus, like when we look at the opponent</param>
-        public void SetHeroStats(HeroDef heroDef, bool isMyHero, ClanBonus clanBonusOverride = null)
+        public void SetHeroStats(HeroDef heroDef, bool isMyHero = true, ClanBonus clanBonusOverride = null)
         {
             HeroData heroData = GetHeroData(heroDef.HeroID);
 

@@ -21,5 +21,16 @@ namespace Game
 		public int Cooldown { get; set; }
 
 		public TimeSpan CooldownTimeSpan => TimeSpan.FromSeconds(Cooldown);
+
+		// The table of the missions' database that holds the level's bonus loot chances; they are
+		// read the first time they are needed.
+		public string RandomLootDataTable { get; set; }
+
+		public RandomLootData RandomLootData { get; set; }
+
+		public void GetRandomLootData(MissionComponent missionComponent)
+		{
+			RandomLootData = missionComponent?.GetRandomLootData(RandomLootDataTable);
+		}
 	}
 }

@@ -52,6 +52,16 @@ namespace Game
 
 		public List<EvolutionCostData> EvolutionCosts { get; set; } = new List<EvolutionCostData>();
 
+		// What each point of a stat weighs in a champion's battle rating.
+		public Dictionary<Stats.Type, float> BattleRatingWeights { get; set; } = new Dictionary<Stats.Type, float>();
+
+		// A row of the battle rating's table.
+		class BattleRatingRow
+		{
+			public Stats.Type Stat { get; set; }
+			public float Weight { get; set; }
+		}
+
 		public List<string> CurrencyTypes => Currencies.Keys.ToList();
 
 		public List<string> EnergyTypes => Energies.Keys.ToList();
@@ -103,6 +113,7 @@ namespace Game
 			HeroLevels = Rows<LevelXPData>(database, "HeroLevels");
 			GearLevels = Rows<LevelXPData>(database, "GearLevels");
 			EvolutionCosts = Rows<EvolutionCostData>(database, "EvolutionCosts");
+			BattleRatingWeights = Rows<BattleRatingRow>(database, "BattleRating").GroupBy(x => x.Stat).ToDictionary(g => g.Key, g => g.Last().Weight);
 			Upgrades = Rows<InventoryUpgradeRowData>(database, "InventoryUpgrades")
 				.GroupBy(x => x.Name)
 				.Select(g => new InventoryUpgrades { Name = g.Key, InventoryUpgradeTable = g.Select(x => new InventoryUpgradeRow { UpgradeLevel = x.UpgradeLevel, Currency = x.Currency, Cost = x.Cost, Bonus = x.Bonus }).OrderBy(x => x.UpgradeLevel).ToList() })
@@ -205,6 +216,26 @@ namespace Game
 		public List<InventoryUpgrades> GetUpgradesTable()
 		{
 			return Upgrades;
+		}
+
+		/// <summary>
+		/// A champion's battle rating: its stats before combat, each weighted by the table, with
+		/// the clan's bonus on them when one is given (a flat amount, then a percent as a fraction).
+		/// </summary>
+		public int GetChampionBattleRating(HeroDef hero, ClanBonus clanBonus = null)
+		{
+			if (hero == null)
+				return 0;
+			float rating = 0f;
+			foreach (var weight in BattleRatingWeights)
+			{
+				float value = hero.PreCombatStats[weight.Key];
+				StatValue bonus;
+				if (clanBonus != null && clanBonus.StatsList.TryGetValue(weight.Key, out bonus) && bonus != null)
+					value = (value + bonus.Flat) * (1f + bonus.Percent);
+				rating += value * weight.Value;
+			}
+			return (int)Math.Round(rating);
 		}
 
 		public EvolutionCostData GetEvolutionCostByStar(int star)

@@ -117,7 +117,7 @@ namespace Game
 					continue;
 				foreach (var level in levels)
 				{
-					var copy = Make(type, (i + 1).ToString(), level.Mission, level.Difficulties.Select(d => new LevelRow { Level = d.Level, EnergyId = d.EnergyId, EnergyQty = d.EnergyQty, SpeedStonesQty = d.SpeedStonesQty, Capacity = d.Capacity, Cooldown = d.Cooldown, DifficultyGroup = level.DifficultyGroup, IsRepeatable = level.IsRepeatable, LevelFile = level.LevelFile }).ToList());
+					var copy = Make(type, (i + 1).ToString(), level.Mission, level.Difficulties.Cast<LevelRow>().ToList());
 					if (copy is DungeonData)
 						((DungeonData)copy).DungeonName = open[i].Scenario;
 					else if (copy is ChampionEventData)
@@ -236,6 +236,16 @@ namespace Game
 		public int GetChampionEventSEMRevision(string dungeonName)
 		{
 			return championEvents.FirstOrDefault(x => x.Scenario == dungeonName)?.SEMRevision ?? -1;
+		}
+
+		// The first row of a table of the missions' database, as bonus loot chances.
+		public RandomLootData GetRandomLootData(string tableName)
+		{
+			Database.Table table;
+			var database = loader.Database;
+			if (database == null || string.IsNullOrEmpty(tableName) || !database.Tables.TryGetValue(tableName, out table) || table.Rows.Length == 0)
+				return null;
+			return (RandomLootData)Database.LoadRow(table, table.Rows[0], typeof(RandomLootData));
 		}
 
 		// The level to play next: it takes its level file, and becomes the current one.

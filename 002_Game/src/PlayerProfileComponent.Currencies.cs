@@ -131,17 +131,6 @@ namespace Game
 			return true;
 		}
 
-		// Takes a currency away as a cost of the old outfit and awakening paths.
-		public bool RemoveCurrency(string id, int quantity, SpendSource source)
-		{
-			if (!HasEnoughCurrency(id, quantity))
-				return false;
-			EnsureServerOrClientOffline();
-			if (quantity > 0)
-				SetCurrency(id, GetCurrencyAmount(id) - quantity);
-			return true;
-		}
-
 		// Sets a currency to an amount (a refund, a cheat), whatever it held.
 		public void ResetCurrency(string id, int amount)
 		{
@@ -151,8 +140,12 @@ namespace Game
 		}
 
 		#region Energy
+		// The energy of the design tables, or a live event's currency that refills like one.
 		public Energy GetEnergy(string id)
 		{
+			var eventCurrency = GetEventCurrency(id);
+			if (eventCurrency != null)
+				return new Energy { Id = id, RefillInterval = eventCurrency.EnergyRefillInterval, RefillAmount = eventCurrency.EnergyRefillAmount, LocId = eventCurrency.Name, IconPath = eventCurrency.Icon };
 			return metaComponent?.GetEnergy(id);
 		}
 
@@ -162,7 +155,7 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The energy at a time: the amount last set plus one unit per refill interval since then,
+		/// The energy at a time: the amount last set plus a refill per refill interval since then,
 		/// up to the cap. An energy at or over its cap (or with no cap in the level table) does
 		/// not refill.
 		/// </summary>
@@ -172,7 +165,8 @@ namespace Game
 			if (string.IsNullOrEmpty(id) || !Energies.TryGetValue(id, out data) || data == null)
 				return 0;
 			int amount = data.LastUpdatedAmount;
-			int interval = (int)(GetEnergy(id)?.GetRefillIntervalInSeconds() ?? 0);
+			Energy energy = GetEnergy(id);
+			int interval = (int)(energy?.GetRefillIntervalInSeconds() ?? 0);
 			if (interval <= 0 || time <= data.LastUpdate)
 				return amount;
 			if (!id.Contains("EventEnergy") && (metaComponent == null || metaComponent.GetMaxEnergyByLevel(GetPlayerLevel(), id) < 0))
@@ -181,7 +175,7 @@ namespace Game
 			if (amount >= cap)
 				return amount;
 			long refills = (long)(time - data.LastUpdate).TotalSeconds / interval;
-			return (int)Math.Min(cap, amount + refills);
+			return (int)Math.Min(cap, amount + refills * energy.RefillAmount);
 		}
 
 		public bool HasEnoughEnergy(string id, int quantity)
