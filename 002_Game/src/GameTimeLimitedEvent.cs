@@ -1,4 +1,6 @@
+using System;
 using Ixtarex.Engine;
+using Newtonsoft.Json.Linq;
 
 namespace Game
 {
@@ -19,6 +21,20 @@ namespace Game
 
 		public virtual void UpdateOnce(PlayerProfileComponent profile)
 		{
+		}
+
+		/// <summary>
+		/// A field of the template by the member's name, in any case: a plain value, or a labelled
+		/// one as the calendar's templates hold them.
+		/// </summary>
+		protected static T Field<T>(JObject template, string name)
+		{
+			JToken token = template.GetValue(name, StringComparison.OrdinalIgnoreCase);
+			if (token == null || token.Type == JTokenType.Null)
+				return default(T);
+			if (token is JObject labelled && labelled["value"] is JArray)
+				return GetLabel<T>(template, ((JProperty)token.Parent).Name);
+			return token.ToObject<T>();
 		}
 
 		// The event is over for this player: it leaves the profile's events.

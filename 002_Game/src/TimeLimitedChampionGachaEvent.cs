@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// A summon of the week's champions, offered while the event runs.
+	/// </summary>
+	public class TimeLimitedChampionGachaEvent : TimeLimitedGachaEvent
+	{
+	}
+}
