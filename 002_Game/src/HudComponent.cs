@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixtarex.Engine;
+using Ixtarex.Util;
 
 namespace Game
 {
@@ -65,5 +66,25 @@ namespace Game
 		/// Set by the UI: tells that a handover code linked the profiles.
 		/// </summary>
 		public Action OnShowHandoverCodeSuccess;
+
+		string delayedLevel;
+		bool delayedLevelUnloadsCurrent;
+
+		/// <summary>
+		/// Keeps the level that a popup's button asks for; StartDelayedLoadLevel loads it.
+		/// </summary>
+		public void RequestDelayedLoadLevel(string levelPath, bool unloadCurrent)
+		{
+			delayedLevel = levelPath;
+			delayedLevelUnloadsCurrent = unloadCurrent;
+		}
+
+		public void StartDelayedLoadLevel(float delaySeconds)
+		{
+			if (delayedLevel == null)
+				return;
+			World.StartDelayedLoadLevel(delayedLevel, delaySeconds, delayedLevelUnloadsCurrent).FireAndForgetTask();
+			delayedLevel = null;
+		}
 	}
 }
