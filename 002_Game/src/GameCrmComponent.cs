@@ -142,6 +142,19 @@ namespace Game
 
 		public static bool GuildwarPNUseAllTransports(UserComponentBase profile) => Get(profile, nameof(GuildwarPNUseAllTransports), false);
 
+		public static int GuildwarMatchesRequestSize(UserComponentBase profile) => Get(profile, nameof(GuildwarMatchesRequestSize), 100);
+
+		public static int GuildwarBenchSizeMaxGap(UserComponentBase profile) => Get(profile, nameof(GuildwarBenchSizeMaxGap), 0);
+
+		public int GetMaxFriends(int defaultValue) => GetParameter(nameof(GetMaxFriends), defaultValue);
+
+		/// <summary>
+		/// A cooldown of the missions that the config sets (in seconds) over the levels' own.
+		/// </summary>
+		public bool HasMissionCooldown() => CrmConfig?.RawGameParameters?[nameof(GetMissionCooldown)] != null;
+
+		public TimeSpan GetMissionCooldown() => TimeSpan.FromSeconds(GetParameter(nameof(GetMissionCooldown), 0.0));
+
 		public string DeltaDNAEnvironmentKey() => GetParameter<string>(nameof(DeltaDNAEnvironmentKey), null);
 
 		public float GetEURPerAGems(float defaultValue) => GetParameter(nameof(GetEURPerAGems), defaultValue);

@@ -101,5 +101,41 @@ namespace Game
 		{
 			CaptchaData = new CaptchaData();
 		}
+
+		public delegate void RivalEvent(RivalEventArgs args);
+
+		/// <summary>
+		/// Raised when the player gets a new rival to beat.
+		/// </summary>
+		public event RivalEvent NewRivalReceived;
+
+		/// <summary>
+		/// When the next rival can be played: it tells when that time has come.
+		/// </summary>
+		public class RivalAvailability
+		{
+			public event RivalEvent RivalAvailable;
+
+			public void Notify(int missionDataIdx)
+			{
+				RivalAvailable?.Invoke(new RivalAvailableEventArgs { MissionDataIdx = missionDataIdx });
+			}
+		}
+
+		public RivalAvailability NextRivalAvailable { get; } = new RivalAvailability();
+
+		/// <summary>
+		/// A change of the player's clan that the player is told of, with the texts' parameters.
+		/// </summary>
+		public class ClanMemberEventArgs : EventArgs
+		{
+			public GameNotificationComponent.Notification.NotificationName NotifyName { get; set; }
+
+			public List<string> Parameters { get; set; } = new List<string>();
+		}
+
+		public delegate void ClanMemberEvent(ClanMemberEventArgs args);
+
+		public event ClanMemberEvent ClanUpdateEvent;
 	}
 }
