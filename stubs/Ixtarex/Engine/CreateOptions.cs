@@ -15,6 +15,7 @@ namespace Ixtarex.Engine
 		Temporary = 1 << 4,
 		NoNetworking = 1 << 5,
 		AllowedForAll = 1 << 6,
+		WithoutMesh = 1 << 7,
 		DefaultNotWorldChild = SendToClients | Synchronizable,
 		Default = WorldChild | DefaultNotWorldChild,
 	}
