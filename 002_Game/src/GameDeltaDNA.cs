@@ -111,7 +111,7 @@ namespace Game
                             // An empty string is used when there is no assets subdirectory, so the
                             // cache path root is used.
                             imageMessage.FetchResources(Path.Combine(TalrolinStream.CachePath,
-                                                        Instance.Instance.World.GetGlobalComponent<AssetsComponent>()?.Subdirectory ?? string.Empty));
+                                                        GameApplication.Instance.World.GetGlobalComponent<AssetsComponent>()?.Subdirectory ?? string.Empty));
 
                         }
                 },

@@ -384,7 +384,7 @@ partial class LightGameComponent : IFastAccess {
         }
         int vtoken;
         if (!__FastAccessMap.TryGetValue(fastTokenKey, out vtoken)) {
-            vtoken = Component.jud(fastTokenKey, level + 1);
+            vtoken = Component.__ne3d4c169e652bd281002979e(fastTokenKey, level + 1);
         } else {
             // The level is packed into the bits from 24 up, so local tokens have to stay below
             // 2^24. An unknown key is passed to Component with the level increased by one.

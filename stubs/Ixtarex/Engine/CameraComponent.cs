@@ -11,6 +11,9 @@ namespace Ixtarex.Engine
 
 		public Angle FOV { get; set; }
 
+		// The camera's native handle: its object's.
+		public System.IntPtr Self => GameObject?.Self ?? System.IntPtr.Zero;
+
 		// Which of the two fields of view is kept when the screen's shape changes.
 		public FOVModeType FOVMode { get; set; }
 

@@ -1,6 +1,7 @@
 // Stand-in for the engine runtime's component model: a component of a game object. The world runs
 // its lifecycle: OnCreate when added, OnStart and OnPostStart at the next frame, OnUpdate and
 // OnPostUpdate each frame, OnStop and OnDestroy when it or its object is destroyed.
+using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -16,6 +17,16 @@ namespace Ixtarex.Engine
 		Logger log;
 
 		public GameObject GameObject { get; internal set; }
+
+		// The engine makes a component inside the object it is added to: the object is known while the
+		// component's constructor runs.
+		[ThreadStatic]
+		internal static GameObject Constructing;
+
+		public Component()
+		{
+			GameObject = Constructing;
+		}
 
 		// Before it is added to an object, a component belongs to the application's world.
 		public World World => GameObject?.World ?? GameApplication.Instance?.World;
@@ -172,6 +183,11 @@ namespace Ixtarex.Engine
 		public virtual void OnBefore3DRender(RenderInfo renderInfo)
 		{
 		}
+
+		// The component's own name (shown in the editor).
+		public string ComponentName { get; private set; }
+
+		protected void SetName(string name, bool unique) => ComponentName = name;
 
 		// The template the component was made from.
 		public Ixtarex.Templates.TObject Template { get; set; }

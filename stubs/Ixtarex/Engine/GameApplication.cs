@@ -72,6 +72,17 @@ namespace Ixtarex.Engine
 
 		public string Revision { get; set; }
 
+		// The renderer's stack of targets drawn into (nothing is drawn).
+		public System.Collections.Generic.Stack<System.IntPtr> RenderTargets { get; } = new System.Collections.Generic.Stack<System.IntPtr>();
+
+		public void PushRenderTarget(System.IntPtr target) => RenderTargets.Push(target);
+
+		public void PopRenderTarget() => RenderTargets.Pop();
+
+		public void ClearBuffers()
+		{
+		}
+
 		// The device's country (two letters).
 		public string Country => System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
 

@@ -7,8 +7,13 @@ using Ixtarex.Util;
 
 namespace Ixtarex.Engine
 {
-	public class GameObject : IRoutedEventNode
+	public class GameObject : IRoutedEventNode, INativeReference
 	{
+		static long nextHandle;
+
+		// The object's handle, unique in the process.
+		public IntPtr Self { get; } = new IntPtr(System.Threading.Interlocked.Increment(ref nextHandle));
+
 		readonly List<GameObject> children = new List<GameObject>();
 		readonly ObservableComponentList components = new ObservableComponentList();
 
@@ -143,11 +148,25 @@ namespace Ixtarex.Engine
 			return current;
 		}
 
-		public T AddComponent<T>() where T : Component, new() => (T)AddComponent(new T());
+		public T AddComponent<T>() where T : Component, new() => (T)AddComponent(Construct(() => new T()));
 
-		public T AddComponent<T>(params object[] args) where T : Component => (T)AddComponent((Component)Activator.CreateInstance(typeof(T), args));
+		public T AddComponent<T>(params object[] args) where T : Component => (T)AddComponent(Construct(() => (Component)Activator.CreateInstance(typeof(T), args)));
 
-		public Component AddComponent(Type type) => AddComponent((Component)Activator.CreateInstance(type));
+		public Component AddComponent(Type type) => AddComponent(Construct(() => (Component)Activator.CreateInstance(type)));
+
+		Component Construct(Func<Component> create)
+		{
+			GameObject previous = Component.Constructing;
+			Component.Constructing = this;
+			try
+			{
+				return create();
+			}
+			finally
+			{
+				Component.Constructing = previous;
+			}
+		}
 
 		public Component AddComponent(Component component)
 		{

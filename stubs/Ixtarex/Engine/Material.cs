@@ -21,6 +21,11 @@ namespace Ixtarex.Engine
 
 		public string Name { get; set; }
 
+		// The file the material was read from.
+		public string FileName => Name ?? "";
+
+		public BlendState BlendMode { get; set; } = new BlendState();
+
 		public string Macros { get; private set; }
 
 		public IntPtr Handle { get; private set; }

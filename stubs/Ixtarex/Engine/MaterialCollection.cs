@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Ixtarex.Engine
 {
-	public class MaterialCollection
+	public class MaterialCollection : List<Material>
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 

@@ -21,5 +21,13 @@ namespace Ixtarex.Engine
 		{
 			Value = value;
 		}
+
+		// Whether the material has the parameter (one asked for by name always is kept here).
+		public bool IsValid => Name != null;
+
+		public void SetTexture(string file)
+		{
+			Value = Texture.FromFile(file);
+		}
 	}
 }

@@ -8,6 +8,9 @@ namespace Ixtarex.Engine
 	{
 		static long nextHandle;
 
+		// The screen's target (the size of the host's screen, as set).
+		public static RenderTarget ScreenRenderTarget { get; set; } = new RenderTarget(1280, 720, PixelFormat.RGBA, DepthFormat.Z24S8);
+
 		public RenderTarget(int width, int height, PixelFormat format, DepthFormat depthFormat, RenderTargetOptions options = RenderTargetOptions.None)
 		{
 			Width = width;

@@ -5,5 +5,6 @@ namespace Ixtarex.Engine
 	{
 		Default,
 		NearestNeighbourTrilinear,
+		Linear_Mip_Linear,
 	}
 }

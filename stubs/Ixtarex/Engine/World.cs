@@ -278,6 +278,21 @@ namespace Ixtarex.Engine
 
 		public StaticBatchingComponent StaticBatchingComponent => EnumerateActiveComponents<StaticBatchingComponent>().FirstOrDefault();
 
+		// The renderer's technique names, the current one chosen by the game.
+		public class TechniqueMapType
+		{
+			public string Current { get; set; }
+		}
+
+		public TechniqueMapType TechniqueMap { get; } = new TechniqueMapType();
+
+		// Raised by the renderer before and after it draws a layer (nothing is drawn here).
+		public delegate void RenderLayerHandlerCallback(int layer);
+
+		public event RenderLayerHandlerCallback OnBeginRenderLayer;
+
+		public event RenderLayerHandlerCallback OnEndRenderLayer;
+
 		// The layers whose objects are not drawn.
 		public HashSet<string> GlobalExcludeLayers { get; } = new HashSet<string>();
 

@@ -282,7 +282,7 @@ namespace Ixtarex.Engine
             {
                 // Names not declared here are handed to the base allocator with level+1, so tokens
                 // resolve up the class chain; the matching accessors strip one level per hop.
-                token = Component.AllocateFastAccessToken(fastTokenKey, level+1);
+                token = Component.__ne3d4c169e652bd281002979e(fastTokenKey, level+1);
             }
             else token |= level<<24;
             return token;
