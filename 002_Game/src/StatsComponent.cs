@@ -7,8 +7,8 @@ namespace Game
 {
 	/// <summary>
 	/// A character's stats by stage: Base from its stat table at its star and level, PreCombat with
-	/// the pre-combat modifiers (gear, outfit, clan bonus) and Combat with the combat ones. A
-	/// modifier's flat part is added and its percentage scales the stage before it.
+	/// the pre-combat modifiers (gear, outfit, clan bonus) and Combat with the combat ones, which the
+	/// base stats keep and apply.
 	/// </summary>
 	[Component("Game Specific/Stats")]
 	public class StatsComponent : Component
@@ -17,7 +17,6 @@ namespace Game
 
 		public const int LevelsPerStar = 10;
 
-		readonly Dictionary<CalculatedStatLevel, List<IStatModifier>> modifiers = new Dictionary<CalculatedStatLevel, List<IStatModifier>>();
 		readonly Stats[] calculated = { Stats.Default, Stats.Default, Stats.Default };
 		GameDatabase gameDatabase;
 		bool useMOBATables;
@@ -128,50 +127,29 @@ namespace Game
 
 		internal void AddStatModifier(CalculatedStatLevel statLevel, IStatModifier modifier)
 		{
-			List<IStatModifier> list;
-			if (!modifiers.TryGetValue(statLevel, out list))
-				modifiers[statLevel] = list = new List<IStatModifier>();
-			if (modifier != null && !list.Contains(modifier))
-				list.Add(modifier);
+			calculated[(int)CalculatedStatLevel.Base].AddStatModifier(statLevel, modifier);
 		}
 
 		internal void RemoveStatModifier(CalculatedStatLevel statLevel, IStatModifier modifier)
 		{
-			List<IStatModifier> list;
-			if (modifiers.TryGetValue(statLevel, out list))
-				list.Remove(modifier);
+			calculated[(int)CalculatedStatLevel.Base].RemoveStatModifier(statLevel, modifier);
 		}
 
 		public void CalcPreCombatStats()
 		{
-			Apply(CalculatedStatLevel.Base, CalculatedStatLevel.PreCombat);
+			Calc(CalculatedStatLevel.PreCombat);
 			calculated[(int)CalculatedStatLevel.Combat].Set(calculated[(int)CalculatedStatLevel.PreCombat]);
 		}
 
 		public void CalcCombatStats()
 		{
-			Apply(CalculatedStatLevel.PreCombat, CalculatedStatLevel.Combat);
+			Calc(CalculatedStatLevel.Combat);
 		}
 
-		void Apply(CalculatedStatLevel from, CalculatedStatLevel to)
+		// The base stats with the modifiers of every stage up to this one, as the stats apply them.
+		void Calc(CalculatedStatLevel statLevel)
 		{
-			Stats source = calculated[(int)from];
-			Stats result = calculated[(int)to];
-			result.Set(source);
-			List<IStatModifier> list;
-			if (!modifiers.TryGetValue(to, out list))
-				return;
-			foreach (IStatModifier modifier in list.ToList())
-			{
-				Dictionary<Stats.Type, StatValue> values = modifier.GetModifiedStats(to);
-				if (values == null)
-					continue;
-				foreach (KeyValuePair<Stats.Type, StatValue> kv in values)
-				{
-					if (kv.Value != null)
-						result[kv.Key] += kv.Value.Flat + source[kv.Key] * kv.Value.Percent;
-				}
-			}
+			calculated[(int)statLevel].Set(calculated[(int)CalculatedStatLevel.Base].GetCalculatedStats(statLevel));
 		}
 
 		/// <summary>
