@@ -568,7 +568,7 @@ namespace Game
                           Convert.ToInt32(DateTime.Now.ToEpoch())
                         , profile.PlayerName
                         , properties
-                        , replaceWhen: Leaderboard.ReplaceWhen.AllTime
+                        , replaceWhen: Leaderboard.ReplaceWhen.Always
                         , token: ct);
 
                 ct.ThrowIfCancellationRequested();
@@ -834,7 +834,7 @@ namespace Game
 
                             if (credPrivateAlias.Replace(@"""","") == privateAlias)
                             {
-                                return credToImport;
+                                return (string)credToImport;
                             }
                         }
                         catch (OnlineRequestFailedException)

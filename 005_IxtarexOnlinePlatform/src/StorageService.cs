@@ -33,6 +33,15 @@ namespace Ixtarex.OnlinePlatform
 		}
 
 		/// <summary>
+		/// One field of the session's own profile, read with the scopes its server sections are
+		/// written with.
+		/// </summary>
+		public Task<string> GetProfileField(string field, CancellationToken ct)
+		{
+			return GetProfileField(field, "storage storage_restricted", Credential.Me, ct);
+		}
+
+		/// <summary>
 		/// Writes one field of a profile; the answer holds the field as stored.
 		/// </summary>
 		public async Task<HttpResponseMessage> SetProfileFieldWithResponse(string field, string value, string scope, Credential credential, EntityTagHeaderValue etag, StorageApi.Operation operation, CancellationToken ct)

@@ -74,6 +74,14 @@ namespace Ixtarex.Util
 		}
 
 		/// <summary>
+		/// The index of the first element equal to the value, or -1.
+		/// </summary>
+		public static int IndexOf<T>(this IEnumerable<T> source, T value)
+		{
+			return source.FindIndex(x => EqualityComparer<T>.Default.Equals(x, value));
+		}
+
+		/// <summary>
 		/// A sequence of the one item.
 		/// </summary>
 		public static IEnumerable<T> Yield<T>(this T item)
