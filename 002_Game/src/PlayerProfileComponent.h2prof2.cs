@@ -884,5 +884,64 @@ namespace Game
 		Dictionary<string, MatcherComponent.MatcherPlayerProfileItem> MatcherPlayerProfileItemCache = new Dictionary<string, MatcherComponent.MatcherPlayerProfileItem>();
 
 		#endregion
+
+		#region Gacha
+
+		// By gacha id: the loot table that the next roll uses (0 the main one, then its sub tables
+		// in turn).
+		public Dictionary<string, int> LootTableIndexes { get; set; } = new Dictionary<string, int>();
+
+		// The gachas the player can roll: the design's in the groups that the gacha component
+		// shows, and the events' own.
+		public IEnumerable<GachaData> VisibleGachas
+		{
+			get
+			{
+				var gachaComponent = World.GetGlobalComponent<GachaComponent>();
+				if (gachaComponent == null)
+					return Enumerable.Empty<GachaData>();
+				return gachaComponent.Gachas.Where(x => (x.Group & gachaComponent.GachaGroupMask) != 0).Concat(gachaComponent.GetCustomGachas(this));
+			}
+		}
+
+		public int GetLootTableCurrentIndex(GachaData gachaData)
+		{
+			int index;
+			return gachaData != null && LootTableIndexes.TryGetValue(gachaData.Id, out index) ? index : 0;
+		}
+
+		// The gacha that a store item (by its game object) rolls.
+		string GetGachaIdByGameObjectId(string gameObjectId)
+		{
+			return VisibleGachas.FirstOrDefault(x => x.GameObject == gameObjectId)?.Id;
+		}
+
+		// Rolls a gacha once, the price being paid by the caller; the next roll takes the next
+		// loot table.
+		async Task<GachaResult> GachaRequest(CancellationToken ct, string gachaId)
+		{
+			var context = MakeRemote(ct, true, nameof(GachaRequest));
+			if (context.ShouldInvoke)
+				return (GachaResult)await context.InvokeAsync(ct, gachaId);
+
+			var result = new GachaResult { Status = GachaStatus.ServerError };
+			var gachaComponent = World.GetGlobalComponent<GachaComponent>();
+			var gachaData = VisibleGachas.FirstOrDefault(x => x.Id == gachaId);
+			if (gachaComponent == null || gachaData == null)
+				return result;
+
+			int index = GetLootTableCurrentIndex(gachaData);
+			var reward = gachaComponent.GetLootTable(gachaData, index)?.GetReward(this, gameDatabase, gearDataComponent);
+			if (reward != null)
+			{
+				result.Rewards.Add(reward);
+				result.Status = GachaStatus.Success;
+				int count = gachaData.SubLootTables?.Count ?? 0;
+				LootTableIndexes[gachaId] = count == 0 ? 0 : (index + 1) % (count + 1);
+			}
+			return result;
+		}
+
+		#endregion
 	}
 }
