@@ -60,6 +60,11 @@ namespace Game
 
 		public ShowErrorPopupDelegate OnShowErrorPopup;
 
+		/// <summary>
+		/// Set by the UI: a developer's popup, as the error popup takes it.
+		/// </summary>
+		public ShowErrorPopupDelegate OnShowDebugPopup;
+
 		public Action<string, string, bool, List<ButtonAction>> OnShowErrorScrollablePopup;
 
 		/// <summary>

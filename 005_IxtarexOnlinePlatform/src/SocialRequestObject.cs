@@ -25,5 +25,8 @@ namespace Ixtarex.OnlinePlatform
 
 		[JsonProperty("data")]
 		public JObject RequestData { get; set; }
+
+		[JsonProperty("creation")]
+		public System.DateTime Creation { get; set; }
 	}
 }
