@@ -57,6 +57,54 @@ namespace Game
 
 		public GuildwarInfo.CombatStats GW_GetCombatStats(string fedId) => GetGuildwarInfo()?.GetCombatStats(fedId);
 
+		public int GW_GetEnergy() => GetGuildwarInfo()?.GetEnergy() ?? 0;
+
+		public int GW_GetEnergyMax() => GuildwarInfo.MaxEnergy;
+
+		public bool GW_IsDisqualified() => GetGuildwarInfo()?.IsDisqualified() ?? false;
+
+		public bool GW_IsAutoMatchupEnabled() => GetGuildwarInfo()?.IsAutoMatchupEnabled() ?? false;
+
+		public bool GW_CanPrematuredEndMatchup() => GetGuildwarInfo()?.CanPrematuredEndMatchup() ?? false;
+
+		public bool GW_IsMatchupVictory() => GetGuildwarInfo()?.MatchupInfo?.VictoryTriggered ?? false;
+
+		// The opponent's health in the matchup under way, and the health that defeats it.
+		public float GW_GetMatchupHP() => GetGuildwarInfo()?.MatchupInfo?.GuildHP() ?? 1f;
+
+		public float GW_GetMatchupThresholdHP() => GetGuildwarInfo()?.MatchupInfo?.DefeatThreshold ?? 0f;
+
+		public DateTime GW_GetMatchupEndDate() => GetGuildwarInfo()?.MatchupInfo?.MatchupEndDate ?? DateTime.MinValue;
+
+		// The matchups the clan played, attacking and defending.
+		public List<MatchupLog> GW_GetMatchupHistory() => GetGuildwarInfo()?.MatchupLogs;
+
+		public int GW_GetContribution(string fedId)
+		{
+			int amount = 0;
+			GetGuildwarInfo()?.Contributions.TryGetValue(fedId, out amount);
+			return amount;
+		}
+
+		// The player's results against each opponent it attacked in the matchup under way.
+		public List<GuildwarBattleResult> GW_GetMyMatchupResults()
+		{
+			DateTime now = GetServerTime();
+			return GetGuildwarInfo()?.MatchupInfo?.GetAttackerBattleLogs((string)FedId).Select(x => x.GetBattleResult(now)).ToList() ?? new List<GuildwarBattleResult>();
+		}
+
+		// The battles of the matchup ("attack") or of the defense ("defense"), the player's only if
+		// asked, the latest first.
+		public List<BattleLog> GW_GetBattleLogs(string kind, bool playerOnly)
+		{
+			GuildwarInfo info = GetGuildwarInfo();
+			IEnumerable<BattleLog> logs = (kind == "attack" ? info?.MatchupInfo?.CurrentLog?.BattleLogs : info?.ActiveDefenseLog?.BattleLogs) ?? Enumerable.Empty<BattleLog>();
+			string me = (string)FedId;
+			if (playerOnly)
+				logs = logs.Where(x => x.AttFedId == me || x.DefFedId == me);
+			return logs.OrderByDescending(x => x.Date).ToList();
+		}
+
 		// The war tokens a defender earns for each round it won: the matchup's base reward.
 		public int GW_GetMissionDefendBonusReward() => GetGuildwarInfo()?.MatchupInfo?.EndMissionBaseReward ?? 0;
 
