@@ -596,7 +596,7 @@ namespace Game
 				else if (mode == 2)
 				{
 					PlayerComponent player = GetPlayer(source.FedId);
-					World.GetGlobalComponent<MorphemeSystemComponent>().GetCharacterNetwork(player.Character.Morpheme.MorphemeNetworkPath).Dispose();
+					World.GetGlobalComponent<MorphemeSystemComponent>().GetCharacterNetwork(player.Character.Morpheme.MorphemeNetworkPath, false).Dispose();
 				}
 			}
 		}

@@ -4,5 +4,28 @@ namespace Ixtarex.Engine
 	public class DebugDisplayComponent : Component
 	{
 		public static bool ShowDebugDisplayTexts { get; set; }
+
+		readonly System.Collections.Generic.Dictionary<int, string> texts = new System.Collections.Generic.Dictionary<int, string>();
+		int nextTextId;
+
+		// The texts shown on screen, by id (nothing is drawn: they are kept).
+		public System.Collections.Generic.IReadOnlyDictionary<int, string> Texts => texts;
+
+		public int CreateText(string text)
+		{
+			texts[nextTextId] = text;
+			return nextTextId++;
+		}
+
+		public void SetText(int id, string text)
+		{
+			if (texts.ContainsKey(id))
+				texts[id] = text;
+		}
+
+		public void DeleteText(int id)
+		{
+			texts.Remove(id);
+		}
 	}
 }

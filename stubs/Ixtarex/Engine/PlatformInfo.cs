@@ -18,5 +18,13 @@ namespace Ixtarex.Engine
 
 		public static PlatformType CurrentPlatform { get; set; } = PlatformType.Android;
 		public static bool DeviceHasNotch { get; set; }
+
+		// The device's last vibration (the device is not here: nothing vibrates).
+		public static VibrationInfo LastVibration { get; private set; }
+
+		public static void MakeVibrate(VibrationInfo vibration)
+		{
+			LastVibration = vibration;
+		}
 	}
 }
