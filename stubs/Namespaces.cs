@@ -20,7 +20,6 @@ namespace Ixtarex.Cheats { }
 namespace Ixtarex.Automation { }
 namespace Ixtarex.AISceneSystem { }
 namespace Ixtarex.Engine.Scripting { }
-namespace Ixtarex.Engine.Notifications { }
 namespace Ixtarex.Engine.SocialNetworks { }
 namespace Ixtarex.Engine.Serialization { }
 namespace Ixtarex.Engine.MBaaS { }
