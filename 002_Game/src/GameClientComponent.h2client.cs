@@ -59,9 +59,9 @@ namespace Game
 		public bool CanAcceptInvite => CanReceiveInvite && (GameMatchmaking == null || GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.None);
 
 		/// <summary>
-		/// The team room's leader closes the room when the team's search starts.
+		/// The team room's leader marks the room started once the team's match is found.
 		/// </summary>
-		public bool IsGroupPlayBattleStarted => GameplayServerLink?.TeamRoom?.GetAttributeOrDefault<int>("_closed", 0) == 1;
+		public bool IsGroupPlayBattleStarted => GameplayServerLink?.TeamRoom?.GetAttributeOrDefault<int>("_started", 0) == 1;
 
 		/// <summary>
 		/// Leaves the multiplayer lobby: no search and no lobby room any more.
@@ -104,16 +104,20 @@ namespace Game
 			return NativeStartAutomatch(null, callback);
 		}
 
+		private Task menuAutomatch;
+
 		/// <summary>
-		/// Starts a search in the current mode, unless one runs; false when it does not start.
+		/// Starts a search in the current mode, unless the last one still runs; false when it
+		/// does not start.
 		/// </summary>
 		public bool NativeStartAutomatch(string teamReplayId, Action<UserInterfaceRequestResponse> callback)
 		{
-			if (currentAutomatchState != AutoMatchState.None)
+			if (menuAutomatch != null && !menuAutomatch.IsCompleted)
 				return false;
 			MoreAsync.CancelAndDispose(ref AutomatchTokenSource);
 			AutomatchTokenSource = new CancellationTokenSource();
-			MoreAsync.FireAndForgetTask(StartAutomatch(teamReplayId, callback, AutomatchTokenSource.Token));
+			menuAutomatch = StartAutomatch(teamReplayId, callback, AutomatchTokenSource.Token);
+			MoreAsync.FireAndForgetTask(menuAutomatch);
 			return true;
 		}
 
