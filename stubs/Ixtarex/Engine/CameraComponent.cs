@@ -9,7 +9,25 @@ namespace Ixtarex.Engine
 			Horizontal,
 		}
 
+		[System.Flags]
+		public enum CameraTransformBit
+		{
+			None = 0,
+			ViewMatrix = 1,
+			ProjectionMatrix = 2,
+		}
+
 		public Angle FOV { get; set; }
+
+		public float AspectRatio { get; set; } = 16f / 9f;
+
+		// An orthographic camera's half height in world units.
+		public float Magnification { get; set; } = 1f;
+
+		// The matrices last handed to the renderer (nothing is drawn).
+		public CameraTransformBit AppliedTransform { get; private set; }
+
+		public void ApplyTransform(CameraTransformBit bits) => AppliedTransform = bits;
 
 		// The camera's native handle: its object's.
 		public System.IntPtr Self => GameObject?.Self ?? System.IntPtr.Zero;

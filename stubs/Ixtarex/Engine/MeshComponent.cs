@@ -25,6 +25,23 @@ namespace Ixtarex.Engine
 
 		public Vector3[] GetAllVertexPositions() => VertexPositions;
 
+		public void ClearParts() => Parts.Clear();
+
+		// Recomputes the mesh's box from its vertices (none are read here).
+		public void UpdateBoundingBox()
+		{
+		}
+
+		// The parts built from code.
+		public System.Collections.Generic.List<object> Parts { get; } = new System.Collections.Generic.List<object>();
+
+		public IMeshPart<T> AddPart<T>(PrimitiveType type, int vertexCount, int indexCount, Material material, MeshOptions options) where T : struct
+		{
+			var part = new MeshPart<T>(type, vertexCount, indexCount, material, options);
+			Parts.Add(part);
+			return part;
+		}
+
 		// Gives the mesh its own copy of vertex streams it shares with other meshes.
 		public void UnsharedVertexAttribute(VertexAttributes attributes)
 		{

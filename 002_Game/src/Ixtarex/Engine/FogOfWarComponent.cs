@@ -298,7 +298,7 @@ namespace Ixtarex.Engine
 			{
 				ClearParts();
 
-				int totalItems = Math.Max(items.Capacity, 1);
+				int totalItems = System.Math.Max(items.Capacity, 1);
 
 				part = AddPart<Vertex>(PrimitiveType.Triangles, totalItems * 4, totalItems * 6, material.Material, MeshOptions.Manual);
 
