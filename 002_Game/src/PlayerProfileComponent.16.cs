@@ -64,7 +64,7 @@ namespace Game
                         // power-up whose currency is already spent.
                         try
                         {
-                            InteractionGearEvent?.Invoke(this, new InteractionGearEventArgs(selectedPowUpGear, xp, SpendAction.UPGRADE, IncomeSource.UNDEFINED, powerUPGearCost, Currency.Type.Soft.ToString(), 0, this.FedId));
+                            InteractionGearEvent?.Invoke(this, new InteractionGearEventArgs(selectedPowUpGear, xp, SpendAction.UPGRADE, IncomeSource.TRACKING_TODO, powerUPGearCost, Currency.Type.Soft.ToString(), 0, this.FedId));
                         }
                         catch (Exception)
                         {
@@ -125,7 +125,7 @@ namespace Game
                             response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
                             try
                             {
-                                InteractionGearEvent?.Invoke(this, new InteractionGearEventArgs(selectedPowUpGear, gearXp, SpendAction.UPGRADE, IncomeSource.UNDEFINED, powerUPGearCost, Currency.Type.Soft.ToString(), 0, this.FedId));
+                                InteractionGearEvent?.Invoke(this, new InteractionGearEventArgs(selectedPowUpGear, gearXp, SpendAction.UPGRADE, IncomeSource.TRACKING_TODO, powerUPGearCost, Currency.Type.Soft.ToString(), 0, this.FedId));
                             }
                             catch (Exception)
                             {

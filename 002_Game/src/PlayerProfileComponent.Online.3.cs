@@ -92,12 +92,12 @@ namespace Game
 							if (deliveryType == null || deliveryType == "Inbox" || IsGoogleRedeem)
 							{
 								message = new InboxMessage(
-									category: InboxMessage.Category.System,
-									title: new InboxMessage.LocInfo(iapItem.Name),
-									subtitle: new InboxMessage.LocInfo(subtitleLocId),
-									text: null,
-									sender: InboxMessage.Sender.Shop.ToString(),
-									dhcMessageType: 99);
+									InboxMessage.Category.SystemNotification,
+									new InboxMessage.LocInfo(iapItem.Name),
+									new InboxMessage.LocInfo(subtitleLocId),
+									null,
+									InboxMessage.Sender.Shop.ToString(),
+									99);
 
 								// Only the first billing method's content id is recorded on the
 								// message; an item with no billing methods leaves FirstOrDefault

@@ -232,7 +232,7 @@ namespace Game
                     }
                     // Currency is spent before any reward is granted. An energy refill is tracked
                     // as REFILL, and everything else as BUY_SHOP.
-                    SpendCurrencies(neededCurrencies, string.IsNullOrEmpty(energyName) ? Tracking.SpendAction.BUY_SHOP : Tracking.SpendAction.REFILL, trackScreen, item.Name, spendRewards);
+                    SpendCurrencies(neededCurrencies, string.IsNullOrEmpty(energyName) ? Tracking.SpendAction.BUY : Tracking.SpendAction.REFILL, trackScreen, item.Name, spendRewards);
 
                     InboxMessage message = null;
                     if (crm.FindItemKey(item, "DeliveryType") == "Inbox")
@@ -254,7 +254,7 @@ namespace Game
                             }
                         }
                         
-                        message = new InboxMessage(InboxMessage.Category.BUNDLE, titleLocInfo, bodyLocInfo, extra01, InboxMessage.Sender.Shop.ToString(), 99);
+                        message = new InboxMessage(InboxMessage.Category.Inbox, titleLocInfo, bodyLocInfo, extra01, InboxMessage.Sender.Shop.ToString(), 99);
                     }
 
                     if (gachaResult.Status == GachaStatus.None)
