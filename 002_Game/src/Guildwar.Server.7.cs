@@ -78,7 +78,7 @@ namespace Game
 
             // Spawn info is filled only when no earlier step set a SubStatus. The loadout is read
             // as two rounds, so HeroCollectionList needs at least two entries here.
-            if (result.SubStatus == StartMissionStatus.NONE)
+            if (result.SubStatus == StartMissionStatus.Success)
             {
                 result.Round1SpawnInfos = guildwarOpponentLoadout.HeroCollectionList[0];
                 result.Round2SpawnInfos = guildwarOpponentLoadout.HeroCollectionList[1];
@@ -192,8 +192,8 @@ namespace Game
                     // level 3 costs GuardianUpgradeCost[3][2].
                     SpendCurrency(
                         guildWarDataComponent.GuardianUpgradeCost[levelAtRow][rowToUpgrade.Value],
-                        levelAtRow == 0 ? SpendAction.GuildWarDefenseGuardianEvolution : SpendAction.GuildWarDefenseGuardianUpgradeLevel,
-                        Screen.Tutorial, "Row" + rowToUpgrade + "Level" + levelAtRow + "1");
+                        levelAtRow == 0 ? SpendAction.UNLOCK : SpendAction.UPGRADE,
+                        Screen.GUARDIAN_UPGRADE, "Row" + rowToUpgrade + "Level" + levelAtRow + "1");
 
                     if(levelAtRow > 0)
                     {

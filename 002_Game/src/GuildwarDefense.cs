@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 
 namespace Game
 {
-	public class GuildwarDefense
+	public partial class GuildwarDefense
 	{
 		/// <summary>
 		/// These fields are saved as JSON in the player profile, so renaming one breaks reading

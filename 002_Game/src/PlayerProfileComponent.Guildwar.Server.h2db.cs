@@ -16,12 +16,13 @@ namespace Game
 	// The keys of the players' stored snapshot that the guild war reads.
 	public static class SnapshotExtentions
 	{
-		public const string playerNameKey = "_dhc.snapshot.PlayerName";
+		public static string playerNameKey => GameApplication.Instance.GameProfileSelector + ".snapshot.PlayerName";
 	}
 
 	public static class GuildwarDefenseExtensions
 	{
-		public const string gwDefKey = "_dhc.snapshot.GuildwarDefense";
+		// The section the player's guild war defense is saved in.
+		public static string gwDefKey => GameApplication.Instance.GameProfileSelector + "." + GuildwarDefenseSection.ProfileKey;
 	}
 
 	// Who a clan's push notification goes to: the member, its language and its transports.
@@ -254,7 +255,11 @@ namespace Game
 		{
 			string output = await Session.GetService<StorageService>().GetBatchProfiles(opponentFedId, GuildwarDefenseExtensions.gwDefKey, ct);
 			List<JObject> profiles = JsonConvert.DeserializeObject<List<JObject>>(output);
-			return profiles?.FirstOrDefault()?.SelectToken(GuildwarDefenseExtensions.gwDefKey)?.ToObject<GuildwarDefense>();
+			JToken defense = profiles?.FirstOrDefault()?.SelectToken(GuildwarDefenseExtensions.gwDefKey);
+			if (defense == null)
+				return null;
+			// The section is saved as its JSON text.
+			return defense.Type == JTokenType.String ? JsonConvert.DeserializeObject<GuildwarDefense>((string)defense) : defense.ToObject<GuildwarDefense>();
 		}
 
 		// A defense guardian's skill must be one of the guardians' skills.
