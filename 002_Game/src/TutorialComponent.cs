@@ -9,6 +9,16 @@ namespace Game
 		public bool IsTutorialEnabled { get; set; }
 
 		/// <summary>
+		/// The level a player goes back to outside a match.
+		/// </summary>
+		public string DefaultLevel { get; set; }
+
+		public string GetDefaultLevel()
+		{
+			return DefaultLevel;
+		}
+
+		/// <summary>
 		/// The sequence files that the tutorial replaces by its own variant, by original path.
 		/// </summary>
 		public Dictionary<string, string> AltFilenames { get; } = new Dictionary<string, string>();

@@ -5,5 +5,6 @@ namespace Ixtarex.Engine
 	{
 		Success,
 		Fail,
+		Failure = Fail,
 	}
 }

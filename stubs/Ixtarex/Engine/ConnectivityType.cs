@@ -4,5 +4,6 @@ namespace Ixtarex.Engine
 	public enum ConnectivityType
 	{
 		ConnectionToServer,
+		Local,
 	}
 }

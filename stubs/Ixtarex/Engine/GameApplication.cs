@@ -42,6 +42,11 @@ namespace Ixtarex.Engine
 
 		public string ClientId => Args.Get("clientId");
 
+		public string DeviceId => Args.DeviceId;
+
+		// The folder of the game's data files.
+		public string DataPath => Args.Get("dataPath") ?? System.AppContext.BaseDirectory;
+
 		GameObject gameDefinition;
 
 		/// <summary>

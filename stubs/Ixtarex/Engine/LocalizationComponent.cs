@@ -11,6 +11,11 @@ namespace Ixtarex.Engine
 
 		public Culture Culture => Language;
 
+		/// <summary>
+		/// Whether the player must pick a language before logging in (none is chosen yet).
+		/// </summary>
+		public bool LanguagePromptNeeded { get; set; }
+
 		public event Func<Culture, Task> LanguageChangedAsync;
 
 		public delegate void LanguageChangedDelegate(Culture from, Culture to);

@@ -70,6 +70,18 @@ namespace Ixtarex.Engine
 		public bool IgnoreSynchronizationTest { get; set; }
 
 		/// <summary>
+		/// Whether the synchronization with the server runs (started again from scratch when reset).
+		/// </summary>
+		public bool Synchronizing { get; private set; }
+
+		public void StartSynchronization(bool reset, Connection connection)
+		{
+			if (reset)
+				DirtyProperties.Clear();
+			Synchronizing = true;
+		}
+
+		/// <summary>
 		/// Each client connection's synchronization settings (none: the stand-in sends nothing).
 		/// </summary>
 		protected Dictionary<Connection, SynchronizationSettings> SyncSettings { get; } = new Dictionary<Connection, SynchronizationSettings>();
