@@ -557,7 +557,7 @@ namespace Game {
             // Pending requests matter only for clans that need owner approval. Fetches are limited
             // to one every 5 minutes.
             if (clan?.Membership == ClanMembership.OwnerApproved && DateTime.Now > NextPendingRequestRefresh) {
-                GetPendingRequests(World.CancellationToken).FireAndForget();
+                GetPendingRequests(World.CancellationToken, clan.Id, null).FireAndForget();
                 NextPendingRequestRefresh = DateTime.Now.AddMinutes(5);
             }
         }

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
+using Ixtarex.Util;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Database = Ixtarex.Engine.Database;
@@ -26,6 +28,50 @@ namespace Game
 		public event EventHandler CheckInEvent;
 
 		public event EventHandler<GuildMemberInteractionArgs> GuildMemberInteractionEvent;
+
+		private Clan _notifyKickedFrom;
+
+		/// <summary>
+		/// The clan the player was kicked from, as the server tells it; the local player's copy
+		/// reacts when it is set.
+		/// </summary>
+		[SyncReliable(false, -1)]
+		protected Clan NotifyKickedFrom
+		{
+			get { return _notifyKickedFrom; }
+			set
+			{
+				if (NotifySet(ref _notifyKickedFrom, value, "NotifyKickedFrom"))
+					if (value != null && BelongsToLocalPlayer)
+						GameClanComponent_ClanKickedMeYouBastard(this, _notifyKickedFrom);
+			}
+		}
+
+		// The player's request to join the clan was accepted: the player's clan is read again and
+		// the join told.
+		private void GameClanComponent_ClanJoinRequestAccepted(ClanComponent sender, Clan clan)
+		{
+			JoinAccepted().FireAndForgetTask();
+		}
+
+		private async Task JoinAccepted()
+		{
+			await ReloadClan(CancellationToken);
+			if (HasClan)
+				JoinClanEvent?.Invoke(this, new JoinClanEventData(Clan, World.GetProfileComponent()));
+		}
+
+		private void GameClanComponent_ClanJoinRequestDeclined(ClanComponent sender, Clan clan)
+		{
+			ShowTimedAlert("clan.ClanJoinRequestDeclined", clan?.Name);
+		}
+
+		// Someone asks to join the player's clan: its pending requests are read again.
+		private void GameClanComponent_ClanJoinRequestReceived(ClanComponent sender, Clan clan)
+		{
+			if (clan != null)
+				GetPendingRequests(CancellationToken, clan.Id, null).FireAndForgetTask();
+		}
 
 		private readonly Util.DatabaseLoader clanDatabaseLoader = new Util.DatabaseLoader();
 

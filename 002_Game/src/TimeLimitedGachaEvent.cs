@@ -23,11 +23,14 @@ namespace Game
 		}
 
 		/// <summary>
-		/// An item the summon drops, its rate and how many.
+		/// An item the summon drops, its rate and how many, and its text in the drop list (a plain
+		/// description or a localization id).
 		/// </summary>
 		public class Drop
 		{
 			public string Id { get; set; }
+			public string Description { get; set; }
+			public string LocId { get; set; }
 			public float Rate { get; set; }
 			public int Quantity { get; set; } = 1;
 		}
