@@ -16,7 +16,25 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public System.Threading.Tasks.Task<GameObject> LoadPlayerProfile(Ixtarex.OnlinePlatform.Session session, System.Threading.CancellationToken ct)
 		{
+			if (session?.FedId == null)
+				throw new InvalidProfileException("A profile is loaded for a signed-in player only");
 			return CreateUserObjectAsync(session, ct);
+		}
+
+		/// <summary>
+		/// Copies one player's saved game profile to another's (unless keepExisting and the other
+		/// already has one).
+		/// </summary>
+		public async System.Threading.Tasks.Task ImportProfile(Ixtarex.OnlinePlatform.Session session, Ixtarex.OnlinePlatform.Credential from, Ixtarex.OnlinePlatform.Credential to, bool keepExisting, System.Threading.CancellationToken ct)
+		{
+			var storage = session.GetService<Ixtarex.OnlinePlatform.StorageService>();
+			string field = GameApplication.Instance.GameProfileSelector;
+			if (keepExisting && !string.IsNullOrEmpty(await storage.GetProfileField(field, "storage", to, ct)))
+				return;
+			string profile = await storage.GetProfileField(field, "storage", from, ct);
+			if (string.IsNullOrEmpty(profile))
+				throw new InvalidProfileException("No profile to import");
+			await storage.SetProfileField(field, profile, "storage", to, ct);
 		}
 
 		/// <summary>
