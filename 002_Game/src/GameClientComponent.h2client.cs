@@ -345,9 +345,25 @@ namespace Game
 			{
 				buttons.Add(new HudComponent.ButtonAction { TextId = "menu.common_btn_cancel", Callback = r => callback?.Invoke(false) });
 			}
+			string title, text;
+			switch (kind)
+			{
+				case "update_optional":
+					title = "tech.message_update_optional_title";
+					text = "tech.message_update_optional_txt";
+					break;
+				case "update_mandatory":
+					title = "tech.error_required_update_title";
+					text = "tech.error_required_update_txt";
+					break;
+				default:
+					title = "tech.error_maintenance_title";
+					text = "tech.error_maintenance_body";
+					break;
+			}
 			World.GetGlobalComponent<HudComponent>()?.OnShowErrorPopup?.Invoke(
-				World.Localization.FormatString(new LocId($"tech.{kind}_title")),
-				World.Localization.FormatString(new LocId($"tech.{kind}_txt")),
+				World.Localization.FormatString(new LocId(title)),
+				World.Localization.FormatString(new LocId(text)),
 				!mandatory, buttons, null, true);
 		}
 
