@@ -45,6 +45,9 @@ namespace Ixtarex.Engine
 			set => OnlineLibsSettingsComponent.EnvironmentSwitcherUrl = value;
 		}
 		public bool UseDlc => Get("useDlc") == "true";
+
+		// A game server keeps its room when its players are gone.
+		public bool DisableTimeout => Get("disableTimeout") == "true";
 		public string ClientId => Get("clientId");
 
 		string clientMode, remoteIp;

@@ -22,6 +22,17 @@ namespace Ixtarex.Engine
 
 		public event Action SocketDisposing;
 
+		// Raised when a peer connects (never here: there are no UDP peers).
+		public event EventHandler<int> Connected;
+
+		// The throttle each peer's reliable packets are sent with, by peer.
+		public System.Collections.Generic.Dictionary<int, (uint Interval, uint Acceleration, uint Deceleration)> Throttles { get; } = new System.Collections.Generic.Dictionary<int, (uint, uint, uint)>();
+
+		public void ConfigureThrottle(int peerId, uint interval, uint acceleration, uint deceleration)
+		{
+			Throttles[peerId] = (interval, acceleration, deceleration);
+		}
+
 		public void StartClient(uint peerCount, uint channelCount)
 		{
 			PeerCount = peerCount;

@@ -26,6 +26,12 @@ namespace Ixtarex.Engine
 			get { return Environment.ProcessPath ?? Path.Combine(AppContext.BaseDirectory, "Client"); }
 		}
 
+		// The native loop's entry with a bad mode: the native engine fails, as a crash trigger asks.
+		public static void Start(int mode)
+		{
+			throw new InvalidOperationException("The native main loop cannot start in mode " + mode);
+		}
+
 		public static void Start(ModeType mode, string[] args, bool editor)
 		{
 			Mode = mode;

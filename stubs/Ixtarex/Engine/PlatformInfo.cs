@@ -10,6 +10,7 @@ namespace Ixtarex.Engine
 			IOS,
 			Windows,
 			MobileTv,
+			Standalone,
 			ANDROID = Android,
 			IPHONE = IOS,
 			iOS = IOS,

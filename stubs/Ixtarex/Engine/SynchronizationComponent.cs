@@ -25,6 +25,18 @@ namespace Ixtarex.Engine
 			DirtyProperties.Add((component, propertyName));
 		}
 
+		readonly Dictionary<int, GameObject> networkObjects = new Dictionary<int, GameObject>();
+
+		// Gives the component's object a network id that the peers resolve it by.
+		public int Register(Component component)
+		{
+			int id = networkObjects.Count + 1;
+			networkObjects[id] = component.GameObject;
+			return id;
+		}
+
+		public GameObject GetGameObjectByNetworkId(int networkId) => networkObjects.TryGetValue(networkId, out GameObject go) ? go : null;
+
 		public void RequestSynchronization()
 		{
 			SynchronizationRequests++;
