@@ -75,6 +75,9 @@ namespace Game
 
 		public List<GearPriceData> UnequipPrices { get; set; } = new List<GearPriceData>();
 
+		// The levels at which a piece's sub stats grow: new ones, or else one of them upgraded.
+		public List<LevelSubStatsData> LevelSubStats { get; set; } = new List<LevelSubStatsData>();
+
 		// How many pieces and heroes a player may hold before upgrades; no limit unless the
 		// tables give one.
 		public int BaseGearInventoryLimit { get; set; } = int.MaxValue;
@@ -119,6 +122,7 @@ namespace Game
 			SubStatIncrements = Rows<SubStatIncrementData>(database, "SubStats");
 			SellPrices = Rows<GearPriceData>(database, "SellPrices");
 			UnequipPrices = Rows<GearPriceData>(database, "UnequipPrices");
+			LevelSubStats = Rows<LevelSubStatsData>(database, "LevelSubStats");
 			foreach (var limit in Rows<LimitRow>(database, "InventoryLimits"))
 			{
 				if (limit.Name == "Gear")
@@ -203,6 +207,42 @@ namespace Game
 				gear.SubStats.Add(new SubStats(type, GetSubStatIncrement(type, star), true));
 			}
 			return gear;
+		}
+
+		/// <summary>
+		/// A piece's sub stats on reaching its level: the level's new sub stats are rolled (of types
+		/// it has not), or, at a level that gives none, one upgradable sub stat grows by its
+		/// increment. Returns the sub stat that was added or grew (null at a level that does
+		/// neither).
+		/// </summary>
+		public SubStats UpgradeSubStats(GearInstance gear)
+		{
+			var data = LevelSubStats.FirstOrDefault(x => x.Level == gear.Level);
+			if (data == null)
+				return null;
+			SubStats changed = null;
+			if (data.NumNewSubStats > 0)
+			{
+				var candidates = SubStatIncrements.Where(x => x.Star == gear.Star && x.Type != gear.MainStats.Type && !gear.SubStats.Any(s => s.Type == x.Type)).Select(x => x.Type).Distinct().ToList();
+				for (int i = 0; i < data.NumNewSubStats && candidates.Count > 0; i++)
+				{
+					var type = candidates[GameRandom.NonDeterministic.Next(0, candidates.Count)];
+					candidates.Remove(type);
+					changed = new SubStats(type, GetSubStatIncrement(type, gear.Star), true);
+					gear.SubStats.Add(changed);
+				}
+			}
+			else
+			{
+				var upgradable = gear.SubStats.Where(x => x.Upgradable).ToList();
+				if (upgradable.Count > 0)
+				{
+					changed = upgradable[GameRandom.NonDeterministic.Next(0, upgradable.Count)];
+					changed.Value += GetSubStatIncrement(changed.Type, gear.Star);
+					gear.SubStatsUpgradeCount++;
+				}
+			}
+			return changed;
 		}
 
 		// What selling a piece gives: a currency and an amount.

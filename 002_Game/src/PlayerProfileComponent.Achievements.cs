@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Game
 {
-	// The profile's events that the achievements and the leaderboards' matchers count.
+	// The profile's events that the achievements, the leaderboards' matchers and the tracking count.
 	public partial class PlayerProfileComponent
 	{
 		public delegate void GenericAchievementDelegate(PlayerProfileComponent profile, string type, uint count = 1);
@@ -42,6 +42,16 @@ namespace Game
 		public event EndMissionDelegate OnEndMission;
 		public event EventHandler<AchievementArgs> OnCompletedAchievement;
 		public event EventHandler TutorialFinishedEvent;
+
+		// The transactions on heroes and gear that the tracking reports.
+		public event EventHandler<InteractionItemEventArgs> InteractionItemEvent;
+		public event EventHandler<InteractionGearEventArgs> InteractionGearEvent;
+
+		// Lets the social and clan components count an action of this player.
+		public void InvokeGenericAchievement(string type, uint count = 1)
+		{
+			OnGenericAchievement?.Invoke(this, type, count);
+		}
 
 		// An achievement of this player was completed: its matchers and the leaderboards hear of it.
 		public void CompletedAchievement(AchievementData achievement, AchievementType type)
