@@ -916,6 +916,61 @@ namespace Game
 			return VisibleGachas.FirstOrDefault(x => x.GameObject == gameObjectId)?.Id;
 		}
 
+		// Pays a gacha's price (one of its payments) and rolls it as many times as the payment
+		// buys; the rewards are given.
+		public async Task<GachaUserInterfaceRequestResponse> StartGachaRequest(CancellationToken ct, string gachaId, int paymentIdx)
+		{
+			var context = MakeRemote(ct, true, nameof(StartGachaRequest));
+			if (context.ShouldInvoke)
+				return (GachaUserInterfaceRequestResponse)await context.InvokeAsync(ct, gachaId, paymentIdx);
+
+			var response = new GachaUserInterfaceRequestResponse { RewardsData = new List<IRewardData>() };
+			var gachaData = VisibleGachas.FirstOrDefault(x => x.Id == gachaId);
+			var payment = gachaData?.Payments?.ElementAtOrDefault(paymentIdx);
+			if (payment == null)
+			{
+				response.SubStatus = GachaStatus.ServerError;
+				return response;
+			}
+			var price = new Dictionary<string, int> { { payment.PrimaryCurrencyId, payment.PrimaryCurrencyQty } };
+			if (!string.IsNullOrEmpty(payment.SecondaryCurrencyId))
+				price[payment.SecondaryCurrencyId] = payment.SecondaryCurrencyQty;
+			if (!HasEnoughCurrencies(price))
+			{
+				response.SubStatus = GachaStatus.NotEnoughCurrency;
+				return response;
+			}
+			var rewards = new List<LevelRewardData>();
+			for (int i = 0; i < payment.Quantity; i++)
+			{
+				var roll = await GachaRequest(ct, gachaId);
+				if (roll.Status != GachaStatus.Success)
+				{
+					response.SubStatus = roll.Status;
+					return response;
+				}
+				rewards.AddRange(roll.Rewards);
+			}
+			SpendCurrencies(price, Tracking.SpendAction.BUY, Tracking.Screen.SUMMON, gachaId, rewards);
+			foreach (var reward in rewards)
+				reward.Give(this);
+			response.RewardsData.AddRange(rewards);
+			response.SubStatus = GachaStatus.Success;
+			await PostTransaction(ct);
+			return response;
+		}
+
+		public async Task StartGachaTask(CancellationToken ct, string gachaId, int paymentIdx, Action<GachaUserInterfaceRequestResponse> callback)
+		{
+			var response = await StartGachaRequest(ct, gachaId, paymentIdx);
+			callback?.Invoke(response);
+		}
+
+		public void StartGacha(string gachaId, int paymentIdx, Action<GachaUserInterfaceRequestResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(StartGachaTask(World.CancellationToken, gachaId, paymentIdx, callback));
+		}
+
 		// Rolls a gacha once, the price being paid by the caller; the next roll takes the next
 		// loot table.
 		async Task<GachaResult> GachaRequest(CancellationToken ct, string gachaId)
