@@ -79,6 +79,23 @@ namespace Ixtarex.OnlinePlatform
 		public event EventHandler<string> DatacenterChanged;
 
 		/// <summary>
+		/// Moves this client to another datacenter: its service catalogue is read again from there.
+		/// </summary>
+		public void SetDatacenter(string datacenter)
+		{
+			if (string.IsNullOrEmpty(datacenter) || datacenter == DatacenterName)
+			{
+				return;
+			}
+			lock (pendingRequests)
+			{
+				DatacenterName = datacenter;
+				catalogue = null;
+			}
+			DatacenterChanged?.Invoke(this, datacenter);
+		}
+
+		/// <summary>
 		/// Raised after each request, sent or failed.
 		/// </summary>
 		public event EventHandler<FedRequestMessage> RequestEnded;

@@ -139,6 +139,8 @@ namespace Ixtarex.Engine
 
 		public AuthenticationComponent Authentication => Global.AllComponents.OfType<AuthenticationComponent>().FirstOrDefault() ?? GetGlobalComponent<AuthenticationComponent>();
 
+		public OnlinePlatformComponent OnlinePlatform => Global.AllComponents.OfType<OnlinePlatformComponent>().FirstOrDefault() ?? GetGlobalComponent<OnlinePlatformComponent>();
+
 		public MatchmakingComponent Matchmaking => Global.AllComponents.OfType<MatchmakingComponent>().FirstOrDefault() ?? GetGlobalComponent<MatchmakingComponent>();
 
 		public ProfileManagerComponent Profile => Global.AllComponents.OfType<ProfileManagerComponent>().FirstOrDefault() ?? GetGlobalComponent<ProfileManagerComponent>();
