@@ -95,6 +95,17 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The client joins again a match in progress: its synchronization starts again, and the
+		/// game's packets wait for the first synchronized frame.
+		/// </summary>
+		public void ReconnectToInProgressGame()
+		{
+			isReconnect = true;
+			CanProcessSynchronizationPacket = false;
+			World.GetGlobalComponent<GameSynchronizationComponent>().StartSynchronization(true, null);
+		}
+
+		/// <summary>
 		/// A client that processed its first synchronized frame asks the server for the whole
 		/// state of the match.
 		/// </summary>

@@ -60,6 +60,9 @@ namespace Game
 
 		public int Assists { get; set; }
 
+		// The characters the player revived (co-op).
+		public int Revives { get; set; }
+
 		/// <summary>
 		/// The object of the character the player plays; setting it tells CharacterChangedEvent.
 		/// </summary>
