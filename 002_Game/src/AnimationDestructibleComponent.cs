@@ -2,6 +2,7 @@ using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Aspects;
 using Ixtarex.Sequences;
+using Ixtarex.Engine.UI.VFX;
 
 namespace Game
 {

@@ -126,7 +126,7 @@ namespace Game
             }
         }
 
-        void TrackedBuffAdded(object sender, BuffApplierComponent.BuffAddedEventArgs e)
+        void TrackedBuffAdded(object sender, BuffAddedEventArgs e)
         {
             CharacterComponent airship = e.AffectedObject.GetComponent<CharacterComponent>();
             // Only spawned characters are reported, since characters without SpawnInfo are
@@ -137,7 +137,7 @@ namespace Game
             }
         }
 
-        void TrackedBuffRemoved(object sender, BuffApplierComponent.BuffAddedEventArgs e)
+        void TrackedBuffRemoved(object sender, BuffAddedEventArgs e)
         {
             CharacterComponent airship = e.AffectedObject.GetComponent<CharacterComponent>();
             if (airship?.SpawnInfo != null)

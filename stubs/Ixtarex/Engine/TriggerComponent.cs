@@ -26,5 +26,27 @@ namespace Ixtarex.Engine
 			if (inside.Remove(target))
 				Left?.Invoke(this, new TriggerZoneEventArgs(target));
 		}
+
+		// The objects a trigger watches, and whether a position is in its zone: each frame the watched
+		// objects that are in enter, and those that left (or are no longer watched) leave.
+		protected virtual IEnumerable<GameObject> GetTargets() => System.Linq.Enumerable.Empty<GameObject>();
+
+		protected virtual bool IsInZone(Vector3 position) => false;
+
+		public override void OnUpdate()
+		{
+			base.OnUpdate();
+			HashSet<GameObject> targets = new HashSet<GameObject>(GetTargets());
+			foreach (GameObject target in targets)
+			{
+				if (IsInZone(target.WorldPosition))
+					Enter(target);
+				else
+					Leave(target);
+			}
+			foreach (GameObject target in System.Linq.Enumerable.ToList(inside))
+				if (!targets.Contains(target))
+					Leave(target);
+		}
 	}
 }

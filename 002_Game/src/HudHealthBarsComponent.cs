@@ -1,0 +1,45 @@
+using System;
+using Ixtarex.Engine;
+
+namespace Game
+{
+	/// <summary>
+	/// The health bars over the characters (the UI draws them): their kinds, when allies' and
+	/// enemies' bars show, and the character the player focuses.
+	/// </summary>
+	[Component("Game Specific/HUD Health Bars")]
+	public class HudHealthBarsComponent : Component
+	{
+		public enum HealthBarType
+		{
+			CHARACTER,
+			ALLY,
+			ENEMY,
+			Enemy = ENEMY,
+			ESCORT,
+			Neutral,
+			WorldBoss,
+			GuildwarGuardian,
+		}
+
+		public enum HPBarVisibility
+		{
+			Always,
+			OnlyIfDamaged,
+			Never,
+		}
+
+		public CharacterComponent FocusedCharacter { get; private set; }
+
+		public event EventHandler<CharacterComponent> FocusChanged;
+
+		/// <summary>
+		/// Brings the character's bar forward (the boss bar's tap).
+		/// </summary>
+		public void FocusTarget(CharacterComponent character)
+		{
+			FocusedCharacter = character;
+			FocusChanged?.Invoke(this, character);
+		}
+	}
+}
