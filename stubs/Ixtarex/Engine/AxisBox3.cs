@@ -13,6 +13,9 @@ namespace Ixtarex.Engine
 
 		public Vector3 Max { get; set; }
 
+		// The box's size on each axis.
+		public Vector3 Extent => Max - Min;
+
 		public static AxisBox3 FromPointSize(Vector3 center, Vector3 size)
 		{
 			return new AxisBox3(center - size * 0.5f, center + size * 0.5f);

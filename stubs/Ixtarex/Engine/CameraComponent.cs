@@ -29,6 +29,31 @@ namespace Ixtarex.Engine
 
 		public void ApplyTransform(CameraTransformBit bits) => AppliedTransform = bits;
 
+		// Where a point of the world is on the screen, from (0, 0) top left to (1, 1) bottom right, for a
+		// perspective camera at its object's place looking along its front.
+		public Vector2 WorldToScreenRatio(Vector3 point)
+		{
+			Vector3 d = point - (GameObject?.WorldPosition ?? Vector3.Zero);
+			Quaternion rotation = GameObject?.WorldRotation ?? Quaternion.Identity;
+			float z = Vector3.Dot(d, rotation * Vector3.Front);
+			float tan = (float)System.Math.Tan(FOV.Radians / 2);
+			if (z == 0 || tan == 0)
+				return new Vector2(0.5f, 0.5f);
+			float x = Vector3.Dot(d, rotation * Vector3.Right) / (z * tan * AspectRatio);
+			float y = Vector3.Dot(d, rotation * Vector3.Up) / (z * tan);
+			return new Vector2((x + 1) / 2, (1 - y) / 2);
+		}
+
+		// The line of the world seen at a point of the screen, from the near plane to the far one.
+		public Line3 ScreenRatioToWorld(Vector2 ratio)
+		{
+			Vector3 position = GameObject?.WorldPosition ?? Vector3.Zero;
+			Quaternion rotation = GameObject?.WorldRotation ?? Quaternion.Identity;
+			float tan = (float)System.Math.Tan(FOV.Radians / 2);
+			Vector3 direction = rotation * Vector3.Front + rotation * Vector3.Right * ((2 * ratio.X - 1) * tan * AspectRatio) + rotation * Vector3.Up * ((1 - 2 * ratio.Y) * tan);
+			return Line3.FromPoints(position + direction * Near, position + direction * Far);
+		}
+
 		// The camera's native handle: its object's.
 		public System.IntPtr Self => GameObject?.Self ?? System.IntPtr.Zero;
 

@@ -7,6 +7,13 @@ namespace Ixtarex.Engine
 
 		public string CurrentClip { get; private set; }
 
+		public bool Loop { get; set; }
+
+		// The speed of the play (1 is the authored speed).
+		public float TimeRatio { get; set; } = 1f;
+
+		public event System.EventHandler CinematicStop;
+
 		public bool IsPlaying { get; private set; }
 
 		public void Play(string clip)
@@ -17,7 +24,10 @@ namespace Ixtarex.Engine
 
 		public void Stop()
 		{
+			if (!IsPlaying)
+				return;
 			IsPlaying = false;
+			CinematicStop?.Invoke(this, System.EventArgs.Empty);
 		}
 	}
 }

@@ -35,6 +35,13 @@ namespace Ixtarex.Engine
 
 		public void AddDefaultDLCFeatures(string feature) => DefaultDLCFeatures.Add(feature);
 
+		public bool HasActiveDLCFeature(string feature) => DefaultDLCFeatures.Contains(feature);
+
+		// Whether the device is that gaming phone (its screen's refresh rates); the host says so.
+		public bool IsROGPhone { get; set; }
+
+		public bool isROGPhone() => IsROGPhone;
+
 		/// <summary>
 		/// The worlds this process runs: the first, and the server worlds a server hosts.
 		/// </summary>

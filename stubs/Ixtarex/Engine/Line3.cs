@@ -5,5 +5,7 @@ namespace Ixtarex.Engine
 	{
 		public Vector3 Start;
 		public Vector3 End;
+
+		public static Line3 FromPoints(Vector3 start, Vector3 end) => new Line3 { Start = start, End = end };
 	}
 }

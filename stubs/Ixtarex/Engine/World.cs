@@ -295,6 +295,24 @@ namespace Ixtarex.Engine
 
 		public event RenderLayerHandlerCallback OnEndRenderLayer;
 
+		// The legal data of the CRM (age and country restrictions), when the scene has it.
+		public CRMLegalDataComponent CRMLegalData => Global.GetComponent<CRMLegalDataComponent>() ?? EnumerateActiveComponents<CRMLegalDataComponent>().FirstOrDefault();
+
+		// The serializers' settings of the scene's network streams (none here).
+		public object SceneSerializersSettings => null;
+
+		public Time PhysicsDeltaTime => ConstantDeltaTime;
+
+		// The first component of a type in the world (its global components first).
+		public T GetComponent<T>() where T : class => Global.GetComponent<T>() ?? Root.AllComponents.OfType<T>().FirstOrDefault();
+
+		// An object made from a template file, under a parent (the root by default).
+		public System.Threading.Tasks.Task<GameObject> CreateObjectFromFileAsync(string file, GameObject parent, Vector3? position, Quaternion? rotation, CreateOptions options, CancellationToken ct)
+		{
+			ct.ThrowIfCancellationRequested();
+			return System.Threading.Tasks.Task.FromResult((parent ?? Root).AddGameObjectFromFile(file, null, position, rotation, options));
+		}
+
 		// The layers whose objects are not drawn.
 		public HashSet<string> GlobalExcludeLayers { get; } = new HashSet<string>();
 
