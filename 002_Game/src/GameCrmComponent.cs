@@ -11,7 +11,7 @@ namespace Game
 	/// parameters under the member's name; a setting the config does not hold keeps its default
 	/// (the caller's, where it passes one).
 	/// </summary>
-	public class GameCrmComponent : CRMComponent
+	public partial class GameCrmComponent : CRMComponent
 	{
 		/// <summary>
 		/// Raised once this player's CRM component has initialized.
