@@ -16,6 +16,11 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		// The engine's own strings that the game names ("SAU_" + table + string, camel-cased).
+		public static readonly LocId SAU_TechUpgradeRequiredTitle = new LocId("tech.upgrade_required_title");
+		public static readonly LocId SAU_TechUpgradeRequired = new LocId("tech.upgrade_required");
+		public static readonly LocId SAU_MenuCommonBtnOk = new LocId("menu.common_btn_ok");
+
 		public string Id { get; private set; }
 
 		public string TableId { get; private set; }
