@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -372,6 +373,12 @@ namespace Game
 		int GW_GetEndMissionBaseReward(int rank, int totalEntries)
 		{
 			return 3 + (rank >= 0 && totalEntries > 0 && rank < totalEntries / 2 ? 1 : 0);
+		}
+
+		// The player has seen the matchup under way.
+		public void GW_SetGuildwarMatchupSeen()
+		{
+			MoreAsync.FireAndForgetTask(SetGuildwarMatchupSeenRequest());
 		}
 
 		// Sends the clan's members a guild war event.

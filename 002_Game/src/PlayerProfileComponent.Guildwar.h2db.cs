@@ -31,7 +31,7 @@ namespace Game
 
 		// The clan's record, as the server saved it last and synchronized to the client.
 		[SyncReliable]
-		public GuildwarInfo GuildwarData { get; set; }
+		public GuildwarInfo GuildwarRecord { get; set; }
 
 		// Per hero's unique id: how many guild war missions it died in this matchup.
 		[SyncReliable]
@@ -42,20 +42,70 @@ namespace Game
 
 		public GuildwarInfo GetGuildwarInfo()
 		{
-			if (GuildwarData != null && GuildwarData.profile == null)
+			if (GuildwarRecord != null && GuildwarRecord.profile == null)
 			{
-				GuildwarData.profile = this;
-				GuildwarData.PostLoad();
+				GuildwarRecord.profile = this;
+				GuildwarRecord.PostLoad();
 			}
-			return GuildwarData;
+			return GuildwarRecord;
 		}
 
 		protected void SetGuildwarInfoServer(GuildwarInfo info)
 		{
-			GuildwarData = info;
+			GuildwarRecord = info;
 		}
 
 		public GuildwarInfo.CombatStats GW_GetCombatStats(string fedId) => GetGuildwarInfo()?.GetCombatStats(fedId);
+
+		// A clan member the matchup's attackers may fight: its name, portrait, defense and the
+		// tokens each round won against it adds.
+		public class GuildwarOpponent
+		{
+			public string FedId { get; set; }
+			public string Name { get; set; }
+			public string Avatar { get; set; }
+			public int BonusReward { get; set; }
+			public GuildwarDefense Defense { get; set; } = new GuildwarDefense();
+		}
+
+		// The matchup under way as the screens show it: the opposing clan and its defenders.
+		public class GuildwarData
+		{
+			public bool IsNewMatchup { get; set; }
+			public string OpponentClanName { get; set; }
+			public string OpponentClanAlias { get; set; }
+			public int OpponentClanLevel { get; set; }
+			public List<GuildwarOpponent> Opponents { get; set; } = new List<GuildwarOpponent>();
+		}
+
+		// The opponent the player picked for the battle it starts, shown again on its result.
+		public static GuildwarOpponent GW_PreSelectedOpponent { get; private set; }
+
+		public void GW_SetPreSelectedOpponent(GuildwarOpponent opponent)
+		{
+			GW_PreSelectedOpponent = opponent;
+		}
+
+		// Null without a matchup; new until the player has seen it.
+		public GuildwarData GW_GetGuildwarData()
+		{
+			MatchupInfo matchup = GetGuildwarInfo()?.MatchupInfo;
+			if (matchup == null || matchup.MatchupId == 0)
+				return null;
+			return new GuildwarData
+			{
+				IsNewMatchup = matchup.MatchupId != GW_LastSeenId,
+				OpponentClanName = matchup.DefGuild,
+				OpponentClanAlias = matchup.DefGuildTag,
+				Opponents = matchup.OpponentDefBench.Where(x => !matchup.OppLeftClan.Contains(x.FedId)).Select(x => new GuildwarOpponent
+				{
+					FedId = x.FedId,
+					Name = x.PlayerName,
+					BonusReward = x.BonusReward,
+					Defense = new GuildwarDefense { HeroesDefenseList = x.Defense1 ?? new List<LoadoutDataSimplified>(), HeroesDefenseList2 = x.Defense2 ?? new List<LoadoutDataSimplified>() },
+				}).ToList(),
+			};
+		}
 
 		public int GW_GetEnergy() => GetGuildwarInfo()?.GetEnergy() ?? 0;
 
