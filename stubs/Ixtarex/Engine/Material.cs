@@ -42,6 +42,11 @@ namespace Ixtarex.Engine
 			return new Material { Name = path, Macros = macros };
 		}
 
+		public bool HasParameter(string name) => parameters.ContainsKey(name);
+
+		// The names of the material's parameters (those asked for or set).
+		public IEnumerable<string> GetParameters() => new List<string>(parameters.Keys);
+
 		public MaterialParameter GetParameter(string name)
 		{
 			if (!parameters.TryGetValue(name, out MaterialParameter parameter))
