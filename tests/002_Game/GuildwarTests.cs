@@ -37,5 +37,22 @@ namespace Tests.Game
 			Assert.Single(info.GetMatchupLogsWhere(DateTime.MinValue, false, true, true, false));
 			Assert.Equal(new[] { "c2" }, info.GetPreviousMatchedClanId(3));
 		}
+
+		[Fact]
+		public void TheDefendingClanLosesItsDefenseWhenTheAttackerWins()
+		{
+			var attacker = new GuildwarInfo { DefBench = new List<string> { "a1" } };
+			attacker.StartMatchup(DateTime.UtcNow, new List<OpponentMatchupInfo> { new OpponentMatchupInfo { FedId = "d1" } }, null, new Clan { Id = "c1" }, new Clan { Id = "c2" }, 1, 3, false);
+			var defender = new GuildwarInfo();
+			Assert.True(defender.StartDefenseMatchup(attacker, new Clan { Id = "c1" }, new Clan { Id = "c2" }));
+			Assert.True(defender.HasActiveDefense());
+			Assert.False(attacker.IsMatchupActive(attacker.MatchupInfo.MatchupId + 1));
+
+			Assert.True(defender.Defense(Battle("a1", "d1", true, true), true, attacker));
+			MatchupLog log = Assert.Single(defender.MatchupLogs);
+			Assert.True(log.Defense);
+			Assert.False(log.Victory);
+			Assert.False(new GuildwarInfo().Defense(Battle("a1", "d1"), false, attacker));
+		}
 	}
 }
