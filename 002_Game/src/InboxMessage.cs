@@ -297,6 +297,9 @@ namespace Game
 
 		public List<LevelRewardData> Rewards { get; set; } = new List<LevelRewardData>();
 
+		// The values that the message's texts are formatted with (a coupon's code, ...).
+		public List<object> parameters { get; set; } = new List<object>();
+
 		public string Title
 		{
 			get { return title; }

@@ -22,5 +22,9 @@ namespace Game
         
         public int SoftCurrency { get; set; }
         public int HardCurrency { get; set; }
+
+        // What the coupon gives, and when it was redeemed.
+        public System.Collections.Generic.List<LevelRewardData> RewardList { get; set; } = new System.Collections.Generic.List<LevelRewardData>();
+        public DateTime AddTimer { get; set; }
     }
 }

@@ -369,7 +369,7 @@ namespace Game
 
             // This list is filled but never read in this method.
             List<string> PosibleResponses = new List<string>();
-            StorageService.Instance.SetCommandLog(CommandLog.Category.CouponRedeem, DateTime.UtcNow, 0);
+            Session.GetService<StorageService>().SetCommandLog(CommandLog.Category.CouponRedeem, DateTime.UtcNow, 0);
             PosibleResponses.Add("COUPON_NOT_FOUND");
             PosibleResponses.Add("COUPON_ALREADY_USED");
             PosibleResponses.Add("COUPON_EXPIRED");
@@ -382,7 +382,7 @@ namespace Game
             if (result.Status == "OK")
             {
                 success = true;
-                response.Result = IrisRedeemRequestResponse.Status.Succesful;
+                response.SubStatus = IrisRedeemStatus.SUCCESS;
 
                 // Only the entry whose CouponId matches the code is copied. Any other entry leaves
                 // an empty ResolvedCoupon in resolved, so only the matching coupon adds shop items
@@ -404,13 +404,13 @@ namespace Game
 
                 // The backend is told the coupon was applied before the rewards are granted
                 // locally, and the payload carries the profile change taken from storage.
-                var profile = await StorageService.Instance.AddMetaProfileChangeAsync();
+                var profile = await Session.GetService<StorageService>().AddMetaProfileChangeAsync();
                 var json = AssetsComponent.GenerateCouponPayload(coupon, CouponCodeType.IRIS_COUPON, profile);
                 await result._Client.PostCouponAfterApply(JsonUtils.ToJson(json));
             }
             else
             {
-                response.Result = IrisRedeemRequestResponse.Status.ServerError;
+                response.SubStatus = IrisRedeemStatus.FAILURE;
             }
 
             if (success)
@@ -422,7 +422,7 @@ namespace Game
                 {
                     try
                     {
-                        ProcessReward(response.RewardList[i].Id, response.RewardList[i].Amount, Tracking.IncomeSource.UNLOCK);
+                        ProcessReward(response.RewardList[i].Id, response.RewardList[i].Amount, Tracking.IncomeSource.TRACKING_TODO);
 
                         InboxMessage message;
                         // The event coupons for Sally fashion and Sally champions get event
@@ -431,11 +431,11 @@ namespace Game
                         string couponCode = GameEventDataComponent.GetSallyEventCodeName(coupon) ?? GameEventDataComponent.EVENT_COUPON;
                         if (couponCode == GameEventDataComponent.EVENT_COUPON_SALLY_FASHION_FIX || couponCode == GameEventDataComponent.EVENT_COUPON_SALLY_CHAMPIONS)
                         {
-                            message = new InboxMessage(InboxMessage.Category.EVENT_COUPON, new InboxMessage.LocInfo(couponCode), new InboxMessage.LocInfo(couponCode, $"{coupon}_reward"));
+                            message = new InboxMessage(InboxMessage.Category.Inbox, new InboxMessage.LocInfo(couponCode), new InboxMessage.LocInfo(couponCode, $"{coupon}_reward"), null, InboxMessage.Sender.Ixtarex.ToString());
                         }
                         else
                         {
-                            message = new InboxMessage(InboxMessage.Category.REWARD, new InboxMessage.LocInfo("menu.inbox_gift_from_dev", coupon), new InboxMessage.LocInfo("menu.inbox_gift_for_testing", coupon));
+                            message = new InboxMessage(InboxMessage.Category.Inbox, new InboxMessage.LocInfo("menu.inbox_gift_from_dev", coupon), new InboxMessage.LocInfo("menu.inbox_gift_for_testing", coupon), null, InboxMessage.Sender.Ixtarex.ToString());
                         }
                         message.parameters.Add(coupon);
                         AddMessage(message);
@@ -443,12 +443,12 @@ namespace Game
                     catch (Exception e)
                     {
                         string responseData = coupon;
-                        Ixtarex.Logs.LogError(e.ToString(), e.StackTrace, responseData);
+                        Ixtarex.Log.Error(e.ToString(), null, responseData, e);
                     }
                 }
             }
 
-            StorageService.Instance.SetCommandLog(CommandLog.Category.CouponRedeem, DateTime.UtcNow, 1);
+            Session.GetService<StorageService>().SetCommandLog(CommandLog.Category.CouponRedeem, DateTime.UtcNow, 1);
             response.AddTimer = DateTime.UtcNow;
 
 

@@ -46,12 +46,29 @@ namespace Ixtarex.OnlinePlatform
 		/// <summary>
 		/// Redeems a coupon code; the service answers with what the coupon gives.
 		/// </summary>
-		public async Task<byte[]> RedeemCoupon(string couponCode, CancellationToken ct)
+		public async Task<byte[]> RedeemCoupon(string couponCode, CancellationToken ct, string report = null)
 		{
 			using (var request = AssetsApi.GetRedeemCouponRequest(Session, couponCode))
-			using (var response = await Federation.SendRequest(request, ct))
 			{
-				return await response.Content.ReadAsByteArrayAsync();
+				if (report != null)
+				{
+					request.Parameters.TryAdd("data", report);
+				}
+				using (var response = await Federation.SendRequest(request, ct))
+				{
+					return await response.Content.ReadAsByteArrayAsync();
+				}
+			}
+		}
+
+		/// <summary>
+		/// What a coupon code gives, without redeeming it.
+		/// </summary>
+		public async Task<JToken> GetCouponInfo(string couponCode, CancellationToken ct)
+		{
+			using (var request = AssetsApi.GetRedeemCouponInfoRequest(Session, couponCode))
+			{
+				return (await JsonRequest(request, ct)).Token;
 			}
 		}
 	}

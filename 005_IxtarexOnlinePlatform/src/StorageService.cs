@@ -65,6 +65,26 @@ namespace Ixtarex.OnlinePlatform
 		}
 
 		/// <summary>
+		/// Records in the player's stored profile the last run of a command: when, and its state.
+		/// </summary>
+		public Task SetCommandLog(CommandLog.Category category, System.DateTime time, int state, CancellationToken ct = default(CancellationToken))
+		{
+			var entry = new Newtonsoft.Json.Linq.JObject { ["time"] = time, ["state"] = state };
+			return SetProfileField("_commandLog." + category, JsonUtils.ToJson(entry), "storage", Credential.Me, null, StorageApi.Operation.Set, ct);
+		}
+
+		/// <summary>
+		/// Marks the player's stored profile as changed by a command; answers the mark, which the
+		/// command's report carries.
+		/// </summary>
+		public async Task<Newtonsoft.Json.Linq.JObject> AddMetaProfileChangeAsync(CancellationToken ct = default(CancellationToken))
+		{
+			var change = new Newtonsoft.Json.Linq.JObject { ["time"] = System.DateTime.UtcNow, ["fed_id"] = Session.FedId.ToString() };
+			await SetProfileField("_meta.change", JsonUtils.ToJson(change), "storage", Credential.Me, null, StorageApi.Operation.Set, ct);
+			return change;
+		}
+
+		/// <summary>
 		/// A JSON array: for each of the comma-separated credentials, its profile with the given
 		/// fields.
 		/// </summary>
