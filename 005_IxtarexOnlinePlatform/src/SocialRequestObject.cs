@@ -4,10 +4,19 @@ using Newtonsoft.Json.Linq;
 namespace Ixtarex.OnlinePlatform
 {
 	/// <summary>
-	/// A pending request between users: a connection, a clan membership or an invitation.
+	/// A pending request between users: a connection, a clan membership or an invitation; the
+	/// requester and the user to connect to as the service names them, the clan a clan request
+	/// is about, and the game it was made in.
 	/// </summary>
 	public class SocialRequestObject
 	{
+		public enum RequestState
+		{
+			Pending,
+			Accepted,
+			Rejected,
+		}
+
 		[JsonProperty("id")]
 		public string Id { get; set; }
 
@@ -18,7 +27,19 @@ namespace Ixtarex.OnlinePlatform
 		public string Status { get; set; }
 
 		[JsonProperty("requester")]
-		public Credential Requester { get; set; }
+		public SocialConnection Requester { get; set; }
+
+		[JsonProperty("connector")]
+		public SocialConnection Connector { get; set; }
+
+		[JsonProperty("recipient")]
+		public SocialConnection Recipient { get; set; }
+
+		[JsonProperty("group")]
+		public Clan Clan { get; set; }
+
+		[JsonProperty("game")]
+		public string Game { get; set; }
 
 		[JsonProperty("target")]
 		public Credential Target { get; set; }

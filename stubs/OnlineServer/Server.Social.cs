@@ -209,12 +209,19 @@ namespace OnlineServer
 				["id"] = Guid.NewGuid().ToString("N"),
 				["type"] = "connection_approval",
 				["status"] = "pending",
-				["requester"] = "fed_id:" + me,
+				["requester"] = Person(call.Account),
+				["connector"] = Person(target),
 				["target"] = "fed_id:" + target.FedId,
 				["data"] = new JObject { ["connection_type"] = type },
 			};
 			socialRequests.Add(request);
 			return Ok(request);
+		}
+
+		// A user as a request names them: credential, fed id and name.
+		private static JObject Person(Account account)
+		{
+			return new JObject { ["credential"] = "fed_id:" + account.FedId, ["fed_id"] = account.FedId, ["name"] = account.Profile["name"] };
 		}
 
 		/// <summary>
@@ -225,7 +232,7 @@ namespace OnlineServer
 		{
 			string me = "fed_id:" + call.Account.FedId;
 			bool received = path.Length > 1 && path[1] == "received";
-			var mine = socialRequests.Where(x => (string)x[received ? "target" : "requester"] == me).ToList();
+			var mine = socialRequests.Where(x => (received ? (string)x["target"] : "fed_id:" + (string)x["requester"]["fed_id"]) == me).ToList();
 			if (path.Length == 2 && call.Method == "GET")
 			{
 				string status = call.Arg("status") ?? "pending";
@@ -248,7 +255,7 @@ namespace OnlineServer
 				if (accept)
 				{
 					string type = (string)request["data"]["connection_type"];
-					string requester = ((string)request["requester"]).Substring(7);
+					string requester = (string)request["requester"]["fed_id"];
 					connections.Add((type, requester, call.Account.FedId));
 					connections.Add((type, call.Account.FedId, requester));
 				}

@@ -323,7 +323,7 @@ namespace Tests.OnlinePlatform
 			Assert.Equal("Bob", (await alice.GetService<SocialProfileService>().GetSocialProfile(ct, bob.FedId)).Name);
 
 			var asked = await alice.GetService<SocialService>().GetAddConnectionRequest(bob.FedId, ct: ct);
-			Assert.Equal(alice.FedId, Assert.Single(await alice.GetService<SocialService>().GetSentPendingRequests(ct: ct)).Requester);
+			Assert.Equal((string)alice.FedId, Assert.Single(await alice.GetService<SocialService>().GetSentPendingRequests(ct: ct)).Requester.FedId);
 			var pending = Assert.Single(await bob.GetService<SocialService>().GetPendingRequests(ct: ct));
 			Assert.Equal(asked.Id, pending.Id);
 			Assert.Equal((string)RequestObjectType.ConnectionApproval, pending.Type);
