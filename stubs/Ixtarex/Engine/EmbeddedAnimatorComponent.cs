@@ -18,6 +18,11 @@ namespace Ixtarex.Engine
 
 		public int GetClipIndex(string name) => Clips.IndexOf(name);
 
+		// The kinds of track of its clips (none read from the model here: those added).
+		public HashSet<glitch.collada.SChannel.Type> TrackTypes { get; } = new HashSet<glitch.collada.SChannel.Type>();
+
+		public bool HasAnimationTrackOfType(glitch.collada.SChannel.Type type) => TrackTypes.Contains(type);
+
 		// Advances the animation by a time (nothing to advance here).
 		public void FakeUpdate(float seconds)
 		{

@@ -131,6 +131,10 @@ namespace Ixtarex.Engine
 			}
 		}
 
+		// The root object of the model the object was imported with (no model is imported here: each object
+		// is its own).
+		public GameObject GetColladaRoot() => this;
+
 		// Ends an object's creation that was left pending (its components start with the next frame).
 		public void FinishCreate()
 		{

@@ -3,5 +3,7 @@ namespace Ixtarex.Engine
 {
 	public interface IAnimator
 	{
+		// Whether one of its animations has a track of the kind (morph targets, ...).
+		bool HasAnimationTrackOfType(glitch.collada.SChannel.Type type);
 	}
 }
