@@ -998,5 +998,22 @@ namespace Game
 		}
 
 		#endregion
+
+		#region In-app store
+
+		// A purchase that went through: its items, once delivered, are those of this item.
+		void IapStore_PurchaseCompleted(object sender, IapStoreComponent.PurchaseCompletedArgs e)
+		{
+			CurrentItemId = e.Item;
+			IsGoogleRedeem = false;
+		}
+
+		// A code redeemed in the device's store: its items come through the inbox.
+		void IapStore_GoogleRedeemCodeClaimed(object sender, EventArgs e)
+		{
+			IsGoogleRedeem = true;
+		}
+
+		#endregion
 	}
 }

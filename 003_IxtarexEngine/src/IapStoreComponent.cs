@@ -63,6 +63,11 @@ namespace Ixtarex.Engine
 
 		public event EventHandler<PurchaseFailedArgs> PurchaseFailed;
 		public event EventHandler<PurchaseCompletedArgs> PurchaseCompleted;
+
+		/// <summary>
+		/// Raised when the device's store tells of a promotion code redeemed outside the game.
+		/// </summary>
+		public event EventHandler GoogleRedeemCode;
 		public event EventHandler<StoreRefreshedArgs> StoreRefreshed;
 
 		public override void OnStart()
