@@ -244,11 +244,19 @@ namespace Game
 			public string PoolId { get; set; }
 
 			public DateTime Expiration { get; set; }
+
+			// What a coupon of the pool gives: amounts by item id.
+			public Dictionary<string, int> Rewards { get; set; } = new Dictionary<string, int>();
 		}
 
 		public class RedeemMenuInfo
 		{
 			public List<CouponPool> CouponPools { get; set; } = new List<CouponPool>();
+
+			// The texts of the inbox message that brings a coupon's rewards.
+			public string InboxTitleLocId { get; set; }
+			public string InboxSubtitleLocId { get; set; }
+			public string InboxMessageLocId { get; set; }
 		}
 
 		/// <summary>
