@@ -17,6 +17,12 @@ namespace Ixtarex.Engine
 			return nextTextId++;
 		}
 
+		// Place, scale, alignment and colour only matter to the drawing.
+		public int CreateText(string text, int x, int y, double scale, UI.Flash.Text.TextFormatAlign align, UI.Flash.Text.TextFormatVAlign valign, int color, int layer)
+		{
+			return CreateText(text);
+		}
+
 		public void SetText(int id, string text)
 		{
 			if (texts.ContainsKey(id))

@@ -13,6 +13,7 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		Centered = Center,
 		MIDDLE = Center,
 		RIGHT = Right,
-		JUSTIFY = Justify
+		JUSTIFY = Justify,
+		eTFA_ALIGN_LEFT = Left
 	}
 }

@@ -12,6 +12,7 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		CENTER = Center,
 		Middle = Center,
 		MIDDLE = Center,
-		BOTTOM = Bottom
+		BOTTOM = Bottom,
+		eTFVA_ALIGN_TOP = Top
 	}
 }
