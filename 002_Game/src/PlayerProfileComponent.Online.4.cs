@@ -10,6 +10,7 @@ using Ixtarex.CorePlugins;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.OnlinePlatform.Api;
 using System.Threading.Tasks;
 #if UNITY_PC
 using UnityEngine;
