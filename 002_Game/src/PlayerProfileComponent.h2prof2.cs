@@ -229,13 +229,16 @@ namespace Game
 			return (await GetLeaderboardByEntryId(leaderboardId, entryId, 1))?.myEntry;
 		}
 
-		// The player's rank and score in the season's leaderboard give the season's rewards.
+		// The player's rank and score in the season's leaderboard give its league, whose rewards for
+		// the season are given.
 		async Task GiveEventReward(EventType eventType, string eventId, int seasonIndex)
 		{
 			var entry = await GetMyEntryFromArbitraryLeaderboard(CreateLeaderboardId(eventId), (string)FedId);
 			if (entry != null && entry.Rank > 0)
 			{
-				var rewards = World.GetGlobalComponent<ArenaTableComponent>().GetRewardList(this, eventType, entry.Rank, entry.Score);
+				var table = World.GetGlobalComponent<ArenaTableComponent>();
+				var league = table.GetLeagueInfo(this, eventType, entry.Rank, entry.Score);
+				var rewards = table.GetRewardListByIndex(this, eventType, seasonIndex, table.GetLeagueDefinitions(this, eventType).IndexOf(league));
 				foreach (var reward in rewards ?? new List<LevelRewardData>())
 					reward.Give(this);
 			}
