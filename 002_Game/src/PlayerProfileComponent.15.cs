@@ -114,7 +114,7 @@ namespace Game
         {
             // The first time-limited event that is a COOP boss event is used, and with none a
             // debug popup is shown instead.
-            var coop = GetProfile().CachedGameTimeLimitedEvents.Where(x=>x.Event is TimeLimitedCOOPBossEvent)?.FirstOrDefault()?.Event as TimeLimitedCOOPBossEvent;
+            var coop = World.GetProfile().CachedGameTimeLimitedEvents.Where(x=>x.Event is TimeLimitedCOOPBossEvent)?.FirstOrDefault()?.Event as TimeLimitedCOOPBossEvent;
             if (coop != null)
             {
                 await PostInCoopLeaderboardDebug(Difficulty.Normal, coop.Id);
