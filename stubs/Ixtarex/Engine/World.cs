@@ -313,6 +313,20 @@ namespace Ixtarex.Engine
 			return System.Threading.Tasks.Task.FromResult((parent ?? Root).AddGameObjectFromFile(file, null, position, rotation, options));
 		}
 
+		readonly Dictionary<string, GameObjectPool> pools = new Dictionary<string, GameObjectPool>();
+
+		// The pool of a template's objects (one per template file).
+		public GameObjectPool GetGameObjectPool(Ixtarex.Templates.TObject template)
+		{
+			string key = template.SourceName ?? "";
+			lock (pools)
+			{
+				if (!pools.TryGetValue(key, out GameObjectPool pool))
+					pools[key] = pool = new GameObjectPool(template);
+				return pool;
+			}
+		}
+
 		// The layers whose objects are not drawn.
 		public HashSet<string> GlobalExcludeLayers { get; } = new HashSet<string>();
 
