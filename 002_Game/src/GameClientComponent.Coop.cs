@@ -64,6 +64,40 @@ namespace Game
         }
 
         /// <summary>
+        /// The bot plays the owner's hero of that unique id; a room that the bot fills stops being
+        /// joinable.
+        /// </summary>
+        private async Task AddBotToCoopRoom(int uniqueId, CancellationToken ct)
+        {
+            try
+            {
+                HeroDef def = World.GetProfile()?.Heroes.FirstOrDefault(x => x.UniqueID == uniqueId);
+                if (def == null)
+                {
+                    return;
+                }
+
+                int botCount = 0;
+                string bots = AddNewBot(def, out botCount);
+                var body = new System.Collections.Generic.Dictionary<string, object>
+                {
+                    {"bots", bots }
+                };
+                body.Add("botsOwner", GameplayServerLink.Room.Owner.FedId.ToString());
+                if (GameplayServerLink.Room.Members.Count + botCount >= GameplayServerLink.Room.Capacity)
+                {
+                    body.Add("_joinable", 0);
+                }
+                await GameplayServerLink.UpdateRoom(body, ct);
+
+                ct.ThrowIfCancellationRequested();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
         /// Same as the custom-lobby overload, but the bot is built from a hero definition. A null
         /// botsArray here would throw when the bot is added.
         /// </summary>
@@ -117,6 +151,33 @@ namespace Game
             {
                 MoreAsync.FireAndForgetTask(
                     ModifyBotInCoopRoom(botId,uniqueId,CancellationToken));
+            }
+        }
+
+        /// <summary>
+        /// The bot plays the owner's hero of that unique id from now on.
+        /// </summary>
+        private async Task ModifyBotInCoopRoom(string botId, int uniqueId, CancellationToken ct)
+        {
+            try
+            {
+                HeroDef def = World.GetProfile()?.Heroes.FirstOrDefault(x => x.UniqueID == uniqueId);
+                if (def == null)
+                {
+                    return;
+                }
+
+                var body = new System.Collections.Generic.Dictionary<string, object>
+                {
+                    {"bots", ModifyBot(botId, def) }
+                };
+                body.Add("botsOwner", GameplayServerLink.Room.Owner.FedId.ToString());
+                await GameplayServerLink.UpdateRoom(body, ct);
+
+                ct.ThrowIfCancellationRequested();
+            }
+            catch (Exception)
+            {
             }
         }
 
