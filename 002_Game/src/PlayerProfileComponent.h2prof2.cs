@@ -1018,5 +1018,25 @@ namespace Game
 		}
 
 		#endregion
+
+		#region The UI's forms of the requests
+
+		public Task<GearSubStatsRerollResponse> RerollGearSubStatsTask(CancellationToken ct, int gearUID, int costIndex)
+		{
+			return RerollGearSubStatsRequest(gearUID, costIndex);
+		}
+
+		// Redeems a coupon code and hands the answer to the callback.
+		public void UseRedeemCoupon(string coupon, Action<IrisRedeemRequestResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(UseRedeemCouponTask(World.CancellationToken, coupon, callback));
+		}
+
+		async Task UseRedeemCouponTask(CancellationToken ct, string coupon, Action<IrisRedeemRequestResponse> callback)
+		{
+			callback?.Invoke(await RedeemCoupon(ct, coupon));
+		}
+
+		#endregion
 	}
 }
