@@ -429,7 +429,7 @@ namespace Game
             // MOBA invites need a fetched room whose mode equals the invite's mode. COOP invites
             // need a room and a difficulty equal to the local MultiplayerDifficulty. A type "0"
             // invite never fetches a room, so it always fails this check.
-            if ((gameMode == GameMode.MOBA && (room == null || gameMode != room.GameMode)) || (gameMode == GameMode.COOP && (room == null || MultiplayerDifficulty != difficulty)))
+            if ((gameMode == GameMode.MOBA && (room == null || gameMode != room.GameMode())) || (gameMode == GameMode.COOP && (room == null || MultiplayerDifficulty != difficulty)))
             {
                 MoreAsync.FireAndForgetTask(SendGroupPlayInvitationAnswer(mainProfile.FedId, (Credential)(string)messageData["fedId"], (string)messageData["roomId"], GroupInviteFriendStatus.DeclineInModeChange, CancellationToken), "Components\\Online\\GameClientComponent.GroupPlay.cs", "GroupPlayInvitationReceived", 1081);
                 return;
