@@ -22,6 +22,21 @@ namespace Game
 
 		bool inSkillRecoveryAnimation;
 
+		readonly List<Game.RigAnimations.BaseRigAnimation> rigAnimations = new List<Game.RigAnimations.BaseRigAnimation>();
+
+		/// <summary>
+		/// How long a figurine spawn holds the character's pose.
+		/// </summary>
+		public Time FigurineSpawnPoseDuration { get; set; } = Time.FromSeconds(1f);
+
+		/// <summary>
+		/// Plays a scripted rig animation until it is over.
+		/// </summary>
+		internal void AddRigAnimation(Game.RigAnimations.BaseRigAnimation animation)
+		{
+			rigAnimations.Add(animation);
+		}
+
 		/// <summary>
 		/// Whether the character has a Morpheme network to drive.
 		/// </summary>
@@ -146,6 +161,9 @@ namespace Game
 		public override void OnUpdate()
 		{
 			base.OnUpdate();
+			foreach (Game.RigAnimations.BaseRigAnimation animation in rigAnimations.ToArray())
+				if (animation.Update(World.DeltaTime))
+					rigAnimations.Remove(animation);
 			if (!inSkillRecoveryAnimation || IsSkillAnimationPlaying(recoverySkill))
 				return;
 			inSkillRecoveryAnimation = false;
