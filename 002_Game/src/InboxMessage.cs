@@ -31,6 +31,7 @@ namespace Game
 			SystemRestart,
 			Message,
 			Letter,
+			Reward,
 
 			Count
 		}

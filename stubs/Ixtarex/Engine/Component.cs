@@ -104,6 +104,33 @@ namespace Ixtarex.Engine
 			return true;
 		}
 
+		/// <summary>
+		/// Waits until the named property of this component holds a value the predicate accepts
+		/// (now, or at one of its changes).
+		/// </summary>
+		protected async System.Threading.Tasks.Task AwaitPredicate<T>(string propertyName, Func<T, bool> predicate, CancellationToken ct)
+		{
+			var property = GetType().GetProperty(propertyName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			var reached = new System.Threading.Tasks.TaskCompletionSource<bool>(System.Threading.Tasks.TaskCreationOptions.RunContinuationsAsynchronously);
+			PropertyChangedDelegate changed = (sender, name) =>
+			{
+				if (name == propertyName && predicate((T)property.GetValue(this)))
+					reached.TrySetResult(true);
+			};
+			PropertyChanged += changed;
+			try
+			{
+				if (predicate((T)property.GetValue(this)))
+					return;
+				using (ct.Register(() => reached.TrySetCanceled(ct)))
+					await reached.Task;
+			}
+			finally
+			{
+				PropertyChanged -= changed;
+			}
+		}
+
 		public void Destroy()
 		{
 			GameObject?.RemoveComponent(this);
