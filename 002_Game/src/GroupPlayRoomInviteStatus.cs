@@ -1,5 +1,7 @@
 using System;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
+using Newtonsoft.Json.Linq;
 
 namespace Game
 {
@@ -36,5 +38,30 @@ namespace Game
         public GameClientComponent.GroupInviteType InviteType { get; set; }
         public Difficulty MultiplayerDifficulty { get; set; }
         public bool IsFriend { get; set; }
+
+        /// <summary>
+        /// The invitation's identity (its sender and room), so a repeat of it is recognised.
+        /// </summary>
+        public string ProcessId { get; set; }
+
+        /// <summary>
+        /// The invitation that a message's attachment carries (as the invitation's sender writes
+        /// it).
+        /// </summary>
+        public static InviteFriendInfo Load(JObject messageData)
+        {
+            string fedId = messageData.SafeGetString("fedId");
+            string roomId = messageData.SafeGetString("roomId");
+            return new InviteFriendInfo
+            {
+                FriendCredential = new Credential(fedId),
+                RoomId = roomId,
+                GameMode = Enum.TryParse(messageData.SafeGetString("gameMode"), out GameMode gameMode) ? gameMode : GameMode.None,
+                InviteType = Enum.TryParse(messageData.SafeGetString("inviteType"), out GameClientComponent.GroupInviteType inviteType) ? inviteType : default(GameClientComponent.GroupInviteType),
+                MultiplayerDifficulty = Enum.TryParse(messageData.SafeGetString("multiplayerDifficulty"), out Difficulty difficulty) ? difficulty : default(Difficulty),
+                IsFriend = messageData.SafeGetString("isFriend") == "1",
+                ProcessId = fedId + ":" + roomId,
+            };
+        }
     }
 }
