@@ -441,7 +441,7 @@ namespace Game
             {
                 // An id not found in the profile's rooms gives null, which JoinGroupPlayTeamRoom
                 // reports as CouldNotFindRoom.
-                await JoinGroupPlayTeamRoom(room: this.GetProfileComponent().Rooms.FirstOrDefault(x => x.Id == inviteFriendInfo.RoomId), ct);
+                await JoinGroupPlayTeamRoom(room: this.World.GetProfileComponent().Rooms.FirstOrDefault(x => x.Id == inviteFriendInfo.RoomId), ct);
 
             }
             catch (Exception ex)
