@@ -1,10 +1,141 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine;
+using Game.Util;
+using Ixtarex.Util;
 
 namespace Game
 {
+	/// <summary>
+	/// The design tables of the ranked events (arena, MOBA, guild war): the leagues a rank and a
+	/// score reach, the rewards of each league and of a clan's place at a season's end, the Elo
+	/// factor of a fight and the price of new arena opponents.
+	/// </summary>
 	public class ArenaTableComponent : Component
 	{
+		// A league of an event: reached from MinScore, and only within MaxRank when it has one.
+		public class LeagueInfo
+		{
+			public PlayerProfileComponent.EventType EventType { get; set; }
+			public int Index { get; set; }
+			public string Name { get; set; }
+			public string LeagueImagePath { get; set; }
+			public int MinScore { get; set; }
+			public int MaxRank { get; set; }
+			public int CurrencyWon { get; set; }
+		}
+
+		// A reward of a league at a season's end (Season -1: every season), or of a clan's rank
+		// and the player's place in the clan (ranks and places up to the row's).
+		class RewardRow
+		{
+			public PlayerProfileComponent.EventType EventType { get; set; }
+			public int League { get; set; }
+			public int Season { get; set; } = -1;
+			public int MaxRank { get; set; }
+			public int MaxGuildPosition { get; set; }
+			public string Id { get; set; }
+			public int Amount { get; set; }
+		}
+
+		class SettingRow
+		{
+			public string Name { get; set; }
+			public string Value { get; set; }
+		}
+
+		readonly DatabaseLoader loader = new DatabaseLoader();
+
+		List<LeagueInfo> leagues = new List<LeagueInfo>();
+		List<RewardRow> rewards = new List<RewardRow>();
+		List<RewardRow> clanRewards = new List<RewardRow>();
+
+		[FileName("All", "*.xlsx")]
+		public string ArenaDatabase { get; set; } = "Design/Arena.xlsx";
+
+		// The Elo factor: what a fight between equal players gives the winner.
+		public int K_Rating { get; set; }
+
+		// What new arena opponents cost when they are not free.
+		public CurrencyCost RefreshCurrencyCost { get; set; } = new CurrencyCost();
+
+		protected override void OnCreate()
+		{
+			base.OnCreate();
+			loader.TablesChanged += OnArenaDatabaseChanged;
+			loader.LoadAsync(ArenaDatabase, World, true);
+		}
+
+		protected override void OnDestroy()
+		{
+			loader.Dispose();
+			base.OnDestroy();
+		}
+
+		static List<T> Rows<T>(Database database, string name)
+		{
+			Database.Table table;
+			if (!database.Tables.TryGetValue(name, out table))
+				return new List<T>();
+			return table.Rows.Select(r => (T)Database.LoadRow(table, r, typeof(T))).ToList();
+		}
+
+		void OnArenaDatabaseChanged(Database database)
+		{
+			leagues = Rows<LeagueInfo>(database, "Leagues").OrderBy(x => x.Index).ToList();
+			rewards = Rows<RewardRow>(database, "Rewards");
+			clanRewards = Rows<RewardRow>(database, "ClanRewards");
+			var settings = Rows<SettingRow>(database, "Settings").Where(x => x.Name != null).ToDictionary(x => x.Name, x => x.Value);
+			int value;
+			if (settings.ContainsKey(nameof(K_Rating)) && int.TryParse(settings[nameof(K_Rating)], out value))
+				K_Rating = value;
+			if (settings.ContainsKey("RefreshCurrency"))
+				RefreshCurrencyCost.Id = settings["RefreshCurrency"];
+			if (settings.ContainsKey("RefreshCost") && int.TryParse(settings["RefreshCost"], out value))
+				RefreshCurrencyCost.Amount = value;
+		}
+
+		public List<LeagueInfo> GetLeagueDefinitions(PlayerProfileComponent.EventType eventType)
+		{
+			return leagues.Where(x => x.EventType == eventType).ToList();
+		}
+
+		public List<LeagueInfo> GetLeagueDefinitions(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType)
+		{
+			return GetLeagueDefinitions(eventType);
+		}
+
+		// The best league that the score reaches and, for a league with a highest rank, the rank
+		// too; null below every league.
+		public LeagueInfo GetLeagueInfo(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType, int rank, int score, int bonus = 0)
+		{
+			return GetLeagueDefinitions(eventType).LastOrDefault(x => score + bonus >= x.MinScore && (x.MaxRank <= 0 || (rank > 0 && rank <= x.MaxRank)));
+		}
+
+		static LevelRewardData ToReward(RewardRow row, PlayerProfileComponent profile)
+		{
+			return profile.GetReward(new KeyValuePair<string, int>(row.Id, row.Amount), Tracking.IncomeSource.LEADERBOARD_REWARD_RECEIVED);
+		}
+
+		public List<LevelRewardData> GetRewardListByIndex(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType, int seasonIndex, int leagueIndex)
+		{
+			var league = GetLeagueDefinitions(eventType).ElementAtOrDefault(leagueIndex);
+			if (league == null)
+				return new List<LevelRewardData>();
+			return rewards.Where(x => x.EventType == eventType && x.League == league.Index && (x.Season < 0 || x.Season == seasonIndex))
+				.Select(x => ToReward(x, profile)).ToList();
+		}
+
+		// The rewards of the first row that the clan's rank and the player's place in the clan
+		// reach.
+		public List<LevelRewardData> GetClanRewardList(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType, int rank, int score, int guildPosition)
+		{
+			var rows = clanRewards.Where(x => x.EventType == eventType).OrderBy(x => x.MaxRank).ThenBy(x => x.MaxGuildPosition).ToList();
+			var first = rows.FirstOrDefault(x => rank <= x.MaxRank && guildPosition > 0 && guildPosition <= x.MaxGuildPosition);
+			if (first == null)
+				return new List<LevelRewardData>();
+			return rows.Where(x => x.MaxRank == first.MaxRank && x.MaxGuildPosition == first.MaxGuildPosition).Select(x => ToReward(x, profile)).ToList();
+		}
 	}
 }
