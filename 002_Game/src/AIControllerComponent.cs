@@ -32,6 +32,8 @@ namespace Game
 		/// </summary>
 		public bool IsTacticalModeEnabledOnThisCharacter { get; set; }
 
+		public bool HasAI => ais.Count > 0;
+
 		BlackBoardComponent BlackBoard => GetComponent<BlackBoardComponent>();
 
 		CharacterComponent Character => GetComponent<CharacterComponent>();

@@ -26,6 +26,32 @@ namespace Game
 
 		public CharacterForcedMovementComponent CharacterForcedMovement => GetComponent<CharacterForcedMovementComponent>();
 
+		internal CharacterStateMachine StateFlags => StateMachine;
+
+		public UpdateRateRegulator UpdateRateRegulator { get; } = new UpdateRateRegulator();
+
+		public VisualCharacterLoaderComponent VisualCharacter => GameObject?.AllComponents.OfType<VisualCharacterLoaderComponent>().FirstOrDefault();
+
+		/// <summary>
+		/// The visual shown on the player's own character (its marker), when it has one.
+		/// </summary>
+		public GameObject PlayerVisual { get; set; }
+
+		/// <summary>
+		/// Whether an AI drives the character (its own flag or behaviour trees on its controller).
+		/// </summary>
+		public bool HasAnyAI => HasAI || (AIController?.HasAI ?? false);
+
+		public bool IsFollowingPath => FollowedPath != null && FollowedPath.Count > 0;
+
+		public void RotateCharacter(Quaternion rotation)
+		{
+			if (Transform != null)
+				Transform.Rotation = rotation;
+			else
+				GameObject.WorldRotation = rotation;
+		}
+
 		public SkillManagerComponent SkillManager => GetComponent<SkillManagerComponent>();
 
 		public AIControllerComponent AIController => GetComponent<AIControllerComponent>();

@@ -97,6 +97,35 @@ namespace Game
 
 		public CharacterComponent Character => SkillOwner?.GetComponent<CharacterComponent>();
 
+		/// <summary>
+		/// The skill's character (as the skills' code names it).
+		/// </summary>
+		protected CharacterComponent charComp => Character;
+
+		Util.ApplicationRole applicationRole;
+
+		protected Util.ApplicationRole ApplicationRole => applicationRole ?? (applicationRole = new Util.ApplicationRole(World));
+
+		/// <summary>
+		/// The player's aiming of the character's skills, when the character has it.
+		/// </summary>
+		protected SkillTargetingComponent skillTargeting => SkillOwner?.AllComponents.OfType<SkillTargetingComponent>().FirstOrDefault();
+
+		/// <summary>
+		/// The target to start with: the preferred one when it may be picked and is in range,
+		/// otherwise the nearest enemy in range (seen by the owner's faction when it must be).
+		/// </summary>
+		protected ITargetable FindBestInitialTarget(ITargetable preferred, float range, bool mustSee = true)
+		{
+			TargetFilters filters = TargetFilters.Default;
+			if (preferred != null && IsFilterValid(preferred, filters, true, mustSee) && IsInRange(range, preferred))
+				return preferred;
+			return World.EnumerateActiveComponents<CharacterComponent>()
+				.Where(c => c != Character && IsFilterValid(c, filters, true, mustSee) && IsInRange(range, c))
+				.OrderBy(c => (c.GameObject.WorldPosition - SkillOwner.WorldPosition).LengthSq)
+				.FirstOrDefault();
+		}
+
 		public GameMorphemeAnimatorComponent Animator => Character?.Animator;
 
 		public bool IsSkillAnimationPlaying => Animator?.SkillAnimator?.IsSkillAnimationPlaying(this) ?? false;

@@ -55,6 +55,11 @@ namespace Game.Character
 			state.Enter();
 		}
 
+		/// <summary>
+		/// Whether the character is in a state of the given kind now.
+		/// </summary>
+		public bool IsActive<T>() where T : CharacterState => CurrentState is T;
+
 		public bool CanMove => CurrentState?.CanMove ?? true;
 
 		public bool CanRotate => CurrentState?.CanRotate ?? true;
