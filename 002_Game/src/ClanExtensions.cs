@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
 using Newtonsoft.Json.Linq;
 
@@ -25,6 +27,20 @@ namespace Game
 		/// The members kicked out of the clan, each with the time of the kick.
 		/// </summary>
 		public static JObject GetClanKickedMembers(this Clan clan) => clan.CustomProperties.Get<JObject>(GameClanComponent.KICKED_MEMBERS) ?? new JObject();
+
+		/// <summary>
+		/// Raises a number field of the clan on the clan service by the amount (of a clan the
+		/// player has read, so with its session).
+		/// </summary>
+		public static Task<Clan> IncrementField(this Clan clan, string field, int amount, CancellationToken ct, bool newExchange)
+		{
+			return clan.Session.GetService<ClanService>().IncrementClanField(ct, clan.Id, field, amount);
+		}
+
+		public static Task<Clan> DecrementField(this Clan clan, string field, int amount, CancellationToken ct, bool newExchange)
+		{
+			return clan.IncrementField(field, -amount, ct, newExchange);
+		}
 
 		public static int GetMembersCount(this Clan clan) => Math.Max(clan.MemberCount, clan.Members.Count);
 

@@ -158,7 +158,7 @@ namespace Game
 				// started.
 				response.ForEach(delegate (ClanGiftOperationRequestResponse i)
 				{
-					i.SetTimeout(started: false);
+					i.SetTimeout(false);
 				});
 			}
 			// Runs on every path, including having no clan, which gives an empty list.
@@ -213,7 +213,7 @@ namespace Game
 			{
 				// Only cancellation is reported as a timeout. Other exceptions leave the result
 				// set by CheckInRequest, or its default.
-				response.SetTimeout(started: false);
+				response.SetTimeout(false);
 			}
 			catch (Exception)
 			{
@@ -271,7 +271,7 @@ namespace Game
 			}
 			catch (OperationCanceledException)
 			{
-				requestResponse.SetTimeout(started: false);
+				requestResponse.SetTimeout(false);
 			}
 			catch (Exception)
 			{

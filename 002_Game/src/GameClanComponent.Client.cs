@@ -374,8 +374,8 @@ namespace Game
                 {
                     GuildInteractionArgs args = new GuildInteractionArgs();
                     args.GuildAction = GuildAction.EDIT;
-                    args.GuildName = updateClan.ClanName;
-                    args.GuildTag = updateClan.ClanAlias;
+                    args.GuildName = updateClan.Name;
+                    args.GuildTag = updateClan.CustomProperties.Get(ALIAS_PROPNAME, string.Empty);
                     args.IsPrivate = updateClan.Membership == ClanMembership.OwnerApproved;
                     
                     GuildInteractionEvent?.Invoke(this, args);

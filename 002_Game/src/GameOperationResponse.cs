@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ixtarex.OnlinePlatform;
 
 namespace Game
@@ -38,5 +39,13 @@ namespace Game
     public class ClanGiftOperationRequestResponse : ClanOperationRequestResponse
     {
         public string Credential { get; set; } = string.Empty;
+    }
+
+    /// <summary>
+    /// The clans a search found.
+    /// </summary>
+    public class ClanSearchRequestResponse : ClanOperationRequestResponse
+    {
+        public List<Clan> Clans { get; set; } = new List<Clan>();
     }
 }
