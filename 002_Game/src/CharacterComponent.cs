@@ -46,6 +46,11 @@ namespace Game
 			public HealthComponent Health { get; private set; }
 
 			public Time Time { get; private set; }
+
+			// The names the match's tracking reads the same values under.
+			public DamageReceivedEventArgs Attacker => Damage;
+
+			public HealthComponent Killed => Health;
 		}
 
 		public string HeroID { get; set; }

@@ -192,6 +192,7 @@ namespace Game
 		void OnDeath(object sender, DamageReceivedEventArgs e)
 		{
 			World.RaiseEvent(CharacterDeathEvent, new CharacterDeathEventArgs { Character = this, Damage = e });
+			TrackJungleBossDeath(sender as HealthComponent, e);
 		}
 
 		public override void OnUpdate()
