@@ -30,6 +30,12 @@ namespace Game
 		public Time FigurineSpawnPoseDuration { get; set; } = Time.FromSeconds(1f);
 
 		/// <summary>
+		/// Whether the character's network plays the figurine spawn's way out of the pose (else the
+		/// spawn ends with the pose).
+		/// </summary>
+		public bool UseFigurineSpawnAnimation { get; set; }
+
+		/// <summary>
 		/// Plays a scripted rig animation until it is over.
 		/// </summary>
 		internal void AddRigAnimation(Game.RigAnimations.BaseRigAnimation animation)
