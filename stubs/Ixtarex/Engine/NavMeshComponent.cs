@@ -11,6 +11,8 @@ namespace Ixtarex.Engine
 
 		public Vector3 SnapToNavMesh(Vector3 position, int includeFlags = ~0) => position;
 
+		public Vector3 SafeGroundPositionAt(Vector3 position, int includeFlags = ~0) => position;
+
 		public bool SnapToNavMesh(Vector3 position, Vector3 extents, out Vector3 snapped, int includeFlags = ~0)
 		{
 			snapped = position;
