@@ -114,6 +114,10 @@ namespace Game
 			GearLevels = Rows<LevelXPData>(database, "GearLevels");
 			EvolutionCosts = Rows<EvolutionCostData>(database, "EvolutionCosts");
 			BattleRatingWeights = Rows<BattleRatingRow>(database, "BattleRating").GroupBy(x => x.Stat).ToDictionary(g => g.Key, g => g.Last().Weight);
+			GearPowerUps = Rows<GearPowerUpData>(database, "GearPowerUp");
+			GearReRollCosts = Rows<ChaosOrbCost>(database, "GearReRoll");
+			GearReRollMinLevel = Rows<GearReRollLevelRow>(database, "GearReRollLevel").Select(x => x.MinLevel).LastOrDefault();
+			ElixirRecipes = Rows<ElixirRecipeData>(database, "ElixirRecipes");
 			Upgrades = Rows<InventoryUpgradeRowData>(database, "InventoryUpgrades")
 				.GroupBy(x => x.Name)
 				.Select(g => new InventoryUpgrades { Name = g.Key, InventoryUpgradeTable = g.Select(x => new InventoryUpgradeRow { UpgradeLevel = x.UpgradeLevel, Currency = x.Currency, Cost = x.Cost, Bonus = x.Bonus }).OrderBy(x => x.UpgradeLevel).ToList() })
@@ -242,5 +246,61 @@ namespace Game
 		{
 			return EvolutionCosts.FirstOrDefault(x => x.Star == star);
 		}
+
+		#region Gear power up, reroll and elixirs (h2prof2)
+		// What powering up a gear of a star at a level costs (soft currency) and its chance to
+		// succeed.
+		public class GearPowerUpData
+		{
+			public int Star { get; set; }
+			public int Level { get; set; }
+			public int Cost { get; set; }
+			public float Chance { get; set; }
+		}
+
+		class GearReRollLevelRow
+		{
+			public int MinLevel { get; set; }
+		}
+
+		public List<GearPowerUpData> GearPowerUps { get; set; } = new List<GearPowerUpData>();
+
+		public List<ChaosOrbCost> GearReRollCosts { get; set; } = new List<ChaosOrbCost>();
+
+		public int GearReRollMinLevel { get; set; }
+
+		public List<ElixirRecipeData> ElixirRecipes { get; set; } = new List<ElixirRecipeData>();
+
+		public int GetGearPowerUpCostValueOld(int star, int level)
+		{
+			return GearPowerUps.LastOrDefault(x => x.Star == star && x.Level <= level)?.Cost ?? 0;
+		}
+
+		// The chance of a power up from a level: the table's row of that level, whatever the star.
+		public float GetGearPowerUpChance(int level)
+		{
+			return GearPowerUps.LastOrDefault(x => x.Level <= level)?.Chance ?? 0f;
+		}
+
+		public List<ChaosOrbCost> GetGearReRollCostValue()
+		{
+			return GearReRollCosts;
+		}
+
+		public int GetGearReRollMinLevel()
+		{
+			return GearReRollMinLevel;
+		}
+
+		public ElixirRecipeData GetElixirRecipe(string recipeId)
+		{
+			return ElixirRecipes.FirstOrDefault(x => x.RecipeId == recipeId);
+		}
+
+		public List<ElixirRecipeData> GetElixirRecipesByRecipeGroup(string recipeGroup)
+		{
+			return ElixirRecipes.Where(x => x.RecipeGroup == recipeGroup).ToList();
+		}
+		#endregion
 	}
 }

@@ -318,6 +318,26 @@ namespace Game
 		[SyncReliable]
 		public GearSubStats RerollGearSubStats { get; set; }
 
+		// A reroll needs no roll pending, an owned gear of the minimum level and the chosen cost.
+		GearSubStatsRerollStatus ValidateRerollGearSubStats(List<ChaosOrbCost> costs, int minGearLevel, int gearUID, int costIndex, out GearInstance gear)
+		{
+			gear = null;
+			if (RerollGearSubStats != null)
+				return GearSubStatsRerollStatus.PreviousRerollNotSelected;
+			gear = GetGear(gearUID);
+			if (gear == null)
+				return GearSubStatsRerollStatus.InvalidGearUID;
+			if (gear.Level < minGearLevel)
+				return GearSubStatsRerollStatus.GearLevelTooLow;
+			if (costs == null || costIndex < 0 || costIndex >= costs.Count)
+				return GearSubStatsRerollStatus.InternalError;
+			var cost = costs[costIndex];
+			if (!HasEnoughCurrency(cost.PrimaryCurrencyId, cost.PrimaryCurrencyQty)
+				|| (!string.IsNullOrEmpty(cost.SecondaryCurrencyId) && !HasEnoughCurrency(cost.SecondaryCurrencyId, cost.SecondaryCurrencyQty)))
+				return GearSubStatsRerollStatus.NotEnoughCurrency;
+			return GearSubStatsRerollStatus.Success;
+		}
+
 		// Only the gear whose roll is pending can take or drop it.
 		RerolledGearSubStatsSelectionStatus ValidateSelectRerolledGearSubStats(int gearUID, out GearInstance gear)
 		{
