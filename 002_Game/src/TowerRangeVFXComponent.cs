@@ -73,7 +73,7 @@ namespace Game
 		// Token: 0x06002AAE RID: 10926 RVA: 0x0008930A File Offset: 0x0008750A
 		private void OnAutoAttackTargetPicked(object sender, SkillComponent.TargetPickedEventArgs e)
 		{
-			this.UpdateTarget(e.Target);
+			this.UpdateTarget(e.Target?.GameObject);
 			this.UpdateEnabled();
 		}
 
