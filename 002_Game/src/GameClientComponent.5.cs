@@ -654,69 +654,7 @@ namespace Game
 
         public void StartTeamAutomatch(string teamId)
         {
-            MoreAsync.FireAndForgetTask(StartTeamAutomatch(CancellationToken, teamId, null), "Components\\Online\\GameClientComponent.GroupPlay.cs", "StartTeamAutomatch", 1354);
-        }
-
-        /// <summary>
-        /// Cancellation and a null MyTeam are checked again after the context await, because either
-        /// can change while it is pending.
-        /// </summary>
-        private async Task StartTeamAutomatch(CancellationToken ct, string replayTeamId, Action<UserInterfaceRequestResponse> callback)
-        {
-            if (ct.IsCancellationRequested)
-            {
-                return;
-            }
-
-            if(MyTeam == null)
-            {
-                return;
-            }
-            // The gameplay link is disconnected without waiting and then reset, so the team lobby
-            // connection below starts from a fresh link. Errors from Reset are swallowed.
-            if (GameplayServerLink.IsConnected)
-            {
-                try
-                {
-                    MoreAsync.FireAndForgetTask(GameplayServerLink.Disconnect(disposeServerLink: false), "Components\\Online\\GameClientComponent.GroupPlay.cs", "StartTeamAutomatch", 1362);
-                    GameplayServerLink.Reset();
-                }
-                catch
-                {
-                }
-            }
-            MyTeamState = TeamState.Created;
-            
-            context = await World.GetActiveContextAsync();
-
-            if (MyTeam == null || ct.IsCancellationRequested)
-            {
-                return;
-            }
-
-            await ConnectToTeamLobby(GameplayServerLink, ct);
-            // The ready flag is set before the connection check, so it stays set on the link even
-            // when the lobby connection fails.
-            GameplayServerLink.UserProperties[ReadyAttribute] = "YES";
-            GameplayServerLink.LastConnectedAddress = string.Empty;
-
-            if (!GameplayServerLink.IsConnected)
-            {
-                var localization = World.Localization;
-                if (localization != null)
-                    await localization.ShowUINetworkError(ct, OperationReason.MatchmakingNoConnection);
-                return;
-            }
-
-            GameplayServerLink.LobbyReady = true;
-            LastMatchmakeRequestConfig = null;
-
-            // The automatch is requested only with a team room present. Otherwise the method
-            // returns with the lobby connected and ready.
-            if(GameplayServerLink.TeamRoom != null)
-            {
-                await GameplayServerLink.StartGroupPlayTeamAutomatch(CancellationToken, replayTeamId);
-            }
+            MoreAsync.FireAndForgetTask(StartTeamAutomatch(GameplayServerLink, CancellationToken, teamId), "Components\\Online\\GameClientComponent.GroupPlay.cs", "StartTeamAutomatch", 1354);
         }
 
         #endregion
