@@ -52,6 +52,35 @@ namespace Game
 				GameObject.WorldRotation = rotation;
 		}
 
+		public List<CharacterComponent> AlliedChampionsNearby { get; } = new List<CharacterComponent>();
+
+		public List<CharacterComponent> EnemyChampionsNearby { get; } = new List<CharacterComponent>();
+
+		public List<CharacterComponent> GetChampionsNearby(bool allies) => allies ? AlliedChampionsNearby : EnemyChampionsNearby;
+
+		public bool IsAlly(CharacterComponent other) => Faction != null && Faction.IsAlly(other?.Faction);
+
+		/// <summary>
+		/// Tells the character's AI what to attack, and with which skill.
+		/// </summary>
+		public void RegisterTarget(SkillTarget target)
+		{
+			BlackBoardComponent blackBoard = BlackBoard;
+			if (blackBoard == null)
+				return;
+			blackBoard.AddKnowledge(BlackBoardComponent.Keys.AttackTarget, new Target(target.Target));
+			blackBoard.AddKnowledge(BlackBoardComponent.Keys.AttackSource, target.Skill?.SkillHudPosition ?? SkillComponent.SkillHudPositionId.Undefined);
+		}
+
+		/// <summary>
+		/// Clears what the character's AI was told to attack.
+		/// </summary>
+		public void RemoveTarget()
+		{
+			BlackBoard?.RemoveKnowledge(BlackBoardComponent.Keys.AttackTarget);
+			BlackBoard?.RemoveKnowledge(BlackBoardComponent.Keys.AttackSource);
+		}
+
 		public SkillManagerComponent SkillManager => GetComponent<SkillManagerComponent>();
 
 		public AIControllerComponent AIController => GetComponent<AIControllerComponent>();
