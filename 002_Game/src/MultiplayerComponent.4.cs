@@ -561,12 +561,12 @@ namespace Game
 				{
 					if (win)
 					{
-						fightManager.EndFight(clientFaction);
+						fightManager.EndFight(clientFaction, null);
 					}
 					else
 					{
 						FactionComponent enemyfaction = World.EnumerateActiveComponents<FactionComponent>().Where(x => x.IsEnemy(clientFaction)).FirstOrDefault();
-						fightManager.EndFight(enemyfaction);
+						fightManager.EndFight(enemyfaction, null);
 					}
 				}
 			}
