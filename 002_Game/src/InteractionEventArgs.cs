@@ -30,6 +30,7 @@ namespace Game
 		public int HeroLvl { get; set; }
 		public int HeroStar { get; set; }
 		public string HeroName { get; set; }
+		public string OutfitID { get; set; }
 	}
 
 	/// <summary>
