@@ -81,6 +81,10 @@ namespace Game
 			BlackBoard?.RemoveKnowledge(BlackBoardComponent.Keys.AttackSource);
 		}
 
+		public CharacterHidingFadeComponent CharacterHidingFade => GetComponent<CharacterHidingFadeComponent>();
+
+		internal GameplayCharacterSFXComponent GameplayCharacterSFX => GameObject?.AllComponents.OfType<GameplayCharacterSFXComponent>().FirstOrDefault();
+
 		public SkillManagerComponent SkillManager => GetComponent<SkillManagerComponent>();
 
 		public AIControllerComponent AIController => GetComponent<AIControllerComponent>();
