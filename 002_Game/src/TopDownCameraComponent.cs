@@ -24,12 +24,16 @@ namespace Game
 
 		public Quaternion InitialRotation { get; set; } = Quaternion.Identity;
 
+		// The point the camera looks at: its target's position (its own without one).
+		public Vector3 TargetPosition => FollowTarget != null && !FollowTarget.IsDisposed() ? FollowTarget.WorldPosition : GameObject?.WorldPosition ?? Vector3.Zero;
+
 		public Vector3 ShakeOffset { get; private set; }
 
 		public Quaternion ShakeRotationOffset { get; private set; } = Quaternion.Identity;
 
 		public override void OnUpdate()
 		{
+			UpdateTransition(World.DeltaTime.Seconds);
 			UpdateCameraPosition(false);
 		}
 
@@ -54,6 +58,39 @@ namespace Game
 				return;
 			GameObject.WorldPosition = FollowTarget.WorldPosition + InitialPositionOffset + ShakeOffset;
 			GameObject.WorldRotation = InitialRotation * ShakeRotationOffset;
+		}
+
+		/// <summary>
+		/// Moves the camera's offset and rotation to a placement object's (its position from the
+		/// target and its rotation) over a duration; at once when the duration is 0.
+		/// </summary>
+		public void TransitionToTarget(GameObject placement, float duration)
+		{
+			transitionFromOffset = InitialPositionOffset;
+			transitionFromRotation = InitialRotation;
+			transitionToOffset = placement.LocalPosition;
+			transitionToRotation = placement.WorldRotation;
+			transitionDuration = duration;
+			transitionTime = 0f;
+			if (duration <= 0f)
+			{
+				InitialPositionOffset = transitionToOffset;
+				InitialRotation = transitionToRotation;
+			}
+		}
+
+		Vector3 transitionFromOffset, transitionToOffset;
+		Quaternion transitionFromRotation, transitionToRotation;
+		float transitionDuration, transitionTime;
+
+		void UpdateTransition(float dt)
+		{
+			if (transitionTime >= transitionDuration)
+				return;
+			transitionTime = Math.Min(transitionDuration, transitionTime + dt);
+			float t = transitionTime / transitionDuration;
+			InitialPositionOffset = transitionFromOffset + (transitionToOffset - transitionFromOffset) * t;
+			InitialRotation = Quaternion.Slerp(transitionFromRotation, transitionToRotation, t);
 		}
 
 		public void Shake(Vector3 amplitude, Vector3 frequency, float duration, bool randomizeAmplitude)

@@ -8,6 +8,15 @@ namespace Ixtarex.Engine
 	{
 		public List<string> Filenames { get; set; } = new List<string>();
 
+		// The clips of the bound files (none are read here: those added), the one playing and whether it loops.
+		public List<string> Clips { get; } = new List<string>();
+
+		public int CurrentClip { get; set; } = -1;
+
+		public bool Loop { get; set; }
+
+		public int GetClipIndex(string name) => Clips.IndexOf(name);
+
 		public HashSet<glitch.collada.SChannel.Type> TrackTypes { get; } = new HashSet<glitch.collada.SChannel.Type>();
 
 		public bool HasAnimationTrackOfType(glitch.collada.SChannel.Type type) => TrackTypes.Contains(type);

@@ -135,6 +135,11 @@ namespace Ixtarex.Engine
 		// is its own).
 		public GameObject GetColladaRoot() => this;
 
+		// The id the peers know the object by (0 until the synchronization registers it).
+		public int NetworkId { get; internal set; }
+
+		public int GetNetworkId() => NetworkId;
+
 		// Ends an object's creation that was left pending (its components start with the next frame).
 		public void FinishCreate()
 		{

@@ -1,8 +1,14 @@
-// Stand-in for the engine's animation: something that plays animations on an object.
+// Stand-in for the engine's animation: something that plays the clips of an object's animations.
 namespace Ixtarex.Engine
 {
 	public interface IAnimator
 	{
+		int CurrentClip { get; set; }
+
+		bool Loop { get; set; }
+
+		int GetClipIndex(string name);
+
 		// Whether one of its animations has a track of the kind (morph targets, ...).
 		bool HasAnimationTrackOfType(glitch.collada.SChannel.Type type);
 	}

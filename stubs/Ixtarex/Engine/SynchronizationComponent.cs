@@ -32,8 +32,22 @@ namespace Ixtarex.Engine
 		{
 			int id = networkObjects.Count + 1;
 			networkObjects[id] = component.GameObject;
+			component.GameObject.NetworkId = id;
 			return id;
 		}
+
+		readonly HashSet<GameObject> unsynchronized = new HashSet<GameObject>();
+
+		// Whether an object's state is sent to the peers.
+		public void AllowSynchronization(GameObject gameObject, bool allow)
+		{
+			if (allow)
+				unsynchronized.Remove(gameObject);
+			else
+				unsynchronized.Add(gameObject);
+		}
+
+		public bool IsSynchronizationAllowed(GameObject gameObject) => !unsynchronized.Contains(gameObject);
 
 		public GameObject GetGameObjectByNetworkId(int networkId) => networkObjects.TryGetValue(networkId, out GameObject go) ? go : null;
 

@@ -26,6 +26,10 @@ namespace Ixtarex.Engine
 
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).Length;
 
+		public float DistanceSq(Vector2 other) => (this - other).LengthSq;
+
+		public static float Dot(Vector2 a, Vector2 b) => a.X * b.X + a.Y * b.Y;
+
 		public static Vector2 Rotate(Vector2 v, Angle angle)
 		{
 			float c = (float)System.Math.Cos(angle.Radians), s = (float)System.Math.Sin(angle.Radians);
