@@ -25,6 +25,34 @@ namespace Ixtarex.Engine
 			return transport;
 		}
 
+		/// <summary>
+		/// The transports made so far, by kind.
+		/// </summary>
+		protected Dictionary<MessagingTransportType, MessagingTransport> handlers => transports;
+
+		/// <summary>
+		/// The server starts receiving the player's messages on every transport.
+		/// </summary>
+		protected virtual void InitServerReceivers()
+		{
+			foreach (MessagingTransport transport in transports.Values.ToList())
+				transport.InitMessageReceiver(CancellationToken).FireAndForgetTask();
+		}
+
+		/// <summary>
+		/// The messages handed on so far are processed (the profile that applied them is saved).
+		/// </summary>
+		public System.Threading.Tasks.Task ConfirmProcessed(System.Threading.CancellationToken ct)
+		{
+			ct.ThrowIfCancellationRequested();
+			foreach (MessagingTransport transport in transports.Values.ToList())
+			{
+				lock (transport.Unconfirmed)
+					transport.Unconfirmed.Clear();
+			}
+			return System.Threading.Tasks.Task.CompletedTask;
+		}
+
 		public override void OnUpdate()
 		{
 			base.OnUpdate();

@@ -45,7 +45,24 @@ namespace Ixtarex.Engine
 			MessageList received = await messaging.RetrieveMessages(ct);
 			List<MessageData> messages = received.Messages.Select(GiftData.From).ToList();
 			if (messages.Count > 0)
+			{
+				lock (Unconfirmed)
+					Unconfirmed.AddRange(messages);
 				MessageReceived?.Invoke(this, messages);
+			}
+		}
+
+		/// <summary>
+		/// The messages handed on that the player's saved profile has not confirmed yet.
+		/// </summary>
+		public List<MessageData> Unconfirmed { get; } = new List<MessageData>();
+
+		/// <summary>
+		/// Starts receiving: the messages waiting now are read and handed on.
+		/// </summary>
+		public Task InitMessageReceiver(CancellationToken ct)
+		{
+			return Receive(ct);
 		}
 	}
 }
