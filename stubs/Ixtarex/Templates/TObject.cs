@@ -102,7 +102,7 @@ namespace Ixtarex.Templates
 			else if (token is JValue v)
 				node.Value = v.Value;
 			else if (token != null)
-				node.Value = token.ToString();
+				node.Value = token.DeepClone();
 		}
 
 		public TObject Copy()
