@@ -113,6 +113,22 @@ namespace Game
 			return Get(scenario)?.GetMission(diff, mission)?.Cleared ?? false;
 		}
 
+		// A mission may be played once its scenario is open at the difficulty and the mission
+		// before it is cleared there.
+		public bool IsMissionUnlocked(int scenario, Difficulty diff, int mission)
+		{
+			var state = Get(scenario);
+			if (state == null || !state.IsDifficultyUnlocked(diff) || mission < 0)
+				return false;
+			return mission == 0 || IsMissionCompleted(scenario, diff, mission - 1);
+		}
+
+		// When the mission may be played again (MinValue when it never was).
+		public DateTime GetNextAttempt(int scenario, Difficulty diff, int mission)
+		{
+			return Get(scenario)?.GetMission(diff, mission)?.NextAttempt ?? DateTime.MinValue;
+		}
+
 		public bool IsScenarioCleared(int scenario, Difficulty diff)
 		{
 			return Get(scenario)?.IsCleared(diff) ?? false;

@@ -67,11 +67,52 @@ namespace Game
 		{
 			AllScenarios allScenarios;
 			int numScenario, numMission;
+			return TryGetProgress(levelType, scenario, mission, out allScenarios, out numScenario, out numMission) && allScenarios.IsMissionCompleted(numScenario, diff, numMission);
+		}
+
+		// The scenario's and mission's indexes from their 1-based ids (the tutorial's scenario is
+		// the first's).
+		bool TryGetProgress(LevelType levelType, string scenario, string mission, out AllScenarios allScenarios, out int numScenario, out int numMission)
+		{
+			numScenario = numMission = -1;
 			if (!Scenarios.TryGetValue(levelType.ToString(), out allScenarios) || !int.TryParse(scenario, out numScenario) || !int.TryParse(mission, out numMission))
 				return false;
 			numScenario = IsTutorialScenario(scenario) ? 0 : numScenario - 1;
-			return allScenarios.IsMissionCompleted(numScenario, diff, numMission - 1);
+			numMission -= 1;
+			return true;
 		}
+
+		public bool IsMissionUnlocked(LevelType levelType, string scenario, string mission, Difficulty diff)
+		{
+			AllScenarios allScenarios;
+			int numScenario, numMission;
+			return TryGetProgress(levelType, scenario, mission, out allScenarios, out numScenario, out numMission) && allScenarios.IsMissionUnlocked(numScenario, diff, numMission);
+		}
+
+		public bool IsMissionLocked(LevelType levelType, string scenario, string mission, int diff)
+		{
+			return !IsMissionUnlocked(levelType, scenario, mission, (Difficulty)diff);
+		}
+
+		public DateTime GetMissionNextAttemptDateTime(LevelType levelType, string scenario, string mission, Difficulty diff)
+		{
+			AllScenarios allScenarios;
+			int numScenario, numMission;
+			return TryGetProgress(levelType, scenario, mission, out allScenarios, out numScenario, out numMission) ? allScenarios.GetNextAttempt(numScenario, diff, numMission) : DateTime.MinValue;
+		}
+
+		// A cleared mission waits for its cooldown before it may be played again.
+		public bool IsMissionInCooldown(LevelType levelType, string scenario, string mission, Difficulty diff)
+		{
+			return GetMissionNextAttemptDateTime(levelType, scenario, mission, diff) > GetServerTime();
+		}
+
+		// Developers may play any mission, and choose the bonus loot a level rolls.
+		[TemplateIgnore(true)]
+		public bool DebugProgressionUnlocked { get; set; }
+
+		[TemplateIgnore(true)]
+		public RandomLootType DebugRandomLootType { get; set; }
 
 		public bool IsMissionCompleted(LevelDescriptor levelDesc)
 		{

@@ -35,8 +35,9 @@ namespace Tests.Game
 			Assert.Equal(300, meta.GetEnergy("Energy").GetRefillIntervalInSeconds());
 		}
 
-		// A scenario is cleared on a difficulty once each of its missions is; only the first clear
-		// of a mission counts as new, and the tower's reset keeps its first floor only.
+		// A mission opens once the one before it is cleared, a scenario is cleared on a difficulty
+		// once each of its missions is; only the first clear of a mission counts as new, and the
+		// tower's reset keeps its first floor only.
 		[Fact]
 		public void ScenarioClearsAndTowerReset()
 		{
@@ -44,7 +45,9 @@ namespace Tests.Game
 			tower.UnlockScenario(2, 0, false, Difficulty.Normal, true);
 			tower.UnlockScenario(2, 1, false, Difficulty.Normal, false);
 
+			Assert.False(tower.IsMissionUnlocked(0, Difficulty.Normal, 1));
 			Assert.True(tower.ClearMission(0, Difficulty.Normal, 0, DateTime.MinValue));
+			Assert.True(tower.IsMissionUnlocked(0, Difficulty.Normal, 1));
 			Assert.False(tower.IsScenarioCleared(0, Difficulty.Normal));
 			Assert.False(tower.ClearMission(0, Difficulty.Normal, 0, DateTime.MinValue));
 			Assert.False(tower.ClearMission(0, Difficulty.Hard, 1, DateTime.MinValue));
