@@ -7,6 +7,11 @@ namespace Ixtarex.Engine
 	{
 		public List<SoundEmitter> Emitters { get; } = new List<SoundEmitter>();
 
+		// Loads the sound banks of the packs (no sound is played here).
+		public bool PacksLoaded { get; private set; }
+
+		public void LoadPacks() => PacksLoaded = true;
+
 		public SoundEmitter PlaySound(string label, GameObject source)
 		{
 			SoundEmitter emitter = CreateEmitter(label, source?.WorldPosition ?? Vector3.Zero);

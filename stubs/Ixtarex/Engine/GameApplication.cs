@@ -37,6 +37,11 @@ namespace Ixtarex.Engine
 
 		public bool HasActiveDLCFeature(string feature) => DefaultDLCFeatures.Contains(feature);
 
+		// Makes the downloaded packs' files found first (they are read from the working directory here).
+		public bool DlcSearchPathSet { get; private set; }
+
+		public void SetupDlcSearchPath() => DlcSearchPathSet = true;
+
 		// Whether the device is that gaming phone (its screen's refresh rates); the host says so.
 		public bool IsROGPhone { get; set; }
 

@@ -327,6 +327,8 @@ namespace Ixtarex.Engine
 			}
 		}
 
+		public DlcManager Dlc { get; } = new DlcManager();
+
 		// The layers whose objects are not drawn.
 		public HashSet<string> GlobalExcludeLayers { get; } = new HashSet<string>();
 
