@@ -117,7 +117,7 @@ namespace Game
 								    {
 									    if (x.FedId == item.FedId)
 									    {
-                                            x.MergeWith(item);
+                                            x.UpdateData(item);
                                         }
 								    });
 						

@@ -67,7 +67,7 @@ namespace Game
 
                 profileComponent.IsTrackingReady = true;
                 profileComponent.RecruiterCredential = recruiterCredential;
-                profileComponent.AddDeferredRecruitAchievement("MissionRecruitment", new Dictionary<string, string> { { "recruitName", profileComponent.PlayerName }, { "friendRequestId", requestId }, { "recruitFedId", profileComponent.FedId } });
+                profileComponent.AddDeferredRecruitAchievement("MissionRecruitment", new Dictionary<string, string> { { "recruitName", profileComponent.PlayerName }, { "friendRequestId", requestId }, { "recruitFedId", (string)profileComponent.FedId } });
 
                 await profileComponent.PostTransaction(ct, true);
                 profileComponent = null;

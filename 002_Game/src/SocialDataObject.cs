@@ -152,7 +152,7 @@ public class SocialDataObject
 		}
 	}
 
-	public void UpdateData(SocialConnectionType type, string requestId)
+	public void UpdateData(SocialConnectionType type, string requestId = null)
 	{
 		this.Type = type;
 		this.RequestId = requestId;

@@ -338,6 +338,8 @@ namespace Ixtarex.Engine
 
 		public DateTime GetServerTime() => GetWorldServerTime();
 
+		public System.Threading.Tasks.Task<DateTime> GetServerTime(CancellationToken ct) => System.Threading.Tasks.Task.FromResult(GetWorldServerTime());
+
 		public CameraComponent MainCamera => EnumerateActiveComponents<CameraComponent>().FirstOrDefault();
 
 		public AudioComponent Audio => Headless ? null : GetGlobalComponent<AudioComponent>();
