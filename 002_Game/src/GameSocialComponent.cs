@@ -47,7 +47,7 @@ namespace Game
                 if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
                 {
                     SocialData.RemoveAll(item => item.Type.Equals(SocialConnectionType.Friend));
-                    SocialData.Add(response, SocialConnectionType.Friend);
+                    SocialData.Add(response.Connection);
                 }
             }
             catch (Exception e)

@@ -56,16 +56,6 @@ namespace Game
             @add(new SocialDataObject(item, subtype));
         }
 
-        public void Add(GameSocialComponent.SocialConnectionListResponse response, SocialConnectionType type)
-        {
-            foreach (var connection in response.Connection ?? new List<SocialConnection>())
-            {
-                var item = new SocialDataObject(connection);
-                item.UpdateData(type);
-                @add(item);
-            }
-        }
-
         public void Add(List<SocialConnection> friendList)
         {
             foreach (var i in friendList)
