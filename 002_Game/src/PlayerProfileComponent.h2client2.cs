@@ -137,5 +137,15 @@ namespace Game
 		public delegate void ClanMemberEvent(ClanMemberEventArgs args);
 
 		public event ClanMemberEvent ClanUpdateEvent;
+
+		/// <summary>
+		/// Raised when the profile stops being the player's (it is released).
+		/// </summary>
+		public event EventHandler Uninitialized;
+
+		/// <summary>
+		/// Raised when the profile is reset, with the datacenter it now belongs to (none: unchanged).
+		/// </summary>
+		public event EventHandler<string> ProfileResetEvent;
 	}
 }
