@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine;
 
 namespace Game
@@ -41,6 +42,24 @@ namespace Game
 			public List<LoadoutDataSimplified> HeroesDefenseList { get; set; }
 			public List<LoadoutDataSimplified> GuildwarDefenseList1 { get; set; }
 			public List<LoadoutDataSimplified> GuildwarDefenseList2 { get; set; }
+
+			// Whether the player who reads the card counts the card's player as a friend.
+			public bool IsFriend { get; set; }
+
+			public MatcherPlayerProfileItem()
+			{
+			}
+
+			/// <summary>
+			/// The card that a player's profile keeps (its matchers' section), as a batch read of
+			/// the profile answers it: the object that holds the card's FedId.
+			/// </summary>
+			public MatcherPlayerProfileItem(Newtonsoft.Json.Linq.JObject profile)
+			{
+				var card = profile.DescendantsAndSelf().OfType<Newtonsoft.Json.Linq.JObject>().FirstOrDefault(x => x[nameof(FedId)] != null);
+				if (card != null)
+					Newtonsoft.Json.JsonConvert.PopulateObject(card.ToString(), this);
+			}
 		}
 
 		/// <summary>
