@@ -33,5 +33,31 @@ namespace Tests.Game
 			Assert.Equal(3, expired);
 			Assert.Equal(4f, character.Stats.GetFinalStats().MoveSpeed, 3);
 		}
+			[Fact]
+		public void StackingRulesImmunitiesAndPurgeDecideWhichBuffsStay()
+		{
+			World world = new World();
+			GameObject go = world.Root.AddGameObject("Character");
+			BuffComponent buffs = go.AddComponent<BuffComponent>();
+			BuffData shield = new BuffData { Id = "Shield", Type = BuffType.Buff, StackingType = StackingType.KeepCurrent };
+			BuffData haste = new BuffData { Id = "Haste", Type = BuffType.Buff, StackingType = StackingType.AddTime };
+			BuffData poison = new BuffData { Id = "Poison", Type = BuffType.Debuff, StackingType = StackingType.Stacking };
+
+			Assert.True(buffs.AddBuff(shield, duration: Time.FromSeconds(5)));
+			Assert.False(buffs.AddBuff(shield, duration: Time.FromSeconds(9)));
+			Assert.True(buffs.AddBuff(haste, duration: Time.FromSeconds(2)));
+			Assert.True(buffs.AddBuff(haste, duration: Time.FromSeconds(3)));
+			Assert.Equal(Time.FromSeconds(5), buffs.Buffs[haste][0].RemainingTime);
+
+			buffs.AddImmunity(poison);
+			Assert.False(buffs.AddBuff(poison));
+			Assert.True(buffs.AddBuff(poison, forced: true));
+			Assert.Equal(2, buffs.NbBuffs());
+			Assert.Equal(1, buffs.NbDebuffs());
+
+			Assert.True(buffs.Purge(null, -1));
+			Assert.False(buffs.IsBuffTypeApplied(BuffType.Buff));
+			Assert.True(buffs.IsBuffActive(poison));
+		}
 	}
 }
