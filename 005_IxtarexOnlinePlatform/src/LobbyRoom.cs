@@ -80,6 +80,8 @@ namespace Ixtarex.OnlinePlatform
 
 		public int AvailableSlots => Capacity - MemberCount;
 
+		public bool Full => MemberCount >= Capacity;
+
 		public bool HasMember(Credential credential) => GetMember(credential) != null;
 
 		public string ClientId => Owner?.ClientId;

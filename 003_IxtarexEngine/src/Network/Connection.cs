@@ -614,6 +614,28 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
+		/// Tells the peer of the error (its type, message and trace) and keeps the connection; the
+		/// ServerError post-processors word it first.
+		/// </summary>
+		public async Task SendException(Exception e, CancellationToken ct, bool shouldLog = false, bool shouldReEstablishChannel = false)
+		{
+			if (shouldLog)
+				Ixtarex.Log.Error("Exception sent to the peer", e);
+			var type = e.GetType();
+			var message = new JObject
+			{
+				["exceptionType"] = $"{type.FullName},{type.Assembly.GetName().Name}",
+				["title"] = type.Name,
+				["message"] = e.Message,
+				["stackTrace"] = e.StackTrace ?? "",
+			};
+			await PostProcess(RequestName.ServerError.ToString(), message);
+			ct.ThrowIfCancellationRequested();
+			if (IsConnected)
+				SendControlMessage(RequestName.ServerError, message);
+		}
+
+		/// <summary>
 		/// Tells the peer of the error, runs the ServerError post-processors, and closes.
 		/// </summary>
 		public void CloseOnError(Exception e)
