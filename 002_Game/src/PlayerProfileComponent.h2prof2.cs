@@ -1058,5 +1058,15 @@ namespace Game
 		}
 
 		#endregion
+
+		#region Heroes (for the requests)
+
+		// The unique ids of the player's heroes, in the heroes' order.
+		public List<int> GetHeroesList()
+		{
+			return Heroes.Select(x => x.GetUniqueID()).ToList();
+		}
+
+		#endregion
 	}
 }
