@@ -12,7 +12,12 @@ namespace Game
 		{
 			Success = 0,
 			Failure,
-			Timeout
+			Timeout,
+			// A request still under way (an ad being shown).
+			WorkInProgress,
+			// The names that the ads' and the tracking's readers give Success and Failure.
+			OK = Success,
+			Error = Failure,
 		}
 
 		public RequestStatus Status { get; set; }
@@ -21,6 +26,9 @@ namespace Game
 		/// </summary>
 		public bool TimeoutHandled { get; private set; }
 		public string ErrorMessage { get; set; }
+
+		// What a generic answer carries (a social connection, ...).
+		public object Data { get; set; }
 
 		public void SetTimeout(bool timeoutHandled = false)
 		{
