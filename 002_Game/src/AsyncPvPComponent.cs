@@ -36,7 +36,7 @@ namespace Game
             foreach (var spawner in playerSpawners)
             {
                 bool isOpponent = spawner.Name.Contains("#2");
-                spawner.SpawnCharacters(isOpponent ? oppProfile : profile);
+                spawner.SpawnCharacters(isOpponent ? oppProfile : profile, true);
             }
         }
     }
