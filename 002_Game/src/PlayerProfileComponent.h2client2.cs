@@ -147,5 +147,22 @@ namespace Game
 		/// Raised when the profile is reset, with the datacenter it now belongs to (none: unchanged).
 		/// </summary>
 		public event EventHandler<string> ProfileResetEvent;
+
+		/// <summary>
+		/// A request that the server answers only after the delay (to try slow answers).
+		/// </summary>
+		public async Task DebugFakeRequest(int delayMs, CancellationToken ct)
+		{
+			{
+				var request = this.RemoteRequest(nameof(DebugFakeRequest));
+				if (request.ShouldInvoke)
+				{
+					await request.InvokeAsync(ct, delayMs);
+					return;
+				}
+			}
+
+			await Task.Delay(delayMs, ct);
+		}
 	}
 }
