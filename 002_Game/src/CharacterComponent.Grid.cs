@@ -7,6 +7,8 @@ namespace Game
 	/// </summary>
 	public partial class CharacterComponent
 	{
+		internal GridComponent grid => World.GetGlobalComponent<GridComponent>();
+
 		internal GridComponent.Cell Cell { get; set; }
 
 		internal List<TowerComponent> EnemyTowersWithinRange { get; } = new List<TowerComponent>();

@@ -27,6 +27,8 @@ namespace Game
 			}
 		}
 
+		public LaneComponent GetLane() => Lane;
+
 		/// <summary>
 		/// The lanes of the character's faction.
 		/// </summary>

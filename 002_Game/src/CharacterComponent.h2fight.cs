@@ -58,6 +58,13 @@ namespace Game
 
 		public List<CharacterComponent> GetChampionsNearby(bool allies) => allies ? AlliedChampionsNearby : EnemyChampionsNearby;
 
+		/// <summary>
+		/// A player's character that a human plays (no AI drives it).
+		/// </summary>
+		public bool IsControlledByHumanPlayer => IsPlayer && !HasAnyAI;
+
+		public bool HasEnemyNearby() => EnemyChampionsNearby.Count > 0;
+
 		public bool IsAlly(CharacterComponent other) => Faction != null && Faction.IsAlly(other?.Faction);
 
 		/// <summary>
@@ -128,7 +135,7 @@ namespace Game
 
 		public ITargetable TauntTarget { get; set; }
 
-		public float MOBAVisionRecoveryDuration { get; set; } = 1f;
+		public Time MOBAVisionRecoveryDuration { get; set; } = Time.FromSeconds(1f);
 
 		public MinimapIconType MinimapIconType { get; set; }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine;
 
 namespace Game
@@ -13,6 +15,11 @@ namespace Game
 		public bool IsAlly(FactionComponent other) => other != null && (other == this || Allies.Contains(other) || other.Allies.Contains(this));
 
 		public bool IsNeutral(FactionComponent other) => other != null && !IsAlly(other) && (Neutral || other.Neutral);
+
+		/// <summary>
+		/// The characters in play that the faction sees.
+		/// </summary>
+		public IEnumerable<CharacterComponent> CharactersVisibleByTheFaction => World.EnumerateActiveComponents<CharacterComponent>().Where(c => CanSee(c, false));
 
 		public bool IsEnemy(FactionComponent other) => other != null && !IsAlly(other) && !IsNeutral(other);
 	}

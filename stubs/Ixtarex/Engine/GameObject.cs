@@ -205,6 +205,8 @@ namespace Ixtarex.Engine
 
 		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
+		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+
 		public int GetComponentIndex(Component component) => components.IndexOf(component);
 
 		public IEnumerable<T> GetComponents<T>() where T : class => components.OfType<T>();
