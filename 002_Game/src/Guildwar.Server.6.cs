@@ -183,7 +183,7 @@ namespace Game {
 
                     // Runs without being awaited, so a contribution failure does not affect the
                     // result.
-                    MoreAsync.FireAndForgetTask(ClanContributeEnergy(difficultyData.EnergyId, difficultyData.EnergyQty));
+                    MoreAsync.FireAndForgetTask(UpdateClanContribution(difficultyData.EnergyId, difficultyData.EnergyQty));
 
                     PreMissionState = new MissionState() {
                         LevelType = LevelType.GuildWar,

@@ -353,7 +353,7 @@ namespace Game
 
                         // The clan energy contribution is not awaited. Its outcome does not affect
                         // the start result.
-                        ClanContributeEnergy(diffData.EnergyId, diffData.EnergyQty).FireAndForgetTask();
+                        UpdateClanContribution(diffData.EnergyId, diffData.EnergyQty).FireAndForgetTask();
                         // PreMissionState snapshots player level and xp before the mission so
                         // later steps can compare against them.
                         PreMissionState = new MissionState()
