@@ -38,7 +38,19 @@ namespace Game
     /// </summary>
     public class ClanGiftOperationRequestResponse : ClanOperationRequestResponse
     {
+        public ClanGiftOperationRequestResponse()
+        {
+        }
+
+        // A gift sent to several players at once concerns all of them.
+        public ClanGiftOperationRequestResponse(List<Credential> credentials)
+        {
+            Credentials = credentials;
+        }
+
         public string Credential { get; set; } = string.Empty;
+
+        public List<Credential> Credentials { get; set; } = new List<Credential>();
     }
 
     /// <summary>
