@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixtarex.OnlinePlatform;
 
 namespace Ixtarex.Engine
 {
@@ -15,6 +18,123 @@ namespace Ixtarex.Engine
 		protected static SocialLib_protected socialLib => SocialLib_protected.GetInstance();
 
 		public bool IsLoggedIn(Sns sns) => socialLib.IsLoggedIn(sns);
+
+		/// <summary>
+		/// A step of a login to a social network: its result so far, the credential and name found.
+		/// </summary>
+		public class LoginEventArgs : EventArgs
+		{
+			public Sns Sns { get; set; }
+			public SnsResult Result { get; set; }
+			public bool IsAuto { get; set; }
+			public Credential Credential { get; set; }
+			public string Name { get; set; }
+		}
+
+		/// <summary>
+		/// The social networks a login is running for.
+		/// </summary>
+		protected class LoggingUsers
+		{
+			private readonly HashSet<Sns> running = new HashSet<Sns>();
+
+			public bool Request(Sns sns) => running.Add(sns);
+
+			public void Return(Sns sns) => running.Remove(sns);
+
+			public bool IsLogging(Sns sns) => running.Contains(sns);
+		}
+
+		protected readonly LoggingUsers loggingUsers = new LoggingUsers();
+
+		public event EventHandler<LoginEventArgs> LoginChanged;
+
+		/// <summary>
+		/// Signs the player in to the social network and links it to the player's account; one
+		/// login per network at a time.
+		/// </summary>
+		public async Task<SnsResult> Login(Sns sns, CancellationToken ct)
+		{
+			if (!loggingUsers.Request(sns))
+				return SnsResult.INPROGRESS;
+			SendLoginEvent(sns, SnsResult.INPROGRESS, false, Credential.Me, string.Empty);
+			try
+			{
+				return await LoginImpl(sns, ct);
+			}
+			catch (Exception)
+			{
+				loggingUsers.Return(sns);
+				SendLoginEvent(sns, SnsResult.ERROR, false, Credential.Me, string.Empty);
+				return SnsResult.ERROR;
+			}
+		}
+
+		/// <summary>
+		/// The network's own login; NONE means it went through and the account is linked next.
+		/// </summary>
+		protected virtual async Task<SnsResult> LoginImpl(Sns sns, CancellationToken ct)
+		{
+			SnsResult result = await socialLib.Login(sns, ct);
+			if (result != SnsResult.NONE)
+			{
+				loggingUsers.Return(sns);
+				SendLoginEvent(sns, result, false, Credential.Me, string.Empty);
+				return result;
+			}
+			return await FinishLogin(sns, false, ct);
+		}
+
+		/// <summary>
+		/// Reads the player's id and name on the network and links that credential to the account.
+		/// </summary>
+		protected async Task<SnsResult> FinishLogin(Sns sns, bool isAuto, CancellationToken ct)
+		{
+			SnsResult result = SnsResult.ERROR;
+			Credential credential = Credential.Me;
+			string name = string.Empty;
+			try
+			{
+				var uid = await socialLib.GetUid(sns, ct);
+				name = (await socialLib.GetName(sns, ct)).Data ?? string.Empty;
+				if (!string.IsNullOrEmpty(uid.Data))
+				{
+					credential = new Credential(sns.ToCredentialType(), uid.Data);
+					result = await TryLinkCredential(credential, name, socialLib.GetAccessToken(sns), isAuto, ct);
+				}
+			}
+			finally
+			{
+				loggingUsers.Return(sns);
+				SendLoginEvent(sns, result == SnsResult.NONE ? SnsResult.Success : result, isAuto, credential, name);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Links the network's credential to the player's account (NONE when linked).
+		/// </summary>
+		protected async Task<SnsResult> TryLinkCredential(Credential credential, string name, string token, bool isAuto, CancellationToken ct)
+		{
+			try
+			{
+				await Session.LinkCredential(credential, token, LinkAction.fail, ct);
+				return SnsResult.NONE;
+			}
+			catch (OperationCanceledException)
+			{
+				throw;
+			}
+			catch (Exception)
+			{
+				return SnsResult.SessionError;
+			}
+		}
+
+		protected void SendLoginEvent(Sns sns, SnsResult result, bool isAuto, Credential credential, string name)
+		{
+			LoginChanged?.Invoke(this, new LoginEventArgs { Sns = sns, Result = result, IsAuto = isAuto, Credential = credential, Name = name });
+		}
 
 		/// <summary>
 		/// Tells the social network that the player earned one of its achievements.

@@ -45,6 +45,11 @@ namespace Ixtarex.Engine
 
 		public static void UnmuteAllSounds(string reason) => soundMutes.Remove(reason);
 
+		// The same with a fade, which this sound engine does not play.
+		public static void MuteAllSounds(string reason, float fadeSeconds) => MuteAllSounds(reason);
+
+		public static void UnmuteAllSounds(string reason, float fadeSeconds) => UnmuteAllSounds(reason);
+
 		public static void MuteAllMusic(string reason) => musicMutes.Add(reason);
 
 		public static void UnmuteAllMusic(string reason, float volume)
