@@ -117,6 +117,26 @@ namespace Game
 		/// </summary>
 		public bool CanBeMoved { get; set; } = true;
 
+		/// <summary>
+		/// The target the player tapped (the auto attack goes for it first).
+		/// </summary>
+		public ITargetable TargetPickedByPlayer { get; set; }
+
+		/// <summary>
+		/// On the server: whether the human who plays the character is moving it.
+		/// </summary>
+		public bool HumanPlayerIsMoving { get; set; }
+
+		/// <summary>
+		/// Whether its skills' objects are made anew rather than taken from the pools (a respawn).
+		/// </summary>
+		public bool DisableSkillPooling { get; set; }
+
+		/// <summary>
+		/// How much a hit must push to knock the character back.
+		/// </summary>
+		public float DamageKnockbackResistance { get; set; }
+
 		public bool Locked { get; set; }
 
 		public bool ControlsOverridden { get; set; }
