@@ -318,7 +318,7 @@ namespace Game
             }
             else
             {
-                AddEnergy(id, solo, Tracking.SpendAction.TRACKING_TODO, Tracking.IncomeSource.TRACKING_TODO, LevelType.Mission);
+                AddEnergy(id, solo, Tracking.SpendAction.TRACKING_TODO, Tracking.IncomeSource.TRACKING_TODO, LevelType.Mission, null, null);
             }
         }
 

@@ -396,7 +396,7 @@ namespace Game
 		SynchronizationFriendlyList<PendingRewardChoice> _pendingRewardChoices;
 		Dictionary<int, int> skillLockValues;
 		ClanBonus _selectedArenaOpponentClanBonus;
-		bool checkItemOverflow;
+		static bool checkItemOverflow;
 		// The inbox message sent for each auto-replay reward, by reward id.
 		Dictionary<string, string> _autoReplayMessages = new Dictionary<string, string>();
 

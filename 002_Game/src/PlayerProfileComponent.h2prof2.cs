@@ -448,7 +448,7 @@ namespace Game
 			set { NotifySet(ref autoSave, value); }
 		}
 
-		public int AutoSaveIntervalMinutes { get; set; } = 5;
+		public uint AutoSaveIntervalMinutes { get; set; } = 5;
 
 		DateTime autoSaveTime;
 
