@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
@@ -163,6 +164,24 @@ namespace Game
 			}
 
 			await Task.Delay(delayMs, ct);
+		}
+
+		/// <summary>
+		/// The champion rotation (the MOBA champions lent for a while) in progress, if any.
+		/// </summary>
+		public TimeLimitedMobaChampionRotationEvent GetActiveMobaChampionRotationEvent()
+		{
+			return GameTimeLimitedEvents.Select(x => x.Event).OfType<TimeLimitedMobaChampionRotationEvent>().FirstOrDefault(x => x.IsInProgress(World));
+		}
+
+		public bool HasAnyChampionInRotation()
+		{
+			return GetActiveMobaChampionRotationEvent()?.ChampionsInRotation.Any() == true;
+		}
+
+		public IEnumerable<string> GetChampionsInRotation()
+		{
+			return GetActiveMobaChampionRotationEvent()?.ChampionsInRotation.Select(x => x.ChampionId) ?? Enumerable.Empty<string>();
 		}
 	}
 }
