@@ -28,6 +28,7 @@ namespace Game
 			TryingToReachServer                 , //3
 			Reconnecting                        , //4
 			Disconnected                        , //5
+			ConnectedToServer = Connected,
 		}
 
 		public enum CustomRequestName
