@@ -11,6 +11,11 @@ namespace Game
 		/// </summary>
 		public CharacterComponent CharacterFollowed { get; private set; }
 
+		/// <summary>
+		/// The faction of the character the player controls; null while detached.
+		/// </summary>
+		public FactionComponent playerFaction => CharacterFollowed?.Faction;
+
 		public event EventHandler<MainCharacterChangedEventArgs> CharacterChangedEvent;
 
 		public void Attach(CharacterComponent character)

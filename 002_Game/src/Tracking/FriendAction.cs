@@ -17,5 +17,6 @@ namespace Game.Tracking
         ADD_FRIEND = 316494,
         RECEIVE_INVITE_PLAY_MOBA = 1,
         RECEIVE_INVITE_PLAY_COOP = 2,
+        MISSION_END,
     }
 }

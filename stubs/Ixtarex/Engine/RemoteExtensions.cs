@@ -17,6 +17,12 @@ namespace Ixtarex.Engine
 			return new RemoteRequestContext(target, method);
 		}
 
+		// The woven form that hands the method's body over: the stand-in runs it here.
+		public static System.Threading.Tasks.Task<T> RemoteRequest<T>(this object target, string method, System.Func<System.Threading.Tasks.Task<T>> body)
+		{
+			return body();
+		}
+
 		public static RpcCallContext RemoteCall(this object target, [CallerMemberName] string method = null)
 		{
 			return new RpcCallContext(target, method);
