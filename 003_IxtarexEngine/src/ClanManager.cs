@@ -36,6 +36,14 @@ namespace Ixtarex.Engine
         }
 
         /// <summary>
+        /// A player's clan object holds the player's clan component.
+        /// </summary>
+        public ClanManager()
+        {
+            UserComponentTypes.Add(typeof(ClanComponent));
+        }
+
+        /// <summary>
         /// Root object that serves as self
         /// </summary>
         GameObject managerRoot = null;
