@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Ixtarex.Engine;
 using Ixtarex.Templates;
 
@@ -38,6 +39,17 @@ namespace Game
 
 		[SyncReliable, TemplateIgnore(false)]
 		public bool IsMobaScoreSet { get; set; }
+
+		// The last rank the player was told of in each event (by EventType).
+		[SyncReliable, TemplateIgnore(false)]
+		public Dictionary<string, int> EventLastKnownRank { get; set; } = new Dictionary<string, int>();
+
+		// The arena event whose opponents the player last had; a new one refreshes them for free.
+		[SyncReliable, TemplateIgnore(false)]
+		public int ArenaCurEventId { get; set; } = -1;
+
+		[SyncReliable, TemplateIgnore(false)]
+		public bool IsInMobaGroup { get; set; }
 
 		public bool IsArenaUnlock()
 		{

@@ -147,7 +147,7 @@ namespace Game
                     MobaSection.EloScore += eloModification;
                 }
 
-                await GSForceSaveNoEtag(true, this.CancellationToken);
+                await GSForceSaveNoEtag(this.CancellationToken, true);
             }
             catch (Exception)
             { }

@@ -40,7 +40,7 @@ namespace Game
                 // failed start.
                 result.ClanBonus = await GetClanBonus(ct, args.selectedFriend);
 
-                if (result.SubStatus != StartMissionStatus.Normal)
+                if (result.SubStatus != StartMissionStatus.Success)
                     return result;
 
                 result.TutorialStep = args.TutorialStep;
@@ -198,7 +198,7 @@ namespace Game
 
             // Energy and currency are only checked once every validation passed. diffData is
             // non-null here because a null value sets InvalidMission.
-            if (result.SubStatus == StartMissionStatus.Normal)
+            if (result.SubStatus == StartMissionStatus.Success)
             {
                 if (!HasEnoughEnergy(diffData.EnergyId, diffData.EnergyQty))
                 {
@@ -434,7 +434,7 @@ namespace Game
                 }
 
                 // This is still needed in case the client is not synchronized with the server
-                if (result.SubStatus == StartMissionStatus.Normal)
+                if (result.SubStatus == StartMissionStatus.Success)
                 {
                     LevelDescriptor levelDesc = new LevelDescriptor();
                     levelDesc.LevelType = levelType;
@@ -487,7 +487,7 @@ namespace Game
 
                 // Only a successful start switches level, and failures are tracked with their
                 // status.
-                if (result.SubStatus == StartMissionStatus.Normal)
+                if (result.SubStatus == StartMissionStatus.Success)
                 {
                     World.GetGlobalComponent<TutorialComponent>().EnsureMissionStepIsSetHack(result.TutorialStep);
                     TrackingManager.TrackOnlineConnectivity(ConnectivityType.Mission, ConnectivityStatus.Attempt);

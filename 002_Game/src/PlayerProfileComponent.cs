@@ -456,7 +456,7 @@ namespace Game
             if (server != null)
             {
                 List<APIParamDef> parameters = new List<APIParamDef>();
-                parameters.Add(new APIParamDef() { Name = "uid", Value = this.FedID });
+                parameters.Add(new APIParamDef() { Name = "uid", Value = this.FedId });
 
                 ApiResponse response = await MatcherComponent.APIRequest("servermembers.CallPortalScriptByName", parameters, ct);
                 ct.ThrowIfCancellationRequested();
