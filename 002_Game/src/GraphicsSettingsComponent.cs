@@ -393,7 +393,7 @@ namespace Game
 				global::Ixtarex.Engine.ProjectorManager.EnableProjector = System.Convert.ToBoolean(value, CultureInfo.InvariantCulture);
 				break;
 				case "useLowEndCharactersInActionPhase":
-				global::Game.CharacterVisualUtil.UseLowEndCharactersInActionPhase = System.Convert.ToBoolean(value, CultureInfo.InvariantCulture);
+				global::Game.CharacterLowEndUtil.UseLowEndCharactersInActionPhase = System.Convert.ToBoolean(value, CultureInfo.InvariantCulture);
 				break;
 				case "enableGPUSkinning":
 				// GPU skinning is never turned on in the editor.

@@ -37,6 +37,15 @@ namespace Ixtarex.Engine
 
 		public bool HasActiveDLCFeature(string feature) => DefaultDLCFeatures.Contains(feature);
 
+		// The frame rate the main loop is held to, and whether the device's extra screen is used.
+		public int FrameRateLimit { get; private set; }
+
+		public void SetFrameRateLimit(int limit) => FrameRateLimit = limit;
+
+		public bool ExtraScreenEnabled { get; private set; }
+
+		public void OnExtraScreenValueChanged(bool enabled) => ExtraScreenEnabled = enabled;
+
 		// Makes the downloaded packs' files found first (they are read from the working directory here).
 		public bool DlcSearchPathSet { get; private set; }
 

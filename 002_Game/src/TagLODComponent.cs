@@ -1,6 +1,10 @@
-// Stand-in for the engine's level of detail: the device's quality level that objects are tagged for.
-namespace Ixtarex.Engine
+using Ixtarex.Engine;
+
+namespace Game
 {
+	/// <summary>
+	/// The device's quality level that objects are tagged for; MasterLevel is the level the graphics settings chose.
+	/// </summary>
 	public class TagLODComponent : Component
 	{
 		public enum DeviceLevel
