@@ -92,7 +92,7 @@ namespace Game
 
 				// ResetCurrentRoom
 				ResetCurrentRoom();
-				GSForceSaveNoEtag(cancellationToken: this.CancellationToken).FireAndForget();
+				GSForceSaveNoEtag(this.CancellationToken).FireAndForget();
 
 				ServerComponent server = World.Server;
 				var connection = server?.Connections.FirstOrDefault(x => (string)x.FedId == (string)FedId);
@@ -216,7 +216,7 @@ namespace Game
 		public async Task PostInCoopLeaderboard(Difficulty difficulty, string eventId)
 		{
 			string leaderboardId;
-			if (World.IsServer)
+			if (World.IsServer == true)
 			{
 				var timeEvent = World.GetServerComponent<EventRewardComponent>().GetTimeLimitedEventById(eventId)?.Event as TimeLimitedCOOPBossEvent;
 				leaderboardId = IsDeveloper ? $"{timeEvent.LeaderboardId}_dev" : timeEvent?.LeaderboardId;

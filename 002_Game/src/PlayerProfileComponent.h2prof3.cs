@@ -18,6 +18,9 @@ namespace Game
 		// A hero's lock, lending or avatar flags were set (the tracking hears of it).
 		public event EventHandler<CharacterOptionsEventArgs> CharacterOptionsEvent;
 
+		// A co-op match's replay team was set for the player.
+		public event EventHandler<MultiplayerSetReplayInfoEventArgs> MultiplayerSetReplayTeamInfoEvent;
+
 		// Set for the profile's own user when its client asks for a resync during a match; the
 		// next synchronization for that connection sends the profile and clears it.
 		bool ForceSynchronizationForProfileUser;
@@ -223,6 +226,84 @@ namespace Game
 					SetGearMainStat(gear);
 				}
 			});
+		}
+
+		Task ClearAchievementDebugTask(CancellationToken ct, AchievementType? type, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(AchievementDebugRequest(ct, 0, type, null), callback);
+		}
+
+		Task CompleteAllAchievementDebugTask(CancellationToken ct, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(AchievementDebugRequest(ct, 1, null, null), callback);
+		}
+
+		Task CompleteAchievementDebugTask(CancellationToken ct, AchievementType type, string achievementId, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(AchievementDebugRequest(ct, 2, type, achievementId), callback);
+		}
+
+		Task CompleteActiveChallengeDebugTask(CancellationToken ct, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(AchievementDebugRequest(ct, 3, null, null), callback);
+		}
+
+		// The achievements' cheats (0: clear those of a type or all, 1: complete all, 2: complete
+		// one, 3: complete the active challenge), run by the achievements on this profile.
+		public async Task<UserInterfaceRequestResponse> AchievementDebugRequest(CancellationToken ct, int operation, AchievementType? type, string achievementId)
+		{
+			var request = this.RemoteRequest("AchievementDebugRequest", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, operation, type, achievementId);
+			return await DebugChange(ct, () =>
+			{
+				if (operation == 0)
+					achievementComponent.ClearAchievementDebug(this, type);
+				else if (operation == 1)
+					achievementComponent.CompleteAllAchievementDebug(this);
+				else if (operation == 2)
+					achievementComponent.CompleteAchievementDebug(this, type.Value, achievementId);
+				else
+					achievementComponent.CompleteActiveChallengeDebug(this);
+			});
+		}
+
+		Task ResetSocialChestsDebugTask(CancellationToken ct, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(ResetSocialChestsDebugRequest(ct), callback);
+		}
+
+		// Every social chest can be collected again.
+		public async Task<UserInterfaceRequestResponse> ResetSocialChestsDebugRequest(CancellationToken ct)
+		{
+			var request = this.RemoteRequest("ResetSocialChestsDebugRequest", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct);
+			return await DebugChange(ct, () => SocialChests.Values.ToList().ForEach(x => x.LastCollect = DateTime.MinValue));
+		}
+
+		// The matcher is forced on the profile kept on the server, where matches are made.
+		public async Task DebugForceMatcherTask(CancellationToken ct, bool value)
+		{
+			var request = this.RemoteRequest("DebugForceMatcherTask", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct, value);
+				return;
+			}
+			await DebugChange(ct, () => ForceMatcher = value);
+		}
+
+		// The random loot that missions give (goblin, chest), chosen for a developer's missions.
+		public async Task DebugSetRandomLootGiverTypeTask(CancellationToken ct, RandomLootType randomLootType)
+		{
+			var request = this.RemoteRequest("DebugSetRandomLootGiverTypeTask", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct, randomLootType);
+				return;
+			}
+			await DebugChange(ct, () => DebugRandomLootType = randomLootType);
 		}
 
 		// Whether new items are checked against the inventory's limits.

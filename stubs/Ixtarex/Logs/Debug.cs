@@ -4,5 +4,7 @@ namespace Ixtarex.Logs
 	public static class Debug
 	{
 		public static void Log(string message) => System.Console.WriteLine(message);
+
+		public static void LogException(System.Exception exception, string message) => System.Console.Error.WriteLine("ERROR: " + message + " " + exception);
 	}
 }
