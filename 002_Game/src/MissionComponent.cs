@@ -40,6 +40,9 @@ namespace Game
 		// The level that the game is starting or playing.
 		public LevelDescriptor CurrentLevelDescriptor { get; set; }
 
+		// The rewards of the mission last ended (a watched ad may give some of them again).
+		public List<LevelRewardData> Rewards { get; set; }
+
 		protected override void OnCreate()
 		{
 			base.OnCreate();

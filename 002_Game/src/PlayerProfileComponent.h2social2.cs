@@ -4,7 +4,8 @@ using System.Linq;
 
 namespace Game
 {
-	// The profile's side of the time-limited events: the player's state in each bingo and spending event.
+	// The profile's side of the time-limited events (the player's state in each bingo and spending
+	// event) and of the ads (what they gave).
 	public partial class PlayerProfileComponent
 	{
 		// The version of the bingo events' saved states that this build writes.
@@ -78,6 +79,11 @@ namespace Game
 		{
 			return BingoEventStates?.Where(x => !x.Expired).Select(x => x.Id) ?? Enumerable.Empty<string>();
 		}
+
+		// How many times the player watched an ad for each of these rewards.
+		public int AdRefreshBlackMarket { get; set; }
+		public int AdSkipChallenger { get; set; }
+		public int AdDoubleReward { get; set; }
 
 		public void AddSpendingEventDataState(string eventId, string currencyId, List<SpendingEventData.Milestone> milestones)
 		{
