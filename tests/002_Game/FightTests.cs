@@ -84,5 +84,28 @@ namespace Tests.Game
 			Assert.True(destructible.Destroyed);
 			Assert.False(destructible.CanBeSelected);
 		}
+			[Fact]
+		public void TheTacticalModePutsOnlyThePlayersCharactersUnderCommand()
+		{
+			World world = new World();
+			FactionComponent player = world.Root.AddGameObject("Player").AddComponent<FactionComponent>();
+			player.IsPlayerFaction = true;
+			FactionComponent enemy = world.Root.AddGameObject("Enemy").AddComponent<FactionComponent>();
+			AIControllerComponent hero = Character(world, "Hero", 0, player).GameObject.AddComponent<AIControllerComponent>();
+			AIControllerComponent foe = Character(world, "Foe", 5, enemy).GameObject.AddComponent<AIControllerComponent>();
+			TacticalModeComponent tactical = world.Root.AddGameObject("Tactical").AddComponent<TacticalModeComponent>();
+			int disabled = 0;
+			tactical.TacticalModeDisabledEvent += (s, e) => disabled++;
+
+			Assert.True(tactical.IsAvailable());
+			tactical.EnterTacticalMode();
+			Assert.True(hero.IsTacticalModeEnabledOnThisCharacter);
+			Assert.False(foe.IsTacticalModeEnabledOnThisCharacter);
+
+			tactical.ExitTacticalMode();
+			tactical.ExitTacticalMode();
+			Assert.False(hero.IsTacticalModeEnabledOnThisCharacter);
+			Assert.Equal(1, disabled);
+		}
 	}
 }
