@@ -21,6 +21,29 @@ namespace Game
 			public int MemberCheckin;
 		}
 
+		/// <summary>
+		/// A clan request answered, for the tracking.
+		/// </summary>
+		public class ClanRequestInteractionArgs : EventArgs
+		{
+			public enum RequestAction
+			{
+				ACCEPT,
+				REJECT,
+			}
+
+			public RequestAction requestAction;
+			public string guildID;
+			public string playerID;
+		}
+
+		public event EventHandler<ClanRequestInteractionArgs> ClanRequestInteractionEvent;
+
+		private void SendRequestTracking(ClanRequestInteractionArgs args)
+		{
+			ClanRequestInteractionEvent?.Invoke(this, args);
+		}
+
 		public event Action<object, JoinClanEventData> JoinClanEvent;
 
 		public event EventHandler SendGiftEvent;
