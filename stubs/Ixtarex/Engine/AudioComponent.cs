@@ -19,6 +19,13 @@ namespace Ixtarex.Engine
 			return emitter;
 		}
 
+		public SoundEmitter PlaySound(string label, Vector3 position)
+		{
+			SoundEmitter emitter = CreateEmitter(label, position);
+			emitter.Play();
+			return emitter;
+		}
+
 		public SoundEmitter CreateEmitter(string label, Vector3 position, float minDistance = -1, float maxDistance = -1, bool loop = false, float volume = -1, bool autoDispose = true)
 		{
 			var emitter = new SoundEmitter(label, position);

@@ -11,5 +11,9 @@ namespace Ixtarex.Engine
 			MinEdge = minEdge;
 			MaxEdge = maxEdge;
 		}
+
+		public Vector2 Center => new Vector2((MinEdge.X + MaxEdge.X) / 2, (MinEdge.Y + MaxEdge.Y) / 2);
+
+		public bool Contains(Vector2 point) => point.X >= MinEdge.X && point.X <= MaxEdge.X && point.Y >= MinEdge.Y && point.Y <= MaxEdge.Y;
 	}
 }

@@ -239,9 +239,13 @@ namespace Ixtarex.Engine
 
 		protected static int __FastAccess(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
 
-		protected void SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+		protected static int GetFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
 
-		protected object GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
+		protected static int ivk(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+
+		protected internal void SetFastValue(int token, int level, object value) => __n93c51a8a61f0a7dde6eca4fe(token, level, value);
+
+		protected internal object GetFastValue(int token, int level) => __n7e112281d370f3d69a0cd4d1(token, level);
 
 		// Called at the fixed simulation rate, before OnUpdate.
 		public virtual void OnConstantUpdate()

@@ -73,6 +73,8 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public Vector3 WorldToObject(Vector3 position) => WorldRotation.Inverse() * (position - WorldPosition);
 
+		public Vector3 ObjectToWorld(Vector3 position) => WorldRotation * position + WorldPosition;
+
 		public Vector3 Up => WorldRotation * Vector3.Up;
 
 		public Vector3 Right => WorldRotation * Vector3.Right;

@@ -30,6 +30,8 @@ namespace Ixtarex.Engine
 
 		public static float Dot(Vector2 a, Vector2 b) => a.X * b.X + a.Y * b.Y;
 
+		public float Dot(Vector2 other) => Dot(this, other);
+
 		public static Vector2 Rotate(Vector2 v, Angle angle)
 		{
 			float c = (float)System.Math.Cos(angle.Radians), s = (float)System.Math.Sin(angle.Radians);
