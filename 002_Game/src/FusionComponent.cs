@@ -4,6 +4,7 @@ namespace Game
 	using System.Collections.Generic;
     using Ixtarex.DeltaDNA;
     using Game.Util;
+    using Ixtarex.Util;
 
     /// <summary>
     /// The component stores all of the currently available fusions.
@@ -57,9 +58,10 @@ namespace Game
         {
             // A null profile silently skips the request and the callback is never invoked.
             playerProfileComponent?
-                .StartFusion(fusionId
+                .FusionRequest(fusionId
                 , materialUniqueIds
-                , callback);
+                , World.LevelCancellationToken
+                , callback).FireAndForgetTask();
         }
 
         public bool HasAnyAvailableFusion(PlayerProfileComponent playerProfileComponent)

@@ -80,6 +80,9 @@ namespace Game
 			return BingoEventStates?.Where(x => !x.Expired).Select(x => x.Id) ?? Enumerable.Empty<string>();
 		}
 
+		// The player's leaderboard scores, posted when they change.
+		public LeaderboardProfile LeaderboardSection { get; set; } = new LeaderboardProfile();
+
 		// How many times the player watched an ad for each of these rewards.
 		public int AdRefreshBlackMarket { get; set; }
 		public int AdSkipChallenger { get; set; }
