@@ -160,7 +160,7 @@ namespace Game {
                         args.GuildTag = Clan.GetClanAlias();
                         args.BattleRating = Clan.GetClanBattleRating();
                         args.GuildID = Clan.Id;
-                        args.MemberCheckin = GetClanDailyCheckinCount();
+                        args.MemberCheckin = NbCheckIn;
                         EventHandler<GuildMemberInteractionArgs> handler = GuildMemberInteractionEvent;
                         if (handler != null) {
                             handler(this, args);

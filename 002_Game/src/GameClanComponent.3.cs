@@ -105,7 +105,7 @@ namespace Game
 
 				// The check-in count is refreshed on every call, including when there is no
 				// profile or no clan.
-				await SetNbCheckIn(ct);
+				await FetchNbCheckCoreAsync(ct);
 			}
 			catch (Exception) { }
 

@@ -253,7 +253,7 @@ namespace Game
 					}
 				}
 
-				await this.SetNbCheckIn(ct);
+				await this.FetchNbCheckCoreAsync(ct);
 
 				return true;
 			}

@@ -516,12 +516,12 @@ namespace Game
 
         private void RefreshNbCheckIn(object sender, System.Timers.ElapsedEventArgs e)
         {
-            MoreAsync.FireAndForgetTask(SetNbCheckIn(World.CancellationToken));
+            MoreAsync.FireAndForgetTask(FetchNbCheckCoreAsync(World.CancellationToken));
         }
 
         private void RefreshCheckInOnClanReload(ClanComponent sender, Clan clan)
         {
-            MoreAsync.FireAndForgetTask(SetNbCheckIn(World.CancellationToken));
+            MoreAsync.FireAndForgetTask(FetchNbCheckCoreAsync(World.CancellationToken));
         }
 
         public int NbCheckIn
