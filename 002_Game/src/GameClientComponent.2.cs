@@ -301,18 +301,18 @@ namespace Game
 
             try
             {
-                await ConnectionManager.ConnectionMutex.LockAsync(CancellationToken);
-                await Connect(GameClientComponent.GS, PlayerId, CancellationToken);
+                await connectionMutex.WaitAsync(CancellationToken);
+                await ConnectGameplayServer(CancellationToken);
 
                 // Reads the local player id from the transaction server link after it was closed;
                 // this needs the link entry to still be in Links.
-                await SendRPCAndForget("OnLinkGameServer", TransactionServerLink.LocalPlayerId);
+                await SendRPCAndForget("OnLinkGameServer", TransactionServerLink.RoomUser?.FedId);
             }
             finally
             {
                 // Released in finally so a failed connect or RPC does not leave the mutex held. If
                 // LockAsync throws, Release still runs.
-                ConnectionManager.ConnectionMutex.Release();
+                connectionMutex.Release();
             }
         }
 
@@ -600,10 +600,10 @@ namespace Game
             if (!(CurrentClientLink?.Id == TS || CurrentClientLink?.Id == GS))
                 return;
 
-            var error = e as MessageException;
+            var error = e as ControlRequestFailedException;
             if (error != null)
             {
-                var errorAlertCode = error.Data["errorAlertCode"]?.Value<string>();
+                var errorAlertCode = error.Reply["errorAlertCode"]?.Value<string>();
                 if (errorAlertCode == "ERROR_USER_IS_BANNED")
                     return;
                 if (errorAlertCode == "ERROR_CORE_ILLEGAL_STATE")

@@ -588,7 +588,7 @@ namespace Game
 
             TaskCompletionSource<bool> source = new TaskCompletionSource<bool>();
             bool doRetry = false;
-            if (!link.TryReconnect)
+            if (!link.Settings.AllowReconnect)
             {
                 HudComponent hud = World.GetGlobalComponent<HudComponent>();
                 var initialLifesign = link.InitialLifesign;
@@ -726,7 +726,6 @@ namespace Game
                                 // NameResolutionFailure is caught by this case, so the DNS detail
                                 // branch in the default case is never reached.
                                 case WebExceptionStatus.NameResolutionFailure:
-                                case WebExceptionStatus.ConnectionRefused:
                                 case WebExceptionStatus.RequestCanceled:
                                     throw new OperationCanceledException("Client has cancelled");
                                 default:

@@ -163,7 +163,7 @@ namespace Game
             var room = GameplayServerLink.TeamRoom;
             if (room != null)
             {
-                var result = await room.UpdateRoomMemberAsync(GameplayServerLink.TeamRoomUser, CancellationToken);
+                await UpdateTeamRoomUser(GameplayServerLink, GameplayServerLink.TeamRoomUser.FedId, GameplayServerLink.TeamRoomUser.ToJObject(), CancellationToken);
             }
         }
 
@@ -396,7 +396,7 @@ namespace Game
                     }
                     else
                     {
-                        var profile = World.GetMainProfile();
+                        var profile = World.TS_GetMainProfile();
 
                         if (profile != null)
                         {
@@ -411,7 +411,7 @@ namespace Game
                 }
             }
 
-            var inboxComponent = World.Inbox;
+            var inboxComponent = World.EnumerateActiveComponents<InboxComponent>().FirstOrDefault();
             if (inboxComponent != null)
             {
                 var inboxMessages = inboxComponent.GetInboxMessagesForEvent(messageData, ct);
@@ -421,7 +421,7 @@ namespace Game
 
             if (messageData.SafeGetString("inviteType", "0") == "0")
             {
-                gameMode = GameGroupPlayComponent.GameModeForString(messageData.SafeGetString("gameMode", "0"));
+                System.Enum.TryParse(messageData.SafeGetString("gameMode", "0"), out gameMode);
             }
 
             Difficulty difficulty;

@@ -965,6 +965,11 @@ namespace Ixtarex.Engine
             await link.CreateTeamRoom(ct, reservationCodes, timeout);
         }
 
+        /// <summary>
+        /// Why the last join of a room was refused.
+        /// </summary>
+        public GameClient.RoomJoinErrorType JoinRoomError { get; protected set; }
+
         public virtual async Task JoinRoom(ClientLink link, CancellationToken ct)
         {
             await link.JoinRoom(ct);

@@ -36,6 +36,11 @@ namespace Ixtarex.Engine
 
 		public event EventHandler<Exception> OpenSessionFailed;
 
+		/// <summary>
+		/// The address a sign-in waits on for its second factor (none while no sign-in asks for one).
+		/// </summary>
+		public string TwoFAAuthRedirect { get; protected set; }
+
 		public event EventHandler WillLinkAccount;
 
 		/// <summary>

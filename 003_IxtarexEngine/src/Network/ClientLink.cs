@@ -218,6 +218,14 @@ namespace Ixtarex.Engine
 			return new Room(reply["room"]);
 		}
 
+		/// <summary>
+		/// A room of the lobby by its id, as the lobby has it now.
+		/// </summary>
+		public Task<Room> GetRoomByIdAsync(string roomId, bool refresh, CancellationToken ct)
+		{
+			return RoomInfo(roomId, ct);
+		}
+
 		public async Task CreateRoom(CancellationToken ct)
 		{
 			await CreateRoom(ct, null, null);

@@ -100,7 +100,7 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public bool Synchronizing { get; private set; }
 
-		public void StartSynchronization(bool reset, Connection connection)
+		public void StartSynchronization(bool reset, Connection connection = null)
 		{
 			if (reset)
 				DirtyProperties.Clear();
@@ -166,6 +166,17 @@ namespace Ixtarex.Engine
 		protected void OnSynchronizationException(Exception e)
 		{
 			Log.Error(Name, "synchronization failed", e);
+			SynchronizationException?.Invoke(e);
+		}
+
+		/// <summary>
+		/// A client's synchronization failed.
+		/// </summary>
+		public event Action<Exception> SynchronizationException;
+
+		// The stand-in queues no remote calls: there is none to run before a pause.
+		public void ProcessQueuedRPC()
+		{
 		}
 
 		/// <summary>
