@@ -144,6 +144,16 @@ namespace Game
 
 		public event EventHandler OnStartSkill;
 
+		/// <summary>
+		/// The skill's target was chosen (or cleared, with none).
+		/// </summary>
+		public event EventHandler<TargetPickedEventArgs> OnTargetPicked;
+
+		public void PickTarget(ITargetable target)
+		{
+			OnTargetPicked?.Invoke(this, new TargetPickedEventArgs { Target = target });
+		}
+
 		public event EventHandler<SkillFinishedEventArgs> OnSkillFinished;
 
 		/// <summary>
