@@ -27,6 +27,8 @@ namespace Game
 
 		public delegate void AcquireNewHeroDelegate(PlayerProfileComponent profile, string heroId);
 
+		public delegate void StartMissionDelegate(PlayerProfileComponent profile, MissionState state);
+
 		public delegate void EndMissionDelegate(PlayerProfileComponent profile, MissionState state, List<LevelRewardData> rewards, MissionResult.Status status, bool useSpeedStone = false);
 
 		public event GenericAchievementDelegate OnGenericAchievement;
@@ -39,6 +41,7 @@ namespace Game
 		public event BuyBlackMarketItemDelegate OnBuyBlackMarketItem;
 		public event BuyItemFromShopDelegate OnBuyItemFromShop;
 		public event AcquireNewHeroDelegate OnAcquireNewHero;
+		public event StartMissionDelegate OnStartMission;
 		public event EndMissionDelegate OnEndMission;
 		public event EventHandler<AchievementArgs> OnCompletedAchievement;
 		public event EventHandler TutorialFinishedEvent;

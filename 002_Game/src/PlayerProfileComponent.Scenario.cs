@@ -279,61 +279,6 @@ namespace Game
             }
         }
 
-		[FastAccess]
-		public async Task<StartMissionResult> RequestStartMission(LevelDescriptor levelDesc, List<int> loadout, bool useSpeedStone, bool isAutoReplay,
-			string selectedFriend, int leaderTraitIdx, MissionRedirection redirection = default)
-		{
-			var invoker = this.RemoteRequest<LevelDescriptor, List<int>, bool, bool, string, int, MissionRedirection>(nameof(RequestStartMission));
-			if (invoker.ShouldInvoke)
-			{
-				return (StartMissionResult) await invoker.InvokeAsync(levelDesc, loadout, useSpeedStone, isAutoReplay, selectedFriend, leaderTraitIdx);
-			}
-			
-			// A local start passes LevelType.Undefined for the level type.
-			StartMissionResult result = StartMission(levelDesc, loadout, useSpeedStone, isAutoReplay, LevelType.Undefined, selectedFriend, leaderTraitIdx, redirection);
-			
-			// Every result except missing speed stones returns to the mission screen for the last
-			// selection.
-			switch (result.Code)
-			{
-				case StartMissionResult.Status.Success:
-                    Game.GetComponent<DialogComponent>().ShowMissionScreen(LastSelectedScenario, LastSelectedMission, LastSelectedDifficulty);
-                    break;
-				case StartMissionResult.Status.NotEnoughSpeedStones:
-					Game.GetComponent<DialogComponent>().ShowDialog("Popup_NoSpeedStoneWarning", okCallback: () => {
-                    Game.GetComponent<DialogComponent>().ShowShop();
-					}, okButtonId: "Dialog_Shop_Button");
-					break;
-				default:
-					Game.GetComponent<DialogComponent>().ShowMissionScreen(LastSelectedScenario, LastSelectedMission, LastSelectedDifficulty);
-                	break;
-			}
-			
-			// Ids are joined with "*", so [3, 7, 12] becomes "3*7*12". A null loadout gives an
-			// empty string and nothing is cached.
-			var serializedLoadout = SerializeLoadoutStr(loadout);
-			if (loadout != null && loadout.Any() && !string.IsNullOrEmpty(serializedLoadout))
-			{
-				WriteCachedLastLoadoutConfiguration(serializedLoadout);	
-			}
-			
-			// The previously cached players are written back first. A non-empty current list then
-			// replaces them.
-			var lastConnectedPlayersCached = TryReadCachedConnectedPlayers();
-
-			if (!string.IsNullOrEmpty(lastConnectedPlayersCached))
-			{
-				WriteCachedConnectedPlayers(lastConnectedPlayersCached);	
-			}
-
-			if (!string.IsNullOrEmpty(ConnectedPlayers))
-			{
-				WriteCachedConnectedPlayers(ConnectedPlayers);	
-			}
-			
-			return result;
-		}
-
 		private string SerializeLoadoutStr(List<int> loadout)
 		{
 			if(loadout == null)
