@@ -458,7 +458,7 @@ namespace Game
                 var heroDef = new HeroDef() { aWorld = World, HeroID = heroID, Instance = InventoryInstanceGenerator++, Star = star, Level = zeroBasedLevel ?? heroData.ZeroBasedDefaultLevel, Obtained = GetServerTime()};
                 // XP is computed only for an explicit level. With the default level, XP starts at
                 // 0. The Saga flag selects the non-Normal XP table.
-                heroDef.XP = zeroBasedLevel != null ? metaDatabase.GetXPForLevel(star, zeroBasedLevel.Value, heroData.Saga != Game.Saga.Type.Normal) : 0;
+                heroDef.XP = zeroBasedLevel != null ? metaDatabase.GetXPForLevel(star, zeroBasedLevel.Value, heroData.Saga != Game.Saga.Normal) : 0;
                 heroDef.IsNew = true;
                 // Heroes with 3 or more stars are locked on arrival unless forceLock forces a
                 // lock. A locked hero cannot be removed.
@@ -812,9 +812,9 @@ namespace Game
             var heroData = World.GetGameDatabase().GetHeroData(hero.HeroID);
             // XP per award is clamped between zero and the star's maximum XP. The running total
             // itself is not capped here.
-            var xpToAdd = GameMath.Clamp(xpReward, 0, metaDatabase.GetMaxXPForStar(hero.Star, heroData.Saga != Game.Saga.Type.Normal));
+            var xpToAdd = GameMath.Clamp(xpReward, 0, metaDatabase.GetMaxXPForStar(hero.Star, heroData.Saga != Game.Saga.Normal));
             hero.XP += xpToAdd;
-            hero.Level = metaDatabase.GetLevelForXP(hero.Star, hero.XP, heroData.Saga != Game.Saga.Type.Normal);
+            hero.Level = metaDatabase.GetLevelForXP(hero.Star, hero.XP, heroData.Saga != Game.Saga.Normal);
             OnHeroAddedXP?.Invoke(this, new HeroAddXPEventArgs { Hero = hero, AddedXP = xpToAdd });
             if (hero.Level > oldLevel)
             {

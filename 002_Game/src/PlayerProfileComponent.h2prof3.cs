@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Game.Tracking;
 using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
 using Ixtarex.Templates;
 using Ixtarex.Util;
 
@@ -304,6 +305,23 @@ namespace Game
 				return;
 			}
 			await DebugChange(ct, () => DebugRandomLootType = randomLootType);
+		}
+
+		// The social cheats go through the social component's own requests.
+		async Task DebugAddFriendTask(CancellationToken ct, string credential, Action<GameSocialComponent.SocialRequestResponse> callback)
+		{
+			var response = await World.GetGlobalComponent<GameSocialComponent>().AddFriendRequest(ct, credential);
+			callback?.Invoke(response);
+		}
+
+		Task DebugMakeChoiceOnPendingRequestTask(CancellationToken ct, SocialApi.RequestOperation op, string requestId, Action<GameSocialComponent.SocialRequestResponse> callback)
+		{
+			return World.GetGlobalComponent<GameSocialComponent>().MakeChoiceOnPendingRequestTask(ct, op, requestId, false, callback);
+		}
+
+		Task DebugGetFriendListTask(CancellationToken ct, Action<GameSocialComponent.SocialConnectionListResponse> callback)
+		{
+			return World.GetGlobalComponent<GameSocialComponent>().GetFriendList(ct, callback: callback);
 		}
 
 		// Whether new items are checked against the inventory's limits.

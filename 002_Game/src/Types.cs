@@ -148,7 +148,11 @@ namespace Game
     Coop = 7,
     GuildWar = 8,
     SpearThrow = 9,
-    RoadmapGoal = 10
+    RoadmapGoal = 10,
+    TeamDeath = 11,
+    MaxPower = 12,
+    TrialEvent = 13,
+    Dailies = 14
   }
 
   public enum LeaderTraitCondition

@@ -11,6 +11,7 @@ namespace Ixtarex.Engine
 			Windows,
 			MobileTv,
 			Standalone,
+			Other,
 			ANDROID = Android,
 			IPHONE = IOS,
 			iOS = IOS,
