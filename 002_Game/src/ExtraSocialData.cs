@@ -66,6 +66,16 @@ public class ExtraSocialData
     public bool IsUnderCOPPA_GDPRRestriction { get; set; }
     public bool isPrivateChatUnlocked { get; set; }
 
+    // Filled once read from a player's stored profile (its snapshot); Empty otherwise.
+    [JsonIgnore]
+    public SocialDataType DataType { get; set; }
+
+    [System.Runtime.Serialization.OnDeserialized]
+    internal void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+    {
+        DataType = SocialDataType.Filled;
+    }
+
     /// <summary>
     /// Internal, so instances come from deserialization or from code in this assembly.
     /// </summary>
