@@ -40,6 +40,14 @@ namespace Game
         PassiveDebuff = 1 << 3,
         LegendaryBuff = 1 << 4,
         LegendaryDebuff = 1 << 5,
+
+        /// <summary>
+        /// The masks the buff applier's purge and cleanse take off: the debuffs, with the
+        /// legendary ones when asked to.
+        /// </summary>
+        DebuffLegendary = Debuff | LegendaryDebuff,
+        Cleanse = Debuff,
+        CleanseLegendary = Debuff | LegendaryDebuff,
     }
 
     [Scriptable]
