@@ -130,7 +130,7 @@ namespace Game
             // only if this or the client id version changed.
             if (debugPreference.Credential != World.Authentication.AnonymousCredential)
             {
-                debugPreference.Credential = World.Authentication.AnonymousCredential;
+                debugPreference.Credential = (string)World.Authentication.AnonymousCredential;
                 mustSavePreferences = true;
             }
 

@@ -40,6 +40,8 @@ namespace Ixtarex.Engine
 			public bool AutoLaunchGame { get; set; }
 			public bool AllowReconnect { get; set; }
 
+			public bool StartSynchronizationUponConnection { get; set; } = true;
+
 			public LinkSettings Clone()
 			{
 				var clone = (LinkSettings)MemberwiseClone();
@@ -124,7 +126,7 @@ namespace Ixtarex.Engine
 
 		public event EventHandler<Exception> ConnectionFailed;
 
-		public event EventHandler SettingsRestored;
+		public static readonly RoutedEvent<EventArgs> SettingsRestored = new RoutedEvent<EventArgs>();
 
 		Session Session => Owner?.Authentication?.Session;
 
@@ -150,7 +152,7 @@ namespace Ixtarex.Engine
 			if (savedSettings == null)
 				return;
 			Settings = savedSettings.Clone();
-			SettingsRestored?.Invoke(this, System.EventArgs.Empty);
+			Owner?.World.RaiseEvent(SettingsRestored, new EventArgs(this));
 		}
 
 		public void Update()
