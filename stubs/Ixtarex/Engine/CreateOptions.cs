@@ -16,6 +16,8 @@ namespace Ixtarex.Engine
 		NoNetworking = 1 << 5,
 		AllowedForAll = 1 << 6,
 		WithoutMesh = 1 << 7,
+		CreateSimulationOnly = 1 << 8,
+		EnableCreation = 1 << 9,
 		DefaultNotWorldChild = SendToClients | Synchronizable,
 		Default = WorldChild | DefaultNotWorldChild,
 	}

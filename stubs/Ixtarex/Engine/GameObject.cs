@@ -121,6 +121,13 @@ namespace Ixtarex.Engine
 			return child;
 		}
 
+		// The same, as the engine's loading task (the template is at hand here, so it is done at once).
+		public System.Threading.Tasks.Task<GameObject> AddGameObjectFromFileAsync(string file, string name, Vector3? position, Quaternion? rotation, CreateOptions options, System.Threading.CancellationToken ct)
+		{
+			ct.ThrowIfCancellationRequested();
+			return System.Threading.Tasks.Task.FromResult(AddGameObjectFromFile(file, name, position, rotation, options));
+		}
+
 		public GameObject GetChildByName(string name) => children.FirstOrDefault(c => c.Name == name);
 
 		// The object's parents, nearest first.
