@@ -30,7 +30,7 @@ namespace Game
 
         [TemplateIgnore]
         [System.ComponentModel.Browsable(false)]
-        [SyncReliable(DirtyAttributeMode.Normal)]
+        [SyncReliable(SyncAttribute.DirtyAttributeMode.Normal)]
         public Dictionary<CharacterSpawnInfo, ChampionReport> ChampionReports { get; private set; } = new Dictionary<CharacterSpawnInfo, ChampionReport>();
 
         #region Private properties

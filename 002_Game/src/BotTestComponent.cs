@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using System.IO;
 using Newtonsoft.Json;
 using Ixtarex.Aspects;
+using Status = Game.UserInterfaceRequestResponse.RequestStatus;
 
 namespace Game
 {
@@ -329,7 +330,7 @@ namespace Game
                 pendingTransaction.Push(BotTaskRequest.StartMissionTask);
                 pendingTransaction.Push(BotTaskRequest.StartDebugAddEnergyTask);
             }
-            else if(obj.SubStatus == StartMissionStatus.OK)
+            else if(obj.SubStatus == StartMissionStatus.Success)
             {
                 pendingTransaction.Push(BotTaskRequest.EndMissionSatck);
             }
@@ -337,7 +338,7 @@ namespace Game
 
         void GenericResultHandler(UserInterfaceRequestResponse obj)
         {
-            if (obj.Status == Status.Failed)
+            if (obj.Status == Status.Failure)
             {
                 
             }

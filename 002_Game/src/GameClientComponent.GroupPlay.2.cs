@@ -1,6 +1,5 @@
 using System;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Server.Extentions;
 using Ixtarex.Sequences;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
