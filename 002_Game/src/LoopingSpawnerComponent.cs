@@ -364,7 +364,7 @@ using Component = Ixtarex.Engine.Component;
 
                 // Reads the current descriptor when the task starts, before the first await, so it
                 // matches the one OnUpdate chose for this spawn point.
-                bool SpawnSuccessfull = await waveSpawnPoint.CreatePawn(ct, usedSpawnDescriptorsForCurrentWave[currentSpawnDescriptor]);
+                bool SpawnSuccessfull = await waveSpawnPoint.CreatePawn(ct, usedSpawnDescriptorsForCurrentWave[currentSpawnDescriptor], false);
 
                 // Stops before raising spawn events if the level was cancelled while the pawn was
                 // being created.
@@ -403,7 +403,7 @@ using Component = Ixtarex.Engine.Component;
                     spawnDescriptorsEnumerable = spawnDescriptors.Take(GameMath.Max(0, MaximumNumberOfPawns - NumberOfPawnSpawned));
                 }
 
-                bool SpawnSuccessfull = await waveSpawnFormationZone.CreatePawnsInFormation(ct, spawnDescriptorsEnumerable);
+                bool SpawnSuccessfull = await waveSpawnFormationZone.CreatePawnsInFormation(ct, spawnDescriptorsEnumerable, false);
 
                 ct.ThrowIfCancellationRequested();
 
@@ -457,7 +457,7 @@ using Component = Ixtarex.Engine.Component;
                     // Random choice is the fallback when proximity is ignored or no character is
                     // followed yet; a proximity value other than Farthest or Closest leaves the
                     // result null.
-                    if ((sd.SpawnProximity == WaveComponent.SpawnProximityType.Ignore) || (mainCharacterManager?.CharacterFollowed == null))
+                    if ((sd.SpawnProximity == WaveComponent.SpawnProximityType.Random) || (mainCharacterManager?.CharacterFollowed == null))
                     {
                         freeSpawnPoint = availableSpawnPoints[random.Next(0, availableSpawnPoints.Count)];
                     }
