@@ -294,7 +294,7 @@ namespace Game
                     Logs.Diagnostics.Console.Instance.WriteLine("DLC Progress : {0}", ((float)data.DownloadedSize / (float)data.DownloadTotalSize).ToString(".0##"));
                 };
             }
-            bool existsDevSilo = TalrolinStream.Exists(Path.Combine(GameApplication.Instance.RootPath, "DH6"));
+            bool existsDevSilo = TalrolinStream.Exists(Path.Combine(GameApplication.Instance.DataPath, "DH6"));
         }
 
         protected override void OnDestroy()

@@ -66,6 +66,23 @@ namespace Ixtarex.OnlinePlatform
 			Texts = token as JObject;
 		}
 
+		/// <summary>
+		/// Loads the message texts from the asset's file among the game's data; a ban without an
+		/// asset, or whose file is not there, has none.
+		/// </summary>
+		public void LoadBanAssetsFromFile(Ixtarex.Engine.World world)
+		{
+			if (string.IsNullOrEmpty(AssetName))
+			{
+				return;
+			}
+			string path = System.IO.Path.Combine(Ixtarex.Engine.GameApplication.Instance.DataPath, AssetName);
+			if (System.IO.File.Exists(path))
+			{
+				Texts = JObject.Parse(System.IO.File.ReadAllText(path));
+			}
+		}
+
 		public string GetLocalizedMessage(string language)
 		{
 			return Texts?[TextId ?? ""]?[language]?.ToString() ?? TextId;

@@ -41,6 +41,16 @@ namespace Ixtarex.Engine
 			return new RequestInfos(PendingFiles.Count, size);
 		}
 
+		public class ProgressEventArgs : System.EventArgs
+		{
+			public long DownloadedSize { get; set; }
+
+			public long DownloadTotalSize { get; set; }
+		}
+
+		// After each pack downloaded: the bytes done of all that was pending.
+		public event System.EventHandler<ProgressEventArgs> DlcProgress;
+
 		// Whether a download was started before (it goes on without asking again).
 		public bool IsExistingSession() => sessionStarted;
 
@@ -50,11 +60,17 @@ namespace Ixtarex.Engine
 			DownloadableContent content = GameApplication.Instance?.DownloadableContent;
 			if (content == null)
 				return;
+			long total = GetRequestInfos().TotalInstallSize, done = 0;
 			foreach (string file in new List<string>(PendingFiles.Keys))
 			{
 				ct.ThrowIfCancellationRequested();
+				long size = PendingFiles[file];
 				if (await content.DownloadAsync(file, new FileRequestHandler()))
+				{
 					PendingFiles.Remove(file);
+					done += size;
+					DlcProgress?.Invoke(this, new ProgressEventArgs { DownloadedSize = done, DownloadTotalSize = total });
+				}
 			}
 		}
 	}

@@ -38,6 +38,11 @@ namespace Ixtarex.Engine
 		public string DoubleNumberFormat { get; set; } = "0.##";
 
 		/// <summary>
+		/// The language's code as the online platform names it.
+		/// </summary>
+		public string LanguageFromFederation => LanguageCode;
+
+		/// <summary>
 		/// The language of the code (any case), or fallback when none has it.
 		/// </summary>
 		public static LanguageInfo FindLanguage(string languageCode, LanguageInfo fallback = null)

@@ -32,6 +32,14 @@ namespace Ixtarex.Engine
 			return SetLanguageResult.OK;
 		}
 
+		/// <summary>
+		/// Loads the texts of a language (the current one when none is given) and switches to it.
+		/// </summary>
+		public Task UpdatePack(LanguageInfo language)
+		{
+			return SetLanguage(language ?? Language);
+		}
+
 		public async Task SetLanguage(LanguageInfo language)
 		{
 			LanguageInfo from = Language;
