@@ -32,6 +32,7 @@ namespace Game
 			Message,
 			Letter,
 			Reward,
+			eventInbox,
 
 			Count
 		}

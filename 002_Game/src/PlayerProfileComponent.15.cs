@@ -45,7 +45,7 @@ namespace Game
                     // list must go from best tier to worst.
                     foreach (var leaderboardReward in leaderboardRewards)
                     {
-                        var rankedReward = leaderboardReward as RankedRewards;
+                        var rankedReward = leaderboardReward as SocialEvent.RankedRewards;
                         if (rankedReward != null)
                         {
                             // RankInterval holds an inclusive [min, max] pair of ranks.

@@ -282,8 +282,16 @@ namespace Game
 			public DateTime LeaderboardReset { get; set; }
 			public List<Milestone> Milestones { get; set; }
 			public List<PointActionInfo> PointActionData { get; set; }
-			public List<Ixtarex.OnlinePlatform.SocialEvent.RankedRewards> LeaderboardRewards { get; set; }
+			public List<RankedRewards> LeaderboardRewards { get; set; }
 			public bool HasLeaderboardRewards => LeaderboardRewards != null && LeaderboardRewards.Count > 0;
+		}
+
+		// A leaderboard's rewards for a rank interval (or a percentile, as a one-value interval),
+		// as the player receives them.
+		public class RankedRewards
+		{
+			public int[] RankInterval { get; set; }
+			public List<LevelRewardData> Rewards { get; set; }
 		}
 
 		// How often a champion was used in co-op, per difficulty (0 to 3), and until when it is

@@ -41,7 +41,9 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public string TwoFAAuthRedirect { get; protected set; }
 
-		public event EventHandler WillLinkAccount;
+		// Raised before an account link: the link goes on once a listener (the profile, after
+		// saving) has set the result.
+		public event EventHandler<TaskCompletionSource<bool>> WillLinkAccount;
 
 		/// <summary>
 		/// The platform's entry, made from the environment switcher's URL that the settings give.
@@ -115,9 +117,14 @@ namespace Ixtarex.Engine
 			return Task.CompletedTask;
 		}
 
-		protected void OnWillLinkAccount()
+		protected Task OnWillLinkAccount()
 		{
-			WillLinkAccount?.Invoke(this, EventArgs.Empty);
+			var done = new TaskCompletionSource<bool>();
+			if (WillLinkAccount == null)
+				done.SetResult(true);
+			else
+				WillLinkAccount(this, done);
+			return done.Task;
 		}
 
 		public void Disconnect()

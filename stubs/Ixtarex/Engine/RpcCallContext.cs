@@ -31,5 +31,11 @@ namespace Ixtarex.Engine
 		{
 			throw new System.InvalidOperationException("No remote peer for " + Method);
 		}
+
+		// Sends the call to one peer (a connection's channel).
+		public void InvokeFor(object channel, params object[] args)
+		{
+			throw new System.InvalidOperationException("No remote peer for " + Method);
+		}
 	}
 }
