@@ -77,6 +77,10 @@ namespace Game
 
 		public static int GetGuildwarScore(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.GUILDWAR_SCORE_PROPNAME, 0);
 
+		public static DateTime GetLastLogin(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.LAST_LOGIN, DateTime.MinValue);
+
+		public static bool GetGuildwarIsReady(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.GUILDWAR_READY_PROPNAME, false);
+
 		public static DateTime GetCurrentSeasonEndDate(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.CURRENT_SEASON_PROPNAME, DateTime.MinValue);
 	}
 }

@@ -127,7 +127,7 @@ namespace Game {
             // batch size must be positive or i never advances. An empty list sends nothing and the
             // callback gets an empty list.
             for (int i = 0; i < credentials.Count; i = Math.Min(i + max_gift_auto_accept, credentials.Count)) {
-                var ienum = credentials.Skip(i).Take(Mathf.Min(max_gift_auto_accept, credentials.Count - i));
+                var ienum = credentials.Skip(i).Take(Math.Min(max_gift_auto_accept, credentials.Count - i));
                 var partial = new List<Credential>(ienum);
                 var response = new ClanGiftOperationRequestResponse(partial);
 
@@ -319,6 +319,7 @@ namespace Game {
         protected override void Init() {
             base.Init();
             if (BelongsToLocalPlayer) {
+                Instance = this;
                 ClanReloaded += GameClanComponent_ClanReloaded;
                 lastClientLoginTime = DateTime.Now;
             }

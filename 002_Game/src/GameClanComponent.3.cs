@@ -49,6 +49,11 @@ namespace Game
 			public int MinBREdited;
 			public int MinLevelPlayerEdited;
 
+			public ClanHierarchy Rank
+			{
+				set { rank = value == ClanHierarchy.Officer ? Tracking.GuildRank.OFFICER : value == ClanHierarchy.Member ? Tracking.GuildRank.MEMBER : Tracking.GuildRank.LEADER; }
+			}
+
 		}
 
 		public class GameSocialRequestObject

@@ -20,5 +20,7 @@ namespace Game.Tracking
         SEND_GIFT = 325432,
         CONTRIBUTE = 326170,
         CREATE_GUILD = 324441,
+        SEARCH_GUILD = 328898,
+        REQUEST_APPLY = 328899,
     }
 }

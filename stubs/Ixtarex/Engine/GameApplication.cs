@@ -63,6 +63,10 @@ namespace Ixtarex.Engine
 
 		public string ClientId => Args.Get("clientId");
 
+		// The game's product id: the first field of the client id (e.g. "1234:..."); the social
+		// service's requests name the game they came from by it.
+		public string Pid => ClientId?.Split(':')[0];
+
 		public string DeviceId => Args.DeviceId;
 
 		// The folder of the game's data files.

@@ -22,6 +22,12 @@ namespace Ixtarex.Logs
 			Console.Error.WriteLine("ERROR: [" + tag + "] " + message + " " + exception);
 		}
 
+		// An exception with the source file, method and line it was caught at.
+		public static void LogException(Exception exception, string file, string method, int line)
+		{
+			Console.Error.WriteLine("ERROR: " + method + " (" + file + ":" + line + ") " + exception);
+		}
+
 		public void Assert(bool condition, string message)
 		{
 			if (!condition)
