@@ -66,7 +66,8 @@ namespace Game
             EventNotAvailable,
             MatchError_COOP,
             MatchError_MOBA,
-            GroupPlayEnded
+            GroupPlayEnded,
+            InvalidRoomId
         }
 
         public enum GroupInviteType

@@ -274,7 +274,7 @@ namespace Game
                             });
                         }
 
-                        GameMatchmaking.CurrentLobbyState = MultiplayerLobbyState.SearchingForMatch;
+                        GameMatchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch;
                         StartGetAutomatchRoomInfo();
                     }
                     else
@@ -650,7 +650,7 @@ namespace Game
                 toInvite.ForEach(x =>
                 {
                     // Group invites point at the team room; other invites point at the match room.
-                    x.RoomId = (x.InviteType == InviteType.GroupPlay) ? GameplayServerLink.TeamRoom?.Id : GameplayServerLink.Room?.Id;
+                    x.RoomId = (x.InviteType == GroupInviteType.GroupPlay) ? GameplayServerLink.TeamRoom?.Id : GameplayServerLink.Room?.Id;
                 });
 
                 SendGroupPlayInvitations(Authentication.FedId, toInvite);
@@ -659,7 +659,7 @@ namespace Game
                 {
                     invitedFriends.Add(new InvitedFriendInfo
                     {
-                        FriendCredential = (invitedFriend.FriendCredential as Credential),
+                        FriendCredential = invitedFriend.FriendCredential,
                         Status = GroupInviteFriendStatus.Pending,
                         ExpireTime = DateTime.UtcNow.AddSeconds(GetInviteTimeoutDelay(GroupInviteFriendStatus.Pending)),
                         InviteGameMode = invitedFriend.GameMode
@@ -674,7 +674,7 @@ namespace Game
         {
             friendsToInvite.ForEach(x =>
             {
-                x.RoomId = (x.InviteType == InviteType.GroupPlay) ? GameplayServerLink.TeamRoom?.Id : GameplayServerLink.Room?.Id;
+                x.RoomId = (x.InviteType == GroupInviteType.GroupPlay) ? GameplayServerLink.TeamRoom?.Id : GameplayServerLink.Room?.Id;
             });
         }
 

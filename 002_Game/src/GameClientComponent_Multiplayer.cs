@@ -434,7 +434,7 @@ namespace Game
                 _cachedInviteFriendsProcessIds[inviteFriendInfo.ProcessId] = DateTime.Now;
             }
 
-            ShowInviteFriendDialog(inviteFriendInfo, acceptOnly, cancelCurrentFriendInvitation, from);
+            World.Browser.ShowGroupPlayInviteMessage(ct, messageData, GroupPlayRoomInviteMessageTimer);
 
 
             try

@@ -30,6 +30,8 @@ namespace Ixtarex.Engine
 			public string TeamRoomId { get; set; }
 			public string LobbyHost { get; set; }
 			public int? LobbyPort { get; set; }
+			public string TeamLobbyHost { get; set; }
+			public int? TeamLobbyPort { get; set; }
 			public RoomUser RoomUser { get; set; }
 			public RoomUser TeamRoomUser { get; set; }
 			public Dictionary<string, object> RoomInfo { get; set; } = new Dictionary<string, object>();
@@ -140,6 +142,11 @@ namespace Ixtarex.Engine
 
 		int? LobbyPort => IsLocal ? LocalAnubisManager.HttpLobby?.PublicPort : Settings.LobbyPort;
 
+		// The team room's lobby: the match room's unless the team room was joined on another one.
+		string TeamLobbyHost => IsLocal ? LobbyHost : Settings.TeamLobbyHost ?? LobbyHost;
+
+		int? TeamLobbyPort => IsLocal ? LobbyPort : Settings.TeamLobbyPort ?? LobbyPort;
+
 		string ServerType => Settings.ServerType ?? GameApplication.Instance.Args.ServerType;
 
 		public void SaveSettings()
@@ -214,9 +221,9 @@ namespace Ixtarex.Engine
 
 		HttpLobby HttpLobby => Session.GetService<HttpLobby>();
 
-		async Task<Room> RoomInfo(string roomId, CancellationToken ct)
+		async Task<Room> RoomInfo(string roomId, CancellationToken ct, bool teamRoom = false)
 		{
-			var reply = await HttpLobby.GetRoomInfo(roomId, ct, LobbyHost, LobbyPort, IsLocal);
+			var reply = await HttpLobby.GetRoomInfo(roomId, ct, teamRoom ? TeamLobbyHost : LobbyHost, teamRoom ? TeamLobbyPort : LobbyPort, IsLocal);
 			return new Room(reply["room"]);
 		}
 
@@ -247,8 +254,8 @@ namespace Ixtarex.Engine
 
 		public async Task CreateTeamRoom(CancellationToken ct, IEnumerable<string> reservationCodes, TimeSpan? timeout)
 		{
-			var reply = await HttpLobby.CreateTeamRoom(ServerType, Settings.TeamRoomInfo, reservationCodes, timeout, ct, LobbyHost, LobbyPort, IsLocal);
-			TeamRoom = await RoomInfo(reply.Value<string>("room_id"), ct);
+			var reply = await HttpLobby.CreateTeamRoom(ServerType, Settings.TeamRoomInfo, reservationCodes, timeout, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
+			TeamRoom = await RoomInfo(reply.Value<string>("room_id"), ct, true);
 			Settings.TeamRoomId = TeamRoom.Id;
 		}
 
@@ -267,8 +274,8 @@ namespace Ixtarex.Engine
 		public async Task JoinTeamRoom(CancellationToken ct)
 		{
 			string roomId = Settings.TeamRoomId ?? TeamRoom?.Id ?? await FindRoomId(Settings.FindTeamRoomFilters, ct);
-			await HttpLobby.JoinRoom(roomId, null, ct, LobbyHost, LobbyPort, IsLocal);
-			TeamRoom = await RoomInfo(roomId, ct);
+			await HttpLobby.JoinRoom(roomId, null, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
+			TeamRoom = await RoomInfo(roomId, ct, true);
 		}
 
 		async Task<string> FindRoomId(Dictionary<string, object> filters, CancellationToken ct)
@@ -325,7 +332,7 @@ namespace Ixtarex.Engine
 		public async Task LeaveTeamRoom(CancellationToken ct)
 		{
 			if (TeamRoom != null)
-				await HttpLobby.LeaveRoom(TeamRoom.Id, ct, LobbyHost, LobbyPort, IsLocal);
+				await HttpLobby.LeaveRoom(TeamRoom.Id, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
 			TeamRoom = null;
 		}
 
@@ -337,8 +344,8 @@ namespace Ixtarex.Engine
 
 		public async Task KickUserFromTeamRoom(string credential, CancellationToken ct)
 		{
-			await HttpLobby.KickUser(TeamRoom.Id, credential, ct, LobbyHost, LobbyPort, IsLocal);
-			TeamRoom = await RoomInfo(TeamRoom.Id, ct);
+			await HttpLobby.KickUser(TeamRoom.Id, credential, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
+			TeamRoom = await RoomInfo(TeamRoom.Id, ct, true);
 		}
 
 		public async Task DeleteRoom(CancellationToken ct)
@@ -351,7 +358,7 @@ namespace Ixtarex.Engine
 		public async Task DeleteTeamRoom(CancellationToken ct)
 		{
 			if (TeamRoom != null)
-				await HttpLobby.DeleteRoom(TeamRoom.Id, ct, LobbyHost, LobbyPort, IsLocal);
+				await HttpLobby.DeleteRoom(TeamRoom.Id, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
 			TeamRoom = null;
 		}
 
@@ -368,8 +375,8 @@ namespace Ixtarex.Engine
 
 		public async Task UpdateTeamRoom(Dictionary<string, object> updateRoomInfo, CancellationToken ct)
 		{
-			await HttpLobby.UpdateRoom(TeamRoom.Id, updateRoomInfo ?? Settings.TeamRoomInfo, ct, LobbyHost, LobbyPort, IsLocal);
-			TeamRoom = await RoomInfo(TeamRoom.Id, ct);
+			await HttpLobby.UpdateRoom(TeamRoom.Id, updateRoomInfo ?? Settings.TeamRoomInfo, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
+			TeamRoom = await RoomInfo(TeamRoom.Id, ct, true);
 		}
 
 		public Task UpdateTeamRoom(JObject updateRoomInfo, CancellationToken ct)
@@ -407,8 +414,8 @@ namespace Ixtarex.Engine
 
 		public async Task UpdateTeamRoomUser(Credential credential, Dictionary<string, object> updateRoomUserInfo, CancellationToken ct)
 		{
-			await HttpLobby.UpdateUser(TeamRoom.Id, credential, updateRoomUserInfo, ct, LobbyHost, LobbyPort, IsLocal);
-			TeamRoom = await RoomInfo(TeamRoom.Id, ct);
+			await HttpLobby.UpdateUser(TeamRoom.Id, credential, updateRoomUserInfo, ct, TeamLobbyHost, TeamLobbyPort, IsLocal);
+			TeamRoom = await RoomInfo(TeamRoom.Id, ct, true);
 		}
 
 		public Task UpdateTeamRoomUser(Credential credential, JObject updateRoomUserInfo, CancellationToken ct)
@@ -421,13 +428,13 @@ namespace Ixtarex.Engine
 			if (Room != null)
 				Room = await RoomInfo(Room.Id, ct);
 			if (TeamRoom != null)
-				TeamRoom = await RoomInfo(TeamRoom.Id, ct);
+				TeamRoom = await RoomInfo(TeamRoom.Id, ct, true);
 		}
 
 		public async Task GetTeamRoomInfo(CancellationToken ct)
 		{
 			if (TeamRoom != null)
-				TeamRoom = await RoomInfo(TeamRoom.Id, ct);
+				TeamRoom = await RoomInfo(TeamRoom.Id, ct, true);
 		}
 
 		public async Task LaunchGame(CancellationToken ct)
