@@ -61,7 +61,7 @@ namespace Game
                     // Only the server or an offline client builds the co-op map. Co-op players are
                     // recorded when a player is created or changes character, not through the
                     // party spawner.
-                    if (WorldExtensions.IsServerOrClientOffline(World)) // MP Clients don't use the PlayerPartySpawner
+                    if (SceneExtentions.IsServerOrClientOffline(World)) // MP Clients don't use the PlayerPartySpawner
                     {
                         coopPlayersCharacters = new Dictionary<PlayerComponent, GameObject>();
                         // Players that already exist are added here, because the creation event
@@ -142,7 +142,7 @@ namespace Game
                 }
             }
 
-            if (WorldExtensions.IsMultiplayerServer(World))
+            if (SceneExtentions.IsMultiplayerServer(World))
 			{
                 // On a multiplayer server the reports are marked dirty only once, after the fight
                 // ends, so clients get the final totals.

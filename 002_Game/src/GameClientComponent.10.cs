@@ -248,7 +248,7 @@ namespace Game
             if (MultiplayerComponent.ReduceBotFillingWait)
                 args.Add("ReduceBotFillingWait", "");
 
-            WorldExtensions.TS_GetMainProfile(World);
+            PlayerProfileSceneExtension.TS_GetMainProfile(World);
             await Task.Yield();
 
             return true;

@@ -44,7 +44,7 @@ namespace Game
                     {"selectedTraitPlayer", selectedPlayer.IsValid ? selectedPlayer.ToString() : ""}
                 };
 
-                REST.Response res = await GameplayServerLink.UpdateRoom(body, ct);
+                await GameplayServerLink.UpdateRoom(body, ct);
 
                 ct.ThrowIfCancellationRequested();
             }
@@ -296,7 +296,7 @@ namespace Game
             {
                 body.Add("_joinable", 1);
             }
-            REST.Response res = await GameplayServerLink.UpdateRoom(body, ct);
+            await GameplayServerLink.UpdateRoom(body, ct);
 
             ct.ThrowIfCancellationRequested();
             }
@@ -397,7 +397,7 @@ namespace Game
                     body.Add("_joinable", 1);
                 }
 
-                REST.Response res = await GameplayServerLink.UpdateRoom(body, ct);
+                await GameplayServerLink.UpdateRoom(body, ct);
 
                 ct.ThrowIfCancellationRequested();
             }

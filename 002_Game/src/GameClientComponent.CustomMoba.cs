@@ -46,7 +46,7 @@ namespace Game
                     {"bots", bots }
                 };
                 body.Add("botsOwner", GameplayServerLink.Room.Owner.FedId.ToString());
-                REST.Response res = await GameplayServerLink.UpdateRoom(body, ct);
+                await GameplayServerLink.UpdateRoom(body, ct);
 
                ct.ThrowIfCancellationRequested();
             }
@@ -128,7 +128,7 @@ namespace Game
                     {"bots", bots }
                 };
                 body.Add("botsOwner", GameplayServerLink.Room.Owner.FedId.ToString());
-                REST.Response res = await GameplayServerLink.UpdateRoom(body, ct);
+                await GameplayServerLink.UpdateRoom(body, ct);
 
                 ct.ThrowIfCancellationRequested();
             }

@@ -76,17 +76,16 @@ namespace Ixtarex.Engine
 		/// A clan by id: from the cache while it is fresh, else from the clan service. Reading the
 		/// player's own clan reloads it.
 		/// </summary>
-		public async Task<Clan> GetClan(CancellationToken ct, string clanId)
+		public async Task<GetClanResult> GetClan(CancellationToken ct, string clanId)
 		{
 			if (Clan != null && Clan.Id == clanId)
-				return await ReloadClan(ct);
+				return new GetClanResult(await ReloadClan(ct), ClanOperationResult.Success);
 			Clan clan = Cache?.Get(clanId);
-			if (clan == null)
-			{
-				clan = await ClanService.GetClan(ct, clanId, false);
-				Cache?.Add(clan);
-			}
-			return clan;
+			if (clan != null)
+				return new GetClanResult(clan, ClanOperationResult.CachedClan);
+			clan = await ClanService.GetClan(ct, clanId, false);
+			Cache?.Add(clan);
+			return new GetClanResult(clan, ClanOperationResult.Success);
 		}
 
 		public async Task<ClanOperationResult> CreateClan(CancellationToken ct, string name, string category, string description, int maxMembers, ClanMembership membership, string avatarUrl, CustomProperties customProperties)
