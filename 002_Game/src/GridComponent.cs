@@ -749,12 +749,12 @@ namespace Game
 				var bush = bushes[i];
 				if (bush != factionVisibleObject.Bush && bush.IsInZone(factionVisibleObject.Position))
 				{
-					factionVisibleObject.SetBush(bush);
+					factionVisibleObject.Bush = bush;
 					return true;
 				}
 			}
 
-			factionVisibleObject.SetBush(null);
+			factionVisibleObject.Bush = null;
 			return false;
 		}
 
