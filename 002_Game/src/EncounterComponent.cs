@@ -9,7 +9,7 @@ namespace Game
 	/// the other, tells of their pawns, and wakes them up when it is told to.
 	/// </summary>
 	[Component("Gameplay/Encounter")]
-	public partial class EncounterComponent : Component, IWakeUpTransmitter
+	public partial class EncounterComponent : TableComponent, IWakeUpTransmitter
 	{
 		bool shouldWakeUp;
 

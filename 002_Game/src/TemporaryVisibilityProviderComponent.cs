@@ -15,14 +15,14 @@ namespace Game
 		float revealStart, revealEnd;
 
 		/// <summary>
-		/// Replaces the factions and the window: the reveal starts after delay seconds and lasts duration seconds.
+		/// Replaces the factions and the window: the reveal starts after delay seconds and lasts duration.
 		/// </summary>
-		public void SetFactionsToGiveVisibility(IEnumerable<FactionComponent> factions, float delay, float duration)
+		public void SetFactionsToGiveVisibility(IEnumerable<FactionComponent> factions, float delay, Time duration)
 		{
 			factionsToGiveVisibility.Clear();
 			factionsToGiveVisibility.AddRange(factions);
 			revealStart = World.TotalTime.Seconds + delay;
-			revealEnd = revealStart + duration;
+			revealEnd = revealStart + duration.Seconds;
 		}
 
 		public IEnumerable<IFactionVisible> GetVisibilityListForFaction(FactionComponent faction)
