@@ -234,7 +234,7 @@ namespace Game
                         await SentMemberEventMessage(
                             GameClanComponent.ClanChatMemberEvent.guild_joined,
                             /* chat msg params */ Clan.Name,
-                            FedId,
+                            (string)FedId,
                             player_profile.PlayerName,
                             /* social params */ "",
                             ""

@@ -104,7 +104,7 @@ namespace Game
                             var motdCheck = await CheckForProfanities(motd, ct);
                             // A failed check copies its status and error text into the response
                             // and stops before the clan is updated.
-                            if(motdCheck.Status != UserInterfaceResponseStatus.OK)
+                            if(motdCheck.Status != UserInterfaceRequestResponse.RequestStatus.OK)
                             {
                                 response.Status = motdCheck.Status;
                                 response.ErrorMessage = motdCheck.ErrorMessage;
@@ -229,7 +229,7 @@ namespace Game
                 {
                     // Missing clan or profile names fall back to an empty string or null so the
                     // chat message is still sent.
-                    await SentMemberEventMessage(ClanChatMemberEvent.guild_kicked_chat, Clan?.Name ?? "", member.FedId, member.Name, World.Profile?.GetUserComponent<PlayerProfileComponent>().PlayerName);
+                    await SentMemberEventMessage(ClanChatMemberEvent.guild_kicked_chat, Clan?.Name ?? "", (string)member.FedId, member.Name, World.Profile?.GetUserComponent<PlayerProfileComponent>().PlayerName);
                     GuildInteractionArgs args = new GuildInteractionArgs()
                     {
                         GuildAction = GuildAction.KICK,

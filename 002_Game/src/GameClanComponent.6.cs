@@ -42,7 +42,7 @@ namespace Game
 						// Only removed once the clan has been fetched. If GetClan returns no clan,
 						// the invitation stays in the list and the callback gets the default
 						// result, even though the server accepted it.
-						this.PendingInvitations.RemoveAll((SocialRequestObject x) => x.RequestData.Id == id);
+						this.PendingInvitations.RemoveAll((SocialRequestObject x) => x.Id == id);
 						inviteRequestResponse.ClanOperationResult = GameClanOperationResult.Success;
 						GameClanComponent.GuildInteractionArgs arg = new GameClanComponent.GuildInteractionArgs();
 						arg.GuildAction = Game.Tracking.GuildAction.ACCEPTING_APPLY;

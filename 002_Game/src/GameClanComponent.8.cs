@@ -37,7 +37,7 @@ namespace Game
 			HashSet<string> Ids = new HashSet<string>();
 			foreach (var m in Clan.Members)
 			{
-				Ids.Add(m.FedId);
+				Ids.Add((string)m.FedId);
 			}
 
 			string extraInfo = await GetExtraInfoRequest(CancellationToken, String.Join(",", Ids.ToArray()));

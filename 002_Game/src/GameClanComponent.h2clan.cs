@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Ixtarex.OnlinePlatform;
 using Ixtarex.Logs;
 
 namespace Game
@@ -26,6 +28,11 @@ namespace Game
 		/// How many times the battle rating's refresh is tried.
 		/// </summary>
 		private const int MAX_RETRY_BATTLE_RATING = 3;
+
+		/// <summary>
+		/// The clans the localized searches found, the ones with the most members first.
+		/// </summary>
+		public List<Clan> LocalizedClanSearchResults { get; } = new List<Clan>();
 
 		private void LogGeneric(Exception exception)
 		{

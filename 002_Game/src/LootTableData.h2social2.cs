@@ -74,6 +74,25 @@ namespace Game
 	{
 		public int Tier { get; set; }
 
+		// The chance the champion comes awakened, whether it is locked, and the elements and
+		// roles it may be of (Exclude: champions to avoid).
+		public float AwakenedRate { get; set; }
+		public bool Locked { get; set; }
+		public bool Fire { get; set; }
+		public bool Water { get; set; }
+		public bool Nature { get; set; }
+		public bool Light { get; set; }
+		public bool Dark { get; set; }
+		public bool Exclude { get; set; }
+		public bool MobaCompatible { get; set; }
+		public bool OtherCompatible { get; set; }
+		public bool Tank { get; set; }
+		public bool Support { get; set; }
+		public bool Marksman { get; set; }
+		public bool Assassin { get; set; }
+		public bool Mage { get; set; }
+		public bool Fighter { get; set; }
+
 		public override LevelRewardData GenerateRewards(PlayerProfileComponent profile, GameDatabase gameDb, GearDataComponent gearData, int rollIndex)
 		{
 			return new HeroReward { Id = Id, Amount = MinAmount, Star = Math.Max(0, Tier - 1) };

@@ -6,5 +6,10 @@ namespace Ixtarex.OnlinePlatform
 		/// The user's clan, as ClanService.InitializeUserClan last read it; null for none.
 		/// </summary>
 		public Clan MyClan { get; internal set; }
+
+		/// <summary>
+		/// Whether the social services (clan chat, requests) can be reached: the session is open.
+		/// </summary>
+		public bool IsSocialNetworkConnected => IsOpen;
 	}
 }

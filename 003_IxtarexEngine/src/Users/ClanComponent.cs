@@ -129,6 +129,14 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
+		/// The clans of a category (all clans when it is empty).
+		/// </summary>
+		public Task<List<Clan>> SearchClan(CancellationToken ct, string category)
+		{
+			return ClanService.SearchClan(category, ct: ct);
+		}
+
+		/// <summary>
 		/// Answers a request of the social service about a clan (a player asking to join, or an
 		/// invitation to the player), then reads the player's clan again.
 		/// </summary>
