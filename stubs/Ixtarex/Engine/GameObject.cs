@@ -32,7 +32,31 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public Ixtarex.Templates.Template Template { get; set; }
 
-		public GameObject Parent { get; private set; }
+		GameObject parent;
+
+		// Setting it moves the object under another parent (its position in the world is the one it had).
+		public GameObject Parent
+		{
+			get { return parent; }
+			set
+			{
+				if (parent == value)
+					return;
+				parent?.children.Remove(this);
+				parent = value;
+				parent?.children.Add(this);
+			}
+		}
+
+		[System.Flags]
+		public enum StatusFlags
+		{
+			None = 0,
+			InGame = 1,
+		}
+
+		// InGame: the object is alive and under a parent (not released or destroyed).
+		public bool GetStatus(StatusFlags flags) => (flags & StatusFlags.InGame) == 0 || (!isDisposed && parent != null);
 
 		public bool Enabled { get; set; } = true;
 
@@ -94,7 +118,7 @@ namespace Ixtarex.Engine
 		public GameObject AddGameObject(string name)
 		{
 			GameObject child = new GameObject(World, name);
-			child.Parent = this;
+			child.parent = this;
 			children.Add(child);
 			World.ObjectAdded(child);
 			return child;
