@@ -179,7 +179,7 @@ namespace Game
 	// The server's answer to a mission start: the level to load and what the mission starts with.
 	public class StartMissionResult : TransactionResponse<StartMissionStatus>
 	{
-		public ClanBonus ClanBonus { get; set; }
+		public Dictionary<Stats.Type, StatValue> ClanBonus { get; set; }
 		public string LevelToLoad { get; set; }
 		public string TutorialStep { get; set; }
 	}

@@ -161,7 +161,7 @@ namespace Game
                 {
                     result.SubStatus = StartMissionStatus.SSLevelNotCompleted;
                 }
-                if (levelDesc.LevelType != LevelType.Story && levelDesc.LevelType != LevelType.Dungeon)
+                if (levelDesc.LevelType != LevelType.Mission && levelDesc.LevelType != LevelType.Dungeon)
                 {
                     result.SubStatus = StartMissionStatus.SSInvalidMissionType;
                 }
@@ -183,7 +183,7 @@ namespace Game
             // inventory.
             if (CheckForItemOverflow())
             {
-                if (levelDesc.LevelType == LevelType.Dungeon || levelDesc.LevelType == LevelType.Story)
+                if (levelDesc.LevelType == LevelType.Dungeon || levelDesc.LevelType == LevelType.Mission)
                 {
                     if (Heroes.Count >= MaxHeroes)
                     {
@@ -520,7 +520,7 @@ namespace Game
                                                                     Difficulty diff, string scenario, string mission)
         {
             var missionComponent = World.GetGlobalComponent<MissionComponent>();
-            var levelData = missionComponent.GetLevelData(LevelType.Story, scenario, mission);
+            var levelData = missionComponent.GetLevelData(LevelType.Mission, scenario, mission);
             var diffData = levelData?.Difficulties.FirstOrDefault((x) => x.Level == diff);
 
             if (diffData == null)
