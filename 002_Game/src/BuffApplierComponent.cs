@@ -61,7 +61,7 @@ namespace Game {
 
           // Before OnStart the lookup is deferred, because OnStart resolves BuffData from buffID
           // anyway.
-          if (this.Started) {
+          if (this.IsStarted) {
             this.BuffData = this.gameDatabase.GetBuffData(this.buffID);
           }
         }

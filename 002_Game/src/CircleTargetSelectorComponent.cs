@@ -151,7 +151,7 @@ namespace Game
             else
             {
                 // Names not found here are looked up in the base class one level deeper.
-                num = BaseTargetSelectorComponent.FastToken(fastTokenKey, level + 1);
+                num = BaseTargetSelectorComponent.GetFastToken(fastTokenKey, level + 1);
             }
             return num;
         }

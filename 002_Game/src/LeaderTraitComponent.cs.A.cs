@@ -64,7 +64,7 @@ namespace Game
 		private bool CanBeApplied(HeroData leaderHeroData, LeaderTraitCondition condition)
 		{
 			LeaderTraitCondition leaderTraitCondition = condition;
-			if (leaderTraitCondition == LeaderTraitCondition.None)
+			if (leaderTraitCondition == LeaderTraitCondition.Any)
 			{
 				return true;
 			}

@@ -55,7 +55,7 @@ namespace Game
                 {
                     buffID = value;
 
-                    if (Started)
+                    if (IsStarted)
                     {
                         BuffData = gameDatabase.GetBuffData(buffID);
                     }

@@ -187,7 +187,7 @@ namespace Game
 			int token;
 			if (!__FastAccessMap.TryGetValue(fastTokenKey, out token))
 			{
-				token = BaseTargetSelectorComponent.ptm(fastTokenKey, level + 1);
+				token = BaseTargetSelectorComponent.GetFastToken(fastTokenKey, level + 1);
 			}
 			else
 			{

@@ -12,7 +12,7 @@ namespace Ixtarex.Engine
 
 		public void LoadPacks() => PacksLoaded = true;
 
-		public SoundEmitter PlaySound(string label, GameObject source)
+		public SoundEmitter PlaySound(string label, GameObject source = null)
 		{
 			SoundEmitter emitter = CreateEmitter(label, source?.WorldPosition ?? Vector3.Zero);
 			emitter.Play();

@@ -32,6 +32,10 @@ namespace Ixtarex.Engine
 
 		public float Dot(Vector2 other) => Dot(this, other);
 
+		public Vector2 WithX(float x) => new Vector2(x, Y);
+		public Vector2 WithY(float y) => new Vector2(X, y);
+		public Vector2 GetNormalized() => LengthSq > 0 ? this / Length : this;
+
 		public static Vector2 Rotate(Vector2 v, Angle angle)
 		{
 			float c = (float)System.Math.Cos(angle.Radians), s = (float)System.Math.Sin(angle.Radians);

@@ -71,6 +71,11 @@ namespace Ixtarex.Engine
 
 		public static float Dot(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
 
+		public float Dot(Vector3 other) => Dot(this, other);
+
+		// Both vectors are already of unit length.
+		public Angle AngleBetweenUnit(Vector3 other) => Angle.FromRadians((float)System.Math.Acos(System.Math.Clamp(Dot(this, other), -1f, 1f)));
+
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
 
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).Length;

@@ -38,7 +38,7 @@ namespace Ixtarex.Sequences
         {
             // Failed is set before any early return, so a missing blackboard still produces a
             // result.
-            result.Set(outConnection, Ixtarex.Engine.BehaviorTreeFlowResult.Failed, true);
+            result.Set(outConnection, Ixtarex.Sequences.BehaviorTreeFlowResult.Failed, true);
 
             if(BB == null)
                 return;
@@ -84,7 +84,7 @@ namespace Ixtarex.Sequences
         {
             var ratio = health.HealthRatio;
             var cond = minRatio <= ratio && ratio <= maxRatio;
-            result.Set(outConnection, cond? Ixtarex.Engine.BehaviorTreeFlowResult.Succeeded : Ixtarex.Engine.BehaviorTreeFlowResult.Failed, true);
+            result.Set(outConnection, cond? Ixtarex.Sequences.BehaviorTreeFlowResult.Succeeded : Ixtarex.Sequences.BehaviorTreeFlowResult.Failed, true);
         }
     }
 
@@ -118,7 +118,7 @@ namespace Ixtarex.Sequences
 
         public override void Run(Connection input, IScriptContext context, RunResult result)
         {
-            result.Set(outConnection, Ixtarex.Engine.BehaviorTreeFlowResult.Failed, true);
+            result.Set(outConnection, Ixtarex.Sequences.BehaviorTreeFlowResult.Failed, true);
 
             if(BB == null)
                 return;

@@ -12,6 +12,7 @@ namespace Ixtarex.Engine
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Abs(float a) => a < 0 ? -a : a;
 		public static int Abs(int a) => a < 0 ? -a : a;
+		public static Angle Abs(Angle a) => a.Radians < 0 ? -a : a;
 		public static float Sign(float a) => a < 0 ? -1f : a > 0 ? 1f : 0f;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * t;
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
