@@ -58,11 +58,11 @@ namespace Game {
             return response;
         }
 
-        async Task AcceptRequestAsync(CancellationToken ct, string id, Action<ClanOperationRequestResponse> callback) {
+        async Task AcceptRequestAsync(CancellationToken ct, string id, Action<ClanOperationRequestResponse> callback = null) {
             var response = new ClanOperationRequestResponse();
             bool clan_log_dev_mode = true;
             try {
-                response.ClanOperationResult = await AcceptRequest(ct);
+                response.ClanOperationResult = await AcceptRequest(ct, id);
                 if (clan_log_dev_mode) {
                     SendRequestTracking(new ClanRequestInteractionArgs {
                         requestAction = ClanRequestInteractionArgs.RequestAction.ACCEPT,
@@ -83,7 +83,7 @@ namespace Game {
             var response = new ClanOperationRequestResponse();
             bool clan_log_dev_mode = true;
             try {
-                response.ClanOperationResult = await DeclineRequest(ct);
+                response.ClanOperationResult = await DeclineRequest(ct, id);
                 if (clan_log_dev_mode) {
                     SendRequestTracking(new ClanRequestInteractionArgs {
                         requestAction = ClanRequestInteractionArgs.RequestAction.REJECT,
@@ -102,7 +102,7 @@ namespace Game {
             var response = new ClanOperationRequestResponse();
             try {
                 response.ClanOperationResult = await ChangeRank(credential, promote, ct);
-                if (response.ClanOperationResult == ClanOperationResult.Valid) {
+                if (response.ClanOperationResult == GameClanOperationResult.Success) {
                     GuildInteractionArgs args = new GuildInteractionArgs();
                     args.GuildAction = promote ? GuildAction.PROMOTE : GuildAction.DEMOTE;
                     args.GuildLevel = Clan.GetClanLevel();
@@ -147,7 +147,7 @@ namespace Game {
             bool clan_log_dev_mode = true;
             try {
                 response.ClanOperationResult = await CheckIn(ct);
-                if (response.ClanOperationResult == ClanOperationResult.Valid) {
+                if (response.ClanOperationResult == GameClanOperationResult.Success) {
                     // The check-in reward claim is not awaited, so the response goes back without
                     // waiting for the claim. Analytics fire only after a Valid check-in.
                     ClaimCheckInServer(ct, 1).FireAndForget();
@@ -179,7 +179,7 @@ namespace Game {
             var response = new ClanOperationRequestResponse();
             try {
                 response.ClanOperationResult = await UpgradeClanLevelRequest(ct);
-                if (response.ClanOperationResult == ClanOperationResult.Valid) {
+                if (response.ClanOperationResult == GameClanOperationResult.Success) {
                     var bonus = GetClanBonusData(Clan.GetClanLevel());
                     var coastAmount = 0;
                     if (bonus != null)

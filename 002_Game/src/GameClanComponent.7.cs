@@ -171,7 +171,7 @@ namespace Game
 			try
 			{
 				response.ClanOperationResult = await CheckInRequest(ct);
-				if (response.ClanOperationResult == GameClanOperationResult.OK)
+				if (response.ClanOperationResult == GameClanOperationResult.Success)
 				{
 					PlayerProfileComponent component = base.World.Profile?.GetUserComponent<PlayerProfileComponent>();
 					// The join/create reward is requested only once per profile. The component is
@@ -263,7 +263,7 @@ namespace Game
 					// A cancellation arriving after CreateClan returned is still reported as a
 					// timeout, and JoinClanEvent is not raised.
 					ct.ThrowIfCancellationRequested();
-					if (requestResponse.ClanOperationResult == GameClanOperationResult.OK)
+					if (requestResponse.ClanOperationResult == GameClanOperationResult.Success)
 					{
 						this.JoinClanEvent?.Invoke(this, new JoinClanEventData(Clan, base.World.GetProfileComponent()));
 					}

@@ -149,6 +149,10 @@ namespace Ixtarex.Engine
 			return new ClanRequestResult(ClanOperationResult.Success, request);
 		}
 
+		public async Task<ClanOperationResult> AcceptPendingRequest(CancellationToken ct, string requestId) => (await AnswerRequest(ct, requestId, SocialApi.RequestOperation.Accept)).Result;
+
+		public async Task<ClanOperationResult> DeclinePendingRequest(CancellationToken ct, string requestId) => (await AnswerRequest(ct, requestId, SocialApi.RequestOperation.Reject)).Result;
+
 		public Task<ClanRequestResult> AcceptPendingInvitationRequest(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Accept);
 
 		public Task<ClanRequestResult> DeclinePendingInvitationRequest(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Reject);

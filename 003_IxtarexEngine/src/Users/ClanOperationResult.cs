@@ -1,12 +1,13 @@
 namespace Ixtarex.Engine
 {
 	/// <summary>
-	/// How a clan operation of the clan component ended.
+	/// How a clan operation of the clan component ended. Success is 0, as the game's results
+	/// (the game casts one into the other).
 	/// </summary>
 	public enum ClanOperationResult
 	{
-		Valid,
 		Success,
+		Valid,
 		OK,
 		CachedClan,
 		Cancelled,

@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+
+namespace Game
+{
+	// The clan's operations that 003's ClanComponent does, with the game's results.
+	public partial class GameClanComponent
+	{
+		/// <summary>
+		/// The engine's result of a clan operation as the game's: a done operation (or a clan
+		/// read from the cache) succeeded, anything else failed.
+		/// </summary>
+		static GameClanOperationResult ToGameResult(ClanOperationResult result)
+		{
+			switch (result)
+			{
+				case ClanOperationResult.Valid:
+				case ClanOperationResult.Success:
+				case ClanOperationResult.OK:
+				case ClanOperationResult.CachedClan:
+					return GameClanOperationResult.Success;
+				default:
+					return GameClanOperationResult.Failed;
+			}
+		}
+
+		/// <summary>
+		/// Answers a player's request to join the clan.
+		/// </summary>
+		async Task<GameClanOperationResult> AcceptRequest(CancellationToken ct, string requestId)
+		{
+			return ToGameResult(await AcceptPendingRequest(ct, requestId));
+		}
+
+		async Task<GameClanOperationResult> DeclineRequest(CancellationToken ct, string requestId)
+		{
+			return ToGameResult(await DeclinePendingRequest(ct, requestId));
+		}
+
+		public new async Task<GameClanOperationResult> JoinClan(CancellationToken ct, string clanId)
+		{
+			return ToGameResult(await base.JoinClan(ct, clanId));
+		}
+
+		public new async Task<GameClanOperationResult> LeaveClan(CancellationToken ct)
+		{
+			return ToGameResult(await base.LeaveClan(ct));
+		}
+
+		/// <summary>
+		/// Leaves the player's clan on the clan service.
+		/// </summary>
+		async Task<ClanOperationRequestResponse> GameLeaveClan(CancellationToken ct)
+		{
+			return new ClanOperationRequestResponse { ClanOperationResult = await LeaveClan(ct) };
+		}
+
+		/// <summary>
+		/// The clans of the game's category whose name holds the filter's keyword.
+		/// </summary>
+		async Task<ClanOperationRequestResponse> GameSearchClan(CancellationToken ct, ClanSearchData filter)
+		{
+			var response = new ClanSearchRequestResponse();
+			response.Clans = await SearchClans(ct, GetCategory(), filter.Keyword) ?? new List<Clan>();
+			response.ClanOperationResult = GameClanOperationResult.Success;
+			return response;
+		}
+
+		/// <summary>
+		/// Reads the player's clan again.
+		/// </summary>
+		async Task<ClanOperationRequestResponse> GameGetClanInfo(CancellationToken ct)
+		{
+			await ReloadClan(ct);
+			return new ClanOperationRequestResponse { ClanOperationResult = HasClan ? GameClanOperationResult.Success : GameClanOperationResult.NotFound };
+		}
+	}
+}
