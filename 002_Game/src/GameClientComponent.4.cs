@@ -471,7 +471,7 @@ namespace Game
                     PlayerProfileComponent profile = World.TS_GetMainProfile();
                     if (profile != null)
                     {
-                        result += $"EloScore:{profile.EloScoreRange.Elo}\n";
+                        result += $"EloScore:{profile.MobaSection.EloScore}\n";
                     }
 
                     debugDisplayCmp.SetText(LabelId, result);
