@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -38,6 +39,40 @@ namespace Game
 		async Task<GameClanOperationResult> DeclineRequest(CancellationToken ct, string requestId)
 		{
 			return ToGameResult(await DeclinePendingRequest(ct, requestId));
+		}
+
+		/// <summary>
+		/// Moves a member of the clan one rank up (member to officer) or down (officer to member);
+		/// the leader's rank does not change. The rank is the member's field on the clan.
+		/// </summary>
+		internal async Task<ChangeRankResult> ChangeRankRequest(string credential, bool promote, CancellationToken ct, Action<ChangeRankResult> callback)
+		{
+			ClanMember member = Clan?.GetMember(credential);
+			ClanHierarchy rank = member?.GetRank() ?? ClanHierarchy.Member;
+			ClanHierarchy newRank = promote ? ClanHierarchy.Officer : ClanHierarchy.Member;
+			var result = new ChangeRankResult { NewRank = rank };
+			if (member != null && rank != ClanHierarchy.Leader && rank != newRank)
+			{
+				var properties = new CustomProperties(new Dictionary<string, object> { { RANK_PROPNAME, newRank.ToString() } });
+				result.Success = await UpdateMemberCustomFields(ct, member, properties) == ClanOperationResult.Success;
+				if (result.Success)
+					result.NewRank = newRank;
+			}
+			callback?.Invoke(result);
+			return result;
+		}
+
+		async Task<GameClanOperationResult> ChangeRank(string credential, bool promote, CancellationToken ct)
+		{
+			return (await ChangeRankRequest(credential, promote, ct, null)).Success ? GameClanOperationResult.Success : GameClanOperationResult.Failed;
+		}
+
+		/// <summary>
+		/// Whether the player may still send a gift to this member today.
+		/// </summary>
+		bool CanSendGift(Credential credential, PlayerProfileComponent profile)
+		{
+			return profile != null && !profile.ClanRewardsSent.Contains((string)credential);
 		}
 
 		public new async Task<GameClanOperationResult> JoinClan(CancellationToken ct, string clanId)
