@@ -1,7 +1,11 @@
+using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 
 namespace Game
 {
@@ -50,6 +54,72 @@ namespace Game
 			}
 			var clanComponent = await World.Clan.GetUserComponentAsync<GameClanComponent>(fedId, ct);
 			return clanComponent != null && clanComponent.HasClan ? clanComponent.ClanBonus.StatsList : new Dictionary<Stats.Type, StatValue>();
+		}
+
+		// The bonuses that the spawned teams get: the player's clan, the lent hero's owner's clan,
+		// the arena opponent's clan.
+		public ClanBonus CurrentClanBonus => GetCurrentClanBonus();
+		public ClanBonus SelectedFriendClanBonus => GetSelectedFriendClanBonus();
+		public ClanBonus SelectedArenaOpponentClanBonus => _selectedArenaOpponentClanBonus;
+
+		// How many heroes count in the profile's battle rating and how far the arena score may be
+		// from an opponent's.
+		private const int REVENGE_LIST_SIZE = 5;
+
+		/// <summary>
+		/// Another player whom the arena offers to fight: who it is, what its card shows and how
+		/// the player's attacks on it went.
+		/// </summary>
+		public class ArenaOpponent
+		{
+			public string FedId { get; set; }
+			public string PlayerName { get; set; }
+			public string Avatar { get; set; }
+			public int Level { get; set; }
+			public int Score { get; set; }
+			public int BattleRating { get; set; }
+			public int DefenseLeaderTraitIdx { get; set; }
+			public List<LoadoutDataSimplified> HeroesDefenseList { get; set; }
+			public ArenaOpponent ArenaOpponentInfo { get; set; }
+			public bool IsDefeated { get; set; }
+			public bool IsAttemptMaxed { get; set; }
+		}
+
+		public List<ArenaOpponent> ArenaOpponentList { get; set; } = new List<ArenaOpponent>();
+
+		// When the opponent list may be refreshed again for free (at the start of the next day).
+		public DateTime NextFreeRefresh { get; set; }
+
+		public bool CanRefreshOpponentList()
+		{
+			return GetServerTime() >= NextFreeRefresh;
+		}
+
+		private void ResetNextFreeRefresh()
+		{
+			NextFreeRefresh = GetServerTime().Date.AddDays(1);
+		}
+
+		// Makes the arena's opponents from the profile cards that the searches found: each other
+		// player once, with a defense team, weakest first. A reset replaces the list.
+		private RefreshArenaOpponentListResult.Result ParseArenaOpponent(List<List<JObject>> resultList, bool isReset)
+		{
+			if (!SceneExtentions.IsServer(this.World))
+			{
+				return RefreshArenaOpponentListResult.Result.Failure;
+			}
+			var opponents = isReset ? new List<ArenaOpponent>() : ArenaOpponentList.ToList();
+			foreach (var card in resultList.Where(x => x != null).SelectMany(x => x).Select(x => new MatcherComponent.MatcherPlayerProfileItem(x)))
+			{
+				if (!string.IsNullOrEmpty(card.FedId) && card.FedId != (string)FedId && card.HeroesDefenseList?.Count > 0 && !opponents.Any(x => x.FedId == card.FedId))
+				{
+					var opponent = new ArenaOpponent { FedId = card.FedId, PlayerName = card.PlayerName, Avatar = card.Avatar, Level = card.Level, Score = card.ArenaScore, BattleRating = card.BattleRating, HeroesDefenseList = card.HeroesDefenseList };
+					opponent.ArenaOpponentInfo = opponent;
+					opponents.Add(opponent);
+				}
+			}
+			ArenaOpponentList = opponents.OrderBy(x => x.BattleRating).ThenBy(x => x.Score).ToList();
+			return RefreshArenaOpponentListResult.Result.Success;
 		}
 	}
 }
