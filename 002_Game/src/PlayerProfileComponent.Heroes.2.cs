@@ -246,7 +246,7 @@ namespace Game
 
 					await Session.GetService<LeaderboardService>()
 						.GetLeaderboard(leaderboardName)
-						.PostScore(EloScore, PlayerName, lbComponent.GetCustomPostData(FedId), cancellationToken: World.CancellationToken);
+						.PostScore(EloScore, PlayerName, lbComponent.GetCustomPostData(FedId), ct: World.CancellationToken);
 
                     ct.ThrowIfCancellationRequested();
                     // The cached top list is dropped so the next read shows the new score.

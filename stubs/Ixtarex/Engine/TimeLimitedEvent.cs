@@ -37,6 +37,11 @@ namespace Ixtarex.Engine
 			return now >= StartDate && now < EndDate;
 		}
 
+		public bool IsStarted(World world)
+		{
+			return world.GetWorldServerTime() >= StartDate;
+		}
+
 		public bool IsFinished(World world)
 		{
 			return world.GetWorldServerTime() >= EndDate;
