@@ -174,7 +174,7 @@ namespace Ixtarex.Engine
 		public int GetNetworkId() => NetworkId;
 
 		// Ends an object's creation that was left pending (its components start with the next frame).
-		public void FinishCreate()
+		public void FinishCreate(object context = null)
 		{
 		}
 

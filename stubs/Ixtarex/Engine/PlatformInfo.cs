@@ -15,7 +15,8 @@ namespace Ixtarex.Engine
 			ANDROID = Android,
 			IPHONE = IOS,
 			iOS = IOS,
-			WIN = Windows
+			WIN = Windows,
+			PC = Windows
 		}
 
 		public static PlatformType CurrentPlatform { get; set; } = PlatformType.Android;
