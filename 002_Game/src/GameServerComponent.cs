@@ -546,7 +546,7 @@ namespace Game
 
                 var leaderboardService = session.GetService<LeaderboardService>();
 
-                var properties = new Dictionary<string, object>
+                var properties = new CustomProperties
                 {
                     { "fed_id" ,connection.FedId},
                     { "cred" ,connection.Credential},
@@ -569,7 +569,7 @@ namespace Game
                         , profile.PlayerName
                         , properties
                         , replaceWhen: Leaderboard.ReplaceWhen.Always
-                        , token: ct);
+                        , ct: ct);
 
                 ct.ThrowIfCancellationRequested();
             }

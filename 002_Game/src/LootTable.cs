@@ -5,7 +5,7 @@ namespace Game
 	/// <summary>
 	/// A named loot table: the entries a draw picks from.
 	/// </summary>
-	public class LootTable
+	public partial class LootTable
 	{
 		public string LootTableName { get; set; }
 

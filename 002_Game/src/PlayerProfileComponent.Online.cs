@@ -39,7 +39,7 @@ namespace Game
             }
         }
 
-        private async Task ReloadProfileAsync(CancellationToken ct)
+        internal async Task ReloadProfileAsync(CancellationToken ct)
         {
             // The profile must be ready before its section is loaded and applied to the game
             // object.

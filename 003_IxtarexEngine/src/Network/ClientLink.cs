@@ -30,6 +30,9 @@ namespace Ixtarex.Engine
 			public string TeamRoomId { get; set; }
 			public string LobbyHost { get; set; }
 			public int? LobbyPort { get; set; }
+			int? localAnubisFinderPort;
+			// The port of the local finder the link asks for rooms (by default the running one's).
+			public int LocalAnubisFinderPort { get => localAnubisFinderPort ?? LocalAnubisManager.Finder.PublicPort; set => localAnubisFinderPort = value; }
 			public string TeamLobbyHost { get; set; }
 			public int? TeamLobbyPort { get; set; }
 			public RoomUser RoomUser { get; set; }

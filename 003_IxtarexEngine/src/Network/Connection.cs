@@ -97,6 +97,7 @@ namespace Ixtarex.Engine
 
 			public Connection Connection { get; private set; }
 			public TransportProtocol Protocol { get; private set; }
+			public ISocket Socket => Connection.socket;
 
 			public int Send(ArraySegment<byte> segment) => Connection.Send(segment, Protocol);
 			public int Send(List<ArraySegment<byte>> segments) => Connection.Send(segments, Protocol);
@@ -154,7 +155,7 @@ namespace Ixtarex.Engine
 
 		public IEnetSocketOwner Owner { get; private set; }
 
-		public Session Session { get; private set; }
+		public Session Session { get; set; }
 
 		public Credential Credential { get; private set; }
 
@@ -169,7 +170,10 @@ namespace Ixtarex.Engine
 
 		public bool Paused { get; private set; }
 
-		public bool RetryPingReachedWarningLimit { get; private set; }
+		/// <summary>
+		/// The peer missed WarnUponPingRetryCount pings in a row (told once per run of misses).
+		/// </summary>
+		public event EventHandler RetryPingReachedWarningLimit;
 
 		public int WarnUponPingRetryCount { get; set; }
 
@@ -538,13 +542,13 @@ namespace Ixtarex.Engine
 			if (pendingPing != null && !pendingPing.IsCompleted)
 			{
 				pingRetries++;
-				RetryPingReachedWarningLimit = WarnUponPingRetryCount > 0 && pingRetries >= WarnUponPingRetryCount;
+				if (WarnUponPingRetryCount > 0 && pingRetries == WarnUponPingRetryCount)
+					RetryPingReachedWarningLimit?.Invoke(this, EventArgs.Empty);
 				if (pingMaxRetries > 0 && pingRetries > pingMaxRetries)
 					CloseOnError(new ConnectionException("The peer stopped answering pings"));
 				return;
 			}
 			pingRetries = 0;
-			RetryPingReachedWarningLimit = false;
 			pendingPing = PingOnce(CancellationToken);
 		}
 

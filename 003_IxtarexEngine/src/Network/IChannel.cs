@@ -12,6 +12,9 @@ namespace Ixtarex.Engine
 
 		TransportProtocol Protocol { get; }
 
+		// The socket the connection runs over.
+		ISocket Socket { get; }
+
 		int Send(ArraySegment<byte> segment);
 
 		int Send(List<ArraySegment<byte>> segments);

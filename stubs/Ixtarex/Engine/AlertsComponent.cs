@@ -9,9 +9,17 @@ namespace Ixtarex.Engine
 	{
 		public event EventHandler<Alert> NewAlert;
 
+		bool listening = true;
+
 		public void OnAlertReceived(object sender, Alert alert)
 		{
-			NewAlert?.Invoke(this, alert);
+			if (listening)
+				NewAlert?.Invoke(this, alert);
 		}
+
+		// Alerts that come while the component does not listen are dropped.
+		public void StopListening() => listening = false;
+
+		public void Reload() => listening = true;
 	}
 }

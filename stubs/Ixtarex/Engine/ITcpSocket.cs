@@ -9,6 +9,8 @@ namespace Ixtarex.Engine
 
 		bool HasSocket { get; }
 
+		System.Net.EndPoint RemoteEndPoint { get; }
+
 		int Send(byte[] buffer, int offset, int count);
 
 		int Receive(byte[] buffer, int offset, int count);

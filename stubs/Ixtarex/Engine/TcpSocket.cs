@@ -22,6 +22,8 @@ namespace Ixtarex.Engine
 
 		public bool HasSocket => socket != null;
 
+		public System.Net.EndPoint RemoteEndPoint => socket?.RemoteEndPoint;
+
 		public bool IsConnected => socket != null && socket.Connected;
 
 		public event EventHandler Disconnected;
