@@ -1,5 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Templates;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -120,6 +121,53 @@ namespace Game
 			}
 			ArenaOpponentList = opponents.OrderBy(x => x.BattleRating).ThenBy(x => x.Score).ToList();
 			return RefreshArenaOpponentListResult.Result.Success;
+		}
+
+		// The friends whose lent hero the player took into a fight, with the day it was taken: a
+		// friend's hero is lent once a day.
+		[SyncReliable, TemplateIgnore(false)]
+		public Dictionary<string, DateTime> ChampionLendingUsed { get; set; } = new Dictionary<string, DateTime>();
+
+		// The heroes that friends lend, as read from their profiles (null: nothing lent).
+		private readonly Dictionary<string, HeroDef> championLendings = new Dictionary<string, HeroDef>();
+
+		public bool IsChampionUsed(string friendFedId)
+		{
+			return ChampionLendingUsed.TryGetValue(friendFedId, out DateTime used) && used.Date == GetServerTime().Date;
+		}
+
+		// A friend's hero joins the campaign's and the dungeons' fights only.
+		public bool CanHaveChampionLending(LevelType levelType)
+		{
+			return levelType == LevelType.Mission || levelType == LevelType.Dungeon;
+		}
+
+		public bool IsChampionLendingLoaded(string friendFedId)
+		{
+			return championLendings.TryGetValue(friendFedId, out HeroDef hero) && hero != null;
+		}
+
+		// Reads the hero that the friend lends from the friend's profile.
+		public async Task GetChampionLendingTask(CancellationToken ct, string friendFedId)
+		{
+			HeroHolder holder = null;
+			try
+			{
+				holder = await InspectResponse(friendFedId);
+			}
+			catch (Exception)
+			{
+			}
+			ct.ThrowIfCancellationRequested();
+			championLendings[friendFedId] = holder?.Hero;
+		}
+
+		// The friend's hero goes into the mission and counts as used today.
+		private void SelectLendedChampion(string friendFedId)
+		{
+			championLendings.TryGetValue(friendFedId, out HeroDef hero);
+			SelectedHeroLending = hero;
+			ChampionLendingUsed[friendFedId] = GetServerTime();
 		}
 	}
 }
