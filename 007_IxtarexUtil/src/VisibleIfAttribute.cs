@@ -5,7 +5,7 @@ namespace Ixtarex.Util
 	/// <summary>
 	/// Shows the marked member in an editor only while the named boolean member is true.
 	/// </summary>
-	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method, AllowMultiple = true)]
 	public class VisibleIfAttribute : Attribute
 	{
 		public VisibleIfAttribute(string condition)

@@ -32,6 +32,9 @@ namespace Ixtarex.Engine
 			Runtime = 32768,
 			System = 65536,
 			Authority = 131072,
+			// The side that runs the match (master) and the ones that follow it (slaves).
+			Master = 262144,
+			Slave = 524288,
 			Both = Client | Server,
 		}
 
@@ -48,6 +51,13 @@ namespace Ixtarex.Engine
 			Direct = direct;
 			Once = once;
 			RunInMenu = runInMenu;
+		}
+
+		// A call from one endpoint to the other (the master's call runs on the slaves).
+		public RemoteAttribute(Permission callerEndpoint, Permission calleeEndpoint) : this(callerEndpoint, calleeEndpoint, false)
+		{
+			CallerEndpoint = callerEndpoint;
+			CalleeEndpoint = calleeEndpoint;
 		}
 
 		public RemoteAttribute(Role role)
@@ -82,6 +92,10 @@ namespace Ixtarex.Engine
 		public int Timeout { get; private set; }
 
 		public bool Client { get; private set; }
+
+		public Permission CallerEndpoint { get; private set; }
+
+		public Permission CalleeEndpoint { get; private set; }
 
 		// Who may call on the side that has authority over the component, and on the others.
 		public Permission Authority { get; set; }
