@@ -300,10 +300,10 @@ namespace Game
 
         public async Task ValidateRecruitmentCodeTask(string recruitmentCode, Action<ValidateRecruitmentCodeResponse> callback = null)
         {
-            Credential currentCredential = Root.GetComponent<NetworkDeviceComponent>().Credential;
-            string currentAlias = PlayerProfileSceneExtension.GetProfileComponent(Root.Game.World).Alias;
+            Credential currentCredential = FedId;
+            string currentAlias = PlayerProfileSceneExtension.GetProfileComponent(World).Alias;
 
-            ValidateRecruitmentCodeResponse response = await ValidateRecruitmentCodeRequest(Root.CancellationToken, currentCredential, currentAlias, recruitmentCode);
+            ValidateRecruitmentCodeResponse response = await ValidateRecruitmentCodeRequest(World.CancellationToken, currentCredential, currentAlias, recruitmentCode);
 
             callback?.Invoke(response);
         }
@@ -317,9 +317,9 @@ namespace Game
 
         public async Task GiveRecruitmentRewardTask(Credential recruiterCredential, string recruiterName, Action<UserInterfaceRequestResponse> callback = null)
         {
-            Credential currentCredential = Root.GetComponent<NetworkDeviceComponent>().Credential;
+            Credential currentCredential = FedId;
 
-            UserInterfaceRequestResponse response = await GiveRecruitmentRewardRequest(Root.CancellationToken, currentCredential, recruiterCredential, recruiterName);
+            UserInterfaceRequestResponse response = await GiveRecruitmentRewardRequest(World.CancellationToken, currentCredential, recruiterCredential, recruiterName);
 
             callback?.Invoke(response);
         }
