@@ -75,6 +75,31 @@ namespace Game
 			return profile != null && !profile.ClanRewardsSent.Contains((string)credential);
 		}
 
+		/// <summary>
+		/// The players' requests to join the clan that wait for an answer.
+		/// </summary>
+		public async Task<List<SocialRequestObject>> GetPendingRequests(CancellationToken ct)
+		{
+			return await Session.GetService<SocialService>().GetPendingRequests(RequestObjectType.MembershipApproval, 100, 0, ct) ?? new List<SocialRequestObject>();
+		}
+
+		/// <summary>
+		/// Removes a member from the player's clan on the clan service, then reads the clan again.
+		/// </summary>
+		async Task<GameClanOperationResult> KickMember(CancellationToken ct, Credential credential)
+		{
+			if (!HasClan || Clan.GetMember(credential) == null)
+				return GameClanOperationResult.NotFound;
+			await ClanService.KickMember(Clan.Id, credential, ct);
+			await ReloadClan(ct);
+			return Clan?.GetMember(credential) == null ? GameClanOperationResult.Success : GameClanOperationResult.Failed;
+		}
+
+		async Task<ClanOperationRequestResponse> GameKickMember(CancellationToken ct, ClanMember member)
+		{
+			return new ClanOperationRequestResponse { ClanOperationResult = await KickMember(ct, member.Credential) };
+		}
+
 		public new async Task<GameClanOperationResult> JoinClan(CancellationToken ct, string clanId)
 		{
 			return ToGameResult(await base.JoinClan(ct, clanId));

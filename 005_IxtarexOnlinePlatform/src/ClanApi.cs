@@ -67,6 +67,8 @@ namespace Ixtarex.OnlinePlatform
 
 		public static FedRequestMessage LeaveClan(Session session, string clanId) => Make(session, Group(clanId) + "/members/me", HttpMethod.Delete);
 
+		public static FedRequestMessage KickMember(Session session, string clanId, Credential credential) => Make(session, Group(clanId) + "/members/" + credential.ToUrlEncodedString(), HttpMethod.Delete);
+
 		public static FedRequestMessage CheckMembership(Session session, string clanId, Credential credential)
 		{
 			return Make(session, Group(clanId) + "/members/" + credential.ToUrlEncodedString(), HttpMethod.Get);

@@ -97,6 +97,20 @@ namespace Ixtarex.OnlinePlatform
         }
 
         /// <summary>
+        /// Removes a member from a clan (its owner or officers may).
+        /// </summary>
+        /// <returns>The clan without the member.</returns>
+        public async Task<Clan> KickMember(string clanId, Credential credential, CancellationToken ct)
+        {
+            using (var request = ClanApi.KickMember(Session, clanId, credential))
+            {
+                var response = await Session.ObjectRequest<Clan>(request, ct);
+                ct.ThrowIfCancellationRequested();
+                return response.Value;
+            }
+        }
+
+        /// <summary>
         /// Retrive information about a clan.
         /// </summary>
         /// <param name="ct">Cancel token</param>
