@@ -262,7 +262,7 @@ namespace Game
         /// Outside the PC development build the overflow check is always on; only there does the
         /// CheckItemOverflow flag decide.
         /// </summary>
-        public bool CheckForItemOverflow() { if (!GameUtil.IsPcDev()) { return true; } return CheckItemOverflow; }
+        public bool CheckForItemOverflow() { if (!GameUtil.IsPcDev()) { return true; } return checkItemOverflow; }
 
         public int GetHeroSlotsBonus()
         {

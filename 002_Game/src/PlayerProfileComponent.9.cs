@@ -28,7 +28,7 @@ namespace Game
 				return result;
 			}
 
-			OutfitDef outfitToRemove = Outfits.FirstOrDefault(m => m.Id == outfitId);
+			OutfitDef outfitToRemove = Outfits.FirstOrDefault(m => m.OutfitID == outfitId);
 			if (outfitToRemove != null)
 			{
 				if (outfitToRemove.IsUnlocked(element))

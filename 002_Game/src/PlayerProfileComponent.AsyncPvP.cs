@@ -62,7 +62,7 @@ namespace Game
                     var leaderboardId = GetCurrentLeaderboardId(EventType.Arena);
                     if (leaderboardId != string.Empty)
                     {
-                        var lb = await Session.GetService<Ixtarex.OnlinePlatform.LeaderboardService>().GetLeaderboard(leaderboardId, Ixtarex.OnlinePlatform.Leaderboard.LeaderboardSort.desc).Top(0, 10, ct);
+                        var lb = await Session.GetService<Ixtarex.OnlinePlatform.LeaderboardService>().GetLeaderboard(leaderboardId, Ixtarex.OnlinePlatform.Leaderboard.LeaderboardSort.Descending).Top(0, 10, ct);
 
                         ct.ThrowIfCancellationRequested();
 

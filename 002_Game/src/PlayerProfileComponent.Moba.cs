@@ -111,7 +111,7 @@ namespace Game
                     var leaderboardService = Session.GetService<LeaderboardService>();
                     // Top(0, 0) asks for no top entries. Only the player's own entry is read from
                     // it.
-                    LeaderboardData leaderboardData = await leaderboardService.GetLeaderboard(leaderboardId, LeaderboardSort.SortDesc).Top(0, 0, World.CancellationToken);
+                    LeaderboardData leaderboardData = await leaderboardService.GetLeaderboard(leaderboardId, LeaderboardSort.Descending).Top(0, 0, World.CancellationToken);
 
                     rank = leaderboardData.myEntry.Rank;
 

@@ -85,7 +85,6 @@ namespace Game
                         (
                             PlayerAsyncPvPInfo.DataKeyPlayerArenaScore,
                             PermId.StorageRoERestrictedAccess,
-                            Credential.Me,
                             forUser,
                             ct
                         );

@@ -169,5 +169,13 @@ namespace Game
 			SelectedHeroLending = hero;
 			ChampionLendingUsed[friendFedId] = GetServerTime();
 		}
+
+		// The arena score that the player's stored profile holds (0 when it does not parse).
+		private async Task<int> GetArenaScoreServer(CancellationToken ct)
+		{
+			string scoreString = await Session.GetService<StorageService>().GetProfileField(PlayerAsyncPvPInfo.DataKeyPlayerArenaScore, PermId.StorageRoERestrictedAccess, Credential.Me, ct);
+			int.TryParse(scoreString, out int score);
+			return score;
+		}
 	}
 }
