@@ -100,6 +100,28 @@ namespace Game
 			return new ClanOperationRequestResponse { ClanOperationResult = await KickMember(ct, member.Credential) };
 		}
 
+		/// <summary>
+		/// The player's check-in of the day: the clan's check-in leaderboard of that day gets the
+		/// player's score.
+		/// </summary>
+		Task<GameClanOperationResult> CheckInRequest(CancellationToken ct)
+		{
+			return TryGainSocialPointsFirstTime(ct);
+		}
+
+		Task<GameClanOperationResult> CheckIn(CancellationToken ct)
+		{
+			return CheckInRequest(ct);
+		}
+
+		/// <summary>
+		/// Claims the reward of the previous day's check-ins (a day offset only for developers).
+		/// </summary>
+		Task<GameClanOperationResult> ClaimCheckInServer(CancellationToken ct, int dayOffset)
+		{
+			return CheckInRewardCoreAsync(dayOffset, ct);
+		}
+
 		public new async Task<GameClanOperationResult> JoinClan(CancellationToken ct, string clanId)
 		{
 			return ToGameResult(await base.JoinClan(ct, clanId));
