@@ -28,7 +28,7 @@ namespace Game
             if (World.IsServerOrClientMultiplayer() || World.IsSimulateMultiplayer()) return;
 
             PlayerProfileComponent profile = World.GetProfile();
-            PlayerProfileComponent oppProfile = World.GetProfileComponent(profile.SelectedArenaOpponent);
+            PlayerProfileComponent oppProfile = World.GetProfileComponent(profile.PreMissionState.SelectedArenaOpponent);
 
             // Spawners whose name contains "#2" get the selected arena opponent's profile; every
             // other spawner gets the local player's profile.

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine;
+using Ixtarex.Util;
 using Ixtarex.Logs;
 
 using Newtonsoft.Json;

@@ -21,6 +21,14 @@ namespace Game
 			MoreAsync.FireAndForgetTask(SaveMobaSection(CancellationToken));
 		}
 
+		/// <summary>
+		/// The bought subscription (a bundle holding AllMobaChampions) opens every MOBA champion.
+		/// </summary>
+		public bool HasAllMobaChampionsSubscription()
+		{
+			return IsSubscriptionBought;
+		}
+
 		public async Task ResetBeginnerModeMOBAFlagRequest(CancellationToken ct)
 		{
 			var request = this.RemoteRequest(nameof(ResetBeginnerModeMOBAFlagRequest));
