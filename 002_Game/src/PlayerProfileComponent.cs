@@ -25,7 +25,7 @@ namespace Game
     {
         public Task InitArenaGroupTask(CancellationToken ct)
         {
-            return this.Session.InitArenaGroup(ct);
+            return JoinAreanGroup(ct);
         }
 
         public async Task<int> GetArenaScoreFor(CancellationToken ct, string fedId)

@@ -15,6 +15,8 @@ namespace Game
 			Timeout,
 			// A request still under way (an ad being shown).
 			WorkInProgress,
+			// A request that found nothing to answer (an unranked player).
+			NoResult,
 			// The names that the ads' and the tracking's readers give Success and Failure.
 			OK = Success,
 			Error = Failure,
