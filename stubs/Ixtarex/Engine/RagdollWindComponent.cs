@@ -6,5 +6,7 @@ namespace Ixtarex.Engine
 		public Vector3 Direction { get; set; }
 
 		public float Strength { get; set; }
+
+		public float WindForce => Strength;
 	}
 }
