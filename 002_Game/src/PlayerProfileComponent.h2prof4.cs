@@ -177,5 +177,17 @@ namespace Game
 			int.TryParse(scoreString, out int score);
 			return score;
 		}
+
+		// The reward choices that the server holds for the player.
+		[Remote]
+		public async Task<SynchronizationFriendlyList<PendingRewardChoice>> GetPendingRewardChoicesRequest(CancellationToken ct)
+		{
+			RemoteRequestContext context = this.RemoteRequest();
+			if (context.ShouldInvoke)
+			{
+				return (SynchronizationFriendlyList<PendingRewardChoice>)await context.InvokeAsync(ct);
+			}
+			return PendingRewardChoices;
+		}
 	}
 }
