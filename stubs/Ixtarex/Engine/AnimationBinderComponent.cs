@@ -11,6 +11,10 @@ namespace Ixtarex.Engine
 		// The clips of the bound files (none are read here: those added), the one playing and whether it loops.
 		public List<string> Clips { get; } = new List<string>();
 
+		public event System.EventHandler<Ixtarex.Engine.UI.VFX.AnimatorEventArgs> EventHandlers;
+
+		public void RaiseEvent(string name) => EventHandlers?.Invoke(this, new Ixtarex.Engine.UI.VFX.AnimatorEventArgs(name));
+
 		public int CurrentClip { get; set; } = -1;
 
 		public bool Loop { get; set; }

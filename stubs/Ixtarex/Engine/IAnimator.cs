@@ -9,6 +9,9 @@ namespace Ixtarex.Engine
 
 		int GetClipIndex(string name);
 
+		// The events of its clips (by name, such as a clip's end).
+		event System.EventHandler<Ixtarex.Engine.UI.VFX.AnimatorEventArgs> EventHandlers;
+
 		// Whether one of its animations has a track of the kind (morph targets, ...).
 		bool HasAnimationTrackOfType(glitch.collada.SChannel.Type type);
 	}

@@ -15,6 +15,11 @@ namespace Ixtarex.Util
 		{
 		}
 
+		public BitStream(System.ArraySegment<byte> data, object settings)
+			: this(System.Linq.Enumerable.ToArray(data), settings)
+		{
+		}
+
 		public BitStream(byte[] data, object settings)
 		{
 			stream = new MemoryStream();
@@ -32,6 +37,9 @@ namespace Ixtarex.Util
 		public void WriteFloat(float value) => writer.Write(value);
 
 		public int ReadInt() => reader.ReadInt32();
+
+		// The stand-in keeps whole ints, whatever number of bits is asked.
+		public int ReadInt(int bitCount) => ReadInt();
 
 		public float ReadFloat() => reader.ReadSingle();
 
