@@ -227,8 +227,8 @@ namespace Game
                 // The status distinguishes a missing CRM service from a CRM that returned no ads
                 // component.
                 GameAdsComponent.AdRequestStatus status = World.CRM == null
-                    ? GameAdsComponent.AdRequestStatus.CrmNotAvailable
-                    : GameAdsComponent.AdRequestStatus.ComponentNotAvailable;
+                    ? GameAdsComponent.AdRequestStatus.CrmComponentNotInitialised
+                    : GameAdsComponent.AdRequestStatus.AdsComponentNotInitialised;
                 callback?.Invoke(new GameAdsComponent.AdsRequestResponse(status, 0));
             }
         }

@@ -189,5 +189,36 @@ namespace Game
 			}
 			return PendingRewardChoices;
 		}
+
+		// A fusion takes the recipe's heroes, in its order, each of its star and level or more,
+		// none locked, shown or defending the arena, and its price; the heroes it takes are listed.
+		private FusionResultStatus ValidateFusion(FusionCombinationData fusion, List<int> materialUniqueIds, List<HeroDef> fusionHeroMaterials)
+		{
+			if (fusion == null || materialUniqueIds == null)
+				return FusionResultStatus.InternalError;
+			if (materialUniqueIds.Count != fusion.Materials.Count)
+				return FusionResultStatus.WrongNumberOfMaterials;
+			if (materialUniqueIds.Distinct().Count() != materialUniqueIds.Count)
+				return FusionResultStatus.WrongMaterials;
+			for (int i = 0; i < materialUniqueIds.Count; i++)
+			{
+				HeroDef hero = GetHero(materialUniqueIds[i]);
+				var material = fusion.Materials[i];
+				if (hero == null)
+					return FusionResultStatus.InvalidHero;
+				if (hero.IsLocked)
+					return FusionResultStatus.LockedHero;
+				if (IsHeroRep(hero))
+					return FusionResultStatus.RepHero;
+				if (IsInArenaDefense(hero))
+					return FusionResultStatus.ArenaDefenseHero;
+				if (hero.HeroID != material.HeroId || hero.Star < material.ZeroBasedStar || hero.Level < material.ZeroBasedLevel)
+					return FusionResultStatus.WrongMaterials;
+			}
+			if (!HasEnoughCurrency(fusion.CurrencyIdCRM(this), fusion.CostAmountCRM(this)))
+				return FusionResultStatus.NotEnoughCurrency;
+			fusionHeroMaterials.AddRange(materialUniqueIds.Select(GetHero));
+			return FusionResultStatus.Success;
+		}
 	}
 }
