@@ -73,6 +73,9 @@ namespace Game
 		// Chats: a chat the config does not name is on; posts are limited only where it sets a limit.
 		public bool IsChatEnabled(string chat) => GetParameter("ChatEnabled", chat, null, true);
 
+		// A login calendar that the CRM switched off (by its calendar id); calendars are on by default.
+		public bool IsCalendarDisable(string calendarId) => GetParameter("CalendarDisabled", calendarId, null, false);
+
 		public double GetChatLimitationsTimePeriod() => GetParameter("ChatLimitationsTimePeriod", 0.0);
 
 		public int GetChatLimitationsMaxPosts() => GetParameter("ChatLimitationsMaxPosts", int.MaxValue);
