@@ -41,8 +41,8 @@ namespace Game {
                     GuildWarOpponentSpawnInfoList = result.SpawnInfos;
                     GuildWarOpponentDefenseGuardianSkills = result.DefenseGuardianSkills;
 
-                    _currentClanBonus = new Stats.ClanBonus();
-                    _selectedArenaOpponentClanBonus = new Stats.ClanBonus();
+                    _currentClanBonus = new ClanBonus();
+                    _selectedArenaOpponentClanBonus = new ClanBonus();
 
                     var attClan = World.Clan.GetUserComponent<GameClanComponent>(FedId);
                     if (attClan != null)

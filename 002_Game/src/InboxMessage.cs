@@ -57,6 +57,7 @@ namespace Game
 		{
 			PrivateInvitationRequest,
 			GWDefenseReward,
+			Coop,
 		}
 
         #region Text Localization

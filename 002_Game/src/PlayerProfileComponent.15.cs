@@ -81,7 +81,7 @@ namespace Game
                        , new InboxMessage.LocInfo(subtitle)
                        , new InboxMessage.LocInfo(messageDesc)
                        , InboxMessage.Sender.Coop.ToString()
-                       , (int)MessageType.Coop);
+                       , (int)InboxMessage.MessageType.Coop);
 
                         message.IapContentId = eventId;
                         foreach (var reward in rewards)

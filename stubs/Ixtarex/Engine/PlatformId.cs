@@ -8,6 +8,7 @@ namespace Ixtarex.Engine
 		WinRT,
 		Pc,
 		iOS,
+		PetaVariant,
 		ANDROID = Android,
 		WIN32 = Windows,
 		WINDOWS = Windows,
