@@ -6,6 +6,9 @@ namespace Ixtarex.Engine
 {
 	public class PhysicsComponent : Component
 	{
+		// The collision layer of the name (none for a name the physics does not know).
+		public CollisionMask NameToCollisionMask(string name) => Enum.TryParse(name, out CollisionMask mask) ? mask : CollisionMask.None;
+
 		public static void ThreadInit()
 		{
 		}

@@ -43,6 +43,9 @@ namespace Ixtarex.Engine
 
 		public PhysicsComponent Physics => GetGlobalComponent<PhysicsComponent>();
 
+		// The stand-in's physics holds no colliders, so a line meets nothing.
+		public CollisionResult CollideClosestWithLine(Line3 line, CollisionMask mask) => new CollisionResult();
+
 		public LocalStorageComponent LocalStorage => GetGlobalComponent<LocalStorageComponent>();
 
 		// Raised on each worker thread before it runs a task of this world.
