@@ -68,7 +68,7 @@ namespace Game
 
                         // Entries without a profile are dropped, so the batch request holds only
                         // real credentials, comma-separated.
-                        var credentialStr = string.Join(",", lb.entries.Where(item => item.profile != null).Select(item => item.profile.credential).ToArray());
+                        var credentialStr = string.Join(",", lb.entries.Where(item => item.Credential.IsValid).Select(item => (string)item.Credential).ToArray());
                         var data = await Session.GetService<Ixtarex.OnlinePlatform.StorageService>().GetBatchProfiles(credentialStr, matcher.ArenaMatcherConfig.Selector, ct);
                         
                         ct.ThrowIfCancellationRequested();
