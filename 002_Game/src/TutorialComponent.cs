@@ -4,7 +4,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	public class TutorialComponent : Component
+	public partial class TutorialComponent : Component
 	{
 		public bool IsTutorialEnabled { get; set; }
 
