@@ -774,7 +774,7 @@ namespace Game
                 Task task = (Task)miCreateOnline.Invoke(null, new object[] { this.World, ct, this });
                 await task;
             }
-            catch (CancellationException)
+            catch (OperationCanceledException)
             {
                 // Cancellation goes up to the caller, so BlockIap stays as it was; other failures
                 // are logged and purchases are unblocked anyway.
@@ -811,7 +811,7 @@ namespace Game
                         Task task = (Task)miCreateOnline.Invoke(null, new object[] { this.World, ct, this });
                         await task;
                     }
-                    catch (CancellationException)
+                    catch (OperationCanceledException)
                     {
                         throw;
                     }

@@ -82,7 +82,7 @@ namespace Game
 
 		public List<string> GuildWarOpponentDefenseGuardianSkills { get; set; }
 
-		GuildWarDataComponent guildWarDataComponent => World.GetGlobalComponent<GuildWarDataComponent>();
+		GuildWarDataComponent guildWarDataComponent;
 
 		public GuildwarStatus GuildwarEventStatus => GetGuildwarInfo()?.GetStatus() ?? GuildwarStatus.Unregistration;
 

@@ -42,6 +42,9 @@ namespace Ixtarex.Engine
 
 		public void SetFrameRateLimit(int limit) => FrameRateLimit = limit;
 
+		// The frames per second the renderer is held to (a debug setting; -1: not held).
+		public float FramerateLimit { get; set; } = -1f;
+
 		public bool ExtraScreenEnabled { get; private set; }
 
 		public void OnExtraScreenValueChanged(bool enabled) => ExtraScreenEnabled = enabled;

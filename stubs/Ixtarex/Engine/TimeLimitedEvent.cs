@@ -15,6 +15,7 @@ namespace Ixtarex.Engine
 		public DateTime StartDate { get; set; }
 		public DateTime EndDate { get; set; }
 		public int Priority { get; set; }
+		public int Revision { get; set; }
 		public string LeaderboardId { get; set; }
 		public List<SocialEvent.TournamentRewards> LeaderboardRewards { get; set; } = new List<SocialEvent.TournamentRewards>();
 		public bool HasLeaderboard => !string.IsNullOrEmpty(LeaderboardId);
@@ -26,6 +27,7 @@ namespace Ixtarex.Engine
 			StartDate = osirisEvent.StartDate;
 			EndDate = osirisEvent.EndDate;
 			Priority = priority;
+			Revision = osirisEvent.Revision;
 			LeaderboardId = osirisEvent.LeaderboardId;
 			LeaderboardRewards = osirisEvent.LeaderboardRewards ?? new List<SocialEvent.TournamentRewards>();
 			return true;
