@@ -294,7 +294,7 @@ namespace Game
                         // Assumes at least one hero; FirstOrDefault on an empty list would give
                         // null here.
                         materials.Add(profile.Heroes.FirstOrDefault().Instance);
-                        await profile.StartMissionTask(ct, LevelType.Mission, "1", "1", Difficulty.Normal, materials, string.Empty, 0, MissionRedirection.Debug, StartMissionResultHandler, true, false, false);
+                        await profile.StartLevel(ct, Difficulty.Normal, string.Empty, StartMissionResultHandler, LevelType.Mission, "1", "1", materials, leaderTraitIdx: 0, redirection: MissionRedirection.Debug, isFake: true);
                     }
 
                     // The mission handler pushes EndMissionSatck only when the start succeeded, so
@@ -315,7 +315,7 @@ namespace Game
                         endMission.Status = (MissionResult.Status)random.Next(0, 3); 
                         endMission.PlayAnimation = false;
                         endMission.TutoFailId = "";
-                        await profile.EndMissionTask(ct, endMission, null);
+                        await profile.EndMission(endMission, ct, null);
 
                     break;
             }

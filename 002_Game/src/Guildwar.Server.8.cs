@@ -142,7 +142,7 @@ namespace Game
 					// Gold reward if victory and not DSQ
 					if(log.Victory && !log.Dsq)
 					{
-						CurrencyReward gold_reward = new CurrencyReward(Currency.Type.Soft.ToString(), this.GW_GetMatchupWinGoldReward(), (TrackingSource)IncomeSource.GUILD_WAR, false);
+						CurrencyReward gold_reward = new CurrencyReward(Currency.Type.Soft.ToString(), this.GW_GetMatchupWinGoldReward(), (TrackingSource)IncomeSource.GUILD_WAR);
 						gold_reward.Give(this);
 						response.rewardList.Add(gold_reward);
 						string s = string.Format("gold={0},", gold_reward.Amount);

@@ -51,6 +51,11 @@ namespace Game
 			return room.GetAttributeOrDefault<int>("_joinable", 1) == 1;
 		}
 
+		public static bool IsBeginnerMode(this Room room)
+		{
+			return room.GetAttributeOrDefault<int>("_beginnerMode") == 1;
+		}
+
 		public static bool IsGameOver(this Room room)
 		{
 			return room.GetAttributeOrDefault<int>("_gameOver") == 1;

@@ -23,6 +23,14 @@ namespace Ixtarex.Engine
 			return body();
 		}
 
+		// Starts a server job ([JobServer] method) by its name without waiting: the stand-in has no
+		// remote side and starts it here.
+		public static void RemoteTask(this object target, string method, params object[] args)
+		{
+			var info = target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			Ixtarex.Util.MoreAsync.FireAndForgetTask((System.Threading.Tasks.Task)info.Invoke(target, args));
+		}
+
 		public static RpcCallContext RemoteCall(this object target, [CallerMemberName] string method = null)
 		{
 			return new RpcCallContext(target, method);
