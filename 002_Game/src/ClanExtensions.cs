@@ -65,6 +65,9 @@ namespace Game
 			return member.Role == "owner" ? ClanHierarchy.Leader : ClanHierarchy.Member;
 		}
 
+		// The member's portrait, as the clan service keeps it.
+		public static string GetAvatar(this ClanMember member) => member.AvatarUrl;
+
 		public static int GetLevel(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.LEVEL_PROPNAME, 1);
 
 		public static int GetBattleRating(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.BATTLE_RATING_PROPNAME, 0);

@@ -95,6 +95,7 @@ namespace Game
         NotUnlocked = 3,
         NotClaimable = 4,
         Other = 5,
+        InvalidMission = 6,
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ namespace Game
 	/// <summary>
 	/// The answer to a mission's end: its status, the rewards given, and why it failed.
 	/// </summary>
-	public class MissionResult
+	public partial class MissionResult
 	{
 		public enum Status
 		{
@@ -38,5 +38,10 @@ namespace Game
 		public string ErrorMessage { get; set; }
 
 		public int? CompletedRounds { get; set; }
+
+		// The guild war rounds won and the champions lost, as the mission's end reported them.
+		public List<bool> GuildWarRoundResults { get; set; } = new List<bool>();
+
+		public int GuildWarDeathCount { get; set; }
 	}
 }

@@ -42,7 +42,7 @@ namespace Game
 				}
 
 				var gearDataComponent = World.GetGlobalComponent<GearDataComponent>();
-				var difficultyData = preMissionData?.Difficulties.FirstOrDefault(x => x.Value == PreMissionState.Difficulty);
+				var difficultyData = preMissionData?.Difficulties.FirstOrDefault(x => x.Level == PreMissionState.Difficulty);
 
 				if (preMissionData != null && preMissionData.LevelType != LevelType.Arena && preMissionData.LevelType != LevelType.GuildWar)
 				{
@@ -245,7 +245,7 @@ namespace Game
 
 						if (!DebugProgressionUnlocked)
 						{
-							await ClearMission(ct, PreMissionState.LevelType, PreMissionState.Scenario, PreMissionState.Mission, PreMissionState.Difficulty);
+							await SetMissionFinished(PreMissionState.LevelType, PreMissionState.Scenario, PreMissionState.Mission, PreMissionState.Difficulty, ct);
 							ct.ThrowIfCancellationRequested();
 						}
 					}

@@ -205,7 +205,7 @@ namespace Game
 
 					// This snapshot is taken once and is not refreshed after the first defence
 					// team is assigned below.
-					var availableHeroes = Heroes.Where(h => !Loadouts.Any(l => l.TeamIds.Contains(h.GetUniqueID()))).ToList();
+					var availableHeroes = Heroes.Where(h => !LoadoutInfos.Values.Any(l => l.TeamIds.Contains(h.GetUniqueID()))).ToList();
 					// Setup guildwar defense loadout if needed.
 					if (!LoadoutInfos.ContainsKey(GuildwarDefenseLoadoutName) || LoadoutInfos[GuildwarDefenseLoadoutName].TeamIds.Count < 1)
 					{

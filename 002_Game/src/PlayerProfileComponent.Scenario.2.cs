@@ -123,7 +123,7 @@ namespace Game
             {
                 result.SubStatus = StartMissionStatus.InvalidTeam;
             }
-            else if (loadout.Where(LoadoutTeamOnly).Any(x => !_tags.ContainsKey(x)))
+            else if (loadout.Where(LoadoutTeamOnly).Any(x => !Heroes.Any(h => h.Instance == x)))
             {
                 result.SubStatus = StartMissionStatus.InvalidTeam;
             }

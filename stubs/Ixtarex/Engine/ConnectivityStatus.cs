@@ -6,5 +6,6 @@ namespace Ixtarex.Engine
 		Success,
 		Fail,
 		Failure = Fail,
+		Attempt,
 	}
 }

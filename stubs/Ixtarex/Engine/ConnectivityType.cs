@@ -5,5 +5,6 @@ namespace Ixtarex.Engine
 	{
 		ConnectionToServer,
 		Local,
+		Mission,
 	}
 }
