@@ -214,6 +214,7 @@ namespace Game
         AlreadyFriend = 2,
         TooManyFriends = 3,
         Error = 4,
+        Conflict = 5,
     }
 
     public enum FusionResultStatus

@@ -65,6 +65,17 @@ namespace Game
         public class SocialRequestResponse : FriendRequestResponse
         {
             public SocialRequestObject Request { get; set; }
+            public SocialConnection Connection { get; set; }
+            public ExtraSocialData ExtraInfo { get; set; }
+
+            // The server's errors that the connection, alias and extra info calls report.
+            public static class ErrorStatus
+            {
+                public const FriendRequestStatus NotFound = FriendRequestStatus.NotFound;
+                public const FriendRequestStatus Connection = FriendRequestStatus.Error;
+                public const FriendRequestStatus Conflict = FriendRequestStatus.Conflict;
+            }
+
             public SocialRequestResponse()
             {
                 this.Status = RequestStatus.Failure;
@@ -168,7 +179,7 @@ namespace Game
 
         public async Task<UserInterfaceRequestResponse> GetExtraInfoTask(CancellationToken ct, Action<ExtraInfoResponse> callback = null)
         {
-            return await RefreshFriends(ct, true, true, callback);
+            return await GetExtraInfoAsync(ct, callback);
         }
 
         [Remote(permission_on_client: RemoteAttribute.Permission.LoggedIn, permission_on_server: RemoteAttribute.Permission.LoggedOnFederation)]

@@ -17,8 +17,8 @@ namespace Game
         /// Finds players by alias. Returns a list only when exactly one filled profile matches; any
         /// other outcome, including a failed credential lookup, returns null.
         /// </summary>
-        public async Task<List<ExtraSocialData>> GetFriendsByMatcher(
-            CancellationToken ct, string alias, int limit)
+        public async Task<List<ExtraSocialData>> GetFriendsByAliasMatcher(
+            CancellationToken ct, string alias, int limit = 10)
         {
             // Lower-cased so the match is case-insensitive; a null alias stays null and reaches
             // alias.Count() below only when length >= limit is false.
@@ -85,7 +85,7 @@ namespace Game
         /// empty result.
         /// </summary>
         private async Task<List<ExtraSocialData>> GetFriendsByMatcher(
-            CancellationToken ct, string matcher, int limit, Dictionary<string, string> profile_override)
+            CancellationToken ct, string matcher, int limit, Dictionary<string, string> profile_override = null)
         {
             List<ExtraSocialData> ret = null;
 

@@ -66,7 +66,7 @@ namespace Game
                 }
 
                 profileComponent.IsTrackingReady = true;
-                profileComponent.RecruiterCredential = recruiterCredential;
+                profileComponent.RecruiterCredential = (string)recruiterCredential;
                 profileComponent.AddDeferredRecruitAchievement("MissionRecruitment", new Dictionary<string, string> { { "recruitName", profileComponent.PlayerName }, { "friendRequestId", requestId }, { "recruitFedId", (string)profileComponent.FedId } });
 
                 await profileComponent.PostTransaction(ct, true);

@@ -20,6 +20,9 @@ namespace Ixtarex.OnlinePlatform
 		[JsonProperty(PropertyName = "name")]
 		public string Name { get; private set; }
 
+		[JsonProperty(PropertyName = "alias")]
+		public string Alias { get; set; }
+
 		[JsonProperty(PropertyName = "avatar")]
 		public string Avatar { get; private set; }
 

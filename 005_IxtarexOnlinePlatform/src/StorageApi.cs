@@ -44,6 +44,33 @@ namespace Ixtarex.OnlinePlatform
 		}
 
 		/// <summary>
+		/// The profiles a matcher of the storage service finds (e.g. "alias", "searchName"), with the
+		/// given fields; profileOverride names the dotted paths and the values to look for.
+		/// </summary>
+		public static FedRequestMessage GetMatchesRequest(Session session, string matcher, int limit, string includeFields, Dictionary<string, string> profileOverride = null)
+		{
+			var request = new FedRequestMessage(OnlineService.Storage, $"profiles/matches/{System.Uri.EscapeDataString(matcher)}", session, "storage") { Method = HttpMethod.Get };
+			request.Parameters["limit"] = limit.ToString();
+			request.Parameters["include_fields"] = includeFields;
+			if (profileOverride != null)
+			{
+				request.Parameters["profile_override"] = Newtonsoft.Json.JsonConvert.SerializeObject(profileOverride);
+			}
+			return request;
+		}
+
+		/// <summary>
+		/// The profiles of players within distance (km) of the account's last known place.
+		/// </summary>
+		public static FedRequestMessage GetNearMeRequest(Session session, Credential credential, int distance, int limit)
+		{
+			var request = new FedRequestMessage(OnlineService.Storage, $"profiles/{credential.ToUrlEncodedString()}/nearme", session, "storage") { Method = HttpMethod.Get };
+			request.Parameters["distance"] = distance.ToString();
+			request.Parameters["limit"] = limit.ToString();
+			return request;
+		}
+
+		/// <summary>
 		/// A data file kept for an account (e.g. "game:admin").
 		/// </summary>
 		public static FedRequestMessage GetDataRequest(Session session, string credential, string scope, string key)

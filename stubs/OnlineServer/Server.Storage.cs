@@ -54,6 +54,16 @@ namespace OnlineServer
 					var found = (call.Arg("credentials") ?? "").Split(',').Select(FindAccount).Where(x => x != null);
 					return Ok(new JArray(found.Select(x => Fields(x.Profile, fields))));
 				}
+				if (path.Length == 3 && path[0] == "profiles" && path[1] == "matches")
+				{
+					// The other players whose profile holds every given value (letter case aside).
+					var fields = (call.Arg("include_fields") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+					var wanted = JObject.Parse(call.Arg("profile_override") ?? "{}").Properties();
+					int limit = int.TryParse(call.Arg("limit"), out var l) ? l : 10;
+					var found = accounts.Where(x => x != call.Account
+						&& wanted.All(w => string.Equals((string)x.Profile.SelectToken(w.Name), (string)w.Value, StringComparison.OrdinalIgnoreCase)));
+					return Ok(new JArray(found.Take(limit).Select(x => Fields(x.Profile, fields))));
+				}
 				if (path.Length != 3 || path[0] != "profiles" || path[2] != "myprofile")
 				{
 					return NotFound;
