@@ -369,7 +369,7 @@ namespace Game
 							}
 
 							// Check if the room is valid, team room may have already been destroyed by owner but this room is still valid
-							if (this.GameplayServerLink.Room.GetMemberByFedId(this.Authentication.Session.FedId) == null)
+							if (this.GameplayServerLink.Room.GetMember(this.Authentication.Session.FedId) == null)
 							{
 								// This shouldn't be possible unless the anubis team message received isn't associated with the correct room
 								this.QuitMultiplayerLobby(false);

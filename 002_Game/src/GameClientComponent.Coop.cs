@@ -436,7 +436,7 @@ namespace Game
                 }
                 else
                 {
-                    RoomUser member = GameplayServerLink.Room.GetMemberByFedId(GameMatchmaking.CurrentLobbyRoomInfo.SelectedTraitPlayer);
+                    RoomUser member = GameplayServerLink.Room.GetMember(GameMatchmaking.CurrentLobbyRoomInfo.SelectedTraitPlayer);
 
                     // A member with no lobby state attribute is kept as valid. Only a missing
                     // member or an explicit state other than Ready forces a new pick.

@@ -259,7 +259,7 @@ namespace Game
             GameClientComponent gc = GameApplication.Instance.World.GetGlobalComponent<GameClientComponent>();
             // When there is no room, the invite type is NotInRoom. Otherwise the player is treated
             // as being in a group-play lobby.
-            GroupInviteType type = gc.GameplayServerLink?.Room == null ? GroupInviteType.NotInRoom : GroupInviteType.InGroupPlayLobby;
+            GroupInviteType type = gc.GameplayServerLink?.Room == null ? GroupInviteType.GroupPlay : GroupInviteType.MatchRoom;
             gc.SendGroupPlayInvitation(friendFedId, type, true);
         }
         #endregion

@@ -126,7 +126,7 @@ namespace Game
                         PendingAnswerGroupPlayInvitation(GroupInviteFriendStatus.DeclineInMoba, messageData["fedId"].ToString(), inviteRoomId);
                         return;
                     }
-                    else if (GameMatchmaking.CurrentLobbyState != AutoMatchState.None)
+                    else if (GameMatchmaking.CurrentLobbyState != GameMatchmakingComponent.MultiplayerLobbyState.None)
                     {
                         PendingAnswerGroupPlayInvitation(GroupInviteFriendStatus.DeclineInMoba, messageData["fedId"].ToString(), inviteRoomId);
                         return;

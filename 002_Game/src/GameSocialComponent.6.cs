@@ -188,7 +188,7 @@ namespace Game
                       
         }
 
-        [RemoteMethod]
+        [Remote]
         public async Task<ValidateRecruitmentCodeResponse> ValidateRecruitmentCodeRequest(CancellationToken ct, Ixtarex.OnlinePlatform.Credential currentCredential, string currentAlias, string code)
         {
             var remoteRequest = this.RemoteRequest(nameof(ValidateRecruitmentCodeRequest));
