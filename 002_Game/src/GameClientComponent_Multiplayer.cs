@@ -439,14 +439,14 @@ namespace Game
 
             try
             {
-                // An id not found in the profile's rooms gives null, which JoinGroupPlayTeamRoom
+                // An id not found among the team rooms the link found gives null, which JoinGroupPlayTeamRoom
                 // reports as CouldNotFindRoom.
-                await JoinGroupPlayTeamRoom(room: this.World.GetProfileComponent().Rooms.FirstOrDefault(x => x.Id == inviteFriendInfo.RoomId), ct);
+                await JoinGroupPlayTeamRoom(room: GameplayServerLink.AvailableTeamRooms.FirstOrDefault(x => x.Id == inviteFriendInfo.RoomId), ct);
 
             }
             catch (Exception ex)
             {
-                // Exceptions that escape the join, such as a missing profile component, are
+                // Exceptions that escape the join, such as a missing gameplay server link, are
                 // reported as InvalidRoomId.
                 this.GroupPlayRoomError?.Invoke(this, GroupPlayErrorType.InvalidRoomId);
                 this.ResetGroupPlay();

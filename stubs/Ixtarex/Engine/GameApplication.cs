@@ -37,6 +37,11 @@ namespace Ixtarex.Engine
 
 		public bool HasActiveDLCFeature(string feature) => DefaultDLCFeatures.Contains(feature);
 
+		// The active features are the default ones as they stand: there is no list to refresh.
+		public void UpdateDLCFeatures()
+		{
+		}
+
 		// The frame rate the main loop is held to, and whether the device's extra screen is used.
 		public int FrameRateLimit { get; private set; }
 
