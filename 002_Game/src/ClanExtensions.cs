@@ -46,6 +46,17 @@ namespace Game
 
 		public static int GetMembersLimit(this Clan clan) => clan.MemberLimit;
 
+		// The clan as others see it.
+		public static PublicClanInfo GetPublicInfo(this Clan clan) => new PublicClanInfo
+		{
+			Name = clan.Name,
+			Alias = clan.GetClanAlias(),
+			Level = clan.GetClanLevel(),
+			MemberCount = clan.GetMembersCount(),
+			MemberLimit = clan.GetMembersLimit(),
+			BattleRating = clan.GetClanBattleRating(),
+		};
+
 		public static ClanMember GetMember(this Clan clan, Credential? fedId)
 		{
 			return fedId == null ? null : clan.Members.FirstOrDefault(x => x.FedId == fedId.Value || x.Credential == fedId.Value);

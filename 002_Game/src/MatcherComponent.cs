@@ -37,6 +37,7 @@ namespace Game
 			public int MobaScore { get; set; }
 			public int MobaRank { get; set; } = -1;
 			public string ClanId { get; set; }
+			public PublicClanInfo ClanInfo { get; set; }
 			public string ArenaLeagueImagePath { get; set; }
 			public string MobaLeagueImagePath { get; set; }
 			public List<LoadoutDataSimplified> HeroesDefenseList { get; set; }
