@@ -33,25 +33,7 @@ namespace Game
 			}
 
 			await Initialize(link, silentCloseTokenSource.Token);
-			await HandleDlc(silentCloseTokenSource.Token);
-		}
-
-		internal async Task HandleDlc(CancellationToken ct)
-		{
-			await InitializeMetadataForDlcs(ct);
-
-			async Task download()
-			{
-				bool result = false;
-
-				// Colons in the slot name are turned into underscores before it is used as the
-				// index name.
-				await World.Dlc.DownloadToc(dlcSlot.Replace(":", "_"), ct);
-
-				await World.Dlc.DownloadFiles(result, ct);
-			}
-
-			await download();
+			await HandleDlc(link, silentCloseTokenSource.Token);
 		}
 
 		internal async Task ResumeTransactionServer(CancellationToken ct, bool resetProfile, string levelToLoadOnResume, Action failureCallback, bool forceResume)
