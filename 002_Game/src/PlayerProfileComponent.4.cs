@@ -589,7 +589,7 @@ namespace Game
                     // is unlocked, so this runs once per profile in normal use.
                     if (this.ArenaOpponentList.Count == 0 && IsArenaUnlock())
                     {
-                        Ixtarex.Util.MoreAsync.FireAndForgetTask(this.InitFirstArenaOpponents(CancellationToken), "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\Profile\\PlayerProfileComponent.cs", "OnInit", 1816);
+                        Ixtarex.Util.MoreAsync.FireAndForgetTask(this.GetArenaOpponentRequest(CancellationToken, true, true), "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\Profile\\PlayerProfileComponent.cs", "OnInit", 1816);
                     }
                 }
             }
