@@ -64,6 +64,33 @@ namespace Game
 		}
 
 		/// <summary>
+		/// A player the social hub shows, read from the player's stored profile card.
+		/// </summary>
+		public class MatcherSocialItem
+		{
+			public string FedId { get; set; }
+			public string PlayerName { get; set; }
+			public string Avatar { get; set; }
+			// The player's representative hero.
+			public string RepId { get; set; }
+
+			public MatcherSocialItem(Newtonsoft.Json.Linq.JObject profile)
+			{
+				var card = profile.DescendantsAndSelf().OfType<Newtonsoft.Json.Linq.JObject>().FirstOrDefault(x => x[nameof(FedId)] != null);
+				if (card != null)
+					Newtonsoft.Json.JsonConvert.PopulateObject(card.ToString(), this);
+			}
+		}
+
+		/// <summary>
+		/// What a search found: each string is a batch of profiles (a JSON array).
+		/// </summary>
+		public class MatcherResult
+		{
+			public List<string> Result { get; set; } = new List<string>();
+		}
+
+		/// <summary>
 		/// The name under which the matcher asks for the clans it reads.
 		/// </summary>
 		public const string MATCHER_FUNCTIONALITY_NAME = "Matcher";

@@ -128,8 +128,8 @@ namespace Game
 				// replacement outfit is used instead.
 				string outfitId = heroId != repHero.HeroID ? GetReplacementOutfit(true) : repHero.EquippedOutfit;
 				OutfitDef outfit = !string.IsNullOrEmpty(outfitId) ? playerProfile.Outfits.FirstOrDefault(x => x.OutfitID == outfitId) : null;
-				this.playerCharacter = this.World.GetGlobalComponent<PlayerPartySpawnerComponent>().SpawnPlayerCharacter(heroId: heroId, kit: 2, heroLevel: 0, outfitDef: outfit)?.GameObject;
-				this.AddSocialCharacter(this.playerCharacter, playerProfile.PlayerName, this.playerProfile.FedId);
+				this.playerCharacter = this.World.GetGlobalComponent<PlayerPartySpawnerComponent>().SpawnPlayerCharacter(heroId: heroId, zeroBasedStar: 2, zeroBasedLevel: 0, outfit: outfit)?.GameObject;
+				this.AddSocialCharacter(this.playerCharacter, playerProfile.PlayerName, (string)this.playerProfile.FedId);
 			}
 		}
 
@@ -351,7 +351,7 @@ namespace Game
 				{
 					string outfitId = GetReplacementOutfit(false);
 					OutfitDef outfit = !string.IsNullOrEmpty(outfitId) ? playerProfile.Outfits.FirstOrDefault(x => x.OutfitID == outfitId) : null;
-					characterGO = await partySpawner.SpawnPlayerCharacterAsync(ct, heroId: GetReplacementRepId(socialItem.RepId), kit: 2, heroLevel: 0, outfitDef: outfit);
+					characterGO = await partySpawner.SpawnPlayerCharacterAsync(ct, heroId: GetReplacementRepId(socialItem.RepId), zeroBasedStar: 2, zeroBasedLevel: 0, outfit: outfit);
 				}
 				catch (Exception)
 				{

@@ -5,7 +5,7 @@ namespace Game
 	/// </summary>
 	public class SpawnRoomData
 	{
-		public int DeviceLevel { get; set; }
+		public TagLODComponent.DeviceLevel DeviceLevel { get; set; }
 
 		public int HeroPerRoom { get; set; }
 	}

@@ -20,6 +20,9 @@ namespace Game
 		// The camera of the player's view (others are the menus' or the cinematics').
 		public bool MainTopDownCamera { get; set; }
 
+		// The camera this component moves (on the same object).
+		public CameraComponent Camera => GetComponent<CameraComponent>();
+
 		public Vector3 InitialPositionOffset { get; set; }
 
 		public Quaternion InitialRotation { get; set; } = Quaternion.Identity;

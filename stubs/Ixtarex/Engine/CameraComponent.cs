@@ -19,6 +19,9 @@ namespace Ixtarex.Engine
 
 		public Angle FOV { get; set; }
 
+		// The camera the world is seen through (nothing is drawn).
+		public bool Main { get; set; }
+
 		public float AspectRatio { get; set; } = 16f / 9f;
 
 		// An orthographic camera's half height in world units.

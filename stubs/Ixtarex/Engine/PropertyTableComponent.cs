@@ -7,6 +7,9 @@ namespace Ixtarex.Engine
 
 		public string Table { get; set; }
 
+		// Where the component stands in the scene: its object's path and its name ("/Object/Child:Component").
+		public string Path => GameObject?.Path + ":" + ComponentName;
+
 		// Sets each public property named by a column of the table to the row's cell.
 		protected virtual void ApplyPropertiesFromRow(object[] row)
 		{

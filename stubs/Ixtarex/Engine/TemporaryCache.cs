@@ -22,6 +22,8 @@ namespace Ixtarex.Engine
 				data[key] = value;
 		}
 
+		public void SetData<T>(string key, T value) => SetData(key, (object)value);
+
 		public void RemoveData(string key)
 		{
 			lock (data)
