@@ -25,6 +25,13 @@ namespace Game
 			Outfit = outfit;
 		}
 
+		public CharacterSpawnInfo(string heroID, int zeroBasedStar, int zeroBasedLevel, List<GearInstance> gear, Dictionary<SkillComponent.SkillHudPositionId, int> skillups, string leaderHeroID, int skillLockValues, int uniqueID, Credential playerFedId, bool isOnline, ClanBonus clanBonus, ArenaWinningStreakStatModifier arenaWinningStreak, ArenaSeasonBonusStatModifier arenaSeasonBonus, OutfitDef outfit = null)
+			: this(heroID, zeroBasedStar, zeroBasedLevel, gear, skillups, leaderHeroID, skillLockValues, uniqueID, playerFedId, isOnline, clanBonus, outfit)
+		{
+			ArenaWinningStreak = arenaWinningStreak;
+			ArenaSeasonBonus = arenaSeasonBonus;
+		}
+
 		public static CharacterSpawnInfo CreateSpawnInfo(string heroID, int zeroBasedStar, int zeroBasedLevel, List<GearInstance> gear, Dictionary<SkillComponent.SkillHudPositionId, int> skillups, string leaderHeroID, int skillLockValues, int uniqueID, Credential playerFedId, bool isOnline, ClanBonus clanBonus, OutfitDef outfit = null)
 			=> new CharacterSpawnInfo(heroID, zeroBasedStar, zeroBasedLevel, gear, skillups, leaderHeroID, skillLockValues, uniqueID, playerFedId, isOnline, clanBonus, outfit);
 
@@ -51,5 +58,9 @@ namespace Game
 		public ClanBonus ClanBonus { get; set; }
 
 		public OutfitDef Outfit { get; set; }
+
+		public ArenaWinningStreakStatModifier ArenaWinningStreak { get; set; }
+
+		public ArenaSeasonBonusStatModifier ArenaSeasonBonus { get; set; }
 	}
 }
