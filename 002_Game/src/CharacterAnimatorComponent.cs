@@ -36,6 +36,12 @@ namespace Game
 		public bool UseFigurineSpawnAnimation { get; set; }
 
 		/// <summary>
+		/// Whether the character's network chains three auto attack states (its UseAttack3 control
+		/// parameter) rather than two.
+		/// </summary>
+		public bool UseAttack3AnimationState => GetFloat(MorphemeID.UseAttack3) > 0.5f;
+
+		/// <summary>
 		/// Plays a scripted rig animation until it is over.
 		/// </summary>
 		internal void AddRigAnimation(Game.RigAnimations.BaseRigAnimation animation)

@@ -116,6 +116,7 @@ namespace Game
 			Profile = profile;
 			Connection = connection;
 			IsBot = false;
+			HumanPlayerConnectionStatusChangedEvent?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void InitBotPlayer()
@@ -158,7 +159,13 @@ namespace Game
 			State = PlayerState.Disconnected;
 			if (!keepSeat)
 				ActivityState = PlayerActivityState.Inactive;
+			HumanPlayerConnectionStatusChangedEvent?.Invoke(this, EventArgs.Empty);
 		}
+
+		/// <summary>
+		/// A human player's connection came (back) or went away.
+		/// </summary>
+		public event EventHandler HumanPlayerConnectionStatusChangedEvent;
 
 		public void ToogleAutoMode()
 		{

@@ -25,6 +25,14 @@ namespace Game
 			return room.GetAttributeOrDefault<string>("_cooppresetid");
 		}
 
+		/// <summary>
+		/// The co-op event that the match plays for (none: a plain co-op match).
+		/// </summary>
+		public static string GameModeCOOPEventId(this Room room)
+		{
+			return room.GetAttributeOrDefault<string>("_coopeventid");
+		}
+
 		public static LobbyType GetLobbyType(this Room room)
 		{
 			return Enum.TryParse(room.GetAttributeOrDefault<string>("_lobbyType"), out LobbyType type) ? type : LobbyType.Default;

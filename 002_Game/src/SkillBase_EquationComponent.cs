@@ -67,7 +67,7 @@ namespace Game
                 .ToList();
         }
 
-        private static IEnumerable<string> ExtractEquationIDsFor<T>(TObject skillTemplate, TName mainEquationName) where T : SkillBaseEquationComponent
+        private static IEnumerable<string> ExtractEquationIDsFor<T>(TObject skillTemplate, TName mainEquationName) where T : SkillEffectComponent
         {
             var typeName = typeof(T).Name;
 

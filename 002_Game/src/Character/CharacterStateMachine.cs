@@ -60,9 +60,16 @@ namespace Game.Character
 		/// </summary>
 		public bool IsActive<T>() where T : CharacterState => CurrentState is T;
 
+		// The current state when it is of that kind, else null.
+		public T GetActiveState<T>() where T : CharacterState => CurrentState as T;
+
 		public bool CanMove => CurrentState?.CanMove ?? true;
 
 		public bool CanRotate => CurrentState?.CanRotate ?? true;
+
+		public bool CanOverridePosition => CurrentState?.CanOverridePosition ?? true;
+
+		public bool CanSlideToDestination => CurrentState?.CanSlideToDestination ?? true;
 
 		public bool CanUsePlayerMoveInput => CurrentState?.CanUsePlayerMoveInput ?? true;
 

@@ -26,6 +26,13 @@ namespace Ixtarex.Engine
 			return RemoteExtensions.RemoteRequest(component, method, file, member, line);
 		}
 
+		// The lambda form of the same check: true when the call (the lambda's method with its
+		// arguments) went to the remote side, false when it runs here.
+		public static bool CheckAndCall(this Component component, System.Action call, [System.Runtime.CompilerServices.CallerMemberName] string method = null)
+		{
+			return component.RemoteCall(true, method).CheckAndInvoke();
+		}
+
 		// Whether the component's world is the server's.
 		public static bool IsServer(this Component component) => component.World.IsServer();
 	}

@@ -7,9 +7,9 @@ namespace Ixtarex.Engine
 	{
 		public TriggerZoneEventArgs(GameObject target)
 		{
-			Target = target;
+			GameObject = target;
 		}
 
-		public GameObject Target { get; private set; }
+		public GameObject GameObject { get; private set; }
 	}
 }
