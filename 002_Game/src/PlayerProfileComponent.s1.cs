@@ -89,6 +89,39 @@ namespace Game
 				}
 			});
 		}
+		// The missions that are played once may be played again: they are no longer cleared.
+		public async Task DebugResetNonRepeatableMissionsTask(CancellationToken ct)
+		{
+			var request = this.RemoteRequest("DebugResetNonRepeatableMissionsTask", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct);
+				return;
+			}
+			var missionComponent = World.GetGlobalComponent<MissionComponent>();
+			await DebugChange(ct, () =>
+			{
+				foreach (var levels in missionComponent.Levels)
+				{
+					foreach (var level in levels.Value.Where(x => !x.IsRepeatable))
+					{
+						if (!TryGetProgress(levels.Key, level.Scenario, level.Mission, out AllScenarios all, out int numScenario, out int numMission)
+							|| numScenario < 0 || numScenario >= all.Scenarios.Count || all.Scenarios[numScenario] == null)
+							continue;
+						var state = all.Scenarios[numScenario];
+						foreach (var diff in state.Difficulties.Keys)
+						{
+							var progress = state.GetMission(diff, numMission);
+							if (progress != null)
+							{
+								progress.Cleared = false;
+								progress.NextAttempt = DateTime.MinValue;
+							}
+						}
+					}
+				}
+			});
+		}
 		#endregion
 	}
 }
