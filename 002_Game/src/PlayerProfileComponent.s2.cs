@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
 using System.Linq;
 
 namespace Game
@@ -28,6 +31,14 @@ namespace Game
 				}
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// Runs a task of the server's side on this profile, in its world.
+		/// </summary>
+		public Task<T> RunServerTask<T>(Func<PlayerProfileComponent, World, Task<T>> task)
+		{
+			return task(this, World);
 		}
 	}
 }
