@@ -121,6 +121,7 @@ namespace Game
 		{
 			StatModifierChanged?.Invoke(this, EventArgs.Empty);
 			OnBuffAdded?.Invoke(this, new BuffEventArgs { Buff = buff, Instance = instance, Duration = duration, Affecter = attacker });
+			attacker?.GetComponent<CharacterComponent>()?.NotifyBuffApplied(buff, true);
 			return true;
 		}
 
@@ -133,6 +134,7 @@ namespace Game
 			instance.OnRemove?.Invoke(GameObject, buff);
 			StatModifierChanged?.Invoke(this, EventArgs.Empty);
 			OnBuffRemoved?.Invoke(this, new BuffEventArgs { Buff = buff, Instance = instance, Duration = instance.RemainingTime, Affecter = instance.Affecter, ForcedRemoval = forced });
+			instance.Affecter?.GetComponent<CharacterComponent>()?.NotifyBuffApplied(buff, false);
 		}
 
 		/// <summary>

@@ -43,6 +43,7 @@ namespace Game
 			Amount = Math.Max(0, Amount - amount);
 			DamageReceivedEventArgs args = new DamageReceivedEventArgs { Amount = amount, Inflictor = damage.Inflictor, Receiver = GameObject };
 			DamageReceivedEvent?.Invoke(this, args);
+			damage.Inflictor?.GetComponent<CharacterComponent>()?.NotifyDamageDealt(new DamageDealtEventArgs { Amount = amount, Inflictor = damage.Inflictor, Receiver = GameObject });
 			if (!Alive)
 				DeathEvent?.Invoke(this, args);
 		}
@@ -51,7 +52,9 @@ namespace Game
 		{
 			if (!Alive)
 				return;
+			float before = Amount;
 			Amount = Math.Min(Max, Amount + Math.Max(0, healing.Amount));
+			healing.Healer?.GetComponent<CharacterComponent>()?.NotifyHealDealt(new HealDealtEventArgs { Amount = Amount - before, Healer = healing.Healer, Receiver = GameObject });
 		}
 
 		public void RestoreToFullHealth()
