@@ -101,5 +101,16 @@ namespace Game
 		{
 			PostTransaction(World.CancellationToken, true).FireAndForgetTask();
 		}
+
+		// The chats join their room or channel through the player's session.
+		public Task<ChatRoom> SubscribeToChatRoom(CancellationToken ct, string chatRoomName, string roomLanguage, string reconnectKey)
+		{
+			return Session.GetService<ChatService>().SubscribeToRoom(chatRoomName, roomLanguage, reconnectKey, ct);
+		}
+
+		public Task<ChatRoom> SubscribeToChatChannel(CancellationToken ct, string chatRoomName, string roomLanguage, string reconnectKey)
+		{
+			return Session.GetService<ChatService>().SubscribeToChannel(chatRoomName, roomLanguage, reconnectKey, ct);
+		}
 	}
 }
