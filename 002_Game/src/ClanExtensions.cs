@@ -16,15 +16,7 @@ namespace Game
 		public static string GetClanAlias(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.ALIAS_PROPNAME, string.Empty);
 
 		// The clan's score in the event's leaderboard.
-		public static int GetClanEventScore(this Clan clan, PlayerProfileComponent.EventType eventType)
-		{
-			switch (eventType)
-			{
-				case PlayerProfileComponent.EventType.Arena: return clan.CustomProperties.Get(GameClanComponent.ARENA_SCORE_PROPNAME, 0);
-				case PlayerProfileComponent.EventType.Moba: return clan.CustomProperties.Get(GameClanComponent.MOBA_SCORE_PROPNAME, 0);
-				default: return clan.CustomProperties.Get(GameClanComponent.GUILDWAR_SCORE_PROPNAME, 0);
-			}
-		}
+		public static int GetClanEventScore(this Clan clan, PlayerProfileComponent.EventType eventType) => clan.CustomProperties.Get(GameClanComponent.GetEventScorePropName(eventType), 0);
 
 		public static int GetClanLevel(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.CLAN_LEVEL_PROPNAME, 1);
 

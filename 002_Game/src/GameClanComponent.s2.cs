@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 
 namespace Game
@@ -30,6 +31,38 @@ namespace Game
 			var customProperties = new CustomProperties();
 			customProperties.Add(CONTRIBUTION_PROPNAME, contribution);
 			await UpdateMemberCustomFieldsServer(ct, Clan.Me, customProperties, null);
+		}
+
+		/// <summary>
+		/// Adds the amount to the clan's guild bank money.
+		/// </summary>
+		public async Task ClanAddCurrency(int amount, CancellationToken ct)
+		{
+			if (HasClan && amount != 0)
+				await Clan.IncrementField(GUILDBANK_MONEY_PROPNAME, amount, ct, !World.IsMultiplayerServer());
+		}
+
+		/// <summary>
+		/// The clan's field that keeps its score in the event.
+		/// </summary>
+		public static string GetEventScorePropName(PlayerProfileComponent.EventType eventType)
+		{
+			switch (eventType)
+			{
+				case PlayerProfileComponent.EventType.Arena: return ARENA_SCORE_PROPNAME;
+				case PlayerProfileComponent.EventType.Moba: return MOBA_SCORE_PROPNAME;
+				default: return GUILDWAR_SCORE_PROPNAME;
+			}
+		}
+
+		/// <summary>
+		/// Adds the points to the clan's score in the event; the clan read back keeps the new score.
+		/// </summary>
+		public async Task ClanAddEventScore(CancellationToken ct, Clan clan, PlayerProfileComponent.EventType eventType, int points)
+		{
+			var updated = await clan.IncrementField(GetEventScorePropName(eventType), points, ct, !World.IsMultiplayerServer());
+			if (updated != null)
+				clan.CustomProperties = updated.CustomProperties;
 		}
 	}
 }
