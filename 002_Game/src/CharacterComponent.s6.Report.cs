@@ -4,6 +4,10 @@ namespace Game
 {
 	public partial class CharacterComponent
 	{
+		// The range in which the character notices enemies, as its spawner sets it (-1: the
+		// spawner sets none).
+		public float AggroRange { get; set; } = -1;
+
 		// What the character did to others (the fight's battle report adds them up): damage and
 		// heals that landed, damage that its shields took instead, buffs it put on and that ended.
 		public event EventHandler<DamageDealtEventArgs> DamageDealtEvent;

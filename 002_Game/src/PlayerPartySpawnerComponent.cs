@@ -136,7 +136,7 @@ namespace Game
 				{
 					if (outfitDataComponent != null)
 					{
-						outfitDataComponent.OutfitData.ForEach(x => values.Add(x.Key, x.Key));
+						outfitDataComponent.Outfits.ForEach(x => values.Add(x.Key, x.Key));
 					}
 				}
 				else
