@@ -12,5 +12,14 @@ namespace Game
 		public float ProbabilityToSpawnChest { get; set; }
 		public float ProbabilityToDropPotionOnChestOpen { get; set; }
 		public float ProbabilityToDropGemsOnChestOpen { get; set; }
+		// The part of the mission's gold that a goblin, a chest or the destructibles hold.
+		public float PercentageOfGoldRewardInGoblin { get; set; }
+		public float PercentageOfGoldRewardInChest { get; set; }
+		public float PercentageOfGoldRewardInDestructibles { get; set; }
+		// The gems a goblin or a chest drops, from the minimum to the maximum included.
+		public int MinimumNumberOfGemsInGoblin { get; set; }
+		public int MaximumNumberOfGemsInGoblin { get; set; }
+		public int MinimumNumberOfGemsInChest { get; set; }
+		public int MaximumNumberOfGemsInChest { get; set; }
 	}
 }
