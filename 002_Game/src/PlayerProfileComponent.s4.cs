@@ -112,5 +112,17 @@ namespace Game
 		{
 			return Session.GetService<ChatService>().SubscribeToChannel(chatRoomName, roomLanguage, reconnectKey, ct);
 		}
+
+		// The players the player keeps a private chat with, by fed id.
+		[SyncReliable, TemplateIgnore(false)]
+		public List<string> PrivateChats { get; set; } = new List<string>();
+
+		public void UpdatePrivateChatsList(string fedId, bool add)
+		{
+			if (!add)
+				PrivateChats.Remove(fedId);
+			else if (!PrivateChats.Contains(fedId))
+				PrivateChats.Add(fedId);
+		}
 	}
 }
