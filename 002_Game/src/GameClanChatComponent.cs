@@ -92,6 +92,23 @@ namespace Game
             await StartListeningServerAsync(ct);
         }
 
+        /// <summary>
+        /// Tells the clan's room of a member event: the text is the event under the member
+        /// events' tag, the names go in the message's properties.
+        /// </summary>
+        public async Task<bool> SentMemberEventMessage(Action<bool> callback, GameClanComponent.ClanChatMemberEvent member_event, string clan_name = "", string affected_id = "", string affected_name = "", string source_name = "", string rep_hero_id = "")
+        {
+            var properties = new CustomProperties();
+            properties.AddOrReplace("ClanName", clan_name);
+            properties.AddOrReplace("AffectedId", affected_id);
+            properties.AddOrReplace("AffectedName", affected_name);
+            properties.AddOrReplace("SourceName", source_name);
+            properties.AddOrReplace("RepHeroId", rep_hero_id);
+            bool sent = await SendMessage(CancellationToken, "[" + GameClanComponent.ClanMemberEventMsgTag + "]" + member_event, properties);
+            callback?.Invoke(sent);
+            return sent;
+        }
+
         void OnClanLeft()
         {
             ChatRoomName = string.Empty;

@@ -114,10 +114,9 @@ namespace Game
             ClanOperationRequestResponse response = new ClanOperationRequestResponse();
             try
             {
-                // The invitation is sent with a null credential and clanId is not used. For
-                // OwnerApproved guilds this only files a request, so the chat reports a request
+                // For OwnerApproved guilds this only files a request, so the chat reports a request
                 // instead of a join and no join analytics fires.
-                response = await GameSendInvitation(ct, null);
+                response = await GameSendInvitation(ct, clanId);
                 if (response.ClanOperationResult == GameClanOperationResult.Success)
                 {
                     if (Clan.Membership == ClanMembership.OwnerApproved)
@@ -189,7 +188,7 @@ namespace Game
                     {
                         // Without an attached ClanChat, a temporary component is created just to
                         // send this one message.
-                        ClanChatComponent clan_chat_component = new ClanChatComponent();
+                        GameClanChatComponent clan_chat_component = new GameClanChatComponent();
                         await clan_chat_component.SentMemberEventMessage(null, member_event, clan_name, affected_id, affected_name, source_name, rep_hero_id);
                     }
                 }

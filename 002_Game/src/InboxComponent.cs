@@ -125,7 +125,7 @@ namespace Game
                 }
                 else if (message.Type == InboxMessage.MessageType.GWDefenseReward.ToString())
                 {
-                    profileCmp.GW_IncWarTokenBankTask(message.AdditionalData.SafeGetInt("value", 0)).FireAndForgetTask();
+                    profileCmp.GW_IncWarTokenBankRequest(message.AdditionalData.SafeGetInt("value", 0)).FireAndForgetTask();
                 }
                 else if (message.Type == InboxMessage.MessageType.PrivateInvitationRequest.ToString())
                 {
