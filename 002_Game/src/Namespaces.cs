@@ -31,3 +31,8 @@ namespace Game.DeltaDNA { }
 namespace Game.App { }
 namespace Game.Cache { }
 namespace Game.Hud { }
+namespace Game.CYA { }
+namespace Game.Data.GlobalData { }
+namespace Game.GameLogic { }
+namespace Game.LocalServerComponent { }
+namespace Game.OmniMocksComponent { }
