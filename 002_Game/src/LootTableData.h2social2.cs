@@ -32,6 +32,7 @@ namespace Game
 			if (reward != null)
 			{
 				reward.Amount = GameRandom.NonDeterministic.Next(picked.MinAmount, Math.Max(picked.MinAmount, picked.MaxAmount) + 1);
+				reward.SellPrice = picked.SellPrice;
 			}
 			return reward;
 		}
