@@ -9,7 +9,7 @@ namespace Game
 	/// Finds other players for the arena and the social hub by their stored profiles, with the
 	/// settings of each kind of search.
 	/// </summary>
-	public class MatcherComponent : Component
+	public partial class MatcherComponent : Component
 	{
 		/// <summary>
 		/// A search's settings: how many players it returns and the profile fields it asks for.

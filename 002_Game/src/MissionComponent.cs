@@ -11,7 +11,7 @@ namespace Game
 	/// The game modes' levels of the design tables (a table a mode, named by the mode, with a
 	/// row a level and difficulty), and the level being played.
 	/// </summary>
-	public class MissionComponent : Component
+	public partial class MissionComponent : Component
 	{
 		// A row of a mode's table: a level at one difficulty.
 		class LevelRow : LevelDifficultyData

@@ -218,7 +218,7 @@ namespace Game
 			string leaderboardId;
 			if (World.IsServer == true)
 			{
-				var timeEvent = World.GetServerComponent<EventRewardComponent>().GetTimeLimitedEventById(eventId)?.Event as TimeLimitedCOOPBossEvent;
+				var timeEvent = GameTimeLimitedEvents.FirstOrDefault(x => x.Id == eventId)?.Event as TimeLimitedCOOPBossEvent;
 				leaderboardId = IsDeveloper ? $"{timeEvent.LeaderboardId}_dev" : timeEvent?.LeaderboardId;
 			}
 			else
@@ -230,18 +230,21 @@ namespace Game
 			var leaderboardService = Session.GetService<LeaderboardService>();
 			var Leaderboard = leaderboardService.GetLeaderboard(leaderboardId);
 
-			await Leaderboard.Submit(difficulty.ToString(), new CancellationTokenSource(8000).Token);
-			Leaderboard.ForceRefresh();
+			// The event's score adds the difficulty's score of each co-op match won.
+			CoopEventDataState state = CoopEventStates.Find(x => x.Id == eventId);
+			if (state != null)
+				state.Score += GetDifficultyScore(difficulty);
+			await Leaderboard.PostScore(state?.Score ?? GetDifficultyScore(difficulty), ct: new CancellationTokenSource(8000).Token);
 		}
 
 		public async Task<bool> GiveCoopEventLeaderboardRewards(string eventId, string leaderboardId, List<TournamentRewards> leaderboardRewards, string title, string subtitle, string messageDesc)
 		{
 			var leaderboardService = Session.GetService<LeaderboardService>();
-			LeaderboardData data = await leaderboardService.GetLeaderboard(leaderboardId, LeaderboardSort.OrderedByInt)?.Top(0, 100);
+			LeaderboardData data = await leaderboardService.GetLeaderboard(leaderboardId, LeaderboardSort.Descending)?.Top(0, 100);
 
 			if (data?.entries != null)
 			{
-				IGlobalMessageService messageService = Session.GetService<IGlobalMessageService>();
+				GlobalMessageService messageService = Session.GetService<GlobalMessageService>();
 
 				for (int i = 0; i < data.entries.Count; i++)
 				{
@@ -275,11 +278,11 @@ namespace Game
 					collection2.AddStringList(null, subtitle);
 					collection3.AddStringList(null, messageDesc);
 
-					await messageService.Send(leaderboardEntry.Id,
+					await messageService.Send(leaderboardEntry.Credential,
 											  GlobalMessageType.LeaderboardRewardType, 
 											  new Dictionary<string, string>(1)
 											  {
-												  { "en_US", ScoreUtility.UnsignedToSigned(leaderboardEntry.Score).ToString() }
+												  { "en_US", leaderboardEntry.Score.ToString() }
 											  }, 
 											  new Dictionary<string, string>(2)
 											  {
@@ -343,7 +346,7 @@ namespace Game
 			if (timeEvent != null)
 			{
 				string leaderboardId = profile.IsDeveloper ? $"{timeEvent.LeaderboardId}_dev" : timeEvent.LeaderboardId;
-				var leaderboardData = await profile.Session.GetService<LeaderboardService>()?.GetLeaderboard(leaderboardId, LeaderboardSort.OrderedByInt)?.Top(0, 100);
+				var leaderboardData = await profile.Session.GetService<LeaderboardService>()?.GetLeaderboard(leaderboardId, LeaderboardSort.Descending)?.Top(0, 100);
 				Console.WriteLine($"---- {leaderboardId} ---------------------------------------------------------------------------------------------");
 				foreach (var entry in leaderboardData.entries)
 				{

@@ -71,7 +71,7 @@ namespace Game
 		/// Another player whom the arena offers to fight: who it is, what its card shows and how
 		/// the player's attacks on it went.
 		/// </summary>
-		public class ArenaOpponent
+		public partial class ArenaOpponent
 		{
 			public string FedId { get; set; }
 			public string PlayerName { get; set; }

@@ -74,6 +74,8 @@ namespace Ixtarex.OnlinePlatform
             public int Rank { get { return Data.SafeGetInt("rank", -1); } }
             public int Score { get { return Data.SafeGetInt("score", -1); } }
             public string FedId { get { return Data.SafeGetString("_fed_id", ""); } }
+            // Where the entry stands among all of them, as the tournaments' percentile rewards count it.
+            public float Percentile { get { return Data?["percentile"]?.ToObject<float>() ?? -1; } }
 
             public LeaderboardEntry()
             {

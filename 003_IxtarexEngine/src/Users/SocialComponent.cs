@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
@@ -101,6 +102,8 @@ namespace Ixtarex.Engine
 				{
 					credential = new Credential(sns.ToCredentialType(), uid.Data);
 					result = await TryLinkCredential(credential, name, socialLib.GetAccessToken(sns), isAuto, ct);
+					if (result == SnsResult.NONE)
+						await ReadUserInfos(sns, ct);
 				}
 			}
 			finally
@@ -109,6 +112,34 @@ namespace Ixtarex.Engine
 				SendLoginEvent(sns, result == SnsResult.NONE ? SnsResult.Success : result, isAuto, credential, name);
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// The player's friends on a social network: the account's friends that the network's
+		/// credential is linked to.
+		/// </summary>
+		public class UserInfos
+		{
+			public List<SocialConnection> Friends { get; } = new List<SocialConnection>();
+		}
+
+		private readonly Dictionary<Sns, UserInfos> userInfos = new Dictionary<Sns, UserInfos>();
+
+		/// <summary>
+		/// The player's friends on the network as read at the last sign-in (null before one).
+		/// </summary>
+		public UserInfos GetUserInfos(Sns sns)
+		{
+			return userInfos.TryGetValue(sns, out UserInfos infos) ? infos : null;
+		}
+
+		private async Task ReadUserInfos(Sns sns, CancellationToken ct)
+		{
+			var infos = new UserInfos();
+			var type = sns.ToCredentialType();
+			var friends = await Session.GetService<SocialService>().ListConnections(ct: ct);
+			infos.Friends.AddRange(friends.Where(x => x.Credentials?.Any(c => c.CredentialType == type) ?? false));
+			userInfos[sns] = infos;
 		}
 
 		/// <summary>
