@@ -43,6 +43,7 @@ namespace Game
 
 		public List<bool> GuildWarRoundResults { get; set; } = new List<bool>();
 
-		public int GuildWarDeathCount { get; set; }
+		// The deaths of each of the player's champions (by unique id) in the guild war battle.
+		public Dictionary<int, int> GuildWarDeathCount { get; set; } = new Dictionary<int, int>();
 	}
 }

@@ -20,6 +20,9 @@ namespace Game
 
 		public bool IsRepeatable { get; set; }
 
+		// The player level the level opens at (a rival's); 0 when it needs none.
+		public int PlayerLevel { get; set; }
+
 		// The level file that playing the level loads.
 		public string LevelFile { get; set; }
 

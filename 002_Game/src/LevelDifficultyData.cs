@@ -6,7 +6,7 @@ namespace Game
 	/// A level at one difficulty: the energy it costs, the speed stones a quick play takes, the
 	/// heroes it takes and the cooldown (in seconds) before it may be played again.
 	/// </summary>
-	public class LevelDifficultyData
+	public partial class LevelDifficultyData
 	{
 		public Difficulty Level { get; set; }
 

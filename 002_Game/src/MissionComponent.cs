@@ -20,6 +20,7 @@ namespace Game
 			public string Mission { get; set; }
 			public string DifficultyGroup { get; set; }
 			public bool IsRepeatable { get; set; }
+			public int PlayerLevel { get; set; }
 			public string LevelFile { get; set; }
 		}
 
@@ -74,9 +75,13 @@ namespace Game
 			dungeonLevels = GetList(levels, LevelType.Dungeon).GroupBy(x => x.Scenario).ToDictionary(g => g.Key, g => g.ToList());
 			championEventLevels = GetList(levels, LevelType.ChampionEvent).GroupBy(x => x.Scenario).ToDictionary(g => g.Key, g => g.ToList());
 			Levels = levels;
+			OnLevelsLoaded(database, levels);
 			RegenerateDungeons();
 			RegenerateChampionEvents();
 		}
+
+		// What the levels' rows name in other tables of the database (their loot, their enemies).
+		partial void OnLevelsLoaded(Database database, Dictionary<LevelType, List<LevelData>> levels);
 
 		static LevelData Make(LevelType type, string scenario, string mission, List<LevelRow> rows)
 		{
@@ -88,6 +93,7 @@ namespace Game
 			level.Mission = mission;
 			level.DifficultyGroup = rows[0].DifficultyGroup;
 			level.IsRepeatable = rows[0].IsRepeatable;
+			level.PlayerLevel = rows[0].PlayerLevel;
 			level.LevelFile = rows[0].LevelFile;
 			level.Difficulties = rows.OrderBy(x => x.Level).Cast<LevelDifficultyData>().ToList();
 			return level;
@@ -269,6 +275,14 @@ namespace Game
 		public LevelData GetLevelData(LevelType type, string scenario, string mission)
 		{
 			return GetList(type).FirstOrDefault(x => x.Scenario == scenario && x.Mission == mission);
+		}
+
+		// A level; at the end of a champion event, the level of the last round its player completed
+		// (the event's rounds are its missions), where the event has one.
+		public LevelData GetLevelData(LevelType type, string scenario, string mission, bool atCompletedRound, int? completedRounds)
+		{
+			LevelData round = atCompletedRound && type == LevelType.ChampionEvent && completedRounds > 0 ? GetLevelData(type, scenario, completedRounds.Value.ToString()) : null;
+			return round ?? GetLevelData(type, scenario, mission);
 		}
 
 		// The missions of a scenario, by its zero-based index (scenario ids count from 1).

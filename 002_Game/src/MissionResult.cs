@@ -42,6 +42,6 @@ namespace Game
 		// The guild war rounds won and the champions lost, as the mission's end reported them.
 		public List<bool> GuildWarRoundResults { get; set; } = new List<bool>();
 
-		public int GuildWarDeathCount { get; set; }
+		public Dictionary<int, int> GuildWarDeathCount { get; set; } = new Dictionary<int, int>();
 	}
 }
