@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Game.Cache;
+using Newtonsoft.Json;
 
 namespace Game
 {
@@ -22,6 +24,48 @@ namespace Game
 		async Task<ClanOperationRequestResponse> GameSendInvitation(CancellationToken ct, string clanId)
 		{
 			return new ClanOperationRequestResponse { ClanOperationResult = await JoinClan(ct, clanId) };
+		}
+
+		/// <summary>
+		/// Edits the player's clan on the clan service: its name, description, membership, avatar
+		/// and custom fields (the given ones replace those of the same name; a field left null
+		/// stays), then reads the clan again.
+		/// </summary>
+		async Task<ClanOperationRequestResponse> GameUpdateClanInfo(CancellationToken ct, ClanCreationData updateClan)
+		{
+			var response = new ClanOperationRequestResponse();
+			if (!HasClan)
+			{
+				response.ClanOperationResult = GameClanOperationResult.NotFound;
+				return response;
+			}
+			var custom = new CustomProperties();
+			foreach (KeyValuePair<string, object> property in Clan.CustomProperties)
+				custom.AddOrReplace(property.Key, property.Value);
+			foreach (KeyValuePair<string, object> property in updateClan.CustomProperties)
+				custom.AddOrReplace(property.Key, property.Value);
+			var fields = new Dictionary<string, object>
+			{
+				{ "name", updateClan.Name },
+				{ "description", updateClan.Description },
+				{ "membership", updateClan.Membership == null ? null : (string)updateClan.Membership },
+				{ "avatar", updateClan.Avatar },
+				{ "custom", custom },
+			};
+			bool success = true;
+			foreach (KeyValuePair<string, object> field in fields)
+			{
+				if (field.Value == null)
+					continue;
+				using (FedRequestMessage request = ClanApi.SetClanField(Session, Clan.Id, field.Key, JsonConvert.SerializeObject(field.Value)))
+				{
+					HttpResponseMessage result = await Session.Federation.SendRequest(request, ct);
+					success &= result != null && result.IsSuccessStatusCode;
+				}
+			}
+			await ReloadClan(ct);
+			response.ClanOperationResult = success ? GameClanOperationResult.Success : GameClanOperationResult.Failed;
+			return response;
 		}
 
 		/// <summary>

@@ -425,13 +425,13 @@ namespace Game
                 var existing = (SocialDataObject)(SocialData.Find(x => x.FedId == connection.FedId));
                 if (existing == null)
                 {
-                    var socialData = new SocialDataObject(connection.Alias, existing?.Url);
+                    var socialData = new SocialDataObject(connection);
                     // With no local entry, a connection is created directly without approval. The
                     // local entry is added even when that fails, and then it has no RequestId.
                     response = (SocialRequestResponse)await AddFriendRequest(ct, connection.FedId, requiredApproval: false, alertKairos: false);
                     if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
                     {
-                        socialData.RequestId = response.Request.Id;
+                        socialData.UpdateData(SocialConnectionType.Friend, response.Request.Id);
                     }
                     SocialData.Add(socialData);
                 }

@@ -1,4 +1,4 @@
-// Stand-in for the maker's online servers: clans (groups), social profiles and connections, events, walls, messages, the profanity filter and assets.
+// Stand-in for the maker's online servers: clans (groups) and their fields, social profiles, connections (pinned, aliased), the players' social infos, events, walls, messages, the profanity filter and assets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,8 @@ namespace OnlineServer
 		private readonly List<JObject> socialRequests = new List<JObject>();
 		private readonly Dictionary<string, List<JObject>> inboxes = new Dictionary<string, List<JObject>>();
 		private readonly HashSet<(string, string, string)> connections = new HashSet<(string, string, string)>();
+		private readonly Dictionary<(string, string, string), JObject> connectionMarks = new Dictionary<(string, string, string), JObject>();
+		private readonly Dictionary<string, JObject> socialInfos = new Dictionary<string, JObject>();
 
 		/// <summary>
 		/// The events (tournaments) the maker's live operations publish, by id.
@@ -63,6 +65,8 @@ namespace OnlineServer
 						return Requests(call, path);
 					case "events":
 						return SocialEvents(call, path);
+					case "infos":
+						return SocialInfos(call, path);
 				}
 				return NotFound;
 			}
@@ -114,6 +118,15 @@ namespace OnlineServer
 				string field = call.Arg("field");
 				group[field] = (group.Value<int?>(field) ?? 0) + int.Parse(call.Arg("by"));
 				return Ok(PublicClan(group));
+			}
+			if (path.Length == 3 && call.Method == "PUT")
+			{
+				group[path[2]] = JToken.Parse(call.Arg("data") ?? "null");
+				return Ok(PublicClan(group));
+			}
+			if (path.Length == 3 && call.Method == "GET" && path[2] != "members")
+			{
+				return group[path[2]] == null ? NotFound : Ok(group[path[2]].DeepClone());
 			}
 			var mine = members.FirstOrDefault(x => (string)x["fed_id"] == "fed_id:" + call.Account.FedId);
 			if (route == "members/me" && call.Method == "POST")
@@ -178,19 +191,35 @@ namespace OnlineServer
 			if (path.Length == 2 && call.Method == "GET")
 			{
 				var friends = connections.Where(x => x.Item1 == type && x.Item2 == me).Select(x => accounts.First(a => a.FedId == x.Item3));
-				return Ok(new JArray(friends.Select(x => new JObject
-				{
-					["credential"] = "fed_id:" + x.FedId,
-					["fed_id"] = x.FedId,
-					["name"] = x.Profile["name"],
-					["status_line"] = x.Profile["status_line"],
-					["credentials"] = new JArray(x.Credentials),
-				})));
+				return Ok(new JArray(friends.Select(x => ConnectionOf(type, me, x))));
 			}
-			var target = path.Length == 3 ? Resolve(call, path[2]) : null;
+			var target = path.Length == 3 || path.Length == 4 ? Resolve(call, path[2]) : null;
 			if (target == null)
 			{
 				return NotFound;
+			}
+			if (path.Length == 4)
+			{
+				// .../pin (POST pins, DELETE unpins) and .../alias (POST names the friend): marks
+				// of the caller's own on a connection it has.
+				var key = (type, me, target.FedId);
+				if (!connections.Contains(key) || (path[3] != "pin" && path[3] != "alias"))
+				{
+					return NotFound;
+				}
+				if (!connectionMarks.TryGetValue(key, out var marks))
+				{
+					marks = connectionMarks[key] = new JObject();
+				}
+				if (path[3] == "pin")
+				{
+					marks["pinned"] = call.Method != "DELETE";
+				}
+				else
+				{
+					marks["alias"] = call.Arg("alias");
+				}
+				return Ok(ConnectionOf(type, me, target));
 			}
 			if (call.Method == "DELETE")
 			{
@@ -216,6 +245,63 @@ namespace OnlineServer
 			};
 			socialRequests.Add(request);
 			return Ok(request);
+		}
+
+		// A connection of the caller's as its list shows it, with the caller's marks on it.
+		private JObject ConnectionOf(string type, string me, Account x)
+		{
+			var connection = new JObject
+			{
+				["credential"] = "fed_id:" + x.FedId,
+				["fed_id"] = x.FedId,
+				["name"] = x.Profile["name"],
+				["status_line"] = x.Profile["status_line"],
+				["credentials"] = new JArray(x.Credentials),
+			};
+			if (connectionMarks.TryGetValue((type, me, x.FedId), out var marks))
+			{
+				connection.Merge(marks);
+			}
+			return connection;
+		}
+
+		/// <summary>
+		/// infos/me: POST gives the caller its social info (alias, avatar, bio), PUT changes it; an
+		/// alias another player has is a conflict. GET infos?alias=TEXT&amp;limit=N: the infos whose
+		/// alias starts with the text.
+		/// </summary>
+		private (int, JToken) SocialInfos(Call call, string[] path)
+		{
+			if (path.Length == 1 && call.Method == "GET")
+			{
+				string prefix = call.Arg("alias") ?? "";
+				var found = socialInfos.Values.Where(x => ((string)x["Alias"] ?? "").StartsWith(prefix, StringComparison.OrdinalIgnoreCase));
+				return Ok(new JArray(found.Take(int.Parse(call.Arg("limit") ?? "10")).Select(x => x.DeepClone())));
+			}
+			if (path.Length != 2 || path[1] != "me" || (call.Method != "POST" && call.Method != "PUT"))
+			{
+				return NotFound;
+			}
+			string me = call.Account.FedId;
+			string alias = call.Arg("alias");
+			if (alias != null && socialInfos.Any(x => x.Key != me && string.Equals((string)x.Value["Alias"], alias, StringComparison.OrdinalIgnoreCase)))
+			{
+				return (409, new JObject { ["error"] = "alias taken" });
+			}
+			if (!socialInfos.TryGetValue(me, out var info))
+			{
+				info = socialInfos[me] = new JObject { ["FedId"] = "fed_id:" + me, ["Credential"] = "fed_id:" + me };
+			}
+			info["PlayerName"] = call.Account.Profile["name"];
+			foreach (var (field, arg) in new[] { ("Alias", "alias"), ("Avatar", "avatar"), ("Bio", "bio") })
+			{
+				if (call.Arg(arg) != null)
+				{
+					info[field] = call.Arg(arg);
+				}
+			}
+			info["SearchName"] = ((string)info["Alias"])?.ToLowerInvariant();
+			return Ok(info.DeepClone());
 		}
 
 		// A user as a request names them: credential, fed id and name.
