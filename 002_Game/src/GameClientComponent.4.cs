@@ -591,7 +591,7 @@ namespace Game
             if (!link.Settings.AllowReconnect)
             {
                 HudComponent hud = World.GetGlobalComponent<HudComponent>();
-                var initialLifesign = link.InitialLifesign;
+                var initialLifesign = LifesignResponse.From(link.InitialLifesign);
                 // With no lifesign response, a popup appears only when a session exists and the
                 // join error is HAS_BANNED_VERSION. Otherwise nothing is shown and no retry
                 // happens.
@@ -622,12 +622,12 @@ namespace Game
                 {
                     // Ban takes priority over upgrade and the other errors. The method waits until
                     // the ban popup callback completes eveStatusTaskSource.
-                    if (CheckAndShowBansOnLifesignResponse(initialLifesign))
+                    if (CheckAndShowBansOnLifesignResponse(initialLifesign.ResponseJson))
                     {
                         //Show banned popup
                         eveStatusTaskSource = new TaskCompletionSource<bool>();
                         BannedFrom from;
-                        if (GetBans(initialLifesign, out from))
+                        if (GetBans(initialLifesign.ResponseJson, out from))
                         {
                             OnUserBanned(this, from);
                         }

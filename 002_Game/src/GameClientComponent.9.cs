@@ -32,7 +32,7 @@ namespace Game
 				string languageCode = World.Localization.Language.LanguageCode;
 			}
 
-			await Initialize(link, silentCloseTokenSource.Token);
+			await CheckEveStatus(link, silentCloseTokenSource.Token);
 			await HandleDlc(link, silentCloseTokenSource.Token);
 		}
 

@@ -17,7 +17,7 @@ namespace Game
 {
     [KeepInHeadlessMode(true)]
     [Component("Meta/Inbox", false)]
-    public class InboxComponent : Component
+    public partial class InboxComponent : Component
     {
         public event EventHandler<HermesMessageReceivedEventArgs> HermesMessageReceived;
         public event EventHandler<JObject> GroupPlayInvitationReceived;

@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Ixtarex.Templates;
+using Ixtarex.Util;
+using Newtonsoft.Json.Linq;
+
+namespace Game
+{
+	public partial class PlayerProfileComponent
+	{
+		#region Identity, language and time
+
+		/// <summary>
+		/// The profile's id among the profiles a message may be addressed to ("toProfileId"); -1, as
+		/// a message that names none reads, when the profile has none of its own.
+		/// </summary>
+		[SyncReliable(false, -1), TemplateIgnore(false)]
+		public long ProfileId { get; set; } = -1;
+
+		/// <summary>
+		/// The language the player plays in: the world's, which the server sets from the player's
+		/// choice (GameLocalizationComponent.SetLanguageOnServer).
+		/// </summary>
+		public LanguageInfo ProfileLanguage => World.Localization?.Language;
+
+		/// <summary>
+		/// The server's time in seconds (since 1970), as the invitations' times are counted.
+		/// </summary>
+		public double GetCurrentTime()
+		{
+			return (GetServerTime() - DateTime.UnixEpoch).TotalSeconds;
+		}
+
+		/// <summary>
+		/// What the client should read again from the server (set by the server, read by the UI).
+		/// </summary>
+		[SyncReliable(false, -1), TemplateIgnore(false)]
+		public RefreshProfileState RefreshState { get; set; }
+
+		/// <summary>
+		/// The results of the tournaments' matches the player has still to hear about.
+		/// </summary>
+		[SyncReliable(false, -1), TemplateIgnore(false)]
+		public List<MatchResultAwareness> MatchResultAwarenesses { get; set; } = new List<MatchResultAwareness>();
+
+		public MatchResultAwareness GetMatchResultAwarenessByTournamentMatchId(string matchId)
+		{
+			return MatchResultAwarenesses.FirstOrDefault(x => x.MatchId == matchId);
+		}
+
+		public void RemoveMatchResultAwareness(MatchResultAwareness match)
+		{
+			MatchResultAwarenesses.Remove(match);
+		}
+
+		#endregion
+
+		/// <summary>
+		/// The inbox messages the player keeps.
+		/// </summary>
+		public IEnumerable<InboxMessage> InboxMessages => inboxMessages ?? Enumerable.Empty<InboxMessage>();
+
+		#region Group play invitations
+
+		/// <summary>
+		/// The group play invitations received and kept, each with the time it came in.
+		/// </summary>
+		public List<InvitationParameters> Invitations { get; } = new List<InvitationParameters>();
+
+		/// <summary>
+		/// The kept invitation from the same friend, for the same room and in the same state.
+		/// </summary>
+		public InvitationParameters GetInvitation(InvitationParameters parameters)
+		{
+			return Invitations.FirstOrDefault(x => x.FriendCred == parameters.FriendCred && x.RoomId == parameters.RoomId && x.MessageStatus == parameters.MessageStatus);
+		}
+
+		public void RemoveInvitation(InvitationParameters invitation)
+		{
+			Invitations.Remove(invitation);
+		}
+
+		/// <summary>
+		/// Keeps a received invitation. False, and nothing kept, while another invitation from the
+		/// same friend is kept; kept invitations older than the client's block delay
+		/// (GroupPlayNextInviteBlockDelaySec) are dropped first.
+		/// </summary>
+		public bool StoreInvitation(JObject messageData)
+		{
+			double now = GetCurrentTime();
+			float blockDelay = (World.Client as GameClientComponent)?.GroupPlayNextInviteBlockDelaySec ?? 0;
+			Invitations.RemoveAll(x => now - x.ExpirationTime >= blockDelay);
+
+			var invitation = new InvitationParameters
+			{
+				FriendCred = (Credential)messageData.SafeGetString("fedId"),
+				MessageStatus = GameClientComponent.GroupInviteFriendStatus.Received,
+				RoomId = messageData.SafeGetString("roomId", ""),
+				ExpirationTime = now
+			};
+			if (Invitations.Any(x => x.FriendCred == invitation.FriendCred))
+			{
+				return false;
+			}
+			Invitations.Add(invitation);
+			return true;
+		}
+
+		#endregion
+
+		#region Level loading
+
+		/// <summary>
+		/// Goes to a level through the server: the server keeps it as the level to load, the
+		/// callback hears the result and, unless the server failed, the client switches to it.
+		/// </summary>
+		public void LoadLevelTransaction(LevelArguments level, Action<LoadLevelTransactionResult> callback = null)
+		{
+			LoadLevelTransactionAsync(World.CancellationToken, level?.TemplateFile, level?.Index ?? -1, callback).FireAndForgetTask();
+		}
+
+		/// <summary>
+		/// The level at an index of the game's list; -1: the player's default level (the hub).
+		/// </summary>
+		public void LoadLevelTransactionFromIndex(int index, Action<LoadLevelTransactionResult> callback)
+		{
+			LoadLevelTransaction(LevelArguments.FromIndex(index), callback);
+		}
+
+		async Task LoadLevelTransactionAsync(CancellationToken ct, string levelPath, int index, Action<LoadLevelTransactionResult> callback)
+		{
+			LoadLevelTransactionResult result;
+			try
+			{
+				result = await LoadLevelTransactionRequest(ct, levelPath, index);
+			}
+			catch (Exception e)
+			{
+				result = new LoadLevelTransactionResult { ServerError = true, ErrorMessage = e.Message };
+			}
+
+			callback?.Invoke(result);
+			if (!result.ServerError)
+			{
+				(World.Synchronization as GameSynchronizationComponent)?.ClientSwitchLevel(result.LevelPath);
+			}
+		}
+
+		public async Task<LoadLevelTransactionResult> LoadLevelTransactionRequest(CancellationToken ct, string levelPath, int index)
+		{
+			var request = MakeRemote(ct, true, "LoadLevelTransactionRequest");
+			if (request.ShouldInvoke)
+			{
+				return (LoadLevelTransactionResult)await request.InvokeAsync(ct, levelPath, index);
+			}
+
+			var result = new LoadLevelTransactionResult();
+			string path = levelPath;
+			if (string.IsNullOrEmpty(path))
+			{
+				// No level list is kept beside the default level, so every index leads to it.
+				path = World.GetGlobalComponent<TutorialComponent>()?.GetDefaultLevel();
+			}
+			if (string.IsNullOrEmpty(path))
+			{
+				result.ServerError = true;
+				result.ErrorMessage = "No level to load";
+				return result;
+			}
+
+			LevelToLoad = path;
+			result.LevelPath = path;
+			result.LevelToLoad = path;
+			await PostTransaction(ct, false);
+			return result;
+		}
+
+		#endregion
+
+		#region Hero votes
+
+		/// <summary>
+		/// The day each hero (by unawakened id) was last voted on.
+		/// </summary>
+		[SyncReliable(false, -1), TemplateIgnore(false)]
+		public Dictionary<string, HeroVoteCollectionInfo> HeroVoteCollection { get; set; } = new Dictionary<string, HeroVoteCollectionInfo>();
+
+		// Where the votes are stored in the player's online profile: one object per hero, one flag
+		// per vote.
+		static string HeroVotesSelector => GameApplication.Instance.GameProfileSelector + ".heroVotes";
+
+		/// <summary>
+		/// A new day (server time) lets every hero be voted on again.
+		/// </summary>
+		Task CheckResetHeroVote(CancellationToken ct, Session session)
+		{
+			ct.ThrowIfCancellationRequested();
+			DateTime today = GetServerTime().Date;
+			foreach (var heroId in HeroVoteCollection.Where(x => x.Value.LastVoteDate.Date < today).Select(x => x.Key).ToList())
+			{
+				HeroVoteCollection.Remove(heroId);
+			}
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// A hero may be voted on once a day.
+		/// </summary>
+		public bool CanVoteToday(string heroId)
+		{
+			string catHeroId = gameDatabase.GetUnawakenedHeroId(heroId);
+			return !(HeroVoteCollection.TryGetValue(catHeroId, out HeroVoteCollectionInfo info) && info.LastVoteDate.Date == GetServerTime().Date);
+		}
+
+		/// <summary>
+		/// The stored path below parent (the votes' root when empty), one name a level.
+		/// </summary>
+		string GetField(string parent, List<string> names)
+		{
+			return string.Join(".", new[] { string.IsNullOrEmpty(parent) ? HeroVotesSelector : parent }.Concat(names));
+		}
+
+		HeroVote GetMyVote(string catHeroId)
+		{
+			return HeroCollection.TryGetValue(catHeroId, out HeroCollectionInfo info) ? info.HeroVote : HeroVote.None;
+		}
+
+		Task SetHeroField(CancellationToken ct, Session session, string field, bool value)
+		{
+			return session.GetService<StorageService>().SetProfileField(field, value ? "true" : "false", "storage", Credential.Me, null, StorageApi.Operation.Merge, ct);
+		}
+
+		Task InitHeroField(CancellationToken ct, Session session, string field)
+		{
+			return session.GetService<StorageService>().SetProfileField(field, "{}", "storage", Credential.Me, null, StorageApi.Operation.Merge, ct);
+		}
+
+		Task<string> RefreshHeroesField(CancellationToken ct, Session session)
+		{
+			return session.GetService<StorageService>().GetProfileField(HeroVotesSelector, "storage", Credential.Me, ct);
+		}
+
+		/// <summary>
+		/// Reads the stored votes into HeroVotes: a vote set to true counts one, a number counts as
+		/// many. False when there is nothing to read.
+		/// </summary>
+		bool RefreshHeroesVote(string field)
+		{
+			if (string.IsNullOrEmpty(field) || !(JToken.Parse(field) is JObject heroes))
+			{
+				return false;
+			}
+
+			var heroVotes = new Dictionary<string, HeroVotes>();
+			foreach (var hero in heroes.Properties())
+			{
+				var votes = new HeroVotes();
+				if (hero.Value is JObject voteFields)
+				{
+					foreach (var voteField in voteFields.Properties())
+					{
+						if (Enum.TryParse(voteField.Name, out HeroVote vote))
+						{
+							votes[vote] = voteField.Value.Type == JTokenType.Boolean ? ((bool)voteField.Value ? 1 : 0) : voteField.Value.Type == JTokenType.Integer ? (int)voteField.Value : 0;
+						}
+					}
+				}
+				votes.InitNbVote();
+				heroVotes[hero.Name] = votes;
+			}
+			HeroVotes = heroVotes;
+			return true;
+		}
+
+		/// <summary>
+		/// Takes the player's vote off a hero (vote is what remains: None) and out of the counts.
+		/// </summary>
+		void Unvote(string catHeroId, HeroVote vote)
+		{
+			var info = GetHeroCollectionInfo(catHeroId);
+			CountVote(catHeroId, info.HeroVote, -1);
+			info.HeroVote = vote;
+		}
+
+		/// <summary>
+		/// The player's vote on a hero, counted and dated today.
+		/// </summary>
+		void Vote(string catHeroId, HeroVote vote)
+		{
+			GetHeroCollectionInfo(catHeroId).HeroVote = vote;
+			CountVote(catHeroId, vote, 1);
+			HeroVoteCollection[catHeroId] = new HeroVoteCollectionInfo { LastVoteDate = GetServerTime() };
+		}
+
+		HeroCollectionInfo GetHeroCollectionInfo(string catHeroId)
+		{
+			if (!HeroCollection.TryGetValue(catHeroId, out HeroCollectionInfo info))
+			{
+				info = new HeroCollectionInfo();
+				HeroCollection[catHeroId] = info;
+			}
+			return info;
+		}
+
+		void CountVote(string catHeroId, HeroVote vote, int amount)
+		{
+			if (vote == HeroVote.None || !HeroVotes.TryGetValue(catHeroId, out HeroVotes votes))
+			{
+				return;
+			}
+			votes[vote] = Math.Max(0, votes[vote] + amount);
+			votes.NbVote = Math.Max(0, votes.NbVote + amount);
+		}
+
+		#endregion
+	}
+}
