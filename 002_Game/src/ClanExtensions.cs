@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 
 namespace Game
@@ -21,6 +22,24 @@ namespace Game
 		public static int GetClanLevel(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.CLAN_LEVEL_PROPNAME, 1);
 
 		public static int GetClanBattleRating(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.BATTLE_RATING_PROPNAME, 0);
+
+		public static void UpdateCustomProperty(this Clan clan, string key, object value) => clan.CustomProperties.AddOrReplace(key, value);
+
+		public static int GetClanScore(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.SCORE_PROPNAME, 0);
+
+		/// <summary>
+		/// Moves the contribution the player earned and the clan has not had yet into the clan's
+		/// guild bank money (on the clan service, and in this copy).
+		/// </summary>
+		public static void TransferClanContribution(this Clan clan, PlayerProfileComponent profile)
+		{
+			int amount = profile.ClanContributiontoAdd;
+			if (amount <= 0)
+				return;
+			clan.CustomProperties.AddOrReplace(GameClanComponent.GUILDBANK_MONEY_PROPNAME, clan.GetClanGuildBankMoney() + amount);
+			profile.ClanContributiontoAdd = 0;
+			clan.IncrementField(GameClanComponent.GUILDBANK_MONEY_PROPNAME, amount, CancellationToken.None, true).FireAndForget();
+		}
 
 		public static int GetClanGuildBankMoney(this Clan clan) => clan.CustomProperties.Get(GameClanComponent.GUILDBANK_MONEY_PROPNAME, 0);
 
@@ -97,6 +116,22 @@ namespace Game
 		public static DateTime GetLastLogin(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.LAST_LOGIN, DateTime.MinValue);
 
 		public static bool GetGuildwarIsReady(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.GUILDWAR_READY_PROPNAME, false);
+
+		/// <summary>
+		/// The player's fields as a member of its clan, added to (or replacing those in) the
+		/// properties.
+		/// </summary>
+		public static void UpdateMemberInfo(this ClanMember member, PlayerProfileComponent profile, ref CustomProperties customProperties)
+		{
+			if (profile == null)
+				return;
+			customProperties.AddOrReplace(GameClanComponent.LEVEL_PROPNAME, profile.GetPlayerLevel());
+			customProperties.AddOrReplace(GameClanComponent.BATTLE_RATING_PROPNAME, profile.GetPlayerProfileBattleRating());
+			customProperties.AddOrReplace(GameClanComponent.CURRENT_SEASON_PROPNAME, profile.GetCurrentSeasonEndDate());
+			customProperties.AddOrReplace(GameClanComponent.LAST_LOGIN, profile.GetLastLogin());
+			customProperties.AddOrReplace(GameClanComponent.GUILDWAR_READY_PROPNAME, profile.IsGuildwarUnlockAndHaveDefense());
+			customProperties.AddOrReplace(GameClanComponent.CONTRIBUTION_PROPNAME, profile.ClanContributionAmount);
+		}
 
 		public static DateTime GetCurrentSeasonEndDate(this ClanMember member) => member.CustomProperties.Get(GameClanComponent.CURRENT_SEASON_PROPNAME, DateTime.MinValue);
 	}

@@ -232,7 +232,7 @@ namespace Game {
                 Cache.cache[result.Clan.Id] = result.Clan;
             }
 
-            if (result != null && result.ClanOperationResult == ClanOperationResult.Valid) {
+            if (result != null && result.Result == ClanOperationResult.Valid) {
                 var guild_member = result.Clan.Members;
                 var args = new GuildMemberInteractionArgs();
                 args.GuildAction = GuildAction.CREATE_GUILD;
@@ -249,10 +249,10 @@ namespace Game {
             }
             else if (result != null) {
                 // Only non-Valid results reach here. A null result produces no analytics and is
-                // returned as null.
-                SetAnalyticsRealTimeGuildFailureAction(ClanAction.CLAN_CREATE, result.ClanOperationResult);
+                // answered as failed.
+                SetAnalyticsRealTimeGuildFailureAction(ClanAction.CLAN_CREATE, result.Result);
             }
-            return result;
+            return new ClanOperationRequestResponse { ClanOperationResult = result == null ? GameClanOperationResult.Failed : ToGameResult(result.Result) };
         }
 
         void ShowTimedAlert(string locId, params object[] paramss) {
@@ -465,7 +465,7 @@ namespace Game {
             if (result != null) {
                 var clan = result.Clan;
                 if (clan != null) {
-                    var operationResult = result.ClanOperationResult;
+                    var operationResult = result.Result;
                     if (operationResult == ClanOperationResult.Valid || operationResult == ClanOperationResult.CachedClan) {
                         int score = clan.GetClanScore() + scoreDifference;
                         clan.UpdateCustomProperty(SCORE_PROPNAME, (long)score);
@@ -521,7 +521,7 @@ namespace Game {
             // On success, only this player's member fields are rewritten, and every player is
             // notified.
             var clanResult = await GetAndUpdateClanServer(ct, MemberOperationRecipient.ContainsPlayer, profile);
-            var response = clanResult.ClanOperationResult;
+            var response = clanResult.Result;
             if (response == ClanOperationResult.Valid || response == ClanOperationResult.CachedClan) {
                 var clan = clanResult.Clan;
                 var member = clan.GetMember(profile.FedId);

@@ -129,7 +129,7 @@ namespace Game
                             updateClan.Avatar,
                             int.MinValue, int.MinValue, "", updateClan.CustomProperties);
 
-                        clanOperationResult.ClanOperationResult = result;
+                        clanOperationResult.ClanOperationResult = ToGameResult(result);
 
                         if (response.ClanOperationResult == GameClanOperationResult.Success)
                         {
@@ -197,7 +197,7 @@ namespace Game
                 ct.ThrowIfCancellationRequested();
                 // The loaded clan is not stored here; only the operation result reaches the
                 // callback.
-                response.ClanOperationResult = cr.Result;
+                response.ClanOperationResult = ToGameResult(cr.Result);
 
                 if (cr.Result == ClanOperationResult.Success)
                 {
@@ -285,7 +285,7 @@ namespace Game
 
                             var result = await InviteMember(ct, credential);
 
-                            clanOperationResult.ClanOperationResult = result;
+                            clanOperationResult.ClanOperationResult = ToGameResult(result);
                             if (response.ClanOperationResult == GameClanOperationResult.Success)
                             {
                                 // The invite is recorded locally right after success so a repeat

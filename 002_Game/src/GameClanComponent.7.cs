@@ -258,7 +258,7 @@ namespace Game
 					// filter.
 					if (requestResponse.ClanOperationResult != GameClanOperationResult.AliasProfanityCheckFailed && requestResponse.ClanOperationResult != GameClanOperationResult.ServiceOrComponentIsNull)
 					{
-						requestResponse.ClanOperationResult = await CreateClan(ct, creationData.Name, GetCategory(), creationData.Description ?? string.Empty, clanSpecsData.MaxMembers, creationData.Membership, creationData.Avatar, int.MinValue, int.MinValue, string.Empty, null, creationData.CustomProperties);
+						requestResponse.ClanOperationResult = ToGameResult(await CreateClan(ct, creationData.Name, GetCategory(), creationData.Description ?? string.Empty, clanSpecsData.MaxMembers, creationData.Membership, creationData.Avatar, int.MinValue, int.MinValue, string.Empty, null, creationData.CustomProperties));
 					}
 					// A cancellation arriving after CreateClan returned is still reported as a
 					// timeout, and JoinClanEvent is not raised.

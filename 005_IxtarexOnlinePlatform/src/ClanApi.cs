@@ -69,6 +69,11 @@ namespace Ixtarex.OnlinePlatform
 
 		public static FedRequestMessage KickMember(Session session, string clanId, Credential credential) => Make(session, Group(clanId) + "/members/" + credential.ToUrlEncodedString(), HttpMethod.Delete);
 
+		/// <summary>
+		/// Invites a player to the clan (the player gets a group invitation request).
+		/// </summary>
+		public static FedRequestMessage InviteMember(Session session, string clanId, Credential credential) => Make(session, Group(clanId) + "/invitations/" + credential.ToUrlEncodedString(), HttpMethod.Post);
+
 		public static FedRequestMessage CheckMembership(Session session, string clanId, Credential credential)
 		{
 			return Make(session, Group(clanId) + "/members/" + credential.ToUrlEncodedString(), HttpMethod.Get);

@@ -111,6 +111,19 @@ namespace Ixtarex.OnlinePlatform
         }
 
         /// <summary>
+        /// Invites a player to a clan (its owner or officers may); the player answers the group
+        /// invitation through the social service's pending requests.
+        /// </summary>
+        public async Task InviteMember(string clanId, Credential credential, CancellationToken ct)
+        {
+            using (var request = ClanApi.InviteMember(Session, clanId, credential))
+            {
+                await Session.JsonRequest(request, ct);
+                ct.ThrowIfCancellationRequested();
+            }
+        }
+
+        /// <summary>
         /// Retrive information about a clan.
         /// </summary>
         /// <param name="ct">Cancel token</param>

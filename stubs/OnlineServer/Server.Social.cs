@@ -129,6 +129,26 @@ namespace OnlineServer
 				return group[path[2]] == null ? NotFound : Ok(group[path[2]].DeepClone());
 			}
 			var mine = members.FirstOrDefault(x => (string)x["fed_id"] == "fed_id:" + call.Account.FedId);
+			if (path.Length == 4 && path[2] == "invitations" && call.Method == "POST")
+			{
+				var invited = Resolve(call, path[3]);
+				if (mine == null || invited == null)
+				{
+					return NotFound;
+				}
+				var invitation = new JObject
+				{
+					["id"] = Guid.NewGuid().ToString("N"),
+					["type"] = "group_invitation",
+					["status"] = "pending",
+					["requester"] = Person(call.Account),
+					["target"] = "fed_id:" + invited.FedId,
+					["group"] = PublicClan(group),
+					["data"] = new JObject(),
+				};
+				socialRequests.Add(invitation);
+				return Ok(invitation);
+			}
 			if (route == "members/me" && call.Method == "POST")
 			{
 				if (mine == null)
@@ -338,7 +358,16 @@ namespace OnlineServer
 			{
 				bool accept = path[3] == "accept";
 				request["status"] = accept ? "accepted" : "rejected";
-				if (accept)
+				if (accept && (string)request["type"] == "group_invitation")
+				{
+					var group = groups.FirstOrDefault(x => (string)x["id"] == (string)request["group"]["id"]);
+					if (group != null && !group["members"].Any(m => (string)m["fed_id"] == me))
+					{
+						((JArray)group["members"]).Add(ClanMember(call.Account, "member"));
+						call.Account.Profile["clan"] = group["id"];
+					}
+				}
+				else if (accept)
 				{
 					string type = (string)request["data"]["connection_type"];
 					string requester = (string)request["requester"]["fed_id"];

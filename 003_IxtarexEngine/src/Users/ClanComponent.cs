@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
@@ -88,13 +89,61 @@ namespace Ixtarex.Engine
 			return new GetClanResult(clan, ClanOperationResult.Success);
 		}
 
-		public async Task<ClanOperationResult> CreateClan(CancellationToken ct, string name, string category, string description, int maxMembers, ClanMembership membership, string avatarUrl, CustomProperties customProperties)
+		public Task<ClanOperationResult> CreateClan(CancellationToken ct, string name, string category, string description, int maxMembers, ClanMembership membership, string avatarUrl, CustomProperties customProperties)
+		{
+			return CreateClan(ct, name, category, description, maxMembers, membership, avatarUrl, int.MinValue, int.MinValue, null, null, customProperties);
+		}
+
+		/// <summary>
+		/// Creates a clan led by the player; int.MinValue (or null) leaves a score or filter unset.
+		/// </summary>
+		public async Task<ClanOperationResult> CreateClan(CancellationToken ct, string name, string category, string description, int maxMembers, ClanMembership membership, string avatarUrl, int matchmakingScore, int recommendationScore, string recommendationFilter, int? daysOfflineBeforeDemotion, CustomProperties customProperties)
 		{
 			if (HasClan)
 				return ClanOperationResult.Error;
-			await ClanService.CreateClan(ct, name, category, description, maxMembers, membership, clanAvatarUrl: avatarUrl, customParams: customProperties);
+			await ClanService.CreateClan(ct, name, category, description, maxMembers, membership, clanAvatarUrl: avatarUrl, matchmakingScore: Unset(matchmakingScore), recommendationScore: Unset(recommendationScore),
+				recommendationFilter: string.IsNullOrEmpty(recommendationFilter) ? null : recommendationFilter, daysOfflineBeforeDemotion: daysOfflineBeforeDemotion, customParams: customProperties);
 			await ReloadClan(ct);
 			return HasClan ? ClanOperationResult.Success : ClanOperationResult.Error;
+		}
+
+		static int? Unset(int value) => value == int.MinValue ? (int?)null : value;
+
+		/// <summary>
+		/// Changes the player's clan copy: each field given (not null, a size above 0) replaces its
+		/// value, the custom properties are added or replaced (the clan service has no call for an
+		/// edit). The scores and filter are the search's, which the copy does not hold.
+		/// </summary>
+		public Task<ClanOperationResult> UpdateClan(CancellationToken ct, string name, string description, int maxMembers, ClanMembership membership, string avatarUrl, int matchmakingScore, int recommendationScore, string recommendationFilter, CustomProperties customProperties)
+		{
+			if (!HasClan)
+				return Task.FromResult(ClanOperationResult.Error);
+			if (name != null)
+				Clan.Name = name;
+			if (description != null)
+				Clan.Description = description;
+			if (maxMembers > 0)
+				Clan.MemberLimit = maxMembers;
+			if (membership != null)
+				Clan.Membership = membership;
+			if (avatarUrl != null)
+				Clan.AvatarUrl = avatarUrl;
+			if (customProperties != null)
+				foreach (KeyValuePair<string, object> property in customProperties)
+					Clan.CustomProperties.AddOrReplace(property.Key, property.Value);
+			Cache?.Add(Clan);
+			return Task.FromResult(ClanOperationResult.Success);
+		}
+
+		/// <summary>
+		/// Invites a player to the player's clan (a group invitation of the social service).
+		/// </summary>
+		public async Task<ClanOperationResult> InviteMember(CancellationToken ct, string credential)
+		{
+			if (!HasClan || string.IsNullOrEmpty(credential))
+				return ClanOperationResult.Error;
+			await ClanService.InviteMember(Clan.Id, credential, ct);
+			return ClanOperationResult.Success;
 		}
 
 		public async Task<ClanOperationResult> JoinClan(CancellationToken ct, string clanId)
@@ -126,6 +175,24 @@ namespace Ixtarex.Engine
 		public Task<List<Clan>> SearchClans(CancellationToken ct, string category, string keywords, int limit = 100, int offset = 0)
 		{
 			return ClanService.SearchClanByKeywords(category, keywords, limit, offset, ct);
+		}
+
+		/// <summary>
+		/// The clans of a category: by matchmaking score when one is given, by recommendation filter
+		/// when one is given (int.MinValue or null: not searched by it), else by the keywords.
+		/// </summary>
+		public async Task<List<Clan>> SearchClans(CancellationToken ct, string category, string keywords, int matchmakingScore, string recommendationFilter, int recommendationScore)
+		{
+			List<Clan> clans;
+			if (!string.IsNullOrEmpty(recommendationFilter))
+				clans = await ClanService.SearchClansByRecommendationScore(ct, category, recommendationFilter, 100, Unset(recommendationScore));
+			else if (matchmakingScore != int.MinValue)
+				clans = await ClanService.SearchClansByMatchmakingScore(category, 100, matchmakingScore, ct);
+			else
+				return await SearchClans(ct, category, keywords);
+			if (clans == null || string.IsNullOrWhiteSpace(keywords))
+				return clans;
+			return clans.Where(x => x.Name != null && x.Name.IndexOf(keywords.Trim(), StringComparison.OrdinalIgnoreCase) >= 0).ToList();
 		}
 
 		/// <summary>

@@ -1,0 +1,10 @@
+namespace Game
+{
+	/// <summary>
+	/// A clan operation, as its failures are reported.
+	/// </summary>
+	public enum ClanAction
+	{
+		CLAN_CREATE,
+	}
+}
