@@ -4,7 +4,7 @@ namespace Game
 	/// A reward of a piece of gear: either a piece already made (Instance) or the set, slot
 	/// (-1 for any), zero-based star, rarity and main stat of the piece to make.
 	/// </summary>
-	public class GearReward : LevelRewardData
+	public partial class GearReward : LevelRewardData
 	{
 		public GearInstance Instance { get; set; }
 

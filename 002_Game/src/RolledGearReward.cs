@@ -4,7 +4,7 @@ namespace Game
 	/// A reward of a piece of gear rolled when the reward was made (a loot row's set, rarity and
 	/// tier).
 	/// </summary>
-	public class RolledGearReward : LevelRewardData
+	public partial class RolledGearReward : LevelRewardData
 	{
 		public GearInstance gearInstance { get; set; }
 	}
