@@ -36,9 +36,9 @@ namespace Game
 			if (!World.IsServer()) return;
 			try
 			{
-				await TrimRequests(RequestObjectType.ConnectionApproval, GameCrmComponent.CleanUpMaxFriendRequests(this));
-				await TrimRequests(RequestObjectType.MembershipApproval, GameCrmComponent.CleanUpMaxClanRequests(this));
-				await TrimRequests(RequestObjectType.GroupInvitation, GameCrmComponent.CleanUpMaxClanInvites(this));
+				await RefreshPendingAttachedRequests(RequestObjectType.ConnectionApproval, GameCrmComponent.CleanUpMaxFriendRequests(this));
+				await RefreshPendingAttachedRequests(RequestObjectType.MembershipApproval, GameCrmComponent.CleanUpMaxClanRequests(this));
+				await RefreshPendingAttachedRequests(RequestObjectType.GroupInvitation, GameCrmComponent.CleanUpMaxClanInvites(this));
 			}
 			catch (Exception)
 			{

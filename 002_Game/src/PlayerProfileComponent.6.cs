@@ -527,13 +527,13 @@ namespace Game
 
         public async Task RemoveUnwantedUserRequests()
         {
-            await TrimRequests(RequestObjectType.Requests, 30);
-            await TrimRequests(RequestObjectType.SentRequest, 30);
+            await TrimRequests(SocialConnectionType.PendingRequest, 30);
+            await TrimRequests(SocialConnectionType.SentRequest, 30);
         }
 
-        async Task TrimRequests(RequestObjectType request_type, int max_requests)
+        async Task TrimRequests(SocialConnectionType request_type, int max_requests)
         {
-            List<FedUserRequest> requests = await AdditionalRequestsGetList(request_type);
+            List<SocialRequestObject> requests = await AdditionalRequestsGetList(request_type);
             if (!requests.IsNullOrEmpty() && requests.Count > max_requests)
             {
                 // Get the most recent friend request at the end of list
@@ -549,11 +549,11 @@ namespace Game
                     {
                         switch(request_type)
                         {
-                            case RequestObjectType.Requests:
-                                success = await RequestsRequest(ct, (string)request.Credentials, "declinerequest");
+                            case SocialConnectionType.PendingRequest:
+                                success = await RequestsRequest(ct, request.Id, "declinerequest");
                                 break;
-                            case RequestObjectType.SentRequest:
-                                success = await RequestsRequest(ct, (string)request.Credentials, "cancelrequest");
+                            case SocialConnectionType.SentRequest:
+                                success = await RequestsRequest(ct, request.Id, "cancelrequest");
                                 break;
                         };
                         if (success != "success")

@@ -1,13 +1,74 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Ixtarex.Engine;
 using Ixtarex.Logs;
+using Ixtarex.OnlinePlatform;
+using Ixtarex.OnlinePlatform.DataApi;
+using Ixtarex.Templates;
 
 namespace Game
 {
-	// The profile's members that its pieces 6, 7, 8 and 10 call: the log of failed clean-ups, the
-	// dungeon scenario of a boss, the PTR profile switch answered as a request.
+	// The profile's members that its pieces 6, 7, 8 and 10 call: the friend requests' clean-up on
+	// the social service and its log, the dungeon scenario of a boss, the PTR profile switch
+	// answered as a request, the standard data service that the arena's maintenance cheat reads, the new
+	// and returning users' login calendars and their cheats.
 	public partial class PlayerProfileComponent
 	{
+		// The player's friend requests from the social service: those received (PendingRequest) or
+		// those sent (SentRequest); null without a social service.
+		async Task<List<SocialRequestObject>> AdditionalRequestsGetList(SocialConnectionType type)
+		{
+			SocialService socialService = Session?.GetService<SocialService>();
+			if (socialService == null)
+				return null;
+			if (type == SocialConnectionType.SentRequest)
+				return await socialService.GetSentPendingRequests(RequestObjectType.ConnectionApproval, null, null, CancellationToken);
+			return await socialService.GetPendingRequests(RequestObjectType.ConnectionApproval, null, null, CancellationToken);
+		}
+
+		// Posts the profile's pending changes; "success" once they are posted, else what failed.
+		async Task<string> TransactionRequest(CancellationToken ct)
+		{
+			try
+			{
+				await PostTransaction(ct);
+				return "success";
+			}
+			catch (OnlineRequestFailedException e)
+			{
+				return e.Message;
+			}
+		}
+
+		// Answers a friend request on the social service: "declinerequest" rejects one received,
+		// "cancelrequest" withdraws one sent; "success" once done, else what failed.
+		async Task<string> RequestsRequest(CancellationToken ct, string requestId, string operation)
+		{
+			SocialService socialService = Session?.GetService<SocialService>();
+			if (socialService == null)
+				return "no social service";
+			try
+			{
+				if (operation == "declinerequest")
+				{
+					if (await socialService.MakeChoiceOnPendingRequest(SocialApi.RequestOperation.Reject, requestId, ct) == null)
+						return "rejecting the request failed";
+				}
+				else if (operation == "cancelrequest")
+					await socialService.CancelSentPendingRequest(requestId, ct);
+				else
+					return "unknown operation " + operation;
+			}
+			catch (OnlineRequestFailedException e)
+			{
+				return e.Message;
+			}
+			return "success";
+		}
+
 		// A message for the logs kept with the server's (it is not shown to the player).
 		void CloudLog(string message)
 		{
@@ -28,6 +89,93 @@ namespace Game
 			var response = new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
 			await PtruSwitchProfileOnClientRestart(alias, privateAlias, x => response = x);
 			return response;
+		}
+
+		// The player's account on the standard data service; null until it is known.
+		[TemplateIgnore(true)]
+		public string AccountId { get; set; }
+
+		[TemplateIgnore(true)]
+		public StandardDataApiService StandardDataApiService { get; } = new StandardDataApiService();
+
+		// A developer's replacement of the standard data service's data; null when there is none.
+		public StandardDataApiSwindleMock GetStandardDataApiServiceSwindleMock()
+		{
+			return StandardDataApiService.SwindleMock;
+		}
+
+		// A new random id made on this device, for a request that needs an account id before the
+		// account is known.
+		static string GetLocalRandomUuid()
+		{
+			return Guid.NewGuid().ToString();
+		}
+
+		// The standard data service's tables that the arena's maintenance is read from; it is not
+		// kept per account, so the list is the same with or without one.
+		static List<string> GetTableNames(bool hasAccount)
+		{
+			return new List<string> { nameof(ArenaMaintenanceInfo.Maintenance) };
+		}
+
+		// A new user's login calendar is for the players who started while it runs: for a player
+		// whose profile was made before the calendar began, every day counts as claimed.
+		void CheckNewUserCalendar()
+		{
+			foreach (TimeLimitedCalendarEvent calendar in GetActiveTLE<TimeLimitedCalendarEvent>())
+			{
+				if (calendar.CalendarID != DailyLoginRewardComponent.Calendar.CalendarType.NewUser.ToString() || CreatedDate >= calendar.StartDate)
+					continue;
+				DailyLoginState state;
+				if (!DailyLogin.TryGetValue(calendar.Id, out state))
+				{
+					state = new DailyLoginState();
+					DailyLogin[calendar.Id] = state;
+				}
+				state.CurrentRewardIdx = Math.Max(state.CurrentRewardIdx, calendar.Days.Count);
+			}
+		}
+
+		Task DebugForceNextDayTask(CancellationToken ct, string key, int offset, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(DebugForceNextDayRequest(ct, key, offset), callback);
+		}
+
+		// The login calendar kept under key (its event's id) gives its next day now: its last claim
+		// is moved back one day, and offset days more.
+		public async Task<UserInterfaceRequestResponse> DebugForceNextDayRequest(CancellationToken ct, string key, int offset)
+		{
+			var request = this.RemoteRequest("DebugForceNextDayRequest", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, key, offset);
+			return await DebugChange(ct, () =>
+			{
+				DailyLoginState state;
+				if (DailyLogin.TryGetValue(key, out state))
+					state.LastDailyLoginReward = state.LastDailyLoginReward.AddDays(-1 - offset);
+			});
+		}
+
+		Task DebugForceReturningUserTask(CancellationToken ct, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(DebugForceReturningUserRequest(ct), callback);
+		}
+
+		// The player comes back: the returning users' login calendars start again from their
+		// first day.
+		public async Task<UserInterfaceRequestResponse> DebugForceReturningUserRequest(CancellationToken ct)
+		{
+			var request = this.RemoteRequest("DebugForceReturningUserRequest", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct);
+			return await DebugChange(ct, () =>
+			{
+				foreach (TimeLimitedCalendarEvent calendar in GetActiveTLE<TimeLimitedCalendarEvent>())
+				{
+					if (calendar.CalendarID == DailyLoginRewardComponent.Calendar.CalendarType.ReturningUser.ToString())
+						DailyLogin.Remove(calendar.Id);
+				}
+			});
 		}
 	}
 }

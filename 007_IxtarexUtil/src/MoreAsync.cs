@@ -15,6 +15,15 @@ namespace Ixtarex.Util
 		public static Task CompletedTask => Task.CompletedTask;
 
 		/// <summary>
+		/// Whether the work of owner may go on with an answer of this status code once awaited: the
+		/// owner is still set and an answer came (a code of 0 or less: none did).
+		/// </summary>
+		public static bool CheckState(object owner, int code)
+		{
+			return owner != null && code > 0;
+		}
+
+		/// <summary>
 		/// Cancels the source and puts a fresh one in its place.
 		/// </summary>
 		public static void CancelAndRenew(ref CancellationTokenSource cts)
