@@ -286,9 +286,9 @@ namespace Game
         {
             // A target picked by the player always wins. When it is out of range the character
             // starts walking to it, and false is returned so no attack triggers yet.
-            if(charComp.TargetPickedByPlayer != null && charComp.TargetPickedByPlayer.CanBeSelectedBy(charComp))
+            if(charComp.TargetPickedByPlayer != null && charComp.TargetPickedByPlayer.CanBeSelectedBy(charComp, true))
             {
-                if (IsInRange(charComp.TargetPickedByPlayer))
+                if (IsInRange(Range, charComp.TargetPickedByPlayer))
                 {
                     AutoAttackTarget = charComp.TargetPickedByPlayer;
                     return true;
@@ -656,7 +656,7 @@ namespace Game
                 collateralConeTargetSelector.Cone.Angle = CollateralAngle;
                 collateralConeTargetSelector.Cone.Radius = rangeOverride ?? Range;
 
-                List<GameObject> affectedObjects = collateralConeTargetSelector.GetAffectedObjectsInConeWithNormalizedDir(SkillOwner.Front);
+                List<GameObject> affectedObjects = collateralConeTargetSelector.GetAffectedObjectsInConeWithNormalizedDir(SkillOwner.Front, Vector3.Zero);
                 // The main target is taken out so it is not hit twice.
                 affectedObjects.Remove(AutoAttackTarget?.GameObject);
                 return affectedObjects;

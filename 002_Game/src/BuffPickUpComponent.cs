@@ -42,7 +42,7 @@ namespace Game
                     buffID = value;
                     // Before start, only the id is stored; OnStart resolves it once gameDatabase
                     // exists.
-                    if (Started)
+                    if (IsStarted)
                         buffData = gameDatabase.GetBuffData(buffID);
                 }
             }

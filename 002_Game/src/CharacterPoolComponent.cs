@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Ixtarex.Engine;
+using Ixtarex.Templates;
 
 namespace Game
 {
@@ -33,6 +34,18 @@ namespace Game
 		public Task<GameObject> GetCharacterAsync(string template, string name, Vector3 position, Quaternion rotation, CreateOptions options, FactionComponent faction = null)
 		{
 			return Task.FromResult(GetCharacter(template, null, name, position, rotation, options, null, faction));
+		}
+
+		/// <summary>
+		/// A character made from a template built in code on a template file (a hero's with its
+		/// overrides): the character of the file it derives from.
+		/// </summary>
+		public Task<GameObject> GetCharacterAsync(TObject template, string name, Vector3 position, Quaternion rotation, CreateOptions options, FactionComponent faction = null)
+		{
+			TObject fileTemplate = template;
+			while (string.IsNullOrEmpty(fileTemplate.SourceName) && fileTemplate.DeclaredBase != null)
+				fileTemplate = fileTemplate.DeclaredBase;
+			return GetCharacterAsync(fileTemplate.SourceName, name, position, rotation, options, faction);
 		}
 	}
 }

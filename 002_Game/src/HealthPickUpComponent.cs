@@ -17,7 +17,7 @@ namespace Game
             base.OnCreate();
             // Warms up HealVFX instances (the PrePool attribute gives 1 to 4) so the first pickup
             // does not load them on demand.
-            this.PrePool();
+            PoolHelper.PrePool(this);
         }
 
         protected override void ActivateEffect(CharacterComponent champion)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Ixtarex.Engine;
 
 namespace Game
@@ -40,6 +41,21 @@ namespace Game
 		{
 			FocusedCharacter = character;
 			FocusChanged?.Invoke(this, character);
+		}
+
+		// The texts waiting to pop over each character's bar, until its bar's next update.
+		readonly Dictionary<GameObject, List<CombatText>> combatTexts = new Dictionary<GameObject, List<CombatText>>();
+
+		/// <summary>
+		/// A text to pop over the target's bar (what the source did to it).
+		/// </summary>
+		public void AddCombatText(GameObject source, GameObject target, CombatText combatText)
+		{
+			if (target == null || combatText == null)
+				return;
+			if (!combatTexts.TryGetValue(target, out List<CombatText> texts))
+				combatTexts[target] = texts = new List<CombatText>();
+			texts.Add(combatText);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Game
 	/// destruction.
 	/// </summary>
 	[Component("Game Specific/Multiplayer/Player")]
-	public class PlayerComponent : Component
+	public partial class PlayerComponent : Component
 	{
 		public static readonly RoutedEvent<PlayerEventArgs> PlayerCreationEvent = new RoutedEvent<PlayerEventArgs>();
 

@@ -707,7 +707,7 @@ namespace Game
             character.spawnPoint = spawnPoint;
 			character.wakeUpTransmitter = this;
 
-            var stats = character.Stats;
+            var stats = character.GetComponent<StatsComponent>();
             stats.Init(characterSpawnInfo.ZeroBasedStar, characterSpawnInfo.ZeroBasedLevel);
 
             if (characterSpawnInfo.Gear != null)

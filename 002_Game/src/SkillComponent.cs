@@ -158,6 +158,7 @@ namespace Game
 		public virtual void StartSkill(int rngSeed)
 		{
 			Random = new GameRandom(rngSeed);
+			MeasureTriggeredSkillLatency();
 			SkillCurrentState = SkillState.SkillApplying;
 			UpdateEnabled();
 			OnStartSkill?.Invoke(this, EventArgs.Empty);

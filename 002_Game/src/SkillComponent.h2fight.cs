@@ -117,7 +117,7 @@ namespace Game
 		/// </summary>
 		protected ITargetable FindBestInitialTarget(ITargetable preferred, float range, bool mustSee = true)
 		{
-			TargetFilters filters = TargetFilters.Default;
+			TargetFilters filters = targetFilters;
 			if (preferred != null && IsFilterValid(preferred, filters, true, mustSee) && IsInRange(range, preferred))
 				return preferred;
 			return World.EnumerateActiveComponents<CharacterComponent>()

@@ -18,6 +18,12 @@ namespace Game
 		public const int LevelsPerStar = 10;
 
 		readonly Stats[] calculated = { Stats.Default, Stats.Default, Stats.Default };
+
+		/// <summary>
+		/// The base stage, which holds the modifiers: on a character, the character's own stats
+		/// (the one set of values and modifiers its fight reads).
+		/// </summary>
+		Stats BaseStats => GetComponent<CharacterComponent>()?.Stats ?? calculated[(int)CalculatedStatLevel.Base];
 		GameDatabase gameDatabase;
 		bool useMOBATables;
 		int star;
@@ -51,6 +57,7 @@ namespace Game
 		{
 			foreach (Stats stats in calculated)
 				stats.Set(Stats.Default);
+			BaseStats.Set(Stats.Default);
 		}
 
 		/// <summary>
@@ -61,7 +68,7 @@ namespace Game
 		{
 			this.star = star;
 			this.level = level;
-			Stats baseStats = calculated[(int)CalculatedStatLevel.Base];
+			Stats baseStats = BaseStats;
 			if (!TryGetRow(star, out _))
 				return;
 			baseStats.Set(GetTableStats(gameDatabase, useMOBATables, StatTable, star, level));
@@ -71,6 +78,9 @@ namespace Game
 
 		bool TryGetRow(int star, out float[] row)
 		{
+			// A character's stats read the world's game database unless InitDatabase chose one.
+			if (gameDatabase == null && GameObject != null)
+				gameDatabase = World.GetGlobalComponent<GameDatabase>();
 			return TryGetRow(gameDatabase, useMOBATables, StatTable, star, out row);
 		}
 
@@ -127,12 +137,12 @@ namespace Game
 
 		internal void AddStatModifier(CalculatedStatLevel statLevel, IStatModifier modifier)
 		{
-			calculated[(int)CalculatedStatLevel.Base].AddStatModifier(statLevel, modifier);
+			BaseStats.AddStatModifier(statLevel, modifier);
 		}
 
 		internal void RemoveStatModifier(CalculatedStatLevel statLevel, IStatModifier modifier)
 		{
-			calculated[(int)CalculatedStatLevel.Base].RemoveStatModifier(statLevel, modifier);
+			BaseStats.RemoveStatModifier(statLevel, modifier);
 		}
 
 		public void CalcPreCombatStats()
@@ -149,7 +159,7 @@ namespace Game
 		// The base stats with the modifiers of every stage up to this one, as the stats apply them.
 		void Calc(CalculatedStatLevel statLevel)
 		{
-			calculated[(int)statLevel].Set(calculated[(int)CalculatedStatLevel.Base].GetCalculatedStats(statLevel));
+			calculated[(int)statLevel].Set(BaseStats.GetCalculatedStats(statLevel));
 		}
 
 		/// <summary>
@@ -157,6 +167,8 @@ namespace Game
 		/// </summary>
 		public Stats GetCalculatedStats(CalculatedStatLevel statLevel)
 		{
+			if (statLevel == CalculatedStatLevel.Base)
+				return BaseStats.Copy();
 			return calculated[(int)statLevel].Copy();
 		}
 	}

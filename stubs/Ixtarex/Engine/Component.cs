@@ -31,7 +31,14 @@ namespace Ixtarex.Engine
 		// Before it is added to an object, a component belongs to the application's world.
 		public World World => GameObject?.World ?? GameApplication.Instance?.World;
 
-		public string Name => GameObject?.Name;
+		// The component's own name when one is given, else its object's.
+		public string Name
+		{
+			get { return name ?? GameObject?.Name; }
+			set { name = value; }
+		}
+
+		string name;
 
 		public bool IsStarted { get; internal set; }
 
