@@ -57,5 +57,22 @@ namespace Tests.Game
 			Assert.Equal(ClanOperationResult.Error, await bob.JoinClan(ct, carol.Clan.Id));
 			Assert.False(bob.HasClan);
 		}
+
+		[Fact]
+		public async Task AnInvitedPlayerJoinsByAcceptingAndReadsTheLeadersEdit()
+		{
+			ClanComponent alice = await Player("alice"), bob = await Player("bob");
+			Assert.Equal(ClanOperationResult.Error, await alice.InviteMember(ct, (string)bob.Session.FedId));
+			Assert.Equal(ClanOperationResult.Success, await alice.CreateClan(ct, "Owls", "Clan", null, 10, ClanMembership.OwnerApproved, null, null));
+			Assert.Equal(ClanOperationResult.Success, await alice.UpdateClan(ct, null, "Night watch", -1, null, null, int.MinValue, int.MinValue, null, new CustomProperties { { "alias", "OWL" } }));
+
+			Assert.Equal(ClanOperationResult.Success, await alice.InviteMember(ct, (string)bob.Session.FedId));
+			var invitation = Assert.Single(await bob.Session.GetService<SocialService>().GetPendingRequests(RequestObjectType.GroupInvitation, 100, 0, ct));
+			Assert.Equal(ClanOperationResult.Success, (await bob.AcceptPendingInvitationRequest(ct, invitation.Id)).Result);
+			Assert.Equal(alice.Clan.Id, bob.Clan.Id);
+			Assert.Equal(2, bob.Clan.Members.Count);
+			Assert.Equal("Night watch", bob.Clan.Description);
+			Assert.Equal("OWL", bob.Clan.CustomProperties.Get("alias", ""));
+		}
 	}
 }

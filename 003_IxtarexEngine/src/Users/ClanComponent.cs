@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json;
 
 namespace Ixtarex.Engine
 {
@@ -110,14 +111,40 @@ namespace Ixtarex.Engine
 		static int? Unset(int value) => value == int.MinValue ? (int?)null : value;
 
 		/// <summary>
-		/// Changes the player's clan copy: each field given (not null, a size above 0) replaces its
-		/// value, the custom properties are added or replaced (the clan service has no call for an
-		/// edit). The scores and filter are the search's, which the copy does not hold.
+		/// Edits the player's clan: each field given (not null, a size above 0) is written to the
+		/// clan service's field and replaces the copy's value; the custom properties given are added
+		/// to (or replace) the clan's. The scores and filter are the search's, which the copy does
+		/// not hold.
 		/// </summary>
-		public Task<ClanOperationResult> UpdateClan(CancellationToken ct, string name, string description, int maxMembers, ClanMembership membership, string avatarUrl, int matchmakingScore, int recommendationScore, string recommendationFilter, CustomProperties customProperties)
+		public async Task<ClanOperationResult> UpdateClan(CancellationToken ct, string name, string description, int maxMembers, ClanMembership membership, string avatarUrl, int matchmakingScore, int recommendationScore, string recommendationFilter, CustomProperties customProperties)
 		{
 			if (!HasClan)
-				return Task.FromResult(ClanOperationResult.Error);
+				return ClanOperationResult.Error;
+			var custom = new CustomProperties();
+			foreach (KeyValuePair<string, object> property in Clan.CustomProperties)
+				custom.AddOrReplace(property.Key, property.Value);
+			if (customProperties != null)
+				foreach (KeyValuePair<string, object> property in customProperties)
+					custom.AddOrReplace(property.Key, property.Value);
+			var fields = new Dictionary<string, object>
+			{
+				{ "name", name },
+				{ "description", description },
+				{ "member_limit", maxMembers > 0 ? (object)maxMembers : null },
+				{ "membership", membership == null ? null : (string)membership },
+				{ "avatar", avatarUrl },
+				{ "matchmaking_score", Unset(matchmakingScore) },
+				{ "recommendation_score", Unset(recommendationScore) },
+				{ "recommendation_filter", string.IsNullOrEmpty(recommendationFilter) ? null : recommendationFilter },
+				{ "custom", customProperties == null ? null : custom },
+			};
+			foreach (KeyValuePair<string, object> field in fields)
+			{
+				if (field.Value == null)
+					continue;
+				using (FedRequestMessage request = ClanApi.SetClanField(Session, Clan.Id, field.Key, JsonConvert.SerializeObject(field.Value)))
+					await Session.JsonRequest(request, ct);
+			}
 			if (name != null)
 				Clan.Name = name;
 			if (description != null)
@@ -129,10 +156,9 @@ namespace Ixtarex.Engine
 			if (avatarUrl != null)
 				Clan.AvatarUrl = avatarUrl;
 			if (customProperties != null)
-				foreach (KeyValuePair<string, object> property in customProperties)
-					Clan.CustomProperties.AddOrReplace(property.Key, property.Value);
+				Clan.CustomProperties = custom;
 			Cache?.Add(Clan);
-			return Task.FromResult(ClanOperationResult.Success);
+			return ClanOperationResult.Success;
 		}
 
 		/// <summary>
