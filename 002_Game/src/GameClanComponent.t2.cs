@@ -176,15 +176,14 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Tells the clan's chat of a member event when the operation succeeded (the message's loc id
-		/// names the event).
+		/// Tells the clan's chat that the member joined, when the operation succeeded (the loc id
+		/// names the join: "clan.ClanMemberJoined").
 		/// </summary>
 		void SendChatNotificationServer(ClanOperationResult result, string locId, ClanMember member, string sourceName, string repHeroId, string clanName)
 		{
-			if (result != ClanOperationResult.Success && result != ClanOperationResult.Valid)
+			if ((result != ClanOperationResult.Success && result != ClanOperationResult.Valid) || locId != "clan.ClanMemberJoined")
 				return;
-			var memberEvent = locId == "clan.ClanMemberJoined" ? ClanChatMemberEvent.guild_joined : ClanChatMemberEvent.guild_left;
-			SentMemberEventMessage(memberEvent, clanName ?? Clan?.Name ?? "", (string)member.FedId, member.Name, sourceName ?? "", repHeroId ?? "").FireAndForget();
+			SentMemberEventMessage(ClanChatMemberEvent.guild_joined, clanName ?? Clan?.Name ?? "", (string)member.FedId, member.Name, sourceName ?? "", repHeroId ?? "").FireAndForget();
 		}
 
 		/// <summary>
@@ -213,7 +212,7 @@ namespace Game
 				return GameClanOperationResult.NotInClan;
 			var specs = GetClanSpecs();
 			var gift = new JObject { ["name"] = specs.GiftType, ["value"] = specs.GiftAmount };
-			var body = new JObject { ["gifts"] = new JArray(gift), ["clan"] = Clan.Id };
+			var body = new JObject { ["gifts"] = new JArray(gift) };
 			var messaging = await World.Messaging.GetUserComponentAsync<MessagingSessionComponent>(FedId, ct);
 			bool allSent = true;
 			foreach (Credential credential in credentials)
