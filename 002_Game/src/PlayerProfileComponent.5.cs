@@ -79,6 +79,8 @@ namespace Game
 
             resetChampionLendingTimer?.Dispose();
             resetChampionLendingTimer = null;
+            nextRivalTimer?.Dispose();
+            nextRivalTimer = null;
             RegisterRequestShouldContinue(false);
 
             if (!World.IsServer())

@@ -74,7 +74,8 @@ namespace Game
 				.FirstOrDefault();
 			if (next == null)
 				return;
-			nextRivalTimer = new Timer(_ => NextRivalAvailable.Notify(next.Index), null, next.Time - now, Timeout.InfiniteTimeSpan);
+			// The player is told on the world's own thread.
+			nextRivalTimer = new Timer(_ => World?.Context.Post(state => NextRivalAvailable.Notify(next.Index), null), null, next.Time - now, Timeout.InfiniteTimeSpan);
 		}
 
 		/// <summary>
