@@ -13,8 +13,8 @@ namespace Game
 {
 	// The profile's members that its pieces 6, 7, 8 and 10 call: the friend requests' clean-up on
 	// the social service and its log, the dungeon scenario of a boss, the PTR profile switch
-	// answered as a request, the standard data service that the arena's maintenance cheat reads, the new
-	// and returning users' login calendars and their cheats.
+	// answered as a request, the standard data service that the arena's maintenance cheat reads,
+	// the new and returning users' login calendars and their cheats.
 	public partial class PlayerProfileComponent
 	{
 		// The player's friend requests from the social service: those received (PendingRequest) or
@@ -142,7 +142,7 @@ namespace Game
 		}
 
 		// The login calendar kept under key (its event's id) gives its next day now: its last claim
-		// is moved back one day, and offset days more.
+		// is set to the day before today, and offset days earlier.
 		public async Task<UserInterfaceRequestResponse> DebugForceNextDayRequest(CancellationToken ct, string key, int offset)
 		{
 			var request = this.RemoteRequest("DebugForceNextDayRequest", __FILE__, __METHOD__, __LINE__);
@@ -152,7 +152,7 @@ namespace Game
 			{
 				DailyLoginState state;
 				if (DailyLogin.TryGetValue(key, out state))
-					state.LastDailyLoginReward = state.LastDailyLoginReward.AddDays(-1 - offset);
+					state.LastDailyLoginReward = GetServerTime().Date.AddDays(-1 - offset);
 			});
 		}
 
