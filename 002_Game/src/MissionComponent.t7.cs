@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine;
-using Game.Util;
 
 namespace Game
 {
@@ -14,24 +13,16 @@ namespace Game
 			{
 				difficulty.LootTables = (difficulty.LootTableNames ?? string.Empty)
 					.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-					.Select(name => LoadLootTable(database, name.Trim()))
+					.Select(name => new LootTable(name.Trim()))
 					.ToList();
+				// A name that the database has no table of leaves its table empty.
+				difficulty.LootTables.ForEach(x => x.BuildFromDatabaseTable(database));
 				Database.Table table;
 				difficulty.Loadouts = !string.IsNullOrEmpty(difficulty.LoadoutTable) && database.Tables.TryGetValue(difficulty.LoadoutTable, out table)
 					? table.Rows.Select(r => (LevelLoadoutData)Database.LoadRow(table, r, typeof(LevelLoadoutData))).ToList()
 					: new List<LevelLoadoutData>();
 				difficulty.Loadouts.ForEach(x => x.aWorld = World);
 			}
-		}
-
-		// A loot table of the missions' database; empty when the database has none by that name.
-		static LootTable LoadLootTable(Database database, string name)
-		{
-			var lootTable = new LootTable { LootTableName = name };
-			Database.Table table;
-			if (database.Tables.TryGetValue(name, out table))
-				lootTable.LootTableDataList = TableLoader.LoadTable<LootTableDataListCollection<LootTableData>>(table).ToList();
-			return lootTable;
 		}
 	}
 }
