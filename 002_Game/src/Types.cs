@@ -296,7 +296,8 @@ namespace Game
     OutOfCombat,
     Cinematic,
     Spawn,
-    Menu
+    Menu,
+    Init
   }
 
   [Scriptable]
