@@ -133,13 +133,20 @@ namespace Ixtarex.Engine
 			return userInfos.TryGetValue(sns, out UserInfos infos) ? infos : null;
 		}
 
+		// A failed read keeps the last friends read: the sign-in itself went through.
 		private async Task ReadUserInfos(Sns sns, CancellationToken ct)
 		{
 			var infos = new UserInfos();
 			var type = sns.ToCredentialType();
-			var friends = await Session.GetService<SocialService>().ListConnections(ct: ct);
-			infos.Friends.AddRange(friends.Where(x => x.Credentials?.Any(c => c.CredentialType == type) ?? false));
-			userInfos[sns] = infos;
+			try
+			{
+				var friends = await Session.GetService<SocialService>().ListConnections(ct: ct);
+				infos.Friends.AddRange(friends.Where(x => x.Credentials?.Any(c => c.CredentialType == type) ?? false));
+				userInfos[sns] = infos;
+			}
+			catch (OnlineRequestFailedException)
+			{
+			}
 		}
 
 		/// <summary>
