@@ -303,7 +303,7 @@ namespace Game
             EventResponse response =
                 await PlatformService.KeywordSearchEvent(recruiterCredential, attributes, World.CancellationToken);
 
-            GLLogger.Log(response.ToString());
+            global::Ixtarex.GLogger.Log(response.ToString());
             return true;
         }
 
