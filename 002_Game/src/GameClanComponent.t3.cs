@@ -27,23 +27,11 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Invites a player (by fed id) to the player's clan: a request of the social service that
-		/// the player answers.
+		/// Invites a player (by fed id) to the player's clan.
 		/// </summary>
 		async Task<ClanOperationRequestResponse> GameSendFederatedInvitation(CancellationToken ct, string credential)
 		{
-			var response = new ClanOperationRequestResponse();
-			if (!HasClan || string.IsNullOrEmpty(credential))
-			{
-				response.ClanOperationResult = GameClanOperationResult.NotFound;
-				return response;
-			}
-			string target = credential.StartsWith("fed_id:") ? credential : "fed_id:" + credential;
-			string path = $"groups/{System.Uri.EscapeDataString(Clan.Id)}/invitations/{System.Uri.EscapeDataString(target)}";
-			using (var request = new FedRequestMessage(OnlineService.Social, path, Session, ClanApi.Scope) { Method = HttpMethod.Post })
-				await Session.JsonRequest(request, ct);
-			response.ClanOperationResult = GameClanOperationResult.Success;
-			return response;
+			return new ClanOperationRequestResponse { ClanOperationResult = ToGameResult(await InviteMember(ct, credential)) };
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 namespace Game
 {
 	// The profile's listening to the clan's chats (member events, guild war), the clan gifts
-	// received, the guild war's end rewards and the arena's revenge list.
+	// received, the guild war's end rewards and clan changes, the arena's revenge list.
 	public partial class PlayerProfileComponent
 	{
 		/// <summary>
@@ -75,6 +75,28 @@ namespace Game
 			ArenaRevengeOpponentList.Insert(0, entry);
 			if (ArenaRevengeOpponentList.Count > REVENGE_LIST_SIZE)
 				ArenaRevengeOpponentList.RemoveRange(REVENGE_LIST_SIZE, ArenaRevengeOpponentList.Count - REVENGE_LIST_SIZE);
+		}
+
+		/// <summary>
+		/// The player joined a clan (server): what it held of another clan's guild war is
+		/// dropped, so the joined clan's record is read when next needed.
+		/// </summary>
+		public void GW_PlayerJoinedClanServer(Clan clan)
+		{
+			if (GuildwarInfoCache != null && GuildwarInfoCache.ClanId != clan?.Id)
+				GuildwarInfoCache = null;
+			if (GuildwarRecord != null && GuildwarRecord.ClanId != clan?.Id)
+				SetGuildwarInfoServer(null);
+		}
+
+		/// <summary>
+		/// The part of a leaderboard around an entry that is not a player's (a clan's), at most
+		/// limit entries, with that entry as its own.
+		/// </summary>
+		async Task<Leaderboard.LeaderboardData> GetArbitraryLeaderboardData(string leaderboardId, string entryName, int limit)
+		{
+			Leaderboard leaderboard = Session.GetService<LeaderboardService>().GetLeaderboard(leaderboardId);
+			return await leaderboard.GetArbitraryEntry(entryName, limit, World.CancellationToken);
 		}
 
 		#region Clan chats
