@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using Game;
+using Ixtarex.Engine;
+using Ixtarex.Templates;
+using Xunit;
+
+namespace Tests.Game
+{
+	public class CharacterVFXTests
+	{
+		[Fact]
+		public void AnAnimationEventSpawnsTheEffectOfTheCharactersElementUntilTheEventsEffectsAreTakenAway()
+		{
+			new GameApplication(new string[0]);
+			TemplateManager.Default.SetTemplate("vfx_hit_fire.tx", new TObject());
+			World world = new World();
+			GameObject hero = world.Root.AddGameObject("Hero");
+			hero.AddComponent<TransformComponent>();
+			hero.AddComponent<HealthComponent>();
+			hero.AddComponent<CharacterComponent>().Element = Element.Fire;
+			MorphemeComponent morpheme = hero.AddComponent<MorphemeComponent>();
+			hero.AddComponent<CharacterAnimatorComponent>();
+			// The menu's effects component is made by its type, as a scene would.
+			Type vfxType = typeof(CharacterComponent).Assembly.GetType("Game.MenuCharacterVFXComponent");
+			Component vfx = hero.AddComponent(vfxType);
+			object hit = Activator.CreateInstance(vfxType.BaseType.GetNestedType("VFXByEvent"));
+			hit.GetType().GetProperty("EventName").SetValue(hit, "hit");
+			hit.GetType().GetProperty("VFXPath").SetValue(hit, "vfx_hit.tx");
+			hit.GetType().GetProperty("UseAutomaticTemplateSelectionByElement").SetValue(hit, true);
+			((IList)vfxType.GetProperty("VFXByEvents").GetValue(vfx)).Add(hit);
+			world.Update();
+
+			var discreteEvent = (EventHandler<MorphemeEventArgs>)typeof(MorphemeComponent).GetField("OnDiscreteEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(morpheme);
+			discreteEvent(morpheme, new MorphemeEventArgs { EventName = "other" });
+			Assert.Null(hero.GetChildByName("vfx_hit_fire"));
+			discreteEvent(morpheme, new MorphemeEventArgs { EventName = "hit" });
+			GameObject effect = hero.GetChildByName("vfx_hit_fire");
+			Assert.NotNull(effect);
+
+			((ICharacterVFXComponent)vfx).DestroyVFXForEvent("hit");
+			Assert.True(effect.IsDisposed());
+		}
+	}
+}
