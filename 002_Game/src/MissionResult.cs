@@ -21,9 +21,10 @@ namespace Game
 			Cancelled,
 			Timeout,
 			NotEnoughSpeedStones,
-			Win,
-			Complete,
-			Lose,
+			// A match's win and loss are a mission's success and failure.
+			Win = Success,
+			Lose = Failed,
+			Complete = NotEnoughSpeedStones + 1,
 			Abandon,
 			PlayerDead,
 			PlayerRun,
