@@ -15,19 +15,6 @@ namespace Game
 {
 	public partial class PlayerProfileComponent
 	{
-        public bool ClanUnlocked
-        {
-            get
-            {
-                if (MainHeroList.Value < 5)
-                {
-                    return false;
-                }
-
-                return true;
-            }
-        }
-
         [RegisterHandleRequest("UpgradeOutfitRequest")]
         public async Task<UpgradeOutfitResponse> UpgradeOutfit(string outfitID, Element element)
         {
@@ -169,12 +156,6 @@ namespace Game
 
             return response;
         }
-		
-		public IAsyncEnumerator<PlayerProfileComponent> InspectRequest(string fedIdentifier)
-		{
-			IRequestResponseHandler handler = World.GetGlobalComponent<CrmComponent>();
-			return handler.HandleRequestEnumerate<PlayerProfileComponent>(r => r.InspectResponse(fedIdentifier).Then(p => r.MergeAsync(p)));
-		}
 		
         [RegisterHandleRequest("DebugOutfitUnequipAllChampionsTask")]
         public async Task DebugOutfitUnequipAllChampions()
