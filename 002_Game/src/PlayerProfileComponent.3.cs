@@ -83,16 +83,16 @@ namespace Game
             set { NotifySet(ref wantsNonDevErrorMessages, value); }
         }
 
-        public PlayerStats SavedStats { get; set; }
+        public PlayerStats SavedStats { get; set; } = new PlayerStats();
 
         [SyncReliable]
         [TemplateIgnore(true)]
-        public PlayerStatsCombo PlayerStats { get; private set; }
+        public PlayerStatsCombo PlayerStats { get; private set; } = new PlayerStatsCombo();
 
         [SyncReliable]
         [TemplateIgnore(false)]
         [Category("Profile")]
-        public List<PlayerBoost> PlayerBoosts { get; private set; }
+        public List<PlayerBoost> PlayerBoosts { get; private set; } = new List<PlayerBoost>();
 
         /// <summary>
         /// Maps a currency id to a boost stat type. Soft, Exp and Pvp must match exactly, while

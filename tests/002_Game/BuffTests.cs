@@ -10,7 +10,8 @@ namespace Tests.Game
 		[Fact]
 		public void ABuffChangesTheCharactersStatsUntilItRunsOut()
 		{
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			GameObject go = world.Root.AddGameObject("Character");
 			CharacterComponent character = go.AddComponent<CharacterComponent>();
 			character.Stats[Stats.Type.MoveSpeed] = 4;

@@ -12,12 +12,13 @@ namespace Tests.Game
 		[Fact]
 		public void AnAnimationEventSpawnsTheEffectOfTheCharactersElementUntilTheEventsEffectsAreTakenAway()
 		{
-			new GameApplication(new string[0]);
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			TemplateManager.Default.SetTemplate("vfx_hit_fire.tx", new TObject());
-			World world = new World();
 			GameObject hero = world.Root.AddGameObject("Hero");
 			hero.AddComponent<TransformComponent>();
 			hero.AddComponent<HealthComponent>();
+			hero.AddComponent<BuffComponent>();
 			hero.AddComponent<CharacterComponent>().Element = Element.Fire;
 			MorphemeComponent morpheme = hero.AddComponent<MorphemeComponent>();
 			hero.AddComponent<CharacterAnimatorComponent>();

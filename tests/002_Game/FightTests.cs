@@ -8,12 +8,10 @@ namespace Tests.Game
 	{
 		static CharacterComponent Character(World world, string name, float x, FactionComponent faction)
 		{
-			GameObject go = world.Root.AddGameObject(name);
-			go.AddComponent<TransformComponent>();
-			HealthComponent health = go.AddComponent<HealthComponent>();
+			CharacterComponent character = GameWorld.Character(world, name);
+			HealthComponent health = character.GameObject.AddComponent<HealthComponent>();
 			health.Max = 10;
 			health.RestoreToFullHealth();
-			CharacterComponent character = go.AddComponent<CharacterComponent>();
 			character.TeleportCharacter(new Vector3(x, 0, 0), false);
 			character.SetFaction(faction);
 			return character;
@@ -24,7 +22,8 @@ namespace Tests.Game
 		[Fact]
 		public void AFoesDeathIsToldToItsHunterAndToTheWorld()
 		{
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			FactionComponent blue = world.Root.AddGameObject("Blue").AddComponent<FactionComponent>();
 			CharacterComponent hunter = Character(world, "Hunter", 0, blue), prey = Character(world, "Prey", 5, null);
 			FoeComponent foes = hunter.GameObject.AddComponent<FoeComponent>();
@@ -46,7 +45,8 @@ namespace Tests.Game
 		[Fact]
 		public void ACharacterJoinsTheNearestLaneOfItsFaction()
 		{
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			FactionComponent blue = world.Root.AddGameObject("Blue").AddComponent<FactionComponent>();
 			FactionComponent red = world.Root.AddGameObject("Red").AddComponent<FactionComponent>();
 			LaneComponent Lane(string name, float z, FactionComponent faction)
@@ -87,7 +87,8 @@ namespace Tests.Game
 			[Fact]
 		public void TheTacticalModePutsOnlyThePlayersCharactersUnderCommand()
 		{
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			FactionComponent player = world.Root.AddGameObject("Player").AddComponent<FactionComponent>();
 			player.IsPlayerFaction = true;
 			FactionComponent enemy = world.Root.AddGameObject("Enemy").AddComponent<FactionComponent>();

@@ -12,7 +12,10 @@ namespace Tests.Game
 		[Fact]
 		public async Task ARealMoneyPurchaseEndsUnpaidAndGrantsNothing()
 		{
+			using var online = new OnlineServer.Server().Start();
+			new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl });
 			World world = new World();
+			world.Global.AddComponent<GameMatchmakingComponent>();
 			Type type = typeof(ShopItem).Assembly.GetType("Game.GameIapStoreComponent");
 			IapStoreComponent store = (IapStoreComponent)world.Global.AddComponent(type);
 			bool refreshed = false, completed = false;

@@ -9,11 +9,12 @@ namespace Tests.Game
 		[Fact]
 		public void APetRunsToItsOwnerOnceFarAndIdlesBesideIt()
 		{
-			new GameApplication(new string[0]);
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			GameObject ownerObject = world.Root.AddGameObject("Owner");
 			ownerObject.AddComponent<TransformComponent>();
 			ownerObject.AddComponent<HealthComponent>();
+			ownerObject.AddComponent<BuffComponent>();
 			CharacterComponent owner = ownerObject.AddComponent<CharacterComponent>();
 			GameObject petObject = world.Root.AddGameObject("Pet");
 			petObject.AddComponent<MorphemeComponent>();

@@ -8,9 +8,7 @@ namespace Tests.Game
 	{
 		static CharacterComponent Character(World world, float x)
 		{
-			GameObject go = world.Root.AddGameObject("Character");
-			go.AddComponent<TransformComponent>();
-			CharacterComponent character = go.AddComponent<CharacterComponent>();
+			CharacterComponent character = GameWorld.Character(world, "Character");
 			character.HitBoxRadius = 0.5f;
 			character.TeleportCharacter(new Vector3(x, 0, 0), false);
 			return character;
@@ -19,7 +17,8 @@ namespace Tests.Game
 		[Fact]
 		public void ASkillFiresInRangeThenWaitsForItsCooldown()
 		{
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			CharacterComponent caster = Character(world, 0);
 			SkillComponent skill = caster.GameObject.AddGameObject("Skill").AddComponent<SkillComponent>();
 			skill.Range = 3;
@@ -45,12 +44,13 @@ namespace Tests.Game
 			[Fact]
 		public void ASkillWaitsForTheApplyingOneAndItsDelayedStepsRunOnTime()
 		{
-			World world = new World();
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
 			CharacterComponent caster = Character(world, 0);
 			HealthComponent health = caster.GameObject.AddComponent<HealthComponent>();
 			health.Max = 10;
 			health.RestoreToFullHealth();
-			SkillManagerComponent skills = caster.GameObject.AddComponent<SkillManagerComponent>();
+			SkillManagerComponent skills = caster.SkillManager;
 			SkillComponent first = caster.GameObject.AddGameObject("First").AddComponent<SkillComponent>();
 			SkillComponent second = caster.GameObject.AddGameObject("Second").AddComponent<SkillComponent>();
 			world.Update();

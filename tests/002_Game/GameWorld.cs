@@ -1,0 +1,36 @@
+using System.Linq;
+using Game;
+using Ixtarex.Engine;
+
+namespace Tests.Game
+{
+	/// <summary>
+	/// A world as the game's scene makes it: its client, pointed at the online server stand-in, with
+	/// the game's matchmaking, and the design tables (the buffs that the characters' states read) on
+	/// the scene's components; and a character as the game makes it, animated, with its buffs and skills.
+	/// </summary>
+	static class GameWorld
+	{
+		public static World Create(OnlineServer.Server online)
+		{
+			new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl });
+			new Database("Design/Combat_Data.xlsx").AddTable("Buffs", new[] { "Id", "Category" },
+				new[] { "Stun", "FreezeStun", "Sleep", "Fear", "Provoke", "Root" }.Select(id => new object[] { id, id }).ToArray());
+			World world = new World();
+			world.Global.AddComponent<GameMatchmakingComponent>();
+			world.SceneComponents.AddComponent<GameDatabase>();
+			return world;
+		}
+
+		public static CharacterComponent Character(World world, string name)
+		{
+			GameObject go = world.Root.AddGameObject(name);
+			go.AddComponent<TransformComponent>();
+			go.AddComponent<BuffComponent>();
+			go.AddComponent<SkillManagerComponent>();
+			go.AddComponent<MorphemeComponent>();
+			go.AddComponent<CharacterAnimatorComponent>();
+			return go.AddComponent<CharacterComponent>();
+		}
+	}
+}
