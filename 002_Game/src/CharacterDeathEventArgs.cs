@@ -10,5 +10,7 @@ namespace Game
 		public CharacterComponent Character { get; set; }
 
 		public DamageReceivedEventArgs Damage { get; set; }
+
+		public Ixtarex.Engine.GameObject Killer => Damage?.Inflictor;
 	}
 }

@@ -45,6 +45,18 @@ namespace Game
 
 		HealthComponent health;
 
+		public class DestructibleDeathEventArgs : System.EventArgs
+		{
+			public DestructibleComponent Destructible { get; set; }
+
+			public GameObject Killer { get; set; }
+		}
+
+		/// <summary>
+		/// A destructible broke (the world hears of every one).
+		/// </summary>
+		public static readonly RoutedEvent<DestructibleDeathEventArgs> DestructibleDeathEvent = new RoutedEvent<DestructibleDeathEventArgs>();
+
 		public override void OnStart()
 		{
 			base.OnStart();
@@ -64,6 +76,7 @@ namespace Game
 		{
 			Vector3 direction = e.Inflictor != null ? (GameObject.WorldPosition - e.Inflictor.WorldPosition).WithY(0) : Vector3.Zero;
 			ActivateDestructible(direction.IsZero ? direction : direction.GetNormalized());
+			World.RaiseEvent(DestructibleDeathEvent, new DestructibleDeathEventArgs { Destructible = this, Killer = e.Inflictor });
 		}
 
 		/// <summary>

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Ixtarex.DeltaDNA;
 using Ixtarex.Engine;
-using Currency = Game.ExchangeCurrencyComponent.Currency;
-using Energy = Game.ExchangeCurrencyComponent.Energy;
-using CurrencyType = Game.ExchangeCurrencyComponent.Currency.Type;
+using Currency = Game.Currency;
+using Energy = Game.Energy;
+using CurrencyType = Game.Currency.Type;
 using Game.Tracking;
 
 namespace Game

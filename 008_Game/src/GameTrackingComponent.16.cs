@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.DeltaDNA;
-using Ixtarex.Logic;
 using Ixtarex.UI.Achievement;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,15 +1,11 @@
 using System;
 using System.Linq;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Assets;
 using Ixtarex.Engine.AudioInternal;
 using Ixtarex.Engine.Lifecycle;
 using Ixtarex.Engine.Math;
-using Ixtarex.Engine.Network;
-using Ixtarex.Engine.OnlinePlatform;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.DeltaDNA;
-using DownloadableContent;
 using Game.Tracking;
 using Ixtarex.Engine.UI.Controls;
 using UserInterface.Managers;
@@ -17,7 +13,6 @@ using UserInterface.Managers;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using System.Threading;
-using Ixtarex.Tracking;
 using Ixtarex.Util;
 
 namespace Game
@@ -65,7 +60,7 @@ namespace Game
             {
                 // The restart flag is consumed once. The first HUB load after a restart is tracked
                 // as Restart and clears the flag; later HUB loads take the OpenFromHub2 path.
-                if (rm.Environment == RootManager.EnvironmentTypes.HUB && isRestart)
+                if (rm.Environment == RootManager.EnvironmentTypes.Metagame && isRestart)
                 {
                     TrackLoadingTimeStarted(LoadingModes.Restart, false);
                     this.isRestart = false;
@@ -73,10 +68,10 @@ namespace Game
                 }
                 switch (rm.Environment)
                 {                    
-                    case RootManager.EnvironmentTypes.HUB:
+                    case RootManager.EnvironmentTypes.Metagame:
                         TrackLoadingTimeStarted(LoadingModes.OpenFromHub2);
                         break;
-                    case RootManager.EnvironmentTypes.LEVEL:
+                    case RootManager.EnvironmentTypes.Action:
                         TrackLoadingTimeStarted(LoadingModes.Restart);
                         break;
                 }
@@ -121,7 +116,7 @@ namespace Game
             if(gameMatchMakingCmp != null)
             {
                 gameMatchMakingCmp.LobbyStateChanged += mk_lobbyUpdated;
-                gameMatchMakingCmp.ClientMobaInteractionEvent += mk_clientMobaInteraction;
+                if (multiplayerCmp != null) multiplayerCmp.ClientMobaInteractionEvent += mk_clientMobaInteraction;
             }
             if (clientMatchMakingCmp != null)
             {
@@ -212,7 +207,7 @@ namespace Game
             RootManager rm = (swf.Stage as DisplayObjectContainer)?.GetChildByName(UserInterface.Config.Global.RootName) as RootManager;
             // Bridge handlers are detached only for HUB and LEVEL roots, matching the environments
             // that attached them in SwpCmp_CreateRootEvent.
-            if (rm != null  && (rm.Environment == RootManager.EnvironmentTypes.HUB || rm.Environment == RootManager.EnvironmentTypes.LEVEL))
+            if (rm != null  && (rm.Environment == RootManager.EnvironmentTypes.Metagame || rm.Environment == RootManager.EnvironmentTypes.Action))
             {
                 rm.RootInitialized -= OnMenuStackInit;
                 var bridge = rm.GetBridge<UserInterface.Bridges.Tracking.TrackingBridge>();
@@ -237,7 +232,7 @@ namespace Game
             // Unlike the destroy handler, this assumes the stage and root exist. A missing root
             // here throws on rm.Environment.
             RootManager rm = (swc.Stage as DisplayObjectContainer).GetChildByName(UserInterface.Config.Global.RootName) as RootManager;
-            if(rm.Environment == RootManager.EnvironmentTypes.HUB || rm.Environment == RootManager.EnvironmentTypes.LEVEL)
+            if(rm.Environment == RootManager.EnvironmentTypes.Metagame || rm.Environment == RootManager.EnvironmentTypes.Action)
             {
                 rm.RootInitialized += OnMenuStackInit;
                 var bridge = rm.GetBridge<UserInterface.Bridges.Tracking.TrackingBridge>();

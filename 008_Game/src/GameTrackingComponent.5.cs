@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UserInterface.Bridges.Inventory;
 using UserInterface.Bridges.Progression;
 using UserInterface.Bridges.Quest;
 using UserInterface.Bridges.Shop;

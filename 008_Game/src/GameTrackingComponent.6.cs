@@ -11,7 +11,6 @@ using UserInterface.Bridges.Chat;
 using UserInterface.Bridges;
 using UserInterface.Managers;
 using Game.Tracking;
-using Ixtarex.Engine.Utility;
 using Newtonsoft.Json.Converters;
 using UserInterface.Config;
 using UserInterface.Shared.DataObjects;

@@ -8,7 +8,6 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
 using Ixtarex.OnlinePlatform;
 using Newtonsoft.Json.Linq;
-using Logger = Ixtarex.OnlinePlatform.Logger;
 
 namespace Game
 {

@@ -137,7 +137,7 @@ namespace Game
         /// Reports each change of lobby or match action. A repeat of the previous action or "none"
         /// is ignored, so each transition is recorded once.
         /// </summary>
-        private void mk_clientMobaInteraction(object sender, GameMatchmakingComponent.ClientMobaInteractionEventArgs e)
+        private void mk_clientMobaInteraction(object sender, MultiplayerComponent.ClientMobaInteractionEventArgs e)
         {
             var gameID = "";
             var mPeak = 0;

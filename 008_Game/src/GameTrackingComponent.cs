@@ -350,7 +350,7 @@ namespace Game
                 if (gameMatchMakingCmp != null)
                 {
                     gameMatchMakingCmp.LobbyStateChanged -= mk_lobbyUpdated;
-                    gameMatchMakingCmp.ClientMobaInteractionEvent -= mk_clientMobaInteraction;
+                    if (multiplayerCmp != null) multiplayerCmp.ClientMobaInteractionEvent -= mk_clientMobaInteraction;
                 }
                 if (clientMatchMakingCmp != null)
                 {
