@@ -63,26 +63,26 @@ namespace Game
 
                 // Name resolution falls back in order: first Bought, then Item, then the enum
                 // parse of BundleName. A failed TryParse leaves itemName at its default value.
-                if (itemName == Tracking.ItemName.NULL)
+                if (itemName == Tracking.ItemName.undefined)
                 {
                     itemName = GetItemName(((CurrencySpentArgs)x).Item);
                 }
 
-                if (itemName == Tracking.ItemName.NULL)
+                if (itemName == Tracking.ItemName.undefined)
                 {
                     Enum.TryParse(((CurrencySpentArgs)x).BundleName, out itemName);
                 }
 
                 GetCurrencyPaid(((CurrencySpentArgs)x).Id, ((CurrencySpentArgs)x).Quantity, out currencyID, out currencyAmount);
 
-                bool hasSecondaryCur = ((CurrencySpentArgs)x).SecondCurrency != Tracking.ItemName.NULL;
-                Tracking.ItemName secondaryCur = hasSecondaryCur ? ((CurrencySpentArgs)x).SecondCurrency : Tracking.ItemName.NULL;
+                bool hasSecondaryCur = ((CurrencySpentArgs)x).SecondCurrency != Tracking.ItemName.undefined;
+                Tracking.ItemName secondaryCur = hasSecondaryCur ? ((CurrencySpentArgs)x).SecondCurrency : Tracking.ItemName.undefined;
                 int secondaryCurQ = hasSecondaryCur ? ((CurrencySpentArgs)x).QuantitySecondCurrency : 0;
 
                 // With no recognised primary currency and an id containing EVENT, the spend is
                 // treated as an event-shop disc payment. The raw id is kept as the reported name
                 // for the second currency.
-                if (currencyID == Tracking.Currency.NULL && secondaryCur == Tracking.ItemName.NULL &&
+                if (currencyID == Tracking.Currency.undefined && secondaryCur == Tracking.ItemName.undefined &&
                     ((CurrencySpentArgs)x).Id.ToUpper().Contains("EVENT"))
                 {
                     secondaryCur = Tracking.ItemName.EventDiscShop1;
@@ -101,7 +101,7 @@ namespace Game
                     if (x != y && !((CurrencySpentArgs)y).IsTracked && ((CurrencySpentArgs)x).SummonLink == ((CurrencySpentArgs)y).SummonLink)
                     {
                         ((CurrencySpentArgs)y).IsTracked = true;
-                        bool yHasSecondaryCurrency = ((CurrencySpentArgs)y).SecondCurrency != Tracking.ItemName.NULL;
+                        bool yHasSecondaryCurrency = ((CurrencySpentArgs)y).SecondCurrency != Tracking.ItemName.undefined;
                         GetCurrencyPaid(((CurrencySpentArgs)y).Id, ((CurrencySpentArgs)y).Quantity, out currencyID, out currencyAmount);
                         secondaryCur = yHasSecondaryCurrency ? ((CurrencySpentArgs)x).SecondCurrency : secondaryCur;
                         secondaryCurQ = yHasSecondaryCurrency ? ((CurrencySpentArgs)x).QuantitySecondCurrency : secondaryCurQ;
@@ -148,14 +148,14 @@ namespace Game
                     // When the lookup fails, this falls back in order: champion bundle, then
                     // shard-bundle secondary currency, then the generic gacha name. After this
                     // block itemName is never NULL.
-                    if (itemName == Tracking.ItemName.NULL)
+                    if (itemName == Tracking.ItemName.undefined)
                     {
                         string bundleName = ((CurrencySpentArgs)x).BundleName;
                         // This only probes whether the bundle is a champion bundle. On success the
                         // parsed value is discarded and replaced by the fixed champion-unlock
                         // name.
                         Enum.TryParse("CHAMPIONS_" + bundleName.ToUpper(), out itemName);
-                        if (itemName != Tracking.ItemName.NULL)
+                        if (itemName != Tracking.ItemName.undefined)
                         {
                             itemName = Tracking.ItemName.ChampionSelectChampionUnlockedCurrency1;
                         }
@@ -196,7 +196,7 @@ namespace Game
                     trackingVariables.GearID = "";
                     trackingVariables.IsPiedestal = isPiedestalClicked ? 1 : 0;
                     trackingVariables.TleID = TLENumber;
-                    trackingVariables.KeepStats = Tracking.YesNo.No;
+                    trackingVariables.KeepStats = Tracking.YesNo.NO;
                     trackingVariables.joker = jokerSpentAmount;
                     trackingVariables.ContentID = "";
                     trackingVariables.DDNAName = tempDDnaName;
@@ -210,7 +210,7 @@ namespace Game
         {
             // Events with no action are never recorded, so the transaction and the guild
             // contribution are skipped too.
-            if (args.Action == Tracking.SpendAction.NULL)
+            if (args.Action == Tracking.SpendAction.TRACKING_TODO)
             {
                 return;
             }
@@ -222,22 +222,22 @@ namespace Game
 
             // Balances are read before the event is sent. Whether they already reflect this spend
             // depends on when the caller deducts it.
-            int currentPVPGemAmount = profile.GetCurrencyAmount(Currency.Type.PVPGem.ToString());
+            int currentPVPGemAmount = profile.GetCurrencyAmount("PVPGem");
 
             int currentEnergyAmount = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
-            int currentPVEEnergyAmount = profile.GetEnergyAmount(Energy.Type.RaidEnergy.ToString());
+            int currentPVEEnergyAmount = profile.GetEnergyAmount("RaidEnergy");
 
-            int currentGoldAmount = profile.GetCurrencyAmount(Currency.Type.Gold.ToString());
-            int currentGemAmount = profile.GetCurrencyAmount(Currency.Type.Gem.ToString());
-            int currentGuildCoinAmount = profile.GetCurrencyAmount(Currency.Type.GuildCurrency.ToString());
+            int currentGoldAmount = profile.GetCurrencyAmount(Currency.Type.Soft.ToString());
+            int currentGemAmount = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
+            int currentGuildCoinAmount = profile.GetCurrencyAmount("GuildCurrency");
 
-            int currentCommoDiscAmount = profile.GetCurrencyAmount(Currency.Type.CommonDisc.ToString());
-            int currentRareDiscAmount = profile.GetCurrencyAmount(Currency.Type.RareDisc.ToString());
-            int currentLeggendaryDiscAmount = profile.GetCurrencyAmount(Currency.Type.LegendaryDisc.ToString());
-            int currentRareShardAmount = profile.GetCurrencyAmount(Currency.Type.RareShard.ToString());
-            int currentLeggendaryShardAmount = profile.GetCurrencyAmount(Currency.Type.LegendaryShard.ToString());
-            int currentMythicalShardAmount = profile.GetCurrencyAmount(Currency.Type.MythicalShard.ToString());
-            int currentJokerShardAmount = profile.GetCurrencyAmount(Currency.Type.JokerShard.ToString());
+            int currentCommoDiscAmount = profile.GetCurrencyAmount("CommonDisc");
+            int currentRareDiscAmount = profile.GetCurrencyAmount("RareDisc");
+            int currentLeggendaryDiscAmount = profile.GetCurrencyAmount("LegendaryDisc");
+            int currentRareShardAmount = profile.GetCurrencyAmount("RareShard");
+            int currentLeggendaryShardAmount = profile.GetCurrencyAmount("LegendaryShard");
+            int currentMythicalShardAmount = profile.GetCurrencyAmount("MythicalShard");
+            int currentJokerShardAmount = profile.GetCurrencyAmount("JokerShard");
 
             // The tracked current screen takes priority. The event's own location is used only
             // when no screen is set (value 0).
@@ -269,7 +269,7 @@ namespace Game
 
             // When the second currency is SNK and there is no primary currency, the primary amount
             // is reported as 0.
-            if (args.SecondCurrency.ToString().ToUpper().Contains("SNK") && args.CurrencyID == Tracking.Currency.NULL)
+            if (args.SecondCurrency.ToString().ToUpper().Contains("SNK") && args.CurrencyID == Tracking.Currency.undefined)
             {
                 args.CurrencyAmount = 0;
             }
@@ -292,7 +292,7 @@ namespace Game
                 args.ItemLevel = 0;
             }
 
-            if (args.Action == Tracking.SpendAction.Campaign_stage_end && args.Item == Tracking.ItemName.NULL)
+            if (args.Action == Tracking.SpendAction.Campaign_stage_end && args.Item == Tracking.ItemName.undefined)
             {
                 args.ItemAmount = 0;
             }
@@ -377,12 +377,12 @@ namespace Game
                 }
 
 
-                if (args.Item != Tracking.ItemName.NULL)
+                if (args.Item != Tracking.ItemName.undefined)
                 {
                     productReceived.AddItem(args.Item.ToString(), GetCategoryItem(args.Item.ToString()), args.ItemAmount);
                 }
 
-                if (args.PackName != Tracking.ItemName.NULL)
+                if (args.PackName != Tracking.ItemName.undefined)
                 {
                     productReceived.AddItem(args.PackName.ToString(), "PACK", 1);
                 }
@@ -399,7 +399,7 @@ namespace Game
 
                 // The DDNA name, when set, replaces the enum name of the second currency so the
                 // event-shop id is reported as spent.
-                if (args.SecondCurrency != Tracking.ItemName.NULL)
+                if (args.SecondCurrency != Tracking.ItemName.undefined)
                 {
                     if (args.DDNAName == null || args.DDNAName == "")
                     {
@@ -468,7 +468,7 @@ namespace Game
                         string energyChecked = "";
                         if (args.CurrencyID == Tracking.Currency.RaidEnergy)
                         {
-                            energyChecked = Energy.Type.RaidEnergy.ToString();
+                            energyChecked = "RaidEnergy";
                         }
                         else if (args.CurrencyID == Tracking.Currency.Energy)
                         {
@@ -501,11 +501,11 @@ namespace Game
                         }
                         else if (clanCmp.Clan.Me.GetRank() == ClanHierarchy.Leader)
                         {
-                            p_rank = Tracking.GuildRank.Leader;
+                            p_rank = Tracking.GuildRank.LEADER;
                         }
                         else if (clanCmp.Clan.Me.GetRank() == ClanHierarchy.Officer)
                         {
-                            p_rank = Tracking.GuildRank.Officer;
+                            p_rank = Tracking.GuildRank.OFFICER;
                         }
 
                         p_args.rank = p_rank;
@@ -524,13 +524,13 @@ namespace Game
         {
             currencyName = 0;
             amount = 0;
-            bool isGem = currencyUsed == Currency.Type.Gem.ToString();
-            bool isGold = currencyUsed == Currency.Type.Gold.ToString();
-            bool isPVPGem = currencyUsed == Currency.Type.PVPGem.ToString();
-            bool isPVPCoin = currencyUsed == Currency.Type.PVPCoin.ToString();
+            bool isGem = currencyUsed == Currency.Type.Hard.ToString();
+            bool isGold = currencyUsed == Currency.Type.Soft.ToString();
+            bool isPVPGem = currencyUsed == "PVPGem";
+            bool isPVPCoin = currencyUsed == Currency.Type.Pvp.ToString();
             bool isEnergy = currencyUsed == Energy.Type.Energy.ToString();
-            bool isGuild = currencyUsed == Currency.Type.GuildCurrency.ToString();
-            bool isLeggCoin = currencyUsed == Currency.Type.LegendaryDisc.ToString();
+            bool isGuild = currencyUsed == "GuildCurrency";
+            bool isLeggCoin = currencyUsed == "LegendaryDisc";
 
 
             if (isGem)
@@ -563,15 +563,15 @@ namespace Game
             }
             else if (currencyUsed == "GoldSkull")
             {
-                currencyName = Tracking.Currency.GoldSkull;
+                currencyName = Tracking.Currency.GOLDSKULL;
             }
             else if (currencyUsed == "SilverSkull")
             {
-                currencyName = Tracking.Currency.SilverSkull;
+                currencyName = Tracking.Currency.SILVERSKULL;
             }
             else if (currencyUsed == "BronzeSkull")
             {
-                currencyName = Tracking.Currency.BronzeSkull;
+                currencyName = Tracking.Currency.BRONZESKULL;
             }
 
             amount = amountUsed;

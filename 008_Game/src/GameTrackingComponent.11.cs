@@ -25,7 +25,7 @@ namespace Game
 			}
 			TrackItemIncomes(
 					"",
-					Game.Tracking.IncomeCriteria.Undefined,
+					Game.Tracking.IncomeCriteria.undefined,
 					IncomeSource.TWTITCH_QUEST_WIN,
 					0,
 					0,
@@ -34,20 +34,20 @@ namespace Game
 					0,
 					0,
 					0,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
 					0,
 					0,
 					0,
 					0,
 					0,
 					0,
-					MissionName.Undefined,
-					MissionType.Undefined,
+					MissionName.undefined,
+					MissionType.undefined,
 					auxElement,
 					"",
 					"");
@@ -72,7 +72,7 @@ namespace Game
 			}
 			TrackItemIncomes(
 					"",
-					Game.Tracking.IncomeCriteria.Undefined,
+					Game.Tracking.IncomeCriteria.undefined,
 					IncomeSource.CC_OUTFITS,
 					0,
 					0,
@@ -81,20 +81,20 @@ namespace Game
 					0,
 					0,
 					0,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
-					ItemName.Undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
 					0,
 					0,
 					0,
 					0,
 					0,
 					0,
-					MissionName.Undefined,
-					MissionType.Undefined,
+					MissionName.undefined,
+					MissionType.undefined,
 					auxElement,
 					"",
 					"");
@@ -109,7 +109,7 @@ namespace Game
 		{
 			int step = 0;
 			int countNoTrack = 0;
-			IncomeCriteria incomeCriteria = IncomeCriteria.Undefined;
+			IncomeCriteria incomeCriteria = IncomeCriteria.undefined;
 			Product product = null;
 			Product productRev = null;
 			// If the deltaDNA types cannot be built, the exception is swallowed and product stays
@@ -203,8 +203,8 @@ namespace Game
 			ItemName[] trackNames = new ItemName[6];
 			string[] auxElement = new string[]{"", "", "", "", "", ""};
 
-			MissionName missionName = MissionName.Undefined;
-			MissionType missionType = MissionType.Undefined;
+			MissionName missionName = MissionName.undefined;
+			MissionType missionType = MissionType.undefined;
 			string tle = "";
 			
 			if (items[0] is LevelRewardData)
@@ -222,7 +222,7 @@ namespace Game
 			// A coop chest with no criteria found from spending still defaults to COOP. This runs
 			// after the TLE lookup above, so that lookup only sees a criteria derived from
 			// spending.
-			if (source == IncomeSource.C_CHEST && incomeCriteria == IncomeCriteria.Undefined)
+			if (source == IncomeSource.C_CHEST && incomeCriteria == IncomeCriteria.undefined)
 			{
 				incomeCriteria = IncomeCriteria.COOP;
 			}
@@ -341,11 +341,11 @@ namespace Game
 							}
 							else if (reward.Id.ToUpper().Contains("SPEEDSTONE"))
 							{
-								trackNames[i % 6] = ItemName.SpeedStone;
+								trackNames[i % 6] = ItemName.SPEEDSTONE;
 							}
 							else if (reward.Id.ToUpper().Contains("SPEEDSHARD"))
 							{
-								trackNames[i % 6] = ItemName.SpeedShard;
+								trackNames[i % 6] = ItemName.SPEEDSHARD;
 							}
 							else
 							{
@@ -367,7 +367,7 @@ namespace Game
 						
 						// An event with an undefined first slot is labelled with this bunch name
 						// instead.
-						if (trackNames[0] == ItemName.Undefined)
+						if (trackNames[0] == ItemName.undefined)
 						{
 							trackNames[0] = ItemName.CastleBunch1To6;
 						}
@@ -474,15 +474,15 @@ namespace Game
 				transa.AddParam("transactionID", transaction);
 				transa.AddParam("userLevel", profile.GetPlayerLevel());
 				transa.AddParam("userXP", profile.GetPlayerExpToCurrentLevel());
-				transa.AddParam("commonDiscBalance", profile.GetCurrencyAmount(CurrencyType.CommonDiscs.ToString()));
-				transa.AddParam("energyBalance", profile.GetEnergyAmount(Energy.Type.SNK.ToString()));
-				transa.AddParam("gemBalance", profile.GetCurrencyAmount(CurrencyType.Gems.ToString()));
-				transa.AddParam("goldBalance", profile.GetCurrencyAmount(CurrencyType.Gold.ToString()));
-				transa.AddParam("guildCoinBalance", profile.GetCurrencyAmount(CurrencyType.GuildCoins.ToString()));
-				transa.AddParam("pvpCoinBalance", profile.GetCurrencyAmount(CurrencyType.PvPCoins.ToString()));
-				transa.AddParam("pvpEnergyBalance", profile.GetEnergyAmount(Energy.Type.PVP.ToString()));
-				transa.AddParam("rareDiscBalance", profile.GetCurrencyAmount(CurrencyType.RareDiscs.ToString()));
-				transa.AddParam("rareShardBalance", profile.GetCurrencyAmount(CurrencyType.RareShard.ToString()));
+				transa.AddParam("commonDiscBalance", profile.GetCurrencyAmount("CommonDiscs"));
+				transa.AddParam("energyBalance", profile.GetEnergyAmount(Energy.Type.Energy.ToString()));
+				transa.AddParam("gemBalance", profile.GetCurrencyAmount(CurrencyType.Hard.ToString()));
+				transa.AddParam("goldBalance", profile.GetCurrencyAmount(CurrencyType.Soft.ToString()));
+				transa.AddParam("guildCoinBalance", profile.GetCurrencyAmount("GuildCoins"));
+				transa.AddParam("pvpCoinBalance", profile.GetCurrencyAmount(CurrencyType.Pvp.ToString()));
+				transa.AddParam("pvpEnergyBalance", profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString()));
+				transa.AddParam("rareDiscBalance", profile.GetCurrencyAmount("RareDiscs"));
+				transa.AddParam("rareShardBalance", profile.GetCurrencyAmount("RareShard"));
 				DDNA.Instance?.RecordEvent(transa);
 				
 			}
@@ -498,8 +498,8 @@ namespace Game
 			int step = 0;
 			bool alreadyTracked = false;
 			
-			MissionName missionName = MissionName.Undefined;
-			MissionType missionType = MissionType.Undefined;
+			MissionName missionName = MissionName.undefined;
+			MissionType missionType = MissionType.undefined;
 			string tle = "";
 			string productId = "";
 			string[] auxElement = new string[]{"", "", "", "", "", ""};
@@ -623,15 +623,15 @@ namespace Game
 				transa.AddParam("stepId", step);
 				transa.AddParam("userLevel", profile.GetPlayerLevel());
 				transa.AddParam("userXP", profile.GetPlayerExpToCurrentLevel());
-				transa.AddParam("commonDiscBalance", profile.GetCurrencyAmount(CurrencyType.CommonDiscs.ToString()));
-				transa.AddParam("energyBalance", profile.GetEnergyAmount(Energy.Type.SNK.ToString()));
-				transa.AddParam("gemBalance", profile.GetCurrencyAmount(CurrencyType.Gems.ToString()));
-				transa.AddParam("goldBalance", profile.GetCurrencyAmount(CurrencyType.Gold.ToString()));
-				transa.AddParam("guildCoinBalance", profile.GetCurrencyAmount(CurrencyType.GuildCoins.ToString()));
-				transa.AddParam("pvpCoinBalance", profile.GetCurrencyAmount(CurrencyType.PvPCoins.ToString()));
-				transa.AddParam("pvpEnergyBalance", profile.GetEnergyAmount(Energy.Type.PVP.ToString()));
-				transa.AddParam("rareDiscBalance", profile.GetCurrencyAmount(CurrencyType.RareDiscs.ToString()));
-				transa.AddParam("rareShardBalance", profile.GetCurrencyAmount(CurrencyType.RareShard.ToString()));
+				transa.AddParam("commonDiscBalance", profile.GetCurrencyAmount("CommonDiscs"));
+				transa.AddParam("energyBalance", profile.GetEnergyAmount(Energy.Type.Energy.ToString()));
+				transa.AddParam("gemBalance", profile.GetCurrencyAmount(CurrencyType.Hard.ToString()));
+				transa.AddParam("goldBalance", profile.GetCurrencyAmount(CurrencyType.Soft.ToString()));
+				transa.AddParam("guildCoinBalance", profile.GetCurrencyAmount("GuildCoins"));
+				transa.AddParam("pvpCoinBalance", profile.GetCurrencyAmount(CurrencyType.Pvp.ToString()));
+				transa.AddParam("pvpEnergyBalance", profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString()));
+				transa.AddParam("rareDiscBalance", profile.GetCurrencyAmount("RareDiscs"));
+				transa.AddParam("rareShardBalance", profile.GetCurrencyAmount("RareShard"));
 				DDNA.Instance?.RecordEvent(transa);
 			}
 		}

@@ -55,19 +55,19 @@ namespace Game
                             // with other currency types are dropped.
                             if (currency.CurrencyId != Game.Tracking.Currency.undefined)
                             {
-                                if (itemWithBonus.Key == Currency.Type.GAP_CURRENCY.ToString())
+                                if (itemWithBonus.Key == "GAP_CURRENCY")
                                 {
                                     goldToSpend += itemWithBonus.Value;
                                 }
-                                else if (itemWithBonus.Key == Currency.Type.PVP_CURRENCY.ToString())
+                                else if (itemWithBonus.Key == Currency.Type.Pvp.ToString())
                                 {
                                     pvpCointToSpend += itemWithBonus.Value;
                                 }
-                                else if (itemWithBonus.Key == Currency.Type.GEM.ToString())
+                                else if (itemWithBonus.Key == Currency.Type.Hard.ToString())
                                 {
                                     hardtoSpend += itemWithBonus.Value;
                                 }
-                                else if (itemWithBonus.Key == Currency.Type.GT_CURRENCY.ToString())
+                                else if (itemWithBonus.Key == "GT_CURRENCY")
                                 {
                                     coinGTToSpend += itemWithBonus.Value;
                                 }
@@ -92,11 +92,11 @@ namespace Game
                         // the amount actually restored.
                         if (((RefillEnergyItem)item).CurrencyId == Game.Tracking.Currency.PvPEnergyPoints)
                         {
-                            energyPvpToSpend = profile.GetMaxEnergyById(Energy.Type.ANTEICHAN.ToString());
+                            energyPvpToSpend = profile.GetMaxEnergyById("ANTEICHAN");
                         }
                         else
                         {
-                            maxEnergy = profile.GetMaxEnergyById(Energy.Type.MAIN.ToString());
+                            maxEnergy = profile.GetMaxEnergyById(Energy.Type.Energy.ToString());
                         }
                     }
                 }
@@ -172,22 +172,22 @@ namespace Game
             {
             }
 
-            int gemBalance = profile.GetCurrencyAmount(Currency.Type.GEM.ToString());
-            int gapBalance = profile.GetCurrencyAmount(Currency.Type.GAP_CURRENCY.ToString());
-            int pvpBalance = profile.GetCurrencyAmount(Currency.Type.PVP_CURRENCY.ToString());
-            int zeniBalance = profile.GetCurrencyAmount(Currency.Type.ZENI.ToString());
+            int gemBalance = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
+            int gapBalance = profile.GetCurrencyAmount("GAP_CURRENCY");
+            int pvpBalance = profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
+            int zeniBalance = profile.GetCurrencyAmount("ZENI");
 
-            int energyBalance = profile.GetEnergyAmount(Energy.Type.MAIN.ToString());
-            int pvpEnergyBalance = profile.GetEnergyAmount(Energy.Type.ANTEICHAN.ToString());
-            int guildCoinBalance = profile.GetCurrencyAmount(Currency.Type.GT_CURRENCY.ToString());
-            int anteichanBalance = profile.GetCurrencyAmount(Currency.Type.MERANAD.ToString());
-            int bellaComunityCoin = profile.GetCurrencyAmount(Currency.Type.BELLA_C_COIN.ToString());
-            int bellaZeninCoin = profile.GetCurrencyAmount(Currency.Type.BELLA_GOLD_COIN.ToString());
-            int macloskyCoin = profile.GetCurrencyAmount(Currency.Type.MACLOSKY.ToString());
+            int energyBalance = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
+            int pvpEnergyBalance = profile.GetEnergyAmount("ANTEICHAN");
+            int guildCoinBalance = profile.GetCurrencyAmount("GT_CURRENCY");
+            int anteichanBalance = profile.GetCurrencyAmount("MERANAD");
+            int bellaComunityCoin = profile.GetCurrencyAmount("BELLA_C_COIN");
+            int bellaZeninCoin = profile.GetCurrencyAmount("BELLA_GOLD_COIN");
+            int macloskyCoin = profile.GetCurrencyAmount("MACLOSKY");
 
-            int jokerBalance = profile.GetCurrencyAmount(Currency.Type.JOKER_LEADER.ToString());
-            int potionOfEscapeRBalance = profile.GetCurrencyAmount(Currency.Type.POTION_OF_ESCAPE_R.ToString());
-            int potionOfEscapeSRBalance = profile.GetCurrencyAmount(Currency.Type.POTION_OF_ESCAPE_SR.ToString());
+            int jokerBalance = profile.GetCurrencyAmount("JOKER_LEADER");
+            int potionOfEscapeRBalance = profile.GetCurrencyAmount("POTION_OF_ESCAPE_R");
+            int potionOfEscapeSRBalance = profile.GetCurrencyAmount("POTION_OF_ESCAPE_SR");
 
             // Currency income is sent only when some currency, energy or XP amount is non-zero.
             // PvP energy refill alone does not trigger it, although it is added to the product
@@ -338,7 +338,7 @@ namespace Game
             }
 
             //Quand on est en Shop, on track les currencies spend et somme sur l'event IAP event. En scoot state on le track a part.
-            if ((product != null && product1 != null) && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SHOP && 
+            if ((product != null && product1 != null) && source != Game.Tracking.IncomeSource.SHOP && 
                 source != Game.Tracking.IncomeSource.INCOME_SOURCE_MISSION_END && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SHFL_LEVEL_REWARD
                 && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SOCIAL_ACCOUNT_REWARD && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SOCIAL_LEVEL_REWARD
                 && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SCOOT_EVENT)
@@ -522,19 +522,19 @@ namespace Game
             {
                 if (this.profile == null)
                     return;
-                int gemBalance = this.profile.GetCurrencyAmount(Currency.Type.GEM.ToString());
-                int gapBalance = this.profile.GetCurrencyAmount(Currency.Type.GAP_CURRENCY.ToString());
-                int pvpBalance = this.profile.GetCurrencyAmount(Currency.Type.PVP_CURRENCY.ToString());
-                int zeniBalance = this.profile.GetCurrencyAmount(Currency.Type.ZENI.ToString());
-                int energyBalance = this.profile.GetEnergyAmount(Energy.Type.MAIN.ToString());
-                int pvpEnergyBalance = this.profile.GetEnergyAmount(Energy.Type.ANTEICHAN.ToString());
+                int gemBalance = this.profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
+                int gapBalance = this.profile.GetCurrencyAmount("GAP_CURRENCY");
+                int pvpBalance = this.profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
+                int zeniBalance = this.profile.GetCurrencyAmount("ZENI");
+                int energyBalance = this.profile.GetEnergyAmount(Energy.Type.Energy.ToString());
+                int pvpEnergyBalance = this.profile.GetEnergyAmount("ANTEICHAN");
                 // Only energy changes with no income source are reported as spending; incomes are
                 // tracked elsewhere.
-                if (e.Source == Game.Tracking.IncomeSource.undefined)
+                if (e.Source == Game.Tracking.IncomeSource.TRACKING_TODO)
                 {
                     // An unknown or retry screen is reported as start-up so the location is never
                     // undefined.
-                    if (GameTrackingComponent.CurrentScreen == Game.Tracking.Screen.undefined || GameTrackingComponent.CurrentScreen == Game.Tracking.Screen.MissionVictoryRetry)
+                    if (GameTrackingComponent.CurrentScreen == Game.Tracking.Screen.TRACKING_TODO || GameTrackingComponent.CurrentScreen == Game.Tracking.Screen.MissionVictoryRetry)
                         GameTrackingComponent.CurrentScreen = Game.Tracking.Screen.StartUp;
                     Game.Tracking.Currency currencyId;
                     if (e.ChangedEnergy?.Contains("PVP") ?? false)
@@ -597,7 +597,7 @@ namespace Game
                     eventSpentArgs.TleID = semId;
                     eventSpentArgs.IsPiedestal = this.isPiedestalClicked ? 1 : 0;
                     eventSpentArgs.joker = 0;
-                    eventSpentArgs.KeepStats = Game.Tracking.YesNo.no;
+                    eventSpentArgs.KeepStats = Game.Tracking.YesNo.NO;
                     eventSpentArgs.ContentID = "";
                     
                     TrackSpentCurrency(eventSpentArgs);

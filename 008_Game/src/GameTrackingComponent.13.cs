@@ -211,7 +211,7 @@ namespace Game
 
 	    	private Tracking.Achievements GetAchievementsName(string name)
 		{
-			Tracking.Achievements achiType = Tracking.Achievements.NONE;
+			Tracking.Achievements achiType = Tracking.Achievements.undefined;
 			// A name matching no member leaves achiType at NONE, because TryParse sets its out
 			// value to the default (0) on failure. NONE is therefore expected to be the enum's
 			// zero member.
@@ -232,7 +232,7 @@ namespace Game
 				case AchievementType.Whale:
 					return Tracking.T_Type.SME;
 			}
-			return Tracking.T_Type.NONE;
+			return Tracking.T_Type.undefined;
 		}
 
 		private void OnAchievementsTracking_ServerStart(object sender, AchievementMatcher.AchievementProgressionEventArgs args)
@@ -420,7 +420,7 @@ namespace Game
 				if (hero == null)
 					return;
 
-				Tracking.ItemName itemName = Tracking.ItemName.NONE;
+				Tracking.ItemName itemName = Tracking.ItemName.undefined;
 				if (!Enum.TryParse("CHAMPIONS_" + hero.HeroID.ToUpper(), out itemName))
 					return;
 
@@ -558,32 +558,32 @@ namespace Game
 			// The age-gate step is opened and, further down, finished around the demographics
 			// send, so the step always gets both a start and a completion.
 			TrackTutorialInteraction(Tracking.TutorialProgress.PROGRESS_AGEGATE2DONE);
-			Tracking.UserGender gender = Tracking.UserGender.GENDER_PRIVATE;
+			Tracking.UserGender gender = Tracking.UserGender.NOT_SHARED;
 			if (World.LocalStorage != null)
 			{
 				var localGender = World.LocalStorage.Get("gender", (string)null);
 				if (localGender == "male")
 				{
-					gender = Tracking.UserGender.GENDER_MALE;
+					gender = Tracking.UserGender.MALE;
 				}
 				else if (localGender == "female")
 				{
-					gender = Tracking.UserGender.GENDER_FEMALE;
+					gender = Tracking.UserGender.FEMALE;
 				}
 			}
 
 			// The gender stored on the device wins. The profile's gender is used only when the
 			// device has neither "male" nor "female".
-			if (gender == Tracking.UserGender.GENDER_PRIVATE)
+			if (gender == Tracking.UserGender.NOT_SHARED)
 			{
 				var crmGender = profile?.MyUserDetails.Gender ?? "";
 				if (crmGender == "male")
 				{
-					gender = Tracking.UserGender.GENDER_MALE;
+					gender = Tracking.UserGender.MALE;
 				}
 				else if (crmGender == "female")
 				{
-					gender = Tracking.UserGender.GENDER_FEMALE;
+					gender = Tracking.UserGender.FEMALE;
 				}
 			}
 

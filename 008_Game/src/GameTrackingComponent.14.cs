@@ -37,16 +37,16 @@ namespace Game
 						jsonArray = new JArray ();
 						jsonArray.Add (items ["bundle"] as JObject);
 					}
-					bonusSoft = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Gems.ToString ()).Sum (x => x.Value<int> ("quantity"));
-					jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Gold.ToString ()).Sum (x => x.Value<int> ("quantity"));
+					bonusSoft = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Hard.ToString ()).Sum (x => x.Value<int> ("quantity"));
+					jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Soft.ToString ()).Sum (x => x.Value<int> ("quantity"));
 					jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Essence.ToString ()).Sum (x => x.Value<int> ("quantity"));
-					jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.PvpCoin.ToString ()).Sum (x => x.Value<int> ("quantity"));
+					jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Pvp.ToString ()).Sum (x => x.Value<int> ("quantity"));
 					jsonArray.Where (x => x.Value<string> ("item") == "Energy").Sum (x => x.Value<int> ("quantity"));
 				} else if (items is JObject) {
 					var itemType = items.Value<string> ("item");
-					if (itemType == Currency.Type.Gems.ToString ()) {
+					if (itemType == Currency.Type.Hard.ToString ()) {
 						bonusSoft = items.Value<int> ("quantity");
-					} else if (itemType == Currency.Type.Gold.ToString ()) {
+					} else if (itemType == Currency.Type.Soft.ToString ()) {
 						bonusSoft = 0;
 						items.Value<int> ("quantity");
 					} else if (itemType == "Energy") {
@@ -67,7 +67,7 @@ namespace Game
 				// The balance reports gems after the purchase, computed as current gems plus
 				// granted gems. For example, 100 held and a bundle with 50 Gems gives 150 balance
 				// and 50 earned. The location is the screen's enum number, not its name.
-				var jsonstring = "{\"purchase_location\": " + ((int)screen).ToString () + ",\"hard_currency_balance\": " + (profileComponent.GetCurrencyAmount (Currency.Type.Gems.ToString ()) + bonusSoft) + ",\"hard_currency_earned\": " + bonusSoft + ",\"progress_index\": " + profileComponent.GetPlayerLevel () + "}";
+				var jsonstring = "{\"purchase_location\": " + ((int)screen).ToString () + ",\"hard_currency_balance\": " + (profileComponent.GetCurrencyAmount (Currency.Type.Hard.ToString ()) + bonusSoft) + ",\"hard_currency_earned\": " + bonusSoft + ",\"progress_index\": " + profileComponent.GetPlayerLevel () + "}";
 				if (boughtJson != null) {
 					try {
 						var items = Json.Load (boughtJson);
@@ -91,10 +91,10 @@ namespace Game
 								jsonArray = new JArray ();
 								jsonArray.Add (items ["bundle"] as JObject);
 							}
-							hcCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Gems.ToString ()).Sum (x => x.Value<int> ("quantity"));
-							scCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Gold.ToString ()).Sum (x => x.Value<int> ("quantity"));
+							hcCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Hard.ToString ()).Sum (x => x.Value<int> ("quantity"));
+							scCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Soft.ToString ()).Sum (x => x.Value<int> ("quantity"));
 							hsCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Essence.ToString ()).Sum (x => x.Value<int> ("quantity"));
-							shCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.PvpCoin.ToString ()).Sum (x => x.Value<int> ("quantity"));
+							shCost = jsonArray.Where (x => x.Value<string> ("item") == Currency.Type.Pvp.ToString ()).Sum (x => x.Value<int> ("quantity"));
 							stCost = jsonArray.Where (x => x.Value<string> ("item") == "Energy").Sum (x => x.Value<int> ("quantity"));
 
 							// In bundles, only currencies with a positive total are added. The
@@ -131,13 +131,13 @@ namespace Game
                                     rvc.AddItem(ItemName.Stamina.ToString(), category, count);
                                 } else if (name.ToString() == "HardSNK") {
                                     rvc.AddItem(ItemName.Gems.ToString(), category, count);
-                                } else if(name.ToString() == Currency.Type.Gems.ToString ()){
+                                } else if(name.ToString() == Currency.Type.Hard.ToString ()){
 
-                                } else if(name.ToString() == Currency.Type.Gold.ToString ()){
+                                } else if(name.ToString() == Currency.Type.Soft.ToString ()){
 
                                 } else if(name.ToString() == Currency.Type.Essence.ToString ()){
 
-                                } else if(name.ToString() == Currency.Type.PvpCoin.ToString ()){
+                                } else if(name.ToString() == Currency.Type.Pvp.ToString ()){
 
                                 } else if(name.ToString() == "Energy"){
 
@@ -147,10 +147,10 @@ namespace Game
 							}
 						} else if (items is JObject) {
 							var itemType = items.Value<string> ("item");
-							if (itemType == Currency.Type.Gems.ToString ()) {
+							if (itemType == Currency.Type.Hard.ToString ()) {
 								hcCost = items.Value<int> ("quantity");
 								scCost = 0;
-							} else if (itemType == Currency.Type.Gold.ToString ()) {
+							} else if (itemType == Currency.Type.Soft.ToString ()) {
 								hcCost = 0;
 								scCost = items.Value<int> ("quantity");
 							} else if (itemType == "Energy") {
@@ -239,13 +239,13 @@ namespace Game
 						transaction.AddParam ("userXP", profileComponent.GetPlayerExpToCurrentLevel ());
 						transaction.AddParam ("commonDiscBalance", profileComponent.GetCurrencyAmount ("CommonDisc"));
 						transaction.AddParam ("energyBalance", profileComponent.GetEnergyAmount ("ENERGY"));
-						transaction.AddParam ("gemBalance", profileComponent.GetCurrencyAmount (Currency.Type.Gems.ToString ()));
-						transaction.AddParam ("goldBalance", profileComponent.GetCurrencyAmount (Currency.Type.Gold.ToString ()));
+						transaction.AddParam ("gemBalance", profileComponent.GetCurrencyAmount (Currency.Type.Hard.ToString ()));
+						transaction.AddParam ("goldBalance", profileComponent.GetCurrencyAmount (Currency.Type.Soft.ToString ()));
 						transaction.AddParam ("guildCoinBalance", profileComponent.GetCurrencyAmount ("GuildEssencePoint"));
 						transaction.AddParam ("pvpCoinBalance", profileComponent.GetCurrencyAmount ("PvpCoin"));
 						transaction.AddParam ("pvpEnergyBalance", profileComponent.GetEnergyAmount ("PVP_ENERGY"));
-						transaction.AddParam ("rareDiscBalance", profileComponent.GetCurrencyAmount (Currency.Type.RareDisc.ToString ()));
-						transaction.AddParam ("rareShardBalance", profileComponent.GetCurrencyAmount (Currency.Type.RareShard.ToString ()));
+						transaction.AddParam ("rareDiscBalance", profileComponent.GetCurrencyAmount ("RareDisc"));
+						transaction.AddParam ("rareShardBalance", profileComponent.GetCurrencyAmount ("RareShard"));
 						// Balances here are read from the profile as they are now. Unlike
 						// hard_currency_balance above, the granted amount is not added.
 						DDNA.Instance?.RecordEvent (transaction);
@@ -315,17 +315,17 @@ namespace Game
 		{
 			// Only these two ad placements are tracked. All others are ignored.
 			if (placement == "Refresh_BlackMarket" || placement == "Skip_Challenger") {
-				long hardCurrencyPvpId = profile.GetCurrencyAmount (Currency.Type.PvpCoin.ToString ());
+				long hardCurrencyPvpId = profile.GetCurrencyAmount (Currency.Type.Pvp.ToString ());
 				long senseId = profile.GetCurrencyAmount (Currency.Type.Essence.ToString ());
-				long energyId = profile.GetEnergyAmount (Energy.Type.ENERGY.ToString ());
-				long pvpEnergyId = profile.GetEnergyAmount (Energy.Type.PVP_ENERGY.ToString ());
-				long goldId = profile.GetCurrencyAmount (Currency.Type.Gold.ToString ());
-				long hCurrencyHardId = profile.GetCurrencyAmount (Currency.Type.Gems.ToString ());
-				long guildPvpCoinId = profile.GetCurrencyAmount (Currency.Type.GuildEssencePoint.ToString ());
-				long eventPointId = profile.GetCurrencyAmount (Currency.Type.EventCurrency.ToString ());
-				long commonDisc = profile.GetCurrencyAmount (Currency.Type.CommonDisc.ToString ());
-				long rareDisc = profile.GetCurrencyAmount (Currency.Type.RareDisc.ToString ());
-				long rareShard = profile.GetCurrencyAmount (Currency.Type.RareShard.ToString ());
+				long energyId = profile.GetEnergyAmount (Energy.Type.Energy.ToString ());
+				long pvpEnergyId = profile.GetEnergyAmount (Energy.Type.EnergyPVP.ToString ());
+				long goldId = profile.GetCurrencyAmount (Currency.Type.Soft.ToString ());
+				long hCurrencyHardId = profile.GetCurrencyAmount (Currency.Type.Hard.ToString ());
+				long guildPvpCoinId = profile.GetCurrencyAmount ("GuildEssencePoint");
+				long eventPointId = profile.GetCurrencyAmount ("EventCurrency");
+				long commonDisc = profile.GetCurrencyAmount ("CommonDisc");
+				long rareDisc = profile.GetCurrencyAmount ("RareDisc");
+				long rareShard = profile.GetCurrencyAmount ("RareShard");
 				// Starts from Refresh_BlackMarket and switches to Skip_Challenger for that
 				// placement. The two checks above limit it to these two.
 				var item = ItemName.Refresh_BlackMarket;
@@ -344,11 +344,11 @@ namespace Game
 					0,
 					0,
 					item,
-					ItemName.Empty,
-					ItemName.Empty,
-					ItemName.Empty,
-					ItemName.Empty,
-					ItemName.Empty,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
+					ItemName.undefined,
 					0,
 					0,
 					0,

@@ -357,37 +357,37 @@ namespace Game
                 {
                     // Balances are read after the interaction, so they are the player's totals at
                     // the moment the event is recorded.
-                    int gemBalance = profile.GetCurrencyAmount(Currency.Type.HARD.ToString());
-                    int goldBalance = profile.GetCurrencyAmount(Currency.Type.GOLD.ToString());
-                    int pvpBalance = profile.GetCurrencyAmount(Currency.Type.PVP.ToString());
-                    int guardianToken = profile.GetCurrencyAmount(Currency.Type.GUARDIAN_TOKEN.ToString());
-                    int energyBalance = profile.GetEnergyAmount(Energy.Type.DEFAULT.ToString());
-                    int pvpEnergyBalance = profile.GetEnergyAmount(Energy.Type.ENERGY_PVP.ToString());
-                    int guildCoinbalance = profile.GetCurrencyAmount(Currency.Type.GUILD_CURRENCY.ToString());
-                    int commonDiscbalance = profile.GetCurrencyAmount(Currency.Type.COMMON_DISC.ToString());
-                    int rareDiscBalance = profile.GetCurrencyAmount(Currency.Type.RARE_DISC.ToString());
-                    int onyxShards = profile.GetCurrencyAmount(Currency.Type.ONYX_SHARD.ToString());
-                    int soulBalance = profile.GetCurrencyAmount(Currency.Type.SOUL.ToString());
-                    int heroicSoulBalance = profile.GetCurrencyAmount(Currency.Type.HEROIC_SOUL.ToString());
-                    int armyTokenBalance = profile.GetCurrencyAmount(Currency.Type.ARMY_TOKEN.ToString());
-                    int epicSoulBalance = profile.GetCurrencyAmount(Currency.Type.EPIC_SOUL.ToString());
-                    int refinedEpicSoulBalance = profile.GetCurrencyAmount(Currency.Type.REFINED_EPIC_SOUL.ToString());
+                    int gemBalance = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
+                    int goldBalance = profile.GetCurrencyAmount(Currency.Type.Soft.ToString());
+                    int pvpBalance = profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
+                    int guardianToken = profile.GetCurrencyAmount("GUARDIAN_TOKEN");
+                    int energyBalance = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
+                    int pvpEnergyBalance = profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString());
+                    int guildCoinbalance = profile.GetCurrencyAmount("GUILD_CURRENCY");
+                    int commonDiscbalance = profile.GetCurrencyAmount("COMMON_DISC");
+                    int rareDiscBalance = profile.GetCurrencyAmount("RARE_DISC");
+                    int onyxShards = profile.GetCurrencyAmount("ONYX_SHARD");
+                    int soulBalance = profile.GetCurrencyAmount("SOUL");
+                    int heroicSoulBalance = profile.GetCurrencyAmount("HEROIC_SOUL");
+                    int armyTokenBalance = profile.GetCurrencyAmount("ARMY_TOKEN");
+                    int epicSoulBalance = profile.GetCurrencyAmount("EPIC_SOUL");
+                    int refinedEpicSoulBalance = profile.GetCurrencyAmount("REFINED_EPIC_SOUL");
 
 
                     // An income field holds GetPrice only when the event's currency string equals
                     // that currency's name; otherwise it is 0. At most one of these fields is
                     // non-zero for a given event.
-                    int gemIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.HARD.ToString() ? e.GetPrice : 0; //Diamond
-                    int goldIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.GOLD.ToString() ? e.GetPrice : 0; //Gold
-                    int pvpIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.PVP.ToString() ? e.GetPrice : 0; //PVP Coins
-                    int energyIncomeAmount = e.GetCurrency == Energy.Type.DEFAULT.ToString() ? e.GetPrice : 0;
-                    int pvpEnergyIncomeAmount = e.GetCurrency == Energy.Type.ENERGY_PVP.ToString() ? e.GetPrice : 0;
-                    int guildCoinIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.GUILD_CURRENCY.ToString() ? e.GetPrice : 0;
-                    int commonDiscIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.COMMON_DISC.ToString() ? e.GetPrice : 0;
-                    int rareDiscIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.RARE_DISC.ToString() ? e.GetPrice : 0;
-                    int armyTokenIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.ARMY_TOKEN.ToString() ? e.GetPrice : 0;
-                    int epicSoulIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.EPIC_SOUL.ToString() ? e.GetPrice : 0;
-                    int refinedEpicSoulIncomeAmount = e.GetCurrency == CurrencyModule.Currency.Type.REFINED_EPIC_SOUL.ToString() ? e.GetPrice : 0;
+                    int gemIncomeAmount = e.GetCurrency == Currency.Type.Hard.ToString() ? e.GetPrice : 0; //Diamond
+                    int goldIncomeAmount = e.GetCurrency == Currency.Type.Soft.ToString() ? e.GetPrice : 0; //Gold
+                    int pvpIncomeAmount = e.GetCurrency == Currency.Type.Pvp.ToString() ? e.GetPrice : 0; //PVP Coins
+                    int energyIncomeAmount = e.GetCurrency == Energy.Type.Energy.ToString() ? e.GetPrice : 0;
+                    int pvpEnergyIncomeAmount = e.GetCurrency == Energy.Type.EnergyPVP.ToString() ? e.GetPrice : 0;
+                    int guildCoinIncomeAmount = e.GetCurrency == "GUILD_CURRENCY" ? e.GetPrice : 0;
+                    int commonDiscIncomeAmount = e.GetCurrency == "COMMON_DISC" ? e.GetPrice : 0;
+                    int rareDiscIncomeAmount = e.GetCurrency == "RARE_DISC" ? e.GetPrice : 0;
+                    int armyTokenIncomeAmount = e.GetCurrency == "ARMY_TOKEN" ? e.GetPrice : 0;
+                    int epicSoulIncomeAmount = e.GetCurrency == "EPIC_SOUL" ? e.GetPrice : 0;
+                    int refinedEpicSoulIncomeAmount = e.GetCurrency == "REFINED_EPIC_SOUL" ? e.GetPrice : 0;
 
                     // Income tracking and the DeltaDNA transaction are sent only when one of the
                     // listed income amounts is non-zero. A pedestal interaction with no matching

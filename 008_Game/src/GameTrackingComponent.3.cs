@@ -45,19 +45,19 @@ namespace Game
                 // hero interaction below is tracked either way.
                 if (e.Currency > 0)
                 {
-                    int gemAmount = profile.GetCurrencyAmount(Currency.Type.CASH.ToString());
-                    int goldAmount = profile.GetCurrencyAmount(Currency.Type.COIN.ToString());
-                    int pvpCoinAmount = profile.GetCurrencyAmount(Currency.Type.PVP_COUPON.ToString());
-                    int pvpEnergyAmount = profile.GetEnergyAmount(Energy.Type.PVP_ENERGY.ToString());
-                    int enEnergyAmount = profile.GetEnergyAmount(Energy.Type.ENERGY.ToString());
-                    int guildCoinAmount = profile.GetCurrencyAmount(Currency.Type.GUILD_COIN.ToString());
-                    int arenaWcCoinAmount = profile.GetCurrencyAmount(Currency.Type.ARENAWC_COIN.ToString());
-                    int commonDiscAmount = profile.GetCurrencyAmount(Currency.Type.COMMON_DISC.ToString());
-                    int rareDiscAmount = profile.GetCurrencyAmount(Currency.Type.RARE_DISC.ToString());
-                    int rareShardAmount = profile.GetCurrencyAmount(Currency.Type.RARE_SHARD.ToString());
-                    int purpleShardAmount = profile.GetCurrencyAmount(Currency.Type.PURPLE_SHARD.ToString());
-                    int greenDiscAmount = profile.GetCurrencyAmount(Currency.Type.GREEN_DISC.ToString());
-                    int blueDiscAmount = profile.GetCurrencyAmount(Currency.Type.BLUE_DISC.ToString());
+                    int gemAmount = profile.GetCurrencyAmount("CASH");
+                    int goldAmount = profile.GetCurrencyAmount("COIN");
+                    int pvpCoinAmount = profile.GetCurrencyAmount("PVP_COUPON");
+                    int pvpEnergyAmount = profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString());
+                    int enEnergyAmount = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
+                    int guildCoinAmount = profile.GetCurrencyAmount("GUILD_COIN");
+                    int arenaWcCoinAmount = profile.GetCurrencyAmount("ARENAWC_COIN");
+                    int commonDiscAmount = profile.GetCurrencyAmount("COMMON_DISC");
+                    int rareDiscAmount = profile.GetCurrencyAmount("RARE_DISC");
+                    int rareShardAmount = profile.GetCurrencyAmount("RARE_SHARD");
+                    int purpleShardAmount = profile.GetCurrencyAmount("PURPLE_SHARD");
+                    int greenDiscAmount = profile.GetCurrencyAmount("GREEN_DISC");
+                    int blueDiscAmount = profile.GetCurrencyAmount("BLUE_DISC");
 
                     // Only FESTIVAL_REWARD changes the source, so source is always PAYMENT or
                     // FESTIVAL. The ad and promotion cases in the switch below are therefore never
@@ -142,7 +142,7 @@ namespace Game
                 GameDatabase gameDatabase = World.GetGameDatabase();
 
                 // Default
-                ItemName championItemName = ItemName.None;
+                ItemName championItemName = ItemName.undefined;
                 int championLevel = 0;
                 int championStar = 0;
                 if (e.TrSource != IncomeSource.FESTIVAL_REWARD)
@@ -159,7 +159,7 @@ namespace Game
                 }
 
                 // Store new HeroUID for star up (convert to non star-up version to tracking)
-                ItemName championItemName_newid = ItemName.None;
+                ItemName championItemName_newid = ItemName.undefined;
                 // STAR_UP_FESTIVAL is not FESTIVAL_REWARD, so reaching this point means hero is
                 // not null. The champion is reported under its unawakened id, and the new hero's
                 // id goes into Champion1. If the new hero is not found, Champion1 stays None.
@@ -277,12 +277,12 @@ namespace Game
                             Mat5Rarity: matAmount5LastTracking,
                             Mat6Rarity: matAmount6LastTracking,
                             Champion: championItemName,
-                            Mat1: matLen - lastMatLenLeftoverSplit < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit).TrackingName) : ItemName.None,
-                            Mat2: matLen - lastMatLenLeftoverSplit + 1 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 1).TrackingName) : ItemName.None,
-                            Mat3: matLen - lastMatLenLeftoverSplit + 2 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 2).TrackingName) : ItemName.None,
-                            Mat4: matLen - lastMatLenLeftoverSplit + 3 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 3).TrackingName) : ItemName.None,
-                            Mat5: matLen - lastMatLenLeftoverSplit + 4 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 4).TrackingName) : ItemName.None,
-                            Mat6: matLen - lastMatLenLeftoverSplit + 5 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 5).TrackingName) : ItemName.None,
+                            Mat1: matLen - lastMatLenLeftoverSplit < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit).TrackingName) : ItemName.undefined,
+                            Mat2: matLen - lastMatLenLeftoverSplit + 1 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 1).TrackingName) : ItemName.undefined,
+                            Mat3: matLen - lastMatLenLeftoverSplit + 2 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 2).TrackingName) : ItemName.undefined,
+                            Mat4: matLen - lastMatLenLeftoverSplit + 3 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 3).TrackingName) : ItemName.undefined,
+                            Mat5: matLen - lastMatLenLeftoverSplit + 4 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 4).TrackingName) : ItemName.undefined,
+                            Mat6: matLen - lastMatLenLeftoverSplit + 5 < e.MaterialHeroesUID.Count ? (ItemName)Enum.Parse(typeof(ItemName), e.MaterialHeroesUID.ElementAt(matLen - lastMatLenLeftoverSplit + 5).TrackingName) : ItemName.undefined,
                             Champion1: championItemName_newid,
                             star: starUpToLast,
                             MatStar1: matStar1LastTracking,
@@ -315,12 +315,12 @@ namespace Game
                                 Mat5Rarity: matAmount5,
                                 Mat6Rarity: matAmount6,
                                 Champion: championItemName,
-                                Mat1: ItemName.None,
-                                Mat2: ItemName.None,
-                                Mat3: ItemName.None,
-                                Mat4: ItemName.None,
-                                Mat5: ItemName.None,
-                                Mat6: ItemName.None,
+                                Mat1: ItemName.undefined,
+                                Mat2: ItemName.undefined,
+                                Mat3: ItemName.undefined,
+                                Mat4: ItemName.undefined,
+                                Mat5: ItemName.undefined,
+                                Mat6: ItemName.undefined,
                                 Champion1: championItemName_newid,
                                 star: starUpTo,
                                 MatStar1: 0,
@@ -343,12 +343,12 @@ namespace Game
         /// </summary>
         private void OnSetAsyncTeam(object sender, PlayerProfileComponent.SetAsyncTeamEventArgs args)
         {
-            ItemName hero1 = ItemName.None;
-            ItemName hero2 = ItemName.None;
-            ItemName hero3 = ItemName.None;
-            ItemName hero4 = ItemName.None;
-            ItemName hero5 = ItemName.None;
-            ItemName hero6 = ItemName.None;
+            ItemName hero1 = ItemName.undefined;
+            ItemName hero2 = ItemName.undefined;
+            ItemName hero3 = ItemName.undefined;
+            ItemName hero4 = ItemName.undefined;
+            ItemName hero5 = ItemName.undefined;
+            ItemName hero6 = ItemName.undefined;
 
             int hero1Level = 0;
             int hero2Level = 0;
@@ -463,8 +463,8 @@ namespace Game
             // None) gives a default info instead of null. Callers can then index the result
             // without null checks.
             HeroDef hero = profile?.GetHero(ID);
-            ItemName heroItemName = ItemName.None;
-            if (hero != null && Enum.TryParse("CHAMPIONS_" + hero.HeroID.ToUpper(), out heroItemName) && heroItemName != ItemName.None)
+            ItemName heroItemName = ItemName.undefined;
+            if (hero != null && Enum.TryParse("CHAMPIONS_" + hero.HeroID.ToUpper(), out heroItemName) && heroItemName != ItemName.undefined)
             {
                 return new ChampionTrackingInfo()
                 {
@@ -535,7 +535,7 @@ namespace Game
                 team1[2].champion,
                 args.oppClanId,
                 args.clanId,
-                args.WinRound1 ? Result.WIN : Result.LOST,
+                args.WinRound1 ? Result.WIN : Result.LOSE,
                 (int)args.battleDuration);
 
             var team2 = ToChampionTrackingInfoList(args.Team2, 3);
@@ -545,7 +545,7 @@ namespace Game
                 team2[2].champion,
                 args.oppClanId,
                 args.clanId,
-                args.WinRound2 ? Result.WIN : Result.LOST,
+                args.WinRound2 ? Result.WIN : Result.LOSE,
                 (int)args.battleDuration);
         }
 

@@ -81,11 +81,11 @@ namespace Game
                 catch (Exception)
                 {
                 }
-                World.LocalStorage?.Set("LastMissionType", MissionType.MISSION_TYPE_ARENA.ToString());
+                World.LocalStorage?.Set("LastMissionType", MissionType.ARENA.ToString());
                 storage?.Save();
                 // These counters are reset at match start so the end event reflects only this
                 // match's switching, focus, slow motion and auto play.
-                TeamEquiped(heroAsync,champion,T_GameMode.P1_V_P2,MissionType.MISSION_TYPE_ARENA,0);
+                TeamEquiped(heroAsync,champion,T_GameMode.P1_V_P2,MissionType.ARENA,0);
                 isSwitching = 0;
                 targetFocus = 0;
                 isSlowMotion = 0;
@@ -110,7 +110,7 @@ namespace Game
                 // isRevenge was stored as bool.ToString ("True"/"False"). Convert.ToBoolean
                 // accepts either case. A missing key counts as not revenge.
                 if (last != null) revenge = Convert.ToBoolean(last.GetValueOrDefault("isRevenge", "false"));
-                var revengeFlag = revenge == true ? YesNo.Yes : YesNo.No;
+                var revengeFlag = revenge == true ? YesNo.YES : YesNo.NO;
                 // Auto mode can still be set at match end, so it overrides the counter here before
                 // either event reads it.
                 if (isAutoModeActivated)

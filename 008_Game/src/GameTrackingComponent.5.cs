@@ -230,7 +230,7 @@ namespace Game
 				return;
 			}
 
-			profile.GetEnergyAmount(Energy.Type.PVE.ToString());
+			profile.GetEnergyAmount("PVE");
 			int hardCurr = e.HardCurrReward;
 			TrackProgression(hardCurr, e.NewLevel);
 		}
@@ -271,7 +271,7 @@ namespace Game
 					}
 					else if (currentTab == 2)
 					{
-						CurrentScreen = Tracking.Screen.CHAMPIONSKILLS;
+						CurrentScreen = Tracking.Screen.CHAMPIONS_SKILL;
 					}
 					else if (currentTab == 1)
 					{
@@ -279,7 +279,7 @@ namespace Game
 					}
 					else if (currentTab == 0)
 					{
-						CurrentScreen = Tracking.Screen.CHAMPIONGEARS;
+						CurrentScreen = Tracking.Screen.CHAMPIONS_GEAR;
 					}
 					else if (currentTab == 4)
 					{
@@ -291,7 +291,7 @@ namespace Game
 					}
 					else
 					{
-						CurrentScreen = Tracking.Screen.CHAMPIONINFO;
+						CurrentScreen = Tracking.Screen.CHAMPIONS_INFO;
 					}
 
 					// Only some menus persist "LastMenu". The collection book and gacha branches
@@ -359,7 +359,7 @@ namespace Game
                             break;
 
                         case "menu.shop_tab_guildwar":
-                            CurrentScreen = Tracking.Screen.Guild_War_SHOP_GUILD_WAR;
+                            CurrentScreen = Tracking.Screen.SHOP_GUILD_WAR;
                             break;
 
 						case "menu.shop_tab_subscriptions":
@@ -395,7 +395,7 @@ namespace Game
 					var labelId = questBridge.GetCategoryLabelId((UserInterface.Menus.ActivityJournal.Controls.JournalTab)currentTab);
 					if (labelId == "menu.quests_tab_achievement")
 					{
-						CurrentScreen = Tracking.Screen.ACHIEVEMENT;
+						CurrentScreen = Tracking.Screen.ACHIEVEMENTS;
 					}
 					else
 					{

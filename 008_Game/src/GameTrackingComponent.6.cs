@@ -144,7 +144,7 @@ namespace Game
                             break;
 
                         case "menu_ElixirLab":
-                            CurrentScreen = Game.Tracking.Screen.CHAMPIONS_ELIXIR_LAB;
+                            CurrentScreen = Game.Tracking.Screen.ELIXIR_LAB;
                             break;
 
                         case "menu_shop":
@@ -207,7 +207,7 @@ namespace Game
                             CurrentScreen = Game.Tracking.Screen.LOBBY;
                             break;
                         case "menu_mobaMatchmaking":
-                            CurrentScreen = Game.Tracking.Screen.MATCH_MAKING;
+                            CurrentScreen = Game.Tracking.Screen.MOBA_MATCHMAKING;
                             break;
                         case "menu_mobaChampionSelection":
                             CurrentScreen = Game.Tracking.Screen.HERO_SELECTION;
@@ -221,7 +221,7 @@ namespace Game
                             TrackVisitScreen();
                             break;
                         case "menu_journalGuide":
-                            CurrentScreen = Game.Tracking.Screen.JOURNAL_GUIDE;
+                            CurrentScreen = Game.Tracking.Screen.GUIDE;
                             TrackVisitScreen();
                             break;
                         case "menu_leaderboard":
@@ -374,8 +374,8 @@ namespace Game
         /// </summary>
         private void GetMissionInfo(LevelData lvlData, out MissionName mName, out MissionType mType)
         {
-            mName = MissionName.NONE;
-            mType = MissionType.NONE;
+            mName = MissionName.undefined;
+            mType = MissionType.undefined;
             try
             {
                 if (lvlData != null)
@@ -414,14 +414,14 @@ namespace Game
                         // mission 3 looks up PVE_DUNGEONS_CRYPT_B3.
                         var tmpMission = "_B" + lvlData.Mission;
                         
-                        mType = MissionType.PVE_DUNGEONS;
+                        mType = MissionType.DUNGEONS;
                         Enum.TryParse("PVE_DUNGEONS_" + tmpMname.ToUpper() + tmpMission, out mName);
                     }
                     else if (lvlData.LevelType == LevelType.SCENARIO)
                     {
                         // Group "s00" is reported under the same name as "s01".
                         tmpMname = tmpMname.Replace("s00", "s01");
-                        mType = MissionType.PVE_SCENARIOS;
+                        mType = MissionType.SCENARIOS;
                         Enum.TryParse("PVE_SCENARIOS_" + tmpMname.ToUpper(), out mName);
                     }
                     else if (lvlData.LevelType == LevelType.RIVAL)
@@ -429,7 +429,7 @@ namespace Game
                         // Rival groups keep the difficulty as a "b" marker. "r1_difficulty2" looks
                         // up PVE_RIVALS_R1_B2.
                         tmpMname = tmpMname.Replace("difficulty", "b");
-                        mType = MissionType.PVE_RIVALS;
+                        mType = MissionType.RIVALS;
                         Enum.TryParse("PVE_RIVALS_" + tmpMname.ToUpper(), out mName);
                     }
                     else if (lvlData.LevelType == LevelType.TOWER)
@@ -441,7 +441,7 @@ namespace Game
                         tmpMname = tmpMname.Replace("_difficulty3", "");
                         tmpMname = tmpMname.Replace("_difficulty4", "");
                         tmpMname = tmpMname.Replace("_difficulty5", "");
-                        mType = MissionType.PVE_TOWER;
+                        mType = MissionType.TOWER;
                         Enum.TryParse("PVE_TOWER_" + tmpMname.ToUpper(), out mName);
                     }
                     else if (lvlData.LevelType == LevelType.EVENT_DUNGEON)
@@ -457,7 +457,7 @@ namespace Game
                         tmpMname = tmpMname.Replace("_", "");
                         if (tmpMname == "EventArchergirl")
                             tmpMname = "EventArchergirlDark";
-                        mType = MissionType.PVE_CHAMPION_EVENTS;
+                        mType = MissionType.CHAMPION_EVENT;
                         Enum.TryParse("PVE_CHAMPION_EVENTS_" + tmpMname.ToUpper(), out mName);
                     }
                     else if (lvlData.LevelType == LevelType.LAW_ENFORCEMENT)
@@ -484,8 +484,8 @@ namespace Game
         private void GetMissionInfo(string DifficultyGroup, LevelType LvlType, string Mission, out MissionName mName, out MissionType mType)
         {
 
-            mName = MissionName.NONE;
-            mType = MissionType.NONE;
+            mName = MissionName.undefined;
+            mType = MissionType.undefined;
             string tmpMname = DifficultyGroup;
             tmpMname = tmpMname.Replace("_Difficulty", "");
             if (tmpMname.Contains("_chn"))
@@ -509,19 +509,19 @@ namespace Game
 
                 var tmpMission = "_B" + Mission;
                 
-                mType = MissionType.PVE_DUNGEONS;
+                mType = MissionType.DUNGEONS;
                 Enum.TryParse("PVE_DUNGEONS_" + tmpMname.ToUpper() + tmpMission, out mName);
             }
             else if (LvlType == LevelType.SCENARIO)
             {
                 tmpMname = tmpMname.Replace("s00", "s01");
-                mType = MissionType.PVE_SCENARIOS;
+                mType = MissionType.SCENARIOS;
                 Enum.TryParse("PVE_SCENARIOS_" + tmpMname.ToUpper(), out mName);
             }
             else if (LvlType == LevelType.RIVAL)
             {
                 tmpMname = tmpMname.Replace("difficulty", "b");
-                mType = MissionType.PVE_RIVALS;
+                mType = MissionType.RIVALS;
                 Enum.TryParse("PVE_RIVALS_" + tmpMname.ToUpper(), out mName);
             }
             else if (LvlType == LevelType.TOWER)
@@ -531,12 +531,12 @@ namespace Game
                 tmpMname = tmpMname.Replace("_difficulty3", "");
                 tmpMname = tmpMname.Replace("_difficulty4", "");
                 tmpMname = tmpMname.Replace("_difficulty5", "");
-                mType = MissionType.PVE_TOWER;
+                mType = MissionType.TOWER;
                 Enum.TryParse("PVE_TOWER_" + tmpMname.ToUpper(), out mName);
             }
             else if (LvlType == LevelType.EVENT_DUNGEON)
             {
-                mType = MissionType.PVE_CHAMPION_EVENTS;
+                mType = MissionType.CHAMPION_EVENT;
                 Enum.TryParse("PVE_CHAMPION_EVENTS_" + tmpMname.ToUpper(), out mName);
             }
             else if (LvlType == LevelType.LAW_ENFORCEMENT)
@@ -580,13 +580,13 @@ namespace Game
                var rteam = new HeroDef[nb];
                var chName = new ItemName[nb];
 
-               var chLend = ItemName.NONE;
+               var chLend = ItemName.undefined;
                for (var i = 0; i < nb; i++)
                {
                    chBr[i] = 0;
                    chLvl[i] = 0;
                    chStar[i] = 0;
-                   chName[i] = ItemName.NONE;
+                   chName[i] = ItemName.undefined;
                    rteam[i] = null;
                }
 
@@ -615,7 +615,7 @@ namespace Game
                    var hero = profile.GetHero(state.CurrentTeam[i]);
                    if (hero != null)
                    {
-                       var chn = ItemName.NONE;
+                       var chn = ItemName.undefined;
                        // If no CHAMPIONS_ member matches the hero id, the slot keeps NONE while
                        // its level, star and rating are still recorded.
                        Enum.TryParse("CHAMPIONS_" + hero.HeroID.ToUpper(), out chn);
@@ -640,8 +640,8 @@ namespace Game
                }
 
                var lvlData = e.GetLevelData(state.LevelType, state.Scenario, state.Mission);
-               var mName = MissionName.NONE;
-               var mType = MissionType.NONE;
+               var mName = MissionName.undefined;
+               var mType = MissionType.undefined;
                GetMissionInfo(lvlData, out mName, out mType);
 
                // Any redirection other than the two retry cases counts as CONTINUE. Both retry

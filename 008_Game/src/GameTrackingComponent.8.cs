@@ -26,19 +26,19 @@ namespace Game
                     // false below.
                     Int32.TryParse(prefs.GetValueOrDefault("isAuto", "0"), out auto);
 
-                    MissionType mt = MissionType.NONE;
+                    MissionType mt = MissionType.undefined;
                     // A missing key falls back to "0", which Enum.TryParse reads as the member
                     // whose value is zero, not as a failed parse. Text that matches no member
                     // leaves the out value at default (zero), not at NONE.
                     Enum.TryParse(prefs.GetValueOrDefault("missionType", "0").ToUpper(), out mt);
 
-                    MissionSource ms = MissionSource.NONE;
+                    MissionSource ms = MissionSource.undefined;
                     Enum.TryParse(prefs.GetValueOrDefault("missionSource", "0").ToUpper(), out ms);
 
-                    MissionDificulty md = MissionDificulty.NONE;
+                    MissionDificulty md = MissionDificulty.undefined;
                     Enum.TryParse(prefs.GetValueOrDefault("missionDiff", "0").ToUpper(), out md);
 
-                    MissionName mn = MissionName.NONE;
+                    MissionName mn = MissionName.undefined;
                     Enum.TryParse(prefs.GetValueOrDefault("mission", "0").ToUpper(), out mn);
 
                     // Time spent is not saved with the mission, so the interrupted event always
@@ -147,7 +147,7 @@ namespace Game
             if (profile == null)
                 return;
 
-            if (lastAction == e.MobaAction || e.MobaAction == MobaAction.none)
+            if (lastAction == e.MobaAction || e.MobaAction == MobaAction.undefined)
                 return;
 
             // Updated before the enter_lobby filter below, so a filtered enter_lobby still counts
@@ -165,7 +165,7 @@ namespace Game
 
             // Entering a lobby is reported only when it follows a friend invite, and the flag is
             // reset so the next plain lobby entry is skipped.
-            if (e.MobaAction == MobaAction.enter_lobby)
+            if (e.MobaAction == MobaAction.LOBBY)
             {
                 if (!invitedFriend)
                     return;
@@ -175,7 +175,7 @@ namespace Game
 
             // gameID and mPeak are never assigned in this method, so the match id is always empty
             // and the second memory value is always 0.
-            TrackMobaMatchInteraction(0, 0, 0, ItemName.NONE, 0, e.GameMode, 0, (int)lobbyTime.TotalSeconds,
+            TrackMobaMatchInteraction(0, 0, 0, ItemName.undefined, 0, e.GameMode, 0, (int)lobbyTime.TotalSeconds,
                 gameID, MissionDificulty.PVP, e.MobaAction, TemplateLifetimeManagerComponent.MemoryPeak,
                 "", 0, default(Result), "", mPeak, 0);
 

@@ -14,7 +14,7 @@ namespace Game
 		private void clientMk_clientMobaInteraction(object sender, string arg) {
         	
         	// This handler always reports Matchmaking_Start and ignores arg.
-        	MobaAction action = MobaAction.Matchmaking_Start;
+        	MobaAction action = MobaAction.MATCHMAKING;
         	T_GameMode gameMode = T_GameMode.MOBA;
         	if (this.profile == null)
             {
@@ -22,7 +22,7 @@ namespace Game
             }
             // This skips a repeat of the same action, so one matchmaking start is logged only once
             // until another action is recorded.
-            if (lastAction == action || action == MobaAction.None)
+            if (lastAction == action || action == MobaAction.undefined)
             {
                 return;
             }
@@ -34,7 +34,7 @@ namespace Game
             }
             lastAction = action;
             // No match data exists yet, so all match values are passed as zero or empty.
-            this.TrackMobaMatchInteraction(0, 0, 0, ItemName.NONE, 0, gameMode, 0, 0, "", MissionDificulty.EASY, action, TemplateLifetimeManagerComponent.MemoryPeak, "", 0, 0, "", 0, 0);
+            this.TrackMobaMatchInteraction(0, 0, 0, ItemName.undefined, 0, gameMode, 0, 0, "", MissionDificulty.EASY, action, TemplateLifetimeManagerComponent.MemoryPeak, "", 0, 0, "", 0, 0);
             // The full parameter set is sent with zero defaults. This keeps the same keys as the
             // battle events under the "gamemodeplayed" name.
             GameEvent evt = new GameEvent("gamemodeplayed");
@@ -125,7 +125,7 @@ namespace Game
         {
             string guid = "";
             int team = 0;
-            ItemName name = ItemName.NONE;
+            ItemName name = ItemName.undefined;
             int matchLevel = 0;
             int matchStar = 0;
             int matchChampionLevel = 0;
@@ -251,9 +251,9 @@ namespace Game
             Result res = e.Result;
             // Apart from battle start, any result other than Win or Lose is passed on as None. At
             // battle start the raw result is kept.
-            if (MobaAction.Battle_Start != e.MobaAction && Result.Lose != res && Result.Win != res)
+            if (MobaAction.Battle_Start != e.MobaAction && Result.LOSE != res && Result.WIN != res)
             {
-                res = Result.None;
+                res = Result.undefined;
             }
             // A start with JoinEvent 1 is reported as Battle_Timeout. This rewrites e.MobaAction
             // on the shared event args, so every later read in this method sees the new action.

@@ -19,13 +19,13 @@ namespace Game
 				// Pack and offer purchases are skipped here, so no entry is reported twice.
 				if (((CurrencySpentArgs)obj).Action != Tracking.Action.Buy_Pack && ((CurrencySpentArgs)obj).Action != Tracking.Action.Buy_Offer)
 				{
-					Tracking.ItemName itemName = Tracking.ItemName.None;
-					Tracking.ItemName itemName2 = Tracking.ItemName.None;
+					Tracking.ItemName itemName = Tracking.ItemName.undefined;
+					Tracking.ItemName itemName2 = Tracking.ItemName.undefined;
 					int num = ((CurrencySpentArgs)obj).Quantity;
 					// The stored level is zero-based and is reported one-based, e.g. Level 4 is
 					// sent as 5. A reward's DisplayLevel below replaces it as it stands.
 					int num2 = ((CurrencySpentArgs)obj).Level + 1;
-					Tracking.Currency currencyId = Tracking.Currency.None;
+					Tracking.Currency currencyId = Tracking.Currency.undefined;
 					int quantity = 0;
 					bool flag = false;
 					string text = "";
@@ -50,7 +50,7 @@ namespace Game
 						{
 							num2 = profile.GetPlayerLevel();
 						}
-						if (levelRewardData is EnergyReward && itemName == Tracking.ItemName.None)
+						if (levelRewardData is EnergyReward && itemName == Tracking.ItemName.undefined)
 						{
 							itemName = ((EnergyReward)levelRewardData).ItemName;
 						}
@@ -76,19 +76,19 @@ namespace Game
 					// Item name fallbacks, tried in order until one succeeds: the spent item, the
 					// bundle name parsed as an enum member, the bundle name lookup, then the PVP
 					// energy literal.
-					if (itemName == Tracking.ItemName.None)
+					if (itemName == Tracking.ItemName.undefined)
 					{
 						itemName = GetItemName(((CurrencySpentArgs)obj).Item);
 					}
-					if (itemName == Tracking.ItemName.None)
+					if (itemName == Tracking.ItemName.undefined)
 					{
 						Enum.TryParse<Tracking.ItemName>(((CurrencySpentArgs)obj).BundleName, out itemName);
 					}
-					if (itemName == Tracking.ItemName.None)
+					if (itemName == Tracking.ItemName.undefined)
 					{
 						itemName = GetItemName(((CurrencySpentArgs)obj).BundleName);
 					}
-					if (itemName == Tracking.ItemName.None && ((CurrencySpentArgs)obj).BundleName == "EnergyPVP")
+					if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).BundleName == "EnergyPVP")
 					{
 						itemName = Tracking.ItemName.Energy_PVP;
 					}
@@ -98,7 +98,7 @@ namespace Game
 					num3 = (flag2 ? ((CurrencySpentArgs)obj).QuantitySecondCurrency : 0);
 					// When the only price is a second currency and the primary amount equals it,
 					// the primary amount is zeroed so the same cost is not reported twice.
-					if (currencyId == Tracking.Currency.None && itemName3 != Tracking.ItemName.None && quantity == num3)
+					if (currencyId == Tracking.Currency.undefined && itemName3 != Tracking.ItemName.undefined && quantity == num3)
 					{
 						quantity = 0;
 					}
@@ -198,11 +198,11 @@ namespace Game
 							// name found earlier.
 							Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + ((CurrencySpentArgs)obj).BundleName.ToUpper(), out itemName);
 						}
-						if (itemName == Tracking.ItemName.None && ((CurrencySpentArgs)obj).Action == Tracking.Action.Open_Chest)
+						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.Action.Open_Chest)
 						{
 							itemName = Tracking.ItemName.Chest;
 						}
-						if (itemName == Tracking.ItemName.None && ((CurrencySpentArgs)obj).Action == Tracking.Action.Refill_Energy && ((CurrencySpentArgs)obj).Location != Tracking.Screen.Level_Rewards)
+						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.Action.Refill_Energy && ((CurrencySpentArgs)obj).Location != Tracking.Screen.Level_Rewards)
 						{
 							itemName = Tracking.ItemName.Energy_Refill;
 							num = 1;
@@ -221,7 +221,7 @@ namespace Game
 						// ticket as second currency.
 						if (itemName3 == Tracking.ItemName.Free_Ticket)
 						{
-							itemName = Tracking.ItemName.None;
+							itemName = Tracking.ItemName.undefined;
 							num2 = 0;
 							quantity = 0;
 							num = 0;
@@ -229,7 +229,7 @@ namespace Game
 						// Level reward spends are sent with no item, amount or level.
 						if (((CurrencySpentArgs)obj).Location == Tracking.Screen.Level_Rewards)
 						{
-							itemName = Tracking.ItemName.None;
+							itemName = Tracking.ItemName.undefined;
 							num = 0;
 							num2 = 0;
 						}
@@ -240,7 +240,7 @@ namespace Game
 							foreach (LevelRewardData earned in trData.Earned)
 							{
 								CurrencyReward currencyReward = earned as CurrencyReward;
-								if (currencyReward != null && currencyReward.ItemName == itemName && itemName != Tracking.ItemName.None)
+								if (currencyReward != null && currencyReward.ItemName == itemName && itemName != Tracking.ItemName.undefined)
 								{
 									((LevelRewardData)currencyReward).IsTracked = true;
 								}
@@ -284,7 +284,7 @@ namespace Game
 						{
 							itemName3 = Tracking.ItemName.Token_Cowboy;
 							num3 = quantity;
-							currencyId = Tracking.Currency.None;
+							currencyId = Tracking.Currency.undefined;
 							quantity = 0;
 							((CurrencySpentArgs)obj).Location = Tracking.Screen.Token_Shop;
 							GameTrackingComponent.CurrentScreen = Tracking.Screen.Token_Shop;
@@ -295,7 +295,7 @@ namespace Game
 							{
 								itemName3 = Tracking.ItemName.Token_Fox;
 								num3 = quantity;
-								currencyId = Tracking.Currency.None;
+								currencyId = Tracking.Currency.undefined;
 								quantity = 0;
 								((CurrencySpentArgs)obj).Location = Tracking.Screen.Token_Shop;
 								GameTrackingComponent.CurrentScreen = Tracking.Screen.Token_Shop;
@@ -304,19 +304,19 @@ namespace Game
 							{
 								if (currencyId == Tracking.Currency.Event_Currency_A)
 								{
-									((CurrencySpentArgs)obj).Location = Tracking.Screen.Event_Shop;
+									((CurrencySpentArgs)obj).Location = Tracking.Screen.EVENT_SHOP;
 								}
 								else
 								{
 									if (currencyId == Tracking.Currency.Event_Currency_B)
 									{
-										((CurrencySpentArgs)obj).Location = Tracking.Screen.Event_Shop;
+										((CurrencySpentArgs)obj).Location = Tracking.Screen.EVENT_SHOP;
 									}
 									else
 									{
 										if (currencyId == Tracking.Currency.Event_Currency_C)
 										{
-											((CurrencySpentArgs)obj).Location = Tracking.Screen.Event_Shop;
+											((CurrencySpentArgs)obj).Location = Tracking.Screen.EVENT_SHOP;
 										}
 										else
 										{
@@ -353,18 +353,18 @@ namespace Game
 						// was paid.
 						if (((CurrencySpentArgs)obj).Id.ToUpper() == "SPEEDSTONE")
 						{
-							currencyId = Tracking.Currency.None;
+							currencyId = Tracking.Currency.undefined;
 							quantity = 0;
-							itemName3 = Tracking.ItemName.Speed_Stone;
+							itemName3 = Tracking.ItemName.SPEEDSTONE;
 							num3 = 1;
 						}
 						else
 						{
 							if (((CurrencySpentArgs)obj).Id.ToUpper() == "SPEEDSHARD")
 							{
-								currencyId = Tracking.Currency.None;
+								currencyId = Tracking.Currency.undefined;
 								quantity = 0;
-								itemName3 = Tracking.ItemName.Speed_Shard;
+								itemName3 = Tracking.ItemName.SPEEDSHARD;
 								num3 = 1;
 							}
 						}
@@ -381,8 +381,8 @@ namespace Game
 						trackEventSpentArgs.PriceDiscount = discount;
 						trackEventSpentArgs.QuantitySecondCurrency = num3;
 						trackEventSpentArgs.SecondCurrency = itemName3;
-						trackEventSpentArgs.MissionType = Tracking.MissionType.None;
-						trackEventSpentArgs.MissionName = Tracking.MissionName.None;
+						trackEventSpentArgs.MissionType = Tracking.MissionType.undefined;
+						trackEventSpentArgs.MissionName = Tracking.MissionName.undefined;
 						trackEventSpentArgs.GearID = text2;
 						trackEventSpentArgs.TleID = "";
 						// The pedestal flag is sent as 0 or 1.
@@ -425,7 +425,7 @@ namespace Game
 				if (obj is LevelRewardData)
 				{
 					trackingSource = ((LevelRewardData)obj).Source;
-					if (trackingSource == (TrackingSource)Tracking.IncomeSource.Coop && !coopPlayed)
+					if (trackingSource == (TrackingSource)Tracking.IncomeSource.COOP && !coopPlayed)
 					{
 						// This returns from the whole method, not just this item: one Coop reward
 						// while no coop game was played drops the entire batch, including items
@@ -691,8 +691,8 @@ namespace Game
 			int scissor = 0;
 			bool isBoostApplicable = false;
 			string text = "0";
-			Tracking.MissionName missionName = Tracking.MissionName.None;
-			Tracking.MissionType missionType = Tracking.MissionType.None;
+			Tracking.MissionName missionName = Tracking.MissionName.undefined;
+			Tracking.MissionType missionType = Tracking.MissionType.undefined;
 			foreach (object current in currencies)
 			{
 				isBoostApplicable = IsBoostApplicable((Tracking.IncomeSource)source);
@@ -749,31 +749,31 @@ namespace Game
 										}
 										else
 										{
-											if (((CurrencyReward)current).Id == Currency.Type.GuildCurrency.ToString())
+											if (((CurrencyReward)current).Id == "GuildCurrency")
 											{
 												rareDisk += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
 											}
 											else
 											{
-												if (((CurrencyReward)current).Id == Currency.Type.RareMillenium.ToString())
+												if (((CurrencyReward)current).Id == "RareMillenium")
 												{
 													rareShard += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
 												}
 												else
 												{
-													if (((CurrencyReward)current).Id == Currency.Type.TokenCowboy.ToString())
+													if (((CurrencyReward)current).Id == "TokenCowboy")
 													{
 														tokenCowboy += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
 													}
 													else
 													{
-														if (((CurrencyReward)current).Id == Currency.Type.TokenFox.ToString())
+														if (((CurrencyReward)current).Id == "TokenFox")
 														{
 															tokenFox += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
 														}
 														else
 														{
-															if (((CurrencyReward)current).Id == Currency.Type.Scissor.ToString())
+															if (((CurrencyReward)current).Id == "Scissor")
 															{
 																scissor += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
 															}
@@ -802,7 +802,7 @@ namespace Game
 					// mission fields. For Mission_Reward with no stored mission, the reward's own
 					// mission data is used.
 					this.findMission(source, out missionName, out missionType, out text);
-					if (source == (TrackingSource)Tracking.IncomeSource.Mission_Reward && missionName == Tracking.MissionName.None)
+					if (source == (TrackingSource)Tracking.IncomeSource.Mission_Reward && missionName == Tracking.MissionName.undefined)
 					{
 						missionType = Tracking.MissionType.Campaign;
 						GetMissionInfo(((LevelRewardData)current).DifficultyGroup, ((LevelRewardData)current).LvlType, ((LevelRewardData)current).Mission, out missionName, out missionType);
@@ -819,7 +819,7 @@ namespace Game
 						continue;
 					}
 				}
-				if (source.From == Tracking.IncomeSource.Coop)
+				if (source.From == Tracking.IncomeSource.COOP)
 				{
 					text = profile?.GetActiveCOOPBossEvent()?.Id;
 				}
@@ -878,20 +878,20 @@ namespace Game
 				text = content;
 				content = "";
 			}
-			int currencyAmount = profile.GetCurrencyAmount(Currency.Type.CommonDisc.ToString());
+			int currencyAmount = profile.GetCurrencyAmount("CommonDisc");
 			int currencyAmount2 = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
-			int currencyAmount3 = profile.GetCurrencyAmount(Currency.Type.RareDisc.ToString());
-			int currencyAmount4 = profile.GetCurrencyAmount(Currency.Type.RareShard.ToString());
+			int currencyAmount3 = profile.GetCurrencyAmount("RareDisc");
+			int currencyAmount4 = profile.GetCurrencyAmount("RareShard");
 			int currencyAmount5 = profile.GetCurrencyAmount(Currency.Type.Soft.ToString());
-			int energyAmount = profile.GetEnergyAmount(Energy.Type.Standard.ToString());
+			int energyAmount = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
 			int currencyAmount6 = profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
-			int energyAmount2 = profile.GetEnergyAmount(Energy.Type.Pvp.ToString());
-			int currencyAmount7 = profile.GetCurrencyAmount(Currency.Type.GuildCurrency.ToString());
-			int currencyAmount8 = profile.GetCurrencyAmount(Currency.Type.RareMillenium.ToString());
-			int currencyAmount9 = profile.GetCurrencyAmount(Currency.Type.TokenCowboy.ToString());
-			int currencyAmount10 = profile.GetCurrencyAmount(Currency.Type.TokenFox.ToString());
-			int currencyAmount11 = profile.GetCurrencyAmount(Currency.Type.Scissor.ToString());
-			Tracking.YesNo doubleBoostActive = (profile.IsAdRewardMultiplierActive() ? Tracking.YesNo.Yes : Tracking.YesNo.No);
+			int energyAmount2 = profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString());
+			int currencyAmount7 = profile.GetCurrencyAmount("GuildCurrency");
+			int currencyAmount8 = profile.GetCurrencyAmount("RareMillenium");
+			int currencyAmount9 = profile.GetCurrencyAmount("TokenCowboy");
+			int currencyAmount10 = profile.GetCurrencyAmount("TokenFox");
+			int currencyAmount11 = profile.GetCurrencyAmount("Scissor");
+			Tracking.YesNo doubleBoostActive = (profile.IsAdRewardMultiplierActive() ? Tracking.YesNo.YES : Tracking.YesNo.NO);
 			TrackCurrencyIncomes(doubleBoostActive, content, currencyAmount, "", currencyAmount2, num, (Tracking.IncomeSource)source, step, missionName, missionType, currencyAmount3, currencyAmount4, currencyAmount5, num2, energyAmount, pvpEnergy, currencyAmount6, num3, energyAmount2, guildPointEnergy, currencyAmount7, rareDisk, currencyAmount8, rareShard, currencyAmount9, tokenCowboy, currencyAmount10, tokenFox, currencyAmount11, scissor, text, transaction, num4);
 			// The DDNA transaction is sent only for sources outside purchases, mission rewards and
 			// raids. Any exception while building or recording it is dropped, so analytics cannot
@@ -961,8 +961,8 @@ namespace Game
 		/// </summary>
 		private void findMission(TrackingSource source, out Tracking.MissionName mName, out Tracking.MissionType mType, out string mTleID)
 		{
-			mName = Tracking.MissionName.None;
-			mType = Tracking.MissionType.None;
+			mName = Tracking.MissionName.undefined;
+			mType = Tracking.MissionType.undefined;
 			mTleID = "";
 			if (source.From == Tracking.IncomeSource.Mission_Chest || source.From == Tracking.IncomeSource.Mission_Reward || source.From == Tracking.IncomeSource.Mission_Win || source.From == Tracking.IncomeSource.Tower_Floor || source.From == Tracking.IncomeSource.Mission_Replay || source.From == Tracking.IncomeSource.Raid_Reward)
 			{

@@ -880,5 +880,7 @@ namespace Game.Tracking
         RECRUIMENT_USER_LEVEL_10 = 0x0004FE7F,
         RECRUIMENT_USER_LEVEL_15 = 0x0004FE80,
         RECRUIMENT_USER_LEVEL_20 = 0x0004FE81,
+        // Named by the game's tracking (008_Game).
+        undefined = 0,
     }
 }

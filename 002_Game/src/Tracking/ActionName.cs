@@ -14,5 +14,9 @@ namespace Game.Tracking
         IAP_PAGE_DISPLAY_TIME = 108494,
         TIME_TO_LOAD_FRIENDS_LIST_FAILED = 124906,
         TIME_TO_LOAD_FRIENDS_LIST_SUCCESSFUL = 124905,
+        // Named by the game's tracking (008_Game).
+        CLOSE_FRIENDS_LIST,
+        OPEN_FRIENDS_LIST,
+        OPEN_SHOP,
     }
 }

@@ -7,5 +7,8 @@ namespace Game.Tracking
     {
         POST_MESSAGE = 307256,
         CHAT_VISIT = 311146,
+        // Named by the game's tracking (008_Game).
+        GLOBAL_CHAT,
+        INTERACT,
     }
 }

@@ -14,7 +14,15 @@ namespace Game.Tracking
 		/// well.
 		/// </summary>
 		INTERRUPT_OS_INTERRUPT,
-		WIN = 111513
+		WIN = 111513,
+		// Named by the game's tracking (008_Game).
+		undefined = 0,
+		CRASH,
+		Exited,
+		Fail,
+		RewardLoss,
+		Success,
+		exit_when_not_finish,
 	}
 
 	public enum TutorialAction
@@ -25,14 +33,23 @@ namespace Game.Tracking
 		/// </summary>
 		TUTORIAL_STARTED = 52244,
 		TUTORIAL_COMPLETED,
-		TUTORIAL_INTERRUPTED
+		TUTORIAL_INTERRUPTED,
+		// Named by the game's tracking (008_Game).
+		LoadCinematicStart,
+		LoadingComplete,
+		TutoReached,
 	}
 
 	public enum MissionSource
 	{
 		REPLAY = 291024,
 		NEXT_MISSION = 291025,
-		WORLD_MAP = 291026
+		WORLD_MAP = 291026,
+		// Named by the game's tracking (008_Game).
+		undefined = 0,
+		AGAIN,
+		CONTINUE,
+		RESTART,
 	}
 
 	public enum MissionType
@@ -42,7 +59,11 @@ namespace Game.Tracking
 		RIVALS = 291019,
 		SCENARIOS = 291690,
 		DUNGEONS = 291018,
-		TOWER = 291020
+		TOWER = 291020,
+		// Named by the game's tracking (008_Game).
+		undefined = 0,
+		Campaign,
+		PVE_LAW_ENFORCEMENT,
 	}
 
 	public enum MissionDificulty
@@ -50,7 +71,16 @@ namespace Game.Tracking
 		NIGHTMARE = 332874,
 		NORMAL = 291021,
 		EPIC = 291022,
-		LEGENDARY = 291023
+		LEGENDARY = 291023,
+		// Named by the game's tracking (008_Game).
+		undefined = 0,
+		EASY,
+		EXPERT,
+		HARD,
+		MASTER,
+		MEDIUM,
+		PVP,
+		STANDARD,
 	}
 
     /// <summary>
@@ -373,7 +403,9 @@ namespace Game.Tracking
         PVE_DUNGEONS_OUTER_B13 = 339827,
         PVE_DUNGEONS_OUTER_B12 = 339826,
         PVE_DUNGEONS_BOSSBULLDEMON_NATURE_B5 = 305895,
-        PVE_TOWER_T01M30 = 291167
+        PVE_TOWER_T01M30 = 291167,
+        // Named by the game's tracking (008_Game).
+        undefined = 0,
     }
 
 	/// <summary>
@@ -449,7 +481,42 @@ namespace Game.Tracking
 		SHOP_PVP = 291203,
 		MISSIONS = 292122,
 		SHOP_SUBSCRIPTIONS = 385111,
-		NOT_ENOUGH_RESOURCES = 111830
+		NOT_ENOUGH_RESOURCES = 111830,
+		// Named by the game's tracking (008_Game).
+		CHAMPIONARTS,
+		CHAMPIONATES,
+		CHAMPIONSTATS,
+		CHAMPIONS_INVENTORY,
+		CHAMPIONS_INVENTORY_CHIPS,
+		CHAMPION_COLLECTION,
+		CHAMPION_DETAILS,
+		Coop_SHOP_GUILD,
+		Essence_Fusion,
+		Essence_Upgrade,
+		Event,
+		GUILD_CREATION,
+		GUILD_LIST,
+		GUILD_WAR,
+		HEROES,
+		HERO_SELECTION,
+		HIRINGMENU_SCREEN,
+		HIRING_SCREEN,
+		Inventory,
+		JOURNAL_TODAY,
+		LOBBY,
+		Level_Rewards,
+		MONSTERBOOK_SCREEN,
+		MissionOpenChest,
+		MissionVictoryRetry,
+		QUESTS,
+		QUEST_SELECTION,
+		SHOP,
+		STARTER_PACK_CHAMPION,
+		STAT_REPORT,
+		Shop_Premium,
+		StartUp,
+		Token_Shop,
+		Void,
 	}
 
 	/// <summary>
@@ -506,7 +573,9 @@ namespace Game.Tracking
 		/// <summary>
 		/// Follows IAP_CANCELLED and becomes 275390.
 		/// </summary>
-		REFUNDED_BY_CC
+		REFUNDED_BY_CC,
+		// Named by the game's tracking (008_Game).
+		FRAUD,
 	}
 
 	public enum MobaAction
@@ -521,7 +590,12 @@ namespace Game.Tracking
 		LOBBY = 316491,
 		CHARACTER = 316492,
 		EXIT = 316493,
-		RECONNECT = 343707
+		RECONNECT = 343707,
+		// Named by the game's tracking (008_Game).
+		undefined = 0,
+		Battle_End,
+		Battle_Start,
+		Battle_Timeout,
 	}
 
 	/// <summary>
@@ -538,7 +612,12 @@ namespace Game.Tracking
 		/// 297167.
 		/// </summary>
 		DAILIES,
-		RECRUITMENT = 327298
+		RECRUITMENT = 327298,
+		// Named by the game's tracking (008_Game).
+		undefined = 0,
+		SLE,
+		SLME,
+		SME,
 	}
 
 	public enum RedeemResult
@@ -547,7 +626,10 @@ namespace Game.Tracking
 		/// <summary>
 		/// Follows CODE_ACCEPTED and becomes 329094.
 		/// </summary>
-		CODE_REJECTED
+		CODE_REJECTED,
+		// Named by the game's tracking (008_Game).
+		AlreadyRedeemed,
+		OnceRedeemed,
 	}
 
 	/// <summary>
@@ -559,7 +641,12 @@ namespace Game.Tracking
 		SOLO = 316497,
 		COOP = 332801,
 		ASYNC = 316498,
-		GUILDWAR = 352501
+		GUILDWAR = 352501,
+		// Named by the game's tracking (008_Game).
+		HEROES,
+		MATCH_ASYNC,
+		P1_V_P2,
+		PVE,
 	}
 
 	public enum TransactionSource
@@ -597,7 +684,15 @@ namespace Game.Tracking
 		GUILD_CREATE = 324436,
 		FUSION = 330572,
 		ROLL_GEAR_STATS = 332820,
-		ELIXIR_FUSION = 332819
+		ELIXIR_FUSION = 332819,
+		// Named by the game's tracking (008_Game).
+		CTFG_purchaseContentInOldGemShop_end,
+		CTGA_EmblemUpgraded_end,
+		CTGA_PurchaseRoyalSkull_end,
+		CTGA_PurhcaseDiamondSkull_end,
+		CTGA_UpgadeEmblemStage_end,
+		Campaign_stage_end,
+		UlisErrandsRewards_end,
 	}
 
 	public enum RECRUIT_REASON

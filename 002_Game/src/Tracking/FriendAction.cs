@@ -18,5 +18,15 @@ namespace Game.Tracking
         RECEIVE_INVITE_PLAY_MOBA = 1,
         RECEIVE_INVITE_PLAY_COOP = 2,
         MISSION_END,
+        // Named by the game's tracking (008_Game).
+        FRIEND_ADD_CANCEL,
+        FRIEND_ADD_FROM_GUILD_MENU,
+        FRIEND_ADD_FROM_SOCHUB,
+        FRIEND_INVITE_COOP,
+        FRIEND_INVITE_COOP_CHAT,
+        FRIEND_INVITE_GUILD,
+        FRIEND_INVITE_GUILD_CHAT,
+        FRIEND_REMOVE_CANCEL,
+        FRIEND_REMOVE_FRIEND,
     }
 }

@@ -9,5 +9,7 @@ namespace Game.Tracking
         LEADER = 324438,
         MEMBER = 324440,
         OFFICER = 324439,
+        // Named by the game's tracking (008_Game).
+        Recruit,
     }
 }

@@ -7,5 +7,8 @@ namespace Game.Tracking
     {
         EXIT = 317254,
         ENTER = 317253,
+        // Named by the game's tracking (008_Game).
+        Access_Start,
+        OpenHub,
     }
 }

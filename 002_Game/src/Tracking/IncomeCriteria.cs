@@ -32,5 +32,11 @@ namespace Game.Tracking
         GACHA_RARESHARD = 310186,
         GACHA_LIGHT_AND_DARK = 288398,
         GACHA_TUTO_RARE = 288399,
+        // Named by the game's tracking (008_Game).
+        undefined = 0,
+        BOSS_RSC,
+        COOP,
+        DIVINE_DRAW_SELL,
+        GACHA_CHAMPIONS,
     }
 }

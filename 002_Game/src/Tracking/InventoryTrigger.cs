@@ -11,5 +11,11 @@ namespace Game.Tracking
         FRESH_INSTALL = 193996,
         PROFILE_CHANGE = 193995,
         RESET_GAME = 283491,
+        // Named by the game's tracking (008_Game).
+        SOCIAL_MESSAGE_MAIL,
+        TrackingErrorRelated_9_FirstLaunchInventoryFailed,
+        TrackingInventoryChange_1_Launch_FirstLaunch,
+        TrackingInventoryChange_1_Launch_FreshInstall,
+        TrackingInventoryChange_1_Launch_NotFreshInstall,
     }
 }

@@ -10,7 +10,12 @@ namespace Game.Tracking
     ACHIEVEMENT_STARTED = 288723,
     ACHIEVEMENT_CLAIMED = 288724,
     ACHIEVEMENT_COMPLETED = 297168,
-    ACHIEVEMENT_UPDATED = 297169
+    ACHIEVEMENT_UPDATED = 297169,
+    // Named by the game's tracking (008_Game).
+    Claimed,
+    Completed,
+    Progress,
+    Started,
   }
 
   public enum AchievementType

@@ -6,6 +6,7 @@ namespace Game.Tracking {
 	public enum UserGender {
 		MALE = 212301,
 		FEMALE = 212302,
-		NOT_SHARED = 214607
+		NOT_SHARED = 214607,
+		// Named by the game's tracking (008_Game).
 	}
 }

@@ -9,6 +9,10 @@ namespace Game.Tracking {
 		/// <summary>
 		/// NO takes the next value after YES, which makes it 328837.
 		/// </summary>
-		NO
+		NO,
+		// Named by the game's tracking (008_Game).
+		A,
+		B,
+		NA,
 	}
 }
