@@ -1,12 +1,10 @@
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Display;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Controls.Menus;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

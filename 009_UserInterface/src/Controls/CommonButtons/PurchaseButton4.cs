@@ -1,4 +1,3 @@
-using com.ixtarex.ACTION.Utils;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Geom;

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using UserInterface.Assets;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
-using UserInterface.Config.Global;
+using static UserInterface.Config.Global;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.GenericAlert;

@@ -1,18 +1,12 @@
 using System;
 
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Assets;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Core;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Aspects;
 using UserInterface.Components;
 using UserInterface.Bridges.Sound;
-using UserInterface.Managers.InputManager;
-using UserInterface.View;
-using UserInterface.Data;
 using Game;
-using UserInterface.View.Dialogs;
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Flash.Text;
 

@@ -1,10 +1,7 @@
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Assets;
 using Ixtarex.Engine.UI.Controls;
 using UserInterface.Assets;
 using UserInterface.Components;
-using UserInterface.Managers.InputManager;
-using UserInterface.Data;
 using System;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;

@@ -4,7 +4,6 @@ namespace UserInterface.Controls.FreemiumBar
 {
     using Game;
     using Ixtarex.Engine;
-    using Ixtarex.Engine.Managers;
     using Ixtarex.Engine.UI.Controls;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Events;

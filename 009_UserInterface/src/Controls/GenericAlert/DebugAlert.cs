@@ -10,11 +10,8 @@ using Ixtarex.Engine.Math;
 using Ixtarex.Engine.Patterns.Command;
 using Ixtarex.Engine.Patterns;
 using Ixtarex.Engine.UI.Flash.Events;
-using UserInterface.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Resources;
-using UserInterface.Events.ViewsControllers;
 #if UNITY_IOS
 #endif
 

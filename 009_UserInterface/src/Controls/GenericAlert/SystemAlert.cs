@@ -9,7 +9,6 @@ using Ixtarex.Engine.Math;
 using Ixtarex.Engine.Patterns.Command;
 using Ixtarex.Engine.Patterns;
 using Ixtarex.Engine.UI.Flash.Display;
-using UserInterface.Events.ViewsControllers;
 using UserInterface.Controls.Popups;
 #if UNITY_IOS
 #endif

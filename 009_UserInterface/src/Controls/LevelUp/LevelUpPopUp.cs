@@ -23,7 +23,6 @@ using UserInterface.Command.MenuCommands.ClosePopUp;
 using UserInterface.Command.MenuCommands.OpenMenu.MenuInitializers;
 using UserInterface.Components;
 using UserInterface.Components.Interfaces;
-using UserInterface.Components.Menu;
 using UserInterface.Config;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.Rewards;

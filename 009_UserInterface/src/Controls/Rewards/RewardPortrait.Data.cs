@@ -15,6 +15,7 @@ using UserInterface.Utilities;
 
 namespace UserInterface.Controls.Rewards
 {
+    using ChampionPortraitItem = UserInterface.Controls.ChampionPortraitItem.ChampionPortraitItem;
     public partial class RewardPortrait
     {
         /// <summary>

@@ -1,5 +1,5 @@
 using Ixtarex.Aspects;
-using Ixtarex.Engine.UI.Animation.Tween;
+using static Ixtarex.Engine.UI.Animation.Tween;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.VFX;
@@ -16,6 +16,7 @@ using UserInterface.Utilities;
 
 namespace UserInterface.Controls.Rewards
 {
+    using ChampionPortraitItem = UserInterface.Controls.ChampionPortraitItem.ChampionPortraitItem;
     public partial class RewardPortrait : ButtonBase, IFastAccess
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace UserInterface.Controls.TeamLoadoutList
     using Ixtarex.Aspects;
     using Ixtarex.Engine.UI.Controls;
     using Ixtarex.Engine.UI.Controls.List;
-    using Ixtarex.Engine.UI.Controls.ListView;
+    using static Ixtarex.Engine.UI.Controls.ListView;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Util;
     using Menus.TeamSelection.Controls;

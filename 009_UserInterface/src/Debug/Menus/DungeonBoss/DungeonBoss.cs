@@ -1,5 +1,4 @@
 using UserInterface.Components;
-using UserInterface.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 
 namespace UserInterface.Debug.Menus.DungeonBoss

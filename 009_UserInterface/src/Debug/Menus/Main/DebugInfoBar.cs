@@ -1,8 +1,6 @@
 using System;
 using Ixtarex.Engine;
 using UserInterface.Components;
-using UserInterface.Events;
-using UserInterface.DataVO.Notifications;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Animation;
 using UserInterface.Debug.Menus.Utils;

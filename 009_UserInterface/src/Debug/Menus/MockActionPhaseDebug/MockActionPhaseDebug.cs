@@ -5,7 +5,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 using UserInterface.Menus.MockActionPhase;
 using UserInterface.Menus.MockActionPhase.MockActionPhaseVO;
-using Console = Ixtarex.Engine.UI.Flash.Utils.Console;
 
 namespace UserInterface.Debug.Menus.MockActionPhaseDebug
 {

@@ -10,10 +10,8 @@ using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Components.EffectUtils;
 using UserInterface.Controls.GenericAlert;
-using UserInterface.Debug.Menus.MultiplayerKanban.Controls;
 using UserInterface.Debug.Menus.MultiplayerMap.Controls;
 using UserInterface.Debug.Menus.MultiplayerMap.Controls.VO;
-using UserInterface.Quests.Controls.Vo;
 using UserInterface.Utilities;
 namespace UserInterface.Debug.Menus.MultiplayerMap
 {

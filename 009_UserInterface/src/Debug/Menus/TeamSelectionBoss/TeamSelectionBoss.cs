@@ -1,10 +1,8 @@
 using System;
 using Ixtarex.Aspects;
-using UserInterface.Animations.Movies;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission;
 using UserInterface.Bridges.PlayerProfile;
-using UserInterface.Communication.Server;
 using UserInterface.Components;
 using UserInterface.Controls.AbilityList;
 using UserInterface.Controls.ChampionPortraitItem;
@@ -13,19 +11,15 @@ using UserInterface.Controls.DailyQuestsList;
 using UserInterface.Controls.TeamLoadoutList;
 using UserInterface.Debug.Menus.MockActionPhaseDebug;
 using UserInterface.Debug.Menus.Utils;
-using UserInterface.Debug.Popups.Settings;
 using UserInterface.Debug.Popups.TimeSkip;
 using UserInterface.Menus.HeroOverview;
 using UserInterface.Menus.Inventory;
-using UserInterface.Menus.PlayerProfile;
 using UserInterface.Menus.Shop;
 using UserInterface.Popups.InformationPopUp;
 using UserInterface.Popups.MissionIntel;
 using UserInterface.Popups.PopUpBackgroundBehaviour;
 using UserInterface.Popups.PopUpManager;
 using UserInterface.Popups.RewardRequirementsPopUp;
-using UserInterface.VO.Mission;
-using UserInterface.VO.Player;
 using UserInterface.Utilities;
 using UserInterface.Assets;
 
@@ -36,12 +30,6 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Geom;
 
-using Ixtarex.Engine.UI.OnlinePlatform.ErrorData;
-using Ixtarex.Engine.UI.OnlinePlatform.Platform.New.Data;
-using Ixtarex.Engine.UI.OnlinePlatform.Platform.New.Data.Group;
-using Ixtarex.Engine.UI.OnlinePlatform.Platform.New.Data.Iap;
-using Ixtarex.Engine.UI.OnlinePlatform.Platform.New.Request.Group;
-using Ixtarex.Engine.UI.OnlinePlatform.Platform.New.Request.Iap;
 
 
 namespace UserInterface.Debug.Menus.TeamSelectionBoss

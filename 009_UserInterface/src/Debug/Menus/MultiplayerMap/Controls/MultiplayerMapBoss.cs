@@ -1,7 +1,6 @@
 namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
 {
 	using Ixtarex.Aspects;
-	using Ixtarex.Engine.Math.Flash.Geom;
 	using Ixtarex.Engine.UI.Controls;
 	using Ixtarex.Engine.UI.Controls.List;
 	using Ixtarex.Engine.UI.Flash.Display;
