@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using UserInterface.Managers;
+using StartMissionArgs = Game.PlayerProfileComponent.StartMissionArgs;
 
 namespace UserInterface.Bridges.Gameplay
 {
@@ -33,7 +34,7 @@ namespace UserInterface.Bridges.Gameplay
 		/// </summary>
 		public void PlayLevel(Action<StartMissionResult> callback, List<int> loadout = null, string repFriendId = null, LevelType? levelType = null,
 			string scenarioId = UNASSIGNED_ID, string missionId = UNASSIGNED_ID, Difficulty? difficulty = null, int leaderIndex = UNASSIGNED_INDEX,
-			MissionRedirection redirection = null, bool useSpeedStone = false, bool isAutoReplay = false)
+			MissionRedirection? redirection = null, bool useSpeedStone = false, bool isAutoReplay = false)
 		{
 			StartMissionArgs args = new StartMissionArgs
 			{
@@ -47,7 +48,7 @@ namespace UserInterface.Bridges.Gameplay
 				CurrentTeamUniqueIDs = loadout ?? new List<int>(),
 				selectedFriend = repFriendId,
 				LeaderTraitIdx = leaderIndex,
-				Redirection = redirection,
+				Redirection = redirection.GetValueOrDefault(),
 				UseSpeedStone = useSpeedStone,
 				IsAutoReplay = isAutoReplay,
 			};

@@ -8,6 +8,7 @@ namespace UserInterface.Bridges.MOBA
     using PlayerProfile;
     using PlayerProfile.VO;
     using VO;
+    using Multiplayer.VO;
 
     /// <summary>
     /// Bridge between the menu and the game client for private match rooms; room members get a

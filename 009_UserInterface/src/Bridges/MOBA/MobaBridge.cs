@@ -2,7 +2,6 @@ using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.CoreFX.Media;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
@@ -13,6 +12,8 @@ using System.Linq;
 using UserInterface.Bridges.AsyncPVP.VO;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.MOBA.VO;
+using UserInterface.Bridges.Multiplayer;
+using UserInterface.Bridges.Multiplayer.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
@@ -25,7 +26,6 @@ using UserInterface.Menus.Inventory;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.Miscellaneous;
 using UserInterface.Menus.MOBA;
-using UserInterface.Tutorial;
 using UserInterface.Utilities;
 
 namespace UserInterface.Bridges.MOBA

@@ -1,6 +1,5 @@
 using System;
 using Game;
-using Ixtarex.Aspects.CRM;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Agents;
 using Ixtarex.Engine.Localization;
