@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UserInterface.Bridges;
 using Game;
-using UserInterface.Controls.CustomerCare;
 using UserInterface.Assets;
 
 /// <summary>

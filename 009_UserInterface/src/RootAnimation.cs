@@ -4,7 +4,6 @@ using UserInterface.Bridges.Sound;
 using UserInterface.Controls.Background;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
-using UserInterface.Flash.Display;
 using UserInterface.Menus.Gyms.AnimationGym;
 
 namespace UserInterface

@@ -1,7 +1,7 @@
 using Game.KeyMapping;
 using Ixtarex.Engine.Gamepad;
 using Xunit;
-using static Ixtarex.Engine.Input.Keyboard;
+using static Ixtarex.Engine.Keyboard;
 
 namespace Tests.Game
 {

@@ -1,7 +1,7 @@
 using System;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Gamepad;
-using static Ixtarex.Engine.Input.Keyboard;
+using static Ixtarex.Engine.Keyboard;
 
 
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using Ixtarex.Engine;
 using Ixtarex.Engine.Gamepad;
-using static Ixtarex.Engine.Input.Keyboard;
+using static Ixtarex.Engine.Keyboard;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

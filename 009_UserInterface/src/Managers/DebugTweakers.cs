@@ -11,14 +11,12 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Game;
 using Ixtarex.OnlinePlatform;
 using UserInterface;
-using Camera = Game.Camera;
 using UserInterface.Menus;
 using UserInterface.Config;
 using Ixtarex.DeltaDNA;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Setting.Controls;
 using UserInterface.Menus.Debug;
-using Ixtarex.Engine.Debug;
 using Ixtarex.Engine.Morpheme;
 
 namespace UserInterface.Managers

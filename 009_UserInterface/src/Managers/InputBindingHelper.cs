@@ -1,6 +1,6 @@
 using Ixtarex.Engine;
+using static Ixtarex.Engine.Keyboard;
 using Ixtarex.Engine.Gamepad;
-using Ixtarex.Engine.Keyboard;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using System;

@@ -1,6 +1,6 @@
 using Game.KeyMapping;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Keyboard;
+using static Ixtarex.Engine.Keyboard;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using System;

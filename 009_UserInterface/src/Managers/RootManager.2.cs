@@ -41,9 +41,7 @@ using UserInterface.Databanks;
 using UserInterface.Menus.Debug.DebugDisplayContainer;
 using UserInterface.Springboard.Requests.GSP;
 using UserInterface.Utilities;
-using Timer = Ixtarex.Engine.Timer;
 
-using UserInterface.Uieverything.Scripts.Controls.InGameChat;
 namespace UserInterface.Managers
 {
   public partial class RootManager : MovieClip, IFastAccess

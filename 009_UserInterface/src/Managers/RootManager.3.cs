@@ -2,23 +2,13 @@ using System.Runtime.CompilerServices;
 
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Managers;
-using Ixtarex.Engine.Util;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 
 using UI = Ixtarex.Engine.UI.Flash;
 
-using Constants = Game.Constants;
-using Dialogs = Game.Dialogs;
-using GameProfileComponent = Game.ProfileComponent;
-using GameComponent = Game.GameComponent;
-using GameManager = Game.GameManager;
-using ProfileComponent = Game.ProfileComponent;
-using ProfilerComponent = Game.ProfilerComponent;
 using GAME = Game;
 
-using Debug = Ixtarex.Engine.Util.Debug;
 
 using UI2 = UserInterface;
 

@@ -5,12 +5,10 @@ using Ixtarex.Engine.UI.Diagnostics;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.OnlinePlatform.Facebook;
 using Game;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UserInterface.Bridges.CommonMisc;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission;
 using UserInterface.Bridges.PlayerProfile;
@@ -18,20 +16,14 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CampaignMap;
 using UserInterface.Controls.CommonMisc;
-using UserInterface.Controls.Social;
 using UserInterface.Menus;
 using UserInterface.Menus.ChampionsMenu;
 using UserInterface.Menus.HUD;
 using UserInterface.Menus.HUD.Controls;
-using UserInterface.Menus.Mission;
-using UserInterface.Menus.Mission.Controls;
-using UserInterface.Utility;
-using UserInterface.Bridges.Settings;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Bridges.Crafting;
 using UserInterface.Bridges.Shop;
 using Ixtarex.Engine;
-using UserInterface.Menus.OnlineUpdateMenuManager.Controls;
 
 namespace UserInterface.Managers
 {

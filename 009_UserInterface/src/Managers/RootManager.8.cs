@@ -1,7 +1,6 @@
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Logic;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -10,13 +9,8 @@ using System;
 using System.Threading;
 using UserInterface.Components;
 using UserInterface.Controls.Popups;
-using UserInterface.Controls.Social;
 using UserInterface.GameFlow;
-using UserInterface.Helpers;
-using UserInterface.Helpers.DeltaDNA;
-using UserInterface.Libraries.Socials.Services;
 using UserInterface.Menus.HUD.Controls;
-using UserInterface.Menus.SlotMachine.Core;
 using TweenLite = UserInterface.Helpers.TweenLite;
 using TweenMax = UserInterface.Helpers.TweenMax;
 

@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Ixtarex.Engine.Input
+namespace Ixtarex.Engine
 {
 	public class Keyboard : IInputDevice
 	{
