@@ -11,8 +11,8 @@ using UserInterface.Components;
 using UserInterface.Controls.Popups;
 using UserInterface.GameFlow;
 using UserInterface.Menus.HUD.Controls;
-using TweenLite = UserInterface.Helpers.TweenLite;
-using TweenMax = UserInterface.Helpers.TweenMax;
+using TweenLite = UserInterface.Utilities.TweenLite;
+using TweenMax = UserInterface.Utilities.TweenMax;
 
 namespace UserInterface.Managers
 {

@@ -83,7 +83,21 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public bool? IsServer { get; set; }
 
-		public PlayMode PlayMode { get; set; } = PlayMode.PLAY;
+		PlayMode playMode = PlayMode.PLAY;
+
+		public PlayMode PlayMode
+		{
+			get => playMode;
+			set
+			{
+				if (playMode == value)
+					return;
+				playMode = value;
+				PlayModeChanged?.Invoke(this, new PlayModeChangedEventArgs(value));
+			}
+		}
+
+		public event EventHandler<PlayModeChangedEventArgs> PlayModeChanged;
 
 		/// <summary>
 		/// The level the world last loaded (levels' content is the engine's; not loaded here).

@@ -22,5 +22,12 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public void Stop() { IsPlaying = false; }
 		public void GotoAndStop(int frame) { CurrentFrame = 1; IsPlaying = false; }
 		public void GotoAndPlay(int frame) { CurrentFrame = 1; IsPlaying = true; }
+
+		// The host's second-screen hooks: it calls them when the extra screen it mirrors to
+		// changes, connects or disconnects, and on its periodic checks of what the mirror shows.
+		public virtual void OnExtraScreenChanged(int extraScreenID) { }
+		public virtual void OnSecondScreenConnectDisconnect() { }
+		public virtual void CharacterNullChecker(int extraScreenID) { }
+		public virtual void UpdateBRChecker(int extraScreenID) { }
 	}
 }
