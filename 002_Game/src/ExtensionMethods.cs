@@ -6,9 +6,8 @@ namespace Game
 	{
 		public static GameDatabase GetGameDatabase (this World world)
 		{
-			// Looks up GameDatabase on the scene components. Callers should handle a missing
-			// component.
-			return world.SceneComponents.GetComponent<GameDatabase> ();
+			// The world's one GameDatabase, the global component that the game's other callers use.
+			return world.GetGlobalComponent<GameDatabase> ();
 		}
 
 		public static GameObject GetMetaGame (this World world)

@@ -6,8 +6,8 @@ namespace Tests.Game
 {
 	/// <summary>
 	/// A world as the game's scene makes it: its client, pointed at the online server stand-in, with
-	/// the game's matchmaking, and the design tables (the buffs that the characters' states read) on
-	/// the scene's components; and a character as the game makes it, animated, with its buffs and skills.
+	/// the game's matchmaking, and the design tables (the buffs that the characters' states read); and
+	/// a character as the game makes it, animated, with its buffs and skills.
 	/// </summary>
 	static class GameWorld
 	{
@@ -18,7 +18,6 @@ namespace Tests.Game
 				new[] { "Stun", "FreezeStun", "Sleep", "Fear", "Provoke", "Root" }.Select(id => new object[] { id, id }).ToArray());
 			World world = new World();
 			world.Global.AddComponent<GameMatchmakingComponent>();
-			world.SceneComponents.AddComponent<GameDatabase>();
 			return world;
 		}
 

@@ -23,6 +23,15 @@ namespace Ixtarex.Engine
 		public static readonly RoutedEvent<ProfileEventArgs> ProfileUnloaded = new RoutedEvent<ProfileEventArgs>();
 
 		/// <summary>
+		/// The profile has loaded once it has initialized: the world is told then.
+		/// </summary>
+		protected override async System.Threading.Tasks.Task InitAsync(System.Threading.CancellationToken ct)
+		{
+			await base.InitAsync(ct);
+			OnProfileLoaded();
+		}
+
+		/// <summary>
 		/// Tells the world that the profile has loaded.
 		/// </summary>
 		protected void OnProfileLoaded()
