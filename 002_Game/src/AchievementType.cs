@@ -52,5 +52,7 @@ namespace Game
         /// All.
         /// </summary>
         All = 8,
+        Quest = 9,
+        Whale = 10,
     }
 }

@@ -118,6 +118,12 @@ namespace Game
 			GearRemovingCostReduction,
 			AllMobaChampionsAvailable,
 
+			TOTAL_STARS_EARNED,
+			TOTAL_BOSSES_RSC_WON,
+			PVE,
+			DrawTicket,
+			DrawCancel,
+			TLE_PRICEREDUCTION,
 			Count,
 		}
 

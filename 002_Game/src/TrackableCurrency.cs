@@ -4,7 +4,7 @@ namespace Game
 {
   public interface TrackableCurrency
   {
-    Currency CurrencyId { get; }
+    Tracking.Currency CurrencyId { get; }
     ItemName ItemName { get; }
     bool IsCurrency { get; }
   }

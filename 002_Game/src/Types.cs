@@ -152,7 +152,12 @@ namespace Game
     TeamDeath = 11,
     MaxPower = 12,
     TrialEvent = 13,
-    Dailies = 14
+    Dailies = 14,
+    LAW_ENFORCEMENT,
+    DUNGEON_CHALLENGE,
+    WORLDBOSS,
+    TOWERRUSH,
+    Chest,
   }
 
   public enum LeaderTraitCondition
@@ -181,7 +186,8 @@ namespace Game
     Replay,
     Next,
     Tutorial,
-    Debug
+    Debug,
+    TRY_BATTLE_OVER,
   }
 
   /// <summary>
@@ -479,7 +485,10 @@ namespace Game
     Goblin = 1,
     Chest = 2,
     Potion = 4,
-    Gems = 8
+    Gems = 8,
+    Gold = 16,
+    Dungeon = 32,
+    Campaign = 64,
   }
 
   public struct ObjectRemoteState

@@ -480,7 +480,7 @@ namespace Game
 
                         GameClanComponent.GuildInteractionArgs p_args = new GameClanComponent.GuildInteractionArgs();
 
-                        p_args.GuildAction = Tracking.GuildAction.GuildContribution;
+                        p_args.GuildAction = Tracking.GuildAction.CONTRIBUTE;
                         p_args.GuildMembers = clanCmp.Clan.Members.Count;
                         p_args.GuildXpEarned = convertEnergyIntoGuildScore;
                         p_args.GuildXpSpent = 0;
@@ -495,7 +495,7 @@ namespace Game
                         // reported as Recruit.
                         Tracking.GuildRank p_rank = Tracking.GuildRank.Recruit;
 
-                        if (clanCmp.Clan.Me.GetRank() == ClanHierarchy.Recruit)
+                        if (clanCmp.Clan.Me.GetRank() == ClanHierarchy.Member)
                         {
                             p_rank = Tracking.GuildRank.Recruit;
                         }

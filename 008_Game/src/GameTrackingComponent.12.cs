@@ -204,9 +204,9 @@ namespace Game
                     tleId = "";
 
                     if (goldToSpend > 0)
-                        tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.CurrencyBoost, false);
+                        tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.SoftCurrencyBoost, false);
                     else if (pvpCointToSpend > 0 && tleId == "0")
-                        tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.PVPCurrencyBoost, false);
+                        tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.PvpBoost, false);
                     else if (xp_earned > 0 && tleId == "0")
                         tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.XPBoost, false);                   
                 }

@@ -223,11 +223,11 @@ namespace Game
 		{
 			switch (type)
 			{
-				case AchievementType.Recruitment:
+				case AchievementType.RecruitmentMission:
 					return Tracking.T_Type.SLE;
 				case AchievementType.Quest:
 					return Tracking.T_Type.SLME;
-				case AchievementType.Roadmap:
+				case AchievementType.Goal:
 					return Tracking.T_Type.SME;
 				case AchievementType.Whale:
 					return Tracking.T_Type.SME;
@@ -276,7 +276,7 @@ namespace Game
 			{
 				var component = World.GetGlobalComponent<AchievementComponent>();
 				var achievement = component?.GetAchievementList(Type)?.Where(achi => achi.Id == achievementId).FirstOrDefault();
-				var achType = Tracking.AchievementType.Achi_Task;
+				var achType = Tracking.AchievementType.ACHIEVEMENT;
 				var tType = Tracking.T_Type.SME;
 				if(achievement != null && canTrack)
 				{
@@ -299,12 +299,12 @@ namespace Game
 						// category.
 						if (achiName.ToUpper().Contains("RECRUIT"))
 						{
-							achType = Tracking.AchievementType.Achi_Recruit;
+							achType = Tracking.AchievementType.RECRUITMENT;
 							tType = Tracking.T_Type.SME;
 						}
 						else if (achiName.ToUpper().Contains("ROADMAP"))
 						{
-							achType = Tracking.AchievementType.Achi_Roadmap;
+							achType = Tracking.AchievementType.ROADMAP;
 							tType = Tracking.T_Type.SME;
 						}
 						else
@@ -326,12 +326,12 @@ namespace Game
 							{
 								if (achiName.ToUpper().Contains("RECRUIT"))
 								{
-									achType = Tracking.AchievementType.Achi_Recruit;
+									achType = Tracking.AchievementType.RECRUITMENT;
 									tType = Tracking.T_Type.SME;
 								}
 								else if (achiName.ToUpper().Contains("ROADMAP"))
 								{
-									achType = Tracking.AchievementType.Achi_Roadmap;
+									achType = Tracking.AchievementType.ROADMAP;
 									tType = Tracking.T_Type.SME;
 								}
 								else
@@ -376,7 +376,7 @@ namespace Game
 			{
 				var component = World.GetGlobalComponent<AchievementComponent>();
 				var achievement = component?.GetAchievementList(Type)?.Where(achi => achi.Id == achievementId).FirstOrDefault();
-				var achType = Tracking.AchievementType.Achi_Task;
+				var achType = Tracking.AchievementType.ACHIEVEMENT;
 				var tType = Tracking.T_Type.SME;
 				if(achievement != null && profile != null && canTrack)
 				{
@@ -384,12 +384,12 @@ namespace Game
 					var achievements = profile.AchievementSection.GetAchievement(Type, achievementId);
 					if (achiName.ToUpper().Contains("RECRUIT"))
 					{
-						achType = Tracking.AchievementType.Achi_Recruit;
+						achType = Tracking.AchievementType.RECRUITMENT;
 						tType = Tracking.T_Type.SME;
 					}
 					else if (achiName.ToUpper().Contains("ROADMAP"))
 					{
-						achType = Tracking.AchievementType.Achi_Roadmap;
+						achType = Tracking.AchievementType.ROADMAP;
 						tType = Tracking.T_Type.SME;
 					}
 					else
@@ -608,7 +608,7 @@ namespace Game
 		{
 
 			// Every sub-status other than OK is reported as AlreadyRedeemed.
-			var status = result.SubStatus == IrisRedeemStatus.OK ?
+			var status = result.SubStatus == IrisRedeemStatus.SUCCESS ?
 			Tracking.RedeemResult.OnceRedeemed : Tracking.RedeemResult.AlreadyRedeemed;
 
 			TrackIrisRedeemCode(code_redeemed, result.HardCurrency, result.SoftCurrency, status);

@@ -193,7 +193,7 @@ namespace Game
 							transaction.AddParam ("transactionReceipt", items ["store_certificate"].ToString ());
 							transaction.AddParam ("transactionServer", "VALVE");
 							break;
-						case PlatformInfo.PlatformType.Win:
+						case PlatformInfo.PlatformType.WIN:
 							transaction.AddParam ("transactionID", items ["transaction_id"].ToString ());
 							transaction.AddParam ("transactionReceipt", items ["store_certificate"].ToString ());
 							transaction.AddParam ("transactionServer", "WINDOWS");
@@ -289,7 +289,7 @@ namespace Game
 				subjectPlayer = "0";
 			}
 			// Skips creating a guild while the local clan has exactly one member.
-			if (e.GuildAction == Game.Tracking.Guild.Action.CreateGuild && clanCmp != null && clanCmp.Clan.MemberCount == 1) {
+			if (e.GuildAction == Game.Tracking.GuildAction.CREATE_GUILD && clanCmp != null && clanCmp.Clan.MemberCount == 1) {
 				return;
 			}
 			TrackGuildInteraction (

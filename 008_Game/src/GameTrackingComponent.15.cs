@@ -19,7 +19,7 @@ namespace Game
             TrackEvent(TrackingEvents.TUTORIAL_INTERACTION, new TutorialEventPayload<TutorialAction, TutorialProgress>(tutorial_action, tutorial_progress));
         }
 
-        protected void TrackAchievementsUnlockedThroughGamePlay(AchievementStatus achievement_status, AchievementType achievement_type, Achievements achievements, int progression, T_Type type)
+        protected void TrackAchievementsUnlockedThroughGamePlay(AchievementStatus achievement_status, Tracking.AchievementType achievement_type, Achievements achievements, int progression, T_Type type)
         {
             // An undefined achievement is dropped without sending anything, so only real
             // achievements reach the event stream.
@@ -27,7 +27,7 @@ namespace Game
             {
                 return;
             }
-            TrackEvent(TrackingEvents.ACHIEVEMENTS_UNLOCKED_THROUGH_GAME_PLAY, new AchievementEventPayload<AchievementStatus, AchievementType, Achievements, int, T_Type>(achievement_status, achievement_type, achievements, progression, type));
+            TrackEvent(TrackingEvents.ACHIEVEMENTS_UNLOCKED_THROUGH_GAME_PLAY, new AchievementEventPayload<AchievementStatus, Tracking.AchievementType, Achievements, int, T_Type>(achievement_status, achievement_type, achievements, progression, type));
         }
 
         protected void TrackChampionSetup(

@@ -321,7 +321,7 @@ namespace Game
                 {
                     GetMissionInfo(e.LvlData, out tempMissionName, out tempMissionType);
                 }
-                if (e.TrAction == Game.Tracking.Action.Sell)
+                if (e.TrAction == Game.Tracking.SpendAction.Sell)
                 {
                     Game.Tracking.Currency currencyType = Game.Tracking.Currency.Default;
                     int quantity = 0;

@@ -271,7 +271,7 @@ namespace Game
                         {
                             // One entry is subtracted from the friend count. A result below zero,
                             // or a missing social player, is reported as closing the friends list.
-                            var count = player.SocialData.Where(x => x.Type == SocialConnectionType.FRIENDS).ToList().Count() - 1;
+                            var count = player.SocialData.Where(x => x.Type == SocialConnectionType.Friend).ToList().Count() - 1;
                             if (count < 0)
                             {
                                 TrackLoadingTimes(ActionName.CLOSE_FRIENDS_LIST, 1);
@@ -387,7 +387,7 @@ namespace Game
                     tmpMname = tmpMname.Replace("_Difficulty", "");
                     if (tmpMname.Contains("_chn"))
                         tmpMname = tmpMname.Replace("_chn", "");
-                    if (lvlData.LevelType == LevelType.DUNGEON)
+                    if (lvlData.LevelType == LevelType.Dungeon)
                     {
                         tmpMname = tmpMname.Replace("_difficulty15", "");
                         tmpMname = tmpMname.Replace("_difficulty14", "");
@@ -417,14 +417,14 @@ namespace Game
                         mType = MissionType.DUNGEONS;
                         Enum.TryParse("PVE_DUNGEONS_" + tmpMname.ToUpper() + tmpMission, out mName);
                     }
-                    else if (lvlData.LevelType == LevelType.SCENARIO)
+                    else if (lvlData.LevelType == LevelType.Mission)
                     {
                         // Group "s00" is reported under the same name as "s01".
                         tmpMname = tmpMname.Replace("s00", "s01");
                         mType = MissionType.SCENARIOS;
                         Enum.TryParse("PVE_SCENARIOS_" + tmpMname.ToUpper(), out mName);
                     }
-                    else if (lvlData.LevelType == LevelType.RIVAL)
+                    else if (lvlData.LevelType == LevelType.Rivals)
                     {
                         // Rival groups keep the difficulty as a "b" marker. "r1_difficulty2" looks
                         // up PVE_RIVALS_R1_B2.
@@ -432,7 +432,7 @@ namespace Game
                         mType = MissionType.RIVALS;
                         Enum.TryParse("PVE_RIVALS_" + tmpMname.ToUpper(), out mName);
                     }
-                    else if (lvlData.LevelType == LevelType.TOWER)
+                    else if (lvlData.LevelType == LevelType.Tower)
                     {
                         // Tower groups only have their suffix stripped for difficulties 1 to 5. A
                         // higher number would stay in the name, and the parse would leave NONE.
@@ -444,7 +444,7 @@ namespace Game
                         mType = MissionType.TOWER;
                         Enum.TryParse("PVE_TOWER_" + tmpMname.ToUpper(), out mName);
                     }
-                    else if (lvlData.LevelType == LevelType.EVENT_DUNGEON)
+                    else if (lvlData.LevelType == LevelType.ChampionEvent)
                     {
                         // EVENT_DUNGEON level data is expected to be a ChampionEventData. If it is
                         // not, the cast yields null, the next line throws, and the catch leaves
@@ -490,7 +490,7 @@ namespace Game
             tmpMname = tmpMname.Replace("_Difficulty", "");
             if (tmpMname.Contains("_chn"))
                 tmpMname = tmpMname.Replace("_chn", "");
-            if (LvlType == LevelType.DUNGEON)
+            if (LvlType == LevelType.Dungeon)
             {
                 // "_difficulty10" has to be stripped before "_difficulty1". Otherwise
                 // "x_difficulty10" would become "x0", and the trailing zero would stay in the enum
@@ -512,19 +512,19 @@ namespace Game
                 mType = MissionType.DUNGEONS;
                 Enum.TryParse("PVE_DUNGEONS_" + tmpMname.ToUpper() + tmpMission, out mName);
             }
-            else if (LvlType == LevelType.SCENARIO)
+            else if (LvlType == LevelType.Mission)
             {
                 tmpMname = tmpMname.Replace("s00", "s01");
                 mType = MissionType.SCENARIOS;
                 Enum.TryParse("PVE_SCENARIOS_" + tmpMname.ToUpper(), out mName);
             }
-            else if (LvlType == LevelType.RIVAL)
+            else if (LvlType == LevelType.Rivals)
             {
                 tmpMname = tmpMname.Replace("difficulty", "b");
                 mType = MissionType.RIVALS;
                 Enum.TryParse("PVE_RIVALS_" + tmpMname.ToUpper(), out mName);
             }
-            else if (LvlType == LevelType.TOWER)
+            else if (LvlType == LevelType.Tower)
             {
                 tmpMname = tmpMname.Replace("_difficulty1", "");
                 tmpMname = tmpMname.Replace("_difficulty2", "");
@@ -534,7 +534,7 @@ namespace Game
                 mType = MissionType.TOWER;
                 Enum.TryParse("PVE_TOWER_" + tmpMname.ToUpper(), out mName);
             }
-            else if (LvlType == LevelType.EVENT_DUNGEON)
+            else if (LvlType == LevelType.ChampionEvent)
             {
                 mType = MissionType.CHAMPION_EVENT;
                 Enum.TryParse("PVE_CHAMPION_EVENTS_" + tmpMname.ToUpper(), out mName);
@@ -647,12 +647,12 @@ namespace Game
                // Any redirection other than the two retry cases counts as CONTINUE. Both retry
                // cases also set isRestart.
                var missSource = MissionSource.CONTINUE;
-               if (state.Redirection == MissionRedirection.NEXT_MISSION)
+               if (state.Redirection == MissionRedirection.Next)
                {
                    // Continue
                    missSource = MissionSource.CONTINUE;
                }
-               else if (state.Redirection == MissionRedirection.BATTLE_AGAIN)
+               else if (state.Redirection == MissionRedirection.Replay)
                {
                    // Try again
                    missSource = MissionSource.AGAIN;
@@ -671,15 +671,15 @@ namespace Game
 
                // Difficulties outside NORMAL, HARD and VERY_HARD fall back to STANDARD.
                var diff = MissionDificulty.STANDARD;
-               if (state.Difficulty == Difficulty.NORMAL)
+               if (state.Difficulty == Difficulty.Normal)
                {
                    diff = MissionDificulty.STANDARD;
                }
-               else if (state.Difficulty == Difficulty.HARD)
+               else if (state.Difficulty == Difficulty.Hard)
                {
                    diff = MissionDificulty.EXPERT;
                }
-               else if (state.Difficulty == Difficulty.VERY_HARD)
+               else if (state.Difficulty == Difficulty.Hell)
                {
                    diff = MissionDificulty.MASTER;
                }

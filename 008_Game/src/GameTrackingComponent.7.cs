@@ -180,53 +180,53 @@ namespace Game
 
                                 // Ids 121384 and 121383 are read here as gold and hero currency,
                                 // matching the goldCurrency and heroCurrency totals below.
-                                if (((CurrencyReward) item).CurrencyId == 121384)
+                                if ((int)((CurrencyReward) item).CurrencyId == 121384)
                                 {
                                     goldRandomLoot += ((LevelRewardData) item).Amount;
                                 }
 
-                                if (((CurrencyReward) item).CurrencyId == 121383)
+                                if ((int)((CurrencyReward) item).CurrencyId == 121383)
                                 {
                                     gemRandomLoot += ((LevelRewardData) item).Amount;
                                 }
                             }
                             else if (typeLoot.HasFlag(RandomLootType.Campaign))
                             {
-                                 if (((CurrencyReward) item).CurrencyId == 121383)
+                                 if ((int)((CurrencyReward) item).CurrencyId == 121383)
                                 {
                                     gemRandomLoot += ((LevelRewardData) item).Amount;
                                 }
                             }
                             else if(((CurrencyReward)item).IsDestructibleLoot)
                             {
-                                if (((CurrencyReward)item).CurrencyId == 121384)
+                                if ((int)((CurrencyReward) item).CurrencyId == 121384)
                                 {
                                     goldRandomLoot += ((LevelRewardData) item).Amount;
                                 }
-                                else if (((CurrencyReward) item).CurrencyId == 121383)
+                                else if ((int)((CurrencyReward) item).CurrencyId == 121383)
                                 {
                                     gemRandomLoot += ((LevelRewardData) item).Amount;
                                 }
                             }
                             // This chain runs for every currency reward, whatever its loot type
                             // above.
-                            if (((CurrencyReward)item).CurrencyId == 121383)
+                            if ((int)((CurrencyReward) item).CurrencyId == 121383)
                             {
                                 heroCurrency += ((LevelRewardData) item).Amount;
                             }
-                            else if (((CurrencyReward) item).CurrencyId == 121384)
+                            else if ((int)((CurrencyReward) item).CurrencyId == 121384)
                             {
                                 goldCurrency += ((LevelRewardData) item).Amount;
                             }
-                            else if (((CurrencyReward) item).CurrencyId == 121386)
+                            else if ((int)((CurrencyReward) item).CurrencyId == 121386)
                             {
                                 pvpCurrency += ((LevelRewardData) item).Amount;
                             }
-                            else if (((CurrencyReward) item).CurrencyId == 310327)
+                            else if ((int)((CurrencyReward) item).CurrencyId == 310327)
                             {
                                 pvpEnergy += ((LevelRewardData) item).Amount;
                             }
-                            else if (((CurrencyReward) item).CurrencyId == 324428)
+                            else if ((int)((CurrencyReward) item).CurrencyId == 324428)
                             {
                                 guildCurrency += ((LevelRewardData) item).Amount;
                             }

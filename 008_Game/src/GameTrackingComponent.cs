@@ -524,7 +524,7 @@ namespace Game
         void TwitchRedeemTracking(string coupon, TwitchRedeemRequestResponse response)
         {
             // Only successful redemptions are tracked, tagged with the current platform name.
-            if (response.SubStatus.Equals(TwitchRedeemStatus.TWITCH_REDEEM_STATUS_SUCCESS))
+            if (response.SubStatus.Equals(TwitchRedeemStatus.SUCCESS))
             {
                 TrackCodeRedemption(coupon, Ixtarex.Engine.PlatformInfo.CurrentPlatform.ToString());
             }

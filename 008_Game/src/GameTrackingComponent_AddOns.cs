@@ -17,7 +17,7 @@ namespace Game
 			foreach (object obj in data)
 			{
 				// Pack and offer purchases are skipped here, so no entry is reported twice.
-				if (((CurrencySpentArgs)obj).Action != Tracking.Action.Buy_Pack && ((CurrencySpentArgs)obj).Action != Tracking.Action.Buy_Offer)
+				if (((CurrencySpentArgs)obj).Action != Tracking.SpendAction.Buy_Pack && ((CurrencySpentArgs)obj).Action != Tracking.SpendAction.Buy_Offer)
 				{
 					Tracking.ItemName itemName = Tracking.ItemName.undefined;
 					Tracking.ItemName itemName2 = Tracking.ItemName.undefined;
@@ -57,7 +57,7 @@ namespace Game
 					}
 					else
 					{
-						if (((CurrencySpentArgs)obj).Action == Tracking.Action.Gear_Upgrade)
+						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.UPGRADE)
 						{
 							num = 1;
 							// For gear upgrades BundleName holds "gearId:level", e.g. "sword:3"
@@ -191,29 +191,29 @@ namespace Game
 								num2 = 0;
 							}
 						}
-						if (((CurrencySpentArgs)obj).Action == Tracking.Action.Champion_Unlock)
+						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.UNLOCK)
 						{
 							// Champion unlocks take their item from "CHAMPIONS_" plus the bundle
 							// name. A failed parse sets the item to None, so this overrides any
 							// name found earlier.
 							Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + ((CurrencySpentArgs)obj).BundleName.ToUpper(), out itemName);
 						}
-						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.Action.Open_Chest)
+						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.SpendAction.Open_Chest)
 						{
 							itemName = Tracking.ItemName.Chest;
 						}
-						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.Action.Refill_Energy && ((CurrencySpentArgs)obj).Location != Tracking.Screen.Level_Rewards)
+						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.SpendAction.REFILL && ((CurrencySpentArgs)obj).Location != Tracking.Screen.Level_Rewards)
 						{
 							itemName = Tracking.ItemName.Energy_Refill;
 							num = 1;
 							num2 = 0;
 						}
-						if (((CurrencySpentArgs)obj).Action == Tracking.Action.Skip_Timer)
+						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.Skip_Timer)
 						{
 							num = 1;
 							num2 = 0;
 						}
-						if (((CurrencySpentArgs)obj).Action == Tracking.Action.Buy_Item && ((CurrencySpentArgs)obj).Location == Tracking.Screen.Inventory)
+						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.BUY && ((CurrencySpentArgs)obj).Location == Tracking.Screen.Inventory)
 						{
 							num = 1;
 						}
@@ -853,13 +853,13 @@ namespace Game
 				{
 					if (num3 > 0 && text == "0")
 					{
-						currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.PvpCurrencyBoost, false);
+						currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.PvpBoost, false);
 					}
 					else
 					{
 						if (num4 > 0 && text == "0")
 						{
-							currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.XpBoost, false);
+							currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.XPBoost, false);
 						}
 					}
 				}

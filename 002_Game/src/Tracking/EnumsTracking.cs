@@ -693,6 +693,11 @@ namespace Game.Tracking
 		CTGA_UpgadeEmblemStage_end,
 		Campaign_stage_end,
 		UlisErrandsRewards_end,
+		Buy_Offer,
+		Buy_Pack,
+		Open_Chest,
+		Sell,
+		Skip_Timer,
 	}
 
 	public enum RECRUIT_REASON

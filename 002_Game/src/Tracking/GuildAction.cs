@@ -22,7 +22,5 @@ namespace Game.Tracking
         CREATE_GUILD = 324441,
         SEARCH_GUILD = 328898,
         REQUEST_APPLY = 328899,
-        // Named by the game's tracking (008_Game).
-        GuildContribution,
     }
 }

@@ -16,7 +16,10 @@ namespace Ixtarex.Engine
 			IPHONE = IOS,
 			iOS = IOS,
 			WIN = Windows,
-			PC = Windows
+			PC = Windows,
+			Steam,
+			WinPhone,
+			Linux,
 		}
 
 		public static PlatformType CurrentPlatform { get; set; } = PlatformType.Android;

@@ -15,6 +15,7 @@ namespace Ixtarex.Engine
 
 		public enum BaseCredentialType
 		{
+			FEDID,
 		}
 
 		public enum BaseInteractionResult
