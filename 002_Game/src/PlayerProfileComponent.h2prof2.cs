@@ -1054,7 +1054,9 @@ namespace Game
 
 		async Task UseRedeemCouponTask(CancellationToken ct, string coupon, Action<IrisRedeemRequestResponse> callback)
 		{
-			callback?.Invoke(await RedeemCoupon(ct, coupon));
+			var response = await RedeemCoupon(ct, coupon);
+			IrisRedeemTracking?.Invoke(coupon, response);
+			callback?.Invoke(response);
 		}
 
 		#endregion

@@ -492,7 +492,7 @@ namespace Game
         {
             // On the server this forwards the call to the matching client channel. On the client
             // it records the spend. No connection for fedId means nothing is sent.
-            RemoteCallContext remoteCallContext = this.RemoteCall(true, nameof(OnEnergyChanged));
+            RpcCallContext remoteCallContext = this.RemoteCall(true, nameof(OnEnergyChanged));
 
             if (remoteCallContext.ShouldInvoke)
             {

@@ -261,7 +261,7 @@ namespace Game
 		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
 		private void OnAchievementsTracking(Tracking.AchievementStatus status, string achievementId, AchievementType Type, string fedId = "", bool canTrack = false, string nextAch = "")
 		{
-			if(IsClient)
+			if(World.Synchronization.IsClient)
 			{
 				var channel = World.Server?.Connections.FirstOrDefault(x =>
 				(string)x.FedId == fedId)?.GetChannel(TransportProtocol.ReliableUnordered);
@@ -269,7 +269,7 @@ namespace Game
 				if(channel != null)
 				{
 					// fedId is sent as "" because the server has no need to route the call again.
-					InvokeFor(channel, status, achievementId, Type, "", canTrack, nextAch);
+					this.RemoteCall().InvokeFor(channel, status, achievementId, Type, "", canTrack, nextAch);
 				}
 			}
 			else
@@ -362,14 +362,14 @@ namespace Game
 		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
 		private void OnAchievementsTrackingProgress(string achievementId, AchievementType Type, string fedId = "", bool canTrack = false)
 		{
-			if(IsClient)
+			if(World.Synchronization.IsClient)
 			{
 				var channel = World.Server?.Connections.FirstOrDefault(x =>
 				(string)x.FedId == fedId)?.GetChannel(TransportProtocol.ReliableUnordered);
 
 				if(channel != null)
 				{
-					InvokeFor(channel, achievementId, Type, "", canTrack);
+					this.RemoteCall().InvokeFor(channel, achievementId, Type, "", canTrack);
 				}
 			}
 			else
@@ -641,7 +641,7 @@ namespace Game
 		[Ixtarex.Engine.Remote(Ixtarex.Engine.RemoteAttribute.Permission.Server, Ixtarex.Engine.RemoteAttribute.Permission.Client, true, false)]
 		private void OnHermesMessageReceived(object sender, HermesMessageReceivedEventArgs e)
 		{
-			if(IsClient)
+			if(World.Synchronization.IsClient)
 			{
 				// As with achievements, the client forwards to the matching server connection, and
 				// only the server records the message and inventory status.
@@ -649,7 +649,7 @@ namespace Game
 					  (string)x.FedId == e.FedId)?.GetChannel(TransportProtocol.ReliableUnordered);
 				if(channel != null)
 				{
-					InvokeFor(channel, sender, e);
+					this.RemoteCall().InvokeFor(channel, sender, e);
 				}
 			}
 			else
@@ -721,7 +721,7 @@ namespace Game
 			// active social hub room.
 			if (trackingAction.ToString().Contains("ADD"))
 			{
-				if (this.CurrentMenu == "menu_guildInfo")
+				if (CurrentMenu == "menu_guildInfo")
 					trackingAction = Tracking.FriendAction.FRIEND_ADD_FROM_GUILD_MENU;
 				else if (socialHUBRoomComponent != null)
 					trackingAction = Tracking.FriendAction.FRIEND_ADD_FROM_SOCHUB;
@@ -731,7 +731,7 @@ namespace Game
 				invitedFriend = true;
 				if (multiType == "coop")
 				{
-					if (this.CurrentMenu == "menu_chat")
+					if (CurrentMenu == "menu_chat")
 					{
 						trackingAction = Tracking.FriendAction.FRIEND_INVITE_COOP_CHAT;
 					}
@@ -742,7 +742,7 @@ namespace Game
 				}
 				else
 				{
-					if (this.CurrentMenu == "menu_chat")
+					if (CurrentMenu == "menu_chat")
 					{
 						trackingAction = Tracking.FriendAction.FRIEND_INVITE_GUILD_CHAT;
 					}

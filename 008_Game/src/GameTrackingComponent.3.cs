@@ -45,9 +45,9 @@ namespace Game
                 // hero interaction below is tracked either way.
                 if (e.Currency > 0)
                 {
-                    int gemAmount = profile.GetCurrencyAmount("CASH");
-                    int goldAmount = profile.GetCurrencyAmount("COIN");
-                    int pvpCoinAmount = profile.GetCurrencyAmount("PVP_COUPON");
+                    int gemAmount = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
+                    int goldAmount = profile.GetCurrencyAmount(Currency.Type.Soft.ToString());
+                    int pvpCoinAmount = profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
                     int pvpEnergyAmount = profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString());
                     int enEnergyAmount = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
                     int guildCoinAmount = profile.GetCurrencyAmount("GUILD_COIN");
@@ -63,7 +63,7 @@ namespace Game
                     // FESTIVAL. The ad and promotion cases in the switch below are therefore never
                     // reached from here.
                     IncomeSource source = IncomeSource.PAYMENT;
-                    if (e.TrSource == IncomeSource.FESTIVAL_REWARD)
+                    if (e.TrSource == TransactionSource.FESTIVAL_REWARD)
                         source = IncomeSource.FESTIVAL;
 
                     YesNo weekend = profile.IsAdRewardMultiplierActive() ? YesNo.YES : YesNo.NO;
@@ -134,7 +134,7 @@ namespace Game
                 // Festival rewards are allowed through with no hero in the profile, because their
                 // champion data comes from the event args below. Every other source needs the
                 // hero, since its level, star and id are read from it.
-                if (hero == null && e.TrSource != IncomeSource.FESTIVAL_REWARD)
+                if (hero == null && e.TrSource != TransactionSource.FESTIVAL_REWARD)
                     return;
 
                 int materialChunkLen = 6;
@@ -145,13 +145,13 @@ namespace Game
                 ItemName championItemName = ItemName.undefined;
                 int championLevel = 0;
                 int championStar = 0;
-                if (e.TrSource != IncomeSource.FESTIVAL_REWARD)
+                if (e.TrSource != TransactionSource.FESTIVAL_REWARD)
                 {
                     championLevel = hero.DisplayLevel;
                     championStar = hero.DisplayStar;
                     Enum.TryParse("CHAMPIONS_" + hero.HeroID.ToUpper(), out championItemName);
                 }
-                if (e.TrSource == IncomeSource.FESTIVAL_REWARD)
+                if (e.TrSource == TransactionSource.FESTIVAL_REWARD)
                 {
                     championLevel = e.HeroLvl;
                     championStar = e.HeroStar;
@@ -163,7 +163,7 @@ namespace Game
                 // STAR_UP_FESTIVAL is not FESTIVAL_REWARD, so reaching this point means hero is
                 // not null. The champion is reported under its unawakened id, and the new hero's
                 // id goes into Champion1. If the new hero is not found, Champion1 stays None.
-                if (e.TrSource == IncomeSource.STAR_UP_FESTIVAL)
+                if (e.TrSource == TransactionSource.STAR_UP_FESTIVAL)
                 {
                     string normalHeroID = gameDatabase.GetUnawakenedHeroId(hero.HeroID);
                     Enum.TryParse("CHAMPIONS_" + normalHeroID.ToUpper(), out championItemName);

@@ -15,7 +15,7 @@ namespace Game
         [Remote(RemoteAttribute.Permission.Client, RemoteAttribute.Permission.Server, true)]
         private void trackAsyncPlayed(int action, Result result, string opponentId, string fedId, bool isCrashSave,int score,bool isRevenge, List<int> team)
         {
-            var rc = RemoteCall();
+            var rc = this.RemoteCall();
             if (rc.ShouldInvoke)
             {
                 // On the server, forward the call to the client whose FedId matches, over TCP.

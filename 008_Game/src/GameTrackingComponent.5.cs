@@ -212,7 +212,7 @@ namespace Game
 		[Remote(RemoteAttribute.Permission.Server, RemoteAttribute.Permission.Client, true, false)]
 		private void OnProgressionEvent(PlayerLevelUpEventArgs e, string fedId = "")
 		{
-			RemoteCallContext ctx = this.RemoteCall();
+			RpcCallContext ctx = this.RemoteCall();
 			if (ctx.ShouldInvoke)
 			{
 				// If no connection has this fedId, nothing is forwarded and no progression is
@@ -220,7 +220,7 @@ namespace Game
 				var connectionResult = this.World.Server?.Connections.FirstOrDefault(x => x.FedId == fedId);
 				var channel = connectionResult?.GetChannel();
 
-				channel?.Do(ctx.InvokeFor, e);
+				if (channel != null) ctx.InvokeFor(channel, e);
 				return;
 			}
 

@@ -25,7 +25,7 @@ namespace Game
             // On the server ShouldInvoke is true: the call is forwarded to the one client whose
             // FedId matches and the server itself does no tracking. fedId is sent as null, so the
             // client never forwards again.
-            var context = this.RemoteCall(isImportant: true);
+            var context = this.RemoteCall();
             if (context.ShouldInvoke)
             {
                 // If no connection matches fedId, or there is no server, iChannel is null and the

@@ -658,7 +658,10 @@ namespace Game.Tracking
 		/// </summary>
 		ASCEND,
 		UNSUMMON = 317246,
-		EQUIP_OUTFIT = 332198
+		EQUIP_OUTFIT = 332198,
+		// Named by the game's tracking (008_Game).
+		FESTIVAL_REWARD,
+		STAR_UP_FESTIVAL,
 	}
 
 	public enum SpendAction

@@ -207,9 +207,9 @@ namespace Ixtarex.Engine
 
 		public event EventHandler Disconnected;
 
-		public IChannel GetChannel(TransportProtocol protocol)
+		public IChannel GetChannel(TransportProtocol protocol = TransportProtocol.Any, bool create = true)
 		{
-			if (!channels.TryGetValue(protocol, out Channel channel))
+			if (!channels.TryGetValue(protocol, out Channel channel) && create)
 				channels[protocol] = channel = new Channel(this, protocol);
 			return channel;
 		}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+
+namespace Game
+{
+	// What the profile tells the game's tracking (GameTrackingComponent): the answers of its ad
+	// replacements and code redemptions, and the spendings and earnings queued for reporting.
+	public partial class PlayerProfileComponent
+	{
+		public event Action<string, string> ClearCooldownTracking;
+
+		public event Action<string, LevelData, int> DoubleRewardsTracking;
+
+		public event Action<string> RenewBlackmarketTracking;
+
+		public event Action<string, Tracking.ItemName, int, int> ShopFreeDailyTracking;
+
+		public event Action<string, IrisRedeemRequestResponse> IrisRedeemTracking;
+
+		public event Action<string, TwitchRedeemRequestResponse> TwitchRedeemTracking;
+
+		public List<CurrencySpentArgs> SpendingsToTrack { get; } = new List<CurrencySpentArgs>();
+
+		public List<LevelRewardData> EarningsToTrack { get; } = new List<LevelRewardData>();
+	}
+}
