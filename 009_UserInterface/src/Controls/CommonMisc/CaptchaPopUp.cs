@@ -269,8 +269,10 @@ namespace UserInterface.Controls.CommonMisc
 					case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
 						if (_validationResponse.isValidAnswer)
 						{
-							// A correct answer runs Callback and then falls through to the Pop
-							// below.
+							// A correct answer marks the caller's param validated, runs Callback
+							// and then falls through to the Pop below.
+							if (_param != null)
+								_param.Validated = true;
 							Callback?.Invoke();
 						}
 						else
