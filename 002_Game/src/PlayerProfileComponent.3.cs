@@ -420,7 +420,7 @@ namespace Game
 
         [SyncReliable]
         [TemplateIgnore(false)]
-        public List<string> UniqueIaps { get; private set; }
+        public List<string> UniqueIaps { get; private set; } = new List<string>();
 
         public DateTime LastLogin { get; set; }
         public DateTime CreatedDate { get; set; }

@@ -380,7 +380,7 @@ namespace Game
 		}
 
 		// The fields behind the pieces' properties, and the global components they keep.
-		List<HeroDef> _heroes;
+		List<HeroDef> _heroes = new List<HeroDef>();
 		string playerName;
 		int recruitedAmount;
 		string recruiterCredential;
