@@ -31,6 +31,7 @@ namespace Game
 		public int HeroStar { get; set; }
 		public string HeroName { get; set; }
 		public string OutfitID { get; set; }
+		public int XPEarned { get; set; }
 	}
 
 	/// <summary>

@@ -436,7 +436,7 @@ namespace Game
 					charmsLevel[i] = 0;
 				}
 
-				for (int i = 0; i < hero.Gear.Count; i++)
+				for (int i = 0; i < hero.Gear.Count(); i++)
 				{
 					if (hero.Gear.ElementAt(i) != null)
 					{

@@ -546,7 +546,7 @@ namespace Game
         }
         private void OnStartMission_Server(PlayerProfileComponent profile, MissionState state)
         {
-            StartMissionEvent(state, profile.FedId);
+            StartMissionEvent(state, (string)profile.FedId);
         }
         
         /// <summary>
@@ -734,7 +734,7 @@ namespace Game
         {
             if (rewards == null)
                 return;
-            EndMissionEvent(state, rewards,status, profile.FedId);
+            EndMissionEvent(state, rewards,status, (string)profile.FedId);
         }
         #endregion
     }

@@ -286,7 +286,7 @@ namespace Game
             var MainCharacter = World.EnumerateActiveComponents<MainCharacterControlsComponent>().FirstOrDefault();
             if (MainCharacter != null)
             {
-                MainCharacter.FocusTrackingFireEvent += FocusFireTargetChanged ;
+                MainCharacter.FocusFireEvent += FocusFireTargetChanged ;
             }
         }
 
@@ -311,7 +311,7 @@ namespace Game
                     var MainCharacter = World.EnumerateActiveComponents<MainCharacterControlsComponent>().FirstOrDefault();
                     if (MainCharacter != null)
                     {
-                        MainCharacter.FocusTrackingFireEvent -= FocusFireTargetChanged ;
+                        MainCharacter.FocusFireEvent -= FocusFireTargetChanged ;
                     }
 
                     var popupsComponent = World.CRM.GetUserComponent<Ixtarex.Engine.PopUpsComponent>();

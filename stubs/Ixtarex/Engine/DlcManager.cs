@@ -51,6 +51,11 @@ namespace Ixtarex.Engine
 		// After each pack downloaded: the bytes done of all that was pending.
 		public event System.EventHandler<ProgressEventArgs> DlcProgress;
 
+		// A download begins, and all that was pending is downloaded.
+		public event System.EventHandler DlcDownloadStarted;
+
+		public event System.EventHandler DlcDownloadComplete;
+
 		// Whether a download was started before (it goes on without asking again).
 		public bool IsExistingSession() => sessionStarted;
 
@@ -61,6 +66,7 @@ namespace Ixtarex.Engine
 			if (content == null)
 				return;
 			long total = GetRequestInfos().TotalInstallSize, done = 0;
+			DlcDownloadStarted?.Invoke(this, System.EventArgs.Empty);
 			foreach (string file in new List<string>(PendingFiles.Keys))
 			{
 				ct.ThrowIfCancellationRequested();
@@ -72,6 +78,8 @@ namespace Ixtarex.Engine
 					DlcProgress?.Invoke(this, new ProgressEventArgs { DownloadedSize = done, DownloadTotalSize = total });
 				}
 			}
+			if (PendingFiles.Count == 0)
+				DlcDownloadComplete?.Invoke(this, System.EventArgs.Empty);
 		}
 	}
 }
