@@ -128,7 +128,7 @@ namespace Ixtarex.Engine
 		public bool EnableCrashesLog { get; set; }
 
 		// The game's definition component (on the definition object).
-		public GameDefinitionComponent Defs => GameDefinition.GetComponent<GameDefinitionComponent>() ?? GameDefinition.AddComponent<GameDefinitionComponent>();
+		public GameDefinitionComponent Defs => GameDefinition.GetComponent<GameDefinitionComponent>() ?? (GameDefinitionComponent)GameDefinition.AddComponent(World.SceneKind(typeof(GameDefinitionComponent)));
 
 		/// <summary>
 		/// The engine's glitch tasks (work it spreads over frames) are not rebuilt: there are none

@@ -72,7 +72,7 @@ namespace Ixtarex.Engine
 		// Whether the world runs without a screen (a server or a bot), so it draws and plays nothing.
 		public bool Headless { get; set; }
 
-		public LocalizationFormatterComponent LocalizationFormatter => GetGlobalComponent<LocalizationFormatterComponent>();
+		public LocalizationFormatterComponent LocalizationFormatter => GetSceneComponent<LocalizationFormatterComponent>();
 
 		public CancellationToken CancellationToken => cancellation.Token;
 
@@ -154,29 +154,29 @@ namespace Ixtarex.Engine
 
 		public ClientComponent Client => Global.AllComponents.Concat(Root.AllComponents).OfType<ClientComponent>().FirstOrDefault();
 
-		public AuthenticationComponent Authentication => Global.AllComponents.OfType<AuthenticationComponent>().FirstOrDefault() ?? GetGlobalComponent<AuthenticationComponent>();
+		public AuthenticationComponent Authentication => GetSceneComponent<AuthenticationComponent>();
 
-		public OnlinePlatformComponent OnlinePlatform => Global.AllComponents.OfType<OnlinePlatformComponent>().FirstOrDefault() ?? GetGlobalComponent<OnlinePlatformComponent>();
+		public OnlinePlatformComponent OnlinePlatform => GetSceneComponent<OnlinePlatformComponent>();
 
-		public MatchmakingComponent Matchmaking => Global.AllComponents.OfType<MatchmakingComponent>().FirstOrDefault() ?? GetGlobalComponent<MatchmakingComponent>();
+		public MatchmakingComponent Matchmaking => GetSceneComponent<MatchmakingComponent>();
 
-		public ProfileManagerComponent Profile => Global.AllComponents.OfType<ProfileManagerComponent>().FirstOrDefault() ?? GetGlobalComponent<ProfileManagerComponent>();
+		public ProfileManagerComponent Profile => GetSceneComponent<ProfileManagerComponent>();
 
-		public SocialManager Social => Global.AllComponents.OfType<SocialManager>().FirstOrDefault() ?? GetGlobalComponent<SocialManager>();
+		public SocialManager Social => GetSceneComponent<SocialManager>();
 
-		public ClanManager Clan => Global.AllComponents.OfType<ClanManager>().FirstOrDefault() ?? GetGlobalComponent<ClanManager>();
+		public ClanManager Clan => GetSceneComponent<ClanManager>();
 
-		public MessagingManager Messaging => Global.AllComponents.OfType<MessagingManager>().FirstOrDefault() ?? GetGlobalComponent<MessagingManager>();
+		public MessagingManager Messaging => GetSceneComponent<MessagingManager>();
 
 		public BrowserComponent Browser => Global.AllComponents.OfType<BrowserComponent>().FirstOrDefault();
 
 		public UserPreferencesComponent UserPreferences => Global.AllComponents.OfType<UserPreferencesComponent>().FirstOrDefault();
 
-		public CrmManager CRM => Global.AllComponents.OfType<CrmManager>().FirstOrDefault() ?? GetGlobalComponent<CrmManager>();
+		public CrmManager CRM => GetSceneComponent<CrmManager>();
 
 		public SynchronizationComponent Synchronization => Global.AllComponents.OfType<SynchronizationComponent>().FirstOrDefault() ?? GetGlobalComponent<SynchronizationComponent>();
 
-		public LocalizationComponent Localization => Global.AllComponents.OfType<LocalizationComponent>().FirstOrDefault() ?? GetGlobalComponent<LocalizationComponent>();
+		public LocalizationComponent Localization => GetSceneComponent<LocalizationComponent>();
 
 		public TemporaryCache TemporaryCache => TemporaryCache.Instance;
 
@@ -256,6 +256,17 @@ namespace Ixtarex.Engine
 		public T GetGlobalComponent<T>() where T : Component, new()
 		{
 			return Global.GetComponent<T>() ?? Global.AddComponent<T>();
+		}
+
+		// The engine makes a world's managers from the game's scene, which names the game's own kind
+		// of each; no scene is loaded here, so one made on request is the program's one subclass of
+		// the kind asked for, where the program has one.
+		T GetSceneComponent<T>() where T : Component => Global.AllComponents.OfType<T>().FirstOrDefault() ?? (T)Global.AddComponent(SceneKind(typeof(T)));
+
+		internal static Type SceneKind(Type kind)
+		{
+			var kinds = kind.Assembly.GetTypes().Where(t => t.IsSubclassOf(kind) && !t.IsAbstract).Take(2).ToList();
+			return kinds.Count == 1 ? kinds[0] : kind;
 		}
 
 		public IEnumerable<Component> EnumerateActiveComponents() => Global.AllActiveComponents.Concat(Root.AllActiveComponents);
