@@ -78,6 +78,15 @@ namespace UserInterface.Controls.CommonButtons
 		}
 
 		/// <summary>
+		/// The fast-access lookup that PurchaseButton3's falls back to. PurchaseButton keeps no fast
+		/// member of its own and adds no level, so a name goes on to ButtonBase's lookup as it is.
+		/// </summary>
+		protected static int dqo(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)
+		{
+			return ButtonBase.dte(fastTokenKey, level);
+		}
+
+		/// <summary>
 		/// Writes the cost.
 		/// </summary>
 		public virtual void RefreshDisplay()

@@ -487,7 +487,7 @@ namespace UserInterface.Controls.CommonButtons
 					result = base.Cost;
 					break;
 				case 15:
-					result = base.CostAsset2;
+					result = CostAsset2;
 					break;
 				case 16:
 					result = null;

@@ -12,10 +12,10 @@ namespace UserInterface.Controls.CommonMisc
 	public class ElementIcon : Sprite
 	{
 		/// <summary>
-		/// Starting at Invalid means the constructor's assignment differs and triggers the first
-		/// draw.
+		/// Starting at a value no element has means the constructor's assignment differs and
+		/// triggers the first draw.
 		/// </summary>
-		private Element _element = Element.Invalid;
+		private Element _element = (Element)(-1);
 		private BitmapBase mc_icon;
 		public Element Element
 		{

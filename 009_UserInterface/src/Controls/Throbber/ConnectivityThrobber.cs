@@ -83,17 +83,14 @@ namespace UserInterface.Controls.Throbber
 
         private uint GetStateColor()
         {
-            // Unknown or NotConnected states show as white.
+            // Unknown states show as white.
             int result = 0xFFFFFF;
             switch (State)
             {
                 case Game.GameClientComponent.ClientConnectedState.Connected:
                     result = 0x00FF00;
                     break;
-                case Game.GameClientComponent.ClientConnectedState.ConnectionFailed:
-                    result = 0xFF0000;
-                    break;
-                case Game.GameClientComponent.ClientConnectedState.Connecting:
+                case Game.GameClientComponent.ClientConnectedState.TryingToReachServer:
                     result = 0xFF8800;
                     break;
                 case Game.GameClientComponent.ClientConnectedState.Disconnected:
@@ -103,7 +100,7 @@ namespace UserInterface.Controls.Throbber
                     result = 0xFF00F8;
                     break;
 
-                case Game.GameClientComponent.ClientConnectedState.NotConnected:
+                case Game.GameClientComponent.ClientConnectedState.Unknown:
                 default:
                     result = 0xFFFFFF;
                     break;

@@ -134,19 +134,19 @@ namespace UserInterface.Debug.Menus.DungeonBoss.Controls
             string color = "575351";
             switch (_element)
             {
-                case Game.Element.FIRE:
+                case Game.Element.Fire:
                     color = "fe8388";
                     break;
-                case Game.Element.ICE:
+                case Game.Element.Nature:
                     color = "71fa8e";
                     break;
-                case Game.Element.WATER:
+                case Game.Element.Water:
                     color = "72c0fa";
                     break;
-                case Game.Element.EARTH:
+                case Game.Element.Light:
                     color = "fef382";
                     break;
-                case Game.Element.LIGHTNING:
+                case Game.Element.Dark:
                     color = "c885fe";
                     break;
                 default:
