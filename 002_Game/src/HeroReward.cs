@@ -9,7 +9,7 @@ namespace Game
 
 		public int Level { get; set; }
 
-		public int DisplayStar => Star + 1;
+		public override int DisplayStar => Star + 1;
 
 		public CharacterComponent.CharClass Class { get; set; }
 	}

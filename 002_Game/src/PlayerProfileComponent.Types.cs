@@ -542,6 +542,10 @@ namespace Game
 		public class SetAsyncTeamEventArgs : EventArgs
 		{
 			public List<int> Team { get; set; }
+
+			public bool IsDefense { get; set; }
+
+			public Tracking.T_GameMode GameMode { get; set; }
 		}
 
 		public class AsyncPlayedEventArgs : EventArgs

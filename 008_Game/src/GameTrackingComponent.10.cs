@@ -52,7 +52,7 @@ namespace Game
 
                     // A zero DisplayLevel on an experience reward is replaced by the current
                     // player level.
-                    if (x is ExpReward)
+                    if (reward.Id == Currency.Type.Exp.ToString())
                     {
                         if (itemLevel == 0)
                         {

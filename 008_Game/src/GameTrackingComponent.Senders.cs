@@ -35,5 +35,19 @@ namespace Game
 		{
 			TrackEvent(TrackingEvents.INVENTORY_STATUS, new { inventory_trigger });
 		}
+
+		protected void TrackTeamManagement(ItemName champion01, ItemName champion02, ItemName champion03, ItemName champion04, ItemName champion05, ItemName champion06,
+			int champion_level01, int champion_level02, int champion_level03, int champion_level04, int champion_level05, int champion_level06,
+			int champion_star01, int champion_star02, int champion_star03, int champion_star04, int champion_star05, int champion_star06,
+			T_GameMode game_mode, string team_id)
+		{
+			TrackEvent(TrackingEvents.TEAM_MANAGEMENT, new
+			{
+				champion01, champion02, champion03, champion04, champion05, champion06,
+				champion_level01, champion_level02, champion_level03, champion_level04, champion_level05, champion_level06,
+				champion_star01, champion_star02, champion_star03, champion_star04, champion_star05, champion_star06,
+				game_mode, team_id
+			});
+		}
 	}
 }

@@ -46,7 +46,7 @@ namespace Game
 						text = (levelRewardData?.MessageCtId ?? string.Empty);
 						// Experience rewards with no display level fall back to the player's
 						// current level.
-						if (levelRewardData is ExpReward && num2 == 0)
+						if (levelRewardData.Id == Currency.Type.Exp.ToString() && num2 == 0)
 						{
 							num2 = profile.GetPlayerLevel();
 						}
@@ -497,7 +497,7 @@ namespace Game
 								}
 								else
 								{
-									if (current4 is ExpReward)
+									if (((LevelRewardData)current4).Id == Currency.Type.Exp.ToString())
 									{
 										list2.Add(current4);
 									}
@@ -614,7 +614,7 @@ namespace Game
 										}
 										else
 										{
-											if (current4 is OutfitReward && ((LevelRewardData)current4).Source.From == Tracking.IncomeSource.Content_Creator)
+											if (current4 is OutfitReward && ((LevelRewardData)current4).Source == Tracking.IncomeSource.Content_Creator)
 											{
 												list5.Add((OutfitReward)current4);
 											}
@@ -717,9 +717,9 @@ namespace Game
 				}
 				else
 				{
-					if (current is ExpReward)
+					if (((LevelRewardData)current).Id == Currency.Type.Exp.ToString())
 					{
-						xp += ((ExpReward)current).GetAmount(profile, isBoostApplicable);
+						xp += ((LevelRewardData)current).GetAmount(profile, isBoostApplicable);
 					}
 					else
 					{
