@@ -163,7 +163,6 @@ namespace SequenceLite { }
 namespace GameLogical.Sequences.Custom { }
 namespace Ixtarex.OnlinePlatform.UsernameView { }
 namespace Torocorn.Data.Runtime { }
-namespace Stats { }
 namespace Ixtarex.Context { }
 namespace glitch.core { }
 namespace glitch.graphics { }
@@ -209,3 +208,6 @@ namespace Ixtarex.OnlinePlatform.CustomMiscAPI { }
 namespace Ixtarex.UI.Achievement { }
 namespace Ixtarex.Util.CS { }
 namespace Ixtarex.Util.Formatters { }
+namespace MinigameCommon { }
+namespace newQuestSystemInterfaces { }
+namespace StageProtocol { }

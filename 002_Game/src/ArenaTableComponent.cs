@@ -12,7 +12,7 @@ namespace Game
 	/// score reach, the rewards of each league and of a clan's place at a season's end, the Elo
 	/// factor of a fight and the price of new arena opponents.
 	/// </summary>
-	public class ArenaTableComponent : Component
+	public partial class ArenaTableComponent : Component
 	{
 		// A league of an event: reached from MinScore, and only within MaxRank when it has one.
 		public class LeagueInfo
@@ -57,6 +57,9 @@ namespace Game
 		// The Elo factor: what a fight between equal players gives the winner.
 		public int K_Rating { get; set; }
 
+		// How long, in seconds, the arena defense stays set before it may be set again.
+		public int DefenseCooldown { get; set; }
+
 		// What new arena opponents cost when they are not free.
 		public CurrencyCost RefreshCurrencyCost { get; set; } = new CurrencyCost();
 
@@ -86,10 +89,13 @@ namespace Game
 			leagues = Rows<LeagueInfo>(database, "Leagues").OrderBy(x => x.Index).ToList();
 			rewards = Rows<RewardRow>(database, "Rewards");
 			clanRewards = Rows<RewardRow>(database, "ClanRewards");
+			benchRewards = Rows<GuildwarLeagueRewardDetail>(database, "GuildwarBenchRewards");
 			var settings = Rows<SettingRow>(database, "Settings").Where(x => x.Name != null).ToDictionary(x => x.Name, x => x.Value);
 			int value;
 			if (settings.ContainsKey(nameof(K_Rating)) && int.TryParse(settings[nameof(K_Rating)], out value))
 				K_Rating = value;
+			if (settings.ContainsKey(nameof(DefenseCooldown)) && int.TryParse(settings[nameof(DefenseCooldown)], out value))
+				DefenseCooldown = value;
 			if (settings.ContainsKey("RefreshCurrency"))
 				RefreshCurrencyCost.Id = settings["RefreshCurrency"];
 			if (settings.ContainsKey("RefreshCost") && int.TryParse(settings["RefreshCost"], out value))

@@ -1,7 +1,6 @@
 using Ixtarex.Core.FileSystem;
 using Ixtarex.Engine;
 using Sequences;
-using Stats;
 
 namespace Game
 {

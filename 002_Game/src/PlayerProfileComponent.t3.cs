@@ -44,7 +44,7 @@ namespace Game
 		/// A player who attacked the player's arena defense, whom the player may fight back: who it
 		/// is (as an arena opponent), its attack and what it won.
 		/// </summary>
-		public class ArenaRevengeOpponent : ArenaOpponent
+		public partial class ArenaRevengeOpponent : ArenaOpponent
 		{
 			public int RevengeId { get; set; }
 			public string ClanAlias { get; set; }

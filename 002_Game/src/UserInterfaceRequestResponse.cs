@@ -17,9 +17,14 @@ namespace Game
 			WorkInProgress,
 			// A request that found nothing to answer (an unranked player).
 			NoResult,
+			// A request whose arguments the server refused (the arena defense's).
+			InvalidParameters,
 			// The names that the ads' and the tracking's readers give Success and Failure.
 			OK = Success,
 			Error = Failure,
+			// The names that the renaming's readers give Success and a request lost on its way.
+			SUCCEED = Success,
+			ERROR = Timeout,
 		}
 
 		public RequestStatus Status { get; set; }

@@ -71,5 +71,6 @@ namespace UserInterface.Popups.PopUpManager { }
 namespace UserInterface.Popups.RewardRequirementsPopUp { }
 namespace UserInterface.Shared.DataObjects { }
 namespace UserInterface.Skins { }
+namespace UserInterface.Static { }
 namespace UserInterface.Springboard.Requests.GSP { }
 namespace UserInterface.Tools { }

@@ -11,7 +11,7 @@ namespace Ixtarex.Engine
 	/// A player's friends and social requests: the user component the social manager makes for
 	/// each player.
 	/// </summary>
-	public class SocialComponent : SocialBaseComponent
+	public partial class SocialComponent : SocialBaseComponent
 	{
 		/// <summary>
 		/// The device's social networks' library.
@@ -162,6 +162,15 @@ namespace Ixtarex.Engine
 			catch (OperationCanceledException)
 			{
 				throw;
+			}
+			catch (OnlineRequestFailedException e) when (IsConflict(e))
+			{
+				// The network's account is another player's: the listeners choose.
+				var infos = new ConflictInfos { Type = ConflictType.Login, IsAutoLogin = isAuto, Credential = credential, Name = name };
+				if (await ResolveConflict(infos, ct) != ConflictResolution.Success)
+					return SnsResult.Cancelled;
+				await Session.LinkCredential(credential, token, LinkAction.replace, ct);
+				return SnsResult.NONE;
 			}
 			catch (Exception)
 			{

@@ -822,9 +822,9 @@ namespace UserInterface.Bridges.PlayerProfile
             return null;
         }
 
-        public Dictionary<string, PlayerProfileComponent.DailyLoginInfos> GetCalendarInfos()
+        public Dictionary<string, PlayerProfileComponent.DailyLoginState> GetCalendarInfos()
         {
-            return Profile.GetCurrentDailyLogins();
+            return Profile.DailyLogin;
         }
 
         public RewardVO GetDailyRewardExtraReward(string calendarId)

@@ -1,19 +1,10 @@
 using Game;
 using Ixtarex.DeltaDNA;
 using Ixtarex.Engine;
-using Ixtarex.Engine.Managers;
 using MinigameCommon;
-using New.ArchivaScene.Constants;
-using New.ArchivaScene.Model;
 using newQuestSystemInterfaces;
 using System;
-using UserInterface.Audio;
 using UserInterface.Bridges.Setting;
-using UserInterface.Controls.Arena;
-using UserInterface.Controls.Hud;
-using UserInterface.Data;
-using UserInterface.Dialog;
-using UserInterface.Events;
 using UserInterface.GameDataComponent;
 using UserInterface.LegacyData;
 using UserInterface.Managers;
@@ -30,7 +21,6 @@ using UserInterface.Menus.Setting;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Social;
 using UserInterface.Menus.Story;
-using UserInterface.Views;
 
 namespace UserInterface.Bridges.Quest
 {

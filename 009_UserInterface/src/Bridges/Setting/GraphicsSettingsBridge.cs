@@ -7,11 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using UserInterface.Audio;
 using UserInterface.Bridges.Setting.VO;
-using UserInterface.Controls.Arena;
-using UserInterface.Controls.Hud;
-using UserInterface.Data;
 using UserInterface.Managers;
 using UserInterface.Menus;
 using UserInterface.Menus.Arena;
@@ -24,9 +20,7 @@ using UserInterface.Menus.Research;
 using UserInterface.Menus.Setting;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Social;
-using UserInterface.Menus.Social.Leaderboard;
 using UserInterface.Menus.Story;
-using UserInterface.Views;
 
 namespace UserInterface.Bridges.Setting
 {

@@ -44,7 +44,7 @@ namespace UserInterface.Bridges.Sound
 
         #region Global Values
 
-        private SoundManagerComponent SoundComponent
+        private AudioComponent SoundComponent
         {
             // Read on every access, so it always reflects the current world rather than a cached
             // one.

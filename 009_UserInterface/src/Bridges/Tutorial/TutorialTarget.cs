@@ -1,6 +1,5 @@
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
-using TutorialContext = Game.Tutorial.Context;
 
 namespace UserInterface.Bridges.Tutorial
 {

@@ -26,7 +26,7 @@ namespace UserInterface.Bridges.AsyncPVP.VO
 
     public TimeSpan MatchTimeSpan { get; set; }
 
-    public Game.PlayerProfileComponent.ArenaRevengeOpponent.RevengeStatus Status { get; set; }
+    public Game.PlayerProfileComponent.RevengeStatus Status { get; set; }
 
     public List<ChampionVO> AttackLoadout { get; set; } = new List<ChampionVO>();
 

@@ -7,7 +7,7 @@ using UserInterface.Controls;
 
 using Game;
 using Ixtarex.Engine;
-using Game.Stats;
+using StarComponent = UserInterface.Controls.StarComponent;
 
 using CharClass = Game.CharacterComponent.CharClass;
 
