@@ -13,7 +13,7 @@ namespace Tests.Game
 	{
 		public static World Create(OnlineServer.Server online)
 		{
-			new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl });
+			new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client" });
 			new Database("Design/Combat_Data.xlsx").AddTable("Buffs", new[] { "Id", "Category" },
 				new[] { "Stun", "FreezeStun", "Sleep", "Fear", "Provoke", "Root" }.Select(id => new object[] { id, id }).ToArray());
 			World world = new World();
