@@ -65,7 +65,7 @@ namespace Game
 		/// </summary>
 		public ShowErrorPopupDelegate OnShowDebugPopup;
 
-		public Action<string, string, bool, List<ButtonAction>> OnShowErrorScrollablePopup;
+		public ShowErrorPopupDelegate OnShowErrorScrollablePopup;
 
 		/// <summary>
 		/// Set by the UI: tells that a handover code linked the profiles.

@@ -33,6 +33,12 @@ namespace Game
 
 		public event EventHandler HideGamepadPopUpEvent;
 
+		/// <summary>Whether the gamepad question was shown since the last gamepad went away.</summary>
+		public static bool IsGamepadPopUpShowed { get; set; }
+
+		/// <summary>How many bitmaps the menus' stage keeps as textures.</summary>
+		public static int MenuBitmapTextureCacheSize { get; set; } = 64;
+
 		public void KeyPressed(Keyboard.Key key) => KeyPressedEvent?.Invoke(this, new KeyPressEventArgs(key));
 
 		public void ShowGamepadPopUp() => ShowGamepadPopUpEvent?.Invoke(this, EventArgs.Empty);

@@ -26,6 +26,10 @@ namespace Game
         ChampionEvent = 14,
         GuildWar = 15,
         ReadySpearThrow = 16,
+        // The CRM's own battle modes, whose levels load no UI helper data; no level of this game
+        // sets them.
+        GameMode_CRM = 17,
+        GameMode_CRM_OilBattle = 18,
     }
 
     /// <summary>

@@ -133,7 +133,9 @@ namespace Game
     Default = 0,
     Moba,
     MobaCustom,
-    Coop
+    Coop,
+    // A rival's lobby, which the UI asks room info for; no matchmaking of this game opens one.
+    Rival
   }
 
   public enum LevelType

@@ -7,6 +7,9 @@ namespace Ixtarex.Engine
 	[Component("Online Platform/Business/Compliancy", false)]
 	public class CompliancyComponent : Component
 	{
+		/// <summary>Whether the player went through the registration the law asks for.</summary>
+		public bool IsRegistrationDone { get; set; }
+
 		public enum CompliancyErrors
 		{
 			NONE,

@@ -87,5 +87,18 @@ namespace Ixtarex.Util
 		{
 			task?.ContinueWith(t => Ixtarex.Log.Error($"Fire and forget task failed ({file}, {member}, {line})", t.Exception?.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
 		}
+
+		/// <summary>
+		/// Waits for the signal's next chance to fire: the given time (in seconds), or one turn
+		/// of the loop when none. A delegate's value cannot be listened to, so the caller checks
+		/// again after each wait whether what it waits for came.
+		/// </summary>
+		public static async Task WaitUntilSignal<T>(T signal, float timeoutSeconds) where T : Delegate
+		{
+			if (timeoutSeconds > 0f)
+				await Task.Delay(TimeSpan.FromSeconds(timeoutSeconds));
+			else
+				await Task.Yield();
+		}
 	}
 }

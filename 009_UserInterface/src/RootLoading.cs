@@ -93,7 +93,7 @@ namespace UserInterface
 			else
 			{
 				// Pointcuts are switched off only on the plain loading path.
-				SetPointcutsState(false);
+				EnableRootPointcuts(false);
 				MenuStack.Push(typeof(LoadingScreen));
 			}
 		}

@@ -115,7 +115,7 @@ namespace UserInterface.Managers
 			return true;
 		}
 
-		public static bool CanTouchable(this DisplayObject obj)
+		public static bool CanTouchable(DisplayObject obj)
 		{
 			bool result;
 			if (!KeyMappingManager.IsOnScreen(obj))

@@ -40,6 +40,7 @@ using UserInterface.Bridges.Tools;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Bridges.UIStateTracker;
 using UserInterface.Components;
+using UserInterface.Utilities;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
 using UserInterface.Controls.Tooltip;
@@ -394,7 +395,7 @@ namespace UserInterface.Managers
 		/// </summary>
 		protected MenuGameMode GetActiveGameMode(LevelType levelType) {
 			switch (levelType) {
-				case LevelType.Campaign:
+				case LevelType.Mission:
 					return MenuGameMode.Scenario;
 				case LevelType.Tower:
 					return MenuGameMode.Tower;

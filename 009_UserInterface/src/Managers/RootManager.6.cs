@@ -22,6 +22,7 @@ using UserInterface.Controls;
 using UserInterface.Controls.Banners;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.Trophies;
+using UserInterface.Controls.Social;
 using UserInterface.Menus;
 using UserInterface.Menus.HUD.Controls;
 

@@ -16,6 +16,7 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CampaignMap;
 using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.Social;
 using UserInterface.Menus;
 using UserInterface.Menus.ChampionsMenu;
 using UserInterface.Menus.HUD;

@@ -9,6 +9,7 @@ using System;
 using System.Threading;
 using UserInterface.Components;
 using UserInterface.Controls.Popups;
+using UserInterface.Controls.Social;
 using UserInterface.GameFlow;
 using UserInterface.Menus.HUD.Controls;
 using TweenLite = UserInterface.Utilities.TweenLite;
@@ -595,6 +596,8 @@ namespace UserInterface.Managers
                 throw new FastAccessException(token);
             }
         }
+
+        private static System.Collections.Generic.Dictionary<FastTokenKey, int> __FastAccessMap;
 
         /// <summary>
         /// Synchronized on a static method locks on the type. Two threads racing on the first

@@ -181,7 +181,7 @@ namespace UserInterface.Managers
             // Windows; the hint file is written once if it does not exist yet.
             if (Ixtarex.Engine.GameApplication.Instance.PlatformId == PlatformId.WINDOWS)
             {
-                var hint = KeyMapping.LoadHint.GetInstance();
+                var hint = Game.KeyMapping.LoadHint.GetInstance();
                 if (!hint.isExistsHintSettingJson)
                     hint.SaveHintSetting();
                 Stage.World.GetGlobalComponent<GameInputManagerComponent>()

@@ -23,6 +23,12 @@ namespace Ixtarex.Engine
 		// components (debug preferences, ...).
 		public GameObject Settings => GameDefinition.GetChildByName("Settings") ?? GameDefinition.AddGameObject("Settings");
 
+		// The device's kind as the host names it ("PC", a phone's model, ...); null when it said none.
+		public string Device { get; set; }
+
+		// Whether the host mirrors the game to a second screen.
+		public static bool IsTwinViewConnected { get; set; }
+
 		public string DataCenter => Args.DataCenter;
 
 		public string Silo => Args.Get("silo");

@@ -66,6 +66,40 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		/// <summary>Any input from a device, as the host reports it.</summary>
+		public static event Action<IInputDevice> OnInputReceived;
+
+		/// <summary>A gamepad's button or stick, with how far it is pressed (0 to 1).</summary>
+		public static event Action<Gamepad.InputSource, float> OnGamepadInputReceived;
+
+		/// <summary>A gamepad was plugged in (true) or unplugged (false).</summary>
+		public static event Action<bool> OnGamepadConnection;
+
+		static readonly HashSet<int> connectedGamepads = new HashSet<int>();
+
+		public static bool IsGamepadConnected(int index) => connectedGamepads.Contains(index);
+
+		public static bool IsCursorVisible { get; private set; } = true;
+
+		public static void ShowCursor(bool visible)
+		{
+			IsCursorVisible = visible;
+		}
+
+		/// <summary>What the host reports: input from a device, a gamepad's input, a gamepad (un)plugged.</summary>
+		public static void InputReceived(IInputDevice device) => OnInputReceived?.Invoke(device);
+
+		public static void GamepadInputReceived(Gamepad.InputSource source, float value) => OnGamepadInputReceived?.Invoke(source, value);
+
+		public static void GamepadConnection(int index, bool isConnected)
+		{
+			if (isConnected)
+				connectedGamepads.Add(index);
+			else
+				connectedGamepads.Remove(index);
+			OnGamepadConnection?.Invoke(isConnected);
+		}
+
 		public static event KeyboardEventHandler KeyboardWillShow;
 		public static event KeyboardEventHandler KeyboardWillHide;
 

@@ -80,6 +80,28 @@ namespace Ixtarex.Engine
 			return value.ToString("N0", CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>A number of any kind; what is not a whole number is written as it stands.</summary>
+		public string FormatNumber(object value)
+		{
+			if (value is int || value is long || value is short || value is byte || value is uint)
+				return FormatNumber(Convert.ToInt64(value));
+			if (value is float || value is double)
+				return FormatNumber(Convert.ToSingle(value));
+			return value?.ToString();
+		}
+
+		/// <summary>How many of the table's string ids hold the filter.</summary>
+		public int CountIdsThatContainsFilter(string tableId, string filter)
+		{
+			LocalizationTable table = GetTable(tableId);
+			int count = 0;
+			if (table != null)
+				foreach (string id in table.StringMap.Keys)
+					if (id.Contains(filter))
+						count++;
+			return count;
+		}
+
 		// The flag of the engine's number formatting changes nothing in this stand-in.
 		public string FormatNumber(float value, string format = "0.##", IFormatProvider provider = null, bool flag = false)
 		{

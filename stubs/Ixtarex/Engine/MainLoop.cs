@@ -21,6 +21,22 @@ namespace Ixtarex.Engine
 
 		public static bool IsEditor { get; set; }
 
+		/// <summary>
+		/// How the device is held, as the host reports it (UP: upright; LEFT, NEGATIVE_90 and
+		/// POSITIVE_90: turned on its side).
+		/// </summary>
+		public enum Orientation
+		{
+			UP,
+			LEFT,
+			NEGATIVE_90,
+			POSITIVE_90
+		}
+
+		public static Orientation CurrentOrientation { get; set; } = Orientation.UP;
+
+		public static Orientation GetOrientation() => CurrentOrientation;
+
 		public static string Executable
 		{
 			get { return Environment.ProcessPath ?? Path.Combine(AppContext.BaseDirectory, "Client"); }

@@ -12,6 +12,7 @@ namespace Ixtarex.Engine
 			MobileTv,
 			Standalone,
 			Other,
+			FBI,
 			ANDROID = Android,
 			IPHONE = IOS,
 			iOS = IOS,

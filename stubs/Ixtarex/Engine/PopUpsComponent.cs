@@ -4,5 +4,7 @@ namespace Ixtarex.Engine
 {
 	public class PopUpsComponent : UserComponentBase
 	{
+		/// <summary>Closes the popup it shows, if any (true); it shows none here.</summary>
+		public bool ClosePopup() => false;
 	}
 }

@@ -19,6 +19,8 @@ namespace Ixtarex.Engine
 		public float FontScale { get; set; } = 1f;
 		public float FontMaxScale { get; set; } = 1f;
 		public bool MultiTouch { get; set; } = true;
+		// How many bitmaps the renderer keeps as textures (no renderer here: it is only kept).
+		public int BitmapTextureCacheSize { get; set; }
 		public float CameraDistance { get; set; } = 1000f;
 
 		public event EventHandler RootCreated;

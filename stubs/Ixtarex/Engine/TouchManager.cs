@@ -8,7 +8,7 @@ namespace Ixtarex.Engine
 	{
 		public static int HOLD_DELAY = 500;
 		public static int TAP_DELAY = 300;
-		public static float TAP_MAX_DISTANCE = 20f;
+		public static int TAP_MAX_DISTANCE = 20;
 
 		public event EventHandler ControllerReset;
 

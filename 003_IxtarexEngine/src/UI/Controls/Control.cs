@@ -47,7 +47,7 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 
 		/// <summary>Places the control against the given edge of the stage, padding away from it.</summary>
-		public void Anchor(VAnchorType anchor, float padding)
+		public void Anchor(VAnchorType anchor, float padding = 0f)
 		{
 			VAnchor = anchor;
 			VPadding = padding;
@@ -61,7 +61,7 @@ namespace Ixtarex.Engine.UI.Controls
 			}
 		}
 
-		public void Anchor(HAnchorType anchor, float padding)
+		public void Anchor(HAnchorType anchor, float padding = 0f)
 		{
 			HAnchor = anchor;
 			HPadding = padding;

@@ -22,5 +22,7 @@ namespace Ixtarex.Engine.Gamepad
 		R_THUMB,
 		L_CLICK,
 		R_CLICK,
+		R_LEFT,
+		R_RIGHT,
 	}
 }

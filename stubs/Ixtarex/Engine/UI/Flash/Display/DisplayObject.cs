@@ -167,6 +167,30 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			return new Vector2((p.X - X) / (ScaleX == 0 ? 1 : ScaleX), (p.Y - Y) / (ScaleY == 0 ? 1 : ScaleY));
 		}
 
+		/// <summary>
+		/// The topmost visible object under the point where a line from the camera meets the stage
+		/// (its end): the last-added child first; a container that keeps its children's touches
+		/// (MouseChildren off) answers for them; objects that take no touch are skipped. The
+		/// matrix is the engine's; the stand-in places objects by their own transforms.
+		/// </summary>
+		public DisplayObject GetTopMost(Matrix parentMatrix, Line3 line, bool forceIgnoreTouchMask = false)
+		{
+			if (!Visible || (this is InteractiveObject io && !io.MouseEnabled))
+				return null;
+			if (this is DisplayObjectContainer c)
+			{
+				DisplayObject[] children = c.Children;
+				for (int i = children.Length - 1; i >= 0; i--)
+				{
+					DisplayObject hit = children[i].GetTopMost(parentMatrix, line, forceIgnoreTouchMask);
+					if (hit != null)
+						return c.MouseChildren ? hit : this;
+				}
+				return null;
+			}
+			return HitTest(GlobalToLocal(new Vector2(line.End.X, line.End.Y))) ? this : null;
+		}
+
 		/// <summary>The transform from this object's space to the stage's.</summary>
 		public Matrix GetAbsoluteMatrix()
 		{
@@ -191,6 +215,12 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		{
 			Vector2 a = GlobalToLocal(new Vector2(r.Left, r.Top)), b = GlobalToLocal(new Vector2(r.Right, r.Bottom));
 			return new Rectangle(a.X, a.Y, b.X - a.X, b.Y - a.Y);
+		}
+
+		/// <summary>The end of a fast-access token lookup: no base class holds the member.</summary>
+		protected static int dig(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)
+		{
+			throw new KeyNotFoundException(fastTokenKey.MemberName);
 		}
 
 		/// <summary>The same fast access under the names the generated code calls.</summary>

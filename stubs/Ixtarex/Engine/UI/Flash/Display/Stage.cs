@@ -24,8 +24,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			Stage = this;
 		}
 
-		public float StageWidth => _stageWidth;
-		public float StageHeight => _stageHeight;
+		public int StageWidth => (int)_stageWidth;
+		public int StageHeight => (int)_stageHeight;
 		public Vector2 StageSize => new Vector2(_stageWidth, _stageHeight);
 		public Vector2 Size => StageSize;
 		public Rectangle StageRect => new Rectangle(0, 0, _stageWidth, _stageHeight);
