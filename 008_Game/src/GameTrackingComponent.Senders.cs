@@ -49,5 +49,40 @@ namespace Game
 				game_mode, team_id
 			});
 		}
+
+		protected void TrackAsyncPlayed(int auto_mode, YesNo revenge, int slow_motion, int switching, long peak_memory, Result result, int score, int target_focus, string opponent_id, int time_spent = 0)
+		{
+			TrackEvent(TrackingEvents.ASYNC_PLAYED, new { auto_mode, revenge, slow_motion, switching, peak_memory, result, score, target_focus, opponent_id, time_spent });
+		}
+
+		protected void TrackSingleMissionPlayed(int champion_death01, int champion_death02, int champion_death03, int champion_death04, int champion_death05,
+			int auto_mode, int switching, MissionDificulty mission_difficulty, MissionName mission_name, MissionSource mission_source, MissionType mission_type,
+			Result result, int tactical_mode, int time_spent, int time_displayed, string tle_event_id)
+		{
+			TrackEvent(TrackingEvents.SINGLE_MISSION_PLAYED, new
+			{
+				champion_death01, champion_death02, champion_death03, champion_death04, champion_death05,
+				auto_mode, switching, mission_difficulty, mission_name, mission_source, mission_type,
+				result, tactical_mode, time_spent, time_displayed, tle_event_id
+			});
+		}
+
+		protected void TrackCurrencySpent(int common_disc_balance, Tracking.Currency currency_id, int currency_amount, string gear_id, int gem_balance, int is_piedestal,
+			int item_level, ItemName item_name, int item_amount, int item_amount_discount, ItemName second_currency, int second_currency_amount,
+			ItemName snk_elixir, int snk_elixir_amount, int joker, YesNo keep_stats, MissionName mission_name, MissionType mission_type, string outfit_id,
+			ItemName pack_name, int price_discount, int user_level, Screen location, int rare_disc_balance, int rare_shard_balance, int gold_balance,
+			int energy_balance, int pvp_gem_balance, int pve_energy_balance, int guild_coin_balance, int legendary_disc_balance,
+			int legendary_shard_balance, int mythical_shard_balance, int joker_shard_balance, SpendAction spend_action, string tle_event_id)
+		{
+			TrackEvent(TrackingEvents.CURRENCY_SPENT, new
+			{
+				common_disc_balance, currency_id, currency_amount, gear_id, gem_balance, is_piedestal,
+				item_level, item_name, item_amount, item_amount_discount, second_currency, second_currency_amount,
+				snk_elixir, snk_elixir_amount, joker, keep_stats, mission_name, mission_type, outfit_id,
+				pack_name, price_discount, user_level, location, rare_disc_balance, rare_shard_balance, gold_balance,
+				energy_balance, pvp_gem_balance, pve_energy_balance, guild_coin_balance, legendary_disc_balance,
+				legendary_shard_balance, mythical_shard_balance, joker_shard_balance, spend_action, tle_event_id
+			});
+		}
 	}
 }
