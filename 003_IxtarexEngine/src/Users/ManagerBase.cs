@@ -9,8 +9,9 @@ namespace Ixtarex.Engine
 {
 	/// <summary>
 	/// Keeps one object per user session under its root, made of the user components its kind
-	/// lists (in the engine, the components of the manager's user template), and finds a user's
-	/// component once it is initialized.
+	/// lists (in the engine, the components of the manager's user template, which names the game's
+	/// own kinds: each is the program's one subclass of the kind listed, where it has one), and
+	/// finds a user's component once it is initialized.
 	/// </summary>
 	public class ManagerBase : Component
 	{
@@ -48,7 +49,7 @@ namespace Ixtarex.Engine
 			users[session.FedId] = user;
 			foreach (var type in UserComponentTypes)
 			{
-				var component = (Component)Activator.CreateInstance(type);
+				var component = (Component)Activator.CreateInstance(World.SceneKind(type));
 				if (component is UserComponentBase userComponent)
 				{
 					userComponent.Session = session;
