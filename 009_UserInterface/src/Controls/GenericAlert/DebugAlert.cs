@@ -15,7 +15,6 @@ using UserInterface.Controls.CommonButtons;
 #if UNITY_IOS
 #endif
 
-using Game.Utils;
 
 namespace UserInterface.Controls.GenericAlert
 {

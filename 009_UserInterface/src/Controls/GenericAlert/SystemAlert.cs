@@ -13,7 +13,6 @@ using UserInterface.Controls.Popups;
 #if UNITY_IOS
 #endif
 
-using Game.Utils;
 
 namespace UserInterface.Controls.GenericAlert
 {

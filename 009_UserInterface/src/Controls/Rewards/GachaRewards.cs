@@ -7,7 +7,6 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Bridges.Sound;
 using UserInterface.Config;
 using UserInterface.Utilities;
-using GLLocalize = Ixtarex.Util.Localize;
 
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Text;
