@@ -43,6 +43,7 @@ namespace Game
 		public void OnSkillUsedByAI(SkillComponent skill)
 		{
 			SkillUsedByAI?.Invoke(this, skill);
+			SkillUsedByAIEvent?.Invoke(this, new SkillUsedByAIEventArgs { HudPosition = skill.SkillHudPosition });
 		}
 
 		public bool IsAutomodeUnlocked() => AutomodeUnlocked;

@@ -13,11 +13,11 @@ namespace Game
 		public ChooseMOBATalentDelegate OnChooseMOBATalent;
 
 		/// <summary>
-		/// The talent the player picks among these; with no UI to ask, none.
+		/// The talent the player picks among these (the UI's choice, else the HUD's); with no UI to ask, none.
 		/// </summary>
 		public Task<MOBATalent> ChooseMOBATalent(MOBATalent[] talentsToChooseFrom, CancellationToken ct)
 		{
-			return OnChooseMOBATalent?.Invoke(talentsToChooseFrom, ct) ?? Task.FromResult<MOBATalent>(null);
+			return OnChooseMOBATalent?.Invoke(talentsToChooseFrom, ct) ?? RequireMOBATalentSelection(talentsToChooseFrom, ct);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using Game.KeyMapping;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Gamepad;
-using Ixtarex.Engine.Keyboard;
+using static Ixtarex.Engine.Keyboard;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;

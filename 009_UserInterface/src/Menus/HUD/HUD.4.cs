@@ -16,11 +16,9 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Tutorial;
 using UserInterface.Controls.FreemiumBar;
-using UserInterface.Events;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 using MinimizedChat = UserInterface.Controls.FreemiumBar.MinimizedChat;
-using Utilities = Ixtarex.Util.Utilities;
 
 namespace UserInterface.Menus.HUD
 {

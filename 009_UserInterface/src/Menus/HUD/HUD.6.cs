@@ -13,21 +13,16 @@ namespace UserInterface.Menus.HUD
 	using Ixtarex.Gaia;
 	using Ixtarex.Gaia.Delta;
 	using Ixtarex.Model;
-	using Ixtarex.Online.Service;
-	using Ixtarex.Profile;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
 	using System.Collections.Generic;
 	using UserInterface.Bridges;
 	using UserInterface.Bridges.Gameplay;
-	using UserInterface.Bridges.Guild;
 	using UserInterface.Bridges.Mission;
-	using UserInterface.Bridges.Profile;
 	using UserInterface.Bridges.Sound;
 	using UserInterface.Components;
 	using static UserInterface.Config.Global;
 	using UserInterface.Config.Scene;
-	using UserInterface.Config.UI;
 	using UserInterface.Controls.CommonButtons;
 	using UserInterface.Controls.FreemiumBar;
 	using UserInterface.Controls.GenericAlert;
@@ -37,8 +32,6 @@ namespace UserInterface.Menus.HUD
 	using UserInterface.Menus.SOLO.Controls;
 	using UserInterface.Menus.Setting;
 	using UserInterface.Utilities;
-	using UserInterface.Utilities.Rewards;
-	using UserInterface.Utilities.Rewards.RewardTypes.UnboxableReward;
 	public partial class HUD : MenuBase, IFastAccess
 	{
 		protected virtual void ShowResultScreenDelayedCall(object param)

@@ -11,7 +11,7 @@ namespace UserInterface.Menus.HUD
     using UserInterface.Managers;
     using UserInterface.Menus.HUD.Controls;
     using Utilities;
-    using Utilities.Extensions;
+    using KeyMapping = Game.KeyMapping;
 
     public partial class HUD : MenuBase
     {

@@ -30,7 +30,7 @@ using UserInterface.Menus.Main.Controls;
 using UserInterface.Menus.MOBA;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Social;
-using UserInterface.Menus.Social.Controls;
+using KeyMapping = Game.KeyMapping;
 using UserInterface.Menus.SOLO;
 using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Utilities;

@@ -16,7 +16,7 @@ namespace UserInterface.Menus.HUD
     using Game.KeyMapping;
     using Ixtarex.Aspects;
     using Ixtarex.Engine;
-    using Ixtarex.Engine.Keyboard;
+    using static Ixtarex.Engine.Keyboard;
     using Ixtarex.Engine.UI.Controls;
     using Ixtarex.Engine.UI.Flash.Display;
     using Ixtarex.Engine.UI.Flash.Geom;

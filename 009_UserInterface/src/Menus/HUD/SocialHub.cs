@@ -1,10 +1,8 @@
-using com.ootii.Messages;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Fonts;
 using Ixtarex.Engine.Morpheme;
-using Ixtarex.Engine.Sound;
 using Ixtarex.Engine.UI;
 using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash;
@@ -13,7 +11,6 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Formats;
 using Ixtarex.OnlinePlatform.Data;
-using Ixtarex.OnlinePlatform.Event;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

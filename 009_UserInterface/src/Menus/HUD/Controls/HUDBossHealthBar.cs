@@ -6,7 +6,6 @@ namespace UserInterface.Menus.HUD.Controls
 	using System.Collections.Generic;
 	using System.Linq;
 	using Game;
-	using Ixtarex.Aspects.Fast.Runtime;
 	using Ixtarex.Engine.UI.Animation.Easing;
 	using Ixtarex.Engine.UI.Controls;
 	using Ixtarex.Engine.UI.Flash.Display;

@@ -1,4 +1,3 @@
-using Game.Gameplay;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation.Easing;
@@ -9,7 +8,6 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Data;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

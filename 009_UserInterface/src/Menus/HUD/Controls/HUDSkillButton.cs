@@ -6,7 +6,6 @@ using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Animation;
-using Ixtarex.Engine.UI.Messaging;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Controls.Drawing;

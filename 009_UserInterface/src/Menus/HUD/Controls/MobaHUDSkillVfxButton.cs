@@ -13,7 +13,6 @@ using Ixtarex.Util;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Managers;
-using UserInterface.Menus.WorldMap;
 using MathUtils = Ixtarex.Util.MathUtils;
 using TimerManager = UserInterface.Managers.TimerManager;
 

@@ -4,7 +4,6 @@ using Ixtarex.Aspects;
 using Ixtarex.Aspects.Sharpmake;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Audio;
-using Ixtarex.Engine.Http;
 using Ixtarex.Engine.Math;
 using Ixtarex.Engine.Particle;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -13,13 +12,10 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.Vfx;
-using Ixtarex.Game.Managers;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.UI.Animations;
 using Newtonsoft.Json.Linq;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
-using UserInterface.Data;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Main.Controls
