@@ -17,8 +17,8 @@ namespace Game
 
 		public static GearDataComponent GetGearDataComponent (this World world)
 		{
-			// Calls GetComponent directly on the result, so it fails if there is no "Meta" child.
-			return world.SceneComponents.GetChildByName ("Meta", false).GetComponent<GearDataComponent> ();
+			// The world's one GearDataComponent, the global component that the game's other callers use.
+			return world.GetGlobalComponent<GearDataComponent> ();
 		}
 	}
 }

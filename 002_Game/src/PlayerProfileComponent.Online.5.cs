@@ -315,7 +315,7 @@ namespace Game
                     // purchase, so one stable snapshot is used for both the check and the update.
                     if (cachedLimitation != BuyLimitation.NoLimitation)
                     {
-                        UpdateItemsWithLimitations(item.Name, cachedLimitation, cachedLimitationCount, cachedLimitationDays);
+                        UpdateItemsWithLimitations(shopId, cachedLimitation, cachedLimitationCount, cachedLimitationDays);
                     }
 
                     // Saves the profile changes made above before the CRM purchase is recorded and
