@@ -166,5 +166,15 @@ namespace Game
 			await PostTransaction(ct);
 			return response;
 		}
+
+		/// <summary>
+		/// Marks a tutorial's side step done, so that it does not start again.
+		/// </summary>
+		public void SetSideStepDone(string id)
+		{
+			if (SideStepStatus == null)
+				SideStepStatus = new Dictionary<string, int>();
+			SideStepStatus[id] = 1;
+		}
 	}
 }

@@ -5,7 +5,7 @@ namespace Ixtarex.Engine
 	/// what their answers can be.
 	/// </summary>
 	[Component("Online Platform/Business/Compliancy", false)]
-	public class CompliancyComponent : Component
+	public partial class CompliancyComponent : Component
 	{
 		/// <summary>Whether the player went through the registration the law asks for.</summary>
 		public bool IsRegistrationDone { get; set; }

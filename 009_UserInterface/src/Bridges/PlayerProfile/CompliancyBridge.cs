@@ -2,7 +2,6 @@ using Game;
 using Ixtarex.DeltaDNA;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Diagnostics;
-using Ixtarex.OnlinePlatform.StandardCrm;
 using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 using System;
@@ -635,7 +634,7 @@ namespace UserInterface.Bridges.PlayerProfile
             }
         }
 
-        private void CrmRefreshAttempted(System.Object sender, Ixtarex.OnlinePlatform.StandardCrm.Data e)
+        private void CrmRefreshAttempted(System.Object sender, Ixtarex.Engine.StandardCrm.Data e)
         {
             var profile = Stage?.World?.GetGlobalComponent<Game.GameCrmComponent>();
             if (profile?.CrmConfig?.RawGameParameters != null)
