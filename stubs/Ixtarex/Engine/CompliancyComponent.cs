@@ -41,7 +41,6 @@ namespace Ixtarex.Engine
 		public event Action TimeCheckingTimer;
 
 		public bool IsRestrictionsUpdated { get; private set; }
-		public bool IsRegistrationDone { get; private set; }
 		public bool IsRegistrationSkipped { get; set; }
 		public bool IsAccessForbidden => false;
 		public bool HasDailyTimeLimit => false;
