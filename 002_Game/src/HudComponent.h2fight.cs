@@ -61,11 +61,14 @@ namespace Game
 		/// <summary>
 		/// Turns the automatic mode on or off: the AI drives the player's characters while it is on.
 		/// </summary>
+		public event EventHandler<bool> AutoModeActivatedEvent;
+
 		public void ToggleAutomode()
 		{
 			automodeEnabled = !automodeEnabled;
 			foreach (CharacterComponent character in World.EnumerateActiveComponents<CharacterComponent>().Where(c => c.IsPlayer).ToList())
 				character.HasAI = automodeEnabled;
+			AutoModeActivatedEvent?.Invoke(this, automodeEnabled);
 		}
 	}
 }

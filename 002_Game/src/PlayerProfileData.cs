@@ -124,6 +124,8 @@ namespace Game
 			DrawTicket,
 			DrawCancel,
 			TLE_PRICEREDUCTION,
+			TLE_GOLD_MULTIPLIER,
+			TLE_DUELPTS_MULTIPLIER,
 			Count,
 		}
 

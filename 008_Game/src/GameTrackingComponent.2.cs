@@ -313,17 +313,17 @@ namespace Game
                 // with each part shown as that value prints. The same key is used as GearID in the
                 // spend event and as the item id in the DeltaDNA reward.
                 string gearID = gi.DisplaySlot + "-" + gi.GearSetType + "-" + gi.DisplayStar + "-" + gi.RarityType;
-                Game.Tracking.MissionName tempMissionName = Game.Tracking.MissionName.Default;
-                Game.Tracking.MissionType tempMissionType = Game.Tracking.MissionType.Default;
+                Game.Tracking.MissionName tempMissionName = Game.Tracking.MissionName.undefined;
+                Game.Tracking.MissionType tempMissionType = Game.Tracking.MissionType.undefined;
                 // Mission info is looked up only for level-up interactions that carry level data.
                 // Every other interaction reports the Default mission name and type.
                 if(e.TrInteraction == Interaction.LevelUp && e.LvlData != null)
                 {
                     GetMissionInfo(e.LvlData, out tempMissionName, out tempMissionType);
                 }
-                if (e.TrAction == Game.Tracking.SpendAction.Sell)
+                if (e.Action == Game.Tracking.SpendAction.Sell)
                 {
-                    Game.Tracking.Currency currencyType = Game.Tracking.Currency.Default;
+                    Game.Tracking.Currency currencyType = Game.Tracking.Currency.undefined;
                     int quantity = 0;
                     // currencyType and quantity come back from GetCurrencyPaid. Only currencyType
                     // feeds the event; the amount is taken from e.Cost instead.
@@ -334,19 +334,19 @@ namespace Game
                         Action = Game.Tracking.SpendAction.Sell,
                         CurrencyAmount = System.Math.Abs(e.Cost),
                         CurrencyID = currencyType,
-                        Item = Game.Tracking.ItemName.Default,
+                        Item = Game.Tracking.ItemName.undefined,
                         ItemAmount = 0,
                         ItemLevel = 0,
                         ItemAmountDiscount = 0,
                         PriceDiscount = 0,
                         QuantitySecondCurrency = 0,
-                        SecondCurrency = Game.Tracking.ItemName.Default,
+                        SecondCurrency = Game.Tracking.ItemName.undefined,
                         MissionName = tempMissionName,
                         MissionType = tempMissionType,
                         GearID = gearID,
                         IsPiedestal = isPiedestalClicked ? 1 : 0,
                         joker = 0,
-                        KeepStats = Game.Tracking.YesNo.No,
+                        KeepStats = Game.Tracking.YesNo.NO,
                         ContentID = "",
                     };
                     TrackSpentCurrency(eventArgs);
@@ -400,13 +400,13 @@ namespace Game
                             // The TLE boost id is looked up for gold income. For PVP income it is
                             // looked up only when the id equals "0", which cannot be true at this
                             // point because the id was just set to an empty string.
-                            tleEventID = profile.GetCurrentTLEBoostActif(Ixtarex.Games.DungeonHunter4.PlayerStats.Type.TLE_GOLD_MULTIPLIER);
+                            tleEventID = profile.GetCurrentTLEBoostActif(PlayerStats.Type.TLE_GOLD_MULTIPLIER);
                         }
                         else if (pvpIncomeAmount > 0 && tleEventID == "0")
                         {
-                            tleEventID = profile.GetCurrentTLEBoostActif(Ixtarex.Games.DungeonHunter4.PlayerStats.Type.TLE_DUELPTS_MULTIPLIER);
+                            tleEventID = profile.GetCurrentTLEBoostActif(PlayerStats.Type.TLE_DUELPTS_MULTIPLIER);
                         }
-                        YesNo arewardmultiplied = profile.IsAdRewardMultiplierActive() ? YesNo.Yes : YesNo.No;
+                        YesNo arewardmultiplied = profile.IsAdRewardMultiplierActive() ? YesNo.YES : YesNo.NO;
                         // The lookup may return null. The id is normalised to an empty string so
                         // both the income event and the tle_Event_ID parameter always receive a
                         // string.
@@ -520,7 +520,7 @@ namespace Game
                 {
                     return;
                 }
-                Game.Tracking.ItemName champType = Game.Tracking.ItemName.Default;
+                Game.Tracking.ItemName champType = Game.Tracking.ItemName.undefined;
                 int level = hd.DisplayLevel;
                 int rank = hd.DisplayStar;
                 // If no ItemName matches "CHAMPIONS_" plus the upper-cased hero id, TryParse

@@ -10,5 +10,7 @@ namespace Game.Tracking
         // Named by the game's tracking (008_Game).
         Access_Start,
         OpenHub,
+        AutomaticEnter,
+        ManualEnter,
     }
 }

@@ -117,5 +117,6 @@ namespace Game.Tracking
         Tower_Chest,
         Tower_Floor,
         Tower_Reward,
+        UpgradePiedestal,
     }
 }
