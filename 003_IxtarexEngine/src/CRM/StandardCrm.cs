@@ -14,7 +14,7 @@ namespace Ixtarex.Engine
 		/// <summary>
 		/// A configuration read from its JSON text: {"expiry": ISO date, "game": {...},
 		/// "fatigue_groups": {"name": [limits]}, "pointcut_actions": [actions], "iap_store":
-		/// {"items": [items]}, "offline_store": {"items": [items]}}.
+		/// {"items": [items]}, "offline_store": {"items": [items]}, "tags": [the campaigns' names]}.
 		/// </summary>
 		public class Data
 		{
@@ -29,6 +29,7 @@ namespace Ixtarex.Engine
 				PointCutActions = (config["pointcut_actions"] as JArray ?? new JArray()).OfType<JObject>().Select(x => new PointCutAction(x)).ToList();
 				IapStore = config["iap_store"]?.ToObject<Store<IapStoreItem>>();
 				OfflineStore = config["offline_store"]?.ToObject<Store<OfflineStoreItem>>();
+				Tags = (config["tags"] as JArray ?? new JArray()).Select(t => t.ToString()).ToList();
 			}
 
 			public Store<IapStoreItem> IapStore { get; private set; }
@@ -40,6 +41,7 @@ namespace Ixtarex.Engine
 			public JObject RawGameParameters { get; private set; }
 			public Dictionary<string, List<PointCutLimit>> FatigueGroups { get; private set; }
 			public List<PointCutAction> PointCutActions { get; private set; }
+			public List<string> Tags { get; private set; }
 		}
 
 		public StandardCrm(JObject config)

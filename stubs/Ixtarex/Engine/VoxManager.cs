@@ -24,6 +24,11 @@ namespace Ixtarex.Engine
 
 		public static float MusicVolume { get; private set; } = 1;
 
+		static readonly Dictionary<string, float> groupVolumes = new Dictionary<string, float>();
+
+		/// <summary>A group's volume (0 to 1); the stand-in only keeps it.</summary>
+		public static void SetGroupVolume(string group, float volume) => groupVolumes[group] = volume;
+
 		public static bool SoundsMuted => soundMutes.Count > 0;
 
 		public static bool MusicMuted => musicMutes.Count > 0;

@@ -17,12 +17,6 @@ namespace Ixtarex.Engine.UI.Controls
 			Aspect = ShowAll
 		}
 
-		/// <summary>The outcome of a load.</summary>
-		public class LoadStatus
-		{
-			public bool Success { get; set; }
-		}
-
 		protected string _imagePath;
 
 		public Bitmap Bitmap { get; private set; }
@@ -51,7 +45,7 @@ namespace Ixtarex.Engine.UI.Controls
 		}
 
 		/// <summary>Loads the image (a blank placeholder: the art is not shipped) and fits it to the bounds.</summary>
-		public virtual Task<LoadStatus> Load(string path)
+		public virtual Task<ImageLoadingResult> Load(string path)
 		{
 			Bitmap.BitmapData = path == null ? null : BitmapData.FromFile(BasePath + path);
 			if (ScaleMode != ScaleModes.NoScale && ImageBounds.Width > 0 && ImageBounds.Height > 0)
@@ -59,7 +53,13 @@ namespace Ixtarex.Engine.UI.Controls
 				Bitmap.Width = ImageBounds.Width;
 				Bitmap.Height = ImageBounds.Height;
 			}
-			return Task.FromResult(new LoadStatus { Success = path != null });
+			return Task.FromResult(new ImageLoadingResult { Success = path != null });
 		}
+	}
+
+	/// <summary>The outcome of an image load.</summary>
+	public class ImageLoadingResult
+	{
+		public bool Success { get; set; }
 	}
 }

@@ -7,6 +7,7 @@ namespace Ixtarex.Engine.UI.Flash.Filters
 		public float Angle { get; set; }
 		public float Alpha { get; set; }
 		public bool Inner { get; set; }
+		public uint Color { get; set; }
 
 		public DropShadowFilter(float distance, float angle, float alpha, bool inner)
 		{
