@@ -336,12 +336,12 @@ namespace UserInterface.Controls.ChampionPortraitItem
             _useTapEvent = false;
 
             _elementAssets = new Dictionary<Element, string>();
-            _elementAssets[Element.DARK] = uiHeroPortrait.portrait_element_dark;
-            _elementAssets[Element.FIRE] = uiHeroPortrait.portrait_element_fire;
-            _elementAssets[Element.LIGHT] = uiHeroPortrait.portrait_element_light;
-            _elementAssets[Element.NATURE] = uiHeroPortrait.portrait_element_nature;
-            _elementAssets[Element.WATER] = uiHeroPortrait.portrait_element_water;
-            _elementAssets[Element.NEUTRAL] = uiHeroPortrait.portrait_element_neutral;
+            _elementAssets[Element.Dark] = uiHeroPortrait.portrait_element_dark;
+            _elementAssets[Element.Fire] = uiHeroPortrait.portrait_element_fire;
+            _elementAssets[Element.Light] = uiHeroPortrait.portrait_element_light;
+            _elementAssets[Element.Nature] = uiHeroPortrait.portrait_element_nature;
+            _elementAssets[Element.Water] = uiHeroPortrait.portrait_element_water;
+            _elementAssets[Element.Neutral] = uiHeroPortrait.portrait_element_neutral;
 
             mc_emptyBackground = new BitmapBase(uiHeroPortrait.portrait_empty);
             mc_emptyBackground.Name = "mc_emptyBackground";

@@ -25,6 +25,8 @@ using Ixtarex.Aspects;
 
 namespace UserInterface.Controls.CommonMisc
 {
+	using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
+	using Throbber = UserInterface.Controls.Throbber.Throbber;
 	public class CaptchaPopUp : PopUpMenu
 	{
 		private CaptchaPopUpParam _param;

@@ -75,7 +75,7 @@ namespace UserInterface.Controls.CommonMisc
 			btn_link.LabelID = "menu.apprating_btn_yes";
 			btn_link.Textfield.Y = -22f;
 			mc_content.AddChild(btn_link);
-			btn_close = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey, isMute: true);
+			btn_close = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey) { SfxTouchEnd = null };
 			btn_close.RefreshTextDisplay();
 			btn_close.Name = "btn_close";
 			btn_close.ScaleX = 0.75f;

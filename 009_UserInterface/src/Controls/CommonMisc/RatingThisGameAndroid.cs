@@ -70,7 +70,7 @@ namespace UserInterface.Controls.CommonMisc
 			tf_message.Y = 200f;
 			tf_message.StringID = "android.RAGEGAME_BODY";
 			mc_content.AddChild(tf_message);
-			btn_link = new SimpleButton(UserInterface.Assets.commonButton.btn_large, isMute: true);
+			btn_link = new SimpleButton(UserInterface.Assets.commonButton.btn_large) { SfxTouchEnd = null };
 			btn_link.Name = "btn_link";
 			btn_link.ScaleX = 0.95f;
 			btn_link.ScaleY = 0.95f;
@@ -81,7 +81,7 @@ namespace UserInterface.Controls.CommonMisc
 			btn_link.Textfield.FontSize = 45;
 			btn_link.LabelID = "android.YES_AND";
 			mc_content.AddChild(btn_link);
-			btn_later = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey, isMute: true);
+			btn_later = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey) { SfxTouchEnd = null };
 			btn_later.RefreshTextDisplay();
 			btn_later.Name = "btn_later";
 			btn_later.ScaleX = 0.75f;
@@ -90,7 +90,7 @@ namespace UserInterface.Controls.CommonMisc
 			btn_later.Y = 440f;
 			btn_later.LabelID = "android.LATER";
 			mc_content.AddChild(btn_later);
-			btn_close = new SimpleButton(UserInterface.Assets.commonButton.btn_large_red, isMute: true);
+			btn_close = new SimpleButton(UserInterface.Assets.commonButton.btn_large_red) { SfxTouchEnd = null };
 			btn_close.RefreshTextDisplay();
 			btn_close.Name = "btn_close";
 			btn_close.ScaleX = 0.75f;

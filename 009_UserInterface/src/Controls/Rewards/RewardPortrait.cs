@@ -151,7 +151,7 @@ namespace UserInterface.Controls.Rewards
         /// delay 300: at 300 ms the holder becomes visible and the sound plays. It then scales from
         /// 0.6 to 1.2 over 400 ms with an overshooting ease.
         /// </summary>
-        public void PlayAnimation(VFXManager vfxManager, int delay, string sound = null)
+        public void PlayAnimation(VFXManager vfxManager, int delay = 0, string sound = null)
         {
             var vfx = vfxManager.GetInstance("3d/VFX/menus/reward/vfx_menus_reward_screen_portrait.bdae", VFXManager.ReleaseMode.Manual);
             vfx.UniformScale = 100.0f;

@@ -17,6 +17,7 @@ using Ixtarex.Engine.UI.Flash.B;
 
 namespace UserInterface.Controls.Rewards
 {
+	using Throbber = UserInterface.Controls.Throbber.Throbber;
 	public class SelectiveRewardsParams : RewardsParams
 	{
 		public int NumOfChoice;

@@ -7,6 +7,7 @@ using Ixtarex.Engine.UI.Flash.Text;
 
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Menus.ActivityJournal.Controls;
+using UserInterface.Menus.Quest.Controls;
 using UserInterface.Utilities;
 
 using Ixtarex.Aspects;

@@ -33,6 +33,10 @@ namespace UserInterface.Menus.Quest.Controls
             }
         }
 
+        public Sprite AssetIcon => mc_icon;
+
+        public TextBase AmountField => tf_amount;
+
         //////////
         // VAR ///
         //////////

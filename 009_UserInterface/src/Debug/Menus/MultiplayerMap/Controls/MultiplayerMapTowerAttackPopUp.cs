@@ -233,28 +233,28 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
             ennemy1.HeroID = "naga_fire";
             ennemy1.Level = 20;
             ennemy1.Star = 3;
-            ennemy1.Element = Element.FIRE;
+            ennemy1.Element = Element.Fire;
             _opponentTeam.AddChampion(ennemy1);
             
             ChampionVO ennemy2 = new ChampionVO(null, null, Root);
             ennemy2.HeroID = "basilisk_fire";
             ennemy2.Level = 20;
             ennemy2.Star = 3;
-            ennemy2.Element = Element.FIRE;
+            ennemy2.Element = Element.Fire;
             _opponentTeam.AddChampion(ennemy2);
 
             ChampionVO ennemy3 = new ChampionVO(null, null, Root);
             ennemy3.HeroID = "bountyhunter_fire";
             ennemy3.Level = 20;
             ennemy3.Star = 3;
-            ennemy3.Element = Element.FIRE;
+            ennemy3.Element = Element.Fire;
             _opponentTeam.AddChampion(ennemy3);
 
             ChampionVO ennemy4 = new ChampionVO(null, null, Root);
             ennemy4.HeroID = "ninjafrog_water";
             ennemy4.Level = 20;
             ennemy4.Star = 3;
-            ennemy4.Element = Element.WATER;
+            ennemy4.Element = Element.Water;
             _opponentTeam.AddChampion(ennemy4);
 
             _attackButton = new PlaceholderButton(450, 100, 0xD36300, 52);
