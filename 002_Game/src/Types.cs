@@ -97,7 +97,14 @@ namespace Game
     Gather,
 
     Ally,
-    Enemy
+    Enemy,
+
+    // The names the MOBA HUD gives them.
+    MOBA_PING_DEFAULT = Minimap,
+    PING_TYPE_ATTACK = Attack,
+    PING_TYPE_DEFENSE = Retreat,
+    PING_TYPE_RALLY = Gather,
+    MOBAPingType_Self = Ally
   }
 
   public enum MOBASkinType

@@ -516,7 +516,7 @@ namespace UserInterface.Menus.HUD
             // objects.
             TweenMax.KillAllByCancelationToken(this.tweenCancellationToken);
             Root.CreateDelayedControls();
-            Root.SetPointcutsState(true);
+            Root.EnableRootPointcuts(true);
 
             // A paused world is resumed before leaving, otherwise the next scene would start
             // paused.

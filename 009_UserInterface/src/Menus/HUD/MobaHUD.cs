@@ -5,6 +5,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using System.Collections.Generic;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.Multiplayer.VO;
+using UserInterface.Bridges.MOBA.VO;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Controls.Background;
