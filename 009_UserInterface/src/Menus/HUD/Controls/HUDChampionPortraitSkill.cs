@@ -99,7 +99,7 @@ namespace UserInterface.Menus.HUD.Controls
         {
             // On failure the fallback is tried once; if DefaultSkillIcon also fails, the icon
             // stays as that second load leaves it.
-            ImageLoader.LoadStatus result = await this.mc_skillIcon.Load(this._skillIcon);
+            ImageLoadingResult result = await this.mc_skillIcon.Load(this._skillIcon);
             if (!result.Success)
             {
                 await this.mc_skillIcon.Load(this.DefaultSkillIcon);

@@ -130,7 +130,7 @@ namespace UserInterface.Menus.Loading.Controls
 			this.tf_championName.StringID = this._loadingHintVO.TitleStrId;
 			this.list_hints.ItemCount = this._loadingHintVO.GetHintCount();
 			// The portrait always uses the image path of hint 0.
-			global::Ixtarex.Engine.UI.Controls.ImageLoader.LoadStatus imageLoadingResult = await this.mc_champion.Load(this._loadingHintVO.GetImagePath(0));
+			ImageLoadingResult imageLoadingResult = await this.mc_champion.Load(this._loadingHintVO.GetImagePath(0));
 			// Runs only after the load so that Width is the loaded size. With a master width of
 			// 2048 and a 900-wide portrait, X becomes 1148, which right-aligns the portrait.
 			this.mc_champion.X = global::UserInterface.Config.Global.Master.Width - this.mc_champion.Width;

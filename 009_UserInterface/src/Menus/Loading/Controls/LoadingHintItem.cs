@@ -80,7 +80,7 @@ namespace UserInterface.Menus.Loading.Controls
         /// </summary>
         private async void LoadImage()
         {
-            ImageLoader.LoadStatus result = await mc_image.Load(_imagePath);
+            ImageLoadingResult result = await mc_image.Load(_imagePath);
             if (result.Success)
             {
                 // Centring waits for success because the size is known only after loading; a 200
