@@ -17,6 +17,9 @@ namespace Game
 			public int CurrencyAmount { get; set; }
 
 			public int CurrencyAmount2 { get; set; }
+
+			// The experience given to the champion the player chose for the match.
+			public int ChosenXPAmount { get; set; }
 		}
 
 		public Dictionary<string, MobaRewardData> MobaRewards { get; set; } = new Dictionary<string, MobaRewardData>();

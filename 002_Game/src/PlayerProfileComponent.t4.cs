@@ -56,6 +56,7 @@ namespace Game
 			}
 
 			MoreAsync.FireAndForgetTask(SaveMobaSection(CancellationToken));
+			MobaRewardEarnedEvent?.Invoke(this, new MobaRewardEventArgs { RewardData = reward, EloModification = isCustomLobby ? 0 : isWinner ? eloModification : -eloModification, WasInactive = isInactive, NoRewards = isCustomLobby });
 		}
 
 		/// <summary>

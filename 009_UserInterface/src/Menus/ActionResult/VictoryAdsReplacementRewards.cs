@@ -6,7 +6,6 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using static Ixtarex.Engine.UI.Controls.ListView;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Managers;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Sound;

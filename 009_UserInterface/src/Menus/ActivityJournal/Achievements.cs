@@ -1,6 +1,5 @@
 using Game;
 using Game.Data.GlobalData;
-using Game.Services.IAP;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
@@ -10,7 +9,6 @@ using Ixtarex.Engine.UI.Flash.Errors;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Localization;
 using Ixtarex.Util.Formatters;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Quest;

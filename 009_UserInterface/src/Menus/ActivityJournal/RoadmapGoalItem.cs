@@ -31,7 +31,7 @@ namespace UserInterface.Menus.ActivityJournal
         public Action<RoadmapGoalItem> OnStartBtnTouchEnd;
         public Action<RoadmapGoalItem> OnClaimed;
         
-        public Controls.CommonButtons.PlaceholderButton btn_debugComplete;
+        public UserInterface.Controls.CommonButtons.PlaceholderButton btn_debugComplete;
 
         private static System.Collections.Generic.Dictionary<FastTokenKey, int> __FastAccessMap;
 

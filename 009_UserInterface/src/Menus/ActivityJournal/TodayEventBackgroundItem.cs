@@ -3,7 +3,6 @@ using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Util;
 using UserInterface.Assets;
 using UserInterface.Bridges.Quest;
 using UserInterface.Components;

@@ -27,7 +27,6 @@ using UserInterface.Managers;
 using UserInterface.Menus.Gacha.Controls;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.PowerUp;
-using GamePool = Ixtarex.Util.Pool.Pool;
 using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
 using Sprite = Ixtarex.Engine.UI.Flash.Display.Sprite;
 using GenericAlertEventHandler = UserInterface.Controls.GenericAlert.PopUpAnswerHandler;

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UserInterface.Controls.Rewards;
 using UserInterface.Managers;
+using UserInterface.Components;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using Game;

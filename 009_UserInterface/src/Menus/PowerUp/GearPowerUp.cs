@@ -35,14 +35,12 @@ using Ixtarex.Engine.UI.Animation;
 using UserInterface.Controls.CommonMisc;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.Math;
-using Ixtarex.Engine.Math.Geometry;
 using Ixtarex.Util.CS;
 using UserInterface.Bridges.Gacha.VO;
 using Ixtarex.Engine.UI.Animation.Easings;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.Sound;
-using Ixtarex.Engine.Json;
 
 namespace UserInterface.Menus.PowerUp
 {

@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Ixtarex.PlayMobile.ActionScript.Core;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Game;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.ActionScript.Flash.Display;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Animation.Easing;
 using static Ixtarex.Engine.UI.Animation.Tween;

@@ -3,6 +3,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.Multiplayer.VO;
+using UserInterface.Bridges.MOBA.VO;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Controls.GenericAlert;

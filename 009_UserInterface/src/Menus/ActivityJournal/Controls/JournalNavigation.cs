@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Logic;
-using Logic.Market;
 using Ixtarex.Engine.UI.Controls;
 using UserInterface.Config;
 using UserInterface.Bridges.Tutorial;
@@ -11,7 +9,6 @@ using UserInterface.Bridges.Quest;
 
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
-using Ixtarex.Engine.UI.Flash.Net;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.Social;
 using UserInterface.Menus.ActivityJournal;
@@ -19,8 +16,6 @@ using UserInterface.Components;
 using Ixtarex.Aspects;
 
 using GameAssets = UserInterface.Assets;
-using GameData = Ixtarex.Data;
-using ScreenData = UserInterface.ScreenData;
 
 namespace UserInterface.Menus.ActivityJournal.Controls
 {

@@ -15,6 +15,7 @@ using UserInterface.Components.Interfaces;
 using UserInterface.Config;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Managers;
+using UserInterface.Menus.Quest.Controls;
 
 namespace UserInterface.Menus.ActivityJournal.Controls
 {

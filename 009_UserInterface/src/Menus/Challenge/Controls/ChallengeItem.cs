@@ -23,7 +23,6 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.Tutorial;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
-using UserInterface.Bridges.Currency.VO;
 using UserInterface.Bridges.Challenge;
 using UserInterface.Bridges.Challenge.VO;
 using UserInterface.Bridges.Sound;

@@ -6,6 +6,7 @@ namespace UserInterface.Menus.Inventory.Controls
     using Ixtarex.Aspects;
     using UserInterface.Controls.CommonButtons;
     using UserInterface.Controls.CommonMisc;
+    using UserInterface.Components;
 
     public class ChampionInventoryPowerUpButton : RedDotButton, IFastAccess
     {

@@ -20,20 +20,14 @@ using UserInterface.Utilities;
 
 using Color = Ixtarex.Engine.Color32;
 
-using ASEARandomNumberGenerator = UserInterface.Utilities.RandomNumberGenerator;
 using ASEARootManager = UserInterface.Managers.RootManager;
 
-using AtlasDefinitionManager = UserInterface.Managers.AtlasDefinitionManager;
 using AssetBase = UserInterface.Components.AssetBase;
-using BarProgress = UserInterface.Controls.BarProgress.BarProgress;
 using BitmapBase = UserInterface.Components.BitmapBase;
-using Card = UserInterface.Controls.CommonCards.Card;
 using ChallengeBridge = UserInterface.Bridges.Challenge.ChallengeBridge;
 using ChallengeItemVO = UserInterface.Bridges.Challenge.VO.ChallengeItemVO;
 using ChampionVO = UserInterface.Bridges.PlayerProfile.VO.ChampionVO;
 using ContainerBase = UserInterface.Components.ContainerBase;
-using CurrencyCounter = UserInterface.Controls.CommonCounters.CurrencyCounter;
-using CurrencyCounter2 = UserInterface.Controls.CommonCounters.CurrencyCounter2;
 using ElementIcon = UserInterface.Controls.CommonMisc.ElementIcon;
 using GameCRMComponent = Game.GameCrmComponent;
 using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
