@@ -323,9 +323,10 @@ namespace UserInterface.Controls.CommonMisc
 				switch (_captchaResponse.Status)
 				{
 					case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
-						// Only the Allow status shows the puzzle; mc_content stays hidden from
+						// Only a Valid session with a puzzle shows it (a Valid one without is a player
+						// who needs none); mc_content stays hidden from
 						// Init until this point.
-						if (_captchaResponse.SessionStatus == CaptchaComponent.CaptchaSessionStatus.Allow)
+						if (_captchaResponse.SessionStatus == CaptchaComponent.CaptchaSessionStatus.Valid && _captchaResponse.Captcha != null)
 						{
 							Root.GetControl<Throbber>().TransactionEnd("TeamSelectionStartBattle");
 							mc_content.Visible = true;
@@ -340,15 +341,15 @@ namespace UserInterface.Controls.CommonMisc
 							list_champions.SelectedIndexes.Clear();
 							break;
 						}
-						if (_captchaResponse.SessionStatus == CaptchaComponent.CaptchaSessionStatus.Ban)
+						if (_captchaResponse.SessionStatus == CaptchaComponent.CaptchaSessionStatus.Banned)
 						{
 							Root.GetControl<Throbber>().TransactionEnd("TeamSelectionStartBattle");
 							// Ban remaining time: (server time - ban start) minus the ban period,
 							// negated, so it equals ban start + period - now. Example: banned 600
 							// s ago with a 3600 s period gives 3000 s left. If the ban has already
 							// expired the span is negative.
-							TimeSpan timeSpan = Root.Profile.GetServerTime() - Root.Profile.Captcha.BannedTime;
-							timeSpan = timeSpan.Subtract(TimeSpan.FromSeconds(Root.Profile.Captcha.BannedPeriod)).Negate();
+							TimeSpan timeSpan = Root.Profile.GetServerTime() - Root.Profile.CaptchaData.BannedTime;
+							timeSpan = timeSpan.Subtract(TimeSpan.FromSeconds(Root.Profile.CaptchaData.BannedPeriod)).Negate();
 							string message = LocalizationManager.ParseStringID("events.captcha_banned_body", TextUtilities.FormatTime(timeSpan.TotalMilliseconds));
 							// A CONFIRM answer on this alert opens customer care through
 							// OnBanPopUpCallback.
@@ -356,7 +357,7 @@ namespace UserInterface.Controls.CommonMisc
 							MenuStack.Pop();
 							break;
 						}
-						// A status other than Allow or Ban is taken as no captcha needed: Callback
+						// A status other than Valid or Banned is taken as no captcha needed: Callback
 						// runs and the pop-up closes.
 						Callback?.Invoke();
 						MenuStack.Pop();
@@ -377,7 +378,7 @@ namespace UserInterface.Controls.CommonMisc
 
 		private void OnBanPopUpCallback(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpButton.CONFIRM)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				RedirectionManager.Redirect(RootManager.RootInstance, RedirectionType.CustomerCare);
 			}

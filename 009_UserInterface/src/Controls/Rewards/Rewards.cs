@@ -660,7 +660,7 @@ namespace UserInterface.Controls.Rewards
         {
             // The count and type are checked again because the list may have changed while the
             // confirmation popup was open.
-            if (args.Action == PopUpAnswerType.ACTION_1 && list_rewardItems.ItemCount == 1)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm && list_rewardItems.ItemCount == 1)
             {
                 RewardPortrait rewardPortrait = list_rewardItems.GetItemByDataIndex(0) as RewardPortrait;
 

@@ -220,7 +220,7 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
         {
             // Any answer other than CONFIRM leaves the pop-up open with both handlers still
             // attached, so the player can recall again or close.
-            if (args.Action == PopUpAction.CONFIRM)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 // Handlers are detached and the bridge is released before raising Recall and
                 // removing the pop-up, so a further touch during teardown cannot start a second
