@@ -74,7 +74,7 @@ namespace UserInterface.Bridges.MOBA
                         int index = random.Next(0, this.fakeHeroIds.Length - 1);
 
                         var newPlayerVO = new PlayerVO();
-                        newPlayerVO.PlayerId = room.ClientId;
+                        newPlayerVO.FedId = room.ClientId;
                         newPlayerVO.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion(fakeHeroIds[index]);
                         // Gives a level from 5 to 29; 30 is excluded.
                         newPlayerVO.PlayerLevel = random.Next(5, 30);
@@ -137,7 +137,7 @@ namespace UserInterface.Bridges.MOBA
                         int index = random.Next(0, this.fakeHeroIds.Length - 1);
 
                         var newPlayerVO = new PlayerVO();
-                        newPlayerVO.PlayerId = element.ClientId;
+                        newPlayerVO.FedId = element.ClientId;
                         newPlayerVO.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion(fakeHeroIds[index]);
                         newPlayerVO.PlayerLevel = random.Next(5, 30);
                         newPlayerVO.PlayerName = element.Name;
@@ -188,7 +188,7 @@ namespace UserInterface.Bridges.MOBA
                         int index = random.Next(0, this.fakeHeroIds.Length - 1);
 
                         var newPlayerVO = new PlayerVO();
-                        newPlayerVO.PlayerId = element.ClientId;
+                        newPlayerVO.FedId = element.ClientId;
                         newPlayerVO.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion(fakeHeroIds[index]);
                         newPlayerVO.PlayerLevel = random.Next(5, 30);
                         newPlayerVO.PlayerName = element.Name;
@@ -238,7 +238,7 @@ namespace UserInterface.Bridges.MOBA
                         int index = random.Next(0, this.fakeHeroIds.Length - 1);
 
                         var newPlayerVO = new PlayerVO();
-                        newPlayerVO.PlayerId = element.ClientId;
+                        newPlayerVO.FedId = element.ClientId;
                         newPlayerVO.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion(fakeHeroIds[index]);
                         newPlayerVO.PlayerLevel = random.Next(5, 30);
                         newPlayerVO.PlayerName = element.Name;

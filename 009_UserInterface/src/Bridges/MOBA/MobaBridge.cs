@@ -483,18 +483,18 @@ namespace UserInterface.Bridges.MOBA
         {
             if (levelData == null)
             {
-                return new RivalVO(null, Difficulty.EASY);
+                return new RivalVO(null, Difficulty.Normal);
             }
 
-            var rivalLevel = new RivalVO(levelData, Difficulty.EASY);
-            rivalLevel.IsLocked = Profile.IsMissionLocked(LevelType.Moba, levelData.Scenario, levelData.Mission, EnumExtensions.ToInt(Difficulty.EASY));
+            var rivalLevel = new RivalVO(levelData, Difficulty.Normal);
+            rivalLevel.IsLocked = Profile.IsMissionLocked(LevelType.Moba, levelData.Scenario, levelData.Mission, EnumExtensions.ToInt(Difficulty.Normal));
 
             if (!rivalLevel.IsLocked)
             {
-                if (Profile.IsMissionInCooldown(LevelType.Moba, levelData.Scenario, levelData.Mission, Difficulty.EASY))
+                if (Profile.IsMissionInCooldown(LevelType.Moba, levelData.Scenario, levelData.Mission, Difficulty.Normal))
                 {
                     // Retain Time Left to next available  attempt at mission
-                    rivalLevel.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.Moba, levelData.Scenario, levelData.Mission, Difficulty.EASY);
+                    rivalLevel.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.Moba, levelData.Scenario, levelData.Mission, Difficulty.Normal);
                 }
             }
 
@@ -606,15 +606,15 @@ namespace UserInterface.Bridges.MOBA
                 }
 
                 PlayerVO vo = new PlayerVO();
-                vo.PlayerId = (string)roomUserMember.FedId;
+                vo.FedId = (string)roomUserMember.FedId;
                 vo.PlayerName = roomUserMember.Name;
-                if ((Profile != null ? (string)Profile.FedId : null) == vo.PlayerId)
+                if ((Profile != null ? (string)Profile.FedId : null) == vo.FedId)
                 {
                     vo.IsActivePlayer = true;
                     CurrentPlayer = vo;
                 }
 
-                if (CurrentRoom?.OwnerId == vo.PlayerId)
+                if (CurrentRoom?.OwnerId == vo.FedId)
                 {
                     vo.IsHost = true;
                 }
@@ -647,9 +647,9 @@ namespace UserInterface.Bridges.MOBA
                 JObject item = (JObject)x;
 
                 PlayerVO vo = new PlayerVO();
-                vo.PlayerId = (string)item["id"];
+                vo.FedId = (string)item["id"];
 
-                if ((string)Profile.FedId == vo.PlayerId)
+                if ((string)Profile.FedId == vo.FedId)
                 {
                     vo.IsActivePlayer = true;
                     this.CurrentPlayer = vo;
@@ -720,8 +720,8 @@ namespace UserInterface.Bridges.MOBA
             int count = GetRivalsCount();
             for (int idx = 1; idx <= count; idx++)
             {
-                missionAvailable = missionAvailable || (!Profile.IsMissionLocked(LevelType.Moba, "1", idx.ToString(), EnumExtensions.ToInt(Difficulty.EASY)) &&
-                                    !Profile.IsMissionInCooldown(LevelType.Moba, "1", idx.ToString(), Difficulty.EASY));
+                missionAvailable = missionAvailable || (!Profile.IsMissionLocked(LevelType.Moba, "1", idx.ToString(), EnumExtensions.ToInt(Difficulty.Normal)) &&
+                                    !Profile.IsMissionInCooldown(LevelType.Moba, "1", idx.ToString(), Difficulty.Normal));
             }
 
             return missionAvailable;
@@ -761,7 +761,7 @@ namespace UserInterface.Bridges.MOBA
             PlayersUserTeam.Clear();
 
             PlayerVO vo = new PlayerVO();
-            vo.PlayerId = (string)Profile.FedId;
+            vo.FedId = (string)Profile.FedId;
             vo.IsActivePlayer = true;
             vo.PlayerChampionVo = Root.GetBridge<PlayerProfileBridge>().GetPlayerAvatarChampionVo();
             vo.PlayerName = Profile.PlayerName;

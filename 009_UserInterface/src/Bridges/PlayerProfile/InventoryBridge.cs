@@ -142,5 +142,72 @@ namespace UserInterface.Bridges.PlayerProfile
 			GearPowerUpUserInterfaceRequestResponse response = await Profile.PowerUpGearRequest(Stage.World.CancellationToken, gearUID, new List<int>());
 			callback?.Invoke(response);
 		}
+
+		// The champion's definition: the owned one, else one made at its star and level.
+		private HeroDef GetChampionDef(ChampionVO champion)
+		{
+			HeroDef owned = champion.UniqueID >= 0 ? Profile?.GetHero(champion.UniqueID) : null;
+			return owned ?? GameDataBase.MakeHeroDef(champion.HeroID, champion.Star, champion.Level);
+		}
+
+		/// <summary>
+		/// Gives a champion made without its definition the stats of its definition.
+		/// </summary>
+		public void FillChampionStats(ChampionVO champion)
+		{
+			if (champion?.HeroID == null || GameDataBase.GetHeroData(champion.HeroID) == null)
+				return;
+			HeroDef def = GetChampionDef(champion);
+			champion.BaseStats = def.BaseStats.Copy();
+			champion.PreCombatStats = def.PreCombatStats.Copy();
+			champion.MOBAStartBaseStats = def.MOBAStartBaseStats.Copy();
+			champion.MOBAStartBonusStats = def.MOBAStartBonusStats.Copy();
+			champion.MOBAFinalBaseStats = def.MOBAFinalBaseStats.Copy();
+			champion.MOBAFinalBonusStats = def.MOBAFinalBonusStats.Copy();
+		}
+
+		/// <summary>
+		/// Gives a champion its skills, by HUD position (the first skill the data gives each), at
+		/// the levels its definition reached; the valid ones are the named skills.
+		/// </summary>
+		public void FillChampionSkillVO(ChampionVO champion)
+		{
+			HeroData data = champion?.HeroID == null ? null : GameDataBase.GetHeroData(champion.HeroID);
+			if (data == null)
+				return;
+			HeroDef def = GetChampionDef(champion);
+			var skills = new Dictionary<int, SkillVO>();
+			foreach (var position in data.Skills)
+			{
+				SkillData skill = position.Value.Values.FirstOrDefault();
+				if (skill == null)
+					continue;
+				SkillInstance instance;
+				def.Skillups.TryGetValue(skill.SkillID, out instance);
+				skills[(int)position.Key] = new SkillVO(instance, skill, champion.UniqueID);
+			}
+			champion.Skills = skills;
+			champion.ValidSkills = skills.Values.Where(x => !string.IsNullOrEmpty(x.SkillID) && x.SkillID != INVALID_SKILLID).ToList();
+		}
+
+		/// <summary>
+		/// A piece of gear the player may not own, as a set's slot gives it at a star and rarity
+		/// (with a main stat when one is named).
+		/// </summary>
+		public GearVO GetPreviewGear(GearSetData.Type gearSet, int slot, int star, Rarity.Type rarity, GearStatsType mainStats)
+		{
+			GearInstance gear = Stage.World.GetGlobalComponent<GearDataComponent>()?.GenerateGear(gearSet, mainStats, slot, star, rarity, false);
+			return gear == null ? new GearVO(slot, rarity, gearSet, star) : new GearVO(gear);
+		}
+
+		public GearVO GetPreviewGear(GearSetData.Type gearSet, int slot, int star, Rarity.Type rarity)
+		{
+			return new GearVO(slot, rarity, gearSet, star);
+		}
+
+		public GearVO GetPreviewGear(GearReward reward)
+		{
+			return GetPreviewGear(reward.GearSet, reward.SlotIndex, reward.Star, reward.Rarity, reward.MainStatsType);
+		}
 	}
 }

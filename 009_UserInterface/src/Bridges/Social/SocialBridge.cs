@@ -117,7 +117,7 @@ namespace UserInterface.Bridges.Social
                     if(hasChampionLending)
                     {
                         foreach (var friend in SocialComponent.SocialData.Where(x => 
-                            x.Type == SocialConnectionType.Friend && x.ChampionLending != null && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)))
+                            x.Type == SocialConnectionType.Friend && x.ChampionLending != null && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)))
                         {
                             rawData.Add(MakeFriendVO(friend));
                         }
@@ -125,20 +125,20 @@ namespace UserInterface.Bridges.Social
                     else
                     {
                         foreach (var friend in SocialComponent.SocialData.Where(x => 
-                            x.Type == SocialConnectionType.Friend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial )))
+                            x.Type == SocialConnectionType.Friend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend )))
                         {
                             rawData.Add(MakeFriendVO(friend));
                         }
                     }
                     return rawData;
                 case SocialCategory.RequestPending:
-                    foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)))
+                    foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.PendingRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)))
                     {
                         rawData.Add(new FriendRequestVO(friend));
                     }
                     return rawData;
                 case SocialCategory.RequestSent:
-                    foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendSentRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)))
+                    foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)))
                     {
                         rawData.Add(new FriendSentRequestVO(friend));
                     }
@@ -150,7 +150,7 @@ namespace UserInterface.Bridges.Social
                     // is not applied.
                     if (string.IsNullOrEmpty(SearchedFriendFedId))
                     {
-                        foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Suggestion && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)))
+                        foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SuggestedFriend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)))
                         {
                             rawData.Add(new FriendAddVO(friend));
                         }
@@ -158,7 +158,7 @@ namespace UserInterface.Bridges.Social
                     }
                     else
                     {
-                        foreach (var friend in SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.Searched))
+                        foreach (var friend in SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.SearchedFriend))
                         {
                             rawData.Add(new FriendAddVO(friend));
                         }
@@ -189,7 +189,7 @@ namespace UserInterface.Bridges.Social
             if (SocialComponent != null && SocialComponent.SocialData != null)
             {
                 // Team-match candidates must be online and not artificial.
-                foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.Subtype != SocialConnectionSubtype.Artificial && x.IsOnline))
+                foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.Subtype != SocialConnectionSubtype.ArtificialFriend && x.IsOnline))
                 {
                     result.Add((FriendVO)MakeFriendVO(friend));
                 }
@@ -207,28 +207,28 @@ namespace UserInterface.Bridges.Social
                 case SocialCategory.Friend:
                     if(hasChampionLanding)
                     {
-                        return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.ChampionLending != null && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).Count();
+                        return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.ChampionLending != null && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).Count();
                     }
                     else
                     {
-                        return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).Count();
+                        return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).Count();
                     }
 
                 case SocialCategory.RequestPending:
-                    return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).Count();
+                    return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.PendingRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).Count();
 
                 case SocialCategory.RequestSent:
-                    return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendSentRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).Count();
+                    return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).Count();
                 
                 case SocialCategory.AddFriend:
                 case SocialCategory.NearMe:
                     if (string.IsNullOrEmpty(SearchedFriendFedId))
                     {
-                        return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Suggestion && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).Count();
+                        return SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SuggestedFriend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).Count();
                     }
                     else
                     {
-						return SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.Searched).Count();
+						return SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.SearchedFriend).Count();
                     }
 
             }
@@ -252,29 +252,29 @@ namespace UserInterface.Bridges.Social
                     {
                         // ElementAtOrDefault returns null past the end. MakeFriendVO still builds
                         // a bare FriendVO from null.
-                        var data = SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.ChampionLending != null && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).ElementAtOrDefault(itemIndex);
+                        var data = SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.ChampionLending != null && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).ElementAtOrDefault(itemIndex);
                         return MakeFriendVO(data);
                     }
                     else
                     {
-                        var data = SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).ElementAtOrDefault(itemIndex);
+                        var data = SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).ElementAtOrDefault(itemIndex);
                         return MakeFriendVO(data);
                     }
                 case SocialCategory.RequestPending: 
-                    return new FriendRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).ElementAtOrDefault(itemIndex));
+                    return new FriendRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.PendingRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).ElementAtOrDefault(itemIndex));
 
                 case SocialCategory.RequestSent: 
-                    return new FriendSentRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendSentRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).ElementAtOrDefault(itemIndex));
+                    return new FriendSentRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).ElementAtOrDefault(itemIndex));
                 
                 case SocialCategory.AddFriend:
                 case SocialCategory.NearMe:
                     if (string.IsNullOrEmpty(SearchedFriendFedId))
                     {
-                        return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Suggestion && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial)).ElementAtOrDefault(itemIndex));
+                        return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SuggestedFriend && (!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend)).ElementAtOrDefault(itemIndex));
                     }
                     else
                     {
-						return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.Searched).ElementAtOrDefault(itemIndex));
+						return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.SearchedFriend).ElementAtOrDefault(itemIndex));
                     }
 
             }
@@ -296,10 +296,10 @@ namespace UserInterface.Bridges.Social
                     return MakeFriendVO(data);
 
                 case SocialCategory.RequestPending:
-                    return new FriendRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendRequest).FirstOrDefault(x => x.FedId == id));
+                    return new FriendRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.PendingRequest).FirstOrDefault(x => x.FedId == id));
 
                 case SocialCategory.RequestSent:
-                    return new FriendSentRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.FriendSentRequest).FirstOrDefault(x => x.FedId == id));
+                    return new FriendSentRequestVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SentRequest).FirstOrDefault(x => x.FedId == id));
 
                 case SocialCategory.AddFriend:
                 case SocialCategory.NearMe:
@@ -307,11 +307,11 @@ namespace UserInterface.Bridges.Social
                     {
                         // Suggestions and search results are matched on RequestId, while the other
                         // categories match on FedId. Lookups by id ignore the artificial filter.
-                        return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Suggestion).FirstOrDefault(x => x.RequestId == id));
+                        return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.SuggestedFriend).FirstOrDefault(x => x.RequestId == id));
                     }
                     else
                     {
-                        return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.Searched).FirstOrDefault(x => x.RequestId == id));
+                        return new FriendAddVO(SocialComponent.SocialData.Where(x => x.Subtype == SocialConnectionSubtype.SearchedFriend).FirstOrDefault(x => x.RequestId == id));
                     }
 
             }
@@ -384,12 +384,12 @@ namespace UserInterface.Bridges.Social
         {
             // A null component or null data gives null > 0, which is false. Artificial requests
             // count here.
-            return SocialComponent?.SocialData?.Where(x => x.Type == SocialConnectionType.FriendRequest).Count() > 0;
+            return SocialComponent?.SocialData?.Where(x => x.Type == SocialConnectionType.PendingRequest).Count() > 0;
         }
 
         public bool HasAnyPendingRequest(string fedId)
         {
-            return SocialComponent?.SocialData?.Exists(x => x.FedId == fedId && x.Type == SocialConnectionType.FriendRequest) == true;
+            return SocialComponent?.SocialData?.Exists(x => x.FedId == fedId && x.Type == SocialConnectionType.PendingRequest) == true;
         }
 
 
@@ -451,7 +451,7 @@ namespace UserInterface.Bridges.Social
             // With no social data loaded, the first test yields true, so this reports a request as
             // already sent. The local history also catches requests sent in this session that
             // SocialData does not list yet.
-            return (SocialComponent?.SocialData?.Exists(x => x.FedId == fedId && x.Type == SocialConnectionType.FriendSentRequest) ?? true) || 
+            return (SocialComponent?.SocialData?.Exists(x => x.FedId == fedId && x.Type == SocialConnectionType.SentRequest) ?? true) || 
                 (_addFriendHistory?.Any(x => x == fedId) == true);
         }
 
@@ -478,7 +478,7 @@ namespace UserInterface.Bridges.Social
                 {
                     if (Profile?.IsChampionUsed(x.FedId) == false)
                     {
-                        return ((!ignoreArtificial || x.Subtype != SocialConnectionSubtype.Artificial));
+                        return ((!ignoreArtificial || x.Subtype != SocialConnectionSubtype.ArtificialFriend));
                     }
                 }
 
@@ -608,7 +608,7 @@ namespace UserInterface.Bridges.Social
             MobaAvailableFriends.Clear();
             if (SocialComponent != null && SocialComponent.SocialData != null)
             {
-                foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.Subtype != SocialConnectionSubtype.Artificial))
+                foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.Subtype != SocialConnectionSubtype.ArtificialFriend))
                 {
                     MobaAvailableFriends.Add((FriendVO)MakeFriendVO(friend));
                 }
@@ -629,7 +629,7 @@ namespace UserInterface.Bridges.Social
             {
                 // Private chat needs a real friend who is not under COPPA/GDPR restriction and has
                 // private chat unlocked.
-                foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.Subtype != SocialConnectionSubtype.Artificial
+                foreach (var friend in SocialComponent.SocialData.Where(x => x.Type == SocialConnectionType.Friend && x.Subtype != SocialConnectionSubtype.ArtificialFriend
                 && !x.IsUnderCOPPA_GDPRRestriction
                 && x.isPrivateChatUnlocked))
                 {

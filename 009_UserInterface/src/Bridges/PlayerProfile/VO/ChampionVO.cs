@@ -8,6 +8,7 @@ using UserInterface.Controls;
 using Game;
 using Ixtarex.Engine;
 using StarComponent = UserInterface.Controls.StarComponent;
+using MainStats = Game.Stats.MainStats;
 
 using CharClass = Game.CharacterComponent.CharClass;
 

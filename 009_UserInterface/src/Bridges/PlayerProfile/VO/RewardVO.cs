@@ -106,7 +106,7 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 		/// which overrides the first pass, then an enum parse of Id, used only if Type is still
 		/// None. A null rawData leaves every member at its default.
 		/// </summary>
-		public RewardVO (LevelRewardData rawData, InventoryBridge inventoryBridge, bool isBonusAllowed)
+		public RewardVO (LevelRewardData rawData, InventoryBridge inventoryBridge, bool isBonusAllowed = false)
 		{
 			if (rawData != null)
 			{
