@@ -44,6 +44,7 @@ namespace Tests.Engine
 			var session = await fed.OpenSession(new Credential(CredentialType.anonymous, "crm"), "secret", "device", null, null, CancellationToken.None);
 			var world = new World { IsServer = true };
 			var profiles = world.Global.AddComponent<Profiles>();
+			profiles.UserComponentTypes.Clear();
 			profiles.UserComponentTypes.Add(typeof(Profile));
 			await profiles.Create(session);
 			var crm = (await world.CRM.CreateCrm(session, CancellationToken.None)).GetComponent<CRMComponent>();

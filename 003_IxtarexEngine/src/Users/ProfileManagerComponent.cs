@@ -12,6 +12,14 @@ namespace Ixtarex.Engine
 		public static int CurrentVersionPTRU { get; set; } = 1;
 
 		/// <summary>
+		/// A player's profile object holds the player's main profile.
+		/// </summary>
+		public ProfileManagerComponent()
+		{
+			UserComponentTypes.Add(typeof(MainProfileComponent));
+		}
+
+		/// <summary>
 		/// The player's profile object for the session (made on the first call).
 		/// </summary>
 		public System.Threading.Tasks.Task<GameObject> LoadPlayerProfile(Ixtarex.OnlinePlatform.Session session, System.Threading.CancellationToken ct)

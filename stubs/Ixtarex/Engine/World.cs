@@ -253,8 +253,15 @@ namespace Ixtarex.Engine
 			Destroy();
 		}
 
+		// A fight level's own rules (its victory rule and its multiplayer) come with the level's template,
+		// set up with its factions, objectives and synchronization; no level's content is loaded here, so
+		// they are the level's components where one holds them, else none (the game's callers allow null).
+		static readonly Type[] LevelKinds = { typeof(Game.FightManagerComponent), typeof(Game.MultiplayerComponent) };
+
 		public T GetGlobalComponent<T>() where T : Component, new()
 		{
+			if (LevelKinds.Contains(typeof(T)))
+				return LevelComponents.GetComponent<T>();
 			return Global.GetComponent<T>() ?? Global.AddComponent<T>();
 		}
 
