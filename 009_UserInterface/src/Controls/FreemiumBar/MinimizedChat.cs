@@ -3,6 +3,7 @@ using UserInterface.Utilities;
 namespace UserInterface.Controls.FreemiumBar
 {
     using Game;
+    using KeyMapping = Game.KeyMapping;
     using Ixtarex.Engine;
     using Ixtarex.Engine.UI.Controls;
     using Ixtarex.Engine.UI.Flash.Display;
