@@ -6,7 +6,7 @@ namespace Game
 		/// A card of the live ops' news feed: where it leads, its colour, texts and image (a
 		/// downloaded asset when IsIrisAsset).
 		/// </summary>
-		public class GameNewsFeedItem
+		public partial class GameNewsFeedItem
 		{
 			public string Redirection { get; set; }
 

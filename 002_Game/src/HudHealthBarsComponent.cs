@@ -9,11 +9,12 @@ namespace Game
 	/// enemies' bars show, and the character the player focuses.
 	/// </summary>
 	[Component("Game Specific/HUD Health Bars")]
-	public class HudHealthBarsComponent : Component
+	public partial class HudHealthBarsComponent : Component
 	{
 		public enum HealthBarType
 		{
 			CHARACTER,
+			CHARACTER_BAR = CHARACTER,
 			ALLY,
 			ENEMY,
 			Enemy = ENEMY,
