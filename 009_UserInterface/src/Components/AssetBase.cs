@@ -10,5 +10,13 @@ namespace UserInterface.Components
 		public AssetBase(string img) : base(img)
 		{
 		}
+
+		/// <summary>The image's pixels (null until one is loaded).</summary>
+		public Ixtarex.Engine.UI.Flash.Display.BitmapData BitmapData => Bitmap?.BitmapData;
+
+		/// <summary>The image's own size, before any scaling.</summary>
+		public float NativeWidth => BitmapData?.Width ?? 0;
+
+		public float NativeHeight => BitmapData?.Height ?? 0;
 	}
 }

@@ -23,6 +23,13 @@ namespace UserInterface.Components
 	public partial class ButtonBase // @VERSION=9.2.0 BACKPORT=MouseEnter,MouseLeave!+HACK_removed_namespaces
 		: Ixtarex.Engine.UI.Controls.Button, IFastAccess
 	{
+		#region Fast Access
+		// The fast-access token lookup under the names the derived classes' generated code calls:
+		// ButtonBase adds no member of its own, so the lookup goes on in the bases.
+		protected static int dte(FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+
+		protected static int bao(FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		#endregion
 		#region Events
 
 		#endregion

@@ -38,6 +38,13 @@ namespace UserInterface.Components
         /// The default uses an empty rectangle with NoScale. Constructors without a scale mode use
         /// ExactFit.
         /// </summary>
+        /// <summary>The box the image is fitted to.</summary>
+        public Rectangle Bounds
+        {
+            get { return ImageBounds; }
+            set { ImageBounds = value; }
+        }
+
         public ImageLoaderBase():this(new Rectangle(), ScaleModes.NoScale)
         {        
         }

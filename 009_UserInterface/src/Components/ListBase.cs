@@ -30,6 +30,9 @@ namespace UserInterface.Components
 		}
 
 		/// <summary>Plays the sound through the root's sound bridge while the list is on the stage.</summary>
+		/// <summary>The fast-access token lookup derived lists chain to: ListBase adds no member.</summary>
+		protected static int bag(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+
 		internal static void PlaySfx(DisplayObject list, string sfx)
 		{
 			if (!string.IsNullOrEmpty(sfx))

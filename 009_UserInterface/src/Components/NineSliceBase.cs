@@ -7,8 +7,19 @@ namespace UserInterface.Components
 	public class NineSliceBase : BitmapBase
 	{
 		public float TopLeft { get; private set; }
-		public float ResizedWidth { get; private set; }
-		public float ResizedHeight { get; private set; }
+		private float _resizedWidth, _resizedHeight;
+
+		public float ResizedWidth
+		{
+			get { return _resizedWidth; }
+			set { Resize(value, _resizedHeight); }
+		}
+
+		public float ResizedHeight
+		{
+			get { return _resizedHeight; }
+			set { Resize(_resizedWidth, value); }
+		}
 
 		public NineSliceBase(string img, float width = 0f, float height = 0f, float topLeft = 0f) : base(img)
 		{
@@ -18,8 +29,8 @@ namespace UserInterface.Components
 
 		public void Resize(float width, float height)
 		{
-			ResizedWidth = width;
-			ResizedHeight = height;
+			_resizedWidth = width;
+			_resizedHeight = height;
 			if (width > 0)
 				Bitmap.Width = width;
 			if (height > 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -12,6 +13,13 @@ namespace UserInterface.Components
 	/// </summary>
 	public class ScrollableListBase : ScrollableListView
 	{
+		/// <summary>The selected indexes as the list keeps them (a live list); setting it selects them by the list's rules.</summary>
+		public new List<int> SelectedIndexes
+		{
+			get { return selectedIndexes; }
+			set { SetSelectedIndexes(value.ToArray()); }
+		}
+
 		public string SfxItemTap { get; set; }
 		public string SfxItemSelect { get; set; } = "sfx_ui_confirm";
 		public string SfxItemDeselect { get; set; }

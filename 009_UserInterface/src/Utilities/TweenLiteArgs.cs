@@ -36,7 +36,7 @@ namespace UserInterface.Utilities
 			int delay = 0, int repeat = 0, bool yoyo = false, bool useFrames = false, Tween.EaseDelegate ease = null,
 			TweenDelegate onComplete = null, object onCompleteParam = null, TweenDelegate onStart = null, object onStartParam = null,
 			TweenDelegate onRepeat = null, object onRepeatParam = null, TweenDelegate onUpdate = null, object onUpdateParam = null,
-			object cancelationToken = null)
+			object cancelationToken = null, object owner = null, Tween.EaseDelegate easing = null)
 		{
 			this.x = x;
 			this.y = y;
@@ -53,11 +53,25 @@ namespace UserInterface.Utilities
 			this.repeat = repeat;
 			this.yoyo = yoyo;
 			this.useFrames = useFrames;
-			this.ease = ease;
+			this.ease = ease ?? easing;
 			this.onComplete = onComplete;
 			this.onCompleteParam = onCompleteParam;
 			this.onUpdate = onUpdate;
-			this.token = cancelationToken;
+			this.token = cancelationToken ?? owner;
 		}
+
+		// The same settings under the other names the screens use.
+		public float? X { get { return x; } set { x = value; } }
+		public float? Y { get { return y; } set { y = value; } }
+		public float? Alpha { get { return alpha; } set { alpha = value; } }
+		public float? XTo { get { return x; } set { x = value; } }
+		public float? YTo { get { return y; } set { y = value; } }
+		public float? AlphaTo { get { return alpha; } set { alpha = value; } }
+		public int Delay { get { return delay; } set { delay = value; } }
+		public int Repeat { get { return repeat; } set { repeat = value; } }
+		public bool Reverse { get { return yoyo; } set { yoyo = value; } }
+		public Tween.EaseDelegate Ease { get { return ease; } set { ease = value; } }
+		public Tween.EaseDelegate rEaseFunction { get { return ease; } set { ease = value; } }
+		public TweenDelegate OnTweenFinished { get { return onComplete; } set { onComplete = value; } }
 	}
 }

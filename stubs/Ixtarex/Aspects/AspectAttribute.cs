@@ -6,5 +6,15 @@ namespace Ixtarex.Aspects
 	[AttributeUsage(AttributeTargets.Class, Inherited = true)]
 	public class AspectAttribute : Attribute
 	{
+		public Aspects Aspects { get; }
+
+		public AspectAttribute()
+		{
+		}
+
+		public AspectAttribute(Aspects aspects)
+		{
+			Aspects = aspects;
+		}
 	}
 }

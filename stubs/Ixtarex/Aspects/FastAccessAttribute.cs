@@ -7,5 +7,15 @@ namespace Ixtarex.Aspects
 	public class FastAccessAttribute : Attribute
 	{
 		public string Name { get; set; }
+
+		// The root class whose fast-access map the class joins.
+		public string RootMeta { get; set; }
+
+		public Type[] Types { get; }
+
+		public FastAccessAttribute(params Type[] types)
+		{
+			Types = types;
+		}
 	}
 }

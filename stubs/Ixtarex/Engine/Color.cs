@@ -19,6 +19,8 @@ namespace Ixtarex.Engine
 		public Vector3 ToVector3() => new Vector3(R, G, B);
 
 		// Packed as 0xRRGGBBAA.
+		public Color32 ToColor32() => (Color32)this;
+
 		public uint ToUint() => ((uint)(R * 255) << 24) | ((uint)(G * 255) << 16) | ((uint)(B * 255) << 8) | (uint)(A * 255);
 
 		public static bool operator ==(Color a, Color b) => a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A;

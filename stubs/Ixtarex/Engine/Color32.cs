@@ -25,6 +25,9 @@ namespace Ixtarex.Engine
 		public static Color32 White => new Color32(255, 255, 255, 255);
 		public static Color32 Cyan => new Color32(0, 255, 255, 255);
 		public static Color32 Magenta => new Color32(255, 0, 255, 255);
+		public static Color32 COLOR_FFFFFF => White;
+
+		public uint ToARGB() => ((uint)A << 24) | ((uint)R << 16) | ((uint)G << 8) | B;
 
 		public static Color32 FromARGB(uint argb)
 		{

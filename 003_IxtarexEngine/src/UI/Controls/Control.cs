@@ -8,6 +8,9 @@ namespace Ixtarex.Engine.UI.Controls
 	/// </summary>
 	public class Control : Sprite
 	{
+		/// <summary>The fast-access token lookup the controls' generated code chains to: Control adds no member.</summary>
+		protected static int InitFastMap(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => __ne3d4c169e652bd281002979e(fastTokenKey, level);
+
 		public enum VAnchorType
 		{
 			None,

@@ -12,9 +12,14 @@ namespace Ixtarex.Engine.UI.Controls
 			NoScale,
 			ExactFit,
 			ShowAll,
+			ScaleToFill,
 			NO_SCALE_OR_CROP = NoScale,
 			EXACT_FIT = ExactFit,
-			Aspect = ShowAll
+			Aspect = ShowAll,
+			Fit = ShowAll,
+			MaintainAspectRatio = ShowAll,
+			FILL = ScaleToFill,
+			ScaleProportionalToOutside = ScaleToFill
 		}
 
 		protected string _imagePath;

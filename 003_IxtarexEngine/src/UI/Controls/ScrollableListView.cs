@@ -83,12 +83,16 @@ namespace Ixtarex.Engine.UI.Controls
 			holder.Mask = mask;
 		}
 
+		/// <summary>Told after each move of the items (by a drag or by code).</summary>
+		public event EventHandler<ScrollEventArgs> Scroll;
+
 		/// <summary>Scrolls the items by the delta, within the content and the elastic distance.</summary>
 		public void MoveBy(Vector2 delta, bool applyElasticDistance = false)
 		{
 			int newFirst;
 			Setting.Strategy.Move(delta, 0, FirstMainItemIndex, applyElasticDistance, out newFirst);
 			FirstMainItemIndex = newFirst;
+			Scroll?.Invoke(this, new ScrollEventArgs(delta));
 		}
 
 		private void ScrollTouchBeginHandler(object sender, TouchEventArgs e)

@@ -81,11 +81,15 @@ namespace Ixtarex.Engine.UI.Animation
 		}
 
 		/// <summary>A tween of the named properties in args; delay, repeat, yoyo, ease, onComplete and onCompleteParam are settings.</summary>
-		public static Tween To(object target, float duration, object args)
+		public static Tween To(object target, float duration, object args, TweenCancellationToken cancellationToken = null)
 		{
-			Tween tween = new Tween(target, duration);
+			Tween tween = new Tween(target, duration) { CancellationToken = cancellationToken };
 			if (args is TweenProperties properties)
+			{
 				args = properties.Values;
+				tween.Delay = properties.Delay;
+				tween.Ease = properties.Ease;
+			}
 			object onComplete = null, onCompleteParam = null;
 			if (args != null)
 			{
@@ -121,6 +125,22 @@ namespace Ixtarex.Engine.UI.Animation
 			Tween tween = new Tween(null, 0f) { Delay = delay, CancellationToken = cancellationToken };
 			tween.Completed = t => callback?.Invoke(param);
 			return tween.Start();
+		}
+
+		/// <summary>Told when the tween ends (with the tween).</summary>
+		public event Action<object> Complete;
+
+		/// <summary>Stops the tween: at its end values, telling its end, when complete is set.</summary>
+		public void Kill(bool complete)
+		{
+			if (!complete)
+			{
+				Kill();
+				return;
+			}
+			_repeatsDone = Repeat < 0 ? 0 : Repeat;
+			Repeat = 0;
+			Advance(Delay + Duration - _elapsed + 1f);
 		}
 
 		public void Kill()
@@ -182,6 +202,7 @@ namespace Ixtarex.Engine.UI.Animation
 			IsComplete = true;
 			Kill();
 			Completed?.Invoke(this);
+			Complete?.Invoke(this);
 		}
 	}
 }

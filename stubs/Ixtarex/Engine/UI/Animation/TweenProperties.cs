@@ -5,10 +5,18 @@ namespace Ixtarex.Engine.UI.Animation
 	public class TweenProperties
 	{
 		public object Values { get; private set; }
+		public float Delay { get; private set; }
+		public Tween.EaseDelegate Ease { get; private set; }
 
 		public TweenProperties(object values)
 		{
 			Values = values;
+		}
+
+		public TweenProperties(object values, float delay, Tween.EaseDelegate ease) : this(values)
+		{
+			Delay = delay;
+			Ease = ease;
 		}
 	}
 }

@@ -23,6 +23,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public float Alpha { get; set; } = 1f;
 		public bool Visible { get; set; } = true;
 		public DisplayObject Mask { get; set; }
+		public ColorTransform ColorTransform { get; set; } = ColorTransform.Identity;
 		public Ixtarex.Engine.UI.Flash.Filters.Filter[] Filters { get; set; } = new Ixtarex.Engine.UI.Flash.Filters.Filter[0];
 		public DisplayObjectContainer Parent { get; internal set; }
 		public Stage Stage { get; internal set; }
@@ -222,6 +223,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		{
 			throw new KeyNotFoundException(fastTokenKey.MemberName);
 		}
+
+		protected static int __ne3d4c169e652bd281002979e(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 
 		/// <summary>The same fast access under the names the generated code calls.</summary>
 		protected virtual void __n93c51a8a61f0a7dde6eca4fe(int token, int level, object value)

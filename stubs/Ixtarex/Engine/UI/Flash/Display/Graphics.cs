@@ -49,6 +49,17 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			DrawRect(new Rectangle(x, y, width, height));
 		}
 
+		/// <summary>The same with round corners of one size.</summary>
+		public void DrawRoundRect(float x, float y, float width, float height, float ellipseSize)
+		{
+			DrawRect(new Rectangle(x, y, width, height));
+		}
+
+		public void DrawEllipse(float x, float y, float width, float height)
+		{
+			DrawRect(new Rectangle(x, y, width, height));
+		}
+
 		public void DrawCircle(float x, float y, float radius)
 		{
 			DrawRect(new Rectangle(x - radius, y - radius, radius * 2, radius * 2));

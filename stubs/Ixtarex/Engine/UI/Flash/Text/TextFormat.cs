@@ -8,6 +8,7 @@ namespace Ixtarex.Engine.UI.Flash.Text
 		public uint Color { get; set; }
 		public TextFormatAlign Align { get; set; }
 		public TextFormatVAlign VAlign { get; set; }
+		public TextFormatVAlign Valign { get { return VAlign; } set { VAlign = value; } }
 		public float Leading { get; set; }
 		public bool Bold { get; set; }
 		public bool Italic { get; set; }
