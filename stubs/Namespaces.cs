@@ -211,3 +211,5 @@ namespace Ixtarex.Util.Formatters { }
 namespace MinigameCommon { }
 namespace newQuestSystemInterfaces { }
 namespace StageProtocol { }
+namespace Ixtarex.Engine.Logic.Network.Local { }
+namespace Ixtarex.OnlinePlatform.AsyncPVP.JsonObjects { }

@@ -14,8 +14,6 @@ using Game;
 
 using UI = Ixtarex.Engine.UI.Flash;
 
-using Events.GameMode;
-using Tutorial.Tags;
 
 using UserInterface.Assets;
 using UserInterface.Bridges.Gameplay;

@@ -31,7 +31,6 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Menus.Shop;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Bridges.Platform.VO;
 using Ixtarex.Engine.UI;
 using Game.UI;
 using UserInterface.Assets;

@@ -10,11 +10,10 @@ using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Display;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Assets;
-using UserInterface.Bridges.MOBA.VO;
+using UserInterface.Bridges.Multiplayer.VO;
 using System;
 using Ixtarex.Aspects;
 

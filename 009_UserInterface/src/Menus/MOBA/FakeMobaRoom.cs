@@ -7,10 +7,9 @@ using UserInterface.Controls.Throbber;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Assets;
-using UserInterface.Bridges.MOBA.VO;
+using UserInterface.Bridges.Multiplayer.VO;
 using System;
 using Ixtarex.Aspects;
 

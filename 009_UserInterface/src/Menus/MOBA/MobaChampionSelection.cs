@@ -29,7 +29,6 @@ using UserInterface.Menus.SOLO.Adventure.Controls;
 using UserInterface.Menus.TeamSelection;
 using UserInterface.Utilities;
 
-using Concepts.States;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;

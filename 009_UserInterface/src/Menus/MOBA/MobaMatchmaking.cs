@@ -14,7 +14,6 @@ using UserInterface.Menus.MOBA.Controls;
 using UserInterface.Utilities;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation.Easing;
-using Ixtarex.Engine.UI.Content;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Filters;

@@ -13,7 +13,6 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.Background;
 
 using UserInterface.DataManagers;
-using UserInterface.Events;
 using UserInterface.Managers;
 using UserInterface.Menus.ActionResult;
 using UserInterface.Menus.MockActionPhase;
@@ -22,7 +21,6 @@ using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Animation;
 using Game;
 using UserInterface.Controls.Throbber;
-using Ixtarex.Engine.UI.Flash.Core;
 using Ixtarex.Aspects;
 namespace UserInterface.Menus.MockActionPhase
 {

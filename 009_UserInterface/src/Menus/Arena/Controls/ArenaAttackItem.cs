@@ -10,6 +10,7 @@ using UserInterface.Bridges.AsyncPVP.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Controls;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar.Controls;
 using UserInterface.Managers;

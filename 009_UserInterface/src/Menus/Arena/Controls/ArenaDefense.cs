@@ -6,7 +6,6 @@ using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
-using Ixtarex.Engine.UI.Texture;
 using UserInterface.Assets;
 using UserInterface.Bridges.AsyncPVP;
 using UserInterface.Bridges.Gameplay;

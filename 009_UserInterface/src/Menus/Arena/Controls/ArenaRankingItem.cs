@@ -8,7 +8,6 @@ using Ixtarex.Engine.UI.Flash.Errors;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Profiling;
-using Ixtarex.Engine.UI.Flash.System;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.Flash.Utils;
 using System;

@@ -1,9 +1,6 @@
-using Game.ConfigurationComponent.VO;
 using Game.LocalServerComponent;
 using Game.OmniMocksComponent;
 using static Game.PlayerProfileComponent;
-using Game.PlayerProfileComponent.ArenaRevengeOpponent;
-using Game.TipsComponent.VO;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -18,6 +15,7 @@ using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Controls;
 using UserInterface.Controls.ChampionPortraitItem;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Managers;
 using UserInterface.Utilities;

@@ -1,7 +1,4 @@
 using System;
-using Game.Contracts;
-using Game.Data.CreatureData;
-using Game.Data.Rewards;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.PlayerProfile;
@@ -9,7 +6,6 @@ using UserInterface.Components;
 using UserInterface.Managers;
 using UserInterface.Menus.GuildWar.Controls;
 using UserInterface.Utilities;
-using Data = Game.Data.CreatureData.Data;
 namespace UserInterface.Menus.GuildWar.Controls
 {
     internal class BattleResult
