@@ -40,7 +40,6 @@ namespace Tests.Game
 			}
 			Assert.True(profile.IsInitialized);
 			Assert.Equal(expected, world.CurrentLevelPath);
-			world.Destroy();
 		}
 	}
 }
