@@ -411,7 +411,7 @@ namespace Game
                         // both the income event and the tle_Event_ID parameter always receive a
                         // string.
                         if (tleEventID == null) {tleEventID = ""; }
-                        TrackCurrencyIncomes(arewardmultiplied, "", commonDiscbalance, gearID, gemBalance, gemIncomeAmount, IncomeSource.UpgradePiedestal, 0, tempMissionName, tempMissionType, rareDiscBalance, onyxShards, goldBalance, goldIncomeAmount, energyBalance, energyIncomeAmount, pvpBalance, pvpIncomeAmount, pvpEnergyBalance, pvpEnergyIncomeAmount, guildCoinbalance, GuildCoinIncomeAmount: guildCoinIncomeAmount, TleEventID: tleEventID);
+                        TrackCurrencyIncomes(arewardmultiplied, "", commonDiscbalance, gearID, gemBalance, gemIncomeAmount, IncomeSource.UpgradePiedestal, 0, tempMissionName, tempMissionType, rareDiscBalance, onyxShards, goldBalance, goldIncomeAmount, energyBalance, energyIncomeAmount, pvpBalance, pvpIncomeAmount, pvpEnergyBalance, pvpEnergyIncomeAmount, guildCoinbalance, guildCoinIncomeAmount, 0, 0, 0, 0, 0, 0, 0, 0, tleEventID, "", 0);
                         // Any exception while building or recording the DeltaDNA transaction is
                         // swallowed. An analytics failure therefore never aborts the rest of the
                         // handler, including the champion setup tracking below.

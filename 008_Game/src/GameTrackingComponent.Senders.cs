@@ -1,9 +1,10 @@
+using System;
 using Game.Tracking;
 
 namespace Game
 {
 	// The senders of the tracking events that the other pieces call and no piece holds: each sends
-	// its event with the fields it is given, in the order given.
+	// its event with the fields it is given, in the order given; and the tracking's item names.
 	public partial class GameTrackingComponent
 	{
 		protected void TrackDLCStatus(string dlc_status)
@@ -83,6 +84,23 @@ namespace Game
 				energy_balance, pvp_gem_balance, pve_energy_balance, guild_coin_balance, legendary_disc_balance,
 				legendary_shard_balance, mythical_shard_balance, joker_shard_balance, spend_action, tle_event_id
 			});
+		}
+
+		// The tracking's name of a reward: a trackable currency's own, else the member named after
+		// it ("CHAMPIONS_" and the hero's id for a hero), else none.
+		protected ItemName GetItemName(LevelRewardData reward)
+		{
+			if (reward == null)
+				return ItemName.undefined;
+			if (reward is TrackableCurrency trackable)
+				return trackable.ItemName;
+			return GetItemName(reward is HeroReward ? "CHAMPIONS_" + reward.Id : reward.Id);
+		}
+
+		protected ItemName GetItemName(string name)
+		{
+			ItemName itemName;
+			return !string.IsNullOrEmpty(name) && Enum.TryParse(name.ToUpper(), true, out itemName) ? itemName : ItemName.undefined;
 		}
 	}
 }

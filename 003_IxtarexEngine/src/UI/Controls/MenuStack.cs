@@ -121,7 +121,10 @@ namespace Ixtarex.Engine.UI.Controls
 			while (_stack.Count > 0)
 				Pop();
 			_layers.Clear();
+			Destroyed?.Invoke(this, EventArgs.Empty);
 		}
+
+		public event EventHandler Destroyed;
 
 		private void RefreshVisibility()
 		{
