@@ -861,7 +861,7 @@ namespace UserInterface.Menus.ActionResult
 			bool flag = base.Root == null || base.Stage == null;
 			if (!flag)
 			{
-				bool flag2 = obj == null || obj.SubStatus != StartMissionStatus.SUCCESS;
+				bool flag2 = obj == null || obj.SubStatus != StartMissionStatus.Success;
 				if (flag2)
 				{
 					base.Root.GetControl<Throbber>().TransactionEnd("DefeatReplay");
@@ -874,7 +874,7 @@ namespace UserInterface.Menus.ActionResult
 				else
 				{
 					StartMissionStatus subStatus = obj.SubStatus;
-					if (subStatus != StartMissionStatus.SUCCESS)
+					if (subStatus != StartMissionStatus.Success)
 					{
 						switch (subStatus)
 						{

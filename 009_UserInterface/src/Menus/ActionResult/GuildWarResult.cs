@@ -439,8 +439,8 @@ namespace UserInterface.Menus.ActionResult
 
                 // Loadout names are zero-based: "Round0" holds the team for round 1 and "Round1"
                 // the team for round 2.
-                string round0Loadout = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWarTeam, "unassigned", "unassigned", "Round0");
-                string round1Loadout = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWarTeam, "unassigned", "unassigned", "Round1");
+                string round0Loadout = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Round0");
+                string round1Loadout = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Round1");
                 PlayerProfileComponent.Loadout playerTeamLoadoutR1 = Root.GetBridge<PlayerProfileBridge>().GetTeamLoadout(round0Loadout);
                 PlayerProfileComponent.Loadout playerTeamLoadoutR2 = Root.GetBridge<PlayerProfileBridge>().GetTeamLoadout(round1Loadout);
                 foreach (int uid in playerTeamLoadoutR1.TeamIds)

@@ -352,7 +352,7 @@ namespace UserInterface.Menus.ActionResult
 
             // Player names are filled in only for multiplayer levels, and only when the bridge,
             // the component and its player list all exist.
-            if (GameplayBridge.LevelType == LevelType.Multiplayer) {
+            if (GameplayBridge.LevelType == LevelType.Moba) {
                 MultiplayerBridge multiplayerBridge = Root?.GetBridge<MultiplayerBridge>();
                 MultiplayerComponent multiplayerComponent = Stage.World.GetGlobalComponent<MultiplayerComponent>();
                 if (multiplayerBridge != null && multiplayerComponent != null && multiplayerComponent.Players != null) {

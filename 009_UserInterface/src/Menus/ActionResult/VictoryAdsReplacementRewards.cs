@@ -296,18 +296,18 @@ namespace UserInterface.Menus.ActionResult
             {
                 // A successful request can still decline the bonus. The callback gets true only
                 // when the sub-status is DoubleRewardGet, and gets false for any other sub-status.
-                AdsReplacementCallback?.Invoke(response.SubStatus == AdsReplacementResponse.ReceivedStatus.DoubleRewardGet);
+                AdsReplacementCallback?.Invoke(response.SubStatus == AdsReplacementResponse.ReceivedStatus.RewardReceived);
                 Root.GetControl<Throbber>().TransactionEnd("GetDoubleReward");
 
                 MenuStack.Pop();
             }
-            else if (response.Status == UserInterfaceRequestResponse.RequestStatus.HttpError)
+            else if (response.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 // An HTTP error whose sub-status already reports DoubleRewardGet is handled
                 // exactly like a success: the callback gets true and the popup closes. Any other
                 // HTTP error shows the timeout alert and leaves the popup open so the player can
                 // try again.
-                if (response.SubStatus == AdsReplacementResponse.ReceivedStatus.DoubleRewardGet)
+                if (response.SubStatus == AdsReplacementResponse.ReceivedStatus.RewardReceived)
                 {
                     AdsReplacementCallback?.Invoke(true);
                     Root.GetControl<Throbber>().TransactionEnd("GetDoubleReward");

@@ -213,7 +213,7 @@ namespace UserInterface.Menus.ActivityJournal
             // The throbber transaction opens here and is closed in the callback under the same
             // name, so the two strings must stay equal.
             Root.GetControl<Throbber>().TransactionBegin("DebugClaimAllTouchEndHandler");
-            _questBridge.DebugClaimAllRequest(AchievementType.AchievementTypeDaily);
+            _questBridge.DebugClaimAllRequest(AchievementType.Daily);
             // No response is awaited; the result is reread after a fixed delay of 4000 ms.
             Tween.DelayedCall(4000, DebugClaimAllCallback);
         }

@@ -74,7 +74,7 @@ namespace UserInterface.Menus.Inventory
 				mc_outfitsTab.ShowBattleRatingUpgradeAnimation = true;
 				RefreshChampionData();
 			}
-			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.REQUEST_TIMEOUT)
+			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				// A timeout leaves the throbber transaction to be ended below like every other
 				// outcome.
@@ -336,7 +336,7 @@ namespace UserInterface.Menus.Inventory
 
 		private void GearEquipSwapCallbackHandler(UserInterfaceRequestResponseUnequipGearStatus obj)
 		{
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.REQUEST_TIMEOUT)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 			}
@@ -378,7 +378,7 @@ namespace UserInterface.Menus.Inventory
 				return;
 			}
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.REQUEST_TIMEOUT)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				// On timeout the server state is unknown, so the displays are refreshed from local
 				// data before the timeout alert is shown.
@@ -492,7 +492,7 @@ namespace UserInterface.Menus.Inventory
 				return;
 			}
 
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.REQUEST_TIMEOUT)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 			}
@@ -600,7 +600,7 @@ namespace UserInterface.Menus.Inventory
 			// The transaction is closed before any alert so the throbber never blocks the error
 			// popup.
 			Root.GetControl<Throbber>().TransactionEnd("InventorySellGear");
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.REQUEST_TIMEOUT)
+			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 			}

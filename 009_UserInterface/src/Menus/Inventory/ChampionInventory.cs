@@ -225,14 +225,14 @@ namespace UserInterface.Menus.Inventory
 
             // These are the stats shown for a champion, in display order.
             _shownStats = new List<Stats.Type>();
-            _shownStats.Add(Stats.Type.PhysicalDamage);
-            _shownStats.Add(Stats.Type.PhysicalDefense);
-            _shownStats.Add(Stats.Type.MagicDamage);
-            _shownStats.Add(Stats.Type.MagicDefense);
-            _shownStats.Add(Stats.Type.CriticalChanceBonus);
-            _shownStats.Add(Stats.Type.EvasionBonus);
+            _shownStats.Add(Stats.Type.Attack);
+            _shownStats.Add(Stats.Type.Defense);
+            _shownStats.Add(Stats.Type.CritDamage);
+            _shownStats.Add(Stats.Type.Resistance);
+            _shownStats.Add(Stats.Type.CritRate);
+            _shownStats.Add(Stats.Type.Evasion);
             _shownStats.Add(Stats.Type.Health);
-            _shownStats.Add(Stats.Type.HealReceivedPct);
+            _shownStats.Add(Stats.Type.HealReceivedMultiplier);
         }
 
 

@@ -81,14 +81,14 @@ namespace UserInterface.Menus.Inventory {
 			// The order of this list is the order of the stat rows, and the item index maps
 			// straight into it.
 			_shownStats = new List<Type>();
-			_shownStats.Add(Type.attack);
-			_shownStats.Add(Type.hp);
-			_shownStats.Add(Type.physDef);
-			_shownStats.Add(Type.spellDef);
-			_shownStats.Add(Type.hpRegen);
-			_shownStats.Add(Type.mpRegen);
-			_shownStats.Add(Type.movementSpeed);
-			_shownStats.Add(Type.critChance);
+			_shownStats.Add(Type.Attack);
+			_shownStats.Add(Type.Health);
+			_shownStats.Add(Type.Defense);
+			_shownStats.Add(Type.Resistance);
+			_shownStats.Add(Type.HealthPerSecond);
+			_shownStats.Add(Type.SkillCooldownSpeed);
+			_shownStats.Add(Type.MoveSpeed);
+			_shownStats.Add(Type.CritRate);
 		}
 
 		protected override void Init() {
@@ -110,7 +110,7 @@ namespace UserInterface.Menus.Inventory {
 			// 890 by 860 area is clipped into view.
 			Rectangle scrollBounds = new Rectangle(0f, (0f - 2f) * 1024f, 890f, 2f * 2048f);
 			Rectangle clipRect = new Rectangle(0f, 0f, 890f, 860f);
-			list_skills = new ScrollableListBase(ListStrategies.Vertical, typeof(ChampionPreviewSkillItem), scrollBounds, clipRect, 1f, 1, 40f);
+			list_skills = new ScrollableListBase(ListStrategies.VERTICAL, typeof(ChampionPreviewSkillItem), scrollBounds, clipRect, 1f, 1, 40f);
 			list_skills.Name = "list_skills";
 			list_skills.X = 1050f;
 			list_skills.Y = 177f;
@@ -121,7 +121,7 @@ namespace UserInterface.Menus.Inventory {
 			// dragged no further than its visible area.
 			Rectangle statsClipRect = (clipRect = new Rectangle(0f, 0f, 1015f, 425f));
 			Rectangle dragBounds = clipRect;
-			list_stats = new ScrollableListBase(ListStrategies.Vertical, typeof(ChampionStatItem), dragBounds, statsClipRect, 1f, 2, 15f, 30f, false, 0.1f);
+			list_stats = new ScrollableListBase(ListStrategies.VERTICAL, typeof(ChampionStatItem), dragBounds, statsClipRect, 1f, 2, 15f, 30f, false, 0.1f);
 			list_stats.Name = "list_stats";
 			list_stats.X = 96f;
 			list_stats.Y = 600f;

@@ -272,7 +272,7 @@ namespace UserInterface.Menus.Inventory
                 // is pending, the code throws here and no rewards or alerts are shown; the catch
                 // then shows the unknown-transaction alert.
                 ct.ThrowIfCancellationRequested();
-                if (response.Status == UserInterfaceRequestResponse.RequestStatus.Valid)
+                if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
                 {
                     var rewards = new List<RewardVO>
                     {

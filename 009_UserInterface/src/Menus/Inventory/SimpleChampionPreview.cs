@@ -48,7 +48,7 @@ namespace UserInterface.Menus.Inventory
             
             // The order here sets the row order in the stats list, and the count of eight sets how
             // many rows it has.
-            _shownStats = new List<Type> {Type.Hp, Type.Attack, Type.T_Attack, Type.A_Attack, Type.HpRegen, Type.ManaRegen, Type.Defense, Type.MagicDefense };
+            _shownStats = new List<Type> {Type.Health, Type.Attack, Type.AttackSpeed, Type.Accuracy, Type.HealthPerSecond, Type.SkillCooldownSpeed, Type.Defense, Type.Resistance };
         }
         #endregion Public functions
 

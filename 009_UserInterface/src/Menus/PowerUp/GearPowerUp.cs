@@ -1119,7 +1119,7 @@ namespace UserInterface.Menus.PowerUp
 			PowerUpStatus = obj.SubStatus;
 			switch (obj.Status)
 			{
-				case UserInterfaceRequestResponse.RequestStatus.Ok:
+				case UserInterfaceRequestResponse.RequestStatus.Success:
 					IncreasedSubStats = obj.SubStats;
 					isPowerUpSuccessed = obj.PowerUpSuccessed;
 					return;
@@ -1216,7 +1216,7 @@ namespace UserInterface.Menus.PowerUp
 				// a cancelled request shows the unknown-error alert.
 				ct.ThrowIfCancellationRequested();
 
-				if (_rerollResponse.Status == UserInterfaceRequestResponse.RequestStatus.Ok)
+				if (_rerollResponse.Status == UserInterfaceRequestResponse.RequestStatus.Success)
 				{
 					ShowRerolledGearSubStatsPreview();
 				}

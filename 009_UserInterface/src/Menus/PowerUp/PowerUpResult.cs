@@ -273,7 +273,7 @@ namespace UserInterface.Menus.PowerUp
             mc_battleRatingUpgrade.currentBattleRating = PoweredUpChampion.BattleRating - OriginalChampion.BattleRating;
 
             // levelup animation
-            if (ResultType == PowerUpResultType.LevelUp)
+            if (ResultType == PowerUpResultType.PowerUp)
             {
                 // The start point must be read before XP is overwritten on the next line, because
                 // LevelPercent depends on XP.
@@ -437,7 +437,7 @@ namespace UserInterface.Menus.PowerUp
 					list_tier.GetItemByDataIndex(list_tier.ItemCount - 1).Alpha = 1.0f;
 					ShowSkillUpPopUp();
 				}
-				else if( ResultType == PowerUpResultType.LevelUp )
+				else if( ResultType == PowerUpResultType.PowerUp )
 				{
 					// The looped XP sound is started for every fill and must be stopped here,
 					// because the completion handler will no longer run.

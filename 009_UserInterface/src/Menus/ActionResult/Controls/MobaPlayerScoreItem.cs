@@ -248,7 +248,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
                 RootManager root = Stage.GetChildByName(Global.RootName) as RootManager;
 
                 if (root != null) {
-                    if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.TimeoutError) {
+                    if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Timeout) {
                         // On a timeout or an error, the player's FedId is removed from the
                         // bridge's record of sent requests.
                         root.GetBridge<SocialBridge>().RemoveSentFriendRequestId(_playerRecordVo.FedId);

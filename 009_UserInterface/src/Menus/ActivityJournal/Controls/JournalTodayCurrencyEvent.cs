@@ -466,7 +466,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 		{
 			IsDownloading = false;
 
-			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Successful)
+			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
 			{
 				mc_currency.ImagePath = response.IconPath;
 			}
@@ -546,7 +546,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			
 			switch (obj.Status)
 			{
-				case UserInterfaceRequestResponse.RequestStatus.Successful:
+				case UserInterfaceRequestResponse.RequestStatus.Success:
 				{
 					foreach (var reward in obj.GivenRewards)
 					{

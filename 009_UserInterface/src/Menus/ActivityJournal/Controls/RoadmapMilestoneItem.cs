@@ -254,13 +254,13 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                     tf_reward.Visible = mc_reward.Visible;
                     mc_rewardBg.Visible = mc_reward.Visible;
 
-                    ShowRedDot = _milestoneData.CompleteGoalData.state == AchievementState.State.COMPLETED;
+                    ShowRedDot = _milestoneData.CompleteGoalData.state == AchievementState.State.Completed;
                 }
 
                 // This is an OR with the value set above, so a completed final goal keeps the dot
                 // on even if no listed goal is completed. GoalList is read whenever _milestoneData
                 // is set, with no null check of its own.
-                ShowRedDot = ShowRedDot || _milestoneData.GoalList.Exists(x => x.state == AchievementState.State.COMPLETED);
+                ShowRedDot = ShowRedDot || _milestoneData.GoalList.Exists(x => x.state == AchievementState.State.Completed);
             }
         }
         #endregion

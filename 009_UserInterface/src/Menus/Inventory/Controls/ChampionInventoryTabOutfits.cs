@@ -1325,13 +1325,13 @@ namespace UserInterface.Menus.Inventory.Controls
 
                 switch (response.SubStatus)
                 {
-                    case UpgradeOutfitResponse.UpgradeOutfitStatus.UpgradeOutfitStatus_Success:
+                    case UpgradeOutfitResponse.UpgradeOutfitStatus.Success:
                         Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_gear-upgrade_success");
                         OnChampionStatsChanged?.Invoke(this, EventArgs.Empty);
                         RefreshDisplay();
                         break;
                     // Unlike the unlock path, this branch uses the bridge without a null check.
-                    case UpgradeOutfitResponse.UpgradeOutfitStatus.UpgradeOutfitStatus_Error_NotEnoughCurrency:
+                    case UpgradeOutfitResponse.UpgradeOutfitStatus.NotEnoughCurrency:
                         if (btn_upgrade.PrimaryCurrencyId != null && btn_upgrade.PrimaryCurrencyQty > 0 && !bridge.Profile.HasEnoughCurrency(btn_upgrade.PrimaryCurrencyId, btn_upgrade.PrimaryCurrencyQty))
                         {
                             bridge.ShowNotEnoughCurrencyPopUp(btn_upgrade.PrimaryCurrencyId, btn_upgrade.PrimaryCurrencyQty);
@@ -1343,13 +1343,13 @@ namespace UserInterface.Menus.Inventory.Controls
                             return;
                         }
                         break;
-                    case UpgradeOutfitResponse.UpgradeOutfitStatus.UpgradeOutfitStatus_Error_MaxLevelAchieved:
+                    case UpgradeOutfitResponse.UpgradeOutfitStatus.AlreadyMaxLevel:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_upgrade_max", "outfits.error_upgrade_title");
                         break;
-					case UpgradeOutfitResponse.UpgradeOutfitStatus.UpgradeOutfitStatus_Error_InvalidUpgrade:
+					case UpgradeOutfitResponse.UpgradeOutfitStatus.InvalidOutfit:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_upgrade_invalid", "outfits.error_upgrade_title");
                         break;
-					case UpgradeOutfitResponse.UpgradeOutfitStatus.UpgradeOutfitStatus_Error_OutfitNotBought:
+					case UpgradeOutfitResponse.UpgradeOutfitStatus.OutfitNotBought:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_upgrade_not_bought", "outfits.error_upgrade_title");
                         break;
                     default:

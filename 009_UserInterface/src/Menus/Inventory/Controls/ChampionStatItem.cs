@@ -45,9 +45,13 @@ namespace UserInterface.Menus.Inventory.Controls
 			}
 		}
 
-		public ChampionStatItem()
+		public ChampionStatItem() : this(null)
 		{
-			mc_background = new NineSliceBase(null, 460, 50);
+		}
+
+		public ChampionStatItem(string background)
+		{
+			mc_background = new NineSliceBase(background, 460, 50);
 			mc_background.Name = "mc_background";
 			AddChild(mc_background);
 

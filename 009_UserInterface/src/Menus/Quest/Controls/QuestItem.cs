@@ -38,18 +38,36 @@ namespace UserInterface.Menus.Quest.Controls
         public bool IsOddBg { get; set; }
         public QuestVO ItemVO;
 
-        private BitmapBase mc_background;
-        private ProgressBar cmp_progress;
-        private TextBase tf_desc;
-        private TextBase tf_progress;
-        private SimpleButton btn_claim;
-        private SimpleButton btn_go;
-        private ScrollableListBase list_reward;
+        protected BitmapBase mc_background;
+        protected ProgressBar cmp_progress;
+        protected TextBase tf_desc;
+        protected TextBase tf_progress;
+        protected SimpleButton btn_claim;
+        protected SimpleButton btn_go;
+        protected ScrollableListBase list_reward;
+        // The row's parts that a subclass adds to, and the quest's icon.
+        protected Sprite mc_content;
+        protected BitmapBase mc_icon;
+
+        public string Icon
+        {
+            get { return mc_icon.Img; }
+            set { mc_icon.Img = value; }
+        }
+
+        // A developer's row offers the debug completion of an unfinished quest.
+        public bool ShowCheat { get; set; }
 
         public QuestItem() : base()
         {
             mc_background = new BitmapBase() { Name = "mc_background", MouseChildren = false, MouseEnabled = false };
             AddChild(mc_background);
+
+            mc_content = new Sprite() { Name = "mc_content" };
+            AddChild(mc_content);
+
+            mc_icon = new BitmapBase() { Name = "mc_icon", X = 47, Y = 68 };
+            mc_content.AddChild(mc_icon);
 
             cmp_progress = new ProgressBar(commonMisc.xpbar_big_purple, "", 0f) { Name = "cmp_progress", X = 47, Y = 73 };
             Colorize.Tint(cmp_progress.AssetBackground, 0x2B2F4C, 100);
@@ -69,7 +87,7 @@ namespace UserInterface.Menus.Quest.Controls
             { MouseEnabled = false, MouseChildren = false, Name = "list_reward", X = 1200, Y = 53 };
             AddChild(list_reward);
 
-            btn_claim = new SimpleButton(commonButton.btn_large_orange, true, true, true) { Name = "btn_claim" };
+            btn_claim = new SimpleButton(commonButton.btn_large_orange, true, true, true, 1f) { Name = "btn_claim" };
             btn_claim.AssetBackground.ScaleX = 0.6f;
             btn_claim.AssetBackground.ScaleY = 0.6f;
             // Shifting the scaled art left by half its width centres it on the button origin, so
@@ -87,7 +105,7 @@ namespace UserInterface.Menus.Quest.Controls
             AddChild(btn_claim);
 
             // Go sits at the same spot as Claim; RefreshDisplay keeps at most one of them visible.
-            btn_go = new SimpleButton(commonButton.btn_large, true, true, true) { Name = "btn_info" };
+            btn_go = new SimpleButton(commonButton.btn_large, true, true, true, 1f) { Name = "btn_info" };
             btn_go.AssetBackground.ScaleX = 0.75f;
             btn_go.AssetBackground.ScaleY = 0.75f;
             btn_go.AssetBackground.X = btn_go.AssetBackground.Width * -0.5f;
@@ -135,7 +153,7 @@ namespace UserInterface.Menus.Quest.Controls
             {
                 if (root != null)
                 {
-                    if (response.Status == UserInterfaceRequestResponse.RequestStatus.REQUEST_TIMEOUT)
+                    if (response.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
                     {
                         root.TimeoutAlert(false, null, null);
                     }
@@ -270,7 +288,7 @@ namespace UserInterface.Menus.Quest.Controls
                 else
                 {
                     // World quests offer no Go button while they are still in progress.
-                    btn_go.Visible = ItemVO.Type != QuestType.WORLD;
+                    btn_go.Visible = ItemVO.Type != QuestType.WorldMap;
                     btn_claim.Visible = false;
                     Alpha = 1;
                 }
