@@ -13,8 +13,6 @@ using Ixtarex.Util;
 using UserInterface.Components;
 using UserInterface.Config;
 using UserInterface.Managers;
-using MathUtils = Ixtarex.Util.MathUtils;
-using TimerManager = UserInterface.Managers.TimerManager;
 
 
 namespace UserInterface.Menus.HUD.Controls
