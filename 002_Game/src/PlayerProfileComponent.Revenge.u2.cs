@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Game
 {
 	public partial class PlayerProfileComponent
@@ -12,6 +14,11 @@ namespace Game
 			DefendedOther,
 			Revenged,
 			RevengedOther,
+		}
+
+		public List<ArenaRevengeOpponent> GetRevengeOpponentList()
+		{
+			return ArenaRevengeOpponentList;
 		}
 
 		public partial class ArenaRevengeOpponent

@@ -26,6 +26,10 @@ namespace Ixtarex.Engine
 			return emitter;
 		}
 
+		// An emitter of the UI, at no place; disposeOnStop is the engine's (the stand-in's emitters
+		// stay until disposed).
+		public SoundEmitter CreateEmitter(string label, bool disposeOnStop = false) => CreateEmitter(label, Vector3.Zero);
+
 		public SoundEmitter CreateEmitter(string label, Vector3 position, float minDistance = -1, float maxDistance = -1, bool loop = false, float volume = -1, bool autoDispose = true)
 		{
 			var emitter = new SoundEmitter(label, position);

@@ -15,7 +15,16 @@ namespace Ixtarex.Engine
 
 		public Vector3 Position { get; set; }
 
-		public bool IsPlaying { get; private set; }
+		bool playing;
+
+		bool paused;
+
+		bool disposed;
+
+		public bool IsPlaying() => playing && !paused;
+
+		// Until it is disposed.
+		public bool IsValid() => !disposed;
 
 		public string VXNState { get; private set; }
 
@@ -23,13 +32,24 @@ namespace Ixtarex.Engine
 
 		public void Play()
 		{
-			IsPlaying = true;
+			playing = true;
+			paused = false;
+		}
+
+		public void Pause()
+		{
+			paused = true;
+		}
+
+		public void Resume()
+		{
+			paused = false;
 		}
 
 		public void PlayVXN(string state)
 		{
 			VXNState = state;
-			IsPlaying = true;
+			playing = true;
 		}
 
 		public void SetVXNState(string state)
@@ -39,12 +59,13 @@ namespace Ixtarex.Engine
 
 		public void Stop()
 		{
-			IsPlaying = false;
+			playing = false;
 		}
 
 		public void Dispose()
 		{
-			IsPlaying = false;
+			playing = false;
+			disposed = true;
 			Disposed?.Invoke(this);
 		}
 	}

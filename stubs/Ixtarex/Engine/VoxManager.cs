@@ -55,6 +55,13 @@ namespace Ixtarex.Engine
 
 		public static void UnmuteAllSounds(string reason, float fadeSeconds) => UnmuteAllSounds(reason);
 
+		static readonly List<string> snapshots = new List<string>();
+
+		// The mix snapshots applied, last pushed last (the stand-in only keeps them).
+		public static void PushGroupSnapshot(string snapshot) => snapshots.Add(snapshot);
+
+		public static void PopGroupSnapshot(string snapshot) => snapshots.Remove(snapshot);
+
 		public static void MuteAllMusic(string reason) => musicMutes.Add(reason);
 
 		public static void UnmuteAllMusic(string reason, float volume)

@@ -2,7 +2,9 @@ using Game;
 using Ixtarex.Util;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using UserInterface.Bridges.Mission.VO;
 using UserInterface.Managers;
 using StartMissionArgs = Game.PlayerProfileComponent.StartMissionArgs;
 
@@ -79,6 +81,46 @@ namespace UserInterface.Bridges.Gameplay
 		public void LoadHUB()
 		{
 			Profile.LoadLevelTransactionFromIndex(-1, null);
+		}
+
+		public bool IsModeUnlocked(LevelType levelType)
+		{
+			return Profile?.IsLevelTypeUnlocked(levelType) ?? false;
+		}
+
+		public bool IsMissionCompleted(LevelType levelType, string scenarioId, string missionId, Difficulty difficulty)
+		{
+			return Profile?.IsMissionCompleted(levelType, scenarioId, missionId, difficulty) ?? false;
+		}
+
+		/// <summary>
+		/// A scenario of a mode at the current difficulty, with its missions: each one's
+		/// difficulties (as the level data gives them) and, by difficulty, whether the player
+		/// unlocked and completed it. Missions count from 1, scenarios too.
+		/// </summary>
+		public ScenarioVO GetScenario(LevelType levelType, string scenarioId)
+		{
+			var vo = new ScenarioVO { ScenarioID = scenarioId, LevelType = levelType, Difficulty = Difficulty };
+			MissionComponent missions = Stage.World.GetGlobalComponent<MissionComponent>();
+			int index;
+			if (missions == null || !int.TryParse(scenarioId, out index))
+				return vo;
+			int count = missions.GetNumMissions(levelType, index - 1);
+			for (int m = 1; m <= count; m++)
+			{
+				string missionId = m.ToString();
+				LevelData level = missions.GetLevelData(levelType, scenarioId, missionId);
+				var mission = new MissionVO { Scenario = scenarioId, Mission = missionId, IsLastMission = m == count, IsRepeatable = level?.IsRepeatable ?? false };
+				foreach (LevelDifficultyData difficulty in level?.Difficulties ?? new List<LevelDifficultyData>())
+				{
+					mission.Difficulties.Add(new DifficultyVO { Level = difficulty.Level, Capacity = difficulty.Capacity, EnergyId = difficulty.EnergyId, EnergyQty = difficulty.EnergyQty, SpeedStonesQty = difficulty.SpeedStonesQty });
+					mission.Unlocked.Add(Profile?.IsMissionUnlocked(levelType, scenarioId, missionId, difficulty.Level) ?? false);
+					mission.IsCompleted.Add(IsMissionCompleted(levelType, scenarioId, missionId, difficulty.Level));
+				}
+				vo.Missions.Add(mission);
+			}
+			vo.IsUnlocked = vo.Missions.Any(x => x.Unlocked.Contains(true));
+			return vo;
 		}
 	}
 }

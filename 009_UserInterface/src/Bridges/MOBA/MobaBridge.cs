@@ -335,7 +335,7 @@ namespace UserInterface.Bridges.MOBA
                 // is unpaused first so the popup can be answered.
                 if (env == EnvironmentType.PvE)
                 {
-                    if (GameplayBridge.LevelType != LevelType.Boss && GameplayBridge.LevelType != LevelType.Covenant)
+                    if (GameplayBridge.LevelType != LevelType.Boss && GameplayBridge.LevelType != LevelType.Moba)
                     {
                         Stage.World.Unpause();
                         Root.MenuStack.Push(typeof(MobaInvitationPopUp), e);
@@ -358,8 +358,8 @@ namespace UserInterface.Bridges.MOBA
         {
             if (Root != null)
             {
-                bool isModeMobaUnlocked = Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Covenant);
-                bool isMobaModeAvailable = Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.Covenant);
+                bool isModeMobaUnlocked = Root.GetBridge<GameplayBridge>().IsModeUnlocked(LevelType.Moba);
+                bool isMobaModeAvailable = Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.Moba);
                 bool mobaEvent = isModeMobaUnlocked && isMobaModeAvailable;
                 if (!mobaEvent)
                 {

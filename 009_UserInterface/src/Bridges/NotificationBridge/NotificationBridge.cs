@@ -60,7 +60,7 @@ namespace UserInterface.Bridges.NotificationBridge
 
 			GroupableNames = new List<GameNotificationComponent.Notification.NotificationName>()
 			{
-				GameNotificationComponent.Notification.NotificationName.Inbox
+				GameNotificationComponent.Notification.NotificationName.InboxMessageReceived
 			};
 
 			NotificationLocks = new List<string>();
@@ -249,7 +249,7 @@ namespace UserInterface.Bridges.NotificationBridge
 			bool isValid = true;
 			if (notification != null)
 			{
-				if (notification.NotifName == GameNotificationComponent.Notification.NotificationName.Inbox)
+				if (notification.NotifName == GameNotificationComponent.Notification.NotificationName.InboxMessageReceived)
 				{
 					if (notification.Variables?.Count > 0 && notification.Variables[0] is InboxMessage && ((InboxMessage)notification.Variables[0]).From == "Shop")
 					{
@@ -279,11 +279,11 @@ namespace UserInterface.Bridges.NotificationBridge
 			// Achievements are dropped for players at level 8 or below. A null bridge makes the
 			// comparison false, so nothing is removed.
 			if (Root.GetBridge<PlayerProfileBridge>()?.GetPlayerLevel() <= 8)
-				NotificationComponent.NotificationQueue.RemoveAll(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.Achievement);
+				NotificationComponent.NotificationQueue.RemoveAll(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.AchievementDone);
 
 			// Challenge notifications are pointless while the Challenge menu is already on top.
 			if (Root.MenuStack.Top is Menus.Challenge.Challenge)
-				NotificationComponent.NotificationQueue.RemoveAll(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.Challenge);
+				NotificationComponent.NotificationQueue.RemoveAll(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.ChallengeDone);
 
 			if (NotificationLocks.Count <= 0)
 			{
@@ -330,7 +330,7 @@ namespace UserInterface.Bridges.NotificationBridge
 						}
 					}
 
-					if (notification.NotifName == GameNotificationComponent.Notification.NotificationName.Inbox)
+					if (notification.NotifName == GameNotificationComponent.Notification.NotificationName.InboxMessageReceived)
 					{
 						// Showing an Inbox notification resets the stored read flags to an empty
 						// list.
@@ -406,10 +406,10 @@ namespace UserInterface.Bridges.NotificationBridge
 
 			switch (notification.NotifName)
 			{
-				case GameNotificationComponent.Notification.NotificationName.Achievement:
+				case GameNotificationComponent.Notification.NotificationName.AchievementDone:
 					AchievementRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.Challenge:
+				case GameNotificationComponent.Notification.NotificationName.ChallengeDone:
 					ChallengeRedirection(notification);
 					break;
 				case GameNotificationComponent.Notification.NotificationName.RoadmapPack:
@@ -418,7 +418,7 @@ namespace UserInterface.Bridges.NotificationBridge
 				case GameNotificationComponent.Notification.NotificationName.DailyQuest:
 					DailyRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.Inbox:
+				case GameNotificationComponent.Notification.NotificationName.InboxMessageReceived:
 					InboxMessageRedirection(notification);
 					break;
 				case GameNotificationComponent.Notification.NotificationName.NewGameType:

@@ -375,10 +375,10 @@ namespace UserInterface.Bridges.PlayerProfile
             for (int i = 0; i < Profile.PlayerBoosts.Count; i++)
             {
                 // Only the exact PlayerStatBoostModifier type counts; subclasses are skipped.
-                // PlayerXp boosts are never listed.
+                // XP boosts are never listed.
                 if (Profile.PlayerBoosts[i].GetType() == typeof(PlayerStatBoostModifier))
                 {
-                    if ((Profile.PlayerBoosts[i] as PlayerStatBoostModifier).Type != PlayerStats.Type.PlayerXp)
+                    if ((Profile.PlayerBoosts[i] as PlayerStatBoostModifier).Type != PlayerStats.Type.XPBoost)
                     {
                         boostCurrentlyAvailable.Add(Profile.PlayerBoosts[i]);
                     }
@@ -393,7 +393,7 @@ namespace UserInterface.Bridges.PlayerProfile
                     // ArgumentException for any other key.
                     PlayerStats.Type boostType = (PlayerStats.Type)Enum.Parse(typeof(PlayerStats.Type), boost.Key);
 
-                    if (boostType != PlayerStats.Type.PlayerXp)
+                    if (boostType != PlayerStats.Type.XPBoost)
                     {
                         // The boost lasts until the event's end date, measured from server time.
                         PlayerStatBoostModifier eventBoost = new PlayerStatBoostModifier((PlayerStats.Type)Enum.Parse(typeof(PlayerStats.Type), boost.Key), (events[i].EndDate - Profile.GetServerTime()), boost.Value);
@@ -644,11 +644,11 @@ namespace UserInterface.Bridges.PlayerProfile
 
             switch (type)
             {
-                case HeroVote.Bust:
+                case HeroVote.Bad:
                     return 0;
-                case HeroVote.Mediocre:
+                case HeroVote.Useful:
                     return 1;
-                case HeroVote.MVP:
+                case HeroVote.Amazing:
                     return 2;
                 default:
                     return -1;
@@ -660,11 +660,11 @@ namespace UserInterface.Bridges.PlayerProfile
             switch (index)
             {
                 case 0:
-                    return HeroVote.Bust;
+                    return HeroVote.Bad;
                 case 1:
-                    return HeroVote.Mediocre;
+                    return HeroVote.Useful;
                 case 2:
-                    return HeroVote.MVP;
+                    return HeroVote.Amazing;
                 default:
                     break;
             }
@@ -1002,7 +1002,7 @@ namespace UserInterface.Bridges.PlayerProfile
             {
                 // Outside Google Play, the prompt needs campaign 2-7 on Normal cleared, plus
                 // either no previous exposure or the review countdown allowing it.
-                return Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().IsMissionCompleted(Static.LevelTypeVal.Campaign, "2", "7", Static.DifficultyLevelVal.Normal) &&
+                return Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().IsMissionCompleted(LevelType.Mission, "2", "7", Difficulty.Normal) &&
                     (!LocalStorageManager.GetData<bool>("HISTORY.RATING_APP_POPUP_EXPOSED") || Profile.CanShowReviewPopUpCountdown());
             }
         }
@@ -1021,7 +1021,7 @@ namespace UserInterface.Bridges.PlayerProfile
             // it checks 7, 6, then 5, and leaves i at 4.
             for(uint boardReached = LocalStorageManager.GetData<uint>("ANDROID.RATING_BOARD_LEVEL"); i > Math.Max(boardReached, lowestBoardToLookFor - 1) && (!boardLevelCheck && !hasExposedPopUp); i--)
             {
-                boardLevelCheck = Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().IsMissionCompleted(Static.LevelTypeVal.Campaign, i.ToString(), lastMissionOfBoard_5_1.ToString(), Static.DifficultyLevelVal.Normal);
+                boardLevelCheck = Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().IsMissionCompleted(LevelType.Mission, i.ToString(), lastMissionOfBoard_5_1.ToString(), Difficulty.Normal);
                 // Reaching board 7 marks the prompt as exposed for later calls. This call still
                 // returns true, because hasExposedPopUp was read before the loop.
                 if(boardLevelCheck && i == highestBoardToLookFor)
