@@ -11,6 +11,21 @@ namespace Game
 	public class GameSocialManager : SocialManager
 	{
 		/// <summary>
+		/// A player's social object holds what the game reads from it: the social network's login
+		/// (the game's kind of the engine's), the friends' requests, the social profile, the holos
+		/// sessions and the chat rooms.
+		/// </summary>
+		public GameSocialManager()
+		{
+			UserComponentTypes.AddRange(new[]
+			{
+				typeof(SocialComponent), typeof(GameSocialComponent), typeof(SocialProfileComponent), typeof(GameHolosSessionsComponent),
+				typeof(GameGlobalChatComponent), typeof(GameRecruitmentChatComponent), typeof(GameClanChatComponent), typeof(GameGuildwarChatComponent),
+				typeof(GameCoopChatComponent), typeof(GameCoopLFGChatComponent), typeof(GameMobaLFGChatComponent),
+			});
+		}
+
+		/// <summary>
 		/// Sends the message to the chat room of kind T of the local player.
 		/// </summary>
 		public void SendMessage<T>(string message, CustomProperties customParams) where T : GameChatComponent

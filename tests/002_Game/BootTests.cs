@@ -11,7 +11,8 @@ namespace Tests.Game
 	{
 		// The server loads a player's profile as its handshake does; once it is loaded the boot
 		// switches to the profile's level, when it names one and its age gating is done, otherwise to
-		// the empty level; no component's frame throws meanwhile (that closes the server's connections).
+		// the empty level, and the player's social object is made; no component's frame throws
+		// meanwhile (that closes the server's connections).
 		[Theory]
 		[InlineData("Levels/meta.level", true, "Levels/meta.level")]
 		[InlineData("Levels/meta.level", false, "Levels/empty.level")]
@@ -23,6 +24,7 @@ namespace Tests.Game
 			world.IsServer = true;
 			world.ExceptionOccured += (sender, e) => Assert.Fail(e.Exception.ToString());
 			world.GetGlobalComponent<GameServerComponent>();
+			SocialManager social = world.Social;
 			world.Root.AddGameObject("Boot").AddComponent<BootLoaderComponent>().EmptyLevel = "Levels/empty.level";
 			world.Update();
 			var session = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
@@ -40,6 +42,7 @@ namespace Tests.Game
 			}
 			Assert.True(profile.IsInitialized);
 			Assert.Equal(expected, world.CurrentLevelPath);
+			Assert.NotNull(social.GetUserComponent<GameSocialComponent>(session.FedId));
 		}
 	}
 }
