@@ -18,10 +18,6 @@ namespace Game
 			Skill3,
 			Skill4,
 			Skill5,
-			// The MOBA's names of the first three skills.
-			A = Skill1,
-			B = Skill2,
-			C = Skill3,
 			MOD0,
 			MOD1,
 			MOD2,

@@ -14,7 +14,6 @@ namespace Game
 		public enum HealthBarType
 		{
 			CHARACTER,
-			CHARACTER_BAR = CHARACTER,
 			ALLY,
 			ENEMY,
 			Enemy = ENEMY,

@@ -97,14 +97,7 @@ namespace Game
     Gather,
 
     Ally,
-    Enemy,
-
-    // The names the MOBA HUD gives them.
-    MOBA_PING_DEFAULT = Minimap,
-    PING_TYPE_ATTACK = Attack,
-    PING_TYPE_DEFENSE = Retreat,
-    PING_TYPE_RALLY = Gather,
-    MOBAPingType_Self = Ally
+    Enemy
   }
 
   public enum MOBASkinType

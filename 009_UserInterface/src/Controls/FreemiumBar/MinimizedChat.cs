@@ -158,7 +158,7 @@ namespace UserInterface.Controls.FreemiumBar
             this._chatBridge.ChatMessageReceived += new ChatBridge.ChatMessageHandler(this.OnChatHandler);
             this.mc_chatIcon.TouchEnd += new TouchEventHandler(this.TouchEndHandler);
             if (RootManager.IsKeyboardSupport)
-                InputBindingHelper.BindKey(this.mc_chatIcon, KeyMapping.KeyMapHelper.GetKey(KeyMapping.KBFUNC.ChatSwitchToPrivacy), null, 1);
+                InputBindingHelper.BindKey(this.mc_chatIcon, KeyMapping.KeyMapHelper.GetKey(KeyMapping.KBFUNC.CHAT), null, 1);
             this.Root.GlobalEventDispatcher.DebugChanged += new GlobalEventDispatcher.GenericEventHandler(this.DebugChangedHandler);
         }
 
@@ -170,7 +170,7 @@ namespace UserInterface.Controls.FreemiumBar
             this._chatBridge.ChatMessageReceived -= new ChatBridge.ChatMessageHandler(this.OnChatHandler);
             this.mc_chatIcon.TouchEnd -= new TouchEventHandler(this.TouchEndHandler);
             if (RootManager.IsKeyboardSupport)
-                InputBindingHelper.UnbindKey(this.mc_chatIcon, KeyMapping.KeyMapHelper.GetKey(KeyMapping.KBFUNC.ChatSwitchToPrivacy), null);
+                InputBindingHelper.UnbindKey(this.mc_chatIcon, KeyMapping.KeyMapHelper.GetKey(KeyMapping.KBFUNC.CHAT), null);
             this.Root.GlobalEventDispatcher.DebugChanged -= new GlobalEventDispatcher.GenericEventHandler(this.DebugChangedHandler);
         }
 

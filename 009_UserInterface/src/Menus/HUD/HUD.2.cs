@@ -397,9 +397,9 @@ namespace UserInterface.Menus.HUD
                 InputBindingHelper.BindKey(btn_skipTransition, InputSource.BUTTON_B, null);
 
                 //action bind for auto battle
-                InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetKey(KBFUNC.ENCOUNTER_AUTO_BATTLE), null);
+                InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetKey(KBFUNC.AUTOPLAY), null);
 
-                InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.ENCOUNTER_AUTO_BATTLE, DIRECTION.BUTTON), null);
+                InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTOPLAY, DIRECTION.BUTTON), null);
 
                 //action bind for tactical mode
                 InputBindingHelper.BindKey((DisplayObject)btn_tacticalMode, KeyMapHelper.GetKey(KBFUNC.TACTICAL_MODE), null);
@@ -409,7 +409,7 @@ namespace UserInterface.Menus.HUD
                 //action bind for potion
                 if (btn_potion != null)
                 {
-                    InputBindingHelper.BindKey((DisplayObject)btn_potion, KeyMapHelper.GetKey(KBFUNC.ENCOUNTER_ITEM), null);
+                    InputBindingHelper.BindKey((DisplayObject)btn_potion, KeyMapHelper.GetKey(KBFUNC.POTION), null);
                 }
 
                 if (btn_potion != null)
@@ -418,9 +418,9 @@ namespace UserInterface.Menus.HUD
                 }
 
                 //action extra speed
-                InputBindingHelper.BindKey((DisplayObject)btn_slowMode, KeyMapHelper.GetKey(KBFUNC.FAST_FORWARD), SpeedGamepadKeyEndHandler);
+                InputBindingHelper.BindKey((DisplayObject)btn_slowMode, KeyMapHelper.GetKey(KBFUNC.SPEED), SpeedGamepadKeyEndHandler);
 
-                InputBindingHelper.BindKey((DisplayObject)btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.FAST_FORWARD, DIRECTION.BUTTON), SpeedGamepadKeyEndHandler);
+                InputBindingHelper.BindKey((DisplayObject)btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.SPEED, DIRECTION.BUTTON), SpeedGamepadKeyEndHandler);
 
                 // Extra skill buttons get gamepad bindings only in story mode and have no keyboard
                 // binding.
@@ -429,12 +429,12 @@ namespace UserInterface.Menus.HUD
                     //action other skills
                     if (btn_skill4 != null)
                     {
-                        InputBindingHelper.BindKey((DisplayObject)btn_skill4, KeyMapHelper.GetSrc(GPFUNC.SKILL_24, DIRECTION.BUTTON), null);
+                        InputBindingHelper.BindKey((DisplayObject)btn_skill4, KeyMapHelper.GetSrc(GPFUNC.SKILL_4, DIRECTION.BUTTON), null);
                     }
 
                     if (btn_skill5 != null)
                     {
-                        InputBindingHelper.BindKey((DisplayObject)btn_skill5, KeyMapHelper.GetSrc(GPFUNC.SKILL_25, DIRECTION.BUTTON), null);
+                        InputBindingHelper.BindKey((DisplayObject)btn_skill5, KeyMapHelper.GetSrc(GPFUNC.SKILL_5, DIRECTION.BUTTON), null);
                     }
                 }
             }

@@ -89,13 +89,13 @@ namespace UserInterface.Menus.HUD
                 InputBindingHelper.UnbindKey(btn_skipTransition, Key.E);
                 InputBindingHelper.UnbindKey(btn_skipTransition, InputSource.X);
 
-                InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_TOGGLE_AUTO));
-                InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTO, DIRECTION.POSITIVE));
+                InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetKey(KBFUNC.AUTOPLAY));
+                InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTOPLAY, DIRECTION.POSITIVE));
                 InputBindingHelper.UnbindKey(btn_tacticalMode, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_TOGGLE_DEFENSE));
-                InputBindingHelper.UnbindKey(btn_tacticalMode, KeyMapHelper.GetSrc(GPFUNC.DEFENSIVE, DIRECTION.POSITIVE));
+                InputBindingHelper.UnbindKey(btn_tacticalMode, KeyMapHelper.GetSrc(GPFUNC.TACTICAL_MODE, DIRECTION.POSITIVE));
                 if (btn_potion != null)
                 {
-                    InputBindingHelper.UnbindKey(btn_potion, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_PICKUP_HEALTH_PORTION));
+                    InputBindingHelper.UnbindKey(btn_potion, KeyMapHelper.GetKey(KBFUNC.POTION));
                 }
                 if (btn_potion != null)
                 {

@@ -423,7 +423,7 @@ namespace UserInterface.Menus.HUD
 				item.SmallNotches = num2 / (float)e.SmallNotches;
 				item.RefreshNotches();
 				CharacterComponent component = e.Owner.GetComponent<CharacterComponent>();
-				item.Element = ((component != null) ? component.Element : Element.NEUTRAL);
+				item.Element = ((component != null) ? component.Element : Element.Neutral);
 				item.PlayerName = e.PlayerName;
 				if (item.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null)
 				{

@@ -284,7 +284,7 @@ namespace UserInterface.Menus.HUD {
         /// <param name="item">Display item for with the binding hint icon will be set.</param>
         /// <param name="itemIndex">Index of the portrait in the list</param>
         private void SetKeyboardHintIDPortrait(HUDChampionPortrait item, int itemIndex) {
-            GPFUNC gpFunc = GPFUNC.LockTarget;
+            GPFUNC gpFunc = GPFUNC.FOCUS_TARGET;
             string keyID = Game.KeyMapping.KeyMapHelper.GetSourceName(gpFunc);
             // Any source name that contains "D" is shown as "D-Pad".
             keyID = keyID.Contains("D") ? "D-Pad" : keyID;

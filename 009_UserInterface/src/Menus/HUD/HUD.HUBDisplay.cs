@@ -32,40 +32,40 @@ namespace UserInterface.Menus.HUD
 	            for (int i = 0; i < 5; ++i)
 	            {
 	                var portrait = (HUDChampionPortrait)list_champions.GetItemByDataIndex(i);
-					SetKeyboardHintOn(portrait,isHintOn, KeyMapping.KBFUNC.TEAM_0 + i,KeyMapping.GPFUNC.MAIN_CHARACTER);
+					SetKeyboardHintOn(portrait,isHintOn, KeyMapping.KBFUNC.SWITCH_CHAMP1 + i,KeyMapping.GPFUNC.SWITCH_CHAMP);
 	            }
 			}
 			SetKeyboardHintOn(btn_skill1, isHintOn,KeyMapping.KBFUNC.SKILL_1,KeyMapping.GPFUNC.SKILL_1);
 			SetKeyboardHintOn(btn_skill2, isHintOn,KeyMapping.KBFUNC.SKILL_2,KeyMapping.GPFUNC.SKILL_2);
 			SetKeyboardHintOn(btn_skill3, isHintOn,KeyMapping.KBFUNC.SKILL_3,KeyMapping.GPFUNC.SKILL_3);
-			SetKeyboardHintOn(btn_attack, isHintOn,KeyMapping.KBFUNC.FIRE,KeyMapping.GPFUNC.FIRE);
-			SetKeyboardHintOn(btn_potion, isHintOn,KeyMapping.KBFUNC.COLLECTIBLE_USE,KeyMapping.GPFUNC.COLLECTIBLE_USE);
-			SetKeyboardHintOn(btn_autoMode, isHintOn,KeyMapping.KBFUNC.AUTO_MODE,KeyMapping.GPFUNC.AUTO_MODE);
-			SetKeyboardHintOn(btn_slowMode, isHintOn,KeyMapping.KBFUNC.USE_FOCUS,KeyMapping.GPFUNC.USE_FOCUS);
+			SetKeyboardHintOn(btn_attack, isHintOn,KeyMapping.KBFUNC.NORMAL_ATTACK,KeyMapping.GPFUNC.NORMAL_ATTACK);
+			SetKeyboardHintOn(btn_potion, isHintOn,KeyMapping.KBFUNC.POTION,KeyMapping.GPFUNC.POTION);
+			SetKeyboardHintOn(btn_autoMode, isHintOn,KeyMapping.KBFUNC.AUTOPLAY,KeyMapping.GPFUNC.AUTOPLAY);
+			SetKeyboardHintOn(btn_slowMode, isHintOn,KeyMapping.KBFUNC.KB_FUNC_TOGGLE_SLOW_MOTION,KeyMapping.GPFUNC.SLOW_MOTION);
 
 			if (_gameMode == Game.GameMode.BOSS_ONLY)
 			{
 				// The extra skill buttons have no keyboard key, only a gamepad mapping, so INVALID
 				// is passed for the keyboard function.
-				SetKeyboardHintOn(btn_skill4, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_SPECIAL); 
-				SetKeyboardHintOn(btn_skill5, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_REWARD); 
+				SetKeyboardHintOn(btn_skill4, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_4); 
+				SetKeyboardHintOn(btn_skill5, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_5); 
 	        }
 			else if (_gameMode == Game.GameMode.PAWNSTORM || _gameMode == Game.GameMode.CHAOS)
 			{
-				SetKeyboardHintOn(btn_skill4, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_AGAINST_WAVE); 
+				SetKeyboardHintOn(btn_skill4, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_4); 
 			}
 			else if (_gameMode == Game.GameMode.BOSS_RUSH)
 			{
-				SetKeyboardHintOn(btn_skill4, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_EPIC_BOSS); 
+				SetKeyboardHintOn(btn_skill4, isHintOn, KeyMapping.KBFUNC.INVALID, KeyMapping.GPFUNC.SKILL_4); 
 			}
 			if (_gameMode == Game.GameMode.TACTICAL)
             {
-            	SetKeyboardHintOn(btn_tacticalMode, isHintOn,KeyMapping.KBFUNC.USE_TACTICAL,KeyMapping.GPFUNC.USE_TACTICAL); 
+            	SetKeyboardHintOn(btn_tacticalMode, isHintOn,KeyMapping.KBFUNC.TACTICAL_MODE,KeyMapping.GPFUNC.TACTICAL_MODE); 
 				for (int i = 0; i < list_speedBtns.ItemCount; ++i)
 	            {
 					// Every speed button shares the focus binding, so all of them show the same
 					// hint.
-					SetKeyboardHintOn((ButtonBase)list_speedBtns.GetItemByDataIndex(i),isHintOn,KeyMapping.KBFUNC.USE_FOCUS,KeyMapping.GPFUNC.USE_FOCUS);
+					SetKeyboardHintOn((ButtonBase)list_speedBtns.GetItemByDataIndex(i),isHintOn,KeyMapping.KBFUNC.KB_FUNC_TOGGLE_SLOW_MOTION,KeyMapping.GPFUNC.SLOW_MOTION);
 	            }
             }
             

@@ -637,8 +637,8 @@ namespace UserInterface.Menus.HUD
             // Keyboard hint listeners are bound to the config key only on WINRT.
             if (Ixtarex.Engine.PlatformId.WINRT == Ixtarex.Engine.GameApplication.Instance.PlatformId)
             {
-                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyPressListener(OnKeyPressShowHint, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_CONFIG));
-                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyReleaseListener(OnKeyReleaseShowHint, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_CONFIG));
+                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyPressListener(OnKeyPressShowHint, KeyMapHelper.GetKey(KBFUNC.SETTINGS));
+                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyReleaseListener(OnKeyReleaseShowHint, KeyMapHelper.GetKey(KBFUNC.SETTINGS));
             }
             if (ControlModeManager.IsGamePadMode())
             {

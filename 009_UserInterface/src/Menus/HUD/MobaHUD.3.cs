@@ -85,10 +85,10 @@ namespace UserInterface.Menus.HUD
 			{
 				// Keyboard bindings for the team commands and talent tree exist only on Windows,
 				// and are removed under the same platform check.
-				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_CAMERA_ATTACK, DIRECTION.GP_SPECIAL), null, 1U);
-				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_CAMERA_DEFFEND, DIRECTION.GP_SPECIAL), null, 1U);
-				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_CAMERA_RALLY, DIRECTION.GP_SPECIAL), null, 1U);
-				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_TALENTS, DIRECTION.GP_SPECIAL), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.GP_SPECIAL), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.GP_SPECIAL), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.GP_SPECIAL), null, 1U);
+				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.GP_SPECIAL), null, 1U);
 				InputManager.OnGamepadInputReceived += this.CommandsSelfGamepadKeyHandler;
 			}
 			this.mc_quickChatScreen.TouchEnd += this.QuickChatScreenTouchEnd;
@@ -207,10 +207,10 @@ namespace UserInterface.Menus.HUD
 			this.btn_commandsChat.TouchEnd -= this.CommandsChatTouchEndHandler;
 			if (GameApplication.Instance.PlatformId == PlatformId.Windows)
 			{
-				InputBindingHelper.UnbindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_CAMERA_ATTACK, DIRECTION.GP_SPECIAL), null);
-				InputBindingHelper.UnbindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_CAMERA_DEFFEND, DIRECTION.GP_SPECIAL), null);
-				InputBindingHelper.UnbindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_CAMERA_RALLY, DIRECTION.GP_SPECIAL), null);
-				InputBindingHelper.UnbindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.GP_TALENTS, DIRECTION.GP_SPECIAL), null);
+				InputBindingHelper.UnbindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.GP_SPECIAL), null);
+				InputBindingHelper.UnbindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.GP_SPECIAL), null);
+				InputBindingHelper.UnbindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.GP_SPECIAL), null);
+				InputBindingHelper.UnbindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.GP_SPECIAL), null);
 				InputManager.OnGamepadInputReceived -= this.CommandsSelfGamepadKeyHandler;
 			}
 			this.btn_talents.TouchBegin -= this.TalentsBtnTouchEndHandler;

@@ -138,7 +138,7 @@ namespace UserInterface.Menus.HUD
 					Ixtarex.Engine.Vector2 localPos = mc_miniMap.HitZone.GlobalToLocal(touchEvent.StagePos);
 					localPos.X = localPos.X / mc_miniMap.MapWidth;
 					localPos.Y = localPos.Y / mc_miniMap.MapHeight;
-					(_pingComponent as Game.PingComponent)?.RequestMinimapPing(Game.MOBAPingType.MOBA_PING_DEFAULT, localPos);
+					(_pingComponent as Game.PingComponent)?.RequestMinimapPing(Game.MOBAPingType.Minimap, localPos);
 					// Sending a ping also shrinks the minimap back to normal size and shows the
 					// ping button again.
 					mc_miniMap.ScaleX = 1f;

@@ -221,7 +221,7 @@ namespace UserInterface.Menus.HUD
                 PingComponent pingComponent = this._pingComponent;
                 if (pingComponent != null)
                 {
-                    pingComponent.RequestMinimapPing(MOBAPingType.PING_TYPE_ATTACK, minimapObjPosByCharacter);
+                    pingComponent.RequestMinimapPing(MOBAPingType.Attack, minimapObjPosByCharacter);
                 }
             }
         }
@@ -236,7 +236,7 @@ namespace UserInterface.Menus.HUD
                 PingComponent pingComponent = this._pingComponent;
                 if (pingComponent != null)
                 {
-                    pingComponent.RequestMinimapPing(MOBAPingType.PING_TYPE_DEFENSE, minimapObjPosByCharacter);
+                    pingComponent.RequestMinimapPing(MOBAPingType.Retreat, minimapObjPosByCharacter);
                 }
             }
         }
@@ -250,7 +250,7 @@ namespace UserInterface.Menus.HUD
                 PingComponent pingComponent = this._pingComponent;
                 if (pingComponent != null)
                 {
-                    pingComponent.RequestMinimapPing(MOBAPingType.PING_TYPE_RALLY, minimapObjPosByCharacter);
+                    pingComponent.RequestMinimapPing(MOBAPingType.Gather, minimapObjPosByCharacter);
                 }
             }
         }
@@ -484,7 +484,7 @@ namespace UserInterface.Menus.HUD
                     // units for character bars or 95 for every other bar type.
                     // HealthBarUpdateHandler repeats this offset, so change both together.
                     Vector2 vector = e.UpdateInfo.HealthBarScreenPos * this.HealthBarPositionModifier;
-                    vector.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER_BAR) ? 45 : 95);
+                    vector.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER) ? 45 : 95);
                     hudhealthBar2.PositionOfTop = vector;
                     hudhealthBar2.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * this.HealthBarPositionModifier;
                     hudhealthBar2.BuffsVisible = e.BuffIconsVisible;
@@ -507,7 +507,7 @@ namespace UserInterface.Menus.HUD
                     hudhealthBar2.LargeNotches = num2 / e.LargeNotches;
                     hudhealthBar2.SmallNotches = num2 / e.SmallNotches;
                     hudhealthBar2.RefreshNotches();
-                    hudhealthBar2.Element = ((cc != null) ? cc.Element : Element.ELEM_COUNT);
+                    hudhealthBar2.Element = ((cc != null) ? cc.Element : Element.Count);
                     bool flag6 = hudhealthBar2.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null;
                     if (flag6)
                     {
@@ -545,7 +545,7 @@ namespace UserInterface.Menus.HUD
                     this._healthBarsByGO.Add(e.Owner, hudhealthBar2);
                     mobaHUDHealthBar.AssetLevelHolder.Visible = (cc != null && cc.IsChampion && !cc.IsJungleCreep);
                     hudhealthBar2.MeterVisible = false;
-                    bool flag9 = e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER_BAR;
+                    bool flag9 = e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER;
                     if (flag9)
                     {
                         hudhealthBar2.UpdateMeters(e.UpdateInfo.MetersToUpdate);
@@ -613,7 +613,7 @@ namespace UserInterface.Menus.HUD
                     float num2 = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
                     Vector2 healthBarPositionModifier = this.HealthBarPositionModifier;
                     Vector2 vector = e.UpdateInfo.HealthBarScreenPos * this.HealthBarPositionModifier;
-                    vector.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER_BAR) ? 45 : 95);
+                    vector.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER) ? 45 : 95);
                     hudhealthBar.PositionOfTop = vector;
                     hudhealthBar.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * this.HealthBarPositionModifier;
                     hudhealthBar.BuffsVisible = e.BuffIconsVisible;
@@ -646,7 +646,7 @@ namespace UserInterface.Menus.HUD
                     }
                     // Character bars refresh their meters. All other bar types keep the meter
                     // hidden.
-                    bool flag7 = e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER_BAR;
+                    bool flag7 = e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER;
                     if (flag7)
                     {
                         hudhealthBar.UpdateMeters(e.UpdateInfo.MetersToUpdate);

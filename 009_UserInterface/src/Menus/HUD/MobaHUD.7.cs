@@ -35,12 +35,12 @@ namespace UserInterface.Menus.HUD
         isShow = true;
       else
         isShow = false;
-      SetKeyboardHintOn(btn_commandsRally, isShow, KBFUNC.HINT_PLAYER_COMMANDS_CHAT, GPFUNC.HINT_MP_COMMANDS_CHAT);
-      SetKeyboardHintOn(btn_commandsDefence, isShow, KBFUNC.HINT_PLAYER_COMMANDS_CHAT, GPFUNC.HINT_MP_COMMANDS_DEFENCE);
-      SetKeyboardHintOn(btn_commandsAttack, isShow, KBFUNC.HINT_PLAYER_COMMANDS_CHAT, GPFUNC.HINT_MP_COMMANDS_ATTACK);
-      SetKeyboardHintOn(btn_talents, isShow, KBFUNC.HINT_PLAYER_COMMANDS_CHAT, GPFUNC.HINT_MP_SKILLS_TALENTS);
-      SetKeyboardHintOn(btn_attackMinion, isShow, KBFUNC.HINT_PLAYER_COMMANDS_CHAT, GPFUNC.HINT_MP_SKILLS_ATTACK_MINION);
-      SetKeyboardHintOn(btn_attackBuilding, isShow, KBFUNC.HINT_PLAYER_COMMANDS_CHAT, GPFUNC.HINT_MP_SKILLS_ATTACK_BUILDING);
+      SetKeyboardHintOn(btn_commandsRally, isShow, KBFUNC.CHAT, GPFUNC.PUSH_TO_TALK);
+      SetKeyboardHintOn(btn_commandsDefence, isShow, KBFUNC.CHAT, GPFUNC.PING_RETREAT);
+      SetKeyboardHintOn(btn_commandsAttack, isShow, KBFUNC.CHAT, GPFUNC.PING_ATTACK);
+      SetKeyboardHintOn(btn_talents, isShow, KBFUNC.CHAT, GPFUNC.START_TALENT);
+      SetKeyboardHintOn(btn_attackMinion, isShow, KBFUNC.CHAT, GPFUNC.AUTOATTACK_MINION);
+      SetKeyboardHintOn(btn_attackBuilding, isShow, KBFUNC.CHAT, GPFUNC.AUTOATTACK_BUILDING);
     }
 
     public override void OnBackKeyPress()
@@ -113,7 +113,7 @@ namespace UserInterface.Menus.HUD
       // only while the player's character exists and is alive.
       if(arg1 == KeyMapHelper.GetSrc(GPFUNC.PUSH_TO_TALK, DIRECTION.LEFT) 
 			&& arg2 == 1f && _multiplayerComponent.MyPlayer != null && _multiplayerComponent.MyPlayer.Character != null && !_multiplayerComponent.MyPlayer.Character.IsDead)
-        _pingComponent?.RequestQuickPing(MOBAPingType.MOBAPingType_Self);
+        _pingComponent?.RequestQuickPing(MOBAPingType.Ally);
     }
 
     void HandlerGamePadShowTalent(float isPress)

@@ -507,17 +507,17 @@ namespace UserInterface.Menus.HUD
                 btn_goToCenter.Anchor(VAnchorType.Top, 25);
 
                 //keyboard
-                SetKeyboardHintButtuon(btn_mission, KeyMapHelper.GetKeyName(KBFUNC.MENU_MAIN_MISSION), false);
-                SetKeyboardHintButtuon(btn_champions, KeyMapHelper.GetKeyName(KBFUNC.MENU_MAIN_CHAMPIONS), false);
-                SetKeyboardHintButtuon(btn_summons, KeyMapHelper.GetKeyName(KBFUNC.MENU_MAIN_GACHA), false);
-                SetKeyboardHintButtuon(btn_shop, KeyMapHelper.GetKeyName(KBFUNC.MENU_MAIN_SHOP), false);
-                SetKeyboardHintButtuon(btn_solo, KeyMapHelper.GetKeyName(KBFUNC.MENU_MAIN_BATTLE), false);
-                SetKeyboardHintButtuon(btn_moba, KeyMapHelper.GetKeyName(KBFUNC.MENU_MAIN_PVPBATTLE), false);
+                SetKeyboardHintButtuon(btn_mission, KeyMapHelper.GetKeyName(KBFUNC.MISSIONS), false);
+                SetKeyboardHintButtuon(btn_champions, KeyMapHelper.GetKeyName(KBFUNC.CHAMPIONS), false);
+                SetKeyboardHintButtuon(btn_summons, KeyMapHelper.GetKeyName(KBFUNC.SUMMON), false);
+                SetKeyboardHintButtuon(btn_shop, KeyMapHelper.GetKeyName(KBFUNC.SHOP), false);
+                SetKeyboardHintButtuon(btn_solo, KeyMapHelper.GetKeyName(KBFUNC.ADVENTURE), false);
+                SetKeyboardHintButtuon(btn_moba, KeyMapHelper.GetKeyName(KBFUNC.BATTLE_FIELD), false);
 
                 // Holding the show-hint key shows the keyboard hints, and releasing it hides them.
                 // The press and release listeners must stay paired.
-                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyPressListener(OnKeyPressShowHint, KeyMapHelper.GetKey(KBFUNC.MENU_MAIN_SHOW_HINT));
-                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyReleaseListener(OnKeyReleaseShowHint, KeyMapHelper.GetKey(KBFUNC.MENU_MAIN_SHOW_HINT));
+                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyPressListener(OnKeyPressShowHint, KeyMapHelper.GetKey(KBFUNC.HINT));
+                Stage.World.GetGlobalComponent<GameInputManagerComponent>().AddKeyReleaseListener(OnKeyReleaseShowHint, KeyMapHelper.GetKey(KBFUNC.HINT));
 
                 // On Windows, the centring button and its frame are rescaled to 60% and realigned
                 // to their corners.

@@ -74,8 +74,8 @@ namespace UserInterface.Menus.HUD
                 // Removal has to use the same handler and the same key lookup as the registration,
                 // or the listener stays attached. A remapped REINFORCE_TEAM key between open and
                 // close would make GetKey return a different key here.
-                Stage.World.GetGlobalComponent<GameInputManagerComponent>().RemoveKeyPressListener(OnKeyPressShowHint, KeyMapHelper.GetKey(KBFUNC.REINFORCE_TEAM));
-                Stage.World.GetGlobalComponent<GameInputManagerComponent>().RemoveKeyReleaseListener(OnKeyReleaseShowHint, KeyMapHelper.GetKey(KBFUNC.REINFORCE_TEAM));
+                Stage.World.GetGlobalComponent<GameInputManagerComponent>().RemoveKeyPressListener(OnKeyPressShowHint, KeyMapHelper.GetKey(KBFUNC.HINT));
+                Stage.World.GetGlobalComponent<GameInputManagerComponent>().RemoveKeyReleaseListener(OnKeyReleaseShowHint, KeyMapHelper.GetKey(KBFUNC.HINT));
                 // Chat's focus flag is static, so it outlives this screen; resetting it stops chat
                 // from acting as if the hub were still focused after close.
                 Chat.Chat.IsFocusInSocialHub = false;
@@ -235,42 +235,42 @@ namespace UserInterface.Menus.HUD
                 }
 
                 InputManager.OnInputReceived += InputManager_OnInputReceived;
-                InputBindingHelper.BindKey(btn_champions, KeyMapHelper.GetKey(KBFUNC.COMBAT_HALL), null);
-                InputBindingHelper.BindKey(btn_summons, KeyMapHelper.GetKey(KBFUNC.HERO_SUMMON), null);
-                InputBindingHelper.BindKey(btn_mission, KeyMapHelper.GetKey(KBFUNC.DAILY_MISSIONS), null);
-                InputBindingHelper.BindKey(btn_solo, KeyMapHelper.GetKey(KBFUNC.BATTLE_SOLO), null);
-                InputBindingHelper.BindKey(btn_moba, KeyMapHelper.GetKey(KBFUNC.BATTLE_BR), null);
+                InputBindingHelper.BindKey(btn_champions, KeyMapHelper.GetKey(KBFUNC.CHAMPIONS), null);
+                InputBindingHelper.BindKey(btn_summons, KeyMapHelper.GetKey(KBFUNC.SUMMON), null);
+                InputBindingHelper.BindKey(btn_mission, KeyMapHelper.GetKey(KBFUNC.MISSIONS), null);
+                InputBindingHelper.BindKey(btn_solo, KeyMapHelper.GetKey(KBFUNC.ADVENTURE), null);
+                InputBindingHelper.BindKey(btn_moba, KeyMapHelper.GetKey(KBFUNC.BATTLE_FIELD), null);
                 InputBindingHelper.BindKey(btn_shop, KeyMapHelper.GetKey(KBFUNC.SHOP), null);
                 InputBindingHelper.BindKey(btn_chat, KeyMapHelper.GetKey(KBFUNC.CHAT), null);
 
                 // Each tab button gets its shortcut from its TabIndex, not from its position in
                 // the list, so reordering tabs keeps the same keys. Tabs of any other type stay at
-                // KBFUNC.NULL and get no binding. The cast assumes every item is a MainTabButton;
+                // KBFUNC.INVALID and get no binding. The cast assumes every item is a MainTabButton;
                 // any other item type gives null and throws on TabIndex.
                 for (int i = 0; i < list_tabs.ItemCount; i++)
                 {
                     MainTabButton tabBtn = list_tabs.GetItemByDataIndex(i) as MainTabButton;
-                    KBFUNC intabKey = KBFUNC.NULL;
+                    KBFUNC intabKey = KBFUNC.INVALID;
                     switch (tabBtn.TabIndex)
                     {
                         case (int)MainTabButton.TabType.PVP:
-                            intabKey = KBFUNC.MAIN_TAB_PVP;
+                            intabKey = KBFUNC.BATTLE_FIELD;
                             break;
                         case (int)MainTabButton.TabType.HERO:
-                            intabKey = KBFUNC.MAIN_TAB_HERO;
+                            intabKey = KBFUNC.CHAMPIONS;
                             break;
                         case (int)MainTabButton.TabType.CLAN:
-                            intabKey = KBFUNC.MAIN_TAB_CLAN;
+                            intabKey = KBFUNC.GUILD;
                             break;
                         case (int)MainTabButton.TabType.PVE:
-                            intabKey = KBFUNC.MAIN_TAB_PVE;
+                            intabKey = KBFUNC.ADVENTURE;
                             break;
                         case (int)MainTabButton.TabType.SHOP:
-                            intabKey = KBFUNC.MAIN_TAB_SHOP;
+                            intabKey = KBFUNC.SHOP;
                             break;
                     }
 
-                    if (intabKey != KBFUNC.NULL)
+                    if (intabKey != KBFUNC.INVALID)
                         InputBindingHelper.BindKey(tabBtn, KeyMapHelper.GetKey(intabKey), null);
                 }
             }

@@ -79,13 +79,13 @@ namespace UserInterface.Menus.HUD
                 Root.GetBridge<PlayerProfileBridge>().ItemPurchasedInInbox -= ProfileItemPurchasedInInboxHandler;
                 InputManager.OnHardKeyboardConnection -= OnHardKeyboardConnected;
                 InputManager.OnInputReceived -= InputManager_OnInputReceived;
-                InputBindingHelper.UnbindKey(btn_champions, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_CHAMPION));
-                InputBindingHelper.UnbindKey(btn_summons, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_SUMMON));
-                InputBindingHelper.UnbindKey(btn_mission, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_MISSION));
-                InputBindingHelper.UnbindKey(btn_solo, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_SOLO));
-                InputBindingHelper.UnbindKey(btn_moba, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_MOBA));
-                InputBindingHelper.UnbindKey(btn_shop, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_SHOP));
-                InputBindingHelper.UnbindKey(btn_chat, KeyMapHelper.GetKey(KBFUNC.CUR_KBFUNC_OPEN_CHAT));
+                InputBindingHelper.UnbindKey(btn_champions, KeyMapHelper.GetKey(KBFUNC.CHAMPIONS));
+                InputBindingHelper.UnbindKey(btn_summons, KeyMapHelper.GetKey(KBFUNC.SUMMON));
+                InputBindingHelper.UnbindKey(btn_mission, KeyMapHelper.GetKey(KBFUNC.MISSIONS));
+                InputBindingHelper.UnbindKey(btn_solo, KeyMapHelper.GetKey(KBFUNC.ADVENTURE));
+                InputBindingHelper.UnbindKey(btn_moba, KeyMapHelper.GetKey(KBFUNC.BATTLE_FIELD));
+                InputBindingHelper.UnbindKey(btn_shop, KeyMapHelper.GetKey(KBFUNC.SHOP));
+                InputBindingHelper.UnbindKey(btn_chat, KeyMapHelper.GetKey(KBFUNC.CHAT));
                 // The go-to-center button and the per-tick Update are tied to keyboard support, so
                 // they are removed under that same condition.
                 if (RootManager.IsKeyboardSupport)
@@ -99,27 +99,27 @@ namespace UserInterface.Menus.HUD
                     MainTabButton mainTabButton = list_tabs.GetItemByDataIndex(i) as MainTabButton;
                     // CUR_KBFUNC_MAX means "no key". A TabIndex outside 0–4 keeps it, and no
                     // unbind is attempted for that tab.
-                    KBFUNC kBFUNC = KBFUNC.CUR_KBFUNC_MAX;
+                    KBFUNC kBFUNC = KBFUNC.COUNT;
                     switch (mainTabButton.TabIndex)
                     {
                         case 0:
-                            kBFUNC = KBFUNC.CUR_KBFUNC_OPEN_NEWS;
+                            kBFUNC = KBFUNC.TODAY;
                             break;
                         case 1:
-                            kBFUNC = KBFUNC.CUR_KBFUNC_OPEN_INBOX;
+                            kBFUNC = KBFUNC.INBOX;
                             break;
                         case 3:
-                            kBFUNC = KBFUNC.CUR_KBFUNC_OPEN_GUILD;
+                            kBFUNC = KBFUNC.GUILD;
                             break;
                         case 2:
-                            kBFUNC = KBFUNC.CUR_KBFUNC_OPEN_FRIENDS;
+                            kBFUNC = KBFUNC.FRIENDS;
                             break;
                         case 4:
-                            kBFUNC = KBFUNC.CUR_KBFUNC_OPEN_RANKINGS;
+                            kBFUNC = KBFUNC.RANKINGS;
                             break;
                     }
 
-                    if (kBFUNC != KBFUNC.CUR_KBFUNC_MAX)
+                    if (kBFUNC != KBFUNC.COUNT)
                     {
                         InputBindingHelper.UnbindKey(mainTabButton, KeyMapHelper.GetKey(kBFUNC));
                     }

@@ -277,20 +277,20 @@ namespace UserInterface.Menus.HUD
 			    SetKeyboardHintIDTab(obj, itemIndex);
 
 				// NUM_FUNCTIONS means no key; tab index 5 and unknown indexes are left unbound.
-				KeyMapping.KBFUNC keyMapInput = KeyMapping.KBFUNC.NUM_FUNCTIONS;
+				KeyMapping.KBFUNC keyMapInput = KeyMapping.KBFUNC.COUNT;
 				switch (obj.TabIndex)
 				{
 					case 0:
 						keyMapInput = KeyMapping.KBFUNC.MAIN_MENU_VIEW;
 						break;
 					case 1:
-						keyMapInput = KeyMapping.KBFUNC.MAIN_MENU_GACHA;
+						keyMapInput = KeyMapping.KBFUNC.SUMMON;
 						break;
 					case 2:
-						keyMapInput = KeyMapping.KBFUNC.MAIN_MENU_SHOP;
+						keyMapInput = KeyMapping.KBFUNC.SHOP;
 						break;
 					case 3:
-						keyMapInput = KeyMapping.KBFUNC.MAIN_MENU_PVP;
+						keyMapInput = KeyMapping.KBFUNC.BATTLE_FIELD;
 						break;
 					case 4:
 						keyMapInput = KeyMapping.KBFUNC.MAIN_MENU_CHALLENGE;
@@ -300,7 +300,7 @@ namespace UserInterface.Menus.HUD
 					default:
 						break;
 				}
-				if (keyMapInput != KeyMapping.KBFUNC.NUM_FUNCTIONS)
+				if (keyMapInput != KeyMapping.KBFUNC.COUNT)
 				{
 					InputBindingHelper.BindKey(obj, KeyMapping.KeyMapHelper.GetKey(keyMapInput));
 				}

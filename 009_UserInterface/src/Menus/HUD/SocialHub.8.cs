@@ -543,8 +543,8 @@ namespace UserInterface.Menus.HUD
             SetKeyboardHintButtuon(btn_champions, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.KBF_SECOND_TAB), isHintOn);
             SetKeyboardHintButtuon(btn_summons, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.KBF_THIRD_TAB), isHintOn);
             SetKeyboardHintButtuon(btn_shop, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.KBF_FOURTH_TAB), isHintOn);
-            SetKeyboardHintButtuon(btn_solo, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.KBF_PVE_LAUNCHER), isHintOn);
-            SetKeyboardHintButtuon(btn_moba, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.KBF_PVP_LAUNCHER), isHintOn);
+            SetKeyboardHintButtuon(btn_solo, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.ADVENTURE), isHintOn);
+            SetKeyboardHintButtuon(btn_moba, Game.KeyMapping.KeyMapHelper.GetKeyName(KBFUNC.BATTLE_FIELD), isHintOn);
 		}
 
 		private void OnKeyPressShowHint()

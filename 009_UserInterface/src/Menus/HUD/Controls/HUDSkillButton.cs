@@ -1422,7 +1422,7 @@ namespace UserInterface.Menus.HUD.Controls
 			GameMode? gameMode = Stage?.World?.GetGlobalComponent<GameplayComponent>()?.GameMode;
 			switch (SkillButtonId)
 			{
-				case HudSkillButtonId.A:
+				case HudSkillButtonId.Skill1:
 					if (gameMode == GameMode.MOBA)
 					{
 						SfxEndCooldownPath = "sfx_moba_reloaded_skill_1";
@@ -1432,7 +1432,7 @@ namespace UserInterface.Menus.HUD.Controls
 						SfxEndCooldownPath = "sfx_ui_skill_reloaded";
 					}
 					break;
-				case HudSkillButtonId.B:
+				case HudSkillButtonId.Skill2:
 					if (gameMode == GameMode.MOBA)
 					{
 						SfxEndCooldownPath = "sfx_moba_reloaded_skill_2";
@@ -1442,7 +1442,7 @@ namespace UserInterface.Menus.HUD.Controls
 						SfxEndCooldownPath = "sfx_ui_skill_reloaded";
 					}
 					break;
-				case HudSkillButtonId.C:
+				case HudSkillButtonId.Skill3:
 					if (gameMode == GameMode.MOBA)
 					{
 						SfxEndCooldownPath = "sfx_moba_reloaded_skill_3";

@@ -61,7 +61,7 @@ namespace UserInterface.Menus.HUD.Controls
 			this.ShowHint(true);
 			// The label's StringID is the enum name of the mapped Key, so the hint changes only
 			// when this is called again.
-			this.tf_keyboardHint.StringID = Enum.GetName(typeof(Key), KeyMapHelper.GetKey(KBFUNC.KB_HELP_SPEED_SLOW_DOWN));
+			this.tf_keyboardHint.StringID = Enum.GetName(typeof(Key), KeyMapHelper.GetKey(KBFUNC.KB_FUNC_TOGGLE_SLOW_MOTION));
 		}
 
 		void IFastAccess.SetFastValue(int token, int level, object value)
