@@ -6,7 +6,7 @@ namespace Game
 	/// An outfit of the design tables: the hero family that wears it, its levels (each with its
 	/// look), its name and rarity; a debug outfit is for developers only.
 	/// </summary>
-	public class OutfitData
+	public partial class OutfitData
 	{
 		public class OutfitUpData
 		{

@@ -65,6 +65,18 @@ namespace Game
 				if (up.OutfitID != null && outfits.TryGetValue(up.OutfitID, out outfit))
 					outfit.OutfitUps.Add(up);
 			}
+			foreach (var cost in Rows<OutfitUnlockCost>(database, "UnlockCosts"))
+			{
+				OutfitData outfit;
+				if (cost.OutfitID != null && outfits.TryGetValue(cost.OutfitID, out outfit))
+					outfit.UnlockCost.Add(cost);
+			}
+			foreach (var point in Rows<OutfitSellingPointData>(database, "SellingPoints"))
+			{
+				OutfitData outfit;
+				if (point.OutfitID != null && outfits.TryGetValue(point.OutfitID, out outfit))
+					outfit.SellingPoints.Add(point);
+			}
 			Outfits = outfits;
 			upgradeCosts = Rows<UpgradeCostRow>(database, "UpgradeCosts");
 		}

@@ -1,5 +1,5 @@
 using System;
-using Ixtarex.Engine.UI.Flash.Events;
+using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 

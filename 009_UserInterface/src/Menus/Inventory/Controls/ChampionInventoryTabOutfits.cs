@@ -1004,18 +1004,18 @@ namespace UserInterface.Menus.Inventory.Controls
                                 // so every reader of that component sees them afterwards. Each
                                 // status id must exist as a key, or the indexer throws. An empty
                                 // status list stores null.
-                                userCRMComp.GetOutfitStatus().ForEach(x => outfitDataComponent.OutfitData[x.Id].PurchaseSetting = x.Status.FirstOrDefault());
+                                userCRMComp.GetOutfitStatus().ForEach(x => outfitDataComponent.Outfits[x.Id].PurchaseSetting = x.Status.FirstOrDefault());
                                 // "unavailable" hides every price and shows the limited message
                                 // lower down, at Y 800. "shopexclusive" shows the shop button
                                 // instead of the first unlock button.
-                                if (outfitDataComponent.OutfitData[_currentOutfitData.OutfitID].PurchaseSetting == "unavailable")
+                                if (outfitDataComponent.Outfits[_currentOutfitData.OutfitID].PurchaseSetting == "unavailable")
                                 {
                                     hasPrice = false;
                                     tf_extraMsgOnBottom.StringID = "outfits.bottom_msg_limited";
                                     tf_extraMsgOnBottom.Visible = true;
                                     tf_extraMsgOnBottom.Y = 800;
                                 }
-                                else if (outfitDataComponent.OutfitData[_currentOutfitData.OutfitID].PurchaseSetting == "shopexclusive")
+                                else if (outfitDataComponent.Outfits[_currentOutfitData.OutfitID].PurchaseSetting == "shopexclusive")
                                 {
                                     btn_shop.Visible = true;
                                 }
