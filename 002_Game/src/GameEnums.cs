@@ -188,6 +188,11 @@ namespace Game
         /// Count is the number of elements including Neutral and must stay last.
         /// </summary>
         Count = 6,
+        // The names the UI gives: no element, a boss's own mark, and the neutral element.
+        None = -1,
+        NONE = None,
+        Boss = -2,
+        Universal = Neutral,
     }
 
     public enum ElixirCombinationStatus

@@ -283,9 +283,9 @@ namespace Game
 		int MyArenaScoreAtStart;
 		public int ArenaScoreFailureResult { get; set; }
 
-		public string ArenaDefenseLoadoutName => "ArenaDefense";
-		public string GuildwarDefenseLoadoutName => "GuildwarDefense";
-		public string GuildwarDefenseLoadoutName2 => "GuildwarDefense2";
+		public static string ArenaDefenseLoadoutName => "ArenaDefense";
+		public static string GuildwarDefenseLoadoutName => "GuildwarDefense";
+		public static string GuildwarDefenseLoadoutName2 => "GuildwarDefense2";
 
 		// The scores the player's arena score went through, newest last.
 		public List<PlayerArenaStoryEntry> ArenaStory { get; set; } = new List<PlayerArenaStoryEntry>();

@@ -160,6 +160,9 @@ namespace Game
     WORLDBOSS,
     TOWERRUSH,
     Chest,
+    // The UI's player-versus-player and training-room levels.
+    PVP,
+    TrainingRoom,
   }
 
   public enum LeaderTraitCondition
