@@ -7,9 +7,12 @@ using Ixtarex.Engine.Api;
 namespace Game {
 	internal class GameCrmManager : CrmManager, IFastAccess {
 		public GameCrmManager() {
-			// A player's CRM object holds the game's CRM component in place of the engine's.
+			// A player's CRM object holds the game's CRM component in place of the engine's, and the
+			// time-limited events and ads that the game reads from it.
 			UserComponentTypes.Remove(typeof(CRMComponent));
 			UserComponentTypes.Add(typeof(GameCrmComponent));
+			UserComponentTypes.Add(typeof(GameTimeLimitedEventsComponent));
+			UserComponentTypes.Add(typeof(GameAdsComponent));
 		}
 
 		protected override CrmStandardData? GetStandardData(Session session) {

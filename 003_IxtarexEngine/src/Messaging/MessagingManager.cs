@@ -12,6 +12,7 @@ namespace Ixtarex.Engine
 		public MessagingManager()
 		{
 			UserComponentTypes.Add(typeof(MessagingSessionComponent));
+			UserComponentTypes.Add(typeof(AlertsComponent));
 		}
 
 		protected override void OnCreate()
