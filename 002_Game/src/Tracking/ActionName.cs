@@ -15,7 +15,7 @@ namespace Game.Tracking
         TIME_TO_LOAD_FRIENDS_LIST_FAILED = 124906,
         TIME_TO_LOAD_FRIENDS_LIST_SUCCESSFUL = 124905,
         // Named by the game's tracking (008_Game).
-        CLOSE_FRIENDS_LIST,
+        CLOSE_FRIENDS_LIST = 301557,
         OPEN_FRIENDS_LIST,
         OPEN_SHOP,
     }

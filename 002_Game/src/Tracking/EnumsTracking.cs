@@ -689,7 +689,7 @@ namespace Game.Tracking
 		ROLL_GEAR_STATS = 332820,
 		ELIXIR_FUSION = 332819,
 		// Named by the game's tracking (008_Game).
-		CTFG_purchaseContentInOldGemShop_end,
+		CTFG_purchaseContentInOldGemShop_end = 332821,
 		CTGA_EmblemUpgraded_end,
 		CTGA_PurchaseRoyalSkull_end,
 		CTGA_PurhcaseDiamondSkull_end,

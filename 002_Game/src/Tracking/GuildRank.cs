@@ -10,6 +10,6 @@ namespace Game.Tracking
         MEMBER = 324440,
         OFFICER = 324439,
         // Named by the game's tracking (008_Game).
-        Recruit,
+        Recruit = 324441,
     }
 }

@@ -8,7 +8,7 @@ namespace Game.Tracking
         EXIT = 317254,
         ENTER = 317253,
         // Named by the game's tracking (008_Game).
-        Access_Start,
+        Access_Start = 317255,
         OpenHub,
         AutomaticEnter,
         ManualEnter,
