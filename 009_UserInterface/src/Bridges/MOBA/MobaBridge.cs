@@ -170,16 +170,16 @@ namespace UserInterface.Bridges.MOBA
             switch (errorType)
             {
                 case GameClientComponent.GroupPlayErrorType.FRIEND_GROUP_NOT_FOUND:
-                    Root.GetControl<GenericAlert>().Alert("coop.grouplobby_error_group_not_found_body", "coop.grouplobby_error_group_not_found_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                    Root.GetControl<GenericAlert>().Alert("coop.grouplobby_error_group_not_found_body", "coop.grouplobby_error_group_not_found_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     break;
                 case GameClientComponent.GroupPlayErrorType.GROUP_IS_FULL:
-                    Root.GetControl<GenericAlert>().Alert("coop.grouplobby_error_group_full_body", "coop.grouplobby_error_group_full_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                    Root.GetControl<GenericAlert>().Alert("coop.grouplobby_error_group_full_body", "coop.grouplobby_error_group_full_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     break;
                 case GameClientComponent.GroupPlayErrorType.PLAYER_KICKED_OUT:
-                    Root.GetControl<GenericAlert>().Alert("menu.moba_lobby_kick_popup_body", "menu.moba_lobby_kick_popup_title", "menu.common_btn_ok", "menu.common_btn_cancel", PlayerKickPopupCallback, cachePopup: true);
+                    Root.GetControl<GenericAlert>().Alert("menu.moba_lobby_kick_popup_body", "menu.moba_lobby_kick_popup_title", "menu.common_btn_ok", "menu.common_btn_cancel", PlayerKickPopupCallback);
                     break;
                 case GameClientComponent.GroupPlayErrorType.PLAYER_MATCHMAKING_FAILED:
-                    Root.GetControl<GenericAlert>().Alert("menu.error_moba_matchmaking_failed_body", "menu.error_moba_matchmaking_failed_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                    Root.GetControl<GenericAlert>().Alert("menu.error_moba_matchmaking_failed_body", "menu.error_moba_matchmaking_failed_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     break;
                 default:
                     break;
@@ -298,22 +298,22 @@ namespace UserInterface.Bridges.MOBA
                     // NOT_AVAILABLE and BLOCKED_ON_GROUP_PLAY show the same declined message;
                     // other statuses name the mode that makes the friend busy or locked.
                     case GameClientComponent.GroupInviteFriendStatus.NOT_AVAILABLE:
-                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     case GameClientComponent.GroupInviteFriendStatus.BLOCKED_ON_GROUP_PLAY:
-                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     case GameClientComponent.GroupInviteFriendStatus.IN_ARENA:
-                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_arena_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_busy_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_arena_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_busy_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     case GameClientComponent.GroupInviteFriendStatus.IN_COVENANT:
-                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_moba_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_busy_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_moba_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_busy_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     case GameClientComponent.GroupInviteFriendStatus.LOCKED_MODE_MOBA:
-                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_moba_locked_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_moba_locked_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     case GameClientComponent.GroupInviteFriendStatus.LOCKED_MODE_COOP:
-                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_coop_locked_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                        Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_coop_locked_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     default:
                         break;
@@ -381,8 +381,7 @@ namespace UserInterface.Bridges.MOBA
                 Root.GetControl<GenericAlert>().Alert("menu.error_not_enough_moba_champions_body",
                                                         "menu.error_not_enough_moba_champions_title",
                                                         "menu.common_btn_ok",
-                                                        "menu.common_btn_cancel",
-                                                        cachePopup: true);
+                                                        "menu.common_btn_cancel");
                 return;
             }
 
@@ -941,7 +940,7 @@ namespace UserInterface.Bridges.MOBA
                 if (difference.TotalMilliseconds > 0)
                 {
                     var time = TextUtilities.FormatTime(difference.TotalMilliseconds);
-                    Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_too_soon_body", time), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, cachePopup: true);
+                    Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_too_soon_body", time), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                 }
                 else
                 {
