@@ -57,7 +57,7 @@ namespace UserInterface.Menus.Arena
 		public void RefreshData(KeyValuePair<string, Dictionary<global::Game.Stats.Type, StatValue>> kv)
 		{
 			_kv = kv;
-			Element element = Element.DEFAULT;
+			Element element = Element.Neutral;
 			Enum.TryParse<Element>(kv.Key, out element);
 			mc_elementIcon.Element = element;
 			// The handler is attached only around the ItemCount assignment, so repeated
@@ -77,16 +77,16 @@ namespace UserInterface.Menus.Arena
 			string itemName = "";
 			switch (keyValuePair.Key)
 			{
-			case global::Game.Stats.Type.ATTACK_SPEED:
+			case global::Game.Stats.Type.AttackSpeed:
 				itemName = "attack_speed";
 				break;
-			case global::Game.Stats.Type.CRIT_DAMAGE:
+			case global::Game.Stats.Type.CritDamage:
 				itemName = "crit_damage";
 				break;
-			case global::Game.Stats.Type.CRIT_RATE:
+			case global::Game.Stats.Type.CritRate:
 				itemName = "crit_rate";
 				break;
-			case global::Game.Stats.Type.HP:
+			case global::Game.Stats.Type.Health:
 				itemName = "max_hp";
 				break;
 			default:
@@ -108,10 +108,10 @@ namespace UserInterface.Menus.Arena
 				// These four stats go through the percentage formatter even when only Flat is set.
 				switch (keyValuePair.Key)
 				{
-				case global::Game.Stats.Type.CRIT_RATE:
-				case global::Game.Stats.Type.CRIT_DAMAGE:
-				case global::Game.Stats.Type.HEALING_POWER:
-				case global::Game.Stats.Type.DAMAGE_TAKEN_DECREASED:
+				case global::Game.Stats.Type.CritRate:
+				case global::Game.Stats.Type.CritDamage:
+				case global::Game.Stats.Type.HealDealtMultiplier:
+				case global::Game.Stats.Type.DamageReceivedMultiplier:
 					text2 = TextUtilities.FormatPercentage(keyValuePair.Value.Flat);
 					break;
 				default:

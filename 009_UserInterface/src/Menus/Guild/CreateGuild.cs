@@ -36,7 +36,7 @@ namespace UserInterface.Menus.Guild
 			tf_name.Y = 198f;
 			tf_name.Width = 820f;
 			tf_name.MaxChars = 12;
-			tf_name.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.INPUT;
+			tf_name.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.Input;
 			AddChild(tf_name);
 			tf_description = new TextBase();
 			tf_description.Name = "tf_description";
@@ -44,7 +44,7 @@ namespace UserInterface.Menus.Guild
 			tf_description.Y = 320f;
 			tf_description.Width = 820f;
 			tf_description.Multiline = true;
-			tf_description.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.INPUT;
+			tf_description.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.Input;
 			AddChild(tf_description);
 			btn_create = new SimpleButton(UserInterface.Assets.commonButton.btn_large_orange);
 			btn_create.Name = "btn_create";
@@ -93,7 +93,7 @@ namespace UserInterface.Menus.Guild
 				return;
 			}
 			Root.GetControl<Throbber>()?.TransactionEnd("CreateGuild");
-			if (response != null && response.Status == UserInterfaceRequestResponse.RequestStatus.Ok)
+			if (response != null && response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
 			{
 				Root.UpdateExtraPlayerProfile();
 				MenuStack.Pop();

@@ -924,7 +924,7 @@ namespace UserInterface.Menus.Guild
 			item.IsSelected = false;
 			item.Rank = item.PlayerInfo.GetRank();
 			item.Level = item.PlayerInfo.GetLevel();
-			item.LastLogin = item.PlayerInfo.GetSocialPlayerLastLogin();
+			item.LastLogin = item.PlayerInfo.GetLastLogin();
 
 			item.RefreshDisplay();
 			// The player's own row uses the local profile name instead of the clan record. It is

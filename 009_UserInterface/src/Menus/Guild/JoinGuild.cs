@@ -118,7 +118,7 @@ namespace UserInterface.Menus.Guild
             tf_input = new TextBase(); tf_input.Name = "tf_input";
             tf_input.FontName = "Roboto"; tf_input.FontSize = 50; tf_input.TextColor = 0x3a3532u; tf_input.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             tf_input.X = 144.0f; tf_input.Y = 198.0f; tf_input.Width = 820.0f; tf_input.Height = 39.0f;
-            tf_input.MaxChars = 12; tf_input.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.INPUT;
+            tf_input.MaxChars = 12; tf_input.TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.Input;
             mc_searchHolder.AddChild(tf_input);
             //Transparent rectangle over stage ↓ - id: mc_inputHitzone
             mc_inputHitzone = new Ixtarex.Engine.UI.Flash.Display.Sprite(); mc_inputHitzone.Name = "mc_inputHitzone";
@@ -282,7 +282,7 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("SearchGuild");
             switch (obj.Status)
             {
-                case Game.UserInterfaceRequestResponse.RequestStatus.Ok:
+                case Game.UserInterfaceRequestResponse.RequestStatus.Success:
                     int searchCount = guildComponent.GetSearchedClanCount(FromSearch);
                     // A name search with zero hits alerts the player, then falls back to the
                     // non-search set so the list is never left pointing at an empty search.
@@ -327,7 +327,7 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("SearchGuild");
             switch (obj.Status)
             {
-                case Game.UserInterfaceRequestResponse.RequestStatus.Ok:
+                case Game.UserInterfaceRequestResponse.RequestStatus.Success:
                     int searchCount = guildComponent.GetSearchedClanCount(FromSearch);
                     if (searchCount > 0)
                     {
@@ -368,7 +368,7 @@ namespace UserInterface.Menus.Guild
             Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("JoinGuild");
             switch (obj.Status)
             {
-                case Game.UserInterfaceRequestResponse.RequestStatus.Ok:
+                case Game.UserInterfaceRequestResponse.RequestStatus.Success:
                     // Confirming the success alert leads to the guild info screen. The extra
                     // profile is updated at once, without waiting for the answer.
                     Root.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert("guild.join_guild_confirmation", "guild.join_guild_title", "menu.common_btn_ok", "menu.common_btn_cancel", this.ShowResultScreenCallback);
@@ -378,8 +378,8 @@ namespace UserInterface.Menus.Guild
                     Root.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert("guild.join_guild_fail_timeout_body", "guild.recently_kicked_title",
                                                                                 "menu.common_btn_ok", "menu.common_btn_cancel");
                     break;
-                case Game.UserInterfaceRequestResponse.RequestStatus.Fail:
-                    if (obj.ClanOperationResult == Game.GameClanOperationResult.USER_BANNED_UNTIL_TIMESTAMP)
+                case Game.UserInterfaceRequestResponse.RequestStatus.Failure:
+                    if (obj.ClanOperationResult == Game.GameClanOperationResult.YouWereRecentlyKickedFromTheClan)
                     {
                         Newtonsoft.Json.Linq.JObject bannedTimestampOfPlayers = Game.ClanExtensions.GetClanKickedMembers(mc_guildInfo.Data);
                         // The kicked-members object is keyed by FedId, and a player with no entry
@@ -392,11 +392,11 @@ namespace UserInterface.Menus.Guild
                         string alertDescription = UserInterface.Managers.LocalizationManager.FromStringID("guild.recently_kicked_body") + "<br>" + UserInterface.Managers.LocalizationManager.FromStringID("menu.ultimateblitz_reset_label") + " " + Utilities.TextUtilities.FormatTime(restrictPeriod.TotalMilliseconds);
                         Root.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert(alertDescription, "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
-                    else if (obj.ClanOperationResult == Game.GameClanOperationResult.CLAN_FULL)
+                    else if (obj.ClanOperationResult == Game.GameClanOperationResult.MaximumNumberOfMembersAttained)
                     {
                         Root.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert("guild.join_guild_fail_full_body", "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
-                    else if (obj.ClanOperationResult == Game.GameClanOperationResult.PLAYER_LEFT_CLAN_RECENTLY)
+                    else if (obj.ClanOperationResult == Game.GameClanOperationResult.JoinInCooldown)
                     {
                         // The wait runs until the profile's next allowed join time. For example,
                         // NextAvailableClanJoin 18:30 against a server time of 18:00 leaves 30
@@ -405,7 +405,7 @@ namespace UserInterface.Menus.Guild
                         string alertDescription = UserInterface.Managers.LocalizationManager.FromStringID("guild.recently_kicked_body") + "<br>" + UserInterface.Managers.LocalizationManager.FromStringID("menu.ultimateblitz_reset_label") + " " + Utilities.TextUtilities.FormatTime(restrictPeriod.TotalMilliseconds);
                         Root.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert(alertDescription, "guild.recently_kicked_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }
-                    else if (obj.ClanOperationResult == Game.GameClanOperationResult.USER_NOT_APPROVED)
+                    else if (obj.ClanOperationResult == Game.GameClanOperationResult.WaitingRequestApproval)
                     {
                         Root.GetControl<UserInterface.Controls.GenericAlert.GenericAlert>().Alert("guild.join_guild_apply_confirm", "guild.join_guild_title", "menu.common_btn_ok", "menu.common_btn_cancel");
                     }

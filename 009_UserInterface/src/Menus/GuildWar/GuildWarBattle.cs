@@ -327,8 +327,8 @@ namespace UserInterface.Menus.GuildWar
 			list_attackTeamR1.TeamLoadouot.ItemCount = list_attackTeamR2.TeamLoadouot.ItemCount = 3;
 			list_attackTeamR1.OpponentLoadouot.ItemCount = list_attackTeamR2.OpponentLoadouot.ItemCount = 3;
 
-			string loadoutNameRound0 = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWarBase, "unassigned", "unassigned", "Round0");
-			string loadoutNameRound1 = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWarBase, "unassigned", "unassigned", "Round1");
+			string loadoutNameRound0 = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Round0");
+			string loadoutNameRound1 = Root.GetBridge<PlayerProfileBridge>().GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Round1");
 
 			Loadout loadoutRound0 = Root.GetBridge<PlayerProfileBridge>().GetTeamLoadout(loadoutNameRound0);
 			Loadout loadoutRound1 = Root.GetBridge<PlayerProfileBridge>().GetTeamLoadout(loadoutNameRound1);
@@ -426,8 +426,8 @@ namespace UserInterface.Menus.GuildWar
 				PlayerProfileBridge playerProfileBridge = Root.GetBridge<PlayerProfileBridge>();
 				// Despite the variable names, the "Defense" loadout fills the round 1 opponent
 				// list and "Defense2" fills round 2.
-				Loadout defenseLoadout2 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWarBase, "unassigned", "unassigned", "Defense"));
-				Loadout defenseLoadout = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWarBase, "unassigned", "unassigned", "Defense2"));
+				Loadout defenseLoadout2 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Defense"));
+				Loadout defenseLoadout = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Defense2"));
 
 				foreach (int champID in defenseLoadout2.TeamIds)
 				{
@@ -666,7 +666,7 @@ namespace UserInterface.Menus.GuildWar
 
 				switch (result.SubStatus)
 				{
-					case GuildWarMissionStatus.Ok:
+					case GuildWarMissionStatus.Success:
 
 						Root.GetBridge<SoundBridge>().StopVOSFX();
 						Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_battle");
@@ -678,14 +678,14 @@ namespace UserInterface.Menus.GuildWar
 						Root.Profile.GW_SetPreSelectedOpponent(_OpponentArgs);
 						Root.Profile.GW_SetGuildwarDataOutdated(false);
 						break;
-					case GuildWarMissionStatus.EnergyMissing:
+					case GuildWarMissionStatus.NotEnoughEnergy:
 						NotEnoughCurrencyPopUp popUp = new NotEnoughCurrencyPopUp("Energy", MenuStack, null, Root);
 						popUp.Name = "mc_notEnoughEnergy";
 						Root.LayerPopUps.AddChild(popUp);
 						popUp.Show();
 						break;
 
-					case GuildWarMissionStatus.GuildWarTimeOut:
+					case GuildWarMissionStatus.Failed:
 						root?.GetControl<GenericAlert>().Alert(
 							"guildwar.battle_error_war_ended",
 							"guildwar.error_war_ended_title",
@@ -693,7 +693,7 @@ namespace UserInterface.Menus.GuildWar
 							"menu.common_btn_cancel",
 							ConfirmationCallBack, hideCloseX: true);
 						break;
-					case GuildWarMissionStatus.PlayerNotInGuild:
+					case GuildWarMissionStatus.OppNotInClan:
 						root?.GetControl<GenericAlert>().Alert(
 							"guildwar.error_player_not_in_guild_body",
 							"guildwar.error_player_not_in_guild_title",
@@ -702,7 +702,7 @@ namespace UserInterface.Menus.GuildWar
 							ConfirmationCallBack, hideCloseX: true);
 						break;
 
-					case GuildWarMissionStatus.InvalidDefenseTeam:
+					case GuildWarMissionStatus.InvalidTeam:
 						// An invalid defense team forces the hub to reload before this screen
 						// closes.
 						Root?.MenuStack?.GetMenuByType<GuildWarHub>()?.ForceCriticalUpdate();

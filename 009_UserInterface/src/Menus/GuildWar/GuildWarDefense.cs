@@ -253,8 +253,8 @@ namespace UserInterface.Menus.GuildWar {
             this.list_defenseTeamR1.TeamLoadouot.ItemCount = list_defenseTeamR2.TeamLoadouot.ItemCount = 3;
 
             var playerProfileBridge = Root.GetBridge<PlayerProfileBridge>();
-            Game.PlayerProfileComponent.Loadout team1 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.LT_WFW, "unassigned", "unassigned", "Defense"));
-            Game.PlayerProfileComponent.Loadout team2 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.LT_WFW, "unassigned", "unassigned", "Defense2"));
+            Game.PlayerProfileComponent.Loadout team1 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Defense"));
+            Game.PlayerProfileComponent.Loadout team2 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Defense2"));
 
             // R2 is restored first with this flag set, so the select handler puts each saved R2
             // champion into R2 instead of filling R1. Once R2 holds three, the handler falls
@@ -453,8 +453,8 @@ namespace UserInterface.Menus.GuildWar {
         private void checkSetDefenseButtonEnable()
         {
             var playerProfileBridge = Root.GetBridge<PlayerProfileBridge>();
-            Game.PlayerProfileComponent.Loadout l_Defense = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.LT_WFW, "unassigned", "unassigned", "Defense"));
-            Game.PlayerProfileComponent.Loadout l_Defense2 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.LT_WFW, "unassigned", "unassigned", "Defense2"));
+            Game.PlayerProfileComponent.Loadout l_Defense = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Defense"));
+            Game.PlayerProfileComponent.Loadout l_Defense2 = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.GuildWar, "unassigned", "unassigned", "Defense2"));
 
             // ElementAtOrDefault gives 0 for an out-of-range leader index. 0 matches the "no
             // leader" value on the current side, so an unset leader on both sides counts as

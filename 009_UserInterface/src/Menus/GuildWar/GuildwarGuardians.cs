@@ -347,7 +347,7 @@ namespace UserInterface.Menus.GuildWar
 		#region player's model touch 
 		private void ModelTouchTapHandler(object sender, TouchEventArgs touchEvent)
 		{
-			Root?.GetBridge<AnimationBridge>().PlayAnimationAt(MorphemeMessage.ChampionWin_Start, 0);
+			Root?.GetBridge<AnimationBridge>().PlayAnimationAt(MorphemeMessage.Victory, 0);
 		}
 
 		private void ModelTouchMoveHandler(Ixtarex.Engine.Vector2 deltaPos)
@@ -633,10 +633,10 @@ namespace UserInterface.Menus.GuildWar
 							TweenMax.To(mc_scrollPane.Content, 350, tween_settings_pos2);
 						}
 
-						Root?.GetBridge<AnimationBridge>().PlayAnimationAt(MorphemeMessage.ChampionDance_Start, 0);
+						Root?.GetBridge<AnimationBridge>().PlayAnimationAt(MorphemeMessage.Victory, 0);
 						break;
 
-					case UserInterfaceRequestResponse.RequestStatus.REQUEST_FAILED:
+					case UserInterfaceRequestResponse.RequestStatus.Failure:
 						if (response.UpgradeGuardianStatus == PlayerProfileComponent.UpgradeGuardianResponse.UpgradeGuardianResponseStatus.NOT_ENOUGH_CURRENCY)
 						{
 							var _popup = new NotEnoughCurrencyPopUp("WarToken", MenuStack, null, Root, null);
@@ -646,7 +646,7 @@ namespace UserInterface.Menus.GuildWar
 						}
 						break;
 
-					case UserInterfaceRequestResponse.RequestStatus.TRANSACTION_FAILED:
+					case UserInterfaceRequestResponse.RequestStatus.Timeout:
 						Root?.TimeoutAlert();
 						break;
 				}
@@ -708,7 +708,7 @@ namespace UserInterface.Menus.GuildWar
 				var tween_settings_pos2 = new { Y = _offReqPos, ease = new EaseDelegate(Exponential.EaseIn) };
 				TweenMax.To(mc_scrollPane.Content, 350, tween_settings_pos2);
 			}
-			Root?.GetBridge<AnimationBridge>().PlayAnimationAt(MorphemeMessage.ChampionDance_Start, 0);
+			Root?.GetBridge<AnimationBridge>().PlayAnimationAt(MorphemeMessage.Victory, 0);
 		}
 
 		private int? GetUpgradePrice(int row, int level)
@@ -763,7 +763,7 @@ namespace UserInterface.Menus.GuildWar
 						RefreshData();
 						break;
 
-					case UserInterfaceRequestResponse.RequestStatus.TRANSACTION_FAILED:
+					case UserInterfaceRequestResponse.RequestStatus.Timeout:
 						Root?.TimeoutAlert();
 						break;
 				}
@@ -815,9 +815,9 @@ namespace UserInterface.Menus.GuildWar
 			var championVO = Root?.GetBridge<InventoryBridge>()?.GetPreviewChampion("guildwarguardian_neutral");
 			// The attack guardian is previewed in the player role and the defence guardian in the
 			// enemy role.
-			var role = CurrentTab == GuardiansTab.Attack ? Game.CharacterRole.PlayerChar : Game.CharacterRole.EnemyOpponent1;
+			var role = CurrentTab == GuardiansTab.Attack ? Game.CharacterRole.Player : Game.CharacterRole.Enemy;
 			Root?.GetBridge<AnimationBridge>().SpawnAllyEnemyCharacterAt(championVO.HeroID, 0,
-				role, MorphemeMessage.ChampionWin_Start);
+				role, MorphemeMessage.Victory);
 		}
 		#endregion
 

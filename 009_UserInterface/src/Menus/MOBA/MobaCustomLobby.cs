@@ -670,7 +670,7 @@ namespace UserInterface.Menus.MOBA
                 List<PlayerBoost> mobaBoosts = new List<PlayerBoost>();
                 foreach (PlayerStatBoostModifier boost in allBoosts)
                 {
-                    if (boost.Type == PlayerStats.Type.BOOST_MOBA_ELO_GAIN)
+                    if (boost.Type == PlayerStats.Type.PvpBoost)
                     {
                         mobaBoosts.Add(boost);
                     }
@@ -762,7 +762,7 @@ namespace UserInterface.Menus.MOBA
             List<PlayerBoost> mobaBoosts = new List<PlayerBoost>();
             foreach (PlayerStatBoostModifier boost in allBoosts)
             {
-                if (boost.Type == PlayerStats.Type.BOOST_MOBA_ELO_GAIN)
+                if (boost.Type == PlayerStats.Type.PvpBoost)
                 {
                     mobaBoosts.Add(boost);
                 }
@@ -786,7 +786,7 @@ namespace UserInterface.Menus.MOBA
                 {
                     //Not subscribed but does not have previous boost(was never sub). Show PopupSubscribe
                     PlayerStatBoostModifier boost = new PlayerStatBoostModifier();
-                    boost.Type = PlayerStats.Type.BOOST_MOBA_ELO_GAIN;
+                    boost.Type = PlayerStats.Type.PvpBoost;
                     // Setting the expiry one hour in the past (-3600 s) marks this made-up boost
                     // as already expired, so the popup shows it as inactive.
                     boost.Expiration = GameApplication.Instance.World.GetWorldServerTime().AddSeconds(-3600);
@@ -1024,7 +1024,7 @@ namespace UserInterface.Menus.MOBA
 
         private void OnInvitationConfirm(object sender, PopUpAnswer args)
         {
-            if (args.Action == PopUpAnswer.OkCancelAction.OK)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 MobaLobbyPlayerItem playerItem = args.Params as MobaLobbyPlayerItem;
                 _multiplayerBridge.InviteFriend(playerItem.FriendVO.Id, OnInvitationAnswered);

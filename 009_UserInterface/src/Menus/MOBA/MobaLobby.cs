@@ -722,7 +722,7 @@ namespace UserInterface.Menus.MOBA
 
                 if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
                 {
-                    Root.GetBridge<GameplayBridge>().ClearUnlockable(LevelType.MOBA, "");
+                    Root.GetBridge<GameplayBridge>().ClearUnlockable(LevelType.Moba, "");
                 }
 
                 // Outside the guest range the local player owns the room: kicking is enabled and
@@ -753,7 +753,7 @@ namespace UserInterface.Menus.MOBA
 
                 if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
                 {
-                    var time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.MOBA);
+                    var time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.Moba);
                     if (time.Milliseconds > 0)
                     {
                         mc_seasonEndTimer.Timer = time;
@@ -777,7 +777,7 @@ namespace UserInterface.Menus.MOBA
                     // return only that type or the cast throws.
                     switch (((PlayerStatBoostModifier)boost).Type)
                     {
-                        case global::Game.PlayerStats.Type.MOBA_BC_SUBSCRIPTION:
+                        case global::Game.PlayerStats.Type.AllMobaChampionsAvailable:
                             buffList.Add(boost);
                             break;
                     }
@@ -828,7 +828,7 @@ namespace UserInterface.Menus.MOBA
 
             if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
-                var time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.MOBA);
+                var time = Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(LevelType.Moba);
                 if (time.Milliseconds > 0)
                 {
                     // Unsubscribing first keeps repeated focus regains from stacking
@@ -903,7 +903,7 @@ namespace UserInterface.Menus.MOBA
                 return;
             }
             
-            if (args != null && args.Action == PopUpAnswer.Type.OK)
+            if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.SOLO;
                 // Params carries the tag given to the alert: "back" pops one menu, "shop" leaves
@@ -966,7 +966,7 @@ namespace UserInterface.Menus.MOBA
             {
                 switch (((PlayerStatBoostModifier)boost).Type)
                 {
-                    case global::Game.PlayerStats.Type.MOBA_BC_SUBSCRIPTION:
+                    case global::Game.PlayerStats.Type.AllMobaChampionsAvailable:
                         buffList2.Add(boost);
                             break;
                 }
@@ -1002,7 +1002,7 @@ namespace UserInterface.Menus.MOBA
                 else
                 {
                     PlayerStatBoostModifier buff = new PlayerStatBoostModifier();
-                    buff.Type = global::Game.PlayerStats.Type.MOBA_BC_SUBSCRIPTION;
+                    buff.Type = global::Game.PlayerStats.Type.AllMobaChampionsAvailable;
                     // No subscription is on sale, so a placeholder subscription boost is built
                     // that expired an hour before server time. The popup then shows it as
                     // inactive, under the inactive title set just after the push.
@@ -1027,7 +1027,7 @@ namespace UserInterface.Menus.MOBA
             var multiplayerBridge = Root.GetBridge<MultiplayerBridge>();
             //! Set up match
             multiplayerBridge.MultiplayerGameMode = multiplayerBridge.GameClientComponent.CurrentGameMode = GameMode.MOBA;
-            multiplayerBridge.GameClientComponent.CurrentLobbyType = LobbyType.CUSTOM;
+            multiplayerBridge.GameClientComponent.CurrentLobbyType = LobbyType.MobaCustom;
             multiplayerBridge.GetQueueRequest(null);
         }
 
@@ -1425,7 +1425,7 @@ namespace UserInterface.Menus.MOBA
         private void OnMatchQueueConfirmHandler(object sender, PopUpAnswer args)
         {
             // Only OK starts matchmaking; cancel leaves the lobby as it is.
-            if (args.Action == PopUpAnswer.Type.OK)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 StartMatchmacking();
             }
@@ -1440,7 +1440,7 @@ namespace UserInterface.Menus.MOBA
             
             // Flushes any pending alert, such as a confirmation that led here, before queueing.
             Root.GetControl<GenericAlert>().Flush();
-            if (this._multiplayerBridge.GameClientComponent.CurrentLobbyType == LobbyType.CUSTOM)
+            if (this._multiplayerBridge.GameClientComponent.CurrentLobbyType == LobbyType.MobaCustom)
             {
                 Root.GetControl<Throbber>().TransactionBegin("CustomMobaMatch", null, true);
                 this._multiplayerBridge?.GetQueueRequest(OnMatchQueued);
@@ -1541,7 +1541,7 @@ namespace UserInterface.Menus.MOBA
 
         private void OnInvitationConfirm(object sender, PopUpAnswer args)
         {
-            if (args.Action == PopUpAnswer.Type.OK)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 var item = args.Params as MobaLobbyPlayerItem;
 

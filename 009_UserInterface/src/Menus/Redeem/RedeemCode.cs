@@ -242,11 +242,11 @@ namespace UserInterface.Menus.Redeem
 
             switch (obj.SubStatus)
             {
-                case IrisRedeemStatus.Valid:
+                case IrisRedeemStatus.SUCCESS:
                     description = Stage.World.Localization.FormatString("android.iris_redeem_success");
                     break;
 
-                case IrisRedeemStatus.Failure:
+                case IrisRedeemStatus.FAILURE:
                     description = Stage.World.Localization.FormatString("android.iris_redeem_failure");
 
                     if (obj.ErrorMessage != null)
@@ -258,11 +258,11 @@ namespace UserInterface.Menus.Redeem
 
                     break;
 
-                case IrisRedeemStatus.Invalid:
+                case IrisRedeemStatus.INVALID:
                     description = Stage.World.Localization.FormatString("android.iris_redeem_invalid");
                     break;
 
-                case IrisRedeemStatus.Used:
+                case IrisRedeemStatus.USED:
                     description = Stage.World.Localization.FormatString("android.iris_redeem_used");
                     break;
             }
@@ -293,7 +293,7 @@ namespace UserInterface.Menus.Redeem
 
                     // Failure, Invalid and Used end at the alert. Only a valid code opens Rewards,
                     // and only after the player accepts.
-                    if (response.SubStatus == IrisRedeemStatus.Valid)
+                    if (response.SubStatus == IrisRedeemStatus.SUCCESS)
                     {
                         List<RewardVO> rewardsVO = new List<RewardVO>();
                         List<LevelRewardData> rewardData = new List<LevelRewardData>();

@@ -306,7 +306,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
 			RootManager rootManager = (RootManager)base.Stage.GetChildByName(Config.Global.RootName);
 			// With no CRM there is no component, and the rush button stays hidden.
 			GameCrmComponent userComponent = base.Stage.World.CRM != null ? base.Stage.World.CRM.GetUserComponent<GameCrmComponent>(rootManager.Profile.FedId) : null;
-			if(userComponent != null && userComponent.AreSpeedStonesActive() && base.ScenarioVO.LevelType == LevelType.DUNGEON_BOSS_BATTLE)
+			if(userComponent != null && userComponent.AreSpeedStonesActive() && base.ScenarioVO.LevelType == LevelType.Dungeon)
 			{
 				mc_bgFrame.ScaleX = 1.3f;
 				btn_battle.LabelAsset.Visible = true;
@@ -373,7 +373,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
 			GameplayBridge.Difficulty = base.MissionVO.Difficulties[(int)base.ScenarioVO.Difficulty].Level;
 			// With confirmation off, the rush starts at once under a throbber transaction.
 			// Otherwise the confirmation popup is pushed.
-			if(!rootManager.Profile.IsRushConfirmationActive(Game.LevelType.DUNGEON_BOSS_BATTLE))
+			if(!rootManager.Profile.IsRushConfirmationActive(Game.LevelType.Dungeon))
 			{
 				rootManager.GetControl<Throbber>().TransactionBegin("RushMission", null, true);
                 bridge.PlayLevel(new Action<StartMissionResult>(RushConfirmationPopUp.RushCallback), null, null, null, "unassigned", "unassigned", Difficulty._Rush, -1, null, true, false);

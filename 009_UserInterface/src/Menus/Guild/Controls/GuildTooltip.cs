@@ -338,7 +338,7 @@ namespace UserInterface.Menus.Guild.Controls
 
             // OTHER is treated as a timeout. The pending-request mark is dropped so the friend
             // button becomes touchable again.
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OTHER)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
                 Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 
@@ -355,7 +355,7 @@ namespace UserInterface.Menus.Guild.Controls
 
                 // ERROR responses are cast to FriendRequestResponse to read SubStatus.
                 // Sub-statuses other than these two show no alert.
-                if (((GameSocialComponent.FriendRequestResponse)obj).SubStatus == FriendRequestStatus.ALREADY_INVITED)
+                if (((GameSocialComponent.FriendRequestResponse)obj).SubStatus == FriendRequestStatus.AlreadyFriend)
                 {
                     Root.GetControl<GenericAlert>()
                     .Alert("menu.error_friends_request_already_sent",
@@ -364,7 +364,7 @@ namespace UserInterface.Menus.Guild.Controls
                         "menu.common_btn_cancel", null, false, false,
                         null, null, true, true);
                 }
-                else if (((GameSocialComponent.FriendRequestResponse)obj).SubStatus == FriendRequestStatus.MAX_REACHED)
+                else if (((GameSocialComponent.FriendRequestResponse)obj).SubStatus == FriendRequestStatus.TooManyFriends)
                 {
                     Root.GetControl<GenericAlert>()
                         .Alert("menu.error_friends_too_many_friends",
@@ -420,7 +420,7 @@ namespace UserInterface.Menus.Guild.Controls
                     if (GuildRefresh != null)
                         GuildRefresh(this, new EventArgs());
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.OTHER:
+                case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
                     break;
             }
@@ -453,7 +453,7 @@ namespace UserInterface.Menus.Guild.Controls
                     if (GuildRefresh != null)
                         GuildRefresh(this, new EventArgs());
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.OTHER:
+                case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
                     break;
             }
@@ -485,7 +485,7 @@ namespace UserInterface.Menus.Guild.Controls
                     if (GuildRefresh != null)
                         GuildRefresh(this, new EventArgs());
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.OTHER:
+                case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
                     break;
             }
@@ -627,7 +627,7 @@ namespace UserInterface.Menus.Guild.Controls
         {
             // Promoting an ELDER asks with the "guild.promote_officer" text; every other rank gets
             // the standard approval text.
-            if (Rank == ClanHierarchy.ELDER)
+            if (Rank == ClanHierarchy.Member)
             {
                 Root.GetControl<GenericAlert>()
                     .Alert(LocalizationManager.ParseStringID("guild.promote_officer", new Dictionary<string, object>

@@ -264,9 +264,9 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			var missionBridge = Root.GetBridge<MissionBridge>();
 			// A pending adventure dialog comes before team selection. This needs both the
 			// new-dialog flag and at least one ADVENTURE dialog.
-			if (missionBridge.HasNewDialog("unassigned", "unassigned") && missionBridge.GetMissionDialogs("unassigned", "unassigned", Game.DialogComponent.DialogTrigger.ADVENTURE).Count > 0)
+			if (missionBridge.HasNewDialog("unassigned", "unassigned") && missionBridge.GetMissionDialogs("unassigned", "unassigned", Game.DialogComponent.DialogTrigger.StartMission).Count > 0)
 			{
-				Root.MenuStack.Push(typeof(Dialog), Game.DialogComponent.DialogTrigger.ADVENTURE);
+				Root.MenuStack.Push(typeof(Dialog), Game.DialogComponent.DialogTrigger.StartMission);
 			} 
 			else
 			{

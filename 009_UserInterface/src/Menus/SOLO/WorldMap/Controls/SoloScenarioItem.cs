@@ -126,7 +126,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			}
 		}
 
-		public Difficulty Difficulty = Difficulty.NORMAL;
+		public Difficulty Difficulty = Difficulty.Normal;
 
 		/// <summary>
 		/// False if the visual states are not updated during a zone refresh.
@@ -202,7 +202,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			// The item itself does not take touches. Its children, such as btn_close and the
 			// buttons, do.
 			this.MouseEnabled = false;
-			this.Difficulty = Difficulty.NORMAL;
+			this.Difficulty = Difficulty.Normal;
 			
 
 			this.mc_holder = new Sprite();
@@ -571,7 +571,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			// Cycles NORMAL, then each following value up to LEGENDARY, then back to NORMAL. This
 			// relies on the enum values being consecutive. The cast below also relies on them
 			// matching the order of _difficullyLocIds.
-			Difficulty = Difficulty == Difficulty.LEGENDARY ? Difficulty.NORMAL : Difficulty + 1;
+			Difficulty = Difficulty == Difficulty.Nightmare ? Difficulty.Normal : Difficulty + 1;
 			btn_difficulty.LabelID = _difficullyLocIds[(int)Difficulty];
 
 			// The VO's difficulty is set before ItemCount, so the count and any items the list

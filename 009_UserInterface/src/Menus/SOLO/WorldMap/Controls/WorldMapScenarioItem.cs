@@ -520,9 +520,9 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				GameplayBridge.Difficulty = worldMapMissionItem.MissionVO.Difficulties[(int)this.ScenarioVO.Difficulty].Level;
 				rootManager.ActiveGameMode = RootManager.MenuGameMode.Scenario;
 				rootManager.GetBridge<UserInterface.Bridges.Sound.SoundBridge>().PlaySFX("sfx_ui_confirm");
-				if (rootManager.GetBridge<UserInterface.Bridges.Mission.MissionBridge>().HasNewDialog("unassigned", "unassigned") && rootManager.GetBridge<UserInterface.Bridges.Mission.MissionBridge>().GetMissionDialogs("unassigned", "unassigned", Game.DialogComponent.DialogTrigger.PRE_BATTLE).Count > 0)
+				if (rootManager.GetBridge<UserInterface.Bridges.Mission.MissionBridge>().HasNewDialog("unassigned", "unassigned") && rootManager.GetBridge<UserInterface.Bridges.Mission.MissionBridge>().GetMissionDialogs("unassigned", "unassigned", Game.DialogComponent.DialogTrigger.StartMission).Count > 0)
 				{
-					rootManager.MenuStack.Push(typeof(UserInterface.Menus.SOLO.Controls.Dialog), Game.DialogComponent.DialogTrigger.PRE_BATTLE);
+					rootManager.MenuStack.Push(typeof(UserInterface.Menus.SOLO.Controls.Dialog), Game.DialogComponent.DialogTrigger.StartMission);
 					return;
 				}
 				rootManager.MenuStack.Push(typeof(UserInterface.Menus.TeamSelection.TeamSelection), null);
@@ -545,8 +545,8 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			if (rootManager != null)
 			{
 				GameplayBridge bridge = rootManager.GetBridge<GameplayBridge>();
-				this._difficulty = (this._difficulty == Difficulty.Legendary) ? Difficulty.Normal : this._difficulty + 1;
-				bridge.SetDifficulyExposed(LevelType.SCENARIO, this.ScenarioVO.ScenarioID, this._difficulty);
+				this._difficulty = (this._difficulty == Difficulty.Nightmare) ? Difficulty.Normal : this._difficulty + 1;
+				bridge.SetDifficulyExposed(LevelType.Mission, this.ScenarioVO.ScenarioID, this._difficulty);
 			}
 			this.SetDifficulty(this._difficulty);
 		}
@@ -562,7 +562,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			if (rootManager != null)
 			{
 				GameplayBridge bridge = rootManager.GetBridge<GameplayBridge>();
-				DropInfosPopUp dropInfosPopUp = new DropInfosPopUp(bridge.GetDropTableInfo(LevelType.SCENARIO, this._scenarioVO.ScenarioID, "", null));
+				DropInfosPopUp dropInfosPopUp = new DropInfosPopUp(bridge.GetDropTableInfo(LevelType.Mission, this._scenarioVO.ScenarioID, "", null));
 				rootManager.LayerPopUps.AddChild(dropInfosPopUp);
 				dropInfosPopUp.Show();
 				bridge.SetLootTableExposed(this._scenarioVO.LevelType, this._scenarioVO.ScenarioID);
@@ -811,7 +811,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			RootManager rootManager = (RootManager)base.Stage?.GetChildByName(Global.RootName);
 			if (rootManager != null)
 			{
-				this.btn_difficulty.ShowRedDot = (!rootManager.GetBridge<GameplayBridge>().IsDifficulyExposed(LevelType.SCENARIO, this.ScenarioVO.ScenarioID, this._difficulty) && rootManager.GetBridge<GameplayBridge>().IsNewDifficulty(LevelType.SCENARIO, this.ScenarioVO.ScenarioID, this._difficulty));
+				this.btn_difficulty.ShowRedDot = (!rootManager.GetBridge<GameplayBridge>().IsDifficulyExposed(LevelType.Mission, this.ScenarioVO.ScenarioID, this._difficulty) && rootManager.GetBridge<GameplayBridge>().IsNewDifficulty(LevelType.Mission, this.ScenarioVO.ScenarioID, this._difficulty));
 			}
 			this.ScenarioVO.Difficulty = this._difficulty;
 			this.list_missions.ItemCount = this._scenarioVO.MissionCount;
