@@ -102,5 +102,11 @@ namespace Game
 			ItemName itemName;
 			return !string.IsNullOrEmpty(name) && Enum.TryParse(name.ToUpper(), true, out itemName) ? itemName : ItemName.undefined;
 		}
+
+		// A profile in its first session: its first login stamped its creation at that login.
+		bool IsNewProfile(PlayerProfileComponent profile)
+		{
+			return profile.CreatedDate == profile.LastLogin;
+		}
 	}
 }
