@@ -188,11 +188,10 @@ namespace Game
         /// Count is the number of elements including Neutral and must stay last.
         /// </summary>
         Count = 6,
-        // The names the UI gives: no element, a boss's own mark, and the neutral element.
+        // The names the UI gives: no element and a boss's own mark.
         None = -1,
         NONE = None,
         Boss = -2,
-        Universal = Neutral,
     }
 
     public enum ElixirCombinationStatus

@@ -30,8 +30,6 @@ namespace Game
         // sets them.
         GameMode_CRM = 17,
         GameMode_CRM_OilBattle = 18,
-        // The co-op mode under the name the UI's second screen gives it.
-        CompetitiveCoop = COOP,
     }
 
     /// <summary>
@@ -67,8 +65,6 @@ namespace Game
         /// Count is the number of real difficulties and must stay last for loops and array sizes.
         /// </summary>
         Count,
-        // The hardest difficulty under the name the UI gives it.
-        Brutal = Nightmare,
     }
 
     [Scriptable]

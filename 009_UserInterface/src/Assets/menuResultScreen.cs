@@ -10,6 +10,8 @@ namespace UserInterface.Assets
 		{
 		}
 
+		public static string victoryStripe = "menuResultScreen/victoryStripe.png";
+
 		public static string resultScreen_frame_infos = "menuResultScreen/resultScreen_frame_infos.png";
 
 		public static string resultScreen_separator = "menuResultScreen/resultScreen_separator.png";

@@ -82,6 +82,12 @@ namespace UserInterface.Components
             }
         }
 
+        /// <summary>Mixes the colour in (percent of it) over the image.</summary>
+        public void Tint(uint color, float percent = 100f)
+        {
+            UserInterface.Utilities.Colorize.Tint(this, color, percent);
+        }
+
         public void Center(float ratio = 0.5f)
         {
             // Ratio is the fraction of the size shifted left and up: Width 200 with 0.5 gives X =

@@ -1,4 +1,5 @@
 using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface.Bridges.Sound;
 using UserInterface.Config;
 using UserInterface.Utilities;
 
@@ -14,6 +15,16 @@ namespace UserInterface.Components
 
 		/// <summary>When set, showing the pop-up fades the blocker in.</summary>
 		public bool AnimateBlocker { get; set; } = true;
+
+		/// <summary>The sound played when the pop-up shows (none when empty).</summary>
+		public string SFXShow { get; set; }
+
+		/// <summary>Whether the blocker is shown under the content.</summary>
+		public bool ShowBlocker
+		{
+			get { return mc_blocker.Visible; }
+			set { mc_blocker.Visible = value; }
+		}
 
 		public float BlockerAlpha
 		{
@@ -35,6 +46,8 @@ namespace UserInterface.Components
 		public override void Show()
 		{
 			base.Show();
+			if (!string.IsNullOrEmpty(SFXShow))
+				Root?.GetBridge<SoundBridge>()?.PlaySFX(SFXShow);
 			if (AnimateBlocker)
 			{
 				float alpha = BlockerAlpha;

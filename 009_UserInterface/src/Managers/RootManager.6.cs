@@ -249,8 +249,8 @@ namespace UserInterface.Managers
                         this.mc_extraChampionPortrait.AddChild((DisplayObject)bitmapBase2);
 
                         // The enemy loadout is requested with no level type, "unassigned"
-                        // identifiers and Brutal difficulty.
-                        List<ChampionVO> enemyLoadout = this.GetBridge<GameplayBridge>().GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Brutal);
+                        // identifiers and the hardest difficulty (Nightmare).
+                        List<ChampionVO> enemyLoadout = this.GetBridge<GameplayBridge>().GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Nightmare);
                         // The fixed guardian opponent is used only while the tutorial runs, the
                         // profile has zero XP and the loadout is empty. Outside co-op, every other
                         // case reads enemyLoadout[0], so the loadout must hold at least one entry.
@@ -263,7 +263,7 @@ namespace UserInterface.Managers
                         this.mc_extraBossPortrait.Y = 176f;
                         this.mc_extraBossPortrait.ScaleX = this.mc_extraBossPortrait.ScaleY = 1.15f;
                         this.mc_extraBossPortrait.GameMode = this.Stage.World.GetGlobalComponent<Game.GameplayComponent>().GameMode;
-                        if (this.Stage.World.GetGlobalComponent<Game.GameplayComponent>().GameMode == Game.GameMode.CompetitiveCoop)
+                        if (this.Stage.World.GetGlobalComponent<Game.GameplayComponent>().GameMode == Game.GameMode.COOP)
                         {
                             // The co-op boss hero ID is "bossdragoncoop_" followed by the boss
                             // element name in lower case.
@@ -332,7 +332,7 @@ namespace UserInterface.Managers
                         this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_opponentElementHolder);
                         // Co-op takes its elements from the active boss event; other modes take
                         // them from the enemy loadout.
-                        if (this.Stage.World.GetGlobalComponent<Game.GameplayComponent>().GameMode == Game.GameMode.CompetitiveCoop)
+                        if (this.Stage.World.GetGlobalComponent<Game.GameplayComponent>().GameMode == Game.GameMode.COOP)
                         {
                             this.ShowExtraElementIcons();
                         }
@@ -381,9 +381,9 @@ namespace UserInterface.Managers
                 elementIcon.X = 0.0f;
                 this.mc_opponentElementHolder.AddChild((DisplayObject)elementIcon);
             }
-            // A Universal boss has no recommended element to show, so the team label is hidden.
+            // A neutral boss has no recommended element to show, so the team label is hidden.
             // The recommendation is still computed but no icon is added.
-            this.tf_teamElementLabel.Visible = bossElement != Game.Element.Universal;
+            this.tf_teamElementLabel.Visible = bossElement != Game.Element.Neutral;
             Game.Element recommendedElement = missionBridge.GetRecommendedElement(bossElement);
             if (!this.tf_teamElementLabel.Visible)
                 return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Flash.Display;
 
@@ -94,6 +95,26 @@ namespace UserInterface.Utilities
 			tweens.Add(tween);
 			engineTween.Start();
 			return tween;
+		}
+
+		/// <summary>A tween whose settings are the properties (or fields) of an object, by name.</summary>
+		public static TweenLite To(object target, float duration, object args, int tag = int.MinValue, object token = null)
+		{
+			if (args is TweenLiteArgs liteArgs)
+				return To(target, duration, liteArgs, tag, token);
+			return Start(new TweenLite(), target, duration, ToValues(args), false, tag, token);
+		}
+
+		protected static Dictionary<string, object> ToValues(object args)
+		{
+			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			if (args == null)
+				return values;
+			foreach (PropertyInfo p in args.GetType().GetProperties())
+				values[p.Name] = p.GetValue(args);
+			foreach (FieldInfo f in args.GetType().GetFields())
+				values[f.Name] = f.GetValue(args);
+			return values;
 		}
 
 		private static Dictionary<string, object> ToValues(TweenLiteArgs args)

@@ -17,18 +17,6 @@ namespace UserInterface.Utilities
 			return Start(new TweenMax(), target, duration, ToValues(args), true, int.MinValue, null);
 		}
 
-		private static Dictionary<string, object> ToValues(object args)
-		{
-			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-			if (args == null)
-				return values;
-			foreach (PropertyInfo p in args.GetType().GetProperties())
-				values[p.Name] = p.GetValue(args);
-			foreach (FieldInfo f in args.GetType().GetFields())
-				values[f.Name] = f.GetValue(args);
-			return values;
-		}
-
 		public static void KillAll()
 		{
 			foreach (ITween tween in tweens.ToArray())

@@ -32,6 +32,19 @@ namespace Ixtarex.Engine
 			MenuManager.IGBShowGameUpdate();
 		}
 
+		// The store's own review prompt is the host's: none can be shown here.
+		public bool CanShowNativeReviewPrompt() => false;
+
+		public void ShowNativeReviewPrompt()
+		{
+		}
+
+		/// <summary>The game's rating page, in the in-game browser.</summary>
+		public void ShowGameReview()
+		{
+			MenuManager.IGBShowRating();
+		}
+
 		public void ShowMaintenanceNotice()
 		{
 			MenuManager.IGBShowNews();

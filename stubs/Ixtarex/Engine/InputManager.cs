@@ -79,11 +79,13 @@ namespace Ixtarex.Engine
 
 		public static bool IsGamepadConnected(int index) => connectedGamepads.Contains(index);
 
-		public static bool IsCursorVisible { get; private set; } = true;
+		static bool cursorVisible = true;
+
+		public static bool IsCursorVisible() => cursorVisible;
 
 		public static void ShowCursor(bool visible)
 		{
-			IsCursorVisible = visible;
+			cursorVisible = visible;
 		}
 
 		/// <summary>What the host reports: input from a device, a gamepad's input, a gamepad (un)plugged.</summary>

@@ -1,4 +1,5 @@
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Geom;
 
 namespace Ixtarex.Engine.UI.Controls
 {
@@ -17,6 +18,9 @@ namespace Ixtarex.Engine.UI.Controls
 			Top,
 			Bottom,
 			Center,
+			// Against the top or bottom of the viewport (the stage) as the control's parent sees it.
+			TOP_P,
+			BOTTOM_P,
 			TOP = Top,
 			BOTTOM = Bottom,
 			CENTER = Center
@@ -32,6 +36,12 @@ namespace Ixtarex.Engine.UI.Controls
 			RIGHT = Right,
 			CENTER = Center
 		}
+
+		/// <summary>
+		/// The control's box (in its own space) that the anchors place; empty: the control's size
+		/// from its origin.
+		/// </summary>
+		public Rectangle AnchorBounds { get; set; }
 
 		public VAnchorType VAnchor { get; protected set; }
 		public HAnchorType HAnchor { get; protected set; }
@@ -56,11 +66,15 @@ namespace Ixtarex.Engine.UI.Controls
 			VPadding = padding;
 			if (Stage == null)
 				return;
+			bool bounded = AnchorBounds.Width > 0 || AnchorBounds.Height > 0;
+			float top = bounded ? AnchorBounds.Y : 0f, height = bounded ? AnchorBounds.Height : Height;
 			switch (anchor)
 			{
-				case VAnchorType.Top: Y = padding; break;
-				case VAnchorType.Bottom: Y = Stage.StageHeight - Height - padding; break;
-				case VAnchorType.Center: Y = (Stage.StageHeight - Height) * 0.5f + padding; break;
+				case VAnchorType.Top: Y = padding - top; break;
+				case VAnchorType.Bottom: Y = Stage.StageHeight - height - padding - top; break;
+				case VAnchorType.Center: Y = (Stage.StageHeight - height) * 0.5f + padding - top; break;
+				case VAnchorType.TOP_P: Y = ViewportY(0f) + padding - top; break;
+				case VAnchorType.BOTTOM_P: Y = ViewportY(Stage.StageHeight) - height - padding - top; break;
 			}
 		}
 
@@ -70,12 +84,27 @@ namespace Ixtarex.Engine.UI.Controls
 			HPadding = padding;
 			if (Stage == null)
 				return;
+			bool bounded = AnchorBounds.Width > 0 || AnchorBounds.Height > 0;
+			float left = bounded ? AnchorBounds.X : 0f, width = bounded ? AnchorBounds.Width : Width;
 			switch (anchor)
 			{
-				case HAnchorType.Left: X = padding; break;
-				case HAnchorType.Right: X = Stage.StageWidth - Width - padding; break;
-				case HAnchorType.Center: X = (Stage.StageWidth - Width) * 0.5f + padding; break;
+				case HAnchorType.Left: X = padding - left; break;
+				case HAnchorType.Right: X = Stage.StageWidth - width - padding - left; break;
+				case HAnchorType.Center: X = (Stage.StageWidth - width) * 0.5f + padding - left; break;
 			}
+		}
+
+		/// <summary>The stage's height y in the parent's space.</summary>
+		private float ViewportY(float y)
+		{
+			return Parent != null ? Parent.GlobalToLocal(new Vector2(0f, y)).Y : y;
+		}
+
+		/// <summary>Takes the control's content box as the bounds the anchors place, and places it again.</summary>
+		public void UpdateAnchorBound()
+		{
+			AnchorBounds = LocalBounds;
+			UpdateLayout();
 		}
 
 		/// <summary>Places the control again against its anchors (after the stage is resized).</summary>

@@ -148,6 +148,13 @@ namespace Ixtarex.Engine.UI.Controls
             ItemHold?.Invoke(this, eventArgs);
         }
 
+        /// <summary>Empties the list: no item is left, none selected.</summary>
+        public void ClearAllItems()
+        {
+            SelectedIndexes = new int[0];
+            ItemCount = 0;
+        }
+
         public int ItemCount
         {
             get

@@ -38,7 +38,7 @@ namespace Ixtarex.Engine.UI.VFX
 			World = world;
 		}
 
-		public VFX GetInstance(string fileName, ReleaseMode releaseMode)
+		public VFX GetInstance(string fileName, ReleaseMode releaseMode = ReleaseMode.DEFAULT)
 		{
 			Stack<VFX> pool;
 			if (_released.TryGetValue(fileName, out pool) && pool.Count > 0)

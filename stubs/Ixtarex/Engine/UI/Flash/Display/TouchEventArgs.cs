@@ -26,6 +26,13 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			EVT_TOUCH_RELEASE_CAPTURE
 		}
 
+		/// <summary>The display object touched.</summary>
+		public new DisplayObject Target
+		{
+			get { return base.Target as DisplayObject; }
+			set { base.Target = value; }
+		}
+
 		public TouchType Type { get; private set; }
 		public bool Movable { get; private set; }
 		public int TouchId { get; private set; }
