@@ -27,9 +27,8 @@ namespace UserInterface.Menus.HUD
             // own map, between 1 and 123.
             switch (token)
             {
-                // Tokens 1 to 99 read members through this, and tokens 100 to 123 read members
-                // through base. The order follows the map, so new entries should take the next
-                // free number in both places.
+                // Tokens 1 to 123 read members through this. The order follows the map, so new
+                // entries should take the next free number in both places.
                 case 1:// _gameMode
                     return this._gameMode;
                 case 2:// _hudComponent
@@ -108,9 +107,6 @@ namespace UserInterface.Menus.HUD
                     return this.tf_encounterText;
                 case 39:// mc_blocker
                     return this.mc_blocker;
-                // From this token on, the value is read through base rather than this. If a member
-                // of the same name is added to this class later, these cases still return the base
-                // member.
                 case 40:// btn_skipTransition
                     return this.btn_skipTransition;
                 case 41:// mc_fade
@@ -232,53 +228,53 @@ namespace UserInterface.Menus.HUD
                 case 99:// isTacticalActive
                     return this.isTacticalActive;
                 case 100:// TransitionID
-                    return base.TransitionID;
+                    return this.TransitionID;
                 case 101:// ChampionIntroID
-                    return base.ChampionIntroID;
+                    return this.ChampionIntroID;
                 case 102:// HasBeenPaused
-                    return base.HasBeenPaused;
+                    return this.HasBeenPaused;
                 case 103:// IsTacticalModeOn
-                    return base.IsTacticalModeOn;
+                    return this.IsTacticalModeOn;
                 case 104:// DebugHasShownTutorial
-                    return base.DebugHasShownTutorial;
+                    return this.DebugHasShownTutorial;
                 case 105:// HealthBarPositionModifier
-                    return base.HealthBarPositionModifier;
+                    return this.HealthBarPositionModifier;
                 case 106:// IphonexEdgeOffset
-                    return base.IphonexEdgeOffset;
+                    return this.IphonexEdgeOffset;
                 case 107:// IphonexLeftInputOffset
-                    return base.IphonexLeftInputOffset;
+                    return this.IphonexLeftInputOffset;
                 case 108:// IphonexRightInputOffset
-                    return base.IphonexRightInputOffset;
+                    return this.IphonexRightInputOffset;
                 case 109:// IphonexLeftCameraOffset
-                    return base.IphonexLeftCameraOffset;
+                    return this.IphonexLeftCameraOffset;
                 case 110:// IphonexRightCameraOffset
-                    return base.IphonexRightCameraOffset;
+                    return this.IphonexRightCameraOffset;
                 case 111:// TransitionTypes
-                    return base.TransitionTypes;
+                    return this.TransitionTypes;
                 case 112:// IsInTransition
-                    return base.IsInTransition;
+                    return this.IsInTransition;
                 case 113:// TouchMapVisibilityStack
-                    return base.TouchMapVisibilityStack;
+                    return this.TouchMapVisibilityStack;
                 case 114:// MissionTimer
-                    return base.MissionTimer;
+                    return this.MissionTimer;
                 case 115:// EncounterTextSize
-                    return base.EncounterTextSize;
+                    return this.EncounterTextSize;
                 case 116:// EncounterAnimationDelay
-                    return base.EncounterAnimationDelay;
+                    return this.EncounterAnimationDelay;
                 case 117:// EncounterAnimationDuration
-                    return base.EncounterAnimationDuration;
+                    return this.EncounterAnimationDuration;
                 case 118:// EncounterAnimationScale
-                    return base.EncounterAnimationScale;
+                    return this.EncounterAnimationScale;
                 case 119:// EncounterText
-                    return base.EncounterText;
+                    return this.EncounterText;
                 case 120:// HasExitedHUD
-                    return base.HasExitedHUD;
+                    return this.HasExitedHUD;
                 case 121:// BossHealthBars
-                    return base.BossHealthBars;
+                    return this.BossHealthBars;
                 case 122:// TouchMap
-                    return base.TouchMap;
+                    return this.TouchMap;
                 case 123:// DebugDrawTouchMap
-                    return base.DebugDrawTouchMap;
+                    return this.DebugDrawTouchMap;
             }
 
             // A token with no case at level zero fails loudly rather than returning null. That way

@@ -15,6 +15,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Tutorial;
+using UserInterface.Components;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Managers;
 using UserInterface.Utilities;

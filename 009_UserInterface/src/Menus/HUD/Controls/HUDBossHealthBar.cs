@@ -3,6 +3,7 @@
 namespace UserInterface.Menus.HUD.Controls
 {
 	using System;
+	using Ixtarex.Aspects;
 	using System.Collections.Generic;
 	using System.Linq;
 	using Game;
