@@ -13,7 +13,7 @@ namespace Game
 
 		// A player's state in one bingo event, saved with the profile: its grid of tasks, which
 		// the player has seen.
-		public class BingoEventDataState
+		public partial class BingoEventDataState
 		{
 			public class Task
 			{
