@@ -14,15 +14,16 @@ namespace Game
 	/// </summary>
 	public partial class ArenaTableComponent : Component
 	{
-		// A league of an event: reached from MinScore, and only within MaxRank when it has one.
+		// A league of an event: reached from MinimumPoints, and only within the rank MinimumRank
+		// when it has one (the names the leagues' screens read).
 		public class LeagueInfo
 		{
 			public PlayerProfileComponent.EventType EventType { get; set; }
 			public int Index { get; set; }
-			public string Name { get; set; }
+			public string StringLeagueName { get; set; }
 			public string LeagueImagePath { get; set; }
-			public int MinScore { get; set; }
-			public int MaxRank { get; set; }
+			public int MinimumPoints { get; set; }
+			public int MinimumRank { get; set; }
 			public int CurrencyWon { get; set; }
 		}
 
@@ -116,7 +117,7 @@ namespace Game
 		// too; null below every league.
 		public LeagueInfo GetLeagueInfo(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType, int rank, int score, int bonus = 0)
 		{
-			return GetLeagueDefinitions(eventType).LastOrDefault(x => score + bonus >= x.MinScore && (x.MaxRank <= 0 || (rank > 0 && rank <= x.MaxRank)));
+			return GetLeagueDefinitions(eventType).LastOrDefault(x => score + bonus >= x.MinimumPoints && (x.MinimumRank <= 0 || (rank > 0 && rank <= x.MinimumRank)));
 		}
 
 		static LevelRewardData ToReward(RewardRow row, PlayerProfileComponent profile)

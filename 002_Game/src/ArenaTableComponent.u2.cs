@@ -73,8 +73,8 @@ namespace Game
 			return GetLeagueDefinitions(PlayerProfileComponent.EventType.Guildwar).Select(l => new GuildwarLeagueInfo
 			{
 				LeagueImagePath = l.LeagueImagePath,
-				StringLeagueName = l.Name,
-				MinimumRank = l.MaxRank.ToString(),
+				StringLeagueName = l.StringLeagueName,
+				MinimumRank = l.MinimumRank.ToString(),
 				RewardTable = ToDisplay(rewards.Where(x => x.EventType == PlayerProfileComponent.EventType.Guildwar && x.League == l.Index)).Select(r => new GuildwarLeagueReward
 				{
 					RewardDisplayType = r.RewardDisplayType,

@@ -25,6 +25,9 @@ namespace Game
 			// The names that the renaming's readers give Success and a request lost on its way.
 			SUCCEED = Success,
 			ERROR = Timeout,
+			// The social and compliance bridges' names for a failure and a timeout.
+			Failed = Failure,
+			FailWithTimeout = Timeout,
 			// The names that the captcha's and the rewards' readers give Success and Timeout.
 			SUCCESS = Success,
 			TIMEOUT = Timeout,

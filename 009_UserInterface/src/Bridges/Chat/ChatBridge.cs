@@ -981,7 +981,7 @@ namespace UserInterface.Bridges.Chat
                 // Reached only when the partner is not a guild member or there is no guild.
                 if (ret == null)
                 {
-                    var item = Root.GetBridge<SocialBridge>().GetItem((int)FriendsSubScreen.Friends, priv.FedId) as FriendVO;
+                    var item = Root.GetBridge<SocialBridge>().GetItem((int)SocialCategory.Friend, priv.FedId) as FriendVO;
                     if (item.FedID != null)
                     {
                         ret = new ChatUserVO(item);
@@ -1033,7 +1033,7 @@ namespace UserInterface.Bridges.Chat
 
                 if (ret == null)
                 {
-                    var item = Root.GetBridge<SocialBridge>().GetItem((int)FriendsSubScreen.Friends, priv.FedId) as FriendVO;
+                    var item = Root.GetBridge<SocialBridge>().GetItem((int)SocialCategory.Friend, priv.FedId) as FriendVO;
                     if (item.FedID != null)
                     {
                         ret = new ChatUserVO(item);

@@ -349,7 +349,7 @@ namespace UserInterface.Bridges.LiveOps
 		{
 			// Marks the pointcut AVAILABLE locally until the ads component reports its real state.
 			// With clean set, the pointcut is removed first so that it is registered again.
-			InitAdState(pointcut, GameAdsComponent.AdState.AVAILABLE);
+			InitAdState(pointcut, GameAdsComponent.AdState.Available);
 			if(clean)
 			{
 				List<string> pointcuts = new List<string>();
@@ -364,7 +364,7 @@ namespace UserInterface.Bridges.LiveOps
 		{
 			for(int i = 0; i < pointcuts.Count; i++)
 			{
-				InitAdState(pointcuts[i], GameAdsComponent.AdState.AVAILABLE);				
+				InitAdState(pointcuts[i], GameAdsComponent.AdState.Available);				
 			}
 			if(clean)
 			{

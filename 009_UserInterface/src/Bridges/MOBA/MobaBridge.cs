@@ -5,6 +5,7 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
+using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -103,7 +103,7 @@ namespace UserInterface.Bridges.Quest.VO
 			this.TitleStrId = rawData.StringIdTitle;
 			this.DescriptionStrId = rawData.StringIdDesc;
 			this.IsCompleted = rawData.Completed;
-			this.IsClaimed = (rawData.state == AchievementState.State.CLAIMED);
+			this.IsClaimed = (rawData.state == AchievementState.State.Claimed);
 			// A null IsOptional counts as not optional.
 			bool? isOptional = rawData.IsOptional;
 			bool flag = isOptional != null;
