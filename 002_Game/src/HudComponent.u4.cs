@@ -155,6 +155,9 @@ namespace Game
 		// The menu the hub asks for, as "menu" or "menu:param".
 		public event EventHandler<string> SocialHUBRequestMenuEvent;
 		public event EventHandler<SocialHUBChestStatusEventArgs> SocialHUBChestStatusEvent;
+		public event EventHandler<MainLoop.Orientation> OrientationChangedEvent;
+		// The hub pushed a menu over itself.
+		public event EventHandler SocialHubPushMenuEvent;
 		public event UpdateSocialHUBLeaderboardNameDelegate UpdateSocialHUBLeaderboardName;
 		public event Action<object> RemoveSocialHUBLeaderboardName;
 		public event GetSocialHUBIconUIBitmapDelegate GetSocialHUBIconUIBitmap;
@@ -261,6 +264,13 @@ namespace Game
 		public event EventHandler<string> SocialHUBFeaturePressed;
 
 		public void OnPressSocialHUBFeature(string feature) => SocialHUBFeaturePressed?.Invoke(this, feature);
+
+		public void DispatchSocialHubPushMenu() => SocialHubPushMenuEvent?.Invoke(this, EventArgs.Empty);
+
+		/// <summary>
+		/// The device turned: the HUD lays itself out again.
+		/// </summary>
+		public void OnOrientationChanged(MainLoop.Orientation orientation) => OrientationChangedEvent?.Invoke(this, orientation);
 
 		/// <summary>
 		/// Asks the HUD for a talent among these: the task ends with the talent the player picks

@@ -55,5 +55,68 @@ namespace Game
 		{
 			SelectedDirectTargetingCharacter = character;
 		}
+
+		/// <summary>
+		/// A HUD button's state as the player drags it: the drag's ratio of the button's reach.
+		/// </summary>
+		public class ButtonState
+		{
+			public Vector2 Ratio { get; set; }
+
+			public bool IsDragging { get; set; }
+
+			public bool IsDisabled { get; set; }
+		}
+
+		// The move joystick's state, and each skill button's.
+		public ButtonState JoystickState { get; } = new ButtonState();
+
+		public Dictionary<HudSkillButtonId, ButtonState> SkillButtonStates { get; } = new Dictionary<HudSkillButtonId, ButtonState>();
+
+		// A skill button dragged over its cancel zone or its auto-mode lock zone.
+		public bool IsInCancelZone { get; set; }
+
+		public bool IsInLockZone { get; set; }
+
+		// Where the player touches the screen (ratios of its size) and whether the touch is down;
+		// the same for the MOBA's camera drag and for a skill's aim moved over the screen.
+		public Vector2 ScreenTouchPosition { get; private set; }
+
+		public bool IsScreenTouched { get; private set; }
+
+		public Vector2 CameraDragPosition { get; private set; }
+
+		public bool IsCameraDragged { get; private set; }
+
+		public Vector2 SkillHoverPosition { get; private set; }
+
+		public void UpdateJoystickButton(Vector2 ratio, bool isDragging)
+		{
+			JoystickState.Ratio = ratio;
+			JoystickState.IsDragging = isDragging;
+		}
+
+		public void UpdateSkillButton(HudSkillButtonId id, Vector2 ratio, bool isDragging, bool isDisabled)
+		{
+			if (!SkillButtonStates.TryGetValue(id, out ButtonState state))
+				SkillButtonStates[id] = state = new ButtonState();
+			state.Ratio = ratio;
+			state.IsDragging = isDragging;
+			state.IsDisabled = isDisabled;
+		}
+
+		public void ScreenTouch(Vector2 position, bool isTouched)
+		{
+			ScreenTouchPosition = position;
+			IsScreenTouched = isTouched;
+		}
+
+		public void MOBACameraDragZone(Vector2 position, bool isDragged)
+		{
+			CameraDragPosition = position;
+			IsCameraDragged = isDragged;
+		}
+
+		public void HoverMoveSkill(Vector2 position) => SkillHoverPosition = position;
 	}
 }

@@ -32,7 +32,7 @@ namespace UserInterface.Menus.Chat
 		{
 			base.Init();
 			_chatBridge = Root.GetBridge<ChatBridge>();
-			list_chat = new ScrollableListBase(ListStrategies.STRATEGY_LIST, typeof(ChatItem), new Rectangle(0f, 0f, 1952f, 875f), new Rectangle(0f, 0f, 1952f, 875f));
+			list_chat = new ScrollableListBase(ListStrategies.VERTICAL, typeof(ChatItem), new Rectangle(0f, 0f, 1952f, 875f), new Rectangle(0f, 0f, 1952f, 875f));
 			list_chat.Name = "list_chat";
 			list_chat.X = 48f;
 			list_chat.Y = 176f;

@@ -72,7 +72,7 @@ namespace UserInterface.Menus.Chat
 			list_filterTabs.CreateItemFunction = FilterTabButtonCreateHandler;
 			mc_holder.AddChild(list_filterTabs);
 			var playerListBounds = new Rectangle(0, 0, 700, 609);
-			list_players = new ScrollableListBase(Ixtarex.Engine.UI.Controls.ListStrategies.Vertical, typeof(PrivateChatPlayerItem), playerListBounds);
+			list_players = new ScrollableListBase(Ixtarex.Engine.UI.Controls.ListStrategies.VERTICAL, typeof(PrivateChatPlayerItem), playerListBounds);
 			list_players.Name = "list_players";
 			list_players.X = 45;
 			list_players.Y = 185;
@@ -247,9 +247,9 @@ namespace UserInterface.Menus.Chat
 				itemToTap.IsAvailable = false;
 				// The throbber transaction wraps the invite call; begin and end must share the
 				// "InviteToPrivateChat" key.
-				Root.GetControl<Controls.Throbber.Throbber>().TransactionBegin("InviteToPrivateChat", null, true);
+				Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionBegin("InviteToPrivateChat", null, true);
 				RootManager.RootInstance.GetBridge<ChatBridge>().InviteToPrivateChat(itemToTap.FriendVO.FedID);
-				Root.GetControl<Controls.Throbber.Throbber>().TransactionEnd("InviteToPrivateChat");
+				Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("InviteToPrivateChat");
 				// OnUpdate fires before Hide so the owner can refresh while this pop-up is still
 				// attached.
 				OnUpdate?.Invoke();

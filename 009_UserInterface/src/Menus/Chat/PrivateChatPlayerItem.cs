@@ -15,6 +15,7 @@ using UserInterface.Bridges.Social.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.FreemiumBar.Controls;
+using UserInterface.Controls.Social;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 

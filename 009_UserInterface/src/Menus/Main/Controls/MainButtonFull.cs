@@ -60,10 +60,10 @@ namespace UserInterface.Menus.Main.Controls
       tf_disabled.TextColor = 15396086U;
       tf_disabled.StringID = "";
       AddChild(tf_disabled);
-      mc_newsIcon.X = 40f;
-      mc_newsIcon.Y = 15f;
-      mc_newsIcon.ScaleX = 1.5f;
-      mc_newsIcon.ScaleY = 1.5f;
+      AssetRedDot.X = 40f;
+      AssetRedDot.Y = 15f;
+      AssetRedDot.ScaleX = 1.5f;
+      AssetRedDot.ScaleY = 1.5f;
       PressAnimationScale = 0.975f;
       ReleaseAnimationScale = 1.025f;
       // This assignment goes through the property below, so tf_disabled must already exist. It

@@ -47,8 +47,8 @@ namespace UserInterface.Menus.Main.Controls
 			mc_icon.Center(0.5f);
 			mc_content.AddChild(mc_icon);
 
-			mc_newsIcon.X = 101;
-			mc_newsIcon.Y = 2;
+			AssetRedDot.X = 101;
+			AssetRedDot.Y = 2;
 
 			Textfield.X = -20;
 			Textfield.Y = 86;
