@@ -1,4 +1,5 @@
 using System;
+using UserInterface.Components;
 using Game;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;

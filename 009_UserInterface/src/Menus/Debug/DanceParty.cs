@@ -18,13 +18,10 @@ using UserInterface.Controls.StarComponent;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Utilities;
-using RichTextField = UserInterface.Components.RichTextField;
-using VectorTextField = UserInterface.Components.VectorTextField;
 using Rectangle = Ixtarex.Engine.UI.Flash.Geom.Rectangle;
 using DisplayObject = Ixtarex.Engine.UI.Flash.Display.DisplayObject;
 using Sprite = Ixtarex.Engine.UI.Flash.Display.Sprite;
 using Game;
-using Root = UserInterface.Navigation.Root;
 #endregion
 
 namespace UserInterface.Menus.Debug

@@ -175,12 +175,12 @@ namespace UserInterface.Menus.Debug
 			LoadingHintVO vo = _loadingHintsBridge.DebugGetLoadingHintFromIndex(_currentHint);
 			switch (vo.Type)
 			{
-				case LoadingHintType.ChampionFocus:
+				case LoadingHintType.Champion:
 					mc_loadingHint = new LoadingHintChampion();
 					((LoadingHintChampion)mc_loadingHint).LoadingHintVO = vo;
 					break;
-				case LoadingHintType.Random:
-				// Unknown types fall back to the plain hint view, the same as Random.
+				case LoadingHintType.Tips:
+				// Unknown types fall back to the plain hint view, the same as Tips.
 				default:
 					mc_loadingHint = new LoadingHint();
 					((LoadingHint)mc_loadingHint).LoadingHintVO = vo;

@@ -142,7 +142,7 @@ namespace UserInterface.Menus.Debug
 		{
 			// Each TransactionBegin is paired with the TransactionEnd in OnDebugGachaEnded under
 			// the same "TestGacha" key. That end only runs if the callback is invoked.
-			Root.GetControl<Controls.Throbber.Throbber>().TransactionBegin("TestGacha");
+			Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionBegin("TestGacha");
 			// The list index is used straight as an index into GeAllGachas(), so the list must
 			// have been filled from that same collection in the same order. The up-down value is
 			// cast to int.
@@ -151,7 +151,7 @@ namespace UserInterface.Menus.Debug
 
 		private void OnDebugGachaEnded(GachaTest obj)
 		{
-			Root.GetControl<Controls.Throbber.Throbber>().TransactionEnd("TestGacha");
+			Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionEnd("TestGacha");
 			_gachaResult = obj;
 			// A result fills the list from Stats when it has any; otherwise it shows one row per
 			// hero in HeroOccurences. GachaResultsItemDataHandler makes the same choice, so the

@@ -119,14 +119,14 @@ public class SkipProgression : MenuBase
 	protected override void OnFocusIn(object sender, System.EventArgs e)
 	{
 		base.OnFocusIn(sender, e);
-		CurrentLevelType = LevelType.Default;
-		CurrentDifficulty = Difficulty.NORMAL;
+		CurrentLevelType = LevelType.Mission;
+		CurrentDifficulty = Difficulty.Normal;
 		// One button per LevelType name, so the enum values are assumed to run 0..n-1 to match the
 		// casts from the item index.
 		list_levelType.ItemCount = System.Enum.GetNames(typeof(LevelType)).Length;
 		// Four items are created, but only indices 0 to 2 get a label and a difficulty.
 		list_difficulty.ItemCount = 4;
-		// Uses the plain scenario count, because CurrentLevelType was just set to Default.
+		// Uses the plain scenario count, because CurrentLevelType was just set to Mission.
 		list_levels.ItemCount = _gameplayBridge.GetScenarioCount(CurrentLevelType);
 		list_levelType.SelectedIndex = 0;
 		list_difficulty.SelectedIndex = 0;
@@ -158,7 +158,7 @@ public class SkipProgression : MenuBase
 	private void LevelTypeItemTouchEndHandler(object sender, Ixtarex.Engine.UI.Controls.ListViewItemEventArgs e)
 	{
 		// Switching level type always falls back to the first difficulty.
-		CurrentDifficulty = Difficulty.NORMAL;
+		CurrentDifficulty = Difficulty.Normal;
 		CurrentLevelType = (LevelType)e.ItemIndex;
 		list_difficulty.DisplayList();
 		list_difficulty.SelectedIndex = 0;
@@ -193,13 +193,13 @@ public class SkipProgression : MenuBase
 		switch (e.ItemIndex)
 		{
 		case 0:
-			button.Label = Difficulty.NORMAL.ToString();
+			button.Label = Difficulty.Normal.ToString();
 			break;
 		case 1:
-			button.Label = Difficulty.HEROIC.ToString();
+			button.Label = Difficulty.Hard.ToString();
 			break;
 		case 2:
-			button.Label = Difficulty.LEGENDARY.ToString();
+			button.Label = Difficulty.Hell.ToString();
 			break;
 		}
 	}
@@ -214,13 +214,13 @@ public class SkipProgression : MenuBase
 		switch (e.ItemIndex)
 		{
 		case 0:
-			CurrentDifficulty = Difficulty.NORMAL;
+			CurrentDifficulty = Difficulty.Normal;
 			break;
 		case 1:
-			CurrentDifficulty = Difficulty.HEROIC;
+			CurrentDifficulty = Difficulty.Hard;
 			break;
 		case 2:
-			CurrentDifficulty = Difficulty.LEGENDARY;
+			CurrentDifficulty = Difficulty.Hell;
 			break;
 		}
 		// Resetting ItemCount makes every scenario row rebind, so the mission states are read
@@ -270,7 +270,7 @@ public class SkipProgression : MenuBase
 	{
 		SkipProgressionItem item = e.DisplayItem as SkipProgressionItem;
 		item.ScenarioVo = _tempScenario;
-		// Scenario IDs are 1-based here, so "3" becomes index 2. This only feeds the EliteBoss
+		// Scenario IDs are 1-based here, so "3" becomes index 2. This only feeds the tower
 		// floor numbering.
 		item.Label = GetMissionName(e.ItemIndex, System.Convert.ToInt32(_tempScenario.ScenarioID) - 1);
 		item.IsUnlocked = _gameplayBridge.IsMissionUnlocked(CurrentLevelType, _tempScenario.ScenarioID, _tempScenario.Missions[e.ItemIndex].Mission, CurrentDifficulty);
@@ -313,9 +313,9 @@ public class SkipProgression : MenuBase
 		{
 		case LevelType.Dungeon:
 			return "Basement " + (index + 1);
-		case LevelType.Elite:
+		case LevelType.Rivals:
 			return "Rival #" + (index + 1);
-		case LevelType.EliteBoss:
+		case LevelType.Tower:
 			// Scenarios are counted as 10 floors each, so scenario index 2 and mission index 4
 			// give "Floor 25".
 			return "Floor " + (scenarioIndex * 10 + index + 1);

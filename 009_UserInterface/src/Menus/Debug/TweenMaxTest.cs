@@ -12,7 +12,6 @@ using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.UI.Service.Event;
 using UserInterface.Utilities;
 using Rectangle = Ixtarex.Engine.UI.Flash.Geom.Rectangle;
 
@@ -306,7 +305,7 @@ namespace UserInterface.Menus.Debug
 
         DisplayObject ToFromItemCreateHandler(int itemIndex, params object[] args)
         {
-            CommonButtonBase item = new SimpleButton(Assets.commonButton.btn_large_blue);
+            ButtonBase item = new SimpleButton(Assets.commonButton.btn_large_blue);
             int padding = 5;
             item.Name = "item_" + itemIndex;
 
@@ -330,7 +329,7 @@ namespace UserInterface.Menus.Debug
 
         DisplayObject EaseItemCreateHandler(int itemIndex, params object[] args)
         {
-            CommonButtonBase item = new SimpleButton(Assets.commonButton.btn_large_blue);
+            ButtonBase item = new SimpleButton(Assets.commonButton.btn_large_blue);
             int padding = 5;
             item.Name = "item_" + itemIndex;
 
@@ -472,7 +471,7 @@ namespace UserInterface.Menus.Debug
 
         DisplayObject CombatItemCreateHandler(int itemIndex, params object[] args)
         {
-            CommonButtonBase item = new SimpleButton(Assets.commonButton.btn_large_blue);
+            ButtonBase item = new SimpleButton(Assets.commonButton.btn_large_blue);
             int padding = 5;
             item.Name = "item_" + itemIndex;
 
@@ -710,12 +709,12 @@ namespace UserInterface.Menus.Debug
 
             // The currency bar is hidden before the popup is pushed, so it is not shown over the
             // popup.
-            Root.GetControl<Controls.FreemiumBar.FreemiumBar>().Hide();
+            Root.GetControl<UserInterface.Controls.FreemiumBar.FreemiumBar>().Hide();
 
-            MenuStack.Push(typeof(Controls.LevelUp.LevelUpPopUp));
+            MenuStack.Push(typeof(UserInterface.Controls.LevelUp.LevelUpPopUp));
             // The popup is fetched back from the stack after the push. It is filled and animated
             // only if that lookup returns it.
-            Controls.LevelUp.LevelUpPopUp pop = MenuStack.GetMenuByType<Controls.LevelUp.LevelUpPopUp>();
+            UserInterface.Controls.LevelUp.LevelUpPopUp pop = MenuStack.GetMenuByType<UserInterface.Controls.LevelUp.LevelUpPopUp>();
             if (pop != null)
             {
                 // The data is assigned before Show and PlayAnimation, so the popup has its level

@@ -136,7 +136,7 @@ namespace UserInterface.Menus.Help
 			Rectangle btn_area = new Rectangle(0, 0, 610, 150);
 			
 			// With ScaleY at -1.35, tab labels are given ScaleY = -1 in TabsItemDataHandler.
-			list_tabs = new ScrollableListBase(ListStrategies.FROM_LEFT, typeof(CommonTabButton), btn_area, btn_area, btn_area.width / btn_area.width, 1, 0, 0, false, 0.1f, 0.1f, 0.25f * 3, 20);
+			list_tabs = new ScrollableListBase(ListStrategies.FROM_LEFT, typeof(CommonTabButton), btn_area, btn_area, btn_area.Width / btn_area.Width, 1, 0, 0, false, 0.1f, 0.1f, 0.25f * 3, 20);
 			
 			list_tabs.Name = "list_tabs";
 			list_tabs.AddMask();

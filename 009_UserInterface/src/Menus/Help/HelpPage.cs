@@ -29,5 +29,14 @@ namespace UserInterface.Menus.Help
 
         public abstract void ChangePage(int page);
 
+        /// <summary>
+        /// The pages' fast-access chain: HelpPage has no fields of its own, so the key goes on to
+        /// the sprite's.
+        /// </summary>
+        protected static int FastTokenAccessor(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level)
+        {
+            return __ne3d4c169e652bd281002979e(fastTokenKey, level);
+        }
+
     }
 }

@@ -10,7 +10,7 @@ namespace UserInterface.Menus.Help
         /// <summary>
         /// Page defaults to 0, the first page of the group.
         /// </summary>
-        public HelpParams(HelpGroups group, int page = 0): base()
+        public HelpParams(HelpGroups group, int page = 0): base(null)
         {
             this.Group = group;
             this.Page = page;

@@ -13,6 +13,8 @@ using Ixtarex.OnlinePlatform;
 using Ixtarex.DeltaDNA;
 using Ixtarex.Util;
 
+using static UserInterface.Config.Global;
+
 namespace UserInterface.Menus.Help
 {
 	/// <summary>

@@ -9,8 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using UI.Controls.Shop;
-using UnityEngine;
 using UserInterface.Assets;
 using UserInterface.Bridges.Setting;
 using UserInterface.Components;

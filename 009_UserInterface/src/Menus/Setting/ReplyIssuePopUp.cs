@@ -2,7 +2,6 @@ using System;
 
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
-using Ixtarex.Engine.UI.Assets;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
@@ -16,7 +15,6 @@ using Game;
 using Game.Logic;
 using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Flash.Geom;
-using Ixtarex.Engine.Debug;
 
 namespace UserInterface.Menus.Setting
 {
@@ -169,11 +167,11 @@ namespace UserInterface.Menus.Setting
             this.Root.GetControl<Throbber>().TransactionEnd("ReplyIssue");
             // On a connection or unknown error, the popup stays open with the text still in it, so
             // the player can send again.
-            if (response.Status == UserInterfaceRequestResponse.RequestStatus.CONNECTION_ERROR)
+            if (response.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
             {
                 this.Root.TimeoutAlert(false, null, null, response.TimeoutHandled);
             }
-            else if (response.Status == UserInterfaceRequestResponse.RequestStatus.UNKNOWN_ERROR)
+            else if (response.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 this.Root.UnknownAlert(false, null);
             }

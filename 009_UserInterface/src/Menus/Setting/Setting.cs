@@ -475,7 +475,7 @@ namespace UserInterface.Menus.Setting
 			// Ok is handled only while this menu is on top of the stack, because the answer can
 			// arrive after another menu was pushed. Both answers hide tabs 0 to 3 and switch to a
 			// later tab.
-			if (args.Action == PopUpAnswer.PopUpAction.Ok && ((DisplayObject)base.MenuStack.Top).Name == "menu_setting")
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm && ((DisplayObject)base.MenuStack.Top).Name == "menu_setting")
 			{
 				if (RootManager.IsControllerConnected)
 				{

@@ -6,6 +6,8 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 
+using static UserInterface.Config.Global;
+
 namespace UserInterface.Menus.Settings
 {
 	public class Disclaimer : PopUpMenu

@@ -337,7 +337,7 @@ namespace UserInterface.Menus.Shop
 
             if (obj.Status == ChangePlayerNameResponse.RequestStatus.SUCCEED)
             {
-                Root.GetControl<Controls.FreemiumBar.FreemiumBar>().PlayerName = Root.GetBridge<PlayerProfileBridge>().GetPlayerName();
+                Root.GetControl<UserInterface.Controls.FreemiumBar.FreemiumBar>().PlayerName = Root.GetBridge<PlayerProfileBridge>().GetPlayerName();
 
                 // pop menu
                 LocalStorageManager.SetData("HISTORY.COPPA_CHANGE_NAME_PASSED", true);

@@ -5,7 +5,6 @@ using Game;
 using UserInterface.Assets;
 using UserInterface.Bridges.Challenge;
 using UserInterface.Bridges.Gameplay;
-using UserInterface.Bridges.Guild;
 using UserInterface.Bridges.Mission;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Tutorial;

@@ -3,7 +3,6 @@ using Game;
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
-using Ixtarex.Engine.UI.Flash.Display.Components.Text;
 using Ixtarex.Engine.UI.Events;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -20,7 +19,6 @@ using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Debug.Sandbox.Controls;
 using UserInterface.Utilities;
-using Color = UserInterface.Utilities.Color;
 using UserInterface.Config;
 using Sprite = Ixtarex.Engine.UI.Flash.Display.Sprite;
 

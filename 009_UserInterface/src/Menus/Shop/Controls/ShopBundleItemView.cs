@@ -1,6 +1,5 @@
 using System.Linq;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Controls.CommonButtons;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;

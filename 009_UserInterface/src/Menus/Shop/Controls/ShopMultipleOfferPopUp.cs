@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using T;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
@@ -26,6 +25,7 @@ using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
 using UserInterface.Menus.Inbox;
+using UserInterface.Menus.Shop.Data;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Shop.Controls

@@ -216,7 +216,7 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
 
                 switch (localResult.Status)
                 {
-                    case UserInterfaceRequestResponse.RequestStatus.Ok:
+                    case UserInterfaceRequestResponse.RequestStatus.Success:
                         {
                             // Only a Valid session provides a puzzle; Banned and the remaining
                             // status both clear the id, question and list so a later Validate does
@@ -281,7 +281,7 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
 
                 switch (localResult.Status)
                 {
-                    case UserInterfaceRequestResponse.RequestStatus.Ok:
+                    case UserInterfaceRequestResponse.RequestStatus.Success:
                         {
                             
                             // After any Ok validation, whether valid or not, the puzzle is
