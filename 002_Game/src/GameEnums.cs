@@ -200,6 +200,8 @@ namespace Game
         InternalError = 1,
         NotEnoughMaterial = 2,
         NotEnoughCurrency = 3,
+        // The request itself was refused (the lab shows the status).
+        BadRequest = 4,
     }
 
     public enum EvolutionStatus

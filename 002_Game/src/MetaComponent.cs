@@ -12,7 +12,7 @@ namespace Game
 	/// experience each needs and the energy caps it gives), the heroes' and gear's experience per
 	/// level, the inventory upgrades and the evolution costs.
 	/// </summary>
-	public class MetaComponent : Component
+	public partial class MetaComponent : Component
 	{
 		// A level of the player: the experience it takes to reach it and the cap of each energy
 		// (by energy id) at that level.
@@ -118,6 +118,7 @@ namespace Game
 			GearReRollCosts = Rows<ChaosOrbCost>(database, "GearReRoll");
 			GearReRollMinLevel = Rows<GearReRollLevelRow>(database, "GearReRollLevel").Select(x => x.MinLevel).LastOrDefault();
 			ElixirRecipes = Rows<ElixirRecipeData>(database, "ElixirRecipes");
+			ElixirLabs = Rows<ElixirLabRow>(database, "ElixirLabs");
 			Upgrades = Rows<InventoryUpgradeRowData>(database, "InventoryUpgrades")
 				.GroupBy(x => x.Name)
 				.Select(g => new InventoryUpgrades { Name = g.Key, InventoryUpgradeTable = g.Select(x => new InventoryUpgradeRow { UpgradeLevel = x.UpgradeLevel, Currency = x.Currency, Cost = x.Cost, Bonus = x.Bonus }).OrderBy(x => x.UpgradeLevel).ToList() })

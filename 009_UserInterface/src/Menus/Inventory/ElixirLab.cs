@@ -267,7 +267,7 @@ namespace UserInterface.Menus.Inventory
                 // button. The finally block ends the same key, so it closes whether the request
                 // succeeds, fails or throws.
                 Root?.GetControl<Throbber>().TransactionBegin("ElixirCombinationRequest", item.ActionButton);
-                ElixirCombinationResponse response = await Stage.World.GetProfile().CombineElixirTask(ct, item.RecipeData.RecipeId);
+                ElixirCombinationResponse response = await Stage.World.GetProfile().CombineElixirRequest(item.RecipeData.RecipeId);
                 // The token comes from taskTokenSource. If the menu cancels it while the request
                 // is pending, the code throws here and no rewards or alerts are shown; the catch
                 // then shows the unknown-transaction alert.
@@ -310,7 +310,7 @@ namespace UserInterface.Menus.Inventory
                             }
                             break;
 
-                        case ElixirCombinationStatus.NotEnoughMaterials:
+                        case ElixirCombinationStatus.NotEnoughMaterial:
                             // A recipe that turns more materials into fewer results, or an equal
                             // number, is a combine; otherwise it is a split. The flag picks the
                             // title. For example, 3 materials to 1 result is a combine, and 1
@@ -327,7 +327,7 @@ namespace UserInterface.Menus.Inventory
                             }
                             break;
 
-                        case ElixirCombinationStatus.InvalidRecipe:
+                        case ElixirCombinationStatus.InternalError:
                             // Uses the same combine-or-split test as the not-enough-materials case
                             // to choose the alert text.
                             if (recipeData.MaterialQty >= recipeData.ResultQty)
