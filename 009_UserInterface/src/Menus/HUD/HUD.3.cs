@@ -90,30 +90,30 @@ namespace UserInterface.Menus.HUD
                 InputBindingHelper.UnbindKey(btn_skipTransition, InputSource.X);
 
                 InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetKey(KBFUNC.AUTOPLAY));
-                InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTOPLAY, DIRECTION.POSITIVE));
+                InputBindingHelper.UnbindKey(btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTOPLAY, DIRECTION.NONE));
                 InputBindingHelper.UnbindKey(btn_tacticalMode, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_TOGGLE_DEFENSE));
-                InputBindingHelper.UnbindKey(btn_tacticalMode, KeyMapHelper.GetSrc(GPFUNC.TACTICAL_MODE, DIRECTION.POSITIVE));
+                InputBindingHelper.UnbindKey(btn_tacticalMode, KeyMapHelper.GetSrc(GPFUNC.TACTICAL_MODE, DIRECTION.NONE));
                 if (btn_potion != null)
                 {
                     InputBindingHelper.UnbindKey(btn_potion, KeyMapHelper.GetKey(KBFUNC.POTION));
                 }
                 if (btn_potion != null)
                 {
-                    InputBindingHelper.UnbindKey(btn_potion, KeyMapHelper.GetSrc(GPFUNC.POTION, DIRECTION.POSITIVE));
+                    InputBindingHelper.UnbindKey(btn_potion, KeyMapHelper.GetSrc(GPFUNC.POTION, DIRECTION.NONE));
                 }
                 InputBindingHelper.UnbindKey(btn_slowMode, KeyMapHelper.GetKey(KBFUNC.KB_FUNC_TOGGLE_SLOW_MOTION));
-                InputBindingHelper.UnbindKey(btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.SLOW_MOTION, DIRECTION.POSITIVE));
+                InputBindingHelper.UnbindKey(btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.SLOW_MOTION, DIRECTION.NONE));
 
                 // Skill four and five gamepad bindings are only removed in the tutorial mode.
                 if (_gameMode == GameMode.GM_TUTORIAL)
                 {
                     if (btn_skill4 != null)
                     {
-                        InputBindingHelper.UnbindKey(btn_skill4, KeyMapHelper.GetSrc(GPFUNC.SKILL_4, DIRECTION.POSITIVE));
+                        InputBindingHelper.UnbindKey(btn_skill4, KeyMapHelper.GetSrc(GPFUNC.SKILL_4, DIRECTION.NONE));
                     }
                     if (btn_skill5 != null)
                     {
-                        InputBindingHelper.UnbindKey(btn_skill5, KeyMapHelper.GetSrc(GPFUNC.SKILL_5, DIRECTION.POSITIVE));
+                        InputBindingHelper.UnbindKey(btn_skill5, KeyMapHelper.GetSrc(GPFUNC.SKILL_5, DIRECTION.NONE));
                     }
                 }
             }

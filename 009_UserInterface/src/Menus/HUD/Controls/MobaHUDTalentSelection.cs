@@ -134,7 +134,7 @@ namespace UserInterface.Menus.HUD.Controls
                     // This relies on display order matching data order: item 0 goes to
                     // SYSTEM_LEFT, item 1 to SYSTEM_RIGHT, item 2 to SYSTEM_LEFT again.
                     int j = i % 2;
-                    InputBindingHelper.UnbindKey(talent, KeyMapHelper.GetDefaultSrc(GPFUNC.LEFT_TALENT + j, DIRECTION.FULL_STATE_TRIGGERED));
+                    InputBindingHelper.UnbindKey(talent, KeyMapHelper.GetDefaultSrc(GPFUNC.LEFT_TALENT + j, DIRECTION.NONE));
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace UserInterface.Menus.HUD.Controls
             if (sender is MobaHUDTalentItem && value == 0)
             {
                 Hide();
-                if (inputSrc == (int)KeyMapHelper.GetDefaultSrc(GPFUNC.LEFT_TALENT, DIRECTION.FULL_STATE_TRIGGERED))
+                if (inputSrc == (int)KeyMapHelper.GetDefaultSrc(GPFUNC.LEFT_TALENT, DIRECTION.NONE))
                     ChoseTalent(0);
                 else
                     ChoseTalent(1);
@@ -193,7 +193,7 @@ namespace UserInterface.Menus.HUD.Controls
                 }
                 // GPFUNC.LEFT_TALENT + i works only if SYSTEM_RIGHT immediately follows
                 // SYSTEM_LEFT in the enum. i is 0 or 1.
-                InputBindingHelper.BindKey(mobaTalentItem, KeyMapHelper.GetDefaultSrc(GPFUNC.LEFT_TALENT + i, DIRECTION.FULL_STATE_TRIGGERED), new UIInputEventHandler(OnTalentSelectedByGamepad));
+                InputBindingHelper.BindKey(mobaTalentItem, KeyMapHelper.GetDefaultSrc(GPFUNC.LEFT_TALENT + i, DIRECTION.NONE), new UIInputEventHandler(OnTalentSelectedByGamepad));
             }
             mobaTalentItem.RefreshData(_talents[e.ItemIndex]);
             mobaTalentItem.RefreshDisplay(e.ItemIndex % 2 == 0);
