@@ -218,9 +218,9 @@ namespace UserInterface.Debug.Menus.TeamSelectionBoss
 			RewardsByCurrency = new Dictionary<string, int>();
 			if (missionBridge.GetRewards() != null)
 			{
-				// Only entries of type "CurrencyReward" are kept. Two such entries with the same
+				// Only the CurrencyReward entries are kept. Two such entries with the same
 				// Id make Add throw, so each currency may appear once per mission.
-				foreach (LevelRewardData r in from r in missionBridge.GetRewards() where r.Type == "CurrencyReward" select r)
+				foreach (LevelRewardData r in from r in missionBridge.GetRewards() where r is CurrencyReward select r)
 				{
 					RewardsByCurrency.Add(r.Id, r.Amount);
 				}
