@@ -188,10 +188,10 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
             var heroesListSize = new Rectangle(0, 0, 1385, 180 + 250);
 
             _championsRoster = new ScrollableListBase(new ListSettings(
-                listStrategy: new LeftAlignedList(),
-                viewItemClass: typeof(ChampionPortraitItem),
-                listViewRect: heroesListSize,
-                maskSize: heroesListSize
+                strategy: new LeftAlignedList(),
+                itemType: typeof(ChampionPortraitItem),
+                viewBounds: heroesListSize,
+                listBounds: heroesListSize
             ));
 
             _championsRoster.Name = "championsRoster";

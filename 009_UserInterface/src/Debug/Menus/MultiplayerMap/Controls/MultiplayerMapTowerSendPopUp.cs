@@ -208,19 +208,19 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
 
 			Rectangle rect = new Rectangle(0, 0, 1385, 430);
 			_championsRoster = new ScrollableListBase(new ListSettings(
-				listStrategy: new LeftAlignedList(),
-				rendererType: typeof(ChampionPortraitItem),
-				displayArea: rect,
-				maskOverride: rect,
-				itemScaleMultiplier: 1,
-				itemSlideCount: 1,
-				xSpacing: 2,
-				ySpacing: 0,
-				steadyScroll: false,
-				inertia: 0.1f,
-				friction: 0.1f,
-				elasticity: 0.75f,
-				elasticityBounceThreshold: 20));
+				strategy: new LeftAlignedList(),
+				itemType: typeof(ChampionPortraitItem),
+				viewBounds: rect,
+				listBounds: rect,
+				itemScale: 1,
+				indexIncrements: 1,
+				columnSpacing: 2,
+				rowSpacing: 0,
+				manualScroll: false,
+				touchKineticsCoefficient: 0.1f,
+				mouseWheelKineticsCoefficient: 0.1f,
+				easeCoefficient: 0.75f,
+				elasticBoundsDistance: 20));
 			_championsRoster.Name = "championsRoster";
 			_championsRoster.X = 37;
 			_championsRoster.Y = 718;
