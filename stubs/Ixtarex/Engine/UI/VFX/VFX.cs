@@ -9,8 +9,6 @@ namespace Ixtarex.Engine.UI.VFX
 		public string FileName { get; private set; }
 		public bool Loop { get; set; }
 		public float UniformScale { get; set; } = 100f;
-		public float RotationX { get; set; }
-		public float RotationY { get; set; }
 		// The 3D object the effect plays on; none here (no 3D scene is loaded).
 		public GameObject GameObject { get; set; }
 		public AnimatorComponent AnimatorComponent { get; } = new AnimatorComponent();

@@ -7,7 +7,18 @@ namespace Ixtarex.Engine.UI.Flash.Display
 	{
 		public BitmapData BitmapData { get; set; }
 		public bool Smoothing { get; set; }
-		public Matrix Matrix { get; set; } = Matrix.Identity;
+		public new Matrix Matrix { get; set; } = Matrix.Identity;
+
+		/// <summary>Mixes a colour (RGB) into the image, percent of it.</summary>
+		public void Tint(uint color, float percent)
+		{
+			float p = percent / 100f;
+			ColorTransform = new ColorTransform(
+				new Vector2(1f - p, ((color >> 16) & 0xFF) / 255f * p),
+				new Vector2(1f - p, ((color >> 8) & 0xFF) / 255f * p),
+				new Vector2(1f - p, (color & 0xFF) / 255f * p),
+				new Vector2(1f, 0f));
+		}
 
 		public Bitmap() : this(null)
 		{

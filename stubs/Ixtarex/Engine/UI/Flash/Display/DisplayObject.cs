@@ -20,6 +20,32 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public float ScaleY { get; set; } = 1f;
 		public float Rotation { get; set; }
 		public float RotationZ { get; set; }
+		public float RotationX { get; set; }
+		public float RotationY { get; set; }
+
+		/// <summary>The position as a vector (X, Y, Z).</summary>
+		public Vector3 Translation
+		{
+			get { return new Vector3(X, Y, Z); }
+			set { X = value.X; Y = value.Y; Z = value.Z; }
+		}
+
+		private float _skewX, _skewY;
+
+		/// <summary>The local transform: scale, skew and position (the skews are kept, not drawn).</summary>
+		public Matrix Matrix
+		{
+			get { return new Matrix { ScaleX = ScaleX, ScaleY = ScaleY, TranslateX = X, TranslateY = Y, M12 = _skewY, M21 = _skewX }; }
+			set
+			{
+				ScaleX = value.ScaleX;
+				ScaleY = value.ScaleY;
+				X = value.TranslateX;
+				Y = value.TranslateY;
+				_skewX = value.M21;
+				_skewY = value.M12;
+			}
+		}
 		public float Alpha { get; set; } = 1f;
 		public bool Visible { get; set; } = true;
 		public DisplayObject Mask { get; set; }
@@ -225,6 +251,32 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		}
 
 		protected static int __ne3d4c169e652bd281002979e(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+
+		// The same end of the lookup under the other names the generated code of the UI's classes calls.
+		protected static int GetFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int dsl(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int bad(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int dsr(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int dsq(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int dsk(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int dqe(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int dbs(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int axs(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int cap(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int __FastMethod(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int GetToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int GetTokenFast(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int __GetFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+
+		// A value by token at a base level, under the names the generated code calls.
+		protected object GetInheritedFastValue(int token, int level) => __GetFastValue(token, level);
+		protected object __FastGetter(int token, int level) => __GetFastValue(token, level);
+		protected object GetFastValueAtLevel(int token, int level) => __GetFastValue(token, level);
+		protected object GetBaseFastValue(int token, int level) => __GetFastValue(token, level);
+		protected void SetInheritedFastValue(int token, int level, object value) => __SetFastValue(token, level, value);
+		protected void __FastSetter(int token, int level, object value) => __SetFastValue(token, level, value);
+		protected void SetFastValueAtLevel(int token, int level, object value) => __SetFastValue(token, level, value);
+		protected void SetBaseFastValue(int token, int level, object value) => __SetFastValue(token, level, value);
 
 		/// <summary>The same fast access under the names the generated code calls.</summary>
 		protected virtual void __n93c51a8a61f0a7dde6eca4fe(int token, int level, object value)

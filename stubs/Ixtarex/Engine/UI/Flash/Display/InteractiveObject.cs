@@ -9,6 +9,26 @@ namespace Ixtarex.Engine.UI.Flash.Display
 	public class InteractiveObject : DisplayObject
 	{
 		public bool MouseEnabled { get; set; } = true;
+
+		/// <summary>How the object takes several touches at once (kept; the stand-in sends each touch alike).</summary>
+		public enum MultitouchMode
+		{
+			NONE,
+			SINGLE,
+			SingleTouch,
+			SingleView,
+			EXCLUSIVE_TOUCH,
+			EDGE,
+			LIMITED_POINTS,
+			MouseEvents,
+			NATIVE_GESTURES,
+			SIMULATE_MULTITOUCH,
+			SYNC_TOUCHES_ONLY,
+			StartDrag,
+			Tap
+		}
+
+		public MultitouchMode Multitouch { get; set; }
 		public Rectangle HitRect { get; set; } = Rectangle.Invalid;
 
 		/// <summary>A shape whose bounds replace the object's own for hit tests.</summary>
@@ -45,6 +65,16 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		private enum Kind { Begin, End, Move, Over, Out, Tap, Hold, MouseIn, MouseOut }
 
 		public void DispatchTouchBegin(TouchEventArgs e) { Dispatch(Kind.Begin, e); }
+		public void DispatchBeginTouch(TouchEventArgs e) { Dispatch(Kind.Begin, e); }
+
+		/// <summary>True when it and every parent up to the stage are visible.</summary>
+		public bool IsTargetAbsoluteVisible()
+		{
+			for (DisplayObject o = this; o != null; o = o.Parent)
+				if (!o.Visible)
+					return false;
+			return Stage != null;
+		}
 		public void DispatchTouchEnd(TouchEventArgs e) { Dispatch(Kind.End, e); }
 		public void DispatchTouchMove(TouchEventArgs e) { Dispatch(Kind.Move, e); }
 		public void DispatchTouchOver(TouchEventArgs e) { Dispatch(Kind.Over, e); }

@@ -36,6 +36,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public TouchType Type { get; private set; }
 		public bool Movable { get; private set; }
 		public int TouchId { get; private set; }
+		public int TouchID => TouchId;
 		public bool Capture { get; set; }
 		public Vector2 StagePos { get; set; }
 		public Vector2 LocalPos { get; set; }

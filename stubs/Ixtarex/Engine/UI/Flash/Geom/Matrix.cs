@@ -7,6 +7,11 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 		public float ScaleY { get; set; } = 1f;
 		public float TranslateX { get; set; }
 		public float TranslateY { get; set; }
+		// The skews (Flash's b and c): kept, not applied by the stand-in's transforms.
+		public float M12 { get; set; }
+		public float M21 { get; set; }
+		public float M11 { get { return ScaleX; } set { ScaleX = value; } }
+		public float M22 { get { return ScaleY; } set { ScaleY = value; } }
 
 		public static Matrix Identity => new Matrix();
 
