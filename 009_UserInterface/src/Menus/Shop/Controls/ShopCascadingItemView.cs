@@ -198,7 +198,7 @@ namespace UserInterface.Menus.Shop.Controls
 
             AddChild(mc_arrow);
 
-            btn_hint = new SimpleButton(commonButton.button_help, showByDefault: true);
+            btn_hint = new SimpleButton(commonButton.button_help, true);
             btn_hint.Name = "btn_hint";
             btn_hint.X = 0;
             btn_hint.Y = 0;

@@ -9,6 +9,11 @@ namespace UserInterface.Menus.Shop.Controls
 {
     public class ShopItemIcon : ImageLoaderBase, IFastAccess
     {
+        /// <summary>
+        /// The folder of the shop's icons under the loaded assets, which an icon's name follows.
+        /// </summary>
+        public string PrefixPath { get; set; } = "shop/";
+
         public ShopItemIcon(float width, float height) : base(width, height)
         {
             Graphics.Clear();

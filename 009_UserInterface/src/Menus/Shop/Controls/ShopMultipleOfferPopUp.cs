@@ -195,7 +195,7 @@ namespace UserInterface.Menus.Shop.Controls
 		{
 			// Real-money purchases are refused once matchmaking has reached the queued state or
 			// any later state. This check runs before any target item is stored.
-			if (item.ItemVO.Currency == "RealMoney" && Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= MobaStates.Queued)
+			if (item.ItemVO.Currency == "RealMoney" && Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= MobaStates.QueueStart)
 			{
 				Root.GetControl<GenericAlert>().Alert("coop.error_not_while_queued_body", "coop.error_not_while_queued_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, confirmationPopup: false, SHOW_ONCE: false, null, null, touchToClose: true, updateVisibleStatus: true, queue: false, isLowPriority: false);
 				return;
@@ -319,7 +319,7 @@ namespace UserInterface.Menus.Shop.Controls
 
 		private void OnPurchaseConfirmHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAnswerAction.Positive)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				// The purchase is not started if the menu has been detached from its root while
 				// the prompt was open.
@@ -453,7 +453,7 @@ namespace UserInterface.Menus.Shop.Controls
 					string text = "menu.common_timeperiod_" + limitationTime.ToString().ToLower();
 					switch (limitationTime)
 					{
-					case BuyLimitation.WeekInterval:
+					case BuyLimitation.Per2Weeks:
 						text = LocalizationManager.ParseStringID("menu.shop_perweeks_x", new Dictionary<string, object>
 						{
 							{
@@ -466,7 +466,7 @@ namespace UserInterface.Menus.Shop.Controls
 							}
 						});
 						break;
-					case BuyLimitation.Daily:
+					case BuyLimitation.PerDay:
 						text = LocalizationManager.ParseStringID("menu.shop_perday", new Dictionary<string, object>
 						{
 							{
@@ -475,7 +475,7 @@ namespace UserInterface.Menus.Shop.Controls
 							}
 						});
 						break;
-					case BuyLimitation.DaysInterval:
+					case BuyLimitation.PerDays:
 						text = LocalizationManager.ParseStringID("menu.shop_perdays_x", new Dictionary<string, object>
 						{
 							{
@@ -488,7 +488,7 @@ namespace UserInterface.Menus.Shop.Controls
 							}
 						});
 						break;
-					case BuyLimitation.Monthly:
+					case BuyLimitation.PerMonth:
 						text = LocalizationManager.ParseStringID("menu.shop_permonth", new Dictionary<string, object>
 						{
 							{
@@ -497,7 +497,7 @@ namespace UserInterface.Menus.Shop.Controls
 							}
 						});
 						break;
-					case BuyLimitation.Weekly:
+					case BuyLimitation.PerWeek:
 						text = LocalizationManager.ParseStringID("menu.shop_perweek", new Dictionary<string, object>
 						{
 							{
@@ -621,7 +621,7 @@ namespace UserInterface.Menus.Shop.Controls
 
 		private void LinkPopUpConfirmationHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAnswerAction.Positive && base.MenuStack != null)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm && base.MenuStack != null)
 			{
 				// The inbox is opened from the root menu, so this popup and everything above the
 				// root is dropped first.
