@@ -349,7 +349,7 @@ namespace UserInterface.Menus.HUD
 				// Withered fraction is the share of base health lost from the current max: base
 				// 1000 with max 800 gives 1 - 800/1000 = 0.2. The cast assumes every damageable
 				// here is a CharacterComponent.
-				float num3 = 1f - e.UpdateInfo.MaxHealth / ((CharacterComponent)e.UpdateInfo.Damageable).Stats.GetCalculatedStats(CalculatedStatLevel.BASE).Health;
+				float num3 = 1f - e.UpdateInfo.MaxHealth / ((CharacterComponent)e.UpdateInfo.Damageable).Stats.GetCalculatedStats(CalculatedStatLevel.Base).Health;
 				if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.ESCORT && mc_escort != null)
 				{
 					mc_escort.HeroID = e.Owner.GetComponent<CharacterComponent>().HeroID;

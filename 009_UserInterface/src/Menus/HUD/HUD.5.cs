@@ -59,7 +59,7 @@ namespace UserInterface.Menus.HUD
             // Stays at 1 when there are no final stats.
             float witheredPercent = 1f;
 
-            CalculatedCharacterStats stats = ((CharacterComponent)e.UpdateInfo.Damageable).Stats.GetCalculatedStats(CalculatedStatLevel.Final);
+            Game.Stats stats = ((CharacterComponent)e.UpdateInfo.Damageable).Stats.GetCalculatedStats(CalculatedStatLevel.Combat);
             if (stats != null)
             {
                 // This is the share of base health lost to a lowered max. With a max of 800
@@ -483,7 +483,7 @@ namespace UserInterface.Menus.HUD
                 float max = health.Max + shield.ShieldsHPMax;
                 
                 // When there are no final stats, the divisor becomes 0.
-                float witheringPercent = 1f - health.Max / (charComp.Stats.GetCalculatedStats(CalculatedStatLevel.Final)?.Health ?? 0f);
+                float witheringPercent = 1f - health.Max / (charComp.Stats.GetCalculatedStats(CalculatedStatLevel.Combat)?.Health ?? 0f);
                 if (_gameMode == GameMode.GuildWar)
                 {
                     // In guild war every revive label is hidden first. They are shown again only

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Game;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Assets;
 using UserInterface.Components;

@@ -1,0 +1,9 @@
+namespace Game
+{
+	public partial class CharacterComponent
+	{
+		public ShieldComponent Shield => GetComponent<ShieldComponent>();
+
+		public DamageEndureComponent DamageEndure => GetComponent<DamageEndureComponent>();
+	}
+}
