@@ -13,7 +13,7 @@ namespace Game
 	/// again on request, and a ticket with a message not read yet is notified.
 	/// </summary>
 	[Component("Game Specific/MetaGame/Customer Care", false)]
-	public class CustomerCareComponent : Component
+	public partial class CustomerCareComponent : Component
 	{
 		/// <summary>
 		/// The profile's storage field that holds the tickets, by ticket mask.
@@ -44,6 +44,7 @@ namespace Game
 			Tickets = tickets.Properties().Select(x => x.Value.ToObject<CustomerCareTicket>()).ToList();
 			if (HasUnreadMessages)
 				CustomerCareShowNotification?.Invoke(new CustomerCareUnreadEventArgs());
+			CustomerCareDoneEvent?.Invoke(this, new CustomerCareArgs());
 		}
 
 		public void SetReadStatus(string ticketMask)

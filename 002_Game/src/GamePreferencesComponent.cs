@@ -11,7 +11,7 @@ namespace Game
 	/// RevertUserPreferences goes back to what was last saved.
 	/// </summary>
 	[Component("Game Specific/User Preferences")]
-	public class GamePreferencesComponent : Component
+	public partial class GamePreferencesComponent : Component
 	{
 		const string StorageKey = "UserPreferences.";
 

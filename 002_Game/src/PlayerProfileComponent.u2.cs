@@ -176,5 +176,51 @@ namespace Game
 				SideStepStatus = new Dictionary<string, int>();
 			SideStepStatus[id] = 1;
 		}
+
+		/// <summary>
+		/// Keeps the player's details (age, birth date, gender, country, age gating): refused
+		/// without details, and for a birth date to come (WrongYear).
+		/// </summary>
+		public void SetUserDetails(UserDetails details, Action<SetUserDetailsResponse> callback)
+		{
+			SetUserDetailsAsync(World.CancellationToken, details, callback).FireAndForgetTask();
+		}
+
+		async Task SetUserDetailsAsync(CancellationToken ct, UserDetails details, Action<SetUserDetailsResponse> callback)
+		{
+			SetUserDetailsResponse response;
+			try
+			{
+				response = await SetUserDetailsRequest(ct, details);
+			}
+			catch (Exception e)
+			{
+				response = new SetUserDetailsResponse { ErrorMessage = e.Message };
+				response.SetTimeout();
+			}
+			callback?.Invoke(response);
+		}
+
+		public async Task<SetUserDetailsResponse> SetUserDetailsRequest(CancellationToken ct, UserDetails details)
+		{
+			var request = MakeRemote(ct, true, nameof(SetUserDetailsRequest));
+			if (request.ShouldInvoke)
+			{
+				return (SetUserDetailsResponse)await request.InvokeAsync(ct, details);
+			}
+
+			var response = new SetUserDetailsResponse();
+			if (details == null)
+				return response;
+			if (details.Birthdate != DateTime.MinValue && details.Birthdate.Year > GetServerTime().Year)
+			{
+				response.SetUserDetailsResult = SetUserDetailsResultType.WrongYear;
+				return response;
+			}
+			MyUserDetails = details;
+			response.SetUserDetailsResult = SetUserDetailsResultType.Success;
+			await PostTransaction(ct);
+			return response;
+		}
 	}
 }

@@ -12,6 +12,13 @@ namespace Ixtarex.Engine
 
 		public void LoadPacks() => PacksLoaded = true;
 
+		// The reverb preset that replaces the level's (null: the level's own).
+		public string ReverbOverride { get; private set; }
+
+		public void OverrideReverb(string preset) => ReverbOverride = preset;
+
+		public void RemoveReverbOverride() => ReverbOverride = null;
+
 		public SoundEmitter PlaySound(string label, GameObject source = null)
 		{
 			SoundEmitter emitter = CreateEmitter(label, source?.WorldPosition ?? Vector3.Zero);

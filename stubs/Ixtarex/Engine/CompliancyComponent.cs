@@ -69,6 +69,11 @@ namespace Ixtarex.Engine
 
 		public CompliancyErrors GetPlayTimeLeftState() => CompliancyErrors.NONE;
 
+		// The guest's play time used, in seconds, as a debug command sets it (the stand-in keeps it).
+		int guestSecondsPlayed;
+
+		public void OverrideGuestModeTimeLeft(int secondsPlayed) => guestSecondsPlayed = secondsPlayed;
+
 		public int GetAge() => age;
 
 		public string GetGenderAsString() => gender == GENDER.NOT_SPECIFIED ? "unspecified" : gender.ToString().ToLower();

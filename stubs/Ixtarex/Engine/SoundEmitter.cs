@@ -36,12 +36,13 @@ namespace Ixtarex.Engine
 			paused = false;
 		}
 
-		public void Pause()
+		// The fade (seconds) is the engine's; the stand-in pauses and resumes at once.
+		public void Pause(float fade = 0)
 		{
 			paused = true;
 		}
 
-		public void Resume()
+		public void Resume(float fade = 0)
 		{
 			paused = false;
 		}

@@ -28,6 +28,13 @@ namespace Ixtarex.Logs
 			Console.Error.WriteLine("ERROR: " + method + " (" + file + ":" + line + ") " + exception);
 		}
 
+		// A debug line, written when the condition holds.
+		public void DebugWhen(bool condition, string message)
+		{
+			if (condition)
+				Console.Error.WriteLine("DEBUG: [" + Name + "] " + message);
+		}
+
 		public void Assert(bool condition, string message)
 		{
 			if (!condition)
