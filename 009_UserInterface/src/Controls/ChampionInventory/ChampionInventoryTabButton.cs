@@ -28,6 +28,16 @@ namespace UserInterface.Menus.Inventory.Controls
 			}
 		}
 
+		/// <summary>The tab's name, under its icon.</summary>
+		public TextBase AssetTabNameTF => Textfield;
+
+		/// <summary>Whether the tab takes touches (its screen greys out a tab it cannot open).</summary>
+		public bool Enable
+		{
+			get { return MouseEnabled; }
+			set { MouseEnabled = value; }
+		}
+
 		public ChampionInventoryTabButton(string iconOff, string iconOn, string labelId) : base()
 		{
 			_iconOff = iconOff;

@@ -10,5 +10,7 @@ namespace UserInterface.Controls.CommonMisc
         Number,
         Guildwar,
         Count,
+        // The name the social hub gives the guild war's matchup icon.
+        Matchup = Guildwar,
     }
 }

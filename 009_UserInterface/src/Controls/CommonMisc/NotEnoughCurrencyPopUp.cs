@@ -20,6 +20,9 @@ namespace UserInterface.Controls.CommonMisc
 
 		private readonly int? _checkCost;
 
+		// What is held, when it is not the profile's own currency (a guild's bank).
+		private readonly int? _currentAmount;
+
 		private readonly MenuStack _menuStack;
 
 		private readonly RootManager _uiRoot;
@@ -32,12 +35,13 @@ namespace UserInterface.Controls.CommonMisc
 
 		private CloseButton btn_close;
 
-		public NotEnoughCurrencyPopUp(string currency_id, MenuStack menuStack, int? check_cost, RootManager uiRoot)
+		public NotEnoughCurrencyPopUp(string currency_id, MenuStack menuStack, int? check_cost, RootManager uiRoot, int? current_amount = null)
 		{
 			_currencyId = currency_id;
 			_menuStack = menuStack;
 			_checkCost = check_cost;
 			_uiRoot = uiRoot;
+			_currentAmount = current_amount;
 			mc_icon = new ImageLoaderBase(90f, 90f);
 			mc_icon.Name = "mc_icon";
 			mc_icon.ImagePath = CurrencyData.GetCurrencyIconPath(currency_id);
@@ -59,7 +63,7 @@ namespace UserInterface.Controls.CommonMisc
 		public override void Show()
 		{
 			base.Show();
-			int owned = _uiRoot?.Profile?.GetCurrencyAmount(_currencyId) ?? 0;
+			int owned = _currentAmount ?? _uiRoot?.Profile?.GetCurrencyAmount(_currencyId) ?? 0;
 			tf_missing.Text = _checkCost.HasValue ? TextUtilities.FormatNumber(Math.Max(0, _checkCost.Value - owned)) : "";
 		}
 

@@ -16,6 +16,13 @@ namespace UserInterface.Controls.GearItem
 
 		public TextBase AssetEquippedTF => tf_equipped;
 
+		/// <summary>The red dot on the piece (its screen lights it on a better piece for the slot).</summary>
+		public bool ShowRedDot
+		{
+			get { return mc_newsIcon.Visible; }
+			set { mc_newsIcon.Visible = value; }
+		}
+
 		public bool IsEmptySlot
 		{
 			get

@@ -1,4 +1,6 @@
+using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
+using UserInterface.Utilities;
 
 namespace UserInterface.Controls.GearItem
 {
@@ -10,6 +12,15 @@ namespace UserInterface.Controls.GearItem
 		private BitmapBase mc_icon;
 
 		private BitmapBase mc_selected;
+
+		private Sprite mc_separator;
+
+		/// <summary>The line at the slot's right edge, between it and the next filter.</summary>
+		public bool ShowSeparator
+		{
+			get { return mc_separator.Visible; }
+			set { mc_separator.Visible = value; }
+		}
 
 		public bool IsSelected
 		{
@@ -32,6 +43,10 @@ namespace UserInterface.Controls.GearItem
 			mc_selected.Name = "mc_selected";
 			mc_selected.Visible = false;
 			mc_content.AddChild(mc_selected);
+			mc_separator = Draw.DrawRectangle(mc_icon.Width + 1f, 0f, 2f, mc_icon.Height, 0x2A3A6A, null);
+			mc_separator.Name = "mc_separator";
+			mc_separator.Visible = false;
+			mc_content.AddChild(mc_separator);
 		}
 	}
 }

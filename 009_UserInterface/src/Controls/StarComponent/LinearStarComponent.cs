@@ -20,6 +20,9 @@ namespace UserInterface.Controls.StarComponent
 
 		public ListView ListTier { get; private set; }
 
+		/// <summary>The slots up to TierMax: the same list, which holds the empty stars too when shown.</summary>
+		public ListView ListTierMax => ListTier;
+
 		public int Tier
 		{
 			get { return tier; }
