@@ -20,6 +20,7 @@ using UserInterface.Managers;
 using UserInterface.Controls;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Bridges.Tutorial;
+using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
 using Ixtarex.Engine.UI.Animation;
 
 

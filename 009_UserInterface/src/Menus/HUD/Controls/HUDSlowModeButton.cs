@@ -1,6 +1,7 @@
 using Game.KeyMapping;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
+using static Ixtarex.Engine.Keyboard;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
