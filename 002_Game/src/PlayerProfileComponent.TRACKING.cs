@@ -22,5 +22,11 @@ namespace Game
 		public List<CurrencySpentArgs> SpendingsToTrack { get; } = new List<CurrencySpentArgs>();
 
 		public List<LevelRewardData> EarningsToTrack { get; } = new List<LevelRewardData>();
+
+		// Whether the player's CRM lets an ad multiply the rewards.
+		public bool IsAdRewardMultiplierActive()
+		{
+			return World?.CRM?.GetUserComponent<GameCrmComponent>(FedId)?.IsAdRewardMultiplierActive() ?? false;
+		}
 	}
 }

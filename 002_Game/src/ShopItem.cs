@@ -4,7 +4,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	public class ShopItem
+	public partial class ShopItem
 	{
 		/// <summary>
 		/// How a purchase ended: the shop's own checks, then the store's answers (the Unknown* values)

@@ -400,7 +400,7 @@ namespace Game
 						// for the rest of the loop. From then on, every index increments
 						// countNoTrack, so the final flush is suppressed once the count reaches
 						// the grouped total.
-						if (spent?.Count > 0 && spent[0].Action == ResourceEvents.TYPE.SPRING_EVENT_SPECIAL_RESOURCE)
+						if (spent?.Count > 0 && spent[0].Action == SpendAction.SPRING_EVENT_SPECIAL_RESOURCE)
 						{
 							source = IncomeSource.EVENT_TEAM_BATTLE;
 						}

@@ -592,7 +592,7 @@ namespace Game
 			//Age can be 0 if not define yet
 			if (World.CRMLegalData != null)
 			{
-				var country = World.Authentication?.DeviceInfos?.Country ?? "";
+				var country = Ixtarex.Engine.GameApplication.Instance?.Country ?? "";
 				// Ages that are legally restricted for the device country are reported as 0.
 				if(World.CRMLegalData.IsRestricted(age, country))
 					age = 0;

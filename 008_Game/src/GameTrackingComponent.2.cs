@@ -268,6 +268,12 @@ namespace Game
         /// </summary>
         private void OnMenuStackInit(RootManager sender, object args)
         {
+            // The scene's menus are up: the loading that World_LoadedScene waits for ends here.
+            if (this.waitingForLoadingFinished)
+            {
+                this.waitingForLoadingFinished = false;
+                TrackLoadingTimeFinished();
+            }
             var bridge = sender.GetBridge<UserInterface.Bridges.Tracking.TrackingBridge>();
             if (bridge != null)
             {
@@ -315,12 +321,8 @@ namespace Game
                 string gearID = gi.DisplaySlot + "-" + gi.GearSetType + "-" + gi.DisplayStar + "-" + gi.RarityType;
                 Game.Tracking.MissionName tempMissionName = Game.Tracking.MissionName.undefined;
                 Game.Tracking.MissionType tempMissionType = Game.Tracking.MissionType.undefined;
-                // Mission info is looked up only for level-up interactions that carry level data.
-                // Every other interaction reports the Default mission name and type.
-                if(e.TrInteraction == Interaction.LevelUp && e.LvlData != null)
-                {
-                    GetMissionInfo(e.LvlData, out tempMissionName, out tempMissionType);
-                }
+                // A gear interaction carries no level data, so it reports the undefined mission
+                // name and type.
                 if (e.Action == Game.Tracking.SpendAction.Sell)
                 {
                     Game.Tracking.Currency currencyType = Game.Tracking.Currency.undefined;
@@ -353,7 +355,7 @@ namespace Game
 
                 }      
 
-                if (e.TrInteraction == Interaction.Piedestal)
+                if (e.Source == IncomeSource.SELL)
                 {
                     // Balances are read after the interaction, so they are the player's totals at
                     // the moment the event is recorded.

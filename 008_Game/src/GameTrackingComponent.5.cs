@@ -390,9 +390,9 @@ namespace Game
 				else if (currentMenu == "menu_quest")
 				{
 					QuestBridge questBridge = root.GetBridge<QuestBridge>();
-					// The tab index is cast to JournalTab, and only the achievement label is told
-					// apart. Every other journal tab counts as QUESTS.
-					var labelId = questBridge.GetCategoryLabelId((UserInterface.Menus.ActivityJournal.Controls.JournalTab)currentTab);
+					// Only the achievement tab's label is told apart. Every other journal tab counts
+					// as QUESTS.
+					var labelId = questBridge.GetCategoryLabelId(currentTab);
 					if (labelId == "menu.quests_tab_achievement")
 					{
 						CurrentScreen = Tracking.Screen.ACHIEVEMENTS;

@@ -173,6 +173,7 @@ namespace Game
                     invitedFriend = false;
             }
 
+            MarkMobaMatch(e.MobaAction, e.GameMode);
             // gameID and mPeak are never assigned in this method, so the match id is always empty
             // and the second memory value is always 0.
             TrackMobaMatchInteraction(0, 0, 0, ItemName.undefined, 0, e.GameMode, 0, (int)lobbyTime.TotalSeconds,

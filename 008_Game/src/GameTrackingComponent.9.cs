@@ -156,8 +156,8 @@ namespace Game
             // the first '#'. For example, "kira#2" gives CHAMPIONS_KIRA. If no enum member
             // matches, TryParse leaves name at the enum's zero value.
             Enum.TryParse("CHAMPIONS_" + myPlayer.CharacterObject.Name.ToUpper().Split('#')[0], out name);
-            // A missing profile or Elo range gives rank 0, and negative Elo is clamped to 0.
-            rank = myPlayer.Profile?.EloScoreRange?.Elo ?? 0;
+            // A missing profile or MOBA section gives rank 0, and negative Elo is clamped to 0.
+            rank = myPlayer.Profile?.MobaSection?.EloScore ?? 0;
             if (rank < 0)
             {
                 rank = 0;

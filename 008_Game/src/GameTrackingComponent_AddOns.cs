@@ -52,7 +52,7 @@ namespace Game
 						}
 						if (levelRewardData is EnergyReward && itemName == Tracking.ItemName.undefined)
 						{
-							itemName = ((EnergyReward)levelRewardData).ItemName;
+							itemName = GetItemName(levelRewardData);
 						}
 					}
 					else

@@ -701,6 +701,7 @@ namespace Game.Tracking
 		Open_Chest,
 		Sell,
 		Skip_Timer,
+		SPRING_EVENT_SPECIAL_RESOURCE,
 	}
 
 	public enum RECRUIT_REASON

@@ -26,6 +26,31 @@ namespace Ixtarex.Engine
 		{
 		}
 
+		// The loading screens whose time the engine measures (its loading codes).
+		public enum LoadingModes : uint
+		{
+			Restart = 108492,
+			OpenFromHub2,
+		}
+
+		// Starts measuring a loading; isTransition tells a loading between two scenes of a running
+		// game from the game's start.
+		protected void TrackLoadingTimeStarted(uint loadingId, bool isTransition = true)
+		{
+			TrackingManager.TrackLoadingTimeStarted(loadingId, isTransition);
+		}
+
+		protected void TrackLoadingTimeStarted(LoadingModes mode, bool isTransition = true)
+		{
+			TrackLoadingTimeStarted((uint)mode, isTransition);
+		}
+
+		// Ends the loading being measured.
+		protected void TrackLoadingTimeFinished()
+		{
+			TrackingManager.TrackLoadingTimeFinished();
+		}
+
 		protected virtual void TrackInventoryStatus(BaseInventoryTrigger trigger)
 		{
 		}

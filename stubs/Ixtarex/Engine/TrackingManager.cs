@@ -1,5 +1,5 @@
 // Stand-in for the engine runtime's tracking service: it keeps the events it is given (event code
-// and payload) and the user's age and gender instead of sending them.
+// and payload), the loadings it measures and the user's age and gender instead of sending them.
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +27,24 @@ namespace Ixtarex.Engine
 		public static void TrackOnlineConnectivity(ConnectivityType type, ConnectivityStatus status, string reason = null)
 		{
 			TrackedConnectivity.Add(Tuple.Create(type, status, reason));
+		}
+
+		// The loadings measured: code, whether between two scenes, and how long it took.
+		public static List<Tuple<uint, bool, TimeSpan>> TrackedLoadings { get; } = new List<Tuple<uint, bool, TimeSpan>>();
+
+		static Tuple<uint, bool, DateTime> loading;
+
+		public static void TrackLoadingTimeStarted(uint loadingId, bool isTransition)
+		{
+			loading = Tuple.Create(loadingId, isTransition, DateTime.UtcNow);
+		}
+
+		public static void TrackLoadingTimeFinished()
+		{
+			if (loading == null)
+				return;
+			TrackedLoadings.Add(Tuple.Create(loading.Item1, loading.Item2, DateTime.UtcNow - loading.Item3));
+			loading = null;
 		}
 
 		public static void SetFirstLaunchTracked()
