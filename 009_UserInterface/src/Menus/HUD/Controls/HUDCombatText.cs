@@ -179,7 +179,7 @@ namespace UserInterface.Menus.HUD.Controls
             int index = CombatTextAnimationData.GetKey(type, targetCharacter, sourceCharacter);
             // Any unknown type and role combination falls back to the generic creature entry, so
             // that entry is expected to exist.
-            if (!CombatTextAnimationComponent.ContainsKey(index)) index = CombatTextAnimationData.GetKey(CombatTextType.CREATURE, CharacterRole.ROLE_NONE, CharacterRole.ROLE_NONE);
+            if (!CombatTextAnimationComponent.ContainsKey(index)) index = CombatTextAnimationData.GetKey(CombatTextType.CREATURE, CharacterRole.None, CharacterRole.None);
             // This is a new list because PlayTween shifts entries off it. The component's own
             // collection keeps all its steps for the next call.
             List<CombatTextAnimationData> list_props = new List<CombatTextAnimationData>();
@@ -201,8 +201,8 @@ namespace UserInterface.Menus.HUD.Controls
                 // other than STRONG or WEAK leaves both hidden.
                 if (targetCharacter == CharacterRole.ROLE_HERO && sourceCharacter == CharacterRole.ROLE_BOSS)
                 {
-                    mc_strongDamage.Visible = elementalRelation == ElementalRelation.STRONG;
-                    mc_weakDamage.Visible = elementalRelation == ElementalRelation.WEAK;
+                    mc_strongDamage.Visible = elementalRelation == ElementalRelation.Advantage;
+                    mc_weakDamage.Visible = elementalRelation == ElementalRelation.Weakness;
                 }
             }
             PlayTween(null, list_props);
