@@ -39,6 +39,8 @@ namespace Game
     {
         public enum Type
         {
+            // No set: a gear filter's any set.
+            NONE = -1,
             Energy = 0,
             Fatal,
             Swift,

@@ -227,9 +227,9 @@ namespace UserInterface.Menus.Inventory
             }
 
             // Resets the gear filter on every push, so a filter chosen on an earlier visit never
-            // carries over. It starts on Game.GearSetData.Type.All, with -1 and null in the other
+            // carries over. It starts on Game.GearSetData.Type.NONE, with -1 and null in the other
             // slots.
-            mc_gearTab.GearFilter = new GearFilter(null, -1, -1, null, Game.GearSetData.Type.All, null, true);
+            mc_gearTab.GearFilter = new GearFilter(null, -1, -1, null, Game.GearSetData.Type.NONE, null, true);
             // Narrows the fresh filter to gear that is not equipped. It must come after the
             // constructor call above, which would otherwise replace it with a new filter.
             mc_gearTab.GearFilter.IsEquipped = false;

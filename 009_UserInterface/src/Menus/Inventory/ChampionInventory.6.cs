@@ -133,7 +133,7 @@ namespace UserInterface.Menus.Inventory
 			// hiding filters never leaves a hidden filter applied.
 			if( mc_gearTab.ShowFilters )
 			{
-				mc_gearTab.GearFilter.GearSetType = GearSetData.Type.None;
+				mc_gearTab.GearFilter.GearSetType = GearSetData.Type.NONE;
 			}
 
 			mc_gearTab.DisplayFilters( !mc_gearTab.ShowFilters );

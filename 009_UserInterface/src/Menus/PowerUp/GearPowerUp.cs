@@ -66,7 +66,7 @@ namespace UserInterface.Menus.PowerUp
 		public GearVO PowerUpTargetGearVo { get; set; }
 		public GearVO PowerUpPreviewGearVo { get; set; }
 		public List<int> PowerUpMaterialIds { get; set; }
-		public GearSetData.Type SetType { get; set; } = GearSetData.Type.None;
+		public GearSetData.Type SetType { get; set; } = GearSetData.Type.NONE;
 		public int SlotIndex { get; set; } = 1;
 
 		bool isEmpty;

@@ -21,6 +21,7 @@ namespace UserInterface.Menus.Inventory.Controls
 		private TextBase tf_name;
 		private TextBase tf_level;
 		private TextBase tf_battleRating;
+		private TextBase tf_mainStat;
 		private SimpleButton btn_close;
 		private SimpleButton btn_equip;
 		private SimpleButton btn_remove;
@@ -50,6 +51,12 @@ namespace UserInterface.Menus.Inventory.Controls
 		public TextBase AssetSetAmount
 		{
 			get { return tf_setAmount; }
+		}
+
+		// The gear's main stat; the inventory colours it by how it compares with the equipped one.
+		public TextBase AssetMainStatTF
+		{
+			get { return tf_mainStat; }
 		}
 
 		public SimpleButton ButtonClose
@@ -89,6 +96,7 @@ namespace UserInterface.Menus.Inventory.Controls
 			tf_name = AddText("tf_name", 100f);
 			tf_level = AddText("tf_level", 160f);
 			tf_battleRating = AddText("tf_battleRating", 220f);
+			tf_mainStat = AddText("tf_mainStat", 260f);
 			btn_close = AddButton("btn_close", "menu.common_btn_close", 0f);
 			btn_equip = AddButton("btn_equip", "menu.inventory_btn_equip", 300f);
 			btn_remove = AddButton("btn_remove", "menu.inventory_btn_remove", 420f);
@@ -135,13 +143,22 @@ namespace UserInterface.Menus.Inventory.Controls
 		{
 			if (_gearVO == null)
 			{
-				tf_name.Text = tf_level.Text = tf_battleRating.Text = tf_setAmount.Text = "";
+				tf_name.Text = tf_level.Text = tf_battleRating.Text = tf_setAmount.Text = tf_mainStat.Text = "";
 				return;
 			}
 			tf_name.StringID = _gearVO.SlotStringID;
 			tf_level.Text = LocalizationManager.ParseStringID("menu.common_playerlevel", _gearVO.DisplayLevel);
 			tf_battleRating.Text = _gearVO.BattleRating.ToString();
 			tf_setAmount.Text = _gearVO.GearSetType.ToString();
+			tf_mainStat.Text = _gearVO.MainStats != null ? _gearVO.MainStats.Type + " " + _gearVO.MainStats.Value : "";
+		}
+
+		/// <summary>
+		/// Reads the gear again after it changed (a power-up, an equip).
+		/// </summary>
+		public void RefreshNewsIcons()
+		{
+			RefreshDisplay();
 		}
 
 		protected virtual void CloseTouchEndHandler(object sender, TouchEventArgs touchEvent)

@@ -63,7 +63,7 @@ namespace UserInterface.Menus.Inventory.Controls
                 // The glow image name is built from the lower-case element name. No glow is shown
                 // for neutral.
                 mc_elementGlow.Img = "menuHeroInventory/glow_element_" + value.ToString().ToLower() + ".png";
-                mc_elementGlow.Visible = !(value == Element.neutral);
+                mc_elementGlow.Visible = !(value == Element.Neutral);
             }
         }
 
@@ -780,7 +780,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
             OutfitDataComponent outfitDataComponent = Stage.World.GetGlobalComponent<OutfitDataComponent>();
 
-            List<string> ownedOutfits = outfitDataComponent.OutfitData.Keys.ToList();
+            List<string> ownedOutfits = outfitDataComponent.Outfits.Keys.ToList();
 
             // Classic look: either there is no outfit data at all, or this is the first page and
             // no owned outfit key shares the hero's id prefix before the first underscore. For
@@ -869,7 +869,7 @@ namespace UserInterface.Menus.Inventory.Controls
                         OutfitLevel = currentOutfit.GetLevel(SelectedChampionVO.Element);
                         // OutfitUps is indexed by level, so the owned level must lie within the
                         // table.
-                        OutfitUpData outfitUp = _currentOutfitData.OutfitUps[OutfitLevel];
+                        OutfitData.OutfitUpData outfitUp = _currentOutfitData.OutfitUps[OutfitLevel];
                         string statName = "";
                         if (_currentOutfitData.SellingPoints != null && _currentOutfitData.SellingPoints.Count > 0)
                         {
@@ -932,7 +932,7 @@ namespace UserInterface.Menus.Inventory.Controls
                     {
                         OutfitDef currentOutfit = ownedOutfitsDef.Find(x => (x.OutfitID == _currentOutfitData.OutfitID) && x.IsUnlocked(SelectedChampionVO.Element));
                         OutfitLevel = currentOutfit.GetLevel(SelectedChampionVO.Element);
-                        OutfitUpData outfitUp = _currentOutfitData.OutfitUps[OutfitLevel];
+                        OutfitData.OutfitUpData outfitUp = _currentOutfitData.OutfitUps[OutfitLevel];
                         string statName = "";
                         if (_currentOutfitData.SellingPoints != null && _currentOutfitData.SellingPoints.Count > 0)
                         {
@@ -1144,10 +1144,10 @@ namespace UserInterface.Menus.Inventory.Controls
 
                 switch (response.SubStatus)
                 {
-                    case OutfitUnlockResultStatus.OUTFIT_UNLOCK_RESULT_UNLOCKED:
+                    case OutfitUnlockResultStatus.Success:
                         RefreshDisplay();
                         break;
-                    case OutfitUnlockResultStatus.OUTFIT_UNLOCK_RESULT_NO_CURRENCY:
+                    case OutfitUnlockResultStatus.NotEnoughCurrency:
                         // The server reported a shortfall, so local balances are checked again to
                         // name the missing currency. If both look sufficient, nothing is shown.
                         if (bridge != null)
@@ -1165,16 +1165,16 @@ namespace UserInterface.Menus.Inventory.Controls
                             }
                         }
                         break;
-                    case OutfitUnlockResultStatus.OUTFIT_UNLOCK_RESULT_ERROR_WRONG_COST:
+                    case OutfitUnlockResultStatus.WrongCostIndex:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_unlock_wrong_cost", "outfits.error_unlock_title");
                         break;
-                    case OutfitUnlockResultStatus.OUTFIT_UNLOCK_RESULT_ERROR_ALREADY_UNLOCKED:
+                    case OutfitUnlockResultStatus.AlreadyUnlocked:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_unlock_already_unlocked", "outfits.error_unlock_title");
                         break;
-					case OutfitUnlockResultStatus.OUTFIT_UNLOCK_RESULT_ERROR:
+					case OutfitUnlockResultStatus.Exception:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_unlock_exception", "outfits.error_unlock_title");
                         break;
-					case OutfitUnlockResultStatus.OUTFIT_UNLOCK_RESULT_ERROR_NO_DATA:
+					case OutfitUnlockResultStatus.InternalError:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_unlock_no_data", "outfits.error_unlock_title");
                         break;
                     default:
@@ -1204,7 +1204,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
                 switch (response.SubStatus)
                 {
-                    case EquipOutfitResponse.EquipOutfitStatus.EquipOutfitStatus_Success:
+                    case EquipOutfitResponse.EquipOutfitStatus.Success:
                         if (SelectedChampionVO != null && _currentOutfitData != null)
                         {
                             if (equip)
@@ -1226,13 +1226,13 @@ namespace UserInterface.Menus.Inventory.Controls
                         }
                         RefreshDisplay();
                         break;
-                    case EquipOutfitResponse.EquipOutfitStatus.EquipOutfitStatus_Error_BadHeroId:
+                    case EquipOutfitResponse.EquipOutfitStatus.InvalidHero:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_equip_body_invalid_hero", "outfits.error_equip_title");
                         break;
-                    case EquipOutfitResponse.EquipOutfitStatus.EquipOutfitStatus_Error_BadOutfitId:
+                    case EquipOutfitResponse.EquipOutfitStatus.InvalidOutfit:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_equip_body_invalid_outfit", "outfits.error_equip_title");
                         break;
-                    case EquipOutfitResponse.EquipOutfitStatus.EquipOutfitStatus_Error_LockedOutfit:
+                    case EquipOutfitResponse.EquipOutfitStatus.LockedOutfit:
                         Root.GetControl<GenericAlert>().Alert("outfits.error_equip_body_locked_outfit", "outfits.error_equip_title");
                         break;
                     default:
