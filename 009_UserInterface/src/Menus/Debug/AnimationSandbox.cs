@@ -2,6 +2,7 @@ namespace UserInterface.Menus.Debug
 {
 	using Bridges.Animation;
 	using Components;
+	using UserInterface.Controls.Background;
 	using System;
 	using Game;
 	using Ixtarex.Aspects;

@@ -80,9 +80,9 @@ namespace UserInterface.Menus.Debug
             btn_confirm.TouchEnd += new TouchEventHandler(this.ConfirmTouchEndHandler);
             btn_cancel.TouchEnd += new TouchEventHandler(this.CancelTouchEndHandler);
 
-            list_langugages.ItemData += new ItemDataDelegate(LanguageItemDataHandler);
-            list_langugages.ItemSelect += new ItemSelectDelegate(LanguageItemSelectHandler);
-            list_langugages.ItemDeselect += new ItemDeselectDelegate(LanguageItemDeselectHandler);
+            list_langugages.ItemData += LanguageItemDataHandler;
+            list_langugages.ItemSelect += LanguageItemSelectHandler;
+            list_langugages.ItemDeselect += LanguageItemDeselectHandler;
         }
 
         protected override void UnregisterFocusedListeners()

@@ -944,7 +944,7 @@ namespace UserInterface.Menus.Setting {
                 true);
         }
         private void CloseTicketConfirmationHandler(object sender, PopUpAnswer args) {
-            if (args.Action == PopUpAnswerAction.POP_UP_ANSWER_ACTION_POSITIVE) {
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm) {
                 // Only a positive answer closes the ticket. The ID is sent as text.
                 CloseTicket(SelectedTicketVO.TicketID.ToString());
             }

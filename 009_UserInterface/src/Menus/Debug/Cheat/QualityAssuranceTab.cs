@@ -506,7 +506,7 @@ namespace UserInterface.Menus.Debug.Cheat
         /// </summary>
         private void RecallConfirmationHandler(object sender, PopUpAnswer args)
         {
-            if (args.Action == ConfirmationAction.Confirm)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 Root?.GetBridge<ChallengeBridge>()?.DebugResetAchievements();
                 _inventoryBridge?.DebugResetLocalProfile();

@@ -183,7 +183,7 @@ namespace UserInterface.Menus.Setting.Controls
 				// Changing language is refused while queued or in any later multiplayer state. The
 				// comparison relies on MOBA_ENQUEUED and every state after it having values at or
 				// above it.
-				if (rootManager.GetBridge<MultiplayerBridge>().CurrentMobaState >= MultiplayerStates.MOBA_ENQUEUED)
+				if (rootManager.GetBridge<MultiplayerBridge>().CurrentMobaState >= MobaStates.QueueStart)
 				{
 					rootManager.GetControl<GenericAlert>().Alert(
 						"coop.error_not_while_queued_body",
@@ -228,7 +228,7 @@ namespace UserInterface.Menus.Setting.Controls
 
 			// Cache stage/component
 			Stage stage = Stage;
-			StageComponent component = stage.Component;
+			SWFComponent component = stage.Component;
 
 			// Hide notifications so they don't overlap with language change throbber
 			FreemiumBar bar = root.GetControl<FreemiumBar>();
