@@ -222,5 +222,28 @@ namespace Game
 			await PostTransaction(ct);
 			return response;
 		}
+
+		// What an id of the cheats and rewards names: a currency of the design tables (or one the
+		// player holds), an energy, or a champion's shards (kept as a currency of the champion's id).
+		public bool IsCurrency(string id)
+		{
+			return id != null && (metaComponent?.GetCurrency(id) != null || Currencies.ContainsKey(id));
+		}
+
+		public bool IsEnergy(string id)
+		{
+			return id != null && GetEnergy(id) != null;
+		}
+
+		public bool IsShard(string id)
+		{
+			return id != null && gameDatabase?.GetHeroData(id) != null;
+		}
+
+		public int GetShardAmount(string heroId)
+		{
+			int amount;
+			return heroId != null && Currencies.TryGetValue(heroId, out amount) ? amount : 0;
+		}
 	}
 }

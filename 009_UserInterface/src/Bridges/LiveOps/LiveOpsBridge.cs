@@ -141,12 +141,12 @@ namespace UserInterface.Bridges.LiveOps
 		/// The "LiveOpsPopUp" throbber transaction begun here is ended only by the closed handler,
 		/// so the two events must come in pairs.
 		/// </summary>
-		void LiveOpsPopUpShownHandler(object sender, bool e)
+		void LiveOpsPopUpShownHandler(object sender, string e)
 		{
 			Root.GetControl<Throbber>().TransactionBegin("LiveOpsPopUp");
 		}
 
-		void LiveOpsPopUpClosedHandler(object sender, bool e)
+		void LiveOpsPopUpClosedHandler(object sender, string e)
 		{
 			Root.GetControl<Throbber>().TransactionEnd("LiveOpsPopUp");
 		}
