@@ -21,6 +21,7 @@ namespace UserInterface.Menus.HUD
 	using UserInterface.Bridges.Mission;
 	using UserInterface.Bridges.Sound;
 	using UserInterface.Components;
+	using UserInterface.Config;
 	using static UserInterface.Config.Global;
 	using UserInterface.Config.Scene;
 	using UserInterface.Controls.CommonButtons;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Game;
+using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Animation;
 using Ixtarex.Engine.UI.Flash.Display;
@@ -15,6 +16,8 @@ namespace UserInterface.Menus.HUD
 	/// </summary>
 	public partial class HUD
 	{
+		// The fast-access table's tokens by member (HUD.10 builds it).
+		private static Dictionary<FastTokenKey, int> __FastAccessMap;
 		protected GameMode _gameMode;
 		protected HudComponent _hudComponent;
 		protected HudGamepadComponent _gamepadComponent;

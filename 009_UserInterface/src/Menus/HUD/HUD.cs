@@ -12,6 +12,7 @@ using Game.KeyMapping;
 using UserInterface.Assets;
 using UserInterface.Components;
 using UserInterface.Config;
+using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
 using UserInterface.Menus.HUD.Controls;

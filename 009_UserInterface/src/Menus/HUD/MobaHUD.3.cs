@@ -1,5 +1,7 @@
 using System;
 using Game;
+using Game.KeyMapping;
+using KeyMapping = Game.KeyMapping;
 using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.Math;
@@ -85,10 +87,10 @@ namespace UserInterface.Menus.HUD
 			{
 				// Keyboard bindings for the team commands and talent tree exist only on Windows,
 				// and are removed under the same platform check.
-				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.GP_SPECIAL), null, 1U);
-				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.GP_SPECIAL), null, 1U);
-				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.GP_SPECIAL), null, 1U);
-				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.GP_SPECIAL), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.NONE), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.NONE), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.NONE), null, 1U);
+				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.NONE), null, 1U);
 				InputManager.OnGamepadInputReceived += this.CommandsSelfGamepadKeyHandler;
 			}
 			this.mc_quickChatScreen.TouchEnd += this.QuickChatScreenTouchEnd;
@@ -207,10 +209,10 @@ namespace UserInterface.Menus.HUD
 			this.btn_commandsChat.TouchEnd -= this.CommandsChatTouchEndHandler;
 			if (GameApplication.Instance.PlatformId == PlatformId.Windows)
 			{
-				InputBindingHelper.UnbindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.GP_SPECIAL), null);
-				InputBindingHelper.UnbindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.GP_SPECIAL), null);
-				InputBindingHelper.UnbindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.GP_SPECIAL), null);
-				InputBindingHelper.UnbindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.GP_SPECIAL), null);
+				InputBindingHelper.UnbindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.NONE), null);
+				InputBindingHelper.UnbindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.NONE), null);
+				InputBindingHelper.UnbindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.NONE), null);
+				InputBindingHelper.UnbindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.NONE), null);
 				InputManager.OnGamepadInputReceived -= this.CommandsSelfGamepadKeyHandler;
 			}
 			this.btn_talents.TouchBegin -= this.TalentsBtnTouchEndHandler;

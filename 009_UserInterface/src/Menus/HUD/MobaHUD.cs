@@ -50,6 +50,7 @@ namespace UserInterface.Menus.HUD
 		private MinimapComponent _minimapComponent;
 		private PlayerComponent _myPlayerComponent;
 		private PingComponent _pingComponent;
+		private static Dictionary<Ixtarex.Aspects.FastTokenKey, int> __FastAccessMap;
 		/// <summary>
 		/// Created up front so the player's kill, death and assist fields can be read before any
 		/// score data arrives.

@@ -139,7 +139,7 @@ namespace UserInterface.Menus.HUD.Controls
 
             tf_label = new TextBase();
             tf_label.Name = "tf_label";
-            tf_label.FontName = FontName.BebasNeue;
+            tf_label.FontName = "BebasNeue";
             tf_label.FontSize = 80;
             tf_label.X = 250f;
             tf_label.Y = 70f;
@@ -153,7 +153,7 @@ namespace UserInterface.Menus.HUD.Controls
 
             tf_bonus = new TextBase();
             tf_bonus.Name = "tf_bonus";
-            tf_bonus.FontName = FontName.BebasNeue;
+            tf_bonus.FontName = "BebasNeue";
             tf_bonus.FontSize = 40;
             tf_bonus.X = 256f;
             tf_bonus.Y = 122f;

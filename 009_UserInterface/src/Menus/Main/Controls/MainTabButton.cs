@@ -27,6 +27,18 @@ namespace UserInterface.Menus.Main.Controls
 			}
 		}
 
+		/// <summary>
+		/// The kinds of tab a TabIndex stands for, in the order the hub's keyboard shortcuts list them.
+		/// </summary>
+		public enum TabType
+		{
+			PVP,
+			HERO,
+			CLAN,
+			PVE,
+			SHOP,
+		}
+
 		public int TabIndex { get; set; }
 
 		public MainTabButton(string icon)
