@@ -149,7 +149,7 @@ namespace UserInterface.Menus.HUD
 			{
 				btn_skill5.Anchor(Control.HAnchorType.Right, (float)(730 + IphonexRightInputOffset));
 				btn_skill5.Anchor(Control.VAnchorType.Bottom, 25f);
-				if (GameplayBridge.LevelType == LevelType.LT_ARENA)
+				if (GameplayBridge.LevelType == LevelType.Arena)
 				{
 					btn_skill5.Textfield.Y = 2f;
 					btn_skill5.Textfield.FontSize = 80;
@@ -252,7 +252,7 @@ namespace UserInterface.Menus.HUD
 				}
 				tf_timer.Anchor(Control.VAnchorType.Top, 30f);
 			}
-			else if (GameplayBridge.LevelType == LevelType.LT_ARENA)
+			else if (GameplayBridge.LevelType == LevelType.Arena)
 			{
 				if ((PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.IPHONE && Root.IsWiderThanMaster) || Root.IsDeviceIphoneX)
 				{

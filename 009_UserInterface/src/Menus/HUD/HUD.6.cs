@@ -47,7 +47,7 @@ namespace UserInterface.Menus.HUD
 				Root.GetControl<GenericAlert>().Hide();
 
 			var result = (HudComponent.ResultScreenEventArgs.Result)param;
-			if (GameplayBridge.LevelType == Game.LevelType.GUILDWAR)
+			if (GameplayBridge.LevelType == Game.LevelType.GuildWar)
 			{
 				Tween.DelayedCall(VictoryAnimationDelay, ShowGuildwarResultScreenDelayedCall, null, _transitionCT);
 				return;
@@ -55,7 +55,7 @@ namespace UserInterface.Menus.HUD
 
 			if (result == Game.HudComponent.ResultScreenEventArgs.Result.WIN)
 			{
-				if (GameplayBridge.LevelType == Game.LevelType.STORY && GameplayBridge.ScenarioID != "unassigned")
+				if (GameplayBridge.LevelType == Game.LevelType.Mission && GameplayBridge.ScenarioID != "unassigned")
 				{
 					if (Root.GetBridge<MissionBridge>().HasNewDialog("unassigned", "unassigned"))
 					{

@@ -22,7 +22,7 @@ namespace UserInterface.Menus.HUD {
     public partial class HUD : MenuBase, IFastAccess {
         protected virtual void ModifyTimer() {
             // modify arena timer, this should be in derived class but for now its easier to just add the if block here
-            if (UserInterface.Bridges.Gameplay.GameplayBridge.LevelType == LevelType.ARENA) {
+            if (UserInterface.Bridges.Gameplay.GameplayBridge.LevelType == LevelType.Arena) {
                 this.tf_timer.Delimiter = null;
                 this.tf_timer.Textfield.UseDefaultShadow = false;
                 this.tf_timer.Textfield.Width = 500;

@@ -547,32 +547,32 @@ namespace UserInterface.Menus.HUD
                                               multiplayerBridge.IsAnyRivalMissionAvailable()
                                               && gameplayBridge.IsModeUnlocked(LevelType.TARGET)
                                           )
-                                          || gameplayBridge.GetGameModeRedDots(LevelType.MULTIPLAYER) > 0
-                                          || gameplayBridge.IsModeUnlockable(LevelType.WORLD_BOSS)
+                                          || gameplayBridge.GetGameModeRedDots(LevelType.Moba) > 0
+                                          || gameplayBridge.IsModeUnlockable(LevelType.WORLDBOSS)
                                           || gameplayBridge.IsModeUnlockable(LevelType.TARGET)
-                                          || gameplayBridge.IsModeUnlockable(LevelType.MULTIPLAYER)
+                                          || gameplayBridge.IsModeUnlockable(LevelType.Moba)
                                           || (Root?.Profile?.GW_MatchupRewardsAvailable() == true)
                                           || (Root?.Profile?.GW_GetGuildwarData()?.IsNewMatchup == true);
 
                 // Daily Dungeon && Monthly Tower && Challenge Dungeon
                 this.btn_solo.ShowRedDot = (
                                                gameplayBridge.HasNewDailyDungeon()
-                                               && gameplayBridge.IsModeUnlocked(LevelType.DUNGEON)
+                                               && gameplayBridge.IsModeUnlocked(LevelType.Dungeon)
                                            )
                                            || (
                                                gameplayBridge.HasNewMonthlyTower()
-                                               && gameplayBridge.IsModeUnlocked(LevelType.TOWER)
+                                               && gameplayBridge.IsModeUnlocked(LevelType.Tower)
                                            )
                                            ||
-                                           gameplayBridge.IsModeUnlockable(LevelType.DUNGEON)
+                                           gameplayBridge.IsModeUnlockable(LevelType.Dungeon)
                                            ||
                                            (
-                                               gameplayBridge.GetGameModeRedDots(LevelType.CHALLENGE_DUNGEON) > 0
-                                               && gameplayBridge.IsModeUnlocked(LevelType.CHALLENGE_DUNGEON)
+                                               gameplayBridge.GetGameModeRedDots(LevelType.DUNGEON_CHALLENGE) > 0
+                                               && gameplayBridge.IsModeUnlocked(LevelType.DUNGEON_CHALLENGE)
                                            )
                                            || (
-                                               gameplayBridge.GetGameModeRedDots(LevelType.TOWER) > 0
-                                               && gameplayBridge.IsModeUnlocked(LevelType.TOWER)
+                                               gameplayBridge.GetGameModeRedDots(LevelType.Tower) > 0
+                                               && gameplayBridge.IsModeUnlocked(LevelType.Tower)
                                            );
 
                 // Achievement

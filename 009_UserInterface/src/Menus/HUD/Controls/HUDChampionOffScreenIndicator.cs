@@ -144,14 +144,14 @@ namespace UserInterface.Menus.HUD.Controls{
 				if( _currentHealthDescription != _data.HealthDescription ) {
 					// Stops the previous shake and pulse first, so two sets never run together.
 					KillTweens( );
-					if(_data.HealthDescription == OffscreenMarkerHealthDescription.FULL_HEALTH) {
+					if(_data.HealthDescription == OffscreenMarkerHealthDescription.HighHealth) {
 						mc_frame.LoadBitmap( Assets.menuHUD.hud_dmgIndicator_frame_blue );
 						mc_frame.Center(0.5f);
 						mc_arrow.LoadBitmap( Assets.menuHUD.hud_dmgIndicator_arrow_blue );
 						mc_arrow.Center(0.5f);
 						mc_arrow.Bitmap.X = 6;
 					}
-					else if( _data.HealthDescription == OffscreenMarkerHealthDescription.IN_DANGER ) {
+					else if( _data.HealthDescription == OffscreenMarkerHealthDescription.LowHealth ) {
 						mc_frame.LoadBitmap( Assets.menuHUD.hud_dmgIndicator_frame );
 						mc_frame.Center(0.5f);
 						Random rnd = new Random();
@@ -192,10 +192,10 @@ namespace UserInterface.Menus.HUD.Controls{
 				// Stored after the branch, so the next call compares against this state.
 				_currentType = _data.Type;
 				_currentHealthDescription = _data.HealthDescription;
-				if( _currentType == OffscreenMarkerType.HERO || _currentType == OffscreenMarkerType.PLAYER ) {
+				if( _currentType == OffscreenMarkerType.Ally || _currentType == OffscreenMarkerType.Ally ) {
 					// Heroes use the enemy bar art and players the red bar. Data is used as the
 					// fill fraction, so 0.5 draws half the fill width.
-					mc_healthFill.Img = _currentType == OffscreenMarkerType.HERO ? UserInterface.Assets.menuHUD.hud_enemy_lifeBar_full : UserInterface.Assets.menuHUD.hud_bar_life_red;
+					mc_healthFill.Img = _currentType == OffscreenMarkerType.Ally ? UserInterface.Assets.menuHUD.hud_enemy_lifeBar_full : UserInterface.Assets.menuHUD.hud_bar_life_red;
 					mc_healthBar.Visible = true;
 					mc_healthFill.ScaleX = (float)_data.Data;
 				} else {
