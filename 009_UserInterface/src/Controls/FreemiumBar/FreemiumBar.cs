@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
+using UserInterface.Controls.StarComponent;
 using UserInterface.Managers;
 
 namespace UserInterface.Controls.FreemiumBar
@@ -29,6 +30,18 @@ namespace UserInterface.Controls.FreemiumBar
 
 		private SimpleButton btn_home;
 
+		private SimpleButton btn_wallet;
+
+		private Sprite mc_championHolder;
+
+		private TextBase tf_championName;
+
+		private TextBase tf_championLevel;
+
+		private LinearStarComponent cmp_championStars;
+
+		private int _championLevel;
+
 		private List<string> _currencies = new List<string>();
 
 		private List<string> _energies = new List<string>();
@@ -38,6 +51,40 @@ namespace UserInterface.Controls.FreemiumBar
 		public Action OnHomePressed { get; set; }
 
 		public bool IsRootMenu { get; set; }
+
+		/// <summary>Opens the wallet (the player's currencies); a screen may hide it.</summary>
+		public SimpleButton ButtonWallet => btn_wallet;
+
+		/// <summary>The champion shown in the bar (its name, level and stars) on the champion screens.</summary>
+		public Sprite HolderChampion => mc_championHolder;
+
+		public string ChampionNameStrId
+		{
+			get { return tf_championName.StringID; }
+			set { tf_championName.StringID = value; }
+		}
+
+		public int ChampionLevel
+		{
+			get { return _championLevel; }
+			set
+			{
+				_championLevel = value;
+				tf_championLevel.Text = value.ToString();
+			}
+		}
+
+		public int ChampionStar
+		{
+			get { return cmp_championStars.Tier; }
+			set { cmp_championStars.Tier = value; }
+		}
+
+		public StarType ChampionStarType
+		{
+			get { return cmp_championStars.Type; }
+			set { cmp_championStars.Type = value; }
+		}
 
 		public FreemiumDisplayType DisplayType { get; set; }
 
@@ -128,6 +175,25 @@ namespace UserInterface.Controls.FreemiumBar
 			btn_home.Name = "btn_home";
 			btn_home.TouchEnd += (sender, e) => OnHomeKeyPress();
 			AddChild(btn_home);
+			btn_wallet = new SimpleButton();
+			btn_wallet.Name = "btn_wallet";
+			btn_wallet.TouchEnd += (sender, e) => Utilities.DisplayObjectUtilities.GetRoot(Stage)?.MenuStack.Push(typeof(Menus.Wallet.Wallet));
+			AddChild(btn_wallet);
+			mc_championHolder = new Sprite();
+			mc_championHolder.Name = "mc_championHolder";
+			mc_championHolder.Visible = false;
+			AddChild(mc_championHolder);
+			tf_championName = new TextBase();
+			tf_championName.Name = "tf_championName";
+			mc_championHolder.AddChild(tf_championName);
+			tf_championLevel = new TextBase();
+			tf_championLevel.Name = "tf_championLevel";
+			tf_championLevel.Y = 50f;
+			mc_championHolder.AddChild(tf_championLevel);
+			cmp_championStars = new LinearStarComponent(40f);
+			cmp_championStars.Name = "cmp_championStars";
+			cmp_championStars.Y = 100f;
+			mc_championHolder.AddChild(cmp_championStars);
 		}
 
 		public override void Show()
@@ -135,6 +201,13 @@ namespace UserInterface.Controls.FreemiumBar
 			base.Show();
 			btn_back.Visible = btn_home.Visible = !IsRootMenu;
 			RefreshCurrencies();
+		}
+
+		/// <summary>Lays the bar out again against its anchors (after the screen's size changed).</summary>
+		public void UpdateAnchor()
+		{
+			Anchor(VAnchor, VPadding);
+			Anchor(HAnchor, HPadding);
 		}
 
 		/// <summary>
