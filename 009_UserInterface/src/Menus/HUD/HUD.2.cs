@@ -425,7 +425,7 @@ namespace UserInterface.Menus.HUD
 
                 // Extra skill buttons get gamepad bindings only in story mode and have no keyboard
                 // binding.
-                if (this._gameMode == GameMode.StoryMode)
+                if (this._gameMode == GameMode.Scenario)
                 {
                     //action other skills
                     if (btn_skill4 != null)

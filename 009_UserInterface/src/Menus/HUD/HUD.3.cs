@@ -362,7 +362,7 @@ namespace UserInterface.Menus.HUD
             foreach (KeyValuePair<GameObject, HUDHealthBar> keyValuePair in _healthBarsByGO)
             {
                 HUDHealthBar value = keyValuePair.Value;
-                if (value.CharacterRole == CharacterRole.PLAYER && value.Visible && value.BuffsVisible)
+                if (value.CharacterRole == CharacterRole.Player && value.Visible && value.BuffsVisible)
                 {
                     // The crowd-control bar follows only the visible player health bar and is
                     // hidden when the player has no crowd control or no health left.

@@ -35,7 +35,7 @@ namespace UserInterface.Menus.HUD
 			// Boss challenge games are never paused from here. Otherwise pausing is skipped when
 			// the world is already paused, unless tactical mode is on, which pauses the world
 			// itself and still needs the pause popup.
-			if (_gameMode == GameMode.BossChallenge || Stage.World.Paused && !IsTacticalModeOn)
+			if (_gameMode == GameMode.Boss || Stage.World.Paused && !IsTacticalModeOn)
 			{
 				return;
 			}
@@ -247,7 +247,7 @@ namespace UserInterface.Menus.HUD
 					}
 					tf_timer.Anchor(Control.VAnchorType.Top, 7);
 					break;
-				case GameMode.BossChallenge:
+				case GameMode.Boss:
 					btn_autoMode.Visible = false;
 					btn_pause.Visible = false;
 					btn_slowMode.Visible = false;
@@ -274,15 +274,15 @@ namespace UserInterface.Menus.HUD
 					Stage.World.GetGlobalComponent<MultiplayerComponent>().OnPreStartMultiplayerGame += OnStartMultiplayerGame;
 					Stage.World.GetGlobalComponent<MultiplayerComponent>().OnStartMultiplayerGame += OnStartMultiplayerGame;
 					break;
-				case GameMode.Multiplayer:
+				case GameMode.MOBA:
 					btn_slowMode.Visible = false;
 					Stage.World.GetGlobalComponent<MultiplayerComponent>().OnStartMultiplayerGame += OnStartMultiplayerGame;
 					break;
 				case GameMode.Tutorial:
 					btn_autoMode.Visible = false;
 					// Tutorial shares the story setup and additionally hides auto mode.
-					goto case GameMode.Story; // mission objectives
-				case GameMode.Story:
+					goto case GameMode.Scenario; // mission objectives
+				case GameMode.Scenario:
 				case GameMode.NonStoryCombat:
 				case GameMode.Horde:
 					mc_objectives = new HUDObjectives();
@@ -304,7 +304,7 @@ namespace UserInterface.Menus.HUD
 					btn_skill1.Anchor(Control.VAnchorType.Bottom, 100f);
 					btn_attack.Visible = false;
 					break;
-				case GameMode.KillCount:
+				case GameMode.KillRace:
 					mc_objectives = new HUDObjectives();
 					mc_objectives.Name = "mc_objectives";
 					mc_objectives.Objectives = _hudComponent.GetCurrentMissionObjectiveString();
@@ -387,7 +387,7 @@ namespace UserInterface.Menus.HUD
 					mc_chaseBar.MouseChildren = mc_chaseBar.MouseEnabled = false;
 					mc_interfaceHolder.AddChild(mc_chaseBar);
 					break;
-				case GameMode.Defence:
+				case GameMode.Defend:
 					mc_crystalDefence = new HUDDefence();
 					mc_crystalDefence.Name = "mc_crystalDefence";
 					mc_crystalDefence.Objectives = _hudComponent.GetCurrentMissionObjectiveString();

@@ -757,7 +757,7 @@ namespace UserInterface.Menus.HUD
                 this.tf_timer.PauseTimer();
             }
             else if (Bridges.Gameplay.GameplayBridge.LevelType != LevelType.TUTORIAL
-                && this._gameMode != GameMode.ARENA)
+                && this._gameMode != GameMode.Arena)
             {
                 this.tf_timer.ResumeTimer();
             }

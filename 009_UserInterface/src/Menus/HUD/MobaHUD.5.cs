@@ -259,7 +259,7 @@ namespace UserInterface.Menus.HUD
         {
             // Structure deaths such as gates, doors, spawn points and inhibitors get no kill
             // notice and no sound here.
-            bool flag = deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_GATE || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_DOOR || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_SPAWN_POINT || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_INHIBITOR;
+            bool flag = deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_GATE || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_DOOR || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_SPAWN_POINT || deadCharacter.MinimapIconType == MinimapIconType.Core;
             if (!flag)
             {
                 PlayerComponent playerByCharacter = this.GetPlayerByCharacter(deadCharacter);
@@ -269,7 +269,7 @@ namespace UserInterface.Menus.HUD
                 MinimapIconType minimapIconType = deadCharacter.MinimapIconType;
                 switch (minimapIconType)
                 {
-                    case MinimapIconType.MINIMAP_ICON_TOWER:
+                    case MinimapIconType.Tower:
                         {
                             // Tower music is chosen by whether the killer's faction is allied with
                             // the player. A killer without a faction plays nothing.
@@ -284,7 +284,7 @@ namespace UserInterface.Menus.HUD
                             }
                             break;
                         }
-                    case MinimapIconType.MINIMAP_ICON_BOSS:
+                    case MinimapIconType.JungleBoss:
                         {
                             SoundBridge soundBridge2 = this._soundBridge;
                             if (soundBridge2 != null)
@@ -295,7 +295,7 @@ namespace UserInterface.Menus.HUD
                         }
                     default:
                         {
-                            bool flag3 = minimapIconType == MinimapIconType.MINIMAP_ICON_INHIBITOR;
+                            bool flag3 = minimapIconType == MinimapIconType.Core;
                             if (flag3)
                             {
                                 bool flag4 = killerCharacter.Faction != null;
@@ -444,10 +444,10 @@ namespace UserInterface.Menus.HUD
                     float num2 = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
                     IDamageable damageable = e.UpdateInfo.Damageable;
                     CharacterComponent cc = damageable as CharacterComponent;
-                    CharacterRole characterRole = CharacterRole.CHARACTER_ROLE_NEUTRAL;
+                    CharacterRole characterRole = CharacterRole.Neutral;
                     // Unlike the register path, the update path takes the role straight from
                     // UpdateInfo instead of deriving it from the faction.
-                    bool flag2 = cc == null || cc.MinimapIconType == MinimapIconType.MINIMAP_ICON_HERO;
+                    bool flag2 = cc == null || cc.MinimapIconType == MinimapIconType.Champion;
                     HudHealthBarsComponent.HealthBarType healthBarType = e.UpdateInfo.HealthBarType;
                     // The role stays neutral when the faction is neither allied nor hostile. The
                     // bar art is rebuilt only when the type or role has actually changed.
@@ -456,14 +456,14 @@ namespace UserInterface.Menus.HUD
                         bool flag3 = damageable.Faction.IsAllyWithPlayer();
                         if (flag3)
                         {
-                            characterRole = CharacterRole.CHARACTER_ROLE_ALLY;
+                            characterRole = CharacterRole.Ally;
                         }
                         else
                         {
                             bool flag4 = damageable.Faction.IsEnemyTowardsPlayer();
                             if (flag4)
                             {
-                                characterRole = CharacterRole.CHARACTER_ROLE_ENEMY;
+                                characterRole = CharacterRole.Enemy;
                             }
                         }
                         bool flag5 = hudhealthBar2.CharacterType != healthBarType || hudhealthBar2.CharacterRole != characterRole;

@@ -199,7 +199,7 @@ namespace UserInterface.Menus.HUD.Controls
             {
                 // Arrows show only for damage where the hero is hit by the boss. Any relation
                 // other than STRONG or WEAK leaves both hidden.
-                if (targetCharacter == CharacterRole.ROLE_HERO && sourceCharacter == CharacterRole.ROLE_BOSS)
+                if (targetCharacter == CharacterRole.Player && sourceCharacter == CharacterRole.ROLE_BOSS)
                 {
                     mc_strongDamage.Visible = elementalRelation == ElementalRelation.Advantage;
                     mc_weakDamage.Visible = elementalRelation == ElementalRelation.Weakness;

@@ -277,7 +277,7 @@ namespace UserInterface.Menus.HUD.Controls
                         scaledValue = CharacterType == Game.HudHealthBarsComponent.HealthBarType.WorldBoss ? 1.6f : 0.8f;
                     
                     break;
-                case Game.CharacterRole.NPC:
+                case Game.CharacterRole.Neutral:
 
                         this.mc_barFill.Img = menuHUD.hud_bar_life_red;
                         this.mc_barFill.Bitmap.ScaleX = 1f;
