@@ -3,7 +3,7 @@ namespace Game
 	/// <summary>
 	/// A reward of a currency or item, with how it was looted for tracking.
 	/// </summary>
-	public partial class CurrencyReward : LevelRewardData
+	public partial class CurrencyReward : LevelRewardData, TrackableCurrency
 	{
 		public CurrencyReward()
 		{
@@ -16,7 +16,23 @@ namespace Game
 			Source = source;
 		}
 
-		public Tracking.Currency CurrencyId { get; set; }
+		// The tracking's code of the currency: the one set, else the main currencies' own.
+		public Tracking.Currency CurrencyId
+		{
+			get { return currencyId != Tracking.Currency.undefined || Id == null || !TrackingCodes.TryGetValue(Id, out Tracking.Currency code) ? currencyId : code; }
+			set { currencyId = value; }
+		}
+
+		Tracking.Currency currencyId;
+
+		static readonly System.Collections.Generic.Dictionary<string, Tracking.Currency> TrackingCodes = new System.Collections.Generic.Dictionary<string, Tracking.Currency>
+		{
+			{ Currency.Type.Hard.ToString(), Tracking.Currency.HARD_CURRENCY },
+			{ Currency.Type.Soft.ToString(), Tracking.Currency.SOFT_CURRENCY_1 },
+			{ Currency.Type.Pvp.ToString(), Tracking.Currency.SOFT_CURRENCY_3 },
+		};
+
+		public bool IsCurrency => true;
 
 		public Tracking.ItemName ItemName { get; set; }
 
