@@ -10,6 +10,7 @@ namespace UserInterface.Components
 	public class ListBase : ListView
 	{
 		public string SfxItemTap { get; set; }
+		public string SfxItemTouchEnd { get; set; }
 		public string SfxItemSelect { get; set; } = "sfx_ui_confirm";
 		public string SfxItemDeselect { get; set; }
 
@@ -20,6 +21,7 @@ namespace UserInterface.Components
 		public ListBase(Type itemType) : base(itemType)
 		{
 			ItemTap += (sender, e) => PlaySfx(this, SfxItemTap);
+			ItemTouchEnd += (sender, e) => PlaySfx(this, SfxItemTouchEnd);
 			ItemSelect += (sender, e) => PlaySfx(this, SfxItemSelect);
 			ItemDeselect += (sender, e) => PlaySfx(this, SfxItemDeselect);
 		}

@@ -42,6 +42,20 @@ namespace UserInterface.Components
 			Percent = percent;
 		}
 
+		/// <summary>What the fill shows of the bar: the fill's image, cut to Percent.</summary>
+		public Ixtarex.Engine.UI.Flash.Display.Sprite AssetMask => AssetFill;
+
+		/// <summary>Lays one more fill image over the bar (a second colour), cut to the same Percent.</summary>
+		public void AddFill(string fill)
+		{
+			var extra = new BitmapBase(fill) { Name = "mc_fill" + NumChildren };
+			extra.Bitmap.Width = AssetFill.Bitmap.Width;
+			extra.Bitmap.Height = AssetFill.Bitmap.Height;
+			extra.ScaleX = percent;
+			AddChildAt(extra, GetChildIndex(TextfieldLabel));
+			AssetFill = extra;
+		}
+
 		public void SetSize(float width, float height)
 		{
 			AssetBackground.Bitmap.Width = AssetFill.Bitmap.Width = width;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -21,6 +22,7 @@ namespace UserInterface.Components
 		}
 
 		public string SfxItemTap { get; set; }
+		public string SfxItemTouchEnd { get; set; }
 		public string SfxItemSelect { get; set; } = "sfx_ui_confirm";
 		public string SfxItemDeselect { get; set; }
 
@@ -36,11 +38,152 @@ namespace UserInterface.Components
 			get { return holder.Children.Count(c => c.Visible && ViewBounds.ContainsPoint(new Ixtarex.Engine.Vector2(c.X, c.Y))); }
 		}
 
+		/// <summary>When set, the list plays no sound.</summary>
+		public bool IsMute { get; set; }
+
+		/// <summary>When set, the items do not scroll.</summary>
+		public bool IsLocked
+		{
+			get { return Setting.ManualScroll; }
+			set { Setting.ManualScroll = value; }
+		}
+
+		// Kept for the screens that set them: whether a touch end on an item goes on to the list's
+		// parents, whether a tap (rather than a touch end) picks an item, and whether setting the
+		// items scrolls back to the first.
+		public bool PreventsTouchEndPropagation { get; set; } = true;
+		public bool UseTouchTap { get; set; } = true;
+		public bool ResetListOnItemSet { get; set; } = true;
+
+		/// <summary>Told, after each scroll, every item with its distance from the middle of the view.</summary>
+		public Action<DisplayObject, float> ItemDistance { get; set; }
+
+		public Sprite Holder => holder;
+
+		public Rectangle ListBounds => Setting.ListBounds;
+
+		/// <summary>The mask over the items (the view's bounds until one is set).</summary>
+		public DisplayObject ListMask
+		{
+			get
+			{
+				if (holder.Mask == null)
+					AddMask();
+				return holder.Mask;
+			}
+		}
+
+		/// <summary>The zone under the items that takes the touches of the whole view.</summary>
+		public Sprite Hitzone
+		{
+			get
+			{
+				if (_hitzone == null)
+					SetHitzone();
+				return _hitzone;
+			}
+		}
+
+		private Sprite _hitzone;
+
+		private bool Horizontal => Setting.Strategy is Ixtarex.Engine.UI.Controls.List.LeftAlignedList;
+
+		/// <summary>The index of the first item at or past the start of the view.</summary>
+		public int Value
+		{
+			get
+			{
+				DisplayObject[] items = holder.Children;
+				float start = Horizontal ? ViewBounds.Left : ViewBounds.Top;
+				for (int i = 0; i < items.Length; i++)
+					if ((Horizontal ? items[i].X : items[i].Y) >= start - 0.5f)
+						return i;
+				return Math.Max(0, items.Length - 1);
+			}
+			set
+			{
+				DisplayObject[] items = holder.Children;
+				if (items.Length == 0)
+					return;
+				DisplayObject item = items[Math.Max(0, Math.Min(items.Length - 1, value))];
+				float delta = (Horizontal ? ViewBounds.Left - item.X : ViewBounds.Top - item.Y);
+				MoveBy(Horizontal ? new Vector2(delta, 0f) : new Vector2(0f, delta));
+			}
+		}
+
+		/// <summary>True when the items cannot scroll further back (or on).</summary>
+		public bool AtBeginning => holder.NumChildren == 0 || (Horizontal ? holder.GetBounds(holder).Left >= ViewBounds.Left - 0.5f : holder.GetBounds(holder).Top >= ViewBounds.Top - 0.5f);
+
+		public bool AtEnd => holder.NumChildren == 0 || (Horizontal ? holder.GetBounds(holder).Right <= ViewBounds.Right + 0.5f : holder.GetBounds(holder).Bottom <= ViewBounds.Bottom + 0.5f);
+
 		public ScrollableListBase(ListSettings setting) : base(setting)
 		{
-			ItemTap += (sender, e) => ListBase.PlaySfx(this, SfxItemTap);
-			ItemSelect += (sender, e) => ListBase.PlaySfx(this, SfxItemSelect);
-			ItemDeselect += (sender, e) => ListBase.PlaySfx(this, SfxItemDeselect);
+			ItemTap += (sender, e) => { if (!IsMute) ListBase.PlaySfx(this, SfxItemTap); };
+			ItemTouchEnd += (sender, e) => { if (!IsMute) ListBase.PlaySfx(this, SfxItemTouchEnd); };
+			ItemSelect += (sender, e) => { if (!IsMute) ListBase.PlaySfx(this, SfxItemSelect); };
+			ItemDeselect += (sender, e) => { if (!IsMute) ListBase.PlaySfx(this, SfxItemDeselect); };
+			Scroll += (sender, e) => TellItemDistances();
+		}
+
+		/// <summary>Lays the touch zone over the view, under the items.</summary>
+		public void SetHitzone()
+		{
+			if (_hitzone == null)
+			{
+				_hitzone = new Sprite();
+				_hitzone.Name = "mc_hitzone";
+				AddChildAt(_hitzone, 0);
+			}
+			_hitzone.Graphics.Clear();
+			_hitzone.Graphics.BeginFill(0x000000u, 0f);
+			_hitzone.Graphics.DrawRect(ViewBounds);
+			_hitzone.Graphics.EndFill();
+		}
+
+		/// <summary>Lays the items out again after their settings changed.</summary>
+		public void RefreshSettings()
+		{
+			Setting.Strategy.Layout();
+			TellItemDistances();
+		}
+
+		public void MoveItemsBy(Vector2 delta)
+		{
+			MoveBy(delta);
+		}
+
+		/// <summary>Back to the first item.</summary>
+		public void ResetValueIndex()
+		{
+			Value = 0;
+		}
+
+		// The list moves only as far as it is dragged: no throw or animation is left to stop, and
+		// stopping aligns the nearest item with the start of the view.
+		public void StopAnimateToValue()
+		{
+		}
+
+		public void StopThrowEffect()
+		{
+		}
+
+		public void StopToNearest()
+		{
+			Value = Value;
+		}
+
+		private void TellItemDistances()
+		{
+			if (ItemDistance == null)
+				return;
+			float middle = Horizontal ? ViewBounds.Left + ViewBounds.Width * 0.5f : ViewBounds.Top + ViewBounds.Height * 0.5f;
+			foreach (DisplayObject item in holder.Children)
+			{
+				Rectangle b = item.GetBounds(holder);
+				float center = Horizontal ? b.Left + b.Width * 0.5f : b.Top + b.Height * 0.5f;
+				ItemDistance(item, center - middle);
+			}
 		}
 
 		public ScrollableListBase(ListStrategies strategy, Type itemType, Rectangle viewBounds, Rectangle? listBounds = null,

@@ -20,6 +20,9 @@ namespace UserInterface.Components
 		public bool CacheFormattedText { get; set; }
 		public string TextReplacmeant { get; set; }
 
+		/// <summary>The on-screen keyboard the field asks for when typed in.</summary>
+		public SoftKeyboardType KeyboardType { get; set; }
+
 		/// <summary>The size (in pixels) of the images the text embeds (currency icons, ...).</summary>
 		public int EmbedImageSize { get; set; }
 

@@ -168,6 +168,11 @@ namespace UserInterface.Components
 			ResumeTimer();
 		}
 
+		/// <summary>Whether the timer runs (not paused).</summary>
+		public bool IsPlaying => !IsPaused;
+
+		public void Stop() => StopTimer();
+
 		public void StopTimer()
 		{
 			Timer = Time.Zero;

@@ -9,6 +9,13 @@ namespace UserInterface.Config
     {
         public const float FreemiumBarHeight = 102f;
 
+        /// <summary>The fonts the UI names.</summary>
+        public static class FontTypes
+        {
+            public const string BebasNeue = "BebasNeue";
+            public const string Roboto = "Roboto";
+        }
+
         public const float MinimizedChatHeight = 54f;
         /// <summary>
         /// Animation durations, 300 and 1500, share one unit; claim runs five times longer than the

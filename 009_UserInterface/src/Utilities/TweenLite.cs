@@ -19,6 +19,13 @@ namespace UserInterface.Utilities
 
 		private Tween _tween;
 
+		/// <summary>How long the tween lasts, in milliseconds (changing it changes the running tween).</summary>
+		public float Duration
+		{
+			get { return _tween?.Duration ?? 0f; }
+			set { if (_tween != null) _tween.Duration = value; }
+		}
+
 		public bool IsComplete { get; set; }
 		public int TagNum { get; set; }
 		public object CancellationToken { get; set; }
@@ -42,8 +49,8 @@ namespace UserInterface.Utilities
 			tween.Target = target as DisplayObject;
 			tween.TagNum = tag;
 			tween.CancellationToken = token;
-			TweenDelegate onComplete = null, onUpdate = null;
-			object onCompleteParam = null;
+			TweenDelegate onComplete = null, onUpdate = null, onStart = null;
+			object onCompleteParam = null, onUpdateParam = null;
 			bool hide = false, remove = false;
 			foreach (KeyValuePair<string, object> kv in values)
 			{
@@ -58,7 +65,11 @@ namespace UserInterface.Utilities
 					case "easefunction": engineTween.Ease = kv.Value as Tween.EaseDelegate; break;
 					case "oncomplete": onComplete = kv.Value as TweenDelegate; break;
 					case "onupdate": onUpdate = kv.Value as TweenDelegate; break;
-					case "oncompleteparam": onCompleteParam = kv.Value; break;
+					case "oncompleteparam":
+					case "oncompleteparams": onCompleteParam = kv.Value; break;
+					case "onupdateparam":
+					case "onupdateparams": onUpdateParam = kv.Value; break;
+					case "onstart": onStart = kv.Value as TweenDelegate; break;
 					case "tag": tween.TagNum = Convert.ToInt32(kv.Value); break;
 					case "owner":
 					case "token":
@@ -80,8 +91,17 @@ namespace UserInterface.Utilities
 				}
 			}
 			engineTween.CancellationToken = tween.CancellationToken as TweenCancellationToken;
-			if (onUpdate != null)
-				engineTween.Updated = t => onUpdate(tween, onCompleteParam);
+			bool started = false;
+			if (onUpdate != null || onStart != null)
+				engineTween.Updated = t =>
+				{
+					if (!started)
+					{
+						started = true;
+						onStart?.Invoke(tween, null);
+					}
+					onUpdate?.Invoke(tween, onUpdateParam ?? onCompleteParam);
+				};
 			engineTween.Completed = t =>
 			{
 				tween.IsComplete = true;
@@ -138,6 +158,8 @@ namespace UserInterface.Utilities
 			values["ease"] = args.ease;
 			values["onComplete"] = args.onComplete;
 			values["onUpdate"] = args.onUpdate;
+			values["onUpdateParam"] = args.onUpdateParam;
+			values["onStart"] = args.onStart;
 			values["onCompleteParam"] = args.onCompleteParam;
 			return values;
 		}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ixtarex.Engine.UI.Animation;
 
 namespace UserInterface.Utilities
@@ -24,6 +25,8 @@ namespace UserInterface.Utilities
 		public TweenDelegate onComplete;
 		public object onCompleteParam;
 		public TweenDelegate onUpdate;
+		public object onUpdateParam;
+		public TweenDelegate onStart;
 		public object token;
 
 		public TweenLiteArgs()
@@ -36,7 +39,7 @@ namespace UserInterface.Utilities
 			int delay = 0, int repeat = 0, bool yoyo = false, bool useFrames = false, Tween.EaseDelegate ease = null,
 			TweenDelegate onComplete = null, object onCompleteParam = null, TweenDelegate onStart = null, object onStartParam = null,
 			TweenDelegate onRepeat = null, object onRepeatParam = null, TweenDelegate onUpdate = null, object onUpdateParam = null,
-			object cancelationToken = null, object owner = null, Tween.EaseDelegate easing = null)
+			object cancelationToken = null, object owner = null, Tween.EaseDelegate easing = null, object onCompleteParams = null)
 		{
 			this.x = x;
 			this.y = y;
@@ -55,7 +58,9 @@ namespace UserInterface.Utilities
 			this.useFrames = useFrames;
 			this.ease = ease ?? easing;
 			this.onComplete = onComplete;
-			this.onCompleteParam = onCompleteParam;
+			this.onCompleteParam = onCompleteParam ?? onCompleteParams;
+			this.onStart = onStart;
+			this.onUpdateParam = onUpdateParam;
 			this.onUpdate = onUpdate;
 			this.token = cancelationToken ?? owner;
 		}
@@ -73,5 +78,39 @@ namespace UserInterface.Utilities
 		public Tween.EaseDelegate Ease { get { return ease; } set { ease = value; } }
 		public Tween.EaseDelegate rEaseFunction { get { return ease; } set { ease = value; } }
 		public TweenDelegate OnTweenFinished { get { return onComplete; } set { onComplete = value; } }
+		public TweenDelegate OnComplete { get { return onComplete; } set { onComplete = value; } }
+		public TweenDelegate OnUpdate { get { return onUpdate; } set { onUpdate = value; } }
+		public object OnUpdateParams { get { return onUpdateParam; } set { onUpdateParam = value; } }
+		public TweenDelegate OnStart { get { return onStart; } set { onStart = value; } }
+		public float? ScaleX { get { return scaleX; } set { scaleX = value; } }
+		public float? ScaleY { get { return scaleY; } set { scaleY = value; } }
+		public int RepeatCount { get { return repeat; } set { repeat = value; } }
+		public bool Yoyo { get { return yoyo; } set { yoyo = value; } }
+		public object CancellationToken { get { return token; } set { token = value; } }
+
+		/// <summary>The callbacks by kind (complete, update, start).</summary>
+		public Dictionary<TweenType, TweenDelegate> TweenDelegates
+		{
+			set
+			{
+				foreach (KeyValuePair<TweenType, TweenDelegate> pair in value)
+				{
+					switch (pair.Key)
+					{
+						case TweenType.onComplete: onComplete = pair.Value; break;
+						case TweenType.onUpdate: onUpdate = pair.Value; break;
+						case TweenType.onStart: onStart = pair.Value; break;
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>The kinds of a tween's callbacks.</summary>
+	public enum TweenType
+	{
+		onComplete,
+		onUpdate,
+		onStart
 	}
 }

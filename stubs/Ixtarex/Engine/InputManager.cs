@@ -72,6 +72,11 @@ namespace Ixtarex.Engine
 		/// <summary>A gamepad's button or stick, with how far it is pressed (0 to 1).</summary>
 		public static event Action<Gamepad.InputSource, float> OnGamepadInputReceived;
 
+		/// <summary>A hardware keyboard was plugged in (true) or unplugged (false).</summary>
+		public static event Action<bool> OnHardKeyboardConnection;
+
+		public static void HardKeyboardConnection(bool isConnected) => OnHardKeyboardConnection?.Invoke(isConnected);
+
 		/// <summary>A gamepad was plugged in (true) or unplugged (false).</summary>
 		public static event Action<bool> OnGamepadConnection;
 

@@ -8,19 +8,21 @@ namespace Ixtarex.Engine
 	{
 		public const string NBSP = "\u00A0";
 
-		public static readonly LanguageInfo English = new LanguageInfo("en");
-		public static readonly LanguageInfo French = new LanguageInfo("fr");
-		public static readonly LanguageInfo German = new LanguageInfo("de");
-		public static readonly LanguageInfo Italian = new LanguageInfo("it");
-		public static readonly LanguageInfo Indonesian = new LanguageInfo("id");
-		public static readonly LanguageInfo Turkish = new LanguageInfo("tr");
-		public static readonly LanguageInfo Russian = new LanguageInfo("ru");
-		public static readonly LanguageInfo ArabicModernStandard = new LanguageInfo("ar");
-		public static readonly LanguageInfo Thai = new LanguageInfo("th");
-		public static readonly LanguageInfo Japanese = new LanguageInfo("ja");
-		public static readonly LanguageInfo Korean = new LanguageInfo("ko");
-		public static readonly LanguageInfo ChineseSimplifiedMandarin = new LanguageInfo("zh-hans");
-		public static readonly LanguageInfo ChineseTraditionalCantonese = new LanguageInfo("zh-hant");
+		public static readonly LanguageInfo English = new LanguageInfo("en", "English", "English");
+		public static readonly LanguageInfo French = new LanguageInfo("fr", "French", "Français");
+		public static readonly LanguageInfo German = new LanguageInfo("de", "German", "Deutsch");
+		public static readonly LanguageInfo Italian = new LanguageInfo("it", "Italian", "Italiano");
+		public static readonly LanguageInfo Indonesian = new LanguageInfo("id", "Indonesian", "Bahasa Indonesia");
+		public static readonly LanguageInfo Turkish = new LanguageInfo("tr", "Turkish", "Türkçe");
+		public static readonly LanguageInfo Russian = new LanguageInfo("ru", "Russian", "Русский");
+		public static readonly LanguageInfo ArabicModernStandard = new LanguageInfo("ar", "ArabicModernStandard", "العربية");
+		public static readonly LanguageInfo Thai = new LanguageInfo("th", "Thai", "ไทย");
+		public static readonly LanguageInfo Japanese = new LanguageInfo("ja", "Japanese", "日本語");
+		public static readonly LanguageInfo Korean = new LanguageInfo("ko", "Korean", "한국어");
+		public static readonly LanguageInfo ChineseSimplifiedMandarin = new LanguageInfo("zh-hans", "ChineseSimplifiedMandarin", "简体中文");
+		public static readonly LanguageInfo Spanish = new LanguageInfo("es", "Spanish", "Español");
+		public static readonly LanguageInfo Portuguese = new LanguageInfo("pt", "Portuguese", "Português");
+		public static readonly LanguageInfo ChineseTraditionalCantonese = new LanguageInfo("zh-hant", "ChineseTraditionalCantonese", "繁體中文");
 
 		public static readonly List<LanguageInfo> Languages = new List<LanguageInfo>
 		{
@@ -31,6 +33,17 @@ namespace Ixtarex.Engine
 		public LanguageInfo(string languageCode) : base(languageCode)
 		{
 		}
+
+		public LanguageInfo(string languageCode, string exonym, string endonym) : base(languageCode)
+		{
+			Exonym = exonym;
+			Endonym = endonym;
+		}
+
+		/// <summary>The language's name in English, and in the language itself.</summary>
+		public string Exonym { get; }
+
+		public string Endonym { get; }
 
 		/// <summary>
 		/// How a number with decimals is written in the language.

@@ -99,6 +99,9 @@ namespace Ixtarex.Engine
 
 		public event EventHandler<PlayModeChangedEventArgs> PlayModeChanged;
 
+		// Which render layers the renderer draws, a bit each (kept; nothing is drawn).
+		public int RenderFilterMask { get; set; } = -1;
+
 		/// <summary>
 		/// The level the world last loaded (levels' content is the engine's; not loaded here).
 		/// </summary>

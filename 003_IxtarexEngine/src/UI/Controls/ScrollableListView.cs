@@ -23,7 +23,7 @@ namespace Ixtarex.Engine.UI.Controls
 		{
 			Setting = setting;
 			Setting.Strategy.Init(Setting, holder);
-			TouchBegin += ScrollTouchBeginHandler;
+			TouchBegin += TouchBeginHandler;
 			RemovedFromStage += (object sender, EventArgs e) => StopDragging();
 		}
 
@@ -95,11 +95,15 @@ namespace Ixtarex.Engine.UI.Controls
 			Scroll?.Invoke(this, new ScrollEventArgs(delta));
 		}
 
-		private void ScrollTouchBeginHandler(object sender, TouchEventArgs e)
+		/// <summary>Told when a drag of the items begins.</summary>
+		public event EventHandler StartDrag;
+
+		protected void TouchBeginHandler(object sender, TouchEventArgs e)
 		{
 			if (Setting.ManualScroll || Stage == null || dragging)
 				return;
 			dragging = true;
+			StartDrag?.Invoke(this, EventArgs.Empty);
 			lastPos = e.StagePos;
 			Stage.TouchMove += StageTouchMoveHandler;
 			Stage.TouchEnd += StageTouchEndHandler;

@@ -19,7 +19,7 @@ namespace Ixtarex.Engine.UI.Animation
 		private int _repeatsDone;
 
 		public object Target { get; private set; }
-		public float Duration { get; private set; }
+		public float Duration { get; set; }
 		public float Delay { get; set; }
 		public int Repeat { get; set; }
 		public bool Yoyo { get; set; }

@@ -9,6 +9,9 @@ namespace Ixtarex.Engine.UI.VFX
 		public string FileName { get; private set; }
 		public bool Loop { get; set; }
 		public float UniformScale { get; set; } = 100f;
+		// Where the effect's animation is (seconds; nothing plays here, it is kept).
+		public float Time { get; set; }
+		public string Filename => FileName;
 		// The 3D object the effect plays on; none here (no 3D scene is loaded).
 		public GameObject GameObject { get; set; }
 		public AnimatorComponent AnimatorComponent { get; } = new AnimatorComponent();

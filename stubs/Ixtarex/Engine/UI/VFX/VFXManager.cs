@@ -38,6 +38,12 @@ namespace Ixtarex.Engine.UI.VFX
 			World = world;
 		}
 
+		public System.Threading.Tasks.Task<VFX> GetInstanceAsync(System.Threading.CancellationToken cancellationToken, string fileName, ReleaseMode releaseMode = ReleaseMode.DEFAULT)
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			return System.Threading.Tasks.Task.FromResult(GetInstance(fileName, releaseMode));
+		}
+
 		public VFX GetInstance(string fileName, ReleaseMode releaseMode = ReleaseMode.DEFAULT)
 		{
 			Stack<VFX> pool;

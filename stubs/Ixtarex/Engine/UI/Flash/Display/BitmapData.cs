@@ -23,6 +23,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		{
 		}
 
+		public static System.Threading.Tasks.Task<BitmapData> FromFileAsync(string path) => System.Threading.Tasks.Task.FromResult(FromFile(path));
+
 		public static BitmapData FromFile(string path)
 		{
 			return new BitmapData(0, 0) { Path = path };

@@ -48,6 +48,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		}
 		public float Alpha { get; set; } = 1f;
 		public bool Visible { get; set; } = true;
+		// Whether the renderer keeps the object drawn as a bitmap (kept; nothing is drawn).
+		public bool CacheAsBitmap { get; set; }
 		public DisplayObject Mask { get; set; }
 		public ColorTransform ColorTransform { get; set; } = ColorTransform.Identity;
 		public Ixtarex.Engine.UI.Flash.Filters.Filter[] Filters { get; set; } = new Ixtarex.Engine.UI.Flash.Filters.Filter[0];
