@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
+using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 
 namespace Game
@@ -45,6 +46,58 @@ namespace Game
 			if (HasUnreadMessages)
 				CustomerCareShowNotification?.Invoke(new CustomerCareUnreadEventArgs());
 			CustomerCareDoneEvent?.Invoke(this, new CustomerCareArgs());
+		}
+
+		public void CreateTicket(string category, string title, string description, Action<CustomerCareResponse> callback)
+		{
+			Send(CustomerCareAction.Create, 0, category, title, description, 0, callback);
+		}
+
+		public void ReplyTicket(string ticketID, string comment, Action<CustomerCareResponse> callback)
+		{
+			Send(CustomerCareAction.Reply, TicketId(ticketID), null, null, comment, 0, callback);
+		}
+
+		public void CloseTicket(string ticketID, Action<CustomerCareResponse> callback)
+		{
+			Send(CustomerCareAction.Close, TicketId(ticketID), null, null, null, 0, callback);
+		}
+
+		/// <summary>
+		/// The player's rating of how the ticket was handled.
+		/// </summary>
+		public void RateCustomerCareService(string ticketID, int rating)
+		{
+			Send(CustomerCareAction.Rate, TicketId(ticketID), null, null, null, rating, null);
+		}
+
+		/// <summary>
+		/// Tells the customer care which tickets the player has read.
+		/// </summary>
+		public void SetStatusForCCAgent()
+		{
+			foreach (CustomerCareTicket ticket in Tickets.Where(x => x.Read).ToList())
+				Send(CustomerCareAction.Read, ticket.TicketID, null, null, null, 0, null);
+		}
+
+		// A ticket id that is no number is one no ticket has.
+		static int TicketId(string ticketID) => int.TryParse(ticketID, out int id) ? id : -1;
+
+		void Send(CustomerCareAction action, int ticketId, string type, string title, string text, int value, Action<CustomerCareResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(SendTask(action, ticketId, type, title, text, value, callback));
+		}
+
+		// The tickets shown are the stored ones the answer holds.
+		async Task SendTask(CustomerCareAction action, int ticketId, string type, string title, string text, int value, Action<CustomerCareResponse> callback)
+		{
+			PlayerProfileComponent profile = World.GetProfile();
+			CustomerCareResponse response = profile == null
+				? new CustomerCareResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure }
+				: await profile.CustomerCareTicketRequest(World.CancellationToken, action, ticketId, type, title, text, value);
+			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+				Tickets = JObject.Parse(response.CustomerCareTicketData).Properties().Select(x => x.Value.ToObject<CustomerCareTicket>()).ToList();
+			callback?.Invoke(response);
 		}
 
 		public void SetReadStatus(string ticketMask)
