@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -45,6 +48,62 @@ namespace Game
 				Status = hero != null ? UserInterfaceRequestResponse.RequestStatus.Success : UserInterfaceRequestResponse.RequestStatus.Failure,
 				ChampionLending = hero
 			};
+		}
+
+		/// <summary>
+		/// One attacker of the player's guild in the current matchup: its battles and the rounds
+		/// it won and lost.
+		/// </summary>
+		public class MatchupAttackSummary
+		{
+			public string FedId { get; set; }
+			public string Name { get; set; }
+			public int AttackCount { get; set; }
+			public int RoundsWon { get; set; }
+			public int RoundsLost { get; set; }
+		}
+
+		/// <summary>
+		/// The guild's attacks in the current matchup (one entry per member of its offensive
+		/// bench), whether the matchup is over and when it ends, the player's assaults left (its
+		/// energy, of GuildwarInfo.MaxEnergy) and the opposing guild's name.
+		/// </summary>
+		public class MatchupSummary
+		{
+			public List<MatchupAttackSummary> Attacks { get; set; } = new List<MatchupAttackSummary>();
+			public bool IsCompleted { get; set; }
+			public DateTime MatchEndTime { get; set; } = DateTime.MinValue;
+			public int AssaultRemained { get; set; }
+			public int AssaultTotal { get; set; }
+			public string OppClanName { get; set; }
+		}
+
+		/// <summary>
+		/// The summary of the current matchup; empty without one.
+		/// </summary>
+		public MatchupSummary GW_GetMatchupAttackSummary()
+		{
+			GuildwarInfo info = GetGuildwarInfo();
+			MatchupSummary summary = new MatchupSummary { AssaultTotal = GuildwarInfo.MaxEnergy, AssaultRemained = info?.GetEnergy() ?? 0 };
+			MatchupInfo matchup = info?.MatchupInfo;
+			if (matchup == null || matchup.MatchupId == 0)
+				return summary;
+			summary.OppClanName = matchup.DefGuild;
+			summary.MatchEndTime = matchup.CurrentLog.EndDate;
+			summary.IsCompleted = !info.IsMatchupActive();
+			foreach (string fedId in matchup.OffBench)
+			{
+				int count = matchup.GetBattleStats(fedId, false, out int won, out int lost);
+				summary.Attacks.Add(new MatchupAttackSummary
+				{
+					FedId = fedId,
+					Name = matchup.CurrentLog.BattleLogs.FirstOrDefault(x => x.AttFedId == fedId)?.AttName,
+					AttackCount = count,
+					RoundsWon = won,
+					RoundsLost = lost,
+				});
+			}
+			return summary;
 		}
 	}
 }

@@ -33,6 +33,7 @@ using UserInterface.Menus.ActivityJournal.Controls;
 using UserInterface.Menus.Guild;
 using UserInterface.Menus.Help;
 using UserInterface.Menus.Inbox;
+using UserInterface.Menus.Social.Controls;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Social
