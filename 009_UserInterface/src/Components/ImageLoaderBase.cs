@@ -38,6 +38,9 @@ namespace UserInterface.Components
         /// The default uses an empty rectangle with NoScale. Constructors without a scale mode use
         /// ExactFit.
         /// </summary>
+        /// <summary>The path of the image it shows.</summary>
+        public string Path => ImagePath;
+
         /// <summary>The box the image is fitted to.</summary>
         public Rectangle Bounds
         {

@@ -40,6 +40,9 @@ namespace Ixtarex.Engine
 			Endonym = endonym;
 		}
 
+		/// <summary>Whether the game can be played in it (one of Languages).</summary>
+		public bool Supported => Languages.Contains(this);
+
 		/// <summary>The language's name in English, and in the language itself.</summary>
 		public string Exonym { get; }
 
