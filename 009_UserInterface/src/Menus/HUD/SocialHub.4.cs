@@ -28,6 +28,8 @@ using UserInterface.Managers;
 using UserInterface.Menus.ActivityJournal;
 using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Main.Controls;
+using Throbber = UserInterface.Controls.Throbber.Throbber;
+using GenericAlert = UserInterface.Controls.GenericAlert.GenericAlert;
 using UserInterface.Menus.PowerUp;
 using UserInterface.Menus.Setting;
 using Ixtarex.Aspects;

@@ -133,6 +133,8 @@ namespace UserInterface.Menus.HUD
         private SocialHubChallengeButton btn_challenge;
         private SocialHubRoadmapButton btn_roadmap;
         private SocialHubPromoButton btn_promo;
+        // The engine's shared ticker: Update runs on it while the hub has the focus.
+        private Ticker ticker = Ticker.Instance;
         private ScrollableListBase list_liveOpsFeed_0;
         private ScrollableListBase list_liveOpsFeed_1;
         private Sprite mc_adsHolder;
