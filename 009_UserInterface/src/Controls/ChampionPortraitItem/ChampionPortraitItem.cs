@@ -23,6 +23,12 @@ namespace UserInterface.Controls.ChampionPortraitItem
 {
     public class ChampionPortraitItem : ButtonBase, IFastAccess
     {
+        /// <summary>
+        /// The fast-access lookup its subclasses fall back to: the portrait keeps no fast member of its
+        /// own, so a name goes on to ButtonBase's lookup as it is.
+        /// </summary>
+        protected static int drh(FastTokenKey fastTokenKey, int level) => dte(fastTokenKey, level);
+
         #region Members & Properties
 
         private const float EMPTY_BG_OFFSET_X = 35;
@@ -785,14 +791,10 @@ namespace UserInterface.Controls.ChampionPortraitItem
             mc_arenaDefenseIcon.X = mc_lendingChampion.Visible || MobaIconVisible || SocialRepVisible || mc_locked.Visible || mc_leaderSkillIcon.Visible || mc_socialRep.Visible ? 35 : -5;
             mc_guildwarDefenseIcon.X = mc_arenaDefenseIcon.Visible ? mc_arenaDefenseIcon.X + 55f : mc_arenaDefenseIcon.X;
 
-            // Only one saga value shows the saga frame; every other value hides it.
+            // The saga frame showed for one saga that the game's sagas (Normal, Outer, Queen) do
+            // not hold, so every portrait hides it.
             switch (_championVO.Saga)
             {
-                case Saga.PIXAR:
-                    mc_sagaBorder.Img = menuSaga.saga_frame_portrait;
-                    mc_sagaBorder.Visible = true;
-                    break;
-
                 default:
                     mc_sagaBorder.Visible = false;
                     break;

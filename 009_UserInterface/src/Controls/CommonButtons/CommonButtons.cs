@@ -16,6 +16,12 @@ namespace UserInterface.Controls.CommonButtons {
 	/// Image button whose hit area and label layout follow its background bitmap.
 	/// </summary>
 	public class SimpleButton : ButtonBase {
+		/// <summary>
+		/// The fast-access lookup its subclasses fall back to: SimpleButton keeps no fast member of its
+		/// own, so a name goes on to ButtonBase's lookup as it is.
+		/// </summary>
+		protected static int czz(FastTokenKey fastTokenKey, int level) => dte(fastTokenKey, level);
+
 		public float OFFSET_ARABIC = -10;
 
 		public float HeightBoundRatio = 1;

@@ -17,6 +17,12 @@ namespace UserInterface.Controls.CommonMisc
 	/// </summary>
 	[Aspected] public class SimpleTooltip : ContainerBase
 	{
+		/// <summary>
+		/// The fast-access lookup its subclasses fall back to: the tooltip keeps no fast member of its
+		/// own, so a name goes on to the display object's lookup as it is.
+		/// </summary>
+		protected static int FastAccessGetTokenID(FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+
 		//************************************************************
 		//* Protected fields
 		//************************************************************
