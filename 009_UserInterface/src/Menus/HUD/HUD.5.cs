@@ -807,12 +807,12 @@ namespace UserInterface.Menus.HUD
         }
 
         /// <summary>
-        /// Left is resend, which asks again with the status mapped from the result. Other results
+        /// Confirm (the left button) is resend, which asks again with the status mapped from the result. Other results
         /// than defeat and victory are sent as Timeout. Cancel goes straight to the defeat screen.
         /// </summary>
         private void ShowResultScreenTimeoutCallback(object sender, PopUpAnswer args)
         {
-            if (args.Action == PopUpAnswer.PopUpAction.Left) //resend
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm) //resend
             {
                 var eventArgs = args.Params as HudComponent.ResultScreenEventArgs;
 
