@@ -420,6 +420,8 @@ namespace Game
 
   public enum QualityType
   {
+    // A champion's placeholder strength when its data gives none (negative: Count stays last).
+    Villain = -1,
     Common = 0,
     Uncommon,
     Rare,
@@ -435,6 +437,8 @@ namespace Game
 
   public enum TagType
   {
+    // No tag (negative: Count stays 24).
+    None = -1,
     BestInGame = 0,
     MustHave,
     Great,

@@ -784,11 +784,11 @@ namespace UserInterface.Bridges.PlayerProfile.VO
             // Dynasty uses the asia effect. Enchant and any unlisted universe use castle.
             switch(Universe)
             {
-                case Universe.City:    return prefix + "city.bdae";
+                case Universe.CyberPunk:    return prefix + "city.bdae";
                 case Universe.Desert:  return prefix + "desert.bdae";
-                case Universe.Dynasty: return prefix + "asia.bdae";
-                case Universe.Enchant: return prefix + "castle.bdae";
-                case Universe.Forest:  return prefix + "forest.bdae";
+                case Universe.EasternFantasy: return prefix + "asia.bdae";
+                case Universe.WesternFantasyCastle: return prefix + "castle.bdae";
+                case Universe.WesternFantasyForest:  return prefix + "forest.bdae";
                 default:               return prefix + "castle.bdae";
             }
         }
