@@ -34,7 +34,7 @@ namespace Game
 	/// <summary>
 	/// A reward of energy: it may take the energy over its cap.
 	/// </summary>
-	public class EnergyReward : LevelRewardData
+	public partial class EnergyReward : LevelRewardData, TrackableCurrency
 	{
 		public override void Give(PlayerProfileComponent player, List<HeroDef> heroes = null, bool isBonusAllowed = false, InboxMessage msg = null, bool isAutoClaim = false)
 		{

@@ -248,8 +248,8 @@ namespace Game
                         }
                         else if (item is EnergyReward)
                         {
-                            // Energy rewards of any other energy are not counted.
-                            if (((EnergyReward) item).Id == Energy.Type.Energy.ToString())
+                            // Energy rewards with any other currency id are not counted.
+                            if ((int)((EnergyReward) item).CurrencyId == 121385)
                             {
                                 energy += ((LevelRewardData) item).Amount;
                             }

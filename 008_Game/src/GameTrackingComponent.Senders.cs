@@ -86,13 +86,13 @@ namespace Game
 			});
 		}
 
-		// The tracking's name of a reward: a trackable currency's own, else the member named after
-		// it ("CHAMPIONS_" and the hero's id for a hero), else none.
+		// The tracking's name of a reward: a trackable currency's own when it has one, else the
+		// member named after it ("CHAMPIONS_" and the hero's id for a hero), else none.
 		protected ItemName GetItemName(LevelRewardData reward)
 		{
 			if (reward == null)
 				return ItemName.undefined;
-			if (reward is TrackableCurrency trackable)
+			if (reward is TrackableCurrency trackable && trackable.ItemName != ItemName.undefined)
 				return trackable.ItemName;
 			return GetItemName(reward is HeroReward ? "CHAMPIONS_" + reward.Id : reward.Id);
 		}

@@ -52,7 +52,7 @@ namespace Game
 						}
 						if (levelRewardData is EnergyReward && itemName == Tracking.ItemName.undefined)
 						{
-							itemName = GetItemName(levelRewardData);
+							itemName = ((EnergyReward)levelRewardData).ItemName;
 						}
 					}
 					else
