@@ -328,7 +328,7 @@ namespace UserInterface.Menus.HUD
 
 		private void StageTouchBeginHandler(object sender, TouchEventArgs touchEvent)
 		{
-			IEventDispatcher target = touchEvent.Target;
+			var target = touchEvent.Target;
 			if ((target != Stage && target != mc_mapBlocker) || IsInTransition)
 				return;
 

@@ -5,6 +5,7 @@ using Ixtarex.Aspects;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Text;
+using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Sound;
 using UserInterface.Components;
 using UserInterface.Controls.FreemiumBar;

@@ -216,7 +216,7 @@ namespace UserInterface.Menus.HUD.Controls
         public void PlayTween(UserInterface.Utilities.ITween tween, object param)
         {
             List<CombatTextAnimationData> list_props = param as List<CombatTextAnimationData>;
-            CombatTextAnimationData props = UserInterface.Utilities.ListExtensions.Shift<CombatTextAnimationData>(list_props);
+            CombatTextAnimationData props = UserInterface.Utilities.ListUtilities.Shift<CombatTextAnimationData>(list_props);
 
             if (IsBitmapFont)
             {
