@@ -71,6 +71,9 @@ namespace Game
 				storage?.Set(MATCH_STARTED_MOBA, gameMode.ToString());
 			else if (action == MobaAction.FINISHED || action == MobaAction.EXIT)
 				storage?.Remove(MATCH_STARTED_MOBA);
+			else
+				return;
+			storage?.Save();
 		}
 
 		private void OnMobaMatchInteractionCrash()
@@ -79,6 +82,7 @@ namespace Game
 			if (mode == null)
 				return;
 			storage.Remove(MATCH_STARTED_MOBA);
+			storage.Save();
 			T_GameMode gameMode;
 			Enum.TryParse(mode, out gameMode);
 			TrackMobaMatchInteraction(0, 0, 0, ItemName.undefined, 0, gameMode, 0, 0, "", MissionDificulty.PVP, MobaAction.FINISHED, TemplateLifetimeManagerComponent.MemoryPeak, "", 0, Result.CRASH, "", 0, 0);
