@@ -30,7 +30,7 @@ namespace UserInterface.Menus.HUD
 			// Every intro pushes one transition. CharacterIntroComplete pops one, and the
 			// interface returns only when the stack is empty, so overlapping intros share a single
 			// return.
-			TransitionTypes.Add((args.CanBeSkipped ? TransitionType.SKIP_DIALOG : TransitionType.NON_INTERUPTABLE_DIALOG));
+			TransitionTypes.Add((args.CanBeSkipped ? TransitionType.CharacterIntroSkip : TransitionType.CharacterIntroNoSkip));
 			ChampionIntroID = args.TransitionID ?? "CharacterIntro_" + args.CharacterName;
 			SetInterfaceVisibility();
 			// The intro plays after a 2000 delay and can be cancelled through

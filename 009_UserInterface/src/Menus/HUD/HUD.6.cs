@@ -216,7 +216,7 @@ namespace UserInterface.Menus.HUD
 
 		private void TransitionBeginHandler(object sender, HudComponent.SkipTransitionEventArgs e)
 		{
-			TransitionTypes.Add(e.CanBeSkipped ? TransitionType.SKIPPABLE : TransitionType.NONSKIPPABLE);
+			TransitionTypes.Add(e.CanBeSkipped ? TransitionType.Default : TransitionType.DefaultIntroNoSkip);
 			TransitionID = e.TransitionID;
 
 			if (mc_skillDetail != null)

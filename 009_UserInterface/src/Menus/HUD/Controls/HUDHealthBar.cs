@@ -225,6 +225,22 @@ namespace UserInterface.Menus.HUD.Controls
 			set { mc_element.Visible = value; }
 		}
 
+		/// <summary>
+		/// The player's name under the bar (none: no label).
+		/// </summary>
+		public virtual string PlayerName
+		{
+			get { return tf_playerName.Text; }
+			set
+			{
+				tf_playerName.Text = value ?? "";
+				if (value == null)
+					tf_playerName.Parent?.RemoveChild(tf_playerName);
+				else if (tf_playerName.Parent == null)
+					AddChild(tf_playerName);
+			}
+		}
+
 		public string DebugText
 		{
 			get { return tf_debug.Text; }

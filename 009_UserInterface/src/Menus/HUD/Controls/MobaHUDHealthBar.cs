@@ -135,7 +135,7 @@ namespace UserInterface.Menus.HUD.Controls
             }
         }
 
-        public string PlayerName
+        public override string PlayerName
         {
             get
             {
