@@ -18,6 +18,11 @@ namespace UserInterface.Menus.Chat
 		private ChatBridge _chatBridge;
 		private ScrollableListBase list_chat;
 
+		/// <summary>
+		/// Whether the hub has the focus (the hub sets it as it gains and loses it).
+		/// </summary>
+		public static bool IsFocusInSocialHub { get; set; }
+
 		public ScrollableListBase ChatItems
 		{
 			get { return list_chat; }

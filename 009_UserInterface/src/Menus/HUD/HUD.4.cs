@@ -51,7 +51,7 @@ namespace UserInterface.Menus.HUD
 		private void CharacterIntroComplete()
 		{
 			mc_characterIntro.Visible = false;
-			TransitionTypes.Pop();
+			UserInterface.Utilities.ListUtilities.Pop(TransitionTypes);
 			btn_skipTransition.Visible = (TransitionTypes.Count > 0);
 			if (TransitionTypes.Count == 0)
 			{
@@ -368,7 +368,7 @@ namespace UserInterface.Menus.HUD
 				}
 				else
 				{
-					item = _healthBarsPool.Pop<UserInterface.Menus.HUD.Controls.HUDHealthBar>();
+					item = UserInterface.Utilities.ListUtilities.Pop(_healthBarsPool);
 				}
 				// Inserting at index 0 puts the newest bar beneath the bars already in the holder.
 				mc_healthBarsHolder.AddChildAt(item, 0);

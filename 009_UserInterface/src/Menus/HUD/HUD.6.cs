@@ -243,7 +243,7 @@ namespace UserInterface.Menus.HUD
 			mc_blocker.Alpha = 0.0001f;
 			mc_blocker.Visible = true;
 
-			TransitionTypes.Pop();
+			UserInterface.Utilities.ListUtilities.Pop(TransitionTypes);
 			ShowInterface();
 		}
 

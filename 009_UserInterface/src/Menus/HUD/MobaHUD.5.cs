@@ -426,7 +426,7 @@ namespace UserInterface.Menus.HUD
                     {
                         // Pooled bars are cast to MobaHUDHealthBar, so every bar put into the pool
                         // must be that subtype.
-                        hudhealthBar2 = (mobaHUDHealthBar = (this._healthBarsPool.Pop<HUDHealthBar>() as MobaHUDHealthBar));
+                        hudhealthBar2 = (mobaHUDHealthBar = (UserInterface.Utilities.ListUtilities.Pop(this._healthBarsPool) as MobaHUDHealthBar));
                     }
                     PlayerComponent playerByCharacter = this.GetPlayerByCharacter(e.Owner.GetComponent<CharacterComponent>());
                     if (playerByCharacter != null)
