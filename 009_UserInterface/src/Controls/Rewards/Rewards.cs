@@ -1,3 +1,4 @@
+using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using Game;
 using Ixtarex.Aspects;
 using System;

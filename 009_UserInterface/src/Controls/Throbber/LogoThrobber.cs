@@ -1,3 +1,4 @@
+using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 using UserInterface.Utilities;

@@ -1,3 +1,4 @@
+using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using System;
 using System.Collections.Generic;
 using Ixtarex.Aspects;
