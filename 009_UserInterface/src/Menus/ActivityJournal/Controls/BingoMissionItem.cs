@@ -395,7 +395,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                     btn_claim.ReleaseVFX();
                     PlayCompleteAnimation();
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.INVALID_TIMEOUT:
+                case UserInterfaceRequestResponse.RequestStatus.Timeout:
                     rootManager.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
                     break;
                 default:

@@ -39,11 +39,11 @@ namespace UserInterface.Menus.ActivityJournal.Controls
         this._state = value;
         switch (this._state)
         {
-          case MilestoneState.Complete:
+          case MilestoneState.Claimed:
             this.tf_milestone.TextColor = 15396086U;
             this.mc_notch.Img = menuEvent.event_currency_progressBar_separator_on;
             break;
-          // Only Complete switches the notch image on, and Next keeps it off.
+          // Only Claimed switches the notch image on, and Next keeps it off.
           case MilestoneState.Next:
             this.tf_milestone.TextColor = 9869556U;
             this.mc_notch.Img = menuEvent.event_currency_progressBar_separator_off;

@@ -1364,7 +1364,7 @@ namespace UserInterface.Menus.Gacha.Controls
 
                 // The pop-up reads the currency and cost from the fuse button, which were set from
                 // the selected recipe.
-                case FusionResultStatus.NotEnoughMoney:
+                case FusionResultStatus.NotEnoughCurrency:
                     var alert = new NotEnoughCurrencyPopUp(
                         currency_id: btn_action.CurrencyId,
                         menuStack: Root.MenuStack,
@@ -1376,7 +1376,7 @@ namespace UserInterface.Menus.Gacha.Controls
                     alert.Show();
                     break;
 
-                case FusionResultStatus.InvalidMaterialsSentToServer:
+                case FusionResultStatus.WrongMaterials:
                     Root.GetControl<GenericAlert>().Alert(
                         "menu.summon_fusion_popup_fail_wrongmaterials_body",
                         "menu.summon_fusion_popup_fail_title",
@@ -1387,7 +1387,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         );
                     break;
 
-                case FusionResultStatus.FatalError:
+                case FusionResultStatus.InternalError:
                     Root.GetControl<GenericAlert>().Alert(
                         "menu.summon_fusion_popup_fail_internalerror_body",
                         "menu.summon_fusion_popup_fail_title",
@@ -1398,7 +1398,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         );
                     break;
 
-                case FusionResultStatus.UnknownException:
+                case FusionResultStatus.Exception:
                     Root.GetControl<GenericAlert>().Alert(
                         "menu.summon_fusion_popup_fail_exception_body",
                         "menu.summon_fusion_popup_fail_title",
@@ -1409,7 +1409,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         );
                     break;
 
-                case FusionResultStatus.InvalidHeroID:
+                case FusionResultStatus.InvalidHero:
                     Root.GetControl<GenericAlert>().Alert(
                         "menu.summon_fusion_popup_fail_invalidhero_body",
                         "menu.summon_fusion_popup_fail_title",
@@ -1420,7 +1420,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         );
                     break;
 
-                case FusionResultStatus.LockHero:
+                case FusionResultStatus.LockedHero:
                     Root.GetControl<GenericAlert>().Alert(
                         "menu.summon_fusion_popup_fail_lockedhero_body",
                         "menu.summon_fusion_popup_fail_title",
@@ -1431,7 +1431,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         );
                     break;
 
-                case FusionResultStatus.TryingToFuseRHero:
+                case FusionResultStatus.RepHero:
                     Root.GetControl<GenericAlert>().Alert(
                         "menu.summon_fusion_popup_fail_rephero_body",
                         "menu.summon_fusion_popup_fail_title",

@@ -208,11 +208,11 @@ namespace UserInterface.Menus.Gacha.Controls
 		/// </summary>
 		private string GetVfxByQuality()
 		{
-			if (Strength.Quality == QualityType.EpicQuality)
+			if (Strength.Quality == QualityType.Epic)
 			{
 				return "Templates/vfx/menus/gacha/visual/v_vfx_menus_gacha_result_strength_purple.tx";
 			}
-			if (Strength.Quality == QualityType.LegendaryQuality)
+			if (Strength.Quality == QualityType.Legendary)
 			{
 				return "Templates/vfx/menus/gacha/visual/v_vfx_menus_gacha_result_strength_orange.tx";
 			}
