@@ -56,14 +56,14 @@ namespace UserInterface.Menus.Inventory
 			Name = "menu_bossPreview";
             // The order of this list is the order in which the stats appear in the list control.
             _shownStats = new List<Game.Stats.Type>();
-            _shownStats.Add(Game.Stats.Type.POWER);
-            _shownStats.Add(Game.Stats.Type.HIT_POINTS);
-            _shownStats.Add(Game.Stats.Type.VIT);
-            _shownStats.Add(Game.Stats.Type.INT);
-            _shownStats.Add(Game.Stats.Type.SPEED);
-            _shownStats.Add(Game.Stats.Type.DEF);
-            _shownStats.Add(Game.Stats.Type.CRITICAL_RATING);
-            _shownStats.Add(Game.Stats.Type.RESIST_RATING);
+            _shownStats.Add(Game.Stats.Type.Attack);
+            _shownStats.Add(Game.Stats.Type.Health);
+            _shownStats.Add(Game.Stats.Type.HealthPerSecond);
+            _shownStats.Add(Game.Stats.Type.Accuracy);
+            _shownStats.Add(Game.Stats.Type.AttackSpeed);
+            _shownStats.Add(Game.Stats.Type.Defense);
+            _shownStats.Add(Game.Stats.Type.CritRate);
+            _shownStats.Add(Game.Stats.Type.Resistance);
 		}
 		
 		protected override void Init()

@@ -65,9 +65,9 @@ namespace UserInterface.Menus.PowerUp
             Mockup = "dh6_powerUp_result.png";
 
             ShowStats = new List<Type>();
-            ShowStats.Add(Type.HEALTH);
-            ShowStats.Add(Type.DAMAGE);
-            ShowStats.Add(Type.ABILITY_DAMAGE);
+            ShowStats.Add(Type.Health);
+            ShowStats.Add(Type.Attack);
+            ShowStats.Add(Type.CritDamage);
 			
 		}
 

@@ -36,7 +36,7 @@ namespace UserInterface.Menus.Gacha.Controls
 		/// Row order matters: StatsItemDataHandler matches each row's scale value to its position
 		/// in this list.
 		/// </summary>
-		private List<Type> _shownStats = new List<Type>() { Type.HP, Type.ATTACK, Type.DEFENSE, Type.RECOVERY };
+		private List<Type> _shownStats = new List<Type>() { Type.Health, Type.Attack, Type.Defense, Type.HealthPerSecond };
 
 		/// <summary>
 		/// Background of the stats panel.
