@@ -6,6 +6,7 @@ using UserInterface.Assets;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
 using UserInterface.Components;
+using UserInterface.Utilities;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
@@ -23,6 +24,22 @@ namespace UserInterface.Controls.CommonButtons {
 		protected static int czz(FastTokenKey fastTokenKey, int level) => dte(fastTokenKey, level);
 
 		public float OFFSET_ARABIC = -10;
+
+		/// <summary>The button's scale as a vector (x and y; z is 1).</summary>
+		public Ixtarex.Engine.Vector3 Scale {
+			get {
+				return new Ixtarex.Engine.Vector3(ScaleX, ScaleY, 1f);
+			}
+			set {
+				ScaleX = value.X;
+				ScaleY = value.Y;
+			}
+		}
+
+		/// <summary>Tints the button by percent of the colour.</summary>
+		public void Tint(uint color, float percent = 100f) {
+			Colorize.Tint(this, color, percent);
+		}
 
 		public float HeightBoundRatio = 1;
 		public float? ThrobberY { get; set; }
