@@ -559,7 +559,7 @@ namespace UserInterface.Menus.ActionResult
 				// arena, the tap-to-continue prompt.
 				Tween.DelayedCall(800f, new Tween.DelayedDelegate(this.PlayTitleAnimation), null, this.tweenCancellationToken);
 				Tween.DelayedCall(2100f, new Tween.DelayedDelegate(this.PlayTipAnimation), null, this.tweenCancellationToken);
-				bool flag = GameplayBridge.LevelType != LevelType.ARENA;
+				bool flag = GameplayBridge.LevelType != LevelType.Arena;
 				if (flag)
 				{
 					Tween.DelayedCall(2600f, new Tween.DelayedDelegate(this.PlayButtonsAnimation), null, this.tweenCancellationToken);
@@ -699,17 +699,17 @@ namespace UserInterface.Menus.ActionResult
 					{
 						base.TutorialBridgeRef.DispatchExitView(this.ViewId);
 						LevelType levelType = GameplayBridge.LevelType;
-						if (levelType != LevelType.PVE)
+						if (levelType != LevelType.Mission)
 						{
-							if (levelType != LevelType.BOSS_RAID && levelType != LevelType.ELITE_BOSS_RAID)
+							if (levelType != LevelType.Dungeon && levelType != LevelType.DUNGEON_CHALLENGE)
 							{
-								if (levelType != LevelType.TOWER)
+								if (levelType != LevelType.Tower)
 								{
 									if (levelType != LevelType.PVP)
 									{
-										if (levelType != LevelType.ARENA)
+										if (levelType != LevelType.Arena)
 										{
-											if (levelType == LevelType.COOP)
+											if (levelType == LevelType.Coop)
 											{
 												base.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(CoopMain));
 											}
@@ -783,9 +783,9 @@ namespace UserInterface.Menus.ActionResult
 				else
 				{
 					LevelType levelType = GameplayBridge.LevelType;
-					if (levelType != LevelType.PVE)
+					if (levelType != LevelType.Mission)
 					{
-						if (levelType == LevelType.BOSS_RAID || levelType == LevelType.ELITE_BOSS_RAID)
+						if (levelType == LevelType.Dungeon || levelType == LevelType.DUNGEON_CHALLENGE)
 						{
 							base.Stage.World.TemporaryCache.SetData<string>("UI_PrevDungeonBossId", GameplayBridge.ScenarioID);
 							base.Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
@@ -885,11 +885,11 @@ namespace UserInterface.Menus.ActionResult
 						{
 							string text = "Energy";
 							LevelType levelType = GameplayBridge.LevelType;
-							if (levelType == LevelType.ARENA || levelType == LevelType.PVP)
+							if (levelType == LevelType.Arena || levelType == LevelType.PVP)
 							{
 								text = "EnergyPVP";
 							}
-							else if (levelType == LevelType.BOSS_RAID)
+							else if (levelType == LevelType.Dungeon)
 							{
 								bool flag4 = GameplayBridge.ScenarioID == "10";
 								if (flag4)
@@ -1129,7 +1129,7 @@ namespace UserInterface.Menus.ActionResult
 				LevelType levelType = GameplayBridge.LevelType;
 				switch (levelType)
 				{
-					case LevelType.PVE:
+					case LevelType.Mission:
 						this.btn_mode.LabelID = "menu.endscenario_adventure";
 						// The plain and auto-replay buttons share one position and are mutually
 						// exclusive on IsGoOnAfterLoss.
@@ -1137,14 +1137,14 @@ namespace UserInterface.Menus.ActionResult
 						this.btn_autoReplay.Visible = (!hasFriendChampion && this.IsGoOnAfterLoss());
 						this.btn_regroup.Visible = true;
 						break;
-					case LevelType.BOSS_RAID:
-					case LevelType.ELITE_BOSS_RAID:
+					case LevelType.Dungeon:
+					case LevelType.DUNGEON_CHALLENGE:
 						this.btn_mode.LabelID = "menu.bossraids_title";
 						this.btn_replay.Visible = (!hasFriendChampion && !this.IsGoOnAfterLoss());
 						this.btn_autoReplay.Visible = (!hasFriendChampion && this.IsGoOnAfterLoss());
 						this.btn_regroup.Visible = true;
 						break;
-					case LevelType.TOWER:
+					case LevelType.Tower:
 						this.btn_mode.LabelID = "menu.endscenario_tower";
 						this.btn_replay.Visible = !hasFriendChampion;
 						this.btn_regroup.Visible = true;
@@ -1153,11 +1153,11 @@ namespace UserInterface.Menus.ActionResult
 						this.btn_mode.LabelID = "menu.endscenario_rival";
 						this.btn_replay.Visible = false;
 						break;
-					case LevelType.ARENA:
+					case LevelType.Arena:
 						this.btn_mode.LabelID = "menu.arena_title";
 						this.btn_replay.Visible = false;
 						break;
-					case LevelType.COOP:
+					case LevelType.Coop:
 						// Coop overrides the failure hint, hides the link and shows the group
 						// replay, which loads the hub.
 						this.tf_tip.StringID = "menu.failure_hints_dungeon";
@@ -1340,7 +1340,7 @@ namespace UserInterface.Menus.ActionResult
 		private void RefreshData()
 		{
 			this.MissionName = this._gameplayBridge.GetMissionName(default(LevelType?), "unassigned", "unassigned");
-			bool flag = GameplayBridge.LevelType == LevelType.COOP;
+			bool flag = GameplayBridge.LevelType == LevelType.Coop;
 			if (flag)
 			{
 				// Coop clears the hint only before the intro, so a later focus keeps the dungeon
@@ -1369,7 +1369,7 @@ namespace UserInterface.Menus.ActionResult
 				break;
 			case "menu.failure_hints_team_not_full":
 				this.btn_link.Label = LocalizationManager.FromStringID("menu.endscenario_bring_more");
-				bool flag3 = GameplayBridge.LevelType == LevelType.ARENA;
+				bool flag3 = GameplayBridge.LevelType == LevelType.Arena;
 				if (flag3)
 				{
 					AsyncPVPBridge bridge = base.Root.GetBridge<AsyncPVPBridge>();
@@ -1387,7 +1387,7 @@ namespace UserInterface.Menus.ActionResult
 				this.btn_link.Visible = true;
 				break;
 			case "menu.failure_hints_dungeon":
-				bool flag4 = GameplayBridge.LevelType != LevelType.COOP;
+				bool flag4 = GameplayBridge.LevelType != LevelType.Coop;
 				if (flag4)
 				{
 					this.btn_link.LabelID = "menu.endscenario_summon_more";
@@ -1403,9 +1403,9 @@ namespace UserInterface.Menus.ActionResult
 			// Arena and PVP show "EnergyPVP". Boss raids show the difficulty's energy id, falling
 			// back to "Energy". Other modes keep the currency set earlier.
 			LevelType levelType = GameplayBridge.LevelType;
-			if (levelType != LevelType.PVP && levelType != LevelType.ARENA)
+			if (levelType != LevelType.PVP && levelType != LevelType.Arena)
 			{
-				bool flag5 = levelType == LevelType.BOSS_RAID;
+				bool flag5 = levelType == LevelType.Dungeon;
 				if (flag5)
 				{
 					this.btn_energy.Currency = ((diffVO != null) ? diffVO.EnergyId : "Energy");
@@ -1432,7 +1432,7 @@ namespace UserInterface.Menus.ActionResult
 			this.btn_energy.CurrencyValue = bridge2.GetCurrencyAmount(this.btn_energy.Currency);
 			this.btn_energy.MaxEnergyValue = bridge2.GetEnergyMaxAmount(this.btn_energy.Currency);
 			this.btn_energy.EnergyRefillTime = bridge2.GetEnergyRefillTime(this.btn_energy.Currency);
-			this.btn_energy.Visible = (GameplayBridge.LevelType != LevelType.COOP);
+			this.btn_energy.Visible = (GameplayBridge.LevelType != LevelType.Coop);
 			this.btn_currency.CurrencyValue = bridge2.GetCurrencyAmount(this.btn_currency.Currency);
 			// The speed-shard balance shows only while auto-replay is on.
 			this.btn_currency.Visible = this.IsGoOnAfterLoss();
