@@ -88,6 +88,11 @@ namespace UserInterface.Components
             UserInterface.Utilities.Colorize.Tint(this, color, percent);
         }
 
+        public void SetColorMatrix(float brightness, float contrast, float saturation)
+        {
+            UserInterface.Utilities.Colorize.SetColorMatrix(this, brightness, contrast, saturation);
+        }
+
         public void Center(float ratio = 0.5f)
         {
             // Ratio is the fraction of the size shifted left and up: Width 200 with 0.5 gives X =

@@ -152,6 +152,16 @@ namespace UserInterface.Components
 			MoveBy(delta);
 		}
 
+		public void BlockScrolling()
+		{
+			IsLocked = true;
+		}
+
+		public void ResumeScrolling()
+		{
+			IsLocked = false;
+		}
+
 		/// <summary>Back to the first item.</summary>
 		public void ResetValueIndex()
 		{

@@ -39,7 +39,7 @@ namespace UserInterface.Utilities
             return (displayObject == targetParent) || IsDisplayObjectChildOf(displayObject, targetParent);
         }
 
-        public static bool IsDisplayObjectChildOf(DisplayObject displayObject, DisplayObject targetParent)
+        public static bool IsDisplayObjectChildOf(this DisplayObject displayObject, DisplayObject targetParent)
         {
             if (displayObject == null || targetParent == null || displayObject == displayObject.Stage)
             {

@@ -7,13 +7,13 @@ using UserInterface.Managers;
 
 namespace UserInterface.Utilities
 {
-    public class PositionUtilities
+    public static class PositionUtilities
     {
         /// <summary>
         /// The stage bounds are converted into the parent's space, so the target covers the visible
         /// stage whatever the parent's offset or scale. Positive padding moves each edge inward.
         /// </summary>
-        public static void SetFullScreen(DisplayObject target, Stage stage, float paddingTop = 0f, float paddingBottom = 0f, float paddingLeft = 0f, float paddingRight = 0f)
+        public static void SetFullScreen(this DisplayObject target, Stage stage, float paddingTop = 0f, float paddingBottom = 0f, float paddingLeft = 0f, float paddingRight = 0f)
         {
             Rectangle bounds = target.Parent.GlobalToLocal(stage.StageRect);
             target.X = bounds.X + paddingLeft;
@@ -22,7 +22,7 @@ namespace UserInterface.Utilities
             target.Height = bounds.Height - paddingTop - paddingBottom;
         }
 
-        public static void SetFullScreen(DisplayObject target, Stage stage, bool setFullScreenPadding)
+        public static void SetFullScreen(this DisplayObject target, Stage stage, bool setFullScreenPadding)
         {
             // Negative padding pushes each edge outward. For example, a 1280x720 stage in an
             // untransformed parent gives X = -2, Y = -2, Width 1284 and Height 724.

@@ -79,6 +79,7 @@ namespace UserInterface.Utilities
 		public Tween.EaseDelegate rEaseFunction { get { return ease; } set { ease = value; } }
 		public TweenDelegate OnTweenFinished { get { return onComplete; } set { onComplete = value; } }
 		public TweenDelegate OnComplete { get { return onComplete; } set { onComplete = value; } }
+		public object onCompleteParams { get { return onCompleteParam; } set { onCompleteParam = value; } }
 		public TweenDelegate OnUpdate { get { return onUpdate; } set { onUpdate = value; } }
 		public object OnUpdateParams { get { return onUpdateParam; } set { onUpdateParam = value; } }
 		public TweenDelegate OnStart { get { return onStart; } set { onStart = value; } }

@@ -15,6 +15,7 @@ namespace Ixtarex.Engine
 		public static readonly Time Zero = new Time(0);
 
 		public float Milliseconds => Seconds * 1000f;
+		public float Minutes => Seconds / 60f;
 
 		public static Time FromSeconds(float seconds) => new Time(seconds);
 		public static Time FromMilliseconds(float milliseconds) => new Time(milliseconds / 1000f);

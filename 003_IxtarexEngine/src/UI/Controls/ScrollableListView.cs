@@ -120,6 +120,12 @@ namespace Ixtarex.Engine.UI.Controls
 			StopDragging();
 		}
 
+		/// <summary>Drops a drag under way.</summary>
+		public void ClearInteractions()
+		{
+			StopDragging();
+		}
+
 		private void StopDragging()
 		{
 			if (!dragging)

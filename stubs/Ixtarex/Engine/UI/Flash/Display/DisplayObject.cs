@@ -256,6 +256,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		// The same end of the lookup under the other names the generated code of the UI's classes calls.
 		protected static int GetFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int ResolveFastToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int dsl(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int bad(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int dsr(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
