@@ -9,6 +9,8 @@ namespace UserInterface.Bridges.Lore.VO
 	/// </summary>
 	public class LoadingHintVO : VariableObject
 	{
+		public string Id { get; set; }
+
 		public LoadingHintType Type { get; set; }
 
 		public string TitleStrId { get; set; }
@@ -23,6 +25,7 @@ namespace UserInterface.Bridges.Lore.VO
 
 		public LoadingHintVO(LoadingHintData data)
 		{
+			Id = data.Id;
 			Type = data.Type;
 			TitleStrId = data.TitleStrId;
 			Image1 = data.Image1;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixtarex.Engine;
+using UserInterface.Bridges.Multiplayer.VO;
 
 namespace UserInterface.Bridges.MOBA.VO
 {

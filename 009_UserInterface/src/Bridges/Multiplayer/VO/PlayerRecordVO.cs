@@ -1,14 +1,18 @@
 using System.Collections.Generic;
 
-namespace UserInterface.Bridges.MOBA.VO
+namespace UserInterface.Bridges.Multiplayer.VO
 {
 	/// <summary>
-	/// A player's line of a MOBA match's result: name, portrait, kills, deaths, assists, gold,
-	/// items, grade and team.
+	/// A player's line of a MOBA match's result: who (fed id, name, level, portrait), kills,
+	/// deaths, assists, gold, items, grade, score, whether the match's best, and team.
 	/// </summary>
 	public class PlayerRecordVO : VariableObject
 	{
+		public string FedId { get; set; }
+
 		public string PlayerName { get; set; }
+
+		public int Level { get; set; }
 
 		public string Portrait { get; set; }
 
@@ -23,6 +27,10 @@ namespace UserInterface.Bridges.MOBA.VO
 		public List<string> ActionItems { get; set; } = new List<string>();
 
 		public int Grade { get; set; }
+
+		public int Score { get; set; }
+
+		public bool IsMvp { get; set; }
 
 		public bool IsBlueTeam { get; set; }
 	}
