@@ -284,7 +284,7 @@ namespace UserInterface.Menus.Debug.Cheat
             Root.GetControl<Throbber>().TransactionBegin("DebugSellAll", null, true);
             // Only gear whose HeroUniqueID is zero or below is sold, so gear equipped on a hero
             // stays. An empty list is still sent as a request.
-            await Root.Profile.SellMultipleGearTask(Stage.World.CancellationToken, Root.Profile.Gear.Where(x => x.HeroUniqueID <= 0).Select(x => x.UniqueID).ToList());
+            await Root.Profile.SellMultipleGearTask(Stage.World.CancellationToken, Root.Profile.Gear.Where(x => x.HeroUniqueID <= 0).Select(x => x.Instance).ToList());
             Root.GetControl<Throbber>().TransactionEnd("DebugSellAll");
         }
 
