@@ -537,7 +537,7 @@ namespace UserInterface.Menus.Guild
 					RefreshGuildRanking();
 
                     break;
-				case Game.LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Deleted:
+				case Game.LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Timeout:
 
 					var rank = Root.GetBridge<LeaderboardsBridge>().GetPlayerRank(leaderboardIndex);
 
@@ -590,7 +590,7 @@ namespace UserInterface.Menus.Guild
 					Root.UpdateExtraPlayerProfile();
 					MenuStack.Pop();
 					break;
-				case ClanOperationRequestResponse.RequestStatus.Deleted:
+				case ClanOperationRequestResponse.RequestStatus.Timeout:
 					Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 					break;
 				default:
@@ -616,7 +616,7 @@ namespace UserInterface.Menus.Guild
 				case ClanOperationRequestResponse.RequestStatus.Success:
 					RefreshCheckIn();
 					break;
-				case ClanOperationRequestResponse.RequestStatus.Deleted:
+				case ClanOperationRequestResponse.RequestStatus.Timeout:
 					Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 					break;
 				default:
@@ -633,7 +633,7 @@ namespace UserInterface.Menus.Guild
 					RefreshStats();
 					Root.UpdateExtraPlayerProfile();
 					break;
-				case ClanOperationRequestResponse.RequestStatus.Deleted:
+				case ClanOperationRequestResponse.RequestStatus.Timeout:
 					Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 					break;
 				case ClanOperationRequestResponse.RequestStatus.Error:
@@ -774,7 +774,7 @@ namespace UserInterface.Menus.Guild
 						Root.GetControl<GenericAlert>().Alert("guild.error_accept_request_guild_full_body", "guild.error_accept_request_guild_full_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 					}
 					break;
-				case ClanOperationRequestResponse.RequestStatus.Deleted:
+				case ClanOperationRequestResponse.RequestStatus.Timeout:
 					Root?.TimeoutAlert(false, null, null, false);
 					break;
 				default:
@@ -982,7 +982,7 @@ namespace UserInterface.Menus.Guild
 			// its bottom never goes below 550 + MAX_HEIGHT = 1200. With a height of 300 and a row
 			// centre of 1100, the top is min(900, 980) = 900.
 			mc_guildMembertooltip.Y = System.Math.Min(550 + MAX_HEIGHT - mc_guildMembertooltip.Height, itemBound.Center.Y - mc_guildMembertooltip.Height * 0.4f);
-			mc_guildMembertooltip.PlayerFedid = item.PlayerInfo.FedId;
+			mc_guildMembertooltip.PlayerFedid = (string)item.PlayerInfo.FedId;
 			mc_guildMembertooltip.PlayerName = item.PlayerInfo.Name;
 			mc_guildMembertooltip.Rank = item.Rank;
 			mc_guildMembertooltip.PlayerData = guildComponent.GetClanMemberObject(guildComponent.Clan, item.PlayerInfo,
@@ -1048,7 +1048,7 @@ namespace UserInterface.Menus.Guild
 				case UserInterfaceRequestResponse.RequestStatus.Success:
 					RefreshGuildMembers();
 					break;
-				case UserInterfaceRequestResponse.RequestStatus.Deleted:
+				case UserInterfaceRequestResponse.RequestStatus.Timeout:
 					Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 					break;
 				default:
@@ -1079,7 +1079,7 @@ namespace UserInterface.Menus.Guild
 				{
 					RefreshGuildMembers();
 				}
-				else if (obj.Count(x => x.Status == ClanGiftOperationRequestResponse.RequestStatus.Deleted) == obj.Count)
+				else if (obj.Count(x => x.Status == ClanGiftOperationRequestResponse.RequestStatus.Timeout) == obj.Count)
 				{
 					Root.TimeoutAlert(false, null, null, false);
 				}

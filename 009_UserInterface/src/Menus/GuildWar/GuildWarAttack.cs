@@ -367,7 +367,7 @@ namespace UserInterface.Menus.GuildWar
 			{
 				ShowKickedPopup();
 			}
-			else if (args.Action == PopUpAnswer.Actions.Yes)
+			else if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				// Victory is read again here rather than taken from when the alert opened, so the
 				// request uses the current matchup state.

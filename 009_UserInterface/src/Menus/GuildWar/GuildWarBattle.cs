@@ -618,7 +618,7 @@ namespace UserInterface.Menus.GuildWar
 			{
 				return;
 			}
-			if (args.Action == PopUpAction.PositiveAction)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				List<int> team1 = new List<int>();
 				List<int> team2 = new List<int>();

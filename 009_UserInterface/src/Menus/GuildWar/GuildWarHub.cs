@@ -835,7 +835,7 @@ namespace UserInterface.Menus.GuildWar
                         }
                         break;
                     }
-                case Game.UserInterfaceRequestResponse.RequestStatus.Fail:
+                case Game.UserInterfaceRequestResponse.RequestStatus.Failure:
                     this.Root.UnknownAlert(false);
                     break;
 
@@ -1424,7 +1424,7 @@ namespace UserInterface.Menus.GuildWar
                             this.mc_defenceRewardHolder.Visible = Root.Profile?.GW_WarTokenBank > 0;
                             break;
                         }
-                    case UserInterfaceRequestResponse.RequestStatus.Fail:
+                    case UserInterfaceRequestResponse.RequestStatus.Failure:
                         this.Root.UnknownAlert(false, res.ToString());
                         break;
                     case UserInterfaceRequestResponse.RequestStatus.Timeout:
@@ -1615,7 +1615,7 @@ namespace UserInterface.Menus.GuildWar
                         }
                         break;
                     }
-                case Game.UserInterfaceRequestResponse.RequestStatus.Fail:
+                case Game.UserInterfaceRequestResponse.RequestStatus.Failure:
                     {
                         // If the matchup has already ended, an alert is shown and closing it
                         // reloads the data without a forced redraw.

@@ -283,7 +283,7 @@ namespace UserInterface.Menus.Redeem
 
         private void PopUpConfirmationHandler(object sender, PopUpAnswer args)
         {
-            if (args.Action == PopUpAnswerActions.Accept)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 if (args.Params != null)
                 {

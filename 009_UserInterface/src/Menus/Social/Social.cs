@@ -1056,7 +1056,7 @@ namespace UserInterface.Menus.Social
             {
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 // A failed refresh shows an alert only when no other refresh is still running in
                 // the bridge.
@@ -1325,7 +1325,7 @@ namespace UserInterface.Menus.Social
                 case UserInterfaceRequestResponse.RequestStatus.TIMEOUT:
                     Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.FAILED:
+                case UserInterfaceRequestResponse.RequestStatus.Failure:
                     break;
             }
         }
@@ -1360,7 +1360,7 @@ namespace UserInterface.Menus.Social
                         "menu.common_btn_cancel",
                         JoinSuccessfullPopupCallback);
                     break;
-                case UserInterfaceRequestResponse.RequestStatus.FAILED:
+                case UserInterfaceRequestResponse.RequestStatus.Failure:
                     if(obj.ClanOperationResult == GameClanOperationResult.AcceptFailedClanFull)
                     {
                         Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_full_body", "guild.recently_kicked_title");
@@ -1413,7 +1413,7 @@ namespace UserInterface.Menus.Social
             {
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 if (obj.SubStatus == FriendRequestStatus.ERROR_MAX_FRIENDS_LIMIT)
                 {
@@ -1445,7 +1445,7 @@ namespace UserInterface.Menus.Social
             {
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 Root.UnknownAlert();
             }
@@ -1488,7 +1488,7 @@ namespace UserInterface.Menus.Social
 
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 _socialBridge.RemoveSentFriendRequestId(LastRequestId);
                 onPopupCloseHandler(null, null);
@@ -1543,7 +1543,7 @@ namespace UserInterface.Menus.Social
             {
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 Root.UnknownAlert();
             }
@@ -1568,7 +1568,7 @@ namespace UserInterface.Menus.Social
             {
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 Root.UnknownAlert();
             }
@@ -1589,7 +1589,7 @@ namespace UserInterface.Menus.Social
             {
                 _socialBridge.SocialComponent?.ConfirmRecruitment(obj.credentialRecruiter, obj.recruiterName, ConfirmRecruitmentCodeCallback);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 switch (obj.errCode)
                 {
@@ -1642,7 +1642,7 @@ namespace UserInterface.Menus.Social
                     RecruitementGotoInboxConfirm,
                     true);
             }
-            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 Root.GetControl<GenericAlert>().Alert("china.recruitment_validate_fail_unknown", "china.recruitment_validate_fail_title");
             }
@@ -1656,7 +1656,7 @@ namespace UserInterface.Menus.Social
 
         private void RecruitementGotoInboxConfirm(object sender, PopUpAnswer args)
         {
-            if (args.Action == PopUpAnswer.ActionType.Confirm)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 MenuStack.Push(typeof(Inbox.Inbox));
             }
@@ -1671,7 +1671,7 @@ namespace UserInterface.Menus.Social
                 Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
                 return;
             }
-            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.FAILED)
+            if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
                 if (obj.SubStatus == FriendRequestStatus.ERROR_FRIEND_REQUEST_EMPTY)
                 {

@@ -231,7 +231,7 @@ namespace UserInterface.Menus.TeamSelection
                 // If an auto replay unlock board is set and its scenario is not cleared on Normal,
                 // the locked panel is resized to show a single message naming that board in place
                 // of the hint list.
-                if (!string.IsNullOrEmpty(continuosPlayUnlockBoard) && !_gameplayBridge.IsScenarioCleared(Game.LevelType.Scenario, continuosPlayUnlockBoard, Game.Difficulty.Normal))
+                if (!string.IsNullOrEmpty(continuosPlayUnlockBoard) && !_gameplayBridge.IsScenarioCleared(Game.LevelType.Mission, continuosPlayUnlockBoard, Game.Difficulty.Normal))
                 {
                     tf_lockedTitle.Text = LocalizationManager.ParseStringID("help.auto_replay_locked_board", new object[] { continuosPlayUnlockBoard });
                     tf_lockedTitle.X = 10f;

@@ -74,7 +74,7 @@ namespace UserInterface.Menus.TeamSelection
 					Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(Rivals));
 				break;
 				
-				case Game.LevelType.ArenaChampion:
+				case Game.LevelType.Arena:
 					Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(Arena.Arena));
 				break;
 				
@@ -272,11 +272,11 @@ namespace UserInterface.Menus.TeamSelection
 				loadout[TeamFriendRepIndex] = -2;
 			}
 			
-			if(GameplayBridge.LevelType == Game.LevelType.ArenaChampion || Root.ActiveGameMode == RootManager.MenuGameMode.Arena)
+			if(GameplayBridge.LevelType == Game.LevelType.Arena || Root.ActiveGameMode == RootManager.MenuGameMode.Arena)
 			{
 				// Only the Milliseconds component of the remaining season time is tested here, not
 				// the whole span.
-				if (Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.ArenaChampion).Milliseconds <= 0)
+				if (Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.Arena).Milliseconds <= 0)
 				{
 					var rootManager = Root;
 					// When the arena season is over the stack is unwound to the mode selection if
@@ -341,7 +341,7 @@ namespace UserInterface.Menus.TeamSelection
 			if(_gameplayBridge==null || Root==null)
 			  return;
 			
-			if (args.Action == PopUpAnswer.PopUpAnswerActions.PopUpAnswerYesAction)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				Root.GetControl<Throbber>().TransactionBegin("TeamSelectionStartBattle");
 				if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena)

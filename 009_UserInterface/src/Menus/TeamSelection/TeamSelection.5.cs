@@ -261,7 +261,7 @@ namespace UserInterface.Menus.TeamSelection
             switch (GameplayBridge.LevelType)
             {
                 case LevelType.Story:
-                case LevelType.Scenario:
+                case LevelType.Mission:
                 {
                     MissionVO currentMission = _gameplayBridge.GetMission();
                     // CRM can be missing; in that case continuous play stays as it was.
@@ -487,7 +487,7 @@ namespace UserInterface.Menus.TeamSelection
                         case LevelType.Rivals:
                         currencyId = "EnergyPVP";
                         break;
-                        case LevelType.Scenario:
+                        case LevelType.Mission:
                         if (GameplayBridge.ScenarioID == "10")
                         {
                             currencyId = "EnergySNK";

@@ -34,6 +34,8 @@ namespace UserInterface.Menus.Guild.Controls
         /// </summary>
         public delegate void GuildRefreshDelegate(object sender, EventArgs args);
         public event GuildRefreshDelegate GuildRefresh;
+        // Raised once the tooltip is hidden (GuildInfo clears its member selection on it).
+        public event EventHandler HideHandler;
 
         private Dictionary<string, Object> _playerData = null;
         private Tween tween_delayCall = null;
@@ -315,7 +317,7 @@ namespace UserInterface.Menus.Guild.Controls
         {
             // Only the first action (yes) proceeds. Params holds the fed id that
             // OnAddFriendTouchEndHandler passed to the alert.
-            if (args == null || args.Action != PopUpAction.ACTION1 || args.Params == null)
+            if (args == null || args.Action != PopUpAnswer.PopUpAction.Confirm || args.Params == null)
                 return;
 
             // The transaction name must match the one that FriendRequestCallback ends.
@@ -532,6 +534,7 @@ namespace UserInterface.Menus.Guild.Controls
             btn_promote.TouchEnd -= OnPromoteTouchEndHandler;
             btn_demote.TouchEnd -= OnDemoteTouchEndHandler;
             btn_kick.TouchEnd -= OnKickTouchEndHandler;
+            HideHandler?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -556,7 +559,7 @@ namespace UserInterface.Menus.Guild.Controls
         {
             if (Root != null && GuildComponent != null && GuildComponent.HasClan == true)
             {
-                if (GuildComponent.Clan.Members != null && args != null && args.Action == PopUpAction.ACTION1)
+                if (GuildComponent.Clan.Members != null && args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
                 {
                     // Membership is checked again at confirm time, so a player who left while the
                     // alert was open gets a "not in guild" alert instead of a request.
@@ -600,7 +603,7 @@ namespace UserInterface.Menus.Guild.Controls
         {
             if (Root != null && GuildComponent != null && GuildComponent.HasClan == true)
             {
-                if (args != null && args.Action == PopUpAction.ACTION1)
+                if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
                 {
                     // As in KickConfirm, the member must still be in the clan when the answer
                     // arrives.
@@ -655,7 +658,7 @@ namespace UserInterface.Menus.Guild.Controls
         {
             if (Root != null && GuildComponent != null && GuildComponent.HasClan == true)
             {
-                if (args != null && args.Action == PopUpAction.ACTION1)
+                if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
                 {
                     // As in KickConfirm, the member must still be in the clan when the answer
                     // arrives.
