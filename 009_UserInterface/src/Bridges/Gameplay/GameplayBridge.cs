@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UserInterface.Bridges.Mission.VO;
+using UserInterface.Bridges.PlayerProfile;
+using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Managers;
 using StartMissionArgs = Game.PlayerProfileComponent.StartMissionArgs;
 
@@ -121,6 +123,29 @@ namespace UserInterface.Bridges.Gameplay
 			}
 			vo.IsUnlocked = vo.Missions.Any(x => x.Unlocked.Contains(true));
 			return vo;
+		}
+
+		/// <summary>
+		/// How many scenarios a mode's levels hold.
+		/// </summary>
+		public int GetScenarioCount(LevelType levelType)
+		{
+			return Stage.World.GetGlobalComponent<MissionComponent>()?.GetList(levelType).Select(x => x.Scenario).Distinct().Count() ?? 0;
+		}
+
+		/// <summary>
+		/// The enemy team of a level at a difficulty (the current level's when none is named), as
+		/// champions of the design data.
+		/// </summary>
+		public List<ChampionVO> GetEnemyLoadout(LevelType? levelType = null, string scenarioId = UNASSIGNED_ID, string missionId = UNASSIGNED_ID, Difficulty? difficulty = null)
+		{
+			LevelData level = Stage.World.GetGlobalComponent<MissionComponent>()?.GetLevelData(levelType ?? LevelType,
+				scenarioId == UNASSIGNED_ID ? ScenarioID : scenarioId, missionId == UNASSIGNED_ID ? MissionID : missionId);
+			Difficulty wanted = difficulty ?? Difficulty;
+			LevelDifficultyData data = level?.Difficulties.FirstOrDefault(x => x.Level == wanted);
+			var inventory = Root.GetBridge<InventoryBridge>();
+			return data == null || inventory == null ? new List<ChampionVO>()
+				: data.Loadouts.Select(x => inventory.GetPreviewChampion(x.ChampionId)).Where(x => x != null).ToList();
 		}
 	}
 }
