@@ -6,13 +6,13 @@ using System.Linq;
 
 namespace UserInterface.Utilities
 {
-    public class ListUtilities
+    public static class ListUtilities
     {
         /// <summary>
         /// Shift and Pop return default(T) on an empty list, which cannot be told apart from a
         /// stored default value.
         /// </summary>
-        public static T Shift<T>(List<T> list)
+        public static T Shift<T>(this List<T> list)
         {
             if (list.Count == 0) return default(T);
 
@@ -22,7 +22,7 @@ namespace UserInterface.Utilities
             return ret;
         }
 
-        public static T Pop<T>(List<T> list)
+        public static T Pop<T>(this List<T> list)
         {
             if (list.Count == 0) return default(T);
 

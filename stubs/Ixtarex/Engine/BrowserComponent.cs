@@ -45,6 +45,27 @@ namespace Ixtarex.Engine
 			MenuManager.IGBShowRating();
 		}
 
+		// The legal pages, in the in-game browser.
+		public void ShowPrivacyPolicy()
+		{
+			MenuManager.IGBShowPrivacyPolicy();
+		}
+
+		public void ShowEULA()
+		{
+			MenuManager.IGBShowEula();
+		}
+
+		public void ShowTermsOfUse()
+		{
+			MenuManager.IGBShowEula();
+		}
+
+		public void ShowCookiesPolicy()
+		{
+			MenuManager.IGBShowPrivacyPolicy();
+		}
+
 		public void ShowMaintenanceNotice()
 		{
 			MenuManager.IGBShowNews();

@@ -12,6 +12,7 @@ namespace Ixtarex.Engine
 		public int Y { get; private set; }
 		public int Width { get; private set; }
 		public int Height { get; private set; }
+		public int KeyboardHeight => Height;
 
 		public KeyboardEventArgs(int screenWidth, int screenHeight, int x, int y, int width, int height)
 		{

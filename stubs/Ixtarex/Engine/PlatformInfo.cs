@@ -13,6 +13,7 @@ namespace Ixtarex.Engine
 			Standalone,
 			Other,
 			FBI,
+			MAC,
 			ANDROID = Android,
 			IPHONE = IOS,
 			iOS = IOS,

@@ -47,6 +47,7 @@ namespace Ixtarex.Engine
 		public void Update(TimeSpan dt)
 		{
 			Ixtarex.Engine.UI.Animation.Tween.UpdateAll((float)dt.TotalMilliseconds);
+			Ticker.Instance.OnTick();
 			Stage.AdvanceFrame(dt);
 		}
 

@@ -16,7 +16,7 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public ScrollPaneChangeHandler Change;
 
-		public Sprite Content { get; private set; }
+		public Sprite Content { get; set; }
 		public Sprite Bounds { get; set; }
 		public bool ScrollHorizontally { get; set; } = true;
 		public bool ScrollVertically { get; set; } = true;

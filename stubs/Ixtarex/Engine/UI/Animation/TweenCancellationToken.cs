@@ -9,12 +9,16 @@ namespace Ixtarex.Engine.UI.Animation
 
 		public event Action Invoked;
 
+		/// <summary>The same moment, told with the token as sender.</summary>
+		public event EventHandler CancellationEvent;
+
 		public void Invoke()
 		{
 			if (HasBeenInvoked)
 				return;
 			HasBeenInvoked = true;
 			Invoked?.Invoke();
+			CancellationEvent?.Invoke(this, EventArgs.Empty);
 		}
 	}
 }

@@ -5,8 +5,8 @@ namespace Ixtarex.Engine.UI.Animation
 	public class TweenProperties
 	{
 		public object Values { get; private set; }
-		public float Delay { get; private set; }
-		public Tween.EaseDelegate Ease { get; private set; }
+		public float Delay { get; set; }
+		public Tween.EaseDelegate Ease { get; set; }
 
 		public TweenProperties(object values)
 		{

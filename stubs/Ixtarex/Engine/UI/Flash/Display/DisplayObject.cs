@@ -23,6 +23,13 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		public float RotationX { get; set; }
 		public float RotationY { get; set; }
 
+		/// <summary>The scale as a vector (X, Y; Z is the UI's flat plane).</summary>
+		public Vector3 Scale
+		{
+			get { return new Vector3(ScaleX, ScaleY, 1f); }
+			set { ScaleX = value.X; ScaleY = value.Y; }
+		}
+
 		/// <summary>The position as a vector (X, Y, Z).</summary>
 		public Vector3 Translation
 		{

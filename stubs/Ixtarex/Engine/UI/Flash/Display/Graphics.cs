@@ -85,6 +85,12 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		}
 
 		/// <summary>Fills with an image; the filled area is the image's, moved by the matrix.</summary>
+		/// <summary>The same, the bitmap laid over the given bounds.</summary>
+		public void BeginBitmapFill(BitmapData bitmapData, Rectangle bounds, bool repeat, bool smooth = false)
+		{
+			BeginBitmapFill(bitmapData, new Matrix { TranslateX = bounds.X, TranslateY = bounds.Y }, repeat, smooth);
+		}
+
 		public void BeginBitmapFill(BitmapData bitmapData, Matrix matrix, bool repeat, bool smooth = false)
 		{
 		}
