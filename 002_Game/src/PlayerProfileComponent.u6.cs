@@ -105,5 +105,43 @@ namespace Game
 			}
 			return summary;
 		}
+
+		// The guild war screens' calls into the profile's guild war requests.
+
+		/// <summary>
+		/// Starts an attack on oppFedId with the two rounds' teams and leaders (GuildWarBattle);
+		/// after the battle the player comes back to the main menu.
+		/// </summary>
+		public Task<StartGuildWarMissionResult> StartGuildWarMissionTask(CancellationToken ct, string oppFedId, List<int> round1TeamUniqueIDs, int round1LeaderTraitIdx, List<int> round2TeamUniqueIDs, int round2LeaderTraitIdx)
+		{
+			return StartGuildWarMission(round1TeamUniqueIDs, round1LeaderTraitIdx, round2TeamUniqueIDs, round2LeaderTraitIdx, ct, oppFedId, MissionRedirection.MainMenu);
+		}
+
+		/// <summary>
+		/// Upgrades the guardians' next row (GuildwarGuardians).
+		/// </summary>
+		public Task<UpgradeGuardianResponse> UpgradeGuardianTask(CancellationToken ct)
+		{
+			return UpgradeGuardianRequest();
+		}
+
+		/// <summary>
+		/// Saves the two defense teams and their leaders, then hands the answer to callback
+		/// (GuildWarDefense).
+		/// </summary>
+		public async Task SetGuildwarDefenseTask(List<int> team1, int leader1, List<int> team2, int leader2, Action<GuildwarDefenseResponse> callback)
+		{
+			GuildwarDefenseResponse response = await SetGuildwarDefenseRequest(team1, leader1, team2, leader2);
+			callback?.Invoke(response);
+		}
+
+		/// <summary>
+		/// Whether the hero died in one of this matchup's guild war missions (it cannot attack again
+		/// until the matchup ends).
+		/// </summary>
+		public bool GW_IsChampionsDead(int uniqueId)
+		{
+			return GW_DeadChampions.TryGetValue(uniqueId, out int count) && count > 0;
+		}
 	}
 }
