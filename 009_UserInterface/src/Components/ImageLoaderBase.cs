@@ -38,6 +38,12 @@ namespace UserInterface.Components
         /// The default uses an empty rectangle with NoScale. Constructors without a scale mode use
         /// ExactFit.
         /// </summary>
+        /// <summary>Whether the last image asked for could be loaded.</summary>
+        public bool LastLoadingSucceeded { get; protected set; }
+
+        /// <summary>The bitmap the image is shown in.</summary>
+        protected Ixtarex.Engine.UI.Flash.Display.Bitmap bitmap => Bitmap;
+
         /// <summary>The path of the image it shows.</summary>
         public string Path => ImagePath;
 

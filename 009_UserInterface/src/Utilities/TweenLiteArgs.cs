@@ -39,7 +39,8 @@ namespace UserInterface.Utilities
 			int delay = 0, int repeat = 0, bool yoyo = false, bool useFrames = false, Tween.EaseDelegate ease = null,
 			TweenDelegate onComplete = null, object onCompleteParam = null, TweenDelegate onStart = null, object onStartParam = null,
 			TweenDelegate onRepeat = null, object onRepeatParam = null, TweenDelegate onUpdate = null, object onUpdateParam = null,
-			object cancelationToken = null, object owner = null, Tween.EaseDelegate easing = null, object onCompleteParams = null)
+			object cancelationToken = null, object owner = null, Tween.EaseDelegate easing = null, object onCompleteParams = null,
+			TweenDelegate complete = null, object tweenCancellationToken = null)
 		{
 			this.x = x;
 			this.y = y;
@@ -57,12 +58,12 @@ namespace UserInterface.Utilities
 			this.yoyo = yoyo;
 			this.useFrames = useFrames;
 			this.ease = ease ?? easing;
-			this.onComplete = onComplete;
+			this.onComplete = onComplete ?? complete;
 			this.onCompleteParam = onCompleteParam ?? onCompleteParams;
 			this.onStart = onStart;
 			this.onUpdateParam = onUpdateParam;
 			this.onUpdate = onUpdate;
-			this.token = cancelationToken ?? owner;
+			this.token = cancelationToken ?? tweenCancellationToken ?? owner;
 		}
 
 		// The same settings under the other names the screens use.

@@ -66,5 +66,14 @@ namespace Ixtarex.Engine.UI.Controls
 	public class ImageLoadingResult
 	{
 		public bool Success { get; set; }
+
+		public ImageLoadingResult()
+		{
+		}
+
+		public ImageLoadingResult(bool success)
+		{
+			Success = success;
+		}
 	}
 }

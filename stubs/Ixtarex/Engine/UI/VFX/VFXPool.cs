@@ -11,6 +11,11 @@ namespace Ixtarex.Engine.UI.VFX
 
 		public string FileName { get; }
 
+		/// <summary>queryExisting: whether to take the instances already made from the file (none are kept here).</summary>
+		public VFXPool(string fileName, int initialCount, bool queryExisting) : this(fileName, initialCount)
+		{
+		}
+
 		public VFXPool(string fileName, int initialCount)
 		{
 			FileName = fileName;
