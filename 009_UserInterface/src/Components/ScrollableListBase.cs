@@ -60,7 +60,18 @@ namespace UserInterface.Components
 
 		public Sprite Holder => holder;
 
-		public Rectangle ListBounds => Setting.ListBounds;
+		public Rectangle ListBounds
+		{
+			get { return Setting.ListBounds; }
+			set { Setting.ListBounds = value; }
+		}
+
+		/// <summary>Shows the items again, the given one first.</summary>
+		public void DisplayList(int firstIndex)
+		{
+			DisplayList();
+			Value = firstIndex;
+		}
 
 		/// <summary>The mask over the items (the view's bounds until one is set).</summary>
 		public DisplayObject ListMask

@@ -108,6 +108,12 @@ namespace Ixtarex.Engine
 			return value.ToString(format, provider ?? CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>A text in the font of the given language (a language's own name on its button); unchanged here.</summary>
+		public string ApplyFontFromLanguage(string text, LanguageInfo language)
+		{
+			return text;
+		}
+
 		/// <summary>
 		/// Prepares a player-typed name for the HUD's font; with no font renderer it is unchanged.
 		/// </summary>

@@ -21,6 +21,8 @@ namespace Ixtarex.Engine.UI.Controls
 			// Against the top or bottom of the viewport (the stage) as the control's parent sees it.
 			TOP_P,
 			BOTTOM_P,
+			// Padding from the top of the parent (not of the stage).
+			Releative,
 			TOP = Top,
 			BOTTOM = Bottom,
 			CENTER = Center
@@ -32,6 +34,8 @@ namespace Ixtarex.Engine.UI.Controls
 			Left,
 			Right,
 			Center,
+			// Padding as a percentage of the stage's width.
+			Percent,
 			LEFT = Left,
 			RIGHT = Right,
 			CENTER = Center
@@ -75,6 +79,7 @@ namespace Ixtarex.Engine.UI.Controls
 				case VAnchorType.Center: Y = (Stage.StageHeight - height) * 0.5f + padding - top; break;
 				case VAnchorType.TOP_P: Y = ViewportY(0f) + padding - top; break;
 				case VAnchorType.BOTTOM_P: Y = ViewportY(Stage.StageHeight) - height - padding - top; break;
+				case VAnchorType.Releative: Y = padding - top; break;
 			}
 		}
 
@@ -91,6 +96,7 @@ namespace Ixtarex.Engine.UI.Controls
 				case HAnchorType.Left: X = padding - left; break;
 				case HAnchorType.Right: X = Stage.StageWidth - width - padding - left; break;
 				case HAnchorType.Center: X = (Stage.StageWidth - width) * 0.5f + padding - left; break;
+				case HAnchorType.Percent: X = Stage.StageWidth * padding / 100f - left; break;
 			}
 		}
 
