@@ -1,37 +1,70 @@
 // Stand-in for the engine's debug overlay: texts shown on screen for debugging (nothing is drawn).
+using System;
+using System.Collections.Generic;
+
 namespace Ixtarex.Engine
 {
 	public class DebugDisplayComponent : Component
 	{
 		public static bool ShowDebugDisplayTexts { get; set; }
 
-		readonly System.Collections.Generic.Dictionary<int, string> texts = new System.Collections.Generic.Dictionary<int, string>();
+		/// <summary>A text of the overlay: its id, place, scale and string.</summary>
+		public class TextInfo
+		{
+			public int Id { get; set; }
+			public int X { get; set; }
+			public int Y { get; set; }
+			public double Scale { get; set; } = 1.0;
+			public string Text { get; set; }
+		}
+
+		readonly Dictionary<int, TextInfo> texts = new Dictionary<int, TextInfo>();
 		int nextTextId;
 
+		/// <summary>Told when a text is made, changed or deleted (with its id).</summary>
+		public event Action<DebugDisplayComponent, int> OnTextModified;
+
 		// The texts shown on screen, by id (nothing is drawn: they are kept).
-		public System.Collections.Generic.IReadOnlyDictionary<int, string> Texts => texts;
+		public IReadOnlyDictionary<int, string> Texts
+		{
+			get
+			{
+				var byId = new Dictionary<int, string>();
+				foreach (var pair in texts)
+					byId[pair.Key] = pair.Value.Text;
+				return byId;
+			}
+		}
+
+		public IEnumerable<TextInfo> GetDebugTexts() => texts.Values;
 
 		public int CreateText(string text)
 		{
-			texts[nextTextId] = text;
-			return nextTextId++;
+			return CreateText(text, 0, 0, 1.0, UI.Flash.Text.TextFormatAlign.Left, UI.Flash.Text.TextFormatVAlign.Top, 0, 0);
 		}
 
-		// Place, scale, alignment and colour only matter to the drawing.
+		// Alignment, colour and layer only matter to the drawing.
 		public int CreateText(string text, int x, int y, double scale, UI.Flash.Text.TextFormatAlign align, UI.Flash.Text.TextFormatVAlign valign, int color, int layer)
 		{
-			return CreateText(text);
+			int id = nextTextId++;
+			texts[id] = new TextInfo { Id = id, X = x, Y = y, Scale = scale, Text = text };
+			OnTextModified?.Invoke(this, id);
+			return id;
 		}
 
 		public void SetText(int id, string text)
 		{
-			if (texts.ContainsKey(id))
-				texts[id] = text;
+			if (texts.TryGetValue(id, out TextInfo info))
+			{
+				info.Text = text;
+				OnTextModified?.Invoke(this, id);
+			}
 		}
 
 		public void DeleteText(int id)
 		{
-			texts.Remove(id);
+			if (texts.Remove(id))
+				OnTextModified?.Invoke(this, id);
 		}
 	}
 }
