@@ -44,6 +44,14 @@ namespace UserInterface.Components
 			AddChild(mc_content);
 		}
 
+		/// <summary>Places the content in the middle of the screen (at ContentY down, when set).</summary>
+		public void Center()
+		{
+			Ixtarex.Engine.UI.Flash.Geom.Rectangle bounds = mc_content.GetBounds(mc_content);
+			mc_content.X = (Global.Master.Width - bounds.Width) * 0.5f - bounds.Left;
+			mc_content.Y = ContentY ?? (Global.Master.Height - bounds.Height) * 0.5f - bounds.Top;
+		}
+
 		protected override void OnPush(object sender, MenuEventArgs e)
 		{
 			base.OnPush(sender, e);
