@@ -37,6 +37,7 @@ using UserInterface.Menus.Main.Controls;
 using UserInterface.Menus.MOBA;
 using UserInterface.Menus.Leaderboards;
 using UserInterface.Utilities;
+using UserInterface.Menus.Quest.Controls;
 
 using Ixtarex.Aspects;
 
@@ -486,7 +487,7 @@ namespace UserInterface.Menus.Coop
                 // When the game mode still shows red dots, this event is stored as seen. The key
                 // is the event Id and Revision joined with "_", so a new revision counts as unseen
                 // again.
-                if (Root.GetBridge<GameplayBridge>().GetGameModeRedDots(LevelType.COOP) > 0)
+                if (Root.GetBridge<GameplayBridge>().GetGameModeRedDots(LevelType.Coop) > 0)
                 {
                     LocalStorageManager.SetData<string>("HISTORY.COOP_BOSS_EXPOSED", CoopEvent.Id + "_" + CoopEvent.Revision);
                     LocalStorageManager.Save();
@@ -602,7 +603,7 @@ namespace UserInterface.Menus.Coop
             // the enum values being consecutive in that order, so reordering Difficulty changes
             // the cycle. Drop info is refreshed too, because limits and received amounts are kept
             // per difficulty.
-            CoopDifficulty = CoopDifficulty == Difficulty.NIGHTMARE ? Difficulty.EPIC : (CoopDifficulty + 1);
+            CoopDifficulty = CoopDifficulty == Difficulty.Hell ? Difficulty.Normal : (CoopDifficulty + 1);
             RefreshDifficultyData();
             RefreshDropInfo();
         }
@@ -672,7 +673,7 @@ namespace UserInterface.Menus.Coop
             // The bridge mode has to be set before the lobby is pushed, so the lobby starts in
             // coop mode.
             Root.GetBridge<MultiplayerBridge>().Mode = MultiplayerModes.CoopMode;
-            MenuStack.Push(typeof(MobaLobby), new MultiplayerParams(GameMode.COOP, CoopDifficulty, LobbyType.COOP));
+            MenuStack.Push(typeof(MobaLobby), new MultiplayerParams(GameMode.COOP, CoopDifficulty, LobbyType.Coop));
         }
 
         private DisplayObject SummonedAddsItemCreationHandler(int itemIndex, object[] args)
@@ -747,19 +748,19 @@ namespace UserInterface.Menus.Coop
 
             switch (CoopDifficulty)
             {
-                case Difficulty.EPIC:
+                case Difficulty.Normal:
                     btn_difficulty.LabelID = "menu.adventure_difficulty_epic";
                     tf_rewardsLabel.Text = LocalizationManager.FromStringID("coop.coop_weekly_rewards") + "<br>" + LocalizationManager.FromStringID("menu.adventure_difficulty_epic");
                     btn_difficulty.AssetBackground.Img = menuWorldMap_v2.worldmap_btn_difficulty_normal;
                     tf_capacity.Text = LocalizationManager.ParseStringID("coop.coop_capacity_plus_bots", CoopEvent.GetCapacity(CoopDifficulty));
                     break;
 
-                case Difficulty.LEGENDARY:
+                case Difficulty.Hard:
                     btn_difficulty.LabelID = "menu.adventure_difficulty_legendary";
                     tf_rewardsLabel.Text = LocalizationManager.FromStringID("coop.coop_weekly_rewards") + "<br>" + LocalizationManager.FromStringID("menu.adventure_difficulty_legendary");
                     btn_difficulty.AssetBackground.Img = menuWorldMap_v2.worldmap_btn_difficulty_hard;
                     break;
-                case Difficulty.NIGHTMARE:
+                case Difficulty.Hell:
                     btn_difficulty.LabelID = "menu.adventure_difficulty_nightmare";
                     tf_rewardsLabel.Text = LocalizationManager.FromStringID("coop.coop_weekly_rewards") + "<br>" + LocalizationManager.FromStringID("menu.adventure_difficulty_nightmare");
                     btn_difficulty.AssetBackground.Img = menuWorldMap_v2.worldmap_btn_difficulty_nightmare;
@@ -775,7 +776,7 @@ namespace UserInterface.Menus.Coop
         private void RefreshDropInfo()
         {
             // The drop table is requested with a fixed level id "1" for coop.
-            DropTableVo = Root.GetBridge<GameplayBridge>().GetDropTableInfo(LevelType.COOP, "1", "", CoopDifficulty);
+            DropTableVo = Root.GetBridge<GameplayBridge>().GetDropTableInfo(LevelType.Coop, "1", "", CoopDifficulty);
 
             ReceivedRewards = new List<RewardVO>();
             RewardLimits = new List<RewardVO>();

@@ -122,7 +122,7 @@ namespace UserInterface.Menus.MOBA
             list_opponent.Name = "list_opponent";
             list_opponent.X = 1405f;
             list_opponent.Y = 650f;
-            list_opponent.Type = TeamLoadoutList.LoadoutTypes.NPCTeam;
+            list_opponent.Type = UserInterface.Controls.TeamLoadoutList.LoadoutTypes.NPCTeam;
             list_opponent.MouseChildren = false;
             list_opponent.MouseEnabled = false;
             mc_content.AddChild(list_opponent);
@@ -131,7 +131,7 @@ namespace UserInterface.Menus.MOBA
             list_team.Name = "list_team";
             list_team.X = 500f;
             list_team.Y = 650f;
-            list_team.Type = TeamLoadoutList.LoadoutTypes.PlayerTeam;
+            list_team.Type = UserInterface.Controls.TeamLoadoutList.LoadoutTypes.PlayerTeam;
             list_team.MouseChildren = false;
             list_team.MouseEnabled = false;
             mc_content.AddChild(list_team);
@@ -463,7 +463,7 @@ namespace UserInterface.Menus.MOBA
                     // match.
                     if (championInfo != null && player !=null && championInfo.PlayerVo != null && championInfo.PlayerVo.FedId == player.FedId)
                     {
-                        if (loadout.Type == TeamLoadoutList.LoadoutTypes.PlayerTeam)
+                        if (loadout.Type == UserInterface.Controls.TeamLoadoutList.LoadoutTypes.PlayerTeam)
                         {
                             // Only the player's own team shows the chosen champion. Opponent slots
                             // keep their existing ChampionVO.
@@ -491,7 +491,7 @@ namespace UserInterface.Menus.MOBA
                         foundSource = false;
                         // Ready opponents swap the empty portrait background for the ready art.
                         // Changing the image needs the pivot re-centred.
-                        if (loadout.Type == TeamLoadoutList.LoadoutTypes.NPCTeam && player.IsReadyLobby)
+                        if (loadout.Type == UserInterface.Controls.TeamLoadoutList.LoadoutTypes.NPCTeam && player.IsReadyLobby)
                         {
                             championInfo.AssetEmptyBG.Img = menuMoba.moba_queuePopup_portrait_ready;
                             championInfo.AssetEmptyBG.Center(0.5f);

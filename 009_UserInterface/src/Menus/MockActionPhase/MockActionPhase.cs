@@ -19,6 +19,7 @@ using UserInterface.Menus.MockActionPhase;
 using UserInterface.Utilities;
 
 using Ixtarex.Engine.UI.Animation;
+using Ixtarex.Engine.UI.Controls;
 using Game;
 using UserInterface.Controls.Throbber;
 using Ixtarex.Aspects;

@@ -1,5 +1,6 @@
 using System;
 using UserInterface.Utilities;
+using UserInterface.Menus.Quest.Controls;
 using UserInterface.Components;
 using UserInterface.Assets;
 using Ixtarex.Engine.UI.Flash.Display;

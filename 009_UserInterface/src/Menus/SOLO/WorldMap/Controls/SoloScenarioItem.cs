@@ -571,7 +571,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			// Cycles NORMAL, then each following value up to LEGENDARY, then back to NORMAL. This
 			// relies on the enum values being consecutive. The cast below also relies on them
 			// matching the order of _difficullyLocIds.
-			Difficulty = Difficulty == Difficulty.Nightmare ? Difficulty.Normal : Difficulty + 1;
+			Difficulty = Difficulty == Difficulty.Hell ? Difficulty.Normal : Difficulty + 1;
 			btn_difficulty.LabelID = _difficullyLocIds[(int)Difficulty];
 
 			// The VO's difficulty is set before ItemCount, so the count and any items the list

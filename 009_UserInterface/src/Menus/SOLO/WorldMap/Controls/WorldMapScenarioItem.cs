@@ -545,7 +545,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			if (rootManager != null)
 			{
 				GameplayBridge bridge = rootManager.GetBridge<GameplayBridge>();
-				this._difficulty = (this._difficulty == Difficulty.Nightmare) ? Difficulty.Normal : this._difficulty + 1;
+				this._difficulty = (this._difficulty == Difficulty.Hell) ? Difficulty.Normal : this._difficulty + 1;
 				bridge.SetDifficulyExposed(LevelType.Mission, this.ScenarioVO.ScenarioID, this._difficulty);
 			}
 			this.SetDifficulty(this._difficulty);
