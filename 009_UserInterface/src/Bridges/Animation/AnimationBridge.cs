@@ -40,7 +40,7 @@ namespace UserInterface.Bridges.Animation
     private string _currentHeroId     = "";
     private string _currentOutfitId   = "";
     private int?    _currentOutfitLevel = null;
-    private CharacterRole _currentCharacterRole = CharacterRole.Casual;
+    private CharacterRole _currentCharacterRole = CharacterRole.None;
 
     int _morphemeMessageIdx = 0;
     private MorphemeMessage _prevMorphemeMessage = MorphemeMessage.Nothing;
@@ -258,7 +258,7 @@ namespace UserInterface.Bridges.Animation
       Room?.SpawnCharacterAt(positionIndex, heroID, messageToSend, skinID, skinLevel);
     }
 
-    public void SpawnAllyEnemyCharacterAt(string heroID, int positionIndex = 0, CharacterRole characterRole = CharacterRole.Casual, MorphemeMessage? messageToSend = null, string skinID = null, int? skinLevel = null)
+    public void SpawnAllyEnemyCharacterAt(string heroID, int positionIndex = 0, CharacterRole characterRole = CharacterRole.None, MorphemeMessage? messageToSend = null, string skinID = null, int? skinLevel = null)
     {
       if (heroID == null) return;
 

@@ -11,12 +11,12 @@ namespace UserInterface.Bridges.Research.VO
 	{
 		public string Id { get; private set; }
 		public BuildingType Type { get; private set; }
-		public PlayerStats.Type PlayerStat { get; private set; } = PlayerStats.Type.M_ARMOR;
+		public PlayerStats.Type PlayerStat { get; private set; } = PlayerStats.Type.None;
 		public List<BuildingLevel> Levels { get; private set; }
 		public int CurrentLevel { get; set; }
 		public string NameStrId { get; set; }
 		public Element Element { get; private set; } = Element.NONE;
-		public Stats.Type ChampionStat { get; private set; } = Stats.Type.SPEED_FACTOR;
+		public Stats.Type ChampionStat { get; private set; } = Stats.Type.Count;
 		public string LockingBuildingId { get; set; } = "unassigned";
 
 		public BuildingVO(Building instance)
@@ -32,7 +32,7 @@ namespace UserInterface.Bridges.Research.VO
 
 			switch (Type)
 			{
-				case BuildingType.HERO:
+				case BuildingType.Hero:
 					{
 						// An instance of the wrong subclass makes the as-cast yield null and the
 						// next line throw.
@@ -41,7 +41,7 @@ namespace UserInterface.Bridges.Research.VO
 						ChampionStat = heroBuiling.Stat;
 						break;
 					}
-				case BuildingType.PLAYER:
+				case BuildingType.Player:
 					{
 						PlayerBuilding playerBuilding = instance as PlayerBuilding;
 						PlayerStat = playerBuilding.Stat;
@@ -57,9 +57,9 @@ namespace UserInterface.Bridges.Research.VO
 		{
 			switch (Type)
 			{
-				case BuildingType.HERO:
+				case BuildingType.Hero:
 					return ChampionStat.ToString();
-				case BuildingType.PLAYER:
+				case BuildingType.Player:
 					return PlayerStat.ToString();
 			}
 

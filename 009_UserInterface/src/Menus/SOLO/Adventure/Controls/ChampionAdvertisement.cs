@@ -3,7 +3,6 @@ using static UserInterface.Assets.menuWorldMap_v2;
 using static UserInterface.Assets.menuDialog;
 using UserInterface.Components;
 using UserInterface.Config;
-using UserInterface.Data;
 using UserInterface.Utilities;
 using UserInterface.Bridges.Mission.VO;
 using Ixtarex.Aspects;
