@@ -11,6 +11,12 @@ namespace UserInterface.Assets
 		/// </summary>
 		public static string achievement_frame_bundle = "menuAchievements/achievement_frame_bundle.png";
 
+		public static string achievement_frame01 = "menuAchievements/achievement_frame01.png";
+
+		public static string achievement_frame02 = "menuAchievements/achievement_frame02.png";
+
+		public static string achievement_frame03 = "menuAchievements/achievement_frame03.png";
+
 		public static string achievement_frame_progressBar_empty = "menuAchievements/achievement_frame_progressBar_empty.png";
 
 		public static string achievement_frame_reward = "menuAchievements/achievement_frame_reward.png";

@@ -477,13 +477,13 @@ namespace UserInterface.Managers
 			// A supplied body string takes precedence over the transaction and generic timeout
 			// messages.
 			if (!string.IsNullOrEmpty(bodyStrId)) {
-				GetControl<GenericAlert>()?.Alert(bodyStrId, titleStrId ?? "", "menu.common_btn_ok", "menu.common_btn_cancel", TimeoutCallback, dimBackground: false);
+				GetControl<GenericAlert>()?.Alert(bodyStrId, titleStrId ?? "", "menu.common_btn_ok", "menu.common_btn_cancel", TimeoutCallback);
 			}
 			else if (isTransaction) {
-				GetControl<GenericAlert>()?.Alert("menu.error_transaction_timeout_body", "menu.error_transaction_offline_title", "menu.common_btn_ok", "menu.common_btn_cancel", TimeoutCallback, dimBackground: false);
+				GetControl<GenericAlert>()?.Alert("menu.error_transaction_timeout_body", "menu.error_transaction_offline_title", "menu.common_btn_ok", "menu.common_btn_cancel", TimeoutCallback);
 			}
 			else {
-				GetControl<GenericAlert>()?.Alert("menu.error_generic_timeout_body", "menu.error_generic_timeout_title", "menu.common_btn_ok", "menu.common_btn_cancel", TimeoutCallback, dimBackground: false);
+				GetControl<GenericAlert>()?.Alert("menu.error_generic_timeout_body", "menu.error_generic_timeout_title", "menu.common_btn_ok", "menu.common_btn_cancel", TimeoutCallback);
 			}
 		}
 
@@ -503,7 +503,7 @@ namespace UserInterface.Managers
             // The debug detail is appended only for developer profiles.
             string msgDebug = (debugMsg != null && (Profile?.IsDeveloper ?? false)) ? $"<br>{debugMsg}" : "";
 
-            alert.Alert(LocalizationManager.FromStringID("menu.error_transaction_unknown_body") + msgDebug, "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel", dimBackground: false);
+            alert.Alert(LocalizationManager.FromStringID("menu.error_transaction_unknown_body") + msgDebug, "menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 		}
 
 		public void ChampionInventoryFullAlert() {

@@ -137,7 +137,7 @@ namespace UserInterface.Utilities
 			return values;
 		}
 
-		private static Dictionary<string, object> ToValues(TweenLiteArgs args)
+		protected static Dictionary<string, object> ToValues(TweenLiteArgs args)
 		{
 			var values = new Dictionary<string, object>();
 			if (args == null)

@@ -7,14 +7,20 @@ namespace UserInterface.Utilities
 	/// <summary>Tweens whose settings are the properties of an object ({ alpha = 1, delay = 100 }); see TweenLite.</summary>
 	public class TweenMax : TweenLite
 	{
-		public static TweenMax To(object target, float duration, object args)
+		public static TweenMax To(object target, float duration, object args, int tag = int.MinValue, object token = null)
 		{
-			return Start(new TweenMax(), target, duration, ToValues(args), false, int.MinValue, null);
+			return Start(new TweenMax(), target, duration, Values(args), false, tag, token ?? (args as TweenLiteArgs)?.token);
 		}
 
-		public static TweenMax From(object target, float duration, object args)
+		public static TweenMax From(object target, float duration, object args, int tag = int.MinValue, object token = null)
 		{
-			return Start(new TweenMax(), target, duration, ToValues(args), true, int.MinValue, null);
+			return Start(new TweenMax(), target, duration, Values(args), true, tag, token ?? (args as TweenLiteArgs)?.token);
+		}
+
+		// The settings of a TweenLiteArgs by its fields' meaning, of any other object by its members' names.
+		private static Dictionary<string, object> Values(object args)
+		{
+			return args is TweenLiteArgs liteArgs ? ToValues(liteArgs) : ToValues(args);
 		}
 
 		public static void KillAll()

@@ -14,6 +14,9 @@ namespace Ixtarex.Aspects
 			MemberName = memberName;
 		}
 
+		// A key known only by its generated number (the aspect weaver's hash of type and member).
+		public static FastTokenKey Create(int id) => new FastTokenKey(string.Empty, id.ToString(System.Globalization.CultureInfo.InvariantCulture));
+
 		public bool Equals(FastTokenKey other) => TypeKey == other.TypeKey && MemberName == other.MemberName;
 		public override bool Equals(object obj) => obj is FastTokenKey k && Equals(k);
 		public override int GetHashCode() => HashCode.Combine(TypeKey, MemberName);

@@ -10,6 +10,9 @@ namespace Ixtarex.Engine
 	{
 		public bool IsInGameBrowserDisplayed { get; set; }
 
+		// The news the in-game browser holds that the player has not opened yet (none here: no feed).
+		public int NumberOfUnreadNews { get; set; }
+
 		public string LastUrl { get; private set; }
 
 		/// <summary>

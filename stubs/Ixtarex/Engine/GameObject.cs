@@ -238,6 +238,15 @@ namespace Ixtarex.Engine
 
 		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
+		// The component of type T on the object at a path ("/a/b/c" or "/a/b/c:Kind"; the part after ':'
+		// names the component's kind): the object is this one or a descendant whose path ends so.
+		public T FindComponent<T>(string path) where T : class
+		{
+			string objectPath = path.Split(':')[0].Trim('/');
+			GameObject found = new[] { this }.Concat(AllChildren).FirstOrDefault(o => o.Path == objectPath || (o.Path != null && o.Path.EndsWith("/" + objectPath)));
+			return found?.GetComponent<T>();
+		}
+
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
 		public int GetComponentIndex(Component component) => components.IndexOf(component);

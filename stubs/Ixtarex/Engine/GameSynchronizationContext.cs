@@ -60,6 +60,11 @@ namespace Ixtarex.Engine
 			}
 		}
 
+		// The thread that runs the posted callbacks: the one that made the context, then the last to Run it.
+		int executingThread = Thread.CurrentThread.ManagedThreadId;
+
+		public bool IsOnExecutingThread => Thread.CurrentThread.ManagedThreadId == executingThread;
+
 		public override void Send(SendOrPostCallback d, object state)
 		{
 			d(state);
@@ -70,6 +75,7 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public void Run()
 		{
+			executingThread = Thread.CurrentThread.ManagedThreadId;
 			List<Tuple<SendOrPostCallback, object>> due;
 			lock (gate)
 			{

@@ -22,6 +22,11 @@ namespace Ixtarex.Engine
 			Steam,
 			WinPhone,
 			Linux,
+			WIN_PHONE = WinPhone,
+			MOBILE_WIN = WinPhone,
+			WINRT = Windows,
+			DESKTOP = Standalone,
+			AndroidGoogleplay = Android,
 		}
 
 		public static PlatformType CurrentPlatform { get; set; } = PlatformType.Android;
@@ -29,6 +34,14 @@ namespace Ixtarex.Engine
 
 		// The device's last vibration (the device is not here: nothing vibrates).
 		public static VibrationInfo LastVibration { get; private set; }
+
+		// The device's clipboard (what the last CopyText put there).
+		public static string Clipboard { get; private set; }
+
+		public static void CopyText(string text)
+		{
+			Clipboard = text;
+		}
 
 		public static void MakeVibrate(VibrationInfo vibration)
 		{

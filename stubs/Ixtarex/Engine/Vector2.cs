@@ -49,6 +49,7 @@ namespace Ixtarex.Engine
 		public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.X * f, a.Y * f);
 		public static Vector2 operator *(float f, Vector2 a) => a * f;
 		public static Vector2 operator /(Vector2 a, float f) => new Vector2(a.X / f, a.Y / f);
+		public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.X / b.X, a.Y / b.Y);
 		public static bool operator ==(Vector2 a, Vector2 b) => a.Equals(b);
 		public static bool operator !=(Vector2 a, Vector2 b) => !a.Equals(b);
 

@@ -24,6 +24,8 @@ namespace Ixtarex.Engine.UI.Controls
 		public float EaseCoefficient { get; set; } = 0.75f;
 		public float ElasticBoundsDistance { get; set; } = 20f;
 		public bool Looped { get; set; }
+		// How strongly a released list settles on the nearest item (0: it stays where it stopped).
+		public float ToNearestMultiplier { get; set; } = 1f;
 
 		public ListSettings()
 		{

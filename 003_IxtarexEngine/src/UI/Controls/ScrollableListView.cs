@@ -16,7 +16,11 @@ namespace Ixtarex.Engine.UI.Controls
 		private bool dragging;
 
 		public ListSettings Setting { get; private set; }
-		public Rectangle ViewBounds => Setting.ViewBounds;
+		public Rectangle ViewBounds
+		{
+			get => Setting.ViewBounds;
+			set => Setting.ViewBounds = value;
+		}
 		public int FirstMainItemIndex { get; protected set; }
 
 		public ScrollableListView(ListSettings setting) : base(setting.ItemType)

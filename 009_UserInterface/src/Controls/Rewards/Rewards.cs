@@ -1,4 +1,3 @@
-using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using Game;
 using Ixtarex.Aspects;
 using System;

@@ -1,4 +1,3 @@
-using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface.Components;
 using UserInterface.Utilities;

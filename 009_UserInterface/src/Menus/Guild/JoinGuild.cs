@@ -203,7 +203,7 @@ namespace UserInterface.Menus.Guild
             // On WINRT the field receives a synthetic touch end instead of a focus-in event.
             if (Ixtarex.Engine.PlatformInfo.CurrentPlatform == Ixtarex.Engine.PlatformInfo.PlatformType.WINRT)
             {
-                tf_input.DispatchTouchEnd(new Ixtarex.Engine.UI.Flash.Display.TouchEventArgs(Ixtarex.Engine.UI.Flash.Display.TouchEventArgs.TouchType.TOUCH_ENDED, true, true, 0, false,
+                tf_input.DispatchTouchEnd(new Ixtarex.Engine.UI.Flash.Display.TouchEventArgs(Ixtarex.Engine.UI.Flash.Display.TouchEventArgs.TouchType.End, true, true, 0, false,
                                                                                       new Ixtarex.Engine.Vector2(), new Ixtarex.Engine.Vector2()));
             }
             else

@@ -37,7 +37,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.Math;
 using Ixtarex.Util.CS;
 using UserInterface.Bridges.Gacha.VO;
-using Ixtarex.Engine.UI.Animation.Easings;
+using Ixtarex.Engine.UI.Animation.Easing;
 using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.Sound;

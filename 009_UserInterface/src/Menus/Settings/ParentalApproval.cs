@@ -182,7 +182,7 @@ namespace UserInterface.Menus.Settings
 
             tf_input_Name = new TextBase();
             tf_input_Name.Name = "tf_input_Name";
-            tf_input_Name.TextfieldType = TextfieldType.INPUT;
+            tf_input_Name.TextfieldType = TextfieldType.Input;
             tf_input_Name.KeyboardType = SoftKeyboardType.NORMAL;
             tf_input_Name.X = mc_inputBg_Name.X + 10;
             tf_input_Name.Y = mc_inputBg_Name.Y;
@@ -231,7 +231,7 @@ namespace UserInterface.Menus.Settings
 
             tf_input_Phone = new TextBase();
             tf_input_Phone.Name = "tf_input_Phone";
-            tf_input_Phone.TextfieldType = TextfieldType.INPUT;
+            tf_input_Phone.TextfieldType = TextfieldType.Input;
             tf_input_Phone.KeyboardType = SoftKeyboardType.NUMERIC;
             tf_input_Phone.X = mc_inputBg_Phone.X + 10;
             tf_input_Phone.Y = mc_inputBg_Phone.Y;

@@ -104,7 +104,7 @@ namespace UserInterface.Menus.Shop
             tf_input.FontName = "Roboto";
             tf_input.FontSize = 30;
             tf_input.TextColor = 0x3A3532;
-            tf_input.TextfieldType = TextfieldType.INPUT;
+            tf_input.TextfieldType = TextfieldType.Input;
             tf_input.Align = TextFormatAlign.LEFT;
             // MaxLength is read here and in the instructions text only once, during Init, so set
             // MinLength and MaxLength before Init runs.

@@ -202,13 +202,13 @@ namespace UserInterface.Menus.Social
                 mc_mockup.Y = 102;
                 mc_nearMeHolder.AddChild(mc_mockup);
 
-                Sprite mc_coordbg = Draw.DrawRectangle(0, 0, 254, 87, Colors.White);
+                Sprite mc_coordbg = Draw.DrawRectangle(0, 0, 254, 87, (uint)GlobalColor.White);
                 mc_coordbg.Name = "mc_nearMeCoordbg_1";
                 mc_coordbg.X = 1024;
                 mc_coordbg.Y = 244;
                 mc_nearMeHolder.AddChild(mc_coordbg);
 
-                mc_coordbg = Draw.DrawRectangle(0, 0, 254, 87, Colors.White);
+                mc_coordbg = Draw.DrawRectangle(0, 0, 254, 87, (uint)GlobalColor.White);
                 mc_coordbg.Name = "mc_nearMeCoordbg_2";
                 mc_coordbg.X = 1300;
                 mc_coordbg.Y = 244;
@@ -380,7 +380,7 @@ namespace UserInterface.Menus.Social
                 mc_recruitHolder.Name = "mc_recruitHolder";
                 mc_recruitmentHolder.AddChild(mc_recruitHolder);
                 {
-                    Sprite mc_inputBg = Draw.DrawRectangle(255, 80, Colors.White);
+                    Sprite mc_inputBg = Draw.DrawRectangle(255, 80, (uint)GlobalColor.White);
                     mc_inputBg.Name = "mc_inputBg";
                     mc_inputBg.X = 1045;
                     mc_inputBg.Y = 155;
@@ -406,14 +406,14 @@ namespace UserInterface.Menus.Social
                     tf_socialCodeInput.X = 1045;
                     tf_socialCodeInput.Y = 168;
                     tf_socialCodeInput.Height = 39;
-                    tf_socialCodeInput.TextfieldType = TextfieldType.INPUT;
+                    tf_socialCodeInput.TextfieldType = TextfieldType.Input;
                     tf_socialCodeInput.Restrict = "0-9a-zA-Z";
                     tf_socialCodeInput.MaxChars = 8;
                     mc_recruitHolder.AddChild(tf_socialCodeInput);
 
                     mc_socialCodeInputHitzone = new Sprite();
                     mc_socialCodeInputHitzone.Name = "mc_socialCodeInputHitzone";
-                    mc_socialCodeInputHitzone.Graphics.BeginFill(Colors.Red);
+                    mc_socialCodeInputHitzone.Graphics.BeginFill((uint)GlobalColor.Red);
                     mc_socialCodeInputHitzone.Graphics.DrawRect(mc_inputBg.GetBounds(mc_recruitmentHolder));
                     mc_socialCodeInputHitzone.Graphics.EndFill();
                     mc_socialCodeInputHitzone.Alpha = 0.001f;
@@ -460,7 +460,7 @@ namespace UserInterface.Menus.Social
 
             #region INPUT
 
-            mc_searchBg = Draw.DrawRectangle(0, 0, 1550, 89, Colors.White);
+            mc_searchBg = Draw.DrawRectangle(0, 0, 1550, 89, (uint)GlobalColor.White);
             mc_searchBg.Name = "mc_searchBg";
             mc_searchBg.X = 48;
             mc_searchBg.Y = 176;
@@ -529,12 +529,12 @@ namespace UserInterface.Menus.Social
             tf_input.Width = 1400;
             tf_input.Height = 39;
             tf_input.MaxChars = 12;
-            tf_input.TextfieldType = TextfieldType.INPUT;
+            tf_input.TextfieldType = TextfieldType.Input;
             AddChild(tf_input);
 
             mc_inputHitzone = new Sprite();
             mc_inputHitzone.Name = "mc_inputHitzone";
-            mc_inputHitzone.Graphics.BeginFill(Colors.Red);
+            mc_inputHitzone.Graphics.BeginFill((uint)GlobalColor.Red);
             mc_inputHitzone.Graphics.DrawRect(mc_searchBg.GetBounds(this));
             mc_inputHitzone.Graphics.EndFill();
             mc_inputHitzone.Alpha = 0.001f;

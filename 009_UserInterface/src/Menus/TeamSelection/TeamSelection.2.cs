@@ -19,6 +19,7 @@ using System.Linq;
 using UserInterface.Managers;
 using UserInterface.Menus.Arena;
 using UserInterface.Menus.MOBA;
+using static UserInterface.Config.Global;
 
 namespace UserInterface.Menus.TeamSelection
 {

@@ -16,6 +16,7 @@ using UserInterface.Components;
 using Ixtarex.Aspects;
 
 using GameAssets = UserInterface.Assets;
+using static UserInterface.Config.Global;
 
 namespace UserInterface.Menus.ActivityJournal.Controls
 {

@@ -9,7 +9,6 @@ using UserInterface.Config;
 using UserInterface.Managers;
 using UserInterface.Utilities;
 using Languages = Ixtarex.Engine.LanguageInfo;
-using Easing = Ixtarex.Engine.UI.Animation.Easing;
 
 namespace UserInterface.Menus.HUD.Controls
 {

@@ -123,7 +123,7 @@ namespace UserInterface.Menus.Setting.Controls
 			tf_input.FontName = "Roboto";
 			tf_input.FontSize = 30;
 			tf_input.TextColor = 0x3A3532;
-			tf_input.TextfieldType = TextfieldType.INPUT;
+			tf_input.TextfieldType = TextfieldType.Input;
 			tf_input.Align = TextFormatAlign.LEFT;
 			// Caps the typed code at 20 characters.
 			tf_input.MaxChars = 20;
