@@ -881,7 +881,7 @@ namespace UserInterface.Menus.ActionResult
 						// The popup names the currency that ran short. It is "EnergyPVP" for arena
 						// and PVP, "EnergySNK" for the BOSS_RAID scenario "10", and "Energy" for
 						// every other case.
-						case StartMissionStatus.NOT_ENOUGH_RESOURCES:
+						case StartMissionStatus.NotEnoughEnergy:
 						{
 							string text = "Energy";
 							LevelType levelType = GameplayBridge.LevelType;
@@ -907,7 +907,7 @@ namespace UserInterface.Menus.ActionResult
 						// Running out of speed shards ends auto-replay. Before the shard popup
 						// appears, both flags are released, the countdown label is hidden and the
 						// profile's auto-replay is stopped.
-						case StartMissionStatus.NOT_ENOUGH_SPEED_SHARDS:
+						case StartMissionStatus.SSNoShards:
 						{
 							base.Root.ReleaseCachedData("AutoReplay");
 							base.Root.ReleaseCachedData("GoOnAfterLoss");

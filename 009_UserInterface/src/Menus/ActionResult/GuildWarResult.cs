@@ -28,6 +28,8 @@ using UserInterface.Assets;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using System.Threading;
+using UserInterface.Bridges.Gameplay;
+using UserInterface.Menus.Quest.Controls;
 
 
 namespace UserInterface.Menus.ActionResult
@@ -788,7 +790,7 @@ namespace UserInterface.Menus.ActionResult
             // After a guild war attack, the game returns to the hub and the guild war hub menu is
             // queued as the redirect target. Otherwise it pops back to the root menu if it is
             // already stacked, or pushes it if not.
-            if (Root.Environment == Game.RootComponent.EnvType.Guildwar_Attack)
+            if (Root.Environment == RootManager.EnvironmentTypes.Action)
             {
                 TutorialBridgeRef.DispatchExitView(ViewId);
                 Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(GuildWarHub));

@@ -225,7 +225,7 @@ namespace UserInterface.Menus.ActionResult
             {
                 // A successful request passes true only when the ad reports Completed; any other
                 // sub-status passes false, and the popup closes either way.
-                IncentivizeCallback?.Invoke(obj.SubStatus == Game.GameAdsComponent.AdRequestStatus.Completed);
+                IncentivizeCallback?.Invoke(obj.SubStatus == Game.GameAdsComponent.AdRequestStatus.RewardReceived);
                 MenuStack.Pop();
             }
             else if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Timeout)

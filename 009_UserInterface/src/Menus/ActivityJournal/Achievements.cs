@@ -19,6 +19,7 @@ using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.LevelUp;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.ActivityJournal.Controls;
+using UserInterface.Menus.Quest.Controls;
 
 namespace UserInterface.Menus.ActivityJournal
 {
@@ -261,7 +262,7 @@ namespace UserInterface.Menus.ActivityJournal
             // The transaction id must match the one in DebugClaimAllCallback, or the throbber is
             // never released.
             Root.GetControl<Throbber>().TransactionBegin("DebugClaimAllTouchEndHandler", null, true);
-            this._questBridge.DebugClaimAllRequest(AchievementType.GAMEPLAY);
+            this._questBridge.DebugClaimAllRequest(AchievementType.Achievement);
             // Waits a fixed 4000 rather than for a reply. This callback takes no cancellation
             // token, so it can run after the menu is gone.
             Ixtarex.Engine.UI.Animation.Tween.DelayedCall(4000, DebugClaimAllCallback);

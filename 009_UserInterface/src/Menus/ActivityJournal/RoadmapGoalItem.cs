@@ -38,7 +38,7 @@ namespace UserInterface.Menus.ActivityJournal
         public GoalData RawData { get; set; }
         public RoadmapGoalItem()
         {
-            btn_debugComplete = new Controls.CommonButtons.PlaceholderButton(160, 115, 13853440, 40);
+            btn_debugComplete = new UserInterface.Controls.CommonButtons.PlaceholderButton(160, 115, 13853440, 40);
             btn_debugComplete.Name = "btn_debugComplete";
             btn_debugComplete.X = 15;
             btn_debugComplete.Y = 5;
@@ -442,7 +442,7 @@ namespace UserInterface.Menus.ActivityJournal
             base.OnClaimHandler(response);
             if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
             {
-                this.RawData.state = AchievementState.State.ClaimRewards;
+                this.RawData.state = AchievementState.State.Claimed;
                 RefreshDisplay(rootClass);
                 if (OnClaimed != null)
                 {
@@ -475,7 +475,7 @@ namespace UserInterface.Menus.ActivityJournal
                     OnClaimed = (Action<RoadmapGoalItem>)value;
                     break;
                 case 4:
-                    btn_debugComplete = (Controls.CommonButtons.PlaceholderButton)value;
+                    btn_debugComplete = (UserInterface.Controls.CommonButtons.PlaceholderButton)value;
                     break;
                 case 5:
                     RawData = (GoalData)value;

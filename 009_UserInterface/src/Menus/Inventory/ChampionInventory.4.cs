@@ -23,6 +23,9 @@ using UserInterface.Controls.FreemiumBar;
 using UserInterface.Managers;
 using UserInterface.Menus.Help;
 using UserInterface.Menus.Inventory.Controls;
+using UserInterface.Controls.Throbber;
+using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.ChampionPortraitItem;
 
 namespace UserInterface.Menus.Inventory
 {

@@ -80,7 +80,7 @@ namespace UserInterface.Menus.Inventory
 				// outcome.
 				Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 			}
-			else if (obj.SubStatus == SetHeroPropertiesStatus.NOT_MATERIAL_HERO)
+			else if (obj.SubStatus == SetHeroPropertiesStatus.IsMaterialHero)
 			{
 				Root.GetControl<GenericAlert>().Alert("menu.champions_update_error_IsMaterialHero_body",
 					"menu.champions_update_error_title", "menu.common_btn_ok", "menu.common_btn_cancel");
@@ -354,7 +354,7 @@ namespace UserInterface.Menus.Inventory
 
 				// Not enough currency offers the soft-currency purchase popup instead of the
 				// generic error.
-				if (obj.SubStatus == UnequipGearStatus.NOT_ENOUGH_CURRENCY)
+				if (obj.SubStatus == UnequipGearStatus.NotEnoughCurrency)
 				{
 					var popup = new NotEnoughCurrencyPopUp("Soft", MenuStack, null, Root);
 					popup.Name = "mc_popUp";
@@ -504,7 +504,7 @@ namespace UserInterface.Menus.Inventory
 				RefreshGearData(false);
 				RefreshSelectedGearDisplay();
 			}
-			else if (obj.SubStatus == UnequipGearStatus.NOT_ENOUGH_CURRENCY)
+			else if (obj.SubStatus == UnequipGearStatus.NotEnoughCurrency)
 			{
 				var popup = new NotEnoughCurrencyPopUp("Soft", MenuStack, null, Root);
 				popup.Name = "mc_popUp";

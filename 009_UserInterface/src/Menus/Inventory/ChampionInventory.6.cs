@@ -168,7 +168,7 @@ namespace UserInterface.Menus.Inventory
 				return;
 			}
 
-			if( args.Action == PopUpAction.Positive )
+			if( args.Action == PopUpAnswer.PopUpAction.Confirm )
 			{
 				Root.GetControl<Throbber>().TransactionBegin( "InventoryAwaken", mc_awakenTab.ButtonAwaken );
 
@@ -222,7 +222,7 @@ namespace UserInterface.Menus.Inventory
 			else
 			{
 				var wStatus = obj.SubStatus;
-				if( wStatus == AwakeningStatus.NoAwakeningMaterial )
+				if( wStatus == AwakeningStatus.NotEnoughCurrency )
 				{
 					// Only the first material the player is short of gets a shortage popup; the
 					// loop breaks so several popups never stack.

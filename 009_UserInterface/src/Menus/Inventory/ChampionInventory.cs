@@ -181,13 +181,13 @@ namespace UserInterface.Menus.Inventory
         /// Undefined is the first entry, which is the filter value before any element is chosen.
         /// </summary>
         private Element[] elementFilterDomain = {
-            Element.Undefined,
+            Element.None,
             Element.Fire,
-            Element.Acid,
+            Element.Nature,
             Element.Water,
-            Element.Electric,
-            Element.Earth,
-            Element.Multi
+            Element.Light,
+            Element.Dark,
+            Element.Neutral
         };
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace UserInterface.Menus.Inventory
             Mockup = "dh6_heroes_select_" + CurrentTab.ToString().ToLower() + ".png";
             BackgroundType = BackgroundType.SeeThrough;
 
-            FreemiumDisplayType = FreemiumBar.FreemiumDisplayType.Champion;
+            FreemiumDisplayType = UserInterface.Controls.FreemiumBar.FreemiumDisplayType.Champion;
 
             // These are the stats shown for a champion, in display order.
             _shownStats = new List<Stats.Type>();

@@ -371,7 +371,7 @@ namespace UserInterface.Menus.Inventory
 
         private async void SellGearConfirmation(object sender, PopUpAnswer args)
         {
-            if (args.Action == GenericAlert.PopUpAction.POSITIVE)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 // The key must match the TransactionEnd call below for the throbber to close.
                 Root.GetControl<Throbber>().TransactionBegin("SellManyGear", null, true);

@@ -659,14 +659,14 @@ namespace UserInterface.Menus.PowerUp
 
 		void Reroll1ConfirmCallback(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAnswerAction.PositiveAnswer)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				MoreAsync.FireAndForgetTask(ReRollGearSubStatsRequest(btn_reroll1, 0, taskTokenSource.Token));
 			}
 		}
 		void Reroll2ConfirmCallback(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAnswerAction.PositiveAnswer)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				MoreAsync.FireAndForgetTask(ReRollGearSubStatsRequest(btn_reroll2, 1, taskTokenSource.Token));
 			}
@@ -1224,7 +1224,7 @@ namespace UserInterface.Menus.PowerUp
 				{
 					Root?.TimeoutAlert(true);
 				}
-				else if (_rerollResponse.SubStatus == GearSubStatsRerollStatus.Ok)
+				else if (_rerollResponse.SubStatus == GearSubStatsRerollStatus.Success)
 				{
 					Root?.GetControl<GenericAlert>().Alert(_rerollResponse.Status.ToString(), "", "menu.common_btn_ok", "menu.common_btn_cancel");
 				}
@@ -1250,7 +1250,7 @@ namespace UserInterface.Menus.PowerUp
 								}
 							}
 							break;
-						case GearSubStatsRerollStatus.RerolledValuesAvailableForViewing:
+						case GearSubStatsRerollStatus.PreviousRerollNotSelected:
 							// An earlier reroll result is still waiting to be viewed. The preview
 							// is rebuilt from the profile, with the gear's current substats as the
 							// old values.
@@ -1266,13 +1266,13 @@ namespace UserInterface.Menus.PowerUp
 								});
 							MenuStack.Push(typeof(GearSubStatsRerollPreview), stateData);
 							break;
-						case GearSubStatsRerollStatus.InternalServerError:
+						case GearSubStatsRerollStatus.InternalError:
 							Root.GetControl<GenericAlert>().Alert("menu.upgradegear_orb_error_internal_error_body", "menu.upgradegear_orb_error_reroll_failed_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 							break;
 						case GearSubStatsRerollStatus.GearLevelTooLow:
 							Root.GetControl<GenericAlert>().Alert("menu.upgradegear_orb_gear_level_too_low", "menu.upgradegear_orb_error_reroll_failed_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 							break;
-						case GearSubStatsRerollStatus.InvalidID:
+						case GearSubStatsRerollStatus.InvalidGearUID:
 							Root.GetControl<GenericAlert>().Alert("menu.upgradegear_orb_error_invalid_id", "menu.upgradegear_orb_error_reroll_failed_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 							break;
 						default:

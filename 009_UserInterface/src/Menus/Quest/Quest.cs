@@ -7,7 +7,7 @@ using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Quest;
 using UserInterface.Components;
-using UserInterface.Controls.CommonButton;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Controls.LevelUp;

@@ -256,9 +256,9 @@ namespace UserInterface.Menus.ActionResult.Controls {
                     } else if (obj.Status == Game.UserInterfaceRequestResponse.RequestStatus.Error) {
                         root.GetBridge<SocialBridge>().RemoveSentFriendRequestId(_playerRecordVo.FedId);
 
-                        if (obj.SubStatus == Game.FriendRequestStatus.REQUEST_EXISTS) {
+                        if (obj.SubStatus == Game.FriendRequestStatus.Conflict) {
                             root.GetControl<GenericAlert>().Alert("menu.error_friends_request_already_sent", "menu.error_friend_request_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
-                        } else if (obj.SubStatus == Game.FriendRequestStatus.MAX_FRIENDS_REACHED) {
+                        } else if (obj.SubStatus == Game.FriendRequestStatus.TooManyFriends) {
                             root.GetControl<GenericAlert>().Alert("menu.error_friends_too_many_friends", "menu.error_friend_request_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         } else {
                             root.UnknownAlert(false);

@@ -596,7 +596,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
         private void InboxConfirmationHandler(object sender, PopUpAnswer args)
         {
             var rootManager = (RootManager)Stage.GetChildByName(Global.RootName);
-            if (args.Action == PopUpAction.Button1 && rootManager != null)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm && rootManager != null)
             {
                 rootManager?.MenuStack.Push(typeof(Inbox.Inbox), null);
             }

@@ -73,14 +73,14 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       ((InteractiveObject) this.btn_close).TouchEnd += new TouchEventHandler(this.CloseTouchEndHandler);
       // Every handler added here is removed in UnregisterEventListeners, so the two methods stay
       // paired.
-      this.list_texts.ItemData += new List.ItemDataDelegate(this.TextItemDataHandler);
+      this.list_texts.ItemData += new global::Ixtarex.Engine.UI.Controls.List.ItemDataDelegate(this.TextItemDataHandler);
     }
 
     protected override void UnregisterEventListeners()
     {
       base.UnregisterEventListeners();
       ((InteractiveObject) this.btn_close).TouchEnd -= new TouchEventHandler(this.CloseTouchEndHandler);
-      this.list_texts.ItemData -= new List.ItemDataDelegate(this.TextItemDataHandler);
+      this.list_texts.ItemData -= new global::Ixtarex.Engine.UI.Controls.List.ItemDataDelegate(this.TextItemDataHandler);
     }
 
     public override void Show()

@@ -59,7 +59,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             // The frame takes no input, so taps pass through to the tabs beneath it.
             mc_bottom.MouseChildren = false;
             mc_bottom.MouseEnabled = false;
-            mc_bottom.Y = Master.Bottom - 108;
+            mc_bottom.Y = Global.Master.Bottom - 108;
             AddChild(mc_bottom);
 
             Rectangle rectTabs = new Rectangle(0, 0, 2048, 144);
@@ -203,7 +203,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             switch (args.Type)
             {
                 // Only a claim can clear an unclaimed reward, so other quest events are ignored.
-                case QuestEventType.Claimed:
+                case QuestEventType.RefreshTabs:
                     RefreshTabs();
                     break;
             }
@@ -228,7 +228,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                 list_tabs.ItemCount = ActiveTabs.Count;
             }
 
-            Root root = Root;
+            RootManager root = Root;
             if (root != null)
             {
                 foreach (UserInterface.Controls.CommonButtons.CommonTabButton btn in list_tabs.GetAllDisplayItems())
@@ -242,15 +242,15 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                             // Before the quest bridge is initialised the red dot is left unchanged
                             // rather than cleared.
                             if (_questBridge.IsInit)
-                                btn.ShowRedDot = _questBridge.CheckUnclaimedQuest(DataEnums.eQuestType.DAILY);
+                                btn.ShowRedDot = _questBridge.CheckUnclaimedQuest((int)QuestBridge.QuestType.Daily);
                             break;
                         case JournalTab.Achievements:
                             if (_questBridge.IsInit)
-                                btn.ShowRedDot = _questBridge.CheckUnclaimedQuest(DataEnums.eQuestType.ACHIVMENT);
+                                btn.ShowRedDot = _questBridge.CheckUnclaimedQuest((int)QuestBridge.QuestType.Achievement);
                             break;
                         case JournalTab.Roadmap:
                             if (_questBridge.IsInit)
-                                btn.ShowRedDot = _questBridge.CheckUnclaimedQuest(DataEnums.eQuestType.BP_SEASON);
+                                btn.ShowRedDot = _questBridge.CheckUnclaimedQuest((int)QuestBridge.QuestType.Roadmap);
                             break;
                         default:
                             continue;

@@ -621,7 +621,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 
 		void InboxConfirmationHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == PopUpAnswerAction.Positive)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				Root?.MenuStack.Push(typeof(Inbox.Inbox));
 			}

@@ -734,7 +734,7 @@ namespace UserInterface.Menus.Gacha.Controls
                 return;
             }
 
-            if(args.Action == PopUpAnswer.ActionId.Button1)
+            if(args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 var fusionComponent = Root.Stage.World.GetGlobalComponent<FusionComponent>();
                 var itemsArray = list_materials.GetAllDisplayItems();

@@ -671,7 +671,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
         void OnUnlockOutfitConfirmed(object sender, UserInterface.Controls.GenericAlert.PopUpAnswer args)
         {
-            if (args.Action == PopUpAction.Ok)
+            if (args.Action == UserInterface.Controls.GenericAlert.PopUpAnswer.PopUpAction.Confirm)
             {
                 // Params is unboxed as int, so it must be the cost index given to Alert.
                 UnlockOutfitRequest((int)args.Params, Stage.World.LevelCancellationToken).FireAndForgetTask();
@@ -696,7 +696,7 @@ namespace UserInterface.Menus.Inventory.Controls
 
         void OnUpgradeOutfitConfirmed(object sender, UserInterface.Controls.GenericAlert.PopUpAnswer args)
         {
-            if (args.Action == PopUpAction.Ok)
+            if (args.Action == UserInterface.Controls.GenericAlert.PopUpAnswer.PopUpAction.Confirm)
             {
                 UpgradeRequest(Stage.World.LevelCancellationToken).FireAndForgetTask();
             }
