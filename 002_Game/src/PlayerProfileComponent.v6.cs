@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -43,6 +44,27 @@ namespace Game
 			callback?.Invoke(response);
 			return response;
 		}
+
+		// The guild war's rewards of the matchups that ended since the player last claimed them:
+		// the gold of the last one it played (if won) and the war tokens of the victories.
+		public Task<CheckMatchupEndResponse> GW_CheckMatchupEndTask() => GW_GetMatchupEndRewardsRequest();
+
+		// Whether a matchup ended that GW_CheckMatchupEndTask has rewards for.
+		public bool GW_MatchupRewardsAvailable()
+		{
+			GuildwarInfo info = GetGuildwarInfo();
+			if (info == null)
+				return false;
+			DateTime now = GetServerTime();
+			MatchupLog last = info.FindMatchupLog(GW_LastPlayedId);
+			return (last != null && last.IsOver(now)) || info.GetMatchupLogsWhere(GW_LastMatchupRewardCheck, false, true, true, false).Any();
+		}
+
+		// The war tokens the player's defense won, kept in its bank until claimed.
+		public Task<UserInterfaceRequestResponse> GW_ClaimWarTokenFromBanckTask() => GW_ClaimWarTokenFromBankRequest();
+
+		// Starts the next automatic matchup with the clan's offensive bench as it stands.
+		public Task<StartMatchupResponse> StartAutoMatchupTask() => SetAutoStartMatchupRequest(true, GetGuildwarInfo()?.GetOffensiveBench() ?? new List<string>());
 
 		// Per level type: whether rushing a level asks for a confirmation first (it does until
 		// turned off).

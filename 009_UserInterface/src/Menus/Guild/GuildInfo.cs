@@ -637,7 +637,7 @@ namespace UserInterface.Menus.Guild
 					Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 					break;
 				case ClanOperationRequestResponse.RequestStatus.Error:
-					if (obj.ClanOperationResult == GameClanOperationResult.NotEnoughMoney)
+					if (obj.ClanOperationResult == GameClanOperationResult.NotEnoughCurrency)
 					{
                         // The popup is given the upgrade cost and the current bank balance to show
                         // the shortfall.
@@ -769,7 +769,7 @@ namespace UserInterface.Menus.Guild
 					RefreshRequestsPending();
 					break;
 				case ClanOperationRequestResponse.RequestStatus.Error:
-					if (obj.ClanOperationResult == GameClanOperationResult.ClanFull)
+					if (obj.ClanOperationResult == GameClanOperationResult.MaximumNumberOfMembersAttained)
 					{
 						Root.GetControl<GenericAlert>().Alert("guild.error_accept_request_guild_full_body", "guild.error_accept_request_guild_full_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 					}

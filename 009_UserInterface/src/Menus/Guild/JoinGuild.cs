@@ -259,7 +259,7 @@ namespace UserInterface.Menus.Guild
                 this._param = e.Param as JoinGuildParam;
             }
             //Transitions IN
-            Utilities.TweenMax.To(this.mc_searchHolder, 200, new {alpha = 1, y = 0, ease= Utilities.Linear.easeNone});
+            Utilities.TweenMax.To(this.mc_searchHolder, 200, new {alpha = 1, y = 0, ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Linear.EaseNone)});
             Utilities.TweenMax.To(this.list_guildItems, 200, new {alpha = 1, x = 150});
         }
 
@@ -507,7 +507,7 @@ namespace UserInterface.Menus.Guild
             // every selection.
             mc_guildInfo.Alpha = 0.0f;
             mc_guildInfo.Y = 340.0f;
-            Utilities.TweenMax.To(mc_guildInfo, 300, new { alpha = 1, y = 330, ease = Utilities.Linear.easeNone });
+            Utilities.TweenMax.To(mc_guildInfo, 300, new { alpha = 1, y = 330, ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Ixtarex.Engine.UI.Animation.Easing.Linear.EaseNone) });
         }
 
         private void GuildsItemTapHandler(object sender, Ixtarex.Engine.UI.Controls.ListViewItemEventArgs e)

@@ -788,8 +788,8 @@ namespace UserInterface.Menus.GuildWar
 			}
 			// Members are matched to stats by FedId. A missing profile gives 0 contribution and
 			// default combat stats.
-			item.Contribution = Root.Profile?.GW_GetContribution(guildComponent.Clan.Members[e.ItemIndex].FedId) ?? 0;
-			item.CombatStat = Root.Profile?.GW_GetCombatStats(guildComponent.Clan.Members[e.ItemIndex].FedId) ?? new GuildwarInfo.CombatStats();
+			item.Contribution = Root.Profile?.GW_GetContribution(guildComponent.Clan.Members[e.ItemIndex].FedId.ToString()) ?? 0;
+			item.CombatStat = Root.Profile?.GW_GetCombatStats(guildComponent.Clan.Members[e.ItemIndex].FedId.ToString()) ?? new GuildwarInfo.CombatStats();
 			item.PlayerInfo = this.guildComponent.Clan.Members[e.ItemIndex];
 			item.Rewards = GuildReward;
 			item.RefreshDisplay();
@@ -806,7 +806,7 @@ namespace UserInterface.Menus.GuildWar
 			var heroFile = portrait.Replace("heroPortraits/", "").Replace(".png", "");
 			var heroData = Root.GameDataBase.GetHeroData(heroFile);
 
-			if (heroData != null && heroData.Saga != Saga.eNone)
+			if (heroData != null && heroData.Saga != Saga.None)
 			{
 				portrait = string.Format("heroPortraits/{0}.png", heroFile.Replace(heroData.Saga.ToString().ToLower(), ""));
 			}

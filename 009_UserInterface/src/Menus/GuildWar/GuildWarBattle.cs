@@ -1,3 +1,4 @@
+using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -656,7 +657,7 @@ namespace UserInterface.Menus.GuildWar
 			{
 				root?.GetControl<Throbber>().TransactionBegin("StartGuildwarBattle", btn_battle);
 				var result = await Root.Profile.StartGuildWarMissionTask(ct
-																		, _OpponentArgs?.FedId ?? Root.Profile.FedId
+																		, _OpponentArgs?.FedId ?? (string)Root.Profile.FedId
 																		, team1
 																		, list_attackTeamR1.DefenseTeamLeaderIndex
 																		, team2

@@ -657,7 +657,7 @@ namespace UserInterface.Menus.MOBA
             
                 // Group play reports a coop view id, and a guest in group play gets a separate one
                 // below.
-                if (_multiplayerBridge.MultiplayerGameMode == GameMode.GROUP_PLAY)
+                if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
                 {
                     this.ViewId = "menu_coopLobby";
                 }
@@ -666,10 +666,10 @@ namespace UserInterface.Menus.MOBA
             // Clan_Open through Clan_Open_Ready is the guest range: the player joined someone
             // else's room. Guests get a Ready label instead of Match Now, and base.OnPush is not
             // called for them.
-            if (_multiplayerBridge.CurrentMobaState >= MobaStates.Clan_Open && _multiplayerBridge.CurrentMobaState <= MobaStates.Clan_Open_Ready)
+            if (_multiplayerBridge.CurrentMobaState >= MobaStates.PartyAsGuestStart && _multiplayerBridge.CurrentMobaState <= MobaStates.PartyAsGuestEnd)
             {
                 this.btn_battle.LabelID = "coop.grouplobby_btn_ready";
-                if (_multiplayerBridge.MultiplayerGameMode == GameMode.GROUP_PLAY)
+                if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
                 {
                     this.ViewId = "menu_coopLobbyGuest";
                 }
@@ -728,7 +728,7 @@ namespace UserInterface.Menus.MOBA
                 // Outside the guest range the local player owns the room: kicking is enabled and
                 // the party room is entered. Otherwise, as a guest, every listed friend is marked
                 // unavailable, because only the owner invites.
-                if ((int)_multiplayerBridge.CurrentMobaState < (int)MobaStates.Clan_Open || (int)_multiplayerBridge.CurrentMobaState > (int)MobaStates.Clan_Open_Ready)
+                if ((int)_multiplayerBridge.CurrentMobaState < (int)MobaStates.PartyAsGuestStart || (int)_multiplayerBridge.CurrentMobaState > (int)MobaStates.PartyAsGuestEnd)
                 {
                     list_team.IsRoomOwner = true;
                     list_team.OnPlayerKicked = OnPlayerKickedHandler;
@@ -866,7 +866,7 @@ namespace UserInterface.Menus.MOBA
             }
             else
             {
-                Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.SOLO;
+                Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.None;
                 this.MenuStack.PopAllAbove(Root.RootClass);
             }
         }
@@ -891,7 +891,7 @@ namespace UserInterface.Menus.MOBA
             }
             else
             {
-                Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.SOLO;
+                Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.None;
                 Root.MenuStack.Pop();
             }
         }
@@ -905,7 +905,7 @@ namespace UserInterface.Menus.MOBA
             
             if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
-                Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.SOLO;
+                Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.None;
                 // Params carries the tag given to the alert: "back" pops one menu, "shop" leaves
                 // for the subscription shop, and anything else (the "home" tag) pops back to the
                 // root menu. The mode is reset to SOLO before any of these.
@@ -995,7 +995,7 @@ namespace UserInterface.Menus.MOBA
                     }
                     else
                     {
-                        Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.SOLO;
+                        Root.GetBridge<MultiplayerBridge>().MultiplayerGameMode = GameMode.None;
                         RedirectionManager.Redirect(Root, RedirectionType.Shop, null, null, null, null, null, null, "menu.shop_tab_subscriptions", "AutoRenew");
                     }
                 }
@@ -1267,7 +1267,7 @@ namespace UserInterface.Menus.MOBA
                 // new-leader alert is shown.
                 if (player.IsHost && player.IsActivePlayer && !list_team.IsRoomOwner)
                 {
-                    if ((int)this._multiplayerBridge.CurrentMobaState >= (int)MobaStates.Clan_Open && (int)this._multiplayerBridge.CurrentMobaState <= (int)MobaStates.Clan_Open_Ready)
+                    if ((int)this._multiplayerBridge.CurrentMobaState >= (int)MobaStates.PartyAsGuestStart && (int)this._multiplayerBridge.CurrentMobaState <= (int)MobaStates.PartyAsGuestEnd)
                     {
                         list_team.IsRoomOwner = true;
                         list_team.OnPlayerKicked = OnPlayerKickedHandler;
@@ -1340,13 +1340,13 @@ namespace UserInterface.Menus.MOBA
                 // In the guest range the battle button sits centered at full size. In the
                 // Slot_Clear range it shifts right to 725 + 635 at 0.8 scale to make room for the
                 // custom-match button.
-                if ((int)this._multiplayerBridge.CurrentMobaState >= (int)MobaStates.Clan_Open && (int)this._multiplayerBridge.CurrentMobaState <= (int)MobaStates.Clan_Open_Ready)
+                if ((int)this._multiplayerBridge.CurrentMobaState >= (int)MobaStates.PartyAsGuestStart && (int)this._multiplayerBridge.CurrentMobaState <= (int)MobaStates.PartyAsGuestEnd)
                 {
                     this.btn_battle.X = 725 + 375;
                     this.btn_battle.ScaleX = 1;
                     this.btn_battle.ScaleY = 1;
                 }
-                else if ((int)this._multiplayerBridge.CurrentMobaState >= (int)MobaStates.Slot_Clear && (int)this._multiplayerBridge.CurrentMobaState <= (int)MobaStates.Slot_Clear_Ready)
+                else if ((int)this._multiplayerBridge.CurrentMobaState >= (int)MobaStates.PartyAsHostStart && (int)this._multiplayerBridge.CurrentMobaState <= (int)MobaStates.PartyAsHostEnd)
                 {
                     this.btn_battle.X = 725 + 635;
                     this.btn_battle.ScaleX = 0.8f;
@@ -1369,8 +1369,8 @@ namespace UserInterface.Menus.MOBA
         {
             if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
-                if (((int)_multiplayerBridge.CurrentMobaState >= (int)MobaStates.Clan_Open && 
-                     (int)_multiplayerBridge.CurrentMobaState <= (int)MobaStates.Clan_Open_Ready))
+                if (((int)_multiplayerBridge.CurrentMobaState >= (int)MobaStates.PartyAsGuestStart && 
+                     (int)_multiplayerBridge.CurrentMobaState <= (int)MobaStates.PartyAsGuestEnd))
                 {
                     // Sends the opposite of the local player's current ready flag, so one button
                     // both readies and unreadies. Both buttons stay disabled until the next room
@@ -1399,8 +1399,8 @@ namespace UserInterface.Menus.MOBA
             }
             else
             {
-                if (((int)_multiplayerBridge.CurrentMobaState >= (int)MobaStates.Clan_Open && 
-                     (int)_multiplayerBridge.CurrentMobaState <= (int)MobaStates.Clan_Open_Ready))
+                if (((int)_multiplayerBridge.CurrentMobaState >= (int)MobaStates.PartyAsGuestStart && 
+                     (int)_multiplayerBridge.CurrentMobaState <= (int)MobaStates.PartyAsGuestEnd))
                 {
                     _multiplayerBridge.SetLobbyReady(!this._multiplayerBridge.PlayersUserTeam.Exists(x => x.IsLobbyReady && x.IsActivePlayer));
 

@@ -194,7 +194,7 @@ namespace UserInterface.Menus.MockActionPhase
             Root.GetControl<Throbber>().TransactionEnd("MockActionPhasePlayLevel");
 
             // Only a failure shows anything; on success this menu stays and no screen is pushed.
-            if (obj.SubStatus != StartMissionStatus.OK) {
+            if (obj.SubStatus != StartMissionStatus.Success) {
                 Root.GetControl<GenericAlert>().Alert(string.IsNullOrEmpty(obj.ErrorMessage) ? "Unspecified error" : obj.ErrorMessage);
             }
         }

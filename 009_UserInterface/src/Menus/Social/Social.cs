@@ -1361,7 +1361,7 @@ namespace UserInterface.Menus.Social
                         JoinSuccessfullPopupCallback);
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Failure:
-                    if(obj.ClanOperationResult == GameClanOperationResult.AcceptFailedClanFull)
+                    if(obj.ClanOperationResult == GameClanOperationResult.MaximumNumberOfMembersAttained)
                     {
                         Root.GetControl<GenericAlert>().Alert("guild.join_guild_fail_full_body", "guild.recently_kicked_title");
                     }
@@ -1415,7 +1415,7 @@ namespace UserInterface.Menus.Social
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
-                if (obj.SubStatus == FriendRequestStatus.ERROR_MAX_FRIENDS_LIMIT)
+                if (obj.SubStatus == FriendRequestStatus.TooManyFriends)
                 {
                     Root.GetControl<GenericAlert>().Alert("menu.error_friends_too_many_friends", "menu.error_friend_request_title");
                 }
@@ -1493,11 +1493,11 @@ namespace UserInterface.Menus.Social
                 _socialBridge.RemoveSentFriendRequestId(LastRequestId);
                 onPopupCloseHandler(null, null);
 
-                if (obj.SubStatus == FriendRequestStatus.ERROR_FRIEND_REQUEST_ALREADY_SENT)
+                if (obj.SubStatus == FriendRequestStatus.Conflict)
                 {
                     Root.GetControl<GenericAlert>().Alert("menu.error_friends_request_already_sent", "menu.error_friend_request_title");
                 }
-                else if (obj.SubStatus == FriendRequestStatus.ERROR_MAX_FRIENDS_LIMIT)
+                else if (obj.SubStatus == FriendRequestStatus.TooManyFriends)
                 {
                     Root.GetControl<GenericAlert>().Alert("menu.error_friends_too_many_friends", "menu.error_friend_request_title");
                 }
@@ -1593,19 +1593,19 @@ namespace UserInterface.Menus.Social
             {
                 switch (obj.errCode)
                 {
-                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.ERROR_USER_DOES_NOT_EXIST:
+                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.CODE_NOT_EXIST:
                         Root.GetControl<GenericAlert>().Alert("china.recruitment_validate_fail_notexist", "china.recruitment_validate_fail_title");
                         break;
-                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.ERROR_SELF_CODE:
+                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.FAILED_SELF_CODE:
                         Root.GetControl<GenericAlert>().Alert("china.recruitment_validate_fail_selfcode", "china.recruitment_validate_fail_title");
                         break;
-                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.ERROR_CODE_ALREADY_VALIDATED:
+                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.VALIDATED:
                         Root.GetControl<GenericAlert>().Alert("china.recruitment_validate_fail_codealreadyvalidated", "china.recruitment_validate_fail_title");
                         break;
-                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.ERROR_VALIDATE_REQUEST_FOR_RECRUITER_FAILED:
+                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.OTHER:
                         Root.GetControl<GenericAlert>().Alert("china.recruitment_validate_success_fail", "china.recruitment_validate_fail_title");
                         break;
-                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.ERROR_RECRUITER_LOW_LEVEL:
+                    case GameSocialComponent.ValidateRecruitmentCodeResponse.ERROR_CODE.LOW_LEVEL:
                         Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("china.recruitment_validate_fail_recruiter_low_level", 10), "china.recruitment_validate_fail_title");
                         break;
                 }
@@ -1673,7 +1673,7 @@ namespace UserInterface.Menus.Social
             }
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
-                if (obj.SubStatus == FriendRequestStatus.ERROR_FRIEND_REQUEST_EMPTY)
+                if (obj.SubStatus == FriendRequestStatus.NotFound)
                 {
                     Root.GetControl<GenericAlert>().Alert("menu.social_empty_searched_friends", "menu.social_addfriend_error_search_empty_title");
                 }

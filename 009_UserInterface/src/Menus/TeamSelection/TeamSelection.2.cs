@@ -316,7 +316,7 @@ namespace UserInterface.Menus.TeamSelection
             tween_vs = null;
             if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
             {
-                TrackingBridge.StartMissionRedirection = Game.MissionRedirection.None;
+                TrackingBridge.StartMissionRedirection = Game.MissionRedirection.MainMenu;
             }
         }
 

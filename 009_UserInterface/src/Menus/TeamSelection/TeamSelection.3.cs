@@ -1,3 +1,4 @@
+using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,21 +57,21 @@ namespace UserInterface.Menus.TeamSelection
 			// boss to reopen; these cache entries must be set before LoadHUB reads them.
 			switch(GameplayBridge.LevelType)
 			{
-				case Game.LevelType.Adventure:
+				case Game.LevelType.Mission:
           Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(Adventure));
           Stage.World.TemporaryCache.SetData<string>("UI_PrevScenarioId", GameplayBridge.ScenarioID);
           Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
           Stage.World.TemporaryCache.SetData<Game.Difficulty>("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
 				break;
 				
-				case Game.LevelType.BossDungeon:
-				case Game.LevelType.TeamAdventure:
+				case Game.LevelType.Dungeon:
+				case Game.LevelType.Coop:
 					Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(BossDungeon.BossDungeon));
 					Stage.World.TemporaryCache.SetData<string>("UI_PrevDungeonBossId", GameplayBridge.ScenarioID);
 					Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
 				break;
 				
-				case Game.LevelType.ArenaRival:
+				case Game.LevelType.Rivals:
 					Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(Rivals));
 				break;
 				
@@ -126,7 +127,7 @@ namespace UserInterface.Menus.TeamSelection
 		private void HelpTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
 			HelpParams _params = new HelpParams(
-				Root.ActiveGameMode == RootManager.MenuGameMode.Arena ? HelpGroups.SingleModeArena : isContinuosPlayVisible ? HelpGroups.SingleModeFullAuto : HelpGroups.SingleModeNormal);
+				Root.ActiveGameMode == RootManager.MenuGameMode.Arena ? HelpGroups.TeamSelectionArena : isContinuosPlayVisible ? HelpGroups.TeamSelectionAutoReplay : HelpGroups.TeamSelection);
 			
 			MenuStack.Push(typeof(Help.Help), _params);
 		}
@@ -223,8 +224,8 @@ namespace UserInterface.Menus.TeamSelection
 			if(Root==null || _gameplayBridge==null)
 				return;
 			
-			if ((GameplayBridge.LevelType == Game.LevelType.TeamAdventure
-				|| GameplayBridge.LevelType == Game.LevelType.BossDungeon))
+			if ((GameplayBridge.LevelType == Game.LevelType.Coop
+				|| GameplayBridge.LevelType == Game.LevelType.Dungeon))
 			{
 				ScenarioVO scenario = _gameplayBridge.GetScenario(GameplayBridge.LevelType, GameplayBridge.ScenarioID);
 				
@@ -386,7 +387,7 @@ namespace UserInterface.Menus.TeamSelection
 					// selection an empty id is sent.
 					repFriendId = _friendList[list_friendsRep.SelectedIndex].Id;
 				}
-				_gameplayBridge.PlayLevel(PlayLevelCallback, loadout, repFriendId, null, "unassigned", "unassigned", Game.Difficulty.NORMAL, TeamLeaderIndex, null, false, IsAutoReplay());
+				_gameplayBridge.PlayLevel(PlayLevelCallback, loadout, repFriendId, null, "unassigned", "unassigned", Game.Difficulty.Normal, TeamLeaderIndex, null, false, IsAutoReplay());
 			};
 			
 			// The captcha is pushed only until one result has been validated; after that the same

@@ -260,7 +260,6 @@ namespace UserInterface.Menus.TeamSelection
 
             switch (GameplayBridge.LevelType)
             {
-                case LevelType.Story:
                 case LevelType.Mission:
                 {
                     MissionVO currentMission = _gameplayBridge.GetMission();
@@ -279,7 +278,7 @@ namespace UserInterface.Menus.TeamSelection
                     // completed, no unlock board is set or that Story board is cleared, and the
                     // mission is repeatable. Every other path falls through to the lock below.
                     if (currentMission != null && _gameplayBridge.IsMissionCompleted(GameplayBridge.LevelType, currentMission.Scenario, currentMission.Mission, GameplayBridge.Difficulty)
-                        && (string.IsNullOrEmpty(continuosPlayUnlockBoard) || _gameplayBridge.IsScenarioCleared(LevelType.Story, continuosPlayUnlockBoard)))
+                        && (string.IsNullOrEmpty(continuosPlayUnlockBoard) || _gameplayBridge.IsScenarioCleared(LevelType.Mission, continuosPlayUnlockBoard)))
                     {
                         if (currentMission.IsRepeatable)
                         {
@@ -463,7 +462,7 @@ namespace UserInterface.Menus.TeamSelection
             }
             Game.StartMissionResult response = obj;
             // On success the spinner is left running while the battle loads.
-            if (obj.SubStatus == Game.StartMissionStatus.Ok)
+            if (obj.SubStatus == Game.StartMissionStatus.Success)
             {
                 Root.GetBridge<SoundBridge>().StopVOSFX();
                 Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_battle");
@@ -503,7 +502,7 @@ namespace UserInterface.Menus.TeamSelection
                     notEnoughEnergy.Show();
                     return;
                 }
-                if (response.SubStatus == Game.StartMissionStatus.NotEnoughSpeedShards)
+                if (response.SubStatus == Game.StartMissionStatus.SSNoShards)
                 {
                     NotEnoughCurrencyPopUp notEnoughSpeedShards = new NotEnoughCurrencyPopUp("SpeedShard", base.MenuStack, null, Root)
                     {
@@ -515,12 +514,12 @@ namespace UserInterface.Menus.TeamSelection
                 }
                 // Arena closed is handled only in Arena mode. Confirming it sends the player back
                 // to mode selection.
-                if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena && response.SubStatus == Game.StartMissionStatus.ArenaClosed)
+                if (Root.ActiveGameMode == RootManager.MenuGameMode.Arena && response.SubStatus == Game.StartMissionStatus.Unavailable)
                 {
                     Root.GetControl<GenericAlert>().Alert("menu.error_arena_closed_maintenance_body", "menu.error_arena_closed_maintenance_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnArenaClosedHandler, false, false, null);
                     return;
                 }
-                if (response.SubStatus == Game.StartMissionStatus.OpponentNotFound)
+                if (response.SubStatus == Game.StartMissionStatus.FailedToRetreiveOpponent)
                 {
                     // Reloads the picked opponent from the arena list, or from the revenge list if
                     // it is not there, matching on FedId. The Arena menu is then flagged as stale
@@ -540,7 +539,7 @@ namespace UserInterface.Menus.TeamSelection
                     return;
                 }
                 
-                if (response.SubStatus == Game.StartMissionStatus.ChampionInventoryFull)
+                if (response.SubStatus == Game.StartMissionStatus.HeroInventoryFull)
                 {
                     Root.ChampionInventoryFullAlert();
                     return;
@@ -552,7 +551,7 @@ namespace UserInterface.Menus.TeamSelection
                     return;
                 }
                 
-                if (response.SubStatus == Game.StartMissionStatus.MissionAlreadyCompleted)
+                if (response.SubStatus == Game.StartMissionStatus.AlreadyCompleted)
                 {
                     Root.GetControl<GenericAlert>().Alert("menu.error_mission_already_completed_body", "menu.error_mission_already_completed_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null);
                     // The mission can no longer be played, so everything above the root menu is

@@ -95,11 +95,11 @@ namespace UserInterface.Menus.TeamSelection
             // This must use the same transaction name passed to TransactionBegin in
             // FakeBattleTouchEndHandler, or the throbber for that transaction stays open.
             Root.GetControl<Throbber>().TransactionEnd("TeamSelectionFakeStartBattle");
-            if (mresult.SubStatus == StartMissionStatus.OK)
+            if (mresult.SubStatus == StartMissionStatus.Success)
             {
                 MenuStack.Push(typeof(MockActionPhase.MockActionPhase));
             }
-            else if (mresult.SubStatus == StartMissionStatus.NOT_ENOUGH_RESOURCES)
+            else if (mresult.SubStatus == StartMissionStatus.NotEnoughEnergy)
             {
                 // The popup is added to the pop-up layer before Show is called.
                 var missingEnergy = new NotEnoughCurrencyPopUp("Energy", MenuStack, null, Root);

@@ -258,14 +258,14 @@ namespace UserInterface.Menus.TeamSelection
 
             // Energy types are chosen once, at construction, from the static level type. A menu
             // built before the level type changes keeps the energy list it was created with.
-            if (GameplayBridge.LevelType == LevelType.LEVEL_TYPE_PVP_SPECIAL || GameplayBridge.LevelType == LevelType.LEVEL_TYPE_PVP_ONLINE)
+            if (GameplayBridge.LevelType == LevelType.Rivals || GameplayBridge.LevelType == LevelType.Arena)
             {
                 Energies = new List<string>
                 {
                     "EnergyPVP"
                 };
             }
-            else if (GameplayBridge.LevelType == LevelType.LEVEL_TYPE_PVE && GameplayBridge.ScenarioID == "10") //this is SNK
+            else if (GameplayBridge.LevelType == LevelType.Mission && GameplayBridge.ScenarioID == "10") //this is SNK
             {
                 // The special scenario matches the PVE level type and scenario ID "10" only. Any
                 // other PVE scenario keeps the default Energies from MenuBase.

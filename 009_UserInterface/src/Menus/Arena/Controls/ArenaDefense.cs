@@ -482,7 +482,7 @@ namespace UserInterface.Menus.Arena.Controls
             var playerProfileBridge = Root.GetBridge<PlayerProfileBridge>();
             // The defence team is stored as the arena team loadout whose name is built with
             // "Defense".
-            DefenseLoadout = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.LT_Arena, "unassigned", "unassigned", "Defense"));
+            DefenseLoadout = playerProfileBridge.GetTeamLoadout(playerProfileBridge.GetLoadoutName(LevelType.Arena, "unassigned", "unassigned", "Defense"));
 
             Champions = _inventoryBridge.GetInventory(Filter);
             foreach (var champion in Champions)

@@ -302,7 +302,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			// With rush confirmation off in the profile, the level is played at once under a
 			// "RushMission" throbber transaction. Its result goes to
 			// RushConfirmationPopUp.RushCallback. Otherwise the confirmation popup is pushed.
-			if (Root.Profile.IsRushConfirmationActive(Game.LevelType.Normal) == false)
+			if (Root.Profile.IsRushConfirmationActive(Game.LevelType.Mission) == false)
 			{
 				Root.GetControl<Throbber>().TransactionBegin("RushMission");
 				Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().PlayLevel(delegate(Game.StartMissionResult result)
@@ -408,7 +408,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 						{
 							// A missing slot becomes 0 and a missing rarity becomes COMMON.
 							// GearsMaxTiers has no default and must hold a value.
-							previewGear = inventoryBridge.GetPreviewGear(gearSet.GearSetType, gearSet.GearSlot ?? 0, gearSet.GearsMaxTiers.Value, gearSet.GearsMaxRarity ?? Game.Rarity.Type.COMMON);
+							previewGear = inventoryBridge.GetPreviewGear(gearSet.GearSetType, gearSet.GearSlot ?? 0, gearSet.GearsMaxTiers.Value, gearSet.GearsMaxRarity ?? Game.Rarity.Type.Common);
 						}
 					} 
 					AddDropInfoItem(new DropInfosGearSetItem(gearSet, true, previewGear));

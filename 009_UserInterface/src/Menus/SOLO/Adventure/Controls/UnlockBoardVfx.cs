@@ -187,7 +187,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 						scaleX = 1f,
 						scaleY = 1f,
 						owner = this,
-						ease = Sine.EaseInOut
+						ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Sine.EaseInOut)
 					});
 				});
 
@@ -229,7 +229,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 						alpha = 1,
 						onComplete = onBoardIconAppearLambda,
 						owner = this,
-						ease = Sine.EaseOut
+						ease = new Ixtarex.Engine.UI.Animation.Tween.EaseDelegate(Sine.EaseOut)
 					}
 				);
 
