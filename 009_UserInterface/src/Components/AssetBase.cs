@@ -28,7 +28,7 @@ namespace UserInterface.Components
 		}
 
 		/// <summary>An image at a scale of its own size, centred on the origin or not.</summary>
-		public AssetBase(string img, float nativeScale, bool isCentered) : base(img)
+		public AssetBase(string img, float nativeScale, bool isCentered = false) : base(img)
 		{
 			NativeScale = nativeScale;
 			if (isCentered)

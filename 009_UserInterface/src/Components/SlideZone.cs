@@ -8,11 +8,14 @@ namespace UserInterface.Components
 {
 	/// <summary>
 	/// An invisible zone of the given size that takes touches: a drag that begins on it calls
-	/// MoveMethod with each move over the stage, until the touch ends.
+	/// MoveMethod with each move over the stage (how far the touch went since the last one), until
+	/// the touch ends.
 	/// </summary>
 	public class SlideZone : Control
 	{
-		public TouchEventHandler MoveMethod;
+		public Action<Vector2> MoveMethod;
+
+		private Vector2 _lastPos;
 
 		public SlideZone(float width, float height)
 		{
@@ -27,13 +30,16 @@ namespace UserInterface.Components
 		private void TouchBeginHandler(object sender, TouchEventArgs e)
 		{
 			StopSliding();
+			_lastPos = e.StagePos;
 			Stage.TouchMove += StageTouchMoveHandler;
 			Stage.TouchEnd += StageTouchEndHandler;
 		}
 
 		private void StageTouchMoveHandler(object sender, TouchEventArgs e)
 		{
-			MoveMethod?.Invoke(this, e);
+			Vector2 delta = e.StagePos - _lastPos;
+			_lastPos = e.StagePos;
+			MoveMethod?.Invoke(delta);
 		}
 
 		private void StageTouchEndHandler(object sender, TouchEventArgs e)

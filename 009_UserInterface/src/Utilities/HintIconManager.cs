@@ -30,7 +30,7 @@ namespace UserInterface.Utilities
         /// Children are looked up by name first, so repeated calls reuse one badge and one caption
         /// instead of adding more.
         /// </summary>
-        public static BitmapBase AddHintIcon(this Sprite obj, float X, float Y, float scaleX, float scaleY, string hintTxt, bool isShow = true)
+        public static BitmapBase AddHintIcon(this Sprite obj, float X, float Y, float scaleX, float scaleY, string hintTxt = null, bool isShow = true)
         {
             if (obj == null) return null;
             var hintContainer = (ContentContainer)obj.GetChildByName("mc_content");

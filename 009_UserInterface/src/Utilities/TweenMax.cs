@@ -17,6 +17,13 @@ namespace UserInterface.Utilities
 			return Start(new TweenMax(), target, duration, Values(args), true, tag, token ?? (args as TweenLiteArgs)?.token);
 		}
 
+		/// <summary>A call after duration milliseconds (a tween of nothing that ends then).</summary>
+		public static TweenMax To(object target, float duration, TweenDelegate onComplete, int tag = int.MinValue, object token = null)
+		{
+			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { ["onComplete"] = onComplete };
+			return Start(new TweenMax(), target, duration, values, false, tag, token);
+		}
+
 		// The settings of a TweenLiteArgs by its fields' meaning, of any other object by its members' names.
 		private static Dictionary<string, object> Values(object args)
 		{

@@ -74,6 +74,9 @@ namespace Ixtarex.Engine
 
 		public void OverrideGuestModeTimeLeft(int secondsPlayed) => guestSecondsPlayed = secondsPlayed;
 
+		// Forgets today's play time kept in the library's cache (a debug command; the day starts over).
+		public void ResetDailyTimeSpentFromCache() => guestSecondsPlayed = 0;
+
 		public int GetAge() => age;
 
 		public string GetGenderAsString() => gender == GENDER.NOT_SPECIFIED ? "unspecified" : gender.ToString().ToLower();

@@ -6,5 +6,7 @@ namespace Ixtarex.Engine
 		ConnectionToServer,
 		Local,
 		Mission,
+		PvpMatchFoundClient,
+		PvpMatchFoundClientTime,
 	}
 }

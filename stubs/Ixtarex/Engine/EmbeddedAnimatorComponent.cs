@@ -16,6 +16,22 @@ namespace Ixtarex.Engine
 
 		public bool Loop { get; set; }
 
+		// The clip chosen by its name (setting an unknown name adds it to the clips, as the model would hold it).
+		public string CurrentClipName
+		{
+			get => CurrentClip >= 0 && CurrentClip < Clips.Count ? Clips[CurrentClip] : null;
+			set
+			{
+				if (value == null) { CurrentClip = -1; return; }
+				if (!Clips.Contains(value)) Clips.Add(value);
+				CurrentClip = Clips.IndexOf(value);
+				Time = 0f;
+			}
+		}
+
+		// How far the current clip has played, in seconds (nothing advances it here: it is what was set).
+		public float Time { get; set; }
+
 		public int GetClipIndex(string name) => Clips.IndexOf(name);
 
 		// The kinds of track of its clips (none read from the model here: those added).

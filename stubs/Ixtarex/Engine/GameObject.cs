@@ -107,6 +107,8 @@ namespace Ixtarex.Engine
 
 		public IEnumerable<GameObject> Children => children;
 
+		public int ChildrenCount => children.Count;
+
 		public IEnumerable<GameObject> AllChildren => children.SelectMany(c => new[] { c }.Concat(c.AllChildren));
 
 		public IEnumerable<Component> Components => components;

@@ -13,6 +13,14 @@ namespace Ixtarex.Engine
 
 		public static void MarkApplicationReachedToStage(int stage) => StageReached = stage;
 
+		// The stages the UI names (the graphics settings read 2: the last run reached the social hub, its settings held).
+		public enum ApplicationStages
+		{
+			SOCIAL_HUB = 2
+		}
+
+		public static void MarkApplicationReachedToStage(ApplicationStages stage) => StageReached = (int)stage;
+
 		public static double GetOptionFloat(string name) => Options.TryGetValue(name, out double value) ? value : 0.0;
 	}
 }

@@ -49,8 +49,8 @@ namespace Ixtarex.Engine.UI.Controls
 
 		public VAnchorType VAnchor { get; protected set; }
 		public HAnchorType HAnchor { get; protected set; }
-		public float VPadding { get; protected set; }
-		public float HPadding { get; protected set; }
+		public float VPadding { get; set; }
+		public float HPadding { get; set; }
 		public bool Shown => Visible;
 
 		public virtual void Show()

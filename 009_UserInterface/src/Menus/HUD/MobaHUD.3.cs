@@ -87,9 +87,9 @@ namespace UserInterface.Menus.HUD
 			{
 				// Keyboard bindings for the team commands and talent tree exist only on Windows,
 				// and are removed under the same platform check.
-				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.NONE), null, 1U);
-				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.NONE), null, 1U);
-				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.NONE), null, 1U);
+				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.NONE), null, 1);
+				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.NONE), null, 1);
+				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.NONE), null, 1);
 				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.NONE), null, 1U);
 				InputManager.OnGamepadInputReceived += this.CommandsSelfGamepadKeyHandler;
 			}

@@ -1195,11 +1195,11 @@ namespace UserInterface.Menus.Gacha.Controls
             // vanish at 1300 ms, the fused hero appears at 7550 ms, the result reveal starts at
             // 10075 ms and the turn starts at 11000 ms. Each tween carries _cancellationToken, so
             // Destroy and AppFocusLostHandler can cancel every step still pending.
-            TweenMax.To(this, 500, (ShowFusionAnimationStep1, _cancellationToken));
-            TweenMax.To(this, 1300, (ShowFusionAnimationStep2, _cancellationToken));
-            TweenMax.To(this, 7550, (ShowFusionAnimationStep3, _cancellationToken));
-            TweenMax.To(this, 10075, (ShowFusionAnimationStep4, _cancellationToken));
-            TweenMax.To(this, 11000, (ShowFusionAnimationStep5, _cancellationToken));
+            TweenMax.To(this, 500, ShowFusionAnimationStep1, int.MinValue, _cancellationToken);
+            TweenMax.To(this, 1300, ShowFusionAnimationStep2, int.MinValue, _cancellationToken);
+            TweenMax.To(this, 7550, ShowFusionAnimationStep3, int.MinValue, _cancellationToken);
+            TweenMax.To(this, 10075, ShowFusionAnimationStep4, int.MinValue, _cancellationToken);
+            TweenMax.To(this, 11000, ShowFusionAnimationStep5, int.MinValue, _cancellationToken);
         }
 
         private void ShowFusionAnimationStep1(ITween tween, object param)

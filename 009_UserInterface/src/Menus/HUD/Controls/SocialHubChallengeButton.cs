@@ -471,7 +471,7 @@ namespace UserInterface.Menus.HUD.Controls
             // (1 - scale), which keeps the point Left + Width/2 in place. For example, with no
             // AnimationBounds, Width 456, Left 0 and scale 0.95, X goes to 456 * 0.05 * 0.5 =
             // 11.4.
-            tween_press = TweenLite.To(mc_holder, PressAnimationDuration, new TweenLiteArgs((mc_holder.Width + rectangle.Left * 2f) * (1f - PressAnimationScale) * 0.5f, (mc_holder.Height + rectangle.Top * 2f) * (1f - PressAnimationScale) * 0.5f, PressAnimationScale, PressAnimationScale, null, null, null, null, null, null, null, null, null, null, null, 0, 0, enabled: false, updateMouse: false, null, tweenDelegate));
+            tween_press = TweenLite.To(mc_holder, PressAnimationDuration, new TweenLiteArgs((mc_holder.Width + rectangle.Left * 2f) * (1f - PressAnimationScale) * 0.5f, (mc_holder.Height + rectangle.Top * 2f) * (1f - PressAnimationScale) * 0.5f, PressAnimationScale, PressAnimationScale, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, tweenDelegate));
         }
 
 		protected void ReleaseAnimation()
@@ -522,7 +522,7 @@ namespace UserInterface.Menus.HUD.Controls
 			// about its centre. For example, 456 * (1 - 1.05) * 0.5 = -11.4 moves X left by 11.4.
 			float width = boundsWidth * (1f - releaseAnimationScale) * 0.5f;
             float height = (mc_holder.Height + rectangle.Top * 2f) * (1f - releaseAnimationScale) * 0.5f;
-			tween_release = TweenLite.To(sprite, releaseAnimationDuration, new TweenLiteArgs(width, height, scaleX, scaleY, null, null, null, null, null, null, null, null, null, null, null, 0, 1, enabled: false, updateMouse: true, null, tweenDelegate));
+			tween_release = TweenLite.To(sprite, releaseAnimationDuration, new TweenLiteArgs(width, height, scaleX, scaleY, null, null, null, null, null, null, null, null, null, null, null, 0, 1, false, false, null, tweenDelegate));
 		}
 
 		protected void OverAnimation()
@@ -557,7 +557,7 @@ namespace UserInterface.Menus.HUD.Controls
 			{
 				// Returns the holder to its rest position (0, 0) at scale 1, undoing any press or
 				// over shrink.
-				tween_out = TweenLite.To(mc_holder, OutAnimationDuration, new TweenLiteArgs(0f, 0f, 1, 1f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, enabled: false, updateMouse: false));
+				tween_out = TweenLite.To(mc_holder, OutAnimationDuration, new TweenLiteArgs(0f, 0f, 1, 1f, null, null, null, null, null, null, null, null, null, null, null, 0, 0));
 			}
 		}
 

@@ -19,7 +19,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		}
 
 		/// <summary>Draws a display object into the image; nothing is rendered, the image keeps its size.</summary>
-		public void Draw(DisplayObject source, Ixtarex.Engine.UI.Flash.Geom.Matrix matrix)
+		public void Draw(DisplayObject source, Ixtarex.Engine.UI.Flash.Geom.Matrix matrix = null)
 		{
 		}
 
