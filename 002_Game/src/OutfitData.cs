@@ -8,7 +8,7 @@ namespace Game
 	/// </summary>
 	public partial class OutfitData
 	{
-		public class OutfitUpData
+		public partial class OutfitUpData
 		{
 			public int OutfitUpLevel { get; set; }
 			public string VisualTemplate { get; set; }

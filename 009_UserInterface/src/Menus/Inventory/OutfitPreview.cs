@@ -383,7 +383,7 @@ namespace UserInterface.Menus.Inventory
             
             // The hero is looked up as "<HeroFamily>_<element in lower case>", so each element tab
             // can give a different answer for MOBA compatibility.
-            BaseHeroData baseHero = Root.GetBridge<InventoryBridge>().GameDataBase.GetHeroData(_param.OutfitData.HeroFamily + "_" + mc_championElement.Element.ToString().ToLower());
+            HeroData baseHero = Root.GetBridge<InventoryBridge>().GameDataBase.GetHeroData(_param.OutfitData.HeroFamily + "_" + mc_championElement.Element.ToString().ToLower());
 
             // This count must use the same filter as StatsItemDataHandler, because that handler
             // indexes into the filtered list by item position.
@@ -450,7 +450,7 @@ namespace UserInterface.Menus.Inventory
             var heroData = Stage.World.GetGlobalComponent<OutfitDataComponent>().GetOutfitRenderData(_param.OutfitData.OutfitID);
             // The element comes from the selected tab, not from the parameter, so the text follows
             // the tab the select handler counted for.
-            BaseHeroData baseHero = Root.GetBridge<InventoryBridge>().GameDataBase.GetHeroData(_param.OutfitData.HeroFamily + "_" + ((Element)list_tabs.SelectedIndex).ToString().ToLower());
+            HeroData baseHero = Root.GetBridge<InventoryBridge>().GameDataBase.GetHeroData(_param.OutfitData.HeroFamily + "_" + ((Element)list_tabs.SelectedIndex).ToString().ToLower());
             if (baseHero.MOBACompatible) {
                 sellingPoint = _param.OutfitData.SellingPoints[e.ItemIndex];
             } else {
