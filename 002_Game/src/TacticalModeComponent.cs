@@ -38,13 +38,15 @@ namespace Game
 			IsPausedInTacticalMode = false;
 		}
 
-		public void EnterTacticalMode()
+		/// <summary>Turns tactical mode on; false when it was on already or the component is disabled.</summary>
+		public bool EnterTacticalMode()
 		{
 			if (IsTacticalModeEnabled || !Enabled)
-				return;
+				return false;
 			IsTacticalModeEnabled = true;
 			SetOnPlayerCharacters(true);
 			TacticalModeEnterEvent?.Invoke(this, EventArgs.Empty);
+			return true;
 		}
 
 		public void ExitTacticalMode()

@@ -5,6 +5,7 @@ using Game.KeyMapping;
 using Ixtarex.Aspects;
 using Ixtarex.Util;
 using Ixtarex.Engine;
+using Ixtarex.Engine.Gamepad;
 using Ixtarex.Engine.Math;
 
 using Ixtarex.Engine.UI.Flash.Events;
@@ -393,7 +394,7 @@ namespace UserInterface.Menus.HUD
                 InputManager.OnHardKeyboardConnection += OnHardKeyboardConnected;
 
                 // action skip transition
-                InputBindingHelper.BindKey(btn_skipTransition, Key.ESCAPE, null);
+                InputBindingHelper.BindKey(btn_skipTransition, Keyboard.Key.ESCAPE, null);
 
                 InputBindingHelper.BindKey(btn_skipTransition, InputSource.BUTTON_B, null);
 

@@ -59,11 +59,11 @@ namespace UserInterface.Menus.HUD
 				{
 					if (Root.GetBridge<MissionBridge>().HasNewDialog("unassigned", "unassigned"))
 					{
-						if ((Root.GetBridge<MissionBridge>().GetMissionDialogs("unassigned", "unassigned", Game.DialogComponent.DialogTrigger.ON_MISSION_END)?.Count ?? 0) > 0)
+						if ((Root.GetBridge<MissionBridge>().GetMissionDialogs("unassigned", "unassigned", Game.DialogComponent.DialogTrigger.EndMission)?.Count ?? 0) > 0)
 						{
 							Root.GetControl<MinimizedChat>().Hide();
 							Root.GetBridge<MissionBridge>().UpdateDialogFlag("unassigned", "unassigned");
-							ExitHUD(typeof(Dialog), Game.DialogComponent.DialogTrigger.ON_MISSION_END);
+							ExitHUD(typeof(Dialog), Game.DialogComponent.DialogTrigger.EndMission);
 							return;
 						}
 					}

@@ -26,10 +26,10 @@ namespace UserInterface.Menus.HUD
 		protected ControlModeManager _controlModeManager;
 		protected TacticalModeComponent _tacticalModeComponent;
 		protected CombatTextAnimationComponent _combatTextAnimationComponent;
-		private CharacterPathProgressionComponent _characterPathProgressionComponent;
-		private List<KillCounterComponent> _killCounterComponents;
+		private ICharacterPathProgression _characterPathProgressionComponent;
+		private List<IKillCounter> _killCounterComponents;
 		protected PotionManagerComponent _potionManagerComponent;
-		private DefendMonitorComponent _defendMonitorComponent;
+		private IDefendMonitor _defendMonitorComponent;
 		protected HudComponent.ResultScreenEventArgs _resultScreenArgs;
 		protected TweenLite tick_buff;
 		protected TweenLite tick_debuffChanneling;
@@ -48,7 +48,7 @@ namespace UserInterface.Menus.HUD
 		// Skill descriptions by their string id.
 		protected Dictionary<string, string> _skillDescMap = new Dictionary<string, string>();
 		// The joysticks and buttons held down now.
-		protected List<HUDJoystickButton> HoldedButtons = new List<HUDJoystickButton>();
+		internal List<HUDJoystickButton> HoldedButtons = new List<HUDJoystickButton>();
 		protected Dictionary<HUDTouchZone, InteractiveObject> _touchMap;
 		// Milliseconds left of the arena's fight.
 		protected float _arenaTimer;

@@ -40,7 +40,7 @@ namespace UserInterface.Menus.HUD
 			// plus the device's right input offset.
 			btn_skill4.Anchor(Control.HAnchorType.Right, (610 + IphonexRightInputOffset));
 			_healthBarsPool.Clear();
-			btn_skill4.SetLabel("skills.moba_recall_name");
+			((HUDSkillVfxButton)btn_skill4).SetLabel("skills.moba_recall_name");
 
 			btn_skill6 = new HUDSkillButton(this);
 			btn_skill6.Name = "btn_skill6";

@@ -90,7 +90,7 @@ namespace UserInterface.Menus.HUD
 				InputBindingHelper.BindKey(this.btn_commandsAttack, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_ATTACK, DIRECTION.NONE), null, 1);
 				InputBindingHelper.BindKey(this.btn_commandsDefence, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_RETREAT, DIRECTION.NONE), null, 1);
 				InputBindingHelper.BindKey(this.btn_commandsRally, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.PING_GATHER, DIRECTION.NONE), null, 1);
-				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.NONE), null, 1U);
+				InputBindingHelper.BindKey(this.btn_talents, KeyMapping.KeyMapHelper.GetSrc(GPFUNC.START_TALENT, DIRECTION.NONE), null, 1);
 				InputManager.OnGamepadInputReceived += this.CommandsSelfGamepadKeyHandler;
 			}
 			this.mc_quickChatScreen.TouchEnd += this.QuickChatScreenTouchEnd;
@@ -108,25 +108,25 @@ namespace UserInterface.Menus.HUD
         {
             // Any flag in the NotActive_Passive mask means the player is idle; otherwise the
             // warning is hidden and the state drops back to NotActive_Active.
-            if ((e & PlayerActivityState.NotActive_Passive) != 0)
+            if ((e & PlayerActivityState.IdleStates) != 0)
             {
                 
                 // The banner is only rewritten when leaving the active state or when the new flags
                 // share nothing with the stored state, so repeated events with the same reason do
                 // not reset the text.
-                if (current == PlayerActivityState.NotActive_Active || ((current & e) == 0))
+                if (current == PlayerActivityState.Active || ((current & e) == 0))
                 {
                     // Under-attack is checked first, so when both passive flags are set the
                     // away-from-controls warning is the one shown.
-                    if ((e & PlayerActivityState.NotActive_Passive_UnderAttack) != 0)
+                    if ((e & PlayerActivityState.IdleAFK) != 0)
                     {
                         tf_IdleWarning.Visible = true;
                         tf_IdleWarning.StringID = "menu.moba_inactivity_away_from_controls";
-                        current = PlayerActivityState.NotActive_Passive_UnderAttack;
+                        current = PlayerActivityState.IdleAFK;
                     }
-                    else if ((e & PlayerActivityState.NotActive_Passive_NotFarming) != 0)
+                    else if ((e & PlayerActivityState.IdleOOA) != 0)
                     {
-                        current = PlayerActivityState.NotActive_Passive_NotFarming;
+                        current = PlayerActivityState.IdleOOA;
                         tf_IdleWarning.Visible = true;
                         tf_IdleWarning.StringID = "menu.moba_inactivity_out_of_action";
                     }
@@ -135,14 +135,14 @@ namespace UserInterface.Menus.HUD
                         // Passive with neither sub-flag set: the warning stays hidden but the
                         // state is recorded as NotActive_Passive_Both.
                         tf_IdleWarning.Visible = false;
-                        current = PlayerActivityState.NotActive_Passive_Both;
+                        current = PlayerActivityState.IdleStates;
                     }
                 }
                 return;
             }
             
             tf_IdleWarning.Visible = false;
-            current = PlayerActivityState.NotActive_Active;
+            current = PlayerActivityState.Active;
         }
 
 		protected override void UnregisterBaseListeners()

@@ -118,7 +118,7 @@ namespace UserInterface.Menus.HUD
 		/// <summary>
 		/// Starts as Spawning, the state before the player is first in play.
 		/// </summary>
-		private PlayerActivityState current = PlayerActivityState.Spawning;
+		private PlayerActivityState current = PlayerActivityState.Inactive;
 		/// <summary>
 		/// Keyed by the PlayerComponent instance, so each player maps to exactly one portrait.
 		/// </summary>

@@ -274,7 +274,7 @@ namespace UserInterface.Menus.HUD
 
 			if (PlatformId.Windows == GameApplication.Instance.PlatformId)
 			{
-			    SetKeyboardHintIDTab(obj, itemIndex);
+			    SetKeyboardHintIDTab(obj, itemIndex, isHintKeyPress);
 
 				// NUM_FUNCTIONS means no key; tab index 5 and unknown indexes are left unbound.
 				KeyMapping.KBFUNC keyMapInput = KeyMapping.KBFUNC.COUNT;

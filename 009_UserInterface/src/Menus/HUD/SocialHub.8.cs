@@ -52,7 +52,7 @@ namespace UserInterface.Menus.HUD
             }
             switch (message.ChatType)
             {
-                case ChatType.Normal:
+                case ChatType.RegularChat:
                     {
                         string text = message.OriginalSenderName;
                         string str2 = message.OriginalMessage;
@@ -443,6 +443,21 @@ namespace UserInterface.Menus.HUD
             this.mc_fade.MouseEnabled = false;
             base.AddChild(this.mc_fade);
 			this._fadeTween = TweenMax.To(this.mc_fade, ((int) (e.Duration * 1000f)), new { alpha = 1f - this.mc_fade.Alpha, OnComplete = callback, OnCompleteParams = e.EndCallback });
+        }
+
+        /// <summary>
+        /// The fade's end: the callback given with it runs, and a fade that ended clear takes its
+        /// overlay away (as the HUD's does).
+        /// </summary>
+        private void FadeCompleteHandler(ITween tween, object param)
+        {
+            this._fadeTween = null;
+            (param as System.Action)?.Invoke();
+            if (this.mc_fade != null && this.mc_fade.Alpha == 0)
+            {
+                base.RemoveChild(this.mc_fade);
+                this.mc_fade = null;
+            }
         }
 
         private void SetKeyboardHintButtuon(SocialHubRoundButton item, string hintKey, bool isHintOn)

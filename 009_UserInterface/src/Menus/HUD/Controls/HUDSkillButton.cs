@@ -1539,15 +1539,15 @@ namespace UserInterface.Menus.HUD.Controls
 		{
 			switch (element)
 			{
-				case Element.DARK:
+				case Element.Dark:
 					return Assets.commonMisc.gradientMap_dark;
-				case Element.FIRE:
+				case Element.Fire:
 					return Assets.commonMisc.gradientMap_fire;
-				case Element.LIGHT:
+				case Element.Light:
 					return Assets.commonMisc.gradientMap_light;
-				case Element.NATURE:
+				case Element.Nature:
 					return Assets.commonMisc.gradientMap_nature;
-				case Element.WATER:
+				case Element.Water:
 					return Assets.commonMisc.gradientMap_water;
 				default:
 					// Elements without a map of their own use the neutral gradient.
