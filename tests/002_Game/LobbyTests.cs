@@ -37,6 +37,9 @@ namespace Tests.Game
 				"-superCredential", "game_server:local", "-superPassword", "secret",
 				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString(),
 			});
+			// The manager's credential is the process's, read once from the first application: this one's is set.
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
 			var world = GameApplication.Instance.World;
 			world.IsServer = false;
 			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();

@@ -81,6 +81,9 @@ namespace Tests.Engine
 			GameApplication.Instance.Worlds.Add(serverWorld);
 			var server = serverWorld.Root.AddGameObject("Server").AddComponent<ServerComponent>();
 			serverWorld.Authentication.ToString();
+			// The manager's credential is the process's, read once from the first application: this one's is set.
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
 			var world = GameApplication.Instance.World;
 			world.IsServer = false;
 			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
@@ -124,6 +127,9 @@ namespace Tests.Engine
 				"-superCredential", "game_server:local", "-superPassword", "secret",
 				"-localAnubisHttpLobbyPort", httpPort.ToString(), "-localAnubisFinderPort", FreePort().ToString(),
 			});
+			// The manager's credential is the process's, read once from the first application: this one's is set.
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
 			var world = GameApplication.Instance.World;
 			world.IsServer = false;
 			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
