@@ -66,6 +66,21 @@ namespace Game
 		// Starts the next automatic matchup with the clan's offensive bench as it stands.
 		public Task<StartMatchupResponse> StartAutoMatchupTask() => SetAutoStartMatchupRequest(true, GetGuildwarInfo()?.GetOffensiveBench() ?? new List<string>());
 
+		// The skills the guild war's attack and defense guardians take into battle.
+		public async Task<SetGuardianSkillsResponse> SetAttackGuardianSkillsTask(CancellationToken ct, List<string> skillIDs)
+		{
+			SetGuardianSkillsResponse response = await SetAttackGuardianSkillsRequest(skillIDs);
+			ct.ThrowIfCancellationRequested();
+			return response;
+		}
+
+		public async Task<SetGuardianSkillsResponse> SetDefenseGuardianSkillsTask(CancellationToken ct, List<string> skillIDs)
+		{
+			SetGuardianSkillsResponse response = await SetDefenseGuardianSkillsRequest(skillIDs);
+			ct.ThrowIfCancellationRequested();
+			return response;
+		}
+
 		// Per level type: whether rushing a level asks for a confirmation first (it does until
 		// turned off).
 		private readonly Dictionary<LevelType, bool> rushConfirmation = new Dictionary<LevelType, bool>();

@@ -1,4 +1,3 @@
-using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -568,7 +567,7 @@ namespace UserInterface.Menus.GuildWar
 					"guildwar.error_war_ended_title",
 					"menu.common_btn_ok",
 					"menu.common_btn_cancel",
-					ConfirmationEndWarCallBack, hideCloseX: true);
+					ConfirmationEndWarCallBack, showCloseButton: false);
 			}
 			else
 			{
@@ -692,7 +691,7 @@ namespace UserInterface.Menus.GuildWar
 							"guildwar.error_war_ended_title",
 							"menu.common_btn_ok",
 							"menu.common_btn_cancel",
-							ConfirmationCallBack, hideCloseX: true);
+							ConfirmationCallBack, showCloseButton: false);
 						break;
 					case GuildWarMissionStatus.OppNotInClan:
 						root?.GetControl<GenericAlert>().Alert(
@@ -700,7 +699,7 @@ namespace UserInterface.Menus.GuildWar
 							"guildwar.error_player_not_in_guild_title",
 							"menu.common_btn_ok",
 							"menu.common_btn_cancel",
-							ConfirmationCallBack, hideCloseX: true);
+							ConfirmationCallBack, showCloseButton: false);
 						break;
 
 					case GuildWarMissionStatus.InvalidTeam:
@@ -721,7 +720,7 @@ namespace UserInterface.Menus.GuildWar
 				"menu.error_transaction_unknown_body",
 				"menu.error_transaction_unknown_title",
 				"menu.common_btn_ok",
-				"menu.common_btn_cancel", hideCloseX: true);
+				"menu.common_btn_cancel", showCloseButton: false);
 			}
 			finally
 			{
@@ -782,19 +781,19 @@ namespace UserInterface.Menus.GuildWar
 			if (forceAddToR2List == true
 				&& list_attackTeamR2.TeamLoadouot.Champions.Count(x => x != null) < 3)
 			{
-				list_attackTeamR2.AddChampionToTeam(champion, item, playAudio: PlayVo);
+				list_attackTeamR2.AddChampionToTeam(champion, item, playVo: PlayVo);
 				list_attackTeamR2.Team_selectedIndexes[champion.UniqueID] = e.ItemIndex;
 			}
 			else
 			{
 				if (list_attackTeamR1.TeamLoadouot.Champions.Count(x => x != null) < 3)
 				{
-					list_attackTeamR1.AddChampionToTeam(champion, item, playAudio: PlayVo);
+					list_attackTeamR1.AddChampionToTeam(champion, item, playVo: PlayVo);
 					list_attackTeamR1.Team_selectedIndexes[champion.UniqueID] = e.ItemIndex;
 				}
 				else
 				{
-					list_attackTeamR2.AddChampionToTeam(champion, item, playAudio: PlayVo);
+					list_attackTeamR2.AddChampionToTeam(champion, item, playVo: PlayVo);
 					list_attackTeamR2.Team_selectedIndexes[champion.UniqueID] = e.ItemIndex;
 				}
 			}

@@ -6,6 +6,7 @@ using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
 using Newtonsoft.Json.Linq;
+using Game;
 using System.Collections.Generic;
 using UserInterface.Assets;
 using UserInterface.Bridges.NotificationBridge;

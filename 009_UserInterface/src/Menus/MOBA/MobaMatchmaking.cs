@@ -20,7 +20,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Engine.UI.VFX;
 using Sprite = Ixtarex.Engine.UI.Flash.Display.Sprite;
-using EaseDelegate = Ixtarex.Engine.UI.Animation.Tween.EaseDelegate;
 using UserInterface.Controls;
 using Ixtarex.Aspects;
 

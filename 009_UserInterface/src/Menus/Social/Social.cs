@@ -1054,7 +1054,7 @@ namespace UserInterface.Menus.Social
             // Error handling
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
@@ -1323,7 +1323,7 @@ namespace UserInterface.Menus.Social
                     RefreshData();
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.TIMEOUT:
-                    Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                    Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Failure:
                     break;
@@ -1384,7 +1384,7 @@ namespace UserInterface.Menus.Social
                     }
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.TIMEOUT:
-                    Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                    Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
                     break;
             }
         }
@@ -1411,7 +1411,7 @@ namespace UserInterface.Menus.Social
             // Error handling
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
@@ -1443,7 +1443,7 @@ namespace UserInterface.Menus.Social
             // Error handling
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
@@ -1486,7 +1486,7 @@ namespace UserInterface.Menus.Social
                 _socialBridge.RemoveSentFriendRequestId(LastRequestId);
                 onPopupCloseHandler(null, null);
 
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
@@ -1541,7 +1541,7 @@ namespace UserInterface.Menus.Social
             // Error handling
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
@@ -1566,7 +1566,7 @@ namespace UserInterface.Menus.Social
             // Error handling
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)
             {
@@ -1616,7 +1616,7 @@ namespace UserInterface.Menus.Social
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
                 Root.GetControl<Throbber>().TransactionEnd("Recruit");
             }
         }
@@ -1648,7 +1648,7 @@ namespace UserInterface.Menus.Social
             }
             else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
             }
 
             Root.GetControl<Throbber>().TransactionEnd("Recruit");
@@ -1668,7 +1668,7 @@ namespace UserInterface.Menus.Social
 
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
             {
-                Root.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                Root.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
                 return;
             }
             if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Failure)

@@ -20,6 +20,9 @@ using UserInterface.Managers;
 using UserInterface.Menus.Arena;
 using UserInterface.Menus.MOBA;
 using static UserInterface.Config.Global;
+using UserInterface.Controls.ChampionPortraitItem;
+using UserInterface.Bridges.Gameplay;
+using UserInterface.Controls.Throbber;
 
 namespace UserInterface.Menus.TeamSelection
 {

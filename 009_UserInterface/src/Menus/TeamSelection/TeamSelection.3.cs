@@ -1,4 +1,3 @@
-using Easing = Ixtarex.Engine.UI.Animation.Easing;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
 namespace UserInterface.Menus.TeamSelection
 {
+    using UserInterface.Bridges.Gameplay;
     using Ixtarex.Engine;
     using Ixtarex.Engine.UI.Animation.Easing;
     using Ixtarex.Engine.UI.Controls;

@@ -20,6 +20,7 @@ using System.Linq;
 using Ixtarex.Aspects;
 using Ixtarex.Engine.UI.Animation.Easing;
 using UserInterface.Bridges.Sound;
+using UserInterface.Bridges.Gameplay;
 
 namespace UserInterface.Menus.GuildWar.Controls
 {

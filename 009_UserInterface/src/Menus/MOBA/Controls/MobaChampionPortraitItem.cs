@@ -1,6 +1,5 @@
 namespace UserInterface.Menus.MOBA.Controls
 {
-    using Easing = Ixtarex.Engine.UI.Animation.Easing;
     using Ixtarex.Engine.UI.Animation;
     using Ixtarex.Engine.UI.Flash;
     using Ixtarex.Engine.UI.Flash.Display;
