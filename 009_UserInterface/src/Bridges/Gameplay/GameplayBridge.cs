@@ -147,5 +147,67 @@ namespace UserInterface.Bridges.Gameplay
 			return data == null || inventory == null ? new List<ChampionVO>()
 				: data.Loadouts.Select(x => inventory.GetPreviewChampion(x.ChampionId)).Where(x => x != null).ToList();
 		}
+
+		private LevelData GetLevelData(LevelType? levelType, string scenarioId, string missionId)
+		{
+			return Stage.World.GetGlobalComponent<MissionComponent>()?.GetLevelData(levelType ?? LevelType,
+				scenarioId == UNASSIGNED_ID ? ScenarioID : scenarioId, missionId == UNASSIGNED_ID ? MissionID : missionId);
+		}
+
+		/// <summary>
+		/// A level's data at a difficulty (the current level's and difficulty's when none is named:
+		/// "unassigned", null); null when the level has no such difficulty.
+		/// </summary>
+		public DifficultyVO GetDifficulty(LevelType? levelType = null, string scenarioId = UNASSIGNED_ID, string missionId = UNASSIGNED_ID, Difficulty? difficulty = null)
+		{
+			Difficulty wanted = difficulty ?? Difficulty;
+			LevelDifficultyData data = GetLevelData(levelType, scenarioId, missionId)?.Difficulties.FirstOrDefault(x => x.Level == wanted);
+			return data == null ? null : new DifficultyVO { Level = data.Level, Capacity = data.Capacity, EnergyId = data.EnergyId, EnergyQty = data.EnergyQty, SpeedStonesQty = data.SpeedStonesQty };
+		}
+
+		/// <summary>
+		/// A level's name as the result screens show it: its scenario and mission ("2-5").
+		/// </summary>
+		public string GetMissionName(LevelType? levelType = null, string scenarioId = UNASSIGNED_ID, string missionId = UNASSIGNED_ID)
+		{
+			return (scenarioId == UNASSIGNED_ID ? ScenarioID : scenarioId) + "-" + (missionId == UNASSIGNED_ID ? MissionID : missionId);
+		}
+
+		/// <summary>
+		/// The string id of the defeat screen's tip for the last level played with its team (the
+		/// profile's failure hints: team not full, not geared, elements, ...).
+		/// </summary>
+		public string GetFailureHint()
+		{
+			return Profile?.GetFailureHint(GetLevelData(null, UNASSIGNED_ID, UNASSIGNED_ID), Difficulty, _lastStart?.CurrentTeamUniqueIDs);
+		}
+
+		/// <summary>
+		/// Whether a mode lets the player take a friend's lent champion (the current mode's when null).
+		/// </summary>
+		public bool IsFriendRepAllowed(LevelType? levelType = null)
+		{
+			return Profile?.CanHaveChampionLending(levelType ?? LevelType) ?? false;
+		}
+
+		/// <summary>
+		/// What each of the player's champions did in the last fight (damage, heal, buffs), keyed
+		/// by the champion as the inventory shows it (a preview when the player does not own it).
+		/// </summary>
+		public Dictionary<ChampionVO, BattleReportComponent.ChampionReport> GetBattleReport()
+		{
+			var result = new Dictionary<ChampionVO, BattleReportComponent.ChampionReport>();
+			BattleReportComponent report = Stage.World.EnumerateActiveComponents<BattleReportComponent>().FirstOrDefault();
+			InventoryBridge inventory = Root.GetBridge<InventoryBridge>();
+			if (report == null || inventory == null)
+				return result;
+			foreach (KeyValuePair<CharacterSpawnInfo, BattleReportComponent.ChampionReport> pair in report.ChampionReports)
+			{
+				ChampionVO champion = inventory.GetChampionFromUniqueID(pair.Key.UniqueID) ?? inventory.GetPreviewChampion(pair.Key.HeroID);
+				if (champion != null && !result.ContainsKey(champion))
+					result.Add(champion, pair.Value);
+			}
+			return result;
+		}
 	}
 }

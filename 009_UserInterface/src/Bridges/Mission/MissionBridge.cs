@@ -78,6 +78,18 @@ namespace UserInterface.Bridges.Mission
 				&& !Profile.IsMissionCompleted(LevelType.Mission, scenarioId, missionId, difficulty);
 		}
 
+		/// <summary>
+		/// A champion's advertisement: its character as the narrative tables define it (3D asset,
+		/// place, scale, turn); null when the tables have no character under this hero id.
+		/// </summary>
+		public DialogVO GetAdvertisementDialogFromHeroID(string heroId)
+		{
+			DialogComponent.Character character = null;
+			if (heroId == null || Stage.World.GetGlobalComponent<DialogComponent>()?.CharacterDefinitions?.TryGetValue(heroId, out character) != true || character == null)
+				return null;
+			return new DialogVO { AssetPath = character.ImagePath, PositionX = character.PositionX, PositionY = character.PositionY, Scale = character.Scale, RotationY = character.RotationY, AdsCharacter = heroId };
+		}
+
 		private LevelDifficultyData GetCurrentDifficultyData()
 		{
 			return Missions?.GetLevelData(GameplayBridge.LevelType, GameplayBridge.ScenarioID, GameplayBridge.MissionID)?.Difficulties.FirstOrDefault(x => x.Level == GameplayBridge.Difficulty);

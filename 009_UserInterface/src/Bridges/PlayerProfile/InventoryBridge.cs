@@ -127,6 +127,202 @@ namespace UserInterface.Bridges.PlayerProfile
 			return gear == null ? null : new GearVO(gear);
 		}
 
+		private GearDataComponent GearData => Stage.World.GetGlobalComponent<GearDataComponent>();
+
+		private MetaComponent Meta => Stage.World.GetGlobalComponent<MetaComponent>();
+
+		private static bool Matches(GearInstance gear, GearFilter filter)
+		{
+			return filter == null
+				|| ((filter.IsEquipped == null || gear.Equipped == filter.IsEquipped)
+				&& gear.Star >= filter.StarMin && gear.Level >= filter.LevelMin
+				&& (filter.SlotIndexes == null || filter.SlotIndexes.Count == 0 || filter.SlotIndexes.Contains(gear.SlotIndex))
+				&& (filter.GearSetType == GearSetData.Type.NONE || gear.GearSetType == filter.GearSetType)
+				&& (filter.ExceptionIds == null || !filter.ExceptionIds.Contains(gear.Instance))
+				&& (filter.ShowLocked || !gear.Locked));
+		}
+
+		/// <summary>
+		/// The player's gear that passes the filter (all of it for null), strongest first: star,
+		/// then level, then the newest.
+		/// </summary>
+		private List<GearInstance> GetSortedGear(GearFilter filter)
+		{
+			return (Profile?.Gear ?? new List<GearInstance>()).Where(x => Matches(x, filter))
+				.OrderByDescending(x => x.Star).ThenByDescending(x => x.Level).ThenByDescending(x => x.Instance).ToList();
+		}
+
+		public int GetGearCount(GearFilter filter = null)
+		{
+			return GetSortedGear(filter).Count;
+		}
+
+		/// <summary>
+		/// How many of the filtered pieces fill the gear inventory (pieces on no champion), the
+		/// count the inventory's limit applies to.
+		/// </summary>
+		public int GetGearInventoryCount(GearFilter filter)
+		{
+			return GetSortedGear(filter).Count(x => x.IsUnassigned());
+		}
+
+		public int GetGearMaxInventory()
+		{
+			return Profile?.MaxGear ?? 0;
+		}
+
+		public GearVO GetGearFromSortedList(int index, GearFilter filter = null)
+		{
+			GearInstance gear = GetSortedGear(filter).ElementAtOrDefault(index);
+			return gear == null ? null : new GearVO(gear);
+		}
+
+		/// <summary>
+		/// The player's gear in the order it was obtained, on a champion or not (null: both), of
+		/// at least a star (int.MinValue or -1: any).
+		/// </summary>
+		public List<GearVO> GetRawGearList(bool? isEquipped, int starMin)
+		{
+			return (Profile?.Gear ?? new List<GearInstance>()).Where(x => (isEquipped == null || x.Equipped == isEquipped) && x.Star >= starMin)
+				.Select(x => new GearVO(x)).ToList();
+		}
+
+		/// <summary>
+		/// A piece of the raw list (index -1: the last obtained).
+		/// </summary>
+		public GearVO GetGearFromRawList(int index, int starMin)
+		{
+			List<GearVO> gear = GetRawGearList(null, starMin);
+			return index == -1 ? gear.LastOrDefault() : gear.ElementAtOrDefault(index);
+		}
+
+		/// <summary>
+		/// What selling a piece gives: a currency and an amount (the gear table's sell prices).
+		/// </summary>
+		public KeyValuePair<string, int> GetGearSellPrice(GearVO gear)
+		{
+			return gear == null || GearData == null ? new KeyValuePair<string, int>(Currency.Type.Soft.ToString(), 0)
+				: GearData.GetSellPrices(gear.GearSetType, gear.RarityType, gear.DisplayStar, gear.SlotIndex + 1);
+		}
+
+		public KeyValuePair<string, int> GetGearSellPrice(int gearUID)
+		{
+			return GetGearSellPrice(GetGearFromUniqueID(gearUID));
+		}
+
+		/// <summary>
+		/// The selection kept by the sell screen once its filter changed: the selected pieces the
+		/// filter still shows (pieces on a champion are never sold), and what they sell for.
+		/// </summary>
+		public List<int> GetFilteredGearSellIDs(GearFilter filter, List<int> selectedIds, out int totalValue)
+		{
+			List<int> kept = GetSortedGear(filter).Where(x => x.IsUnassigned() && selectedIds != null && selectedIds.Contains(x.Instance)).Select(x => x.Instance).ToList();
+			totalValue = kept.Sum(x => GetGearSellPrice(x).Value);
+			return kept;
+		}
+
+		/// <summary>
+		/// What a gear stat is, read from its name ("Attack_Percent"): the champion stat it raises
+		/// (Stats.Type.Count when none is named so) and whether it counts in percent or flat points.
+		/// </summary>
+		public GearStatsDefinition GetGearStatsDefinition(GearStatsType type)
+		{
+			string[] parts = type.ToString().Split('_');
+			Stats.Type gameStat;
+			if (!Enum.TryParse(parts[0], out gameStat))
+				gameStat = Stats.Type.Count;
+			return new GearStatsDefinition
+			{
+				Type = type,
+				GameStatsType = gameStat,
+				FormatType = parts.Length > 1 && parts[1] == "Percent" ? StatsFormatType.Percent : StatsFormatType.Flat,
+			};
+		}
+
+		/// <summary>
+		/// A gear stat's value as the screens print it: "5%" for a percent stat, "5" for flat points.
+		/// </summary>
+		public string GetGearFormattedValue(GearStats stat)
+		{
+			if (stat == null)
+				return "";
+			return GetGearStatsDefinition(stat.Type).FormatType == StatsFormatType.Percent
+				? Math.Round(stat.Value, 1) + "%" : Math.Round(stat.Value).ToString();
+		}
+
+		/// <summary>
+		/// A champion stat's value as the power-up result prints it (whole points).
+		/// </summary>
+		public static string GetFormattedStatValue(Stats.Type type, float value)
+		{
+			return Math.Round(value).ToString();
+		}
+
+		public int GetLevelForXP(int star, int xp, bool saga)
+		{
+			return Meta?.GetLevelForXP(star, xp, saga) ?? 0;
+		}
+
+		public int GetXPForLevel(int star, int level, bool saga)
+		{
+			return Meta?.GetXPForLevel(star, level, saga) ?? 0;
+		}
+
+		/// <summary>
+		/// The soft currency one power-up costs for a piece of a star at a (one-based) level.
+		/// </summary>
+		public int GetgearPowerUpCost(int star, int displayLevel)
+		{
+			return Meta?.GetGearPowerUpCostValueOld(star, displayLevel - 1) ?? 0;
+		}
+
+		/// <summary>
+		/// How many sub stats the levels up to this one unlock (the gear table's new sub stats by level).
+		/// </summary>
+		public int GetNumSubStatsByLevel(int level)
+		{
+			return GearData?.LevelSubStats.Where(x => x.Level <= level).Sum(x => x.NumNewSubStats) ?? 0;
+		}
+
+		/// <summary>
+		/// The piece one power-up further: its level and main stat at the next level. hasStatChanged:
+		/// the next level adds or grows a sub stat; isSubStatsUnlocked: it adds one. Null for an
+		/// unknown piece; the piece itself at its last level.
+		/// </summary>
+		public GearVO PreviewPowerUpGear(int gearUID, out bool hasStatChanged, out bool isSubStatsUnlocked)
+		{
+			hasStatChanged = false;
+			isSubStatsUnlocked = false;
+			GearInstance gear = Profile?.GetGear(gearUID);
+			if (gear == null)
+				return null;
+			var preview = new GearVO(gear);
+			if (gear.IsMaxLevel() || GearData == null)
+				return preview;
+			int level = gear.Level + 1;
+			preview.Level = level;
+			preview.DisplayLevel = level + 1;
+			preview.MainStats = new MainStats(gear.MainStats.Type, GearData.GetMainStatsValue(gear.MainStats.Type, level, gear.Star));
+			LevelSubStatsData data = GearData.LevelSubStats.FirstOrDefault(x => x.Level == level);
+			isSubStatsUnlocked = data != null && data.NumNewSubStats > 0;
+			hasStatChanged = data != null && (isSubStatsUnlocked || gear.SubStats.Any(x => x.Upgradable));
+			return preview;
+		}
+
+		/// <summary>
+		/// Asks the server for the champion a friend lends; the answer (the lent champion) goes to callback.
+		/// </summary>
+		public void GetChampionLendingTask(string friendFedId, Action<PlayerProfileComponent.ChampionLendingResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(GetChampionLendingTaskAsync(friendFedId, callback));
+		}
+
+		private async Task GetChampionLendingTaskAsync(string friendFedId, Action<PlayerProfileComponent.ChampionLendingResponse> callback)
+		{
+			PlayerProfileComponent.ChampionLendingResponse response = await Profile.GetChampionLendingResponseTask(Stage.World.CancellationToken, friendFedId);
+			callback?.Invoke(response);
+		}
+
 		public void SellGear(int gearUID, Action<UserInterfaceRequestResponse> callback)
 		{
 			Profile.SellGear(gearUID, callback);

@@ -119,6 +119,14 @@ namespace UserInterface.Bridges.Quest
 		}
 
 		/// <summary>
+		/// The quest of this category with this id (a bingo cell's task), or null.
+		/// </summary>
+		public QuestVO GetItemById(int category, string id)
+		{
+			return GetQuests(category).FirstOrDefault(x => x.Id == id);
+		}
+
+		/// <summary>
 		/// The daily "complete all" quest.
 		/// </summary>
 		public QuestVO GetTheCompleteAllItem()

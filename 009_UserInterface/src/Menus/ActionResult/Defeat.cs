@@ -1355,7 +1355,7 @@ namespace UserInterface.Menus.ActionResult
 			{
 				this.tf_tip.StringID = this._gameplayBridge.GetFailureHint();
 			}
-			DifficultyVO diffVO = this._gameplayBridge.GetDifficulty(default(LevelType?), "unassigned", "unassigned", Difficulty.None);
+			DifficultyVO diffVO = this._gameplayBridge.GetDifficulty(default(LevelType?), "unassigned", "unassigned", null);
 			// Hidden at zero alpha by default and shown only for the hints below.
 			// PlayButtonsAnimation or the refocus path in OnFocusIn restores the alpha.
 			this.btn_link.Visible = false;
@@ -1419,7 +1419,7 @@ namespace UserInterface.Menus.ActionResult
 			}
 
 			PlayerProfileBridge bridge2 = base.Root.GetBridge<PlayerProfileBridge>();
-			DifficultyVO diffVO2 = this._gameplayBridge.GetDifficulty(default(LevelType?), "unassigned", "unassigned", Difficulty.None);
+			DifficultyVO diffVO2 = this._gameplayBridge.GetDifficulty(default(LevelType?), "unassigned", "unassigned", null);
 			// Without difficulty data, replay costs 0 "Energy". Auto-replay costs the same energy
 			// plus one SpeedShard.
 			this.btn_replay.CurrencyId = ((diffVO2 != null) ? diffVO2.EnergyId : "Energy");

@@ -25,6 +25,13 @@ namespace UserInterface.Bridges.Mission.VO
 
 		public int NodeNum { get; set; }
 
+		/// <summary>The mission pop-up's texts and picture.</summary>
+		public string NodeNameStrID { get; set; }
+
+		public string NodeDescStrID { get; set; }
+
+		public string MissionImg { get; set; }
+
 		public List<AdventureMapNodeAssetData> NodeAssets { get; set; } = new List<AdventureMapNodeAssetData>();
 	}
 }

@@ -50,6 +50,15 @@ namespace UserInterface.Bridges.Shop.VO
 
 		public DateTime? PromotionEndDate { get; set; }
 
+		/// <summary>A cascading offer whose earlier step is not bought yet (the shop's CascadeItemLocked).</summary>
+		public bool IsLocked { get; set; }
+
+		/// <summary>While the offer's icon is still downloading (DownloadedIcon not there yet).</summary>
+		public bool IsDownloading { get; set; }
+
+		/// <summary>The element (an Element name) the offer's outfit is shown in.</summary>
+		public string DisplayElement { get; set; }
+
 		public bool IsIAP => Currency == REAL_MONEY;
 	}
 }

@@ -509,7 +509,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 		private void RewardsItemTapHandler(object sender, ListViewItemEventArgs e)
 		{
 			// Only the first reward of the tapped milestone is shown in the details.
-			RewardVO reward = new RewardVO(Milestones.ElementAtOrDefault(e.ItemIndex).Rewards.FirstOrDefault(), Root.GetBridge<InventoryBridge>(), excludeResource: false);
+			RewardVO reward = new RewardVO(Milestones.ElementAtOrDefault(e.ItemIndex).Rewards.FirstOrDefault(), Root.GetBridge<InventoryBridge>());
 			
 			Root.GetBridge<PlayerProfileBridge>().ShowRewardDetails(reward);
 		}
@@ -550,13 +550,13 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 				{
 					foreach (var reward in obj.GivenRewards)
 					{
-						RewardVO newReward = new RewardVO(reward, inventory, excludeResource: false);
+						RewardVO newReward = new RewardVO(reward, inventory);
 					   Rewards.Add(newReward);
 					}
 					
 					foreach (var mailedReward in obj.MailedRewards)
 					{
-						RewardVO newMailedReward = new RewardVO(mailedReward, inventory, excludeResource: false);
+						RewardVO newMailedReward = new RewardVO(mailedReward, inventory);
 						InboxRewards.Add(newMailedReward);
 					}
 
@@ -708,7 +708,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			
 			item.MilestoneCurrencyPath = CurrencyData.GetCurrencyIconPath(Currency);
 
-			item.Reward = new RewardVO(milestone.Rewards.FirstOrDefault(), Root.GetBridge<InventoryBridge>(), excludeResource: false);
+			item.Reward = new RewardVO(milestone.Rewards.FirstOrDefault(), Root.GetBridge<InventoryBridge>());
 
 			// ClaimedIndexes keeps each claim animation to once per item even when the list
 			// rebinds it; the sound plays only for the first one.
