@@ -199,7 +199,7 @@ namespace UserInterface.Menus.ActivityJournal
             // QuestItemDataHandler.
             list_quests.ItemCount = _questBridge.GetQuestCount(DAILY_QUEST_INDEX);
             item_completeAll.ItemVO = _questBridge.GetTheCompleteAllItem();
-            item_completeAll.Icon = "../" + UIAssets.menuAchievements.achievement_icon_champion;
+            item_completeAll.Icon = "../" + menuAchievements.achievement_icon_champion;
             item_completeAll.RefreshDisplay();
             // Unlike the list items, this reads ItemVO without a null check, so the bridge must
             // always return a complete-all item.

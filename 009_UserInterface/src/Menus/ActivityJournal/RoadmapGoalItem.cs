@@ -534,7 +534,7 @@ namespace UserInterface.Menus.ActivityJournal
             if (!__FastAccessMap.TryGetValue(fastTokenKey, out num))
             {
                 // A key this class does not own is looked up one level further up the hierarchy.
-                num = avh(fastTokenKey, level + 1);
+                num = __FastMethod(fastTokenKey, level + 1);
             }
             else
             {

@@ -301,7 +301,7 @@ namespace UserInterface.Menus.Inventory
 
 		private void GearEquipSwapConfirmationHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == NotificationPopUpAnswer.PRIMARY)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				var itemStarEquipCost = GetInventorySelectedGear();
 				var equipGearCost = _inventoryBridge.GetGearUnequipCost(itemStarEquipCost.UniqueID);
@@ -477,7 +477,7 @@ namespace UserInterface.Menus.Inventory
 
 		private void GearUnequipConfirmationHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == NotificationPopUpAnswer.PRIMARY)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				Root?.GetControl<Throbber>().TransactionBegin("InventoryUnequipGear");
 				_inventoryBridge?.UnequipGear(GetGearSetSelectedGear().UniqueID, SelectedChampion.UniqueID, GearUnequipCallbackHandler);
@@ -563,7 +563,7 @@ namespace UserInterface.Menus.Inventory
 
 		private void GearSellConfirmationHandler(object sender, PopUpAnswer args)
 		{
-			if (args.Action == NotificationPopUpAnswer.PRIMARY && _inventoryBridge != null)
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm && _inventoryBridge != null)
 			{
 				Root?.GetControl<Throbber>().TransactionBegin("InventorySellGear");
 

@@ -188,7 +188,7 @@ namespace UserInterface.Menus.Inventory
 				// On timeout the selection ID is cleared and the data is marked stale, because the
 				// server state of this champion is unknown.
 				_inventoryBridge.SelectedChampionID = -1;
-				Root.TimeoutAlert( false, timeoutHandled: obj.TimeoutHandled );
+				Root.TimeoutAlert( false, isTimeoutHandled: obj.TimeoutHandled );
 			}
 			else if( obj.Status == UserInterfaceRequestResponse.RequestStatus.Success )
 			{
@@ -312,7 +312,7 @@ namespace UserInterface.Menus.Inventory
 		{
 			var wItem = e.DisplayItem as GachaResultStrenghtItem;
 			wItem.Strength = SelectedChampion.Strengths.ElementAtOrDefault( e.ItemIndex );
-			wItem.StrengthData = _inventoryBridge.GetStrengthData( wItem.Strength.Tag );
+			wItem.StrengthData = _inventoryBridge.GetStrengthData( wItem.Strength.Tag.ToString() );
 			wItem.RefreshDisplay( Root );
 		}
 
@@ -321,7 +321,7 @@ namespace UserInterface.Menus.Inventory
 			var wStrength = SelectedChampion.Strengths?.ElementAtOrDefault( e.ItemIndex );
 			// The null-conditional stops only at Strengths. A null strength from
 			// ElementAtOrDefault still fails on .Tag, so the index must be in range.
-			mc_ratingTab.ShowPreview( e.DisplayItem as GachaResultStrenghtItem, wStrength, _inventoryBridge.GetStrengthData( wStrength.Tag ) );
+			mc_ratingTab.ShowPreview( e.DisplayItem as GachaResultStrenghtItem, wStrength, _inventoryBridge.GetStrengthData( wStrength.Tag.ToString() ) );
 		}
 
 		private void OnChampionStatsChanged( object sender, EventArgs e )

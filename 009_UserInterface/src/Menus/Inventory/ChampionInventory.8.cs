@@ -130,32 +130,32 @@ namespace UserInterface.Menus.Inventory
 					return this.tf_championCount;
 				case 48:
 					return this.IsDataUpToDate;
-				// Cases 49 to 60 read through base. That calls the menu base's own member
-				// directly, so an override or a same-named member in this class is not used.
+				// Cases 49 to 60 are the members the other pieces of this class declare (filters, the
+				// champion list and selection, the rating, the current tab, the gear tab).
 				case 49:
-					return base.Filter;
+					return this.Filter;
 				case 50:
-					return base.GridFilter;
+					return this.GridFilter;
 				case 51:
-					return base.Champions;
+					return this.Champions;
 				case 52:
-					return base.SelectedChampion;
+					return this.SelectedChampion;
 				case 53:
-					return base.SelectedChampionUniqueID;
+					return this.SelectedChampionUniqueID;
 				case 54:
-					return base.UserVote;
+					return this.UserVote;
 				case 55:
-					return base.Rating;
+					return this.Rating;
 				case 56:
-					return base.CurrentTab;
+					return this.CurrentTab;
 				case 57:
-					return base.BackgroundVFXPath;
+					return this.BackgroundVFXPath;
 				case 58:
-					return base.TabGear;
+					return this.TabGear;
 				case 59:
-					return base.GearTabButton;
+					return this.GearTabButton;
 				case 60:
-					return base.ListChampions;
+					return this.ListChampions;
 				// A token with no case throws FastAccessException instead of returning null. Null
 				// stays a real field value, not a sign of a bad token.
 				default:

@@ -396,7 +396,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                     PlayCompleteAnimation();
                     break;
                 case UserInterfaceRequestResponse.RequestStatus.Timeout:
-                    rootManager.TimeoutAlert(false, timeoutHandled: obj.TimeoutHandled);
+                    rootManager.TimeoutAlert(false, isTimeoutHandled: obj.TimeoutHandled);
                     break;
                 default:
                     rootManager.UnknownAlert(false, obj.ErrorMessage);

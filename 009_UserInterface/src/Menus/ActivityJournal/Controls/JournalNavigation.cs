@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using UserInterface.Components.Attributes;
 
 using Ixtarex.Engine.UI.Controls;
 using UserInterface.Config;
@@ -143,10 +145,9 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             // avoid playing two.
             tabBtn.SfxTouchEnd = null;
             tabBtn.IsSelected = (list_tabs.SelectedIndex == e.ItemIndex);
-            QuestBridge questBridge = Root.GetBridge<QuestBridge>();
             // ElementAtOrDefault returns the enum default for an index past the end instead of
             // throwing, so a stale index still gets a label.
-            tabBtn.LabelID = questBridge.GetCategoryTitleStrId(ActiveTabs.ElementAtOrDefault(e.ItemIndex));
+            tabBtn.LabelID = typeof(JournalTab).GetField(ActiveTabs.ElementAtOrDefault(e.ItemIndex).ToString()).GetCustomAttribute<StringAttribute>()?.id;
         }
 
         /// <summary>
@@ -228,7 +229,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
                 list_tabs.ItemCount = ActiveTabs.Count;
             }
 
-            RootManager root = Root;
+            var root = Root;
             if (root != null)
             {
                 foreach (UserInterface.Controls.CommonButtons.CommonTabButton btn in list_tabs.GetAllDisplayItems())

@@ -599,7 +599,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 				}
 				case UserInterfaceRequestResponse.RequestStatus.Timeout:
 				{
-					Root.TimeoutAlert(timeOutHandled: obj.TimeoutHandled);
+					Root.TimeoutAlert(isTimeoutHandled: obj.TimeoutHandled);
 					break;
 				}
 

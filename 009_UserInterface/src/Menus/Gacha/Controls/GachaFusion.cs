@@ -870,7 +870,7 @@ namespace UserInterface.Menus.Gacha.Controls
             // The list count was set from this hero's Strengths.Count, so the index refers to one
             // of its strengths.
             item.Strength = _selectedChampion.Strengths.ElementAtOrDefault(e.ItemIndex);
-            item.StrengthData = inventoryBridge.GetStrengthData(item.Strength.Tag);
+            item.StrengthData = inventoryBridge.GetStrengthData(item.Strength.Tag.ToString());
 
             item.RefreshDisplay(Root);
         }
@@ -882,7 +882,7 @@ namespace UserInterface.Menus.Gacha.Controls
             {
                 item.IsSelected = true;
 
-                var sData = Root.GetBridge<InventoryBridge>().GetStrengthData(item.Strength.Tag);
+                var sData = Root.GetBridge<InventoryBridge>().GetStrengthData(item.Strength.Tag.ToString());
                 mc_strengthPreview.IsSkill = false;
                 mc_strengthPreview.Icon = item.Strength.IconImagePath;
                 mc_strengthPreview.IconColor = HeroStrength.QualityColors[item.Strength.Quality];

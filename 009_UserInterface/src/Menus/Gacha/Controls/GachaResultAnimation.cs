@@ -395,7 +395,7 @@ namespace UserInterface.Menus.Gacha.Controls
 			item.Strength = ChampionVO.Strengths.ElementAtOrDefault(itemIndex);
 			// The strength here must be non-null. The index always comes from ItemCount, which
 			// RefreshData sets from the same Strengths collection.
-			item.StrengthData = Root.GetBridge<InventoryBridge>().GetStrengthData(item.Strength.Tag);
+			item.StrengthData = Root.GetBridge<InventoryBridge>().GetStrengthData(item.Strength.Tag.ToString());
 			item.RefreshDisplay(Root, true);
 			// Each strength item starts its own animation 1635 ms after creation, 65 ms apart. The
 			// third item (index 2) starts at 1765 ms.
@@ -703,7 +703,7 @@ namespace UserInterface.Menus.Gacha.Controls
 				mc_skillPreview.IsSkill = false;
 				mc_skillPreview.Icon = strength.IconImagePath;
 				mc_skillPreview.IconColor = Game.HeroStrength.QualityColors[strength.Quality];
-				var data = Root.GetBridge<InventoryBridge>().GetStrengthData(strength.Tag);
+				var data = Root.GetBridge<InventoryBridge>().GetStrengthData(strength.Tag.ToString());
 
 				// Display adjective
 				if (data?.UseAdjective == true && (int)strength.Quality >= (int)data.MinShownQualityType)
