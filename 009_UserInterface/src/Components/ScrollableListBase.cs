@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
+using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 
@@ -212,6 +213,16 @@ namespace UserInterface.Components
 			float touchKineticsCoefficient = 0.1f, float mouseWheelKineticsCoefficient = 0.1f, float easeCoefficient = 0.75f,
 			float elasticBoundsDistance = 20f)
 			: this(new ListSettings(ListSettings.CreateStrategy(strategy), itemType, viewBounds, listBounds, itemScale, indexIncrements,
+				columnSpacing, rowSpacing, manualScroll, touchKineticsCoefficient, mouseWheelKineticsCoefficient, easeCoefficient, elasticBoundsDistance))
+		{
+		}
+
+		/// <summary>A list laid out by a strategy of the caller's own (not one of ListStrategies).</summary>
+		public ScrollableListBase(IListStrategy strategy, Type itemType, Rectangle viewBounds, Rectangle? listBounds = null,
+			float itemScale = 1f, int indexIncrements = 1, float columnSpacing = 0f, float rowSpacing = 0f, bool manualScroll = false,
+			float touchKineticsCoefficient = 0.1f, float mouseWheelKineticsCoefficient = 0.1f, float easeCoefficient = 0.75f,
+			float elasticBoundsDistance = 20f)
+			: this(new ListSettings(strategy, itemType, viewBounds, listBounds, itemScale, indexIncrements,
 				columnSpacing, rowSpacing, manualScroll, touchKineticsCoefficient, mouseWheelKineticsCoefficient, easeCoefficient, elasticBoundsDistance))
 		{
 		}

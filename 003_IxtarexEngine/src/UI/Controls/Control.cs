@@ -47,8 +47,8 @@ namespace Ixtarex.Engine.UI.Controls
 		/// </summary>
 		public Rectangle AnchorBounds { get; set; }
 
-		public VAnchorType VAnchor { get; protected set; }
-		public HAnchorType HAnchor { get; protected set; }
+		public VAnchorType VAnchor { get; set; }
+		public HAnchorType HAnchor { get; set; }
 		public float VPadding { get; set; }
 		public float HPadding { get; set; }
 		public bool Shown => Visible;
