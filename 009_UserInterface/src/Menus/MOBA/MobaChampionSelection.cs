@@ -180,8 +180,8 @@ namespace UserInterface.Menus.MOBA
         {
             // Leaving is blocked in Moba and exterminator siege. In those modes the player cannot
             // back out of the match.
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.Pve4PExterminatorSiege ||
-                _multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP ||
+                _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
                 MenuManager.ShowCannotGoBack();
                 return;
@@ -606,15 +606,15 @@ namespace UserInterface.Menus.MOBA
         {
             base.OnPush(sender, e);
             // Moba shows hard and soft currency including Pvp. Other modes show energy instead.
-            FreemiumDisplayType = _multiplayerBridge.MultiplayerGameMode == GameMode.Moba
+            FreemiumDisplayType = _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA
                 ? FreemiumDisplayType.HardCurrency | FreemiumDisplayType.SoftCurrency
                 : FreemiumDisplayType.Energy;
 
-            Currencies = _multiplayerBridge.MultiplayerGameMode == GameMode.Moba
+            Currencies = _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA
                 ? (new[] { "Soft", "Hard", "Pvp" }).ToList()
                 : (new[] { "Soft", "Hard" }).ToList();
 
-            Energies = _multiplayerBridge.MultiplayerGameMode == GameMode.Moba
+            Energies = _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA
                 ? new List<string>()
                 : (new[] { "Energy" }).ToList();
         }
@@ -684,7 +684,7 @@ namespace UserInterface.Menus.MOBA
 
             if (!IsDataUpToDate)
             {
-                if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+                if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
                 {
                     // In co-op the champion list is made shorter, 810 instead of 865, so it ends
                     // above the tab bar at the bottom.
@@ -698,12 +698,12 @@ namespace UserInterface.Menus.MOBA
 
                 RefreshData();
                 RefreshLeaderSkill();
-                Root.ActiveGameMode = RootManager.MenuGameMode.Moba;
+                Root.ActiveGameMode = RootManager.MenuGameMode.MOBA;
 
-                if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+                if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
                 {
                     Root.GetBridge<ChatBridge>().ChatGameMode = ChatGameMode.MOBA;
-                    GameplayBridge.LevelType = LevelType.MobaGame;
+                    GameplayBridge.LevelType = LevelType.Moba;
                     list_tabs.Visible = false;
 
                     var lstPlayerBoost = Root.GetBridge<PlayerProfileBridge>().GetAllBoost();
@@ -732,10 +732,10 @@ namespace UserInterface.Menus.MOBA
                     btn_buff.Visible = (Ixtarex.Engine.GameApplication.Instance.World.CRM?.GetUserComponent<GameCrmComponent>()
                                                         ?.IsThereASubscriptionItemInTheShop() ?? false);
                 }
-                else if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+                else if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
                 {
                     Root.GetBridge<ChatBridge>().ChatGameMode = ChatGameMode.Coop;
-                    GameplayBridge.LevelType = LevelType.CooperativeGame;
+                    GameplayBridge.LevelType = LevelType.Coop;
                     list_tabs.Visible = true;
                 }
 
@@ -767,7 +767,7 @@ namespace UserInterface.Menus.MOBA
                 Root.GetBridge<SoundBridge>().StopVOSFX();
                 _animationBridge.UnspawnCharacterAt(0);
                 _animationBridge.SetCurrentRoom(RoomTypes.MobaChampionSelection, false);
-                _animationBridge.PlayAnimationAt(MorphemeMessage.Winpose, 0);
+                _animationBridge.PlayAnimationAt(MorphemeMessage.Victory, 0);
             }
         }
 
@@ -775,7 +775,7 @@ namespace UserInterface.Menus.MOBA
         {
             // The bar's back and home buttons do nothing in Moba. In other modes they ask for
             // confirmation first.
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
                 return;
             }
@@ -788,7 +788,7 @@ namespace UserInterface.Menus.MOBA
 
         private void OnHomePressed()
         {
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
                 return;
             }
@@ -967,34 +967,34 @@ namespace UserInterface.Menus.MOBA
             item.SfxTouchEnd = "sfx_ui_confirm";
 
             item.UseBitmapBase = true;
-            item.UseMobaStat = _multiplayerBridge.MultiplayerGameMode == GameMode.Moba;
+            item.UseMobaStat = _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA;
             item.MobaIconVisible =
-                _multiplayerBridge.MultiplayerGameMode == GameMode.Moba && vo.IsMOBACompatible;
+                _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA && vo.IsMOBACompatible;
 
             // A co-op champion is greyed out and locked while its cooldown has not elapsed, while
             // a bot uses it, or while its BattleRating is below the event's minimum for the
             // difficulty. With no active event the minimum is null, and the lifted comparison is
             // false, so rating never blocks.
-            item.IsGrayedOut = _multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative &&
+            item.IsGrayedOut = _multiplayerBridge.MultiplayerGameMode == GameMode.COOP &&
                                (vo.CoopNextPossibleUse > Root.Profile.GetServerTime() ||
                                 BotUniqueIDs?.Contains(vo.UniqueID) == true ||
                                 vo.BattleRating <
                                 Root.Profile.GetActiveCOOPBossEvent()?.GetMinBR(_multiplayerBridge.GameClientComponent
                                     .MultiplayerDifficulty));
 
-            item.IsLocked = _multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative &&
+            item.IsLocked = _multiplayerBridge.MultiplayerGameMode == GameMode.COOP &&
                             (vo.CoopNextPossibleUse > Root.Profile.GetServerTime() ||
                              BotUniqueIDs?.Contains(vo.UniqueID) == true ||
                              vo.BattleRating <
                              Root.Profile.GetActiveCOOPBossEvent()?.GetMinBR(_multiplayerBridge.GameClientComponent
                                  .MultiplayerDifficulty));
 
-            item.ShowLeaderSkillIcon = !(_multiplayerBridge.MultiplayerGameMode == GameMode.Moba);
+            item.ShowLeaderSkillIcon = !(_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA);
 
             // This sets IsRep on the shared ChampionVO itself, not on the portrait.
             vo.IsRep = false;
             item.ChampionVO = vo;
-            item.IsLocked = _multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative &&
+            item.IsLocked = _multiplayerBridge.MultiplayerGameMode == GameMode.COOP &&
                             (vo.CoopNextPossibleUse > Root.Profile.GetServerTime() ||
                              BotUniqueIDs?.Contains(vo.UniqueID) == true ||
                              vo.BattleRating <
@@ -1031,7 +1031,7 @@ namespace UserInterface.Menus.MOBA
                 // The ready button stays disabled for a locked or greyed champion.
                 btn_ready.MouseEnabled = !item.IsLocked && !item.IsGrayedOut;
 
-                if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+                if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
                 {
                     // The warning shows when a ready teammate on the same team already fields this
                     // hero in any awakened form.
@@ -1098,7 +1098,7 @@ namespace UserInterface.Menus.MOBA
                 // boss event's entry for the current difficulty.
                 var roomMaxCapacity = 5;
 
-                if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+                if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
                 {
                     // A missing event or difficulty entry gives a capacity of 0, so every invite
                     // is refused as "room full".
@@ -1216,7 +1216,7 @@ namespace UserInterface.Menus.MOBA
 
             var item = e.DisplayItem as MobaChampionPortraitItem;
 
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 // There is no menu for the player's own slot. Empty and bot slots only give a menu
                 // to the room owner on Normal difficulty, so only that host can add, edit or kick
@@ -1290,7 +1290,7 @@ namespace UserInterface.Menus.MOBA
         {
             // In co-op the button toggles between ready and not ready. In Moba it can only
             // confirm.
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 // This throbber stays up until RoomInfoCallback ends "LobbyUpdate".
                 Root.GetControl<Throbber>().TransactionBegin("LobbyUpdate", btn_ready);
@@ -1495,7 +1495,7 @@ namespace UserInterface.Menus.MOBA
                 _isDisplayUpdated = true;
             }
 
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba &&
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA &&
                 _multiplayerBridge.CurrentLobbyState ==
                 GameMatchmakingComponent.MultiplayerLobbyState.ChampionSelection)
             {
@@ -1520,7 +1520,7 @@ namespace UserInterface.Menus.MOBA
             // finalCountdownStarted makes sure later room updates during the launch do not restart
             // it.
             if (_multiplayerBridge.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.Launching && !finalCountdownStarted &&
-                _multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+                _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
                 // The flag makes the RefreshPlayerChampionSelection call just below re-select the
                 // champion the server holds for this player.
@@ -1564,7 +1564,7 @@ namespace UserInterface.Menus.MOBA
 
             RefreshLoadout(list_loadout, _multiplayerBridge.PlayersUserTeam);
 
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 // Returning here also skips the host check and the "LobbyUpdate" throbber end
                 // below. This happens when there is no active boss event or the state has moved
@@ -1680,7 +1680,7 @@ namespace UserInterface.Menus.MOBA
 
         private void RefreshData()
         {
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
                 var multiplayerComponent = Stage.World.GetGlobalComponent<MultiplayerComponent>();
 
@@ -1738,7 +1738,7 @@ namespace UserInterface.Menus.MOBA
                     // equal entries keep their inventory order.
                     Champions = Champions.OrderBy(x => x.IsFreeMobaChampion ? 0 : 1).ThenByDescending(x => x.Star)
                         .ToList();
-                    if (_multiplayerBridge.GameClientComponent.CurrentLobbyType == LobbyType.Friendly)
+                    if (_multiplayerBridge.GameClientComponent.CurrentLobbyType == LobbyType.MobaCustom)
                     {
                         list_loadout.ItemCount = _multiplayerBridge.PlayersUserTeam.Count;
                     }
@@ -1778,7 +1778,7 @@ namespace UserInterface.Menus.MOBA
             list_champions.MaxSelectableItems = 1;
             list_champions.ItemCount = Champions.Count;
             list_champions.IsMute = true; // Do not want sfx when auto-selecting item
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 // The first champion not on cooldown, not held by a bot and meeting the minimum
                 // rating is pre-selected. If there is none, index 0 is selected even though it may
@@ -1816,7 +1816,7 @@ namespace UserInterface.Menus.MOBA
         {
             // Friend availability is only shown in co-op, so only co-op refreshes the friend list
             // on status changes.
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 RefreshFriendData();
             }
@@ -1824,7 +1824,7 @@ namespace UserInterface.Menus.MOBA
 
         private void RefreshDisplay()
         {
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 btn_ready.Y = 1030;
                 btn_ready.AssetBackground.ScaleX = btn_ready.AssetBackground.ScaleY = 0.75f;
@@ -1933,7 +1933,7 @@ namespace UserInterface.Menus.MOBA
 
             // Friendly lobbies grow the loadout to fit the team. Slot counts elsewhere come from
             // RefreshData.
-            if (_multiplayerBridge.GameClientComponent.CurrentLobbyType == LobbyType.Friendly &&
+            if (_multiplayerBridge.GameClientComponent.CurrentLobbyType == LobbyType.MobaCustom &&
                 players.Count > list_loadout.ItemCount)
             {
                 loadout.ClearPlayers();
@@ -1958,7 +1958,7 @@ namespace UserInterface.Menus.MOBA
                         }
 
                         item.PlayerVo = player;
-                        item.ShowLeaderSkillIcon = _multiplayerBridge.MultiplayerGameMode != GameMode.Moba &&
+                        item.ShowLeaderSkillIcon = _multiplayerBridge.MultiplayerGameMode != GameMode.MOBA &&
                                                    player.IsReadyToPlay;
 
                         item.IsLeader = item.ShowLeaderSkillIcon && player.IsReadyToPlay && player.IsSelectedLeader;
@@ -1990,7 +1990,7 @@ namespace UserInterface.Menus.MOBA
                         player.SelectedChampionVo.Level = rng.Next(1, player.SelectedChampionVo.MaxLevel);
                     }
 
-                    if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+                    if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
                     {
                         // Any newly appearing player in co-op ends the "AddBot" throbber started
                         // by AddBotCallback.
@@ -2008,7 +2008,7 @@ namespace UserInterface.Menus.MOBA
 
             // The duplicate warning is recomputed because teammates' ready states may have
             // changed.
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.Moba)
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
             {
                 if (list_champions.SelectedIndex >= 0)
                 {
@@ -2021,7 +2021,7 @@ namespace UserInterface.Menus.MOBA
                     }
                 }
             }
-            else if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative)
+            else if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP)
             {
                 var items = list_friends.GetAllDisplayItems();
                 foreach (var t in items)
@@ -2162,13 +2162,13 @@ namespace UserInterface.Menus.MOBA
                 if (championVo.EquippedOutfit != null)
                 {
                     _animationBridge.SpawnCharacterAt(championVo.HeroID, 0,
-                        MorphemeMessage.Walk03, championVo.EquippedOutfit,
+                        MorphemeMessage.Run, championVo.EquippedOutfit,
                         championVo.Outfit.GetLevel(championVo.Element));
                 }
                 else
                 {
                     _animationBridge.SpawnCharacterAt(championVo.HeroID, 0,
-                        MorphemeMessage.Walk03);
+                        MorphemeMessage.Run);
                 }
 
                 _animationBridge.SetRoomBackground(championVo.UniverseBackgroundPath,
@@ -2189,7 +2189,7 @@ namespace UserInterface.Menus.MOBA
             // This returns true for co-op champions that cannot be picked, using the same tests as
             // the grey-out in ChampionsItemDataHandler. RefreshData sorts those after the pickable
             // ones.
-            return _multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative &&
+            return _multiplayerBridge.MultiplayerGameMode == GameMode.COOP &&
                    (championVO.CoopNextPossibleUse > Root.Profile.GetServerTime() ||
                     BotUniqueIDs?.Contains(championVO.UniqueID) == true ||
                     championVO.BattleRating <
@@ -2213,7 +2213,7 @@ namespace UserInterface.Menus.MOBA
         {
             if (touchEvent.Target == mc_modelHitzone)
             {
-                _animationBridge.PlayAnimationAt(MorphemeMessage.Walk03, 0);
+                _animationBridge.PlayAnimationAt(MorphemeMessage.Run, 0);
             }
         }
 
@@ -2258,7 +2258,7 @@ namespace UserInterface.Menus.MOBA
         {
             // Only co-op follows owner changes here. The layout is redone because host and guest
             // buttons sit in different places.
-            if (_multiplayerBridge.MultiplayerGameMode == GameMode.PvE4PCooperative &&
+            if (_multiplayerBridge.MultiplayerGameMode == GameMode.COOP &&
                 _multiplayerBridge.CurrentRoom.OwnerId != (string) e.RoomOwner)
             {
                 _multiplayerBridge.CurrentRoom.OwnerId = (string) e.RoomOwner;

@@ -584,7 +584,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 		{
 			RootManager root = (RootManager)this.Stage.GetChildByName(Global.RootName);
 
-			root.GetControl<GenericAlert>().Alert(str_title: "COMING SOON", str_text: "", str_btnOk: "menu.common_btn_ok", str_btnCancel: "menu.common_btn_cancel", fnc_onClosed: null, noButton: false);
+			root.GetControl<GenericAlert>().Alert("", "COMING SOON", "menu.common_btn_ok", "menu.common_btn_cancel", null);
 		}
 
 		protected virtual void DropInfoBtnTouchEndHandler(object sender, TouchEventArgs touchEvent)
