@@ -12,6 +12,17 @@ namespace Game
 {
 	public partial class PlayerProfileComponent
 	{
+		/// <summary>
+		/// The hero a friend lends, as last read from the friend's profile (null: none read or none lent).
+		/// </summary>
+		public HeroDef GetChampionLending(string friendFedId)
+		{
+			HeroDef hero = null;
+			if (friendFedId != null)
+				championLendings.TryGetValue(friendFedId, out hero);
+			return hero;
+		}
+
 		public class ChangePlayerNameResponse : TransactionResponse<ChangePlayerNameResponse.ResultStatus>
 		{
 			public enum ResultStatus

@@ -364,14 +364,15 @@ namespace UserInterface.Bridges.PlayerProfile
 
 		/// <summary>
 		/// Gives a champion its skills, by HUD position (the first skill the data gives each), at
-		/// the levels its definition reached; the valid ones are the named skills.
+		/// the levels its definition reached (the given one, as a friend's lent champion's; else the
+		/// player's); the valid ones are the named skills.
 		/// </summary>
-		public void FillChampionSkillVO(ChampionVO champion)
+		public void FillChampionSkillVO(ChampionVO champion, HeroDef def = null)
 		{
 			HeroData data = champion?.HeroID == null ? null : GameDataBase.GetHeroData(champion.HeroID);
 			if (data == null)
 				return;
-			HeroDef def = GetChampionDef(champion);
+			def = def ?? GetChampionDef(champion);
 			var skills = new Dictionary<int, SkillVO>();
 			foreach (var position in data.Skills)
 			{

@@ -11,7 +11,7 @@ namespace UserInterface.Bridges.LiveOps.VO
 	/// </summary>
 	public class DungeonEventVO : VariableObject
 	{
-		public ActivityJournalType Type{ get;set; } = ActivityJournalType.DAILY_DUNGEON;
+		public ActivityJournalType Type{ get;set; } = ActivityJournalType.DailyElementalDungeon;
 		public string NameStrId { get;set; }
 		public string ImagePath { get;set; }
 		public uint TextColor { get;set; }

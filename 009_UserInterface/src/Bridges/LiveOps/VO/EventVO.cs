@@ -31,8 +31,8 @@ namespace UserInterface.Bridges.LiveOps.VO
 
 			Type = info.Type;
 
-			// Ids are built from the enum name. For example, GUARDIAN gives
-			// "menu.journal_event_title_GUARDIAN" and "./liveOps/events/event_img_GUARDIAN.png".
+			// Ids are built from the enum name. For example, ChampionEvent gives
+			// "menu.journal_event_title_ChampionEvent" and "./liveOps/events/event_img_ChampionEvent.png".
 			LabelStrId = "menu.journal_event_label_new";
 			TitleStrId = "menu.journal_event_title_" + info.Type;
 			NameStrId = "menu.journal_event_name_" + info.Type;
@@ -46,28 +46,22 @@ namespace UserInterface.Bridges.LiveOps.VO
 			switch(Type)
 			{
 				// TextColor stays 0 here, and GetCurrentEvent sets it from the dungeon.
-				case ActivityJournalType.CHAMPION_EVENT:
+				case ActivityJournalType.ChampionEvent:
 					Redirection = "menu_dungeon_champion";				
 					break;
-				case ActivityJournalType.GUARDIAN:
-				case ActivityJournalType.ASSAULT:
-				case ActivityJournalType.TRAVOLTA:
-					Redirection = "menu_soloModes";
-					TextColor = 0xFFBE4E;
-					break;
-				case ActivityJournalType.MOBA_OPEN:
-				case ActivityJournalType.MOBA_BETA:
+				case ActivityJournalType.MOBAOpen:
+				case ActivityJournalType.MOBAAlwaysActive:
 					ImagePath = "./liveOps/events/event_img_MOBAOpen" + locCode + ".png";
 					Redirection = "menu_mobaLobby";
 					TextColor = TextColors.BossDungeonWater;
 					break;
-				case ActivityJournalType.MOBA:
-				case ActivityJournalType.MOBA_CLOSED:
+				case ActivityJournalType.MOBAInMaintenance:
+				case ActivityJournalType.MOBAClosed:
 					ImagePath = "./liveOps/events/event_img_MOBAInMaintenance" + locCode + ".png";
 					Redirection = "menu_mobaLobby";
 					TextColor = TextColors.BossDungeonWater;
 					break;
-				case ActivityJournalType.STARTER_PACK:
+				case ActivityJournalType.StarterPack:
 					Redirection = "menu_starterPack";
 					TextColor = 0xFF731F;
 					LabelStrId = "menu.journal_event_label_starterpack";
