@@ -27,7 +27,7 @@ namespace Game
 		/// <summary>
 		/// The end of a fight, shown by the HUD's result screen.
 		/// </summary>
-		public class ResultScreenEventArgs : EventArgs
+		public partial class ResultScreenEventArgs : EventArgs
 		{
 			public enum Result
 			{

@@ -256,7 +256,17 @@ namespace Game
 		/// </summary>
 		public MissionResult.Status? ShownResult { get; private set; }
 
-		public void ShowResultScreen(MissionResult.Status status, bool playAnimation) => ShownResult = status;
+		public void ShowResultScreen(MissionResult.Status status, bool playAnimation)
+		{
+			ShownResult = status;
+			ShowResultScreenEvent?.Invoke(this, new ResultScreenEventArgs
+			{
+				GameResult = status == MissionResult.Status.Success ? ResultScreenEventArgs.Result.VICTORY : ResultScreenEventArgs.Result.DEFEAT,
+				MissionStatus = status,
+				IsTimeout = status == MissionResult.Status.Timeout,
+				PlayAnimation = playAnimation,
+			});
+		}
 
 		/// <summary>
 		/// The player tapped a feature of the hub (a building's id or a url).

@@ -135,12 +135,12 @@ namespace UserInterface.Menus.HUD
             mc_talentSelection.Show();
             // Talent items become touch targets while the selection is shown.
             // OnTalentSelectionClosed unregisters the same items, and the two must stay paired.
-            mc_talentSelection.TalentItems.GetAllDisplayItems().ToList().ForEach(x => RegisterTouchMapTarget(x , false));
+            mc_talentSelection.TalentItems.GetAllDisplayItems().OfType<InteractiveObject>().ToList().ForEach(x => RegisterTouchMapTarget(x , false));
         }
 
         private void OnTalentSelectionClosed()
         {
-            mc_talentSelection.TalentItems.GetAllDisplayItems().ToList().ForEach(x => UnregisterTouchMapTarget(x));
+            mc_talentSelection.TalentItems.GetAllDisplayItems().OfType<InteractiveObject>().ToList().ForEach(x => UnregisterTouchMapTarget(x));
         }
 
         private void MoveTouchBeginHandler(object sender, TouchEventArgs touchEvent)

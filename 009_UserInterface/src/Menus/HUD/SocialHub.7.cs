@@ -195,7 +195,7 @@ namespace UserInterface.Menus.HUD
 					RedirectionType.RoadmapGoal,
 					difficulty: null,
 					achievementDefinition: null,
-					needsCompleted: IsCompleteState,
+					needsCompleted: IsCompleteState ?? false,
 					stage: btn_roadmap.PhaseIndex + 1,
 					substage: btn_roadmap.MilestoneIndex + 1,
 					shouldSetStates: true
