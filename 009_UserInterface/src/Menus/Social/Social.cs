@@ -35,6 +35,7 @@ using UserInterface.Menus.Help;
 using UserInterface.Menus.Inbox;
 using UserInterface.Menus.Social.Controls;
 using UserInterface.Utilities;
+using UserInterface.Menus.Quest.Controls;
 
 namespace UserInterface.Menus.Social
 {

@@ -9,6 +9,8 @@ using UserInterface.Components;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Assets;
 using UserInterface.Utilities;
+using UserInterface.Controls.Social;
+using Ixtarex.Engine;
 
 namespace UserInterface.Menus.MOBA.Controls
 {
