@@ -13,6 +13,20 @@ namespace Game
 	public partial class PlayerProfileComponent
 	{
 		/// <summary>
+		/// Reads the heroes' votes again from the server; the answer goes to callback.
+		/// </summary>
+		public void RefreshHeroesVote(Action<RefreshHeroesVoteResult> callback)
+		{
+			MoreAsync.FireAndForgetTask(RefreshHeroesVoteAndTell(callback));
+		}
+
+		private async Task RefreshHeroesVoteAndTell(Action<RefreshHeroesVoteResult> callback)
+		{
+			RefreshHeroesVoteResult result = await RefreshHeroesVoteRequest(World.CancellationToken);
+			callback?.Invoke(result);
+		}
+
+		/// <summary>
 		/// The hero a friend lends, as last read from the friend's profile (null: none read or none lent).
 		/// </summary>
 		public HeroDef GetChampionLending(string friendFedId)

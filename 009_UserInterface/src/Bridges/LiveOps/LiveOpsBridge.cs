@@ -425,7 +425,7 @@ namespace UserInterface.Bridges.LiveOps
 
 		 // A champion event replaces the type-based ids, image and color with those of its
 		 // dungeon. For example, dungeon name Fire gives "menu.journal_event_title_Fire".
-		 if(evnt.Type == ActivityJournalType.CHAMPION_EVENT)
+		 if(evnt.Type == ActivityJournalType.ChampionEvent)
 			{
 				var dungeon =  Stage.World.GetGlobalComponent<MissionComponent>().GetChampionEvent(currentEvent.DailyDungeon.ToString());
 				evnt.TitleStrId = "menu.journal_event_title_" + dungeon.DungeonName;
