@@ -416,7 +416,7 @@ namespace UserInterface.Managers
 			Stage.World.TemporaryCache.SetData(key, value);
 		}
 
-		public void CloseAlertPopup(bool isSystemAlert) {
+		public void CloseAlertPopup(bool isSystemAlert = false) {
 			var sound = this.GetBridge<SoundBridge>();
 			sound?.PlaySFX("sfx_ui_back");
 

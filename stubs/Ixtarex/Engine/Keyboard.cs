@@ -45,6 +45,7 @@ namespace Ixtarex.Engine
 			NUM5,
 			SPACE,
 			TAB,
+			ESCAPE,
 		}
 
 		readonly HashSet<Key> down = new HashSet<Key>();

@@ -396,7 +396,7 @@ namespace UserInterface.Menus.HUD
                 // action skip transition
                 InputBindingHelper.BindKey(btn_skipTransition, Keyboard.Key.ESCAPE, null);
 
-                InputBindingHelper.BindKey(btn_skipTransition, InputSource.BUTTON_B, null);
+                InputBindingHelper.BindKey(btn_skipTransition, InputSource.B, null);
 
                 //action bind for auto battle
                 InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetKey(KBFUNC.AUTOPLAY), null);

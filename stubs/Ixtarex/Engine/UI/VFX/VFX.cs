@@ -20,5 +20,11 @@ namespace Ixtarex.Engine.UI.VFX
 		{
 			FileName = fileName;
 		}
+
+		// An effect on a 3D object already loaded from its file.
+		public VFX(GameObject gameObject, string fileName) : this(fileName)
+		{
+			GameObject = gameObject;
+		}
 	}
 }
