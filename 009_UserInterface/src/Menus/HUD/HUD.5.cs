@@ -778,7 +778,7 @@ namespace UserInterface.Menus.HUD
 
                 if (HasBeenPaused && Root != null)
                 {
-                    Root.CloseAlertPopup();
+                    Root.CloseAlertPopup(false);
                 }
             }
 

@@ -329,7 +329,7 @@ namespace UserInterface.Menus.HUD
                 {
                     // The rewards for the last shop item come first. Ad rewards are used only when
                     // none are found. The lookup can return null, which is handled below.
-                    List<RewardVO> list = _shopBridge.GetRewardsByShopId(bridge.Profile.LastItemId);
+                    List<RewardVO> list = _shopBridge.GetRewardsByShopId(bridge.Profile.LastItemId, true);
                     if (list != null && (list.Count > 0))
                     {
                         base.MenuStack.Push(typeof(Rewards), new RewardsParams(list));

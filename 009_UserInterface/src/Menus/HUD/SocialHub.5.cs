@@ -644,7 +644,7 @@ namespace UserInterface.Menus.HUD
                 if (clanComponent.HasClan)
                 {
                     clanComponent.GetPendingRequest(clanComponent.Clan.Id, GetPendingRequestCallBack, false);
-                    clanComponent.GetSentPendingRequest(clanComponent.Clan.Id);
+                    clanComponent.GetSentPendingRequest(clanComponent.Clan.Id, null);
                 }
 
                 // The sources are checked in order, and each later one is consulted only while the
