@@ -790,7 +790,7 @@ namespace UserInterface.Menus.Coop
                 Root.Profile.CoopCurrencyReceivedThisEvent.ForEach(x =>
                 {
                     if (x.Value.ContainsKey(diffStr))
-                        totalCurrencyRewards.Add(new CurrencyReward(x.Key, x.Value[diffStr], Tracking.IncomeSource.COOP_REWARD));
+                        totalCurrencyRewards.Add(new CurrencyReward(x.Key, x.Value[diffStr], Game.Tracking.IncomeSource.COOP));
                 });
             }
 

@@ -176,7 +176,7 @@ namespace UserInterface.Menus.Guild
                 X = 1705f,
                 Y = 1060f
             }; 
-			btn_sort.Textfield.Filters = TextColors.BasicShadow;
+			btn_sort.Textfield.Filters = Config.TextColors.BasicShadow;
 			btn_sort.ScaleX = btn_sort.ScaleY = 0.8f;
 			btn_sort.LabelID = "guild.sort_br";
 			btn_sort.SfxTouchEnd = "sfx_ui_tabs";
@@ -1258,7 +1258,7 @@ namespace UserInterface.Menus.Guild
 				return;
 			}
 			// Only an OK answer leaves the guild; cancel or a null answer does nothing.
-			if (args != null && args.Action == Ixtarex.Engine.UI.Controls.Action.ActionOk)
+			if (args != null && args.Action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				Root.GetControl<Throbber>().TransactionBegin("LeaveGuild", mc_mainTab.LeaveButton, true);
 				guildComponent.LeaveClan(LeaveGuildCallBack);

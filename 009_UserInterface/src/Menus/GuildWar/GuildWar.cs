@@ -596,7 +596,7 @@ namespace UserInterface.Menus.GuildWar
 
 			// The league icon is chosen from the score and rank. A missing bridge or info leaves
 			// the icon unloaded.
-			var info = Root.GetBridge<MultiplayerBridge>()?.GetEventInfoByPoints(RewardsScore, CurrentRank, PlayerProfileComponent.EventType.GW);
+			var info = Root.GetBridge<MultiplayerBridge>()?.GetEventInfoByPoints(RewardsScore, CurrentRank, PlayerProfileComponent.EventType.Guildwar);
 			LoadLeagueIcon(info?.LeagueImagePath);
 
 			var bridge = Root.GetBridge<AsyncPVPBridge>();

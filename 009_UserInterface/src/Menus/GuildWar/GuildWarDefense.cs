@@ -400,7 +400,7 @@ namespace UserInterface.Menus.GuildWar {
                 case RequestStatus.Timeout:
                     Root.TimeoutAlert(false, null, null, response.TimeoutHandled);
                     break;
-                case RequestStatus.ErrorCode:
+                case RequestStatus.Failure:
                     Root.UnknownAlert(false, response.SubStatus.ToString());
                     break;
                 default:

@@ -444,8 +444,8 @@ namespace UserInterface.Menus.Arena.Controls
 			tf_rivalLevel.Text = LocalizationManager.FromStringID("menu.common_level_lower") + " " + RivalVO.Level;
 			// Rewards must hold at least two entries or indexing throws; entries after the second
 			// are ignored.
-			mc_firstReward.ImagePath = PlayerProfile.CurrencyData.GetCurrencyIconPath(RivalVO.Rewards[0].Id);
-			mc_secondReward.ImagePath = PlayerProfile.CurrencyData.GetCurrencyIconPath(RivalVO.Rewards[1].Id);
+			mc_firstReward.ImagePath = Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath(RivalVO.Rewards[0].Id);
+			mc_secondReward.ImagePath = Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath(RivalVO.Rewards[1].Id);
 			tf_firstReward.Text = RivalVO.Rewards[0].Amount.ToString();
 			tf_secondReward.Text = RivalVO.Rewards[1].Amount.ToString();
 		}
