@@ -90,6 +90,18 @@ namespace UserInterface.Bridges.Gameplay
 			return Profile?.IsLevelTypeUnlocked(levelType) ?? false;
 		}
 
+		/// <summary>
+		/// Whether the player can go into a mode now: unlocked, and for the MOBA also opened by the
+		/// live ops (enabled or always active).
+		/// </summary>
+		public bool IsModeAvailable(LevelType levelType)
+		{
+			if (!IsModeUnlocked(levelType))
+				return false;
+			GameCrmComponent crm = Stage.World.GetGlobalComponent<GameCrmComponent>();
+			return levelType != LevelType.Moba || (crm != null && (crm.IsMobaEnabled() || crm.IsMobaAlwaysActive()));
+		}
+
 		public bool IsMissionCompleted(LevelType levelType, string scenarioId, string missionId, Difficulty difficulty)
 		{
 			return Profile?.IsMissionCompleted(levelType, scenarioId, missionId, difficulty) ?? false;

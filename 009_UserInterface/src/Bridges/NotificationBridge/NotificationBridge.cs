@@ -141,11 +141,11 @@ namespace UserInterface.Bridges.NotificationBridge
 			var gameMode = (LevelType)GetNotificationVariable<int>(notification.Variables);
 			switch (gameMode)
 			{
-				case LevelType.Adventure:
+				case LevelType.Mission:
 					Root.MenuStack.Push(typeof(SoloModes));
 					Root.MenuStack.Push(typeof(Adventure));
 					break;
-				case LevelType.Boss:
+				case LevelType.Dungeon:
 					Root.MenuStack.Push(typeof(SoloModes));
 					Root.MenuStack.Push(typeof(BossDungeon));
 					break;
@@ -178,7 +178,7 @@ namespace UserInterface.Bridges.NotificationBridge
 					Root.MenuStack.Push(typeof(MobaModeSelection));
 					Root.MenuStack.Push(typeof(GuildWarHub));
 					break;
-				case LevelType.COOP:
+				case LevelType.Coop:
 					Root.MenuStack.Push(typeof(SoloModes));
 					Root.MenuStack.Push(typeof(CoopMain));
 					break;
