@@ -434,7 +434,7 @@ namespace UserInterface.Menus.GuildWar
 					}
 					else
 					{
-						base.Root.UnknownAlert(send: false, response.SubStatus.ToString());
+						base.Root.UnknownAlert(isTransaction: false, response.SubStatus.ToString());
 					}
 					break;
 				case UserInterfaceRequestResponse.RequestStatus.Timeout:

@@ -710,7 +710,7 @@ namespace UserInterface.Menus.GuildWar
 						break;
 
 					default:
-						root?.UnknownAlert(hideCancelX: false, subStatus: result.SubStatus.ToString());
+						root?.UnknownAlert(isTransaction: false, debugMsg: result.SubStatus.ToString());
 						break;
 				}
 			}
