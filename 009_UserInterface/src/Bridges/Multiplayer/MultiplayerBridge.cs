@@ -29,6 +29,11 @@ namespace UserInterface.Bridges.Multiplayer
 
 		public bool IsLaunchingGame => CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.Launching;
 
+		/// <summary>
+		/// The world's matchmaking, whose lobby events the lobby screens listen to.
+		/// </summary>
+		public GameMatchmakingComponent GameMatchmakingComponent => Stage.World.GetGlobalComponent<GameMatchmakingComponent>();
+
 		public MultiplayerBridge(RootManager root) : base(root)
 		{
 			GameMatchmakingComponent matchmaking = Stage.World.GetGlobalComponent<GameMatchmakingComponent>();
