@@ -700,7 +700,7 @@ namespace UserInterface.Menus.Coop
         /// </summary>
         private void RefreshStrategyData()
         {
-            int itemOffsetY = 0;
+            float itemOffsetY = 0;
             mc_strategiesScrollPane.Content.RemoveAllChildren();
 
             for (int i = 0; i < CoopEvent.BossWeeklyStrategyStringId.Count; i++)

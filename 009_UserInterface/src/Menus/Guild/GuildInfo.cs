@@ -414,7 +414,7 @@ namespace UserInterface.Menus.Guild
 			{
 				Root.GetControl<Throbber>().TransactionBegin("PendingRequestsData", null, true);
                 guildComponent.GetPendingRequest(guildComponent.Clan.Id, RequestCallBack);
-				guildComponent.GetSentPendingRequest(guildComponent.Clan.Id);
+				guildComponent.GetSentPendingRequest(guildComponent.Clan.Id, null);
 			}
 		}
 

@@ -362,7 +362,7 @@ namespace UserInterface.Menus.GuildWar
 			if (touchEvent.Target != mc_modelHitzone) return;
 
 			Stage.World.SceneComponents.GetChildByName("UI").GetComponent<Game.HudGamepadComponent>()
-				.ScreenTouch(touchEvent.StagePos / Stage.StageSize);
+				.ScreenTouch(touchEvent.StagePos / Stage.StageSize, true);
 		}
 		#endregion
 
