@@ -54,6 +54,15 @@ namespace UserInterface.Bridges.PlayerProfile
 		}
 
 		/// <summary>
+		/// A champion the player may not own, at a (zero-based) star and level.
+		/// </summary>
+		public ChampionVO GetPreviewChampion(string heroId, int star, int level)
+		{
+			HeroData data = GameDataBase.GetHeroData(heroId);
+			return data == null ? null : new ChampionVO(data, GameDataBase.MakeHeroDef(heroId, star, level), Root);
+		}
+
+		/// <summary>
 		/// The owned champions that pass the filter (all of them without one), unsorted.
 		/// </summary>
 		public List<HeroDef> GetUnsortedInventoryDef(ChampionFilter filter = null)
@@ -125,6 +134,15 @@ namespace UserInterface.Bridges.PlayerProfile
 		{
 			GearInstance gear = Profile?.GetGear(uniqueId);
 			return gear == null ? null : new GearVO(gear);
+		}
+
+		/// <summary>
+		/// A piece by its unique id, when the filter shows it (any filter: null).
+		/// </summary>
+		public GearVO GetGearFromUniqueID(int uniqueId, GearFilter filter)
+		{
+			GearInstance gear = Profile?.GetGear(uniqueId);
+			return gear == null || !Matches(gear, filter) ? null : new GearVO(gear);
 		}
 
 		private GearDataComponent GearData => Stage.World.GetGlobalComponent<GearDataComponent>();
@@ -405,6 +423,327 @@ namespace UserInterface.Bridges.PlayerProfile
 		public GearVO GetPreviewGear(GearReward reward)
 		{
 			return GetPreviewGear(reward.GearSet, reward.SlotIndex, reward.Star, reward.Rarity, reward.MainStatsType);
+		}
+
+		public int GetChampionMaxInventory()
+		{
+			return Profile?.MaxHeroes ?? 0;
+		}
+
+		public int GetGearCapacity()
+		{
+			return GetGearMaxInventory();
+		}
+
+		/// <summary>
+		/// Where a piece stands in the filtered, sorted list; -1 when the filter hides it.
+		/// </summary>
+		public int GetGearIndexByUniqueID(int gearUID, GearFilter filter)
+		{
+			return GetSortedGear(filter).FindIndex(x => x.Instance == gearUID);
+		}
+
+		public string GetGearSetTypeDescription(GearSetData.Type type)
+		{
+			return LocalizationManager.FromStringID("gear.gear_set_" + type);
+		}
+
+		/// <summary>
+		/// The piece a champion wears in a (zero-based) slot; null when the slot is empty.
+		/// </summary>
+		public GearVO GetEquippedGear(int heroUID, int slotIndex)
+		{
+			HeroDef hero = Profile?.GetHero(heroUID);
+			if (hero == null || slotIndex < 0 || slotIndex >= hero.GearUIDs.Count || hero.GearUIDs[slotIndex] < 0)
+				return null;
+			return GetGearFromUniqueID(hero.GearUIDs[slotIndex]);
+		}
+
+		public GearVO GetEquippedGear(ChampionVO champion, int slotIndex)
+		{
+			return champion == null ? null : GetEquippedGear(champion.UniqueID, slotIndex);
+		}
+
+		/// <summary>
+		/// What taking a piece off a champion costs (the gear table's unequip prices by star).
+		/// </summary>
+		public KeyValuePair<string, int> GetGearUnequipCost(GearVO gear)
+		{
+			return gear == null || GearData == null ? new KeyValuePair<string, int>(Currency.Type.Soft.ToString(), 0)
+				: GearData.GetUnequipPrice(gear.Star, Profile);
+		}
+
+		public KeyValuePair<string, int> GetGearUnequipCost(int gearUID)
+		{
+			return GetGearUnequipCost(GetGearFromUniqueID(gearUID));
+		}
+
+		public void EquipGear(int gearUID, int heroUID, Action<UserInterfaceRequestResponse> callback)
+		{
+			Profile.EquipGear(gearUID, heroUID, callback);
+		}
+
+		/// <summary>
+		/// Takes a piece off a champion, paying its unequip price.
+		/// </summary>
+		public void UnequipGear(int gearUID, int heroUID, Action<UserInterfaceRequestResponseUnequipGearStatus> callback)
+		{
+			Profile.UnequipGear(gearUID, heroUID, false, callback);
+		}
+
+		/// <summary>
+		/// The set effects a champion's gear turns on (an effect once per full set of its pieces).
+		/// </summary>
+		public List<GearSetEffect> GetChampionActiveGearSetEffects(int heroUID)
+		{
+			return Profile?.GetChampionActivatedGearSetEffects(heroUID).Values.SelectMany(x => x).ToList() ?? new List<GearSetEffect>();
+		}
+
+		/// <summary>
+		/// Whether a piece on no champion fits one of the champion's empty slots.
+		/// </summary>
+		public bool HasAvailableGears(ChampionVO champion)
+		{
+			HeroDef hero = champion == null ? null : Profile?.GetHero(champion.UniqueID);
+			if (hero == null)
+				return false;
+			var empty = Enumerable.Range(0, hero.GearUIDs.Count).Where(x => hero.GearUIDs[x] < 0).ToList();
+			return Profile.Gear.Any(x => x.IsUnassigned() && empty.Contains(x.SlotIndex));
+		}
+
+		/// <summary>
+		/// Opening a slot clears the new marks of the pieces that fit it.
+		/// </summary>
+		public void ClearNewGearInfos(int slotIndex)
+		{
+			foreach (GearInstance gear in Profile?.Gear ?? new List<GearInstance>())
+			{
+				if (gear.SlotIndex == slotIndex)
+					gear.IsNew = false;
+			}
+		}
+
+		public bool HasAnyNewChampions()
+		{
+			return Profile?.Heroes.Any(x => x.IsNew) ?? false;
+		}
+
+		/// <summary>
+		/// Leaving the inventory clears the new marks of the champions.
+		/// </summary>
+		public void RemoveAllNewTags()
+		{
+			foreach (HeroDef hero in Profile?.Heroes ?? new List<HeroDef>())
+				hero.IsNew = false;
+		}
+
+		public bool HasAnyCoopAvailableChampion(Difficulty difficulty)
+		{
+			return Profile?.HasAnyCoopAvailableChampion(difficulty) ?? false;
+		}
+
+		/// <summary>
+		/// The champion the awakening makes of this one (itself when it cannot awaken).
+		/// </summary>
+		public ChampionVO GetAwakenedChampion(int heroUID)
+		{
+			HeroDef hero = Profile?.GetHero(heroUID) == null ? null : Profile.GetAwakenedHeroDef(heroUID);
+			return hero == null ? null : CreateChampionVO(null, hero);
+		}
+
+		public ChampionVO GetAwakenedChampion(ChampionVO champion)
+		{
+			return champion == null ? null : GetAwakenedChampion(champion.UniqueID);
+		}
+
+		/// <summary>
+		/// An awakened champion as it was before its awakening.
+		/// </summary>
+		public ChampionVO GetUnawakenedChampion(ChampionVO champion)
+		{
+			HeroDef hero = champion == null || Profile?.GetHero(champion.UniqueID) == null ? null : Profile.GetUnawakenedHeroDef(champion.UniqueID);
+			return hero == null ? null : CreateChampionVO(null, hero);
+		}
+
+		/// <summary>
+		/// One of the bonuses awakening gives a champion (by its unawakened id); null past the last.
+		/// </summary>
+		public AwakeningBonusDisplayInfo GetAwakeningBonus(string unawakenedHeroId, int index = 0)
+		{
+			return GameDataBase.GetAwakeningBonusDisplayInfo(unawakenedHeroId).ElementAtOrDefault(index);
+		}
+
+		private Dictionary<string, int> GetAwakeningMaterials(string heroId)
+		{
+			return Profile?.GetHeroAwakeningEssence(heroId) ?? new Dictionary<string, int>();
+		}
+
+		public int GetAwakeningMaterialCount(string heroId)
+		{
+			return GetAwakeningMaterials(heroId).Count;
+		}
+
+		/// <summary>
+		/// An essence awakening takes, and how many of it.
+		/// </summary>
+		public KeyValuePair<string, int> GetAwakeningMaterial(string heroId, int index)
+		{
+			return GetAwakeningMaterials(heroId).ElementAtOrDefault(index);
+		}
+
+		public bool GetAwakeningHasEnoughMaterials(string heroId)
+		{
+			return Profile != null && GetAwakeningMaterials(heroId).All(x => Profile.HasEnoughCurrency(x.Key, x.Value));
+		}
+
+		public bool HasEnoughAwakenMaterials(ChampionVO champion)
+		{
+			return champion != null && champion.CanBeAwakened && GetAwakeningHasEnoughMaterials(champion.HeroID);
+		}
+
+		public void Awaken(int heroUID, Action<AwakeningUserInterfaceRequestResponse> callback)
+		{
+			Profile.AwakenHero(heroUID, callback);
+		}
+
+		// The owned champions that could feed another one: not it, not locked.
+		private IEnumerable<HeroDef> GetMaterials(ChampionVO champion)
+		{
+			return (Profile?.Heroes ?? new List<HeroDef>()).Where(x => x.UniqueID != champion.UniqueID && !x.IsLocked);
+		}
+
+		/// <summary>
+		/// Whether a champion below its last level has another champion to power up with.
+		/// </summary>
+		public bool HasEnoughPowerUpMaterials(ChampionVO champion)
+		{
+			return champion != null && champion.UniqueID >= 0 && champion.CanBePoweredUp && champion.Level < champion.MaxLevel && GetMaterials(champion).Any();
+		}
+
+		/// <summary>
+		/// Whether a champion at its last level can evolve: the evolution table's currency for its
+		/// star and enough other champions of each star it asks for.
+		/// </summary>
+		public bool HasEnoughEvolutionMaterials(ChampionVO champion)
+		{
+			if (champion == null || champion.UniqueID < 0 || champion.IsMaxEvolution || champion.Level < champion.MaxLevel || Meta == null)
+				return false;
+			EvolutionCostData cost = Meta.GetEvolutionCostByStar(champion.DisplayStar);
+			if (cost == null || !Profile.HasEnoughCurrency(cost.CurrencyId, cost.CurrencyQty))
+				return false;
+			List<HeroDef> materials = GetMaterials(champion).ToList();
+			return cost.GetEvolutionRequirements().All(x => materials.Count(h => h.DisplayStar == x.Key) >= x.Value);
+		}
+
+		public bool IsChampionUpgradable(ChampionVO champion)
+		{
+			return HasEnoughPowerUpMaterials(champion) || HasEnoughEvolutionMaterials(champion) || HasEnoughAwakenMaterials(champion);
+		}
+
+		public bool HasAnyUpgradable()
+		{
+			return GetInventory().Any(IsChampionUpgradable);
+		}
+
+		/// <summary>
+		/// Sets a champion's lock, its use as the player's representative and its lending.
+		/// </summary>
+		public void UpdateChampionOptions(int heroUID, bool isLocked, bool isRep, bool isLending, Action<SetHeroPropertiesResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(UpdateChampionOptionsTask(heroUID, isLocked, isRep, isLending, callback));
+		}
+
+		private async Task UpdateChampionOptionsTask(int heroUID, bool isLocked, bool isRep, bool isLending, Action<SetHeroPropertiesResponse> callback)
+		{
+			SetHeroPropertiesResponse response = await Profile.SetHeroPropertiesRequest(Stage.World.CancellationToken, heroUID, isLocked, isRep, isLending);
+			callback?.Invoke(response);
+		}
+
+		/// <summary>
+		/// A mission's boss fights with other skills than its data's: the champion shows those.
+		/// </summary>
+		public void OverrideChampionSkills(ChampionVO champion, List<SkillData> skills)
+		{
+			if (champion != null)
+				champion.SkillOverride = skills.Select(x => new SkillVO(null, x, champion.UniqueID)).ToList();
+		}
+
+		/// <summary>
+		/// Every champion of the design data (owned or not) that the filter passes, at its
+		/// filter's star (the first when none).
+		/// </summary>
+		public List<ChampionVO> GetAllChampions(ChampionFilter filter)
+		{
+			return GameDataBase.Heroes.Where(x => filter == null || ((filter.ShowHidden || !x.DebugHero)
+					&& (filter.Elements == null || filter.Elements.Contains(x.Element))
+					&& (filter.Awakened == null || x.Awakened == filter.Awakened)))
+				.Select(x => GetPreviewChampion(x.HeroID, filter == null || filter.Star < 0 ? 0 : filter.Star, 0)).Where(x => x != null).ToList();
+		}
+
+		// The debug lists: every champion of the data, of an element (tab 0: all; then the
+		// elements in order) and awakened or not (tab 0: all, 1: unawakened, 2: awakened).
+		private List<HeroData> DebugGetAllChampions(int elementIndex, int awakenIndex)
+		{
+			return GameDataBase.Heroes.Where(x => (elementIndex <= 0 || (int)x.Element == elementIndex - 1)
+				&& (awakenIndex <= 0 || x.Awakened == (awakenIndex == 2))).ToList();
+		}
+
+		public int DebugGetAllChampionCount(int elementIndex, int awakenIndex)
+		{
+			return DebugGetAllChampions(elementIndex, awakenIndex).Count;
+		}
+
+		public ChampionVO DebugGetChampionFromAllList(int index, int elementIndex, int awakenIndex)
+		{
+			HeroData data = DebugGetAllChampions(elementIndex, awakenIndex).ElementAtOrDefault(index);
+			return data == null ? null : GetPreviewChampion(data.HeroID);
+		}
+
+		/// <summary>
+		/// A piece as the gear table would make it, at a level, with a main stat and sub stats
+		/// when given (else drawn); not added to the inventory.
+		/// </summary>
+		public GearVO DebugGenerateFakeGear(GearSetData.Type gearSet, int slot, Rarity.Type rarity, int star, int level, GearStatsType? mainStats, List<GearStatsType> subStats)
+		{
+			GearInstance gear = GearData?.GenerateGear(gearSet, mainStats ?? GearStatsType.Random, slot, Math.Max(0, star), rarity, false);
+			if (gear == null)
+				return new GearVO(slot, rarity, gearSet, Math.Max(0, star));
+			gear.Level = level;
+			gear.MainStats = new MainStats(gear.MainStats.Type, GearData.GetMainStatsValue(gear.MainStats.Type, level, gear.Star));
+			if (subStats != null && subStats.Count > 0)
+				gear.SubStats = subStats.Select(x => new SubStats(x, GearData.GetSubStatIncrement(x, gear.Star), true)).ToList();
+			return new GearVO(gear);
+		}
+
+		public void DebugAddCustomGear(GearSetData.Type gearSet, int slot, Rarity.Type rarity, int star, int? level, MainStats mainStats, List<SubStats> subStats, Action<UserInterfaceRequestResponse> callback)
+		{
+			Profile.DebugAddCustomGear(gearSet, slot, star, rarity, level, mainStats, subStats, callback);
+		}
+
+		public void DebugAddRandomGears(int quantity, Action<UserInterfaceRequestResponse> callback)
+		{
+			Profile.DebugAddRandomGears(quantity, callback);
+		}
+
+		/// <summary>
+		/// Raises a champion to its last level (the profile's debug hero action).
+		/// </summary>
+		public void DebugChampionMaxLevelRequest(ChampionVO champion, Action<bool> callback)
+		{
+			Profile.Debug_HeroAction(champion.UniqueID, DebugHeroAction.MaxLevel, callback);
+		}
+
+		/// <summary>
+		/// Forgets what this device keeps of the player: every key of the UI's local storage.
+		/// </summary>
+		public void DebugResetLocalProfile()
+		{
+			foreach (var field in typeof(LocalStorageManager).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+			{
+				if (field.FieldType == typeof(string))
+					LocalStorageManager.Remove((string)field.GetValue(null));
+			}
+			LocalStorageManager.Save();
 		}
 	}
 }
