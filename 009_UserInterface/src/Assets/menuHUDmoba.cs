@@ -58,5 +58,7 @@ namespace UserInterface.Assets
 		public static string hudmoba_icon_settings_sounds = "menuHUDmoba/hudmoba_icon_settings_sounds.png";
 
 		public static string hudmoba_icon_shopCurrency = "menuHUDmoba/hudmoba_icon_shopCurrency.png";
+
+		public static string hudmoba_glowBG_generic = "menuHUDmoba/hudmoba_glowBG_generic.png";
 	}
 }

@@ -68,6 +68,17 @@ namespace UserInterface.Utilities
                 list[n] = value;
             }
         }
+
+        /// <summary>
+        /// True when both lists hold the same values in the same order; two null lists are equal,
+        /// a null list and a list are not.
+        /// </summary>
+        public static bool ValuesAreEqual<T>(this List<T> list, List<T> other)
+        {
+            if (list == null || other == null) return list == other;
+
+            return list.Count == other.Count && list.SequenceEqual(other);
+        }
     }
 
     public class ReflectionUtilities

@@ -1211,7 +1211,7 @@ namespace UserInterface.Menus.Guild
 			}
 
 			// When the mode is locked the tap does nothing and shows no message.
-			if (Root.GetBridge<Bridges.Gameplay.GameplayBridge>().IsModeUnlocked(LevelType.GuildRaid_Invasion))
+			if (Root.GetBridge<Bridges.Gameplay.GameplayBridge>().IsModeUnlocked(LevelType.GuildWar))
             {
 				Root.MenuStack.Push(typeof(GuildWarHub));
             }

@@ -1559,7 +1559,7 @@ namespace UserInterface.Menus.GuildWar
         {
             if (this.Root == null) return;
 
-            if (args.Action == PopupButtons.OK)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 MoreAsync.FireAndForgetTask(this.FinishWarRequest(Root.Profile.GW_IsMatchupVictory(), this.taskTokenSource.Token));
             }

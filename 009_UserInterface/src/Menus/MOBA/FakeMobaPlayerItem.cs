@@ -51,7 +51,7 @@ public class FakeMobaPlayerItem : Ixtarex.Engine.UI.Flash.Display.Sprite, IFastA
     public void RefreshData()
     {
         this.tf_playerName.Text = this.PlayerVo.PlayerName;
-        this.tf_playerId.Text = this.PlayerVo.PlayerId;
+        this.tf_playerId.Text = this.PlayerVo.FedId;
     }
 
     /// <summary>

@@ -170,7 +170,7 @@ public class FakeMobaRoom : MenuBase, IFastAccess
                 #line 9 "FakeMobaRoom.cs"
                 case 1:
                 #line hidden
-                this._roomVo = ((global::UserInterface.Bridges.MOBA.VO.MobaRoomVO)value);
+                this._roomVo = ((global::UserInterface.Bridges.Multiplayer.VO.MobaRoomVO)value);
                 break;
 
                 #line 10 "FakeMobaRoom.cs"

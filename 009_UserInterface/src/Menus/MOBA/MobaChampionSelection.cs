@@ -607,8 +607,8 @@ namespace UserInterface.Menus.MOBA
             base.OnPush(sender, e);
             // Moba shows hard and soft currency including Pvp. Other modes show energy instead.
             FreemiumDisplayType = _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA
-                ? FreemiumDisplayType.HardCurrency | FreemiumDisplayType.SoftCurrency
-                : FreemiumDisplayType.Energy;
+                ? FreemiumDisplayType.MobaChampionSelection
+                : FreemiumDisplayType.CoopChampionSelection;
 
             Currencies = _multiplayerBridge.MultiplayerGameMode == GameMode.MOBA
                 ? (new[] { "Soft", "Hard", "Pvp" }).ToList()
@@ -698,7 +698,7 @@ namespace UserInterface.Menus.MOBA
 
                 RefreshData();
                 RefreshLeaderSkill();
-                Root.ActiveGameMode = RootManager.MenuGameMode.MOBA;
+                Root.ActiveGameMode = RootManager.MenuGameMode.Moba;
 
                 if (_multiplayerBridge.MultiplayerGameMode == GameMode.MOBA)
                 {
@@ -713,13 +713,13 @@ namespace UserInterface.Menus.MOBA
                     {
                         switch (item.Type)
                         {
-                            case PlayerStats.Type.MobaPremium:
+                            case PlayerStats.Type.AllMobaChampionsAvailable:
                                 subscriptionBoost.Add(item);
                                 break;
                         }
                     }
 
-                    // With no MobaPremium boost, the subscription button switches to its inactive
+                    // With no subscription boost, the subscription button switches to its inactive
                     // label and image.
                     if (subscriptionBoost.Count == 0)
                     {
@@ -801,10 +801,10 @@ namespace UserInterface.Menus.MOBA
 
         private void ExitMenuConfirmation(object sender, PopUpAnswer args)
         {
-            if (args.Action == AnswerAction.Positive)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 // The lobby is left before the menus are popped.
-                RootManager.RootInstance.GetBridge<MultiplayerBridge>().GameClientComponent.QuitMultiplayerLobby();
+                RootManager.RootInstance.GetBridge<MultiplayerBridge>().GameClientComponent.QuitMultiplayerLobby(true);
                 // Going back returns to the co-op main menu when it is on the stack. Home, or a
                 // missing co-op menu, goes to the root menu.
                 if ((string) args.Params == "back" && MenuStack.GetMenuIndexInStack(typeof(UserInterface.Menus.Coop.CoopMain)) >= 0)
@@ -833,7 +833,7 @@ namespace UserInterface.Menus.MOBA
             {
                 switch (item.Type)
                 {
-                    case PlayerStats.Type.MobaPremium:
+                    case PlayerStats.Type.AllMobaChampionsAvailable:
                         subscriptionBoost.Add(item);
                         break;
                 }
@@ -850,10 +850,10 @@ namespace UserInterface.Menus.MOBA
             {
                 // Push fake timed effect
                 {
-                    // With no subscription, an already expired MobaPremium entry, set an hour
+                    // With no subscription, an already expired subscription entry, set an hour
                     // before server time, gives the popup something to show as inactive.
                     var fakeTimedEffect = new PlayerStatBoostModifier();
-                    fakeTimedEffect.Type = PlayerStats.Type.MobaPremium;
+                    fakeTimedEffect.Type = PlayerStats.Type.AllMobaChampionsAvailable;
 
                     fakeTimedEffect.Expiration = Ixtarex.Engine.GameApplication.Instance.World.GetWorldServerTime().AddHours(-1);
                     subscriptionBoost.Add(fakeTimedEffect);
@@ -1141,7 +1141,7 @@ namespace UserInterface.Menus.MOBA
 
         private void OnInvitationConfirm(object sender, PopUpAnswer args)
         {
-            if (args.Action == AnswerAction.Positive)
+            if (args.Action == PopUpAnswer.PopUpAction.Confirm)
             {
                 var item = args.Params as MobaLobbyPlayerItem;
                 _multiplayerBridge.InviteFriend(item.FriendVO.Id, OnInvitationAnswered);
@@ -1570,7 +1570,7 @@ namespace UserInterface.Menus.MOBA
                 // below. This happens when there is no active boss event or the state has moved
                 // past lobby.
                 if (Root.Profile.GetActiveCOOPBossEvent() == null ||
-                    _multiplayerBridge.CurrentMobaState >= MobaState.LobbyGame)
+                    _multiplayerBridge.CurrentMobaState >= MobaStates.LobbyGame)
                 {
                     return;
                 }
@@ -2206,7 +2206,7 @@ namespace UserInterface.Menus.MOBA
 
         private void StrategyTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            MenuStack.Push(typeof(CoopStrategyPopUp));
+            MenuStack.Push(typeof(Coop.CoopStrategyPopUp));
         }
 
         private void ModelTouchTapHandler(object sender, TouchEventArgs touchEvent)

@@ -723,7 +723,7 @@ namespace UserInterface.Menus.MOBA
 
             // In the hub, back and home reload the hub. Elsewhere they leave the lobby before
             // navigating away.
-            if (Root.Environment == GameEnvironment.HUB)
+            if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
             {
                 Root.GetBridge<GameplayBridge>().LoadHUB();
             }
@@ -739,7 +739,7 @@ namespace UserInterface.Menus.MOBA
             if (Root == null)
                 return;
 
-            if (Root.Environment == GameEnvironment.HUB)
+            if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
             {
                 Root.GetBridge<GameplayBridge>().LoadHUB();
             }

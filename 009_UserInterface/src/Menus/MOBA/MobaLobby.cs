@@ -851,7 +851,7 @@ namespace UserInterface.Menus.MOBA
             
             // In the hub environment, back and home reload the hub instead of unwinding the menu
             // stack or the party.
-            if (Root.Environment == GameEnvironment.HUB)
+            if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
             {
                 Root.GetBridge<GameplayBridge>().LoadHUB();
                 return;
@@ -878,7 +878,7 @@ namespace UserInterface.Menus.MOBA
                 return;
             }
             
-            if (Root.Environment == GameEnvironment.HUB)
+            if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
             {
                 Root.GetBridge<GameplayBridge>().LoadHUB();
                 return;
@@ -1240,7 +1240,7 @@ namespace UserInterface.Menus.MOBA
                         var chatMenu = this.MenuStack.GetMenuByType<UserInterface.Menus.Chat.Chat>();
                         if (chatMenu != null)
                         {
-                            foreach (var chatItem in chatMenu.ChatItems.GetAllDisplayItems())
+                            foreach (ChatItem chatItem in chatMenu.ChatItems.GetAllDisplayItems())
                             {
                                 if (chatItem.ItemVO != null && chatItem.ItemVO.SenderFedId == player.FedId)
                                 {

@@ -297,7 +297,7 @@ namespace UserInterface.Menus.MOBA
             list_team.ItemCount = 5;
             // The opponent list only gets slots in 1v1 mode. Otherwise ItemCount is 0 and the
             // styling loop below runs zero times.
-            list_opponent.ItemCount = _mobaBridge.Mode == MultiplayerMode.MobaMultiplayer_1v1 ? 5 : 0;
+            list_opponent.ItemCount = _mobaBridge.Mode == MultiplayerModes.MobaMatch ? 5 : 0;
             for(int i = 0; i != list_opponent.ItemCount; ++i)
             {
                 var item = list_opponent.GetItemByDataIndex(i) as MobaChampionPortraitItem;
@@ -308,9 +308,9 @@ namespace UserInterface.Menus.MOBA
                 list_opponent.GetQuestionMark(i).Visible = false;
             }
 
-            // This range check depends on the declared order of MultiplayerMatchmakingState. Room
-            // info is requested only for states from MatchFound up to and including MatchTimedOut.
-            if (_mobaBridge.CurrentMobaState >= Game.DCS.MultiplayerMatchmakingState.MatchFound && _mobaBridge.CurrentMobaState <= Game.DCS.MultiplayerMatchmakingState.MatchTimedOut)
+            // This range check depends on the declared order of MobaStates. Room info is requested
+            // only for the match states, from MatchStart up to and including MatchEnd.
+            if (_mobaBridge.CurrentMobaState >= MobaStates.MatchStart && _mobaBridge.CurrentMobaState <= MobaStates.MatchEnd)
             {
                 _mobaBridge.GetRoomInfoRequest(OnMobaRoomInfoHandler);
             }

@@ -103,7 +103,7 @@ namespace UserInterface.Menus.TeamSelection
 				}
 			}
 			
-			filters = new Filter[0];
+			Filters = new Filter[0];
 			
 			// repeat -1 with yoyo keeps the VS effect running back and forth until the tween is
 			// stopped.

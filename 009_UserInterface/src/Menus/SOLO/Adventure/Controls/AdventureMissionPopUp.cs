@@ -254,9 +254,9 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 		}
 		private void BattleTouchEnd(object sender, TouchEventArgs touchEvent)
 		{
-			// Relies on enum order: every state from GROUP_DEATHMATCH_QUEUED upward blocks a
+			// Relies on enum order: every state from QueueStart upward blocks a
 			// battle and shows an alert instead.
-			if (Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= MultiplayerBridge.States.GROUP_DEATHMATCH_QUEUED)
+			if (Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= MobaStates.QueueStart)
 			{
 				Root.GetControl<GenericAlert>().Alert("coop.error_not_while_queued_body", "coop.error_not_while_queued_title", "menu.common_btn_ok", "menu.common_btn_cancel");
 				return;

@@ -37,7 +37,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 
 		public ChampionAdvertisement()
 		{
-			mc_background = new AssetBase(worldmap_bg_champion.CLASS_NAME_CONST);
+			mc_background = new AssetBase(worldmap_bg_champion);
 			mc_background.Name = "mc_background";
 			AddChild(mc_background);
 
@@ -54,7 +54,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			mc_blocker.Alpha = 0.0001f;
 			AddChild(mc_blocker);
 
-			BitmapBase mc_shadow = new BitmapBase(hudmoba_glowBG_generic.HUDMOBA_GLOWBG_GENERIC);
+			BitmapBase mc_shadow = new BitmapBase(Assets.menuHUDmoba.hudmoba_glowBG_generic);
 			mc_shadow.Name = "mc_shadow";
 			mc_shadow.X = 160;
 			mc_shadow.Y = 907;
@@ -62,13 +62,13 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			mc_shadow.ScaleY = 1.72f;
 			AddChild(mc_shadow);
 
-			mc_separatorTop = new AssetBase(worldmap_bg_champion_separators.CLASS_NAME_CONST);
+			mc_separatorTop = new AssetBase(worldmap_bg_champion_separators);
 			mc_separatorTop.Name = "mc_separatorTop";
 			mc_separatorTop.X = 160;
 			mc_separatorTop.Y = 900;
 			AddChild(mc_separatorTop);
 
-			mc_separatorBottom = new AssetBase(worldmap_bg_champion_separators.CLASS_NAME_CONST);
+			mc_separatorBottom = new AssetBase(worldmap_bg_champion_separators);
 			mc_separatorBottom.Name = "mc_separatorBottom";
 			mc_separatorBottom.X = mc_background.Width * 0.5f - mc_separatorBottom.Width * 0.5f;
 			mc_separatorBottom.X = 160;

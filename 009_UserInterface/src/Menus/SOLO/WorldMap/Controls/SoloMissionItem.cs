@@ -8,6 +8,7 @@ using UserInterface.Bridges.Mission.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
 using UserInterface.Managers;
+using UserInterface.Utilities;
 
 namespace UserInterface.Menus.SOLO.WorldMap.Controls
 {
