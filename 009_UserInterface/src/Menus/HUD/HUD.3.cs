@@ -105,7 +105,7 @@ namespace UserInterface.Menus.HUD
                 InputBindingHelper.UnbindKey(btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.SLOW_MOTION, DIRECTION.NONE));
 
                 // Skill four and five gamepad bindings are only removed in the tutorial mode.
-                if (_gameMode == GameMode.GM_TUTORIAL)
+                if (_gameMode == GameMode.Tutorial)
                 {
                     if (btn_skill4 != null)
                     {
@@ -450,9 +450,9 @@ namespace UserInterface.Menus.HUD
                     }
                     mc_chaseBar.Show();
                 }
-                // Only arrow fever uses the prey bar with a player marker; in other modes the bar
+                // Only the prey mode uses the prey bar with a player marker; in other modes the bar
                 // tracks only the enemy ratio.
-                if (_gameMode == GameMode.GM_ARROW_FEVER)
+                if (_gameMode == GameMode.Prey)
                 {
                     (mc_chaseBar as HUDPreyBar).PlayerPercent = e.PlayerProgressRatio;
                 }

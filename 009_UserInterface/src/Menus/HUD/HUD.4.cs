@@ -226,7 +226,7 @@ namespace UserInterface.Menus.HUD
 			list_speedBtns.Anchor(Control.VAnchorType.Bottom, 100f);
 			// The auto button cancels the root's X offset, with a further 50 shift in training.
 			// Slow mode and speed are placed 130 to its right, so they must follow its anchoring.
-			float value = -Root.X - ((_gameMode == GameMode.GM_TRAINING) ? 50 : 0);
+			float value = -Root.X - ((_gameMode == GameMode.Training) ? 50 : 0);
 			btn_autoMode.Anchor(Control.HAnchorType.Percent, value);
 			btn_autoMode.Anchor(Control.VAnchorType.Bottom, 26f);
 			RefreshBossHealthBars();
@@ -240,7 +240,7 @@ namespace UserInterface.Menus.HUD
 			// button is anchored.
 			mc_timerSeparator.X = btn_pause.X - 70f;
 			mc_timerSeparator.Y = btn_pause.Y - mc_timerSeparator.Height * 0.5f;
-			if (GameplayBridge.LevelType == LevelType.LT_BOSS)
+			if (GameplayBridge.LevelType == LevelType.Dungeon)
 			{
 				if ((PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.IPHONE && Root.IsWiderThanMaster) || Root.IsDeviceIphoneX)
 				{
@@ -385,7 +385,7 @@ namespace UserInterface.Menus.HUD
 						UserInterface.Menus.HUD.Controls.HUDBossHealthBar bossHealthBar = GetBossHealthBar(e.UpdateInfo.BossHealthBarIndex);
 						// The boss bar shows for shadows whenever boss bars are on. Other allies
 						// show it only when their bar is visible and the mode is not campaign.
-						bossHealthBar.Visible = ((RootManager.ShowBossHealthBar && e.UpdateInfo.CharacterRole == CharacterRole.SHADOW) || (RootManager.ShowBossHealthBar && e.HealthBarVisible && _gameMode != GameMode.GM_CAMPAIGN));
+						bossHealthBar.Visible = ((RootManager.ShowBossHealthBar && e.UpdateInfo.CharacterRole == CharacterRole.SHADOW) || (RootManager.ShowBossHealthBar && e.HealthBarVisible && _gameMode != GameMode.Scenario));
 						bossHealthBar.CharacterType = e.UpdateInfo.HealthBarType;
 						bossHealthBar.CharacterRole = e.UpdateInfo.CharacterRole;
 						bossHealthBar.PercentOfShield = 0f;

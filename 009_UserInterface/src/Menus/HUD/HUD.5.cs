@@ -101,7 +101,7 @@ namespace UserInterface.Menus.HUD
                         // A boss shows its bar whenever boss bars are on. Other neutrals also need
                         // the event's visibility flag and never show it in raids.
                         bossHealthbar.Visible = RootManager.ShowBossHealthBar && e.UpdateInfo.CharacterRole == CharacterRole.Boss ||
-                                                (RootManager.ShowBossHealthBar && e.HealthBarVisible && _gameMode != GameMode.Raid);
+                                                (RootManager.ShowBossHealthBar && e.HealthBarVisible && _gameMode != GameMode.Boss);
                         bossHealthbar.CharacterType = e.UpdateInfo.HealthBarType;
                         bossHealthbar.CharacterRole = e.UpdateInfo.CharacterRole;
 

@@ -188,7 +188,7 @@ namespace UserInterface.Menus.HUD
 			// restrictions. A null bridge makes the comparison false, which hides the chat.
 			ShowMinimizedChat = !Managers.RootManager.ProducerCaptureDisplay && TransitionTypes.Count == 0
 				&& !TutorialBridgeRef.IsTutorialRunning
-				&& GameplayBridge.LevelType != LevelType.BossChallenge
+				&& GameplayBridge.LevelType != LevelType.DUNGEON_CHALLENGE
 				&& Root.GetBridge<GameplayBridge>()?.Profile.IsUnderLegalRestrictions == false;
 			RefreshMinimizedChatDisplay();
 		}
@@ -285,7 +285,7 @@ namespace UserInterface.Menus.HUD
 					goto case GameMode.Scenario; // mission objectives
 				case GameMode.Scenario:
 				case GameMode.NonStoryCombat:
-				case GameMode.Horde:
+				case GameMode.Survival:
 					mc_objectives = new HUDObjectives();
 					mc_objectives.Name = "mc_objectives";
 					mc_objectives.Objectives = _hudComponent.GetCurrentMissionObjectiveString();

@@ -244,9 +244,9 @@ namespace UserInterface.Menus.HUD
 
 		private void OnLatencyUpdateHandler(Utilities.ITween tween, Object param)
 		{
-			// The update runs only for states from DEFAULT through TALENT_SELECTION, which relies
+			// The update runs only for states of the play phase (PlayStart through PlayEnd), which relies
 			// on the ordering of MobaHUDStates.
-			if(_currentState >= MobaHUDStates.DEFAULT && _currentState <= MobaHUDStates.TALENT_SELECTION)
+			if(_currentState >= MobaHUDStates.PlayStart && _currentState <= MobaHUDStates.PlayEnd)
 			{
 				int latencyValue = _mobaBridge.GetLatencyValue();
 				// Text and icon change only when the value changes, which avoids reassigning on

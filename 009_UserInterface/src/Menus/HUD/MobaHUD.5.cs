@@ -117,9 +117,9 @@ namespace UserInterface.Menus.HUD
 
         private void OnDraw(ITween tween, object param)
         {
-            // This relies on the enum order: every state from GameplayInit through CutsceneExit
+            // This relies on the enum order: every state of the play phase, PlayStart through PlayEnd,
             // counts as in play.
-            bool flag = this._currentState >= MobaHUDStates.GameplayInit && this._currentState <= MobaHUDStates.CutsceneExit;
+            bool flag = this._currentState >= MobaHUDStates.PlayStart && this._currentState <= MobaHUDStates.PlayEnd;
             if (flag)
             {
                 RefreshPortraits();

@@ -465,9 +465,9 @@ namespace UserInterface.Menus.HUD
 
         private PlayerComponent GetPlayerByCharacter(CharacterComponent character) {
             PlayerComponent player = null;
-            // A match is searched for only while the state lies between PAUSE and QUESTS in enum
+            // A match is searched for only while the state lies in the play phase (PlayStart to PlayEnd) in enum
             // order. In every other state the result is null.
-            if (_currentState >= MobaHUDStates.PAUSE && _currentState <= MobaHUDStates.QUESTS) {
+            if (_currentState >= MobaHUDStates.PlayStart && _currentState <= MobaHUDStates.PlayEnd) {
                 foreach (PlayerComponent aplayer in _multiplayerComponent.Players) {
                     if (aplayer.Character != null && aplayer.Character.GameObject != null && aplayer.Character == character)
                     {

@@ -10,6 +10,8 @@ using UserInterface.Assets;
 using UserInterface.Bridges.Chat;
 using UserInterface.Bridges.Challenge;
 using UserInterface.Bridges.Gacha;
+using UserInterface.Bridges.ChinaSpecifics;
+using UserInterface.Bridges.Inbox;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Shop;
 using UserInterface.Bridges.Quest;

@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Chat;
 using UserInterface.Bridges.PlayerProfile;
+using UserInterface.Bridges.Inbox;
+using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Bridges.Setting;
 using UserInterface.Bridges.Shop;
@@ -149,6 +151,26 @@ namespace UserInterface.Menus.HUD
             // Started without awaiting. The task token lets it be cancelled together with the
             // screen's other requests.
             LoadGuildwarRequest(taskTokenSource.Token).FireAndForgetTask();
+        }
+
+        /// <summary>
+        /// Reads the profile's guild war record again when it is outdated (as the guild war hub
+        /// does), then lights the hub's red dots from it.
+        /// </summary>
+        private async System.Threading.Tasks.Task LoadGuildwarRequest(System.Threading.CancellationToken ct)
+        {
+            PlayerProfileComponent profile = Stage?.World.GetProfile();
+            if (profile == null || !profile.GW_IsGuildwarDataOutdated())
+            {
+                return;
+            }
+
+            var res = await profile.GetGuildwarDataTask();
+            ct.ThrowIfCancellationRequested();
+            if (res.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+            {
+                RefreshNewsIcons(null);
+            }
         }
 
         protected override void OnFocusIn(object sender, EventArgs e)

@@ -355,7 +355,7 @@ namespace UserInterface.Menus.HUD
                                                               "menu.ageGating_coppa_popup_btn_playnow", "menu.common_btn_cancel",
                                                               null, false, false, null, null, true, true);
                         }
-                        else if(Root.Profile.MyLegalProfile == LegalProfile.LEGAL_PROFILE_USER_UNDER_RESTRICTION)
+                        else if(Root.Profile.MyLegalProfile == LegalProfile.Restricted)
                         {
                 
                             LocalStorageManager.SetData<bool>("HISTORY.COPPA_POPUP_SHOWN", true);
@@ -484,13 +484,13 @@ namespace UserInterface.Menus.HUD
 
             if (_shopBridge != null && btn != null)
             {
-                btn.ShowRedDot = _shopBridge.StarterPackPurchased || _inboxBridge.GetUnreadMessageCount(InboxReward.HOT_SALE) > 0;
+                btn.ShowRedDot = _shopBridge.StarterPackPurchased || _inboxBridge.GetUnreadMessageCount((int)InboxMessage.Category.Reward) > 0;
 
                 if (btn.ShowRedDot)
                 {
-                    // The badge number is only the hot-sale unread count. When the dot comes only
+                    // The badge number is only the unread reward messages (the shop's hot sales arrive as rewards). When the dot comes only
                     // from a starter-pack purchase, the number passed is 0.
-                    btn.AssetRedDot.SetNumber(_inboxBridge.GetUnreadMessageCount(InboxReward.HOT_SALE));
+                    btn.AssetRedDot.SetNumber(_inboxBridge.GetUnreadMessageCount((int)InboxMessage.Category.Reward));
                 }
 
                 // The purchase flag is consumed here, so it lights the tab for one refresh only.
@@ -540,16 +540,16 @@ namespace UserInterface.Menus.HUD
             {
             	// The icon type follows the matchup flag alone, even when the dot itself is lit by
             	// another mode.
-            	this.btn_moba.AssetRedDot.SetType(Root.Profile.GW_GetGuildwarData()?.IsNewMatchup == true ? NewsIconType.Matchup : NewsIconType.None);
+            	this.btn_moba.AssetRedDot.SetType(Root.Profile.GW_GetGuildwarData()?.IsNewMatchup == true ? NewsIconType.Matchup : NewsIconType.New);
             
             	// PVP Arena && Guild War
                 this.btn_moba.ShowRedDot = (
                                               multiplayerBridge.IsAnyRivalMissionAvailable()
-                                              && gameplayBridge.IsModeUnlocked(LevelType.TARGET)
+                                              && gameplayBridge.IsModeUnlocked(LevelType.Rivals)
                                           )
                                           || gameplayBridge.GetGameModeRedDots(LevelType.Moba) > 0
                                           || gameplayBridge.IsModeUnlockable(LevelType.WORLDBOSS)
-                                          || gameplayBridge.IsModeUnlockable(LevelType.TARGET)
+                                          || gameplayBridge.IsModeUnlockable(LevelType.Rivals)
                                           || gameplayBridge.IsModeUnlockable(LevelType.Moba)
                                           || (Root?.Profile?.GW_MatchupRewardsAvailable() == true)
                                           || (Root?.Profile?.GW_GetGuildwarData()?.IsNewMatchup == true);

@@ -112,9 +112,9 @@ namespace UserInterface.Menus.HUD
 
             _currentChallengeVO = _challengeBridge.GetCurrentChallenge();
             _unclaimedChallengeVO = _challengeBridge.GetUnclaimedChallenge();
-            // Any MOBA state past Done counts as a started battle, which turns off pulses and
+            // Any MOBA state past the count-down (the action phase) counts as a started battle, which turns off pulses and
             // releases claim effects.
-            bool battleStarted = Root.GetBridge<Bridges.Multiplayer.MultiplayerBridge>().CurrentMobaState > MOBAPreMatchState.Done;
+            bool battleStarted = Root.GetBridge<Bridges.Multiplayer.MultiplayerBridge>().CurrentMobaState > Bridges.Multiplayer.MobaStates.CountDownEnd;
 
             // Assigning inside the condition keeps the button's unclaimed flag in step with the
             // branch taken.
@@ -529,7 +529,7 @@ namespace UserInterface.Menus.HUD
         {
             // A refresh runs only once a QuestFinished entry is in the queue; other notifications
             // do nothing here.
-            GameNotificationComponent.Notification notification = notificationComponent.NotificationQueue.Where(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.QuestFinished).FirstOrDefault();
+            GameNotificationComponent.Notification notification = notificationComponent.NotificationQueue.Where(x => x.NotifName == GameNotificationComponent.Notification.NotificationName.ChallengeDone).FirstOrDefault();
             //  Notification is not immediately added to the Queue when QuestFinish event is called.
             //  Wait for Queue to be filled and find the data.
             if (notification != null)

@@ -163,7 +163,7 @@ namespace UserInterface.Menus.HUD
 			    !btn_roadmap.UnclaimedGoal.Claimed)
 			{
                 Root.GetControl<Throbber>().TransactionBegin("MainChallengeRoadmapClaim");
-				Root.Profile.ClaimAchievement(AchievementType.Milestone, btn_roadmap.UnclaimedGoal.Id, new Action<UserInterfaceRequestResponse>(OnClaimRoadmapRewardHandler));
+				Root.Profile.ClaimAchievement(AchievementType.Goal, btn_roadmap.UnclaimedGoal.Id, new Action<UserInterfaceRequestResponse>(OnClaimRoadmapRewardHandler));
 			}
 		}
 
@@ -444,6 +444,18 @@ namespace UserInterface.Menus.HUD
 		void ShowPlayerProfile(string fedId, string name)
 		{
 			Root.GetBridge<PlayerProfileBridge>().ShowPlayerProfile(fedId, false);
+		}
+
+		/// <summary>
+		/// The CRM's pop-up column that a feed list shows: the first list shows the first of
+		/// LiveOpsFeedIndexes, the second the second; -1 for no list or no such column.
+		/// </summary>
+		int GetIndexByLiveOpsFeedList(ScrollableListBase list)
+		{
+			int position = list == null ? -1 : list == list_liveOpsFeed_0 ? 0 : list == list_liveOpsFeed_1 ? 1 : -1;
+			if (position < 0 || LiveOpsFeedIndexes == null || position >= LiveOpsFeedIndexes.Count)
+				return -1;
+			return LiveOpsFeedIndexes[position];
 		}
 
 		void LiveOpsFeedItemDataHandler(object sender, ListViewItemEventArgs e)

@@ -286,10 +286,10 @@ namespace UserInterface.Menus.HUD
 
         public override void OnBackKeyPress()
         {
-            // This relies on the order of the BridgeState values. Every state from
-            // QueueRequestPending through QueueAdvanceSecondLegLatencyError counts as being in
+            // This relies on the order of the MobaStates values. Every state from
+            // QueueStart through QueueEnd counts as being in
             // queue, and in that case back cancels the queue instead of asking to exit.
-            if ((this.Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= BridgeState.QueueRequestPending) && (this.Root.GetBridge<MultiplayerBridge>().CurrentMobaState <= BridgeState.QueueAdvanceSecondLegLatencyError))
+            if ((this.Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= MobaStates.QueueStart) && (this.Root.GetBridge<MultiplayerBridge>().CurrentMobaState <= MobaStates.QueueEnd))
             {
                 this.Root.GetBridge<MultiplayerBridge>()?.CancelQueueRequest(true, null);
             }

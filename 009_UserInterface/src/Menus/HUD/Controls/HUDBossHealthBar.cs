@@ -509,7 +509,7 @@ namespace UserInterface.Menus.HUD.Controls
 						}
 
 						break;
-					case BuffType.Buffs:
+					case BuffType.Buff:
 					case BuffType.Permanent:
 					case BuffType.Persistent:
 						buffItem = this.GetBuffItem(buffData.Type, visibleBuffsCount);

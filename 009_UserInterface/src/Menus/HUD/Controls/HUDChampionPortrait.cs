@@ -21,6 +21,12 @@ namespace UserInterface.Menus.HUD.Controls
 		const float IconSize = 24f;
 		const float DangerRatio = 0.33f;
 
+		/// <summary>
+		/// The fast-access lookup its subclasses fall back to: the portrait keeps no fast member of its
+		/// own, so a name goes on to ButtonBase's lookup as it is.
+		/// </summary>
+		protected static int byg(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dte(fastTokenKey, level);
+
 		protected ImageLoaderBase mc_portrait;
 
 		protected Sprite mc_sagaBorder;

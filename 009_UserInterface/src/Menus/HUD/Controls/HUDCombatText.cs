@@ -177,9 +177,9 @@ namespace UserInterface.Menus.HUD.Controls
             // the icons or position.
             if (Stage == null) return;
             int index = CombatTextAnimationData.GetKey(type, targetCharacter, sourceCharacter);
-            // Any unknown type and role combination falls back to the generic creature entry, so
+            // Any unknown type and role combination falls back to the generic damage entry (no roles), so
             // that entry is expected to exist.
-            if (!CombatTextAnimationComponent.ContainsKey(index)) index = CombatTextAnimationData.GetKey(CombatTextType.CREATURE, CharacterRole.None, CharacterRole.None);
+            if (!CombatTextAnimationComponent.ContainsKey(index)) index = CombatTextAnimationData.GetKey(CombatTextType.Damage, CharacterRole.None, CharacterRole.None);
             // This is a new list because PlayTween shifts entries off it. The component's own
             // collection keeps all its steps for the next call.
             List<CombatTextAnimationData> list_props = new List<CombatTextAnimationData>();
@@ -195,11 +195,11 @@ namespace UserInterface.Menus.HUD.Controls
             // earlier hit.
             mc_strongDamage.Visible = false;
             mc_weakDamage.Visible = false;
-            if (showArrowIcon && (type == CombatTextType.INCOMING_DAMAGE || type == CombatTextType.OUTGOING_DAMAGE))
+            if (showArrowIcon && (type == CombatTextType.Damage || type == CombatTextType.CriticalDamage))
             {
                 // Arrows show only for damage where the hero is hit by the boss. Any relation
                 // other than STRONG or WEAK leaves both hidden.
-                if (targetCharacter == CharacterRole.Player && sourceCharacter == CharacterRole.ROLE_BOSS)
+                if (targetCharacter == CharacterRole.Player && sourceCharacter == CharacterRole.Boss)
                 {
                     mc_strongDamage.Visible = elementalRelation == ElementalRelation.Advantage;
                     mc_weakDamage.Visible = elementalRelation == ElementalRelation.Weakness;

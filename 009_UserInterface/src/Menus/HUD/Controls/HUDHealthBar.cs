@@ -43,6 +43,15 @@ namespace UserInterface.Menus.HUD.Controls
 
 		float _chippedPercent;
 
+		ITween _chippedTween;
+
+		// The time a full bar's loss takes to drain (milliseconds; a loss drains in its share of
+		// it), and the least loss (a ratio of the bar) that shows a chipped part at all. The debug
+		// tweakers set both.
+		public static int DefaultFullChipDuration = 3000;
+
+		public static float ChipDisplayThreshold = 0.01f;
+
 		Element _element;
 
 		protected Sprite mc_bar;
@@ -162,12 +171,24 @@ namespace UserInterface.Menus.HUD.Controls
 			get { return _percent; }
 			set
 			{
-				// What was lost shows as the chipped part until the next refresh of the bar.
-				if (value < _percent)
-					ChippedPercent = _percent;
+				// What was lost shows as the chipped part, which then drains down to the health
+				// left (as the boss's bar does); a loss under ChipDisplayThreshold, or a gain, shows
+				// none.
+				float lost = _percent - value;
 				_percent = value;
 				mc_barFill.Bitmap.ScaleX = value;
 				PlaceBarParts();
+				if (lost < ChipDisplayThreshold)
+				{
+					// A drain under way goes on (it ends at the health left then).
+					if (_chippedTween == null)
+						ChippedPercent = value;
+					return;
+				}
+				float from = Math.Max(mc_barChippedFill.Bitmap.ScaleX, value + lost);
+				_chippedTween?.Kill();
+				ChippedPercent = from;
+				_chippedTween = TweenLite.To(mc_barChippedFill.Bitmap, (int)(DefaultFullChipDuration * (_chippedPercent - value)), new TweenLiteArgs(scaleX: value, ease: Ixtarex.Engine.UI.Animation.Easing.Linear.EaseNone, onComplete: ChipTweenCompleteHandler));
 			}
 		}
 
@@ -187,6 +208,12 @@ namespace UserInterface.Menus.HUD.Controls
 		{
 			get { return _witheredPercent; }
 			set { _witheredPercent = value; PlaceBarParts(); }
+		}
+
+		void ChipTweenCompleteHandler(ITween tween, object param)
+		{
+			_chippedTween = null;
+			ChippedPercent = _percent;
 		}
 
 		public float ChippedPercent

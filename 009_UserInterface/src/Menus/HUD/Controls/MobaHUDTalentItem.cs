@@ -190,7 +190,7 @@ namespace UserInterface.Menus.HUD.Controls
             // Remove Old MC after the new one is ready
             if (oldIconLoader != null && oldIconLoader.Parent != null)
                 oldIconLoader.Parent.RemoveChild(oldIconLoader);
-            if (_talent.Element != Element.Unknown)
+            if (_talent.Element != Element.None)
             {
                 // Elements without a case in the switch keep the neutral gradient map.
                 var bitmapPath = Assets.commonMisc.gradientMap_none;
