@@ -188,6 +188,9 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public Task<SnsResult> GotAchievement(Sns sns, string id, CancellationToken ct) => socialLib.GotAchievement(sns, id, ct);
 
+		/// <summary>Opens the social network's own achievements screen.</summary>
+		public void ShowAchievement(Sns sns) => socialLib.ShowAchievement(sns);
+
 		/// <summary>
 		/// A friend on a social network: its name and its credential there.
 		/// </summary>

@@ -1,3 +1,4 @@
+using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.VFX;
 using UserInterface.Components;
 
@@ -32,6 +33,26 @@ namespace UserInterface.Controls.ChampionPortraitItem
 			vfx_levelUp.Y = BoundsRect.Y + BoundsRect.Height * 0.5f;
 			vfx_levelUp.UniformScale = 100f;
 			AddChild(vfx_levelUp);
+		}
+
+		/// <summary>
+		/// Plays an effect of the manager (a passed one replaces VfxManager) in parent, kept until
+		/// released to it. With no manager nothing plays and null is returned.
+		/// </summary>
+		public VFX PlayVFX(string filename, WorldDisplay parent, float posX, float posY, float scale, float rotationX, float rotationY, VFXManager vfxManager = null)
+		{
+			VfxManager = vfxManager ?? VfxManager;
+			if (VfxManager == null)
+				return null;
+			VFX vfx = VfxManager.GetInstance(filename, VFXManager.ReleaseMode.ManualDelete);
+			vfx.X = posX;
+			vfx.Y = posY;
+			vfx.UniformScale = scale;
+			vfx.RotationX = rotationX;
+			vfx.RotationY = rotationY;
+			vfx.Visible = true;
+			parent?.AddChild(vfx);
+			return vfx;
 		}
 	}
 }

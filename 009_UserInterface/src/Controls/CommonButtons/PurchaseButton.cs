@@ -18,7 +18,7 @@ namespace UserInterface.Controls.CommonButtons
 
 		protected float _cost;
 
-		private string _currencyId;
+		protected string _currencyId;
 
 		protected TextBase tf_label => Textfield;
 

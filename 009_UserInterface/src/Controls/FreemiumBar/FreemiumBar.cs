@@ -24,6 +24,8 @@ namespace UserInterface.Controls.FreemiumBar
 
 		private ImageLoaderBase mc_avatar;
 
+		private TextBase tf_playerName;
+
 		private Sprite mc_currencyHolder;
 
 		private SimpleButton btn_back;
@@ -112,6 +114,19 @@ namespace UserInterface.Controls.FreemiumBar
 			}
 		}
 
+		/// <summary>The player's name beside the avatar (the screen that renames the player sets it).</summary>
+		public string PlayerName
+		{
+			get
+			{
+				return tf_playerName.Text;
+			}
+			set
+			{
+				tf_playerName.Text = value;
+			}
+		}
+
 		public int PlayerBattleRate
 		{
 			get
@@ -161,6 +176,10 @@ namespace UserInterface.Controls.FreemiumBar
 			mc_avatar = new ImageLoaderBase(90f, 90f);
 			mc_avatar.Name = "mc_avatar";
 			AddChild(mc_avatar);
+			tf_playerName = new TextBase();
+			tf_playerName.Name = "tf_playerName";
+			tf_playerName.X = 100f;
+			AddChild(tf_playerName);
 			tf_battleRate = new TextBase();
 			tf_battleRate.Name = "tf_battleRate";
 			AddChild(tf_battleRate);

@@ -1259,7 +1259,7 @@ namespace UserInterface.Menus.ActionResult
 					// With no stored failure result the difference is 0. The opponent shows the
 					// mirrored change: a player difference of -15 and an opponent score of 1200
 					// give 1215 and +15.
-					this.mc_arenaScore.PlayerArenaScoreItem.ScoreDifference = ((this._playerProfile != null && this._playerProfile.Profile != null) ? this._playerProfile.Profile.ArenaScoreFailureResult : null) ?? 0;
+					this.mc_arenaScore.PlayerArenaScoreItem.ScoreDifference = ((this._playerProfile != null && this._playerProfile.Profile != null) ? (int?)this._playerProfile.Profile.ArenaScoreFailureResult : null) ?? 0;
 					bool flag3 = this.mc_arenaScore.OpponentArenaScoreItem.AsyncPvpVo != null;
 					if (flag3)
 					{

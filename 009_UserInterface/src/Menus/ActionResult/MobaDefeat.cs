@@ -589,7 +589,7 @@ namespace UserInterface.Menus.ActionResult
 		{
 			// The shop is reachable only from the HUB environment. The redirection target and tab
 			// are stored in the temporary cache before the HUB loads.
-			if (Root.Environment == UIEnvironment.HUB)
+			if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
 			{
 				Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(ShopView));
 				Stage.World.TemporaryCache.SetData<string>("UI_RedirectionTabIndex", ShopBridge.TAB_INDEX_PVP);

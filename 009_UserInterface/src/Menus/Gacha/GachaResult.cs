@@ -372,7 +372,7 @@ namespace UserInterface.Menus.Gacha
 
                 if (Root.IsDeviceIphoneX)
                 {
-                    TweenMax.To(this, 200, 300, onIphoneOffsetUpdate, this);
+                    TweenMax.To(this, 300, new { delay = 200, onUpdate = onIphoneOffsetUpdate }, int.MinValue, this);
                 }
             };
 

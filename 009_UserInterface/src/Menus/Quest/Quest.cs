@@ -86,7 +86,7 @@ namespace UserInterface.Menus.Quest
 			list_quests.X = 48;
 			list_quests.Y = 176;
 			list_quests.AddMask();
-			((List)list_quests).PreventsTouchEndPropagation = false;
+			list_quests.PreventsTouchEndPropagation = false;
 			AddChild(list_quests);
 
 			// Placed at the same position as list_quests; for tab 0 RefreshDisplay moves the list

@@ -114,7 +114,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			set
 			{
 				_currencySpent = value;
-				tf_currentAmount.Text = _currencySpent.FormatDecimalNumber(4, 2, 2);
+				tf_currentAmount.Text = _currencySpent.FormatNumber(4, 2, 2);
 			}
 		}
 		public int NextRewardAmount
@@ -450,7 +450,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 				{
 					btn_claim.VfxManager = Root.VfxManager;
 					btn_claim.PlayVFX("3d/VFX/menus/missions/vfx_menus_missions_button_claim.bdae", 
-						xOffset: 0, yOffset: -10, scale: 110);
+						posX: 0, posY: -10, scale: 110);
 				}
 				else
 				{

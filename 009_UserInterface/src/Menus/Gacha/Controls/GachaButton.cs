@@ -79,7 +79,7 @@ namespace UserInterface.Menus.Gacha.Controls
 
 
         public GachaButton()
-            : base(UserInterface.Assets.commonButton.btn_large_orange, 90, 90, 0.0f, 0.0f, 0.0f, 0.0f, 20f, 0.0f, 0.0f, buttonTextMode: true, buttonBgScale: 0.74f)
+            : base(UserInterface.Assets.commonButton.btn_large_orange, 90, 90, 0.0f, 0.0f, 0.0f, 0.0f, 20f, 0.0f, 0.0f, true, 0.74f)
         {
             // The background is scaled to 0.8 and moved left by 40. The cost widths below are half
             // of the scaled width, so the scaling has to come first.

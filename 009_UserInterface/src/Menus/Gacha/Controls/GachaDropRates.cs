@@ -185,10 +185,10 @@ namespace UserInterface.Menus.Gacha.Controls
                 else
                 {
                     mc_currencyIcon.BasePath = "./Menus/assets/png/_loaded/";
-                    tf_currencyName.StringID = PlayerProfile.CurrencyData.GetCurrencyLocId(GachaInfo.PrimaryCurrencyId);
+                    tf_currencyName.StringID = Bridges.PlayerProfile.CurrencyData.GetCurrencyLocId(GachaInfo.PrimaryCurrencyId);
                 }
 
-                mc_currencyIcon.ImagePath = PlayerProfile.CurrencyData.GetCurrencyIconPath(GachaInfo.PrimaryCurrencyId);
+                mc_currencyIcon.ImagePath = Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath(GachaInfo.PrimaryCurrencyId);
                 tf_dropDescription.StringID = GachaInfo.DropRateDescription;
 
                 // Setting ItemCount makes the list create rows through DropRateItemCreationHandler

@@ -943,13 +943,10 @@ namespace UserInterface.Menus.Gacha.Controls
             if(list_materials.GetAllDisplayItems().ToList().TrueForAll(x => (x as FusionMaterialPortraitItem).MaterialVO != null))
             {
                 btn_action.PlayVFX(
-                        vfx: "3d/VFX/menus/missions/vfx_menus_missions_button_claim.bdae",
-                        pos_x: 260f,
-                        pos_y: 65f,
-                        scale: 240f,
-                        pos_z: 0f,
-                        rotation_z: 0f,
-                        attachPoint: null);
+                        filename: "3d/VFX/menus/missions/vfx_menus_missions_button_claim.bdae",
+                        posX: 260f,
+                        posY: 65f,
+                        scale: 240f);
 
                 if(plist.HasEnoughCurrency(
                     _fusionRecipes[list_champions.SelectedIndex].CurrencyIdCRM(Root.Profile),

@@ -6,6 +6,7 @@ using Ixtarex.Engine.UI.Flash.Text;
 using System;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
+using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Utilities;
 
 namespace UserInterface.Menus.Quest.Controls
@@ -37,6 +38,12 @@ namespace UserInterface.Menus.Quest.Controls
 
         public TextBase AmountField => tf_amount;
 
+        /// <summary>
+        /// When set, a champion reward shows the champion's portrait (its stars and level) in
+        /// place of an icon.
+        /// </summary>
+        public bool UseDetailedChampionInfo { get; set; }
+
         //////////
         // VAR ///
         //////////
@@ -63,6 +70,20 @@ namespace UserInterface.Menus.Quest.Controls
         {
             // Cells are reused, so the previous icon is cleared before a new one is added.
             mc_icon.RemoveAllChildren();
+            if (UseDetailedChampionInfo && _rewardVO.Type == RewardType.Champion && _rewardVO.ChampionVO != null)
+            {
+                // Scaled and centred on mc_icon as the 100 by 100 icons are.
+                ChampionPortraitBase portrait = new ChampionPortraitBase();
+                portrait.ScaleX = 0.4f;
+                portrait.ScaleY = 0.4f;
+                portrait.X = portrait.Width * -0.5f;
+                portrait.Y = portrait.Height * -0.5f;
+                portrait.ChampionVO = _rewardVO.ChampionVO;
+                mc_icon.AddChild(portrait);
+                tf_amount.Text = _rewardVO.Amount.FormatNumber();
+                PositionUtilities.AlignTextWithIcon(tf_amount, mc_icon, 2);
+                return;
+            }
             BitmapBase image;
             switch (_rewardVO.Type)
             {

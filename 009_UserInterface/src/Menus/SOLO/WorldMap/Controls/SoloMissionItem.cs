@@ -25,7 +25,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 		protected Sprite mc_disabled;
 		protected Sprite mc_lock;
 		protected ListBase list_enemies;
-		protected PurchaseButton btn_battle;
+		protected PurchaseButton3 btn_battle;
 		protected TextBase tf_missionNum;
 		protected Rectangle _bounds;
 
@@ -53,7 +53,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			tf_missionNum.Name = "tf_missionNum";
 			tf_missionNum.Width = 100f;
 			AddChild(tf_missionNum);
-			btn_battle = new PurchaseButton();
+			btn_battle = new PurchaseButton3();
 			btn_battle.Name = "btn_battle";
 			btn_battle.Y = 60f;
 			btn_battle.TouchEnd += BattleTouchEndHandler;
