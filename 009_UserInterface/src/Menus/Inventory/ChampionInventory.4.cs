@@ -563,7 +563,7 @@ namespace UserInterface.Menus.Inventory
 		private void CollectionBookTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
 			GearSetCloseTouchEndHandler (null, null);
-			MenuStack.Push(typeof(CollectionBook), new CollectionBookParam() { CollectionBookTab = _currentTab == InventoryTab.Outfits ? CollectionBookTab.Costumes : CollectionBookTab.Heroes });
+			MenuStack.Push(typeof(CollectionBook), new CollectionBookParam() { CollectionBookTab = _currentTab == InventoryTab.Outfits ? CollectionBookTab.Outfits : CollectionBookTab.Champions });
 		}
 
 		private void SkillsTabTouchEndHandler(object sender, TouchEventArgs touchEvent)

@@ -528,7 +528,7 @@ namespace UserInterface.Menus.Inventory
         {
             GearFilter = new GearFilter(false, -1, -1, null, GearSetData.Type.NONE, null, true);
             // One entry is created per gear slot, and all of them may be selected at once.
-            list_slots.ItemCount = list_slots.MaxSelectableItems = (int)GearSlotType.NUM_SLOTS;
+            list_slots.ItemCount = list_slots.MaxSelectableItems = HeroDef.MaxGear;
             list_gearSets.ItemCount = Enum.GetNames(typeof(GearSetData.Type)).Length - 1; // disregard "None" type
             // The cap is read once per data rebuild and used for the inventory counter colour.
             MaxInventory = InventoryBridge.GetGearMaxInventory();

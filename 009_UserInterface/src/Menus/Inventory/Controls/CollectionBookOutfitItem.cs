@@ -76,7 +76,7 @@ namespace UserInterface.Menus.Inventory.Controls
             {
                 // Filtering before counting keeps the numerator and the denominator over the same
                 // outfit set.
-                list = list.FindAll((OutfitData x) => x.Rarity != System.EnumRarity.Classic);
+                list = list.FindAll((OutfitData x) => x.Rarity != Rarity.Type.Common);
                 // A profile outfit counts only if it is in the hero's list and unlocked for the
                 // champion's element.
                 num = root.Profile.Outfits.Count((OutfitDef x) => list.Exists((OutfitData y) => y.OutfitID == x.OutfitID) && x.IsUnlocked(this.ChampionVO.Element));
