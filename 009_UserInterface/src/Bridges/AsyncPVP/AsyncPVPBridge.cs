@@ -217,9 +217,9 @@ namespace UserInterface.Bridges.AsyncPVP
             var bridge = Root.GetBridge<PlayerProfileBridge>();
             // The player's own cached profile entry is dropped so later reads fetch it again with
             // the new defense.
-            if (bridge.PlayerProfileDict.ContainsKey(bridge.Profile.FedId))
+            if (bridge.PlayerProfileDict.ContainsKey((string)bridge.Profile.FedId))
             {
-                bridge.PlayerProfileDict.Remove(bridge.Profile.FedId);
+                bridge.PlayerProfileDict.Remove((string)bridge.Profile.FedId);
             }
             
             Profile.SetArenaDefense(uniqueIDs, leaderTraitIdx, callback);

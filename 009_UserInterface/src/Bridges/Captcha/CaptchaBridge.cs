@@ -30,7 +30,7 @@ namespace UserInterface.Bridges.Captcha
 		/// skipTimeInterval is passed through to the component unchanged; cancellation goes through
 		/// the given token.
 		/// </summary>
-		public async Task<CaptchaResponse> GetCaptcha(CancellationToken ct, PlayerProfileComponent profile, bool skipTimeInterval)
+		public async Task<CaptchaResponse> GetCaptcha(CancellationToken ct, PlayerProfileComponent profile, bool skipTimeInterval = false)
 		{
 			return await _captchaComponent.GetCaptchaTask(ct, profile, skipTimeInterval);
 		}

@@ -1,5 +1,7 @@
 using Game;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UserInterface.Managers;
 
 namespace UserInterface.Bridges.Gacha
@@ -20,6 +22,42 @@ namespace UserInterface.Bridges.Gacha
 		{
 			GachaComponent gacha = Stage.World.GetGlobalComponent<GachaComponent>();
 			return gacha != null && Profile != null && gacha.GetCustomGachas(Profile).Count > 0;
+		}
+
+		/// <summary>
+		/// The summons the screen shows, as last read: those of the player's groups and the
+		/// events' ones, in display order; one shown only when its currency is held is left out
+		/// without it.
+		/// </summary>
+		public List<GachaData> VisibleGachas { get; private set; } = new List<GachaData>();
+
+		private bool CanPay(GachaData gacha)
+		{
+			return gacha.Payments != null && gacha.Payments.Any(x => Profile.HasEnoughCurrency(x.PrimaryCurrencyId, x.PrimaryCurrencyQty)
+				&& (string.IsNullOrEmpty(x.SecondaryCurrencyId) || Profile.HasEnoughCurrency(x.SecondaryCurrencyId, x.SecondaryCurrencyQty)));
+		}
+
+		/// <summary>
+		/// Reads the visible summons again.
+		/// </summary>
+		public void ResetVisibleGachaList()
+		{
+			GachaComponent gacha = Stage.World.GetGlobalComponent<GachaComponent>();
+			if (gacha == null || Profile == null)
+			{
+				VisibleGachas = new List<GachaData>();
+				return;
+			}
+			VisibleGachas = gacha.Gachas.Where(x => (x.Group & gacha.GachaGroupMask) != 0).Concat(gacha.GetCustomGachas(Profile))
+				.Where(x => x.DisplayIfNoCurrency || CanPay(x)).OrderBy(x => x.DisplayOrder).ToList();
+		}
+
+		/// <summary>
+		/// Whether a summon of a tab is shown and the player can pay for it now.
+		/// </summary>
+		public bool IsGachaAvailable(GachaTab tab)
+		{
+			return Profile != null && VisibleGachas.Any(x => x.TabId == tab && CanPay(x));
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using UserInterface.Bridges.Lore;
 using UserInterface.Bridges.Mission.VO;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
@@ -27,6 +28,21 @@ namespace UserInterface.Bridges.Gameplay
 		public static Difficulty Difficulty { get; set; }
 
 		private static StartMissionArgs _lastStart;
+
+		/// <summary>
+		/// The days the debug menu moved the calendar by (its day buttons show the day it gives).
+		/// </summary>
+		public int DebugDay { get; set; }
+
+		/// <summary>
+		/// The co-op team as the champion selection last showed it, and the index of its leader.
+		/// </summary>
+		public static List<ChampionVO> LeaderTeam { get; private set; } = new List<ChampionVO>();
+
+		public static int LeaderIndex { get; private set; } = UNASSIGNED_INDEX;
+
+		// The modes whose unlock the player has seen (invented key of the UI's local history).
+		private const string KEY_MODE_UNLOCK_EXPOSED = "HISTORY.MODE_UNLOCK_EXPOSED";
 
 		public GameplayBridge(RootManager root) : base(root)
 		{
@@ -220,6 +236,364 @@ namespace UserInterface.Bridges.Gameplay
 					result.Add(champion, pair.Value);
 			}
 			return result;
+		}
+
+		private MissionComponent Missions => Stage.World.GetGlobalComponent<MissionComponent>();
+
+		/// <summary>
+		/// The mission being prepared, at the current difficulty.
+		/// </summary>
+		public MissionVO GetMission()
+		{
+			return GetScenario(LevelType, ScenarioID).Missions.FirstOrDefault(x => x.Mission == MissionID);
+		}
+
+		/// <summary>
+		/// The string id of the current mode's name, the team selection's title.
+		/// </summary>
+		public string GetMenuTitleStrId()
+		{
+			return "menu.gamemode_" + LevelType.ToString().ToLowerInvariant();
+		}
+
+		/// <summary>
+		/// The current level's name: its scenario's string id; empty out of a level.
+		/// </summary>
+		public string GetScenarioName()
+		{
+			return ScenarioID == UNASSIGNED_ID ? string.Empty : "scenario." + LevelType.ToString().ToLowerInvariant() + "_" + ScenarioID;
+		}
+
+		/// <summary>
+		/// The string id of a loading hint's text, drawn among the hints of the lore tables.
+		/// </summary>
+		public string GetTip()
+		{
+			LoadingHintsBridge hints = Root.GetBridge<LoadingHintsBridge>();
+			int count = hints?.DebugGetLoadingHintCount() ?? 0;
+			return count == 0 ? string.Empty : hints.DebugGetLoadingHintFromIndex(new Random().Next(count))?.Texts.FirstOrDefault() ?? string.Empty;
+		}
+
+		public bool IsMissionUnlocked(LevelType levelType, string scenarioId, string missionId, Difficulty difficulty)
+		{
+			return Profile?.IsMissionUnlocked(levelType, scenarioId, missionId, difficulty) ?? false;
+		}
+
+		/// <summary>
+		/// Whether every mission of a scenario is cleared at a difficulty (the current one when none).
+		/// </summary>
+		public bool IsScenarioCleared(LevelType levelType, string scenarioId, Difficulty? difficulty = null)
+		{
+			int index;
+			return int.TryParse(scenarioId, out index) && (Profile?.IsScenarioCleared(levelType, Profile.IsTutorialScenario(scenarioId) ? 0 : index - 1, difficulty ?? Difficulty) ?? false);
+		}
+
+		/// <summary>
+		/// The scenarios of the dungeons open today ("1", "2", ...), all of them when the
+		/// developers' progression is unlocked and asked for.
+		/// </summary>
+		public List<string> GetActiveDungeonScenarioIDs(bool includeDebug = false)
+		{
+			if (Missions == null || Profile == null)
+				return new List<string>();
+			if (includeDebug && Profile.DebugProgressionUnlocked)
+				return Missions.GetList(LevelType.Dungeon).Select(x => x.Scenario).Distinct().ToList();
+			return Missions.GetTodayActiveDungeonScenario(Profile).Select(x => x.ToString()).ToList();
+		}
+
+		/// <summary>
+		/// What a level may drop at a difficulty (the current one when none): its loot tables'
+		/// entries, by kind (champions, gear sets, essences, speed stones, energies, gold and the
+		/// other currencies). An empty mission id stands for the scenario's first.
+		/// </summary>
+		public DropTableVO GetDropTableInfo(LevelType levelType, string scenarioId, string missionId = "", Difficulty? difficulty = null)
+		{
+			var vo = new DropTableVO();
+			List<LevelData> levels = Missions?.GetList(levelType).Where(x => x.Scenario == scenarioId && (string.IsNullOrEmpty(missionId) || x.Mission == missionId)).ToList() ?? new List<LevelData>();
+			Difficulty wanted = difficulty ?? Difficulty;
+			InventoryBridge inventory = Root.GetBridge<InventoryBridge>();
+			MetaComponent meta = Stage.World.GetGlobalComponent<MetaComponent>();
+			var ids = levels.SelectMany(x => x.Difficulties.Where(d => d.Level == wanted)).SelectMany(x => x.LootTables)
+				.SelectMany(x => x.LootTableDataList).Select(x => x.Id).Where(x => !string.IsNullOrEmpty(x)).Distinct();
+			foreach (string id in ids)
+			{
+				GearSetData.Type gearSet;
+				ChampionVO champion = Stage.World.GetGameDatabase().GetHeroData(id) == null ? null : inventory?.GetPreviewChampion(id);
+				if (champion != null)
+					vo.ChampionList.Add(champion);
+				else if (Enum.TryParse(id, out gearSet))
+					vo.GearSetList.Add(new GearSetVO { GearSetType = gearSet });
+				else if (Profile != null && Profile.IsEnergy(id))
+					vo.EnergyList.Add(id);
+				else
+				{
+					Currency.Type? category = meta?.GetCurrency(id)?.Category;
+					if (category == Currency.Type.Essence)
+						vo.EssenceList.Add(id);
+					else if (category == Currency.Type.SpeedStone || category == Currency.Type.SpeedShard)
+						vo.StoneList.Add(id);
+					else if (category == Currency.Type.Soft)
+						vo.GoldList.Add(id);
+					else
+						vo.CurrencyList.Add(id);
+				}
+			}
+			return vo;
+		}
+
+		private static List<string> GetExposed(string key)
+		{
+			return LocalStorageManager.GetData<List<string>>(key, new List<string>());
+		}
+
+		private static void SetExposed(string key, string value)
+		{
+			List<string> exposed = GetExposed(key);
+			if (exposed.Contains(value))
+				return;
+			exposed.Add(value);
+			LocalStorageManager.SetData(key, exposed);
+			LocalStorageManager.Save();
+		}
+
+		public bool IsDifficulyExposed(LevelType levelType, string scenarioId, Difficulty difficulty)
+		{
+			return GetExposed(LocalStorageManager.KEY_SOLO_EXPOSED_SCENARIO_DIFFICULTY).Contains(levelType + "_" + scenarioId + "_" + difficulty);
+		}
+
+		/// <summary>
+		/// Records that the player saw a scenario's difficulty (its red dot goes).
+		/// </summary>
+		public void SetDifficulyExposed(LevelType levelType, string scenarioId, Difficulty difficulty)
+		{
+			SetExposed(LocalStorageManager.KEY_SOLO_EXPOSED_SCENARIO_DIFFICULTY, levelType + "_" + scenarioId + "_" + difficulty);
+		}
+
+		/// <summary>
+		/// Whether a scenario's difficulty is open to the player and not cleared yet.
+		/// </summary>
+		public bool IsNewDifficulty(LevelType levelType, string scenarioId, Difficulty difficulty)
+		{
+			return IsMissionUnlocked(levelType, scenarioId, "1", difficulty) && !IsScenarioCleared(levelType, scenarioId, difficulty);
+		}
+
+		/// <summary>
+		/// Records that the player saw a scenario's drops.
+		/// </summary>
+		public void SetLootTableExposed(LevelType levelType, string scenarioId)
+		{
+			SetExposed(LocalStorageManager.KEY_SOLO_EXPOSED_LOOT_TABLE, levelType + "_" + scenarioId);
+		}
+
+		// Today's key of a daily content: the server's date.
+		private string Today => (Profile?.GetServerTime() ?? DateTime.UtcNow).ToString("yyyy-MM-dd");
+
+		/// <summary>
+		/// Whether a dungeon opened today that the player has not looked at (the dungeon screen
+		/// records it under today's date).
+		/// </summary>
+		public bool HasNewDailyDungeon()
+		{
+			List<string> exposed = GetExposed(LocalStorageManager.KEY_SOLO_EXPOSED_DAILY_DUNGEON);
+			return GetActiveDungeonScenarioIDs().Any(x => !exposed.Contains(Today + "_" + x));
+		}
+
+		/// <summary>
+		/// Whether this month's tower season is one the player has not looked at.
+		/// </summary>
+		public bool HasNewMonthlyTower()
+		{
+			DateTime end = Profile?.TowerSeasonEnd ?? DateTime.MinValue;
+			return end > (Profile?.GetServerTime() ?? DateTime.UtcNow) && !GetExposed(LocalStorageManager.KEY_SOLO_EXPOSED_MONTHLY_TOWER).Contains(end.ToString("yyyy-MM"));
+		}
+
+		/// <summary>
+		/// Whether a mode is open and the player has not yet looked at it since.
+		/// </summary>
+		public bool IsModeUnlockable(LevelType levelType)
+		{
+			return IsModeUnlocked(levelType) && !GetExposed(KEY_MODE_UNLOCK_EXPOSED).Contains(levelType.ToString());
+		}
+
+		/// <summary>
+		/// Records that the player looked at a mode (and at an item of it, when named) since it opened.
+		/// </summary>
+		public void ClearUnlockable(LevelType levelType, string id)
+		{
+			SetExposed(KEY_MODE_UNLOCK_EXPOSED, string.IsNullOrEmpty(id) ? levelType.ToString() : levelType + "_" + id);
+		}
+
+		/// <summary>
+		/// How many things of a mode wait for the player: the mode newly open, today's new dungeons,
+		/// a new tower season, a co-op boss not seen yet.
+		/// </summary>
+		public int GetGameModeRedDots(LevelType levelType)
+		{
+			int count = IsModeUnlockable(levelType) ? 1 : 0;
+			if (!IsModeUnlocked(levelType))
+				return count;
+			if (levelType == LevelType.Dungeon && HasNewDailyDungeon())
+				count++;
+			if (levelType == LevelType.Tower && HasNewMonthlyTower())
+				count++;
+			if (levelType == LevelType.Coop)
+			{
+				TimeLimitedCOOPBossEvent coop = Profile?.GetActiveCOOPBossEvent();
+				if (coop != null && LocalStorageManager.GetData<string>(LocalStorageManager.KEY_COOP_BOSS_EXPOSED, string.Empty) != coop.Id + "_" + coop.Revision)
+					count++;
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// What is left of a mode's season: the arena's season, the MOBA's running event, the
+		/// tower's month; zero when none runs.
+		/// </summary>
+		public Ixtarex.Engine.Time GetModeRemainedSeasonTimer(LevelType levelType)
+		{
+			if (Profile == null)
+				return Ixtarex.Engine.Time.FromSeconds(0);
+			DateTime end = levelType == LevelType.Arena ? Profile.GetCurrentSeasonEndDate()
+				: levelType == LevelType.Moba ? Profile.GetActiveMobaEventEndDate()
+				: levelType == LevelType.Tower ? Profile.TowerSeasonEnd : DateTime.MinValue;
+			double seconds = end == DateTime.MaxValue ? 0 : (end - Profile.GetServerTime()).TotalSeconds;
+			return Ixtarex.Engine.Time.FromSeconds((float)Math.Max(0, seconds));
+		}
+
+		/// <summary>
+		/// Makes the next champion of the team with a leader skill its leader; the callback gets
+		/// its index (-1: no champion of the team has one).
+		/// </summary>
+		public void ChooseLeaderFromLoadout(IList<ChampionVO> team, int currentIndex, Action<int> callback)
+		{
+			int count = team?.Count ?? 0;
+			for (int i = 1; i <= count; i++)
+			{
+				int index = (Math.Max(currentIndex, -1) + i) % count;
+				if (team[index] != null && team[index].HasLeaderSkill)
+				{
+					callback?.Invoke(index);
+					return;
+				}
+			}
+			callback?.Invoke(UNASSIGNED_INDEX);
+		}
+
+		/// <summary>
+		/// Keeps the co-op team and its leader as the champion selection shows them.
+		/// </summary>
+		public void UpdateLeaderSelection(List<ChampionVO> team, int leaderIndex)
+		{
+			LeaderTeam = team ?? new List<ChampionVO>();
+			LeaderIndex = leaderIndex;
+		}
+
+		/// <summary>
+		/// Starts an arena fight against an opponent (a revenge when asked); the profile keeps
+		/// whom it fights for the fight's end.
+		/// </summary>
+		public void PlayArenaLevel(Action<StartMissionResult> callback, List<int> loadout, string opponentId, int leaderIndex, string repFriendId, bool isRevenge, int revengeId)
+		{
+			MoreAsync.FireAndForgetTask(StartArenaTask(callback, loadout, opponentId, leaderIndex, repFriendId, isRevenge, revengeId));
+		}
+
+		private async Task StartArenaTask(Action<StartMissionResult> callback, List<int> loadout, string opponentId, int leaderIndex, string repFriendId, bool isRevenge, int revengeId)
+		{
+			var args = new StartMissionArgs
+			{
+				LevelDesc = new LevelDescriptor { LevelType = LevelType.Arena, Scenario = ScenarioID, Mission = MissionID, Difficulty = Difficulty },
+				CurrentTeamUniqueIDs = loadout ?? new List<int>(),
+				selectedFriend = repFriendId,
+				LeaderTraitIdx = leaderIndex,
+			};
+			_lastStart = args;
+			StartMissionResult result = await Profile.ServerSideStartMission(Stage.World.CancellationToken, args);
+			if (Profile.PreMissionState != null && Profile.PreMissionState.LevelType == LevelType.Arena)
+			{
+				Profile.PreMissionState.SelectedArenaOpponent = opponentId ?? string.Empty;
+				Profile.PreMissionState.IsRevenge = isRevenge;
+				Profile.PreMissionState.RevengeId = revengeId;
+			}
+			callback?.Invoke(result);
+		}
+
+		/// <summary>
+		/// Lets the developers play any mission (or not): turns the profile's unlock over.
+		/// </summary>
+		public void DebugUnlockMissions(bool isUnlocked, Action<UserInterfaceRequestResponse> callback)
+		{
+			Profile.DebugProgressionUnlocked = !isUnlocked;
+			callback?.Invoke(new UserInterfaceRequestResponse());
+		}
+
+		/// <summary>
+		/// Ends the current mission as won.
+		/// </summary>
+		public void DebugBeatLevel(Action<MissionResult> callback)
+		{
+			MoreAsync.FireAndForgetTask(Profile.EndMission(new EndMissionArgs { Status = MissionResult.Status.Success, TutoFailId = string.Empty }, Stage.World.CancellationToken, callback));
+		}
+
+		/// <summary>
+		/// Starts the current mission without its fight (the mock action phase plays it).
+		/// </summary>
+		public void DebugFakePlayLevel(Action<StartMissionResult> callback, List<int> loadout)
+		{
+			var args = new StartMissionArgs
+			{
+				LevelDesc = new LevelDescriptor { LevelType = LevelType, Scenario = ScenarioID, Mission = MissionID, Difficulty = Difficulty },
+				CurrentTeamUniqueIDs = loadout ?? new List<int>(),
+				IsFake = true,
+			};
+			MoreAsync.FireAndForgetTask(StartTask(args, callback));
+		}
+
+		/// <summary>
+		/// The levels the developers may load in the sandbox.
+		/// </summary>
+		public int DebugGetAllLevelCount()
+		{
+			return Stage.World.GetGameDatabase().DebugLevelList.Count;
+		}
+
+		public string DebugGetLevelPath(int index)
+		{
+			return Stage.World.GetGameDatabase().DebugLevelList.ElementAtOrDefault(index) ?? UNASSIGNED_PATH;
+		}
+
+		/// <summary>
+		/// Loads a level file in the sandbox with the chosen champions (ids) on both sides.
+		/// </summary>
+		public void StartSandboxLevel(string levelPath, List<string> championLoadout, List<string> enemyLoadout)
+		{
+			Missions.CurrentLevelDescriptor = new LevelDescriptor { LevelType = LevelType, Scenario = ScenarioID, Mission = MissionID, Difficulty = Difficulty };
+			MoreAsync.FireAndForgetTask(Stage.World.LoadLevelFromFile(levelPath, Stage.World.CancellationToken));
+		}
+
+		/// <summary>
+		/// Moves the player's progress in a mode to a mission (indexes from 0; -1: before the
+		/// scenario's first): the missions before it are completed.
+		/// </summary>
+		public void DebugSkipProgression(Action<bool> callback, LevelType levelType, int scenarioIndex, int missionIndex, Difficulty difficulty)
+		{
+			try
+			{
+				Profile.UnlockMode(levelType);
+				AllScenarios all = Profile.Scenarios[levelType.ToString()];
+				for (int scenario = 0; scenario <= scenarioIndex; scenario++)
+				{
+					int count = Profile.GetNumMissions(levelType, scenario);
+					all.UnlockScenario(count, scenario, false, difficulty, false);
+					int cleared = scenario < scenarioIndex ? count : missionIndex;
+					for (int mission = 0; mission < cleared; mission++)
+						all.ClearMission(scenario, difficulty, mission, DateTime.MinValue);
+				}
+				callback?.Invoke(true);
+			}
+			catch (InvalidOperationException)
+			{
+				callback?.Invoke(false);
+			}
 		}
 	}
 }

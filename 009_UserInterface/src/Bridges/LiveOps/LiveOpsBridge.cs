@@ -184,10 +184,9 @@ namespace UserInterface.Bridges.LiveOps
 				// id 12 sends "[LootNotice=12:1]".
 				if(reward.Star >= 4)
 				{
-					Profile.World.Social?.BroadcastMessage(
+					((GameSocialManager)Profile.World.Social)?.BroadcastMessage(
 						Profile.FedId,
-						string.Format("[LootNotice={0}:1]", reward.Id),
-						null);
+						string.Format("[LootNotice={0}:1]", reward.Id));
 				}
 			}
 

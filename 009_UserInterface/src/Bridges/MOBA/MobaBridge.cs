@@ -659,7 +659,7 @@ namespace UserInterface.Bridges.MOBA
                 vo.PlayerName = (string)item["name"];
                 vo.PlayerLevel = (int)item["level"];
                 vo.TeamName = (string)item["team"];
-                vo.IsReady = (bool)item["isReadyConfirmed"];
+                vo.IsReadyToPlay = (bool)item["isReadyConfirmed"];
                 vo.IsChampionSelected = (bool)item["isChampionSelected"];
                 if (!item["avatarHeroId"].IsNullOrEmpty())
                 {

@@ -1,4 +1,5 @@
 using Game;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UserInterface.Bridges.Gameplay;
@@ -140,6 +141,56 @@ namespace UserInterface.Bridges.Mission
 		public Element GetRecommendedElement(Element enemy)
 		{
 			return ElementalScalerComponent.FindBestElement(new List<Element> { enemy });
+		}
+
+		// "unassigned" stands for the current level's scenario and mission.
+		private static string GetMissionKey(string scenarioId, string missionId)
+		{
+			return GameplayBridge.LevelType + "_" + (scenarioId == UNASSIGNED_ID ? GameplayBridge.ScenarioID : scenarioId)
+				+ "_" + (missionId == UNASSIGNED_ID ? GameplayBridge.MissionID : missionId);
+		}
+
+		/// <summary>
+		/// Whether the player has not yet seen a mission's story dialogs.
+		/// </summary>
+		public bool HasNewDialog(string scenarioId, string missionId)
+		{
+			return !LocalStorageManager.GetData<List<string>>(LocalStorageManager.KEY_SOLO_EXPOSED_NARRATIVE, new List<string>()).Contains(GetMissionKey(scenarioId, missionId));
+		}
+
+		/// <summary>
+		/// Records that the player saw a mission's story dialogs.
+		/// </summary>
+		public void UpdateDialogFlag(string scenarioId, string missionId)
+		{
+			List<string> seen = LocalStorageManager.GetData<List<string>>(LocalStorageManager.KEY_SOLO_EXPOSED_NARRATIVE, new List<string>());
+			string key = GetMissionKey(scenarioId, missionId);
+			if (seen.Contains(key))
+				return;
+			seen.Add(key);
+			LocalStorageManager.SetData(LocalStorageManager.KEY_SOLO_EXPOSED_NARRATIVE, seen);
+			LocalStorageManager.Save();
+		}
+
+		/// <summary>
+		/// A mission's story dialog at its start or end: the narrative tables' table named
+		/// "Dialog_" with the mode, scenario, mission and trigger (invented name); empty when the
+		/// tables have none.
+		/// </summary>
+		public List<DialogComponent.Dialog> GetMissionDialogs(string scenarioId, string missionId, DialogComponent.DialogTrigger trigger)
+		{
+			DialogComponent dialogs = Stage.World.GetGlobalComponent<DialogComponent>();
+			if (dialogs == null)
+				return new List<DialogComponent.Dialog>();
+			try
+			{
+				return dialogs.LoadDialog("Dialog_" + GetMissionKey(scenarioId, missionId) + "_" + trigger);
+			}
+			catch (NullReferenceException)
+			{
+				// LoadDialog reads no list for a table the narrative tables lack.
+				return new List<DialogComponent.Dialog>();
+			}
 		}
 	}
 }

@@ -131,7 +131,7 @@ namespace UserInterface.Bridges.NotificationBridge
 
 		private void InboxMessageRedirection(GameNotificationComponent.Notification notification)
 		{
-			Root.MenuStack.Push(typeof(Inbox));
+			Root.MenuStack.Push(typeof(Menus.Inbox.Inbox));
 		}
 
 		private void NewGameModeRedirection(GameNotificationComponent.Notification notification)
@@ -234,7 +234,7 @@ namespace UserInterface.Bridges.NotificationBridge
 			// Settings is pushed first so CustomerCare opens on top of it; backing out lands in
 			// Settings.
 			var param = new CustomerCareParam(2);
-			Root.MenuStack.Push(typeof(Setting));
+			Root.MenuStack.Push(typeof(Menus.Setting.Setting));
 			Root.MenuStack.Push(typeof(CustomerCare), param);
 		}
 
@@ -382,9 +382,9 @@ namespace UserInterface.Bridges.NotificationBridge
 			if (notification == null)
 				return;
 
-			// From the front end the HUB must load first. The notification is cached and the
+			// From a level (the front end) the HUB must load first. The notification is cached and the
 			// redirect is left to the HUB.
-			if (Root.Environment == RootEnvironment.FE)
+			if (Root.Environment == RootManager.EnvironmentTypes.Action)
 			{
 				// cache notification to resolve it once the HUB is loaded
 				Root.SetCachedData("UI_NotificationRedirection", notification);

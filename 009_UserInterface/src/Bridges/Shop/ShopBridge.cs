@@ -66,6 +66,43 @@ namespace UserInterface.Bridges.Shop
 
 		private readonly List<ShopItemVO> _starterPacks = new List<ShopItemVO>();
 
+		// The delivery of an offer that a watched ad pays for (invented: the CRM's "DeliveryType" key).
+		public const string DELIVERY_ADS = "Ads";
+
+		/// <summary>
+		/// Set when a starter pack was bought; the hub's shop tab shows it once and clears it.
+		/// </summary>
+		public bool StarterPackPurchased { get; set; }
+
+		/// <summary>
+		/// Whether an offer is on promotion now.
+		/// </summary>
+		public bool HasAnyPromoProduct => Items.Any(x => x.PromotionEndDate.HasValue && x.PromotionEndDate.Value > (Profile?.GetServerTime() ?? DateTime.UtcNow));
+
+		/// <summary>
+		/// Whether the black market's offers are due for a refresh.
+		/// </summary>
+		public bool IsBlackMarketExpired()
+		{
+			return Profile?.IsBlackMarketExpired() ?? false;
+		}
+
+		/// <summary>
+		/// How many offers a watched ad pays for.
+		/// </summary>
+		public int GetAdsShopItemCount()
+		{
+			return Items.Count(x => x.DeliveryType == DELIVERY_ADS);
+		}
+
+		/// <summary>
+		/// An amount of an item (a currency, an energy, a champion...) as a reward; null for no item.
+		/// </summary>
+		public RewardVO GetRewardByItemId(string itemId, int amount)
+		{
+			return string.IsNullOrEmpty(itemId) ? null : new RewardVO(new LevelRewardData { Id = itemId, Amount = amount }, Root.GetBridge<InventoryBridge>());
+		}
+
 		public int GetCategoryIndex(string label)
 		{
 			return Categories.IndexOf(label);
@@ -156,7 +193,10 @@ namespace UserInterface.Bridges.Shop
 			if (response.Result != ShopItem.BuyResult.Success)
 				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
 			else
+			{
 				_lastRewards[shopId] = response.Rewards;
+				StarterPackPurchased |= _starterPacks.Contains(item);
+			}
 			callback?.Invoke(response);
 			return response;
 		}

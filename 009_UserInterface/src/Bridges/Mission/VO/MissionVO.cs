@@ -22,5 +22,10 @@ namespace UserInterface.Bridges.Mission.VO
 		public bool IsLastMission { get; set; }
 
 		public bool IsRepeatable { get; set; }
+
+		/// <summary>
+		/// The skills the mission's boss fights with instead of its own; null when it keeps them.
+		/// </summary>
+		public List<Game.SkillData> BossSkillOverride { get; set; }
 	}
 }

@@ -1,5 +1,6 @@
 using Game;
 using System;
+using UserInterface.Managers;
 
 namespace UserInterface.Bridges.PlayerProfile.VO
 {
@@ -16,8 +17,17 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 
 		public bool IsClaimable { get; set; }
 
+		/// <summary>
+		/// The message's title and text as the player reads them.
+		/// </summary>
+		public string Title { get; set; }
+
+		public string Body { get; set; }
+
 		public MessageVO(InboxMessage message)
 		{
+			Title = message.GetTitle(LocalizationManager.LocalizationComponent);
+			Body = message.GetMessage(LocalizationManager.LocalizationComponent);
 			Id = message.Id;
 			Category = message.MessageCategory;
 			IsRead = message.IsRead;

@@ -111,6 +111,15 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 			set;
 		}		
 
+		/// <summary>
+		/// Whether the member picked a champion (the room's "isChampionSelected").
+		/// </summary>
+		public bool IsChampionSelected
+		{
+			get;
+			set;
+		}
+
 		public bool IsHost
 		{
 			get;

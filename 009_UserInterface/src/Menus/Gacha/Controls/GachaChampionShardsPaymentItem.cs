@@ -193,7 +193,7 @@ namespace UserInterface.Menus.Gacha.Controls {
 			RootManager root = this.Stage.GetChildByName(Global.RootName) as RootManager;
 			// Summon is allowed only in states ordered before QUEUING; queuing and any later state
 			// show an alert instead.
-			if (root.GetBridge<MultiplayerBridge>().CurrentMobaState < MultiplayerBridge.MobaState.QUEUING) {
+			if (root.GetBridge<MultiplayerBridge>().CurrentMobaState < UserInterface.Bridges.Multiplayer.MobaStates.QueueStart) {
 				OnChampionShardsSummon?.Invoke(this);
 			} else {
 				root.GetControl<GenericAlert>().Alert("coop.error_not_while_queued_body", "coop.error_not_while_queued_title",

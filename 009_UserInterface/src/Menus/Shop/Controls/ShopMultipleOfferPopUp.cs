@@ -410,7 +410,7 @@ namespace UserInterface.Menus.Shop.Controls
 						// FirstOrDefault yields the default when Rewards is empty.
 						this._purchasedRewards = new List<RewardVO>
 						{
-							new RewardVO(obj.Rewards.FirstOrDefault(), base.Root?.GetBridge<InventoryBridge>(), rewardEligibleForRandomizing: false)
+							new RewardVO(obj.Rewards.FirstOrDefault(), base.Root?.GetBridge<InventoryBridge>())
 						};
 						break;
 					case ShopItemViewTypes.InventoryUpgrade:
