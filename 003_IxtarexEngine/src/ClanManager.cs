@@ -95,6 +95,17 @@ namespace Ixtarex.Engine
         }
 
         /// <summary>
+        /// Reloads the local player's clan from the clan service (after the player joined or left
+        /// one), so the screens that read it next see the new clan; nothing when no clan user
+        /// component exists yet.
+        /// </summary>
+        public void UpdateLocalClan()
+        {
+            ClanComponent clan = GetUserComponent<ClanComponent>();
+            clan?.ReloadClan(clan.CancellationToken).FireAndForgetTask();
+        }
+
+        /// <summary>
         /// Create a Clan associated with the given user
         /// </summary>
         /// <param name="session">user session data</param>
