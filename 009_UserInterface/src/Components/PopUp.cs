@@ -43,6 +43,14 @@ namespace UserInterface.Components
 			BlockerAlpha = 0.8f;
 		}
 
+		/// <summary>Places the content in the middle of the screen.</summary>
+		public void CenterContent()
+		{
+			Ixtarex.Engine.UI.Flash.Geom.Rectangle bounds = mc_content.GetBounds(mc_content);
+			mc_content.X = (Global.Master.Width - bounds.Width) * 0.5f - bounds.Left;
+			mc_content.Y = (Global.Master.Height - bounds.Height) * 0.5f - bounds.Top;
+		}
+
 		public override void Show()
 		{
 			base.Show();

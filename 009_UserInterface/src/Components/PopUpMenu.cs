@@ -1,5 +1,6 @@
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface.Bridges.Sound;
 using UserInterface.Config;
 using UserInterface.Utilities;
 
@@ -16,6 +17,9 @@ namespace UserInterface.Components
 		protected Sprite mc_content;
 
 		protected float? ContentY { get; set; }
+
+		/// <summary>The sound played when the pop-up is pushed (none when empty).</summary>
+		public string SFXShow { get; set; }
 
 		/// <summary>When set, PushAnimation fades the content in.</summary>
 		protected bool UseDefaultAnimation { get; set; }
@@ -55,6 +59,8 @@ namespace UserInterface.Components
 		protected override void OnPush(object sender, MenuEventArgs e)
 		{
 			base.OnPush(sender, e);
+			if (!string.IsNullOrEmpty(SFXShow))
+				Root?.GetBridge<SoundBridge>()?.PlaySFX(SFXShow);
 			PushAnimation();
 		}
 

@@ -67,6 +67,14 @@ namespace UserInterface.Components
 			set { Setting.ListBounds = value; }
 		}
 
+		/// <summary>Shows the items, the settings' start index first.</summary>
+		public override void DisplayList()
+		{
+			base.DisplayList();
+			if (Setting.StartIndex > 0)
+				Value = Setting.StartIndex;
+		}
+
 		/// <summary>Shows the items again, the given one first.</summary>
 		public void DisplayList(int firstIndex)
 		{
@@ -211,9 +219,10 @@ namespace UserInterface.Components
 		public ScrollableListBase(ListStrategies strategy, Type itemType, Rectangle viewBounds, Rectangle? listBounds = null,
 			float itemScale = 1f, int indexIncrements = 1, float columnSpacing = 0f, float rowSpacing = 0f, bool manualScroll = false,
 			float touchKineticsCoefficient = 0.1f, float mouseWheelKineticsCoefficient = 0.1f, float easeCoefficient = 0.75f,
-			float elasticBoundsDistance = 20f)
+			float elasticBoundsDistance = 20f, float topPadding = 0f, float leftPadding = 0f, int startIndex = 0)
 			: this(new ListSettings(ListSettings.CreateStrategy(strategy), itemType, viewBounds, listBounds, itemScale, indexIncrements,
-				columnSpacing, rowSpacing, manualScroll, touchKineticsCoefficient, mouseWheelKineticsCoefficient, easeCoefficient, elasticBoundsDistance))
+				columnSpacing, rowSpacing, manualScroll, touchKineticsCoefficient, mouseWheelKineticsCoefficient, easeCoefficient, elasticBoundsDistance,
+				topPadding, leftPadding, startIndex))
 		{
 		}
 
@@ -221,9 +230,10 @@ namespace UserInterface.Components
 		public ScrollableListBase(IListStrategy strategy, Type itemType, Rectangle viewBounds, Rectangle? listBounds = null,
 			float itemScale = 1f, int indexIncrements = 1, float columnSpacing = 0f, float rowSpacing = 0f, bool manualScroll = false,
 			float touchKineticsCoefficient = 0.1f, float mouseWheelKineticsCoefficient = 0.1f, float easeCoefficient = 0.75f,
-			float elasticBoundsDistance = 20f)
+			float elasticBoundsDistance = 20f, float topPadding = 0f, float leftPadding = 0f, int startIndex = 0)
 			: this(new ListSettings(strategy, itemType, viewBounds, listBounds, itemScale, indexIncrements,
-				columnSpacing, rowSpacing, manualScroll, touchKineticsCoefficient, mouseWheelKineticsCoefficient, easeCoefficient, elasticBoundsDistance))
+				columnSpacing, rowSpacing, manualScroll, touchKineticsCoefficient, mouseWheelKineticsCoefficient, easeCoefficient, elasticBoundsDistance,
+				topPadding, leftPadding, startIndex))
 		{
 		}
 

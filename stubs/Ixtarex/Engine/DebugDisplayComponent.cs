@@ -14,7 +14,7 @@ namespace Ixtarex.Engine
 			public int Id { get; set; }
 			public int X { get; set; }
 			public int Y { get; set; }
-			public double Scale { get; set; } = 1.0;
+			public float Scale { get; set; } = 1f;
 			public string Text { get; set; }
 		}
 
@@ -47,7 +47,7 @@ namespace Ixtarex.Engine
 		public int CreateText(string text, int x, int y, double scale, UI.Flash.Text.TextFormatAlign align, UI.Flash.Text.TextFormatVAlign valign, int color, int layer)
 		{
 			int id = nextTextId++;
-			texts[id] = new TextInfo { Id = id, X = x, Y = y, Scale = scale, Text = text };
+			texts[id] = new TextInfo { Id = id, X = x, Y = y, Scale = (float)scale, Text = text };
 			OnTextModified?.Invoke(this, id);
 			return id;
 		}

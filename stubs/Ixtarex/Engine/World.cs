@@ -136,7 +136,7 @@ namespace Ixtarex.Engine
 		/// <summary>
 		/// Loads a level by its file (the level's content is the engine's; not loaded here).
 		/// </summary>
-		public System.Threading.Tasks.Task LoadLevelFromFile(string levelPath, CancellationToken ct)
+		public System.Threading.Tasks.Task LoadLevelFromFile(string levelPath, CancellationToken ct = default)
 		{
 			CurrentLevelPath = levelPath;
 			LoadedScene?.Invoke(this, EventArgs.Empty);

@@ -53,12 +53,26 @@ namespace Ixtarex.Engine.UI.Controls
 		public virtual Task<ImageLoadingResult> Load(string path)
 		{
 			Bitmap.BitmapData = path == null ? null : BitmapData.FromFile(BasePath + path);
-			if (ScaleMode != ScaleModes.NoScale && ImageBounds.Width > 0 && ImageBounds.Height > 0)
+			Resize();
+			return Task.FromResult(new ImageLoadingResult { Success = path != null });
+		}
+
+		/// <summary>Fits the bitmap to the bounds by the scale mode (the whole bounds, or inside or over them keeping its proportions).</summary>
+		public void Resize()
+		{
+			if (ScaleMode == ScaleModes.NoScale || ImageBounds.Width <= 0 || ImageBounds.Height <= 0)
+				return;
+			if (ScaleMode == ScaleModes.ExactFit || Bitmap.BitmapData == null || Bitmap.BitmapData.Width <= 0 || Bitmap.BitmapData.Height <= 0)
 			{
 				Bitmap.Width = ImageBounds.Width;
 				Bitmap.Height = ImageBounds.Height;
+				return;
 			}
-			return Task.FromResult(new ImageLoadingResult { Success = path != null });
+			float scaleX = ImageBounds.Width / Bitmap.BitmapData.Width;
+			float scaleY = ImageBounds.Height / Bitmap.BitmapData.Height;
+			float scale = ScaleMode == ScaleModes.ShowAll ? System.Math.Min(scaleX, scaleY) : System.Math.Max(scaleX, scaleY);
+			Bitmap.Width = Bitmap.BitmapData.Width * scale;
+			Bitmap.Height = Bitmap.BitmapData.Height * scale;
 		}
 	}
 

@@ -26,6 +26,11 @@ namespace Ixtarex.Engine.UI.Controls
 		public bool Looped { get; set; }
 		// How strongly a released list settles on the nearest item (0: it stays where it stopped).
 		public float ToNearestMultiplier { get; set; } = 1f;
+		// Where the first item sits inside the view (from its top and left edges).
+		public float TopPadding { get; set; }
+		public float LeftPadding { get; set; }
+		// The item the view shows first once the items are displayed.
+		public int StartIndex { get; set; }
 
 		public ListSettings()
 		{
@@ -35,7 +40,7 @@ namespace Ixtarex.Engine.UI.Controls
 		public ListSettings(IListStrategy strategy, Type itemType, Rectangle viewBounds, Rectangle? listBounds = null,
 			float itemScale = 1f, int indexIncrements = 1, float columnSpacing = 0f, float rowSpacing = 0f, bool manualScroll = false,
 			float touchKineticsCoefficient = 0.1f, float mouseWheelKineticsCoefficient = 0.1f, float easeCoefficient = 0.75f,
-			float elasticBoundsDistance = 20f)
+			float elasticBoundsDistance = 20f, float topPadding = 0f, float leftPadding = 0f, int startIndex = 0)
 		{
 			Strategy = strategy ?? new TopAlignedList();
 			ItemType = itemType;
@@ -50,6 +55,9 @@ namespace Ixtarex.Engine.UI.Controls
 			MouseWheelKineticsCoefficient = mouseWheelKineticsCoefficient;
 			EaseCoefficient = easeCoefficient;
 			ElasticBoundsDistance = elasticBoundsDistance;
+			TopPadding = topPadding;
+			LeftPadding = leftPadding;
+			StartIndex = startIndex;
 		}
 
 		public static IListStrategy CreateStrategy(ListStrategies strategy)

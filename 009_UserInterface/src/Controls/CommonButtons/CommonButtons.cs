@@ -99,6 +99,11 @@ namespace UserInterface.Controls.CommonButtons {
 
 		public SimpleButton(string background, bool isCentered, float heightBoundRatio) : this(background, isCentered, true, true, heightBoundRatio) { }
 
+		/// <summary>A button drawn at the given scale.</summary>
+		public SimpleButton(string background, float scale) : this(background) {
+			ScaleX = ScaleY = scale;
+		}
+
 		public SimpleButton(string background, bool isCentered, bool ajustTextfield) : this(background, isCentered, ajustTextfield, true, 1.0f) {
 		}
 

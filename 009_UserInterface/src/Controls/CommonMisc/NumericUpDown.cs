@@ -23,13 +23,19 @@ namespace UserInterface.Controls.CommonMisc
 		public float Maximum { get; private set; }
 		public float Step { get; private set; }
 
+		/// <summary>Told the new value and the one before it each time the value changes.</summary>
+		public Action<float, float> OnChange { get; set; }
+
 		public float Value
 		{
 			get { return _value; }
 			set
 			{
+				float prevValue = _value;
 				_value = Math.Max(Minimum, Math.Min(Maximum, value));
 				RefreshText();
+				if (_value != prevValue)
+					OnChange?.Invoke(_value, prevValue);
 			}
 		}
 

@@ -659,8 +659,7 @@ namespace UserInterface.Menus.ActionResult
                 if (_resultScreenArgs.MissionStatus == MissionResult.Status.Expired)
                 {
                     Root?.GetControl<GenericAlert>().Alert("guildwar.error_war_ended_body", "guildwar.error_war_ended_title", "menu.common_btn_ok", "menu.common_btn_cancel", null,
-                        forceShow: false, showCancelButton: false, specialImagePath: null, popUpVO: null, ignoreIsLocalized: true,
-                        resetPreviousAlert: true, debugIsRoot: false);
+                        showCancelButton: false);
                 }
             }
         }
@@ -779,8 +778,7 @@ namespace UserInterface.Menus.ActionResult
                 if (_resultScreenArgs.MissionStatus == MissionResult.Status.Expired)
                 {
                     Root?.GetControl<GenericAlert>().Alert("guildwar.error_war_ended_body", "guildwar.error_war_ended_title", "menu.common_btn_ok", "menu.common_btn_cancel", null,
-                        forceShow: false, showCancelButton: false, specialImagePath: null, popUpVO: null, ignoreIsLocalized: true,
-                        resetPreviousAlert: true, debugIsRoot: false);
+                        showCancelButton: false);
                 }
             }
         }

@@ -554,7 +554,7 @@ namespace UserInterface.Menus.ActionResult
 			}
 			
 			TweenLite.To (mc_titleHolder, 300, new TweenLiteArgs (
-				top: 190,
+				y: 190,
 				scaleX: 1f,
 				scaleY: 1f
 			));

@@ -187,7 +187,7 @@ namespace UserInterface.Menus.ActivityJournal
             var topicScrollMaskBounds = new Rectangle(0, -38, 480, 975);
             var topicPickingBounds = new Rectangle(0, 0, 480, 875);
             list_topics = new ScrollableListBase(ListStrategies.VERTICAL, typeof(CommonTabButton),
-                topicScrollMaskBounds, topicScrollMaskBounds, scrollSpacing: -10)
+                topicScrollMaskBounds, topicScrollMaskBounds, rowSpacing: -10)
             {
                 Name = "list_topics",
                 X = 11,

@@ -97,7 +97,7 @@ namespace UserInterface.Menus.ActivityJournal
             }
             if(Throbber == null)
             {
-                Throbber = new DotThrobber(customOffset: 3, dotColor: 0xFFFFFF, dotRadius: 18, dotSpacing: 18, width: 30, height: 15) { X = 975 / 2f, Y = 784 / 2f };
+                Throbber = new DotThrobber(3, 0xFFFFFF, 18, 18, 30, 15) { X = 975 / 2f, Y = 784 / 2f };
                 Throbber.Name = "mc_blocker";
                 AddChild(Throbber);
             }

@@ -41,11 +41,11 @@ namespace UserInterface.Menus.Debug
 
 			mc_resultBg = new NineSliceBase(commonMisc.frame_background01, 940, 970, 2) { Name = "mc_resultBg", X = 505, Y = 160 };
 			AddChild(mc_resultBg);
-			list_gachas = new ScrollableListBase(ListStrategies.STRATEGY_RECYCLING, typeof(CommonTabButton), new Rectangle(0.0, -38, 480, 975), new Rectangle(0.0, -38, 480, 975), 1, 1, -10, 0.0, false) { Name = "list_topics", X = 11, Y = 172 };
+			list_gachas = new ScrollableListBase(ListStrategies.STRATEGY_RECYCLING, typeof(CommonTabButton), new Rectangle(0f, -38, 480, 975), new Rectangle(0f, -38, 480, 975), 1, 1, -10, 0f, false) { Name = "list_topics", X = 11, Y = 172 };
 			list_gachas.CreateItemFunction = GachasItemCreationHandler;
 			AddChild(list_gachas);
 
-			list_gachaResults = new ScrollableListBase(ListStrategies.STRATEGY_RECYCLING, typeof(Sprite), new Rectangle(0.0, 0, 900, 930), new Rectangle(0.0, 0, 900, 930), 1, 1, 10) { Name = "list_gachaResults", X = 545, Y = 200 };
+			list_gachaResults = new ScrollableListBase(ListStrategies.STRATEGY_RECYCLING, typeof(Sprite), new Rectangle(0f, 0, 900, 930), new Rectangle(0f, 0, 900, 930), 1, 1, 10) { Name = "list_gachaResults", X = 545, Y = 200 };
 			list_gachaResults.CreateItemFunction = GachaResultItemCreationHandler;
 			AddChild(list_gachaResults);
 
@@ -167,7 +167,7 @@ namespace UserInterface.Menus.Debug
 			var itemRoot = new Sprite() { Name = "mc_stat", MouseChildren = false, MouseEnabled = false };
 
 			// Top Dot			
-			var bullet = Utilities.Draw.DrawCircleWithOutline(10, 0xFFEAECF6u, 0xFFEAECF6u, growBounds: true);
+			var bullet = Utilities.Draw.DrawCircleWithOutline(10, 0xFFEAECF6u, 0xFFEAECF6u);
 			bullet.Name = "mc_bullet";
 			bullet.Y = 25;
 			

@@ -54,7 +54,7 @@ namespace UserInterface.Menus.Debug
 			mc_content.AddChild(btn_cancel);
 
 			// Redirections List
-			list_redirections = new ScrollableListBase(ListStrategies.STRATEGY_RECYCLING, typeof(SimpleButton), new Rectangle(0.0, 0, 1000, 600), new Rectangle(0.0, 0, 1000, 600), 0.75, 3, 20, 20.0) { Name = "list_langugages", X = 160, Y = 200 };
+			list_redirections = new ScrollableListBase(ListStrategies.STRATEGY_RECYCLING, typeof(SimpleButton), new Rectangle(0f, 0, 1000, 600), new Rectangle(0f, 0, 1000, 600), 0.75f, 3, 20, 20f) { Name = "list_langugages", X = 160, Y = 200 };
 			list_redirections.AddMask();
 			mc_content.AddChild(list_redirections);
 

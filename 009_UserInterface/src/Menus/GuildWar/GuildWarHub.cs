@@ -37,7 +37,6 @@ namespace UserInterface.Menus.GuildWar
 
     using static Game.PlayerProfileComponent;
 
-    using assetsAnimation = UserInterface.Assets.animation;
     using assetsCommonIcons = UserInterface.Assets._loaded;
     using assetsGuildwar = UserInterface.Assets.menuGuildwars;
     using assetsButton = UserInterface.Assets.commonButton;

@@ -254,10 +254,10 @@ namespace UserInterface.Menus.Inventory
 							, {"currencynamecolored", currencyName}
 						}),
 
-						message: LocalizationManager.FromStringID("menu.champions_gear_replace_popup_confirm_title"),
-						primaryButtonLabel: LocalizationManager.FromStringID("menu.champions_gear_btn_remove"),
-						secondaryButtonLabel: LocalizationManager.FromStringID("menu.common_cancel"),
-						closeCallback: GearEquipSwapConfirmationHandler, allowMultiTouch: true
+						title: LocalizationManager.FromStringID("menu.champions_gear_replace_popup_confirm_title"),
+						confirmLabel: LocalizationManager.FromStringID("menu.champions_gear_btn_remove"),
+						cancelLabel: LocalizationManager.FromStringID("menu.common_cancel"),
+						callback: GearEquipSwapConfirmationHandler, showCancelButton: true
 					);
 				}
 			}
@@ -467,10 +467,10 @@ namespace UserInterface.Menus.Inventory
 						, {"currencynamecolored", currencyName}
 					}),
 
-					message: LocalizationManager.FromStringID("menu.champions_gear_remove_popup_confirm_title"),
-					primaryButtonLabel: LocalizationManager.FromStringID("menu.champions_gear_btn_remove"),
-					secondaryButtonLabel: LocalizationManager.FromStringID("menu.common_cancel"),
-					closeCallback: GearUnequipConfirmationHandler, allowMultiTouch: true
+					title: LocalizationManager.FromStringID("menu.champions_gear_remove_popup_confirm_title"),
+					confirmLabel: LocalizationManager.FromStringID("menu.champions_gear_btn_remove"),
+					cancelLabel: LocalizationManager.FromStringID("menu.common_cancel"),
+					callback: GearUnequipConfirmationHandler, showCancelButton: true
 				);
 			}
 		}
@@ -554,10 +554,10 @@ namespace UserInterface.Menus.Inventory
 						, {"currencyname", currencyName}
 					}),
 
-					message: LocalizationManager.FromStringID("menu.champions_gear_popup_sell_title"),
-					primaryButtonLabel: LocalizationManager.FromStringID("menu.common_btn_sell"),
-					secondaryButtonLabel: LocalizationManager.FromStringID("menu.common_cancel"),
-					closeCallback: GearSellConfirmationHandler, allowMultiTouch: true, params_: isEquipped);
+					title: LocalizationManager.FromStringID("menu.champions_gear_popup_sell_title"),
+					confirmLabel: LocalizationManager.FromStringID("menu.common_btn_sell"),
+					cancelLabel: LocalizationManager.FromStringID("menu.common_cancel"),
+					callback: GearSellConfirmationHandler, showCancelButton: true, callbackParam: isEquipped);
 			}
 		}
 

@@ -103,7 +103,7 @@ namespace UserInterface.Menus.Inventory
 
             //list_stats
             list_stats = new ScrollableListBase(ListStrategies.LINEAR_VERTICAL, typeof(ChampionStatItem),
-                new Rectangle(0, 0, 815, 225), new Rectangle(0, 0, 815, 225), 0.85f, n_PerPage: 2, n_Gap: 08, n_ItemHeight: 27);
+                new Rectangle(0, 0, 815, 225), new Rectangle(0, 0, 815, 225), 0.85f, rowSpacing: 08);
             list_stats.Name = "list_stats";
             list_stats.ScaleX = 1.1f;
             list_stats.ScaleY = 1.1f;
@@ -390,7 +390,7 @@ namespace UserInterface.Menus.Inventory
 
                 case 0x0000000A: /* public ChampionVO ChampionVO */
                 {
-                    base.ChampionVO = (UserInterface.Bridges.PlayerProfile.VO.ChampionVO)value;
+                    ChampionVO = (UserInterface.Bridges.PlayerProfile.VO.ChampionVO)value;
                     
                 }
                 return;
@@ -468,7 +468,7 @@ namespace UserInterface.Menus.Inventory
 
                 case 0x0000000A: /* public ChampionVO ChampionVO */
                 {
-                    return (UserInterface.Bridges.PlayerProfile.VO.ChampionVO)base.ChampionVO;
+                    return (UserInterface.Bridges.PlayerProfile.VO.ChampionVO)ChampionVO;
                     
                 }
             

@@ -230,8 +230,7 @@ namespace UserInterface.Menus.MOBA
             var list_maskRegion = new Rectangle(-20, -39, 510, 917);
             var listSettings = new ListSettings(new TopAlignedList(),
                 typeof(MobaChampionSelectionChampionPortraitItem), list_viewBounds, list_hitbox, itemScale: 0.75f,
-                horizontalPadding: 3, topPadding: 21f, leftPadding: 31f, horizontalScrollDirection: false,
-                hScrollProgress: 0.1f, vScrollProgress: 0.1f, timeLimit: 0.75f, delayBeforeSelect: 20f);
+                columnSpacing: 3, topPadding: 21f, leftPadding: 31f);
 
             list_champions = new ScrollableListBase(listSettings);
             list_champions.Name = "list_champions";
@@ -262,9 +261,8 @@ namespace UserInterface.Menus.MOBA
 
             list_viewBounds = new Rectangle(0, 0, 727, 826);
             list_friends = new ScrollableListBase(ListStrategies.ListVertically,
-                typeof(MobaChampionSelectionPlayerItem), list_viewBounds, null, itemScale: 1f, horizontalPadding: 1,
-                topPadding: 23f, leftPadding: 0, horizontalScrollDirection: false,
-                hScrollProgress: 0.1f, vScrollProgress: 0.1f, timeLimit: 0.75f, delayBeforeSelect: 20f);
+                typeof(MobaChampionSelectionPlayerItem), list_viewBounds, null, itemScale: 1f, columnSpacing: 1,
+                topPadding: 23f, leftPadding: 0);
 
             list_friends.Name = "list_players";
             list_friends.X = 32;
@@ -1134,7 +1132,7 @@ namespace UserInterface.Menus.MOBA
 
                     Root.GetControl<GenericAlert>().Alert(bodyText, "coop.grouplobby_invite_confirm_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel", OnInvitationConfirm, true, param: friendItem);
+                        "menu.common_btn_cancel", OnInvitationConfirm, true, callbackParam: friendItem);
                 }
             }
         }
@@ -1557,7 +1555,7 @@ namespace UserInterface.Menus.MOBA
             // list is never null at this point.
             BotUniqueIDs = _multiplayerBridge.PlayersUserTeam?.Where(x => x.IsBot && x.SelectedChampionVo != null)
                 .Select(x => x.SelectedChampionVo.UniqueID).ToList();
-            if (!oldList.ValuesAreEqual(BotUniqueIDs))
+            if (!oldList.SequenceEqual(BotUniqueIDs))
             {
                 RefreshChampionBots();
             }

@@ -81,7 +81,7 @@ namespace UserInterface.Menus.Quest
 				typeof(QuestItem),
 				new Rectangle(-3f, -3f, 1955f, 878f),
 				new Rectangle(0f, 0f, 1952f, 875f),
-				startIndex: 1, postQuantity: 1, spaceBetweenItems: 29);
+				startIndex: 1, rowSpacing: 29);
 			list_quests.Name = "list_quests";
 			list_quests.X = 48;
 			list_quests.Y = 176;
@@ -489,9 +489,7 @@ namespace UserInterface.Menus.Quest
 					}
 					case 7:
 					{
-						// Reads ListTabs through base rather than the property declared in this
-						// class.
-						obj = base.ListTabs;
+						obj = ListTabs;
 						break;
 					}
 					default:

@@ -344,7 +344,7 @@ namespace UserInterface.Menus.Research
             {
                 // Unknown names go to MenuBase one level deeper, so Get/SetFastValue can route
                 // them back through base.
-                _token = MenuBase.FastAccessToken(fastTokenKey, level + 1);
+                _token = MenuBase.__FastMethod(fastTokenKey, level + 1);
             }
             return _token;
         }

@@ -13,7 +13,6 @@ using Ixtarex.Engine.UI.Flash.Filters;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.Util;
-using StringCache = Ixtarex.Engine.UI.Flash.Text.StringCache;
 using UserInterface.Utilities;
 using UserInterface.Components;
 using UserInterface.Controls.ChampionPortraitItem;
@@ -174,7 +173,7 @@ namespace UserInterface.Menus.TeamSelection
 				};
 				
 				mc_locked.Alpha = 0;
-				TweenLite.To(mc_locked, 300, new TweenLiteArgs(alpha: 1, onComplete: tweenCompleteCallback, overwriteMode: 0), int.MinValue, _cancellationToken);
+				TweenLite.To(mc_locked, 300, new TweenLiteArgs(alpha: 1, onComplete: tweenCompleteCallback), int.MinValue, _cancellationToken);
 			} else {
 				DisplayObject fullAutoCheck = ((DisplayObjectContainer)mc_autoReplayCheckBox).GetChildByName("mc_fullAuto");
 				fullAutoCheck.Visible = !fullAutoCheck.Visible;

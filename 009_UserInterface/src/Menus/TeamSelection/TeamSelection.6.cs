@@ -7,7 +7,6 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using Ixtarex.Engine.UI.VFX;
 using Game;
-using TouchEvent = Ixtarex.Engine.UI.Flash.Display.TouchEvent;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Bridges.Mission;
 using UserInterface.Bridges.Mission.VO;

@@ -39,8 +39,8 @@ namespace Ixtarex.Engine.UI.Controls.List
 				Rectangle b = item.LocalBounds;
 				float itemAlong = (Horizontal ? b.Width : b.Height) * Setting.ItemScale;
 				float itemAcross = (Horizontal ? b.Height : b.Width) * Setting.ItemScale;
-				item.X = Setting.ViewBounds.Left + (Horizontal ? along : across);
-				item.Y = Setting.ViewBounds.Top + (Horizontal ? across : along);
+				item.X = Setting.ViewBounds.Left + Setting.LeftPadding + (Horizontal ? along : across);
+				item.Y = Setting.ViewBounds.Top + Setting.TopPadding + (Horizontal ? across : along);
 				across += itemAcross + (Horizontal ? Setting.RowSpacing : Setting.ColumnSpacing);
 				lineSize = System.Math.Max(lineSize, itemAlong);
 			}

@@ -163,7 +163,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			Rectangle bounds = new Rectangle(0, 0, 1932, 450);
 			Rectangle mask_boundaries = new Rectangle(-16, -16, 1918, 476);
 			list_rewards = new ScrollableListBase(Ixtarex.Engine.UI.Controls.ListStrategies.HorizontalStrategy,
-				typeof(CurrencyEventRewardItem), bounds, itemScale: 1, offsetY: 17)
+				typeof(CurrencyEventRewardItem), bounds, itemScale: 1, topPadding: 17)
 			{
 				Name = "list_rewards",
 				X = 55,

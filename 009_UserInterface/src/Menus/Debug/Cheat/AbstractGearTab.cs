@@ -43,12 +43,9 @@ namespace UserInterface.Menus.Debug.Cheat
         ListStrategies.HORIZONTAL,
         typeof(SimpleButton),
         gearSetMask, null,
-        mouseWheeltKineticsCoefficient: 1,
-        mouseWheelLoops: 1,
+        mouseWheelKineticsCoefficient: 1,
         touchKineticsCoefficient: 0.1f,
-        secondsPerEvent: 0.1f,
-        easeCoefficient: 0.75f,
-        inertiaSpeedLimit: 20);
+        easeCoefficient: 0.75f);
       list_gearSet.Name = "list_gearSet";
       list_gearSet.CreateItemFunction = GearSetCreateItemHandler;
       list_gearSet.X = 58;

@@ -2,6 +2,7 @@
 
 using Game;
 using Ixtarex.Aspects;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Events;
 using UserInterface.Components;

@@ -709,9 +709,7 @@ namespace UserInterface.Menus.Gacha.Controls
                     "menu.common_btn_ok",
                     "menu.common_btn_cancel",
                     OnConfirmationAnswered,
-                    true,
-                    hasPadlock: true,
-                    padlockStaticShowDuration: true
+                    true
                     );
             }
             else
@@ -720,9 +718,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_instructions_body",
                         "menu.summon_fusion_popup_instructions_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
             }
         }
@@ -1378,9 +1374,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_wrongmaterials_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1389,9 +1383,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_internalerror_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1400,9 +1392,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_exception_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1411,9 +1401,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_invalidhero_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1422,9 +1410,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_lockedhero_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1433,9 +1419,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_rephero_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1444,9 +1428,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_wrongnumberofmaterials_body",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
 
@@ -1456,9 +1438,7 @@ namespace UserInterface.Menus.Gacha.Controls
                         "menu.summon_fusion_popup_fail_title",
                         "menu.summon_fusion_popup_fail_title",
                         "menu.common_btn_ok",
-                        "menu.common_btn_cancel",
-                        hasPadlock: true,
-                        padlockStaticShowDuration: true
+                        "menu.common_btn_cancel"
                         );
                     break;
             }

@@ -59,7 +59,7 @@ namespace UserInterface.Menus.HUD.Controls
                 TweenMax.KillAllByCancelationToken(this);
 
                 // Back easing overshoots slightly before settling at scale 1.
-                TweenLite.To(mc_valueHolder, 100, new TweenLiteArgs(scaleX: 1f, scaleY: 1f, ease: Back.EaseOut, onCompleteScope: this));
+                TweenLite.To(mc_valueHolder, 100, new TweenLiteArgs(scaleX: 1f, scaleY: 1f, ease: Back.EaseOut));
             }
         }
 

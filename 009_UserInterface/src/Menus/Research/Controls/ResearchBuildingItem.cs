@@ -285,7 +285,7 @@ namespace UserInterface.Menus.Research.Controls
             }
             else
             {
-                _token = Sprite.FastAccessToken(fastTokenKey, level + 1);
+                _token = Sprite.__FastMethod(fastTokenKey, level + 1);
             }
             return _token;
         }

@@ -197,7 +197,7 @@ namespace UserInterface.Menus.Shop.Controls
 			// any later state. This check runs before any target item is stored.
 			if (item.ItemVO.Currency == "RealMoney" && Root.GetBridge<MultiplayerBridge>().CurrentMobaState >= MobaStates.QueueStart)
 			{
-				Root.GetControl<GenericAlert>().Alert("coop.error_not_while_queued_body", "coop.error_not_while_queued_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, confirmationPopup: false, SHOW_ONCE: false, null, null, touchToClose: true, updateVisibleStatus: true, queue: false, isLowPriority: false);
+				Root.GetControl<GenericAlert>().Alert("coop.error_not_while_queued_body", "coop.error_not_while_queued_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, showCancelButton: false);
 				return;
 			}
 			// A champion, or a bundle containing one, is blocked when the roster is already at its
@@ -229,7 +229,7 @@ namespace UserInterface.Menus.Shop.Controls
 				{
 					string text = LocalizationManager.FromStringID("menu.common_element_" + this._targetItemVo.SelectedOutfitElement.ToString().ToLower());
 					string text2 = LocalizationManager.ParseStringID("menu.shop_outfits_popup_confirm_single_body", text, outfitData.NameLocID + "_family");
-					Root.GetControl<GenericAlert>().Alert(text2, "menu.shop_outfits_popup_confirm_single_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, confirmationPopup: true);
+					Root.GetControl<GenericAlert>().Alert(text2, "menu.shop_outfits_popup_confirm_single_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, showCancelButton: true);
 					return;
 				}
 			}
@@ -312,7 +312,7 @@ namespace UserInterface.Menus.Shop.Controls
 				}
 				else
 				{
-					Root.GetControl<GenericAlert>().Alert(text5, "menu.purchase_confirmation_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, confirmationPopup: true);
+					Root.GetControl<GenericAlert>().Alert(text5, "menu.purchase_confirmation_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, showCancelButton: true);
 				}
 			}
 		}
@@ -386,13 +386,13 @@ namespace UserInterface.Menus.Shop.Controls
 						// tween calls OnPackPurchasedHanlder later, and _popUpShown lets that
 						// handler run only once. The throbber transaction stays open until that
 						// handler ends it.
-						TweenMax.To(this, 10000, new u<TweenDelegate, ShopMultipleOfferPopUp>(OnPackPurchasedHanlder, this), int.MinValue, null);
+						TweenMax.To(this, 10000, new { onComplete = new TweenDelegate(OnPackPurchasedHanlder), cancelationToken = this }, int.MinValue, null);
 						return;
 					}
 					else
 					{
 						this.RefreshData();
-						this.Root.GetControl<GenericAlert>().Alert("menu.shop_purchase_body", "menu.shop_purchase_title", "menu.main_btn_inbox", "menu.common_btn_cancel", LinkPopUpConfirmationHandler, confirmationPopup: true);
+						this.Root.GetControl<GenericAlert>().Alert("menu.shop_purchase_body", "menu.shop_purchase_title", "menu.main_btn_inbox", "menu.common_btn_cancel", LinkPopUpConfirmationHandler, showCancelButton: true);
 						// Clearing the stored read flags, together with the new-items reset, makes
 						// the inbox show the delivered message as new.
 						LocalStorageManager.SetData("HISTORY.INBOX_MESSAGE_READ", new List<bool>());
@@ -586,7 +586,7 @@ namespace UserInterface.Menus.Shop.Controls
 			{
 				int itemIndex = this.list_shop.GetItemIndex(this.list_shop.GetAllDisplayItems()[0]);
 				this.RefreshData();
-				this.Root.GetControl<GenericAlert>().Alert("menu.shop_purchase_body", "menu.shop_transaction_success", "menu.main_btn_inbox", "menu.common_btn_cancel", LinkPopUpConfirmationHandler, confirmationPopup: true);
+				this.Root.GetControl<GenericAlert>().Alert("menu.shop_purchase_body", "menu.shop_transaction_success", "menu.main_btn_inbox", "menu.common_btn_cancel", LinkPopUpConfirmationHandler, showCancelButton: true);
 				this.Root.GetBridge<PlayerProfileBridge>().Profile.ResetHasNewItemsAfterRestartingApp();
 				this.Root.GetControl<Throbber>().TransactionEnd("ShopPurchase");
 				this._popUpShown = false;

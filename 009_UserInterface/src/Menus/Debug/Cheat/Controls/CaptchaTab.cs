@@ -209,7 +209,7 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
                 // _answer is first created by RefreshData, so Validate before any successful
                 // Captcha request sends a null answer, and selecting an item before then fails on
                 // _answer.
-                var localResult = await _captchaBridge.GetCaptcha(ct, _profile);
+                var localResult = await _captchaBridge.GetCaptcha(ct, _profile, false);
                 // A cancelled level token throws here and is caught below, so the unknown-error
                 // alert is shown instead of processing a stale result.
                 ct.ThrowIfCancellationRequested();
@@ -245,7 +245,7 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
                         }
                     case UserInterfaceRequestResponse.RequestStatus.Timeout:
                         {
-                            Root.TimeoutAlert(timeoutHandled: localResult.TimeoutHandled);
+                            Root.TimeoutAlert(isTimeoutHandled: localResult.TimeoutHandled);
                             break;
                         }
                     default:
@@ -300,7 +300,7 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
                         }
                     case UserInterfaceRequestResponse.RequestStatus.Timeout:
                         {
-                            Root.TimeoutAlert(timeoutHandled: localResult.TimeoutHandled);
+                            Root.TimeoutAlert(isTimeoutHandled: localResult.TimeoutHandled);
                             break;
                         }
                     default:

@@ -30,6 +30,21 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			set { ScaleX = value.X; ScaleY = value.Y; }
 		}
 
+		/// <summary>The scale on the stage: this object's times its parents'.</summary>
+		public Vector2 AbsoluteScale
+		{
+			get
+			{
+				float sx = ScaleX, sy = ScaleY;
+				for (DisplayObject p = Parent; p != null; p = p.Parent)
+				{
+					sx *= p.ScaleX;
+					sy *= p.ScaleY;
+				}
+				return new Vector2(sx, sy);
+			}
+		}
+
 		/// <summary>The position as a vector (X, Y, Z).</summary>
 		public Vector3 Translation
 		{
@@ -273,6 +288,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		protected static int dbs(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int axs(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int cap(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int cwb(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
+		protected static int byg(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int __FastMethod(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int GetToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int GetTokenFast(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
@@ -287,6 +304,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		protected void __FastSetter(int token, int level, object value) => __SetFastValue(token, level, value);
 		protected void SetFastValueAtLevel(int token, int level, object value) => __SetFastValue(token, level, value);
 		protected void SetBaseFastValue(int token, int level, object value) => __SetFastValue(token, level, value);
+		protected object __FastAccess_GetValue(int token, int level) => __GetFastValue(token, level);
+		protected void __FastAccess_SetValue(int token, int level, object value) => __SetFastValue(token, level, value);
 
 		/// <summary>The same fast access under the names the generated code calls.</summary>
 		protected virtual void __n93c51a8a61f0a7dde6eca4fe(int token, int level, object value)
