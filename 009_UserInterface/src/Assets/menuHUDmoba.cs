@@ -13,8 +13,6 @@ namespace UserInterface.Assets
 
 		public static string hudmoba_btn_ping = "menuHUDmoba/hudmoba_btn_ping.png";
 
-		public static string hudmoba_glowBG_generic = "menuHUDmoba/hudmoba_glowBG_generic.png";
-
 		public static string hudmoba_btn_shop = "menuHUDmoba/hudmoba_btn_shop.png";
 
 		public static string hudmoba_btn_skillsMenu = "menuHUDmoba/hudmoba_btn_skillsMenu.png";

@@ -1555,7 +1555,7 @@ namespace UserInterface.Menus.MOBA
             // list is never null at this point.
             BotUniqueIDs = _multiplayerBridge.PlayersUserTeam?.Where(x => x.IsBot && x.SelectedChampionVo != null)
                 .Select(x => x.SelectedChampionVo.UniqueID).ToList();
-            if (!oldList.SequenceEqual(BotUniqueIDs))
+            if (!oldList.ValuesAreEqual(BotUniqueIDs))
             {
                 RefreshChampionBots();
             }

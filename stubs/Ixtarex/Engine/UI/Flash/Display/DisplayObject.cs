@@ -289,7 +289,6 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		protected static int axs(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int cap(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int cwb(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
-		protected static int byg(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int __FastMethod(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int GetToken(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
 		protected static int GetTokenFast(Ixtarex.Aspects.FastTokenKey fastTokenKey, int level) => dig(fastTokenKey, level);
