@@ -442,7 +442,7 @@ namespace UserInterface.Menus.HUD
                 // check is skipped once a gacha source has lit it.
                 if (!this.btn_summons.ShowRedDot)
                 {
-                    this.btn_summons.ShowRedDot = _gachaBridge.IsGachaAvailable(GachaTab.TAB_SPECIAL_GACHA);
+                    this.btn_summons.ShowRedDot = _gachaBridge.IsGachaAvailable(GachaTab.Shards);
                 }
 
 				if (!this.btn_summons.ShowRedDot)
