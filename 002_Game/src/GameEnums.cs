@@ -85,6 +85,13 @@ namespace Game
         Ally = 2,
         Enemy = 3,
         Neutral = 4,
+        /// <summary>
+        /// The HUD's kinds of boss bar: a boss, a guild war soul piece (no bar), an ally's master and its shadow.
+        /// </summary>
+        Boss = 5,
+        GuildwarSoulPiece = 6,
+        MASTER = 7,
+        SHADOW = 8,
     }
 
     public enum ClaimScenarioMissionStatus

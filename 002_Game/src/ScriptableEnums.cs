@@ -30,6 +30,22 @@ namespace Game
         // sets them.
         GameMode_CRM = 17,
         GameMode_CRM_OilBattle = 18,
+        // The HUD's layouts for modes that no level of this game sets.
+        Tutorial = 19,
+        Training = 20,
+        NonStoryCombat = 21,
+        EscortHordeCombat = 22,
+        EscortHordeKillCount = 23,
+        Online = 24,
+        SandboxMultiplayer = 25,
+        SKIRMISH = 26,
+        GM_VISION = 27,
+        GM_BATTLEOFHEROES = 28,
+        PAWNSTORM = 29,
+        BOSS_RUSH = 30,
+        BOSS_ONLY = 31,
+        CHAOS = 32,
+        TACTICAL = 33,
     }
 
     /// <summary>

@@ -163,6 +163,15 @@ namespace Game
     // The UI's player-versus-player and training-room levels.
     PVP,
     TrainingRoom,
+    // Level kinds the menus and the HUD test for; no table of this game holds them.
+    ChaosArena,
+    TimeAttack,
+    TUTORIAL,
+    SKIRMISH,
+    HORDE_MODE,
+    BOSS_RUSH,
+    ELITE,
+    HARD_SCENARIO,
   }
 
   public enum LeaderTraitCondition
@@ -298,7 +307,31 @@ namespace Game
 
     Summoned,
 
-    MenuTap
+    MenuTap,
+
+    /// <summary>
+    /// The menus' poses and gestures (the screens send them to the heroes they show); Nothing sends no message.
+    /// </summary>
+    Nothing,
+    Stand_Run,
+    Stand_Castdebuff,
+    Stand_Gesture_IdleChange,
+    Stand_Cheer,
+    Stand_Gesture,
+    OnIdle,
+    OnToast,
+    CH_Selected_1,
+    CH_Selected_2,
+    ANIM_STATS_DONE,
+    Awakened_Loop,
+    EMOTE_READY,
+    drop_animation,
+    drop_floor,
+    swing,
+    pose05,
+    pose09,
+    pose13,
+    pose30,
   }
 
   public enum MorphemeCharacterState
@@ -308,7 +341,12 @@ namespace Game
     Cinematic,
     Spawn,
     Menu,
-    Init
+    Init,
+    /// <summary>
+    /// The menus' two pose sets: standing poses and the poses held in the air.
+    /// </summary>
+    IdleRun,
+    Hanging,
   }
 
   [Scriptable]

@@ -170,16 +170,16 @@ namespace UserInterface.Bridges.MOBA
 
             switch (errorType)
             {
-                case GameClientComponent.GroupPlayErrorType.FRIEND_GROUP_NOT_FOUND:
+                case GameClientComponent.GroupPlayErrorType.CouldNotFindRoom:
                     Root.GetControl<GenericAlert>().Alert("coop.grouplobby_error_group_not_found_body", "coop.grouplobby_error_group_not_found_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     break;
-                case GameClientComponent.GroupPlayErrorType.GROUP_IS_FULL:
+                case GameClientComponent.GroupPlayErrorType.RoomFull:
                     Root.GetControl<GenericAlert>().Alert("coop.grouplobby_error_group_full_body", "coop.grouplobby_error_group_full_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     break;
-                case GameClientComponent.GroupPlayErrorType.PLAYER_KICKED_OUT:
+                case GameClientComponent.GroupPlayErrorType.PlayerKicked:
                     Root.GetControl<GenericAlert>().Alert("menu.moba_lobby_kick_popup_body", "menu.moba_lobby_kick_popup_title", "menu.common_btn_ok", "menu.common_btn_cancel", PlayerKickPopupCallback);
                     break;
-                case GameClientComponent.GroupPlayErrorType.PLAYER_MATCHMAKING_FAILED:
+                case GameClientComponent.GroupPlayErrorType.MatchmakingRequestFailed:
                     Root.GetControl<GenericAlert>().Alert("menu.error_moba_matchmaking_failed_body", "menu.error_moba_matchmaking_failed_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     break;
                 default:
@@ -296,24 +296,24 @@ namespace UserInterface.Bridges.MOBA
 
                 switch (questionaire.AnswerType)
                 {
-                    // NOT_AVAILABLE and BLOCKED_ON_GROUP_PLAY show the same declined message;
+                    // Declined and DeclineNoInvite show the same declined message;
                     // other statuses name the mode that makes the friend busy or locked.
-                    case GameClientComponent.GroupInviteFriendStatus.NOT_AVAILABLE:
+                    case GameClientComponent.GroupInviteFriendStatus.Declined:
                         Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
-                    case GameClientComponent.GroupInviteFriendStatus.BLOCKED_ON_GROUP_PLAY:
+                    case GameClientComponent.GroupInviteFriendStatus.DeclineNoInvite:
                         Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
-                    case GameClientComponent.GroupInviteFriendStatus.IN_ARENA:
+                    case GameClientComponent.GroupInviteFriendStatus.DeclineInArena:
                         Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_arena_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_busy_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
-                    case GameClientComponent.GroupInviteFriendStatus.IN_COVENANT:
+                    case GameClientComponent.GroupInviteFriendStatus.DeclineInMoba:
                         Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.invite_declined_moba_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.invite_declined_busy_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
-                    case GameClientComponent.GroupInviteFriendStatus.LOCKED_MODE_MOBA:
+                    case GameClientComponent.GroupInviteFriendStatus.DeclineMobaModeLock:
                         Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_moba_locked_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
-                    case GameClientComponent.GroupInviteFriendStatus.LOCKED_MODE_COOP:
+                    case GameClientComponent.GroupInviteFriendStatus.DeclineCoopModeLock:
                         Root?.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("coop.grouplobby_invite_fail_coop_locked_body", LocalizationManager.ApplyFontAsLengthEncode(questionaire.PlayerName)), "coop.grouplobby_invite_fail_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                         break;
                     default:
@@ -331,12 +331,12 @@ namespace UserInterface.Bridges.MOBA
         {
             if (_gameClientComponent != null && Root != null)
             {
-                EnvironmentType env = Root.Environment;
-                // In PvE the popup is shown only outside boss and covenant levels, and the world
+                RootManager.EnvironmentTypes env = Root.Environment;
+                // In a fight the popup is shown only outside boss and covenant levels, and the world
                 // is unpaused first so the popup can be answered.
-                if (env == EnvironmentType.PvE)
+                if (env == RootManager.EnvironmentTypes.Action)
                 {
-                    if (GameplayBridge.LevelType != LevelType.Boss && GameplayBridge.LevelType != LevelType.Moba)
+                    if (GameplayBridge.LevelType != LevelType.Dungeon && GameplayBridge.LevelType != LevelType.Moba)
                     {
                         Stage.World.Unpause();
                         Root.MenuStack.Push(typeof(MobaInvitationPopUp), e);
@@ -410,7 +410,7 @@ namespace UserInterface.Bridges.MOBA
                 // PartyAsGuestRun only after, so the lobby sees the start state while it is being
                 // built.
                 CurrentMobaState = MobaStates.PartyAsGuestStart;
-                Root.MenuStack.Push(typeof(MobaLobby), new MultiplayerParams(GameMode.MobaCovenant));
+                Root.MenuStack.Push(typeof(MobaLobby), new MultiplayerParams(GameMode.MOBA));
 
                 Root.GetControl<GenericAlert>().Flush();
                 CurrentMobaState = MobaStates.PartyAsGuestRun;
@@ -441,9 +441,9 @@ namespace UserInterface.Bridges.MOBA
             }
 
             // Relies on the guest party states being declared together in the enum between
-            // PartyAsGuestStart and PartyAsGuestResult; reordering the enum changes which states
+            // PartyAsGuestStart and PartyAsGuestEnd; reordering the enum changes which states
             // count as in a party.
-            if (CurrentMobaState >= MobaStates.PartyAsGuestStart && CurrentMobaState <= MobaStates.PartyAsGuestResult)
+            if (CurrentMobaState >= MobaStates.PartyAsGuestStart && CurrentMobaState <= MobaStates.PartyAsGuestEnd)
             {
                 CancelQueueRequest(false);
 
@@ -744,9 +744,9 @@ namespace UserInterface.Bridges.MOBA
 
         public void DeclineInvitation(bool blocksFor5mins, string fedId, string roomId)
         {
-            // Declining with blocksFor5mins sends BLOCKED_ON_GROUP_PLAY instead of NOT_AVAILABLE,
+            // Declining with blocksFor5mins sends DeclineNoInvite instead of Declined,
             // and the local group-play state is reset either way.
-            _gameClientComponent?.AnswerGroupPlayInvitation(blocksFor5mins, blocksFor5mins ? GameClientComponent.GroupInviteFriendStatus.BLOCKED_ON_GROUP_PLAY : GameClientComponent.GroupInviteFriendStatus.NOT_AVAILABLE, fedId, roomId);
+            _gameClientComponent?.AnswerGroupPlayInvitation(blocksFor5mins, blocksFor5mins ? GameClientComponent.GroupInviteFriendStatus.DeclineNoInvite : GameClientComponent.GroupInviteFriendStatus.Declined, fedId, roomId);
             _gameClientComponent?.ResetGroupPlay(false);
         }
 
@@ -779,7 +779,7 @@ namespace UserInterface.Bridges.MOBA
         {
             // Same enum range rule as for guests, using the host party states; the accept and
             // created handlers are removed first so the later adds cannot subscribe them twice.
-            if (CurrentMobaState >= MobaStates.PartyAsHostStart && CurrentMobaState <= MobaStates.PartyAsHostResult)
+            if (CurrentMobaState >= MobaStates.PartyAsHostStart && CurrentMobaState <= MobaStates.PartyAsHostEnd)
             {
                 _gameClientComponent.GroupPlayRoomInviteAccepted -= OnGroupPlayRoomInviteAccepted;
                 _gameClientComponent.GroupPlayRoomCreated -= OnGroupPlayRoomCreated;
@@ -961,7 +961,7 @@ namespace UserInterface.Bridges.MOBA
 
         public void MobaReadyRequest()
         {
-            _gameClientComponent.NativeMarkAs(GameMatchmakingComponent.UserLobbyState.Ready);
+            _gameClientComponent.NativeMarkAs(UserLobbyState.Ready);
         }
 
         public void MobaChampionSelectedRequest()
@@ -973,7 +973,7 @@ namespace UserInterface.Bridges.MOBA
             Root.SetCachedData("UI_MobaTeam1", PlayersUserTeam);
             Root.SetCachedData("UI_MobaTeam2", PlayersOpponent);
 
-            _gameClientComponent.NativeMarkAs(GameMatchmakingComponent.UserLobbyState.ChampSelected);
+            _gameClientComponent.NativeMarkAs(UserLobbyState.ChampionSelected);
         }
 
         public void SelectChampionRequest(ChampionVO selectedChampion)

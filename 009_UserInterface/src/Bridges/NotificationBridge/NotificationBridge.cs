@@ -161,7 +161,7 @@ namespace UserInterface.Bridges.NotificationBridge
 					if (Root.GetBridge<InventoryBridge>().GetChampionInventoryCount(new ChampionFilter(-1, -1, null, true, true, null, true, -1, null, null, null, null, true, true, true, null)) > 0 && Root.GetBridge<GameplayBridge>().IsModeAvailable(LevelType.Moba))
 					{
 						Root.GetBridge<MultiplayerBridge>().Mode = MultiplayerModes.MobaMatch;
-						Root.MenuStack.Push(typeof(MobaLobby), new MultiplayerParams(GameMode.MultiPlayer_Moba, Difficulty.Normal, LobbyType.QuickMatch));
+						Root.MenuStack.Push(typeof(MobaLobby), new MultiplayerParams(GameMode.MOBA, Difficulty.Normal, LobbyType.Moba));
 					}
 					break;
 				case LevelType.Arena:

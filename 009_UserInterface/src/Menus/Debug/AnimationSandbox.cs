@@ -22,7 +22,7 @@ namespace UserInterface.Menus.Debug
 			base.OnFocusIn(sender, e);
 
 			this.Root.GetBridge<AnimationBridge>().SetCurrentRoom(RoomTypes.Gacha, true);
-			this.Root.GetBridge<AnimationBridge>().SpawnCharacterAt("crowhag_fire_awk", 0, emote: MorphemeMessage.EMOTE_READY);
+			this.Root.GetBridge<AnimationBridge>().SpawnCharacterAt("crowhag_fire_awk", 0, messageToSend: MorphemeMessage.EMOTE_READY);
 		}
 
 		protected override void OnFocusOut(object sender, EventArgs e)

@@ -359,7 +359,7 @@ namespace UserInterface.Menus.Debug
                 // flying messages and the rest are ground messages.
                 var firstChar = _animationBridge.Room.SpawnPositions[0].Children.ToList().First();
                 if (firstChar != null)
-                    firstChar.GetComponent<CharacterAnimatorComponent>().CharacterStateIndex = e.ItemIndex < 29 ? MorphemeCharacterState.Ground : MorphemeCharacterState.MorphemeFlying;
+                    firstChar.GetComponent<CharacterAnimatorComponent>().CharacterStateIndex = e.ItemIndex < 29 ? MorphemeCharacterState.IdleRun : MorphemeCharacterState.Hanging;
                 // The button index is cast straight to MorphemeMessage, so button order follows
                 // the enum order. With 32 buttons, this covers enum values 0 to 31.
                 _animationBridge.PlayAnimationAt((MorphemeMessage)e.ItemIndex,0);

@@ -1568,7 +1568,7 @@ namespace UserInterface.Menus.MOBA
                 // below. This happens when there is no active boss event or the state has moved
                 // past lobby.
                 if (Root.Profile.GetActiveCOOPBossEvent() == null ||
-                    _multiplayerBridge.CurrentMobaState >= MobaStates.LobbyGame)
+                    _multiplayerBridge.CurrentMobaState >= MobaStates.MatchStart)
                 {
                     return;
                 }
