@@ -178,7 +178,7 @@ namespace UserInterface.Bridges.LiveOps
 			List<RewardVO> param = new List<RewardVO>();
 			foreach(var item in items)
 			{
-				var reward = Profile.GetReward(item, IncomeSource.Undefined);
+				var reward = Profile.GetReward(item, IncomeSource.TRACKING_TODO);
 				param.Add(new RewardVO(reward, Root.GetBridge<InventoryBridge>()));
 				// Rewards of 4 stars or more are broadcast as a loot notice. For example, reward
 				// id 12 sends "[LootNotice=12:1]".
@@ -293,11 +293,11 @@ namespace UserInterface.Bridges.LiveOps
 				Root.GetControl<Throbber>().TransactionBegin("WaitForAdReward", null, true);
 				Tween.DelayedCall(6000, EndWaitingForRewardThrobber);
 			}
-			else if(obj.Status == UserInterfaceRequestResponse.RequestStatus.RPC_ERROR)
+			else if(obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
 				Root.TimeoutAlert();
 			}
-			else if(obj.AdState == GameAdsComponent.AdState.COUNT_EXCEEDED)
+			else if(obj.AdState == GameAdsComponent.AdState.CappingReached)
 			{
 				Root.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_limit_body", 
 				                                          "menu.shop_ads_popup_fail_limit_title", 
@@ -311,7 +311,7 @@ namespace UserInterface.Bridges.LiveOps
 				                                          true,
 				                                          true);
 			}
-			else if(obj.AdState == GameAdsComponent.AdState.NOT_AVAILABLE)
+			else if(obj.AdState == GameAdsComponent.AdState.NotAvailable)
 			{
 				Root.GetControl<GenericAlert>().Alert("menu.shop_ads_popup_fail_notAvailable_body", 
 				                                          "menu.shop_ads_popup_fail_notAvailable_title", 
@@ -448,7 +448,7 @@ namespace UserInterface.Bridges.LiveOps
 		{
 			var gameplayBridge = Root.GetBridge<GameplayBridge>();
 			var dungeon = gameplayBridge.GetScenario(LevelType.Dungeon, 
-				(ActivityJournal.GetTodaySectionEvent(Profile).DailyDungeon ?? (int)DungeonScenario.D3).ToString()); 
+				(ActivityJournal.GetTodaySectionEvent(Profile).DailyDungeon ?? (int)DungeonScenario.BossBullDemon_Magic).ToString()); 
 
 			var tmp = new DungeonEventVO(dungeon);
 			tmp.Rewards = gameplayBridge.GetDropTableInfo(LevelType.Dungeon, dungeon.ScenarioID).EssenceList;

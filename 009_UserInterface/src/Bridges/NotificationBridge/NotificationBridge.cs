@@ -412,22 +412,22 @@ namespace UserInterface.Bridges.NotificationBridge
 				case GameNotificationComponent.Notification.NotificationName.ChallengeDone:
 					ChallengeRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.RoadmapPack:
+				case GameNotificationComponent.Notification.NotificationName.GoalCompleted:
 					RoadmapRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.DailyQuest:
+				case GameNotificationComponent.Notification.NotificationName.DailyDone:
 					DailyRedirection(notification);
 					break;
 				case GameNotificationComponent.Notification.NotificationName.InboxMessageReceived:
 					InboxMessageRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.NewGameType:
+				case GameNotificationComponent.Notification.NotificationName.NewGameModeUnlock:
 					NewGameModeRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.NewMobaRivalUnlock:
+				case GameNotificationComponent.Notification.NotificationName.NewRivalUnlock:
 					NewRivalUnlockRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.NewArenaRivalUnlock:
+				case GameNotificationComponent.Notification.NotificationName.RivalAvailable:
 					NewRivalUnlockRedirection(notification);
 					break;
 				case GameNotificationComponent.Notification.NotificationName.NewScenarioUnlock:
@@ -436,16 +436,16 @@ namespace UserInterface.Bridges.NotificationBridge
 				case GameNotificationComponent.Notification.NotificationName.FriendRequest:
 					FriendRequestRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.Bingo:
+				case GameNotificationComponent.Notification.NotificationName.EventBingoCompleted:
 					BingoRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.Milestone:
+				case GameNotificationComponent.Notification.NotificationName.MilestoneCompleted:
 					MilestoneRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.Patronage:
+				case GameNotificationComponent.Notification.NotificationName.RecruitCompleted:
 					PatronageRedirection(notification);
 					break;
-				case GameNotificationComponent.Notification.NotificationName.CustomerCare:
+				case GameNotificationComponent.Notification.NotificationName.CustomerCareMessagesReceived:
 					SettingRedirection(notification);
 					break;
 				default:
