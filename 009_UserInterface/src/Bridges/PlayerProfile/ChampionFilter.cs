@@ -98,6 +98,41 @@ namespace UserInterface.Bridges.PlayerProfile
         public bool ShowHidden { get; set; }
 
         /// <summary>
+        /// False leaves out the heroes that wear gear.
+        /// </summary>
+        public bool ShowEquipped { get; set; }
+
+        /// <summary>
+        /// OWNED: the profile's heroes only.
+        /// </summary>
+        public InventoryBridge.OwnedStatus? OwnedType { get; set; }
+
+        /// <summary>
+        /// True to show only heroes whose level is not above the player's.
+        /// </summary>
+        public bool? IsUserLevel { get; set; }
+
+        /// <summary>
+        /// False keeps one champion per hero.
+        /// </summary>
+        public bool? HasDuplicates { get; set; }
+
+        /// <summary>
+        /// True to show only heroes in their true (base) form.
+        /// </summary>
+        public bool? IsTrueForm { get; set; }
+
+        /// <summary>
+        /// -1: no condition on the hero's clan.
+        /// </summary>
+        public int HasClan { get; set; }
+
+        /// <summary>
+        /// The team the list is for (null: none).
+        /// </summary>
+        public List<int> Team { get; set; }
+
+        /// <summary>
         /// Defaults give an open filter: locked and hidden heroes shown, every element included,
         /// descending sort with element and family sorting on.
         /// </summary>
@@ -117,7 +152,15 @@ namespace UserInterface.Bridges.PlayerProfile
             bool sortElement = true,
             bool sortFamily = true,
             bool showHidden = true,
-            bool? onlyMaxLevel = null)
+            bool? onlyMaxLevel = null,
+            bool showEquipped = true,
+            int isUnlocked = -1,
+            int hasClan = -1,
+            List<int> team = null,
+            bool? isUnawakened = null,
+            bool? hasDuplicates = null,
+            bool? isMobaCompatible = null,
+            bool? isTrueForm = null)
         {
             // A null element list is replaced by every Element value, so the constructed filter
             // always holds an explicit list rather than null.
@@ -141,6 +184,18 @@ namespace UserInterface.Bridges.PlayerProfile
             HasBeenObtained = hasBeenObtained;
             Role = role;
             OnlyMaxLevel = onlyMaxLevel;
+            ShowEquipped = showEquipped;
+            // 1 asks for unlocked heroes only, 0 for locked ones too (as -1, no condition).
+            if (isUnlocked == 1)
+                ShowLocked = false;
+            HasClan = hasClan;
+            Team = team;
+            if (isUnawakened != null)
+                Awakened = !isUnawakened;
+            HasDuplicates = hasDuplicates;
+            if (isMobaCompatible != null)
+                MOBACompatible = isMobaCompatible;
+            IsTrueForm = isTrueForm;
         }
     }
 }

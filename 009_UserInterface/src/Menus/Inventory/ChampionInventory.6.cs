@@ -124,7 +124,7 @@ namespace UserInterface.Menus.Inventory
 		{
 			mc_gearTab.GearFilter.GearSetType = ( GearSetData.Type )e.ItemIndex;
 			mc_gearTab.DisplayFilters( false );
-			RefreshGearData( isClearFilter: true );
+			RefreshGearData( hardRefresh: true );
 		}
 
 		private void GearFilterTouchEndHandler( object sender, TouchEventArgs touchEvent )
@@ -137,7 +137,7 @@ namespace UserInterface.Menus.Inventory
 			}
 
 			mc_gearTab.DisplayFilters( !mc_gearTab.ShowFilters );
-			RefreshGearData( isClearFilter: true );
+			RefreshGearData( hardRefresh: true );
 		}
 
 		void GearSellManyTouchEndHandler( object sender, TouchEventArgs touchEvent )
@@ -209,7 +209,7 @@ namespace UserInterface.Menus.Inventory
 				List<PowerUpStat> wStats = null;
 				// Max, InvalidStat and AngerImmunity do not form a before/after stat row, so the
 				// result screen gets a null stat list for them.
-				if( wAwakeningBonus != null && wAwakeningBonus.StatType != Stats.Type.Max && wAwakeningBonus.StatType != Stats.Type.InvalidStat && wAwakeningBonus.StatType != Stats.Type.AngerImmunity )
+				if( wAwakeningBonus != null && wAwakeningBonus.StatType != Stats.Type.Count && wAwakeningBonus.StatType != Stats.Type.InvalidStat && wAwakeningBonus.StatType != Stats.Type.AngerImmunity )
 				{
 					wStats = new List<PowerUpStat>
 					{
@@ -376,7 +376,7 @@ namespace UserInterface.Menus.Inventory
 				mc_outfitsTab.ChampionBattleRating = wChampionVO.BattleRating;
 
 				RefreshChampionData();
-				RefreshGearData( isClearFilter: true );
+				RefreshGearData( hardRefresh: true );
 				ClearSelectedGear();
 			}
 		}

@@ -154,10 +154,14 @@ namespace UserInterface.Menus.Inventory.Controls
 		}
 
 		/// <summary>
-		/// Reads the gear again after it changed (a power-up, an equip).
+		/// Reads the gear again after it changed (a power-up, an equip). Given the champion the
+		/// gear would go on, the panel offers equipping; without one (the gear a champion wears),
+		/// removing it.
 		/// </summary>
-		public void RefreshNewsIcons()
+		public void RefreshNewsIcons(ChampionVO champion = null)
 		{
+			btn_equip.Visible = champion != null;
+			btn_remove.Visible = champion == null && _gearVO != null && _gearVO.Equipped;
 			RefreshDisplay();
 		}
 

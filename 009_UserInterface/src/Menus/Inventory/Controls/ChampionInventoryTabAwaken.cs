@@ -59,17 +59,14 @@ namespace UserInterface.Menus.Inventory.Controls
 		}
 
 		/// <summary>
-		/// The bonuses the awakening brings (none for a champion that cannot awaken).
+		/// The bonus the awakening brings (none for a champion that cannot awaken).
 		/// </summary>
-		public void DisplayAwakeningBonus(List<AwakeningBonusDisplayInfo> bonuses, Element element)
+		public void DisplayAwakeningBonus(AwakeningBonusDisplayInfo bonus, Element element)
 		{
 			_bonusTexts.Clear();
-			if (bonuses != null)
+			if (bonus != null)
 			{
-				foreach (var bonus in bonuses)
-				{
-					_bonusTexts.Add(LocalizationManager.FromStringID(bonus.DisplayText));
-				}
+				_bonusTexts.Add(LocalizationManager.FromStringID(bonus.DisplayText));
 			}
 			list_bonuses.ItemCount = _bonusTexts.Count;
 		}
