@@ -7,6 +7,8 @@ namespace UserInterface.Components
 	public class NineSliceBase : BitmapBase
 	{
 		public float TopLeft { get; private set; }
+		/// <summary>The slicing grid: its left and top are the corners' size (kept; nothing is drawn).</summary>
+		public Ixtarex.Engine.UI.Flash.Geom.Rectangle SliceGrid { get; private set; }
 		private float _resizedWidth, _resizedHeight;
 
 		public float ResizedWidth
@@ -25,6 +27,11 @@ namespace UserInterface.Components
 		{
 			TopLeft = topLeft;
 			Resize(width, height);
+		}
+
+		public NineSliceBase(string img, float width, float height, Ixtarex.Engine.UI.Flash.Geom.Rectangle sliceGrid) : this(img, width, height, sliceGrid.X)
+		{
+			SliceGrid = sliceGrid;
 		}
 
 		public void Resize(float width, float height)

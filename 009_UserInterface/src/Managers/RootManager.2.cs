@@ -424,6 +424,38 @@ namespace UserInterface.Managers
       RegisterControl( debugRessourcesDisplay );
     }
 
+    /// <summary>
+    /// Makes the menus' navigation controls (freemium bar, minimized chat, notifications) that this
+    /// root's CreateControls left out, placed as CreateControls places them, before the screens
+    /// that show them (the HUD calls it on its way to the result screens).
+    /// </summary>
+    public void CreateDelayedControls()
+    {
+      if( GetControl<FreemiumBar>() == null )
+      {
+        FreemiumBar ui_freemiumBar = new FreemiumBar();
+        ui_freemiumBar.Name = "ui_freemiumBar";
+        layer_navigation.AddChild( ui_freemiumBar );
+        RegisterControl( ui_freemiumBar );
+      }
+
+      if( GetControl<MinimizedChat>() == null )
+      {
+        MinimizedChat ui_minimizedChat = new MinimizedChat();
+        ui_minimizedChat.Name = "ui_minimizedChat";
+        layer_navigation.AddChild( ui_minimizedChat );
+        RegisterControl( ui_minimizedChat );
+      }
+
+      if( GetControl<NotificationManager>() == null )
+      {
+        NotificationManager ui_notification = new NotificationManager();
+        ui_notification.Name = "ui_notification";
+        layer_navigation.AddChildAt( ui_notification, 0 );
+        RegisterControl( ui_notification );
+      }
+    }
+
     #endregion
   }
 }

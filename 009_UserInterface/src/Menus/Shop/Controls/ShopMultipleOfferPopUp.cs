@@ -571,7 +571,7 @@ namespace UserInterface.Menus.Shop.Controls
 		{
 			if (Root != null)
 			{
-				base.MenuStack.Push(typeof(Rewards), new RewardsParams(_purchasedRewards, poolAnim: false, null, closeMenus: false));
+				base.MenuStack.Push(typeof(Rewards), new RewardsParams(_purchasedRewards, false, null, false));
 				Root?.GetBridge<PlayerProfileBridge>()?.Profile?.ResetHasNewItemsAfterRestartingApp();
 			}
 			// Rewards are cleared whatever the answer was, so a later purchase starts with none.

@@ -42,6 +42,12 @@ namespace Ixtarex.Engine.UI.Flash.Geom
 			return p.X >= Left - extendLeft && p.X <= Right + extendRight && p.Y >= Top && p.Y <= Bottom;
 		}
 
+		/// <summary>Grows this rectangle to hold the point (x, y).</summary>
+		public void Expand(float x, float y)
+		{
+			Expand(new Rectangle(x, y, 0f, 0f));
+		}
+
 		/// <summary>Grows this rectangle to hold the other one; an invalid one adds nothing.</summary>
 		public void Expand(Rectangle other)
 		{
