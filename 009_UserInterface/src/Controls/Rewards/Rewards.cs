@@ -537,7 +537,7 @@ namespace UserInterface.Controls.Rewards
             if (TutorialBridgeRef.IsTutorialRunning == false &&
                 liveOpsBridge.IsGameModeDoubleRewardCompatible(GameplayBridge.LevelType) &&
                 Root.Profile.IsAdRewardMultiplierActive() &&
-                liveOpsBridge.AdStates.FirstOrDefault(x => x.Key == "pointcut_endmission_double_reward").Value == GameAdsComponent.AdState.Ready)
+                liveOpsBridge.AdStates.FirstOrDefault(x => x.Key == "pointcut_endmission_double_reward").Value == GameAdsComponent.AdState.Available)
             {
                 List<LevelRewardData> rewards = new List<LevelRewardData>();
 
@@ -750,11 +750,11 @@ namespace UserInterface.Controls.Rewards
                     case RewardType.Essence:
                         // The cast assumes every boost from GetAllBoost is a
                         // PlayerStatBoostModifier, and it throws if one is not.
-                        var essenceBoost = boosts.Find(x => ((PlayerStatBoostModifier)x).Type == PlayerStats.Type.ESSENCE_MULTIPLIER);
+                        var essenceBoost = boosts.Find(x => ((PlayerStatBoostModifier)x).Type == PlayerStats.Type.ElixirBoost);
                         _playerBoosts.Add(essenceBoost);
                         break;
                     case RewardType.PvpCurrency:
-                        var trophyBoost = boosts.Find(x => ((PlayerStatBoostModifier)x).Type == PlayerStats.Type.TROPHIES_MULTIPLIER);
+                        var trophyBoost = boosts.Find(x => ((PlayerStatBoostModifier)x).Type == PlayerStats.Type.PvpBoost);
                         _playerBoosts.Add(trophyBoost); 
                         break;
                     default:

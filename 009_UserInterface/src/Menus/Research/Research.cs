@@ -136,7 +136,7 @@ namespace UserInterface.Menus.Research
                 // Only tabs 0 and 1 exist. A tab index is cast straight to BuildingType, so enum
                 // values must start at 0 in tab order.
                 list_types.ItemCount = 2;
-                SelectedType = BuildingType.FARM;
+                SelectedType = BuildingType.Player;
 
             }
         }
