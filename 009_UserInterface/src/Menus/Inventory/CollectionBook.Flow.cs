@@ -365,11 +365,11 @@ namespace UserInterface.Menus.Inventory
 
 		#region Outfits
 
-		private OutfitDataComponent OutfitData => Stage.World.GetGlobalComponent<OutfitDataComponent>();
+		private OutfitDataComponent OutfitDataCmp => Stage.World.GetGlobalComponent<OutfitDataComponent>();
 
 		private List<OutfitData> GetOutfits(ChampionVO champion)
 		{
-			List<OutfitData> outfits = OutfitData.GetOutfitDataListByHeroId(champion.HeroID);
+			List<OutfitData> outfits = OutfitDataCmp.GetOutfitDataListByHeroId(champion.HeroID);
 			return _notClassicOutfits ? outfits.FindAll(x => x.Rarity != Rarity.Type.Common) : outfits;
 		}
 

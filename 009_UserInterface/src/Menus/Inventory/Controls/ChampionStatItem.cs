@@ -1,5 +1,6 @@
 using Game;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Components;
 
 namespace UserInterface.Menus.Inventory.Controls
@@ -18,6 +19,12 @@ namespace UserInterface.Menus.Inventory.Controls
 		private float _statModifier;
 
 		public Stats.Type StatType { get; set; }
+
+		/// <summary>
+		/// The area the row answers touches in, once a subclass sets it (its whole background);
+		/// until then the row's own bounds.
+		/// </summary>
+		public Rectangle? HitBounds { get; set; }
 
 		public string StatName
 		{
@@ -79,6 +86,11 @@ namespace UserInterface.Menus.Inventory.Controls
 
 		protected virtual void RefreshData()
 		{
+		}
+
+		public override Rectangle UpdateLocalBounds()
+		{
+			return HitBounds ?? base.UpdateLocalBounds();
 		}
 	}
 }
