@@ -566,11 +566,19 @@ namespace UserInterface.Bridges.PlayerProfile
 		}
 
 		/// <summary>
-		/// One of the bonuses awakening gives a champion (by its unawakened id); null past the last.
+		/// The bonuses awakening gives a champion (by its unawakened id).
 		/// </summary>
-		public AwakeningBonusDisplayInfo GetAwakeningBonus(string unawakenedHeroId, int index = 0)
+		public List<AwakeningBonusDisplayInfo> GetAwakeningBonus(string unawakenedHeroId)
 		{
-			return GameDataBase.GetAwakeningBonusDisplayInfo(unawakenedHeroId).ElementAtOrDefault(index);
+			return GameDataBase.GetAwakeningBonusDisplayInfo(unawakenedHeroId);
+		}
+
+		/// <summary>
+		/// One of them; null past the last.
+		/// </summary>
+		public AwakeningBonusDisplayInfo GetAwakeningBonus(string unawakenedHeroId, int index)
+		{
+			return GetAwakeningBonus(unawakenedHeroId).ElementAtOrDefault(index);
 		}
 
 		private Dictionary<string, int> GetAwakeningMaterials(string heroId)
