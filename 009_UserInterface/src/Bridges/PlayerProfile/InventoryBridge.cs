@@ -566,19 +566,12 @@ namespace UserInterface.Bridges.PlayerProfile
 		}
 
 		/// <summary>
-		/// The bonuses awakening gives a champion (by its unawakened id).
+		/// One of the bonuses awakening gives a champion (by its unawakened id), the first by
+		/// default; null past the last.
 		/// </summary>
-		public List<AwakeningBonusDisplayInfo> GetAwakeningBonus(string unawakenedHeroId)
+		public AwakeningBonusDisplayInfo GetAwakeningBonus(string unawakenedHeroId, int index = 0)
 		{
-			return GameDataBase.GetAwakeningBonusDisplayInfo(unawakenedHeroId);
-		}
-
-		/// <summary>
-		/// One of them; null past the last.
-		/// </summary>
-		public AwakeningBonusDisplayInfo GetAwakeningBonus(string unawakenedHeroId, int index)
-		{
-			return GetAwakeningBonus(unawakenedHeroId).ElementAtOrDefault(index);
+			return GameDataBase.GetAwakeningBonusDisplayInfo(unawakenedHeroId).ElementAtOrDefault(index);
 		}
 
 		private Dictionary<string, int> GetAwakeningMaterials(string heroId)

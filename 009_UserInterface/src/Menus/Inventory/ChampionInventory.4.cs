@@ -192,7 +192,7 @@ namespace UserInterface.Menus.Inventory
 					mc_awakenTab.AwakenedVO = _inventoryBridge.GetAwakenedChampion(SelectedChampion);
 					mc_awakenTab.HasEnoughMaterials = _inventoryBridge.GetAwakeningHasEnoughMaterials(SelectedChampion.HeroID);
 					mc_awakenTab.ListMaterials.ItemCount = _inventoryBridge.GetAwakeningMaterialCount(SelectedChampion.HeroID);
-					mc_awakenTab.DisplayAwakeningBonus( _inventoryBridge.GetAwakeningBonus( SelectedChampion.HeroID ), SelectedChampion.Element);
+					mc_awakenTab.DisplayAwakeningBonus( _inventoryBridge.GetAwakeningBonus( SelectedChampion.HeroID, 0 ), SelectedChampion.Element);
 				}
 			}
 
