@@ -642,10 +642,10 @@ namespace UserInterface.Menus.Debug
                         btn_championElementFilter.AddIcon(Assets.uiThrobber.loader_dark_on);
                         btn_championElementFilter.Textfield.StringID = "menu.common_element_dark";
                         break;
-                    // Void has no icon of its own, so it reuses the "all" off icon with the
+                    // Neutral has no icon of its own, so it reuses the "all" off icon with the
                     // neutral label. Any Element without a case here keeps the previous icon and
                     // text.
-                    case Element.Void:
+                    case Element.Neutral:
                         btn_championElementFilter.AddIcon(Assets.uiThrobber.loader_all_off);
                         btn_championElementFilter.Textfield.StringID = "menu.common_element_neutral";
                         break;

@@ -310,7 +310,7 @@ namespace UserInterface.Menus.Debug.Cheat
             // the delayed relabel still run.
             switch (Root.GetBridge<PlayerProfileBridge>().Profile.DebugRandomLootType)
             {
-                case RandomLootType.RANDOM_LOOT_TYPE_DEFAULT:
+                case RandomLootType.None:
                     Root.GetBridge<PlayerProfileBridge>().Profile.DebugSetRandomLootGiverType(RandomLootType.RANDOM_LOOT_TYPE_FIRST);
                     break;
                 case RandomLootType.RANDOM_LOOT_TYPE_FIRST:
@@ -323,7 +323,7 @@ namespace UserInterface.Menus.Debug.Cheat
                     Root.GetBridge<PlayerProfileBridge>().Profile.DebugSetRandomLootGiverType(RandomLootType.RANDOM_LOOT_TYPE_EPIC);
                     break;
                 case RandomLootType.RANDOM_LOOT_TYPE_EPIC:
-                    Root.GetBridge<PlayerProfileBridge>().Profile.DebugSetRandomLootGiverType(RandomLootType.RANDOM_LOOT_TYPE_DEFAULT);
+                    Root.GetBridge<PlayerProfileBridge>().Profile.DebugSetRandomLootGiverType(RandomLootType.None);
                     break;
                 default:
                     break;
