@@ -61,6 +61,13 @@ namespace Game
 		public InputButton MOBAAutoAttackTowerTarget { get; } = new InputButton();
 
 		/// <summary>
+		/// Held while the player aims a skill.
+		/// </summary>
+		public InputButton SkillButton { get; } = new InputButton();
+
+		public bool isSkillPress() => SkillButton.IsPressed;
+
+		/// <summary>
 		/// Sets the move input (each part when asked to) and the target buttons.
 		/// </summary>
 		public void ApplyInputs(bool applyForward, float forward, bool applyTurn, float turn, bool minionTarget, bool towerTarget)

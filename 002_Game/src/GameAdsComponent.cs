@@ -619,6 +619,10 @@ namespace Game
                     // pulls the updated counters and balances.
                     await profile.PostTransaction(World.CancellationToken, true);
                     World.Synchronization.RequestSynchronization();
+                    // The player's screens show what the ad gave (the doubled rewards have their own event).
+                    var given = e.Diff.Where(x => x.Key != "DoubleReward").ToDictionary(x => x.Key, x => x.Value);
+                    if (given.Count > 0)
+                        profile.NotifyAdsRewardReceived(given);
                 }
             }
         }

@@ -42,7 +42,13 @@ namespace Game
 		{
 			if (wall?.OriginalPost != null)
 				ShowTimedAlert(wall.OriginalPost.Message);
+			ClanWallPostUpdate?.Invoke(this, wall);
 		}
+
+		/// <summary>
+		/// A post reached the clan's wall and its alert was shown: the clan's screens read it again.
+		/// </summary>
+		public event ClanWallPostHandler ClanWallPostUpdate;
 
 		/// <summary>
 		/// Reads the player's clan again on the server (Valid), or from the cache while it is fresh

@@ -46,6 +46,11 @@ namespace Game
 
 		public int Energy { get; set; } = MaxEnergy;
 
+		/// <summary>
+		/// When the energy last fell below its maximum: the writs' refill counts from it.
+		/// </summary>
+		public DateTime EnergyRefillDate { get; set; }
+
 		public bool AutoMatchup { get; set; }
 
 		public string AutoMatchupStartedBy { get; set; }
@@ -91,6 +96,8 @@ namespace Game
 		/// </summary>
 		public void IncEnergy(int amount, bool capped)
 		{
+			if (Energy >= MaxEnergy && Energy + amount < MaxEnergy)
+				EnergyRefillDate = Now;
 			Energy += amount;
 			if (capped && Energy > MaxEnergy)
 				Energy = MaxEnergy;

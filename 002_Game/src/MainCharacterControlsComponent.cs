@@ -31,6 +31,24 @@ namespace Game
 
 		public bool IsUsingTouchControl() => ControlsBound && UseTouchControl;
 
+		/// <summary>
+		/// The inputs of the character these controls drive (none without one).
+		/// </summary>
+		public CharacterInput characterInput => GetComponent<CharacterComponent>()?.Input;
+
+		/// <summary>
+		/// The game mode whose extra pad buttons are bound (the MOBA's targeting of minions and
+		/// towers); none until the HUD asks.
+		/// </summary>
+		public GameMode? ExtraGamepadBindingsMode { get; private set; }
+
+		public bool HasMOBATargetBindings => ExtraGamepadBindingsMode == GameMode.MOBA;
+
+		public void AddExtraGamepadBindings(GameMode gameMode)
+		{
+			ExtraGamepadBindingsMode = gameMode;
+		}
+
 		public void BindControls()
 		{
 			ControlsBound = true;

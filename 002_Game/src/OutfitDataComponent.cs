@@ -35,6 +35,10 @@ namespace Game
 
 		public Dictionary<string, OutfitData> Outfits { get; set; } = new Dictionary<string, OutfitData>();
 
+		// Where each outfit's 3D preview stands in the shop and in the outfit pop-up (the
+		// "RenderData" table, by outfit id).
+		Dictionary<string, OutfitRenderData> renderData = new Dictionary<string, OutfitRenderData>();
+
 		protected override void OnCreate()
 		{
 			base.OnCreate();
@@ -79,12 +83,23 @@ namespace Game
 			}
 			Outfits = outfits;
 			upgradeCosts = Rows<UpgradeCostRow>(database, "UpgradeCosts");
+			renderData = Rows<OutfitRenderData>(database, "RenderData").Where(x => x.OutfitID != null).GroupBy(x => x.OutfitID).ToDictionary(g => g.Key, g => g.First());
 		}
 
 		public OutfitData GetOutfitData(string outfitID)
 		{
 			OutfitData outfit;
 			return outfitID != null && Outfits.TryGetValue(outfitID, out outfit) ? outfit : null;
+		}
+
+		/// <summary>
+		/// Where the outfit's preview stands; the plain placing (no offset, full size) when the
+		/// table has no row for it.
+		/// </summary>
+		public OutfitRenderData GetOutfitRenderData(string outfitID)
+		{
+			OutfitRenderData data;
+			return outfitID != null && renderData.TryGetValue(outfitID, out data) ? data : new OutfitRenderData { OutfitID = outfitID };
 		}
 
 		// The outfits of a hero's family (the hero id before its first '_').

@@ -75,6 +75,8 @@ namespace Game
 			public string OpponentClanName { get; set; }
 			public string OpponentClanAlias { get; set; }
 			public int OpponentClanLevel { get; set; }
+			// The war tokens each round won gives, before the opponent's bonus.
+			public int BaseReward { get; set; }
 			public List<GuildwarOpponent> Opponents { get; set; } = new List<GuildwarOpponent>();
 		}
 
@@ -97,6 +99,7 @@ namespace Game
 				IsNewMatchup = matchup.MatchupId != GW_LastSeenId,
 				OpponentClanName = matchup.DefGuild,
 				OpponentClanAlias = matchup.DefGuildTag,
+				BaseReward = matchup.EndMissionBaseReward,
 				Opponents = matchup.OpponentDefBench.Where(x => !matchup.OppLeftClan.Contains(x.FedId)).Select(x => new GuildwarOpponent
 				{
 					FedId = x.FedId,

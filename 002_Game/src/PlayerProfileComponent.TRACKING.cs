@@ -23,10 +23,11 @@ namespace Game
 
 		public List<LevelRewardData> EarningsToTrack { get; } = new List<LevelRewardData>();
 
-		// Whether the player's CRM lets an ad multiply the rewards.
+		// Whether the player's CRM lets an ad multiply the rewards, unless the player asked for a
+		// while not to be offered it.
 		public bool IsAdRewardMultiplierActive()
 		{
-			return World?.CRM?.GetUserComponent<GameCrmComponent>(FedId)?.IsAdRewardMultiplierActive() ?? false;
+			return GetServerTime() >= AdRewardMultiplierDisabledUntil && (World?.CRM?.GetUserComponent<GameCrmComponent>(FedId)?.IsAdRewardMultiplierActive() ?? false);
 		}
 	}
 }

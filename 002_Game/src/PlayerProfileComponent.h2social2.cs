@@ -86,7 +86,21 @@ namespace Game
 		// How many times the player watched an ad for each of these rewards.
 		public int AdRefreshBlackMarket { get; set; }
 		public int AdSkipChallenger { get; set; }
-		public int AdDoubleReward { get; set; }
+		int adDoubleReward;
+
+		// Raises AdDoubleRewardReceived when the count goes up (on the server, and on the client as it
+		// synchronizes).
+		public int AdDoubleReward
+		{
+			get { return adDoubleReward; }
+			set
+			{
+				bool received = value > adDoubleReward;
+				adDoubleReward = value;
+				if (received)
+					DispatchAdDoubleRewardReceived();
+			}
+		}
 
 		public void AddSpendingEventDataState(string eventId, string currencyId, List<SpendingEventData.Milestone> milestones)
 		{

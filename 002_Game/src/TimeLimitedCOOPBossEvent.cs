@@ -173,5 +173,14 @@ namespace Game
         {
             return string.Format("_loaded/heroPortraits/bossdragoncoop_{0}.png", BossElement.ToString().ToLower());
         }
+
+        /// <summary>
+        /// The time until the event ends, by the world's server time (zero once it ended).
+        /// </summary>
+        public TimeSpan TimeLeft(Ixtarex.Engine.World world)
+        {
+            TimeSpan left = EndDate - world.GetWorldServerTime();
+            return left > TimeSpan.Zero ? left : TimeSpan.Zero;
+        }
     }
 }

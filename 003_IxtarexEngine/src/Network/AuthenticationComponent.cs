@@ -127,6 +127,42 @@ namespace Ixtarex.Engine
 			return done.Task;
 		}
 
+		/// <summary>
+		/// Raised once a transfer code took this device to the account it names.
+		/// </summary>
+		public event EventHandler TransferCodeAction;
+
+		/// <summary>
+		/// Takes this device to the account a transfer code (made on another device) names: the
+		/// code is authorized by the platform, the game may hold the link (WillLinkAccount), and
+		/// TransferCodeAction tells the screens. False when the code is refused or no session is
+		/// open.
+		/// </summary>
+		public async Task<bool> LinkAnonymousSession(string transferCode, CancellationToken ct, string deviceName)
+		{
+			if (Session == null || string.IsNullOrEmpty(transferCode))
+				return false;
+			string accessToken;
+			try
+			{
+				accessToken = await Session.AuthorizeTransferCode(transferCode, ct);
+			}
+			catch (OperationCanceledException)
+			{
+				throw;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+			if (string.IsNullOrEmpty(accessToken))
+				return false;
+			await OnWillLinkAccount();
+			await OnLinkAnonymousSessionTask(ct);
+			TransferCodeAction?.Invoke(this, EventArgs.Empty);
+			return true;
+		}
+
 		public void Disconnect()
 		{
 			Session?.Close();
