@@ -19,6 +19,9 @@ namespace UserInterface.Utilities
 
 		private Tween _tween;
 
+		// The tween of a bezier path's progress, beside the one of the other values.
+		private Tween _pathTween;
+
 		/// <summary>How long the tween lasts, in milliseconds (changing it changes the running tween).</summary>
 		public float Duration
 		{
@@ -52,6 +55,7 @@ namespace UserInterface.Utilities
 			TweenDelegate onComplete = null, onUpdate = null, onStart = null;
 			object onCompleteParam = null, onUpdateParam = null;
 			bool hide = false, remove = false;
+			float[] bezier = null;
 			foreach (KeyValuePair<string, object> kv in values)
 			{
 				if (kv.Value == null)
@@ -76,6 +80,7 @@ namespace UserInterface.Utilities
 					case "cancelationtoken":
 					case "cancellationtoken":
 					case "tweencancellationtoken": tween.CancellationToken = kv.Value; break;
+					case "bezier": bezier = kv.Value as float[]; break;
 					case "hideaftertween": hide = (bool)kv.Value; break;
 					case "removeaftertween": remove = (bool)kv.Value; break;
 					default:
@@ -91,6 +96,21 @@ namespace UserInterface.Utilities
 				}
 			}
 			engineTween.CancellationToken = tween.CancellationToken as TweenCancellationToken;
+			if (bezier != null && bezier.Length >= 2 && tween.Target != null)
+			{
+				// The path runs beside the other values, with the same timing and ease.
+				var pathTween = new Tween(new BezierPath(tween.Target, bezier, from), duration)
+				{
+					Delay = engineTween.Delay,
+					Repeat = engineTween.Repeat,
+					Yoyo = engineTween.Yoyo,
+					Ease = engineTween.Ease,
+					CancellationToken = engineTween.CancellationToken
+				};
+				pathTween.AddValue(nameof(BezierPath.Progress), 1f);
+				tween._pathTween = pathTween;
+				pathTween.Start();
+			}
 			bool started = false;
 			if (onUpdate != null || onStart != null)
 				engineTween.Updated = t =>
@@ -152,6 +172,7 @@ namespace UserInterface.Utilities
 			values["Height"] = args.height;
 			values["Z"] = args.z;
 			values["Alpha"] = args.alpha;
+			values["bezier"] = args.bezier;
 			values["delay"] = args.delay;
 			values["repeat"] = args.repeat;
 			values["yoyo"] = args.yoyo;
@@ -171,7 +192,64 @@ namespace UserInterface.Utilities
 		public void Kill()
 		{
 			_tween?.Kill();
+			_pathTween?.Kill();
 			tweens.Remove(this);
+		}
+
+		/// <summary>
+		/// Moves a target's X and Y along a bezier curve: from where it stands through the given
+		/// points (x, y pairs) to the last one; a From tween runs the curve backwards, from the last
+		/// point to where the target stands. Progress goes from 0 to 1.
+		/// </summary>
+		internal sealed class BezierPath
+		{
+			private readonly DisplayObject _target;
+			private readonly float[] _xs;
+			private readonly float[] _ys;
+			private float _progress;
+
+			public BezierPath(DisplayObject target, float[] points, bool from)
+			{
+				_target = target;
+				int count = points.Length / 2 + 1;
+				_xs = new float[count];
+				_ys = new float[count];
+				_xs[0] = target.X;
+				_ys[0] = target.Y;
+				for (int i = 1; i < count; i++)
+				{
+					_xs[i] = points[2 * i - 2];
+					_ys[i] = points[2 * i - 1];
+				}
+				if (from)
+				{
+					Array.Reverse(_xs);
+					Array.Reverse(_ys);
+					_target.X = _xs[0];
+					_target.Y = _ys[0];
+				}
+			}
+
+			public float Progress
+			{
+				get { return _progress; }
+				set
+				{
+					_progress = value;
+					_target.X = At(_xs, value);
+					_target.Y = At(_ys, value);
+				}
+			}
+
+			// De Casteljau's construction: the point at t of the curve with these control values.
+			private static float At(float[] values, float t)
+			{
+				float[] v = (float[])values.Clone();
+				for (int n = v.Length - 1; n > 0; n--)
+					for (int i = 0; i < n; i++)
+						v[i] += (v[i + 1] - v[i]) * t;
+				return v[0];
+			}
 		}
 	}
 }

@@ -17,6 +17,9 @@ namespace UserInterface.Utilities
 		public float? z;
 		public float? alpha;
 		public float? brightness;
+		// A path for X and Y: its points as x, y pairs, the last one the end (a bezier curve
+		// from where the target is, through the others).
+		public float[] bezier;
 		public int delay;
 		public int repeat;
 		public bool yoyo;
@@ -35,7 +38,7 @@ namespace UserInterface.Utilities
 
 		public TweenLiteArgs(float? x = null, float? y = null, float? scaleX = null, float? scaleY = null, float? rotation = null,
 			float? rotationZ = null, float? width = null, float? height = null, float? z = null, float? alpha = null,
-			float? brightness = null, float? frame = null, float? volume = null, float? blurX = null, float? blurY = null,
+			float? brightness = null, float? frame = null, float? volume = null, float? blurX = null, float[] bezier = null,
 			int delay = 0, int repeat = 0, bool yoyo = false, bool useFrames = false, Tween.EaseDelegate ease = null,
 			TweenDelegate onComplete = null, object onCompleteParam = null, TweenDelegate onStart = null, object onStartParam = null,
 			TweenDelegate onRepeat = null, object onRepeatParam = null, TweenDelegate onUpdate = null, object onUpdateParam = null,
@@ -53,6 +56,7 @@ namespace UserInterface.Utilities
 			this.z = z;
 			this.alpha = alpha;
 			this.brightness = brightness;
+			this.bezier = bezier;
 			this.delay = delay;
 			this.repeat = repeat;
 			this.yoyo = yoyo;

@@ -26,5 +26,25 @@ namespace Tests.UserInterface.Base
 			Tween.UpdateAll(100);
 			Assert.Equal(15f, sprite.X);
 		}
+
+		[Fact]
+		public void ABezierTweenCurvesThroughItsControlPointToTheEndAndAFromTweenRunsItBack()
+		{
+			// The combat text's flight: from (0, 0) by the control point (0, 100) to (100, 0).
+			var sprite = new Sprite();
+			TweenLite.To(sprite, 100, new TweenLiteArgs(bezier: new[] { 0f, 100f, 100f, 0f }));
+			Tween.UpdateAll(50);
+			Assert.Equal(25f, sprite.X, 3);
+			Assert.Equal(50f, sprite.Y, 3);
+			Tween.UpdateAll(50);
+			Assert.Equal(100f, sprite.X, 3);
+			Assert.Equal(0f, sprite.Y, 3);
+
+			TweenLite.From(sprite, 100, new TweenLiteArgs(bezier: new[] { 100f, 100f, 0f, 0f }));
+			Assert.Equal(0f, sprite.X, 3);
+			Tween.UpdateAll(100);
+			Assert.Equal(100f, sprite.X, 3);
+			Assert.Equal(0f, sprite.Y, 3);
+		}
 	}
 }

@@ -18,8 +18,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		{
 		}
 
-		/// <summary>Draws a display object into the image; nothing is rendered, the image keeps its size.</summary>
-		public void Draw(DisplayObject source, Ixtarex.Engine.UI.Flash.Geom.Matrix matrix = null)
+		/// <summary>Draws a display object into the image (through a matrix and a colour transform); nothing is rendered, the image keeps its size.</summary>
+		public void Draw(DisplayObject source, Ixtarex.Engine.UI.Flash.Geom.Matrix matrix = null, Ixtarex.Engine.UI.Flash.Geom.ColorTransform colorTransform = null)
 		{
 		}
 

@@ -91,7 +91,7 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			BeginBitmapFill(bitmapData, new Matrix { TranslateX = bounds.X, TranslateY = bounds.Y }, repeat, smooth);
 		}
 
-		public void BeginBitmapFill(BitmapData bitmapData, Matrix matrix, bool repeat, bool smooth = false)
+		public void BeginBitmapFill(BitmapData bitmapData, Matrix matrix, bool repeat = true, bool smooth = false)
 		{
 		}
 	}
