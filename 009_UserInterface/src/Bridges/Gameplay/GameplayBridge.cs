@@ -562,7 +562,8 @@ namespace UserInterface.Bridges.Gameplay
 		}
 
 		/// <summary>
-		/// Loads a level file in the sandbox with the chosen champions (ids) on both sides.
+		/// Loads a level file in the sandbox, as the current level. The champions chosen (ids) are
+		/// not handed on: no level of the game reads a team of ids.
 		/// </summary>
 		public void StartSandboxLevel(string levelPath, List<string> championLoadout, List<string> enemyLoadout)
 		{

@@ -1067,7 +1067,7 @@ namespace UserInterface.Bridges.PlayerProfile
                 return;
             }
             Root.GetControl<Throbber>().TransactionBegin(nameof(GetPlayerProfileRequest));
-            Action<GetPlayerProfileResponse> onComplete = (GetPlayerProfileResponse response) =>
+            Action<PlayerProfileComponent.GetPlayerProfileResponse> onComplete = (PlayerProfileComponent.GetPlayerProfileResponse response) =>
             {
                 if (response != null && response.PlayerProfile != null)
                 {
@@ -1087,7 +1087,7 @@ namespace UserInterface.Bridges.PlayerProfile
                             };
 
                             break;
-                        case UserInterfaceRequestResponse.RequestStatus.NO_NETWORK:
+                        case UserInterfaceRequestResponse.RequestStatus.Timeout:
                             Root?.TimeoutAlert(false, timeoutHandled: response.TimeoutHandled);
                             break;
                         default:
