@@ -9,11 +9,13 @@ namespace Game
 		{
 		}
 
-		public CurrencyReward(string id, int amount, Tracking.IncomeSource source)
+		// isTracked: whether the tracking already counted the reward (a copy shown again is not counted).
+		public CurrencyReward(string id, int amount, Tracking.IncomeSource source, bool isTracked = false)
 		{
 			Id = id;
 			Amount = amount;
 			Source = source;
+			IsTracked = isTracked;
 		}
 
 		// The tracking's code of the currency: the one set, else the main currencies' own.

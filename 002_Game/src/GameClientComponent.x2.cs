@@ -176,6 +176,23 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The team room an invitation names, joined for the mode and difficulty the player picked.
+		/// </summary>
+		public void JoinGroupPlayTeamRoom(string roomId)
+		{
+			JoinGroupPlayTeamRoom(roomId, CurrentGameMode, MultiplayerDifficulty);
+		}
+
+		/// <summary>
+		/// The answer to an invitation; a refusal that blocks the friend's invitations for a
+		/// while is the DeclineNoInvite answer itself.
+		/// </summary>
+		public void AnswerGroupPlayInvitation(bool blockInvites, GroupInviteFriendStatus answerType, string fedId, string roomId)
+		{
+			AnswerGroupPlayInvitation(answerType, fedId, roomId);
+		}
+
+		/// <summary>
 		/// Developer's: the player moves to that team of the MOBA room.
 		/// </summary>
 		public void DebugMobaSwitchFaction(string teamName)

@@ -36,3 +36,13 @@ namespace Game.Data.GlobalData { }
 namespace Game.GameLogic { }
 namespace Game.LocalServerComponent { }
 namespace Game.OmniMocksComponent { }
+
+// The UI's extensions of levels and battle ratings: the clan screens import them with a "using
+// static" directive and call none of their members (the members' levels and battle ratings are
+// ClanExtensions').
+namespace Game.UI
+{
+	public static class BattleRatingExtensions { }
+
+	public static class LevelExtensions { }
+}
