@@ -149,6 +149,8 @@ namespace Game
         UnlockAll = 10,
         MaxSkill = 11,
         MaxAll = 12,
+        // The inventory's debug action for a hero at its top level: its experience to the full.
+        MaxXP = 13,
     }
 
     public enum Dungeon
@@ -181,6 +183,8 @@ namespace Game
         BossBullDemon_Fire = 8,
         Boss_Outer = 9,
         Boss_MaiKyo = 10,
+        // The live ops' daily dungeon when the journal names none.
+        D3 = 11,
     }
 
     public enum Element

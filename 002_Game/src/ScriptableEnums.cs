@@ -68,6 +68,15 @@ namespace Game
         DebuffLegendary = Debuff | LegendaryDebuff,
         Cleanse = Debuff,
         CleanseLegendary = Debuff | LegendaryDebuff,
+
+        /// <summary>
+        /// The boss bar's kinds (no kind, damage and effects over time, lasting ones); each a bit of its own.
+        /// </summary>
+        None = 0,
+        DOT = 1 << 6,
+        OTF = 1 << 7,
+        Permanent = 1 << 8,
+        Persistent = 1 << 9,
     }
 
     [Scriptable]

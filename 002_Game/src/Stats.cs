@@ -76,7 +76,10 @@ namespace Game
             /// Must stay last. Its value sizes the storage array and bounds the Clear, Add and Set
             /// loops.
             /// </summary>
-            Count
+            Count,
+            // Kinds the inventory's awakening rows leave out; no stat of this game holds them (negative: Count stays the size).
+            InvalidStat = -1,
+            AngerImmunity = -2,
         }
 
         /// <summary>

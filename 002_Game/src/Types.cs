@@ -118,6 +118,10 @@ namespace Game
     JungleBuffCreep,
     JungleMiniBoss,
     JungleBoss,
+    // The MOBA HUD's structures that get no kill notice.
+    MINIMAP_ICON_GATE,
+    MINIMAP_ICON_DOOR,
+    MINIMAP_ICON_SPAWN_POINT,
   }
 
   public enum PreSpawnAnimation
@@ -536,6 +540,11 @@ namespace Game
     Gold = 16,
     Dungeon = 32,
     Campaign = 64,
+    // The QA tab's forced loot givers, one after another (its default is None).
+    RANDOM_LOOT_TYPE_FIRST = 128,
+    RANDOM_LOOT_TYPE_SECOND = 256,
+    RANDOM_LOOT_TYPE_THIRD = 512,
+    RANDOM_LOOT_TYPE_EPIC = 1024,
   }
 
   public struct ObjectRemoteState
@@ -632,7 +641,10 @@ namespace Game
     Normal,
     None = Normal,
     Outer,
-    Queen
+    Queen,
+    // The sagas the gacha's frame and the inventory's logo test for; no hero of this game is in them.
+    BurningSoul,
+    RB,
   }
 
   public enum ReviveStatus

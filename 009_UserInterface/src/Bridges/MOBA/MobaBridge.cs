@@ -739,14 +739,14 @@ namespace UserInterface.Bridges.MOBA
         public void AcceptInvitation(string roomId)
         {
             Root.GetControl<Throbber>().TransactionBegin("JoinGroupPlayTeamRoom");
-            _gameClientComponent.JoinGroupPlayTeamRoom(roomId);
+            _gameClientComponent.JoinGroupPlayTeamRoom(roomId, MultiplayerGameMode, GameClientComponent.CoopDifficulty);
         }
 
         public void DeclineInvitation(bool blocksFor5mins, string fedId, string roomId)
         {
             // Declining with blocksFor5mins sends DeclineNoInvite instead of Declined,
             // and the local group-play state is reset either way.
-            _gameClientComponent?.AnswerGroupPlayInvitation(blocksFor5mins, blocksFor5mins ? GameClientComponent.GroupInviteFriendStatus.DeclineNoInvite : GameClientComponent.GroupInviteFriendStatus.Declined, fedId, roomId);
+            _gameClientComponent?.AnswerGroupPlayInvitation(blocksFor5mins ? GameClientComponent.GroupInviteFriendStatus.DeclineNoInvite : GameClientComponent.GroupInviteFriendStatus.Declined, fedId, roomId);
             _gameClientComponent?.ResetGroupPlay(false);
         }
 
@@ -922,6 +922,11 @@ namespace UserInterface.Bridges.MOBA
             }
         }
 
+        /// <summary>
+        /// A friend is invited to the match room the player is in, else to the player's team room.
+        /// </summary>
+        private GameClientComponent.GroupInviteType InviteType => _gameClientComponent.GameplayServerLink?.Room == null ? GameClientComponent.GroupInviteType.GroupPlay : GameClientComponent.GroupInviteType.MatchRoom;
+
         public void InviteFriend(string fedId, Action<Game.GroupPlayRoomInviteAnswerEventArgs> callback)
         {
             // When the friend already has a pending entry, the first callback is kept and the new
@@ -931,7 +936,7 @@ namespace UserInterface.Bridges.MOBA
                 _invitationCallbackDict.Add((Credential)fedId, callback);
             }
 
-            Game.InvitedFriendInfo friendInfo = _gameClientComponent.GetInvitedFriendInfo((Credential)fedId);
+            Game.InvitedFriendInfo friendInfo = _gameClientComponent.GetInvitedFriendInfo((Credential)fedId, _gameClientComponent.CurrentGameMode);
 
             if (friendInfo != null)
             {
@@ -945,12 +950,12 @@ namespace UserInterface.Bridges.MOBA
                 }
                 else
                 {
-                    _gameClientComponent.SendGroupPlayInvitation(fedId);
+                    _gameClientComponent.SendGroupPlayInvitation(fedId, InviteType, true);
                 }
             }
             else
             {
-                _gameClientComponent.SendGroupPlayInvitation(fedId);
+                _gameClientComponent.SendGroupPlayInvitation(fedId, InviteType, true);
             }
         }
 
@@ -1169,7 +1174,7 @@ namespace UserInterface.Bridges.MOBA
             var leagueDef = Stage.World.GetGlobalComponent<ArenaTableComponent>().GetLeagueDefinitions(eventType);
             var crmComponent = Stage.World.CRM?.GetUserComponent<Game.GameCrmComponent>(Profile.FedId);
             int currentEventIndex = Profile.GetCurrentEventIndex(eventType);
-            var rewardsList = Stage.World.GetGlobalComponent<ArenaTableComponent>()?.GetRewardListByIndex(eventType, currentEventIndex, index);
+            var rewardsList = Stage.World.GetGlobalComponent<ArenaTableComponent>()?.GetRewardListByIndex(Profile, eventType, currentEventIndex, index);
 
             var vo = new ArenaLeagueVO(leagueDef?.ElementAtOrDefault(index));
             vo.Rewards = new List<RewardVO>();

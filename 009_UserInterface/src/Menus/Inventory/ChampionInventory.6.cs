@@ -207,7 +207,7 @@ namespace UserInterface.Menus.Inventory
 				// wChampion's is the "after" value.
 				AwakeningBonusDisplayInfo wAwakeningBonus = _inventoryBridge.GetAwakeningBonus( SelectedChampion.HeroID, 0 );
 				List<PowerUpStat> wStats = null;
-				// Max, InvalidStat and AngerImmunity do not form a before/after stat row, so the
+				// Count (no stat), InvalidStat and AngerImmunity do not form a before/after stat row, so the
 				// result screen gets a null stat list for them.
 				if( wAwakeningBonus != null && wAwakeningBonus.StatType != Stats.Type.Count && wAwakeningBonus.StatType != Stats.Type.InvalidStat && wAwakeningBonus.StatType != Stats.Type.AngerImmunity )
 				{

@@ -61,6 +61,7 @@ namespace UserInterface.Bridges.PlayerProfile.VO
         SpeedShard,
         AllMobaChampAutoRenewal,
         AllMobaChampFree,
+        MysteriousShard,
         /// <summary>
         /// Count bounds the reward kinds; new kinds go above it.
         /// </summary>

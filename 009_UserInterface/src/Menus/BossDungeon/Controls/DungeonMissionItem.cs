@@ -376,7 +376,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
 			if(!rootManager.Profile.IsRushConfirmationActive(Game.LevelType.Dungeon))
 			{
 				rootManager.GetControl<Throbber>().TransactionBegin("RushMission", null, true);
-                bridge.PlayLevel(new Action<StartMissionResult>(RushConfirmationPopUp.RushCallback), null, null, null, "unassigned", "unassigned", Difficulty._Rush, -1, null, true, false);
+                bridge.PlayLevel(new Action<StartMissionResult>(RushConfirmationPopUp.RushCallback), null, null, null, "unassigned", "unassigned", null, -1, null, true, false);
 			}
 			else if(MissionVO.Unlocked[(int)base.ScenarioVO.Difficulty])
 			{

@@ -305,8 +305,8 @@ namespace UserInterface.Menus.Debug.Cheat
 
         private void RandomLootTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            // Each press moves one step through the cycle DEFAULT, FIRST, SECOND, THIRD, EPIC and
-            // back to DEFAULT. A value outside these five is left as it is, but the throbber and
+            // Each press moves one step through the cycle None, FIRST, SECOND, THIRD, EPIC and
+            // back to None. A value outside these five is left as it is, but the throbber and
             // the delayed relabel still run.
             switch (Root.GetBridge<PlayerProfileBridge>().Profile.DebugRandomLootType)
             {

@@ -268,7 +268,7 @@ namespace UserInterface.Menus.SOLO.Adventure
                             Root.ActiveGameMode = RootManager.MenuGameMode.Scenario;
 
                             // start dialog?
-                            if (missionBridge.HasNewDialog("unassigned", "unassigned") && missionBridge.GetMissionDialogs("unassigned", "unassigned", DialogComponent.DialogTrigger.ON_MISSION_START).Count > 0)
+                            if (missionBridge.HasNewDialog("unassigned", "unassigned") && missionBridge.GetMissionDialogs("unassigned", "unassigned", DialogComponent.DialogTrigger.StartMission).Count > 0)
                             {
                                 UpdateMenuState?.Invoke(AdventureMenuState.DIALOG_START);
                             }
@@ -909,42 +909,42 @@ namespace UserInterface.Menus.SOLO.Adventure
             {
                 AdventureMapNodeAssetData.NodeAssetTrigger triggerState;
 
-                // Unlocked and completed picks ON_HIDE, unlocked and open picks ON_SHOW, locked
-                // picks ON_START. This uses the raw completion flag, so repeatable missions count
+                // Unlocked and completed picks Completed, unlocked and open picks Unlocked, locked
+                // picks Locked. This uses the raw completion flag, so repeatable missions count
                 // as completed here.
                 if (isUnlocked)
                 {
-                    triggerState = MissionVO.IsCompleted[(int)DifficultyVO.Level] ? AdventureMapNodeAssetData.NodeAssetTrigger.ON_HIDE_DIFFICULTY : AdventureMapNodeAssetData.NodeAssetTrigger.ON_SHOW_DIFFICULTY;
+                    triggerState = MissionVO.IsCompleted[(int)DifficultyVO.Level] ? AdventureMapNodeAssetData.NodeAssetTrigger.Completed : AdventureMapNodeAssetData.NodeAssetTrigger.Unlocked;
                 }
                 else
                 {
-                    triggerState = AdventureMapNodeAssetData.NodeAssetTrigger.ON_START_DIFFICULTY;
+                    triggerState = AdventureMapNodeAssetData.NodeAssetTrigger.Locked;
                 }
 
                 // Only assets for the shown difficulty and the matching trigger are created.
-                if (DifficultyVO.Level == nodeAsset.DifficultyType && triggerState == nodeAsset.TriggerCondition)
+                if (DifficultyVO.Level == nodeAsset.DifficultyType && triggerState == nodeAsset.ConditionType)
                 {
                     switch (nodeAsset.AssetType)
                     {
-                        case AdventureMapNodeAssetData.NodeAssetCategory.FEMALE_CHAMPION_3D:
+                        case AdventureMapNodeAssetData.NodeAssetCategory.ChampionCharacter:
                             Play3DCharacter(nodeAsset.AssetPath, mc_championModelHolder, nodeAsset.OffsetX, nodeAsset.OffsetY, nodeAsset.Scale, nodeAsset.RotationX, nodeAsset.RotationY);
                             var bounds = mc_disc.GetBounds(this);
                             bounds.Expand(bounds.X, bounds.Y - bounds.Height);
                             // The last 3D champion asset processed decides the final hit area.
                             HitRect = bounds;
                             break;
-                        case AdventureMapNodeAssetData.NodeAssetCategory.FEMALE_CHAMPION_ICON:
+                        case AdventureMapNodeAssetData.NodeAssetCategory.ChampionPortrait:
                             AddChampionPortrait(nodeAsset.AssetPath, nodeAsset.OffsetX, nodeAsset.OffsetY, nodeAsset.Scale, nodeAsset.RotationX, nodeAsset.RotationY);
                             break;
-                        case AdventureMapNodeAssetData.NodeAssetCategory.MALE_CHAMPION_ICON:
+                        case AdventureMapNodeAssetData.NodeAssetCategory.BossPortrait:
                             AddChampionPortrait(nodeAsset.AssetPath, nodeAsset.OffsetX, nodeAsset.OffsetY, nodeAsset.Scale, nodeAsset.RotationX, nodeAsset.RotationY);
                             break;
-                        case AdventureMapNodeAssetData.NodeAssetCategory.ADVENTURE_MAP_VFX:
+                        case AdventureMapNodeAssetData.NodeAssetCategory.VFX:
                             // IsOnIcon chooses the layer above the icons; otherwise the VFX goes
                             // below them.
                             PlayVFX(nodeAsset.AssetPath, nodeAsset.IsOnIcon ? mc_onIconVfxHolder : mc_underIconVfxHolder, nodeAsset.OffsetX, nodeAsset.OffsetY, nodeAsset.Scale, nodeAsset.RotationX, nodeAsset.RotationY, nodeAsset.AnimationLoop);
                             break;
-                        case AdventureMapNodeAssetData.NodeAssetCategory.ADVENTURE_MAP_ICON:
+                        case AdventureMapNodeAssetData.NodeAssetCategory.IconImage:
                             AddIconImage(nodeAsset.AssetPath, nodeAsset.OffsetX, nodeAsset.OffsetY, nodeAsset.Scale, nodeAsset.RotationX, nodeAsset.RotationY);
                             break;
                     }
