@@ -180,9 +180,9 @@ namespace UserInterface.Bridges.LiveOps
 			{
 				var reward = Profile.GetReward(item, IncomeSource.TRACKING_TODO);
 				param.Add(new RewardVO(reward, Root.GetBridge<InventoryBridge>()));
-				// Rewards of 4 stars or more are broadcast as a loot notice. For example, reward
+				// Rewards of 5 stars (zero-based star 4) are broadcast as a loot notice. For example, reward
 				// id 12 sends "[LootNotice=12:1]".
-				if(reward.Star >= 4)
+				if(reward.DisplayStar >= 5)
 				{
 					((GameSocialManager)Profile.World.Social)?.BroadcastMessage(
 						Profile.FedId,
@@ -266,13 +266,13 @@ namespace UserInterface.Bridges.LiveOps
 			// The throbber transaction is keyed by the pointcut and ended in RequestAdCallback.
 			Root.GetControl<Throbber>().TransactionBegin(PendingAdRequestPointcut, button, button == null);
 
-			if(Profile == null)
+			if(Profile == null || adsComponent == null)
 			{
 				return;
 			}
 
 			MoreAsync.FireAndForgetTask(
-				Profile.ShowIncentivized(
+				adsComponent.ShowIncentivized(
 					pointcut,
 					RequestAdCallback,
 					index));

@@ -71,7 +71,7 @@ namespace UserInterface.Bridges.Multiplayer
 
 		public void ChampionSelectionUnConfirmAction()
 		{
-			GameClientComponent.NativeMarkAs(GameMatchmakingComponent.UserLobbyState.Ready);
+			GameClientComponent.NativeMarkAs(UserLobbyState.Ready);
 		}
 
 		/// <summary>

@@ -1088,7 +1088,7 @@ namespace UserInterface.Bridges.PlayerProfile
 
                             break;
                         case UserInterfaceRequestResponse.RequestStatus.Timeout:
-                            Root?.TimeoutAlert(false, timeoutHandled: response.TimeoutHandled);
+                            Root?.TimeoutAlert(false, isTimeoutHandled: response.TimeoutHandled);
                             break;
                         default:
                             Root?.UnknownAlert(false);
