@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
+using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Geom;
 using Xunit;
 
 namespace Tests.UserInterface.Base
@@ -10,6 +12,16 @@ namespace Tests.UserInterface.Base
 	{
 		public class Item : Sprite
 		{
+		}
+
+		public class Box : Sprite
+		{
+			public Box()
+			{
+				Graphics.BeginFill(0u);
+				Graphics.DrawRect(0f, 0f, 10f, 10f);
+				Graphics.EndFill();
+			}
 		}
 
 		private static TouchEventArgs Touch() => new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true);
@@ -27,6 +39,22 @@ namespace Tests.UserInterface.Base
 			Assert.Same(first, list.GetItemByDataIndex(0));
 			Assert.False(list.GetItemByDataIndex(2).Visible);
 			Assert.Null(list.GetItemByDataIndex(3));
+		}
+
+		[Fact]
+		public void ItemsStartAtThePaddedCornerAndASlidingColumnLeansAsItGoesDown()
+		{
+			var view = new Rectangle(10f, 20f, 100f, 300f);
+			var list = new ScrollableListView(new ListSettings(new TopAlignedList(), typeof(Box), view, rowSpacing: 5f, topPadding: 3f, leftPadding: 7f));
+			list.ItemCount = 2;
+			Assert.Equal(17f, list.GetItemByDataIndex(0).X);
+			Assert.Equal(23f, list.GetItemByDataIndex(0).Y);
+			Assert.Equal(38f, list.GetItemByDataIndex(1).Y);
+
+			var sliding = new ScrollableListView(new ListSettings(new SlidingListAlignStrategy { SlidingFactor = -0.5f }, typeof(Box), view, rowSpacing: 5f));
+			sliding.ItemCount = 2;
+			Assert.Equal(10f, sliding.GetItemByDataIndex(0).X);
+			Assert.Equal(2.5f, sliding.GetItemByDataIndex(1).X);
 		}
 
 		[Fact]
