@@ -266,13 +266,13 @@ namespace UserInterface.Bridges.LiveOps
 			// The throbber transaction is keyed by the pointcut and ended in RequestAdCallback.
 			Root.GetControl<Throbber>().TransactionBegin(PendingAdRequestPointcut, button, button == null);
 
-			if(Profile == null || adsComponent == null)
+			if(Profile == null)
 			{
 				return;
 			}
 
 			MoreAsync.FireAndForgetTask(
-				adsComponent.ShowIncentivized(
+				Profile.ShowIncentivizedAd(
 					pointcut,
 					RequestAdCallback,
 					index));

@@ -126,7 +126,7 @@ namespace UserInterface.Bridges.PlayerProfile
 
                 if (string.IsNullOrEmpty(Profile.PlayerName))
                 {
-                    Profile.SetDefaultPlayername();
+                    Profile.ApplyPlayername();
                 }
             }
             // Order matters: the shop paths are derived from the currency paths built by the first
