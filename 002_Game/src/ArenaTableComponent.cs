@@ -134,13 +134,6 @@ namespace Game
 				.Select(x => ToReward(x, profile)).ToList();
 		}
 
-		// The same, for the world's player.
-		public List<LevelRewardData> GetRewardListByIndex(PlayerProfileComponent.EventType eventType, int seasonIndex, int leagueIndex)
-		{
-			PlayerProfileComponent profile = World.GetProfile();
-			return profile == null ? new List<LevelRewardData>() : GetRewardListByIndex(profile, eventType, seasonIndex, leagueIndex);
-		}
-
 		// The rewards of the first row that the clan's rank and the player's place in the clan
 		// reach.
 		public List<LevelRewardData> GetClanRewardList(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType, int rank, int score, int guildPosition)

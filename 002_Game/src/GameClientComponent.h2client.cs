@@ -66,7 +66,7 @@ namespace Game
 		/// <summary>
 		/// Leaves the multiplayer lobby: no search and no lobby room any more.
 		/// </summary>
-		public void QuitMultiplayerLobby(bool isUserAction = true)
+		public void QuitMultiplayerLobby(bool isUserAction)
 		{
 			MoreAsync.CancelAndDispose(ref AutomatchTokenSource);
 			AutomatchStopByUser = isUserAction;

@@ -160,39 +160,6 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The invitation sent to that friend in the mode the player plays now.
-		/// </summary>
-		public InvitedFriendInfo GetInvitedFriendInfo(Ixtarex.OnlinePlatform.Credential credential)
-		{
-			return GetInvitedFriendInfo(credential, CurrentGameMode);
-		}
-
-		/// <summary>
-		/// A friend invited to the player's group (its team room).
-		/// </summary>
-		public void SendGroupPlayInvitation(string fedId)
-		{
-			SendGroupPlayInvitation(fedId, GroupInviteType.GroupPlay, true);
-		}
-
-		/// <summary>
-		/// The team room an invitation names, joined for the mode and difficulty the player picked.
-		/// </summary>
-		public void JoinGroupPlayTeamRoom(string roomId)
-		{
-			JoinGroupPlayTeamRoom(roomId, CurrentGameMode, MultiplayerDifficulty);
-		}
-
-		/// <summary>
-		/// The answer to an invitation; a refusal that blocks the friend's invitations for a
-		/// while is the DeclineNoInvite answer itself.
-		/// </summary>
-		public void AnswerGroupPlayInvitation(bool blockInvites, GroupInviteFriendStatus answerType, string fedId, string roomId)
-		{
-			AnswerGroupPlayInvitation(answerType, fedId, roomId);
-		}
-
-		/// <summary>
 		/// Developer's: the player moves to that team of the MOBA room.
 		/// </summary>
 		public void DebugMobaSwitchFaction(string teamName)
