@@ -249,19 +249,20 @@ namespace UserInterface.Bridges.Gameplay
 		}
 
 		/// <summary>
-		/// The string id of the current mode's name, the team selection's title.
+		/// The string id of the current mode's title, the team selection's ("menu.arena_title").
 		/// </summary>
 		public string GetMenuTitleStrId()
 		{
-			return "menu.gamemode_" + LevelType.ToString().ToLowerInvariant();
+			return "menu." + LevelType.ToString().ToLowerInvariant() + "_title";
 		}
 
 		/// <summary>
-		/// The current level's name: its scenario's string id; empty out of a level.
+		/// The current level's name: its scenario's string id (the level data names none: empty,
+		/// and the pause pop-up shows its own title).
 		/// </summary>
 		public string GetScenarioName()
 		{
-			return ScenarioID == UNASSIGNED_ID ? string.Empty : "scenario." + LevelType.ToString().ToLowerInvariant() + "_" + ScenarioID;
+			return ScenarioID == UNASSIGNED_ID ? string.Empty : GetScenario(LevelType, ScenarioID).ScenarioNameStrID ?? string.Empty;
 		}
 
 		/// <summary>

@@ -670,23 +670,24 @@ namespace UserInterface.Bridges.PlayerProfile
 		}
 
 		/// <summary>
-		/// Every champion of the design data (owned or not) that the filter passes, at its
-		/// filter's star (the first when none).
+		/// Every champion of the design data (owned or not) that the filter passes (its star: the
+		/// champions of that tier, their first star; -1 all), as each is at its first star.
 		/// </summary>
 		public List<ChampionVO> GetAllChampions(ChampionFilter filter)
 		{
 			return GameDataBase.Heroes.Where(x => filter == null || ((filter.ShowHidden || !x.DebugHero)
+					&& (filter.Star < 0 || x.ZeroBasedMinStar == filter.Star)
 					&& (filter.Elements == null || filter.Elements.Contains(x.Element))
 					&& (filter.Awakened == null || x.Awakened == filter.Awakened)))
-				.Select(x => GetPreviewChampion(x.HeroID, filter == null || filter.Star < 0 ? 0 : filter.Star, 0)).Where(x => x != null).ToList();
+				.Select(x => GetPreviewChampion(x.HeroID)).Where(x => x != null).ToList();
 		}
 
 		// The debug lists: every champion of the data, of an element (tab 0: all; then the
-		// elements in order) and awakened or not (tab 0: all, 1: unawakened, 2: awakened).
+		// elements in order) and awakened or not (tab 0: all, 1: awakened, 2: unawakened).
 		private List<HeroData> DebugGetAllChampions(int elementIndex, int awakenIndex)
 		{
 			return GameDataBase.Heroes.Where(x => (elementIndex <= 0 || (int)x.Element == elementIndex - 1)
-				&& (awakenIndex <= 0 || x.Awakened == (awakenIndex == 2))).ToList();
+				&& (awakenIndex <= 0 || x.Awakened == (awakenIndex == 1))).ToList();
 		}
 
 		public int DebugGetAllChampionCount(int elementIndex, int awakenIndex)
