@@ -206,6 +206,8 @@ namespace Game
     Tutorial,
     Debug,
     TRY_BATTLE_OVER,
+    // A replay the defeat screen starts by itself (the tracking counts it as going on, not as a try again).
+    AUTO_REPLAY,
   }
 
   /// <summary>

@@ -1140,7 +1140,7 @@ namespace UserInterface.Bridges.MOBA
         /// </summary>
         public void GetMobaRank(Action<PlayerProfileComponent.ArenaRankResult> callback)
         {
-            Profile.GetMobaRank(callback);
+            Profile.GetMobaArenaRank(callback).FireAndForgetTask();
         }
 
         /// <summary>

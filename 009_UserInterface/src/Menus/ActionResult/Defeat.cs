@@ -647,7 +647,7 @@ namespace UserInterface.Menus.ActionResult
 						this.mc_inputBlocker.Visible = true;
 						base.Root.GetControl<Throbber>().TransactionBegin("DefeatReplay", null, true);
 						this._gameplayBridge.ReplayLevel(new Action<StartMissionResult>(this.ReplayLevelCallback), this.IsGoOnAfterLoss());
-						TrackingBridge.StartMissionRedirection = MissionRedirection.Replay;
+						TrackingBridge.StartMissionRedirection = MissionRedirection.AUTO_REPLAY;
 					};
 				}
 				else
@@ -658,7 +658,7 @@ namespace UserInterface.Menus.ActionResult
 					this.mc_inputBlocker.Visible = true;
 					base.Root.GetControl<Throbber>().TransactionBegin("DefeatReplay", null, true);
 					this._gameplayBridge.ReplayLevel(new Action<StartMissionResult>(this.ReplayLevelCallback), this.IsGoOnAfterLoss());
-					TrackingBridge.StartMissionRedirection = MissionRedirection.Replay;
+					TrackingBridge.StartMissionRedirection = MissionRedirection.AUTO_REPLAY;
 				}
 			}
 		}
@@ -1460,7 +1460,7 @@ namespace UserInterface.Menus.ActionResult
 				this.mc_inputBlocker.Visible = true;
 				base.Root.GetControl<Throbber>().TransactionBegin("DefeatReplay", null, true);
 				this._gameplayBridge.ReplayLevel(new Action<StartMissionResult>(this.ReplayLevelCallback), this.IsGoOnAfterLoss());
-				TrackingBridge.StartMissionRedirection = MissionRedirection.Replay;
+				TrackingBridge.StartMissionRedirection = MissionRedirection.AUTO_REPLAY;
 			}
 		}
 
