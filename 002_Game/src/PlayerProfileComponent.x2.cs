@@ -110,8 +110,6 @@ namespace Game
 			AdsReplacementRewardMultiplierDisabledUntil = GetServerTime().AddSeconds(GetAdRewardMultiplierDisabledTime());
 		}
 
-		public bool IsAdsReplacementRewardMultiplierDisabled() => GetServerTime() < AdsReplacementRewardMultiplierDisabledUntil;
-
 		/// <summary>
 		/// The free double rewards of the ads' replacement for the level just played; the
 		/// callback gets whether they were given.
