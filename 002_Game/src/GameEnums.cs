@@ -183,8 +183,6 @@ namespace Game
         BossBullDemon_Fire = 8,
         Boss_Outer = 9,
         Boss_MaiKyo = 10,
-        // The live ops' daily dungeon when the journal names none.
-        D3 = 11,
     }
 
     public enum Element
