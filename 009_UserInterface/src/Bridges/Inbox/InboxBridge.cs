@@ -29,6 +29,11 @@ namespace UserInterface.Bridges.Inbox
 			return _messages.Where(x => (int)x.MessageCategory == category).ToList();
 		}
 
+		public int GetMessageCount(int category)
+		{
+			return GetMessages(category).Count;
+		}
+
 		public int GetUnreadMessageCount(int category)
 		{
 			return GetMessages(category).Count(x => !x.IsRead);
