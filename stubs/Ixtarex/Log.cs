@@ -97,7 +97,7 @@ namespace Ixtarex
 			}
 			if (innerException != null)
 			{
-				text += $" {innerException.GetType().Name}: {innerException.Message}";
+				text += " " + innerException;
 			}
 			Console.Error.WriteLine(text);
 		}
