@@ -671,15 +671,34 @@ namespace UserInterface.Bridges.PlayerProfile
 
 		/// <summary>
 		/// Every champion of the design data (owned or not) that the filter passes (its star: the
-		/// champions of that tier, their first star; -1 all), as each is at its first star.
+		/// champions of that tier, their first star; -1 all; obtained: ever had, as the profile's
+		/// collection keeps it), as each is at its first star, with the date it was first had.
 		/// </summary>
 		public List<ChampionVO> GetAllChampions(ChampionFilter filter)
 		{
 			return GameDataBase.Heroes.Where(x => filter == null || ((filter.ShowHidden || !x.DebugHero)
 					&& (filter.Star < 0 || x.ZeroBasedMinStar == filter.Star)
 					&& (filter.Elements == null || filter.Elements.Contains(x.Element))
-					&& (filter.Awakened == null || x.Awakened == filter.Awakened)))
-				.Select(x => GetPreviewChampion(x.HeroID)).Where(x => x != null).ToList();
+					&& (filter.Awakened == null || x.Awakened == filter.Awakened)
+					&& (filter.HasBeenObtained == null || (GetObtained(x) != DateTime.MinValue) == filter.HasBeenObtained)))
+				.Select(x =>
+				{
+					ChampionVO champion = GetPreviewChampion(x.HeroID);
+					if (champion != null)
+						champion.Obtained = GetObtained(x);
+					return champion;
+				}).Where(x => x != null).ToList();
+		}
+
+		// When the player first had a champion (its awakened form counted apart); MinValue: never.
+		private DateTime GetObtained(HeroData hero)
+		{
+			string key = hero.Awakened ? GameDataBase.GetUnawakenedHeroId(hero.HeroID) ?? hero.HeroID : hero.HeroID;
+			HeroCollectionInfo info = null;
+			if (Profile == null || !Profile.HeroCollection.TryGetValue(key, out info))
+				return DateTime.MinValue;
+			DateTime obtained = hero.Awakened ? info.ObtainedAwakened : info.Obtained;
+			return obtained.Date == DateTime.MinValue ? DateTime.MinValue : obtained;
 		}
 
 		// The debug lists: every champion of the data, of an element (tab 0: all; then the
