@@ -51,9 +51,10 @@ namespace Ixtarex.Engine
 			Stage.AdvanceFrame(dt);
 		}
 
-		/// <summary>Puts the UI root on the stage, where it starts itself.</summary>
+		/// <summary>Puts the UI root on the stage, under the name Flash gives a movie's root ("root"), where it starts itself.</summary>
 		public void SetRoot(DisplayObject root)
 		{
+			root.Name = "root";
 			Stage.AddChild(root);
 			RootCreated?.Invoke(this, EventArgs.Empty);
 		}

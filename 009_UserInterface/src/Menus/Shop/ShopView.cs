@@ -55,12 +55,9 @@ namespace UserInterface.Menus.Shop
 			_openingTab = 0;
 			if (e?.Param is Dictionary<string, object> data && data.TryGetValue("tabIndex", out object tab) && tab is int index && index >= 0)
 				_openingTab = index;
-			string label = Root.GetCachedData<string>("UI_RedirectionTabIndex");
+			string label = Root.GetAndReleaseCachedData<string>("UI_RedirectionTabIndex");
 			if (!string.IsNullOrEmpty(label))
-			{
-				Root.ReleaseCachedData("UI_RedirectionTabIndex");
 				_openingTab = Math.Max(0, _shopBridge.GetCategoryIndex(label));
-			}
 			IsDataUpToDate = false;
 		}
 
