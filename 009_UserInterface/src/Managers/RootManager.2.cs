@@ -370,6 +370,21 @@ namespace UserInterface.Managers
       RegisterBridge( typeof( CaptchaBridge ) );
 
       RegisterBridge( typeof( CompliancyBridge ) );
+
+      // The bridges the screens ask for that the list above left out.
+      RegisterBridge( typeof( Bridges.Animation.AnimationBridge ) );
+
+      RegisterBridge( typeof( Bridges.MOBA.FakeMobaBridge ) );
+
+      RegisterBridge( typeof( Bridges.Gacha.GachaBridge ) );
+
+      RegisterBridge( typeof( GraphicsSettingsBridge ) );
+
+      RegisterBridge( typeof( Bridges.Leaderboards.LeaderboardsBridge ) );
+
+      RegisterBridge( typeof( PlayerGuideBridge ) );
+
+      RegisterBridge( typeof( Bridges.Research.ResearchBridge ) );
     }
 
     #endregion
