@@ -396,7 +396,8 @@ namespace Game
 		bool isPTRU;
 		int versionPTRU;
 		string privateAlias;
-		UserDetails userDetails;
+		// A new player has given no details yet (no age gating done).
+		UserDetails userDetails = new UserDetails();
 		bool wantsNonDevErrorMessages;
 		AdsReplacementUserDetails adsReplacementUserDetails;
 		List<OutfitDef> _outfits;
