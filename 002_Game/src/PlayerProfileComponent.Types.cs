@@ -385,7 +385,7 @@ namespace Game
 		int recruitedAmount;
 		string recruiterCredential;
 		bool tutorialReady;
-		TutorialProfile tutorialSection;
+		TutorialProfile tutorialSection = new TutorialProfile();
 		List<InboxMessage> inboxMessages;
 		GameplayComponent gameplayComponent;
 		MetaComponent metaDatabase;

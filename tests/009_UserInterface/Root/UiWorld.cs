@@ -17,9 +17,20 @@ namespace Tests.UserInterface
 		public static async Task<(World world, PlayerProfileComponent profile)> Create(OnlineServer.Server online, string name = "ui")
 		{
 			World world = Tests.Game.GameWorld.Create(online);
+			// The scene's managers are there before the player logs in: each makes the player's object on the profile's load,
+			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
+			_ = (world.Social, world.CRM, world.Clan, world.Messaging);
+			world.IsServer = true;
+			world.GetGlobalComponent<GameServerComponent>();
 			var session = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
 				.OpenSession(new Credential(CredentialType.anonymous, name), "secret", "device", null, null, CancellationToken.None);
 			var profile = (await world.Profile.LoadPlayerProfile(session, CancellationToken.None)).GetComponent<PlayerProfileComponent>();
+			// What the server's handshake does with a player's profile once it is loaded.
+			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
+			profile.OnInit();
+			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
+				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 100);
+			world.IsServer = false;
 			return (world, profile);
 		}
 
@@ -30,6 +41,7 @@ namespace Tests.UserInterface
 			root.RootInitialized += (sender, e) => initialized = true;
 			world.LevelComponents.AddComponent<SWFComponent>().SetRoot(root);
 			await Pump(world, () => initialized);
+			Xunit.Assert.True(initialized, "RootInitialized");
 			return root;
 		}
 
