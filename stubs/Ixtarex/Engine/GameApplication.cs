@@ -89,9 +89,21 @@ namespace Ixtarex.Engine
 		GameObject gameDefinition;
 
 		/// <summary>
-		/// The game's definition object: the components that configure the whole game.
+		/// The game's definition object: the components that configure the whole game, its
+		/// definition component (the game's kind of it) first.
 		/// </summary>
-		public GameObject GameDefinition => gameDefinition ?? (gameDefinition = new GameObject(World, "GameDefinition"));
+		public GameObject GameDefinition
+		{
+			get
+			{
+				if (gameDefinition == null)
+				{
+					gameDefinition = new GameObject(World, "GameDefinition");
+					gameDefinition.AddComponent(World.SceneKind(typeof(GameDefinitionComponent)));
+				}
+				return gameDefinition;
+			}
+		}
 
 		/// <summary>
 		/// The host's reports that the application came to the front or left it.
