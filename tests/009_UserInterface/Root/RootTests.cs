@@ -2,7 +2,9 @@ using System.Threading.Tasks;
 using Ixtarex.Engine;
 using UserInterface;
 using UserInterface.Bridges.Shop;
+using UserInterface.Managers;
 using UserInterface.Menus.HUD;
+using UserInterface.Menus.Tower;
 using Xunit;
 
 namespace Tests.UserInterface
@@ -21,6 +23,27 @@ namespace Tests.UserInterface
 			Assert.Same(root, world.LevelComponents.GetComponent<SWFComponent>().Stage.GetChildByName("root"));
 			Assert.Same(profile, root.GetBridge<ShopBridge>().Profile);
 			Assert.True(root.MenuStack.IsRegistered(typeof(SocialHub)));
+		}
+
+		// A live-ops redirection "goto:<target>" pushes the screen of that target on its layer; a
+		// target no screen answers to leaves the stack as it is. Taken off the stage, the root frees
+		// the active root's slot for the next one.
+		[Fact]
+		public async Task AGotoRedirectionPushesItsTargetsScreen()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, _) = await UiWorld.Create(online);
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var top = root.MenuStack.Top;
+
+			RedirectionManager.Redirect(root, "goto:nowhere");
+			Assert.Same(top, root.MenuStack.Top);
+			RedirectionManager.Redirect(root, "goto:menu_tower");
+			Assert.IsType<Tower>(root.MenuStack.Top);
+			Assert.Same(root.LayerMenus, root.MenuStack.Top.Parent);
+
+			root.Stage.RemoveChild(root);
+			Assert.Null(RootManager.RootInstance);
 		}
 	}
 }
