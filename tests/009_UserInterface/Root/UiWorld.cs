@@ -36,6 +36,10 @@ namespace Tests.UserInterface
 
 		public static async Task<T> Root<T>(World world) where T : RootManager, new()
 		{
+			// One root at a time, as the engine swaps a level's root: one that an earlier test left on
+			// its stage goes first (a new root waits for the current one).
+			RootManager current = RootManager.RootInstance;
+			current?.Stage?.Component.RemoveRoot(current);
 			var root = new T();
 			bool initialized = false;
 			root.RootInitialized += (sender, e) => initialized = true;
