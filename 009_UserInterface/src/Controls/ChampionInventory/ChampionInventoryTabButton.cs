@@ -24,7 +24,9 @@ namespace UserInterface.Menus.Inventory.Controls
 			set
 			{
 				base.IsSelected = value;
-				mc_icon.Img = value ? _iconOn : _iconOff;
+				// The base constructor selects before the icon exists.
+				if (mc_icon != null)
+					mc_icon.Img = value ? _iconOn : _iconOff;
 			}
 		}
 
