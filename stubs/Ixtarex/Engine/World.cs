@@ -265,6 +265,10 @@ namespace Ixtarex.Engine
 		{
 			if (LevelKinds.Contains(typeof(T)))
 				return LevelComponents.GetComponent<T>();
+			// A player's CRM is its manager's, launched on the player's CRM session: the first
+			// player's is found, none is made here (one made without a session cannot launch).
+			if (typeof(CRMComponent).IsAssignableFrom(typeof(T)))
+				return Global.AllComponents.OfType<T>().FirstOrDefault();
 			return Global.GetComponent<T>() ?? Global.AddComponent<T>();
 		}
 
