@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using Game;
@@ -6,6 +7,9 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Bridges.Multiplayer;
+using UserInterface.Bridges.PlayerProfile.VO;
+using UserInterface.Components;
+using UserInterface.Menus.Loading;
 using UserInterface.Menus.MOBA;
 using Xunit;
 
@@ -15,16 +19,12 @@ namespace Tests.UserInterface.MOBA
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		// The match found screen of a 1v1 MOBA match shows both teams' five slots; its ready button
-		// marks the player ready in the world's matchmaking; pushed after ready was pressed, the
-		// button stays off so the request is not sent twice.
-		[Fact]
-		public async Task TheMatchFoundScreenShowsBothTeamsAndItsReadyMarksThePlayerReadyOnce()
+		// A client world with the player's profile and the menus' root initialized; the world gets
+		// what the game's server and scene give the client: the profile's init and details, the game
+		// definition, the scene's UI object (the UI's sounds play at it).
+		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
 		{
-			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
-			// What the game's server and scene give the client: the profile's init and details, the
-			// game definition, the scene's UI object (the UI's sounds play at it).
 			profile.OnInit();
 			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
 			_ = GameApplication.Instance.Defs;
@@ -38,6 +38,17 @@ namespace Tests.UserInterface.MOBA
 			world.LevelComponents.AddComponent<SWFComponent>().SetRoot(root);
 			await UiWorld.Pump(world, () => initialized, 2000);
 			MainLoop.IsEditor = editor;
+			return (world, root);
+		}
+
+		// The match found screen of a 1v1 MOBA match shows both teams' five slots; its ready button
+		// marks the player ready in the world's matchmaking; pushed after ready was pressed, the
+		// button stays off so the request is not sent twice.
+		[Fact]
+		public async Task TheMatchFoundScreenShowsBothTeamsAndItsReadyMarksThePlayerReadyOnce()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root) = await Meta(online);
 			root.GetBridge<MultiplayerBridge>().Mode = MultiplayerModes.MobaMatch;
 
 			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = false });
@@ -52,6 +63,33 @@ namespace Tests.UserInterface.MOBA
 			root.MenuStack.Pop();
 			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = true });
 			Assert.False(Field<InteractiveObject>(root.MenuStack.Top, "btn_ready").MouseEnabled);
+			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+		}
+
+		// Once the champions are confirmed, the loading root that comes next shows the MOBA loading
+		// screen with both teams as the bridge held them.
+		[Fact]
+		public async Task AfterTheChampionsAreConfirmedTheLoadingShowsBothMobaTeams()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, meta) = await Meta(online);
+			var bridge = meta.GetBridge<MultiplayerBridge>();
+			bridge.PlayersUserTeam = new List<PlayerVO> { new PlayerVO { PlayerName = "me" }, new PlayerVO { PlayerName = "ally" } };
+			bridge.PlayersOpponent = new List<PlayerVO> { new PlayerVO { PlayerName = "foe" } };
+			bridge.ChampionSelectionConfirmAction();
+			Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
+			world.TemporaryCache.SetData("UI_IsFirstLoading", false);
+
+			// The level's switch puts the loading root in the menus' place.
+			var swf = world.LevelComponents.GetComponent<SWFComponent>();
+			swf.RemoveRoot(meta);
+			var loading = new RootLoading();
+			swf.SetRoot(loading);
+			await UiWorld.Pump(world, () => loading.MenuStack?.Top != null);
+			var screen = Assert.IsType<MobaLoadingScreen>(loading.MenuStack.Top);
+			Assert.Equal(2, Field<ListBase>(screen, "list_team").ItemCount);
+			Assert.Equal(1, Field<ListBase>(screen, "list_opponent").ItemCount);
+			swf.RemoveRoot(loading);
 		}
 	}
 }
