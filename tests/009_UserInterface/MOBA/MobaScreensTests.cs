@@ -19,26 +19,10 @@ namespace Tests.UserInterface.MOBA
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		// A client world with the player's profile and the menus' root initialized; the world gets
-		// what the game's server and scene give the client: the profile's init and details, the game
-		// definition, the scene's UI object (the UI's sounds play at it).
 		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
 		{
 			var (world, profile) = await UiWorld.Create(online);
-			profile.OnInit();
-			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
-			_ = GameApplication.Instance.Defs;
-			world.SceneComponents.AddGameObject("UI");
-			// The editor's short wait for the bridges' data (none of the online services answers here).
-			bool editor = MainLoop.IsEditor;
-			MainLoop.IsEditor = true;
-			var root = new RootMeta();
-			bool initialized = false;
-			root.RootInitialized += (sender, e) => initialized = true;
-			world.LevelComponents.AddComponent<SWFComponent>().SetRoot(root);
-			await UiWorld.Pump(world, () => initialized, 2000);
-			MainLoop.IsEditor = editor;
-			return (world, root);
+			return (world, await UiWorld.Root<RootMeta>(world));
 		}
 
 		// The match found screen of a 1v1 MOBA match shows both teams' five slots; its ready button

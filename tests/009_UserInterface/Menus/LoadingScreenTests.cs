@@ -16,6 +16,7 @@ namespace Tests.UserInterface.Menus
 		{
 			using var online = new OnlineServer.Server().Start();
 			World world = Tests.Game.GameWorld.Create(online);
+			world.TemporaryCache.RemoveData("UI_IsFirstLoading"); // the app's cache, kept across the tests' loads
 			RootLoading first = await UiWorld.Root<RootLoading>(world);
 			Assert.IsType<FirstLoading>(first.MenuStack.Top);
 			Assert.True(FirstLoading.IsLoading);

@@ -31,6 +31,8 @@ namespace Tests.UserInterface
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
 				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 100);
 			world.IsServer = false;
+			// The scene's UI object (the UI's sounds play at it).
+			world.SceneComponents.AddGameObject("UI");
 			return (world, profile);
 		}
 
