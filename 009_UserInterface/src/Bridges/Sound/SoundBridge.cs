@@ -55,7 +55,9 @@ namespace UserInterface.Bridges.Sound
 
         private GameObject EmitterGameObject
         {
-            get { return Stage.World.SceneComponents.GetChildByName("UI", false); }
+            // The level scene's "UI" object; a scene without one gets a blank one where the UI's
+            // sounds play.
+            get { return Stage.World.SceneComponents.GetChildByName("UI", false) ?? Stage.World.SceneComponents.AddGameObject("UI"); }
         }
 
         #endregion
