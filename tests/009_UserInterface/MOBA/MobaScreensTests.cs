@@ -6,6 +6,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
@@ -19,9 +20,12 @@ namespace Tests.UserInterface.MOBA
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
+		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online, params string[] rooms)
 		{
 			var (world, profile) = await UiWorld.Create(online);
+			// The level's 3D menu rooms, there before the menus' root (its animation bridge finds them then).
+			foreach (string room in rooms)
+				world.Root.AddGameObject(room).AddComponent<MainMenuRoomComponent>().GameObject.AddComponent<CameraComponent>();
 			return (world, await UiWorld.Root<RootMeta>(world));
 		}
 
@@ -74,6 +78,28 @@ namespace Tests.UserInterface.MOBA
 			Assert.Equal(2, Field<ListBase>(screen, "list_team").ItemCount);
 			Assert.Equal(1, Field<ListBase>(screen, "list_opponent").ItemCount);
 			swf.RemoveRoot(loading);
+		}
+
+		// The champion selection's room, made current through the animation bridge, puts the other
+		// menu rooms away and takes the main camera.
+		[Fact]
+		public async Task TheChampionSelectionsRoomMadeCurrentPutsTheOtherRoomsAway()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root) = await Meta(online, "MobaChampionSelection", "Gacha");
+			var animation = root.GetBridge<AnimationBridge>();
+			animation.SetCurrentRoom(RoomTypes.Gacha);
+			var gacha = animation.Room;
+			var selection = world.Root.GetChildByName("MobaChampionSelection").GetComponent<MainMenuRoomComponent>();
+			Assert.False(selection.Active);
+			selection.GetComponent<CameraComponent>().Main = false;
+
+			animation.SetCurrentRoom(RoomTypes.MobaChampionSelection);
+			Assert.Same(selection, animation.Room);
+			Assert.True(selection.Active);
+			Assert.False(gacha.Active);
+			Assert.True(selection.GetComponent<CameraComponent>().Main);
+			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 		}
 	}
 }
