@@ -33,6 +33,17 @@ namespace UserInterface.Components
         /// </summary>
         public ScrollPaneBase():base()
         {
+            // The art's pane holds its scroll area and the content's mask; blank ones stand in
+            // for them (the screens size them) until SetBounds draws real ones.
+            Bounds = new Sprite();
+            Bounds.Name = "mc_bounds";
+            Bounds.Visible = false;
+            AddChild(Bounds);
+            Sprite mask = new Sprite();
+            mask.Name = "mc_mask";
+            AddChild(mask);
+            Content.Mask = mask;
+
             // If the pane leaves the stage during a drag, no touch end reaches it, so the stage
             // capture handlers are detached here instead.
             RemovedFromStage += RemovedFromStageHandler;
