@@ -46,7 +46,7 @@ namespace Tests.UserInterface
 			bool initialized = false;
 			root.RootInitialized += (sender, e) => initialized = true;
 			world.LevelComponents.AddComponent<SWFComponent>().SetRoot(root);
-			await Pump(world, () => initialized);
+			await Pump(world, () => initialized, 3000);
 			Xunit.Assert.True(initialized, "RootInitialized");
 			return root;
 		}
