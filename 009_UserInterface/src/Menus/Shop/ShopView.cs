@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Game;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.Shop;
@@ -125,9 +126,17 @@ namespace UserInterface.Menus.Shop
 
 		private void PurchaseConfirmHandler(object sender, PopUpAnswer answer)
 		{
-			if (answer.Action == PopUpAnswer.PopUpAction.Confirm && _pendingItem != null)
-				_shopBridge.PurchaseItem(_pendingItem, null);
+			ShopItemVO item = _pendingItem;
 			_pendingItem = null;
+			if (answer.Action == PopUpAnswer.PopUpAction.Confirm && item != null)
+				_shopBridge.PurchaseItem(item, response => PurchaseAnsweredHandler(item, response));
+		}
+
+		/// <summary>An offer the player cannot pay for opens the not-enough-currency pop-up, as the shop's offers pop-up does.</summary>
+		private void PurchaseAnsweredHandler(ShopItemVO item, BuyItemUserInterfaceRequestResponse response)
+		{
+			if (response.Result == ShopItem.BuyResult.NotEnoughCurrency && Root != null)
+				_shopBridge.ShowNotEnoughCurrencyPopUp(item.Currency, (int)item.Cost);
 		}
 	}
 }
