@@ -52,7 +52,8 @@ namespace UserInterface.Menus.Arena
 		{
 			base.OnPush(sender, e);
 			_pvpBridge = Root.GetBridge<AsyncPVPBridge>();
-			LoadData();
+			// The lists load when the screen takes the focus, once their rows' handlers listen.
+			IsDataUpToDate = false;
 		}
 
 		protected override void OnFocusIn(object sender, EventArgs e)

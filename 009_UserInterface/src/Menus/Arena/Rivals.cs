@@ -37,6 +37,12 @@ namespace UserInterface.Menus.Arena
 			base.OnPush(sender, e);
 			_multiplayerBridge = Root.GetBridge<MultiplayerBridge>();
 			Root.ActiveGameMode = RootManager.MenuGameMode.Rivals;
+		}
+
+		protected override void OnFocusIn(object sender, System.EventArgs e)
+		{
+			base.OnFocusIn(sender, e);
+			// The rows are set once their handler listens (and again on each return, for the cooldowns).
 			list_rivals.ItemCount = _multiplayerBridge.GetRivalsCount();
 		}
 

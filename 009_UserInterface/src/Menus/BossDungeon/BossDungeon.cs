@@ -39,7 +39,8 @@ namespace UserInterface.Menus.BossDungeon
 		{
 			base.OnPush(sender, e);
 			Root.ActiveGameMode = RootManager.MenuGameMode.DungeonBoss;
-			RefreshMissions();
+			// The rows are read when the screen takes the focus, once their handler listens.
+			IsDataUpToDate = false;
 		}
 
 		protected override void OnFocusIn(object sender, EventArgs e)

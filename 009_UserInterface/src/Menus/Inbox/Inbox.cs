@@ -36,6 +36,12 @@ namespace UserInterface.Menus.Inbox
 		{
 			base.OnPush(sender, e);
 			_inboxBridge = Root.GetBridge<InboxBridge>();
+		}
+
+		protected override void OnFocusIn(object sender, System.EventArgs e)
+		{
+			base.OnFocusIn(sender, e);
+			// The rows are set once their handler listens.
 			RefreshMessages();
 		}
 

@@ -40,6 +40,18 @@ namespace UserInterface.Menus.Leaderboards
 			_param = e.Param as LeaderboardParams ?? new LeaderboardParams { LeaderboardType = LeaderboardType.Regular };
 			_leaderboardVO = null;
 			list_ranks.ItemCount = 0;
+			// The board is fetched when the screen takes the focus, once the rows' handler listens.
+			IsDataUpToDate = false;
+		}
+
+		protected override void OnFocusIn(object sender, System.EventArgs e)
+		{
+			base.OnFocusIn(sender, e);
+			if (IsDataUpToDate)
+			{
+				return;
+			}
+			IsDataUpToDate = true;
 
 			LeaderboardsBridge bridge = Root.GetBridge<LeaderboardsBridge>();
 			switch (_param.LeaderboardType)
