@@ -40,8 +40,7 @@ namespace Tests.UserInterface
 		{
 			// One root at a time, as the engine swaps a level's root: one that an earlier test left on
 			// its stage goes first (a new root waits for the current one).
-			RootManager current = RootManager.RootInstance;
-			current?.Stage?.Component.RemoveRoot(current);
+			TakeOff(RootManager.RootInstance);
 			var root = new T();
 			bool initialized = false;
 			root.RootInitialized += (sender, e) => initialized = true;
@@ -49,6 +48,22 @@ namespace Tests.UserInterface
 			await Pump(world, () => initialized, 3000);
 			Xunit.Assert.True(initialized, "RootInitialized");
 			return root;
+		}
+
+		/// <summary>
+		/// Takes a root off its stage, as the engine does when its level goes, and frees the one
+		/// root's slot even where the root's own teardown stops early (a new root waits for it).
+		/// </summary>
+		public static void TakeOff(RootManager root)
+		{
+			try
+			{
+				root?.Stage?.Component.RemoveRoot(root);
+			}
+			finally
+			{
+				typeof(RootManager).GetField("_rootInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			}
 		}
 
 		public static async Task Pump(World world, System.Func<bool> until, int frames = 200)
