@@ -25,6 +25,7 @@ namespace Tests.UserInterface.Menus
 			RootLoading next = await UiWorld.Root<RootLoading>(world);
 			Assert.IsType<LoadingScreen>(next.MenuStack.Top);
 			Assert.Same(next.MenuStack.GetLayer(typeof(LoadingScreen)), next.MenuStack.Top.Parent);
+			UiWorld.TakeOff(next);
 		}
 	}
 }
