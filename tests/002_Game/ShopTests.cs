@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -29,11 +28,7 @@ namespace Tests.Game
 				+ "{\"EntryId\":\"e1\",\"Name\":\"gold_pack\",\"Keys\":{\"limitation\":\"PerDay\",\"limitation_count\":\"1\"},\"BundleItems\":[{\"Item\":\"Soft\",\"Quantity\":500}],"
 				+ "\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]},"
 				+ "{\"EntryId\":\"e2\",\"Name\":\"big_pack\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":1000}]}]}]}}");
-			// The champions' baked skill list, that the game's tables load with the profile, is the game's data.
-			string directory = Directory.GetCurrentDirectory();
-			Directory.SetCurrentDirectory(Path.Combine(AppContext.BaseDirectory, "data", "002_Game"));
 			var profile = world.Root.AddGameObject("Profile").AddComponent<PlayerProfileComponent>();
-			Directory.SetCurrentDirectory(directory);
 			profile.Session = session;
 			profile.OnInit();
 			profile.AddCurrency("Hard", 150, global::Game.Tracking.IncomeSource.TRACKING_TODO);

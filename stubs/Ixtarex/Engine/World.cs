@@ -269,7 +269,8 @@ namespace Ixtarex.Engine
 			// player's is found, none is made here (one made without a session cannot launch).
 			if (typeof(CRMComponent).IsAssignableFrom(typeof(T)))
 				return Global.AllComponents.OfType<T>().FirstOrDefault();
-			return Global.GetComponent<T>() ?? Global.AddComponent<T>();
+			// The scene's objects (its "UI" object holds the HUD's components) hold world-wide ones too.
+			return Global.GetComponent<T>() ?? SceneComponents.AllComponents.OfType<T>().FirstOrDefault() ?? Global.AddComponent<T>();
 		}
 
 		// The engine makes a world's managers from the game's scene, which names the game's own kind

@@ -17,6 +17,10 @@ namespace Tests.UserInterface
 		public static async Task<(World world, PlayerProfileComponent profile)> Create(OnlineServer.Server online, string name = "ui")
 		{
 			World world = Tests.Game.GameWorld.Create(online);
+			// The scene's UI object: the HUD's components (the UI's sounds play at it too).
+			GameObject ui = world.SceneComponents.AddGameObject("UI");
+			ui.AddComponent<HudComponent>();
+			ui.AddComponent<HudGamepadComponent>();
 			// The scene's managers are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
 			_ = (world.Social, world.CRM, world.Clan, world.Messaging);
@@ -31,8 +35,8 @@ namespace Tests.UserInterface
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
 				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 100);
 			world.IsServer = false;
-			// The scene's UI object (the UI's sounds play at it).
-			world.SceneComponents.AddGameObject("UI");
+			// The menus' level, as the game loads it after the login.
+			await world.LoadLevelFromFile("Scenes/socialhub/socialhub_online.level");
 			return (world, profile);
 		}
 

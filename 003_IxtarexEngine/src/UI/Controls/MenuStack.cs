@@ -62,7 +62,9 @@ namespace Ixtarex.Engine.UI.Controls
 			layer.AddChild(menu);
 			menu.RaisePush(param);
 			RefreshVisibility();
-			menu.RaiseFocusIn();
+			// A menu that popped itself (or pushed another) on its push has given the focus on already.
+			if (Top == menu)
+				menu.RaiseFocusIn();
 			TargetMenu = null;
 			return menu;
 		}
