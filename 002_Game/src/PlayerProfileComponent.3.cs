@@ -215,7 +215,7 @@ namespace Game
 
         [SyncReliable]
         [TemplateIgnore(false)]
-        public Dictionary<string, Loadout> LoadoutInfos { get; private set; }
+        public Dictionary<string, Loadout> LoadoutInfos { get; private set; } = new Dictionary<string, Loadout>();
 
         [TemplateIgnore(false)]
         [SyncReliable]
