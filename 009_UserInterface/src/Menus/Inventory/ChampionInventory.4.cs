@@ -71,8 +71,8 @@ namespace UserInterface.Menus.Inventory
 				// read.
 				if (Champions.Count == 0)
 				{
-					MenuStack.Pop ();
 					Root.GetControl<GenericAlert> ().Alert ("I'm sorry Dave, I'm afraid I can't do that. \n(Your inventory is empty, silly goose)");
+					MenuStack.Pop ();
 					return;
 				}
 				else
