@@ -12,6 +12,7 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Menus.Loading;
 using UserInterface.Menus.MOBA;
+using UserInterface.Menus.MOBA.Controls;
 using Xunit;
 
 namespace Tests.UserInterface.MOBA
@@ -100,6 +101,29 @@ namespace Tests.UserInterface.MOBA
 			Assert.False(gacha.Active);
 			Assert.True(selection.GetComponent<CameraComponent>().Main);
 			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+		}
+			// The mode selection's MOBA button opens the party lobby of a MOBA match, the player in its
+		// first slot as the champion a player without heroes is shown as.
+		[Fact]
+		public async Task TheMobaButtonOpensThePartyLobbyWithThePlayerInItsFirstSlot()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			try
+			{
+				var (world, root) = await Meta(online);
+				root.MenuStack.Push(typeof(MobaModeSelection));
+				Field<InteractiveObject>(root.MenuStack.Top, "btn_moba").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
+				var slot = Assert.IsAssignableFrom<GroupLobbyChampionPortraitItem>(Field<MobaPartyPlayerList>(lobby, "list_team").GetItem(0));
+				Assert.Equal(root.Profile.FedId, slot.PlayerVo.FedId);
+				Assert.Equal("mercenary_fire", slot.ChampionVO.HeroID);
+				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
 		}
 	}
 }
