@@ -92,7 +92,11 @@ namespace Game.KeyMapping
             //Tutorial
             new FuncMapGP(GPFUNC.TACTICAL_MODE, InputSource.Y),
             new FuncMapGP(GPFUNC.NEXT_TUTORIAL, InputSource.DR),
-            new FuncMapGP(GPFUNC.PREVIOUS_TUTORIAL, InputSource.DL)
+            new FuncMapGP(GPFUNC.PREVIOUS_TUTORIAL, InputSource.DL),
+            new FuncMapGP(GPFUNC.SKILL_4, InputSource.Y),
+            new FuncMapGP(GPFUNC.SKILL_5, InputSource.B),
+            new FuncMapGP(GPFUNC.SLOW_MOTION, InputSource.A),
+            new FuncMapGP(GPFUNC.PUSH_TO_TALK, InputSource.DU, "D-Pad")
         };
 
         /// <summary>

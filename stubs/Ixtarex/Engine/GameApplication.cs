@@ -100,6 +100,8 @@ namespace Ixtarex.Engine
 				{
 					gameDefinition = new GameObject(World, "GameDefinition");
 					gameDefinition.AddComponent(World.SceneKind(typeof(GameDefinitionComponent)));
+					// The device's performance profile (the settings' power saving switches it).
+					gameDefinition.AddComponent(World.SceneKind(typeof(LegacyPerformanceProfileComponent)));
 				}
 				return gameDefinition;
 			}

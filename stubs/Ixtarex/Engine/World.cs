@@ -436,7 +436,9 @@ namespace Ixtarex.Engine
 			}
 			foreach (Component component in started)
 				Run(component, c => c.OnPostStart());
-			List<Component> active = EnumerateActiveComponents().Where(c => c.IsStarted && (!Paused || c.UpdateOnPause)).ToList();
+			// The scene's and the level's components run each frame as the others (the level's Flash UI among them).
+			List<Component> active = EnumerateActiveComponents().Concat(SceneComponents.AllActiveComponents).Concat(LevelComponents.AllActiveComponents)
+				.Where(c => c.IsStarted && (!Paused || c.UpdateOnPause)).ToList();
 			foreach (Component component in active)
 				if (!component.IsDestroyed)
 					Run(component, c => c.OnPhysicsUpdate());

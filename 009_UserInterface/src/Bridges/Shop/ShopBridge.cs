@@ -46,22 +46,38 @@ namespace UserInterface.Bridges.Shop
 		private GameCrmComponent Crm => (GameCrmComponent)Stage.World.CRM?.GetUserComponent<CRMComponent>(Profile.FedId);
 
 		/// <summary>
-		/// Reads the offers again from the CRM's app-store catalog (the visible items).
+		/// Reads the offers again from the CRM's app-store catalog and its offline store (priced in
+		/// the game's currencies), the visible items; the tabs are the items' tabs, in order.
 		/// </summary>
 		public void Refresh()
 		{
 			GameCrmComponent crm = Crm;
 			_starterPacks.Clear();
 			Items = new List<ShopItemVO>();
+			Categories = new List<string>();
 			foreach (var item in crm?.CrmConfig?.IapStore?.Items ?? Enumerable.Empty<IapStoreItem>())
 			{
 				if (item.Hidden)
 					continue;
 				ShopItemVO vo = new ShopItemVO { ID = item.EntryId, ItemTitle = item.Name, Currency = ShopItemVO.REAL_MONEY, DeliveryType = crm.FindItemKey(item, "DeliveryType") };
-				Items.Add(vo);
+				AddItem(crm, item, vo);
 				if (crm.IsStarterPack(item) && !crm.IsStarterPackBought(item.EntryId))
 					_starterPacks.Add(vo);
 			}
+			foreach (var item in crm?.CrmConfig?.OfflineStore?.Items ?? Enumerable.Empty<OfflineStoreItem>())
+			{
+				ItemPrice price = item.BillingMethods.FirstOrDefault()?.ItemPrices.FirstOrDefault();
+				if (!item.Hidden && price != null)
+					AddItem(crm, item, new ShopItemVO { ID = item.EntryId, ItemTitle = item.Name, Currency = price.Currency, Cost = (float)price.Price });
+			}
+		}
+
+		private void AddItem(GameCrmComponent crm, StoreItem item, ShopItemVO vo)
+		{
+			Items.Add(vo);
+			string tab = crm.FindItemTab(item);
+			if (!string.IsNullOrEmpty(tab) && !Categories.Contains(tab))
+				Categories.Add(tab);
 		}
 
 		private readonly List<ShopItemVO> _starterPacks = new List<ShopItemVO>();

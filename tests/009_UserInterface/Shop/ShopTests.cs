@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface;
+using UserInterface.Components;
+using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.GenericAlert;
+using UserInterface.Menus.Shop;
+using UserInterface.Menus.Shop.Controls;
+using Xunit;
+
+namespace Tests.UserInterface
+{
+	public class ShopTests
+	{
+		static async Task Touch(World world, InteractiveObject button)
+		{
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+		}
+
+		// The shop shows the CRM's store offers under their tabs; an offer in a game currency,
+		// confirmed, is bought through the shop bridge (its price spent, its bundle given); one the
+		// player cannot pay for opens the not-enough-currency pop-up and changes nothing.
+		[Fact]
+		public async Task AConfirmedOfferIsBoughtAndOneTooDearAsksForCurrency()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online, "shop");
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
+			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
+				+ "{\"EntryId\":\"e1\",\"Name\":\"gold_pack\",\"Tab\":\"menu.shop_tab_special\",\"BundleItems\":[{\"Item\":\"Soft\",\"Quantity\":500}],"
+				+ "\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]},"
+				+ "{\"EntryId\":\"e2\",\"Name\":\"big_pack\",\"Tab\":\"menu.shop_tab_pvp\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":100000}]}]}]}}");
+			profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+			int hard = profile.GetCurrencyAmount("Hard"), soft = profile.GetCurrencyAmount("Soft");
+
+			var shop = (ShopView)root.MenuStack.Push(typeof(ShopView));
+			Assert.Equal(2, shop.ListTabs.ItemCount);
+			var items = (ScrollableListBase)shop.GetChildByName("list_items");
+			Assert.Equal(2, items.ItemCount);
+			var alert = root.GetControl<GenericAlert>();
+
+			await Touch(world, ((ShopItemView)items.GetItemByDataIndex(0)).AssetPurchaseButton);
+			await Touch(world, alert.ButtonConfirm);
+			await UiWorld.Pump(world, () => profile.GetCurrencyAmount("Hard") != hard);
+			Assert.Equal((hard - 50, soft + 500), (profile.GetCurrencyAmount("Hard"), profile.GetCurrencyAmount("Soft")));
+
+			await Touch(world, ((ShopItemView)items.GetItemByDataIndex(1)).AssetPurchaseButton);
+			await Touch(world, alert.ButtonConfirm);
+			await UiWorld.Pump(world, () => Enumerable.Range(0, root.LayerPopUps.NumChildren).Any(i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp));
+			Assert.Contains(Enumerable.Range(0, root.LayerPopUps.NumChildren), i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp);
+			Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
+		}
+	}
+}
