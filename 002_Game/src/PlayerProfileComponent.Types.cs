@@ -503,7 +503,7 @@ namespace Game
 		// A saved team: its heroes' unique ids, the friend lent to it and its leader trait.
 		public class Loadout
 		{
-			public List<int> TeamIds { get; set; }
+			public List<int> TeamIds { get; set; } = new List<int>();
 			public string FriendFedId { get; set; }
 			public int LeaderTraitIdx { get; set; }
 		}

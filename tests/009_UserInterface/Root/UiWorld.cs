@@ -16,6 +16,10 @@ namespace Tests.UserInterface
 	{
 		public static async Task<(World world, PlayerProfileComponent profile)> Create(OnlineServer.Server online, string name = "ui")
 		{
+			// The summons' design sheet (its rows are the design's: none here, unless a test set some first).
+			var gachaDesign = Database.GetDatabase("Design/Gacha.xlsx") ?? new Database("Design/Gacha.xlsx");
+			if (!gachaDesign.Tables.ContainsKey("Gacha"))
+				gachaDesign.AddTable("Gacha", new[] { "Id" }, new object[0][]);
 			World world = Tests.Game.GameWorld.Create(online);
 			// The scene's UI object: the HUD's components (the UI's sounds play at it too).
 			GameObject ui = world.SceneComponents.AddGameObject("UI");
