@@ -39,7 +39,7 @@ namespace Game
 		public string CoopCurrentEventId { get; set; }
 
 		[SyncReliable(false, -1, SyncAttribute.DirtyAttributeMode.Dirty), TemplateIgnore(false)]
-		public Dictionary<string, Dictionary<string, int>> CoopCurrencyReceivedThisEvent { get; set; }
+		public Dictionary<string, Dictionary<string, int>> CoopCurrencyReceivedThisEvent { get; set; } = new Dictionary<string, Dictionary<string, int>>();
 
 		#region CoopMatchResult
 

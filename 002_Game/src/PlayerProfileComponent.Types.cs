@@ -399,7 +399,7 @@ namespace Game
 		// A new player has given no details yet (no age gating done).
 		UserDetails userDetails = new UserDetails();
 		bool wantsNonDevErrorMessages;
-		AdsReplacementUserDetails adsReplacementUserDetails;
+		AdsReplacementUserDetails adsReplacementUserDetails = new AdsReplacementUserDetails();
 		List<OutfitDef> _outfits;
 		MissionState _missionState;
 		SynchronizationFriendlyList<PendingRewardChoice> _pendingRewardChoices;
