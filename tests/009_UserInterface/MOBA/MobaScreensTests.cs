@@ -12,6 +12,7 @@ using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Menus.Loading;
 using UserInterface.Menus.MOBA;
+using UserInterface.Menus.MOBA.Controls;
 using Xunit;
 
 namespace Tests.UserInterface.MOBA
@@ -20,12 +21,9 @@ namespace Tests.UserInterface.MOBA
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online, params string[] rooms)
+		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
 		{
 			var (world, profile) = await UiWorld.Create(online);
-			// The level's 3D menu rooms, there before the menus' root (its animation bridge finds them then).
-			foreach (string room in rooms)
-				world.Root.AddGameObject(room).AddComponent<MainMenuRoomComponent>().GameObject.AddComponent<CameraComponent>();
 			return (world, await UiWorld.Root<RootMeta>(world));
 		}
 
@@ -86,20 +84,44 @@ namespace Tests.UserInterface.MOBA
 		public async Task TheChampionSelectionsRoomMadeCurrentPutsTheOtherRoomsAway()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, root) = await Meta(online, "MobaChampionSelection", "Gacha");
+			var (world, root) = await Meta(online);
 			var animation = root.GetBridge<AnimationBridge>();
 			animation.SetCurrentRoom(RoomTypes.Gacha);
 			var gacha = animation.Room;
-			var selection = world.Root.GetChildByName("MobaChampionSelection").GetComponent<MainMenuRoomComponent>();
+			var selection = world.Root.FindObject("Rooms/MobaChampionSelection").GetComponent<MainMenuRoomComponent>();
+			var camera = selection.GameObject.FindComponent<CameraComponent>("CameraHolder");
 			Assert.False(selection.Active);
-			selection.GetComponent<CameraComponent>().Main = false;
+			camera.Main = false;
 
 			animation.SetCurrentRoom(RoomTypes.MobaChampionSelection);
 			Assert.Same(selection, animation.Room);
 			Assert.True(selection.Active);
 			Assert.False(gacha.Active);
-			Assert.True(selection.GetComponent<CameraComponent>().Main);
+			Assert.True(camera.Main);
 			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+		}
+			// The mode selection's MOBA button opens the party lobby of a MOBA match, the player in its
+		// first slot as the champion a player without heroes is shown as.
+		[Fact]
+		public async Task TheMobaButtonOpensThePartyLobbyWithThePlayerInItsFirstSlot()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			try
+			{
+				var (world, root) = await Meta(online);
+				root.MenuStack.Push(typeof(MobaModeSelection));
+				Field<InteractiveObject>(root.MenuStack.Top, "btn_moba").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
+				var slot = Assert.IsAssignableFrom<GroupLobbyChampionPortraitItem>(Field<MobaPartyPlayerList>(lobby, "list_team").GetItem(0));
+				Assert.Equal(root.Profile.FedId, slot.PlayerVo.FedId);
+				Assert.Equal("mercenary_fire", slot.ChampionVO.HeroID);
+				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
 		}
 	}
 }

@@ -4,6 +4,7 @@ using Game;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Tests.Game;
+using UserInterface.Bridges.Animation;
 using UserInterface.Managers;
 
 namespace Tests.UserInterface
@@ -39,8 +40,18 @@ namespace Tests.UserInterface
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
 				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 100);
 			world.IsServer = false;
-			// The menus' level, as the game loads it after the login.
+			// The menus' level, as the game loads it after the login, with its 3D menu rooms (their camera
+			// and spawn positions), which the root's animation bridge finds when it is made.
 			await world.LoadLevelFromFile("Scenes/socialhub/socialhub_online.level");
+			GameObject rooms = world.Root.AddGameObject("Rooms");
+			foreach (string kind in System.Enum.GetNames(typeof(RoomTypes)))
+			{
+				GameObject room = rooms.AddGameObject(kind);
+				room.AddGameObject("CameraHolder").AddComponent<CameraComponent>();
+				var component = room.AddComponent<MainMenuRoomComponent>();
+				for (int i = 0; i < 9; i++)
+					component.SpawnPositions.Add(room.AddGameObject("SpawnPosition" + i));
+			}
 			return (world, profile);
 		}
 
