@@ -97,10 +97,12 @@ namespace UserInterface.Menus.SOLO.Controls
 
 		private void Close()
 		{
-			MenuStack.Pop();
+			// Popped, the dialog has no stack any more: the team selection goes on the one it was in.
+			MenuStack stack = MenuStack;
+			stack.Pop();
 			if (_trigger == DialogComponent.DialogTrigger.StartMission)
 			{
-				MenuStack.Push(typeof(TeamSelection.TeamSelection));
+				stack.Push(typeof(TeamSelection.TeamSelection));
 			}
 		}
 	}
