@@ -13,10 +13,10 @@ namespace Tests.Game
 	{
 		public static World Create(OnlineServer.Server online)
 		{
-			new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client" });
+			// The application's world, which the game reads through GameApplication.Instance too.
+			World world = new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client" }).World;
 			new Database("Design/Combat_Data.xlsx").AddTable("Buffs", new[] { "Id", "Category" },
 				new[] { "Stun", "FreezeStun", "Sleep", "Fear", "Provoke", "Root" }.Select(id => new object[] { id, id }).ToArray());
-			World world = new World();
 			world.Global.AddComponent<GameMatchmakingComponent>();
 			return world;
 		}

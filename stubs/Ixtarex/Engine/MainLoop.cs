@@ -53,6 +53,10 @@ namespace Ixtarex.Engine
 			Mode = mode;
 			IsEditor = editor;
 			GameApplication application = new GameApplication(args);
+			// The device's app is a client; its world starts with the game's scene, whose tracking is there before the player logs in.
+			if (mode == ModeType.AndroidJava)
+				application.World.IsServer = false;
+			_ = application.World.Tracking;
 			Console.WriteLine("MainLoop.Start ({0}): {1}", mode, string.Join(" ", args));
 			Thread input = new Thread(() =>
 			{

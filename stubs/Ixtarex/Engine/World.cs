@@ -177,6 +177,9 @@ namespace Ixtarex.Engine
 
 		public CrmManager CRM => GetSceneComponent<CrmManager>();
 
+		// The scene's tracking, which the engine tells of the game's inventory, friends, sign-in and bans (the game's kind).
+		public TrackingComponent Tracking => GetSceneComponent<TrackingComponent>();
+
 		public SynchronizationComponent Synchronization => Global.AllComponents.OfType<SynchronizationComponent>().FirstOrDefault() ?? GetGlobalComponent<SynchronizationComponent>();
 
 		public LocalizationComponent Localization => GetSceneComponent<LocalizationComponent>();

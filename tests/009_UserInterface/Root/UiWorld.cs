@@ -40,8 +40,9 @@ namespace Tests.UserInterface
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
 				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 100);
 			world.IsServer = false;
-			// The menus' level, as the game loads it after the login, with its 3D menu rooms (their camera
-			// and spawn positions), which the root's animation bridge finds when it is made.
+			// The menus' level, with its Flash stage, as the game loads it after the login, with its 3D menu rooms
+			// (their camera and spawn positions), which the root's animation bridge finds when it is made.
+			world.LevelComponents.AddComponent<SWFComponent>();
 			await world.LoadLevelFromFile("Scenes/socialhub/socialhub_online.level");
 			GameObject rooms = world.Root.AddGameObject("Rooms");
 			foreach (string kind in System.Enum.GetNames(typeof(RoomTypes)))
@@ -63,7 +64,7 @@ namespace Tests.UserInterface
 			var root = new T();
 			bool initialized = false;
 			root.RootInitialized += (sender, e) => initialized = true;
-			world.LevelComponents.AddComponent<SWFComponent>().SetRoot(root);
+			(world.LevelComponents.GetComponent<SWFComponent>() ?? world.LevelComponents.AddComponent<SWFComponent>()).SetRoot(root);
 			await Pump(world, () => initialized, 3000);
 			Xunit.Assert.True(initialized, "RootInitialized");
 			return root;

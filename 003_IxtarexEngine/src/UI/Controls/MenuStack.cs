@@ -51,7 +51,8 @@ namespace Ixtarex.Engine.UI.Controls
 				throw new InvalidOperationException("Menu type not registered: " + menuType);
 
 			Menu menu = (Menu)Activator.CreateInstance(menuType);
-			menu.Name = menuType.Name;
+			// A menu keeps the name it gives itself (the UI's registry ids: tracking and the HUD read them).
+			menu.Name = menu.Name ?? menuType.Name;
 			Menu below = Top;
 
 			TargetMenu = menu;

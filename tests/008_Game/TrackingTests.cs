@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using Game;
+using Game.Tracking;
+using Ixtarex.DeltaDNA;
+using Ixtarex.Engine;
+using Tests.UserInterface;
+using UserInterface;
+using UserInterface.Menus.MOBA;
+using Xunit;
+
+namespace Tests.Game
+{
+	public class TrackingTests
+	{
+		// A client world with its scene's tracking, as the program's main loop makes it, and the
+		// menus' root up; the client side's profile start reaches the tracking (one world stands for
+		// both sides here: the server side told it at the login).
+		static async Task<(World, PlayerProfileComponent, RootMeta)> Client(OnlineServer.Server online)
+		{
+			var (world, profile) = await UiWorld.Create(online);
+			GameTrackingComponent.CurrentScreen = Screen.Void; // the app's, as it starts
+			Assert.IsType<GameTrackingComponent>(world.Tracking);
+			world.Update();
+			world.RaiseEvent(ProfileComponent.ProfileLoaded, new ProfileComponent.ProfileEventArgs(profile));
+			await world.LoadLevelFromFile("Scenes/socialhub/socialhub_online.level");
+			return (world, profile, await UiWorld.Root<RootMeta>(world));
+		}
+
+		// A redeemed code the profile tells reaches the tracking service as the redeem event, with
+		// the code and its result; a menu taking the focus is the screen an in-app purchase is
+		// then reported on.
+		[Fact]
+		public async Task AProfileEventAndAMenuFocusReachTheTracking()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile, root) = await Client(online);
+			int before = TrackingManager.TrackedEvents.Count;
+
+			IrisRedeemRequestResponse answer = null;
+			profile.UseRedeemCoupon("NOSUCHCODE", r => answer = r);
+			await UiWorld.Pump(world, () => answer != null);
+			var redeem = TrackingManager.TrackedEvents.Skip(before).Single(e => e.Key == (uint)TrackingEvents.IRIS_REDEEM_CODE_REWARD).Value;
+			var payload = Assert.IsType<IrisRedeemCodePayload<string, int, RedeemResult, int>>(redeem);
+			Assert.Equal("NOSUCHCODE", payload.code_redeemed);
+			Assert.Equal(RedeemResult.AlreadyRedeemed, payload.redeem_result);
+
+			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = false });
+			Assert.Equal(Screen.MOBA_MATCHMAKING, GameTrackingComponent.CurrentScreen);
+			UiWorld.TakeOff(root);
+		}
+
+		// The store's purchase, as the engine's store tracking asks the game for its parameters: the
+		// answer carries the screen it was bought on and the gems after it; the analytics get the
+		// transaction with the store's receipt fields (Android: Google's certificate and signature)
+		// and the payment country; a purchase whose country the code cannot read sends no transaction.
+		[Fact]
+		public async Task AnInAppPurchaseIsATransactionWithTheStoresFields()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile, root) = await Client(online);
+			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = false });
+			var analytics = world.GetGlobalComponent<GameDeltaDNA>();
+			var parameters = (TrackingManager.GetIapGameParametersFunction)typeof(GameTrackingComponent)
+				.GetField("GetIapGameParametersDelegate", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			string Buy(string country)
+			{
+				IntPtr answer = parameters(false, "{\"item\":\"Hard\",\"quantity\":50,\"content_currency_code\":\"EUR\",\"price\":4.99,\"content_id\":\"gems_50\","
+					+ "\"store_certificate\":\"CERT\",\"store_signature\":\"SIG\",\"country_code\":\"" + country + "\"}");
+				try { return Marshal.PtrToStringAnsi(answer); } finally { Marshal.FreeHGlobal(answer); }
+			}
+			int gems = profile.GetCurrencyAmount("Hard");
+
+			Assert.Equal("{\"purchase_location\": " + (int)Screen.MOBA_MATCHMAKING + ",\"hard_currency_balance\": " + (gems + 50)
+				+ ",\"hard_currency_earned\": 50,\"progress_index\": " + profile.GetPlayerLevel() + "}", Buy("fr_FR@store"));
+			var transaction = Assert.IsType<Transaction>(Assert.Single(analytics.RecordedEvents));
+			Assert.Equal("gems_50", transaction.Parameters["productID"]);
+			Assert.Equal("MOBA_MATCHMAKING", transaction.Parameters["purchase_location"]);
+			Assert.Equal("CERT", transaction.Parameters["transactionReceipt"]);
+			Assert.Equal("SIG", transaction.Parameters["transactionReceiptSignature"]);
+			Assert.Equal("GOOGLE", transaction.Parameters["transactionServer"]);
+			Assert.Equal("FR", transaction.Parameters["paymentCountry"]);
+			Assert.Equal(499L, ((Product)transaction.Parameters["productsSpent"]).RealCurrency["realCurrencyAmount"]);
+
+			Assert.StartsWith("{\"purchase_location\"", Buy("FR"));
+			Assert.Single(analytics.RecordedEvents);
+			UiWorld.TakeOff(root);
+		}
+	}
+}
