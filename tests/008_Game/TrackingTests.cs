@@ -22,7 +22,8 @@ namespace Tests.Game
 		static async Task<(World, PlayerProfileComponent, RootMeta)> Client(OnlineServer.Server online)
 		{
 			var (world, profile) = await UiWorld.Create(online);
-			GameTrackingComponent.CurrentScreen = Screen.Void; // the app's, as it starts
+			// The screen and menu are the app's (static), as they are at its start.
+			(GameTrackingComponent.CurrentScreen, GameTrackingComponent.CurrentMenu, GameTrackingComponent.CurrentTab) = (Screen.Void, "menu_main", -1);
 			Assert.IsType<GameTrackingComponent>(world.Tracking);
 			world.Update();
 			world.RaiseEvent(ProfileComponent.ProfileLoaded, new ProfileComponent.ProfileEventArgs(profile));
