@@ -1,4 +1,5 @@
 using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Gacha;
 using UserInterface.Components;
 using UserInterface.Controls.Background;
@@ -36,10 +37,9 @@ namespace UserInterface.Menus.Gacha
 			mc_gachaResultHolder = new Sprite();
 			mc_gachaResultHolder.Name = "mc_gachaResultHolder";
 			AddChild(mc_gachaResultHolder);
+			// The fusion panel is added when the toggle opens it (its start takes the fusion room's camera).
 			mc_fusion = new GachaFusion();
 			mc_fusion.Name = "mc_fusion";
-			mc_fusion.Visible = false;
-			AddChild(mc_fusion);
 			btn_fusionToggle = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_fusionToggle.Name = "btn_fusionToggle";
 			btn_fusionToggle.LabelID = "menu.summon_fusion";
@@ -76,11 +76,18 @@ namespace UserInterface.Menus.Gacha
 
 		private void FusionToggleTouchEndHandler(object sender, TouchEventArgs e)
 		{
-			mc_fusion.Visible = !mc_fusion.Visible;
-			mc_gachaHolder.Visible = !mc_fusion.Visible;
-			if (mc_fusion.Visible)
+			bool show = mc_fusion.Parent == null;
+			mc_gachaHolder.Visible = !show;
+			if (show)
 			{
+				// The fusion plays in its own room: its camera and spawn positions are the current room's.
+				Root.GetBridge<AnimationBridge>().SetCurrentRoom(RoomTypes.FusionRoom);
+				AddChildAt(mc_fusion, GetChildIndex(btn_fusionToggle));
 				mc_fusion.RefreshData();
+			}
+			else
+			{
+				RemoveChild(mc_fusion);
 			}
 		}
 	}
