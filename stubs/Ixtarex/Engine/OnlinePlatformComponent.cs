@@ -8,7 +8,8 @@ namespace Ixtarex.Engine
 	{
 		public Federation Federation => World.Authentication.Federation;
 
-		public string Datacenter => Federation.DatacenterName;
+		// None while no environment switcher is set (no platform to ask).
+		public string Datacenter => OnlineLibsSettingsComponent.EnvironmentSwitcherUrl == null ? null : Federation.DatacenterName;
 
 		public void SetDatacenter(string datacenter)
 		{
