@@ -26,6 +26,7 @@ namespace Tests.UserInterface
 			GameObject ui = world.SceneComponents.AddGameObject("UI");
 			ui.AddComponent<HudComponent>();
 			ui.AddComponent<HudGamepadComponent>();
+			ui.AddComponent<HudHealthBarsComponent>();
 			// The scene's managers are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
 			_ = (world.Social, world.CRM, world.Clan, world.Messaging);
@@ -49,7 +50,7 @@ namespace Tests.UserInterface
 			{
 				GameObject room = rooms.AddGameObject(kind);
 				room.AddGameObject("CameraHolder").AddComponent<CameraComponent>();
-				var component = room.AddComponent<MainMenuRoomComponent>();
+				var component = kind == nameof(RoomTypes.SocialHUB) ? room.AddComponent<SocialHUBRoomComponent>() : room.AddComponent<MainMenuRoomComponent>();
 				for (int i = 0; i < 9; i++)
 					component.SpawnPositions.Add(room.AddGameObject("SpawnPosition" + i));
 			}

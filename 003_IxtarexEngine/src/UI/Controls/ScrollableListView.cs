@@ -27,6 +27,8 @@ namespace Ixtarex.Engine.UI.Controls
 		{
 			Setting = setting;
 			Setting.Strategy.Init(Setting, holder);
+			// The list comes masked to its view (its "mask" child, which screens resize or take off).
+			AddMask();
 			TouchBegin += TouchBeginHandler;
 			RemovedFromStage += (object sender, EventArgs e) => StopDragging();
 		}
@@ -79,7 +81,7 @@ namespace Ixtarex.Engine.UI.Controls
 			if (holder.Mask != null)
 				RemoveChild(holder.Mask);
 			Sprite mask = new Sprite();
-			mask.Name = "mc_mask";
+			mask.Name = "mask";
 			mask.Graphics.BeginFill(0xFFFFFF);
 			mask.Graphics.DrawRect(r);
 			mask.Graphics.EndFill();
