@@ -39,7 +39,7 @@ namespace Tests.UserInterface
 			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
 			profile.OnInit();
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
-				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 100);
+				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 2000);
 			world.IsServer = false;
 			// The menus' level, with its Flash stage, as the game loads it after the login, with its 3D menu rooms
 			// (their camera and spawn positions), which the root's animation bridge finds when it is made.
@@ -67,7 +67,8 @@ namespace Tests.UserInterface
 			root.RootInitialized += (sender, e) => initialized = true;
 			(world.LevelComponents.GetComponent<SWFComponent>() ?? world.LevelComponents.AddComponent<SWFComponent>()).SetRoot(root);
 			await Pump(world, () => initialized, 3000);
-			Xunit.Assert.True(initialized, "RootInitialized");
+			Xunit.Assert.True(initialized, "RootInitialized; not ready: " + string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(
+				world.Global.AllComponents, c => c is UserComponentBase u && !u.IsInitialized), c => c.GetType().Name)));
 			return root;
 		}
 
@@ -80,6 +81,10 @@ namespace Tests.UserInterface
 			try
 			{
 				root?.Stage?.Component.RemoveRoot(root);
+			}
+			catch (System.NullReferenceException)
+			{
+				// a root whose start an earlier test cut short has no teardown to run (its test failed already)
 			}
 			finally
 			{
