@@ -31,6 +31,25 @@ namespace Tests.Game
 			return (world, profile, await UiWorld.Root<RootMeta>(world));
 		}
 
+		// The program's start: the device's world is a client's, and its scene's tracking, there from
+		// the start, is the game's.
+		[Fact]
+		public void TheProgramsStartMakesTheGamesTrackingOnTheClientsWorld()
+		{
+			System.IO.TextReader stdin = Console.In;
+			Console.SetIn(new System.IO.StringReader(""));
+			try
+			{
+				Android.App.Device.Main(new string[0]);
+			}
+			finally
+			{
+				Console.SetIn(stdin);
+			}
+			Assert.False(GameApplication.Instance.World.IsServer);
+			Assert.IsType<GameTrackingComponent>(GameApplication.Instance.World.Global.GetComponent<TrackingComponent>());
+		}
+
 		// A redeemed code the profile tells reaches the tracking service as the redeem event, with
 		// the code and its result; a menu taking the focus is the screen an in-app purchase is
 		// then reported on.
