@@ -21,6 +21,10 @@ namespace Tests.UserInterface
 			var gachaDesign = Database.GetDatabase("Design/Gacha.xlsx") ?? new Database("Design/Gacha.xlsx");
 			if (!gachaDesign.Tables.ContainsKey("Gacha"))
 				gachaDesign.AddTable("Gacha", new[] { "Id" }, new object[0][]);
+			// The hints' question marks sheet (no rows: the team selection reads its hints there).
+			var questionMarks = Database.GetDatabase("Design/QuestionMarks.xlsx") ?? new Database("Design/QuestionMarks.xlsx");
+			if (!questionMarks.Tables.ContainsKey("QuestionMarkStrings"))
+				questionMarks.AddTable("QuestionMarkStrings", new[] { "ID" }, new object[0][]);
 			World world = Tests.Game.GameWorld.Create(online);
 			// The scene's UI object: the HUD's components (the UI's sounds play at it too).
 			GameObject ui = world.SceneComponents.AddGameObject("UI");
@@ -30,6 +34,8 @@ namespace Tests.UserInterface
 			// The scene's managers are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
 			_ = (world.Social, world.CRM, world.Clan, world.Messaging);
+			// The game's database is the client's (the hints and question marks load on clients only).
+			world.GetGameDatabase();
 			world.IsServer = true;
 			world.GetGlobalComponent<GameServerComponent>();
 			var session = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface;
+using UserInterface.Bridges.Gameplay;
+using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.TeamLoadoutList;
+using UserInterface.Menus.SOLO.Adventure;
+using UserInterface.Menus.SOLO.Adventure.Controls;
+using UserInterface.Menus.TeamSelection;
+using Xunit;
+
+namespace Tests.UserInterface.SOLO
+{
+	public class SoloScreensTests
+	{
+		static T Field<T>(object menu, string name) => (T)menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+
+		static void Tap(InteractiveObject button) => button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+
+		// The adventure's first mission (its team of three at the normal difficulty), as the game's design gives it.
+		static void FirstMission(World world)
+		{
+			var level = new LevelData { LevelType = LevelType.Mission, Scenario = "1", Mission = "1" };
+			level.Difficulties.Add(new LevelDifficultyData { Level = Difficulty.Normal, Capacity = 3, EnergyId = "Energy", EnergyQty = 5 });
+			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Mission] = new List<LevelData> { level };
+			GameplayBridge.Difficulty = Difficulty.Normal;
+			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "unassigned";
+		}
+
+		// The adventure map shows a node per mission of its scenario; a node's battle (its mission pop-up's)
+		// opens the team selection for that mission, which lists the player's champions beside the team's
+		// slots. With no champion chosen, its battle is not started.
+		[Fact]
+		public async Task TheAdventuresMissionGoesToATeamSelectionWithThePlayersChampions()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				// A champion in the player's collection (the design's stats templates are not here to reckon its stats).
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+				FirstMission(world);
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(Adventure));
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
+				Assert.Equal("1", node.MissionVO.Mission);
+				Tap(node);
+				Tap(Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+
+				var screen = Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				Assert.Equal("1", GameplayBridge.MissionID);
+				Assert.Equal(1, Field<DragDropScrollList>(screen, "list_champions").ItemCount);
+				Assert.Equal(3, Field<TeamLoadoutList>(screen, "list_team").ItemCount);
+				// No champion chosen: the battle is not offered, and a tap on it starts nothing.
+				var battle = Field<InteractiveObject>(screen, "btn_battle");
+				Assert.False(battle.MouseEnabled);
+				Tap(battle);
+				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert);
+				Assert.Same(screen, root.MenuStack.Top);
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
+		}
+	}
+}
