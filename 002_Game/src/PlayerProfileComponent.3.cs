@@ -206,7 +206,7 @@ namespace Game
         /// will not sync.
         /// </summary>
         [SyncReliable(false, -1, SyncAttribute.DirtyAttributeMode.Manual)]
-        public Dictionary<string , int> UpgradeLevels { get; set; }
+        public Dictionary<string , int> UpgradeLevels { get; set; } = new Dictionary<string, int>();
 
         [TemplateIgnore(true)]
         public bool ChatNeedsRefresh { get; set; }
