@@ -1,0 +1,46 @@
+using System.Reflection;
+using System.Threading.Tasks;
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface;
+using UserInterface.Menus.ActivityJournal;
+using UserInterface.Menus.Tower;
+using Xunit;
+
+namespace Tests.UserInterface.Journal
+{
+	public class JournalTests
+	{
+		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+
+		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+
+		// The hub's engagement pop-up, pushed with the live-op's image data: without a shop in its
+		// redirection it shows no button and a tap on its image goes where it points; an offer's
+		// redirection naming no shop item offers the go button, which leads to the shop instead.
+		[Fact]
+		public async Task TheEngagementPopUpsImageLeadsToItsRedirectionAndAnUnknownOfferToTheShop()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var root = await UiWorld.Root<RootMeta>(world);
+
+			var engagement = typeof(EngagementImageData).Assembly.GetType("UserInterface.Menus.ActivityJournal.EngagementPopup");
+			root.MenuStack.Push(engagement, new EngagementImageData { Width = 800, Height = 600, Redirection = "goto:menu_tower" });
+			var popUp = root.MenuStack.Top;
+			Assert.IsType(engagement, popUp);
+			Assert.Same(root.LayerPopUps, popUp.Parent);
+			Assert.False(Field<DisplayObject>(popUp, "btn_go").Visible);
+			Assert.False(Field<DisplayObject>(popUp, "btn_purchase").Visible);
+			Tap(popUp, "mc_background");
+			Assert.IsType<Tower>(root.MenuStack.Top);
+
+			root.MenuStack.Push(engagement, new EngagementImageData { Width = 800, Height = 600, Redirection = "goto:iap:no_such_offer_01" });
+			var offer = root.MenuStack.Top;
+			Assert.True(Field<DisplayObject>(offer, "btn_go").Visible);
+			Assert.False(Field<DisplayObject>(offer, "btn_purchase").Visible);
+			Tap(offer, "btn_go");
+			Assert.StartsWith("UserInterface.Menus.Shop", root.MenuStack.Top.GetType().FullName);
+			UiWorld.TakeOff(root);
+		}
+	}
+}
