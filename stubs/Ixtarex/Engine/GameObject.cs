@@ -17,6 +17,12 @@ namespace Ixtarex.Engine
 		readonly List<GameObject> children = new List<GameObject>();
 		readonly ObservableComponentList components = new ObservableComponentList();
 
+		// The bridges' loads read the world's objects from the thread pool while the frames add to them:
+		// the lists are read as copies taken under their lock, and changed under it.
+		Component[] ComponentsNow() { lock (components) return components.ToArray(); }
+
+		GameObject[] ChildrenNow() { lock (children) return children.ToArray(); }
+
 		public GameObject(World world, string name)
 		{
 			World = world;
@@ -42,9 +48,11 @@ namespace Ixtarex.Engine
 			{
 				if (parent == value)
 					return;
-				parent?.children.Remove(this);
+				if (parent != null)
+					lock (parent.children) parent.children.Remove(this);
 				parent = value;
-				parent?.children.Add(this);
+				if (parent != null)
+					lock (parent.children) parent.children.Add(this);
 			}
 		}
 
@@ -105,23 +113,23 @@ namespace Ixtarex.Engine
 
 		public string Path => Parent == null ? Name : Parent.Path + "/" + Name;
 
-		public IEnumerable<GameObject> Children => children;
+		public IEnumerable<GameObject> Children => ChildrenNow();
 
 		public int ChildrenCount => children.Count;
 
-		public IEnumerable<GameObject> AllChildren => children.SelectMany(c => new[] { c }.Concat(c.AllChildren));
+		public IEnumerable<GameObject> AllChildren => ChildrenNow().SelectMany(c => new[] { c }.Concat(c.AllChildren));
 
-		public IEnumerable<Component> Components => components;
+		public IEnumerable<Component> Components => ComponentsNow();
 
-		public IEnumerable<Component> AllComponents => components.Concat(children.SelectMany(c => c.AllComponents));
+		public IEnumerable<Component> AllComponents => ComponentsNow().Concat(ChildrenNow().SelectMany(c => c.AllComponents));
 
-		public IEnumerable<Component> AllActiveComponents => Enabled ? components.Where(c => c.Enabled).Concat(children.SelectMany(c => c.AllActiveComponents)) : Enumerable.Empty<Component>();
+		public IEnumerable<Component> AllActiveComponents => Enabled ? ComponentsNow().Where(c => c.Enabled).Concat(ChildrenNow().SelectMany(c => c.AllActiveComponents)) : Enumerable.Empty<Component>();
 
 		public GameObject AddGameObject(string name)
 		{
 			GameObject child = new GameObject(World, name);
 			child.parent = this;
-			children.Add(child);
+			lock (children) children.Add(child);
 			World.ObjectAdded(child);
 			return child;
 		}
@@ -154,7 +162,7 @@ namespace Ixtarex.Engine
 			return System.Threading.Tasks.Task.FromResult(AddGameObjectFromFile(file, name, position, rotation, options));
 		}
 
-		public GameObject GetChildByName(string name) => children.FirstOrDefault(c => c.Name == name);
+		public GameObject GetChildByName(string name) => ChildrenNow().FirstOrDefault(c => c.Name == name);
 
 		// The object's parents, nearest first.
 		public IEnumerable<GameObject> Parents
@@ -180,7 +188,7 @@ namespace Ixtarex.Engine
 		{
 		}
 
-		public GameObject GetChildByName(string name, bool isRecursive) => GetChildByName(name) ?? (isRecursive ? children.Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);
+		public GameObject GetChildByName(string name, bool isRecursive) => GetChildByName(name) ?? (isRecursive ? ChildrenNow().Select(c => c.GetChildByName(name, true)).FirstOrDefault(c => c != null) : null);
 
 		// A path of child names separated by '/'.
 		public GameObject FindObject(string path)
@@ -215,7 +223,7 @@ namespace Ixtarex.Engine
 		public Component AddComponent(Component component)
 		{
 			component.GameObject = this;
-			components.Add(component);
+			lock (components) components.Add(component);
 			component.Create();
 			World.Created(component);
 			for (GameObject o = this; o != null; o = o.Parent)
@@ -225,7 +233,9 @@ namespace Ixtarex.Engine
 
 		public void RemoveComponent(Component component)
 		{
-			if (components.Remove(component))
+			bool removed;
+			lock (components) removed = components.Remove(component);
+			if (removed)
 			{
 				component.Stop();
 				for (GameObject o = this; o != null; o = o.Parent)
@@ -238,7 +248,7 @@ namespace Ixtarex.Engine
 
 		public event EventHandler<ComponentListItemArgs> AnyChildComponentRemoved;
 
-		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
+		public T GetComponent<T>() where T : class => ComponentsNow().OfType<T>().FirstOrDefault();
 
 		// The component of type T on the object at a path ("/a/b/c" or "/a/b/c:Kind"; the part after ':'
 		// names the component's kind): the object is this one or a descendant whose path ends so.
@@ -249,11 +259,11 @@ namespace Ixtarex.Engine
 			return found?.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+		public Component GetComponent(Type type) => ComponentsNow().FirstOrDefault(type.IsInstanceOfType);
 
 		public int GetComponentIndex(Component component) => components.IndexOf(component);
 
-		public IEnumerable<T> GetComponents<T>() where T : class => components.OfType<T>();
+		public IEnumerable<T> GetComponents<T>() where T : class => ComponentsNow().OfType<T>();
 
 		// Brackets a batch of transform writes; each write is applied at once here.
 		public void BeginTransformUpdate()
@@ -269,11 +279,12 @@ namespace Ixtarex.Engine
 			if (isDisposed)
 				return;
 			isDisposed = true;
-			foreach (GameObject child in children.ToList())
+			foreach (GameObject child in ChildrenNow())
 				child.Destroy();
-			foreach (Component component in components.ToList())
+			foreach (Component component in ComponentsNow())
 				RemoveComponent(component);
-			Parent?.children.Remove(this);
+			if (Parent != null)
+				lock (Parent.children) Parent.children.Remove(this);
 		}
 	}
 }

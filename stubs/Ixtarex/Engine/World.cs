@@ -295,7 +295,7 @@ namespace Ixtarex.Engine
 
 		internal void Created(Component component)
 		{
-			starting.Add(component);
+			lock (starting) starting.Add(component);
 			AnyComponentAdded?.Invoke(new ComponentListItemArgs(component));
 		}
 
@@ -428,8 +428,12 @@ namespace Ixtarex.Engine
 				RenderStats.FPS = (int)(1f / DeltaTime.Seconds);
 			TotalTime = total;
 			TotalFrames++;
-			List<Component> started = starting.Where(c => !c.IsDestroyed).ToList();
-			starting.Clear();
+			List<Component> started;
+			lock (starting)
+			{
+				started = starting.Where(c => !c.IsDestroyed).ToList();
+				starting.Clear();
+			}
 			foreach (Component component in started)
 			{
 				component.IsStarted = true;
