@@ -1,7 +1,10 @@
 using System.Reflection;
 using System.Threading.Tasks;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine;
 using UserInterface;
+using UserInterface.Bridges.PlayerProfile;
+using UserInterface.Components;
 using UserInterface.Menus.ActivityJournal;
 using UserInterface.Menus.Tower;
 using Xunit;
@@ -41,6 +44,31 @@ namespace Tests.UserInterface.Journal
 			Tap(offer, "btn_go");
 			Assert.StartsWith("UserInterface.Menus.Shop", root.MenuStack.Top.GetType().FullName);
 			UiWorld.TakeOff(root);
+		}
+
+		// The journal's today screen shows the news tab, and a tab per login calendar the player is
+		// registered to: one the design lists but the player is not in gets none.
+		[Fact]
+		public async Task TheJournalsTodayShowsTheNewsAndNoCalendarThePlayerIsNotIn()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/CalendarRewards.xlsx").AddTable("CalendarList", new[] { "CalendarID", "Type", "Duration" }, new[] { new object[] { "weekly", "Weekly", 7 } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var root = await UiWorld.Root<RootMeta>(world);
+				Assert.Equal(1, root.GetBridge<PlayerProfileBridge>().GetCalendarCount(ignoreStatus: true));
+
+				root.MenuStack.Push(typeof(JournalToday), null);
+				var today = Assert.IsType<JournalToday>(root.MenuStack.Top);
+				Assert.Equal(1, Field<ScrollableListBase>(today, "list_tabs").ItemCount);
+				Assert.True(Field<DisplayObject>(today, "list_news").Visible);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/CalendarRewards.xlsx");
+			}
 		}
 	}
 }

@@ -21,6 +21,10 @@ namespace Tests.UserInterface
 			var gachaDesign = Database.GetDatabase("Design/Gacha.xlsx") ?? new Database("Design/Gacha.xlsx");
 			if (!gachaDesign.Tables.ContainsKey("Gacha"))
 				gachaDesign.AddTable("Gacha", new[] { "Id" }, new object[0][]);
+			// The daily login calendars' design sheet, likewise (the journal's today screen reads it).
+			var calendarDesign = Database.GetDatabase("Design/CalendarRewards.xlsx") ?? new Database("Design/CalendarRewards.xlsx");
+			if (!calendarDesign.Tables.ContainsKey("CalendarList"))
+				calendarDesign.AddTable("CalendarList", new[] { "CalendarID", "Type" }, new object[0][]);
 			// The hints' question marks sheet (no rows: the team selection reads its hints there).
 			var questionMarks = Database.GetDatabase("Design/QuestionMarks.xlsx") ?? new Database("Design/QuestionMarks.xlsx");
 			if (!questionMarks.Tables.ContainsKey("QuestionMarkStrings"))
