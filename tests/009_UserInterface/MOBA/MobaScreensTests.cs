@@ -101,9 +101,10 @@ namespace Tests.UserInterface.MOBA
 			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 		}
 			// The mode selection's MOBA button opens the party lobby of a MOBA match, the player in its
-		// first slot as the champion a player without heroes is shown as.
+		// first slot as the champion a player without heroes is shown as; the match that the world's
+		// matchmaking finds shows the match found screen, and its loading the champions' selection.
 		[Fact]
-		public async Task TheMobaButtonOpensThePartyLobbyWithThePlayerInItsFirstSlot()
+		public async Task TheMobaButtonOpensThePartyLobbyAndAFoundMatchLeadsToTheChampionSelection()
 		{
 			using var online = new OnlineServer.Server().Start();
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
@@ -116,6 +117,13 @@ namespace Tests.UserInterface.MOBA
 				var slot = Assert.IsAssignableFrom<GroupLobbyChampionPortraitItem>(Field<MobaPartyPlayerList>(lobby, "list_team").GetItem(0));
 				Assert.Equal(root.Profile.FedId, slot.PlayerVo.FedId);
 				Assert.Equal("mercenary_fire", slot.ChampionVO.HeroID);
+
+				var matchmaking = world.GetGlobalComponent<GameMatchmakingComponent>();
+				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MatchFoundRoomBeingCreated;
+				Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
+				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading;
+				Assert.IsType<MobaChampionSelection>(root.MenuStack.Top);
+				Assert.Same(lobby, root.MenuStack.GetMenuByType(typeof(MobaLobby)));
 				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 			}
 			finally
