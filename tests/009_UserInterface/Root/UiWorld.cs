@@ -29,6 +29,13 @@ namespace Tests.UserInterface
 			var questionMarks = Database.GetDatabase("Design/QuestionMarks.xlsx") ?? new Database("Design/QuestionMarks.xlsx");
 			if (!questionMarks.Tables.ContainsKey("QuestionMarkStrings"))
 				questionMarks.AddTable("QuestionMarkStrings", new[] { "ID" }, new object[0][]);
+			// Blank sheets the hub's and social screens read (achievements' goals, fusion recipes, guild ads).
+			foreach (var (file, table) in new[] { ("Design/Achievements.xlsx", "Goals"), ("Design/FusionSummon.xlsx", "FusionCombinations"), ("Design/SocialHUB.xlsx", "AdsGuild") })
+			{
+				var sheet = Database.GetDatabase(file) ?? new Database(file);
+				if (!sheet.Tables.ContainsKey(table))
+					sheet.AddTable(table, new[] { "Id" }, new object[0][]);
+			}
 			World world = Tests.Game.GameWorld.Create(online);
 			// The scene's UI object: the HUD's components (the UI's sounds play at it too).
 			GameObject ui = world.SceneComponents.AddGameObject("UI");
