@@ -70,5 +70,32 @@ namespace Tests.UserInterface.Journal
 				new Database("Design/CalendarRewards.xlsx");
 			}
 		}
+
+		// The journal's guide lists the guide's topics and opens on the first one, with its tabs
+		// in the guide sheet's order, its first tab's paragraphs shown.
+		[Fact]
+		public async Task TheJournalsGuideOpensOnItsFirstTopicWithItsTabs()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var guide = new Database("Design/player_guide.xlsx");
+			guide.AddTable("GuideTopics", new[] { "Id", "Enabled", "TopicTitleString", "TabList" }, new[] { new object[] { "basics", true, "guide.basics", "b,a" }, new object[] { "pvp", true, "guide.pvp", "a" } });
+			guide.AddTable("GuideTabs", new[] { "Id", "TabTitleString", "Paragraphs" }, new[] { new object[] { "a", "guide.a", "guide.a_1,guide.a_2" }, new object[] { "b", "guide.b", "guide.b_1" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(JournalGuide), null);
+				var screen = Assert.IsType<JournalGuide>(root.MenuStack.Top);
+				Assert.Equal(2, screen.ListTopics.ItemCount);
+				Assert.Equal("basics", screen.CurrentTopic.Id);
+				Assert.Equal(new[] { "a", "b" }, System.Linq.Enumerable.Select(screen.CurrentTopic.Tabs, x => x.Id));
+				Assert.Equal(2, Field<ScrollableListBase>(screen, "list_hints").ItemCount);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/player_guide.xlsx");
+			}
+		}
 	}
 }

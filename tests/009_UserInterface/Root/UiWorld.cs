@@ -25,6 +25,12 @@ namespace Tests.UserInterface
 			var calendarDesign = Database.GetDatabase("Design/CalendarRewards.xlsx") ?? new Database("Design/CalendarRewards.xlsx");
 			if (!calendarDesign.Tables.ContainsKey("CalendarList"))
 				calendarDesign.AddTable("CalendarList", new[] { "CalendarID", "Type" }, new object[0][]);
+			var guideDesign = Database.GetDatabase("Design/player_guide.xlsx") ?? new Database("Design/player_guide.xlsx");
+			if (!guideDesign.Tables.ContainsKey("GuideTopics"))
+			{
+				guideDesign.AddTable("GuideTopics", new[] { "Id", "TabList" }, new object[0][]);
+				guideDesign.AddTable("GuideTabs", new[] { "Id" }, new object[0][]);
+			}
 			// The hints' question marks sheet (no rows: the team selection reads its hints there).
 			var questionMarks = Database.GetDatabase("Design/QuestionMarks.xlsx") ?? new Database("Design/QuestionMarks.xlsx");
 			if (!questionMarks.Tables.ContainsKey("QuestionMarkStrings"))
