@@ -80,26 +80,33 @@ namespace Tests.UserInterface.Gacha
 		public async Task TheFusionToggleOpensTheFusionInItsRoomAndClosesIt()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
 			new Database("Design/FusionSummon.xlsx").AddTable("FusionCombinations", new[] { "FusionId", "HeroId", "Enabled" }, new[] { new object[] { "fusion_b", "hero_b", false } });
-			var root = await UiWorld.Root<RootMeta>(world);
-			var fusionRoom = Room(world, "FusionRoom");
-			root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
-			var screen = root.MenuStack.Top;
-			var toggle = Field<InteractiveObject>(screen, "btn_fusionToggle");
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var root = await UiWorld.Root<RootMeta>(world);
+				var fusionRoom = Room(world, "FusionRoom");
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
+				var screen = root.MenuStack.Top;
+				var toggle = Field<InteractiveObject>(screen, "btn_fusionToggle");
 
-			toggle.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			var fusion = Field<GachaFusion>(screen, "mc_fusion");
-			Assert.Same(screen, fusion.Parent);
-			Assert.Same(fusionRoom, root.GetBridge<AnimationBridge>().Room);
-			Assert.True(fusionRoom.GameObject.GetChildByName("CameraHolder").GetComponent<CameraComponent>().Main);
-			Assert.True(fusionRoom.SpawnPositions[8].Enabled);
-			Assert.Equal(0, Field<ScrollableListBase>(fusion, "list_champions").ItemCount);
-			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled); // a press freezes the buttons a moment
-			toggle.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			Assert.Null(fusion.Parent);
-			Assert.True(Field<Sprite>(screen, "mc_gachaHolder").Visible);
-			UiWorld.TakeOff(root);
+				toggle.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				var fusion = Field<GachaFusion>(screen, "mc_fusion");
+				Assert.Same(screen, fusion.Parent);
+				Assert.Same(fusionRoom, root.GetBridge<AnimationBridge>().Room);
+				Assert.True(fusionRoom.GameObject.GetChildByName("CameraHolder").GetComponent<CameraComponent>().Main);
+				Assert.True(fusionRoom.SpawnPositions[8].Enabled);
+				Assert.Equal(0, Field<ScrollableListBase>(fusion, "list_champions").ItemCount);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled); // a press freezes the buttons a moment
+				toggle.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.Null(fusion.Parent);
+				Assert.True(Field<Sprite>(screen, "mc_gachaHolder").Visible);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/FusionSummon.xlsx");
+			}
 		}
 	}
 }
