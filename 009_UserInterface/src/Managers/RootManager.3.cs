@@ -104,6 +104,7 @@ namespace UserInterface.Managers
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Inventory.BossPreview                           ), layer_popUps );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Inventory.ChampionLocation						), layer_popUps );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Inventory.ChampionRating						), layer_popUps );
+			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Inventory.ChampionPreview						), layer_popUps );
 			
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Inventory.OutfitPreview							), layer_popUps );
 			// CurrencyPreview is the only inventory entry placed on layer_tutorial rather than the

@@ -1,14 +1,18 @@
 using System;
-using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine;
 using UserInterface;
+using UserInterface.Bridges.PlayerProfile;
+using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.Inventory;
+using UserInterface.Menus.PowerUp;
 using Xunit;
 
 namespace Tests.UserInterface.Inventory
@@ -70,5 +74,65 @@ namespace Tests.UserInterface.Inventory
 			Assert.Same(below, root.MenuStack.Top);
 			Assert.Contains("inventory is empty", root.GetControl<GenericAlert>().TextFieldMessage.Text);
 		}
+
+		// A developer's player given a champion through the game's own cheat request, the champion as the inventory bridge shows it.
+		static async Task<(World world, RootMeta root, ChampionVO champion)> WithAChampion(OnlineServer.Server online)
+		{
+			var (world, profile) = await UiWorld.Create(online);
+			// The engine's prefabs are not in this build: no stats character (the database then leaves the champions' stats as they are).
+			world.GetGameDatabase().BaseCharacterTemplate = null;
+			profile.IsDeveloper = true;
+			await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 3);
+			var root = await UiWorld.Root<RootMeta>(world);
+			return (world, root, root.GetBridge<InventoryBridge>().GetChampionFromUniqueID(Assert.Single(profile.Heroes).Instance));
+		}
+
+		static async Task WithTheChampionsTable(Func<Task> test)
+		{
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire" } });
+			try
+			{
+				await test();
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
+		// The awakening's result screen, pushed as the inventory pushes it, shows the champion and its stats; continue closes it.
+		[Fact]
+		public Task TheAwakeningsResultShowsTheChampionAndContinueClosesIt() => WithTheChampionsTable(async () =>
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, champion) = await WithAChampion(online);
+			var below = root.MenuStack.Top;
+
+			var result = root.MenuStack.Push(typeof(PowerUpResultParams).Assembly.GetType("UserInterface.Menus.PowerUp.PowerUpResult"),
+				new PowerUpResultParams(champion, champion, null, PowerUpResultType.Awaken));
+			await UiWorld.Pump(world, () => false, 3);
+			Assert.Same(result, root.MenuStack.Top);
+			Assert.Equal("champions.name_mercenary_fire", Find<TextBase>(result, "tf_championName").StringID);
+			Assert.Equal(3, Find<ScrollableListBase>(result, "list_stats").ItemCount);
+			Tap(Find<DisplayObject>(result, "btn_continue"));
+			Assert.Same(below, root.MenuStack.Top);
+		});
+
+		// The champion's preview, pushed with the player's champion, shows its name and stats; close closes it.
+		[Fact]
+		public Task TheChampionsPreviewShowsTheChampionAndClosesItself() => WithTheChampionsTable(async () =>
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, champion) = await WithAChampion(online);
+			var below = root.MenuStack.Top;
+
+			var preview = root.MenuStack.Push(typeof(ChampionPreview), new ChampionPreviewParams(champion));
+			await UiWorld.Pump(world, () => false, 3);
+			Assert.Same(preview, root.MenuStack.Top);
+			Assert.StartsWith("champions.name_mercenary_fire", Find<TextBase>(preview, "tf_name").Text, StringComparison.OrdinalIgnoreCase);
+			Assert.Equal(8, Find<ScrollableListBase>(preview, "list_stats").ItemCount);
+			Tap(Find<DisplayObject>(preview, "btn_close"));
+			Assert.Same(below, root.MenuStack.Top);
+		});
 	}
 }
