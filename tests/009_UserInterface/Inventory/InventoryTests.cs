@@ -82,14 +82,20 @@ namespace Tests.UserInterface.Inventory
 			// The engine's prefabs are not in this build: no stats character (the database then leaves the champions' stats as they are).
 			world.GetGameDatabase().BaseCharacterTemplate = null;
 			profile.IsDeveloper = true;
-			await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 3);
+			// The hub level's player faction and party spawner, started before the hub's room spawns the player's champion.
+			world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
+			world.GetGlobalComponent<PlayerPartySpawnerComponent>();
+			await UiWorld.Pump(world, () => false, 1);
 			var root = await UiWorld.Root<RootMeta>(world);
+			await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 3);
 			return (world, root, root.GetBridge<InventoryBridge>().GetChampionFromUniqueID(Assert.Single(profile.Heroes).Instance));
 		}
 
 		static async Task WithTheChampionsTable(Func<Task> test)
 		{
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire" } });
+			// One champion, that the hub spawns no figure of (the characters' prefabs are not in this build).
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", false } });
 			try
 			{
 				await test();
