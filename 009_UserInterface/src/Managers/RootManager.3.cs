@@ -180,6 +180,11 @@ namespace UserInterface.Managers
 			// the end of this method.
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Social.RedeemCodePopUp							), layer_popUps );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.HUD.SocialHub									), layer_menus );
+			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Chat.Chat										), layer_menus );
+			MenuStack.RegisterMenuType( typeof( UserInterface.Controls.Social.PlayerProfilePopUp					), layer_popUps );
+			// The in-game HUD opens the chat and the profile card on the pop-up stack.
+			PopUpStack.RegisterMenuType( typeof( UserInterface.Menus.Chat.Chat									), layer_popUps );
+			PopUpStack.RegisterMenuType( typeof( UserInterface.Controls.Social.PlayerProfilePopUp					), layer_popUps );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.HUD.Controls.CoppaLegalPlayerConnectFacebook    ), layer_popUps );
 			#endregion
 			#region Technology Research

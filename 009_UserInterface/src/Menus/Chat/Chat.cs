@@ -1,22 +1,27 @@
 using System;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
+using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.Chat;
 using UserInterface.Bridges.Chat.VO;
 using UserInterface.Components;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Chat.Controls;
 
 namespace UserInterface.Menus.Chat
 {
 	/// <summary>
 	/// The chat screen: the general room's messages, as the chat bridge holds them, one ChatItem a
-	/// message; a message received while it is open is added at the end.
+	/// message; a message received while it is open is added at the end. The player's text is sent
+	/// to the general room.
 	/// </summary>
 	public class Chat : MenuBase
 	{
 		private ChatBridge _chatBridge;
 		private ScrollableListBase list_chat;
+		private TextBase tf_input;
+		private SimpleButton btn_send;
 
 		/// <summary>
 		/// Whether the hub has the focus (the hub sets it as it gains and loses it).
@@ -42,6 +47,10 @@ namespace UserInterface.Menus.Chat
 			list_chat.X = 48f;
 			list_chat.Y = 176f;
 			AddChild(list_chat);
+			tf_input = new TextBase { Name = "tf_input", X = 48f, Y = 1070f, Width = 1500f, TextfieldType = Ixtarex.Engine.UI.Flash.Text.TextfieldType.Input };
+			AddChild(tf_input);
+			btn_send = new SimpleButton(UserInterface.Assets.commonButton.btn_large_orange) { Name = "btn_send", X = 1600f, Y = 1070f };
+			AddChild(btn_send);
 		}
 
 		protected override void RegisterFocusedListeners()
@@ -49,6 +58,7 @@ namespace UserInterface.Menus.Chat
 			base.RegisterFocusedListeners();
 			list_chat.ItemData += ChatItemDataHandler;
 			_chatBridge.ChatMessageReceived += ChatMessageReceivedHandler;
+			btn_send.TouchEnd += SendTouchEndHandler;
 		}
 
 		protected override void UnregisterFocusedListeners()
@@ -56,12 +66,21 @@ namespace UserInterface.Menus.Chat
 			base.UnregisterFocusedListeners();
 			list_chat.ItemData -= ChatItemDataHandler;
 			_chatBridge.ChatMessageReceived -= ChatMessageReceivedHandler;
+			btn_send.TouchEnd -= SendTouchEndHandler;
 		}
 
 		protected override void OnFocusIn(object sender, EventArgs e)
 		{
 			base.OnFocusIn(sender, e);
 			list_chat.ItemCount = _chatBridge.GetGlobalChatItemCount();
+		}
+
+		private void SendTouchEndHandler(object sender, TouchEventArgs e)
+		{
+			if (string.IsNullOrWhiteSpace(tf_input.PlainText))
+				return;
+			_chatBridge.SendMessageToGlobalChat(tf_input.PlainText);
+			tf_input.Text = string.Empty;
 		}
 
 		private void ChatItemDataHandler(object sender, ListViewItemEventArgs e)
