@@ -88,7 +88,10 @@ namespace Tests.UserInterface
 			var root = new T();
 			bool initialized = false;
 			root.RootInitialized += (sender, e) => initialized = true;
-			(world.LevelComponents.GetComponent<SWFComponent>() ?? world.LevelComponents.AddComponent<SWFComponent>()).SetRoot(root);
+			// The root starts on the world's frame context, as in the engine's main loop: its awaits
+			// go on at the world's frames, not on other threads beside the test's pumping.
+			using (world.Context.Scope())
+				(world.LevelComponents.GetComponent<SWFComponent>() ?? world.LevelComponents.AddComponent<SWFComponent>()).SetRoot(root);
 			await Pump(world, () => initialized, 3000);
 			Xunit.Assert.True(initialized, "RootInitialized; not ready: " + string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(
 				world.Global.AllComponents, c => c is UserComponentBase u && !u.IsInitialized), c => c.GetType().Name)));
