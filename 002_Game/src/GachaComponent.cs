@@ -610,6 +610,9 @@ namespace Game
         private void GachaDatabaseChanged(Database database)
         {
             gachas = database.GetTable<GenericListCollection<GachaData>>("Gacha");
+            // The design's summons take their loot tables and prices from the sheets they name.
+            if (gachas != null)
+                foreach (GachaData gd in gachas) { BuildGachaLootTable(gd); BuildGachaPayments(gd); }
             if (isEventLoaded)
             {
                 AddExclusiveSummonEvent(null);

@@ -1,6 +1,9 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Game;
+using Ixtarex.Engine;
 using UserInterface;
+using UserInterface.Bridges.Gacha;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.Shop;
 using UserInterface.Bridges.Shop.VO;
@@ -50,6 +53,32 @@ namespace Tests.UserInterface.Bridges
 			Assert.NotEqual(ShopItem.BuyResult.Success, response.Result);
 			Assert.Equal(hard, profile.GetCurrencyAmount("Hard"));
 			root.Stage.RemoveChild(root);
+		}
+
+		// The summons the hub counts are the design's that the player can pay for (their price read
+		// from the payment sheet they name), and those shown even without the currency.
+		[Fact]
+		public async Task TheGachaBridgeShowsTheSummonsThePlayerCanPayFor()
+		{
+			var design = new Database("Design/Gacha.xlsx");
+			design.AddTable("Gacha", new[] { "Id", "LootTableName", "PaymentName", "DisplayIfNoCurrency", "TabId" }, new[] {
+				new object[] { "cheap", "loot", "free", false, "Shards" }, new object[] { "dear", "loot", "dear", false, "SoulDiscs" }, new object[] { "shown", "loot", "dear", true, "SoulDiscs" } });
+			design.AddTable("free", new[] { "PrimaryCurrencyId", "PrimaryCurrencyQty" }, new[] { new object[] { "Free", 1 } });
+			design.AddTable("dear", new[] { "PrimaryCurrencyId", "PrimaryCurrencyQty" }, new[] { new object[] { "Soft", int.MaxValue } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, _) = await UiWorld.Create(online, "summoner");
+				var gachas = (await UiWorld.Root<RootMeta>(world)).GetBridge<GachaBridge>();
+				gachas.ResetVisibleGachaList();
+				Assert.Equal(new[] { "cheap", "shown" }, gachas.VisibleGachas.Select(x => x.Id).OrderBy(x => x));
+				Assert.True(gachas.IsGachaAvailable(GachaTab.Shards));
+				Assert.False(gachas.IsGachaAvailable(GachaTab.SoulDiscs));
+			}
+			finally
+			{
+				new Database("Design/Gacha.xlsx").AddTable("Gacha", new[] { "Id" }, new object[0][]);
+			}
 		}
 	}
 }
