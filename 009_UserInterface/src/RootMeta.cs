@@ -8,6 +8,8 @@ namespace UserInterface
 		public RootMeta()
 		{
 			Environment = EnvironmentTypes.Metagame;
+			// The metagame's root screen, the hub (the screens go back to it: PopAllAbove(RootClass)).
+			RootClass = typeof(Menus.HUD.SocialHub);
 		}
 	}
 }

@@ -1,9 +1,12 @@
 using System;
+using Game;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Geom;
 using UserInterface.Bridges.AsyncPVP;
 using UserInterface.Bridges.AsyncPVP.VO;
+using UserInterface.Bridges.Gameplay;
 using UserInterface.Components;
+using UserInterface.Managers;
 using UserInterface.Menus.Arena.Controls;
 
 namespace UserInterface.Menus.Arena
@@ -52,6 +55,8 @@ namespace UserInterface.Menus.Arena
 		{
 			base.OnPush(sender, e);
 			_pvpBridge = Root.GetBridge<AsyncPVPBridge>();
+			Root.ActiveGameMode = RootManager.MenuGameMode.Arena;
+			GameplayBridge.LevelType = LevelType.Arena;
 			// The lists load when the screen takes the focus, once their rows' handlers listen.
 			IsDataUpToDate = false;
 		}

@@ -96,8 +96,10 @@ namespace UserInterface.Menus.Guild
 			if (response != null && response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
 			{
 				Root.UpdateExtraPlayerProfile();
-				MenuStack.Pop();
-				MenuStack.Push(typeof(GuildInfo));
+				// Popped, the screen has no stack any more: the guild's screen goes on the one it was in.
+				var stack = MenuStack;
+				stack.Pop();
+				stack.Push(typeof(GuildInfo));
 			}
 			else
 			{
