@@ -32,7 +32,8 @@ namespace Tests.UserInterface.SOLO
 			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "unassigned";
 		}
 
-		// The adventure map shows a node per mission of its scenario; a node's battle (its mission pop-up's)
+		// The adventure map shows a node per mission of its scenario; a node's mission pop-up closes off the
+		// map, and its battle
 		// opens the team selection for that mission, which lists the player's champions beside the team's
 		// slots. With no champion chosen, its battle is not started.
 		[Fact]
@@ -52,6 +53,15 @@ namespace Tests.UserInterface.SOLO
 				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
 				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
 				Assert.Equal("1", node.MissionVO.Mission);
+				Tap(node);
+				System.Exception error = null;
+				world.ExceptionOccured += (s, e) => error = error ?? e.Exception;
+				var pop = Field<AdventureMissionPopUp>(map, "mc_missionPopUp");
+				await UiWorld.Pump(world, () => false, 10);
+				Tap((InteractiveObject)pop.Content.GetChildByName("btn_close"));
+				await UiWorld.Pump(world, () => pop.Parent == null, 300);
+				Assert.Null(error);
+				Assert.Null(pop.Parent);
 				Tap(node);
 				Tap(Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
 

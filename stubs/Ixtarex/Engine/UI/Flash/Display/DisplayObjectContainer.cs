@@ -65,10 +65,11 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		private void Detach(DisplayObject child, bool keepStage)
 		{
-			_children.Remove(child);
-			child.Parent = null;
+			// As Flash's removedFromStage: raised while the child is still in its parent.
 			if (!keepStage)
 				child.SetStage(null);
+			_children.Remove(child);
+			child.Parent = null;
 		}
 
 		public DisplayObject GetChildAt(int index)
