@@ -33,9 +33,8 @@ namespace Tests.UserInterface.SOLO
 		}
 
 		// The adventure map shows a node per mission of its scenario; a node's mission pop-up closes off the
-		// map, and its battle
-		// opens the team selection for that mission, which lists the player's champions beside the team's
-		// slots. With no champion chosen, its battle is not started.
+		// map, and its battle opens the team selection for that mission, which lists the player's champions
+		// beside the team's slots. With no champion chosen, its battle is not started.
 		[Fact]
 		public async Task TheAdventuresMissionGoesToATeamSelectionWithThePlayersChampions()
 		{
