@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.Guild;
 using Xunit;
@@ -14,9 +15,10 @@ namespace Tests.UserInterface.Guild
 
 		static void Tap(InteractiveObject button) => button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 
-		// A guild without a name is refused with an alert before anything is sent to the clan.
+		// A guild without a name is refused with an alert before anything is sent to the clan, and a blank
+		// name is not searched for.
 		[Fact]
-		public async Task AGuildWithoutANameIsRefused()
+		public async Task AGuildWithoutANameIsNeitherCreatedNorSearched()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, _) = await UiWorld.Create(online);
@@ -28,6 +30,14 @@ namespace Tests.UserInterface.Guild
 			Assert.Equal("guild.create_guild_empty_name", root.GetControl<GenericAlert>().CurrentGenericAlert.MessageStrID);
 			Assert.Same(screen, root.MenuStack.Top);
 
+			// The search of the guilds to join is offered only for a name that is not blank.
+			root.MenuStack.Push(typeof(JoinGuild));
+			var join = Assert.IsType<JoinGuild>(root.MenuStack.Top);
+			var search = Field<InteractiveObject>(join, "btn_search");
+			Field<TextBase>(join, "tf_input").Text = "  ";
+			Assert.False(search.MouseEnabled);
+			Field<TextBase>(join, "tf_input").Text = "Wolves";
+			Assert.True(search.MouseEnabled);
 			root.Stage.RemoveChild(root);
 		}
 	}
