@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine.UI.Flash.Display;
+using UserInterface;
+using UserInterface.Bridges.Gameplay;
+using UserInterface.Components;
+using UserInterface.Managers;
+using UserInterface.Menus.Tower.Controls;
+using UserInterface.Menus.TeamSelection;
+using Xunit;
+
+namespace Tests.UserInterface.Towers
+{
+	public class TowerScreensTests
+	{
+		// The tower shows a floor row per mission of its scenarios; only an unlocked floor's battle opens
+		// the team selection, for that floor in the tower's mode.
+		[Fact]
+		public async Task TheTowersUnlockedFloorGoesToTheTeamSelection()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var floors = new List<LevelData>();
+			foreach (string mission in new[] { "1", "2" })
+			{
+				var level = new LevelData { LevelType = LevelType.Tower, Scenario = "1", Mission = mission };
+				level.Difficulties.Add(new LevelDifficultyData { Level = Difficulty.Normal, Capacity = 3, EnergyId = "Energy", EnergyQty = 5 });
+				floors.Add(level);
+			}
+			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Tower] = floors;
+			GameplayBridge.Difficulty = Difficulty.Normal;
+			// The tower opened for the player as the server opens a mode: its first floor unlocked.
+			world.IsServer = true;
+			profile.UnlockMode(LevelType.Tower);
+			world.IsServer = false;
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+
+			root.MenuStack.Push(typeof(global::UserInterface.Menus.Tower.Tower));
+			var tower = root.MenuStack.Top;
+			var list = (ScrollableListBase)tower.GetType().GetField("list_floors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tower);
+			Assert.Equal(2, list.ItemCount);
+			var first = (TowerFloorItem)list.GetItemByDataIndex(0);
+			var second = (TowerFloorItem)list.GetItemByDataIndex(1);
+			var touch = new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true);
+
+			((InteractiveObject)second.GetChildByName("btn_battle")).DispatchTouchEnd(touch);
+			Assert.Same(tower, root.MenuStack.Top);
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+			((InteractiveObject)first.GetChildByName("btn_battle")).DispatchTouchEnd(touch);
+			Assert.IsType<TeamSelection>(root.MenuStack.Top);
+			Assert.Equal(("1", RootManager.MenuGameMode.Tower), (GameplayBridge.MissionID, root.ActiveGameMode));
+			root.Stage.RemoveChild(root);
+		}
+	}
+}
