@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
@@ -5,8 +6,11 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
+using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Setting;
+using UserInterface.Menus.Settings;
 using UserInterface.Menus.Social;
 using Xunit;
 
@@ -56,6 +60,47 @@ namespace Tests.UserInterface
 			await Touch(world, redeem, "btn_search");
 			Assert.False(root.GetControl<Throbber>().KeyStack.ContainsKey("IrisRedeem"));
 			Assert.Same(redeem, root.MenuStack.Top);
+		}
+
+		// The real-name registration, pushed as the compliance bridge pushes it, shows the design's
+		// currencies' icons for its rewards; a name that is not a real one is refused with the error
+		// alert and nothing is registered, and a valid form is registered and thanked for.
+		[Fact]
+		public async Task TheRealInfoRegistrationRefusesAnInvalidNameAndRegistersAValidForm()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var meta = Database.GetDatabase("Design/Meta.xlsx") ?? new Database("Design/Meta.xlsx");
+			meta.AddTable("Currencies", new[] { "Id" }, new[] { new object[] { "Hard" }, new object[] { "RareStone" }, new object[] { "LegendaryShard" } });
+			try
+			{
+				var (world, _) = await UiWorld.Create(online);
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				T Field<T>(object screen, string name) => (T)typeof(RealInfoRegistration).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+				var compliancy = world.GetGlobalComponent<CompliancyComponent>();
+				GenericAlert alert = root.GetControl<GenericAlert>();
+
+				var screen = (RealInfoRegistration)root.MenuStack.Push(typeof(RealInfoRegistration));
+				Assert.Same(screen, root.MenuStack.Top);
+				Assert.Same(root.LayerPopUps, screen.Parent);
+				Assert.Equal("currencies/Hard.png", Field<CurrencyIcon>(screen, "mc_iconHC").IconPath);
+				Field<TextBase>(screen, "tf_input_Name").PlainText = "Li Lei";
+				Field<TextBase>(screen, "tf_input_NationalID").PlainText = "11010119900307777X";
+				Field<TextBase>(screen, "tf_input_Phone").PlainText = "13800138000";
+				await Touch(world, screen, "btn_confirm");
+				Assert.Equal("menu.realinfo_popuperror_body", alert.CurrentGenericAlert.MessageStrID);
+				Assert.False(compliancy.IsRegistrationDone);
+
+				root.CloseAlertPopup();
+				Field<TextBase>(screen, "tf_input_Name").PlainText = "\u674e\u96f7";
+				await Touch(world, screen, "btn_confirm");
+				Assert.True(compliancy.IsRegistrationDone);
+				Assert.Equal("menu.realinfo_popupgift_body", alert.CurrentGenericAlert.MessageStrID);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Meta.xlsx");
+			}
 		}
 	}
 }
