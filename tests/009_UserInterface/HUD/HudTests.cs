@@ -6,6 +6,7 @@ using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.HUD;
+using UserInterface.Menus.HUD.Controls;
 using Xunit;
 using ChatMenu = global::UserInterface.Menus.Chat.Chat;
 
@@ -64,6 +65,43 @@ namespace Tests.UserInterface.HUD
 				root.GetControl<MinimizedChat>().ChatIconAsset.DispatchTouchEnd(Touch());
 				Assert.IsType<ChatMenu>(root.PopUpStack.Top);
 				Assert.Same(hud, root.MenuStack.Top);
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
+			}
+		}
+
+		// A MOBA match's level (its gameplay in the MOBA mode, its multiplayer component): the
+		// MOBA HUD opens on the menus' layer, shows the match's start countdown as the multiplayer
+		// component counts it (the players' wait is over), and the talent the player taps in the
+		// offer the game asks for is the game's choice.
+		[Fact]
+		public async Task TheMobaHudShowsTheMatchsCountdownAndHandsTheTappedTalentToTheGame()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			world.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.MOBA;
+			var multiplayer = world.LevelComponents.AddComponent<MultiplayerComponent>();
+			RootAction root = await UiWorld.Root<RootAction>(world);
+			try
+			{
+				root.MenuStack.Push(typeof(MobaHUD), null);
+
+				var hud = Assert.IsType<MobaHUD>(root.MenuStack.Top);
+				Assert.Same(root.MenuStack.GetLayer(typeof(MobaHUD)), hud.Parent);
+				Assert.NotNull(hud.GetChildByName("tf_warning"));
+				multiplayer.BroadcastCountdownUpdate(3);
+				var countdown = (TextBase)((DisplayObjectContainer)hud.GetChildByName("mc_countdownHolder")).GetChildByName("tf_countdown");
+				Assert.Equal("3", countdown.Text);
+				Assert.Null(hud.GetChildByName("tf_warning"));
+
+				MOBATalent[] talents = { new MOBATalent { TalentName = "left" }, new MOBATalent { TalentName = "right" } };
+				Task<MOBATalent> choice = world.GetGlobalComponent<HudComponent>().ChooseMOBATalent(talents, System.Threading.CancellationToken.None);
+				var offer = (MobaHUDTalentSelection)hud.GetChildByName("mc_talentSelection");
+				Assert.Equal(2, offer.TalentItems.ItemCount);
+				((InteractiveObject)offer.TalentItems.GetItemByDataIndex(1)).DispatchTouchEnd(Touch());
+				Assert.Same(talents[1], await choice);
 			}
 			finally
 			{
