@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Game;
+using Game.Tracking;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine;
@@ -10,7 +11,9 @@ using UserInterface;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
+using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.Rewards;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.PowerUp;
 using Xunit;
@@ -36,6 +39,13 @@ namespace Tests.UserInterface.Inventory
 		}
 
 		static void Tap(DisplayObject button) => ((InteractiveObject)button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+
+		// A tap once the buttons' freeze after the last press is over, as a player taps.
+		static async Task Press(World world, DisplayObject button)
+		{
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+			Tap(button);
+		}
 
 		[Fact]
 		public async Task TheCollectionBookOpensOnItsParamsTabAndItsTabButtonShowsTheGamesChampions()
@@ -94,8 +104,9 @@ namespace Tests.UserInterface.Inventory
 		static async Task WithTheChampionsTable(Func<Task> test)
 		{
 			// One champion, that the hub spawns no figure of (the characters' prefabs are not in this build).
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat" },
-				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", false } });
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat", "Strength[0].tag", "Strength[0].quality" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", false, "MustHave", 2 } })
+				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
 			try
 			{
 				await test();
@@ -140,5 +151,85 @@ namespace Tests.UserInterface.Inventory
 			Tap(Find<DisplayObject>(preview, "btn_close"));
 			Assert.Same(below, root.MenuStack.Top);
 		});
-	}
+	
+		// The elixir lab, opened from the champion's inventory, shows the design's lab and its group's recipe; a combine the
+		// player cannot pay for says so, one it can pay for spends the material and the price and gives the result.
+		[Fact]
+		public Task TheElixirLabShowsItsLabAndCombinesARecipeThePlayerCanPayFor() => WithTheChampionsTable(async () =>
+		{
+			var meta = Database.GetDatabase("Design/Meta.xlsx") ?? new Database("Design/Meta.xlsx");
+			meta.AddTable("ElixirLabs", new[] { "LabId", "NameLocID", "RecipeGroup", "Icon" }, new[] { new object[] { "fire", "menu.elixir_lab_fire", "fire_small", null } });
+			meta.AddTable("ElixirRecipes", new[] { "RecipeId", "RecipeGroup", "MaterialCurrencyId", "MaterialQty", "CostCurrencyId", "CostQty", "ResultCurrencyId", "ResultQty" },
+				new[] { new object[] { "fire_small_up", "fire_small", "ElixirFireSmall", 3, "Soft", 100, "ElixirFireMedium", 1 } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, root, champion) = await WithAChampion(online);
+				var profile = root.Profile;
+				profile.AddCurrency("ElixirFireSmall", 4, IncomeSource.ACHIEVEMENT);
+				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Awaken) { PlayVo = false });
+				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+
+				Tap(Find<DisplayObject>(root.MenuStack.Top, "btn_elixirLab"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is ElixirLab);
+				var lab = (ElixirLab)root.MenuStack.Top;
+				Assert.Equal(1, Find<ScrollableListBase>(lab, "list_labItems").ItemCount);
+				Assert.Equal("menu.elixir_lab_fire", Find<TextBase>(lab, "tf_name").StringID);
+				Assert.Equal(1, Find<ScrollableListBase>(lab, "list_actionItems").ItemCount);
+
+				await Press(world, Find<DisplayObject>(lab, "btn_action"));
+				await UiWorld.Pump(world, () => Find<NotEnoughCurrencyPopUp>(root.LayerPopUps, "mc_popUp") != null);
+				Assert.NotNull(Find<NotEnoughCurrencyPopUp>(root.LayerPopUps, "mc_popUp"));
+				Assert.Equal(4, profile.GetCurrencyAmount("ElixirFireSmall"));
+
+				profile.AddCurrency("Soft", 150, IncomeSource.ACHIEVEMENT);
+				await Press(world, Find<DisplayObject>(lab, "btn_action"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is Rewards);
+				Assert.IsType<Rewards>(root.MenuStack.Top);
+				Assert.Equal((1, 50, 1), (profile.GetCurrencyAmount("ElixirFireSmall"), profile.GetCurrencyAmount("Soft"), profile.GetCurrencyAmount("ElixirFireMedium")));
+			}
+			finally
+			{
+				new Database("Design/Meta.xlsx");
+			}
+		});
+
+		// The gear sale, opened from the champion's inventory: a tapped piece is selected with its design price, and the
+		// confirmed sale takes it from the player and pays its price.
+		[Fact]
+		public Task TheGearSaleSellsTheSelectedPieceForItsPrice() => WithTheChampionsTable(async () =>
+		{
+			var gearDesign = Database.GetDatabase("Design/Gear.xlsx") ?? new Database("Design/Gear.xlsx");
+			gearDesign.AddTable("SellPrices", new[] { "Star", "Rarity", "Currency", "Amount" }, new[] { new object[] { 1, "Common", "Soft", 40 } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, root, champion) = await WithAChampion(online);
+				var profile = root.Profile;
+				await profile.DebugAddGearRequest(CancellationToken.None, GearSetData.Type.Energy, 0, 0, Rarity.Type.Common, null, new MainStats(GearStatsType.Attack_Flat, 10), null);
+				int soft = profile.GetCurrencyAmount("Soft");
+				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Gear) { PlayVo = false });
+				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+
+				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_sellMany"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is GearSell);
+				var sell = Assert.IsType<GearSell>(root.MenuStack.Top);
+				var list = Find<ScrollableListBase>(sell, "list_inventory");
+				Assert.Equal(1, list.ItemCount);
+				Assert.False(Find<InteractiveObject>(sell, "btn_sell").MouseEnabled); // nothing to sell yet
+				((InteractiveObject)list.GetItemByDataIndex(0)).DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.Equal("+40", Find<TextBase>(sell, "tf_currencyAmount").Text);
+
+				await Press(world, Find<DisplayObject>(sell, "btn_sell"));
+				await Press(world, root.GetControl<GenericAlert>().ButtonConfirm);
+				await UiWorld.Pump(world, () => profile.Gear.Count == 0);
+				Assert.Empty(profile.Gear);
+				Assert.Equal(soft + 40, profile.GetCurrencyAmount("Soft"));
+			}
+			finally
+			{
+				new Database("Design/Gear.xlsx");
+			}
+		});
+}
 }
