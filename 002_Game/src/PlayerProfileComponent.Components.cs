@@ -9,7 +9,7 @@ namespace Game
 		AchievementComponent achievementComponent;
 		InboxComponent inboxComponent;
 		FightManagerComponent fightManager;
-		AchievementProfile achievementSection;
+		AchievementProfile achievementSection = new AchievementProfile();
 		List<GearInstance> gear = new List<GearInstance>();
 		// The name the player asked for, which ApplyPlayername gives the profile.
 		string wantedPlayername;

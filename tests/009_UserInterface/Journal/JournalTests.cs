@@ -7,6 +7,9 @@ using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Menus.ActivityJournal;
 using UserInterface.Menus.Tower;
+using UserInterface.Menus.Quest.Controls;
+using UserInterface.Controls.Rewards;
+using Game;
 using Xunit;
 
 namespace Tests.UserInterface.Journal
@@ -95,6 +98,57 @@ namespace Tests.UserInterface.Journal
 			finally
 			{
 				new Database("Design/player_guide.xlsx");
+			}
+		}
+
+		// The achievements' design sheet as the game reads it: a daily that counts a generic action,
+		// the dailies' "complete all", their matchers as typed rows, and the daily's reward.
+		static void QuestSheet()
+		{
+			var design = new Database("Design/Achievements.xlsx");
+			foreach (string table in new[] { "Achievements", "Weeklies", "Challenges", "Recruiter", "RoadmapTab", "RoadmapCharacters", "MilestoneTab", "Goals", "EventBingo" })
+				design.AddTable(table, new[] { "Id" }, new object[0][]);
+			design.AddTable("Dailies", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "Rewards" }, new[]
+			{
+				new object[] { "daily_friend", "quest.daily_friend", 1u, "#Matchers&daily_friend", "#DailyFriendRewards" },
+				new object[] { "daily_all", "quest.daily_all", 1u, "#Matchers&daily_all", null },
+			});
+			design.AddTable("Matchers", new[] { "__id__", "__type__", "String" }, new[] { new object[] { "daily_friend", "GenericAchievement", "ADD_FRIEND" }, new object[] { "daily_all", "CompleteAllAchievement", null } });
+			design.AddTable("DailyFriendRewards", new[] { "Id", "Amount" }, new[] { new object[] { "Soft", 50 } });
+		}
+
+		// The daily quests list the player's daily, done once the player adds a friend, apart from
+		// the "complete all" row; its claim gives the reward and shows it.
+		[Fact]
+		public async Task TheDailyQuestsListThePlayersDoneDailyAndItsClaimGivesItsReward()
+		{
+			using var online = new OnlineServer.Server().Start();
+			QuestSheet();
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var achievements = world.GetGlobalComponent<AchievementComponent>();
+				await UiWorld.Pump(world, () => achievements.IsInit);
+				profile.InvokeGenericAchievement("ADD_FRIEND");
+				var root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(DailyQuests), null);
+				var dailies = Assert.IsType<DailyQuests>(root.MenuStack.Top);
+				var list = Field<ScrollableListBase>(dailies, "list_quests");
+				Assert.Equal(1, list.ItemCount);
+				var quest = (QuestItem)list.GetItemByDataIndex(0);
+				Assert.Equal("daily_friend", quest.ItemVO.Id);
+				Assert.Equal("daily_all", Field<QuestItem>(dailies, "item_completeAll").ItemVO.Id);
+				int soft = profile.GetCurrencyAmount("Soft");
+				Tap(quest, "btn_claim");
+				await UiWorld.Pump(world, () => root.MenuStack.Top is Rewards);
+				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
+				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Claimed);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Achievements.xlsx");
 			}
 		}
 	}

@@ -43,9 +43,15 @@ namespace UserInterface.Bridges.Quest
 		};
 
 		/// <summary>
-		/// The titles the screens show; a category without one has none.
+		/// The tabs' labels and the titles the screens show; a category without one has none.
 		/// </summary>
 		private static readonly Dictionary<QuestType, string> CategoryLabels = new Dictionary<QuestType, string>
+		{
+			{ QuestType.Daily, "menu.quests_tab_daily" },
+			{ QuestType.Achievement, "menu.quests_tab_achievement" },
+		};
+
+		private static readonly Dictionary<QuestType, string> CategoryTitles = new Dictionary<QuestType, string>
 		{
 			{ QuestType.Daily, "menu.quests_title_daily" },
 			{ QuestType.Achievement, "menu.quests_title_achievement" },
@@ -60,7 +66,10 @@ namespace UserInterface.Bridges.Quest
 		/// </summary>
 		public List<List<QuestVO>> QuestItems { get; private set; }
 
-		private Dictionary<QuestType, List<AchievementData>> _rawData = new Dictionary<QuestType, List<AchievementData>>();
+		/// <summary>
+		/// The dailies' "complete all" quest, kept apart from the daily list.
+		/// </summary>
+		private QuestVO _completeAll;
 
 		public QuestBridge(RootManager root) : base(root)
 		{
@@ -68,19 +77,43 @@ namespace UserInterface.Bridges.Quest
 
 		public void InitRawData(Action callback)
 		{
-			AchievementComponent achievements = Stage.World.GetGlobalComponent<AchievementComponent>();
-			_rawData = CategoryTypes.ToDictionary(x => x.Key, x => achievements?.GetAchievementList(x.Value) ?? new List<AchievementData>());
-			IsInit = achievements != null;
+			IsInit = Stage.World.GetGlobalComponent<AchievementComponent>() != null;
 			ParseRawData();
 			callback?.Invoke();
 		}
 
+		/// <summary>
+		/// The player's quests of each category: the achievement component's active ones, with the
+		/// states that the player's profile holds.
+		/// </summary>
 		public void ParseRawData()
 		{
 			InventoryBridge inventory = Root.GetBridge<InventoryBridge>();
+			AchievementComponent achievements = Stage?.World.GetGlobalComponent<AchievementComponent>();
+			List<QuestVO> dailies = Parse(achievements, QuestType.Daily, inventory);
+			_completeAll = dailies.FirstOrDefault(x => x.IsTheDailyCompleteAll);
 			QuestItems = Enum.GetValues(typeof(QuestType)).Cast<QuestType>()
-				.Select(x => _rawData.TryGetValue(x, out var list) ? list.Select(y => new QuestVO(y, inventory) { AchievementType = CategoryTypes[x] }).OrderBy(y => y.Priority).ToList() : new List<QuestVO>())
+				.Select(x => x == QuestType.Daily ? dailies.Where(y => y != _completeAll).ToList() : Parse(achievements, x, inventory))
 				.ToList();
+		}
+
+		private List<QuestVO> Parse(AchievementComponent achievements, QuestType category, InventoryBridge inventory)
+		{
+			List<AchievementData> list = null;
+			if (achievements != null && achievements.IsInit)
+			{
+				switch (category)
+				{
+					case QuestType.Daily: list = achievements.GetActiveDailyList(); break;
+					case QuestType.Achievement: list = achievements.GetActiveAchievementList(); break;
+					case QuestType.Recruitment: list = achievements.GetActiveRecruitmentMissionList(); break;
+					case QuestType.Roadmap: list = achievements.GetActiveGoalList(); break;
+					case QuestType.Weekly: list = achievements.GetActiveWeeklyList(); break;
+				}
+			}
+			return (list ?? new List<AchievementData>())
+				.Select(y => new QuestVO(y, inventory) { AchievementType = CategoryTypes[category], IsTheDailyCompleteAll = category == QuestType.Daily && y.Matcher is CompleteAllAchievement })
+				.OrderBy(y => y.Priority).ToList();
 		}
 
 		public void DispatchEvent(object sender, QuestEventType type)
@@ -100,8 +133,13 @@ namespace UserInterface.Bridges.Quest
 
 		public string GetCategoryTitleStrId(int category)
 		{
-			return GetCategoryLabelId(category);
+			return CategoryTitles.TryGetValue((QuestType)category, out string title) ? title : null;
 		}
+
+		/// <summary>
+		/// Every parsed quest, the "complete all" included.
+		/// </summary>
+		private IEnumerable<QuestVO> AllQuests => (QuestItems ?? new List<List<QuestVO>>()).SelectMany(x => x).Concat(_completeAll == null ? new QuestVO[0] : new[] { _completeAll });
 
 		private List<QuestVO> GetQuests(int category)
 		{
@@ -131,7 +169,7 @@ namespace UserInterface.Bridges.Quest
 		/// </summary>
 		public QuestVO GetTheCompleteAllItem()
 		{
-			return GetQuests((int)QuestType.Daily).FirstOrDefault(x => x.IsTheDailyCompleteAll);
+			return _completeAll;
 		}
 
 		/// <summary>
@@ -139,7 +177,9 @@ namespace UserInterface.Bridges.Quest
 		/// </summary>
 		public bool CheckUnclaimedQuest(int category = -1)
 		{
-			IEnumerable<QuestVO> quests = category < 0 ? (QuestItems ?? new List<List<QuestVO>>()).SelectMany(x => x) : GetQuests(category);
+			IEnumerable<QuestVO> quests = category < 0 ? AllQuests : GetQuests(category);
+			if (category == (int)QuestType.Daily && _completeAll != null)
+				quests = quests.Append(_completeAll);
 			return quests.Any(x => x.IsCompleted && !x.IsClaimed);
 		}
 
@@ -279,7 +319,7 @@ namespace UserInterface.Bridges.Quest
 
 		public void DebugClaimAllRequest(AchievementType type)
 		{
-			foreach (QuestVO vo in (QuestItems ?? new List<List<QuestVO>>()).SelectMany(x => x).Where(x => x.AchievementType == type && x.IsCompleted && !x.IsClaimed).ToList())
+			foreach (QuestVO vo in AllQuests.Where(x => x.AchievementType == type && x.IsCompleted && !x.IsClaimed).ToList())
 				ClaimReward(vo, null);
 		}
 	}
