@@ -129,7 +129,9 @@ namespace Tests.UserInterface.Journal
 				var (world, profile) = await UiWorld.Create(online);
 				var achievements = world.GetGlobalComponent<AchievementComponent>();
 				await UiWorld.Pump(world, () => achievements.IsInit);
+				await UiWorld.Pump(world, () => false, 1);    // the matchers take their quests at the next frame
 				profile.InvokeGenericAchievement("ADD_FRIEND");
+				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Completed);
 				var root = await UiWorld.Root<RootMeta>(world);
 
 				root.MenuStack.Push(typeof(DailyQuests), null);
