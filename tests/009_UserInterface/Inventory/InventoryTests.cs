@@ -231,5 +231,47 @@ namespace Tests.UserInterface.Inventory
 				new Database("Design/Gear.xlsx");
 			}
 		});
+
+		// The gear power-up, opened from the inventory's selected piece, shows the piece and its design price; pressed without
+		// the price it says so, pressed with it (a sure chance in the design) it spends the price and levels the piece up.
+		[Fact]
+		public Task TheGearPowerUpLevelsTheInventorysPieceUpForItsPrice() => WithTheChampionsTable(async () =>
+		{
+			var meta = Database.GetDatabase("Design/Meta.xlsx") ?? new Database("Design/Meta.xlsx");
+			meta.AddTable("GearPowerUp", new[] { "Star", "Level", "Cost", "Chance" }, new[] { new object[] { 0, 0, 100000, 1f } });
+			meta.AddTable("Currencies", new[] { "Id" }, new[] { new object[] { "Soft" } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, root, champion) = await WithAChampion(online);
+				var profile = root.Profile;
+				await profile.DebugAddGearRequest(CancellationToken.None, GearSetData.Type.Energy, 0, 0, Rarity.Type.Common, null, new MainStats(GearStatsType.Attack_Flat, 10), null);
+				var gear = Assert.Single(profile.Gear);
+				int soft = profile.GetCurrencyAmount("Soft");
+				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Gear) { PlayVo = false });
+				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+				var inventory = root.MenuStack.Top;
+
+				Tap(Find<ScrollableListBase>(inventory, "list_gearInventory").GetItemByDataIndex(0));
+				await Press(world, Find<DisplayObject>(Find<DisplayObject>(inventory, "mc_inventoryGear"), "btn_powerUp"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is GearPowerUp);
+				var powerUp = Assert.IsType<GearPowerUp>(root.MenuStack.Top);
+				Assert.Equal(gear.Instance, powerUp.PowerUpTargetGearVo.UniqueID);
+				Assert.Contains("100", Find<TextBase>(powerUp, "tf_cost").Text);
+
+				await Press(world, Find<DisplayObject>(powerUp, "btn_upgrade"));
+				Assert.NotNull(Find<NotEnoughCurrencyPopUp>(root.LayerPopUps, "mc_popUp"));
+				Assert.Equal(0, gear.Level);
+
+				profile.AddCurrency("Soft", 100000, IncomeSource.ACHIEVEMENT);
+				await Press(world, Find<DisplayObject>(powerUp, "btn_upgrade"));
+				await UiWorld.Pump(world, () => gear.Level == 1);
+				Assert.Equal((1, soft), (gear.Level, profile.GetCurrencyAmount("Soft")));
+			}
+			finally
+			{
+				new Database("Design/Meta.xlsx");
+			}
+		});
 }
 }

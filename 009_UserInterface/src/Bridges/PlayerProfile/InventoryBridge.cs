@@ -353,7 +353,7 @@ namespace UserInterface.Bridges.PlayerProfile
 
 		private async Task PowerUpGearTask(int gearUID, Action<GearPowerUpUserInterfaceRequestResponse> callback)
 		{
-			GearPowerUpUserInterfaceRequestResponse response = await Profile.PowerUpGearRequest(Stage.World.CancellationToken, gearUID, new List<int>());
+			GearPowerUpUserInterfaceRequestResponse response = await Profile.PowerUpGearRequest(Stage.World.CancellationToken, gearUID, null);
 			callback?.Invoke(response);
 		}
 
