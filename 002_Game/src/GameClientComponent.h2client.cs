@@ -94,13 +94,13 @@ namespace Game
 		public static Difficulty CoopDifficulty { get; set; }
 
 		/// <summary>
-		/// The menus' search for a match of that mode and difficulty.
+		/// The menus' search for a match of that mode and difficulty (a custom MOBA lobby's stays custom).
 		/// </summary>
 		public bool NativeStartAutomatch(GameMode gameMode, Difficulty difficulty, Action<UserInterfaceRequestResponse> callback)
 		{
 			CurrentGameMode = gameMode;
 			MultiplayerDifficulty = difficulty;
-			CurrentLobbyType = gameMode == GameMode.COOP ? LobbyType.Coop : LobbyType.Moba;
+			CurrentLobbyType = gameMode == GameMode.COOP ? LobbyType.Coop : CurrentLobbyType == LobbyType.MobaCustom ? LobbyType.MobaCustom : LobbyType.Moba;
 			return NativeStartAutomatch(null, callback);
 		}
 

@@ -179,14 +179,17 @@ namespace Game
 
 		/// <summary>
 		/// Ends the search: the lobby goes back to None, its room and players are dropped and
-		/// listeners hear of the cancellation.
+		/// listeners hear of the cancellation of a search under way (the stop that a listener
+		/// makes on hearing it finds none, and ends there).
 		/// </summary>
 		public void CancelMatchmaking(bool isUserAction = false)
 		{
+			bool searching = CurrentLobbyState != MultiplayerLobbyState.None;
 			MyLobbyState = UserLobbyState.Undefined;
 			CurrentLobbyState = MultiplayerLobbyState.None;
 			ClearLobby();
-			MatchmakingCancelled?.Invoke(this, EventArgs.Empty);
+			if (searching)
+				MatchmakingCancelled?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>

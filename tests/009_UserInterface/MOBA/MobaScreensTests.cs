@@ -10,6 +10,8 @@ using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
+using UserInterface.Controls.Rewards;
+using UserInterface.Menus.Guild;
 using UserInterface.Menus.Loading;
 using UserInterface.Menus.MOBA;
 using UserInterface.Menus.MOBA.Controls;
@@ -20,6 +22,13 @@ namespace Tests.UserInterface.MOBA
 	public class MobaScreensTests
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+
+		// A press freezes every button a moment (the buttons' spam guard): the next press waits for it.
+		static async Task Tap(World world, object screen, string button)
+		{
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+			Field<InteractiveObject>(screen, button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+		}
 
 		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
 		{
@@ -124,6 +133,74 @@ namespace Tests.UserInterface.MOBA
 				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading;
 				Assert.IsType<MobaChampionSelection>(root.MenuStack.Top);
 				Assert.Same(lobby, root.MenuStack.GetMenuByType(typeof(MobaLobby)));
+				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
+		// The guild wars' ad shows the champion it advertises (its portrait and name from the
+		// champion's design row); its button takes the player to the guild search.
+		[Fact]
+		public async Task TheGuildWarsAdShowsItsChampionAndItsButtonOpensTheGuildSearch()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "cowboy_fire_awk", "cowboy", "Fire" } });
+			try
+			{
+				var (world, root) = await Meta(online);
+				root.MenuStack.Push(typeof(BaitAdsPopUp));
+				var popUp = Assert.IsType<BaitAdsPopUp>(root.MenuStack.Top);
+				Assert.Same(root.LayerPopUps, popUp.Parent);
+				var portrait = Field<RewardPortrait>(Field<object>(popUp, "mc_baitAds"), "mc_portrait");
+				Assert.Equal("cowboy_fire_awk", portrait.RewardVO.ChampionVO.HeroID);
+				Assert.Equal("champions.name_cowboy_fire", portrait.AmountTextField.StringID);
+
+				await Tap(world, popUp, "btn_redirection");
+				Assert.IsType<JoinGuild>(root.MenuStack.Top);
+				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
+		// The lobby's custom match button queues a custom MOBA match; the custom lobby that the
+		// search ends in opens over the lobby with the player as its host (add bots and battle
+		// shown); its chat button opens the chat.
+		[Fact]
+		public async Task TheCustomMatchButtonLeadsToTheCustomLobbyWhoseChatButtonOpensTheChat()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			try
+			{
+				var (world, root) = await Meta(online);
+				// The level's client has its gameplay server's link, as the scene gives it.
+				var client = world.GetGlobalComponent<GameClientComponent>();
+				client.GameplayServerId = "gameplay";
+				client.ConnectLink(new ClientLink { Id = "gameplay", Owner = client });
+				root.MenuStack.Push(typeof(MobaModeSelection));
+				await Tap(world, root.MenuStack.Top, "btn_moba");
+				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
+				await Tap(world, lobby, "btn_custom");
+				Assert.Equal(LobbyType.MobaCustom, client.CurrentLobbyType);
+
+				// The search's poll of the custom match's room.
+				var matchmaking = world.GetGlobalComponent<GameMatchmakingComponent>();
+				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch;
+				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby;
+				var custom = Assert.IsType<MobaCustomLobby>(root.MenuStack.Top);
+				Assert.Same(root.LayerMenus, custom.Parent);
+				Assert.Same(lobby, root.MenuStack.GetMenuByType(typeof(MobaLobby)));
+				Assert.True(Field<DisplayObject>(custom, "btn_battle").Visible);
+				Assert.True(Field<DisplayObject>(custom, "btn_addBotTeamB").Visible);
+
+				await Tap(world, custom, "btn_chat");
+				Assert.IsType<global::UserInterface.Menus.Chat.Chat>(root.MenuStack.Top);
 				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 			}
 			finally

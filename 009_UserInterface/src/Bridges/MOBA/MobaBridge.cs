@@ -230,6 +230,13 @@ namespace UserInterface.Bridges.MOBA
                         timeSpentWaiting = Profile.GetServerTime();
                         break;
                     }
+                case GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby:
+                    {
+                        // The custom match's queue (the lobby's custom button) ends in its lobby.
+                        Root.GetControl<Throbber>().TransactionEnd("CustomMobaMatch");
+                        Root.MenuStack.Push(typeof(MobaCustomLobby));
+                        break;
+                    }
                 case GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading:
                     {
                         // Listeners are released before champion selection takes over the stack,
