@@ -273,5 +273,39 @@ namespace Tests.UserInterface.Inventory
 				new Database("Design/Meta.xlsx");
 			}
 		});
+
+		// An outfit reward's details, as the profile bridge shows a reward, open the outfit's preview on the champion's
+		// element with its design name and the selling points a champion of no MOBA shows; close closes it.
+		[Fact]
+		public Task AnOutfitRewardsDetailsPreviewTheOutfit() => WithTheChampionsTable(async () =>
+		{
+			var outfits = Database.GetDatabase("Design/Outfits.xlsx") ?? new Database("Design/Outfits.xlsx");
+			outfits.AddTable("Outfits", new[] { "OutfitID", "HeroFamily", "NameLocID", "Rarity" }, new[] { new object[] { "mercenary_pirate", "mercenary", "outfits.name_pirate", "Rare" } });
+			outfits.AddTable("OutfitUps", new[] { "OutfitID", "OutfitUpLevel", "VisualTemplate" }, new[] { new object[] { "mercenary_pirate", 0, "Characters/mercenary_pirate.template" } });
+			outfits.AddTable("SellingPoints", new[] { "OutfitID", "SellingPointLocID", "ShowOnlyIfMoba" },
+				new[] { new object[] { "mercenary_pirate", "outfits.point_look", false }, new object[] { "mercenary_pirate", "outfits.point_moba", true } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, root, champion) = await WithAChampion(online);
+				var below = root.MenuStack.Top;
+
+				root.GetBridge<PlayerProfileBridge>().ShowRewardDetails(new RewardVO { Type = RewardType.ChampionOutfit, Id = "mercenary_pirate", ChampionVO = champion });
+				await UiWorld.Pump(world, () => false, 3);
+				var preview = Assert.IsType<OutfitPreview>(root.MenuStack.Top);
+				Assert.Equal("outfits.rarity_rare", Find<TextBase>(preview, "tf_rarityType").StringID);
+				Assert.Equal((int)Element.Fire, Find<ListBase>(preview, "list_tabs").SelectedIndex);
+				var points = Find<ListBase>(preview, "list_stats");
+				Assert.Equal(1, points.ItemCount);
+				Assert.Equal("outfits.point_look", Find<TextBase>(points, "tf_stat").StringID);
+
+				await Press(world, Find<DisplayObject>(preview, "btn_close"));
+				Assert.Same(below, root.MenuStack.Top);
+			}
+			finally
+			{
+				new Database("Design/Outfits.xlsx");
+			}
+		});
 }
 }
