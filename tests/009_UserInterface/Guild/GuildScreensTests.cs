@@ -7,7 +7,6 @@ using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.Guild;
-using UserInterface.Menus.Help.Controls;
 using Xunit;
 
 namespace Tests.UserInterface.Guild

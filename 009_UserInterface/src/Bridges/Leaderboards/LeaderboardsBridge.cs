@@ -106,13 +106,15 @@ namespace UserInterface.Bridges.Leaderboards
 			{
 				if (response.Status == LeaderboardsComponent.UILeaderboardRequestResponse.RequestStatus.Success && response.Data != null)
 				{
-					object entries;
-					response.Data.TryGetValue("entries", out entries);
+					// The component answers the board's rows and the player's own under "global".
+					var board = response.Data.TryGetValue("global", out object global) ? global as Dictionary<string, object> : null;
+					object entries = null;
+					board?.TryGetValue("entries", out entries);
 					vo.Ranks = ((entries as List<object>) ?? new List<object>())
 						.Select((x, i) => CreateRank(x as Dictionary<string, object>, i, vo.DisplayScore))
 						.ToList();
 					object myEntry;
-					vo.Rank = response.Data.TryGetValue("myEntry", out myEntry) ? CreateRank(myEntry as Dictionary<string, object>, -1, vo.DisplayScore) : null;
+					vo.Rank = board != null && board.TryGetValue("myEntry", out myEntry) ? CreateRank(myEntry as Dictionary<string, object>, -1, vo.DisplayScore) : null;
 				}
 				done(response);
 			}, vo.Id, aroundMe);

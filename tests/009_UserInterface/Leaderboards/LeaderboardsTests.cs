@@ -1,0 +1,63 @@
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.OnlinePlatform;
+using UserInterface;
+using UserInterface.Components;
+using UserInterface.Controls.Social;
+using UserInterface.Menus.Leaderboards;
+using UserInterface.Menus.Leaderboards.Controls;
+using Xunit;
+
+namespace Tests.UserInterface.Leaderboards
+{
+	public class LeaderboardsTests
+	{
+		static T Field<T>(object menu, string name) => (T)menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+
+		// The hub's podiums open the game's first leaderboard of the design, ranked as the online
+		// server holds its scores, the player's own row marked; a row's tap shows its player.
+		[Fact]
+		public async Task TheLeaderboardListsThePlayersScoreAmongTheOthers()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var design = new Database("Design/Leaderboards.xlsx");
+			design.AddTable("Leaderboards", new[] { "LeaderboardId", "TabStringId", "TitleStringId" }, new[] { new object[] { "hero_levels", "menu.lb_tab_levels", "menu.lb_title_levels" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				// The client's sign-in is the player's account (the boards are read through it).
+				world.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, "ui");
+				world.Authentication.AnonymousPassword = "secret";
+				await world.Authentication.OpenAnonymousSession(CancellationToken.None);
+				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+					.OpenSession(new Credential(CredentialType.anonymous, "rival"), "secret", "device", null, null, CancellationToken.None);
+				await other.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(30, "Rival", ct: CancellationToken.None);
+				await profile.Session.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(12, profile.PlayerName, ct: CancellationToken.None);
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.Leaderboards.Leaderboards), new LeaderboardParams { LeaderboardType = LeaderboardType.Regular });
+				var screen = Assert.IsType<global::UserInterface.Menus.Leaderboards.Leaderboards>(root.MenuStack.Top);
+				var ranks = Field<ScrollableListBase>(screen, "list_ranks");
+				await UiWorld.Pump(world, () => (ranks.GetItemByDataIndex(1) as RankItem)?.ItemVO != null);
+				Assert.Equal(2, ranks.ItemCount);
+				var mine = (RankItem)ranks.GetItemByDataIndex(1);
+				Assert.Equal((2, 12), (mine.ItemVO.Rank, mine.ItemVO.Score));
+				Assert.True(mine.IsPlayer);
+				Assert.False(((RankItem)ranks.GetItemByDataIndex(0)).IsPlayer);
+
+				// A tap on a row shows that player's profile.
+				mine.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp);
+				Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Leaderboards.xlsx");
+			}
+		}
+	}
+}
