@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Game;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
@@ -72,26 +73,33 @@ namespace Tests.UserInterface.HUD
 			}
 		}
 
-		// A MOBA match's level (its gameplay in the MOBA mode, its multiplayer component): the
-		// MOBA HUD opens on the menus' layer, shows the match's start countdown as the multiplayer
-		// component counts it (the players' wait is over), and the talent the player taps in the
-		// offer the game asks for is the game's choice.
+		// A MOBA match's level as the game loads it (its gameplay in the MOBA mode, its multiplayer
+		// component), with the in-game root and the MOBA HUD pushed on it.
+		static async Task<(World world, RootAction root, MobaHUD hud)> MobaMatch(OnlineServer.Server online)
+		{
+			var (world, profile) = await UiWorld.Create(online);
+			world.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.MOBA;
+			world.LevelComponents.AddComponent<MultiplayerComponent>();
+			RootAction root = await UiWorld.Root<RootAction>(world);
+			root.MenuStack.Push(typeof(MobaHUD), null);
+			return (world, root, root.MenuStack.Top as MobaHUD);
+		}
+
+		// The MOBA HUD opens on the menus' layer, shows the match's start countdown as the
+		// multiplayer component counts it (the players' wait is over); the talent the player
+		// taps in the offer the game asks for is the game's choice; a touch on the team score
+		// shows the scoreboard until the next touch (the stand-in's controls start shown).
 		[Fact]
 		public async Task TheMobaHudShowsTheMatchsCountdownAndHandsTheTappedTalentToTheGame()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			world.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.MOBA;
-			var multiplayer = world.LevelComponents.AddComponent<MultiplayerComponent>();
-			RootAction root = await UiWorld.Root<RootAction>(world);
+			var (world, root, hud) = await MobaMatch(online);
 			try
 			{
-				root.MenuStack.Push(typeof(MobaHUD), null);
-
-				var hud = Assert.IsType<MobaHUD>(root.MenuStack.Top);
+				Assert.NotNull(hud);
 				Assert.Same(root.MenuStack.GetLayer(typeof(MobaHUD)), hud.Parent);
 				Assert.NotNull(hud.GetChildByName("tf_warning"));
-				multiplayer.BroadcastCountdownUpdate(3);
+				world.GetGlobalComponent<MultiplayerComponent>().BroadcastCountdownUpdate(3);
 				var countdown = (TextBase)((DisplayObjectContainer)hud.GetChildByName("mc_countdownHolder")).GetChildByName("tf_countdown");
 				Assert.Equal("3", countdown.Text);
 				Assert.Null(hud.GetChildByName("tf_warning"));
@@ -102,6 +110,47 @@ namespace Tests.UserInterface.HUD
 				Assert.Equal(2, offer.TalentItems.ItemCount);
 				((InteractiveObject)offer.TalentItems.GetItemByDataIndex(1)).DispatchTouchEnd(Touch());
 				Assert.Same(talents[1], await choice);
+
+				var scoreboard = ((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("mc_scoreboard");
+				var score = (InteractiveObject)((DisplayObjectContainer)scoreboard.Parent.GetChildByName("mc_score")).GetChildByName("mc_scoreBg");
+				score.DispatchTouchBegin(Touch());
+				hud.Stage.DispatchTouchEnd(Touch());
+				Assert.False(scoreboard.Visible);
+				score.DispatchTouchBegin(Touch());
+				Assert.True(scoreboard.Visible);
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
+			}
+		}
+
+		// The ping button opens the big map; a tap on the map pings that place through the game's
+		// ping component (the map shows the ping it tells back). Three pings at most in a row: the
+		// button then no longer opens the map.
+		[Fact]
+		public async Task TheMobaHudsMapPingsTheTappedPlaceThreeTimesAtMost()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, hud) = await MobaMatch(online);
+			try
+			{
+				var pings = new System.Collections.Generic.List<PingComponent.MOBAPingEventArgs>();
+				world.GetGlobalComponent<PingComponent>().MOBAPingEvent += (sender, e) => pings.Add(e);
+				var holder = (DisplayObjectContainer)hud.GetChildByName("mc_minimapInterfaceHolder");
+				var ping = (InteractiveObject)holder.GetChildByName("btn_ping");
+				var map = (MobaHUDMinimap)holder.GetChildByName("mc_miniMap");
+				for (int i = 0; i < 4; i++)
+				{
+					await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled); // a touch holds the buttons a moment
+					ping.DispatchTouchEnd(Touch());
+					Assert.Equal(i < 3, map.ScaleX == 2f);
+					var center = map.HitZone.LocalToGlobal(new Ixtarex.Engine.Vector2(map.MapWidth / 2, map.MapHeight / 2));
+					map.HitZone.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true, stagePos: center));
+					Assert.True(ping.Visible);
+				}
+				Assert.Equal(3, pings.Count);
+				Assert.All(pings, p => Assert.Equal(new Ixtarex.Engine.Vector2(0.5f, 0.5f), p.PingPosition));
 			}
 			finally
 			{

@@ -83,6 +83,7 @@ namespace UserInterface.Menus.HUD
 			this.btn_commandsRally.TouchEnd += this.CommandsRallyTouchEndHandler;
 			this.btn_commandsChat.TouchEnd += this.CommandsChatTouchEndHandler;
 			this.btn_talents.TouchBegin += this.TalentsBtnTouchEndHandler;
+			this.mc_teamScoreBg.TouchBegin += this.TeamScoreTouchBeginHandler;
 			if (GameApplication.Instance.PlatformId == PlatformId.Windows)
 			{
 				// Keyboard bindings for the team commands and talent tree exist only on Windows,
