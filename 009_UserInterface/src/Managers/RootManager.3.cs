@@ -49,6 +49,9 @@ namespace UserInterface.Managers
 				MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Debug.GearPresets			), layer_debug );
 				MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Debug.SimGacha				), layer_debug );
 				MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Debug.DanceParty			), layer_debug );
+				// The private matches' test lobby and the room it pushes (full menus, as the MOBA lobby).
+				MenuStack.RegisterMenuType( typeof( UserInterface.Menus.MOBA.FakeMobaLobby			), layer_menus );
+				MenuStack.RegisterMenuType( typeof( UserInterface.Menus.MOBA.FakeMobaRoom			), layer_menus );
 
 			}
 			#endregion

@@ -8,6 +8,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Multiplayer;
+using UserInterface.Bridges.Multiplayer.VO;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.Rewards;
@@ -207,6 +208,30 @@ namespace Tests.UserInterface.MOBA
 			{
 				new Database("Design/Champions.xlsx");
 			}
+		}
+
+		// A developer's private matches lobby opens on the menus' layer and asks the game for the
+		// lobby's rooms (none here: no lobby server); the room it pushes with the room its create
+		// or join got back leaves through its leave button, back to the lobby.
+		[Fact]
+		public async Task ADevelopersPrivateMatchLobbyOpensAndItsRoomsLeaveGoesBackToIt()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			profile.IsDeveloper = true;
+			var root = await UiWorld.Root<RootMeta>(world);
+			root.MenuStack.Push(typeof(FakeMobaLobby));
+			var lobby = Assert.IsType<FakeMobaLobby>(root.MenuStack.Top);
+			Assert.Same(root.LayerMenus, lobby.Parent);
+			Assert.Equal(0, Field<ScrollableListBase>(lobby, "list_rooms").ItemCount);
+
+			var mine = new MobaRoomVO { RoomId = "room", OwnerId = (string)root.Profile.FedId, Capacity = 10, Players = new List<PlayerVO> { new PlayerVO { FedId = (string)root.Profile.FedId } } };
+			root.MenuStack.Push(typeof(FakeMobaRoom), mine);
+			var room = Assert.IsType<FakeMobaRoom>(root.MenuStack.Top);
+			Assert.Same(mine, Field<MobaRoomVO>(room, "_roomVo"));
+			await Tap(world, room, "btn_leave");
+			Assert.Same(lobby, root.MenuStack.Top);
+			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 		}
 	}
 }
