@@ -157,5 +157,29 @@ namespace Tests.UserInterface.HUD
 				UiWorld.TakeOff(root);
 			}
 		}
+
+		// The match's end: the player's MOBA reward (as the server applies it to the profile), then
+		// the game's victory: the MOBA HUD leaves for the victory screen, which shows that reward.
+		[Fact]
+		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsReward()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, hud) = await MobaMatch(online);
+			try
+			{
+				var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
+				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 30 }, true, 15, 1, "room1", false);
+				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
+
+				var victory = Assert.IsType<global::UserInterface.Menus.ActionResult.MobaVictory>(root.MenuStack.Top);
+				await UiWorld.Pump(world, () => victory.BasicRewards != null);
+				Assert.Equal(30, victory.BasicRewards[0].Amount);
+				Assert.Null(hud.Parent);
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
+			}
+		}
 	}
 }
