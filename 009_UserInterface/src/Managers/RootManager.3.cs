@@ -84,6 +84,7 @@ namespace UserInterface.Managers
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Challenge.Challenge								), layer_menus );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.ActivityJournal.DailyQuests                     ), layer_menus );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.ActivityJournal.Achievements					), layer_menus );
+			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.Quest.Quest									), layer_menus );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.ActivityJournal.JournalGuide					), layer_menus );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.ActivityJournal.Roadmap							), layer_menus );
 			MenuStack.RegisterMenuType( typeof( UserInterface.Menus.ActivityJournal.RoadmapGoalPopUp				), layer_popUps );

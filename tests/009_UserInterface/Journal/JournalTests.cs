@@ -106,8 +106,7 @@ namespace Tests.UserInterface.Journal
 		static void QuestSheet()
 		{
 			var design = new Database("Design/Achievements.xlsx");
-			foreach (string table in new[] { "Achievements", "Weeklies", "Challenges", "Recruiter", "RoadmapTab", "RoadmapCharacters", "MilestoneTab", "Goals", "EventBingo" })
-				design.AddTable(table, new[] { "Id" }, new object[0][]);
+			design.AddTable("Achievements", new[] { "Id", "RequiredAmount", "NextTaskId" }, new[] { new object[] { "achi_win_01", 5u, "achi_win_02" }, new object[] { "achi_win_02", 10u, "" } });
 			design.AddTable("Dailies", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "Rewards" }, new[]
 			{
 				new object[] { "daily_friend", "quest.daily_friend", 1u, "#Matchers&daily_friend", "#DailyFriendRewards" },
@@ -146,6 +145,40 @@ namespace Tests.UserInterface.Journal
 				await UiWorld.Pump(world, () => root.MenuStack.Top is Rewards);
 				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
 				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Claimed);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Achievements.xlsx");
+			}
+		}
+
+		// The achievements list the first of a chain of achievements only, the next one waiting
+		// for its claim; the quest screen opens on the dailies' tab and its second tab lists them.
+		[Fact]
+		public async Task TheAchievementsListTheFirstOfAChainAndTheQuestScreensTabsShowEachCategory()
+		{
+			using var online = new OnlineServer.Server().Start();
+			QuestSheet();
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var achievements = world.GetGlobalComponent<AchievementComponent>();
+				await UiWorld.Pump(world, () => achievements.IsInit);
+				var root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(Achievements), null);
+				var list = Field<ScrollableListBase>(Assert.IsType<Achievements>(root.MenuStack.Top), "list_quests");
+				Assert.Equal(1, list.ItemCount);
+				Assert.Equal("achi_win_01", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
+
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.Quest.Quest), null);
+				var quest = Assert.IsType<global::UserInterface.Menus.Quest.Quest>(root.MenuStack.Top);
+				list = Field<ScrollableListBase>(quest, "list_quests");
+				Assert.Equal("daily_friend", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
+				quest.ListTabs.SelectedIndex = 1;
+				Assert.Equal("achi_win_01", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
+				Assert.False(Field<QuestItem>(quest, "item_completeAll").Visible);
 				UiWorld.TakeOff(root);
 			}
 			finally

@@ -1,14 +1,23 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading.Tasks;
 using Game;
+using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Components;
 using UserInterface.Menus.ActionResult;
+using UserInterface.Menus.ActionResult.Controls;
 using Xunit;
 
 namespace Tests.UserInterface.Results
 {
 	public class ResultsTests
 	{
+		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+
+		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+
 		[Fact]
 		public async Task AMobaVictoryShowsTheMatchsRewardsHeldToWhatIsLeftOfTheirWeeklyCaps()
 		{
@@ -28,6 +37,69 @@ namespace Tests.UserInterface.Results
 			Assert.Same(root.MenuStack.GetLayer(typeof(MobaVictory)), victory.Parent);
 			Assert.Equal(new[] { 50, 30, 500 }, victory.BasicRewards.ConvertAll(x => x.Amount));
 			Assert.Equal(100, won.PvPCurrency);
+		}
+
+		// A MOBA defeat shows the match's rewards, each held to what is left of its weekly cap on
+		// its row; its continue shows the MOBA progression first, then the score screen.
+		[Fact]
+		public async Task AMobaDefeatShowsItsRewardsAgainstTheirWeeklyCapsAndGoesOnToTheProgressionThenTheScore()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var moba = world.GetGlobalComponent<MOBADataComponent>();
+			foreach (string id in new[] { "Pvp", "LightDarkShard", "OutfitCurrency" })
+				moba.MobaRewardsWeeklyCap[id] = new MOBADataComponent.MobaRewardWeeklyCap { RewardAmount = 500 };
+			profile.MOBACurrencyLimits["Pvp"] = new PlayerProfileComponent.CurrencyLimit { AcquiredAmount = 450, ResetTime = DateTime.UtcNow.AddDays(3) };
+			var root = await UiWorld.Root<RootMeta>(world);
+
+			root.MenuStack.Push(typeof(MobaDefeat), new PlayerProfileComponent.MobaRewardEventArgs { RewardData = new MOBADataComponent.MobaRewardData { PvPCurrency = 100, CurrencyAmount = 30 }, EloModification = -15 });
+			var defeat = Assert.IsType<MobaDefeat>(root.MenuStack.Top);
+			defeat.OnBackKeyPress();    // the player taps through the intro
+			var rewards = Field<ListBase>(defeat, "list_rewards");
+			await UiWorld.Pump(world, () => rewards.ItemCount == 3);
+			var pvp = (VictoryRewardItem)rewards.GetItemByDataIndex(0);
+			Assert.Equal(50, pvp.CurrencyValue);
+			Assert.StartsWith("(500 / 500", ((TextBase)pvp.GetChildByName("tf_weekly")).Text);
+			Assert.Equal(-15, Field<ArenaScoreItem>(defeat, "mc_mobaScore").ScoreDifference);
+
+			Tap(defeat, "btn_continue");
+			Assert.True(Field<DisplayObject>(defeat, "mc_mobaProgression").Visible);
+			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));    // a second later (the buttons' guard against repeated taps)
+			Tap(defeat, "btn_continue");
+			Assert.IsType<MobaScore>(root.MenuStack.Top);
+			UiWorld.TakeOff(root);
+		}
+
+		static string RoundLabel(object screen, string round)
+		{
+			object item = Field<object>(screen, round);
+			return ((TextBase)item.GetType().GetProperty("ResultLabel").GetValue(item)).StringID;
+		}
+
+		// A guild war's result, pushed with its rounds: one won and one lost is a draw, each round
+		// showing its own; a war that ended meanwhile says so once the buttons show, and the next
+		// button goes back to the hub.
+		[Fact]
+		public async Task AGuildWarResultShowsEachRoundAndTellsAWarThatEndedBeforeGoingBackToTheHub()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var root = await UiWorld.Root<RootMeta>(world);
+			var result = typeof(MobaDefeat).Assembly.GetType("UserInterface.Menus.ActionResult.GuildWarResult");
+
+			root.MenuStack.Push(result, new HudComponent.ResultScreenEventArgs { GameResult = HudComponent.ResultScreenEventArgs.Result.VICTORY, MissionStatus = MissionResult.Status.Expired, GuildWarRoundResults = new List<bool> { true, false } });
+			var screen = root.MenuStack.Top;
+			Assert.IsType(result, screen);
+			Assert.Equal("guildwar.log_draw", Field<TextBase>(screen, "tf_victory").StringID);
+			Assert.Equal("guildwar.log_win", RoundLabel(screen, "mc_round1"));
+			Assert.Equal("guildwar.log_loss", RoundLabel(screen, "mc_round2"));
+
+			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(5));
+			Assert.True(Field<DisplayObject>(screen, "btn_next").Visible);
+			Assert.Equal("guildwar.error_war_ended_body", root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert.MessageStrID);
+			Tap(screen, "btn_next");
+			Assert.IsType(root.RootClass, root.MenuStack.Top);
+			UiWorld.TakeOff(root);
 		}
 	}
 }

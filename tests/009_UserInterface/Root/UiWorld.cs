@@ -42,6 +42,11 @@ namespace Tests.UserInterface
 				if (!sheet.Tables.ContainsKey(table))
 					sheet.AddTable(table, new[] { "Id" }, new object[0][]);
 			}
+			// The achievements' sheet holds each table the achievements load (no rows, unless a test gave some).
+			var achievementsDesign = Database.GetDatabase("Design/Achievements.xlsx");
+			foreach (string table in new[] { "Achievements", "Dailies", "Weeklies", "Challenges", "Recruiter", "RoadmapTab", "RoadmapCharacters", "MilestoneTab", "EventBingo" })
+				if (!achievementsDesign.Tables.ContainsKey(table))
+					achievementsDesign.AddTable(table, new[] { "Id" }, new object[0][]);
 			World world = Tests.Game.GameWorld.Create(online);
 			// The scene's UI object: the HUD's components (the UI's sounds play at it too).
 			GameObject ui = world.SceneComponents.AddGameObject("UI");

@@ -12,7 +12,7 @@ namespace Ixtarex.Engine.UI.VFX
 		// Where the effect's animation is (seconds; nothing plays here, it is kept).
 		public float Time { get; set; }
 		public string Filename => FileName;
-		// The 3D object the effect plays on; none here (no 3D scene is loaded).
+		// The 3D object the effect plays on (the manager's are blank: no effect file is loaded).
 		public GameObject GameObject { get; set; }
 		public AnimatorComponent AnimatorComponent { get; } = new AnimatorComponent();
 

@@ -49,7 +49,8 @@ namespace Ixtarex.Engine.UI.VFX
 			Stack<VFX> pool;
 			if (_released.TryGetValue(fileName, out pool) && pool.Count > 0)
 				return pool.Pop();
-			return new VFX(fileName);
+			// The effect's 3D object is a blank one (no effect file is loaded): the screens find its parts and hang it in their holders.
+			return new VFX(new GameObject(World, fileName), fileName);
 		}
 
 		public void ReleaseInstance(VFX vfx)
