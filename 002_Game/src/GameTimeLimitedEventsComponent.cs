@@ -195,6 +195,9 @@ namespace Game
 
                 // Every cached event is applied again after each sync, not only the new ones.
                 profile.CachedGameTimeLimitedEvents.ForEach(x => x.ApplyOnStart(profile));
+                // The champion events and the dungeons open as the events that run now say.
+                profile.AddAllActiveTLEChampionEvent();
+                profile.AddAllActiveTLEElementalDungeon();
             }
 
             return true;

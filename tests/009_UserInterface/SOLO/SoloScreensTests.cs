@@ -9,6 +9,9 @@ using UserInterface.Bridges.Gameplay;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.TeamLoadoutList;
+using UserInterface.Components;
+using UserInterface.Managers;
+using UserInterface.Menus.BossDungeon.Controls;
 using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Menus.SOLO.Adventure.Controls;
 using UserInterface.Menus.TeamSelection;
@@ -79,6 +82,44 @@ namespace Tests.UserInterface.SOLO
 			finally
 			{
 				new Database("Design/Champions.xlsx");
+			}
+		}
+
+		// The boss dungeon lists a row per mission of the dungeons open today (the design's 'Dungeon'
+		// levels); a locked mission's battle starts nothing, the unlocked one's opens the team selection.
+		[Fact]
+		public async Task TheBossDungeonListsTodaysDungeonAndItsUnlockedBattleGoesToTheTeamSelection()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Missions.xlsx").AddTable("Dungeon", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty" },
+				new[] { new object[] { "Boss_Dragon", "1", "Normal", "3", "Energy", "8" }, new object[] { "Boss_Dragon", "2", "Normal", "3", "Energy", "9" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				GameplayBridge.Difficulty = Difficulty.Normal;
+				// The dungeons opened for the player as the server opens a mode: the first dungeon's first mission unlocked.
+				world.IsServer = true;
+				profile.UnlockMode(LevelType.Dungeon);
+				world.IsServer = false;
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.BossDungeon.BossDungeon));
+				var screen = Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
+				var list = Field<ScrollableListBase>(screen, "list_missions");
+				Assert.Equal(2, list.ItemCount);
+				var first = (DungeonMissionItem)list.GetItemByDataIndex(0);
+				Assert.Equal(("1", 8), (first.ScenarioVO.ScenarioID, first.MissionVO.Difficulties[0].EnergyQty));
+				Tap(Field<InteractiveObject>(list.GetItemByDataIndex(1), "btn_battle"));
+				Assert.Same(screen, root.MenuStack.Top);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+				Tap(Field<InteractiveObject>(first, "btn_battle"));
+				Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				Assert.Equal((LevelType.Dungeon, "1", RootManager.MenuGameMode.DungeonBoss), (GameplayBridge.LevelType, GameplayBridge.MissionID, root.ActiveGameMode));
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Missions.xlsx");
 			}
 		}
 	}
