@@ -32,7 +32,6 @@ namespace Game
 			List<UIRoomInfo> rooms = new List<UIRoomInfo>();
 			try
 			{
-				await EnsureLobbyLogin(GameplayServerLink, ct);
 				rooms = (await GameplayServerLink.FindRooms(ct)).Select(x => new UIRoomInfo(x, World)).ToList();
 			}
 			catch (OperationCanceledException)
@@ -66,11 +65,11 @@ namespace Game
 			UIRoomInfo created = null;
 			try
 			{
-				await EnsureLobbyLogin(GameplayServerLink, ct);
 				foreach (var property in options?.GetType().GetProperties() ?? new System.Reflection.PropertyInfo[0])
 					GameplayServerLink.Settings.RoomInfo[property.Name] = property.GetValue(options);
 				GameplayServerLink.Settings.RoomUser = MakePrivateMatchUser(null);
 				await GameplayServerLink.CreateRoom(ct);
+				await EnsureLobbyLogin(GameplayServerLink, ct);
 				created = new UIRoomInfo(GameplayServerLink.Room, World);
 			}
 			catch (OperationCanceledException)
@@ -93,10 +92,10 @@ namespace Game
 			UIRoomInfo joined = null;
 			try
 			{
-				await EnsureLobbyLogin(GameplayServerLink, ct);
 				GameplayServerLink.Settings.RoomId = roomId;
 				GameplayServerLink.Settings.RoomUser = MakePrivateMatchUser(GameplayServerLink.AvailableRooms.FirstOrDefault(x => x.Id == roomId));
 				await GameplayServerLink.JoinRoom(ct);
+				await EnsureLobbyLogin(GameplayServerLink, ct);
 				joined = new UIRoomInfo(GameplayServerLink.Room, World);
 			}
 			catch (OperationCanceledException)

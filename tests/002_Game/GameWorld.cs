@@ -11,10 +11,10 @@ namespace Tests.Game
 	/// </summary>
 	static class GameWorld
 	{
-		public static World Create(OnlineServer.Server online)
+		public static World Create(OnlineServer.Server online, params string[] args)
 		{
-			// The application's world, which the game reads through GameApplication.Instance too.
-			World world = new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client" }).World;
+			// The application's world, which the game reads through GameApplication.Instance too (args: more of its command line).
+			World world = new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client" }.Concat(args).ToArray()).World;
 			new Database("Design/Combat_Data.xlsx").AddTable("Buffs", new[] { "Id", "Category" },
 				new[] { "Stun", "FreezeStun", "Sleep", "Fear", "Provoke", "Root" }.Select(id => new object[] { id, id }).ToArray());
 			world.Global.AddComponent<GameMatchmakingComponent>();

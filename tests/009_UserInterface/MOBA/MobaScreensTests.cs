@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
+using Ixtarex.OnlinePlatform;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
@@ -210,28 +212,68 @@ namespace Tests.UserInterface.MOBA
 			}
 		}
 
-		// A developer's private matches lobby opens on the menus' layer and asks the game for the
-		// lobby's rooms (none here: no lobby server); the room it pushes with the room its create
-		// or join got back leaves through its leave button, back to the lobby.
+		static int FreePort()
+		{
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		// A developer's private matches lobby lists the rooms of the client's lobby (an embedded
+		// one on loopback); its create makes the player's room and opens it, listing the player;
+		// the room's leave goes back to the lobby and leaves the room.
 		[Fact]
-		public async Task ADevelopersPrivateMatchLobbyOpensAndItsRoomsLeaveGoesBackToIt()
+		public async Task ThePrivateMatchLobbyListsTheLobbysRoomsAndItsCreateOpensThePlayersRoom()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			profile.IsDeveloper = true;
-			var root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(FakeMobaLobby));
-			var lobby = Assert.IsType<FakeMobaLobby>(root.MenuStack.Top);
-			Assert.Same(root.LayerMenus, lobby.Parent);
-			Assert.Equal(0, Field<ScrollableListBase>(lobby, "list_rooms").ItemCount);
+			var (world, profile) = await UiWorld.Create(online, "ui", "-superCredential", "game_server:local", "-superPassword", "secret",
+				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString());
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
+			try
+			{
+				// The client's gameplay link to the embedded lobby, prepared as the client does before its rooms.
+				var client = world.GetGlobalComponent<GameClientComponent>();
+				var link = new ClientLink { Id = "gameplay", Owner = client };
+				link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+				link.Settings.ServerType = "test";
+				client.GameplayServerId = "gameplay";
+				client.ConnectLink(link);
+				await client.Prepare(link, CancellationToken.None);
+				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+					.OpenSession(new Credential(CredentialType.anonymous, "other"), "secret", "device-other", null, null, CancellationToken.None);
+				string othersRoom = (await other.GetService<HttpLobby>().CreateRoom("test", new Dictionary<string, object>(), null, null, CancellationToken.None,
+					LocalAnubisManager.PublicHost, LocalAnubisManager.HttpLobby.PublicPort, true)).Value<string>("room_id");
 
-			var mine = new MobaRoomVO { RoomId = "room", OwnerId = (string)root.Profile.FedId, Capacity = 10, Players = new List<PlayerVO> { new PlayerVO { FedId = (string)root.Profile.FedId } } };
-			root.MenuStack.Push(typeof(FakeMobaRoom), mine);
-			var room = Assert.IsType<FakeMobaRoom>(root.MenuStack.Top);
-			Assert.Same(mine, Field<MobaRoomVO>(room, "_roomVo"));
-			await Tap(world, room, "btn_leave");
-			Assert.Same(lobby, root.MenuStack.Top);
-			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+				profile.IsDeveloper = true;
+				var root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(FakeMobaLobby));
+				var lobby = Assert.IsType<FakeMobaLobby>(root.MenuStack.Top);
+				Assert.Same(root.LayerMenus, lobby.Parent);
+				var rooms = Field<ScrollableListBase>(lobby, "list_rooms");
+				await UiWorld.Pump(world, () => rooms.ItemCount > 0);
+				Assert.Equal(othersRoom, Assert.IsType<FakeMobaRoomItem>(Assert.Single(rooms.GetAllDisplayItems())).RoomVo.RoomId);
+
+				await Tap(world, lobby, "btn_create");
+				await UiWorld.Pump(world, () => root.MenuStack.Top is FakeMobaRoom);
+				var room = Assert.IsType<FakeMobaRoom>(root.MenuStack.Top);
+				var players = Field<ScrollableListBase>(room, "list_players");
+				await UiWorld.Pump(world, () => players.ItemCount > 0);
+				Assert.Equal(link.Room.Id, Field<MobaRoomVO>(room, "_roomVo").RoomId);
+				Assert.Single(players.GetAllDisplayItems());
+
+				await Tap(world, room, "btn_leave");
+				Assert.Same(lobby, root.MenuStack.Top);
+				await UiWorld.Pump(world, () => link.Settings.RoomId == null);
+				Assert.Null(link.Settings.RoomId);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				world.Destroy();
+			}
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Tests.UserInterface
 	/// </summary>
 	static class UiWorld
 	{
-		public static async Task<(World world, PlayerProfileComponent profile)> Create(OnlineServer.Server online, string name = "ui")
+		public static async Task<(World world, PlayerProfileComponent profile)> Create(OnlineServer.Server online, string name = "ui", params string[] args)
 		{
 			// The summons' design sheet (its rows are the design's: none here, unless a test set some first).
 			var gachaDesign = Database.GetDatabase("Design/Gacha.xlsx") ?? new Database("Design/Gacha.xlsx");
@@ -47,7 +47,7 @@ namespace Tests.UserInterface
 			foreach (string table in new[] { "Achievements", "Dailies", "Weeklies", "Challenges", "Recruiter", "RoadmapTab", "RoadmapCharacters", "MilestoneTab", "EventBingo" })
 				if (!achievementsDesign.Tables.ContainsKey(table))
 					achievementsDesign.AddTable(table, new[] { "Id" }, new object[0][]);
-			World world = Tests.Game.GameWorld.Create(online);
+			World world = Tests.Game.GameWorld.Create(online, args);
 			// The scene's UI object: the HUD's components (the UI's sounds play at it too).
 			GameObject ui = world.SceneComponents.AddGameObject("UI");
 			ui.AddComponent<HudComponent>();
