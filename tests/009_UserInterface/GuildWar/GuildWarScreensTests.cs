@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading.Tasks;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.HUD;
 using UserInterface.Menus.MOBA;
@@ -10,6 +14,8 @@ namespace Tests.UserInterface.GuildWar
 {
 	public class GuildWarScreensTests
 	{
+		static T Field<T>(object menu, string name) => (T)menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+
 		// The guild war's hub opened by a player whom the clan component holds in no guild tells them
 		// so, and their answer takes them back to the hub (the metagame root's screen).
 		[Fact]
@@ -29,6 +35,40 @@ namespace Tests.UserInterface.GuildWar
 			alert.ButtonConfirm.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			Assert.IsType<SocialHub>(root.MenuStack.Top);
 			root.Stage.RemoveChild(root);
+		}
+
+		// A guardian's skill, pushed with the id and level the guardians' screen gives, shows the
+		// design's skill with its skill-ups, those above its level dimmed; the close button pops it.
+		[Fact]
+		public async Task AGuardiansSkillShowsItsDesignSkillUpsAndCloses()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var skills = new Database("Design/Skills_Data.xlsx");
+			skills.AddTable("Skills", new[] { "SkillID", "LocId", "DescriptionLocId", "SkillUpTable" }, new[] { new object[] { "guardian_shield", "skills.guardian_shield", "skills.guardian_shield_desc", "GuardianShieldUps" } });
+			skills.AddTable("GuardianShieldUps", new[] { "SkillUpLevel", "StringID", "BonusValue_flat" }, new[] { new object[] { 1, "skills.bonus_shield", 10f }, new object[] { 2, "skills.bonus_shield", 20f } });
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "guildwarguardian_neutral", "guildwarguardian", "Neutral" } });
+			try
+			{
+				var (world, _) = await UiWorld.Create(online);
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				var popup = typeof(RootMeta).Assembly.GetType("UserInterface.Menus.GuildWar.GuardianSkillDetailsPopup");
+				root.MenuStack.Push(popup, new Dictionary<string, object> { { "id", "guardian_shield" }, { "level", 1 } });
+				var shown = root.MenuStack.Top;
+				Assert.IsType(popup, shown);
+				Assert.Equal("skills.guardian_shield", Field<TextBase>(shown, "tf_skillName").StringID);
+				var ups = Field<ListBase>(shown, "list_skillUp");
+				Assert.Equal(2, ups.ItemCount);
+				Assert.Equal((1f, 0.5f), (ups.GetItemByDataIndex(0).Alpha, ups.GetItemByDataIndex(1).Alpha));
+
+				Field<InteractiveObject>(shown, "btn_close").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.NotSame(shown, root.MenuStack.Top);
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Skills_Data.xlsx");
+				new Database("Design/Champions.xlsx");
+			}
 		}
 	}
 }
