@@ -117,7 +117,7 @@ namespace Tests.UserInterface.Journal
 		}
 
 		// The daily quests list the player's daily, done once the player adds a friend, apart from
-		// the "complete all" row; its claim gives the reward and shows it.
+		// the "complete all" row; its claim gives the reward and shows it, and the row is claimed.
 		[Fact]
 		public async Task TheDailyQuestsListThePlayersDoneDailyAndItsClaimGivesItsReward()
 		{
@@ -145,6 +145,9 @@ namespace Tests.UserInterface.Journal
 				await UiWorld.Pump(world, () => root.MenuStack.Top is Rewards);
 				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
 				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Claimed);
+				quest = (QuestItem)list.GetItemByDataIndex(0);
+				Assert.True(quest.ItemVO.IsClaimed);    // read again: claimed, no claim button any more
+				Assert.False(Field<DisplayObject>(quest, "btn_claim").Visible);
 				UiWorld.TakeOff(root);
 			}
 			finally

@@ -21,7 +21,8 @@ namespace UserInterface.Bridges.Quest
 		public delegate void QuestEventHandler(object sender, QuestEventArgs args);
 
 		/// <summary>
-		/// The categories by index; the first four follow QuestCategory.
+		/// The categories by index; the first four follow QuestCategory, the bingo's tasks are 4
+		/// (the bingo's grid reads them there).
 		/// </summary>
 		public enum QuestType : int
 		{
@@ -29,6 +30,7 @@ namespace UserInterface.Bridges.Quest
 			Achievement = QuestCategory.Achievement,
 			Recruitment = QuestCategory.Recruitment,
 			Roadmap = QuestCategory.Goal,
+			EventBingo,
 			Weekly,
 			Guild,
 		}
@@ -39,6 +41,7 @@ namespace UserInterface.Bridges.Quest
 			{ QuestType.Achievement, AchievementType.Achievement },
 			{ QuestType.Recruitment, AchievementType.RecruitmentMission },
 			{ QuestType.Roadmap, AchievementType.Goal },
+			{ QuestType.EventBingo, AchievementType.EventBingo },
 			{ QuestType.Weekly, AchievementType.Weekly },
 		};
 
@@ -108,6 +111,7 @@ namespace UserInterface.Bridges.Quest
 					case QuestType.Achievement: list = achievements.GetActiveAchievementList(); break;
 					case QuestType.Recruitment: list = achievements.GetActiveRecruitmentMissionList(); break;
 					case QuestType.Roadmap: list = achievements.GetActiveGoalList(); break;
+					case QuestType.EventBingo: list = achievements.GetActiveEventBingoList(); break;
 					case QuestType.Weekly: list = achievements.GetActiveWeeklyList(); break;
 				}
 			}
