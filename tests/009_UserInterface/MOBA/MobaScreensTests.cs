@@ -171,43 +171,41 @@ namespace Tests.UserInterface.MOBA
 			}
 		}
 
-		// The lobby's custom match button queues a custom MOBA match; the custom lobby that the
-		// search ends in opens over the lobby with the player as its host (add bots and battle
-		// shown); its chat button opens the chat.
+		// The lobby's custom match button searches the client's lobby (an embedded one on
+		// loopback) for a custom MOBA match; the custom lobby that the search ends in opens over
+		// the lobby with the player as its host (add bots and battle shown); its add bot button
+		// puts a bot in the other team of the lobby's room.
 		[Fact]
-		public async Task TheCustomMatchButtonLeadsToTheCustomLobbyWhoseChatButtonOpensTheChat()
+		public async Task TheCustomMatchButtonLeadsToTheCustomLobbyWhoseAddBotFillsTheOtherTeam()
 		{
 			using var online = new OnlineServer.Server().Start();
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			var (world, profile, link) = await LobbyWorld(online);
 			try
 			{
-				var (world, root) = await Meta(online);
-				// The level's client has its gameplay server's link, as the scene gives it.
+				var root = await UiWorld.Root<RootMeta>(world);
 				var client = world.GetGlobalComponent<GameClientComponent>();
-				client.GameplayServerId = "gameplay";
-				client.ConnectLink(new ClientLink { Id = "gameplay", Owner = client });
 				root.MenuStack.Push(typeof(MobaModeSelection));
 				await Tap(world, root.MenuStack.Top, "btn_moba");
 				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
 				await Tap(world, lobby, "btn_custom");
 				Assert.Equal(LobbyType.MobaCustom, client.CurrentLobbyType);
 
-				// The search's poll of the custom match's room.
-				var matchmaking = world.GetGlobalComponent<GameMatchmakingComponent>();
-				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch;
-				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby;
+				await UiWorld.Pump(world, () => root.MenuStack.Top is MobaCustomLobby, 400);
 				var custom = Assert.IsType<MobaCustomLobby>(root.MenuStack.Top);
 				Assert.Same(root.LayerMenus, custom.Parent);
 				Assert.Same(lobby, root.MenuStack.GetMenuByType(typeof(MobaLobby)));
 				Assert.True(Field<DisplayObject>(custom, "btn_battle").Visible);
 				Assert.True(Field<DisplayObject>(custom, "btn_addBotTeamB").Visible);
 
-				await Tap(world, custom, "btn_chat");
-				Assert.IsType<global::UserInterface.Menus.Chat.Chat>(root.MenuStack.Top);
+				await Tap(world, custom, "btn_addBotTeamB");
+				await UiWorld.Pump(world, () => client.GetPlayerCountInTeam("Enemy", link.Room, true) > 0);
+				Assert.Equal(1, client.GetPlayerCountInTeam("Enemy", link.Room, true));
 				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 			}
 			finally
 			{
+				world.Destroy();
 				new Database("Design/Champions.xlsx");
 			}
 		}
@@ -221,6 +219,28 @@ namespace Tests.UserInterface.MOBA
 			return port;
 		}
 
+		// A client world whose gameplay link goes to an embedded lobby on loopback, prepared as the
+		// client does before its rooms (the caller destroys the world: that stops the lobby).
+		static async Task<(World, PlayerProfileComponent, ClientLink)> LobbyWorld(OnlineServer.Server online)
+		{
+			var (world, profile) = await UiWorld.Create(online, "ui", "-superCredential", "game_server:local", "-superPassword", "secret",
+				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString());
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
+			var client = world.GetGlobalComponent<GameClientComponent>();
+			var link = new ClientLink { Id = "gameplay", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			link.Settings.ServerType = "test";
+			link.Settings.Automatcher = "dev";
+			client.GameplayServerId = "gameplay";
+			client.ConnectLink(link);
+			// The client's current link (its transaction server's in the game, whose connection the search asks first:
+			// none here, so the lobby's matchmaker answers).
+			typeof(ClientComponent).GetProperty("CurrentClientLink").SetValue(client, link);
+			await client.Prepare(link, CancellationToken.None);
+			return (world, profile, link);
+		}
+
 		// A developer's private matches lobby lists the rooms of the client's lobby (an embedded
 		// one on loopback); its create makes the player's room and opens it, listing the player;
 		// the room's leave goes back to the lobby and leaves the room.
@@ -228,20 +248,9 @@ namespace Tests.UserInterface.MOBA
 		public async Task ThePrivateMatchLobbyListsTheLobbysRoomsAndItsCreateOpensThePlayersRoom()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online, "ui", "-superCredential", "game_server:local", "-superPassword", "secret",
-				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString());
-			LocalAnubisManager.SuperCredential = "game_server:local";
-			LocalAnubisManager.SuperPassword = "secret";
+			var (world, profile, link) = await LobbyWorld(online);
 			try
 			{
-				// The client's gameplay link to the embedded lobby, prepared as the client does before its rooms.
-				var client = world.GetGlobalComponent<GameClientComponent>();
-				var link = new ClientLink { Id = "gameplay", Owner = client };
-				link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
-				link.Settings.ServerType = "test";
-				client.GameplayServerId = "gameplay";
-				client.ConnectLink(link);
-				await client.Prepare(link, CancellationToken.None);
 				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
 					.OpenSession(new Credential(CredentialType.anonymous, "other"), "secret", "device-other", null, null, CancellationToken.None);
 				string othersRoom = (await other.GetService<HttpLobby>().CreateRoom("test", new Dictionary<string, object>(), null, null, CancellationToken.None,

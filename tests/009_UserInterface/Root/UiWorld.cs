@@ -127,6 +127,9 @@ namespace Tests.UserInterface
 		{
 			for (int i = 0; i < frames && !until(); i++)
 			{
+				// A frame of the main loop: the application's context (the game's polling loops go on there), then its world.
+				if (GameApplication.Instance?.World == world)
+					GameApplication.Instance.Context.Run();
 				world.Update();
 				await Task.Delay(5);
 			}
