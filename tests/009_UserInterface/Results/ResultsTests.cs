@@ -101,5 +101,32 @@ namespace Tests.UserInterface.Results
 			Assert.IsType(root.RootClass, root.MenuStack.Top);
 			UiWorld.TakeOff(root);
 		}
+
+		// A guild war level's HUD leaves for the guild war's result with its own result's arguments:
+		// rounds it was not told of count as lost.
+		[Fact]
+		public async Task AGuildWarLevelsHudLeavesForTheGuildWarResultWithItsResult()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var root = await UiWorld.Root<RootAction>(world);
+			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.GuildWar;
+			try
+			{
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Fail, false);
+				world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(5));
+
+				var screen = root.MenuStack.Top;
+				Assert.Equal("UserInterface.Menus.ActionResult.GuildWarResult", screen.GetType().FullName);
+				Assert.Equal("menu.endscenario_defeat", Field<TextBase>(screen, "tf_victory").StringID);
+				Assert.Equal("guildwar.log_loss", RoundLabel(screen, "mc_round2"));
+			}
+			finally
+			{
+				global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = default(LevelType);
+				UiWorld.TakeOff(root);
+			}
+		}
 	}
 }

@@ -539,8 +539,9 @@ namespace UserInterface.Menus.HUD
             Managers.RootManager rootManager = Root;
             MenuStack.Pop();
 
-            // Boss rush gets the raw event args. The tutorial's cancelled status shows an alert
-            // instead of a screen. Every other level gets the built result parameters.
+            // Boss rush and guild war (its result reads the rounds) get the raw event args. The
+            // tutorial's cancelled status shows an alert instead of a screen. Every other level gets
+            // the built result parameters.
             if (param != null && param is HudComponent.ResultScreenEventArgs)
             {
                 Menus.ActionResult.ResultScreenParams resultParams = 
@@ -554,7 +555,7 @@ namespace UserInterface.Menus.HUD
                 if (levelType != LevelType.TUTORIAL)
                     resultParams.EndTime = this.tf_timer.Timer;
 
-                if (levelType == LevelType.BOSS_RUSH)
+                if (levelType == LevelType.BOSS_RUSH || levelType == LevelType.GuildWar)
                 {
                     rootManager.MenuStack.Push(menu, param as HudComponent.ResultScreenEventArgs);
                 }
