@@ -52,6 +52,8 @@ namespace Game
                     }
                     else
                     {
+                        // The price is paid, so the request succeeds; the roll's outcome is PowerUpSuccessed.
+                        response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
                         float procentWin = metaComponent.GetGearPowerUpChance(selectedPowUpGear.Level);
                         // The boosted rate applies only to a developer profile outside PTRU with
                         // the debug flag set; it forces every roll to succeed.
@@ -73,8 +75,7 @@ namespace Game
                         // A roll in [0, 1) below the chance succeeds; with a chance of 0.25, rolls
                         // 0.0 to 0.2499 succeed, so about one try in four.
                         response.PowerUpSuccessed = GachaRandom.NonDeterministic.NextFloatInRange(0, 1.0f) < procentWin;
-                        // On a failed roll nothing is saved and Status stays Failure, even though
-                        // currency was spent above.
+                        // On a failed roll nothing is saved, even though currency was spent above.
                         if(response.PowerUpSuccessed)
                         {
                             response.SubStats = LevelUpGear(selectedPowUpGear);

@@ -8,6 +8,7 @@ using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.Engine;
 using UserInterface;
+using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
@@ -267,6 +268,11 @@ namespace Tests.UserInterface.Inventory
 				await Press(world, Find<DisplayObject>(powerUp, "btn_upgrade"));
 				await UiWorld.Pump(world, () => gear.Level == 1);
 				Assert.Equal((1, soft), (gear.Level, profile.GetCurrencyAmount("Soft")));
+				// The effect's success clip ends the run: the notifications it held back come again.
+				var locks = root.GetBridge<NotificationBridge>().NotificationLocks;
+				await UiWorld.Pump(world, () => !locks.Contains(nameof(GearPowerUp)));
+				Assert.DoesNotContain(nameof(GearPowerUp), locks);
+				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert);
 			}
 			finally
 			{

@@ -1,5 +1,5 @@
 // Stand-in for the engine's UI visual effects: a 3D effect shown in the display list. Nothing is
-// rendered; it keeps the file it was made from and its settings.
+// rendered; it keeps the file it was made from and its settings, and its animator plays on each frame.
 using Ixtarex.Engine.UI.Flash.Display;
 
 namespace Ixtarex.Engine.UI.VFX
@@ -19,6 +19,13 @@ namespace Ixtarex.Engine.UI.VFX
 		public VFX(string fileName)
 		{
 			FileName = fileName;
+			NeedsAdvance = true;
+		}
+
+		public override void Advance(ref System.TimeSpan dt)
+		{
+			base.Advance(ref dt);
+			AnimatorComponent.Advance();
 		}
 
 		// An effect on a 3D object already loaded from its file.
