@@ -28,10 +28,6 @@ namespace Tests.UserInterface.Leaderboards
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				// The client's sign-in is the player's account (the boards are read through it).
-				world.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, "ui");
-				world.Authentication.AnonymousPassword = "secret";
-				await world.Authentication.OpenAnonymousSession(CancellationToken.None);
 				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
 					.OpenSession(new Credential(CredentialType.anonymous, "rival"), "secret", "device", null, null, CancellationToken.None);
 				await other.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(30, "Rival", ct: CancellationToken.None);

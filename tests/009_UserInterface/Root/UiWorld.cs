@@ -60,8 +60,11 @@ namespace Tests.UserInterface
 			world.GetGameDatabase();
 			world.IsServer = true;
 			world.GetGlobalComponent<GameServerComponent>();
-			var session = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
-				.OpenSession(new Credential(CredentialType.anonymous, name), "secret", "device", null, null, CancellationToken.None);
+			// The client's sign-in, as the login makes it: the world's authentication holds the player's session.
+			world.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, name);
+			world.Authentication.AnonymousPassword = "secret";
+			await world.Authentication.OpenAnonymousSession(CancellationToken.None);
+			var session = world.Authentication.Session;
 			var profile = (await world.Profile.LoadPlayerProfile(session, CancellationToken.None)).GetComponent<PlayerProfileComponent>();
 			// What the server's handshake does with a player's profile once it is loaded.
 			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
