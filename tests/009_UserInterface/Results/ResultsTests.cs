@@ -128,5 +128,35 @@ namespace Tests.UserInterface.Results
 				UiWorld.TakeOff(root);
 			}
 		}
+
+		// A won dungeon's HUD leaves for the victory with the level's time; on the hub's root (a
+		// developer's level beaten from the team selection) its main menu goes back to the hub.
+		[Fact]
+		public async Task AWonLevelsHudLeavesForTheVictoryWithTheLevelsTimeAndItsMainMenuGoesBackToTheHub()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var root = await UiWorld.Root<RootAction>(world);
+			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.Dungeon;
+			try
+			{
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
+				ui.Update(TimeSpan.FromSeconds(75));    // the level's fight
+				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
+				ui.Update(TimeSpan.FromSeconds(5));
+				Assert.Equal("1m 15s", Field<TextBase>(Assert.IsType<Victory>(root.MenuStack.Top), "tf_endTime").Text);
+			}
+			finally
+			{
+				global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = default(LevelType);
+			}
+
+			var meta = await UiWorld.Root<RootMeta>(world);
+			meta.MenuStack.Push(typeof(Victory));
+			Tap(meta.MenuStack.Top, "btn_mainMenu");
+			Assert.IsType(meta.RootClass, meta.MenuStack.Top);
+			UiWorld.TakeOff(meta);
+		}
 	}
 }
