@@ -10,6 +10,7 @@ using UserInterface.Menus.Tower;
 using UserInterface.Menus.Quest.Controls;
 using UserInterface.Controls.Rewards;
 using Game;
+using UserInterface.Menus.Challenge.Controls;
 using Xunit;
 
 namespace Tests.UserInterface.Journal
@@ -114,6 +115,12 @@ namespace Tests.UserInterface.Journal
 			});
 			design.AddTable("Matchers", new[] { "__id__", "__type__", "String" }, new[] { new object[] { "daily_friend", "GenericAchievement", "ADD_FRIEND" }, new object[] { "daily_all", "CompleteAllAchievement", null } });
 			design.AddTable("DailyFriendRewards", new[] { "Id", "Amount" }, new[] { new object[] { "Soft", 50 } });
+			design.AddTable("Challenges", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "Rewards" }, new[]
+			{
+				new object[] { "challenge_01", "challenge.friend", 1u, "#ChallengeMatchers&challenge_friend", "#DailyFriendRewards" },
+				new object[] { "challenge_02", "challenge.pin", 1u, "#ChallengeMatchers&challenge_pin", "#DailyFriendRewards" },
+			});
+			design.AddTable("ChallengeMatchers", new[] { "__id__", "__type__", "String" }, new[] { new object[] { "challenge_friend", "GenericAchievement", "ADD_FRIEND" }, new object[] { "challenge_pin", "GenericAchievement", "PIN_FRIEND" } });
 		}
 
 		// The daily quests list the player's daily, done once the player adds a friend, apart from
@@ -182,6 +189,45 @@ namespace Tests.UserInterface.Journal
 				quest.ListTabs.SelectedIndex = 1;
 				Assert.Equal("achi_win_01", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
 				Assert.False(Field<QuestItem>(quest, "item_completeAll").Visible);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Achievements.xlsx");
+			}
+		}
+
+		// The challenges screen shows a card per design challenge with the player's progress: the
+		// one done (by adding a friend) to claim, whose claim gives its reward, the next one ready.
+		[Fact]
+		public async Task TheChallengesShowTheDoneOneToClaimAndTheNextReady()
+		{
+			using var online = new OnlineServer.Server().Start();
+			QuestSheet();
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var achievements = world.GetGlobalComponent<AchievementComponent>();
+				await UiWorld.Pump(world, () => achievements.IsInit);
+				await UiWorld.Pump(world, () => false, 1);
+				profile.InvokeGenericAchievement("ADD_FRIEND");
+				var root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.Challenge.Challenge), null);
+				var list = Field<ScrollableListBase>(root.MenuStack.Top, "list_challenges");
+				Assert.Equal(2, list.ItemCount);
+				var done = (ChallengeItem)list.GetItemByDataIndex(0);
+				var next = (ChallengeItem)list.GetItemByDataIndex(1);
+				Assert.True(done.ButtonClaim.Visible);
+				Assert.False(done.ButtonStart.Visible);
+				Assert.True(next.ButtonStart.Visible);
+
+				int soft = profile.GetCurrencyAmount("Soft");
+				done.ButtonClaim.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(System.TimeSpan.FromSeconds(1));
+				await UiWorld.Pump(world, () => done.ItemVO.IsClaimed);
+				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
+				Assert.False(done.ButtonClaim.Visible);
 				UiWorld.TakeOff(root);
 			}
 			finally

@@ -16,8 +16,6 @@ namespace UserInterface.Bridges.Challenge
 	/// </summary>
 	public class ChallengeBridge : Bridge
 	{
-		private List<AchievementData> _rawData;
-
 		private List<ChallengeItemVO> _challenges = new List<ChallengeItemVO>();
 
 		public bool IsInit { get; private set; }
@@ -28,16 +26,33 @@ namespace UserInterface.Bridges.Challenge
 
 		public void InitRawData(Action callback)
 		{
-			_rawData = Stage.World.GetGlobalComponent<AchievementComponent>()?.GetAchievementList(AchievementType.Challenge);
-			IsInit = _rawData != null;
+			IsInit = Stage.World.GetGlobalComponent<AchievementComponent>()?.IsInit == true;
 			ParseRawData();
 			callback?.Invoke();
 		}
 
+		/// <summary>
+		/// The challenges in the design's order with the states the player's profile holds; the
+		/// current one (the first neither completed nor claimed) is ready, in progress once it
+		/// counts.
+		/// </summary>
 		public void ParseRawData()
 		{
 			InventoryBridge inventory = Root.GetBridge<InventoryBridge>();
-			_challenges = (_rawData ?? new List<AchievementData>()).Select(x => new ChallengeItemVO(x, inventory)).ToList();
+			AchievementComponent achievements = Stage?.World.GetGlobalComponent<AchievementComponent>();
+			List<AchievementData> challenges = achievements != null && achievements.IsInit ? achievements.GetActiveChallengeList() : new List<AchievementData>();
+			AchievementData current = challenges.FirstOrDefault(x => x.Active);
+			_challenges = challenges.Select((x, i) => new ChallengeItemVO(x, inventory) { Index = i, ChapterId = x.Chapter, IsReady = x == current, IsInProgress = x == current && x.progression > 0 }).ToList();
+		}
+
+		public int GetChallengeCount()
+		{
+			return _challenges.Count;
+		}
+
+		public ChallengeItemVO GetChallenge(int index)
+		{
+			return _challenges.ElementAtOrDefault(index);
 		}
 
 		/// <summary>
