@@ -269,7 +269,7 @@ namespace Tests.UserInterface.MOBA
 				await UiWorld.Pump(world, () => root.MenuStack.Top is FakeMobaRoom);
 				var room = Assert.IsType<FakeMobaRoom>(root.MenuStack.Top);
 				var players = Field<ScrollableListBase>(room, "list_players");
-				await UiWorld.Pump(world, () => players.ItemCount > 0);
+				await UiWorld.Pump(world, () => link.Room != null && players.ItemCount > 0, 2000);
 				Assert.Equal(link.Room.Id, Field<MobaRoomVO>(room, "_roomVo").RoomId);
 				Assert.Single(players.GetAllDisplayItems());
 
