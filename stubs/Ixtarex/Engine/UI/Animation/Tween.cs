@@ -32,7 +32,7 @@ namespace Ixtarex.Engine.UI.Animation
 		public Action<Tween> Completed { get; set; }
 		public Action<Tween> Updated { get; set; }
 
-		public static IEnumerable<Tween> Running => running.ToArray();
+		public static IEnumerable<Tween> Running => Snapshot();
 
 		public Tween(object target, float duration)
 		{
@@ -72,9 +72,17 @@ namespace Ixtarex.Engine.UI.Animation
 			return prop;
 		}
 
+		// The running list under its lock: tweens start from the UI's tasks as well as its frames.
+		private static Tween[] Snapshot()
+		{
+			lock (running)
+				return running.ToArray();
+		}
+
 		public Tween Start()
 		{
-			running.Add(this);
+			lock (running)
+				running.Add(this);
 			if (Duration == 0 && Delay == 0)
 				Advance(0);
 			return this;
@@ -146,20 +154,21 @@ namespace Ixtarex.Engine.UI.Animation
 		public void Kill()
 		{
 			IsKilled = true;
-			running.Remove(this);
+			lock (running)
+				running.Remove(this);
 		}
 
 		/// <summary>Kills every running tween.</summary>
 		public static void KillAll()
 		{
-			foreach (Tween tween in running.ToArray())
+			foreach (Tween tween in Snapshot())
 				tween.Kill();
 		}
 
 		/// <summary>Advances every running tween by the elapsed milliseconds (one frame).</summary>
 		public static void UpdateAll(float elapsedMilliseconds)
 		{
-			foreach (Tween tween in running.ToArray())
+			foreach (Tween tween in Snapshot())
 				if (!tween.IsKilled)
 					tween.Advance(elapsedMilliseconds);
 		}
