@@ -40,7 +40,8 @@ namespace Tests.UserInterface.Results
 		}
 
 		// A MOBA defeat shows the match's rewards, each held to what is left of its weekly cap on
-		// its row; its continue shows the MOBA progression first, then the score screen.
+		// its row; its continue shows the MOBA progression first, then the score screen, whose
+		// continue goes back to the hub.
 		[Fact]
 		public async Task AMobaDefeatShowsItsRewardsAgainstTheirWeeklyCapsAndGoesOnToTheProgressionThenTheScore()
 		{
@@ -66,7 +67,11 @@ namespace Tests.UserInterface.Results
 			Assert.True(Field<DisplayObject>(defeat, "mc_mobaProgression").Visible);
 			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));    // a second later (the buttons' guard against repeated taps)
 			Tap(defeat, "btn_continue");
-			Assert.IsType<MobaScore>(root.MenuStack.Top);
+			var score = Assert.IsType<MobaScore>(root.MenuStack.Top);
+			Assert.Equal("menu.endscenario_defeat", Field<TextBase>(score, "tf_title").StringID);
+			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));
+			Tap(score, "btn_continue");
+			Assert.IsType(root.RootClass, root.MenuStack.Top);
 			UiWorld.TakeOff(root);
 		}
 

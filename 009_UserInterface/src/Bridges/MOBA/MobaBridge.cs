@@ -1122,6 +1122,7 @@ namespace UserInterface.Bridges.MOBA
                                 // is the player's own; every other player goes red.
                                 if (pc.Character.IsPlayer || pc.Faction.IsPlayerFaction)
                                 {
+                                    record.IsBlueTeam = true;
                                     blueScore += pc.Kills;
                                     mobaResultVo.PlayerRecordsBlue.Add(record);
                                 }
