@@ -17,7 +17,8 @@ namespace Ixtarex.Util
 		}
 
 		/// <summary>
-		/// Fields first, then properties that are not indexers.
+		/// Fields first, then properties that are not indexers. A property inherited from a base
+		/// class is taken as its declaring class has it, so a private setter there stays settable.
 		/// </summary>
 		public static IEnumerable<FieldOrPropertyInfo> GetFieldsOrProperties(this Type type, BindingFlags flags)
 		{
@@ -29,7 +30,8 @@ namespace Ixtarex.Util
 			{
 				if (property.GetIndexParameters().Length == 0)
 				{
-					yield return new FieldOrPropertyInfo(property);
+					PropertyInfo declared = property.DeclaringType != type ? property.DeclaringType.GetProperty(property.Name, flags | BindingFlags.DeclaredOnly) : null;
+					yield return new FieldOrPropertyInfo(declared ?? property);
 				}
 			}
 		}

@@ -133,8 +133,6 @@ namespace Tests.UserInterface.Journal
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				var achievements = world.GetGlobalComponent<AchievementComponent>();
-				await UiWorld.Pump(world, () => achievements.IsInit);
 				await UiWorld.Pump(world, () => false, 1);    // the matchers take their quests at the next frame
 				profile.InvokeGenericAchievement("ADD_FRIEND");
 				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Completed);
@@ -173,8 +171,6 @@ namespace Tests.UserInterface.Journal
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				var achievements = world.GetGlobalComponent<AchievementComponent>();
-				await UiWorld.Pump(world, () => achievements.IsInit);
 				var root = await UiWorld.Root<RootMeta>(world);
 
 				root.MenuStack.Push(typeof(Achievements), null);
@@ -207,8 +203,6 @@ namespace Tests.UserInterface.Journal
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				var achievements = world.GetGlobalComponent<AchievementComponent>();
-				await UiWorld.Pump(world, () => achievements.IsInit);
 				await UiWorld.Pump(world, () => false, 1);
 				profile.InvokeGenericAchievement("ADD_FRIEND");
 				var root = await UiWorld.Root<RootMeta>(world);
@@ -228,6 +222,39 @@ namespace Tests.UserInterface.Journal
 				await UiWorld.Pump(world, () => done.ItemVO.IsClaimed);
 				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
 				Assert.False(done.ButtonClaim.Visible);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Achievements.xlsx");
+			}
+		}
+
+		// The roadmap shows a tab per design roadmap and a card per milestone of the selected
+		// one; a milestone's card opens its goals' pop-up.
+		[Fact]
+		public async Task TheRoadmapShowsTheMilestonesOfItsPhaseAndAMilestoneOpensItsGoals()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var design = new Database("Design/Achievements.xlsx");
+			design.AddTable("RoadmapTab", new[] { "Id", "Enabled", "StringIdTitle", "ImgPath", "MilestoneTabs" }, new[] { new object[] { "road_1", true, "roadmap.road_1", "roadmap/road_1.png", "ms_1,ms_2" } });
+			design.AddTable("MilestoneTab", new[] { "Id", "StringIdTitle", "ImgPath", "Goals" }, new[] { new object[] { "ms_1", "roadmap.ms_1", "roadmap/ms_1.png", "goal_1" }, new object[] { "ms_2", "roadmap.ms_2", "roadmap/ms_2.png", "goal_1" } });
+			design.AddTable("Goals", new[] { "Id", "StringIdDesc", "RequiredAmount" }, new[] { new object[] { "goal_1", "goal.one", 1u } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				Assert.True(profile.AchievementSection.Goals.ContainsKey("goal_1"));    // the design goal is the player's
+				var root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(Roadmap), null);
+				var roadmap = Assert.IsType<Roadmap>(root.MenuStack.Top);
+				Assert.Equal(1, Field<ScrollableListBase>(roadmap, "list_phases").ItemCount);
+				var milestones = Field<ScrollableListBase>(roadmap, "list_milestones");
+				Assert.Equal(2, milestones.ItemCount);
+				var second = milestones.GetItemByDataIndex(1);
+				Assert.Equal("roadmap.ms_2", Field<TextBase>(second, "tf_title").StringID);
+				((InteractiveObject)second).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.IsType<RoadmapGoalPopUp>(root.MenuStack.Top);
 				UiWorld.TakeOff(root);
 			}
 			finally

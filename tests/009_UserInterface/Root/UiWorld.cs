@@ -65,12 +65,20 @@ namespace Tests.UserInterface
 			world.Authentication.AnonymousPassword = "secret";
 			await world.Authentication.OpenAnonymousSession(CancellationToken.None);
 			var session = world.Authentication.Session;
-			var profile = (await world.Profile.LoadPlayerProfile(session, CancellationToken.None)).GetComponent<PlayerProfileComponent>();
+			// The profile loads on the world's frames, as the server's handshake loads it in the main loop (the
+			// achievements it starts go on there too, not on other threads beside the frames).
+			Task<GameObject> loading;
+			using (world.Context.Scope())
+				loading = world.Profile.LoadPlayerProfile(session, CancellationToken.None);
+			await Pump(world, () => loading.IsCompleted, 2000);
+			var profile = (await loading).GetComponent<PlayerProfileComponent>();
 			// What the server's handshake does with a player's profile once it is loaded.
 			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
-			profile.OnInit();
+			using (world.Context.Scope())
+				profile.OnInit();
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
-				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized), 2000);
+				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized)
+				&& world.GetGlobalComponent<AchievementComponent>().IsInit, 2000);
 			world.IsServer = false;
 			// The menus' level, with its Flash stage, as the game loads it after the login, with its 3D menu rooms
 			// (their camera and spawn positions), which the root's animation bridge finds when it is made.
