@@ -231,7 +231,7 @@ namespace Tests.UserInterface.Journal
 		}
 
 		// The roadmap shows a tab per design roadmap and a card per milestone of the selected
-		// one; a milestone's card opens its goals' pop-up.
+		// one; a milestone's card opens its goals' pop-up, with the player's current goal to start.
 		[Fact]
 		public async Task TheRoadmapShowsTheMilestonesOfItsPhaseAndAMilestoneOpensItsGoals()
 		{
@@ -254,7 +254,13 @@ namespace Tests.UserInterface.Journal
 				var second = milestones.GetItemByDataIndex(1);
 				Assert.Equal("roadmap.ms_2", Field<TextBase>(second, "tf_title").StringID);
 				((InteractiveObject)second).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-				Assert.IsType<RoadmapGoalPopUp>(root.MenuStack.Top);
+				var goals = Assert.IsType<RoadmapGoalPopUp>(root.MenuStack.Top);
+				Assert.Equal("roadmap.ms_2", Field<TextBase>(goals, "tf_title").StringID);
+				var goal = (global::UserInterface.Menus.Challenge.Controls.ChallengeItem)Field<ScrollableListBase>(goals, "list_goals").GetItemByDataIndex(0);
+				Assert.Equal("goal_1", goal.ItemVO.Id);
+				Assert.True(goal.ButtonStart.Visible);    // the player's current goal, not done yet
+				Tap(goals, "btn_close");
+				Assert.Same(roadmap, root.MenuStack.Top);
 				UiWorld.TakeOff(root);
 			}
 			finally

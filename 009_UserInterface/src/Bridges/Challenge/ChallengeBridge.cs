@@ -80,7 +80,8 @@ namespace UserInterface.Bridges.Challenge
 
 		private async Task ClaimRewardTask(ChallengeItemVO vo, Action<UserInterfaceRequestResponse> callback)
 		{
-			UserInterfaceRequestResponse response = await Profile.ClaimRequest(Stage.World.CancellationToken, AchievementType.Challenge, vo.Id);
+			// A roadmap's goal card claims its goal.
+			UserInterfaceRequestResponse response = await Profile.ClaimRequest(Stage.World.CancellationToken, vo.RawData is GoalData ? AchievementType.Goal : AchievementType.Challenge, vo.Id);
 			ParseRawData();
 			callback?.Invoke(response);
 		}
