@@ -83,8 +83,11 @@ namespace Ixtarex.Engine
 				posted = delayed;
 				delayed = new List<Tuple<SendOrPostCallback, object>>();
 			}
-			foreach (var callback in due)
-				callback.Item1(callback.Item2);
+			// The callbacks run with this as the current context (as on the engine's main loop), so
+			// what they await goes on at its frames too.
+			using (Scope())
+				foreach (var callback in due)
+					callback.Item1(callback.Item2);
 		}
 	}
 }
