@@ -1,10 +1,17 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Game;
+using Game.Tracking;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
+using UserInterface.Controls.CommonMisc;
+using UserInterface.Menus.Inventory;
 using UserInterface.Menus.PowerUp;
 using Xunit;
 
@@ -47,6 +54,75 @@ namespace Tests.UserInterface.PowerUp
 			await UiWorld.Pump(world, () => root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert != null);
 			Assert.Equal(nameof(RerolledGearSubStatsSelectionStatus.RerollNotDone), root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert.MessageStrID);
 			UiWorld.TakeOff(root);
+		}
+	
+
+		static T Find<T>(DisplayObject parent, string name) where T : DisplayObject
+		{
+			foreach (DisplayObject child in (parent as DisplayObjectContainer)?.Children ?? Enumerable.Empty<DisplayObject>())
+				if ((child.Name == name ? child : Find<T>(child, name)) is T found)
+					return found;
+			return null;
+		}
+
+		// A tap once the buttons' freeze after the last press is over, as a player taps.
+		static async Task Press(World world, DisplayObject button)
+		{
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+			((InteractiveObject)button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+		}
+
+		// A champion at its first star's last level and another of that star, evolved from the inventory's evolve button
+		// with the design's price for the first star: unpaid, the evolution is refused and says what is missing; paid, the
+		// champion takes its second star, the other one goes, the price is spent and the result shows the evolved champion.
+		[Fact]
+		public async Task TheInventorysEvolutionEvolvesTheSelectedChampionOnceItIsPaidFor()
+		{
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat", "Strength[0].tag", "Strength[0].quality", "MaxStar" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", false, "MustHave", 2, 6 } })
+				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
+			(Database.GetDatabase("Design/Meta.xlsx") ?? new Database("Design/Meta.xlsx")).AddTable("EvolutionCosts", new[] { "Star", "CurrencyId", "CurrencyQty", "NumChampionsStar1" },
+				new[] { new object[] { 1, "Soft", 100, 1 } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, profile) = await UiWorld.Create(online);
+				// The engine's prefabs are not in this build; the hub's player faction and party spawner, as its level has them.
+				world.GetGameDatabase().BaseCharacterTemplate = null;
+				profile.IsDeveloper = true;
+				world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
+				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
+				await UiWorld.Pump(world, () => false, 1);
+				var root = await UiWorld.Root<RootMeta>(world);
+				await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
+				await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
+				HeroDef champion = profile.Heroes[0];
+				champion.Level = champion.MaxLevel;
+				root.GetBridge<InventoryBridge>().SelectedChampionID = champion.Instance;
+				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Stats) { PlayVo = false });
+				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+
+				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_evolve"));
+				var screen = Assert.IsType<global::UserInterface.Menus.PowerUp.PowerUp>(root.MenuStack.Top);
+				Assert.Equal("champions.name_mercenary_fire", Find<TextBase>(screen, "tf_championName").StringID);
+				Assert.Equal("1/1", Find<TextBase>(screen, "tf_materials").Text);
+				await Press(world, Find<DisplayObject>(screen, "btn_evolve"));
+				await UiWorld.Pump(world, () => Find<NotEnoughCurrencyPopUp>(root.LayerPopUps, "mc_popUp") != null);
+				Assert.NotNull(Find<NotEnoughCurrencyPopUp>(root.LayerPopUps, "mc_popUp"));
+				Assert.Equal((0, 2), (champion.Star, profile.Heroes.Count));
+
+				profile.AddCurrency("Soft", 150, IncomeSource.ACHIEVEMENT);
+				await Press(world, Find<DisplayObject>(screen, "btn_evolve"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top?.Name == "menu_powerUpResult");
+				Assert.Equal("menu_powerUpResult", root.MenuStack.Top.Name);
+				Assert.Equal((1, 1, 50), (champion.Star, profile.Heroes.Count, profile.GetCurrencyAmount("Soft")));
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+				new Database("Design/Meta.xlsx");
+			}
 		}
 	}
 }

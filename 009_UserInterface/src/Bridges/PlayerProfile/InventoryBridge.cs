@@ -636,6 +636,40 @@ namespace UserInterface.Bridges.PlayerProfile
 			return cost.GetEvolutionRequirements().All(x => materials.Count(h => h.DisplayStar == x.Key) >= x.Value);
 		}
 
+		/// <summary>
+		/// The champions that could feed this one, as the inventory shows them.
+		/// </summary>
+		public List<ChampionVO> GetPowerUpMaterials(ChampionVO champion)
+		{
+			return champion == null ? new List<ChampionVO>() : GetMaterials(champion).Select(x => CreateChampionVO(null, x)).ToList();
+		}
+
+		/// <summary>
+		/// What evolving a champion costs: the evolution table's row for its star, null when none.
+		/// </summary>
+		public EvolutionCostData GetEvolutionCost(ChampionVO champion)
+		{
+			return champion == null || Meta == null ? null : Meta.GetEvolutionCostByStar(champion.DisplayStar);
+		}
+
+		/// <summary>
+		/// The champions an evolution takes: for each star the evolution table asks for, the first
+		/// that many other champions of that star.
+		/// </summary>
+		public List<ChampionVO> GetEvolutionMaterials(ChampionVO champion)
+		{
+			EvolutionCostData cost = GetEvolutionCost(champion);
+			if (cost == null)
+				return new List<ChampionVO>();
+			List<HeroDef> materials = GetMaterials(champion).ToList();
+			return cost.GetEvolutionRequirements().SelectMany(x => materials.Where(h => h.DisplayStar == x.Key).Take(x.Value)).Select(x => CreateChampionVO(null, x)).ToList();
+		}
+
+		public void Evolve(int heroUID, List<int> materialUIDs, Action<EvolutionUserInterfaceRequestResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(Profile.EvolveHeroAsync(Stage.World.CancellationToken, heroUID, materialUIDs, callback));
+		}
+
 		public bool IsChampionUpgradable(ChampionVO champion)
 		{
 			return HasEnoughPowerUpMaterials(champion) || HasEnoughEvolutionMaterials(champion) || HasEnoughAwakenMaterials(champion);
