@@ -1,6 +1,10 @@
 using System;
+using System.Reflection;
 using System.Threading.Tasks;
+using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Components;
+using UserInterface.Menus.Debug;
 using UserInterface.Menus.Debug.Cheat;
 using Xunit;
 
@@ -8,8 +12,12 @@ namespace Tests.UserInterface
 {
 	public class DebugMenuTests
 	{
+		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+
 		// The debug and cheat screens are there only for a developer's profile: a player's root
-		// does not know them; a developer's root opens them on its debug layer.
+		// does not know them; a developer's root opens them on its debug layer. The cheat screen
+		// shows its first tab (QA), whose font test button opens the font test; its close closes.
 		[Fact]
 		public async Task TheCheatScreenIsRegisteredOnlyForADeveloper()
 		{
@@ -25,6 +33,18 @@ namespace Tests.UserInterface
 			var cheat = root.MenuStack.Push(typeof(Cheat));
 			Assert.Same(cheat, root.MenuStack.Top);
 			Assert.Equal("layer_debug", cheat.Parent.Name);
+			await UiWorld.Pump(world, () => cheat.GetChildByName("mc_qaTab") != null);
+			var qa = (QualityAssuranceTab)cheat.GetChildByName("mc_qaTab");
+			Tap(qa, "btn_fontTest");
+			var fonts = Assert.IsType<FontTest>(root.MenuStack.Top);
+			Assert.Equal("BebasNeue", ((TextBase)fonts.GetChildByName("tf_font0")).FontName);
+			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));    // a second later (the buttons' guard against repeated taps)
+			Tap(fonts, "btn_close");
+			Assert.Same(cheat, root.MenuStack.Top);
+			// The touch test names the object a touch lands on.
+			var touches = root.MenuStack.Push(typeof(MouseEnabledTest));
+			((InteractiveObject)cheat.GetChildByName("list_tabs")).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			Assert.Equal("list_tabs", Field<TextBase>(touches, "tf_target").Text);
 			root.Stage.RemoveChild(root);
 		}
 	}

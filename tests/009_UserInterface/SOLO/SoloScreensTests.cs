@@ -14,6 +14,7 @@ using UserInterface.Managers;
 using UserInterface.Menus.BossDungeon.Controls;
 using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Menus.SOLO.Adventure.Controls;
+using UserInterface.Menus.SOLO.Controls;
 using UserInterface.Menus.TeamSelection;
 using Xunit;
 
@@ -115,6 +116,45 @@ namespace Tests.UserInterface.SOLO
 				Tap(Field<InteractiveObject>(first, "btn_battle"));
 				Assert.IsType<TeamSelection>(root.MenuStack.Top);
 				Assert.Equal((LevelType.Dungeon, "1", RootManager.MenuGameMode.DungeonBoss), (GameplayBridge.LevelType, GameplayBridge.MissionID, root.ActiveGameMode));
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Missions.xlsx");
+			}
+		}
+
+		// A cleared dungeon mission's rush asks first (the rush popup shows its speed stones' cost);
+		// confirmed without the stones, the game refuses it and the player is told.
+		[Fact]
+		public async Task ARushAsksFirstAndWithoutSpeedStonesIsRefused()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Missions.xlsx").AddTable("Dungeon", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty", "SpeedStonesQty" },
+				new[] { new object[] { "Boss_Dragon", "1", "Normal", "3", "Energy", "0", "2" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				GameplayBridge.Difficulty = Difficulty.Normal;
+				world.IsServer = true;
+				profile.UnlockMode(LevelType.Dungeon);
+				profile.Scenarios[LevelType.Dungeon.ToString()].ClearMission(0, Difficulty.Normal, 0, System.DateTime.MinValue);
+				world.IsServer = false;
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.BossDungeon.BossDungeon));
+				var row = (DungeonMissionItem)Field<ScrollableListBase>(root.MenuStack.Top, "list_missions").GetItemByDataIndex(0);
+				Field<InteractiveObject>(row, "btn_rush").DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));    // the rush listens to taps
+				var popUp = Assert.IsType<RushConfirmationPopUp>(root.MenuStack.Top);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+				Assert.Equal("2", Field<TextBase>(popUp, "tf_cost").Text);
+				// The start runs on the server's side (one world stands for both here).
+				world.IsServer = true;
+				Tap(Field<InteractiveObject>(popUp, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert != null);
+				world.IsServer = false;
+				Assert.NotNull(root.GetControl<GenericAlert>().CurrentGenericAlert);
+				Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
 				root.Stage.RemoveChild(root);
 			}
 			finally
