@@ -104,6 +104,7 @@ namespace Tests.UserInterface.PowerUp
 
 				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_evolve"));
 				var screen = Assert.IsType<global::UserInterface.Menus.PowerUp.PowerUp>(root.MenuStack.Top);
+				Assert.Same(root.LayerMenus, screen.Parent);
 				Assert.Equal("champions.name_mercenary_fire", Find<TextBase>(screen, "tf_championName").StringID);
 				Assert.Equal("1/1", Find<TextBase>(screen, "tf_materials").Text);
 				await Press(world, Find<DisplayObject>(screen, "btn_evolve"));
@@ -115,6 +116,7 @@ namespace Tests.UserInterface.PowerUp
 				await Press(world, Find<DisplayObject>(screen, "btn_evolve"));
 				await UiWorld.Pump(world, () => root.MenuStack.Top?.Name == "menu_powerUpResult");
 				Assert.Equal("menu_powerUpResult", root.MenuStack.Top.Name);
+				Assert.Equal(2, Find<ListBase>(root.MenuStack.Top, "list_tier").ItemCount);
 				Assert.Equal((1, 1, 50), (champion.Star, profile.Heroes.Count, profile.GetCurrencyAmount("Soft")));
 				UiWorld.TakeOff(root);
 			}
