@@ -5,6 +5,7 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
@@ -101,6 +102,40 @@ namespace Tests.UserInterface
 			{
 				new Database("Design/Meta.xlsx");
 			}
+		}
+
+		// The age gate, pushed as the compliancy bridge pushes it, asks for the birthday first and
+		// refuses a date to come; the age and gender entered reach the compliance library. The
+		// parental consent's wait shows the pin that the bridge hands it.
+		[Fact]
+		public async Task TheAgeGateRefusesABirthdayToComeAndRegistersTheAgeAndGender()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, _) = await UiWorld.Create(online);
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var compliancy = world.GetGlobalComponent<CompliancyComponent>();
+			var gate = (AgeGating)root.MenuStack.Push(typeof(AgeGating));
+			await Touch(world, gate, "btn_confirm");
+			var entry = Assert.IsType<AgeGatingEnterBirthday>(root.MenuStack.Top);
+			Find<TextBase>(entry, "tf_input_day").PlainText = "1";
+			Find<TextBase>(entry, "tf_input_month").PlainText = "1";
+			Find<TextBase>(entry, "tf_input_year").PlainText = (System.DateTime.Today.Year + 1).ToString();
+			await Touch(world, entry, "btn_confirm");
+			Assert.Equal("menu.realinfo_popuperror_body", root.GetControl<GenericAlert>().CurrentGenericAlert.MessageStrID);
+			Assert.Same(entry, root.MenuStack.Top);
+
+			root.CloseAlertPopup();
+			Find<TextBase>(entry, "tf_input_year").PlainText = (System.DateTime.Today.Year - 20).ToString();
+			await Touch(world, entry, "btn_confirm");
+			Assert.Same(gate, root.MenuStack.Top);
+			await Touch(world, gate, "mc_female");
+			await Touch(world, gate, "btn_confirm");
+			Assert.Equal(20, compliancy.GetAge());
+			Assert.Equal("female", compliancy.GetGenderAsString());
+
+			root.MenuStack.Push(typeof(CheckParentalConsent), new ParentalConsentData { phone = "10690000", pin = "4821" });
+			Assert.Equal("4821", Find<TextBase>((CheckParentalConsent)root.MenuStack.Top, "tf_pin").PlainText);
+			UiWorld.TakeOff(root);
 		}
 	}
 }
