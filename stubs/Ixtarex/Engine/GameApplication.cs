@@ -102,6 +102,8 @@ namespace Ixtarex.Engine
 					gameDefinition.AddComponent(World.SceneKind(typeof(GameDefinitionComponent)));
 					// The device's performance profile (the settings' power saving switches it).
 					gameDefinition.AddComponent(World.SceneKind(typeof(LegacyPerformanceProfileComponent)));
+					// The level files the game ships (none in this build).
+					gameDefinition.AddComponent(typeof(LevelsComponent));
 				}
 				return gameDefinition;
 			}

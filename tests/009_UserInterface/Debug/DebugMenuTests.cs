@@ -33,8 +33,8 @@ namespace Tests.UserInterface
 			var cheat = root.MenuStack.Push(typeof(Cheat));
 			Assert.Same(cheat, root.MenuStack.Top);
 			Assert.Equal("layer_debug", cheat.Parent.Name);
-			await UiWorld.Pump(world, () => cheat.GetChildByName("mc_qaTab") != null);
 			var qa = (QualityAssuranceTab)cheat.GetChildByName("mc_qaTab");
+			Assert.True(qa.Visible && !cheat.GetChildByName("mc_gearAddTab").Visible);
 			Tap(qa, "btn_fontTest");
 			var fonts = Assert.IsType<FontTest>(root.MenuStack.Top);
 			Assert.Equal("BebasNeue", ((TextBase)fonts.GetChildByName("tf_font0")).FontName);

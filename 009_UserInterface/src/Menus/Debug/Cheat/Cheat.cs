@@ -11,13 +11,12 @@ namespace UserInterface.Menus.Debug.Cheat
 {
 	/// <summary>
 	/// The cheat screen, registered for developers only: a tab button per cheat tab beside it
-	/// (QA, gear, goals, captcha, levels); the selected tab is the one on the screen (a tab builds
-	/// itself when it is put on), and the close button closes.
+	/// (QA, gear, goals, captcha, levels); the tabs are put on the screen once (each builds itself
+	/// then), the selected one shown, and the close button closes.
 	/// </summary>
 	public class Cheat : MenuBase
 	{
 		private ContainerBase[] _tabs;
-		private ContainerBase _currentTab;
 		private ScrollableListBase list_tabs;
 		private SimpleButton btn_close;
 
@@ -71,6 +70,14 @@ namespace UserInterface.Menus.Debug.Cheat
 			if (!IsDataUpToDate)
 			{
 				IsDataUpToDate = true;
+				foreach (ContainerBase tab in _tabs)
+				{
+					if (tab.Parent == null)
+					{
+						tab.Visible = false;
+						AddChildAt(tab, 0);
+					}
+				}
 				list_tabs.ItemCount = _tabs.Length;
 				list_tabs.SelectedIndex = 0;
 			}
@@ -85,12 +92,7 @@ namespace UserInterface.Menus.Debug.Cheat
 
 		private void TabsItemSelectHandler(object sender, ListViewItemEventArgs e)
 		{
-			if (_currentTab != null)
-			{
-				RemoveChild(_currentTab);
-			}
-			_currentTab = _tabs[e.ItemIndex];
-			AddChildAt(_currentTab, 0);
+			_tabs[e.ItemIndex].Visible = true;
 			if (e.DisplayItem is CommonTabButton button)
 			{
 				button.IsSelected = true;
@@ -99,6 +101,7 @@ namespace UserInterface.Menus.Debug.Cheat
 
 		private void TabsItemDeselectHandler(object sender, ListViewItemEventArgs e)
 		{
+			_tabs[e.ItemIndex].Visible = false;
 			if (e.DisplayItem is CommonTabButton button)
 			{
 				button.IsSelected = false;
