@@ -20,8 +20,15 @@ namespace Ixtarex.Engine
 		public static bool UseDlc => Instance?.Args.UseDlc == true;
 
 		// The application's settings object, the game definition's "Settings" child: the settings
-		// components (debug preferences, ...).
-		public GameObject Settings => GameDefinition.GetChildByName("Settings") ?? GameDefinition.AddGameObject("Settings");
+		// components (debug preferences, ...), the game's kind of settings component made with it.
+		public GameObject Settings => GameDefinition.GetChildByName("Settings") ?? MakeSettings();
+
+		GameObject MakeSettings()
+		{
+			GameObject settings = GameDefinition.AddGameObject("Settings");
+			settings.AddComponent(World.SceneKind(typeof(AbstractSettingsComponent)));
+			return settings;
+		}
 
 		// The device's kind as the host names it ("PC", a phone's model, ...); null when it said none.
 		public string Device { get; set; }
