@@ -30,6 +30,9 @@ namespace Tests.UserInterface
 			// What the engine's profile holds for a developer's account.
 			profile.IsDeveloper = true;
 			root = await UiWorld.Root<RootMeta>(world);
+			// Its root shows the QA strip: the debug preferences' friend code and silo, and the server's date.
+			var qaInfos = (DisplayObjectContainer)((DisplayObjectContainer)root.GetChildByName("layer_system")).GetChildByName("mc_qaInfos");
+			Assert.NotNull(qaInfos.GetChildByName("tf_userInfos"));
 			var cheat = root.MenuStack.Push(typeof(Cheat));
 			Assert.Same(cheat, root.MenuStack.Top);
 			Assert.Equal("layer_debug", cheat.Parent.Name);
