@@ -313,5 +313,33 @@ namespace Tests.UserInterface.Inventory
 				new Database("Design/Outfits.xlsx");
 			}
 		});
+
+		// The collection book's location button tells where its selected champion is found: a champion
+		// the gacha can give leads to the summons.
+		[Fact]
+		public async Task TheCollectionBooksLocationOfAGachaChampionLeadsToTheSummons()
+		{
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "CanBeWonInGacha" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", true } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, profile) = await UiWorld.Create(online);
+				var root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(CollectionBook), new CollectionBookParam());
+				await UiWorld.Pump(world, () => (root.MenuStack.Top as CollectionBook)?.SelectedChampion != null);
+				var champion = ((CollectionBook)root.MenuStack.Top).SelectedChampion;
+
+				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_location"));
+				var location = Assert.IsType<ChampionLocation>(root.MenuStack.Top);
+				Assert.Equal(champion.NameStrId, Find<TextBase>(location, "tf_championName").StringID);
+				await Press(world, Find<DisplayObject>(location, "btn_gacha"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.Gacha);
+				Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
+		}
 }
 }

@@ -79,11 +79,14 @@ namespace Ixtarex.Engine.UI.Controls
 			TargetMenu = menu;
 			menu.RaiseFocusOut();
 			menu.RaisePop();
-			_stack.RemoveAt(_stack.Count - 1);
+			// A menu that pushed another on its pop has given the focus on already.
+			bool pushedOnPop = Top != menu;
+			_stack.Remove(menu);
 			menu.Parent?.RemoveChild(menu);
 			menu.MenuStack = null;
 			RefreshVisibility();
-			Top?.RaiseFocusIn();
+			if (!pushedOnPop)
+				Top?.RaiseFocusIn();
 			TargetMenu = null;
 			return menu;
 		}
