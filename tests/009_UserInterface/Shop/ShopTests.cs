@@ -8,8 +8,11 @@ using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.FreemiumBar;
+using UserInterface.Menus.Main.Controls;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Shop.Controls;
+using UserInterface.Menus.Wallet;
 using Xunit;
 
 namespace Tests.UserInterface
@@ -55,6 +58,27 @@ namespace Tests.UserInterface
 			await UiWorld.Pump(world, () => Enumerable.Range(0, root.LayerPopUps.NumChildren).Any(i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp));
 			Assert.Contains(Enumerable.Range(0, root.LayerPopUps.NumChildren), i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp);
 			Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
+		}
+
+		// The freemium bar's wallet button opens the wallet, which shows each currency the player
+		// holds with its amount; its close pops it.
+		[Fact]
+		public async Task TheWalletShowsThePlayersCurrenciesAndCloses()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			profile.AddCurrency("Hard", 70, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+			var below = root.MenuStack.Top;
+
+			await Touch(world, (InteractiveObject)root.GetControl<FreemiumBar>().GetChildByName("btn_wallet"));
+			var wallet = Assert.IsType<Wallet>(root.MenuStack.Top);
+			var content = (DisplayObjectContainer)wallet.GetChildByName("mc_content");
+			var hard = (WalletCurrencyItem)((DisplayObjectContainer)content.GetChildByName("mc_currencies")).GetChildByName("mc_Hard");
+			Assert.Equal(profile.GetCurrencyAmount("Hard"), hard.CurrencyValue);
+			await Touch(world, (InteractiveObject)content.GetChildByName("btn_close"));
+			Assert.Same(below, root.MenuStack.Top);
+			UiWorld.TakeOff(root);
 		}
 	}
 }
