@@ -15,6 +15,7 @@ using UserInterface.Menus.BossDungeon.Controls;
 using UserInterface.Menus.SOLO.Adventure;
 using UserInterface.Menus.SOLO.Adventure.Controls;
 using UserInterface.Menus.SOLO.Controls;
+using UserInterface.Bridges.Mission.VO;
 using UserInterface.Menus.TeamSelection;
 using Xunit;
 
@@ -83,6 +84,45 @@ namespace Tests.UserInterface.SOLO
 			finally
 			{
 				new Database("Design/Champions.xlsx");
+			}
+		}
+
+		// A mission's story, as the narrative sheet gives it (invented table name: the mission bridge's
+		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle opens
+		// the dialog before the team selection; it shows its speaker and line, a touch shows the next one,
+		// and after the last the team selection follows.
+		[Fact]
+		public async Task TheMissionsStartDialogShowsItsLinesOneATouchThenTheTeamSelection()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var narrative = new Database("Design/Narrative.xlsx");
+			narrative.AddTable("CharacterData", new[] { "CharacterName", "NameStringID", "ImagePath" }, new[] { new object[] { "sage", "story.sage_name", "Menus/dialog/sage.png" } });
+			narrative.AddTable("Dialog_Mission_1_1_StartMission", new[] { "Character", "PortraitAlign", "DescStringID" },
+				new[] { new object[] { "sage", "Left", "story.m1_line1" }, new object[] { "sage", "Right", "story.m1_line2" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				FirstMission(world);
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(Adventure));
+				var map = root.MenuStack.Top;
+				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
+				Tap(node);
+				Tap(Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+
+				var dialog = Assert.IsType<Dialog>(root.MenuStack.Top);
+				Assert.Equal(("story.sage_name", "story.m1_line1"), (Field<TextBase>(dialog, "tf_name").StringID, Field<TextBase>(dialog, "tf_line").StringID));
+				dialog.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.Equal("story.m1_line2", Field<TextBase>(dialog, "tf_line").StringID);
+				Assert.Equal(DialogAlign.Right, Field<DialogCharacter>(dialog, "mc_character").VO.Align);
+				dialog.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				Assert.Same(map, root.MenuStack.GetMenuByType(typeof(Adventure)));
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Narrative.xlsx");
 			}
 		}
 
