@@ -1,11 +1,15 @@
 using System;
 using System.Reflection;
 using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
+using UserInterface.Bridges.Animation;
 using UserInterface.Components;
 using UserInterface.Menus.Debug;
 using UserInterface.Menus.Debug.Cheat;
+using UserInterface.Managers;
 using Xunit;
 
 namespace Tests.UserInterface
@@ -49,6 +53,64 @@ namespace Tests.UserInterface
 			((InteractiveObject)cheat.GetChildByName("list_tabs")).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			Assert.Equal("list_tabs", Field<TextBase>(touches, "tf_target").Text);
 			root.Stage.RemoveChild(root);
+		}
+
+		// The debug screens that no game screen pushes (registered for a developer, pushed bare) open on
+		// the debug layer over the menus' level as the game has it (its player faction, the design's
+		// champions and loading hints): the animation sandbox turns to the gacha room (the characters'
+		// prefabs are not in this build), the dance party lists the design's champions, the hints' test
+		// shows the first hint and its back pops.
+		// The debug menu opens on the category given and tells the root when it closes.
+		[Fact]
+		public async Task TheDebugScreensOpenOnADevelopersRoot()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "crowhag_fire_awk", "crowhag", "Fire" } });
+			new Database("Design/LoadingHints.xlsx").AddTable("LoadingHints", new[] { "Id", "Type" }, new[] { new object[] { "hint_tips", "Tips" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				profile.IsDeveloper = true;
+				world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
+				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
+				await UiWorld.Pump(world, () => false, 1);
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				System.Exception error = null;
+				world.ExceptionOccured += (s, e) => error = error ?? e.Exception;
+
+				root.MenuStack.Push(typeof(AnimationSandbox));
+				await UiWorld.Pump(world, () => false, 5);
+				Assert.Equal("layer_debug", root.MenuStack.Top.Parent.Name);
+				var animation = root.GetBridge<AnimationBridge>();
+				Assert.True(animation.GetIsActiveRoom(RoomTypes.Gacha));
+				Assert.Null(error);
+				root.MenuStack.Pop();
+
+				var dance = (DanceParty)root.MenuStack.Push(typeof(DanceParty));
+				await UiWorld.Pump(world, () => false, 5);
+				Assert.Equal("crowhag_fire_awk", dance.SelectedChampion.HeroID);
+				root.MenuStack.Pop();
+
+				var hints = root.MenuStack.Push(typeof(LoadingHintsTests));
+				Assert.Equal("hint_tips (1/1)", Field<TextBase>(hints, "tf_hintId").Text);
+				Tap(hints, "btn_back");
+				Assert.Null(root.MenuStack.Top);
+				Assert.Null(error);
+
+				bool changed = false;
+				root.GlobalEventDispatcher.DebugChanged += (s, e) => changed = true;
+				root.PushDebugMenu("Guildwar");
+				var debug = Assert.IsType<DHDebugMenu>(root.MenuStack.Top);
+				Assert.Equal("Guildwar", debug.Category);
+				root.MenuStack.Pop();
+				Assert.True(changed);
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+				new Database("Design/LoadingHints.xlsx");
+			}
 		}
 	}
 }
