@@ -8,10 +8,12 @@ using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.Throbber;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Menus.Main.Controls;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Shop.Controls;
+using UserInterface.Menus.Shop.Data;
 using UserInterface.Menus.Wallet;
 using Xunit;
 
@@ -78,6 +80,42 @@ namespace Tests.UserInterface
 			Assert.Equal(profile.GetCurrencyAmount("Hard"), hard.CurrencyValue);
 			await Touch(world, (InteractiveObject)content.GetChildByName("btn_close"));
 			Assert.Same(below, root.MenuStack.Top);
+			UiWorld.TakeOff(root);
+		}
+
+		// The cascading offer pop-up lists a cascade's offers in their order, an arrow on each but
+		// the last; an offer after the current one is locked and nothing is spent; the current one
+		// confirmed is bought.
+		[Fact]
+		public async Task TheCascadeOfferSellsItsCurrentOfferAndRefusesALockedOne()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online, "cascade");
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
+			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
+				+ "{\"EntryId\":\"c_b\",\"Name\":\"second\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"1\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]},"
+				+ "{\"EntryId\":\"c_a\",\"Name\":\"first\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"0\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]}]}}");
+			profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+			int hard = profile.GetCurrencyAmount("Hard");
+
+			var popUp = (ShopCascadingOfferPopUp)root.MenuStack.Push(typeof(ShopCascadingOfferPopUp), new ShopCascadingOfferPopUpParam { CascadeId = "c1" });
+			var list = (ScrollableListBase)((DisplayObjectContainer)popUp.GetChildByName("mc_content")).GetChildByName("list_shop");
+			ShopCascadingItemView Card(int i) => (ShopCascadingItemView)list.GetItemByDataIndex(i);
+			Assert.Equal(("c_a", "c_b"), (Card(0).ItemVO.ID, Card(1).ItemVO.ID));
+			Assert.Equal((true, false), (Card(0).GetChildByName("mc_arrow").Visible, Card(1).GetChildByName("mc_arrow").Visible));
+			var throbber = root.GetControl<Throbber>();
+			async Task Buy(int i)
+			{
+				await Touch(world, Card(i).AssetPurchaseButton);
+				await Touch(world, (InteractiveObject)((DisplayObjectContainer)root.LayerPopUps.GetChildByName("mc_confirmPopup")).GetChildByName("btn_confirm"));
+				await UiWorld.Pump(world, () => !throbber.KeyStack.ContainsKey("ShopPurchase"));
+			}
+
+			await Buy(1);
+			Assert.Equal(hard, profile.GetCurrencyAmount("Hard"));
+			await Buy(0);
+			Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
 			UiWorld.TakeOff(root);
 		}
 	}

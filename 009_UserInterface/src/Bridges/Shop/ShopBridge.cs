@@ -55,6 +55,7 @@ namespace UserInterface.Bridges.Shop
 			_starterPacks.Clear();
 			Items = new List<ShopItemVO>();
 			Categories = new List<string>();
+			ShopCascadeItems.Clear();
 			foreach (var item in crm?.CrmConfig?.IapStore?.Items ?? Enumerable.Empty<IapStoreItem>())
 			{
 				if (item.Hidden)
@@ -75,12 +76,24 @@ namespace UserInterface.Bridges.Shop
 		private void AddItem(GameCrmComponent crm, StoreItem item, ShopItemVO vo)
 		{
 			Items.Add(vo);
+			// A cascade's offers, in their cascade order, make the cascade's one group.
+			if (crm.IsCascadeItem(item))
+			{
+				string cascadeId = crm.FindItemKey(item, "cascade_id");
+				if (!ShopCascadeItems.TryGetValue(cascadeId, out List<List<ShopItemVO>> groups))
+					ShopCascadeItems[cascadeId] = groups = new List<List<ShopItemVO>> { new List<ShopItemVO>() };
+				_cascadeIndex[vo.ID] = crm.GetCascadeIndex(item);
+				groups[0].Add(vo);
+				groups[0].Sort((a, b) => _cascadeIndex[a.ID].CompareTo(_cascadeIndex[b.ID]));
+			}
 			string tab = crm.FindItemTab(item);
 			if (!string.IsNullOrEmpty(tab) && !Categories.Contains(tab))
 				Categories.Add(tab);
 		}
 
 		private readonly List<ShopItemVO> _starterPacks = new List<ShopItemVO>();
+
+		private readonly Dictionary<string, int> _cascadeIndex = new Dictionary<string, int>();
 
 		// The delivery of an offer that a watched ad pays for (invented: the CRM's "DeliveryType" key).
 		public const string DELIVERY_ADS = "Ads";
