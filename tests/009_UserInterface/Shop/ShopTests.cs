@@ -118,5 +118,47 @@ namespace Tests.UserInterface
 			Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
 			UiWorld.TakeOff(root);
 		}
+
+		// The outfit purchase pop-up (nothing pushes it in this build; its param as the type holds
+		// it) buys its element's offer and calls back; one the player cannot pay for opens the
+		// not-enough-currency pop-up and spends nothing.
+		[Fact]
+		public async Task TheOutfitPurchaseBuysTheElementsOfferAndOneTooDearAsksForCurrency()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online, "outfit");
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
+			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
+				+ "{\"EntryId\":\"o1_fire\",\"Name\":\"o1\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]},"
+				+ "{\"EntryId\":\"o2_fire\",\"Name\":\"o2\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":100000}]}]}]}}");
+			profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+			int hard = profile.GetCurrencyAmount("Hard");
+			bool calledBack = false;
+			var throbber = root.GetControl<Throbber>();
+			async Task<ShopOutfitPurchasePopUp> Buy(string id, int cost)
+			{
+				var vo = new global::UserInterface.Bridges.Shop.VO.ShopItemVO { ID = id, Currency = "Hard", Cost = cost };
+				var popUp = (ShopOutfitPurchasePopUp)root.MenuStack.Push(typeof(ShopOutfitPurchasePopUp), new OutfitPurchaseParam(new OutfitData { NameLocID = id }, Element.Fire, vo, () => calledBack = true));
+				var content = (DisplayObjectContainer)popUp.GetChildByName("mc_content");
+				Assert.Equal(cost.ToString(), ((TextBase)content.GetChildByName("tf_price")).PlainText);
+				await Touch(world, (InteractiveObject)content.GetChildByName("btn_confirm"));
+				await UiWorld.Pump(world, () => !throbber.KeyStack.ContainsKey("ShopPurchase"));
+				return popUp;
+			}
+
+			var dear = await Buy("o2", 100000);
+			await UiWorld.Pump(world, () => Enumerable.Range(0, root.LayerPopUps.NumChildren).Any(i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp));
+			Assert.Same(dear, root.MenuStack.Top);
+			Assert.Equal(hard, profile.GetCurrencyAmount("Hard"));
+			Assert.False(calledBack);
+			root.MenuStack.Pop();
+
+			var popUp = await Buy("o1", 50);
+			Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
+			Assert.True(calledBack);
+			Assert.NotSame(popUp, root.MenuStack.Top);
+			UiWorld.TakeOff(root);
+		}
 	}
 }
