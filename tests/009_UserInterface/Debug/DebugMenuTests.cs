@@ -7,6 +7,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Bridges.Animation;
 using UserInterface.Components;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Menus.Debug;
 using UserInterface.Menus.Debug.Cheat;
 using UserInterface.Managers;
@@ -60,7 +61,8 @@ namespace Tests.UserInterface
 		// champions and loading hints): the animation sandbox turns to the gacha room (the characters'
 		// prefabs are not in this build), the dance party lists the design's champions, the hints' test
 		// shows the first hint and its back pops.
-		// The debug menu opens on the category given and tells the root when it closes.
+		// The debug menu opens on the category given, with its members tagged [Debug]: a switch flips its
+		// value; it tells the root when it closes.
 		[Fact]
 		public async Task TheDebugScreensOpenOnADevelopersRoot()
 		{
@@ -99,10 +101,18 @@ namespace Tests.UserInterface
 
 				bool changed = false;
 				root.GlobalEventDispatcher.DebugChanged += (s, e) => changed = true;
-				root.PushDebugMenu("Guildwar");
+				root.PushDebugMenu("Friend");
 				var debug = Assert.IsType<DHDebugMenu>(root.MenuStack.Top);
-				Assert.Equal("Guildwar", debug.Category);
-				root.MenuStack.Pop();
+				var entries = (DisplayObjectContainer)debug.GetChildByName("mc_entries");
+				Assert.NotNull(entries.GetChildByName("btn_ResetFriendRefreshTimer"));
+				var alias = (SimpleButton)entries.GetChildByName("btn_ShowFriendAlias");
+				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
+				ui.Update(TimeSpan.FromSeconds(1));    // a second after the hints' back (the buttons' guard against repeated taps)
+				alias.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.True(DebugTweakers.ShowFriendAlias);
+				Assert.Equal("ShowFriendAlias: True", alias.Textfield.Text);
+				ui.Update(TimeSpan.FromSeconds(1));
+				((InteractiveObject)debug.GetChildByName("btn_close")).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 				Assert.True(changed);
 				root.Stage.RemoveChild(root);
 			}
@@ -110,6 +120,7 @@ namespace Tests.UserInterface
 			{
 				new Database("Design/Champions.xlsx");
 				new Database("Design/LoadingHints.xlsx");
+				DebugTweakers.ShowFriendAlias = false;
 			}
 		}
 	}
