@@ -8,6 +8,7 @@ using UserInterface;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.FreemiumBar;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Setting;
@@ -40,9 +41,9 @@ namespace Tests.UserInterface
 		}
 
 		// The settings' toggles write the game's preferences; the redeem tab opens the code's pop-up,
-		// which sends no empty code.
+		// which sends no empty code; the about tab's credits open and the bar's back closes them.
 		[Fact]
-		public async Task ASettingsToggleChangesTheGamesPreferenceAndAnEmptyCodeIsNotSent()
+		public async Task ASettingsToggleChangesTheGamesPreferenceAnEmptyCodeIsNotSentAndTheCreditsOpen()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, _) = await UiWorld.Create(online);
@@ -61,6 +62,13 @@ namespace Tests.UserInterface
 			await Touch(world, redeem, "btn_search");
 			Assert.False(root.GetControl<Throbber>().KeyStack.ContainsKey("IrisRedeem"));
 			Assert.Same(redeem, root.MenuStack.Top);
+
+			root.MenuStack.Pop();
+			Find<ScrollableListBase>(setting, "list_tabs").SelectedIndex = 2;
+			await Touch(world, setting, "btn_credits");
+			Assert.IsType<Credits>(root.MenuStack.Top);
+			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			Assert.Same(setting, root.MenuStack.Top);
 		}
 
 		// The real-name registration, pushed as the compliance bridge pushes it, shows the design's
