@@ -126,6 +126,38 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
+		// A won mission with an end story: its HUD leaves for the dialog in place of the victory, the
+		// story is marked seen, and after its line the victory follows.
+		[Fact]
+		public async Task AWonMissionsEndDialogGoesOnToTheVictory()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var narrative = new Database("Design/Narrative.xlsx");
+			narrative.AddTable("CharacterData", new[] { "CharacterName" }, new object[0][]);
+			narrative.AddTable("Dialog_Mission_1_1_EndMission", new[] { "Character", "DescStringID" }, new[] { new object[] { "sage", "story.m1_end" } });
+			var (world, profile) = await UiWorld.Create(online);
+			var root = await UiWorld.Root<RootAction>(world);
+			(GameplayBridge.LevelType, GameplayBridge.ScenarioID, GameplayBridge.MissionID) = (LevelType.Mission, "1", "1");
+			try
+			{
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
+				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(5));	// the result's delay
+
+				var dialog = Assert.IsType<Dialog>(root.MenuStack.Top);
+				Assert.Equal("story.m1_end", Field<TextBase>(dialog, "tf_line").StringID);
+				Assert.False(root.GetBridge<global::UserInterface.Bridges.Mission.MissionBridge>().HasNewDialog("unassigned", "unassigned"));
+				dialog.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				Assert.IsType<global::UserInterface.Menus.ActionResult.Victory>(root.MenuStack.Top);
+			}
+			finally
+			{
+				(GameplayBridge.LevelType, GameplayBridge.ScenarioID, GameplayBridge.MissionID) = (default(LevelType), "unassigned", "unassigned");
+				UiWorld.TakeOff(root);
+				new Database("Design/Narrative.xlsx");
+			}
+		}
+
 		// The boss dungeon lists a row per mission of the dungeons open today (the design's 'Dungeon'
 		// levels); a locked mission's battle starts nothing, the unlocked one's opens the team selection.
 		[Fact]

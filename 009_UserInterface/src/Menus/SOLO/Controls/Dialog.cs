@@ -13,7 +13,7 @@ namespace UserInterface.Menus.SOLO.Controls
 	/// mission's dialog lines for that trigger, as the mission bridge reads them from the narrative
 	/// tables, one at a time (the speaking character on its side, its name and its line); a touch
 	/// shows the next line. After the last one the popup closes, and a mission's start dialog goes
-	/// on to the team selection that it came before.
+	/// on to the team selection that it came before, its end dialog to the victory.
 	/// </summary>
 	public class Dialog : PopUpMenu
 	{
@@ -103,6 +103,11 @@ namespace UserInterface.Menus.SOLO.Controls
 			if (_trigger == DialogComponent.DialogTrigger.StartMission)
 			{
 				stack.Push(typeof(TeamSelection.TeamSelection));
+			}
+			else if (_trigger == DialogComponent.DialogTrigger.EndMission)
+			{
+				// A won mission's HUD shows its end dialog in place of the victory, which follows it.
+				stack.Push(typeof(ActionResult.Victory));
 			}
 		}
 	}
