@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -262,14 +263,15 @@ namespace Tests.UserInterface.MOBA
 				var lobby = Assert.IsType<FakeMobaLobby>(root.MenuStack.Top);
 				Assert.Same(root.LayerMenus, lobby.Parent);
 				var rooms = Field<ScrollableListBase>(lobby, "list_rooms");
-				await UiWorld.Pump(world, () => rooms.ItemCount > 0 && rooms.GetAllDisplayItems().Length > 0, 2000);
+				await UiWorld.Pump(world, () => rooms.ItemCount > 0 && rooms.GetAllDisplayItems().OfType<FakeMobaRoomItem>().Any(i => i.RoomVo != null), 2000);
 				Assert.Equal(othersRoom, Assert.IsType<FakeMobaRoomItem>(Assert.Single(rooms.GetAllDisplayItems())).RoomVo.RoomId);
 
 				await Tap(world, lobby, "btn_create");
 				await UiWorld.Pump(world, () => root.MenuStack.Top is FakeMobaRoom);
 				var room = Assert.IsType<FakeMobaRoom>(root.MenuStack.Top);
+				await UiWorld.Pump(world, () => link.Room != null && Field<MobaRoomVO>(room, "_roomVo") != null
+					&& Field<ScrollableListBase>(room, "list_players") is { ItemCount: > 0 } shown && shown.GetAllDisplayItems().Length > 0, 2000);
 				var players = Field<ScrollableListBase>(room, "list_players");
-				await UiWorld.Pump(world, () => link.Room != null && players.ItemCount > 0 && players.GetAllDisplayItems().Length > 0, 2000);
 				Assert.Equal(link.Room.Id, Field<MobaRoomVO>(room, "_roomVo").RoomId);
 				Assert.Single(players.GetAllDisplayItems());
 
