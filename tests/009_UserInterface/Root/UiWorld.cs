@@ -70,7 +70,7 @@ namespace Tests.UserInterface
 			Task<GameObject> loading;
 			using (world.Context.Scope())
 				loading = world.Profile.LoadPlayerProfile(session, CancellationToken.None);
-			await Pump(world, () => loading.IsCompleted, 2000);
+			await Pump(world, () => loading.IsCompleted, 2000, true);
 			var profile = (await loading).GetComponent<PlayerProfileComponent>();
 			// What the server's handshake does with a player's profile once it is loaded.
 			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
@@ -78,7 +78,7 @@ namespace Tests.UserInterface
 				profile.OnInit();
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
 				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized)
-				&& world.GetGlobalComponent<AchievementComponent>().IsInit, 2000);
+				&& world.GetGlobalComponent<AchievementComponent>().IsInit, 2000, true);
 			world.IsServer = false;
 			// The menus' level, with its Flash stage, as the game loads it after the login, with its 3D menu rooms
 			// (their camera and spawn positions), which the root's animation bridge finds when it is made.
@@ -134,14 +134,20 @@ namespace Tests.UserInterface
 			}
 		}
 
-		public static async Task Pump(World world, System.Func<bool> until, int frames = 200)
+		/// <summary>
+		/// Runs frames until the condition holds; on the world's context, the components that a frame starts (the
+		/// profile's user components, the achievements' init on its load) go on at its frames, as on the engine's main
+		/// loop, not on pool threads racing each other.
+		/// </summary>
+		public static async Task Pump(World world, System.Func<bool> until, int frames = 200, bool onWorldContext = false)
 		{
 			for (int i = 0; i < frames && !until(); i++)
 			{
 				// A frame of the main loop: the application's context (the game's polling loops go on there), then its world.
 				if (GameApplication.Instance?.World == world)
 					GameApplication.Instance.Context.Run();
-				world.Update();
+				using (onWorldContext ? world.Context.Scope() : null)
+					world.Update();
 				await Task.Delay(5);
 			}
 		}
