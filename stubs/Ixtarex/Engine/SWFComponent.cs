@@ -28,9 +28,10 @@ namespace Ixtarex.Engine
 
 		public SWFComponent()
 		{
+			UpdateOnPause = true;    // the menus run while the game is paused
 		}
 
-		public SWFComponent(World world, float width, float height)
+		public SWFComponent(World world, float width, float height) : this()
 		{
 			this.world = world;
 			Width = width;

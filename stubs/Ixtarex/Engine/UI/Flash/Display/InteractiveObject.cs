@@ -1,5 +1,7 @@
-// Stand-in for the engine's Flash UI runtime: a display object that takes touches. A touch runs
-// its capture handlers from the stage down, then the target's handlers, then bubbles up.
+// Stand-in for the engine's Flash UI runtime: a display object that takes touches. A touch reaches
+// only an object on the stage that is visible and mouse-enabled under visible parents that let
+// touches through; it runs its capture handlers from the stage down, then the target's handlers,
+// then bubbles up.
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -102,6 +104,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 
 		private void Dispatch(Kind kind, TouchEventArgs e)
 		{
+			if (!CanTouchable())
+				return;    // as on the device, a touch lands only on what is visible and enabled
 			if (e.Target == null)
 				e.Target = this;
 			var chain = new List<InteractiveObject>();
