@@ -517,7 +517,7 @@ namespace Game
 		#region Properties
 
 		[TemplateIgnore(false)]
-		public CrmStandardData CrmStandardData { get; private set; }
+		public CrmStandardData CrmStandardData { get; private set; } = new CrmStandardData();
 		protected bool IsProfileModified { get; set; }
 
         public DateTime InstallationDate { get; set; }

@@ -1,4 +1,4 @@
-// Stand-in for the maker's online servers (environment switcher, auth, storage, leaderboard, matchmaker, lobby, group chat, ban tool): an HTTP server on loopback that keeps what it is sent and answers from it.
+// Stand-in for the maker's online servers (environment switcher, auth, storage, leaderboard, matchmaker, lobby, group chat, ban tool, configuration): an HTTP server on loopback that keeps what it is sent and answers from it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +39,12 @@ namespace OnlineServer
 		public Uri Url { get; private set; }
 		public string EnvironmentSwitcherUrl => Url.AbsoluteUri + "eve/";
 		public string Datacenter { get; set; } = "local";
+
+		/// <summary>
+		/// The game's configurations the maker publishes, by name ("crm": the CRM's, with its
+		/// "game" parameters and "pointcut_actions"); one not published reads as empty.
+		/// </summary>
+		public Dictionary<string, JObject> Configs { get; } = new Dictionary<string, JObject>();
 
 		/// <summary>
 		/// What the environment switcher tells clients: "ok", "maintenance", "mandatoryupdate"...;
@@ -207,6 +213,11 @@ namespace OnlineServer
 					return Reply(call, Social(call, rest));
 				case "message":
 					return Reply(call, Messages(call, rest));
+				case "config" when rest.Length == 2 && rest[0] == "configs":
+					lock (state)
+					{
+						return Reply(call, Ok(Configs.TryGetValue(rest[1], out var config) ? config.DeepClone() : new JObject()));
+					}
 			}
 			return Reply(call, NotFound);
 		}
@@ -223,7 +234,7 @@ namespace OnlineServer
 			}
 			string datacenter = call.Arg("datacenter");
 			var services = new JObject();
-			foreach (var name in new[] { "auth", "storage", "leaderboard", "matchmaker", "groupchat", "social", "asset", "alert", "message" })
+			foreach (var name in new[] { "auth", "storage", "leaderboard", "matchmaker", "groupchat", "social", "asset", "alert", "message", "config" })
 			{
 				services[name] = Url.AbsoluteUri + name;
 			}

@@ -79,5 +79,26 @@ namespace Tests.Engine
 			Assert.Empty(triggered);
 			world.Destroy();
 		}
+
+		// A player's CRM reads the configuration the server publishes (its game parameters), keeps
+		// its limits in the game's new profile, and the point cut that the configuration names fires.
+		[Fact]
+		public async Task APointCutFiresFromTheServersConfiguration()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = Newtonsoft.Json.Linq.JObject.Parse(@"{ ""game"": { ""IsMobaEnabled"": true }, ""pointcut_actions"": [ { ""id"": ""hello"", ""type"": ""popup"",
+				""conditions"": [ { ""name"": ""enter_section"", ""conditions"": [ { ""key"": ""section"", ""op"": ""=="", ""value"": ""main_menu"" } ] } ] } ] }");
+			var (world, _) = await Tests.UserInterface.UiWorld.Create(online);
+			world.IsServer = true;    // the server's side checks the point cuts (one world stands for both here)
+			var crm = world.CRM.GetUserComponent<CRMComponent>();
+			Assert.True(world.GetGlobalComponent<global::Game.GameCrmComponent>().IsMobaEnabled());    // a game parameter from there
+			var triggered = new List<string>();
+			crm.PointcutActionTriggered += (sender, e) => triggered.AddRange(e.Actions.Select(x => x.Action.Id));
+
+			var entered = crm.EnterSection("main_menu", CancellationToken.None);
+			await Tests.UserInterface.UiWorld.Pump(world, () => entered.IsCompleted);
+			Assert.True(entered.IsCompleted && await entered);
+			Assert.Equal(new[] { "hello" }, triggered);
+		}
 	}
 }
