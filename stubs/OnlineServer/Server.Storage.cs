@@ -148,14 +148,13 @@ namespace OnlineServer
 					{
 						return Ok(new JObject());
 					}
-					board[me] = new JObject
-					{
-						["credential"] = "fed_id:" + me,
-						["_fed_id"] = me,
-						["display_name"] = call.Arg("display_name") ?? "",
-						["score"] = score,
-						["custom"] = call.Arg("custom") == null ? new JObject() : JObject.Parse(call.Arg("custom")),
-					};
+					// The entry's custom data ("_name", "_level"...) stands at its top level, beside its own fields.
+					var entry = call.Arg("custom") == null ? new JObject() : JObject.Parse(call.Arg("custom"));
+					entry["credential"] = "fed_id:" + me;
+					entry["_fed_id"] = me;
+					entry["display_name"] = call.Arg("display_name") ?? "";
+					entry["score"] = score;
+					board[me] = entry;
 					return Ok(new JObject());
 				}
 				if (path.Length == 3 && path[2] == "me" && call.Method == "DELETE")

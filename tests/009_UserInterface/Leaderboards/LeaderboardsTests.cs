@@ -18,7 +18,7 @@ namespace Tests.UserInterface.Leaderboards
 		static T Field<T>(object menu, string name) => (T)menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
 
 		// The hub's podiums open the game's first leaderboard of the design, ranked as the online
-		// server holds its scores, the player's own row marked; a row's tap shows its player.
+		// server holds its scores, the player's own row marked, a rival's with its name and level; a row's tap shows its player.
 		[Fact]
 		public async Task TheLeaderboardListsThePlayersScoreAmongTheOthers()
 		{
@@ -30,7 +30,8 @@ namespace Tests.UserInterface.Leaderboards
 				var (world, profile) = await UiWorld.Create(online);
 				var other = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
 					.OpenSession(new Credential(CredentialType.anonymous, "rival"), "secret", "device", null, null, CancellationToken.None);
-				await other.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(30, "Rival", ct: CancellationToken.None);
+				// The rival's entry as the game posts it: its player's name and level in the custom data.
+				await other.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(30, "Rival", new CustomProperties { { "_name", "Rival" }, { "_level", "7" } }, ct: CancellationToken.None);
 				await profile.Session.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(12, profile.PlayerName, ct: CancellationToken.None);
 				RootMeta root = await UiWorld.Root<RootMeta>(world);
 
@@ -42,7 +43,9 @@ namespace Tests.UserInterface.Leaderboards
 				var mine = (RankItem)ranks.GetItemByDataIndex(1);
 				Assert.Equal((2, 12), (mine.ItemVO.Rank, mine.ItemVO.Score));
 				Assert.True(mine.IsPlayer);
-				Assert.False(((RankItem)ranks.GetItemByDataIndex(0)).IsPlayer);
+				var rival = (RankItem)ranks.GetItemByDataIndex(0);
+				Assert.False(rival.IsPlayer);
+				Assert.Equal(("Rival", 7), (rival.ItemVO.Name, rival.ItemVO.Level));
 
 				// A tap on a row shows that player's profile.
 				mine.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
