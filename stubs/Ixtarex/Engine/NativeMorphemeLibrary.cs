@@ -3,7 +3,8 @@
 // instead. Each native object is a managed state behind a GC handle. It keeps what the callers
 // set (system state, thread count, controller and visual transforms, control parameters, flags)
 // and loads a rig's animation files through the file callbacks; it reads no network bundle, so
-// a character has no bones, nodes, events or messages and a definition has no rigs.
+// a character has no bones, events or messages and a definition has no rigs; a node asked for by
+// its name gets an id of its own.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,6 +24,7 @@ namespace Ixtarex.Engine
 		{
 			public string FilePath;
 			public readonly Dictionary<string, List<byte[]>> RigAnimations = new Dictionary<string, List<byte[]>>();
+			public readonly Dictionary<string, int> NodeIds = new Dictionary<string, int>();
 		}
 
 		class PhysicsRigState
@@ -43,6 +45,7 @@ namespace Ixtarex.Engine
 			public bool ControllerGravityEnabled = true;
 			public bool NetworkSerializationEnabled;
 			public readonly Dictionary<int, object> ControlParams = new Dictionary<int, object>();
+			public readonly Dictionary<string, int> NodeIds = new Dictionary<string, int>();
 		}
 
 		static int threadCount = 1;
@@ -208,7 +211,7 @@ namespace Ixtarex.Engine
 
 		public static int CharacterDef_GetNodeIDFromNodeName(IntPtr self, string nodeName)
 		{
-			return -1;
+			return NodeId(Get<CharacterDefState>(self).NodeIds, nodeName);
 		}
 
 		/// <summary>
@@ -574,7 +577,20 @@ namespace Ixtarex.Engine
 
 		public static int MorphemeComponent_GetNodeIDFromNodeName(IntPtr self, string nodeName)
 		{
-			return -1;
+			return NodeId(Get<CharacterState>(self).NodeIds, nodeName);
+		}
+
+		/// <summary>
+		/// A node's id by its name: each name its own, given in the order they are first asked for.
+		/// </summary>
+		static int NodeId(Dictionary<string, int> ids, string nodeName)
+		{
+			lock (ids)
+			{
+				if (!ids.TryGetValue(nodeName, out int id))
+					ids[nodeName] = id = ids.Count;
+				return id;
+			}
 		}
 
 		public static int MorphemeComponent_GetNodeIDFromTagName(IntPtr self, string tagName)

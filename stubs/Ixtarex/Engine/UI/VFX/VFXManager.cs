@@ -49,8 +49,11 @@ namespace Ixtarex.Engine.UI.VFX
 			Stack<VFX> pool;
 			if (_released.TryGetValue(fileName, out pool) && pool.Count > 0)
 				return pool.Pop();
-			// The effect's 3D object is a blank one (no effect file is loaded): the screens find its parts and hang it in their holders.
-			return new VFX(new GameObject(World, fileName), fileName);
+			// The effect's 3D object is a blank one with its animator (no effect file is loaded): the screens find its parts,
+			// pick its clip and hang it in their holders.
+			var gameObject = new GameObject(World, fileName);
+			gameObject.AddComponent<EmbeddedAnimatorComponent>();
+			return new VFX(gameObject, fileName);
 		}
 
 		public void ReleaseInstance(VFX vfx)
