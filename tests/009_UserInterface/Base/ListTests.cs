@@ -61,6 +61,7 @@ namespace Tests.UserInterface.Base
 		public void TouchingItemsSelectsThemWithinTheLimit()
 		{
 			var list = new ListView(typeof(Item)) { MaxSelectableItems = 2 };
+			new Stage(null, null, 1024f, 768f).AddChild(list);    // shown, as a screen's lists are
 			var deselected = new List<int>();
 			list.ItemDeselect += (s, e) => deselected.Add(e.ItemIndex);
 			list.ItemCount = 4;

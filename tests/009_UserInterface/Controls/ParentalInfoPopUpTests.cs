@@ -10,7 +10,9 @@ namespace Tests.UserInterface.Controls
 		[Fact]
 		public void ThePopUpShowsItsLinesUntilItsCloseMarkTakesItOffTheLayer()
 		{
+			// The layer on the stage, as the root has it there (a touch lands only on what is shown).
 			var layer = new Sprite();
+			new Stage(null, null, 1024f, 768f).AddChild(layer);
 			var popUp = new ParentalInfoPopUp("Sync Error");
 			layer.AddChild(popUp);
 			popUp.TextLines = "first\nsecond".Split('\n');

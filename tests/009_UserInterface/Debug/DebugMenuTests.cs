@@ -49,10 +49,11 @@ namespace Tests.UserInterface
 			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));    // a second later (the buttons' guard against repeated taps)
 			Tap(fonts, "btn_close");
 			Assert.Same(cheat, root.MenuStack.Top);
-			// The touch test names the object a touch lands on.
+			// The touch test names the object a touch lands on: the screen it shows over the hidden cheats.
 			var touches = root.MenuStack.Push(typeof(MouseEnabledTest));
-			((InteractiveObject)cheat.GetChildByName("list_tabs")).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			Assert.Equal("list_tabs", Field<TextBase>(touches, "tf_target").Text);
+			Assert.False(cheat.Visible);
+			touches.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			Assert.Equal("menu_mouseEnabledTest", Field<TextBase>(touches, "tf_target").Text);
 			root.Stage.RemoveChild(root);
 		}
 

@@ -12,7 +12,7 @@ namespace Tests.UserInterface
 	public class HelpTests
 	{
 		// The help opens on the group and page its parameter names, counts its pages, and its arrows
-		// turn them, the one past an end disabled; a page the group lacks leaves it on the first.
+		// turn them, the one past an end disabled (a tap on it does nothing); a page the group lacks leaves it on the first.
 		[Fact]
 		public async Task TheHelpOpensOnTheAskedPageAndItsArrowsTurnThem()
 		{
@@ -28,6 +28,8 @@ namespace Tests.UserInterface
 			var prev = (InteractiveObject)content.GetChildByName("btn_prev");
 			Assert.Equal("4/4", page.Text);
 			Assert.False(next.MouseEnabled);
+			next.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));    // disabled: it takes no touch
+			Assert.Equal("4/4", page.Text);
 
 			prev.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			Assert.Equal("3/4", page.Text);

@@ -22,7 +22,7 @@ namespace Tests.UserInterface.Journal
 		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 
 		// The hub's engagement pop-up, pushed with the live-op's image data: without a shop in its
-		// redirection it shows no button and a tap on its image goes where it points; an offer's
+		// redirection it shows no button (the hidden one takes no tap) and a tap on its image goes where it points; an offer's
 		// redirection naming no shop item offers the go button, which leads to the shop instead.
 		[Fact]
 		public async Task TheEngagementPopUpsImageLeadsToItsRedirectionAndAnUnknownOfferToTheShop()
@@ -38,6 +38,8 @@ namespace Tests.UserInterface.Journal
 			Assert.Same(root.LayerPopUps, popUp.Parent);
 			Assert.False(Field<DisplayObject>(popUp, "btn_go").Visible);
 			Assert.False(Field<DisplayObject>(popUp, "btn_purchase").Visible);
+			Tap(popUp, "btn_go");    // hidden: it takes no touch
+			Assert.Same(popUp, root.MenuStack.Top);
 			Tap(popUp, "mc_background");
 			Assert.IsType<Tower>(root.MenuStack.Top);
 

@@ -44,6 +44,31 @@ namespace Tests.UserInterface.Menus
 			Assert.IsType<SoloModes>(root.MenuStack.Top);
 		}
 
+		// The menus run while the game is paused: after a tap, the buttons' guard against repeated taps
+		// lifts on the menus' frames, and the next screen's button answers.
+		[Fact]
+		public async Task APausedGamesMenusStillAnswerTouches()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, _) = await UiWorld.Create(online);
+			var root = await UiWorld.Root<RootMeta>(world);
+			root.MenuStack.Push(typeof(global::UserInterface.Menus.Main.Main), null);
+			var main = root.MenuStack.Top;
+			world.PauseGame();
+			try
+			{
+				await Press(world, Field<DisplayObject>(main, "btn_solo"));
+				var modes = Assert.IsType<SoloModes>(root.MenuStack.Top);
+				await Press(world, Field<DisplayObject>(modes, "btn_adventure"));
+				Assert.IsType<global::UserInterface.Menus.SOLO.Adventure.Adventure>(root.MenuStack.Top);
+			}
+			finally
+			{
+				world.ResumeGame();
+				UiWorld.TakeOff(root);
+			}
+		}
+
 		// Confirming the gamepad the first time shows the gamepad tutorial once: its pages go on, its close pops it.
 		[Fact]
 		public async Task TheFirstGamepadConfirmShowsTheGamepadTutorialOnce()
