@@ -15,16 +15,44 @@ namespace Tests.UserInterface.HUD
 {
 	public class HudTests
 	{
-		static TouchEventArgs Touch() => new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true);
+		static TouchEventArgs Touch(TouchEventArgs.TouchType type = TouchEventArgs.TouchType.End) => new TouchEventArgs(type, true, true);
+
+		// Where a player touches a control of the in-game HUD: the zone of the HUD's touch map laid over it
+		// (the root takes no touches itself while the map is shown).
+		static HUDTouchZone Zone(global::UserInterface.Menus.HUD.HUD hud, InteractiveObject target) =>
+			Enumerable.Range(0, hud.TouchMap.NumChildren).Select(hud.TouchMap.GetChildAt).OfType<HUDTouchZone>().Single(z => z.Target == target);
+
+		// A player whose chat is open: the first scenario's arena mission cleared (as the server records a
+		// clear) at level 4 of the design's player levels.
+		static async Task<(World world, PlayerProfileComponent profile)> ChatPlayer(OnlineServer.Server online)
+		{
+			new Database("Design/Meta.xlsx").AddTable("PlayerLevels", new[] { "Level", "Exp" }, Enumerable.Range(1, 4).Select(l => new object[] { l, 10 * (l - 1) }).ToArray());
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				Assert.False(profile.IsChatUnlocked());
+				world.IsServer = true;
+				profile.XP = 30;
+				Task clear = profile.SetMissionFinished(LevelType.Mission, "1", "14", Difficulty.Normal, System.Threading.CancellationToken.None);
+				await UiWorld.Pump(world, () => clear.IsCompleted, 500, true);
+				world.IsServer = false;
+				await clear;
+				return (world, profile);
+			}
+			finally
+			{
+				new Database("Design/Meta.xlsx");
+			}
+		}
 
 		// The hub, pushed through the meta root on the menus' level (with its room), opens on the
-		// menus' layer with the focus and shows the chat button as the profile unlocks it; the
+		// menus' layer with the focus and shows the chat button once the player's chat is open; the
 		// button opens the chat screen over it.
 		[Fact]
 		public async Task TheHubOpensAndItsChatButtonOpensTheChat()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
+			var (world, profile) = await ChatPlayer(online);
 			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			try
@@ -35,7 +63,7 @@ namespace Tests.UserInterface.HUD
 				Assert.Same(root.MenuStack.GetLayer(typeof(SocialHub)), hub.Parent);
 				Assert.Same(hub, root.GetFocusedMenu());
 				var chatButton = (InteractiveObject)hub.GetChildByName("btn_chat");
-				Assert.Equal(profile.IsChatUnlocked(), chatButton.Visible);
+				Assert.True(chatButton.Visible);
 				chatButton.DispatchTouchEnd(Touch());
 				Assert.IsType<ChatMenu>(root.MenuStack.Top);
 			}
@@ -52,7 +80,7 @@ namespace Tests.UserInterface.HUD
 		public async Task TheInGameHudOpensTheChatOnThePopUpStack()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
+			var (world, profile) = await ChatPlayer(online);
 			RootAction root = await UiWorld.Root<RootAction>(world);
 			try
 			{
@@ -63,7 +91,7 @@ namespace Tests.UserInterface.HUD
 				world.GetGlobalComponent<HudComponent>().ShowTimer(90);
 				var timer = (TimerText)((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("tf_timer");
 				Assert.Equal("1m 30s", timer.Textfield.Text);
-				root.GetControl<MinimizedChat>().ChatIconAsset.DispatchTouchEnd(Touch());
+				Zone(hud, root.GetControl<MinimizedChat>().ChatIconAsset).DispatchTouchEnd(Touch());
 				Assert.IsType<ChatMenu>(root.PopUpStack.Top);
 				Assert.Same(hud, root.MenuStack.Top);
 			}
@@ -108,15 +136,15 @@ namespace Tests.UserInterface.HUD
 				Task<MOBATalent> choice = world.GetGlobalComponent<HudComponent>().ChooseMOBATalent(talents, System.Threading.CancellationToken.None);
 				var offer = (MobaHUDTalentSelection)hud.GetChildByName("mc_talentSelection");
 				Assert.Equal(2, offer.TalentItems.ItemCount);
-				((InteractiveObject)offer.TalentItems.GetItemByDataIndex(1)).DispatchTouchEnd(Touch());
+				Zone(hud, (InteractiveObject)offer.TalentItems.GetItemByDataIndex(1)).DispatchTouchEnd(Touch());
 				Assert.Same(talents[1], await choice);
 
 				var scoreboard = ((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("mc_scoreboard");
 				var score = (InteractiveObject)((DisplayObjectContainer)scoreboard.Parent.GetChildByName("mc_score")).GetChildByName("mc_scoreBg");
-				score.DispatchTouchBegin(Touch());
+				Zone(hud, score).DispatchTouchBegin(Touch(TouchEventArgs.TouchType.Begin));
 				hud.Stage.DispatchTouchEnd(Touch());
 				Assert.False(scoreboard.Visible);
-				score.DispatchTouchBegin(Touch());
+				Zone(hud, score).DispatchTouchBegin(Touch(TouchEventArgs.TouchType.Begin));
 				Assert.True(scoreboard.Visible);
 			}
 			finally
@@ -143,10 +171,10 @@ namespace Tests.UserInterface.HUD
 				for (int i = 0; i < 4; i++)
 				{
 					await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled); // a touch holds the buttons a moment
-					ping.DispatchTouchEnd(Touch());
+					Zone(hud, ping).DispatchTouchEnd(Touch());
 					Assert.Equal(i < 3, map.ScaleX == 2f);
 					var center = map.HitZone.LocalToGlobal(new Ixtarex.Engine.Vector2(map.MapWidth / 2, map.MapHeight / 2));
-					map.HitZone.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true, stagePos: center));
+					Zone(hud, map.HitZone).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.End, true, true, stagePos: center));
 					Assert.True(ping.Visible);
 				}
 				Assert.Equal(3, pings.Count);

@@ -63,6 +63,7 @@ namespace Tests.UserInterface.Results
 			Assert.StartsWith("(500 / 500", ((TextBase)pvp.GetChildByName("tf_weekly")).Text);
 			Assert.Equal(-15, Field<ArenaScoreItem>(defeat, "mc_mobaScore").ScoreDifference);
 
+			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(2));    // the buttons come in after the rewards
 			Tap(defeat, "btn_continue");
 			Assert.True(Field<DisplayObject>(defeat, "mc_mobaProgression").Visible);
 			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));    // a second later (the buttons' guard against repeated taps)

@@ -1,7 +1,7 @@
 // Stand-in for the engine's Flash UI runtime: a display object that takes touches. A touch reaches
 // only an object on the stage that is visible and mouse-enabled under visible parents that let
 // touches through; it runs its capture handlers from the stage down, then the target's handlers,
-// then bubbles up.
+// then bubbles up. A touch that a handler passes on goes where it is sent.
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -102,10 +102,29 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			}
 		}
 
+		// Dispatches running on this thread: one sent while another runs is the code passing a touch on.
+		[System.ThreadStatic]
+		private static int dispatching;
+
 		private void Dispatch(Kind kind, TouchEventArgs e)
 		{
-			if (!CanTouchable())
-				return;    // as on the device, a touch lands only on what is visible and enabled
+			// As on the device, a touch lands only on what is visible and enabled; a touch that a handler
+			// passes on (the HUD's touch map to the control under its zone) goes where it is sent.
+			if (dispatching == 0 && !CanTouchable())
+				return;
+			dispatching++;
+			try
+			{
+				Deliver(kind, e);
+			}
+			finally
+			{
+				dispatching--;
+			}
+		}
+
+		private void Deliver(Kind kind, TouchEventArgs e)
+		{
 			if (e.Target == null)
 				e.Target = this;
 			var chain = new List<InteractiveObject>();
