@@ -153,6 +153,10 @@ namespace Game
 				Transform.Position = position;
 			else
 				GameObject.WorldPosition = position;
+			// The animation's controller carries the character from frame to frame: it goes there too.
+			MorphemeComponent morpheme = GetComponent<MorphemeComponent>();
+			if (morpheme != null)
+				morpheme.WorldPhysicControllerPos = position;
 		}
 
 		public void FaceCharacterInADirection(Vector3 direction)

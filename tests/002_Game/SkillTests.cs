@@ -73,5 +73,26 @@ namespace Tests.Game
 			Assert.True(started);
 			Assert.Equal(0, interrupted);
 		}
+
+		// A character teleported stays where it went through the next frames (the animation's controller
+		// carries it from frame to frame): a goblin sent 9 m away is out of a 3 m skill's reach.
+		[Fact]
+		public void ATeleportedCharacterStaysOutOfASkillsRange()
+		{
+			using var online = new OnlineServer.Server().Start();
+			World world = GameWorld.Create(online);
+			CharacterComponent caster = Character(world, 0), goblin = Character(world, 2);
+			SkillComponent skill = caster.GameObject.AddGameObject("Skill").AddComponent<SkillComponent>();
+			skill.Range = 3;
+			world.Update();
+			Assert.True(skill.IsInRange(skill.GetRange(), goblin));
+
+			goblin.TeleportCharacter(new Vector3(9, 0, 0), false);
+			world.Update();
+			world.Update();
+
+			Assert.Equal(9, goblin.GameObject.WorldPosition.X, 3);
+			Assert.False(skill.IsInRange(skill.GetRange(), goblin));
+		}
 	}
 }
