@@ -416,7 +416,7 @@ namespace Game
         [SyncReliable]
         [TemplateIgnore(false)]        
         [Browsable(false)]                
-        public Dictionary<string, Dictionary<string, Difficulty>> LastDifficulty { get; set;}
+        public Dictionary<string, Dictionary<string, Difficulty>> LastDifficulty { get; set;} = new Dictionary<string, Dictionary<string, Difficulty>>();
 
         [SyncReliable]
         [TemplateIgnore(false)]

@@ -530,6 +530,7 @@ namespace Game
                 if (World.IsServer())
                 {
                     Ixtarex.Util.MoreAsync.FireAndForgetTask(InitMessagingSessionAsync(CancellationToken), "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\Profile\\PlayerProfileComponent.cs", "OnInit", 1767);
+                    Ixtarex.Util.MoreAsync.FireAndForgetTask(InitGameModes(CancellationToken));
                 }
 
                 // The lending hero follows the best hero only while the player has not picked one

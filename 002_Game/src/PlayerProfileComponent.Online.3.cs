@@ -20,6 +20,9 @@ namespace Game
 		/// </summary>
 		async Task InitGameModes(CancellationToken ct)
 		{
+			// The adventure is open from the first login (its first scenario at the Normal difficulty).
+			UnlockMode(LevelType.Mission);
+
 			await World.CRM.GetUserComponentAsync<GameCrmComponent>(FedId, ct);
 			ct.ThrowIfCancellationRequested();
 

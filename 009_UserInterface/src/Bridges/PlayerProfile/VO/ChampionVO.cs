@@ -751,12 +751,13 @@ namespace UserInterface.Bridges.PlayerProfile.VO
             if (!HasLeaderSkill)
                 return LocalizationManager.FromStringID("menu.common_none");
 
-            // The leader skill sits under key 4 of Skills. Description variables, when present,
-            // are substituted into the text.
-            if (Skills[4].DescVariables != null)
-                return LocalizationManager.ParseStringID(Skills[4].DescriptionLocId, Skills[4].DescVariables);
+            // The leader skill sits under its HUD position in Skills. Description variables, when
+            // present, are substituted into the text.
+            SkillVO leaderSkill = Skills[(int)SkillComponent.SkillHudPositionId.LeaderSkill];
+            if (leaderSkill.DescVariables != null)
+                return LocalizationManager.ParseStringID(leaderSkill.DescriptionLocId, leaderSkill.DescVariables);
             else
-                return LocalizationManager.FromStringID(Skills[4].DescriptionLocId);
+                return LocalizationManager.FromStringID(leaderSkill.DescriptionLocId);
         }
 
         public SkillVO GetLeaderSkill()
