@@ -172,6 +172,9 @@ namespace Game
                     ObjectiveCompleted = completedObjective,
                     FightAbandoned = winningFaction == null
                 });
+
+                // The player's HUD shows the fight's end (where there is one).
+                World.GetGlobalComponent<HudComponent>()?.OnFightOver(winningFaction != null && winningFaction == PlayerFaction, completedObjective?.PlayVictoryAnimationWhenCompleted ?? false);
             }         
         }
     }

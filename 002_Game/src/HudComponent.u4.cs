@@ -244,11 +244,16 @@ namespace Game
 		public bool IsAutoModeEnabled() => IsAutomodeEnabled();
 
 		/// <summary>
-		/// The player gives up the fight: it ends as a defeat.
+		/// The player gives up the fight: the level's victory rule ends it as a defeat (without one, the
+		/// HUD shows the defeat).
 		/// </summary>
 		public void PlayerGiveUp()
 		{
-			ShowResultScreenEvent?.Invoke(this, new ResultScreenEventArgs { GameResult = ResultScreenEventArgs.Result.DEFEAT, PlayAnimation = false });
+			FightManagerComponent fightManager = World.GetGlobalComponent<FightManagerComponent>();
+			if (fightManager != null && !fightManager.FightOver)
+				fightManager.PlayerGiveUp();
+			else
+				ShowResultScreenEvent?.Invoke(this, new ResultScreenEventArgs { GameResult = ResultScreenEventArgs.Result.DEFEAT, PlayAnimation = false });
 		}
 
 		/// <summary>
@@ -265,6 +270,7 @@ namespace Game
 				MissionStatus = status,
 				IsTimeout = status == MissionResult.Status.Timeout,
 				PlayAnimation = playAnimation,
+				GuildWarRoundResults = new List<bool>(GuildWarRoundResults),
 			});
 		}
 

@@ -17,6 +17,8 @@ using UserInterface.Menus.SOLO.Adventure.Controls;
 using UserInterface.Menus.SOLO.Controls;
 using UserInterface.Bridges.Mission.VO;
 using UserInterface.Menus.TeamSelection;
+using UserInterface.Menus.HUD;
+using UserInterface.Menus.SOLO;
 using Xunit;
 
 namespace Tests.UserInterface.SOLO
@@ -87,6 +89,94 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
+		static async Task TapWhenReady(World world, InteractiveObject button)
+		{
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);    // a touch holds the buttons a moment
+			Tap(button);
+		}
+
+		// A new player, from the hub's buttons: the adventure's first mission, a team of two champions
+		// with leader traits (the leader button passes the lead to the second), and its battle, which
+		// asks first for a partial team and then for the anti-bot check (its right answer starts the
+		// battle, as its callback does). The mission's fight, won, spends its energy, clears it and
+		// leaves the HUD for the victory with the level's time.
+		[Fact]
+		public async Task ANewPlayersFirstMissionFromTheHubStartsWithALeaderAndItsWonFightShowsTheVictoryWithItsTime()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10 }, new object[] { "mercenary_water", "mercenary", "Water", "Mercenary", "Health", 10 } });
+			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID" }, new object[0][]);
+			new Database("Design/Missions.xlsx").AddTable("Mission", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty" },
+				new[] { new object[] { "1", "1", "Normal", "3", "Energy", "5" }, new object[] { "1", "2", "Normal", "3", "Energy", "5" } });
+			var meta = new Database("Design/Meta.xlsx");
+			meta.AddTable("Energies", new[] { "Id", "RefillInterval" }, new[] { new object[] { "Energy", 300 } });
+			meta.AddTable("PlayerLevels", new[] { "Level", "Exp", "Energy" }, new[] { new object[] { 1, 0, 30 } });
+			RootAction action = null;
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
+				// Two champions in the player's collection (the design's stats templates are not here to reckon
+				// their stats), and a gift of energy, as the server gives it.
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_water", Instance = 2, Star = 1 });
+				world.IsServer = true;
+				profile.AddEnergy("Energy", 12, global::Game.Tracking.SpendAction.TRACKING_TODO, global::Game.Tracking.IncomeSource.TRACKING_TODO, LevelType.Mission, null, null);
+				world.IsServer = false;
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(SocialHub));
+
+				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_solo"));
+				await TapWhenReady(world, (InteractiveObject)Assert.IsType<SoloModes>(root.MenuStack.Top).GetChildByName("btn_adventure"));
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				var champions = Field<DragDropScrollList>(team, "list_champions");
+				for (int i = 0; i < 2; i++)
+					await TapWhenReady(world, (InteractiveObject)champions.GetItemByDataIndex(i));
+				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_leader"));
+				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
+				var alert = root.GetControl<GenericAlert>();
+				Assert.Equal("menu.teamselection_warning_partial_loadout", alert.CurrentGenericAlert.MessageStrID);
+				// The start runs on the server's side (one world stands for both here).
+				world.IsServer = true;
+				await TapWhenReady(world, alert.ButtonConfirm);
+				root.MenuStack.GetMenuByType<CaptchaPopUp>().Callback();
+				await UiWorld.Pump(world, () => profile.PreMissionState != null, 200, true);
+				world.IsServer = false;
+				Assert.Equal(("1", "1"), (profile.PreMissionState.Scenario, profile.PreMissionState.Mission));
+				var loadout = profile.GetLoadout(profile.MakeLoadoutName(LevelType.Mission, "1", "1"));
+				Assert.Equal(1, loadout.LeaderTraitIdx);
+				Assert.Equal(2, System.Linq.Enumerable.Count(loadout.TeamIds, id => id >= 0));
+
+				// The mission's level: the in-game root with the HUD the game pushes, and its fight.
+				UiWorld.TakeOff(root);
+				action = await UiWorld.Root<RootAction>(world);
+				action.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
+				var ui = world.LevelComponents.GetComponent<SWFComponent>();
+				ui.Update(System.TimeSpan.FromSeconds(75));
+				global::Tests.UserInterface.HUD.FightLevel.Kill(goblin);
+				ui.Update(System.TimeSpan.FromSeconds(5));    // the fight's end, then the victory's animation
+				ui.Update(System.TimeSpan.FromSeconds(5));
+
+				Assert.Equal(7, profile.GetEnergyAmount("Energy"));
+				Assert.True(profile.IsMissionCompleted(LevelType.Mission, "1", "1", Difficulty.Normal));
+				var victory = Assert.IsType<global::UserInterface.Menus.ActionResult.Victory>(action.MenuStack.Top);
+				Assert.Equal("1m 20s", Field<TextBase>(victory, "tf_endTime").Text);    // the HUD's clock, until it left: the fight's 75 s and the end's 5 s
+			}
+			finally
+			{
+				UiWorld.TakeOff(action);
+				new Database("Design/Champions.xlsx");
+				new Database("Design/Skills_Data.xlsx");
+				new Database("Design/Missions.xlsx");
+				new Database("Design/Meta.xlsx");
+			}
+		}
+
 		// A mission's story, as the narrative sheet gives it (invented table name: the mission bridge's
 		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle opens
 		// the dialog before the team selection; it shows its speaker and line, a touch shows the next one,
@@ -126,8 +216,9 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
-		// A won mission with an end story: its HUD leaves for the dialog in place of the victory, the
-		// story is marked seen, and after its line the victory follows.
+		// A won mission with an end story: at its fight's end the HUD leaves for the dialog in place of
+		// the victory, the story is marked seen, and after its line the victory follows with the
+		// level's time.
 		[Fact]
 		public async Task AWonMissionsEndDialogGoesOnToTheVictory()
 		{
@@ -141,14 +232,18 @@ namespace Tests.UserInterface.SOLO
 			try
 			{
 				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
-				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
-				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(5));	// the result's delay
+				var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
+				var ui = world.LevelComponents.GetComponent<SWFComponent>();
+				ui.Update(System.TimeSpan.FromSeconds(75));    // the fight
+				global::Tests.UserInterface.HUD.FightLevel.Kill(goblin);
+				ui.Update(System.TimeSpan.FromSeconds(5));	// the result's delay
 
 				var dialog = Assert.IsType<Dialog>(root.MenuStack.Top);
 				Assert.Equal("story.m1_end", Field<TextBase>(dialog, "tf_line").StringID);
 				Assert.False(root.GetBridge<global::UserInterface.Bridges.Mission.MissionBridge>().HasNewDialog("unassigned", "unassigned"));
 				dialog.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-				Assert.IsType<global::UserInterface.Menus.ActionResult.Victory>(root.MenuStack.Top);
+				var victory = Assert.IsType<global::UserInterface.Menus.ActionResult.Victory>(root.MenuStack.Top);
+				Assert.Equal("1m 15s", Field<TextBase>(victory, "tf_endTime").Text);
 			}
 			finally
 			{
@@ -196,10 +291,11 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
-		// A cleared dungeon mission's rush asks first (the rush popup shows its speed stones' cost);
-		// confirmed without the stones, the game refuses it and the player is told.
+		// A cleared dungeon mission's rush (in speed stones) is offered only while the CRM's game
+		// parameters turn speed stones on: without them the row shows no rush, a tap there starts
+		// nothing, and its battle is the row's way in.
 		[Fact]
-		public async Task ARushAsksFirstAndWithoutSpeedStonesIsRefused()
+		public async Task WithoutTheCrmsSpeedStonesAClearedDungeonMissionOffersNoRush()
 		{
 			using var online = new OnlineServer.Server().Start();
 			new Database("Design/Missions.xlsx").AddTable("Dungeon", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty", "SpeedStonesQty" },
@@ -215,18 +311,13 @@ namespace Tests.UserInterface.SOLO
 				RootMeta root = await UiWorld.Root<RootMeta>(world);
 
 				root.MenuStack.Push(typeof(global::UserInterface.Menus.BossDungeon.BossDungeon));
-				var row = (DungeonMissionItem)Field<ScrollableListBase>(root.MenuStack.Top, "list_missions").GetItemByDataIndex(0);
-				Field<InteractiveObject>(row, "btn_rush").DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));    // the rush listens to taps
-				var popUp = Assert.IsType<RushConfirmationPopUp>(root.MenuStack.Top);
-				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
-				Assert.Equal("2", Field<TextBase>(popUp, "tf_cost").Text);
-				// The start runs on the server's side (one world stands for both here).
-				world.IsServer = true;
-				Tap(Field<InteractiveObject>(popUp, "btn_confirm"));
-				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert != null);
-				world.IsServer = false;
-				Assert.NotNull(root.GetControl<GenericAlert>().CurrentGenericAlert);
-				Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
+				var screen = root.MenuStack.Top;
+				var row = (DungeonMissionItem)Field<ScrollableListBase>(screen, "list_missions").GetItemByDataIndex(0);
+				var rush = Field<InteractiveObject>(row, "btn_rush");
+				Assert.False(rush.Visible);
+				rush.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));    // the rush listens to taps
+				Assert.Same(screen, root.MenuStack.Top);
+				Assert.True(Field<InteractiveObject>(row, "btn_battle").CanTouchable());
 				root.Stage.RemoveChild(root);
 			}
 			finally

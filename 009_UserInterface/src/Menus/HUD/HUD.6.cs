@@ -63,7 +63,7 @@ namespace UserInterface.Menus.HUD
 						{
 							Root.GetControl<MinimizedChat>().Hide();
 							Root.GetBridge<MissionBridge>().UpdateDialogFlag("unassigned", "unassigned");
-							ExitHUD(typeof(Dialog), Game.DialogComponent.DialogTrigger.EndMission);
+							ExitHUD(typeof(Dialog), _resultScreenArgs);
 							return;
 						}
 					}

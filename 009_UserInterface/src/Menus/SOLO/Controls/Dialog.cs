@@ -18,6 +18,8 @@ namespace UserInterface.Menus.SOLO.Controls
 	public class Dialog : PopUpMenu
 	{
 		private DialogComponent.DialogTrigger _trigger;
+		// A won mission's result parameters (its time), which the victory after the end dialog shows.
+		private ActionResult.ResultScreenParams _resultParams;
 		private List<DialogComponent.Dialog> _lines = new List<DialogComponent.Dialog>();
 		private int _lineIndex;
 
@@ -52,7 +54,9 @@ namespace UserInterface.Menus.SOLO.Controls
 		protected override void OnPush(object sender, MenuEventArgs e)
 		{
 			base.OnPush(sender, e);
-			_trigger = e.Param is DialogComponent.DialogTrigger trigger ? trigger : DialogComponent.DialogTrigger.StartMission;
+			// The HUD leaves for the end dialog with its result parameters.
+			_resultParams = e.Param as ActionResult.ResultScreenParams;
+			_trigger = e.Param is DialogComponent.DialogTrigger trigger ? trigger : _resultParams != null ? DialogComponent.DialogTrigger.EndMission : DialogComponent.DialogTrigger.StartMission;
 			_lines = Root.GetBridge<MissionBridge>().GetMissionDialogs("unassigned", "unassigned", _trigger);
 			_lineIndex = 0;
 			ShowLine();
@@ -107,7 +111,7 @@ namespace UserInterface.Menus.SOLO.Controls
 			else if (_trigger == DialogComponent.DialogTrigger.EndMission)
 			{
 				// A won mission's HUD shows its end dialog in place of the victory, which follows it.
-				stack.Push(typeof(ActionResult.Victory));
+				stack.Push(typeof(ActionResult.Victory), _resultParams);
 			}
 		}
 	}
