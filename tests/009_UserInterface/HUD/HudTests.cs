@@ -101,6 +101,41 @@ namespace Tests.UserInterface.HUD
 			}
 		}
 
+		// In a level's fight, the pause button pauses the game with its pop-up; its give-up asks again,
+		// and the confirmation's "yes" gives the fight up: the victory rule ends it and the HUD leaves
+		// for the defeat.
+		[Fact]
+		public async Task GivingUpFromThePausePopUpEndsTheFightInADefeat()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			RootAction root = await UiWorld.Root<RootAction>(world);
+			try
+			{
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				var hud = (global::UserInterface.Menus.HUD.HUD)root.MenuStack.Top;
+				FightLevel.Create(world);
+				var alert = root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>();
+				var ui = world.LevelComponents.GetComponent<SWFComponent>();
+
+				Zone(hud, (InteractiveObject)((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("btn_pause")).DispatchTouchEnd(Touch());
+				Assert.True(world.Paused);
+				ui.Update(System.TimeSpan.FromSeconds(1));    // a touch holds the buttons a moment
+				alert.ButtonCancel.DispatchTouchEnd(Touch());    // give up
+				Assert.Equal("hud.hud_pause_popup_giveup_body", alert.CurrentGenericAlert.MessageStrID);
+				ui.Update(System.TimeSpan.FromSeconds(1));
+				alert.ButtonCancel.DispatchTouchEnd(Touch());    // "yes"
+				ui.Update(System.TimeSpan.FromSeconds(5));
+
+				Assert.False(world.Paused);
+				Assert.Equal("UserInterface.Menus.ActionResult.Defeat", root.MenuStack.Top.GetType().FullName);
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
+			}
+		}
+
 		// A MOBA match's level as the game loads it (its gameplay in the MOBA mode, its multiplayer
 		// component), with the in-game root and the MOBA HUD pushed on it.
 		static async Task<(World world, RootAction root, MobaHUD hud)> MobaMatch(OnlineServer.Server online)

@@ -117,7 +117,7 @@ namespace UserInterface.Menus.HUD
 			if (args.Action == PopUpAnswer.PopUpAction.Cancel)
 			{
 				Root.GetControl<GenericAlert>().Alert("hud.hud_pause_popup_giveup_body", "hud.hud_pause_popup_giveup_title",
-					"menu.common_btn_no", "menu.common_btn_yes", QuitConfirmationHandler);
+					"menu.common_btn_no", "menu.common_btn_yes", QuitConfirmationHandler, true);
 				// In the quit popup, Cancel is labelled "yes" and Confirm is labelled "no". The
 				// sounds are swapped so the confirm sound goes with giving up.
 				Root.GetControl<GenericAlert>().ButtonCancel.SfxTouchEnd = "sfx_ui_confirm";
@@ -136,12 +136,13 @@ namespace UserInterface.Menus.HUD
 		private void QuitConfirmationHandler(object sender, PopUpAnswer args)
 		{
 			// Cancel here means "yes, give up". The world is resumed directly, not through Resume,
-			// so the sound snapshot and the pause display are left as they are.
+			// so the sound snapshot and the pause display are left as they are; it is resumed first,
+			// as the give-up takes the HUD off the stage.
 			if (args.Action == PopUpAnswer.PopUpAction.Cancel)
 			{
-				_hudComponent.PlayerGiveUp();
 				Stage.World.ResumeGame();
 				HasBeenPaused = false;
+				_hudComponent.PlayerGiveUp();
 			}
 			else
 			{
