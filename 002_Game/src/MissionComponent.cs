@@ -22,6 +22,10 @@ namespace Game
 			public bool IsRepeatable { get; set; }
 			public int PlayerLevel { get; set; }
 			public string LevelFile { get; set; }
+			// A rival's portrait, name and level (the rivals' table).
+			public string Avatar { get; set; }
+			public string NameStrId { get; set; }
+			public int RivalLevel { get; set; }
 		}
 
 		// The levels of the dungeons' and champion events' tables by dungeon name; which of them
@@ -87,6 +91,7 @@ namespace Game
 		{
 			LevelData level = type == LevelType.Dungeon ? new DungeonData { DungeonName = scenario }
 				: type == LevelType.ChampionEvent ? new ChampionEventData { DungeonName = scenario }
+				: type == LevelType.Rivals ? new RivalData { Avatar = rows[0].Avatar, NameStrId = rows[0].NameStrId, Level = rows[0].RivalLevel }
 				: new LevelData();
 			level.LevelType = type;
 			level.Scenario = scenario;

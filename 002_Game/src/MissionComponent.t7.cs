@@ -23,6 +23,10 @@ namespace Game
 					: new List<LevelLoadoutData>();
 				difficulty.Loadouts.ForEach(x => x.aWorld = World);
 			}
+			// A rival shows what a clear gives: a reward from each loot table of its first difficulty.
+			foreach (RivalData rival in levels.Values.SelectMany(x => x).OfType<RivalData>())
+				rival.Rewards = rival.Difficulties[0].LootTables.SelectMany(x => x.LootTableDataList.Take(1))
+					.Select(x => new LevelRewardData { Id = x.Id, Amount = x.MaxAmount }).ToList();
 		}
 	}
 }

@@ -494,14 +494,14 @@ namespace UserInterface.Bridges.MOBA
             }
 
             var rivalLevel = new RivalVO(levelData, Difficulty.Normal);
-            rivalLevel.IsLocked = Profile.IsMissionLocked(LevelType.Moba, levelData.Scenario, levelData.Mission, EnumExtensions.ToInt(Difficulty.Normal));
+            rivalLevel.IsLocked = Profile.IsMissionLocked(LevelType.Rivals, levelData.Scenario, levelData.Mission, EnumExtensions.ToInt(Difficulty.Normal));
 
             if (!rivalLevel.IsLocked)
             {
-                if (Profile.IsMissionInCooldown(LevelType.Moba, levelData.Scenario, levelData.Mission, Difficulty.Normal))
+                if (Profile.IsMissionInCooldown(LevelType.Rivals, levelData.Scenario, levelData.Mission, Difficulty.Normal))
                 {
                     // Retain Time Left to next available  attempt at mission
-                    rivalLevel.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.Moba, levelData.Scenario, levelData.Mission, Difficulty.Normal);
+                    rivalLevel.NextAvailableTime = Profile.GetMissionNextAttemptDateTime(LevelType.Rivals, levelData.Scenario, levelData.Mission, Difficulty.Normal);
                 }
             }
 
@@ -697,7 +697,7 @@ namespace UserInterface.Bridges.MOBA
 
         public int GetRivalsCount()
         {
-            return Root.GetBridge<GameplayBridge>().GetScenario(LevelType.Moba, "1").MissionCount;
+            return Root.GetBridge<GameplayBridge>().GetScenario(LevelType.Rivals, "1").MissionCount;
         }
 
         /// <summary>
@@ -712,7 +712,7 @@ namespace UserInterface.Bridges.MOBA
             }
 
             string mission = (index + 1).ToString();
-            Game.RivalData data = _missionComponent.GetLevelData(LevelType.Moba, "1", mission) as Game.RivalData;
+            Game.RivalData data = _missionComponent.GetLevelData(LevelType.Rivals, "1", mission) as Game.RivalData;
 
             return CreateRivalVO(data);
         }
@@ -727,8 +727,8 @@ namespace UserInterface.Bridges.MOBA
             int count = GetRivalsCount();
             for (int idx = 1; idx <= count; idx++)
             {
-                missionAvailable = missionAvailable || (!Profile.IsMissionLocked(LevelType.Moba, "1", idx.ToString(), EnumExtensions.ToInt(Difficulty.Normal)) &&
-                                    !Profile.IsMissionInCooldown(LevelType.Moba, "1", idx.ToString(), Difficulty.Normal));
+                missionAvailable = missionAvailable || (!Profile.IsMissionLocked(LevelType.Rivals, "1", idx.ToString(), EnumExtensions.ToInt(Difficulty.Normal)) &&
+                                    !Profile.IsMissionInCooldown(LevelType.Rivals, "1", idx.ToString(), Difficulty.Normal));
             }
 
             return missionAvailable;

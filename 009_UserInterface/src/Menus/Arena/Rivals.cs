@@ -11,7 +11,7 @@ using UserInterface.Menus.Arena.Controls;
 namespace UserInterface.Menus.Arena
 {
 	/// <summary>
-	/// The rivals screen (plain): a row per rival of the MOBA's rival missions, as the multiplayer
+	/// The rivals screen (plain): a row per rival of the rivals' missions, as the multiplayer
 	/// bridge reads them (locked, or cooling down until the next attempt); an available row's
 	/// battle button selects the rival's mission and opens the team selection.
 	/// </summary>
@@ -74,7 +74,7 @@ namespace UserInterface.Menus.Arena
 				return;
 			}
 
-			GameplayBridge.LevelType = LevelType.Moba;
+			GameplayBridge.LevelType = LevelType.Rivals;
 			GameplayBridge.ScenarioID = rivalVo.Scenario;
 			GameplayBridge.MissionID = rivalVo.Mission;
 			GameplayBridge.Difficulty = rivalVo.Difficulty;

@@ -47,7 +47,7 @@ namespace UserInterface.Menus.MOBA
 			GameplayBridge gameplayBridge = Root.GetBridge<GameplayBridge>();
 			btn_moba.Visible = gameplayBridge.IsModeAvailable(LevelType.Moba);
 			btn_arena.Visible = gameplayBridge.IsModeUnlocked(LevelType.Arena);
-			btn_rivals.Visible = gameplayBridge.IsModeUnlocked(LevelType.Moba);
+			btn_rivals.Visible = gameplayBridge.IsModeUnlocked(LevelType.Rivals);
 			btn_guildWar.Visible = gameplayBridge.IsModeUnlocked(LevelType.GuildWar);
 		}
 
