@@ -185,8 +185,11 @@ namespace UserInterface.Utilities
 			return values;
 		}
 
+		/// <summary>Ends a tween marked complete at once: its end values set, its completion called.</summary>
 		public void Update()
 		{
+			if (IsComplete && _tween != null && !_tween.IsComplete)
+				_tween.Kill(true);
 		}
 
 		public void Kill()

@@ -17,11 +17,11 @@ namespace UserInterface.Utilities
 			return Start(new TweenMax(), target, duration, Values(args), true, tag, token ?? (args as TweenLiteArgs)?.token);
 		}
 
-		/// <summary>A call after duration milliseconds (a tween of nothing that ends then).</summary>
-		public static TweenMax To(object target, float duration, TweenDelegate onComplete, int tag = int.MinValue, object token = null)
+		/// <summary>A call after duration milliseconds (a tween of nothing that ends then), handed the parameter.</summary>
+		public static TweenMax To(object target, float duration, TweenDelegate onComplete, object onCompleteParam = null)
 		{
-			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { ["onComplete"] = onComplete };
-			return Start(new TweenMax(), target, duration, values, false, tag, token);
+			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { ["onComplete"] = onComplete, ["onCompleteParam"] = onCompleteParam };
+			return Start(new TweenMax(), target, duration, values, false, int.MinValue, null);
 		}
 
 		// The settings of a TweenLiteArgs by its fields' meaning, of any other object by its members' names.

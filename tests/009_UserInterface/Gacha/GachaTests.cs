@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Game;
@@ -9,6 +10,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.Rewards;
 using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Gacha.VO;
 using UserInterface.Bridges.PlayerProfile.VO;
@@ -50,6 +52,77 @@ namespace Tests.UserInterface.Gacha
 			Field<InteractiveObject>(popUp, "btn_close").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			Assert.Null(root.MenuStack.Top);
 			UiWorld.TakeOff(root);
+		}
+
+		static async Task Touch(World world, InteractiveObject button)
+		{
+			// as a player's finger: once the control is shown and takes touches, and a press has let the buttons go
+			await UiWorld.Pump(world, () => button.CanTouchable() && !ButtonBase.IsSpamDisabled, 2000);
+			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+		}
+
+		// The summons screen shows a button per payment of each design summon. The two-draw one
+		// spends its price and gives both champions drawn (the summon's loot table, then its next
+		// one), shown best first in the summons' rewards, whose close comes back to the screen; a
+		// summon the player cannot pay for opens the not-enough-currency pop-up and spends nothing;
+		// a single draw plays its champion in the summon's result.
+		[Fact]
+		public async Task TheSummonsScreenDrawsChampionsAndRefusesOneTooDear()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "Strength[0].tag", "Strength[0].quality" },
+				new[] { new object[] { "hero_a", "hero", "Hero", "Fire", "MustHave", 2 }, new object[] { "hero_b", "hero", "Hero", "Water", "MustHave", 2 } })
+				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
+			var design = new Database("Design/Gacha.xlsx");
+			design.AddTable("Gacha", new[] { "Id", "LootTableName", "PaymentName", "DisplayIfNoCurrency", "DisplayOrder" }, new[] {
+				new object[] { "common", "loot", "common_pay", true, 0 }, new object[] { "dear", "loot", "dear_pay", true, 1 } });
+			design.AddTable("common_pay", new[] { "PrimaryCurrencyId", "PrimaryCurrencyQty", "Quantity" }, new[] { new object[] { "Soft", 100, 1 }, new object[] { "Soft", 150, 2 } });
+			design.AddTable("dear_pay", new[] { "PrimaryCurrencyId", "PrimaryCurrencyQty" }, new[] { new object[] { "Hard", 100000 } });
+			design.AddTable("loot", new[] { "Id", "Rate", "MinAmount" }, new[] { new object[] { "hero_a", 1f, 1 } });
+			design.AddTable("loot1", new[] { "__type__", "Id", "Rate", "MinAmount", "Tier" }, new[] { new object[] { "ChampionLootTableData", "hero_b", 1f, 1, 5 } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				// The engine's prefabs are not in this build (no stats character); the hub's player faction and party spawner, as its level has them.
+				world.GetGameDatabase().BaseCharacterTemplate = null;
+				world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
+				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
+				profile.AddCurrency("Soft", 300, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+				var root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
+				var screen = root.MenuStack.Top;
+				var holder = Field<Sprite>(screen, "mc_gachaHolder");
+				int soft = profile.GetCurrencyAmount("Soft"), hard = profile.GetCurrencyAmount("Hard");
+
+				await Touch(world, ((GachaPaymentItem)holder.GetChildByName("item_common_1")).ButtonGacha);
+				await UiWorld.Pump(world, () => root.MenuStack.Top != screen);
+				var rewards = root.MenuStack.Top;
+				Assert.Equal("GachaRewards", rewards.GetType().Name);
+				Assert.Equal(soft - 150, profile.GetCurrencyAmount("Soft"));
+				Assert.Equal(new[] { "hero_a", "hero_b" }, profile.Heroes.Select(x => x.HeroID).OrderBy(x => x));
+				var list = Field<ListBase>(rewards, "list_rewardItems");
+				await UiWorld.Pump(world, () => list.ItemCount == 2);
+				Assert.Equal(("hero_b", "hero_a"), (((RewardPortrait)list.GetItemByDataIndex(0)).RewardVO.Id, ((RewardPortrait)list.GetItemByDataIndex(1)).RewardVO.Id));
+				await Touch(world, Field<InteractiveObject>(rewards, "btn_close"));
+				Assert.Same(screen, root.MenuStack.Top);
+
+				await Touch(world, ((GachaItem)holder.GetChildByName("item_dear_0")).ButtonGacha);
+				await UiWorld.Pump(world, () => Enumerable.Range(0, root.LayerPopUps.NumChildren).Any(i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp));
+				Assert.Contains(Enumerable.Range(0, root.LayerPopUps.NumChildren), i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp);
+				Assert.Equal((soft - 150, hard, 2), (profile.GetCurrencyAmount("Soft"), profile.GetCurrencyAmount("Hard"), profile.Heroes.Count));
+
+				await Touch(world, ((GachaItem)holder.GetChildByName("item_common_0")).ButtonGacha);
+				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.GachaResult);
+				var result = Assert.IsType<global::UserInterface.Menus.Gacha.GachaResult>(root.MenuStack.Top);
+				Assert.Equal("hero_a", Field<HeroReward>(result, "_heroReward").Id);
+				Assert.Equal((soft - 250, 3), (profile.GetCurrencyAmount("Soft"), profile.Heroes.Count));
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+				new Database("Design/Gacha.xlsx").AddTable("Gacha", new[] { "Id" }, new object[0][]);
+			}
 		}
 
 		static MainMenuRoomComponent Room(World world, string name) => world.Root.GetChildByName("Rooms").GetChildByName(name).GetComponent<MainMenuRoomComponent>();

@@ -5,8 +5,6 @@ using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
-using UserInterface.Bridges.PlayerProfile;
-using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.Rewards;
 using UserInterface.Menus.HUD;
@@ -52,7 +50,8 @@ namespace Tests.UserInterface.RewardScreens
 				int soft = profile.GetCurrencyAmount("Soft"), hard = profile.GetCurrencyAmount("Hard");
 				Tap((InteractiveObject)list.GetItemByDataIndex(1));
 				Assert.True(confirm.MouseEnabled);
-				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);	// a press freezes the buttons a moment
+				// the buttons slide in before they take a touch, and a press freezes them a moment
+				await UiWorld.Pump(world, () => confirm.CanTouchable() && !ButtonBase.IsSpamDisabled);
 				Tap(confirm);
 				await UiWorld.Pump(world, () => root.MenuStack.Top is SocialHub);
 				Assert.Equal((soft, hard + 5), (profile.GetCurrencyAmount("Soft"), profile.GetCurrencyAmount("Hard")));
@@ -61,38 +60,6 @@ namespace Tests.UserInterface.RewardScreens
 			finally
 			{
 				UiWorld.TakeOff(root);
-			}
-		}
-
-		// The summons' rewards, pushed with the champions drawn as the rewards screens take them,
-		// show the best champion first; its button closes it.
-		[Fact]
-		public async Task TheSummonsRewardsShowTheBestChampionFirstAndClose()
-		{
-			using var online = new OnlineServer.Server().Start();
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "hero_a", "hero", "Fire" }, new object[] { "hero_b", "hero", "Water" } });
-			var (world, profile) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			try
-			{
-				var inventory = root.GetBridge<InventoryBridge>();
-				var drawn = new List<RewardVO> { new RewardVO(new HeroReward { Id = "hero_a", Star = 1 }, inventory), new RewardVO(new HeroReward { Id = "hero_b", Star = 4 }, inventory) };
-				var gachaRewards = typeof(RewardsParams).Assembly.GetType("UserInterface.Controls.Rewards.GachaRewards");
-				root.MenuStack.Push(gachaRewards, new RewardsParams(drawn));
-				var popUp = root.MenuStack.Top;
-				Assert.IsType(gachaRewards, popUp);
-				Assert.Same(root.LayerPopUps, popUp.Parent);
-				var list = Field<ListBase>(popUp, "list_rewardItems");
-				await UiWorld.Pump(world, () => list.ItemCount == 2);
-				Assert.Equal("hero_b", ((RewardPortrait)list.GetItemByDataIndex(0)).RewardVO.Id);
-
-				Tap(Field<InteractiveObject>(popUp, "btn_close"));
-				Assert.Null(root.MenuStack.Top);
-			}
-			finally
-			{
-				UiWorld.TakeOff(root);
-				new Database("Design/Champions.xlsx");
 			}
 		}
 	}

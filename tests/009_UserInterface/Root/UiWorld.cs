@@ -56,8 +56,10 @@ namespace Tests.UserInterface
 			// The scene's managers are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
 			_ = (world.Social, world.CRM, world.Clan, world.Messaging);
-			// The game's database is the client's (the hints and question marks load on clients only).
-			world.GetGameDatabase();
+			// The game's database is the client's (the hints and question marks load on clients only), on the scene's
+			// components as the scene holds it (the UI root reads it there).
+			if (world.Global.GetComponent<GameDatabase>() == null)
+				world.SceneComponents.AddComponent<GameDatabase>();
 			world.IsServer = true;
 			world.GetGlobalComponent<GameServerComponent>();
 			// The client's sign-in, as the login makes it: the world's authentication holds the player's session.

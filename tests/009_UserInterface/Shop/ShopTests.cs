@@ -27,9 +27,10 @@ namespace Tests.UserInterface
 			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
-		// The shop shows the CRM's store offers under their tabs; an offer in a game currency,
-		// confirmed, is bought through the shop bridge (its price spent, its bundle given); one the
-		// player cannot pay for opens the not-enough-currency pop-up and changes nothing.
+		// The shop shows the CRM's store offers tab by tab, each tab its own; an offer in a game
+		// currency, confirmed, is bought through the shop bridge (its price spent, its bundle given);
+		// one the player cannot pay for, on the other tab, opens the not-enough-currency pop-up and
+		// changes nothing.
 		[Fact]
 		public async Task AConfirmedOfferIsBoughtAndOneTooDearAsksForCurrency()
 		{
@@ -47,7 +48,8 @@ namespace Tests.UserInterface
 			var shop = (ShopView)root.MenuStack.Push(typeof(ShopView));
 			Assert.Equal(2, shop.ListTabs.ItemCount);
 			var items = (ScrollableListBase)shop.GetChildByName("list_items");
-			Assert.Equal(2, items.ItemCount);
+			Assert.Equal(1, items.ItemCount);
+			Assert.Equal("e1", ((ShopItemView)items.GetItemByDataIndex(0)).ItemVO.ID);
 			var alert = root.GetControl<GenericAlert>();
 
 			await Touch(world, ((ShopItemView)items.GetItemByDataIndex(0)).AssetPurchaseButton);
@@ -55,7 +57,10 @@ namespace Tests.UserInterface
 			await UiWorld.Pump(world, () => profile.GetCurrencyAmount("Hard") != hard);
 			Assert.Equal((hard - 50, soft + 500), (profile.GetCurrencyAmount("Hard"), profile.GetCurrencyAmount("Soft")));
 
-			await Touch(world, ((ShopItemView)items.GetItemByDataIndex(1)).AssetPurchaseButton);
+			await Touch(world, (InteractiveObject)shop.ListTabs.GetItemByDataIndex(1));
+			Assert.Equal(1, items.ItemCount);
+			Assert.Equal("e2", ((ShopItemView)items.GetItemByDataIndex(0)).ItemVO.ID);
+			await Touch(world, ((ShopItemView)items.GetItemByDataIndex(0)).AssetPurchaseButton);
 			await Touch(world, alert.ButtonConfirm);
 			await UiWorld.Pump(world, () => Enumerable.Range(0, root.LayerPopUps.NumChildren).Any(i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp));
 			Assert.Contains(Enumerable.Range(0, root.LayerPopUps.NumChildren), i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp);

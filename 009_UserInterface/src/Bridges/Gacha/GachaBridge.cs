@@ -2,6 +2,7 @@ using Game;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UserInterface.Bridges.Gacha.VO;
 using UserInterface.Managers;
 
 namespace UserInterface.Bridges.Gacha
@@ -50,6 +51,35 @@ namespace UserInterface.Bridges.Gacha
 			}
 			VisibleGachas = gacha.Gachas.Where(x => (x.Group & gacha.GachaGroupMask) != 0).Concat(gacha.GetCustomGachas(Profile))
 				.Where(x => x.DisplayIfNoCurrency || CanPay(x)).OrderBy(x => x.DisplayOrder).ToList();
+		}
+
+		/// <summary>
+		/// One payment of a summon as its button shows it: its price, the player's amount of its
+		/// first currency and how many times the player can pay it.
+		/// </summary>
+		public GachaVO GetGachaVO(GachaData gacha, int paymentIdx)
+		{
+			PaymentData payment = gacha.Payments[paymentIdx];
+			int amount = Profile.GetCurrencyAmount(payment.PrimaryCurrencyId);
+			return new GachaVO
+			{
+				Id = gacha.Id,
+				PrimaryCurrencyId = payment.PrimaryCurrencyId,
+				PrimaryCurrencyQty = payment.PrimaryCurrencyQty,
+				SecondaryCurrencyId = payment.SecondaryCurrencyId,
+				SecondaryCurrencyQty = payment.SecondaryCurrencyQty,
+				CurrencyAmount = amount,
+				ChanceNum = payment.PrimaryCurrencyQty > 0 ? amount / payment.PrimaryCurrencyQty : 0,
+			};
+		}
+
+		/// <summary>
+		/// Draws a summon, paid with one of its payments, through the profile's request; the
+		/// answer (its rewards, or why it was refused) goes to the callback.
+		/// </summary>
+		public void StartGacha(string gachaId, int paymentIdx, Action<GachaUserInterfaceRequestResponse> callback)
+		{
+			Stage.World.GetGlobalComponent<GachaComponent>().StartGacha(Profile, gachaId, paymentIdx, callback);
 		}
 
 		/// <summary>

@@ -53,6 +53,7 @@ namespace UserInterface.Bridges.Shop
 		{
 			GameCrmComponent crm = Crm;
 			_starterPacks.Clear();
+			_itemTabs.Clear();
 			Items = new List<ShopItemVO>();
 			Categories = new List<string>();
 			ShopCascadeItems.Clear();
@@ -87,8 +88,21 @@ namespace UserInterface.Bridges.Shop
 				groups[0].Sort((a, b) => _cascadeIndex[a.ID].CompareTo(_cascadeIndex[b.ID]));
 			}
 			string tab = crm.FindItemTab(item);
+			_itemTabs[vo] = tab;
 			if (!string.IsNullOrEmpty(tab) && !Categories.Contains(tab))
 				Categories.Add(tab);
+		}
+
+		// Each offer's tab (its label id).
+		private readonly Dictionary<ShopItemVO, string> _itemTabs = new Dictionary<ShopItemVO, string>();
+
+		/// <summary>
+		/// The offers of a tab, by the tab's index.
+		/// </summary>
+		public List<ShopItemVO> GetCategoryItems(int index)
+		{
+			string tab = GetCategoryLabel(index);
+			return Items.Where(x => _itemTabs[x] == tab).ToList();
 		}
 
 		private readonly List<ShopItemVO> _starterPacks = new List<ShopItemVO>();

@@ -14,8 +14,8 @@ namespace UserInterface.Menus.Shop
 {
 	/// <summary>
 	/// The shop screen: the shop bridge's tabs (opened on the one a caller names: a "tabIndex" in
-	/// the pushed dictionary, or the tab label a redirection cached) over its offers; an offer's
-	/// purchase is confirmed, then bought through the bridge.
+	/// the pushed dictionary, or the tab label a redirection cached) over the selected tab's offers;
+	/// an offer's purchase is confirmed, then bought through the bridge.
 	/// </summary>
 	public class ShopView : MenuBase
 	{
@@ -24,6 +24,8 @@ namespace UserInterface.Menus.Shop
 		private ShopBridge _shopBridge;
 		private ShopItemVO _pendingItem;
 		private int _openingTab;
+		// The offers listed: the selected tab's (all of them when the shop has no tabs).
+		private List<ShopItemVO> _tabItems = new List<ShopItemVO>();
 
 		public ScrollableListBase ListTabs => list_tabs;
 
@@ -89,8 +91,15 @@ namespace UserInterface.Menus.Shop
 			list_tabs.ItemCount = _shopBridge.Categories.Count;
 			if (list_tabs.ItemCount > 0)
 				list_tabs.SelectedIndex = Math.Min(_openingTab, list_tabs.ItemCount - 1);
-			list_items.ItemCount = _shopBridge.Items.Count;
+			ShowTab(list_tabs.SelectedIndex);
 			IsDataUpToDate = true;
+		}
+
+		private void ShowTab(int index)
+		{
+			_tabItems = _shopBridge.Categories.Count == 0 ? _shopBridge.Items : _shopBridge.GetCategoryItems(index);
+			list_items.ItemCount = 0;
+			list_items.ItemCount = _tabItems.Count;
 		}
 
 		private void TabsItemDataHandler(object sender, ListViewItemEventArgs e)
@@ -103,6 +112,7 @@ namespace UserInterface.Menus.Shop
 		private void TabsItemSelectHandler(object sender, ListViewItemEventArgs e)
 		{
 			(e.DisplayItem as CommonTabButton).IsSelected = true;
+			ShowTab(e.ItemIndex);
 		}
 
 		private void TabsItemDeselectHandler(object sender, ListViewItemEventArgs e)
@@ -113,7 +123,7 @@ namespace UserInterface.Menus.Shop
 		private void ItemsItemDataHandler(object sender, ListViewItemEventArgs e)
 		{
 			var item = e.DisplayItem as ShopItemView;
-			item.ItemVO = _shopBridge.Items[e.ItemIndex];
+			item.ItemVO = _tabItems[e.ItemIndex];
 			item.OnItemPurchase = ItemPurchaseHandler;
 			item.RefreshDisplay(Root);
 		}
