@@ -10,6 +10,8 @@ using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.ChampionPortraitItem;
+using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Gacha.VO;
@@ -122,6 +124,62 @@ namespace Tests.UserInterface.Gacha
 			{
 				new Database("Design/Champions.xlsx");
 				new Database("Design/Gacha.xlsx").AddTable("Gacha", new[] { "Id" }, new object[0][]);
+			}
+		}
+
+		// The fusion's material slot offers the player's heroes of the slot's hero only (not another
+		// hero of its star and level, nor a locked one); the hero picked, the fusion confirmed takes it
+		// and its price and gives the recipe's champion.
+		[Fact]
+		public async Task TheFusionOffersTheSlotsHeroAndFusesIt()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "Strength[0].tag", "Strength[0].quality", "CanBeUsedInCombat" },
+				new[] { "hero_a", "hero_b", "hero_c" }.Select(id => new object[] { id, id, "Hero", "Fire", "MustHave", 2, id != "hero_a" }).ToArray())    // hero_a: a material, no fighter
+				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
+			var fusionDesign = new Database("Design/FusionSummon.xlsx");
+			fusionDesign.AddTable("FusionCombinations", new[] { "FusionId", "HeroId", "Enabled", "CurrencyId", "CostAmount", "Materials", "HeroRewards" },
+				new[] { new object[] { "fusion_c", "hero_c", true, "Soft", 10, "#FusionCMaterials", "#FusionCRewards" } });
+			fusionDesign.AddTable("FusionCMaterials", new[] { "HeroId", "DisplayStar", "DisplayLevel" }, new[] { new object[] { "hero_a", 1, 1 } });
+			fusionDesign.AddTable("FusionCRewards", new[] { "Id", "Amount" }, new[] { new object[] { "hero_c", 1 } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				world.GetGameDatabase().BaseCharacterTemplate = null;    // the engine's prefabs are not in this build (no stats character)
+				world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
+				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
+				profile.AddCurrency("Soft", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+				HeroDef material = profile.AddHero("hero_a", 0), other = profile.AddHero("hero_b", 0), locked = profile.AddHero("hero_a", 3);
+				Assert.True(locked.IsLocked);
+				int soft = profile.GetCurrencyAmount("Soft");
+				var root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
+				var screen = root.MenuStack.Top;
+				await Touch(world, Field<InteractiveObject>(screen, "btn_fusionToggle"));
+				var fusion = Field<GachaFusion>(screen, "mc_fusion");
+
+				var slot = (InteractiveObject)Field<ScrollableListBase>(fusion, "list_materials").GetItemByDataIndex(0);
+				await Touch(world, slot);    // a tap: the touch's end, then the tap
+				slot.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
+				var popUp = Assert.IsType<FusionMaterialPopUp>(root.MenuStack.Top);
+				var candidates = Field<ScrollableListBase>(popUp, "list_champions");
+				var offered = Assert.Single(Enumerable.Range(0, candidates.ItemCount).Select(i => (ChampionPortraitItem)candidates.GetItemByDataIndex(i)));
+				Assert.Equal(material.UniqueID, offered.ChampionVO.UniqueID);
+				offered.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
+				Assert.Same(screen, root.MenuStack.Top);
+
+				await Touch(world, Field<InteractiveObject>(fusion, "btn_action"));
+				await Touch(world, root.GetControl<GenericAlert>().ButtonConfirm);
+				await UiWorld.Pump(world, () => profile.GetHero(material.UniqueID) == null);
+				Assert.Equal(new[] { "hero_a", "hero_b", "hero_c" }, profile.Heroes.Select(x => x.HeroID).OrderBy(x => x));
+				Assert.NotNull(profile.GetHero(other.UniqueID));
+				Assert.Equal(soft - 10, profile.GetCurrencyAmount("Soft"));
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+				new Database("Design/FusionSummon.xlsx");
 			}
 		}
 

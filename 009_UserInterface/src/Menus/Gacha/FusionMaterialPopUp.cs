@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Controls.List;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -12,8 +13,8 @@ namespace UserInterface.Menus.Gacha
 {
 	/// <summary>
 	/// The popup of a fusion material, pushed by GachaFusion with its FusionMaterialPopUpParam:
-	/// lists the heroes the param's filter allows; tapping one picks it and closes the popup,
-	/// which tells the param's OnClosed.
+	/// lists the heroes the param's filter allows that are the hero the slot asks for (the fusion
+	/// takes no other); tapping one picks it and closes the popup, which tells the param's OnClosed.
 	/// </summary>
 	public class FusionMaterialPopUp : PopUpMenu
 	{
@@ -41,7 +42,7 @@ namespace UserInterface.Menus.Gacha
 		{
 			base.OnPush(sender, e);
 			_param = e.Param as FusionMaterialPopUpParam;
-			_candidates = _param == null ? new List<ChampionVO>() : Root.GetBridge<InventoryBridge>().GetInventory(_param.Filter);
+			_candidates = _param == null ? new List<ChampionVO>() : Root.GetBridge<InventoryBridge>().GetInventory(_param.Filter).Where(x => x.HeroID == _param.RequiredVO.HeroID).ToList();
 			list_champions.ItemCount = _candidates.Count;
 		}
 
