@@ -150,7 +150,21 @@ namespace UserInterface.Managers
 		}
 
 		/// <summary>
-		/// Pushes the screen of a redirection type; a type with no screen does nothing.
+		/// A quest's or challenge's redirection as its design names it: a redirection type, then,
+		/// after the separator, the offer it opens ("CascadeOffer:cascade_id"); a quest naming none
+		/// takes the given type.
+		/// </summary>
+		public static void Redirect(RootManager root, AchievementData achievement, RedirectionType type)
+		{
+			string[] parts = achievement?.MenuRedirection?.Split(LiveOpsRedirections.SEPARATOR) ?? new string[0];
+			if (parts.Length > 0 && Enum.TryParse(parts[0], out RedirectionType named))
+				type = named;
+			Redirect(root, type, achievementDefinition: achievement, offerId: parts.ElementAtOrDefault(1));
+		}
+
+		/// <summary>
+		/// Pushes the screen of a redirection type with the details it names: an offer's pop-up
+		/// opens on the offer (its cascade), the shop on the tab; a type with no screen does nothing.
 		/// </summary>
 		public static void Redirect(RootManager root, RedirectionType type, DifficultyVO difficulty = null, AchievementData achievementDefinition = null,
 			string championId = null, string gachaId = null, string tabId = null, bool? fromHud = null, string currencyId = null,
@@ -160,15 +174,18 @@ namespace UserInterface.Managers
 		{
 			if (root == null || !TypeMenus.TryGetValue(type, out Type menu))
 				return;
-			Push(root, menu);
+			if (menu == typeof(UserInterface.Menus.Shop.ShopView) && !string.IsNullOrEmpty(tabId))
+				root.Stage.World.TemporaryCache.SetData<string>("UI_RedirectionTabIndex", tabId);
+			bool isOffer = type == RedirectionType.CascadeOffer || type == RedirectionType.MultipleOffer;
+			Push(root, menu, isOffer ? new UserInterface.Menus.Shop.Data.ShopCascadingOfferPopUpParam { CascadeId = offerId } : null);
 		}
 
-		private static void Push(RootManager root, Type menu)
+		private static void Push(RootManager root, Type menu, object param = null)
 		{
 			if (root.MenuStack.GetMenuIndexInStack(menu) != Ixtarex.Engine.UI.Controls.MenuStack.INVALID_INDEX)
 				root.MenuStack.PopAllAbove(menu);
 			else
-				root.MenuStack.Push(menu);
+				root.MenuStack.Push(menu, param);
 		}
 	}
 }

@@ -98,7 +98,7 @@ namespace UserInterface.Bridges.Challenge
 		{
 			if (vo == null)
 				return;
-			RedirectionManager.Redirect(Root, vo.Type, achievementDefinition: vo.RawData);
+			RedirectionManager.Redirect(Root, vo.RawData, vo.Type);
 		}
 
 		public void DebugCompleteAchievement(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)

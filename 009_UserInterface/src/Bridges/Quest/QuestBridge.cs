@@ -214,9 +214,8 @@ namespace UserInterface.Bridges.Quest
 
 		public void MissionRedirection(QuestVO vo, bool fromQuestMenu)
 		{
-			RedirectionType type;
-			if (vo?.RawData != null && Enum.TryParse(vo.RawData.MenuRedirection, out type))
-				RedirectionManager.Redirect(Root, type, achievementDefinition: vo.RawData);
+			if (vo?.RawData != null)
+				RedirectionManager.Redirect(Root, vo.RawData, RedirectionType.None);
 		}
 
 		public string GetAchievementIcon(VO.QuestType type)
