@@ -500,6 +500,7 @@ namespace Game
                 if (this.World.CRM != null)
                 {
                     this.World.CRM.ComponentAdded += CrmRefreshedCalendar;
+                    Ixtarex.Util.MoreAsync.FireAndForgetTask(SubscribeIapStoreEvents(CancellationToken));
                     if (this.World.IsChina(false))
                     {
                         this.World.CRM.ComponentAdded += CrmRefreshedAdsReplacement;

@@ -1024,11 +1024,14 @@ namespace Game
 
 		#region In-app store
 
-		// A purchase that went through: its items, once delivered, are those of this item.
+		// A purchase that went through: the bought item's bundle is delivered as its items.
 		void IapStore_PurchaseCompleted(object sender, IapStoreComponent.PurchaseCompletedArgs e)
 		{
 			CurrentItemId = e.Item;
 			IsGoogleRedeem = false;
+			var item = World.CRM?.GetUserComponent<GameCrmComponent>(FedId)?.GetItem(e.Item);
+			if (item != null)
+				MoreAsync.FireAndForgetTask(_AddItems(item.BundleItems.GroupBy(x => x.Item).ToDictionary(x => x.Key, x => x.Sum(y => y.Quantity)), "menu.inbox_message_shop_purchase"));
 		}
 
 		// A code redeemed in the device's store: its items come through the inbox.

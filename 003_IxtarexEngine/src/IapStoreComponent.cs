@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
 
 namespace Ixtarex.Engine
 {
 	/// <summary>
 	/// The bridge to the device's in-app store (the billing stand-in DeviceStore): a purchase goes
-	/// to the store and ends paid only when the store says so; the receipt check always refuses.
+	/// to the store and ends paid only when the store says so, and is then tracked as the item the
+	/// CRM beside it sells (its bundle); the receipt check always refuses.
 	/// </summary>
 	[Component("Online Platform/Business/Iap Store", false)]
 	public class IapStoreComponent : Component
@@ -99,6 +102,8 @@ namespace Ixtarex.Engine
 				OnPurchaseFailed(result);
 				throw new PurchaseFailedException(result);
 			}
+			StoreItem bought = GetComponent<CRMComponent>()?.CrmConfig?.IapStore?.Items.Find(x => x.EntryId == item);
+			TrackingManager.TrackIapPurchase(true, new JObject { ["content_id"] = item, ["bundle"] = new JArray((bought?.BundleItems ?? new List<BundleItem>()).Select(x => new JObject { ["item"] = x.Item, ["quantity"] = x.Quantity })) }.ToString());
 			PurchaseCompleted?.Invoke(this, new PurchaseCompletedArgs(item));
 		}
 

@@ -141,6 +141,8 @@ namespace Game
 
             if (Enabled)
             {
+                Ixtarex.Engine.TrackingManager.SetIapGameParametersFunction(GetIapGameParametersDelegate);
+
                 if (World.Synchronization.IsClient)
                 {
                     multiplayerCmp = World.GetGlobalComponent<MultiplayerComponent>();

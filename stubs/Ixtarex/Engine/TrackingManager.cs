@@ -1,5 +1,6 @@
 // Stand-in for the engine runtime's tracking service: it keeps the events it is given (event code
-// and payload), the loadings it measures and the user's age and gender instead of sending them.
+// and payload), the loadings it measures, the store purchases' game parameters (as the game's
+// function gives them) and the user's age and gender instead of sending them.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +17,33 @@ namespace Ixtarex.Engine
 		public static int UserAge { get; private set; }
 
 		public static int UserGender { get; private set; }
+
+		static GetIapGameParametersFunction iapGameParameters;
+
+		/// <summary>The game's function that gives a store purchase's game parameters.</summary>
+		public static void SetIapGameParametersFunction(GetIapGameParametersFunction function)
+		{
+			iapGameParameters = function;
+		}
+
+		/// <summary>The store purchases tracked: the game parameters the game gave for each.</summary>
+		public static List<string> TrackedIapGameParameters { get; } = new List<string>();
+
+		/// <summary>Tracks a store purchase (its receipt's JSON): the game is asked for its parameters.</summary>
+		public static void TrackIapPurchase(bool isBundle, string boughtJson)
+		{
+			if (iapGameParameters == null)
+				return;
+			IntPtr answer = iapGameParameters(isBundle, boughtJson);
+			try
+			{
+				TrackedIapGameParameters.Add(System.Runtime.InteropServices.Marshal.PtrToStringAnsi(answer));
+			}
+			finally
+			{
+				System.Runtime.InteropServices.Marshal.FreeHGlobal(answer);
+			}
+		}
 
 		public static void TrackEvent(uint eventId, object data)
 		{

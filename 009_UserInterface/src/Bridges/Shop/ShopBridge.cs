@@ -15,8 +15,8 @@ namespace UserInterface.Bridges.Shop
 {
 	/// <summary>
 	/// The shop's offers and purchases. An offer priced in a game currency is bought through the
-	/// profile's BuyItemRequest; a real-money one goes to the app store (GameIapStoreComponent),
-	/// whose answer is handed back as is.
+	/// profile's BuyItemRequest; a real-money one goes to the player's app store (the
+	/// GameIapStoreComponent of the player's CRM object), whose answer is handed back as is.
 	/// </summary>
 	public class ShopBridge : Bridge
 	{
@@ -224,7 +224,7 @@ namespace UserInterface.Bridges.Shop
 			BuyItemUserInterfaceRequestResponse response = new BuyItemUserInterfaceRequestResponse { ShopId = shopId, IsIAP = item.IsIAP };
 			if (item.IsIAP)
 			{
-				GameIapStoreComponent store = Stage.World.GetGlobalComponent<GameIapStoreComponent>();
+				GameIapStoreComponent store = Stage.World.CRM?.GetUserComponent<IapStoreComponent>(Profile.FedId) as GameIapStoreComponent;
 				response.Result = store == null ? ShopItem.BuyResult.Unknown : await store.BuyIap(shopId, Stage.World.CancellationToken);
 			}
 			else
