@@ -73,10 +73,15 @@ namespace Ixtarex.Engine
 		public event EventHandler GoogleRedeemCode;
 		public event EventHandler<StoreRefreshedArgs> StoreRefreshed;
 
+		/// <summary>
+		/// The device's store is a client's: a server's player store (beside the player's CRM
+		/// component) opens none.
+		/// </summary>
 		public override void OnStart()
 		{
 			base.OnStart();
-			DeviceStore.Open(GetIapGameObject(), GetSignatures(), GetSignatureKey());
+			if (!SceneExtentions.IsServer(World))
+				DeviceStore.Open(GetIapGameObject(), GetSignatures(), GetSignatureKey());
 		}
 
 		/// <summary>
@@ -85,7 +90,8 @@ namespace Ixtarex.Engine
 		public override void OnPostStart()
 		{
 			base.OnPostStart();
-			StoreRefreshed?.Invoke(this, new StoreRefreshedArgs());
+			if (!SceneExtentions.IsServer(World))
+				StoreRefreshed?.Invoke(this, new StoreRefreshedArgs());
 		}
 
 		/// <summary>
