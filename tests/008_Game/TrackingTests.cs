@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Game;
 using Game.Tracking;
@@ -84,13 +82,12 @@ namespace Tests.Game
 			var (world, profile, root) = await Client(online);
 			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = false });
 			var analytics = world.GetGlobalComponent<GameDeltaDNA>();
-			var parameters = (TrackingManager.GetIapGameParametersFunction)typeof(GameTrackingComponent)
-				.GetField("GetIapGameParametersDelegate", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			string Buy(string country)
 			{
-				IntPtr answer = parameters(false, "{\"item\":\"Hard\",\"quantity\":50,\"content_currency_code\":\"EUR\",\"price\":4.99,\"content_id\":\"gems_50\","
+				// the engine's store tracking, with the store's receipt: the game's tracking (started) was handed the function it asks
+				TrackingManager.TrackIapPurchase(false, "{\"item\":\"Hard\",\"quantity\":50,\"content_currency_code\":\"EUR\",\"price\":4.99,\"content_id\":\"gems_50\","
 					+ "\"store_certificate\":\"CERT\",\"store_signature\":\"SIG\",\"country_code\":\"" + country + "\"}");
-				try { return Marshal.PtrToStringAnsi(answer); } finally { Marshal.FreeHGlobal(answer); }
+				return TrackingManager.TrackedIapGameParameters.Last();
 			}
 			int gems = profile.GetCurrencyAmount("Hard");
 
