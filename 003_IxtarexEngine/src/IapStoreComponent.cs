@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
 
 namespace Ixtarex.Engine
 {
 	/// <summary>
 	/// The bridge to the device's in-app store (the billing stand-in DeviceStore): a purchase goes
-	/// to the store and ends paid only when the store says so; the receipt check always refuses.
+	/// to the store and ends paid only when the store says so, and is then tracked as the item the
+	/// CRM beside it sells (its bundle); the receipt check always refuses.
 	/// </summary>
 	[Component("Online Platform/Business/Iap Store", false)]
 	public class IapStoreComponent : Component
@@ -70,10 +73,15 @@ namespace Ixtarex.Engine
 		public event EventHandler GoogleRedeemCode;
 		public event EventHandler<StoreRefreshedArgs> StoreRefreshed;
 
+		/// <summary>
+		/// The device's store is a client's: a server's player store (beside the player's CRM
+		/// component) opens none.
+		/// </summary>
 		public override void OnStart()
 		{
 			base.OnStart();
-			DeviceStore.Open(GetIapGameObject(), GetSignatures(), GetSignatureKey());
+			if (!SceneExtentions.IsServer(World))
+				DeviceStore.Open(GetIapGameObject(), GetSignatures(), GetSignatureKey());
 		}
 
 		/// <summary>
@@ -82,7 +90,8 @@ namespace Ixtarex.Engine
 		public override void OnPostStart()
 		{
 			base.OnPostStart();
-			StoreRefreshed?.Invoke(this, new StoreRefreshedArgs());
+			if (!SceneExtentions.IsServer(World))
+				StoreRefreshed?.Invoke(this, new StoreRefreshedArgs());
 		}
 
 		/// <summary>
@@ -99,6 +108,8 @@ namespace Ixtarex.Engine
 				OnPurchaseFailed(result);
 				throw new PurchaseFailedException(result);
 			}
+			StoreItem bought = GetComponent<CRMComponent>()?.CrmConfig?.IapStore?.Items.Find(x => x.EntryId == item);
+			TrackingManager.TrackIapPurchase(true, new JObject { ["content_id"] = item, ["bundle"] = new JArray((bought?.BundleItems ?? new List<BundleItem>()).Select(x => new JObject { ["item"] = x.Item, ["quantity"] = x.Quantity })) }.ToString());
 			PurchaseCompleted?.Invoke(this, new PurchaseCompletedArgs(item));
 		}
 
