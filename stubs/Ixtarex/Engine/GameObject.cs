@@ -148,6 +148,9 @@ namespace Ixtarex.Engine
 			GameObject child = AddGameObject(name ?? System.IO.Path.GetFileNameWithoutExtension(file));
 			child.Template = Ixtarex.Templates.TemplateManager.Default.GetTemplate(file);
 			child.Template?.ApplyTo(child);
+			// An effect's file (no effect file is loaded) gives a blank object with its animator, as the effects' manager's do.
+			if (child.Template == null && file.Split('/').Any(x => x.Equals("vfx", StringComparison.OrdinalIgnoreCase)))
+				child.AddComponent<EmbeddedAnimatorComponent>();
 			if (position.HasValue)
 				child.WorldPosition = position.Value;
 			if (rotation.HasValue)

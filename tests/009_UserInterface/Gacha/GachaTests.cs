@@ -67,7 +67,7 @@ namespace Tests.UserInterface.Gacha
 		// spends its price and gives both champions drawn (the summon's loot table, then its next
 		// one), shown best first in the summons' rewards, whose close comes back to the screen; a
 		// summon the player cannot pay for opens the not-enough-currency pop-up and spends nothing;
-		// a single draw plays its champion in the summon's result.
+		// a single draw plays its champion in the summon's result, whose reveal's button closes it.
 		[Fact]
 		public async Task TheSummonsScreenDrawsChampionsAndRefusesOneTooDear()
 		{
@@ -116,8 +116,17 @@ namespace Tests.UserInterface.Gacha
 				await Touch(world, ((GachaItem)holder.GetChildByName("item_common_0")).ButtonGacha);
 				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.GachaResult);
 				var result = Assert.IsType<global::UserInterface.Menus.Gacha.GachaResult>(root.MenuStack.Top);
-				Assert.Equal("hero_a", Field<HeroReward>(result, "_heroReward").Id);
 				Assert.Equal((soft - 250, 3), (profile.GetCurrencyAmount("Soft"), profile.Heroes.Count));
+				// The disc turns behind the champion's spot; a skip then spawns the champion at once (no second disc),
+				// whose reveal names it and closes on its button, back to the summons screen.
+				var discSpot = Room(world, "Gacha").SpawnPositions[1];
+				await UiWorld.Pump(world, () => discSpot.GetChildByName("vfx_gacha_summon_common") != null, 2000);
+				await Touch(world, Field<InteractiveObject>(result, "btn_skipTransition"));
+				var reveal = Field<GachaResultAnimation>(result, "_gachaAnimation");
+				Assert.Equal("champions.name_hero_a", Field<TextBase>(reveal, "tf_championName").StringID);
+				Assert.Single(discSpot.Children, x => x.Name == "vfx_gacha_summon_common");
+				await Touch(world, (InteractiveObject)reveal.GetChildByName("btn_close"));
+				Assert.Same(screen, root.MenuStack.Top);
 				UiWorld.TakeOff(root);
 			}
 			finally
