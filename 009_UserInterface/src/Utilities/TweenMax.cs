@@ -24,6 +24,13 @@ namespace UserInterface.Utilities
 			return Start(new TweenMax(), target, duration, values, false, int.MinValue, null);
 		}
 
+		/// <summary>A call after duration milliseconds, with its tag and the token that cancels it.</summary>
+		public static TweenMax To(object target, float duration, TweenDelegate onComplete, int tag, object token)
+		{
+			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { ["onComplete"] = onComplete };
+			return Start(new TweenMax(), target, duration, values, false, tag, token);
+		}
+
 		// The settings of a TweenLiteArgs by its fields' meaning, of any other object by its members' names.
 		private static Dictionary<string, object> Values(object args)
 		{
