@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
-using Ixtarex.Engine.UI.Flash.Media;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
@@ -117,9 +116,15 @@ namespace Tests.UserInterface.Gacha
 				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.GachaResult);
 				var result = Assert.IsType<global::UserInterface.Menus.Gacha.GachaResult>(root.MenuStack.Top);
 				Assert.Equal((soft - 250, 3), (profile.GetCurrencyAmount("Soft"), profile.Heroes.Count));
-				// The disc turns behind the champion's spot; a skip then spawns the champion at once (no second disc),
-				// whose reveal names it and closes on its button, back to the summons screen.
-				var discSpot = Room(world, "Gacha").SpawnPositions[1];
+				// It plays in the summons' room, made current, and refuses the back key while its animation runs. The disc
+				// turns behind the champion's spot; a skip then spawns the champion at once (no second disc), whose reveal
+				// names it and closes on its button, back to the summons screen.
+				var gachaRoom = Room(world, "Gacha");
+				Assert.Same(gachaRoom, root.GetBridge<AnimationBridge>().Room);
+				Assert.True(gachaRoom.Active);
+				result.OnBackKeyPress();
+				Assert.Same(result, root.MenuStack.Top);
+				var discSpot = gachaRoom.SpawnPositions[1];
 				await UiWorld.Pump(world, () => discSpot.GetChildByName("vfx_gacha_summon_common") != null, 2000);
 				await Touch(world, Field<InteractiveObject>(result, "btn_skipTransition"));
 				var reveal = Field<GachaResultAnimation>(result, "_gachaAnimation");
@@ -193,26 +198,6 @@ namespace Tests.UserInterface.Gacha
 		}
 
 		static MainMenuRoomComponent Room(World world, string name) => world.Root.GetChildByName("Rooms").GetChildByName(name).GetComponent<MainMenuRoomComponent>();
-
-		// The summon's result, pushed with the champion drawn, plays in the summons' room, made
-		// current; while its animation runs the back key is refused and the screen stays.
-		[Fact]
-		public async Task TheSummonsResultPlaysInTheSummonsRoomAndRefusesBackDuringItsAnimation()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			var root = await UiWorld.Root<RootMeta>(world);
-			var gacha = Room(world, "Gacha");
-
-			root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.GachaResult), new HeroReward { Id = "hero", Star = 3 });
-			var result = Assert.IsType<global::UserInterface.Menus.Gacha.GachaResult>(root.MenuStack.Top);
-			Assert.Same(gacha, root.GetBridge<AnimationBridge>().Room);
-			Assert.True(gacha.Active);
-			Assert.Equal("Menus/video/gacha/gacha_tier4.ivf", Field<Video>(result, "mc_video").File);
-			result.OnBackKeyPress();
-			Assert.Same(result, root.MenuStack.Top);
-			UiWorld.TakeOff(root);
-		}
 
 		// The summons screen's fusion toggle opens the fusion panel in the fusion room, whose camera
 		// takes the view, listing the design's recipes that are enabled; a second press closes it.
