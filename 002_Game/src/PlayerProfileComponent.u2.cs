@@ -242,6 +242,8 @@ namespace Game
 				response.SetUserDetailsResult = SetUserDetailsResultType.WrongYear;
 				return response;
 			}
+			// The details given are the player's age gating answered.
+			details.IsAgeGatingDone = true;
 			MyUserDetails = details;
 			response.SetUserDetailsResult = SetUserDetailsResultType.Success;
 			await PostTransaction(ct);

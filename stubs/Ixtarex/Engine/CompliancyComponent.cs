@@ -1,4 +1,4 @@
-// Stand-in for the device's compliance library (a country's real-name, parental-consent and play-time checks, answered by the maker's compliance server): no such library is on this host.
+// Stand-in for the device's compliance library (a country's real-name, parental-consent and play-time checks, answered by the maker's compliance server): it knows no country's rules, so every country is unrestricted; it keeps what it is told and answers on the world's next frame, as the server's answer comes.
 using System;
 
 namespace Ixtarex.Engine
@@ -45,21 +45,26 @@ namespace Ixtarex.Engine
 		public bool IsAccessForbidden => false;
 		public bool HasDailyTimeLimit => false;
 
-		// The library does not run here.
-		public bool InitCompliancyLib(string countryCode) => false;
+		// The library starts for the player's country (empty while the player's age gating is not done).
+		public bool InitCompliancyLib(string countryCode) => true;
 
-		// With no compliance server, no restriction is known: the answer is "unrestricted".
+		// No rule is known for any country: the answer, on the next frame, is "unrestricted".
 		public CompliancyErrors RequestRestrictions(PRIORCONSENT priorConsent = PRIORCONSENT.NO)
 		{
-			IsRestrictionsUpdated = true;
-			RestrictionsReceived?.Invoke(this, new CompliancyEventArgs(CompliancyErrors.NONE, "{}"));
+			World.Context.Post(x =>
+			{
+				IsRestrictionsUpdated = true;
+				RestrictionsReceived?.Invoke(this, new CompliancyEventArgs(CompliancyErrors.NONE, "{}"));
+			}, null);
 			return CompliancyErrors.NONE;
 		}
 
+		// The player's age and gender: with no rule to meet, the player is registered.
 		public CompliancyErrors RequestRestrictions(int age, GENDER gender)
 		{
 			this.age = age;
 			this.gender = gender;
+			IsRegistrationDone = true;
 			return RequestRestrictions();
 		}
 

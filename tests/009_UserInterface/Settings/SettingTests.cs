@@ -112,18 +112,22 @@ namespace Tests.UserInterface
 			}
 		}
 
-		// The age gate, pushed as the compliancy bridge pushes it, asks for the birthday first and
-		// refuses a date to come; the age and gender entered reach the compliance library. The
-		// parental consent's wait shows the pin that the bridge hands it.
+		// A new player (no age gating done, as the server's handshake tells) is asked their age by
+		// the compliance bridge's own flow as the pre-loading root starts: a birthday to come is
+		// refused; the age and gender entered are registered in the compliance library, the gate
+		// closes and the server keeps them as the player's age gating. The parental consent's wait
+		// shows the pin that the bridge hands it.
 		[Fact]
-		public async Task TheAgeGateRefusesABirthdayToComeAndRegistersTheAgeAndGender()
+		public async Task ANewPlayerIsAskedTheirAgeABirthdayToComeIsRefusedAndTheAnswerIsKept()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, _) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var (world, profile) = await UiWorld.Create(online);
+			profile.MyUserDetails = new UserDetails();
+			RootPreLoading root = await UiWorld.Root<RootPreLoading>(world);
 			var compliancy = world.GetGlobalComponent<CompliancyComponent>();
-			var gate = (AgeGating)root.MenuStack.Push(typeof(AgeGating));
-			await Touch(world, gate, "btn_confirm");
+			await UiWorld.Pump(world, () => root.MenuStack.Top is AgeGating);
+			var gate = Assert.IsType<AgeGating>(root.MenuStack.Top);
+			await Touch(world, gate, "btn_birthday");
 			var entry = Assert.IsType<AgeGatingEnterBirthday>(root.MenuStack.Top);
 			Find<TextBase>(entry, "tf_input_day").PlainText = "1";
 			Find<TextBase>(entry, "tf_input_month").PlainText = "1";
@@ -138,8 +142,10 @@ namespace Tests.UserInterface
 			Assert.Same(gate, root.MenuStack.Top);
 			await Touch(world, gate, "mc_female");
 			await Touch(world, gate, "btn_confirm");
-			Assert.Equal(20, compliancy.GetAge());
-			Assert.Equal("female", compliancy.GetGenderAsString());
+			await UiWorld.Pump(world, () => profile.IsAgeGatingDone());
+			Assert.True(compliancy.IsRegistrationDone);
+			Assert.Null(root.MenuStack.GetMenuByType<AgeGating>());
+			Assert.Equal((20, "female"), (profile.MyUserDetails.Age, profile.MyUserDetails.Gender));
 
 			root.MenuStack.Push(typeof(CheckParentalConsent), new ParentalConsentData { phone = "10690000", pin = "4821" });
 			Assert.Equal("4821", Find<TextBase>((CheckParentalConsent)root.MenuStack.Top, "tf_pin").PlainText);
