@@ -41,6 +41,12 @@ namespace UserInterface.Managers
                 Game.HudComponent.IsGamepadPopUpShowed = false;
                 Game.ControlModeManager.ControlMode_Default();
             }
+            else if (!Game.HudComponent.IsGamepadPopUpShowed)
+            {
+                // A gamepad plugged in: the HUD asks once whether to play with it, until it goes away.
+                Game.HudComponent.IsGamepadPopUpShowed = true;
+                hudComponent.ShowGamepadPopUp();
+            }
         }
 
         private void InputManager_OnGamepadInputReceived(InputSource src, float value)
