@@ -353,7 +353,8 @@ namespace Ixtarex.Engine
 		{
 			if (TalrolinStream.Exists(PackConfigPath))
 			{
-				this.groups = JsonConvert.DeserializeObject<Dictionary<string,object>>(AssetStream.ReadAllText(PackConfigPath));
+				// Each group is a list of pack names, kept as the string[] the groups' readers take.
+				this.groups = JsonConvert.DeserializeObject<Dictionary<string,string[]>>(AssetStream.ReadAllText(PackConfigPath)).ToDictionary(x => x.Key, x => (object)x.Value);
 			}
 			DownloadGroupFailed = false;
 		}
