@@ -538,6 +538,12 @@ namespace Ixtarex.Engine
             this.CharacterDef = this.morphemeSystem.GetCharacterNetwork(
                                     networkPath: this.MorphemeNetworkPath,
                                     loadAllAnimations: this.LoadAllAnimationsOnCreate);
+            // A network that does not load is reported as a missing network file, as a character
+            // that cannot be created is.
+            if (this.CharacterDef == null)
+            {
+                throw new System.IO.FileNotFoundException(this.MorphemeNetworkPath);
+            }
 
             // Animations are reserved before the native character is created from this definition,
             // and OnDestroy releases them.

@@ -171,7 +171,7 @@ namespace Ixtarex.Engine
 		
 		/// <summary>
 		/// Reuses a loaded network for the same formatted path, else loads and caches it, and
-		/// counts one more use either way.
+		/// counts one more use either way; null when the network does not load.
 		/// </summary>
 		public CharacterDef GetCharacterNetwork(string networkPath, bool loadAllAnimations)
 		{
@@ -183,9 +183,11 @@ namespace Ixtarex.Engine
 				{
 					def = CharacterDef.CreateCharacterDef(networkPath, loadAllAnimations);
 					
-					// A failed load is not cached, so the same path is tried again next time.
-					if(def != null)
-						networks.Add(networkPath, def);
+					// A failed load is not cached, so the same path is tried again next time,
+					// and nothing is used: the caller gets null.
+					if(def == null)
+						return null;
+					networks.Add(networkPath, def);
 				}
 				
 				System.Threading.Interlocked.Increment(ref def.NumberOfUses);

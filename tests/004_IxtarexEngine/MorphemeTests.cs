@@ -54,6 +54,20 @@ namespace Tests.Morpheme
 			app.World.Destroy();
 		}
 
+		// A component whose network file is empty reports the network missing, as a character
+		// that cannot be created is.
+		[Fact]
+		public void AComponentOnAnEmptyNetworkFileReportsItMissing()
+		{
+			var app = new GameApplication(new string[0]);
+			var empty = Path.Combine(dir, "empty.nmb");
+			File.WriteAllBytes(empty, new byte[0]);
+			var go = app.World.Root.AddGameObject("hero");
+			var missing = Assert.Throws<FileNotFoundException>(() => go.AddComponent(new MorphemeComponent { MorphemeNetworkPath = empty, MorphemeRigName = "Hero" }));
+			Assert.Equal(empty, missing.Message);
+			app.World.Destroy();
+		}
+
 		[Fact]
 		public void RigAnimationsStayLoadedUntilEveryReservationIsReleasedAndCleanedUp()
 		{
