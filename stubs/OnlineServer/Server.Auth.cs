@@ -16,6 +16,8 @@ namespace OnlineServer
 		{
 			public string FedId;
 			public string Password;
+			// A credential linked with its own secret signs in with it, not with the account's password.
+			public Dictionary<string, string> CredentialPasswords = new Dictionary<string, string>();
 			public List<string> Credentials = new List<string>();
 			public HashSet<string> Devices = new HashSet<string>();
 			public JObject Profile = new JObject();
@@ -112,6 +114,10 @@ namespace OnlineServer
 					{
 						call.Account.Credentials.Add(credential);
 					}
+					if (call.Arg("password") != null)
+					{
+						call.Account.CredentialPasswords[credential] = call.Arg("password");
+					}
 					return Ok(new JObject());
 				}
 				if (route == "users/me/transfer_code" && call.Method == "POST")
@@ -160,7 +166,7 @@ namespace OnlineServer
 					account.Credentials.Add(credential);
 					accounts.Add(account);
 				}
-				else if (account.Password != call.Arg("password"))
+				else if ((account.CredentialPasswords.TryGetValue(credential, out string own) ? own : account.Password) != call.Arg("password"))
 				{
 					return (401, new JObject { ["error"] = "wrong password" });
 				}

@@ -158,7 +158,18 @@ namespace Ixtarex.Engine
 			if (string.IsNullOrEmpty(accessToken))
 				return false;
 			await OnWillLinkAccount();
-			await OnLinkAnonymousSessionTask(ct);
+			// The token is the named account's: this device's anonymous credential is linked to it,
+			// taken from the account it was on, and the session opens again there.
+			using (var link = new FedRequestMessage(OnlineService.Authentication, "users/me/credentials", Session, "auth") { Method = System.Net.Http.HttpMethod.Post })
+			{
+				link.Parameters["access_token"] = accessToken;
+				link.Parameters["credential"] = (RequestValue)AnonymousCredential;
+				link.Parameters["password"] = AnonymousPassword;
+				link.Parameters["if_exists"] = LinkAction.replace.ToString();
+				await Federation.SendRequest(link, ct);
+			}
+			Disconnect();
+			await OpenAnonymousSession(ct);
 			TransferCodeAction?.Invoke(this, EventArgs.Empty);
 			return true;
 		}
