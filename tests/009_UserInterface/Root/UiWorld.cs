@@ -35,8 +35,8 @@ namespace Tests.UserInterface
 			var questionMarks = Database.GetDatabase("Design/QuestionMarks.xlsx") ?? new Database("Design/QuestionMarks.xlsx");
 			if (!questionMarks.Tables.ContainsKey("QuestionMarkStrings"))
 				questionMarks.AddTable("QuestionMarkStrings", new[] { "ID" }, new object[0][]);
-			// Blank sheets the hub's and social screens read (achievements' goals, fusion recipes, guild ads).
-			foreach (var (file, table) in new[] { ("Design/Achievements.xlsx", "Goals"), ("Design/FusionSummon.xlsx", "FusionCombinations"), ("Design/SocialHUB.xlsx", "AdsGuild") })
+			// Blank sheets the hub's and social screens read (achievements' goals, fusion recipes, guild ads, notifications).
+			foreach (var (file, table) in new[] { ("Design/Achievements.xlsx", "Goals"), ("Design/FusionSummon.xlsx", "FusionCombinations"), ("Design/SocialHUB.xlsx", "AdsGuild"), ("Design/Notification.xlsx", "Notification") })
 			{
 				var sheet = Database.GetDatabase(file) ?? new Database(file);
 				if (!sheet.Tables.ContainsKey(table))
@@ -53,9 +53,9 @@ namespace Tests.UserInterface
 			ui.AddComponent<HudComponent>();
 			ui.AddComponent<HudGamepadComponent>();
 			ui.AddComponent<HudHealthBarsComponent>();
-			// The scene's managers are there before the player logs in: each makes the player's object on the profile's load,
+			// The scene's managers (the notifications' too) are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
-			_ = (world.Social, world.CRM, world.Clan, world.Messaging);
+			_ = (world.Social, world.CRM, world.Clan, world.Messaging, world.GetGlobalComponent<GameNotificationComponent>());
 			// The game's database is the client's (the hints and question marks load on clients only).
 			world.GetGameDatabase();
 			world.IsServer = true;

@@ -1,7 +1,9 @@
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
@@ -10,7 +12,10 @@ using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.FreemiumBar;
 using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.NotificationManager;
 using UserInterface.Controls.Throbber;
+using Newtonsoft.Json.Linq;
+using UserInterface.Menus.HUD;
 using UserInterface.Menus.Setting;
 using UserInterface.Menus.Settings;
 using UserInterface.Menus.Social;
@@ -40,23 +45,66 @@ namespace Tests.UserInterface
 			Find<InteractiveObject>(parent, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
-		// The settings' toggles write the game's preferences; the redeem tab opens the code's pop-up,
-		// which sends no empty code; the about tab's credits open and the bar's back closes them.
+		// The player's customer care answered a ticket (its server writes the ticket, unread, in the
+		// player's field), and the game's server, reading the player's tickets, tells the player
+		// (the notification is the server's: a client's reading tells nothing). On the hub, as the
+		// scene pushes it, the notification shows, and a tap on it opens the answer over the settings.
+		static async Task<(World world, RootMeta root)> OpenTheCustomerCaresAnswer(OnlineServer.Server online)
+		{
+			// The design's row of that notification.
+			new Database("Design/Notification.xlsx").AddTable("Notification", new[] { "NotificationName", "Priority", "TextID" },
+				new[] { new object[] { "CustomerCareMessagesReceived", 1, "notification.customer_care" } });
+			var (world, profile) = await UiWorld.Create(online);
+			var ticket = new CustomerCareTicket { TicketID = 1, TicketMask = "answered", Title = "Lost gems", Type = "billing" };
+			ticket.MessageList.Add(new CustomerCareMessage { MessageContent = "They are back." });
+			await profile.Session.GetService<StorageService>().SetProfileField(CustomerCareComponent.CUSTOMER_CARE_KEY, new JObject { [ticket.TicketMask] = JObject.FromObject(ticket) }.ToString(),
+				"storage storage_restricted", Credential.Me, null, default(StorageApi.Operation), CancellationToken.None);
+			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			root.MenuStack.Push(typeof(SocialHub));
+			world.IsServer = true;
+			await world.GetGlobalComponent<CustomerCareComponent>().GetCCMessagesTask(CancellationToken.None);
+			world.IsServer = false;
+			var notification = root.GetControl<NotificationManager>();
+			await UiWorld.Pump(world, () => notification.CurrentNotification != null, 400);
+			notification.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			return (world, root);
+		}
+
+		// A tap on the hub's notification of a customer care answer opens the answer over the
+		// settings; back from it, the player is in the settings.
+		[Fact]
+		public async Task TheHubsNotificationOfACustomerCareAnswerOpensItOverTheSettings()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (_, root) = await OpenTheCustomerCaresAnswer(online);
+			new Database("Design/Notification.xlsx");
+			Assert.IsType<CustomerCare>(root.MenuStack.Top);
+			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			Assert.IsType<Setting>(root.MenuStack.Top);
+			UiWorld.TakeOff(root);
+		}
+
+		// In the settings (reached from the customer care's answer), the toggles write the game's
+		// preferences; the redeem tab opens the code's pop-up, which sends no empty code; the about
+		// tab's credits open and the bar's back closes them.
 		[Fact]
 		public async Task ASettingsToggleChangesTheGamesPreferenceAnEmptyCodeIsNotSentAndTheCreditsOpen()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, _) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var (world, root) = await OpenTheCustomerCaresAnswer(online);
+			new Database("Design/Notification.xlsx");
+			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			var setting = (Setting)root.MenuStack.Top;
 			var preferences = world.GetGlobalComponent<GamePreferencesComponent>();
 			bool skip = preferences.AutoSkipTransitions;
+			var tabs = Find<ScrollableListBase>(setting, "list_tabs");
 
-			var setting = (Setting)root.MenuStack.Push(typeof(Setting));
-			Assert.Same(setting, root.MenuStack.Top);
 			await Touch(world, setting, "btn_autoSkip");
 			Assert.Equal(!skip, preferences.AutoSkipTransitions);
 
-			Find<ScrollableListBase>(setting, "list_tabs").SelectedIndex = 1;
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+			((InteractiveObject)tabs.GetItemByDataIndex(1)).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			await Touch(world, setting, "btn_redeem");
 			var redeem = Assert.IsType<RedeemCodePopUp>(root.MenuStack.Top);
 			await Touch(world, redeem, "btn_search");
@@ -64,11 +112,13 @@ namespace Tests.UserInterface
 			Assert.Same(redeem, root.MenuStack.Top);
 
 			root.MenuStack.Pop();
-			Find<ScrollableListBase>(setting, "list_tabs").SelectedIndex = 2;
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+			((InteractiveObject)tabs.GetItemByDataIndex(3)).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			await Touch(world, setting, "btn_credits");
 			Assert.IsType<Credits>(root.MenuStack.Top);
 			root.GetControl<FreemiumBar>().OnBackKeyPress();
 			Assert.Same(setting, root.MenuStack.Top);
+			UiWorld.TakeOff(root);
 		}
 
 		// The real-name registration, pushed as the compliance bridge pushes it, shows the design's
@@ -110,6 +160,23 @@ namespace Tests.UserInterface
 			{
 				new Database("Design/Meta.xlsx");
 			}
+		}
+
+		// The disclaimer, pushed as the compliance bridge pushes it for a country that keeps the
+		// game's own flow, closes on its accept once the library has the consent, and the
+		// registration goes on to the age gate.
+		[Fact]
+		public async Task TheDisclaimersAcceptClosesItAndTheRegistrationGoesOn()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, _) = await UiWorld.Create(online);
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			var disclaimer = (Disclaimer)root.MenuStack.Push(typeof(Disclaimer));
+			await Touch(world, disclaimer, "btn_confirm");
+			await UiWorld.Pump(world, () => root.MenuStack.Top != disclaimer);
+			Assert.Null(root.MenuStack.GetMenuByType<Disclaimer>());
+			Assert.IsType<AgeGating>(root.MenuStack.Top);
+			UiWorld.TakeOff(root);
 		}
 
 		// A new player (no age gating done, as the server's handshake tells) is asked their age by

@@ -7,7 +7,8 @@ namespace UserInterface.Controls.NotificationManager
 {
 	/// <summary>
 	/// Shows one game notification at a time (on the navigation layer) and takes it down after
-	/// DISPLAY_TIME ms; while one is shown the manager is busy.
+	/// DISPLAY_TIME ms; while one is shown the manager is busy. A tap on it opens the screen the
+	/// notification tells of (the notification bridge's redirection).
 	/// </summary>
 	public class NotificationManager : Control
 	{
@@ -22,6 +23,7 @@ namespace UserInterface.Controls.NotificationManager
 		public NotificationManager()
 		{
 			Visible = false;
+			TouchEnd += (sender, e) => Utilities.DisplayObjectUtilities.GetRoot(Stage)?.GetBridge<Bridges.NotificationBridge.NotificationBridge>()?.NotificationRedirection();
 		}
 
 		public void DisplayNotification(GameNotificationComponent.Notification notification)
