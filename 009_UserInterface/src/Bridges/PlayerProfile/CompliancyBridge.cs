@@ -388,6 +388,11 @@ namespace UserInterface.Bridges.PlayerProfile
         {
             Root.GetControl<Throbber>().TransactionEnd("RealInfoRegistration");
             compliancyComponent.RestrictionsReceived -= DisclaimerConfirmResult;
+            // The consent is given: the disclaimer closes before the registration goes on.
+            if (Root.MenuStack.Top is UserInterface.Menus.Settings.Disclaimer)
+            {
+                Root.MenuStack.Pop();
+            }
             ContinueRegistrationProcess();
         }
 
