@@ -157,6 +157,11 @@ namespace Game
 
 					this.GameMatchmaking.MyLobbyState = UserLobbyState.Connected;
 				}
+				else if (this.CurrentLobbyType == LobbyType.Moba)
+				{
+					// A MOBA match is found, ready and picked in the lobby's room.
+					this.StartGetAutomatchRoomInfo();
+				}
 
 				// Wait until owner team has started the automatch
 				if (this.GameplayServerLink.TeamRoom != null && this.GameplayServerLink.IsTeamRoomOwner)
@@ -381,14 +386,15 @@ namespace Game
 
 								// The first successful poll moves the lobby out of the searching
 								// state. MobaCustom lobbies go to the custom match lobby, and
-								// every other lobby type goes to character selection.
+								// every other lobby type but a MOBA match (its room finds the
+								// match) goes to character selection.
 								if (this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.SearchingForMatch)
 								{
 									if (this.CurrentLobbyType == LobbyType.MobaCustom)
 									{
 										this.GameMatchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby;
 									}
-									else
+									else if (this.CurrentLobbyType != LobbyType.Moba)
 									{
 										this.GameMatchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.CharacterSelection;
 									}

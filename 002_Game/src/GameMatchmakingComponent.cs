@@ -167,6 +167,75 @@ namespace Game
 				lobbyPlayers.Remove(key);
 				LobbyPlayerRemoved?.Invoke(this, removed.PlayerCredential);
 			}
+
+			// A MOBA match is found in its room: once the room is full, its players ready up, then
+			// pick their champions.
+			if (room.GameMode() == GameMode.MOBA && !IsCustomLobby(room))
+			{
+				if (CurrentLobbyState == MultiplayerLobbyState.SearchingForMatch && room.Full)
+					CurrentLobbyState = MultiplayerLobbyState.MatchFoundRoomBeingCreated;
+				else if (CurrentLobbyState == MultiplayerLobbyState.MatchFoundRoomBeingCreated && lobbyPlayers.Values.All(x => IsReadyChecked(x.LobbyState)))
+					CurrentLobbyState = MultiplayerLobbyState.MatchLoading;
+			}
+			OnLobbyInfoUpdated?.Invoke(this, CreateLobbyUpdate(room));
+		}
+
+		static bool IsCustomLobby(Room room) => room.GetAttributeOrDefault<bool>("_useMobaCustomLobby");
+
+		// A player who answered the ready check (a bot comes checked).
+		static bool IsReadyChecked(UserLobbyState state) => state == UserLobbyState.ReadyChecked || state == UserLobbyState.Ready || state == UserLobbyState.ChampionSelected;
+
+		/// <summary>
+		/// The lobby's news as the lobby screens read them: the room, its owner and capacity, its
+		/// state, the room's time (a room not
+		/// launched by its launch timeout is closed by the lobby) and its players and bots by team
+		/// (each with its order in the team, level, ready check, picked champion and avatar). A
+		/// custom lobby's players keep the team they are in; a MOBA match's are shared out between
+		/// the teams in the order they joined, as its game server does.
+		/// </summary>
+		public JObject CreateLobbyUpdate(Room room)
+		{
+			DateTime now = DateTime.UtcNow;
+			DateTime created = DateTime.TryParse(room.Created, null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var date) ? date : now;
+			bool shareOut = room.GameMode() == GameMode.MOBA && !IsCustomLobby(room);
+			var teams = new[] { new JArray(), new JArray() };
+			var players = room.Members.Select(x => (id: (string)x.FedId, player: x.ToJObject()));
+			if (room.HasAttribute(Ixtarex.OnlinePlatform.Attribute.BOTS))
+				players = players.Concat(((Json.LoadObject(room[Ixtarex.OnlinePlatform.Attribute.BOTS].ToString())["bots"] as JArray)?.OfType<JObject>()
+					?? Enumerable.Empty<JObject>()).Select(x => (id: x.SafeGetString("fed_id"), player: x)));
+			foreach (var (id, player) in players)
+			{
+				string team = shareOut ? (teams[0].Count <= teams[1].Count ? "Player" : "Enemy") : player.SafeGetString("team");
+				JArray members = team == "Enemy" ? teams[1] : teams[0];
+				Enum.TryParse(player.SafeGetString("lobbyState"), out UserLobbyState state);
+				members.Add(new JObject
+				{
+					["id"] = id,
+					["orderId"] = members.Count,
+					["name"] = player.SafeGetString("name"),
+					["level"] = player["level"].IsNullOrEmpty() ? 1 : player["level"].ToInt32(),
+					["team"] = team,
+					["isReadyConfirmed"] = state == UserLobbyState.ChampionSelected,
+					["isChampionSelected"] = !player["selectedHeroId"].IsNullOrEmpty(),
+					["avatarHeroId"] = player["avatarHeroId"],
+					["selectedHeroId"] = player["selectedHeroId"],
+					["selectedHeroLevel"] = player["selectedHeroLevel"],
+					["selectedHeroStar"] = player["selectedHeroStar"],
+				});
+			}
+			return new JObject
+			{
+				["roomId"] = room.Id,
+				["ownerId"] = (string)room.Owner?.FedId,
+				["ownerName"] = room.Owner?.Name,
+				["capacity"] = room.Capacity,
+				["lobbyState"] = CurrentLobbyState.ToString(),
+				["expectedLobbyTime"] = TimeSpan.FromSeconds(room.LaunchTimeout),
+				["currentStateEndTime"] = created.AddSeconds(room.LaunchTimeout),
+				["serverTime"] = now,
+				["inLobbySince"] = (int)(now - created).TotalSeconds,
+				["players"] = new JArray(teams[0], teams[1]),
+			};
 		}
 
 		/// <summary>

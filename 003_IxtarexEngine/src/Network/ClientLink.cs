@@ -466,7 +466,8 @@ namespace Ixtarex.Engine
 
 		/// <summary>
 		/// Matches into a room: through the connected server when there is one (it automatches for
-		/// the client), else through the matchmaker.
+		/// the client), else through the matchmaker, where the request's game arguments (named
+		/// with "_": mode, difficulty, ...) pick a room of the same and go into a room made for it.
 		/// </summary>
 		public async Task Automatch(Connection connection, JObject request, CancellationToken ct)
 		{
@@ -476,10 +477,13 @@ namespace Ixtarex.Engine
 				Room = new Room(reply["room"]);
 				return;
 			}
+			var filters = new Dictionary<string, object>(Settings.FindRoomFilters);
+			foreach (var arg in request.Properties().Where(x => x.Name.StartsWith("_")))
+				filters[arg.Name] = arg.Value.ToString();
 			var matchmaker = Session.GetService<MatchmakerService>();
 			Room = IsLocal
-				? await matchmaker.Automatch(ServerType, Settings.Automatcher, Settings.RoomUser, filters: Settings.FindRoomFilters, ct: ct, host: LocalAnubisManager.Finder.PublicHost, port: LocalAnubisManager.Finder.PublicPort)
-				: await matchmaker.Automatch(ServerType, Settings.Automatcher, Settings.RoomUser, filters: Settings.FindRoomFilters, ct: ct);
+				? await matchmaker.Automatch(ServerType, Settings.Automatcher, Settings.RoomUser, filters: filters, ct: ct, host: LocalAnubisManager.Finder.PublicHost, port: LocalAnubisManager.Finder.PublicPort)
+				: await matchmaker.Automatch(ServerType, Settings.Automatcher, Settings.RoomUser, filters: filters, ct: ct);
 		}
 
 		public Task TeamAutomatch(Connection connection, CancellationToken ct)

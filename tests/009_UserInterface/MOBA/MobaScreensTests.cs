@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -15,6 +16,7 @@ using UserInterface.Bridges.Multiplayer.VO;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.Rewards;
+using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Guild;
 using UserInterface.Menus.Loading;
 using UserInterface.Menus.MOBA;
@@ -38,6 +40,30 @@ namespace Tests.UserInterface.MOBA
 		{
 			var (world, profile) = await UiWorld.Create(online);
 			return (world, await UiWorld.Root<RootMeta>(world));
+		}
+
+		// A player to whom the MOBA is open: the player unlocked the mode and the CRM opens it (its game parameter
+		// IsMobaEnabled). The CRM reads its config again, as the server does, from the preconfiguration asset while the
+		// config service gives none: this folder's, which opens the MOBA.
+		static async Task<(World, PlayerProfileComponent)> MobaPlayer(OnlineServer.Server online, string name, params string[] args)
+		{
+			var (world, profile) = await UiWorld.Create(online, name, args);
+			profile.UnlockMode(LevelType.Moba);
+			string directory = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(Path.Combine(System.AppContext.BaseDirectory, "data", "009_UserInterface", "MOBA"));
+			world.IsServer = true;
+			try
+			{
+				var refreshed = new TaskCompletionSource<UserInterfaceRequestResponse>();
+				profile.RefreshCrmConfig(refreshed.SetResult);
+				await refreshed.Task;
+			}
+			finally
+			{
+				world.IsServer = false;
+				Directory.SetCurrentDirectory(directory);
+			}
+			return (world, profile);
 		}
 
 		// The match found screen of a 1v1 MOBA match shows both teams' five slots; its ready button
@@ -202,6 +228,14 @@ namespace Tests.UserInterface.MOBA
 				await Tap(world, custom, "btn_addBotTeamB");
 				await UiWorld.Pump(world, () => client.GetPlayerCountInTeam("Enemy", link.Room, true) > 0);
 				Assert.Equal(1, client.GetPlayerCountInTeam("Enemy", link.Room, true));
+
+				// The lobby's news of its room show the host in the blue team and the bot in the red one.
+				var blue = Field<MobaCustomPartyPlayerList>(custom, "list_teamBlue");
+				var red = Field<MobaCustomPartyPlayerList>(custom, "list_teamRed");
+				await UiWorld.Pump(world, () => Shown(red).Any(), 1000);
+				Assert.Equal(new[] { (string)profile.FedId }, Shown(blue));
+				Assert.StartsWith(GameClientComponent.BOT_PREFIX, Assert.Single(Shown(red)));
+				Assert.False(root.GetControl<Throbber>().KeyStack.ContainsKey("LobbyUpdate"));
 				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 			}
 			finally
@@ -210,6 +244,10 @@ namespace Tests.UserInterface.MOBA
 				new Database("Design/Champions.xlsx");
 			}
 		}
+
+		// The players that a team's panel shows.
+		static string[] Shown(MobaPartyPlayerList team) => Enumerable.Range(0, team.ItemCount).Select(team.GetItem)
+			.OfType<GroupLobbyChampionPortraitItem>().Where(x => x.PlayerVo != null).Select(x => x.PlayerVo.FedId).ToArray();
 
 		static int FreePort()
 		{
@@ -224,7 +262,7 @@ namespace Tests.UserInterface.MOBA
 		// client does before its rooms (the caller destroys the world: that stops the lobby).
 		static async Task<(World, PlayerProfileComponent, ClientLink)> LobbyWorld(OnlineServer.Server online)
 		{
-			var (world, profile) = await UiWorld.Create(online, "ui", "-superCredential", "game_server:local", "-superPassword", "secret",
+			var (world, profile) = await MobaPlayer(online, "ui", "-superCredential", "game_server:local", "-superPassword", "secret",
 				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString());
 			LocalAnubisManager.SuperCredential = "game_server:local";
 			LocalAnubisManager.SuperPassword = "secret";

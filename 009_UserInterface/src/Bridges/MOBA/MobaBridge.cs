@@ -571,6 +571,11 @@ namespace UserInterface.Bridges.MOBA
             // failing.
             if (Enum.TryParse((string)jsonObject["lobbyState"], out state))
                 this.CurrentRoom.CurrentLobbyState = state;
+            // The room and its owner (the host) as the lobby last reported them.
+            this.CurrentRoom.RoomId = (string)jsonObject["roomId"];
+            this.CurrentRoom.OwnerId = (string)jsonObject["ownerId"];
+            this.CurrentRoom.OwnerName = (string)jsonObject["ownerName"];
+            this.CurrentRoom.Capacity = (int)jsonObject["capacity"];
 
             this.CurrentRoom.Players = new List<PlayerVO>();
             this.EstimatedTimeSpanForMatch = (TimeSpan)jsonObject["expectedLobbyTime"];
@@ -668,6 +673,7 @@ namespace UserInterface.Bridges.MOBA
                 vo.TeamName = (string)item["team"];
                 vo.IsReadyToPlay = (bool)item["isReadyConfirmed"];
                 vo.IsChampionSelected = (bool)item["isChampionSelected"];
+                vo.IsHost = this.CurrentRoom.OwnerId == vo.FedId;
                 if (!item["avatarHeroId"].IsNullOrEmpty())
                 {
                     vo.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion((string)item["avatarHeroId"]);
