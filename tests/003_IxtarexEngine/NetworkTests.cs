@@ -181,5 +181,57 @@ namespace Tests.Engine
 			}
 			Assert.False(LocalAnubisManager.Started);
 		}
+
+		/// <summary>
+		/// With no server connected to search for them, the clients' links ask the embedded lobby
+		/// with their request's game arguments: a room of the mode asked for is found or made, and
+		/// a player searching another mode gets another room.
+		/// </summary>
+		[Fact]
+		public async Task LinksSearchingWithoutAServerMeetInARoomOfTheModeTheyAskFor()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new GameApplication(new[]
+			{
+				"-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString(),
+			});
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
+			async Task<ClientLink> Player(World world, string name)
+			{
+				world.IsServer = false;
+				world.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, name);
+				world.Authentication.AnonymousPassword = "secret";
+				var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+				var link = new ClientLink { Id = "gameplay", Owner = client };
+				link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+				link.Settings.ServerType = "test";
+				link.Settings.Automatcher = "dev";
+				await client.Prepare(link, CancellationToken.None);
+				link.Settings.RoomUser = new RoomUser(client.Authentication.Session);
+				return link;
+			}
+			var world = GameApplication.Instance.World;
+			var otherWorld = new World();
+			try
+			{
+				var mine = await Player(world, "a");
+				var other = await Player(otherWorld, "b");
+				await mine.Automatch(null, new JObject { ["UserID"] = "gameplay", ["_gameMode"] = "MOBA" }, CancellationToken.None);
+				Assert.Equal("MOBA", mine.Room.GetAttributeOrDefault<string>("_gameMode"));
+
+				await other.Automatch(null, new JObject { ["UserID"] = "gameplay", ["_gameMode"] = "COOP" }, CancellationToken.None);
+				Assert.NotEqual(mine.Room.Id, other.Room.Id);
+				await other.Automatch(null, new JObject { ["UserID"] = "gameplay", ["_gameMode"] = "MOBA" }, CancellationToken.None);
+				Assert.Equal(mine.Room.Id, other.Room.Id);
+				Assert.Equal(2, other.Room.MemberCount);
+			}
+			finally
+			{
+				otherWorld.Destroy();
+				world.Destroy();
+			}
+		}
 	}
 }

@@ -8,13 +8,16 @@ using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Engine.UI.Flash.Text;
 using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
 using UserInterface;
 using UserInterface.Bridges.Animation;
 using UserInterface.Bridges.Multiplayer;
 using UserInterface.Bridges.Multiplayer.VO;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
+using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Guild;
@@ -30,10 +33,12 @@ namespace Tests.UserInterface.MOBA
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
 		// A press freezes every button a moment (the buttons' spam guard): the next press waits for it.
-		static async Task Tap(World world, object screen, string button)
+		static Task Tap(World world, object screen, string button) => Tap(world, Field<InteractiveObject>(screen, button));
+
+		static async Task Tap(World world, InteractiveObject button)
 		{
 			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
-			Field<InteractiveObject>(screen, button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
 		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
@@ -139,35 +144,86 @@ namespace Tests.UserInterface.MOBA
 			Assert.True(camera.Main);
 			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 		}
-			// The mode selection's MOBA button opens the party lobby of a MOBA match, the player in its
-		// first slot as the champion a player without heroes is shown as; the match that the world's
-		// matchmaking finds shows the match found screen, and its loading the champions' selection.
+		// The mode selection's MOBA button opens the party lobby, the player in its first slot as the
+		// champion a player without heroes is shown as; its battle button (confirmed) searches the
+		// client's lobby (an embedded one on loopback) for a MOBA match. Another player searching the
+		// MOBA meets the player in the same room: the room full, the match found screen shows, its
+		// ready (with the other's) opens the champion selection; each picks a champion and sees the
+		// other's, and once confirmed the loading shows both teams with their champions.
 		[Fact]
 		public async Task TheMobaButtonOpensThePartyLobbyAndAFoundMatchLeadsToTheChampionSelection()
 		{
 			using var online = new OnlineServer.Server().Start();
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			online.GameConfigs["test"] = new JObject { ["game"] = new JObject { ["server_type"] = "test", ["room_capacity"] = 2 } };
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Fire" }, new object[] { "cowboy_fire_awk", "cowboy", "Fire" } });
+			// Both play in the MOBA.
+			new Database("Design/MOBA_Champions.xlsx").AddTable("MOBAHeroes", new[] { "HeroID" }, new[] { new object[] { "mercenary_fire" }, new object[] { "cowboy_fire_awk" } });
+			var (world, profile, link) = await LobbyWorld(online);
+			// The player has a champion, shown as the player's.
+			profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+			profile.UpdateHeroOption();
+			var (other, otherClient) = await OtherPlayer(online);
 			try
 			{
-				var (world, root) = await Meta(online);
+				var root = await UiWorld.Root<RootMeta>(world);
 				root.MenuStack.Push(typeof(MobaModeSelection));
-				Field<InteractiveObject>(root.MenuStack.Top, "btn_moba").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await Tap(world, root.MenuStack.Top, "btn_moba");
 				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
 				var slot = Assert.IsAssignableFrom<GroupLobbyChampionPortraitItem>(Field<MobaPartyPlayerList>(lobby, "list_team").GetItem(0));
 				Assert.Equal(root.Profile.FedId, slot.PlayerVo.FedId);
 				Assert.Equal("mercenary_fire", slot.ChampionVO.HeroID);
+				await Tap(world, lobby, "btn_battle");
+				await Tap(world, root.GetControl<GenericAlert>().ButtonConfirm);
 
-				var matchmaking = world.GetGlobalComponent<GameMatchmakingComponent>();
-				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MatchFoundRoomBeingCreated;
-				Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
-				matchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading;
-				Assert.IsType<MobaChampionSelection>(root.MenuStack.Top);
-				Assert.Same(lobby, root.MenuStack.GetMenuByType(typeof(MobaLobby)));
-				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+				// Once the player is in a room, the other player's client searches the MOBA too.
+				await UiWorld.Pump(world, () => link.Room != null, 1000);
+				otherClient.NativeStartAutomatch(GameMode.MOBA, Difficulty.Normal, null);
+				await Both(world, other, () => root.MenuStack.Top is MobaMatchmaking, 2000);
+				var found = Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
+				Assert.Equal(link.Room.Id, otherClient.GameplayServerLink.Room.Id);
+
+				await Tap(world, found, "btn_ready");
+				otherClient.NativeMarkAs(UserLobbyState.Ready);
+				await Both(world, other, () => root.MenuStack.Top is MobaChampionSelection
+					&& otherClient.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading, 2000);
+				var selection = Assert.IsType<MobaChampionSelection>(root.MenuStack.Top);
+				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading, otherClient.GameMatchmaking.CurrentLobbyState);
+
+				// Each picks a champion and sees the other's pick: the player taps its champion, the other picks its own.
+				var champions = Field<ScrollableListBase>(selection, "list_champions");
+				await Both(world, other, () => champions.GetItemByDataIndex(0) != null);
+				await Tap(world, (InteractiveObject)champions.GetItemByDataIndex(0));
+				otherClient.NativeSetMobaChampion(-1, "cowboy_fire_awk");
+				var bridge = root.GetBridge<MultiplayerBridge>();
+				await Both(world, other, () => bridge.PlayersOpponent?.FirstOrDefault()?.SelectedChampionVo != null
+					&& otherClient.GameMatchmaking.LobbyPlayers.Any(x => !string.IsNullOrEmpty(x.SelectedHeroId) && x.PlayerCredential == profile.FedId), 2000);
+				Assert.Equal("cowboy_fire_awk", Assert.Single(bridge.PlayersOpponent).SelectedChampionVo.HeroID);
+				Assert.Equal("mercenary_fire", otherClient.GameMatchmaking.LobbyPlayers.Single(x => x.PlayerCredential == profile.FedId).SelectedHeroId);
+
+				// Both confirm; the loading root that the level's switch puts in the menus' place shows both teams.
+				await Tap(world, selection, "btn_ready");
+				otherClient.NativeMarkAs(UserLobbyState.ChampionSelected);
+				Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
+				world.TemporaryCache.SetData("UI_IsFirstLoading", false);
+				var swf = world.LevelComponents.GetComponent<SWFComponent>();
+				swf.RemoveRoot(root);
+				var loading = new RootLoading();
+				swf.SetRoot(loading);
+				await UiWorld.Pump(world, () => loading.MenuStack?.Top != null);
+				var screen = Assert.IsType<MobaLoadingScreen>(loading.MenuStack.Top);
+				Assert.Equal(1, Field<ListBase>(screen, "list_team").ItemCount);
+				var foe = Field<ListBase>(screen, "list_opponent");
+				Assert.Equal(1, foe.ItemCount);
+				Assert.Equal("champions.name_cowboy_fire_awk", Field<TextBase>(foe.GetItemByDataIndex(0), "tf_championName").StringID);
+				swf.RemoveRoot(loading);
 			}
 			finally
 			{
+				other.Destroy();
+				world.Destroy();
 				new Database("Design/Champions.xlsx");
+				new Database("Design/MOBA_Champions.xlsx");
 			}
 		}
 
@@ -262,8 +318,8 @@ namespace Tests.UserInterface.MOBA
 		// client does before its rooms (the caller destroys the world: that stops the lobby).
 		static async Task<(World, PlayerProfileComponent, ClientLink)> LobbyWorld(OnlineServer.Server online)
 		{
-			var (world, profile) = await MobaPlayer(online, "ui", "-superCredential", "game_server:local", "-superPassword", "secret",
-				"-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString());
+			var (world, profile) = await MobaPlayer(online, "ui", "-localAnubisHttpLobbyPort", FreePort().ToString(), "-localAnubisFinderPort", FreePort().ToString());
+			// The embedded lobby signs in with the game server's credential (the process's: set here), the player's world as the player.
 			LocalAnubisManager.SuperCredential = "game_server:local";
 			LocalAnubisManager.SuperPassword = "secret";
 			var client = world.GetGlobalComponent<GameClientComponent>();
@@ -278,6 +334,35 @@ namespace Tests.UserInterface.MOBA
 			typeof(ClientComponent).GetProperty("CurrentClientLink").SetValue(client, link);
 			await client.Prepare(link, CancellationToken.None);
 			return (world, profile, link);
+		}
+
+		// Runs the frames of both players' worlds until the condition holds.
+		static Task Both(World world, World other, System.Func<bool> until, int frames = 200) => UiWorld.Pump(world, () =>
+		{
+			other.Update();
+			return until();
+		}, frames);
+
+		// Another player, whose client searches the same embedded lobby (a client world of its own, signed in, with the
+		// game's matchmaking and client, prepared as the client does before its rooms).
+		static async Task<(World, GameClientComponent)> OtherPlayer(OnlineServer.Server online)
+		{
+			var other = new World();
+			other.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, "other");
+			other.Authentication.AnonymousPassword = "secret";
+			await other.Authentication.OpenAnonymousSession(CancellationToken.None);
+			other.Global.AddComponent<GameMatchmakingComponent>();
+			var client = other.GetGlobalComponent<GameClientComponent>();
+			other.Update();
+			var link = new ClientLink { Id = "gameplay", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			link.Settings.ServerType = "test";
+			link.Settings.Automatcher = "dev";
+			client.GameplayServerId = "gameplay";
+			client.ConnectLink(link);
+			typeof(ClientComponent).GetProperty("CurrentClientLink").SetValue(client, link);
+			await client.Prepare(link, CancellationToken.None);
+			return (other, client);
 		}
 
 		// A developer's private matches lobby lists the rooms of the client's lobby (an embedded
