@@ -186,12 +186,12 @@ namespace Game
 		static bool IsReadyChecked(UserLobbyState state) => state == UserLobbyState.ReadyChecked || state == UserLobbyState.Ready || state == UserLobbyState.ChampionSelected;
 
 		/// <summary>
-		/// The lobby's news as the lobby screens read them: the room, its owner and capacity, its
-		/// state, the room's time (a room not
-		/// launched by its launch timeout is closed by the lobby) and its players and bots by team
-		/// (each with its order in the team, level, ready check, picked champion and avatar). A
-		/// custom lobby's players keep the team they are in; a MOBA match's are shared out between
-		/// the teams in the order they joined, as its game server does.
+		/// The lobby's news as the lobby screens read them: the room, its owner and capacity, the
+		/// lobby's state, the room's time (a room not launched by its launch timeout is closed by
+		/// the lobby) and its players and bots by team (each with its order in the team, level,
+		/// confirmed pick, champion and avatar). A custom lobby's players keep the team they are
+		/// in; a MOBA match's go in the order they joined to the team with fewer players, as its
+		/// game server places the players that came without a party.
 		/// </summary>
 		public JObject CreateLobbyUpdate(Room room)
 		{

@@ -144,8 +144,8 @@ namespace Tests.UserInterface.MOBA
 			Assert.True(camera.Main);
 			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 		}
-		// The mode selection's MOBA button opens the party lobby, the player in its first slot as the
-		// champion a player without heroes is shown as; its battle button (confirmed) searches the
+		// The mode selection's MOBA button (the MOBA open to the player) opens the party lobby, the
+		// player in its first slot with its champion; its battle button (confirmed) searches the
 		// client's lobby (an embedded one on loopback) for a MOBA match. Another player searching the
 		// MOBA meets the player in the same room: the room full, the match found screen shows, its
 		// ready (with the other's) opens the champion selection; each picks a champion and sees the
@@ -212,7 +212,9 @@ namespace Tests.UserInterface.MOBA
 				swf.SetRoot(loading);
 				await UiWorld.Pump(world, () => loading.MenuStack?.Top != null);
 				var screen = Assert.IsType<MobaLoadingScreen>(loading.MenuStack.Top);
-				Assert.Equal(1, Field<ListBase>(screen, "list_team").ItemCount);
+				var team = Field<ListBase>(screen, "list_team");
+				Assert.Equal(1, team.ItemCount);
+				Assert.Equal("champions.name_mercenary_fire", Field<TextBase>(team.GetItemByDataIndex(0), "tf_championName").StringID);
 				var foe = Field<ListBase>(screen, "list_opponent");
 				Assert.Equal(1, foe.ItemCount);
 				Assert.Equal("champions.name_cowboy_fire_awk", Field<TextBase>(foe.GetItemByDataIndex(0), "tf_championName").StringID);

@@ -552,8 +552,9 @@ namespace UserInterface.Bridges.MOBA
             this.PlayersTeam1.Clear();
             this.PlayersTeam2.Clear();
             // Expects the lobby payload to hold lobbyState, expectedLobbyTime,
-            // currentStateEndTime, serverTime, inLobbySince and a players array with at least two
-            // team arrays; a missing key makes the casts throw.
+            // currentStateEndTime, serverTime, inLobbySince, capacity and a players array with at
+            // least two team arrays (the matchmaking's lobby news); a missing key makes the casts
+            // throw.
             JObject jsonObject = JObject.FromObject(rawData);
             MobaRoomVO vo = null;
             if (this.CurrentRoom == null)
