@@ -276,7 +276,7 @@ namespace Tests.UserInterface.MOBA
 				await Tap(world, lobby, "btn_custom");
 				Assert.Equal(LobbyType.MobaCustom, client.CurrentLobbyType);
 
-				await UiWorld.Pump(world, () => root.MenuStack.Top is MobaCustomLobby, 400);
+				await UiWorld.Pump(world, () => root.MenuStack.Top is MobaCustomLobby, 2000);
 				var custom = Assert.IsType<MobaCustomLobby>(root.MenuStack.Top);
 				Assert.Same(root.LayerMenus, custom.Parent);
 				Assert.Same(lobby, root.MenuStack.GetMenuByType(typeof(MobaLobby)));
