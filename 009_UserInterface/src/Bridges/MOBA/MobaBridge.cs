@@ -552,8 +552,9 @@ namespace UserInterface.Bridges.MOBA
             this.PlayersTeam1.Clear();
             this.PlayersTeam2.Clear();
             // Expects the lobby payload to hold lobbyState, expectedLobbyTime,
-            // currentStateEndTime, serverTime, inLobbySince and a players array with at least two
-            // team arrays; a missing key makes the casts throw.
+            // currentStateEndTime, serverTime, inLobbySince, capacity and a players array with at
+            // least two team arrays (the matchmaking's lobby news); a missing key makes the casts
+            // throw.
             JObject jsonObject = JObject.FromObject(rawData);
             MobaRoomVO vo = null;
             if (this.CurrentRoom == null)
@@ -571,6 +572,11 @@ namespace UserInterface.Bridges.MOBA
             // failing.
             if (Enum.TryParse((string)jsonObject["lobbyState"], out state))
                 this.CurrentRoom.CurrentLobbyState = state;
+            // The room and its owner (the host) as the lobby last reported them.
+            this.CurrentRoom.RoomId = (string)jsonObject["roomId"];
+            this.CurrentRoom.OwnerId = (string)jsonObject["ownerId"];
+            this.CurrentRoom.OwnerName = (string)jsonObject["ownerName"];
+            this.CurrentRoom.Capacity = (int)jsonObject["capacity"];
 
             this.CurrentRoom.Players = new List<PlayerVO>();
             this.EstimatedTimeSpanForMatch = (TimeSpan)jsonObject["expectedLobbyTime"];
@@ -668,6 +674,7 @@ namespace UserInterface.Bridges.MOBA
                 vo.TeamName = (string)item["team"];
                 vo.IsReadyToPlay = (bool)item["isReadyConfirmed"];
                 vo.IsChampionSelected = (bool)item["isChampionSelected"];
+                vo.IsHost = this.CurrentRoom.OwnerId == vo.FedId;
                 if (!item["avatarHeroId"].IsNullOrEmpty())
                 {
                     vo.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion((string)item["avatarHeroId"]);
