@@ -252,6 +252,7 @@ namespace Game
 		        {
 		        	response.Clans.Add(clan);
 		        }
+		        KeepSearchedClans(filter, response.Clans);
 
 		        callback?.Invoke(response);
 		        GuildInteractionArgs args = new GuildInteractionArgs();
@@ -276,6 +277,7 @@ namespace Game
                     {
                         response.Clans.Add(clan);
                     }
+                    KeepSearchedClans(filter, response.Clans);
                     
                     callback?.Invoke(response);
                     return;

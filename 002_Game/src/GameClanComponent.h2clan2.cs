@@ -141,14 +141,26 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The clans of the game's category whose name holds the filter's keyword.
+		/// The clans of the game's category that the filter finds, kept as the last search of its
+		/// kind (the name search's or the other's), where the screens list them.
 		/// </summary>
 		async Task<ClanOperationRequestResponse> GameSearchClan(CancellationToken ct, ClanSearchData filter)
 		{
 			var response = new ClanSearchRequestResponse();
-			response.Clans = await SearchClans(ct, GetCategory(), filter.Keyword) ?? new List<Clan>();
-			response.ClanOperationResult = GameClanOperationResult.Success;
+			await GetClanListInternalAsync(filter, ct, searched => response.ClanOperationResult = searched.ClanOperationResult);
+			ct.ThrowIfCancellationRequested();
+			response.Clans = new List<Clan>(GetSearchedClanList(filter.KeywordOnly));
 			return response;
+		}
+
+		/// <summary>
+		/// Keeps the clans of a search read from the device as the last search of its kind.
+		/// </summary>
+		void KeepSearchedClans(ClanSearchData filter, List<Clan> clans)
+		{
+			var kept = GetSearchedClanList(filter.KeywordOnly);
+			kept.Clear();
+			kept.AddRange(clans);
 		}
 
 		/// <summary>

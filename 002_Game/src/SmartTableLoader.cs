@@ -177,7 +177,9 @@ namespace Game
                 var dicSour = new Dictionary<FieldOrPropertyInfo, int>();
                 foreach (var fi in type.GetFieldsOrProperties(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public).Where(x=>x.Settable))
                 {
-                    var idx = table.GetFieldIndex(fi.Name);
+                    // A member that names its column is read from that column.
+                    var column = (Database.ColumnNameAttribute)Attribute.GetCustomAttribute(fi.Member, typeof(Database.ColumnNameAttribute));
+                    var idx = table.GetFieldIndex(column?.Name ?? fi.Name);
                     if (idx < 0)
                         continue;
                     dicSour[fi] = idx;

@@ -305,6 +305,12 @@ namespace UserInterface.Menus.Guild
 				RefreshStats();
 			}
 
+			// The guild's message and name, as edited in their pop-ups while this menu was out of focus.
+			if (IsDataUpToDate)
+			{
+				mc_mainTab.RefreshData(guildComponent);
+			}
+
 			if (!IsDataUpToDate)
 			{
 				// Only non-Member ranks of an owner-approved guild get the fifth tab. The order of
@@ -1100,7 +1106,7 @@ namespace UserInterface.Menus.Guild
 			{
 				return;
 			}
-			StatValue stat = guildComponent.GetClanStatAtIndex(guildLevel, e.ItemIndex);
+			StatValue stat = guildComponent.GetClanStatAtIndex(guildLevel + 1, e.ItemIndex);
 			StatValue statUpgraded = guildComponent.GetClanStatAtIndex(guildLevel + 1, e.ItemIndex);
 			GuildStatItem guildStatItem = (e.DisplayItem as GuildStatItem);
 			if (guildStatItem != null && stat != null && statUpgraded != null)
