@@ -74,7 +74,7 @@ namespace UserInterface.Managers
             GlobalEventDispatcher = new GlobalEventDispatcher();
             RootCancellationTokenSource = new CancellationTokenSource();
 
-            GameDataBase = Stage.World.SceneComponents.GetComponent<GameDatabase>();
+            GameDataBase = Stage.World.GetGameDatabase();
 
             Stage.Component.FontScale = SWFComponent.GlobalFontScale;
             Stage.Component.FontMaxScale = 1f;

@@ -7,8 +7,10 @@ using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Menus.HUD;
+using UserInterface.Menus.Guild.Controls;
 using UserInterface.Menus.MOBA;
 using Xunit;
+using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface.GuildWar
 {
@@ -68,6 +70,50 @@ namespace Tests.UserInterface.GuildWar
 			{
 				new Database("Design/Skills_Data.xlsx");
 				new Database("Design/Champions.xlsx");
+			}
+		}
+	
+		// A guild's leader, back in the game once the guild war is open to her, goes from her
+		// guild's home tab to the guild war's hub and its guild button: the guild war screen lists
+		// the guild's member (who has no avatar on the clan service).
+		[Fact]
+		public async Task TheGuildWarScreenListsTheGuildsMembers()
+		{
+			using var online = new OnlineServer.Server().Start();
+			Guilds.ClanDesign();
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online, "warlord");
+				RootMeta root = await Guilds.Hub(world);
+				await Guilds.CreateGuild(world, root, "Lions");
+				UiWorld.TakeOff(root);
+
+				(world, profile) = await UiWorld.Create(online, "warlord");
+				// The profile's init opens the game modes of a player in a guild (InitGameModes): the guild war.
+				world.IsServer = true;
+				System.Threading.Tasks.Task modes;
+				using (world.Context.Scope())
+					modes = profile.InitGuildwarGameMode();
+				await UiWorld.Pump(world, () => modes.IsCompleted, 400, true);
+				world.IsServer = false;
+				root = await Guilds.Hub(world);
+				await Guilds.HubTab(world, root, 4);
+				var guild = root.MenuStack.Top;
+				Assert.True(Guilds.IsGuildInfo(guild));
+				await Guilds.Tap(world, Field<GuildInfoTabMain>(guild, "mc_mainTab").GuildwarButton);
+				var hub = root.MenuStack.Top;
+				Assert.Equal("GuildWarHub", hub.GetType().Name);
+				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_guild"));
+				var war = root.MenuStack.Top;
+				Assert.Equal("GuildWar", war.GetType().Name);
+				var members = Field<global::UserInterface.Components.ScrollableListBase>(war, "list_contributions");
+				Assert.Equal(1, members.ItemCount);
+				Assert.Equal("", ((global::UserInterface.Menus.GuildWar.Controls.ContributionListItem)members.GetItemByDataIndex(0)).PlayerPortrait);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Clan.xlsx");
 			}
 		}
 	}

@@ -800,7 +800,8 @@ namespace UserInterface.Menus.GuildWar
 				item.PlayerName = LocalizationManager.ApplyFontAsLengthEncode(Root.Profile?.PlayerName ?? "-");
 			}
 
-			var portrait = this.guildComponent.Clan.Members[e.ItemIndex].GetAvatar();
+			// A member may have no avatar on the clan service: an empty portrait then.
+			var portrait = this.guildComponent.Clan.Members[e.ItemIndex].GetAvatar() ?? string.Empty;
 			// Path to hero key, e.g. "heroPortraits/abc.png" gives "abc". When the hero has a
 			// saga, the lowercased saga name is removed from the key before the path is rebuilt.
 			var heroFile = portrait.Replace("heroPortraits/", "").Replace(".png", "");
