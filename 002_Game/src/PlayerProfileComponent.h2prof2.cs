@@ -539,7 +539,7 @@ namespace Game
 		void PrepareSnapshot(SnapshotSection snapshot)
 		{
 			var json = snapshot.JsonProfile;
-			json["Name"] = SocialPlayerName;
+			json["PlayerName"] = SocialPlayerName;
 			json["SearchName"] = SocialPlayerName?.ToLowerInvariant();
 			json["Level"] = GetPlayerLevel();
 			json["FedId"] = (string)FedId;

@@ -39,6 +39,15 @@ namespace OnlineServer
 			return copy;
 		}
 
+		// Another player's stored profile as the storage lists it: its fields, with its credential and fed id.
+		private static JObject Listed(Account account)
+		{
+			var profile = (JObject)account.Profile.DeepClone();
+			profile["credential"] = "fed_id:" + account.FedId;
+			profile["fed_id"] = account.FedId;
+			return profile;
+		}
+
 		/// <summary>
 		/// profiles/CREDENTIAL/myprofile: GET reads the selected section or field (only the
 		/// included fields of a section), POST sets it or merges into it and answers what is
@@ -52,7 +61,7 @@ namespace OnlineServer
 				{
 					var fields = (call.Arg("include_fields") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 					var found = (call.Arg("credentials") ?? "").Split(',').Select(FindAccount).Where(x => x != null);
-					return Ok(new JArray(found.Select(x => Fields(x.Profile, fields))));
+					return Ok(new JArray(found.Select(x => Fields(Listed(x), fields))));
 				}
 				if (path.Length == 3 && path[0] == "profiles" && path[1] == "matches")
 				{
@@ -62,7 +71,7 @@ namespace OnlineServer
 					int limit = int.TryParse(call.Arg("limit"), out var l) ? l : 10;
 					var found = accounts.Where(x => x != call.Account
 						&& wanted.All(w => string.Equals((string)x.Profile.SelectToken(w.Name), (string)w.Value, StringComparison.OrdinalIgnoreCase)));
-					return Ok(new JArray(found.Take(limit).Select(x => Fields(x.Profile, fields))));
+					return Ok(new JArray(found.Take(limit).Select(x => Fields(Listed(x), fields))));
 				}
 				if (path.Length != 3 || path[0] != "profiles" || path[2] != "myprofile")
 				{

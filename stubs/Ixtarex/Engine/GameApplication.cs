@@ -172,7 +172,7 @@ namespace Ixtarex.Engine
 		/// <summary>
 		/// The key of the game's section in a player's stored profile.
 		/// </summary>
-		public string GameProfileSelector => Args.Get("gameProfileSelector") ?? "game";
+		public string GameProfileSelector => Args.Get("gameProfileSelector") ?? "_dhc";
 
 		public string ServerClientId => Args.Get("serverClientId");
 

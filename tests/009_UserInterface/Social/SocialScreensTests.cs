@@ -1,9 +1,21 @@
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
+using Game;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.OnlinePlatform;
 using UserInterface;
+using UserInterface.Bridges.Social;
 using UserInterface.Components;
+using UserInterface.Controls.GenericAlert;
+using UserInterface.Controls.Social;
+using UserInterface.Menus.Leaderboards.Controls;
+using UserInterface.Menus.Shop;
+using UserInterface.Menus.Social.Controls;
 using Xunit;
+using static Tests.UserInterface.Guild.GuildScreensTests;
+using SocialMenu = global::UserInterface.Menus.Social.Social;
 
 namespace Tests.UserInterface.Social
 {
@@ -28,6 +40,101 @@ namespace Tests.UserInterface.Social
 			Assert.Equal("menu.social_empty_friends", empty.StringID);
 			Assert.False(Field<InteractiveObject>(screen, "btn_manage").MouseEnabled);
 			root.Stage.RemoveChild(root);
+		}
+	
+		/// <summary>
+		/// A player logs in (her score on the design's board, the rankings tab's first), renames
+		/// herself on her own card, opened from her row of the hub's rankings tab.
+		/// </summary>
+		static async Task<(World, PlayerProfileComponent, RootMeta)> LogIn(OnlineServer.Server online, string account, string name)
+		{
+			var (world, profile) = await UiWorld.Create(online, account);
+			await profile.Session.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(1, profile.PlayerName, ct: CancellationToken.None);
+			RootMeta root = await Hub(world);
+			if (name == null)
+				return (world, profile, root);
+			await HubTab(world, root, 3);
+			var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
+			await UiWorld.Pump(world, () => ranks.ItemCount > 0 && (ranks.GetItemByDataIndex(ranks.ItemCount - 1) as RankItem)?.ItemVO != null);
+			for (int i = 0; i < ranks.ItemCount; i++)
+				if (((RankItem)ranks.GetItemByDataIndex(i)).IsPlayer)
+					using (world.Context.Scope())
+						((RankItem)ranks.GetItemByDataIndex(i)).DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp);
+			await Tap(world, Field<InteractiveObject>(root.MenuStack.Top, "btn_edit"));
+			var rename = Assert.IsType<ChangeName>(root.MenuStack.Top);
+			Field<TextBase>(rename, "tf_input").Text = name;
+			await Tap(world, Field<InteractiveObject>(rename, "btn_confirm"));
+			await UiWorld.Pump(world, () => profile.PlayerName == name, 400, true);
+			Assert.Equal(name, profile.PlayerName);
+			// The card closed, the freemium bar's home goes back to the hub.
+			await Tap(world, Field<InteractiveObject>(root.MenuStack.Top, "btn_close"));
+			await Tap(world, Field<InteractiveObject>(root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>(), "btn_home"));
+			Assert.IsType<global::UserInterface.Menus.HUD.SocialHub>(root.MenuStack.Top);
+			return (world, profile, root);
+		}
+
+		/// <summary>
+		/// The player leaves: the server saves her profile (its save, as the server's at a player's
+		/// leaving; no transaction is counted here, so its safety save would skip it).
+		/// </summary>
+		static async Task Leave(World world, PlayerProfileComponent profile, RootMeta root)
+		{
+			UiWorld.TakeOff(root);
+			world.IsServer = true;
+			Task save;
+			using (world.Context.Scope())
+				save = profile.SaveProfile(CancellationToken.None, false);
+			await UiWorld.Pump(world, () => save.IsCompleted, 400, true);
+			world.IsServer = false;
+			await save;
+		}
+
+		// The friends screen's tab of a category, from the hub's friends tab.
+		static async Task<SocialMenu> SocialTab(World world, RootMeta root, SocialCategory category)
+		{
+			if (!(root.MenuStack.Top is SocialMenu))
+				await HubTab(world, root, 2);
+			var social = Assert.IsType<SocialMenu>(root.MenuStack.Top);
+			var tabs = Field<System.Collections.Generic.List<SocialCategory>>(social, "_tabs");
+			await Tap(world, Field<ScrollableListBase>(social, "list_tabs").GetItemByDataIndex(tabs.IndexOf(category)));
+			return social;
+		}
+
+		static Database LeaderboardDesign()
+		{
+			var design = new Database("Design/Leaderboards.xlsx");
+			design.AddTable("Leaderboards", new[] { "LeaderboardId", "TabStringId", "TitleStringId" }, new[] { new object[] { "hero_levels", "menu.lb_tab_levels", "menu.lb_title_levels" } });
+			return design;
+		}
+
+		// A player who renamed herself on her card, then left (her profile saved), is found by her
+		// new name from another player's friends screen, who asks her to be friends.
+		[Fact]
+		public async Task APlayerWhoRenamedHerselfIsFoundByHerNewNameAndAskedToBeAFriend()
+		{
+			using var online = new OnlineServer.Server().Start();
+			LeaderboardDesign();
+			try
+			{
+				var (world, profile, root) = await LogIn(online, "bob", "Robert");
+				await Leave(world, profile, root);
+
+				(world, profile, root) = await LogIn(online, "alice", "Alicia");
+				var social = await SocialTab(world, root, SocialCategory.AddFriend);
+				Field<TextBase>(social, "tf_input").Text = "robert";
+				await Tap(world, Field<InteractiveObject>(social, "btn_search"));
+				var list = Field<ScrollableListBase>(social, "list_socialItems");
+				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Robert", 400);
+				await Tap(world, ((SocialItem)list.GetItemByDataIndex(0)).AssetAddBtn);
+				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID == "menu.social_friend_request_sent_body", 400);
+				Assert.Contains(world.Social.GetUserComponent<GameSocialComponent>().SocialData, x => x.FedId == "fed_id:000001" && x.Type == SocialConnectionType.SentRequest);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Leaderboards.xlsx");
+			}
 		}
 	}
 }
