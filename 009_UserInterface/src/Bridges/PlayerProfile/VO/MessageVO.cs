@@ -31,7 +31,8 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 			Id = message.Id;
 			Category = message.MessageCategory;
 			IsRead = message.IsRead;
-			IsClaimable = message.IsClaimable;
+			// A claimed message's rewards were given: it offers no claim any more.
+			IsClaimable = message.IsClaimable && message.Status != InboxMessage.ClaimResult.Claimed;
 		}
 	}
 }
