@@ -12,7 +12,7 @@ namespace Game
 	/// score reach, the rewards of each league and of a clan's place at a season's end, the Elo
 	/// factor of a fight and the price of new arena opponents.
 	/// </summary>
-	public partial class ArenaTableComponent : Component
+	public class ArenaTableComponent : Component
 	{
 		// A league of an event: reached from MinimumPoints, and only within the rank MinimumRank
 		// when it has one (the names the leagues' screens read).
@@ -46,11 +46,51 @@ namespace Game
 			public string Value { get; set; }
 		}
 
+		// A reward as the leagues' screens show it: its id and the least and most of it given.
+		public class RewardDisplay
+		{
+			public string RewardDisplayType { get; set; }
+			public int RewardDisplayAmountMin { get; set; }
+			public int RewardDisplayAmountMax { get; set; }
+		}
+
+		// What the clans up to a rank get at an arena season's end (over the players' places).
+		public class ArenaGuildRewardInfo
+		{
+			public int MinimumRank { get; set; }
+			public List<RewardDisplay> RewardTable { get; set; } = new List<RewardDisplay>();
+		}
+
+		// A guild war league: its name, image, the clan rank it needs (a rank, or a share such
+		// as "5%") and the rewards it gives.
+		public class GuildwarLeagueInfo
+		{
+			public string LeagueImagePath { get; set; }
+			public string StringLeagueName { get; set; }
+			public string MinimumRank { get; set; }
+			public List<GuildwarLeagueReward> RewardTable { get; set; } = new List<GuildwarLeagueReward>();
+		}
+
+		// A guild war league's reward, with what the clan gets by the size of its defense bench.
+		public class GuildwarLeagueReward : RewardDisplay
+		{
+			public List<GuildwarLeagueRewardDetail> RewardTable { get; set; } = new List<GuildwarLeagueRewardDetail>();
+		}
+
+		// A row of the "GuildwarBenchRewards" table: a league's clan reward for a bench size.
+		public class GuildwarLeagueRewardDetail
+		{
+			public int League { get; set; }
+			public int BenchSize { get; set; }
+			public int ClanReward { get; set; }
+		}
+
 		readonly DatabaseLoader loader = new DatabaseLoader();
 
 		List<LeagueInfo> leagues = new List<LeagueInfo>();
 		List<RewardRow> rewards = new List<RewardRow>();
 		List<RewardRow> clanRewards = new List<RewardRow>();
+		List<GuildwarLeagueRewardDetail> benchRewards = new List<GuildwarLeagueRewardDetail>();
 
 		[FileName("All", "*.xlsx")]
 		public string ArenaDatabase { get; set; } = "Design/Arena.xlsx";
@@ -120,6 +160,13 @@ namespace Game
 			return GetLeagueDefinitions(eventType).LastOrDefault(x => score + bonus >= x.MinimumPoints && (x.MinimumRank <= 0 || (rank > 0 && rank <= x.MinimumRank)));
 		}
 
+		// The league the MOBA lobby's reward rows highlight: the index of the league a rank and score
+		// reach, or -1 when they reach none.
+		public int GetLeagueIndex(PlayerProfileComponent profile, PlayerProfileComponent.EventType eventType, int rank, int score)
+		{
+			return GetLeagueInfo(profile, eventType, rank, score)?.Index ?? -1;
+		}
+
 		static LevelRewardData ToReward(RewardRow row, PlayerProfileComponent profile)
 		{
 			return profile.GetReward(new KeyValuePair<string, int>(row.Id, row.Amount), Tracking.IncomeSource.LEADERBOARD_REWARD_RECEIVED);
@@ -143,6 +190,45 @@ namespace Game
 			if (first == null)
 				return new List<LevelRewardData>();
 			return rows.Where(x => x.MaxRank == first.MaxRank && x.MaxGuildPosition == first.MaxGuildPosition).Select(x => ToReward(x, profile)).ToList();
+		}
+
+		static List<RewardDisplay> ToDisplay(IEnumerable<RewardRow> rows)
+		{
+			return rows.GroupBy(x => x.Id).Select(g => new RewardDisplay
+			{
+				RewardDisplayType = g.Key,
+				RewardDisplayAmountMin = g.Min(x => x.Amount),
+				RewardDisplayAmountMax = g.Max(x => x.Amount),
+			}).ToList();
+		}
+
+		/// <summary>
+		/// The arena's clan rewards by clan rank, best ranks first.
+		/// </summary>
+		public List<ArenaGuildRewardInfo> GetArenaGuildRewardDefinitions()
+		{
+			return clanRewards.Where(x => x.EventType == PlayerProfileComponent.EventType.Arena).GroupBy(x => x.MaxRank).OrderBy(g => g.Key)
+				.Select(g => new ArenaGuildRewardInfo { MinimumRank = g.Key, RewardTable = ToDisplay(g) }).ToList();
+		}
+
+		/// <summary>
+		/// The guild war's leagues with the rewards of each.
+		/// </summary>
+		public List<GuildwarLeagueInfo> GW_GetGuildRewardDefinitions()
+		{
+			return GetLeagueDefinitions(PlayerProfileComponent.EventType.Guildwar).Select(l => new GuildwarLeagueInfo
+			{
+				LeagueImagePath = l.LeagueImagePath,
+				StringLeagueName = l.StringLeagueName,
+				MinimumRank = l.MinimumRank.ToString(),
+				RewardTable = ToDisplay(rewards.Where(x => x.EventType == PlayerProfileComponent.EventType.Guildwar && x.League == l.Index)).Select(r => new GuildwarLeagueReward
+				{
+					RewardDisplayType = r.RewardDisplayType,
+					RewardDisplayAmountMin = r.RewardDisplayAmountMin,
+					RewardDisplayAmountMax = r.RewardDisplayAmountMax,
+					RewardTable = benchRewards.Where(x => x.League == l.Index).OrderBy(x => x.BenchSize).ToList(),
+				}).ToList(),
+			}).ToList();
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Game
 	/// again on request, and a ticket with a message not read yet is notified.
 	/// </summary>
 	[Component("Game Specific/MetaGame/Customer Care", false)]
-	public partial class CustomerCareComponent : Component
+	public class CustomerCareComponent : Component
 	{
 		/// <summary>
 		/// The profile's storage field that holds the tickets, by ticket mask.
@@ -27,9 +27,17 @@ namespace Game
 
 		public event Action<EventArgs> CustomerCareShowNotification;
 
+		// The tickets were read again.
+		public event EventHandler<CustomerCareArgs> CustomerCareDoneEvent;
+
 		public List<CustomerCareTicket> Tickets { get; private set; } = new List<CustomerCareTicket>();
 
 		public bool HasUnreadMessages => Tickets.Any(x => !x.Read);
+
+		public void GetCustomerCareMessages()
+		{
+			GetCCMessagesTask(World.CancellationToken).FireAndForgetTask();
+		}
 
 		/// <summary>
 		/// Reads the tickets again.

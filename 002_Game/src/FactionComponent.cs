@@ -10,17 +10,24 @@ namespace Game
 	/// allied to it. The last of its characters to die raises AllCharactersDead.
 	/// </summary>
 	[Component("Game Specific/Faction")]
-	public partial class FactionComponent : Component
+	public class FactionComponent : Component
 	{
 		readonly List<CharacterComponent> characters = new List<CharacterComponent>();
 
 		public bool IsPlayerFaction { get; set; }
+
+		public bool Neutral { get; set; }
 
 		public List<FactionComponent> Allies { get; set; } = new List<FactionComponent>();
 
 		public IEnumerable<CharacterComponent> CharactersInTheFaction => characters;
 
 		public IEnumerable<CharacterComponent> AliveCharactersInTheFaction => characters.Where(c => !c.IsDead);
+
+		/// <summary>
+		/// The characters in play that the faction sees.
+		/// </summary>
+		public IEnumerable<CharacterComponent> CharactersVisibleByTheFaction => World.EnumerateActiveComponents<CharacterComponent>().Where(c => CanSee(c, false));
 
 		public event EventHandler<CharacterComponent> OnCharacterAdded;
 
@@ -56,6 +63,20 @@ namespace Game
 		public bool IsAllyWithPlayer() => IsPlayerFaction || Allies.Any(f => f.IsPlayerFaction);
 
 		public bool IsSameFactionAsPlayer() => IsPlayerFaction;
+
+		/// <summary>
+		/// Whether this faction fights the player: neither the player's own or allied faction nor a
+		/// neutral one (the MOBA HUD marks the damage such a faction takes).
+		/// </summary>
+		public bool IsEnemyTowardsPlayer() => !IsAllyWithPlayer() && !Neutral;
+
+		// How two factions stand: allies (the same, or one lists the other), neutral (one of them is
+		// a neutral faction, such as the jungle's creeps) or enemies.
+		public bool IsAlly(FactionComponent other) => other != null && (other == this || Allies.Contains(other) || other.Allies.Contains(this));
+
+		public bool IsNeutral(FactionComponent other) => other != null && !IsAlly(other) && (Neutral || other.Neutral);
+
+		public bool IsEnemy(FactionComponent other) => other != null && !IsAlly(other) && !IsNeutral(other);
 
 		/// <summary>
 		/// A faction sees its own characters and those of its allies, and the others while they

@@ -11,7 +11,7 @@ namespace Game
 	/// RevertUserPreferences goes back to what was last saved.
 	/// </summary>
 	[Component("Game Specific/User Preferences")]
-	public partial class GamePreferencesComponent : Component
+	public class GamePreferencesComponent : Component
 	{
 		const string StorageKey = "UserPreferences.";
 
@@ -65,6 +65,14 @@ namespace Game
 			PropertyInfo property = Preference(name);
 			if (property != null)
 				property.SetValue(this, Convert.ChangeType(value, property.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// Whether the player plays on the public test realm (the profile says so).
+		/// </summary>
+		public bool IsPTRU()
+		{
+			return World.GetProfile()?.IsPTRU ?? false;
 		}
 
 		public void SaveUserPreferences()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ixtarex.Engine;
 
 namespace Game
@@ -7,7 +8,7 @@ namespace Game
 	/// and the gameplay defaults.
 	/// </summary>
 	[Component("Game Specific/Gameplay")]
-	public partial class GameplayComponent : Component
+	public class GameplayComponent : Component
 	{
 		/// <summary>
 		/// The switch that lets the MOBA mode be offered on Android.
@@ -21,6 +22,14 @@ namespace Game
 		public bool BalanceTestNoHud { get; set; }
 
 		public float DefaultHitboxRadius { get; set; }
+
+		/// <summary>
+		/// The level's wave spawn descriptors, by index (the characters they spawn know them by it).
+		/// </summary>
+		internal List<WaveSpawnDescriptor> WaveSpawnDescriptors { get; } = new List<WaveSpawnDescriptor>();
+
+		// The level has started once the level's gameplay component has.
+		public bool LevelStarted => IsStarted;
 
 		public bool IsMoba() => GameMode == GameMode.MOBA || GameMode == GameMode.MobaScenario;
 	}
