@@ -14,7 +14,7 @@ namespace Game
 	/// The game's side of matchmaking: the state of the player's multiplayer lobby, and the lobby
 	/// room and its players as the lobby reports them.
 	/// </summary>
-	public partial class GameMatchmakingComponent : MatchmakingComponent
+	public class GameMatchmakingComponent : MatchmakingComponent
 	{
 		/// <summary>
 		/// Where the player's multiplayer lobby stands, from the search to the match's start.
@@ -311,6 +311,16 @@ namespace Game
 		{
 			CurrentLobbyRoomInfo = null;
 			lobbyPlayers.Clear();
+		}
+
+		/// <summary>
+		/// Answers a group play invitation for the client's team room through the client's
+		/// messages.
+		/// </summary>
+		public Task SendGroupPlayInvitationAnswer(Credential from, Credential recipient, int answerType)
+		{
+			var client = World.GameClient();
+			return client.SendInviteMessage(recipient, from, (GameClientComponent.GroupInviteFriendStatus)answerType, client.GameplayServerLink?.TeamRoom?.Id);
 		}
 	}
 }

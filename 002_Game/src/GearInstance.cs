@@ -1,9 +1,11 @@
+using System.Collections.Generic;
+
 namespace Game
 {
 	/// <summary>
 	/// An owned gear: its slot, progression and the hero it is equipped on (-1 when none).
 	/// </summary>
-	public partial class GearInstance : InventoryInstance
+	public class GearInstance : InventoryInstance
 	{
 		public const int MAX_LEVEL = 14;
 
@@ -20,6 +22,14 @@ namespace Game
 		public int Xp { get; set; }
 
 		public string GearDefID { get; set; }
+
+		/// <summary>
+		/// The piece's main stat: its type is rolled when the gear is made (Invalid until then) and
+		/// its value follows the gear's level and star.
+		/// </summary>
+		public MainStats MainStats { get; set; } = new MainStats(GearStatsType.Invalid, 0f);
+
+		public List<SubStats> SubStats { get; set; } = new List<SubStats>();
 
 		public int SubStatsUpgradeCount { get; set; }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Game
 {
@@ -6,7 +7,7 @@ namespace Game
 	/// A level at one difficulty: the energy it costs, the speed stones a quick play takes, the
 	/// heroes it takes and the cooldown (in seconds) before it may be played again.
 	/// </summary>
-	public partial class LevelDifficultyData
+	public class LevelDifficultyData
 	{
 		public Difficulty Level { get; set; }
 
@@ -27,6 +28,17 @@ namespace Game
 		public string RandomLootDataTable { get; set; }
 
 		public RandomLootData RandomLootData { get; set; }
+
+		// The tables of the missions' database that the level's row names (comma separated): a
+		// clear draws one reward from each of its loot tables, and the enemy team is a row a
+		// champion of its loadout table.
+		public string LootTableNames { get; set; }
+
+		public string LoadoutTable { get; set; }
+
+		public List<LootTable> LootTables { get; set; } = new List<LootTable>();
+
+		public List<LevelLoadoutData> Loadouts { get; set; } = new List<LevelLoadoutData>();
 
 		public void GetRandomLootData(MissionComponent missionComponent)
 		{
