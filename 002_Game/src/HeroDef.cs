@@ -8,7 +8,7 @@ namespace Game
 	/// An owned hero: its design id, progression, equipped gear (by gear instance, -1 for an empty
 	/// slot), skill-ups and outfit.
 	/// </summary>
-	public partial class HeroDef : InventoryInstance
+	public class HeroDef : InventoryInstance
 	{
 		public const int MaxGear = 6;
 
@@ -41,11 +41,37 @@ namespace Game
 
 		public IEnumerable<GearInstance> Gear => gear;
 
+		// The zero-based last level of the hero's star.
+		public int MaxLevel => StatsComponent.GetMaxLevelForStar(Star);
+
+		// The hero's element, as the champions' table gives it for its id.
+		public Element Element => aWorld?.GetGameDatabase()?.GetHeroData(HeroID)?.Element ?? Element.Count;
+
+		// The hero's stats as the game database works them out: out of combat with its gear, outfit
+		// and clan bonus, and in a MOBA match at its start and at its full growth, without and with
+		// its outfit.
+		public Stats.MainStats BaseStats { get; } = new Stats.MainStats();
+
+		public Stats.MainStats PreCombatStats { get; } = new Stats.MainStats();
+
+		public Stats.MainStats MOBAStartBaseStats { get; } = new Stats.MainStats();
+
+		public Stats.MainStats MOBAStartBonusStats { get; } = new Stats.MainStats();
+
+		public Stats.MainStats MOBAFinalBaseStats { get; } = new Stats.MainStats();
+
+		public Stats.MainStats MOBAFinalBonusStats { get; } = new Stats.MainStats();
+
 		public event EventHandler HeroDefChangedEvent;
 
 		public void OnHeroDefChanged()
 		{
 			HeroDefChangedEvent?.Invoke(this, EventArgs.Empty);
+		}
+
+		public Element GetElement()
+		{
+			return Element;
 		}
 
 		/// <summary>
