@@ -12,7 +12,7 @@ namespace Game
 	/// experience each needs and the energy caps it gives), the heroes' and gear's experience per
 	/// level, the inventory upgrades and the evolution costs.
 	/// </summary>
-	public partial class MetaComponent : Component
+	public class MetaComponent : Component
 	{
 		// A level of the player: the experience it takes to reach it and the cap of each energy
 		// (by energy id) at that level.
@@ -248,7 +248,7 @@ namespace Game
 			return EvolutionCosts.FirstOrDefault(x => x.Star == star);
 		}
 
-		#region Gear power up, reroll and elixirs (h2prof2)
+		#region Gear power up, reroll and elixirs
 		// What powering up a gear of a star at a level costs (soft currency) and its chance to
 		// succeed.
 		public class GearPowerUpData
@@ -302,6 +302,47 @@ namespace Game
 		{
 			return ElixirRecipes.Where(x => x.RecipeGroup == recipeGroup).ToList();
 		}
+
+		// The elixir labs: each lab groups recipe groups (one row of the labs' table per group, in
+		// the table's order); the lab's first group is the one it opens on.
+
+		// A row of the elixir labs' table.
+		class ElixirLabRow
+		{
+			public string LabId { get; set; }
+			public string NameLocID { get; set; }
+			public string RecipeGroup { get; set; }
+			public string Icon { get; set; }
+		}
+
+		List<ElixirLabRow> ElixirLabs { get; set; } = new List<ElixirLabRow>();
+
+		public List<ElixirLabData> GetElixirLabs()
+		{
+			return ElixirLabs.Where(x => x.LabId != null && x.RecipeGroup != null)
+				.GroupBy(x => x.LabId)
+				.Select(g => new ElixirLabData
+				{
+					LabId = g.Key,
+					NameLocID = g.First().NameLocID,
+					RecipeGroups = g.Select(x => x.RecipeGroup).ToList(),
+					Icons = g.Select(x => x.Icon).ToList(),
+				})
+				.ToList();
+		}
 		#endregion
+	}
+
+	/// <summary>
+	/// An elixir lab: its name and its recipe groups (with each group's icon).
+	/// </summary>
+	public class ElixirLabData
+	{
+		public string LabId { get; set; }
+		public string NameLocID { get; set; }
+		public List<string> RecipeGroups { get; set; } = new List<string>();
+		public List<string> Icons { get; set; } = new List<string>();
+
+		public string PrimaryRecipeGroup => RecipeGroups.FirstOrDefault();
 	}
 }
