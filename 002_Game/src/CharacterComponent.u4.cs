@@ -1,9 +1,0 @@
-namespace Game
-{
-	public partial class CharacterComponent
-	{
-		public ShieldComponent Shield => GetComponent<ShieldComponent>();
-
-		public DamageEndureComponent DamageEndure => GetComponent<DamageEndureComponent>();
-	}
-}
