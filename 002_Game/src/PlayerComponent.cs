@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 
@@ -10,7 +11,7 @@ namespace Game
 	/// destruction.
 	/// </summary>
 	[Component("Game Specific/Multiplayer/Player")]
-	public partial class PlayerComponent : Component
+	public class PlayerComponent : Component
 	{
 		public static readonly RoutedEvent<PlayerEventArgs> PlayerCreationEvent = new RoutedEvent<PlayerEventArgs>();
 
@@ -107,6 +108,71 @@ namespace Game
 		public int PlayerStateIdleCount { get; set; }
 
 		/// <summary>
+		/// The part of its level's XP the MOBA player has earned (XP counts within the level):
+		/// 0 at the last level or with no MOBA levels.
+		/// </summary>
+		public float XPRatioToNextLevel
+		{
+			get
+			{
+				MOBADataComponent moba = World.GetGlobalComponent<MOBADataComponent>();
+				if (moba == null || Level < 1 || Level >= moba.MaxLevel)
+					return 0f;
+				int needed = moba.Levels[Level - 1].XPForNextLevel;
+				return needed > 0 ? (float)XP / needed : 0f;
+			}
+		}
+
+		/// <summary>
+		/// The MOBA level from which each skill slot may be used (the level's design sets it; a
+		/// slot it does not name is free from the first level).
+		/// </summary>
+		public Dictionary<SkillComponent.SkillHudPositionId, int> MOBAMinimumLevelToEnableSkills { get; set; } = new Dictionary<SkillComponent.SkillHudPositionId, int>();
+
+		// The player's result in a MOBA match: its score, whether it was its side's best player, and
+		// the leaderboard of the MOBA event its rating is posted to.
+
+		/// <summary>
+		/// The match's best player of its side (set when the match ends).
+		/// </summary>
+		public bool MVP { get; set; }
+
+		/// <summary>
+		/// The player's takedowns in the match: kills and assists.
+		/// </summary>
+		public int Score => Kills + Assists;
+
+		/// <summary>
+		/// The leaderboard of the current MOBA event (none without a profile).
+		/// </summary>
+		public string LeaderboardId => Profile?.GetCurrentLeaderboardId(PlayerProfileComponent.EventType.Moba) ?? string.Empty;
+
+		/// <summary>
+		/// A human player's rating is posted once the profile is in the MOBA event's group and the
+		/// event has a leaderboard.
+		/// </summary>
+		public bool IsLeaderboardEnable => !IsBot && Profile != null && Profile.IsInMobaGroup && !string.IsNullOrEmpty(LeaderboardId);
+
+		/// <summary>
+		/// A human player's connection came (back) or went away.
+		/// </summary>
+		public event EventHandler HumanPlayerConnectionStatusChangedEvent;
+
+		public event EventHandler<GameObject> CharacterChangedEvent;
+
+		protected override void OnCreate()
+		{
+			base.OnCreate();
+			World.RaiseEvent(PlayerCreationEvent, new PlayerEventArgs { Player = this });
+		}
+
+		protected override void OnDestroy()
+		{
+			World?.RaiseEvent(PlayerDestructionEvent, new PlayerEventArgs { Player = this });
+			base.OnDestroy();
+		}
+
+		/// <summary>
 		/// A human player joining (again) over the connection; a joining player comes with its
 		/// profile.
 		/// </summary>
@@ -162,28 +228,9 @@ namespace Game
 			HumanPlayerConnectionStatusChangedEvent?.Invoke(this, EventArgs.Empty);
 		}
 
-		/// <summary>
-		/// A human player's connection came (back) or went away.
-		/// </summary>
-		public event EventHandler HumanPlayerConnectionStatusChangedEvent;
-
 		public void ToogleAutoMode()
 		{
 			IsAutoMode = !IsAutoMode;
-		}
-
-		public event EventHandler<GameObject> CharacterChangedEvent;
-
-		protected override void OnCreate()
-		{
-			base.OnCreate();
-			World.RaiseEvent(PlayerCreationEvent, new PlayerEventArgs { Player = this });
-		}
-
-		protected override void OnDestroy()
-		{
-			World?.RaiseEvent(PlayerDestructionEvent, new PlayerEventArgs { Player = this });
-			base.OnDestroy();
 		}
 	}
 }
