@@ -13,20 +13,8 @@ namespace Game
 	/// </summary>
 	public partial class MissionComponent : Component
 	{
-		// A row of a mode's table: a level at one difficulty.
-		class LevelRow : LevelDifficultyData
-		{
-			public string Scenario { get; set; }
-			public string Mission { get; set; }
-			public string DifficultyGroup { get; set; }
-			public bool IsRepeatable { get; set; }
-			public int PlayerLevel { get; set; }
-			public string LevelFile { get; set; }
-			// A rival's portrait, name and level (the rivals' table).
-			public string Avatar { get; set; }
-			public string NameStrId { get; set; }
-			public int RivalLevel { get; set; }
-		}
+		// The missions' database table of the co-op currencies' limits, a row a difficulty and currency.
+		public const string CoopCurrencyLimitsTable = "CoopCurrencyLimits";
 
 		// The levels of the dungeons' and champion events' tables by dungeon name; which of them
 		// are played, and in which place, follows what is open.
@@ -86,6 +74,28 @@ namespace Game
 
 		// What the levels' rows name in other tables of the database (their loot, their enemies).
 		partial void OnLevelsLoaded(Database database, Dictionary<LevelType, List<LevelData>> levels);
+
+		partial void OnLevelsLoaded(Database database, Dictionary<LevelType, List<LevelData>> levels)
+		{
+			foreach (LevelDifficultyData difficulty in levels.Values.SelectMany(x => x).SelectMany(x => x.Difficulties))
+			{
+				difficulty.LootTables = (difficulty.LootTableNames ?? string.Empty)
+					.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+					.Select(name => new LootTable(name.Trim()))
+					.ToList();
+				// A name that the database has no table of leaves its table empty.
+				difficulty.LootTables.ForEach(x => x.BuildFromDatabaseTable(database));
+				Database.Table table;
+				difficulty.Loadouts = !string.IsNullOrEmpty(difficulty.LoadoutTable) && database.Tables.TryGetValue(difficulty.LoadoutTable, out table)
+					? table.Rows.Select(r => (LevelLoadoutData)Database.LoadRow(table, r, typeof(LevelLoadoutData))).ToList()
+					: new List<LevelLoadoutData>();
+				difficulty.Loadouts.ForEach(x => x.aWorld = World);
+			}
+			// A rival shows what a clear gives: a reward from each loot table of its first difficulty.
+			foreach (RivalData rival in levels.Values.SelectMany(x => x).OfType<RivalData>())
+				rival.Rewards = rival.Difficulties[0].LootTables.SelectMany(x => x.LootTableDataList.Take(1))
+					.Select(x => new LevelRewardData { Id = x.Id, Amount = x.MaxAmount }).ToList();
+		}
 
 		static LevelData Make(LevelType type, string scenario, string mission, List<LevelRow> rows)
 		{
@@ -209,6 +219,15 @@ namespace Game
 			return GetList(LevelType.Dungeon).OfType<DungeonData>().FirstOrDefault(x => x.Scenario == scenario);
 		}
 
+		/// <summary>
+		/// The champion event of that scenario (its place, from 1, among the open ones); null when
+		/// none is open there.
+		/// </summary>
+		public ChampionEventData GetChampionEvent(string scenario)
+		{
+			return GetList(LevelType.ChampionEvent).OfType<ChampionEventData>().FirstOrDefault(x => x.Scenario == scenario);
+		}
+
 		static List<int> ActiveOn(List<DungeonEnabledData> open, DayOfWeek day)
 		{
 			var active = new List<int>();
@@ -262,6 +281,27 @@ namespace Game
 			return (RandomLootData)Database.LoadRow(table, table.Rows[0], typeof(RandomLootData));
 		}
 
+		public IList<CurrencyLimit> GetCoopCurrencyLimits(Difficulty difficulty)
+		{
+			Database.Table table;
+			var database = loader.Database;
+			if (database == null || !database.Tables.TryGetValue(CoopCurrencyLimitsTable, out table))
+				return new List<CurrencyLimit>();
+			return table.Rows.Select(r => (CurrencyLimit)Database.LoadRow(table, r, typeof(CurrencyLimit))).Where(x => x.Difficulty == difficulty).ToList();
+		}
+
+		// A co-op difficulty's limit of a currency (0: none).
+		public int GetCoopCurrencyLimit(Difficulty difficulty, string currency)
+		{
+			return GetCoopCurrencyLimits(difficulty).FirstOrDefault(x => x.Currency == currency)?.Limit ?? 0;
+		}
+
+		// The loot tables that a co-op level at a difficulty rewards.
+		public List<LootTable> GetCoopReward(Difficulty difficulty)
+		{
+			return GetList(LevelType.Coop).FirstOrDefault()?.Difficulties.FirstOrDefault(d => d.Level == difficulty)?.LootTables ?? new List<LootTable>();
+		}
+
 		// The level to play next: it takes its level file, and becomes the current one.
 		public void PlayLevel(ref LevelDescriptor levelDesc)
 		{
@@ -296,5 +336,30 @@ namespace Game
 			string scenario = (scenarioIndex + 1).ToString();
 			return GetList(type).Count(x => x.Scenario == scenario);
 		}
+
+		// A row of a mode's table: a level at one difficulty.
+		class LevelRow : LevelDifficultyData
+		{
+			public string Scenario { get; set; }
+			public string Mission { get; set; }
+			public string DifficultyGroup { get; set; }
+			public bool IsRepeatable { get; set; }
+			public int PlayerLevel { get; set; }
+			public string LevelFile { get; set; }
+			// A rival's portrait, name and level (the rivals' table).
+			public string Avatar { get; set; }
+			public string NameStrId { get; set; }
+			public int RivalLevel { get; set; }
+		}
+	}
+
+	/// <summary>
+	/// How much of a currency a co-op difficulty gives at most during one event.
+	/// </summary>
+	public class CurrencyLimit
+	{
+		public Difficulty Difficulty { get; set; }
+		public string Currency { get; set; }
+		public int Limit { get; set; }
 	}
 }
