@@ -5,7 +5,7 @@ namespace Game
 	/// <summary>
 	/// The answer to a mission's end: its status, the rewards given, and why it failed.
 	/// </summary>
-	public partial class MissionResult
+	public class MissionResult
 	{
 		public enum Status
 		{
@@ -44,5 +44,10 @@ namespace Game
 		public List<bool> GuildWarRoundResults { get; set; } = new List<bool>();
 
 		public Dictionary<int, int> GuildWarDeathCount { get; set; } = new Dictionary<int, int>();
+
+		/// <summary>
+		/// The chat message that tells the clan how the mission ended.
+		/// </summary>
+		public PlayerProfileComponent.ResponseChatInfo ChatInfo { get; set; }
 	}
 }
