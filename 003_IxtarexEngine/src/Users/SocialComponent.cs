@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.OnlinePlatform;
@@ -11,44 +12,28 @@ namespace Ixtarex.Engine
 	/// A player's friends and social requests: the user component the social manager makes for
 	/// each player.
 	/// </summary>
-	public partial class SocialComponent : SocialBaseComponent
+	public class SocialComponent : SocialBaseComponent
 	{
+		protected readonly LoggingUsers loggingUsers = new LoggingUsers();
+
+		private readonly Dictionary<Sns, UserInfos> userInfos = new Dictionary<Sns, UserInfos>();
+
 		/// <summary>
 		/// The device's social networks' library.
 		/// </summary>
 		protected static SocialLib_protected socialLib => SocialLib_protected.GetInstance();
 
+		public event EventHandler<LoginEventArgs> LoginChanged;
+
+		public event EventHandler<ConflictEventData> ConflictEvent;
+
+		public event EventHandler<ConflictResolution> ConflicResolved;
+
 		public bool IsLoggedIn(Sns sns) => socialLib.IsLoggedIn(sns);
 
-		/// <summary>
-		/// A step of a login to a social network: its result so far, the credential and name found.
-		/// </summary>
-		public class LoginEventArgs : EventArgs
-		{
-			public Sns Sns { get; set; }
-			public SnsResult Result { get; set; }
-			public bool IsAuto { get; set; }
-			public Credential Credential { get; set; }
-			public string Name { get; set; }
-		}
+		public void SetAccessToken(Sns sns, string accessToken) => socialLib.SetAccessToken(sns, accessToken);
 
-		/// <summary>
-		/// The social networks a login is running for.
-		/// </summary>
-		protected class LoggingUsers
-		{
-			private readonly HashSet<Sns> running = new HashSet<Sns>();
-
-			public bool Request(Sns sns) => running.Add(sns);
-
-			public void Return(Sns sns) => running.Remove(sns);
-
-			public bool IsLogging(Sns sns) => running.Contains(sns);
-		}
-
-		protected readonly LoggingUsers loggingUsers = new LoggingUsers();
-
-		public event EventHandler<LoginEventArgs> LoginChanged;
+		public bool IsSnsInitialized(Sns sns) => socialLib.IsInitialized(sns);
 
 		/// <summary>
 		/// Signs the player in to the social network and links it to the player's account; one
@@ -114,16 +99,29 @@ namespace Ixtarex.Engine
 			return result;
 		}
 
-		/// <summary>
-		/// The player's friends on a social network: the account's friends that the network's
-		/// credential is linked to.
-		/// </summary>
-		public class UserInfos
+		protected void SendLoginEvent(Sns sns, SnsResult result, bool isAuto, Credential credential, string name)
 		{
-			public List<SocialConnection> Friends { get; } = new List<SocialConnection>();
+			LoginChanged?.Invoke(this, new LoginEventArgs { Sns = sns, Result = result, IsAuto = isAuto, Credential = credential, Name = name });
 		}
 
-		private readonly Dictionary<Sns, UserInfos> userInfos = new Dictionary<Sns, UserInfos>();
+		/// <summary>
+		/// Signs the player in to a social network again without asking, as the device allows.
+		/// </summary>
+		public System.Threading.Tasks.Task<SnsResult> TriggerAutoLogin(Sns sns, System.Threading.CancellationToken ct)
+		{
+			return SocialLib_protected.GetInstance().TriggerAutoLogin(sns, ct);
+		}
+
+		/// <summary>
+		/// Signs the player out of the social network, and tells the login's listeners (isAuto: not
+		/// the player's own action).
+		/// </summary>
+		public async Task<SnsResult> Logout(Sns sns, CancellationToken ct, bool isAuto)
+		{
+			SnsResult result = await socialLib.Logout(sns, ct);
+			SendLoginEvent(sns, result, isAuto, Credential.Me, string.Empty);
+			return result;
+		}
 
 		/// <summary>
 		/// The player's friends on the network as read at the last sign-in (null before one).
@@ -178,9 +176,29 @@ namespace Ixtarex.Engine
 			}
 		}
 
-		protected void SendLoginEvent(Sns sns, SnsResult result, bool isAuto, Credential credential, string name)
+		/// <summary>
+		/// Asks the listeners how a conflict ends and waits for their answer; with no listener it
+		/// ends as Continue.
+		/// </summary>
+		protected async Task<ConflictResolution> ResolveConflict(ConflictInfos infos, CancellationToken ct)
 		{
-			LoginChanged?.Invoke(this, new LoginEventArgs { Sns = sns, Result = result, IsAuto = isAuto, Credential = credential, Name = name });
+			var data = new ConflictEventData { Infos = infos };
+			var handler = ConflictEvent;
+			if (handler == null)
+				data.CompletionSource.TrySetResult(ConflictResolution.Continue);
+			else
+				handler(this, data);
+			using (ct.Register(() => data.CompletionSource.TrySetCanceled()))
+			{
+				ConflictResolution resolution = await data.CompletionSource.Task;
+				ConflicResolved?.Invoke(this, resolution);
+				return resolution;
+			}
+		}
+
+		static bool IsConflict(OnlineRequestFailedException e)
+		{
+			return e.Response?.StatusCode == HttpStatusCode.Conflict;
 		}
 
 		/// <summary>
@@ -190,6 +208,41 @@ namespace Ixtarex.Engine
 
 		/// <summary>Opens the social network's own achievements screen.</summary>
 		public void ShowAchievement(Sns sns) => socialLib.ShowAchievement(sns);
+
+		/// <summary>
+		/// A step of a login to a social network: its result so far, the credential and name found.
+		/// </summary>
+		public class LoginEventArgs : EventArgs
+		{
+			public Sns Sns { get; set; }
+			public SnsResult Result { get; set; }
+			public bool IsAuto { get; set; }
+			public Credential Credential { get; set; }
+			public string Name { get; set; }
+		}
+
+		/// <summary>
+		/// The social networks a login is running for.
+		/// </summary>
+		protected class LoggingUsers
+		{
+			private readonly HashSet<Sns> running = new HashSet<Sns>();
+
+			public bool Request(Sns sns) => running.Add(sns);
+
+			public void Return(Sns sns) => running.Remove(sns);
+
+			public bool IsLogging(Sns sns) => running.Contains(sns);
+		}
+
+		/// <summary>
+		/// The player's friends on a social network: the account's friends that the network's
+		/// credential is linked to.
+		/// </summary>
+		public class UserInfos
+		{
+			public List<SocialConnection> Friends { get; } = new List<SocialConnection>();
+		}
 
 		/// <summary>
 		/// A friend on a social network: its name and its credential there.
@@ -207,12 +260,35 @@ namespace Ixtarex.Engine
 			public Ixtarex.OnlinePlatform.Credential Credential { get; private set; }
 		}
 
-		/// <summary>
-		/// Signs the player in to a social network again without asking, as the device allows.
-		/// </summary>
-		public System.Threading.Tasks.Task<SnsResult> TriggerAutoLogin(Sns sns, System.Threading.CancellationToken ct)
+		public enum ConflictType
 		{
-			return SocialLib_protected.GetInstance().TriggerAutoLogin(sns, ct);
+			// A sign-in to a network whose account is linked to another player.
+			Login,
+		}
+
+		// How a conflict ends: Success links the network's account to this player, Continue
+		// leaves both as they are.
+		public enum ConflictResolution
+		{
+			Success,
+			Continue,
+		}
+
+		public class ConflictInfos
+		{
+			public ConflictType Type { get; set; }
+			public bool IsAutoLogin { get; set; }
+			public Credential Credential { get; set; }
+			public string Name { get; set; }
+		}
+
+		/// <summary>
+		/// A conflict to settle: a listener answers through CompletionSource.
+		/// </summary>
+		public class ConflictEventData : EventArgs
+		{
+			public ConflictInfos Infos { get; set; }
+			public TaskCompletionSource<ConflictResolution> CompletionSource { get; } = new TaskCompletionSource<ConflictResolution>();
 		}
 	}
 }
