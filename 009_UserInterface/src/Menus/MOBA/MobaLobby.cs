@@ -915,9 +915,9 @@ namespace UserInterface.Menus.MOBA
                 }
                 else if ((string)(args.Params) == "shop")
                 {
-                    // The team room is exited only before the match starts. The shop redirect itself
+                    // The team room is exited only before the queue starts. The shop redirect itself
                     // happens in every case.
-                    if ((int)_multiplayerBridge.CurrentMobaState < (int)MobaStates.MatchStart)
+                    if ((int)_multiplayerBridge.CurrentMobaState < (int)MobaStates.QueueStart)
                     {
                         _multiplayerBridge.ExitGroupPlayTeamRoom();
                     }
@@ -946,8 +946,8 @@ namespace UserInterface.Menus.MOBA
             {
                 mc_seasonEndTimer.TimerComplete -= OnMobaSeasonEnd;
             }
-            // The team room is left only while the run has not reached the match.
-            if ((int)_multiplayerBridge.CurrentMobaState < (int)MobaStates.MatchStart)
+            // The team room is left only while the player is not queued yet (a search pops the lobby and goes on).
+            if ((int)_multiplayerBridge.CurrentMobaState < (int)MobaStates.QueueStart)
             {
                 _multiplayerBridge.ExitGroupPlayTeamRoom();
             }
