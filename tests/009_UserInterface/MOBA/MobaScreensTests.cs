@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -21,6 +20,7 @@ using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
 using UserInterface.Menus.Guild;
+using UserInterface.Menus.HUD;
 using UserInterface.Menus.Loading;
 using UserInterface.Menus.MOBA;
 using UserInterface.Menus.MOBA.Controls;
@@ -48,27 +48,22 @@ namespace Tests.UserInterface.MOBA
 		}
 
 		// A player to whom the MOBA is open: the player unlocked the mode and the CRM opens it (its game parameter
-		// IsMobaEnabled). The CRM reads its config again, as the server does, from the preconfiguration asset while the
-		// config service gives none: this folder's, which opens the MOBA.
+		// IsMobaEnabled, in the configuration the server publishes, which the CRM reads as the profile loads).
 		static async Task<(World, PlayerProfileComponent)> MobaPlayer(OnlineServer.Server online, string name, params string[] args)
 		{
+			online.Configs["crm"] = new JObject { ["game"] = new JObject { ["IsMobaEnabled"] = true } };
 			var (world, profile) = await UiWorld.Create(online, name, args);
 			profile.UnlockMode(LevelType.Moba);
-			string directory = Directory.GetCurrentDirectory();
-			Directory.SetCurrentDirectory(Path.Combine(System.AppContext.BaseDirectory, "data", "009_UserInterface", "MOBA"));
-			world.IsServer = true;
-			try
-			{
-				var refreshed = new TaskCompletionSource<UserInterfaceRequestResponse>();
-				profile.RefreshCrmConfig(refreshed.SetResult);
-				await refreshed.Task;
-			}
-			finally
-			{
-				world.IsServer = false;
-				Directory.SetCurrentDirectory(directory);
-			}
 			return (world, profile);
+		}
+
+		// The player's way to the MOBA's lobby: the hub's MOBA button, then the modes' MOBA button.
+		static async Task<MobaLobby> OpenMobaLobby(World world, RootMeta root)
+		{
+			root.MenuStack.Push(typeof(SocialHub));
+			await Tap(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_moba"));
+			await Tap(world, Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_moba");
+			return Assert.IsType<MobaLobby>(root.MenuStack.Top);
 		}
 
 		// The match found screen of a 1v1 MOBA match shows both teams' five slots; its ready button
@@ -144,9 +139,10 @@ namespace Tests.UserInterface.MOBA
 			Assert.True(camera.Main);
 			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
 		}
-		// The mode selection's MOBA button (the MOBA open to the player) opens the party lobby, the
+		// The hub's MOBA button, then the mode selection's (the MOBA open to the player) open the party lobby, the
 		// player in its first slot with its champion; its battle button (confirmed) searches the
-		// client's lobby (an embedded one on loopback) for a MOBA match. Another player searching the
+		// client's lobby (an embedded one on loopback) for a MOBA match and goes back to the hub
+		// while the search goes on. Another player searching the
 		// MOBA meets the player in the same room: the room full, the match found screen shows, its
 		// ready (with the other's) opens the champion selection; each picks a champion and sees the
 		// other's, and once confirmed the loading shows both teams with their champions.
@@ -167,14 +163,13 @@ namespace Tests.UserInterface.MOBA
 			try
 			{
 				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(MobaModeSelection));
-				await Tap(world, root.MenuStack.Top, "btn_moba");
-				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
+				var lobby = await OpenMobaLobby(world, root);
 				var slot = Assert.IsAssignableFrom<GroupLobbyChampionPortraitItem>(Field<MobaPartyPlayerList>(lobby, "list_team").GetItem(0));
 				Assert.Equal(root.Profile.FedId, slot.PlayerVo.FedId);
 				Assert.Equal("mercenary_fire", slot.ChampionVO.HeroID);
 				await Tap(world, lobby, "btn_battle");
 				await Tap(world, root.GetControl<GenericAlert>().ButtonConfirm);
+				Assert.IsType<SocialHub>(root.MenuStack.Top);    // the search goes on from the hub
 
 				// Once the player is in a room, the other player's client searches the MOBA too.
 				await UiWorld.Pump(world, () => link.Room != null, 1000);
@@ -270,9 +265,7 @@ namespace Tests.UserInterface.MOBA
 			{
 				var root = await UiWorld.Root<RootMeta>(world);
 				var client = world.GetGlobalComponent<GameClientComponent>();
-				root.MenuStack.Push(typeof(MobaModeSelection));
-				await Tap(world, root.MenuStack.Top, "btn_moba");
-				var lobby = Assert.IsType<MobaLobby>(root.MenuStack.Top);
+				var lobby = await OpenMobaLobby(world, root);
 				await Tap(world, lobby, "btn_custom");
 				Assert.Equal(LobbyType.MobaCustom, client.CurrentLobbyType);
 
