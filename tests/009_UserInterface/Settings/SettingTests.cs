@@ -68,6 +68,9 @@ namespace Tests.UserInterface
 			var notification = root.GetControl<NotificationManager>();
 			await UiWorld.Pump(world, () => notification.CurrentNotification != null, 400);
 			notification.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			// The answer's screen reads the tickets again as it opens: the player waits for its list.
+			await UiWorld.Pump(world, () => root.MenuStack.Top is CustomerCare care && care.ListCustomerCareIssue != null
+				&& !root.GetControl<Throbber>().KeyStack.ContainsKey("RefreshTicketList"), 400);
 			return (world, root);
 		}
 
