@@ -292,12 +292,17 @@ namespace Tests.UserInterface.SOLO
 		}
 
 		// A cleared dungeon mission's rush (in speed stones) is offered only while the CRM's game
-		// parameters turn speed stones on: without them the row shows no rush, a tap there starts
-		// nothing, and its battle is the row's way in.
-		[Fact]
-		public async Task WithoutTheCrmsSpeedStonesAClearedDungeonMissionOffersNoRush()
+		// parameters turn speed stones on: without them the row shows no rush. With them, the rush
+		// asks first with its cost, and without speed stones it is refused: the player is told, no
+		// mission starts and the dungeon stays.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public async Task AClearedDungeonMissionsRushShowsWithTheCrmsSpeedStonesAsksFirstAndWithoutStonesIsRefused(bool speedStones)
 		{
 			using var online = new OnlineServer.Server().Start();
+			if (speedStones)
+				online.Configs["crm"] = new Newtonsoft.Json.Linq.JObject { ["game"] = new Newtonsoft.Json.Linq.JObject { ["AreSpeedStonesActive"] = true } };
 			new Database("Design/Missions.xlsx").AddTable("Dungeon", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty", "SpeedStonesQty" },
 				new[] { new object[] { "Boss_Dragon", "1", "Normal", "3", "Energy", "0", "2" } });
 			try
@@ -314,14 +319,26 @@ namespace Tests.UserInterface.SOLO
 				var screen = root.MenuStack.Top;
 				var row = (DungeonMissionItem)Field<ScrollableListBase>(screen, "list_missions").GetItemByDataIndex(0);
 				var rush = Field<InteractiveObject>(row, "btn_rush");
-				Assert.False(rush.Visible);
+				Assert.Equal(speedStones, rush.CanTouchable());
+				if (!speedStones)
+					return;
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
 				rush.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));    // the rush listens to taps
+				var popUp = Assert.IsType<RushConfirmationPopUp>(root.MenuStack.Top);
+				Assert.Equal("2", Field<TextBase>(popUp, "tf_cost").Text);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+				// The start runs on the server's side (one world stands for both here).
+				world.IsServer = true;
+				Tap(Field<InteractiveObject>(popUp, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert != null);
+				world.IsServer = false;
+				Assert.NotNull(root.GetControl<GenericAlert>().CurrentGenericAlert);
 				Assert.Same(screen, root.MenuStack.Top);
-				Assert.True(Field<InteractiveObject>(row, "btn_battle").CanTouchable());
-				root.Stage.RemoveChild(root);
+				Assert.Null(profile.PreMissionState);
 			}
 			finally
 			{
+				UiWorld.TakeOff(RootManager.RootInstance);
 				new Database("Design/Missions.xlsx");
 			}
 		}

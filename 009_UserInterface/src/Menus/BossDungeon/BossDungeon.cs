@@ -55,12 +55,15 @@ namespace UserInterface.Menus.BossDungeon
 		protected override void RegisterFocusedListeners()
 		{
 			base.RegisterFocusedListeners();
+			// A new row gets its mission before it is on the stage, where it reads its rush.
+			list_missions.ItemCreated += MissionItemDataHandler;
 			list_missions.ItemData += MissionItemDataHandler;
 		}
 
 		protected override void UnregisterFocusedListeners()
 		{
 			base.UnregisterFocusedListeners();
+			list_missions.ItemCreated -= MissionItemDataHandler;
 			list_missions.ItemData -= MissionItemDataHandler;
 		}
 
