@@ -33,7 +33,8 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
-		/// The text of id with its tags ("{name}") filled in order from args.
+		/// The text of id with its tags ("{name}") filled in order from args; an arg that names a
+		/// string of a loaded table (the game passes string ids as values) is shown as its text.
 		/// </summary>
 		public string FormatString(LocId id, params object[] args)
 		{
@@ -48,7 +49,8 @@ namespace Ixtarex.Engine
 				int close = open < 0 ? -1 : text.IndexOf('}', open);
 				if (close < 0 || next >= args.Length)
 					break;
-				result.Append(text, at, open - at).Append(args[next++]);
+				object arg = args[next++];
+				result.Append(text, at, open - at).Append(arg is string argId ? Text(argId) : arg);
 				at = close + 1;
 			}
 			return result.Append(text, at, text.Length - at).ToString();
