@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
 
 namespace Game
@@ -20,6 +21,19 @@ namespace Game
 			if (privateRoomsTokenSource == null)
 				privateRoomsTokenSource = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken);
 			return privateRoomsTokenSource.Token;
+		}
+
+		/// <summary>
+		/// The player as a private match's member: its group play entry, on the team with fewer
+		/// players.
+		/// </summary>
+		private RoomUser MakePrivateMatchUser(Room room)
+		{
+			var user = MakeGroupPlayUser(room);
+			user["team"] = FindTeamWithLowestPlayerCount(room);
+			user["privateMatchTeam"] = user["team"];
+			user["privateMatchEntry"] = user["_entry"];
+			return user;
 		}
 
 		public void NativeGetPrivateMatchRoomsList()
