@@ -541,6 +541,7 @@ namespace Game
 			var json = snapshot.JsonProfile;
 			json["PlayerName"] = SocialPlayerName;
 			json["SearchName"] = SocialPlayerName?.ToLowerInvariant();
+			json["Avatar"] = GetHeroRep() == null ? "" : $"heroPortraits/{GetHeroRep().HeroID}.png";
 			json["Level"] = GetPlayerLevel();
 			json["FedId"] = (string)FedId;
 			json["Credential"] = (string)FedId;

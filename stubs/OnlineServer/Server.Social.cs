@@ -331,14 +331,15 @@ namespace OnlineServer
 		}
 
 		/// <summary>
-		/// requests/received and requests/sent list the caller's pending requests;
+		/// requests/received and requests/sent list the caller's pending requests (of the given type);
 		/// requests/received/ID/accept (or reject) answers one, DELETE requests/sent/ID withdraws it.
 		/// </summary>
 		private (int, JToken) Requests(Call call, string[] path)
 		{
 			string me = "fed_id:" + call.Account.FedId;
 			bool received = path.Length > 1 && path[1] == "received";
-			var mine = socialRequests.Where(x => (received ? (string)x["target"] : "fed_id:" + (string)x["requester"]["fed_id"]) == me).ToList();
+			var mine = socialRequests.Where(x => (received ? (string)x["target"] : "fed_id:" + (string)x["requester"]["fed_id"]) == me
+				&& (call.Arg("type") == null || (string)x["type"] == call.Arg("type"))).ToList();
 			if (path.Length == 2 && call.Method == "GET")
 			{
 				string status = call.Arg("status") ?? "pending";

@@ -20,11 +20,14 @@ namespace Ixtarex.Engine
 			OnConstantUpdate();
 		}
 
-		// Posts the profile's changes; the host's storage of profiles is not part of this program.
+		// Posts the profile's changes: the engine completes the transaction on the profile (the game's
+		// CompleteTransaction, found by its name as the engine's remoting finds its methods), which counts
+		// it toward the profile's next save; the stand-in has no remote side and completes it here.
 		public Task PostTransaction(CancellationToken ct = default(CancellationToken), bool trackTransaction = true)
 		{
 			ct.ThrowIfCancellationRequested();
-			return Task.CompletedTask;
+			var complete = GetType().GetMethod("CompleteTransaction", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			return complete == null ? Task.CompletedTask : (Task)complete.Invoke(this, new object[] { false, ct });
 		}
 	}
 }

@@ -75,8 +75,8 @@ namespace Tests.UserInterface.Social
 		}
 
 		/// <summary>
-		/// The player leaves: the server saves her profile (its save, as the server's at a player's
-		/// leaving; no transaction is counted here, so its safety save would skip it).
+		/// The player leaves: her connection closed, the server makes the profile's safety save
+		/// (which saves only what the transactions since the last save changed).
 		/// </summary>
 		static async Task Leave(World world, PlayerProfileComponent profile, RootMeta root)
 		{
@@ -84,7 +84,7 @@ namespace Tests.UserInterface.Social
 			world.IsServer = true;
 			Task save;
 			using (world.Context.Scope())
-				save = profile.SaveProfile(CancellationToken.None, false);
+				save = profile.SafetySaveProfileAsync(CancellationToken.None);
 			await UiWorld.Pump(world, () => save.IsCompleted, 400, true);
 			world.IsServer = false;
 			await save;
@@ -101,20 +101,29 @@ namespace Tests.UserInterface.Social
 			return social;
 		}
 
-		static Database LeaderboardDesign()
+		// The design's board of the rankings tab, and its first player level (a player's card
+		// tells her level; a friend's list leaves out who has none).
+		static void SocialDesign()
 		{
-			var design = new Database("Design/Leaderboards.xlsx");
-			design.AddTable("Leaderboards", new[] { "LeaderboardId", "TabStringId", "TitleStringId" }, new[] { new object[] { "hero_levels", "menu.lb_tab_levels", "menu.lb_title_levels" } });
-			return design;
+			new Database("Design/Leaderboards.xlsx").AddTable("Leaderboards", new[] { "LeaderboardId", "TabStringId", "TitleStringId" }, new[] { new object[] { "hero_levels", "menu.lb_tab_levels", "menu.lb_title_levels" } });
+			new Database("Design/Meta.xlsx").AddTable("PlayerLevels", new[] { "Level", "Exp" }, new[] { new object[] { 1, 0 } });
+		}
+
+		static void BlankDesign()
+		{
+			new Database("Design/Leaderboards.xlsx");
+			new Database("Design/Meta.xlsx");
 		}
 
 		// A player who renamed herself on her card, then left (her profile saved), is found by her
-		// new name from another player's friends screen, who asks her to be friends.
+		// new name from another player's friends screen, who asks her to be friends; back in the
+		// game, she finds the request on her pending tab and accepts it: each is on the other's
+		// friends' tab.
 		[Fact]
-		public async Task APlayerWhoRenamedHerselfIsFoundByHerNewNameAndAskedToBeAFriend()
+		public async Task TwoPlayersFindEachOtherByNameAndBecomeFriends()
 		{
 			using var online = new OnlineServer.Server().Start();
-			LeaderboardDesign();
+			SocialDesign();
 			try
 			{
 				var (world, profile, root) = await LogIn(online, "bob", "Robert");
@@ -128,12 +137,29 @@ namespace Tests.UserInterface.Social
 				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Robert", 400);
 				await Tap(world, ((SocialItem)list.GetItemByDataIndex(0)).AssetAddBtn);
 				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID == "menu.social_friend_request_sent_body", 400);
-				Assert.Contains(world.Social.GetUserComponent<GameSocialComponent>().SocialData, x => x.FedId == "fed_id:000001" && x.Type == SocialConnectionType.SentRequest);
+				await Tap(world, root.GetControl<GenericAlert>().ButtonConfirm);
+				await Leave(world, profile, root);
+
+				(world, profile, root) = await LogIn(online, "bob", null);
+				social = await SocialTab(world, root, SocialCategory.RequestPending);
+				list = Field<ScrollableListBase>(social, "list_socialItems");
+				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Alicia", 400);
+				await Tap(world, ((SocialItem)list.GetItemByDataIndex(0)).AssetAddBtn);
+				social = await SocialTab(world, root, SocialCategory.Friend);
+				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Alicia", 400);
+				Assert.Equal("Alicia", ((SocialItem)list.GetItemByDataIndex(0)).ItemVO?.Name);
+				await Leave(world, profile, root);
+
+				(world, profile, root) = await LogIn(online, "alice", null);
+				social = await SocialTab(world, root, SocialCategory.Friend);
+				list = Field<ScrollableListBase>(social, "list_socialItems");
+				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Robert", 400);
+				Assert.Equal("Robert", ((SocialItem)list.GetItemByDataIndex(0)).ItemVO?.Name);
 				UiWorld.TakeOff(root);
 			}
 			finally
 			{
-				new Database("Design/Leaderboards.xlsx");
+				BlankDesign();
 			}
 		}
 	}
