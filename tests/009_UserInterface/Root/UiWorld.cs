@@ -56,6 +56,8 @@ namespace Tests.UserInterface
 			// The scene's managers (the notifications' too) are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
 			_ = (world.Social, world.CRM, world.Clan, world.Messaging, world.GetGlobalComponent<GameNotificationComponent>());
+			// The scene's matcher reads another player's card from the section the profile saves its card in.
+			world.GetGlobalComponent<MatcherComponent>().PlayerProfileSelector = GameApplication.Instance.GameProfileSelector + ".matchers";
 			// The game's database is the client's (the hints and question marks load on clients only), on the scene's
 			// components as the scene holds it (the UI root reads it there).
 			if (world.Global.GetComponent<GameDatabase>() == null)

@@ -118,7 +118,7 @@ namespace Tests.UserInterface.Social
 		// A player who renamed herself on her card, then left (her profile saved), is found by her
 		// new name from another player's friends screen, who asks her to be friends; back in the
 		// game, she finds the request on her pending tab and accepts it: each is on the other's
-		// friends' tab.
+		// friends' tab, where a friend's portrait opens his card.
 		[Fact]
 		public async Task TwoPlayersFindEachOtherByNameAndBecomeFriends()
 		{
@@ -155,6 +155,15 @@ namespace Tests.UserInterface.Social
 				list = Field<ScrollableListBase>(social, "list_socialItems");
 				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Robert", 400);
 				Assert.Equal("Robert", ((SocialItem)list.GetItemByDataIndex(0)).ItemVO?.Name);
+
+				// His portrait opens his card.
+				await Tap(world, Field<InteractiveObject>(list.GetItemByDataIndex(0), "mc_portrait"));
+				// The card's request is answered on the server's side (one world stands for both here).
+				world.IsServer = true;
+				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
+				world.IsServer = false;
+				var card = Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
+				Assert.Equal("Robert", Field<TextBase>(card, "tf_playerName").Text);
 				UiWorld.TakeOff(root);
 			}
 			finally
