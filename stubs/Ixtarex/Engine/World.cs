@@ -272,6 +272,10 @@ namespace Ixtarex.Engine
 			// player's is found, none is made here (one made without a session cannot launch).
 			if (typeof(CRMComponent).IsAssignableFrom(typeof(T)))
 				return Global.AllComponents.OfType<T>().FirstOrDefault();
+			// Any other user component (the profile, the social's, the chats) is likewise the first user's, on a
+			// client the local player's, where the managers made one.
+			if (typeof(UserComponentBase).IsAssignableFrom(typeof(T)) && Global.AllComponents.OfType<T>().FirstOrDefault() is T user)
+				return user;
 			// The scene's objects (its "UI" object holds the HUD's components) hold world-wide ones too.
 			return Global.GetComponent<T>() ?? SceneComponents.AllComponents.OfType<T>().FirstOrDefault() ?? Global.AddComponent<T>();
 		}

@@ -12,8 +12,8 @@ using UserInterface.Menus.Chat.Controls;
 namespace UserInterface.Menus.Chat
 {
 	/// <summary>
-	/// The chat screen: the general room's messages, as the chat bridge holds them, one ChatItem a
-	/// message; a message received while it is open is added at the end. The player's text is sent
+	/// The chat screen: the general room's messages, read again from the room as it gains the focus,
+	/// one ChatItem a message; a message received while it is open is added at the end. The player's text is sent
 	/// to the general room.
 	/// </summary>
 	public class Chat : MenuBase
@@ -72,6 +72,7 @@ namespace UserInterface.Menus.Chat
 		protected override void OnFocusIn(object sender, EventArgs e)
 		{
 			base.OnFocusIn(sender, e);
+			_chatBridge.RefreshChatMessages();
 			list_chat.ItemCount = _chatBridge.GetGlobalChatItemCount();
 		}
 

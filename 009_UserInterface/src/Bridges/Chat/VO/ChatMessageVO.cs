@@ -20,11 +20,14 @@ namespace UserInterface.Bridges.Chat.VO
 
 		public ChatMessageVO(ChatMessage message, RootManager root)
 		{
+			// The game's senders put the chat type before the text: "[RegularChat]hi", "[Enter]".
+			string text = message.OriginalMessage ?? string.Empty;
+			int end = text.StartsWith("[") ? text.IndexOf(']') : -1;
 			ChatType type;
-			ChatType = Enum.TryParse(message.Type, true, out type) ? type : ChatType.Invalid;
+			ChatType = Enum.TryParse(end > 0 ? text.Substring(1, end - 1) : message.Type, true, out type) ? type : ChatType.Invalid;
 			SenderFedId = message.Sender == null ? null : (string)message.Sender.Credential;
 			OriginalSenderName = message.Sender?.Name;
-			OriginalMessage = message.OriginalMessage;
+			OriginalMessage = end > 0 ? text.Substring(end + 1) : text;
 		}
 	}
 }
