@@ -506,6 +506,8 @@ namespace Game
                         this.World.CRM.ComponentAdded += CrmRefreshedAdsReplacement;
                     }
                 }
+                // The inbox hears the player's messages (gifts among them).
+                Ixtarex.Util.MoreAsync.FireAndForgetTask(SubscribeInboxMessagingEvents(CancellationToken));
 
                 // From here on LastLogin holds the current session start; any check that needs the
                 // previous login must read LastLoginForCalendar.

@@ -382,7 +382,7 @@ namespace OnlineServer
 
 		/// <summary>
 		/// messages/TRANSPORT/CREDENTIAL: POST puts a message in that user's inbox, GET
-		/// messages/TRANSPORT/me reads the caller's.
+		/// messages/TRANSPORT/me takes the caller's (a message is read once).
 		/// </summary>
 		private (int, JToken) Messages(Call call, string[] path)
 		{
@@ -400,7 +400,9 @@ namespace OnlineServer
 				}
 				if (call.Method == "GET" && recipient == call.Account)
 				{
-					return Ok(new JArray(inbox.Select(x => x.DeepClone())));
+					var read = new JArray(inbox.Select(x => x.DeepClone()));
+					inbox.Clear();
+					return Ok(read);
 				}
 				if (call.Method == "POST")
 				{

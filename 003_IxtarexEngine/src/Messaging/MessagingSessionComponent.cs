@@ -56,7 +56,8 @@ namespace Ixtarex.Engine
 		public override void OnUpdate()
 		{
 			base.OnUpdate();
-			if (polling || DateTime.UtcNow < nextPoll)
+			// The first read comes as soon as a transport is listened to.
+			if (polling || DateTime.UtcNow < nextPoll || !transports.Values.Any(x => x.HasListeners))
 				return;
 			nextPoll = DateTime.UtcNow + PollInterval;
 			Poll().FireAndForgetTask();

@@ -53,9 +53,9 @@ namespace Tests.UserInterface
 			ui.AddComponent<HudComponent>();
 			ui.AddComponent<HudGamepadComponent>();
 			ui.AddComponent<HudHealthBarsComponent>();
-			// The scene's managers (the notifications' too) are there before the player logs in: each makes the player's object on the profile's load,
+			// The scene's managers (the notifications' and the inbox's too) are there before the player logs in: each makes the player's object on the profile's load,
 			// which the server side does (one world stands for both sides here); the UI then runs on the client side.
-			_ = (world.Social, world.CRM, world.Clan, world.Messaging, world.GetGlobalComponent<GameNotificationComponent>());
+			_ = (world.Social, world.CRM, world.Clan, world.Messaging, world.GetGlobalComponent<GameNotificationComponent>(), world.GetGlobalComponent<InboxComponent>());
 			// The scene's matcher reads another player's card from the section the profile saves its card in.
 			world.GetGlobalComponent<MatcherComponent>().PlayerProfileSelector = GameApplication.Instance.GameProfileSelector + ".matchers";
 			// The game's database is the client's (the hints and question marks load on clients only), on the scene's

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
+using UserInterface;
+using UserInterface.Components;
+using UserInterface.Menus.Inbox.Controls;
+using Xunit;
+using static Tests.UserInterface.Guild.GuildScreensTests;
+
+namespace Tests.UserInterface.Social
+{
+	public class InboxGiftTests
+	{
+		// Customer care sends a player gems as a gift (a message to her inbox whose body names the
+		// gift); back in the game, her hub's inbox tab shows it with its claim button: the claim
+		// gives the gems once, and the button goes, so a second touch gives nothing more.
+		[Fact]
+		public async Task AGiftInTheInboxIsClaimedOnceAndItsButtonGoes()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online, "bob");
+			string player = (string)profile.FedId;
+			var federation = new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
+			var care = await federation.OpenSession(new Credential(CredentialType.anonymous, "care"), "secret", "device-care", null, null, CancellationToken.None);
+			string body = new JObject { ["body"] = new JObject { ["title"] = "Sorry", ["message"] = "For the trouble" }, ["gifts"] = new JArray(new JObject { ["name"] = "Hard", ["value"] = 50 }) }.ToString();
+			await care.GetService<MessagingService>().GetMessaging("inbox").PostMessage(player, "gift", message: new Dictionary<string, string> { ["body"] = body }, token: CancellationToken.None);
+
+			(world, profile) = await UiWorld.Create(online, "bob");
+			int gems = profile.GetCurrencyAmount("Hard");
+			RootMeta root = await Hub(world);
+			await HubTab(world, root, 1);
+			var list = (ScrollableListBase)root.MenuStack.Top.GetType().GetField("list_messages", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
+			Assert.Equal(1, list.ItemCount);
+			var claim = (InteractiveObject)((InboxMessageItem)list.GetItemByDataIndex(0)).GetChildByName("btn_claim");
+			Assert.True(claim.Visible);
+			await Tap(world, claim);
+			await UiWorld.Pump(world, () => !((InboxMessageItem)list.GetItemByDataIndex(0)).GetChildByName("btn_claim").Visible, 400);
+			Assert.Equal(gems + 50, profile.GetCurrencyAmount("Hard"));
+			claim = (InteractiveObject)((InboxMessageItem)list.GetItemByDataIndex(0)).GetChildByName("btn_claim");
+			Assert.False(claim.Visible);
+			await Tap(world, claim);
+			await UiWorld.Pump(world, () => false, 20);
+			Assert.Equal(gems + 50, profile.GetCurrencyAmount("Hard"));
+			Assert.Equal(1, list.ItemCount);
+			UiWorld.TakeOff(root);
+		}
+	}
+}
