@@ -331,14 +331,15 @@ namespace OnlineServer
 		}
 
 		/// <summary>
-		/// requests/received and requests/sent list the caller's pending requests;
+		/// requests/received and requests/sent list the caller's pending requests (of the given type);
 		/// requests/received/ID/accept (or reject) answers one, DELETE requests/sent/ID withdraws it.
 		/// </summary>
 		private (int, JToken) Requests(Call call, string[] path)
 		{
 			string me = "fed_id:" + call.Account.FedId;
 			bool received = path.Length > 1 && path[1] == "received";
-			var mine = socialRequests.Where(x => (received ? (string)x["target"] : "fed_id:" + (string)x["requester"]["fed_id"]) == me).ToList();
+			var mine = socialRequests.Where(x => (received ? (string)x["target"] : "fed_id:" + (string)x["requester"]["fed_id"]) == me
+				&& (call.Arg("type") == null || (string)x["type"] == call.Arg("type"))).ToList();
 			if (path.Length == 2 && call.Method == "GET")
 			{
 				string status = call.Arg("status") ?? "pending";
@@ -381,7 +382,7 @@ namespace OnlineServer
 
 		/// <summary>
 		/// messages/TRANSPORT/CREDENTIAL: POST puts a message in that user's inbox, GET
-		/// messages/TRANSPORT/me reads the caller's.
+		/// messages/TRANSPORT/me takes the caller's (a message is read once).
 		/// </summary>
 		private (int, JToken) Messages(Call call, string[] path)
 		{
@@ -399,7 +400,9 @@ namespace OnlineServer
 				}
 				if (call.Method == "GET" && recipient == call.Account)
 				{
-					return Ok(new JArray(inbox.Select(x => x.DeepClone())));
+					var read = new JArray(inbox.Select(x => x.DeepClone()));
+					inbox.Clear();
+					return Ok(read);
 				}
 				if (call.Method == "POST")
 				{
