@@ -24,6 +24,15 @@ namespace Game
 			ContainsPlayer,
 		}
 
+		/// <summary>
+		/// Server-only members call this first.
+		/// </summary>
+		public void AssertIsServer()
+		{
+			if (!World.IsServer())
+				throw new InvalidOperationException("A clan server operation ran on a client");
+		}
+
 		void SetAnalyticsRealTimeGuildFailureAction(ClanAction action, ClanOperationResult result)
 		{
 			Debug.Log(string.Format("GameClanComponent: {0} failed ({1})", action, result));

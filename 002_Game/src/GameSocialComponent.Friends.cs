@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -13,6 +14,13 @@ namespace Game
 	public partial class GameSocialComponent
 	{
 		const string FriendConnectionType = "friend";
+
+		/// <summary>
+		/// The player's own social info (alias, photo, bio) as the server last accepted it.
+		/// </summary>
+		public ExtraSocialData ExtraInfo { get; private set; }
+
+		public event EventHandler ExtraInfoRefreshed;
 
 		FedRequestMessage SocialRequest(string path, HttpMethod method)
 		{
@@ -49,6 +57,26 @@ namespace Game
 			var request = SocialRequest(FriendPath(fedId, "alias"), HttpMethod.Post);
 			request.Parameters.TryAdd("alias", alias);
 			return FriendRequest(request, ct);
+		}
+
+		/// <summary>
+		/// Answers a received request: accepted or rejected, through the social service.
+		/// </summary>
+		private Task<SocialRequestObject> SetPendingRequestState(string requestId, SocialRequestObject.RequestState state, CancellationToken ct)
+		{
+			var op = state == SocialRequestObject.RequestState.Accepted ? SocialApi.RequestOperation.Accept : SocialApi.RequestOperation.Reject;
+			return MakeChoiceOnPendingRequest(op, requestId, ct);
+		}
+
+		/// <summary>
+		/// Ends the friendship with fedId on the server and drops its local entries. The service's
+		/// delete answers nothing, so no connection comes back.
+		/// </summary>
+		private async Task<SocialConnection> DeleteSocialConnection(string fedId, CancellationToken ct)
+		{
+			await GetDeleteConnectionRequests((Credential)fedId, "friend", ct);
+			SocialData.RemoveAll(x => x.FedId == fedId);
+			return null;
 		}
 
 		async Task<ExtraSocialData> SocialInfoRequest(HttpMethod method, string alias, string photoUrl, string bio, CancellationToken ct)
