@@ -2,10 +2,16 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
+using Newtonsoft.Json.Linq;
 using UserInterface;
 using UserInterface.Components;
+using UserInterface.Controls.FreemiumBar;
+using UserInterface.Controls.Throbber;
 using UserInterface.Menus.ActivityJournal;
+using UserInterface.Menus.ActivityJournal.Controls;
 using UserInterface.Menus.Challenge.Controls;
+using UserInterface.Menus.HUD;
+using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Quest.Controls;
 using UserInterface.Menus.Shop.Controls;
 using Xunit;
@@ -16,16 +22,23 @@ namespace Tests.UserInterface
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		static async Task Touch(World world, InteractiveObject button)
+		static async Task Touch(World world, InteractiveObject button, bool tap = false)
 		{
 			await UiWorld.Pump(world, () => button.CanTouchable() && !ButtonBase.IsSpamDisabled, 400);
 			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			if (tap)
+				button.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
 		}
 
-		static int Offers(DisplayObjectContainer popUp) => ((ScrollableListBase)((DisplayObjectContainer)popUp.GetChildByName("mc_content")).GetChildByName("list_shop")).ItemCount;
+		static T Child<T>(DisplayObject parent, string name) => (T)(object)((DisplayObjectContainer)parent).GetChildByName(name);
+
+		static ScrollableListBase Offers(DisplayObject popUp) => Child<ScrollableListBase>(Child<DisplayObject>(popUp, "mc_content"), "list_shop");
 
 		// A daily and a challenge whose design redirection names an offer (the redirection's type,
-		// then the CRM cascade): their go buttons open the offer's pop-up on that cascade's offers.
+		// then the CRM cascade), reached from the hub (the roadmap's journal, its dailies tab; the
+		// missions button): their go buttons open the offer's pop-up on that cascade's offers, an
+		// arrow on each but the last. In the cascade, an offer after the current one is locked and
+		// nothing is spent; the current one confirmed is bought.
 		[Fact]
 		public async Task ADailysAndAChallengesGoButtonsOpenTheOfferTheyName()
 		{
@@ -33,30 +46,53 @@ namespace Tests.UserInterface
 			var design = new Database("Design/Achievements.xlsx");
 			design.AddTable("Dailies", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "MenuRedirection" },
 				new[] { new object[] { "daily_offer", "quest.daily_offer", 1u, "#Matchers&friend", "MultipleOffer:c1" } });
-			design.AddTable("Challenges", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "MenuRedirection" },
-				new[] { new object[] { "challenge_offer", "challenge.offer", 1u, "#Matchers&friend", "CascadeOffer:c1" } });
+			design.AddTable("Challenges", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "MenuRedirection", "Rewards" },
+				new[] { new object[] { "challenge_offer", "challenge.offer", 1u, "#Matchers&friend", "CascadeOffer:c1", "#ChallengeRewards" } });
+			design.AddTable("ChallengeRewards", new[] { "Id", "Amount" }, new[] { new object[] { "Soft", 50 } });
 			design.AddTable("Matchers", new[] { "__id__", "__type__", "String" }, new[] { new object[] { "friend", "GenericAchievement", "ADD_FRIEND" } });
+			// the cascade's offers, in the CRM configuration the server publishes (the player's CRM reads it as the profile loads)
+			online.Configs["crm"] = JObject.Parse("{\"offline_store\":{\"items\":["
+				+ "{\"EntryId\":\"c_b\",\"Name\":\"second\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"1\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]},"
+				+ "{\"EntryId\":\"c_a\",\"Name\":\"first\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"0\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]}]}}");
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online, "offers");
-				var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
-				typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
-					+ "{\"EntryId\":\"c_a\",\"Name\":\"first\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"0\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]},"
-					+ "{\"EntryId\":\"c_b\",\"Name\":\"second\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"1\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]}]}}");
+				profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+				int hard = profile.GetCurrencyAmount("Hard");
 				var root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(SocialHub));
+				var hub = root.MenuStack.Top;
 
-				var dailies = root.MenuStack.Push(typeof(DailyQuests), null);
+				await Touch(world, Child<SocialHubRoadmapButton>(Child<DisplayObject>(hub, "mc_guidanceHolder"), "btn_roadmap").RoadmapButton);
+				await Touch(world, (InteractiveObject)Child<ScrollableListBase>(root.GetControl<JournalNavigation>(), "list_tabs").GetItemByDataIndex(1), tap: true);
+				var dailies = Assert.IsType<DailyQuests>(root.MenuStack.Top);
 				var daily = (QuestItem)Field<ScrollableListBase>(dailies, "list_quests").GetItemByDataIndex(0);
 				await Touch(world, Field<InteractiveObject>(daily, "btn_go"));
 				var multiple = Assert.IsType<ShopMultipleOfferPopUp>(root.MenuStack.Top);
-				Assert.Equal(2, Offers(multiple));
-				root.MenuStack.Pop();
+				Assert.Equal(2, Offers(multiple).ItemCount);
+				await Touch(world, Child<InteractiveObject>(Child<DisplayObject>(multiple, "mc_content"), "btn_close"));
+				await Touch(world, Child<InteractiveObject>(root.GetControl<FreemiumBar>(), "btn_back"));
+				Assert.Same(hub, root.MenuStack.Top);
 
-				var challenges = root.MenuStack.Push(typeof(global::UserInterface.Menus.Challenge.Challenge), null);
+				await Touch(world, Child<InteractiveObject>(hub, "btn_mission"));
+				var challenges = Assert.IsType<global::UserInterface.Menus.Challenge.Challenge>(root.MenuStack.Top);
 				var challenge = (ChallengeItem)Field<ScrollableListBase>(challenges, "list_challenges").GetItemByDataIndex(0);
 				await Touch(world, challenge.ButtonStart);
 				var cascade = Assert.IsType<ShopCascadingOfferPopUp>(root.MenuStack.Top);
-				Assert.Equal(2, Offers(cascade));
+				ShopCascadingItemView Card(int i) => (ShopCascadingItemView)Offers(cascade).GetItemByDataIndex(i);
+				Assert.Equal(("c_a", "c_b"), (Card(0).ItemVO.ID, Card(1).ItemVO.ID));
+				Assert.Equal((true, false), (Card(0).GetChildByName("mc_arrow").Visible, Card(1).GetChildByName("mc_arrow").Visible));
+				var throbber = root.GetControl<Throbber>();
+				async Task Buy(int i)
+				{
+					await Touch(world, Card(i).AssetPurchaseButton);
+					await Touch(world, Child<InteractiveObject>(root.LayerPopUps.GetChildByName("mc_confirmPopup"), "btn_confirm"));
+					await UiWorld.Pump(world, () => !throbber.KeyStack.ContainsKey("ShopPurchase"));
+				}
+				await Buy(1);
+				Assert.Equal(hard, profile.GetCurrencyAmount("Hard"));
+				await Buy(0);
+				Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
 				UiWorld.TakeOff(root);
 			}
 			finally

@@ -1,7 +1,8 @@
 // Stand-in for the engine's Flash UI runtime: a display object that takes touches. A touch reaches
 // only an object on the stage that is visible and mouse-enabled under visible parents that let
 // touches through; it runs its capture handlers from the stage down, then the target's handlers,
-// then bubbles up. A touch that a handler passes on goes where it is sent.
+// then bubbles up. A touch that a handler passes on goes where it is sent, and a touch's tap where
+// the touch ended.
 using System.Collections.Generic;
 using Ixtarex.Engine.UI.Flash.Events;
 using Ixtarex.Engine.UI.Flash.Geom;
@@ -106,11 +107,17 @@ namespace Ixtarex.Engine.UI.Flash.Display
 		[System.ThreadStatic]
 		private static int dispatching;
 
+		// The object the last touch ended on: the tap that touch makes is its own and goes to it.
+		[System.ThreadStatic]
+		private static InteractiveObject touchEnded;
+
 		private void Dispatch(Kind kind, TouchEventArgs e)
 		{
 			// As on the device, a touch lands only on what is visible and enabled; a touch that a handler
-			// passes on (the HUD's touch map to the control under its zone) goes where it is sent.
-			if (dispatching == 0 && !CanTouchable())
+			// passes on (the HUD's touch map to the control under its zone) goes where it is sent, and
+			// a touch's tap goes where the touch ended (its end may have disabled it: a selected tab).
+			bool tapOfTouch = kind == Kind.Tap && touchEnded == this;
+			if (dispatching == 0 && !CanTouchable() && !tapOfTouch)
 				return;
 			dispatching++;
 			try
@@ -121,6 +128,8 @@ namespace Ixtarex.Engine.UI.Flash.Display
 			{
 				dispatching--;
 			}
+			if (dispatching == 0)
+				touchEnded = kind == Kind.End ? this : null;
 		}
 
 		private void Deliver(Kind kind, TouchEventArgs e)
