@@ -1,9 +1,9 @@
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
+using Newtonsoft.Json.Linq;
 using Tests.UserInterface;
 using UserInterface;
 using UserInterface.Components;
@@ -32,17 +32,16 @@ namespace Tests.Game
 		public async Task ARealMoneyOfferGrantsItsBundleOnlyWhenPaidAndIsTracked()
 		{
 			using var online = new OnlineServer.Server().Start();
+			// the offer in the CRM configuration the server publishes, which the player's CRM reads as the profile loads
+			online.Configs["crm"] = JObject.Parse("{\"iap_store\":{\"items\":["
+				+ "{\"EntryId\":\"gems_50\",\"Name\":\"gems\",\"BundleItems\":[{\"Item\":\"Hard\",\"Quantity\":50}],\"BillingMethods\":[{\"ContentId\":\"gems_50\",\"ItemPrices\":[{\"Currency\":\"EUR\",\"Price\":4.99}]}]}]}}");
 			var (world, profile) = await UiWorld.Create(online, "buyer");
 			Assert.IsType<GameTrackingComponent>(world.Tracking);
-			world.Update();
-			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
-			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"iap_store\":{\"items\":["
-				+ "{\"EntryId\":\"gems_50\",\"Name\":\"gems\",\"BundleItems\":[{\"Item\":\"Hard\",\"Quantity\":50}],\"BillingMethods\":[{\"ContentId\":\"gems_50\",\"ItemPrices\":[{\"Currency\":\"EUR\",\"Price\":4.99}]}]}]}}");
 			var root = await UiWorld.Root<RootMeta>(world);
 			InboxMessage delivered = null;
 			profile.NewInboxMessage += e => delivered = e.Message;
 			int tracked = TrackingManager.TrackedIapGameParameters.Count, hard = profile.GetCurrencyAmount("Hard");
-			var shop = (ShopView)root.MenuStack.Push(typeof(ShopView));
+			var shop = await Tests.UserInterface.ShopTests.Shop(world, root);
 			var offer = (ShopItemView)((ScrollableListBase)shop.GetChildByName("list_items")).GetItemByDataIndex(0);
 			try
 			{

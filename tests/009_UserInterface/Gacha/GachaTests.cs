@@ -62,6 +62,14 @@ namespace Tests.UserInterface.Gacha
 			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
+		// The player's way to the summons screen: the hub's summons button.
+		static async Task<MenuBase> Summons(World world, RootMeta root)
+		{
+			root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.SocialHub));
+			await Touch(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_summons"));
+			return Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
+		}
+
 		// The summons screen shows a button per payment of each design summon. The two-draw one
 		// spends its price and gives both champions drawn (the summon's loot table, then its next
 		// one), shown best first in the summons' rewards, whose close comes back to the screen; a
@@ -90,8 +98,7 @@ namespace Tests.UserInterface.Gacha
 				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
 				profile.AddCurrency("Soft", 300, global::Game.Tracking.IncomeSource.TRACKING_TODO);
 				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
-				var screen = root.MenuStack.Top;
+				var screen = await Summons(world, root);
 				var holder = Field<Sprite>(screen, "mc_gachaHolder");
 				int soft = profile.GetCurrencyAmount("Soft"), hard = profile.GetCurrencyAmount("Hard");
 
@@ -167,8 +174,7 @@ namespace Tests.UserInterface.Gacha
 				Assert.True(locked.IsLocked);
 				int soft = profile.GetCurrencyAmount("Soft");
 				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
-				var screen = root.MenuStack.Top;
+				var screen = await Summons(world, root);
 				await Touch(world, Field<InteractiveObject>(screen, "btn_fusionToggle"));
 				var fusion = Field<GachaFusion>(screen, "mc_fusion");
 
@@ -211,19 +217,17 @@ namespace Tests.UserInterface.Gacha
 				var (world, profile) = await UiWorld.Create(online);
 				var root = await UiWorld.Root<RootMeta>(world);
 				var fusionRoom = Room(world, "FusionRoom");
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.Gacha.Gacha), null);
-				var screen = root.MenuStack.Top;
+				var screen = await Summons(world, root);
 				var toggle = Field<InteractiveObject>(screen, "btn_fusionToggle");
 
-				toggle.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await Touch(world, toggle);
 				var fusion = Field<GachaFusion>(screen, "mc_fusion");
 				Assert.Same(screen, fusion.Parent);
 				Assert.Same(fusionRoom, root.GetBridge<AnimationBridge>().Room);
 				Assert.True(fusionRoom.GameObject.GetChildByName("CameraHolder").GetComponent<CameraComponent>().Main);
 				Assert.True(fusionRoom.SpawnPositions[8].Enabled);
 				Assert.Equal(0, Field<ScrollableListBase>(fusion, "list_champions").ItemCount);
-				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled); // a press freezes the buttons a moment
-				toggle.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await Touch(world, toggle);
 				Assert.Null(fusion.Parent);
 				Assert.True(Field<Sprite>(screen, "mc_gachaHolder").Visible);
 				UiWorld.TakeOff(root);

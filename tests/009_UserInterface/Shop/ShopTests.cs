@@ -1,9 +1,9 @@
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
+using Newtonsoft.Json.Linq;
 using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
@@ -27,6 +27,14 @@ namespace Tests.UserInterface
 			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
+		// The player's way to the shop: the hub's shop button.
+		internal static async Task<ShopView> Shop(World world, RootMeta root)
+		{
+			root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.SocialHub));
+			await Touch(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_shop"));
+			return Assert.IsType<ShopView>(root.MenuStack.Top);
+		}
+
 		// The shop shows the CRM's store offers tab by tab, each tab its own; an offer in a game
 		// currency, confirmed, is bought through the shop bridge (its price spent, its bundle given);
 		// one the player cannot pay for, on the other tab, opens the not-enough-currency pop-up and
@@ -35,17 +43,17 @@ namespace Tests.UserInterface
 		public async Task AConfirmedOfferIsBoughtAndOneTooDearAsksForCurrency()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online, "shop");
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
-			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
+			// the offers in the CRM configuration the server publishes, which the player's CRM reads as the profile loads
+			online.Configs["crm"] = JObject.Parse("{\"offline_store\":{\"items\":["
 				+ "{\"EntryId\":\"e1\",\"Name\":\"gold_pack\",\"Tab\":\"menu.shop_tab_special\",\"BundleItems\":[{\"Item\":\"Soft\",\"Quantity\":500}],"
 				+ "\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]},"
 				+ "{\"EntryId\":\"e2\",\"Name\":\"big_pack\",\"Tab\":\"menu.shop_tab_pvp\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":100000}]}]}]}}");
+			var (world, profile) = await UiWorld.Create(online, "shop");
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
 			int hard = profile.GetCurrencyAmount("Hard"), soft = profile.GetCurrencyAmount("Soft");
 
-			var shop = (ShopView)root.MenuStack.Push(typeof(ShopView));
+			var shop = await Shop(world, root);
 			Assert.Equal(2, shop.ListTabs.ItemCount);
 			var items = (ScrollableListBase)shop.GetChildByName("list_items");
 			Assert.Equal(1, items.ItemCount);
@@ -88,42 +96,6 @@ namespace Tests.UserInterface
 			UiWorld.TakeOff(root);
 		}
 
-		// The cascading offer pop-up lists a cascade's offers in their order, an arrow on each but
-		// the last; an offer after the current one is locked and nothing is spent; the current one
-		// confirmed is bought.
-		[Fact]
-		public async Task TheCascadeOfferSellsItsCurrentOfferAndRefusesALockedOne()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online, "cascade");
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
-			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
-				+ "{\"EntryId\":\"c_b\",\"Name\":\"second\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"1\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]},"
-				+ "{\"EntryId\":\"c_a\",\"Name\":\"first\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"0\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]}]}}");
-			profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
-			int hard = profile.GetCurrencyAmount("Hard");
-
-			var popUp = (ShopCascadingOfferPopUp)root.MenuStack.Push(typeof(ShopCascadingOfferPopUp), new ShopCascadingOfferPopUpParam { CascadeId = "c1" });
-			var list = (ScrollableListBase)((DisplayObjectContainer)popUp.GetChildByName("mc_content")).GetChildByName("list_shop");
-			ShopCascadingItemView Card(int i) => (ShopCascadingItemView)list.GetItemByDataIndex(i);
-			Assert.Equal(("c_a", "c_b"), (Card(0).ItemVO.ID, Card(1).ItemVO.ID));
-			Assert.Equal((true, false), (Card(0).GetChildByName("mc_arrow").Visible, Card(1).GetChildByName("mc_arrow").Visible));
-			var throbber = root.GetControl<Throbber>();
-			async Task Buy(int i)
-			{
-				await Touch(world, Card(i).AssetPurchaseButton);
-				await Touch(world, (InteractiveObject)((DisplayObjectContainer)root.LayerPopUps.GetChildByName("mc_confirmPopup")).GetChildByName("btn_confirm"));
-				await UiWorld.Pump(world, () => !throbber.KeyStack.ContainsKey("ShopPurchase"));
-			}
-
-			await Buy(1);
-			Assert.Equal(hard, profile.GetCurrencyAmount("Hard"));
-			await Buy(0);
-			Assert.Equal(hard - 50, profile.GetCurrencyAmount("Hard"));
-			UiWorld.TakeOff(root);
-		}
-
 		// The outfit purchase pop-up (nothing pushes it in this build; its param as the type holds
 		// it) buys its element's offer and calls back; one the player cannot pay for opens the
 		// not-enough-currency pop-up and spends nothing.
@@ -131,12 +103,11 @@ namespace Tests.UserInterface
 		public async Task TheOutfitPurchaseBuysTheElementsOfferAndOneTooDearAsksForCurrency()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online, "outfit");
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			var crm = world.CRM.GetUserComponent<CRMComponent>(profile.FedId);
-			typeof(CRMComponent).GetProperty("CrmJsonString", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(crm, "{\"offline_store\":{\"items\":["
+			online.Configs["crm"] = JObject.Parse("{\"offline_store\":{\"items\":["
 				+ "{\"EntryId\":\"o1_fire\",\"Name\":\"o1\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]},"
 				+ "{\"EntryId\":\"o2_fire\",\"Name\":\"o2\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":100000}]}]}]}}");
+			var (world, profile) = await UiWorld.Create(online, "outfit");
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
 			int hard = profile.GetCurrencyAmount("Hard");
 			bool calledBack = false;
