@@ -403,7 +403,7 @@ namespace Game
 		List<OutfitDef> _outfits;
 		MissionState _missionState;
 		SynchronizationFriendlyList<PendingRewardChoice> _pendingRewardChoices;
-		Dictionary<int, int> skillLockValues;
+		Dictionary<int, int> skillLockValues = new Dictionary<int, int>();
 		ClanBonus _selectedArenaOpponentClanBonus;
 		static bool checkItemOverflow;
 		// The inbox message sent for each auto-replay reward, by reward id.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using Game;
+using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
@@ -108,30 +109,52 @@ namespace Tests.UserInterface.Results
 			UiWorld.TakeOff(root);
 		}
 
-		// A guild war level's HUD leaves for the guild war's result with its own result's arguments:
-		// rounds it was not told of count as lost.
+		// A guild war's fight won in both rounds (the opponents of each out of lives, the second
+		// round started as the level's sequence starts it at the first's end): the HUD leaves for the
+		// guild war's result, which shows the victory and each round won.
 		[Fact]
-		public async Task AGuildWarLevelsHudLeavesForTheGuildWarResultWithItsResult()
+		public async Task AGuildWarFightWonInBothRoundsShowsEachRoundWon()
 		{
 			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "TemplatePath" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Templates/characters/champion.tx" } });
 			var (world, profile) = await UiWorld.Create(online);
 			var root = await UiWorld.Root<RootAction>(world);
 			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.GuildWar;
 			try
 			{
+				// The guild war's level, as its start loads it: its mode, its mission and the opponent's team of each round.
+				world.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.GuildWar;
+				world.GetGlobalComponent<MissionComponent>().CurrentLevelDescriptor = new LevelDescriptor { LevelType = LevelType.GuildWar, Scenario = "1", Mission = "1" };
+				profile.GuildWarOpponentSpawnInfoList = new List<LoadoutHeroCollection>();
+				for (int i = 0; i < 2; i++)
+					profile.GuildWarOpponentSpawnInfoList.Add(new LoadoutHeroCollection { Champions = { new LoadoutHero { Hero = new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 10 + i, Star = 1 } } } });
 				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
-				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Fail, false);
-				world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(5));
+				var (hero, goblin, rounds) = global::Tests.UserInterface.HUD.FightLevel.GuildWar(world, 2);
+				// A round: its opponents beaten (each of them out of lives).
+				void Round()
+				{
+					foreach (CharacterComponent opponent in System.Linq.Enumerable.ToList(goblin.Faction.AliveCharactersInTheFaction))
+						if (opponent != goblin)
+							global::Tests.UserInterface.HUD.FightLevel.Kill(opponent);
+					world.Update();
+				}
+				Round();
+				rounds[1].GetType().GetMethod("StartRound").Invoke(rounds[1], null);
+				Round();
+				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
+				ui.Update(TimeSpan.FromSeconds(5));
+				ui.Update(TimeSpan.FromSeconds(5));
 
 				var screen = root.MenuStack.Top;
 				Assert.Equal("UserInterface.Menus.ActionResult.GuildWarResult", screen.GetType().FullName);
-				Assert.Equal("menu.endscenario_defeat", Field<TextBase>(screen, "tf_victory").StringID);
-				Assert.Equal("guildwar.log_loss", RoundLabel(screen, "mc_round2"));
+				Assert.Equal("menu.endscenario_victory", Field<TextBase>(screen, "tf_victory").StringID);
+				Assert.Equal(("guildwar.log_win", "guildwar.log_win"), (RoundLabel(screen, "mc_round1"), RoundLabel(screen, "mc_round2")));
 			}
 			finally
 			{
 				global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = default(LevelType);
 				UiWorld.TakeOff(root);
+				new Database("Design/Champions.xlsx");
 			}
 		}
 
@@ -147,11 +170,13 @@ namespace Tests.UserInterface.Results
 			try
 			{
 				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
 				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
 				ui.Update(TimeSpan.FromSeconds(75));    // the level's fight
-				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
+				global::Tests.UserInterface.HUD.FightLevel.Kill(goblin);
+				ui.Update(TimeSpan.FromSeconds(5));    // the fight's end, then the victory's animation
 				ui.Update(TimeSpan.FromSeconds(5));
-				Assert.Equal("1m 15s", Field<TextBase>(Assert.IsType<Victory>(root.MenuStack.Top), "tf_endTime").Text);
+				Assert.Equal("1m 20s", Field<TextBase>(Assert.IsType<Victory>(root.MenuStack.Top), "tf_endTime").Text);
 			}
 			finally
 			{
