@@ -222,7 +222,7 @@ namespace Tests.UserInterface.HUD
 		}
 
 		// The match's end: the player's MOBA reward (as the server applies it to the profile), then
-		// the game's victory: the MOBA HUD leaves for the victory screen, which shows that reward.
+		// the fight's end, won: the MOBA HUD leaves for the victory screen, which shows that reward.
 		[Fact]
 		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsReward()
 		{
@@ -230,9 +230,11 @@ namespace Tests.UserInterface.HUD
 			var (world, root, hud) = await MobaMatch(online);
 			try
 			{
+				var (hero, goblin) = FightLevel.Create(world);
 				var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
 				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 30 }, true, 15, 1, "room1", false);
-				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
+				FightLevel.Kill(goblin);
+				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(2));    // the victory's banner
 
 				var victory = Assert.IsType<global::UserInterface.Menus.ActionResult.MobaVictory>(root.MenuStack.Top);
 				await UiWorld.Pump(world, () => victory.BasicRewards != null);
