@@ -96,6 +96,34 @@ namespace Tests.UserInterface.SOLO
 			Tap(button);
 		}
 
+		// The engine's prefabs are not in this build (the champions' stats character); the texts that the
+		// anti-bot check's question reads, as the game's string tables give them.
+		internal static void CaptchaTexts(World world)
+		{
+			world.GetGameDatabase().BaseCharacterTemplate = null;
+			world.Localization.LoadTable("events", new Newtonsoft.Json.Linq.JObject { ["captcha_body"] = "Pick each {element} champion of an {parity} level", ["captcha_even"] = "even", ["captcha_odd"] = "odd" });
+			world.Localization.LoadTable("menu", new Newtonsoft.Json.Linq.JObject { ["common_element_fire"] = "Fire", ["common_element_water"] = "Water" });
+		}
+
+		// The anti-bot check a battle asks for: the player reads its question, picks the champions it asks
+		// for and submits.
+		internal static async Task AnswerCaptcha(World world, RootManager root)
+		{
+			var captcha = Assert.IsType<CaptchaPopUp>(root.MenuStack.Top);
+			await UiWorld.Pump(world, () => Field<Sprite>(captcha, "mc_content").Visible, 200, true);
+			string question = Field<TextBase>(captcha, "tf_question").Text;
+			Assert.Matches("^Pick each (Fire|Water) champion of an (even|odd) level$", question);
+			var portraits = Field<ScrollableListBase>(captcha, "list_champions");
+			for (int i = 0; i < portraits.ItemCount; i++)
+			{
+				var portrait = (ChampionPortraitItem)portraits.GetItemByDataIndex(i);
+				int level = int.Parse(Field<TextBase>(portrait, "tf_level").Text);
+				if (question.Contains(portrait.Element.ToString()) && question.Contains(level % 2 == 0 ? "even" : "odd"))
+					await TapWhenReady(world, portrait);
+			}
+			await TapWhenReady(world, Field<InteractiveObject>(captcha, "btn_submit"));
+		}
+
 		// A new player, from the hub's buttons: the adventure's first mission, a team of two champions
 		// with leader traits (the leader button passes the lead to the second), and its battle, which
 		// asks first for a partial team and then for the anti-bot check (the champions its question
@@ -118,11 +146,7 @@ namespace Tests.UserInterface.SOLO
 			{
 				var (world, profile) = await UiWorld.Create(online);
 				world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
-				// The engine's prefabs are not in this build (the champions' stats character); the texts that the
-				// anti-bot check's question reads, as the game's string tables give them.
-				world.GetGameDatabase().BaseCharacterTemplate = null;
-				world.Localization.LoadTable("events", new Newtonsoft.Json.Linq.JObject { ["captcha_body"] = "Pick each {element} champion of an {parity} level", ["captcha_even"] = "even", ["captcha_odd"] = "odd" });
-				world.Localization.LoadTable("menu", new Newtonsoft.Json.Linq.JObject { ["common_element_fire"] = "Fire", ["common_element_water"] = "Water" });
+				CaptchaTexts(world);
 				// Two champions in the player's collection (the design's stats templates are not here to reckon
 				// their stats), and a gift of energy, as the server gives it.
 				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
@@ -149,20 +173,7 @@ namespace Tests.UserInterface.SOLO
 				// The start runs on the server's side (one world stands for both here).
 				world.IsServer = true;
 				await TapWhenReady(world, alert.ButtonConfirm);
-				// The anti-bot check: the player reads its question and picks the champions it asks for.
-				var captcha = Assert.IsType<CaptchaPopUp>(root.MenuStack.Top);
-				await UiWorld.Pump(world, () => Field<Sprite>(captcha, "mc_content").Visible, 200, true);
-				string question = Field<TextBase>(captcha, "tf_question").Text;
-				Assert.Matches("^Pick each (Fire|Water) champion of an (even|odd) level$", question);
-				var portraits = Field<ScrollableListBase>(captcha, "list_champions");
-				for (int i = 0; i < portraits.ItemCount; i++)
-				{
-					var portrait = (ChampionPortraitItem)portraits.GetItemByDataIndex(i);
-					int level = int.Parse(Field<TextBase>(portrait, "tf_level").Text);
-					if (question.Contains(portrait.Element.ToString()) && question.Contains(level % 2 == 0 ? "even" : "odd"))
-						await TapWhenReady(world, portrait);
-				}
-				await TapWhenReady(world, Field<InteractiveObject>(captcha, "btn_submit"));
+				await AnswerCaptcha(world, root);
 				await UiWorld.Pump(world, () => profile.PreMissionState != null, 200, true);
 				world.IsServer = false;
 				Assert.Equal(("1", "1"), (profile.PreMissionState.Scenario, profile.PreMissionState.Mission));

@@ -82,10 +82,11 @@ namespace UserInterface.Menus.TeamSelection
 
 			mc_continuosPlayHolder = Add(this, new Sprite(), "mc_continuosPlayHolder", 1500f, 900f);
 			mc_autoReplayCheckBox = Add(mc_continuosPlayHolder, new Sprite(), "mc_autoReplayCheckBox", 0f, 0f);
-			Add(mc_autoReplayCheckBox, new BitmapBase(), "mc_fullAuto", 0f, 0f);
+			// The check boxes' marks start unchecked (a tap on a box checks it).
+			Add(mc_autoReplayCheckBox, new BitmapBase(), "mc_fullAuto", 0f, 0f).Visible = false;
 			Add(mc_autoReplayCheckBox, new BitmapBase(), "mc_lockedAuto", 0f, 0f);
 			mc_afterLossCheckBox = Add(mc_continuosPlayHolder, new Sprite(), "mc_afterLossCheckBox", 0f, 60f);
-			Add(mc_afterLossCheckBox, new BitmapBase(), "mc_fullLoss", 0f, 0f);
+			Add(mc_afterLossCheckBox, new BitmapBase(), "mc_fullLoss", 0f, 0f).Visible = false;
 			mc_locked = Add(mc_continuosPlayHolder, new Sprite(), "mc_locked", 0f, -300f);
 			mc_locked.Alpha = 0f;
 			Add(mc_locked, new NineSliceBase(Assets.menuTutorial.tutorial_bark, 630f, 300f, 2f), "mc_background", 0f, 0f);
