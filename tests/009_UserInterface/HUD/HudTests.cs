@@ -103,7 +103,7 @@ namespace Tests.UserInterface.HUD
 
 		// In a level's fight, the pause button pauses the game with its pop-up; its give-up asks again,
 		// and the confirmation's "yes" gives the fight up: the victory rule ends it and the HUD leaves
-		// for the defeat.
+		// for the defeat with the fight's time.
 		[Fact]
 		public async Task GivingUpFromThePausePopUpEndsTheFightInADefeat()
 		{
@@ -117,6 +117,7 @@ namespace Tests.UserInterface.HUD
 				FightLevel.Create(world);
 				var alert = root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>();
 				var ui = world.LevelComponents.GetComponent<SWFComponent>();
+				ui.Update(System.TimeSpan.FromSeconds(40));    // the fight
 
 				Zone(hud, (InteractiveObject)((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("btn_pause")).DispatchTouchEnd(Touch());
 				Assert.True(world.Paused);
@@ -129,6 +130,8 @@ namespace Tests.UserInterface.HUD
 
 				Assert.False(world.Paused);
 				Assert.Equal("UserInterface.Menus.ActionResult.Defeat", root.MenuStack.Top.GetType().FullName);
+				var endTime = (TextBase)root.MenuStack.Top.GetType().GetField("tf_endTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
+				Assert.Equal("40s", endTime.Text);    // the fight's time (the pause stops the HUD's clock)
 			}
 			finally
 			{
