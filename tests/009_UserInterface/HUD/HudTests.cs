@@ -103,7 +103,7 @@ namespace Tests.UserInterface.HUD
 
 		// In a level's fight, the pause button pauses the game with its pop-up; its give-up asks again,
 		// and the confirmation's "yes" gives the fight up: the victory rule ends it and the HUD leaves
-		// for the defeat.
+		// for the defeat with the fight's time.
 		[Fact]
 		public async Task GivingUpFromThePausePopUpEndsTheFightInADefeat()
 		{
@@ -117,6 +117,7 @@ namespace Tests.UserInterface.HUD
 				FightLevel.Create(world);
 				var alert = root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>();
 				var ui = world.LevelComponents.GetComponent<SWFComponent>();
+				ui.Update(System.TimeSpan.FromSeconds(40));    // the fight
 
 				Zone(hud, (InteractiveObject)((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("btn_pause")).DispatchTouchEnd(Touch());
 				Assert.True(world.Paused);
@@ -129,6 +130,8 @@ namespace Tests.UserInterface.HUD
 
 				Assert.False(world.Paused);
 				Assert.Equal("UserInterface.Menus.ActionResult.Defeat", root.MenuStack.Top.GetType().FullName);
+				var endTime = (TextBase)root.MenuStack.Top.GetType().GetField("tf_endTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
+				Assert.Equal("40s", endTime.Text);    // the fight's time (the pause stops the HUD's clock)
 			}
 			finally
 			{
@@ -222,7 +225,7 @@ namespace Tests.UserInterface.HUD
 		}
 
 		// The match's end: the player's MOBA reward (as the server applies it to the profile), then
-		// the game's victory: the MOBA HUD leaves for the victory screen, which shows that reward.
+		// the fight's end, won: the MOBA HUD leaves for the victory screen, which shows that reward.
 		[Fact]
 		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsReward()
 		{
@@ -230,9 +233,11 @@ namespace Tests.UserInterface.HUD
 			var (world, root, hud) = await MobaMatch(online);
 			try
 			{
+				var (hero, goblin) = FightLevel.Create(world);
 				var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
 				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 30 }, true, 15, 1, "room1", false);
-				world.GetGlobalComponent<HudComponent>().ShowResultScreen(MissionResult.Status.Success, false);
+				FightLevel.Kill(goblin);
+				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(2));    // the victory's banner
 
 				var victory = Assert.IsType<global::UserInterface.Menus.ActionResult.MobaVictory>(root.MenuStack.Top);
 				await UiWorld.Pump(world, () => victory.BasicRewards != null);
