@@ -116,16 +116,15 @@ namespace Tests.UserInterface.HUD
 				var hud = (global::UserInterface.Menus.HUD.HUD)root.MenuStack.Top;
 				FightLevel.Create(world);
 				var alert = root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>();
-				var ui = world.LevelComponents.GetComponent<SWFComponent>();
 
 				Zone(hud, (InteractiveObject)((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("btn_pause")).DispatchTouchEnd(Touch());
 				Assert.True(world.Paused);
-				ui.Update(System.TimeSpan.FromSeconds(1));    // a touch holds the buttons a moment
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);    // the paused world's frames: a touch holds the buttons a moment
 				alert.ButtonCancel.DispatchTouchEnd(Touch());    // give up
 				Assert.Equal("hud.hud_pause_popup_giveup_body", alert.CurrentGenericAlert.MessageStrID);
-				ui.Update(System.TimeSpan.FromSeconds(1));
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
 				alert.ButtonCancel.DispatchTouchEnd(Touch());    // "yes"
-				ui.Update(System.TimeSpan.FromSeconds(5));
+				await UiWorld.Pump(world, () => root.MenuStack.Top.GetType().Name == "Defeat", 1000);
 
 				Assert.False(world.Paused);
 				Assert.Equal("UserInterface.Menus.ActionResult.Defeat", root.MenuStack.Top.GetType().FullName);
