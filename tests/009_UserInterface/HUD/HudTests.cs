@@ -73,6 +73,32 @@ namespace Tests.UserInterface.HUD
 			}
 		}
 
+		// The live ops' cards that the CRM's configuration publishes show on the hub, each with its
+		// highlight effect; a tap on one goes where it leads.
+		[Fact]
+		public async Task TheHubShowsTheCrmsLiveOpsCardsAndATapGoesWhereOneLeads()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = Newtonsoft.Json.Linq.JObject.Parse(@"{ ""game"": { ""NewsFeed"": [ { ""Id"": ""news"" } ],
+				""PopupColumns"": { ""0"": [ { ""Id"": ""card"", ""Redirection"": ""goto:menu_tower"", ""SmallImage"": ""card.png"" } ] } } }");
+			var (world, _) = await UiWorld.Create(online);
+			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			try
+			{
+				root.MenuStack.Push(typeof(SocialHub));
+				var cards = (ScrollableListBase)typeof(SocialHub).GetField("list_liveOpsFeed_0", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
+				Assert.Equal(1, cards.ItemCount);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+				((InteractiveObject)cards.GetItemByDataIndex(0)).DispatchTouchTap(Touch(TouchEventArgs.TouchType.TOUCH_TAP));
+				Assert.IsType<global::UserInterface.Menus.Tower.Tower>(root.MenuStack.Top);
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
+			}
+		}
+
 		// The in-game root shows the HUD the game pushes (no param) on the menus' layer, with the
 		// time the game's HUD component tells; the minimized chat's icon there opens the chat on
 		// the root's pop-up stack, over the HUD.
