@@ -17,6 +17,7 @@ using UserInterface.Controls.Throbber;
 using Newtonsoft.Json.Linq;
 using UserInterface.Menus.HUD;
 using UserInterface.Menus.Setting;
+using UserInterface.Menus.Setting.Controls;
 using UserInterface.Menus.Settings;
 using UserInterface.Menus.Social;
 using Xunit;
@@ -49,12 +50,12 @@ namespace Tests.UserInterface
 		// player's field), and the game's server, reading the player's tickets, tells the player
 		// (the notification is the server's: a client's reading tells nothing). On the hub, as the
 		// scene pushes it, the notification shows, and a tap on it opens the answer over the settings.
-		static async Task<(World world, RootMeta root)> OpenTheCustomerCaresAnswer(OnlineServer.Server online)
+		static async Task<(World world, RootMeta root)> OpenTheCustomerCaresAnswer(OnlineServer.Server online, string name = "ui")
 		{
 			// The design's row of that notification.
 			new Database("Design/Notification.xlsx").AddTable("Notification", new[] { "NotificationName", "Priority", "TextID" },
 				new[] { new object[] { "CustomerCareMessagesReceived", 1, "notification.customer_care" } });
-			var (world, profile) = await UiWorld.Create(online);
+			var (world, profile) = await UiWorld.Create(online, name);
 			var ticket = new CustomerCareTicket { TicketID = 1, TicketMask = "answered", Title = "Lost gems", Type = "billing" };
 			ticket.MessageList.Add(new CustomerCareMessage { MessageContent = "They are back." });
 			await profile.Session.GetService<StorageService>().SetProfileField(CustomerCareComponent.CUSTOMER_CARE_KEY, new JObject { [ticket.TicketMask] = JObject.FromObject(ticket) }.ToString(),
@@ -121,6 +122,34 @@ namespace Tests.UserInterface
 			Assert.IsType<Credits>(root.MenuStack.Top);
 			root.GetControl<FreemiumBar>().OnBackKeyPress();
 			Assert.Same(setting, root.MenuStack.Top);
+			UiWorld.TakeOff(root);
+		}
+
+		// A handover code that one player makes in the settings, typed in another device's settings,
+		// takes that device to the player's account.
+		[Fact]
+		public async Task AHandoverCodeFromOnePlayersSettingsTakesAnotherDeviceToTheirAccount()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root) = await OpenTheCustomerCaresAnswer(online, "first");
+			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			await Touch(world, root.MenuStack.Top, "btn_createHandoverCode");
+			var made = Assert.IsType<HandoverCodeGenerationPopUp>(root.MenuStack.Top);
+			await UiWorld.Pump(world, () => Find<TextBase>(made, "tf_code").Text != "", 400);
+			(string code, Credential first) = (Find<TextBase>(made, "tf_code").Text, world.Authentication.FedId);
+			UiWorld.TakeOff(root);
+
+			(world, root) = await OpenTheCustomerCaresAnswer(online, "second");
+			new Database("Design/Notification.xlsx");
+			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			Assert.NotEqual(first, world.Authentication.FedId);
+			await Touch(world, root.MenuStack.Top, "btn_useHandoverCode");
+			var entry = Assert.IsType<HandoverCodeRetrievingPopUp>(root.MenuStack.Top);
+			Find<TextBase>(entry, "tf_input").PlainText = code;
+			await Touch(world, entry, "btn_confirm");
+			await UiWorld.Pump(world, () => root.MenuStack.Top != entry, 400);
+			Assert.IsType<Setting>(root.MenuStack.Top);
+			Assert.Equal(first, world.Authentication.FedId);
 			UiWorld.TakeOff(root);
 		}
 

@@ -367,7 +367,6 @@ namespace UserInterface.Menus.Setting.Controls
 		void RefreshDisplay()
 		{
 			tf_empty.Visible = tf_input.PlainText.Length == 0;
-			tf_input.PlainText = "";
 			btn_confirm.MouseEnabled = tf_input.PlainText.Trim().Length > 0;
 		}
 
