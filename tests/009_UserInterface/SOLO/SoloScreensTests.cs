@@ -310,7 +310,7 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
-		// A cleared dungeon mission's rush (in speed stones) is offered only while the CRM's game
+		// A cleared dungeon mission's rush (in speed stones), in the dungeon opened from the hub's solo modes, is offered only while the CRM's game
 		// parameters turn speed stones on: without them the row shows no rush. With them, the rush
 		// asks first with its cost, and without speed stones it is refused: the player is told, no
 		// mission starts and the dungeon stays.
@@ -332,10 +332,13 @@ namespace Tests.UserInterface.SOLO
 				profile.UnlockMode(LevelType.Dungeon);
 				profile.Scenarios[LevelType.Dungeon.ToString()].ClearMission(0, Difficulty.Normal, 0, System.DateTime.MinValue);
 				world.IsServer = false;
+				world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				root.MenuStack.Push(typeof(SocialHub));
 
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.BossDungeon.BossDungeon));
-				var screen = root.MenuStack.Top;
+				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_solo"));
+				await TapWhenReady(world, (InteractiveObject)Assert.IsType<SoloModes>(root.MenuStack.Top).GetChildByName("btn_dungeon"));
+				var screen = Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
 				var row = (DungeonMissionItem)Field<ScrollableListBase>(screen, "list_missions").GetItemByDataIndex(0);
 				var rush = Field<InteractiveObject>(row, "btn_rush");
 				Assert.Equal(speedStones, rush.CanTouchable());
