@@ -36,7 +36,9 @@ namespace Tests.UserInterface.Guild
 		internal static async Task<RootMeta> Hub(World world)
 		{
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(SocialHub));
+			// On the world's frames, as the main loop opens it: what its focus starts (the chat's rooms) goes on there.
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
 			return root;
 		}
 
