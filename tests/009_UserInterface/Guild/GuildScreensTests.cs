@@ -61,7 +61,7 @@ namespace Tests.UserInterface.Guild
 			clan.AddTable("ClanCheckIn30", new[] { "Step", "Rewards" }, new[] { new object[] { 1, "" }, new object[] { 5, "" }, new object[] { 10, "" }, new object[] { 20, "" } });
 			clan.AddTable("GuildStats", new[] { "Level", "LevelIncreaseCost", "StatsListId" }, new[] { new object[] { 1, 100, "GuildStats1" }, new object[] { 2, 200, "GuildStats2" } });
 			clan.AddTable("GuildStats1", new[] { "Type", "Flat", "Percent" }, new[] { new object[] { "Attack", 5f, 0f } });
-			clan.AddTable("GuildStats2", new[] { "Type", "Flat", "Percent" }, new[] { new object[] { "Defense", 5f, 0f } });
+			clan.AddTable("GuildStats2", new[] { "Type", "Flat", "Percent" }, new[] { new object[] { "Defense", 0f, 5f } });
 			return clan;
 		}
 
@@ -178,6 +178,9 @@ namespace Tests.UserInterface.Guild
 				Assert.True(IsGuildInfo(guild));
 				await UiWorld.Pump(world, () => false, 10);
 				Assert.Equal(2, Field<GuildMembersTab>(guild, "mc_guildMembers").List_members.ItemCount);
+				// The next level's stats: the attack it keeps, and the defense it adds, shown as a bonus.
+				var upgraded = Field<GuildInfoTabStats>(guild, "mc_statsTab").GuildUpgradedStatList;
+				Assert.Equal((false, true), (((GuildStatItem)upgraded.GetItemByDataIndex(0)).HasBonus, ((GuildStatItem)upgraded.GetItemByDataIndex(1)).HasBonus));
 				UiWorld.TakeOff(root);
 			}
 			finally

@@ -1106,8 +1106,9 @@ namespace UserInterface.Menus.Guild
 			{
 				return;
 			}
-			StatValue stat = guildComponent.GetClanStatAtIndex(guildLevel + 1, e.ItemIndex);
 			StatValue statUpgraded = guildComponent.GetClanStatAtIndex(guildLevel + 1, e.ItemIndex);
+			// The current level's stat of the same type (none where the next level adds the type).
+			StatValue stat = statUpgraded == null ? null : guildComponent.GetClanBonusData(guildLevel)?.StatsList.GetValueOrDefault(statUpgraded.Type) ?? new StatValue { Type = statUpgraded.Type };
 			GuildStatItem guildStatItem = (e.DisplayItem as GuildStatItem);
 			if (guildStatItem != null && stat != null && statUpgraded != null)
 			{
