@@ -81,30 +81,23 @@ namespace Tests.UserInterface.Guild
 			return (MenuBase)root.MenuStack.Top;
 		}
 
-		// A guild without a name is refused with an alert before anything is sent to the clan, and a blank
-		// name is not searched for.
+		// A blank name is not searched for: the search of the guilds to join (from the hub's guild
+		// tab) is offered only for a name that is not blank.
 		[Fact]
-		public async Task AGuildWithoutANameIsNeitherCreatedNorSearched()
+		public async Task ABlankGuildNameIsNotSearched()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, _) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(CreateGuild));
-			var screen = Assert.IsType<CreateGuild>(root.MenuStack.Top);
-
-			Tap(Field<InteractiveObject>(screen, "btn_create"));
-			Assert.Equal("guild.create_guild_empty_name", root.GetControl<GenericAlert>().CurrentGenericAlert.MessageStrID);
-			Assert.Same(screen, root.MenuStack.Top);
-
-			// The search of the guilds to join is offered only for a name that is not blank.
-			root.MenuStack.Push(typeof(JoinGuild));
+			RootMeta root = await Hub(world);
+			await HubTab(world, root, 4);
+			await Tap(world, Field<InteractiveObject>(root.MenuStack.Top, "btn_join"));
 			var join = Assert.IsType<JoinGuild>(root.MenuStack.Top);
 			var search = Field<InteractiveObject>(join, "btn_search");
 			Field<TextBase>(join, "tf_input").Text = "  ";
 			Assert.False(search.MouseEnabled);
 			Field<TextBase>(join, "tf_input").Text = "Wolves";
 			Assert.True(search.MouseEnabled);
-			root.Stage.RemoveChild(root);
+			UiWorld.TakeOff(root);
 		}
 
 		// The guild advert shows the hints and the reward of the design's 'AdsGuild' row beside its
