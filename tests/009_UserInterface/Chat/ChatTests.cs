@@ -17,36 +17,31 @@ namespace Tests.UserInterface.Chat
 {
 	public class ChatTests
 	{
-		// The chat screen opens on the menus' layer and sends the player's text through the chat
-		// bridge to the game's general room as a regular chat line; an empty text sends nothing.
+		// The chat screen (from the hub's chat button) opens on the menus' layer and sends the
+		// player's text through the chat bridge to the game's general room as a regular chat line;
+		// an empty text sends nothing.
 		[Fact]
 		public async Task TheChatSendsThePlayersTextToTheGeneralRoom()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			try
 			{
+				var (world, root, chat) = await Chat(online, "ui");
 				var sent = new List<string>();
 				world.Social.GetUserComponent<GameGlobalChatComponent>().ChatMessageSentEvent += (sender, message) => sent.Add(message);
-				root.MenuStack.Push(typeof(ChatMenu));
-				var chat = Assert.IsType<ChatMenu>(root.MenuStack.Top);
 				Assert.Same(root.MenuStack.GetLayer(typeof(ChatMenu)), chat.Parent);
 				var input = (Textfield)chat.GetChildByName("tf_input");
-				var send = (InteractiveObject)chat.GetChildByName("btn_send");
 
-				send.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await Say(world, chat, "");
 				Assert.Empty(sent);
-				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled); // a touch holds the buttons a moment
-				input.Text = "hello";
-				send.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-
+				await Say(world, chat, "hello");
 				Assert.Equal(new[] { "[RegularChat]hello" }, sent);
 				Assert.Equal("", input.Text);
+				UiWorld.TakeOff(root);
 			}
 			finally
 			{
-				UiWorld.TakeOff(root);
+				new Database("Design/Meta.xlsx");
 			}
 		}
 

@@ -18,25 +18,25 @@ namespace Tests.UserInterface.GuildWar
 	{
 		static T Field<T>(object menu, string name) => (T)menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
 
-		// The guild war's hub opened by a player whom the clan component holds in no guild tells them
-		// so, and their answer takes them back to the hub (the metagame root's screen).
+		// The guild war's hub opened (the hub's and the modes' buttons) by a player whom the clan
+		// component holds in no guild tells them so, and their answer takes them back to the hub (the
+		// metagame root's screen).
 		[Fact]
 		public async Task TheGuildWarHubSendsAPlayerWithoutAGuildBack()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, _) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(SocialHub));
-			root.MenuStack.Push(typeof(MobaModeSelection));
-			var hub = typeof(RootMeta).Assembly.GetType("UserInterface.Menus.GuildWar.GuildWarHub");
-			root.MenuStack.Push(hub);
-			Assert.IsType(hub, root.MenuStack.Top);
+			var (world, profile) = await UiWorld.Create(online);
+			profile.UnlockMode(global::Game.LevelType.GuildWar); // opened while the player was in a guild
+			RootMeta root = await Guilds.Hub(world);
+			await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_moba"));
+			await Guilds.Tap(world, Field<InteractiveObject>(Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_guildWar"));
+			Assert.Equal("GuildWarHub", root.MenuStack.Top.GetType().Name);
 
 			GenericAlert alert = root.GetControl<GenericAlert>();
 			Assert.Equal("guild.got_kicked_desc", alert.CurrentGenericAlert.MessageStrID);
-			alert.ButtonConfirm.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			await Guilds.Tap(world, alert.ButtonConfirm);
 			Assert.IsType<SocialHub>(root.MenuStack.Top);
-			root.Stage.RemoveChild(root);
+			UiWorld.TakeOff(root);
 		}
 
 		// A guardian's skill, pushed with the id and level the guardians' screen gives, shows the
