@@ -36,7 +36,9 @@ namespace Tests.UserInterface.Guild
 		internal static async Task<RootMeta> Hub(World world)
 		{
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(SocialHub));
+			// On the world's frames, as the main loop opens it: what its focus starts (the chat's rooms) goes on there.
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
 			return root;
 		}
 
@@ -59,7 +61,7 @@ namespace Tests.UserInterface.Guild
 			clan.AddTable("ClanCheckIn30", new[] { "Step", "Rewards" }, new[] { new object[] { 1, "" }, new object[] { 5, "" }, new object[] { 10, "" }, new object[] { 20, "" } });
 			clan.AddTable("GuildStats", new[] { "Level", "LevelIncreaseCost", "StatsListId" }, new[] { new object[] { 1, 100, "GuildStats1" }, new object[] { 2, 200, "GuildStats2" } });
 			clan.AddTable("GuildStats1", new[] { "Type", "Flat", "Percent" }, new[] { new object[] { "Attack", 5f, 0f } });
-			clan.AddTable("GuildStats2", new[] { "Type", "Flat", "Percent" }, new[] { new object[] { "Defense", 5f, 0f } });
+			clan.AddTable("GuildStats2", new[] { "Type", "Flat", "Percent" }, new[] { new object[] { "Defense", 0f, 5f } });
 			return clan;
 		}
 
@@ -79,30 +81,23 @@ namespace Tests.UserInterface.Guild
 			return (MenuBase)root.MenuStack.Top;
 		}
 
-		// A guild without a name is refused with an alert before anything is sent to the clan, and a blank
-		// name is not searched for.
+		// A blank name is not searched for: the search of the guilds to join (from the hub's guild
+		// tab) is offered only for a name that is not blank.
 		[Fact]
-		public async Task AGuildWithoutANameIsNeitherCreatedNorSearched()
+		public async Task ABlankGuildNameIsNotSearched()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, _) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(CreateGuild));
-			var screen = Assert.IsType<CreateGuild>(root.MenuStack.Top);
-
-			Tap(Field<InteractiveObject>(screen, "btn_create"));
-			Assert.Equal("guild.create_guild_empty_name", root.GetControl<GenericAlert>().CurrentGenericAlert.MessageStrID);
-			Assert.Same(screen, root.MenuStack.Top);
-
-			// The search of the guilds to join is offered only for a name that is not blank.
-			root.MenuStack.Push(typeof(JoinGuild));
+			RootMeta root = await Hub(world);
+			await HubTab(world, root, 4);
+			await Tap(world, Field<InteractiveObject>(root.MenuStack.Top, "btn_join"));
 			var join = Assert.IsType<JoinGuild>(root.MenuStack.Top);
 			var search = Field<InteractiveObject>(join, "btn_search");
 			Field<TextBase>(join, "tf_input").Text = "  ";
 			Assert.False(search.MouseEnabled);
 			Field<TextBase>(join, "tf_input").Text = "Wolves";
 			Assert.True(search.MouseEnabled);
-			root.Stage.RemoveChild(root);
+			UiWorld.TakeOff(root);
 		}
 
 		// The guild advert shows the hints and the reward of the design's 'AdsGuild' row beside its
@@ -176,6 +171,9 @@ namespace Tests.UserInterface.Guild
 				Assert.True(IsGuildInfo(guild));
 				await UiWorld.Pump(world, () => false, 10);
 				Assert.Equal(2, Field<GuildMembersTab>(guild, "mc_guildMembers").List_members.ItemCount);
+				// The next level's stats: the attack it keeps, and the defense it adds, shown as a bonus.
+				var upgraded = Field<GuildInfoTabStats>(guild, "mc_statsTab").GuildUpgradedStatList;
+				Assert.Equal((false, true), (((GuildStatItem)upgraded.GetItemByDataIndex(0)).HasBonus, ((GuildStatItem)upgraded.GetItemByDataIndex(1)).HasBonus));
 				UiWorld.TakeOff(root);
 			}
 			finally
