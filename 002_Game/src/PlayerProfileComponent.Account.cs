@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Util;
-using Ixtarex.Templates;
 
 namespace Game
 {
@@ -105,89 +103,6 @@ namespace Game
 				World.GetGlobalComponent<TutorialComponent>()?.CheckTransactionSafe(this);
 			}
 			response.SubStatus = ChangePlayerNameResponse.ResultStatus.SUCCEED;
-			await PostTransaction(ct);
-			return response;
-		}
-
-		public class ArenaDefenseResponse : UserInterfaceRequestResponse
-		{
-			public enum ArenaDefenseResponseStatus
-			{
-				Success,
-				ErrorTimerNotElapsed,
-				ErrorInvalidTeam,
-			}
-
-			public ArenaDefenseResponseStatus ArenaDefenseStatus { get; set; }
-		}
-
-		// The arena team that defends the player against the others' attacks, with its leader's
-		// place in it.
-		[SyncReliable, TemplateIgnore(false)]
-		public List<int> ArenaDefenseTeam { get; set; } = new List<int>();
-
-		[SyncReliable, TemplateIgnore(false)]
-		public int ArenaDefenseLeaderTraitIdx { get; set; } = -1;
-
-		// When the defense may be set again.
-		[SyncReliable, TemplateIgnore(false)]
-		public DateTime NextAvailableArenaDefenseSet { get; set; }
-
-		/// <summary>
-		/// Sets the arena defense to heroes the player owns: refused before the cooldown of the
-		/// last setting ran out, and for an empty team or a hero the player lacks. The team's id
-		/// is its heroes' unique ids.
-		/// </summary>
-		public void SetArenaDefense(List<int> uniqueIDs, int leaderTraitIdx, Action<ArenaDefenseResponse> callback)
-		{
-			SetArenaDefenseAsync(World.CancellationToken, uniqueIDs, leaderTraitIdx, callback).FireAndForgetTask();
-		}
-
-		async Task SetArenaDefenseAsync(CancellationToken ct, List<int> uniqueIDs, int leaderTraitIdx, Action<ArenaDefenseResponse> callback)
-		{
-			ArenaDefenseResponse response;
-			try
-			{
-				response = await SetArenaDefenseRequest(ct, uniqueIDs, leaderTraitIdx);
-			}
-			catch (Exception e)
-			{
-				response = new ArenaDefenseResponse { ErrorMessage = e.Message };
-				response.SetTimeout();
-			}
-			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
-			{
-				OnDefenseSet?.Invoke(this, uniqueIDs);
-				SetAsyncTeamEvent?.Invoke(this, new SetAsyncTeamEventArgs { Team = uniqueIDs });
-			}
-			callback?.Invoke(response);
-		}
-
-		public async Task<ArenaDefenseResponse> SetArenaDefenseRequest(CancellationToken ct, List<int> uniqueIDs, int leaderTraitIdx)
-		{
-			var request = MakeRemote(ct, true, nameof(SetArenaDefenseRequest));
-			if (request.ShouldInvoke)
-			{
-				return (ArenaDefenseResponse)await request.InvokeAsync(ct, uniqueIDs, leaderTraitIdx);
-			}
-
-			var response = new ArenaDefenseResponse { Status = UserInterfaceRequestResponse.RequestStatus.InvalidParameters };
-			DateTime now = GetServerTime();
-			if (now < NextAvailableArenaDefenseSet)
-			{
-				response.ArenaDefenseStatus = ArenaDefenseResponse.ArenaDefenseResponseStatus.ErrorTimerNotElapsed;
-				return response;
-			}
-			if (uniqueIDs == null || uniqueIDs.Count == 0 || uniqueIDs.Any(id => GetHero(id) == null))
-			{
-				response.ArenaDefenseStatus = ArenaDefenseResponse.ArenaDefenseResponseStatus.ErrorInvalidTeam;
-				return response;
-			}
-			ArenaDefenseTeam = new List<int>(uniqueIDs);
-			ArenaDefenseLeaderTraitIdx = leaderTraitIdx;
-			DefenseTeamId = string.Join(",", uniqueIDs);
-			NextAvailableArenaDefenseSet = now.AddSeconds(World.GetGlobalComponent<ArenaTableComponent>()?.DefenseCooldown ?? 0);
-			response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
 			await PostTransaction(ct);
 			return response;
 		}

@@ -239,57 +239,6 @@ namespace Game
 		#endregion
 
 		#region Arena
-		public bool IsArenaOpponentLoaded() => ArenaOpponentList != null && ArenaOpponentList.Count > 0;
-
-		/// <summary>
-		/// Refreshes the arena's opponents (free or paid) and tells the result.
-		/// </summary>
-		public void GetArenaOpponent(bool isFreeRefresh, Action<RefreshArenaOpponentListResult> callback)
-		{
-			MoreAsync.FireAndForgetTask(GetArenaOpponentTask(World.CancellationToken, isFreeRefresh, false, callback));
-		}
-
-		/// <summary>
-		/// The opponents the player has, fetched for free when it has none yet.
-		/// </summary>
-		public void LoadArenaOpponent(Action<RefreshArenaOpponentListResult> callback)
-		{
-			if (IsArenaOpponentLoaded())
-			{
-				callback?.Invoke(new RefreshArenaOpponentListResult { ResultState = RefreshArenaOpponentListResult.Result.Success });
-				return;
-			}
-			MoreAsync.FireAndForgetTask(GetArenaOpponentTask(World.CancellationToken, true, true, callback));
-		}
-
-		async Task GetArenaOpponentTask(CancellationToken ct, bool isFreeRefresh, bool automatic, Action<RefreshArenaOpponentListResult> callback)
-		{
-			RefreshArenaOpponentListResult response = new RefreshArenaOpponentListResult();
-			try
-			{
-				response.ResultState = await GetArenaOpponentRequest(ct, isFreeRefresh, automatic);
-				if (response.ResultState == RefreshArenaOpponentListResult.Result.Failure)
-					response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-			}
-			catch (OperationCanceledException)
-			{
-				response.SetTimeout(false);
-			}
-			catch (Exception)
-			{
-				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-			}
-			callback?.Invoke(response);
-		}
-
-		/// <summary>
-		/// The revenge list is the profile's (synchronized from the server): it is there once
-		/// the profile is.
-		/// </summary>
-		public void LoadArenaRevengeOpponent(Action<RefreshArenaOpponentListResult> callback)
-		{
-			callback?.Invoke(new RefreshArenaOpponentListResult { ResultState = RefreshArenaOpponentListResult.Result.Success });
-		}
 
 		public int DebugGetCurrentSeasonIndex(EventType eventType) => GetCurrentEventIndex(eventType);
 		#endregion

@@ -1,15 +1,18 @@
-using Ixtarex.Engine;
-using Ixtarex.OnlinePlatform;
-using Ixtarex.Templates;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixtarex.Engine;
+using Ixtarex.OnlinePlatform;
+using Ixtarex.Templates;
+using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 
 namespace Game
 {
+	// The arena's opponents: the other players it offers to fight and their refresh, the one picked
+	// for a fight, and the revenge list of those who attacked the player's defense.
 	public partial class PlayerProfileComponent
 	{
 		// Clearing this Normal mission of this scenario (or any later scenario) unlocks the MOBA mode.
@@ -63,15 +66,14 @@ namespace Game
 		public ClanBonus SelectedFriendClanBonus => GetSelectedFriendClanBonus();
 		public ClanBonus SelectedArenaOpponentClanBonus => _selectedArenaOpponentClanBonus;
 
-		// How many heroes count in the profile's battle rating and how far the arena score may be
-		// from an opponent's.
+		// How many attackers the revenge list keeps, the latest.
 		private const int REVENGE_LIST_SIZE = 5;
 
 		/// <summary>
 		/// Another player whom the arena offers to fight: who it is, what its card shows and how
 		/// the player's attacks on it went.
 		/// </summary>
-		public partial class ArenaOpponent
+		public class ArenaOpponent
 		{
 			public string FedId { get; set; }
 			public string PlayerName { get; set; }
@@ -84,6 +86,33 @@ namespace Game
 			public ArenaOpponent ArenaOpponentInfo { get; set; }
 			public bool IsDefeated { get; set; }
 			public bool IsAttemptMaxed { get; set; }
+
+			// The player as the debug arena search found it, its defense team and story.
+			public MatcherComponent.MatcherArenaPlayer Player { get; set; }
+			public int Ranking { get; set; }
+			public List<LoadoutDataSimplified> PlayerDefense { get; set; }
+			public int CrowdStrength { get; set; }
+			public JObject ArenaDefenseStory { get; set; }
+
+			public ArenaOpponent()
+			{
+			}
+
+			// An opponent of the debug arena search: its ranking is its arena score, its defense
+			// team the one its card shows.
+			public ArenaOpponent(MatcherComponent.MatcherArenaPlayer player, int ranking, int battleRating, List<LoadoutDataSimplified> playerDefense, int crowdStrength, JObject arenaDefenseStory)
+			{
+				Player = player;
+				FedId = player?.PlayerFedID;
+				PlayerName = player?.NickName;
+				Ranking = ranking;
+				Score = ranking;
+				BattleRating = battleRating;
+				PlayerDefense = playerDefense;
+				HeroesDefenseList = playerDefense;
+				CrowdStrength = crowdStrength;
+				ArenaDefenseStory = arenaDefenseStory;
+			}
 		}
 
 		public List<ArenaOpponent> ArenaOpponentList { get; set; } = new List<ArenaOpponent>();
@@ -170,14 +199,6 @@ namespace Game
 			ChampionLendingUsed[friendFedId] = GetServerTime();
 		}
 
-		// The arena score that the player's stored profile holds (0 when it does not parse).
-		private async Task<int> GetArenaScoreServer(CancellationToken ct)
-		{
-			string scoreString = await Session.GetService<StorageService>().GetProfileField(PlayerAsyncPvPInfo.DataKeyPlayerArenaScore, PermId.StorageRoERestrictedAccess, Credential.Me, ct);
-			int.TryParse(scoreString, out int score);
-			return score;
-		}
-
 		// The reward choices that the server holds for the player.
 		[Remote]
 		public async Task<SynchronizationFriendlyList<PendingRewardChoice>> GetPendingRewardChoicesRequest(CancellationToken ct)
@@ -219,6 +240,133 @@ namespace Game
 				return FusionResultStatus.NotEnoughCurrency;
 			fusionHeroMaterials.AddRange(materialUniqueIds.Select(GetHero));
 			return FusionResultStatus.Success;
+		}
+
+		// The selected arena opponent's name and team, as the arena level spawns them.
+		public string ArenaOpponentName { get; set; }
+
+		public LoadoutHeroCollection ArenaSpawnInfoList { get; set; }
+
+		public bool IsArenaOpponentLoaded() => ArenaOpponentList != null && ArenaOpponentList.Count > 0;
+
+		/// <summary>
+		/// Refreshes the arena's opponents (free or paid) and tells the result.
+		/// </summary>
+		public void GetArenaOpponent(bool isFreeRefresh, Action<RefreshArenaOpponentListResult> callback)
+		{
+			MoreAsync.FireAndForgetTask(GetArenaOpponentTask(World.CancellationToken, isFreeRefresh, false, callback));
+		}
+
+		/// <summary>
+		/// The opponents the player has, fetched for free when it has none yet.
+		/// </summary>
+		public void LoadArenaOpponent(Action<RefreshArenaOpponentListResult> callback)
+		{
+			if (IsArenaOpponentLoaded())
+			{
+				callback?.Invoke(new RefreshArenaOpponentListResult { ResultState = RefreshArenaOpponentListResult.Result.Success });
+				return;
+			}
+			MoreAsync.FireAndForgetTask(GetArenaOpponentTask(World.CancellationToken, true, true, callback));
+		}
+
+		async Task GetArenaOpponentTask(CancellationToken ct, bool isFreeRefresh, bool automatic, Action<RefreshArenaOpponentListResult> callback)
+		{
+			RefreshArenaOpponentListResult response = new RefreshArenaOpponentListResult();
+			try
+			{
+				response.ResultState = await GetArenaOpponentRequest(ct, isFreeRefresh, automatic);
+				if (response.ResultState == RefreshArenaOpponentListResult.Result.Failure)
+					response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+			}
+			catch (OperationCanceledException)
+			{
+				response.SetTimeout(false);
+			}
+			catch (Exception)
+			{
+				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+			}
+			callback?.Invoke(response);
+		}
+
+		/// <summary>
+		/// The revenge list is the profile's (synchronized from the server): it is there once
+		/// the profile is.
+		/// </summary>
+		public void LoadArenaRevengeOpponent(Action<RefreshArenaOpponentListResult> callback)
+		{
+			callback?.Invoke(new RefreshArenaOpponentListResult { ResultState = RefreshArenaOpponentListResult.Result.Success });
+		}
+
+		// Where an attack on the player's arena defense stands for the revenge list.
+		public enum RevengeStatus
+		{
+			NotAvailable,
+			NotAttacked,
+			Attacked,
+			Defended,
+			DefendedOther,
+			Revenged,
+			RevengedOther,
+		}
+
+		/// <summary>
+		/// A player who attacked the player's arena defense, whom the player may fight back: who it
+		/// is (as an arena opponent), its attack and what it won.
+		/// </summary>
+		public class ArenaRevengeOpponent : ArenaOpponent
+		{
+			public int RevengeId { get; set; }
+			public string ClanAlias { get; set; }
+			public int RevengePoints { get; set; }
+			public DateTime RevengeDate { get; set; }
+			public int AttackLeaderTraitIdx { get; set; }
+			public List<LoadoutDataSimplified> HeroesAttackList { get; set; } = new List<LoadoutDataSimplified>();
+
+			/// <summary>
+			/// Revenged once the player beat the attacker back; Defended when the defense held
+			/// (the attack gave the player points); NotAvailable once the attempts ran out; else
+			/// the revenge is still to be fought (NotAttacked).
+			/// </summary>
+			public RevengeStatus GetStatus()
+			{
+				if (IsDefeated)
+					return RevengeStatus.Revenged;
+				if (RevengePoints > 0)
+					return RevengeStatus.Defended;
+				if (IsAttemptMaxed)
+					return RevengeStatus.NotAvailable;
+				return RevengeStatus.NotAttacked;
+			}
+		}
+
+		/// <summary>
+		/// The latest attackers of the player's arena defense, newest first.
+		/// </summary>
+		[SyncReliable, TemplateIgnore(false)]
+		public List<ArenaRevengeOpponent> ArenaRevengeOpponentList { get; set; } = new List<ArenaRevengeOpponent>();
+
+		/// <summary>
+		/// An attack on the player's defense (the "NewRevenge" message's data) joins the revenge
+		/// list, newest first, with an id of its own; the oldest beyond the list's size leave it.
+		/// </summary>
+		public void AddRevengeOpponentEntry(JObject data)
+		{
+			ArenaRevengeOpponent entry = data?.ToObject<ArenaRevengeOpponent>();
+			if (entry == null || string.IsNullOrEmpty(entry.FedId))
+				return;
+			entry.RevengeId = ArenaRevengeOpponentList.Count == 0 ? 0 : ArenaRevengeOpponentList.Max(x => x.RevengeId) + 1;
+			if (entry.RevengeDate == default(DateTime))
+				entry.RevengeDate = GetServerTime();
+			ArenaRevengeOpponentList.Insert(0, entry);
+			if (ArenaRevengeOpponentList.Count > REVENGE_LIST_SIZE)
+				ArenaRevengeOpponentList.RemoveRange(REVENGE_LIST_SIZE, ArenaRevengeOpponentList.Count - REVENGE_LIST_SIZE);
+		}
+
+		public List<ArenaRevengeOpponent> GetRevengeOpponentList()
+		{
+			return ArenaRevengeOpponentList;
 		}
 	}
 }

@@ -270,40 +270,6 @@ namespace Game
 
 		#endregion
 
-		#region Arena
-
-		// The arena season whose score was last posted on its own at the season's start.
-		public int ArenaAutoPostSeason { get; set; } = -1;
-
-		public bool IsArenaScoreSet { get; set; }
-
-		public bool IsInArenaGroup { get; set; }
-
-		// Before a fight: the score the player starts with, counted as lost, and what a loss costs.
-		int MyArenaScoreAtStart;
-		public int ArenaScoreFailureResult { get; set; }
-
-		public static string ArenaDefenseLoadoutName => "ArenaDefense";
-		public static string GuildwarDefenseLoadoutName => "GuildwarDefense";
-		public static string GuildwarDefenseLoadoutName2 => "GuildwarDefense2";
-
-		// The scores the player's arena score went through, newest last.
-		public List<PlayerArenaStoryEntry> ArenaStory { get; set; } = new List<PlayerArenaStoryEntry>();
-
-		// Records a score; with fxFirst a first score becomes the story's start.
-		public void AddArenaStory(int score, bool fxFirst = true, string tag = null)
-		{
-			if (fxFirst || ArenaStory.Count == 0 || ArenaStory[ArenaStory.Count - 1].Score != score)
-				ArenaStory.Add(new PlayerArenaStoryEntry { Score = score, Date = GetServerTime(), Tag = tag });
-		}
-
-		public string GetArenaGroupName()
-		{
-			return GetCurrentEventId(EventType.Arena);
-		}
-
-		#endregion
-
 		#region Gear sub stats reroll
 
 		public class ClientTrackingReRollStatcAcceptedArgs : EventArgs
@@ -626,74 +592,6 @@ namespace Game
 		void CheckNewServerDay(object state)
 		{
 			MoreAsync.FireAndForgetTask(ResetUrcDate());
-		}
-
-		#endregion
-
-		#region Arena fights
-
-		// The player's arena fights: attacks won and lost, and the gems spent on them.
-		public class ArenaStatistics
-		{
-			public int AttW { get; set; }
-			public int Att { get; set; }
-			public int Gem { get; set; }
-		}
-
-		public ArenaStatistics ArenaStats { get; set; } = new ArenaStatistics();
-
-		static async Task<string> TryReadResponseAsStringAsync(System.Net.Http.HttpResponseMessage response)
-		{
-			try
-			{
-				return response?.Content == null ? null : await response.Content.ReadAsStringAsync();
-			}
-			catch (Exception)
-			{
-				return null;
-			}
-		}
-
-		// The stored profile that a merge answers with: its arena score, -1 when it holds none.
-		static int ReadArenaScoreFromResponse(string data)
-		{
-			try
-			{
-				var token = string.IsNullOrEmpty(data) ? null : JToken.Parse(data).SelectToken("_dhc.ArenaDefense.ArenaScore");
-				return token == null ? -1 : token.Value<int>();
-			}
-			catch (Exception)
-			{
-				return -1;
-			}
-		}
-
-		static string ReadClanFromResponse(string data)
-		{
-			try
-			{
-				return string.IsNullOrEmpty(data) ? null : (string)JToken.Parse(data).SelectToken("clan");
-			}
-			catch (Exception)
-			{
-				return null;
-			}
-		}
-
-		// The points an arena fight gives: the table's K times the result less its expectation
-		// (Elo); a loss gives a negative number.
-		public int ComputeArenaPoint(bool victory, double myScore, int opponentScore)
-		{
-			var table = World.GetGlobalComponent<ArenaTableComponent>();
-			double expected = 1.0 / (1.0 + Math.Pow(10.0, (opponentScore - myScore) / 400.0));
-			return (int)Math.Round(table.K_Rating * ((victory ? 1.0 : 0.0) - expected));
-		}
-
-		// The score of the fight the player just ended.
-		async Task<MissionResult.Status> EndArenaMission(CancellationToken ct, MissionResult.Status status)
-		{
-			await CalculateNewArenaScore(ct, status == MissionResult.Status.Success, false);
-			return MissionResult.Status.Success;
 		}
 
 		#endregion

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Templates;
-using Newtonsoft.Json.Linq;
 
 namespace Game
 {
@@ -38,43 +36,6 @@ namespace Game
 				GW_WarTokenBank = 0;
 			}
 			return Task.FromResult(rewards);
-		}
-
-		/// <summary>
-		/// A player who attacked the player's arena defense, whom the player may fight back: who it
-		/// is (as an arena opponent), its attack and what it won.
-		/// </summary>
-		public partial class ArenaRevengeOpponent : ArenaOpponent
-		{
-			public int RevengeId { get; set; }
-			public string ClanAlias { get; set; }
-			public int RevengePoints { get; set; }
-			public DateTime RevengeDate { get; set; }
-			public int AttackLeaderTraitIdx { get; set; }
-			public List<LoadoutDataSimplified> HeroesAttackList { get; set; } = new List<LoadoutDataSimplified>();
-		}
-
-		/// <summary>
-		/// The latest attackers of the player's arena defense, newest first.
-		/// </summary>
-		[SyncReliable, TemplateIgnore(false)]
-		public List<ArenaRevengeOpponent> ArenaRevengeOpponentList { get; set; } = new List<ArenaRevengeOpponent>();
-
-		/// <summary>
-		/// An attack on the player's defense (the "NewRevenge" message's data) joins the revenge
-		/// list, newest first, with an id of its own; the oldest beyond the list's size leave it.
-		/// </summary>
-		public void AddRevengeOpponentEntry(JObject data)
-		{
-			ArenaRevengeOpponent entry = data?.ToObject<ArenaRevengeOpponent>();
-			if (entry == null || string.IsNullOrEmpty(entry.FedId))
-				return;
-			entry.RevengeId = ArenaRevengeOpponentList.Count == 0 ? 0 : ArenaRevengeOpponentList.Max(x => x.RevengeId) + 1;
-			if (entry.RevengeDate == default(DateTime))
-				entry.RevengeDate = GetServerTime();
-			ArenaRevengeOpponentList.Insert(0, entry);
-			if (ArenaRevengeOpponentList.Count > REVENGE_LIST_SIZE)
-				ArenaRevengeOpponentList.RemoveRange(REVENGE_LIST_SIZE, ArenaRevengeOpponentList.Count - REVENGE_LIST_SIZE);
 		}
 
 		/// <summary>
