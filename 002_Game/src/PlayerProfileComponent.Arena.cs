@@ -26,9 +26,8 @@ namespace Game
 		int MyArenaScoreAtStart;
 		public int ArenaScoreFailureResult { get; set; }
 
+		// The name the defense team is saved under.
 		public static string ArenaDefenseLoadoutName => "ArenaDefense";
-		public static string GuildwarDefenseLoadoutName => "GuildwarDefense";
-		public static string GuildwarDefenseLoadoutName2 => "GuildwarDefense2";
 
 		// The scores the player's arena score went through, newest last.
 		public List<PlayerArenaStoryEntry> ArenaStory { get; set; } = new List<PlayerArenaStoryEntry>();

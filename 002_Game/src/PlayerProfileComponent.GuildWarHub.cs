@@ -9,9 +9,10 @@ using Newtonsoft.Json;
 
 namespace Game
 {
-	// The profile's requests in the forms the screens call them (with a callback, or as a task):
-	// achievements, votes, the daily calendars, another player's profile, the guild war's record,
-	// its phases and energy, and the developers' resets.
+	// What the guild war's hub and screens ask of the profile: the clan's record read again and
+	// whether it is outdated, the season's phases, the energy, the matchups (automatic, ended
+	// early, their summary and rewards), the battles started and the defense set, and the
+	// developers' guild war cheats.
 	public partial class PlayerProfileComponent
 	{
 		async Task AnswerWithTimeout<T>(Task<T> request, Action<T> callback, Func<T> onTimeout) where T : UserInterfaceRequestResponse
@@ -68,7 +69,110 @@ namespace Game
 			callback?.Invoke(response);
 		}
 
-		#region Guild war
+		#region Developers'
+		/// <summary>
+		/// Developer's: the story starts over (no scenario played, the progression cheat off).
+		/// </summary>
+		public async Task DebugResetProgressionTask(CancellationToken ct)
+		{
+			var request = this.RemoteRequest("DebugResetProgressionTask");
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct);
+				return;
+			}
+			await DebugChange(ct, () =>
+			{
+				Scenarios.Clear();
+				DebugProgressionUnlocked = false;
+			});
+		}
+
+		/// <summary>
+		/// Developer's: a hero's level or stars changed, or the hero removed; any other action
+		/// fills its experience for its star.
+		/// </summary>
+		public void Debug_HeroAction(int heroUniqueID, DebugHeroAction action, Action<bool> callback)
+		{
+			MoreAsync.FireAndForgetTask(DebugAnswer(DebugHeroActionRequest(World.LevelCancellationToken, heroUniqueID, action),
+				response => callback?.Invoke(response.Status == UserInterfaceRequestResponse.RequestStatus.Success)));
+		}
+
+		public async Task<UserInterfaceRequestResponse> DebugHeroActionRequest(CancellationToken ct, int heroUniqueID, DebugHeroAction action)
+		{
+			var request = this.RemoteRequest("DebugHeroActionRequest");
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, heroUniqueID, action);
+			HeroDef hero = GetHero(heroUniqueID);
+			if (hero == null)
+				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
+			bool saga = gameDatabase?.GetHeroData(hero.HeroID)?.Saga != Saga.Normal;
+			return await DebugChange(ct, () =>
+			{
+				switch (action)
+				{
+					case DebugHeroAction.Remove:
+						RemoveHero(hero);
+						return;
+					case DebugHeroAction.LevelUp:
+						hero.Level = Math.Min(hero.Level + 1, hero.MaxLevel);
+						break;
+					case DebugHeroAction.ResetLevel:
+						hero.Level = 0;
+						break;
+					case DebugHeroAction.MaxLevel:
+						hero.Level = hero.MaxLevel;
+						break;
+					case DebugHeroAction.StarUp:
+						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
+						break;
+					case DebugHeroAction.StarUpAndLevelReset:
+						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
+						hero.Level = 0;
+						break;
+					case DebugHeroAction.StarDown:
+						hero.Star = Math.Max(hero.Star - 1, 0);
+						hero.Level = Math.Min(hero.Level, hero.MaxLevel);
+						break;
+					case DebugHeroAction.MaxStar:
+						hero.Star = HeroDef.MaxStar;
+						break;
+					default:
+						hero.XP = metaComponent?.GetMaxXPForStar(hero.Star, saga) ?? hero.XP;
+						hero.OnHeroDefChanged();
+						gameDatabase.SetHeroStats(hero);
+						return;
+				}
+				hero.XP = metaComponent?.GetXPForLevel(hero.Star, hero.Level, saga) ?? hero.XP;
+				hero.OnHeroDefChanged();
+				gameDatabase.SetHeroStats(hero);
+			});
+		}
+
+		/// <summary>
+		/// Developer's: an outfit unlocked for an element without its price.
+		/// </summary>
+		public async Task<UserInterfaceRequestResponse> DebugAddOutfit(string outfitID, Element element)
+		{
+			var request = this.RemoteRequest("DebugAddOutfit");
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(outfitID, element);
+			if (outfitDataComponent?.GetOutfitData(outfitID) == null)
+				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
+			return await DebugChange(World.CancellationToken, () =>
+			{
+				OutfitDef outfitDef = Outfits.FirstOrDefault(x => x.OutfitID == outfitID);
+				if (outfitDef == null)
+				{
+					outfitDef = new OutfitDef { OutfitID = outfitID };
+					Outfits.Add(outfitDef);
+				}
+				outfitDef.SetElement(element);
+				outfitDef.AddToUnlocked();
+			});
+		}
+		#endregion
+
 		/// <summary>
 		/// The guild war's record read again from the server; WasGuildwarUpdated when it changed.
 		/// </summary>
@@ -213,128 +317,168 @@ namespace Game
 			world?.GetGlobalComponent<HudComponent>()?.OnShowDebugPopup?.Invoke(title, message, true, null);
 		}
 
-		// Developer's: the guardians back to their first levels and no skills.
-		public Task<UserInterfaceRequestResponse> DebugResetAttackGuardianTask() => DebugResetGuardianRequest(World.CancellationToken, true);
+		// Raised when the record the screens show must be read again, and when a request changed it.
+		public event Action OnGuildwarOutdated;
+		public event Action OnGuildwarUpdated;
 
-		public Task<UserInterfaceRequestResponse> DebugResetDefenseGuardianTask() => DebugResetGuardianRequest(World.CancellationToken, false);
+		private bool guildwarDataOutdated;
 
-		public async Task<UserInterfaceRequestResponse> DebugResetGuardianRequest(CancellationToken ct, bool attack)
+		public bool GW_IsGuildwarDataOutdated() => guildwarDataOutdated;
+
+		public void GW_SetGuildwarDataOutdated(bool outdated)
 		{
-			var request = this.RemoteRequest("DebugResetGuardianRequest");
-			if (request.ShouldInvoke)
-				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, attack);
-			return await DebugChange(ct, () =>
-			{
-				if (attack)
-					GuildWarAttackGuardian = new GuildWarGuardian();
-				else
-					GuildWarDefenseGuardian = new GuildWarGuardian();
-			});
+			guildwarDataOutdated = outdated;
+			if (outdated)
+				OnGuildwarOutdated?.Invoke();
 		}
-		#endregion
 
-		#region Developers'
-		/// <summary>
-		/// Developer's: the story starts over (no scenario played, the progression cheat off).
-		/// </summary>
-		public async Task DebugResetProgressionTask(CancellationToken ct)
+		// An automatic matchup may start when the clan turned it on, is not disqualified and has
+		// no matchup under way.
+		public bool GW_CanAutoMatchup()
 		{
-			var request = this.RemoteRequest("DebugResetProgressionTask");
-			if (request.ShouldInvoke)
+			GuildwarInfo info = GetGuildwarInfo();
+			return info != null && info.IsAutoMatchupEnabled() && !info.IsDisqualified() && !info.IsMatchupActive();
+		}
+
+		// Ends the matchup under way before its time: a victory claim or a surrender (cheat: at
+		// any time). The callback, if any, gets the answer too.
+		public async Task<PrematuredEndMatchupResponse> PrematuredEndMatchupTask(bool isVictory, bool cheat = false, Action<PrematuredEndMatchupResponse> callback = null, CancellationToken? ct = null)
+		{
+			PrematuredEndMatchupResponse response = await PrematuredEndMatchupRequest(cheat, isVictory);
+			ct?.ThrowIfCancellationRequested();
+			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
+				OnGuildwarUpdated?.Invoke();
+			callback?.Invoke(response);
+			return response;
+		}
+
+		// The guild war's rewards of the matchups that ended since the player last claimed them:
+		// the gold of the last one it played (if won) and the war tokens of the victories.
+		public Task<CheckMatchupEndResponse> GW_CheckMatchupEndTask() => GW_GetMatchupEndRewardsRequest();
+
+		// Whether a matchup ended that GW_CheckMatchupEndTask has rewards for.
+		public bool GW_MatchupRewardsAvailable()
+		{
+			GuildwarInfo info = GetGuildwarInfo();
+			if (info == null)
+				return false;
+			DateTime now = GetServerTime();
+			MatchupLog last = info.FindMatchupLog(GW_LastPlayedId);
+			return (last != null && last.IsOver(now)) || info.GetMatchupLogsWhere(GW_LastMatchupRewardCheck, false, true, true, false).Any();
+		}
+
+		// The war tokens the player's defense won, kept in its bank until claimed.
+		public Task<UserInterfaceRequestResponse> GW_ClaimWarTokenFromBanckTask() => GW_ClaimWarTokenFromBankRequest();
+
+		// Starts the next automatic matchup with the clan's offensive bench as it stands.
+		public Task<StartMatchupResponse> StartAutoMatchupTask() => SetAutoStartMatchupRequest(true, GetGuildwarInfo()?.GetOffensiveBench() ?? new List<string>());
+
+		/// <summary>
+		/// The player's part in the clan's guild war matchup: none running, one the player attacks
+		/// in, or one the clan fights without the player (not on its offensive bench).
+		/// </summary>
+		public enum GuildwarMatchupStatus
+		{
+			None,
+			Active,
+			WithoutMe,
+		}
+
+		public GuildwarMatchupStatus GuildwarMatchupEventStatus
+		{
+			get
 			{
-				await request.InvokeAsync(ct);
-				return;
+				MatchupInfo matchup = GetGuildwarInfo()?.MatchupInfo;
+				if (matchup == null || matchup.MatchupId == 0)
+					return GuildwarMatchupStatus.None;
+				return matchup.OffBench.Contains((string)FedId) ? GuildwarMatchupStatus.Active : GuildwarMatchupStatus.WithoutMe;
 			}
-			await DebugChange(ct, () =>
-			{
-				Scenarios.Clear();
-				DebugProgressionUnlocked = false;
-			});
 		}
 
 		/// <summary>
-		/// Developer's: a hero's level or stars changed, or the hero removed; any other action
-		/// fills its experience for its star.
+		/// One attacker of the player's guild in the current matchup: its battles and the rounds
+		/// it won and lost.
 		/// </summary>
-		public void Debug_HeroAction(int heroUniqueID, DebugHeroAction action, Action<bool> callback)
+		public class MatchupAttackSummary
 		{
-			MoreAsync.FireAndForgetTask(DebugAnswer(DebugHeroActionRequest(World.LevelCancellationToken, heroUniqueID, action),
-				response => callback?.Invoke(response.Status == UserInterfaceRequestResponse.RequestStatus.Success)));
-		}
-
-		public async Task<UserInterfaceRequestResponse> DebugHeroActionRequest(CancellationToken ct, int heroUniqueID, DebugHeroAction action)
-		{
-			var request = this.RemoteRequest("DebugHeroActionRequest");
-			if (request.ShouldInvoke)
-				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, heroUniqueID, action);
-			HeroDef hero = GetHero(heroUniqueID);
-			if (hero == null)
-				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
-			bool saga = gameDatabase?.GetHeroData(hero.HeroID)?.Saga != Saga.Normal;
-			return await DebugChange(ct, () =>
-			{
-				switch (action)
-				{
-					case DebugHeroAction.Remove:
-						RemoveHero(hero);
-						return;
-					case DebugHeroAction.LevelUp:
-						hero.Level = Math.Min(hero.Level + 1, hero.MaxLevel);
-						break;
-					case DebugHeroAction.ResetLevel:
-						hero.Level = 0;
-						break;
-					case DebugHeroAction.MaxLevel:
-						hero.Level = hero.MaxLevel;
-						break;
-					case DebugHeroAction.StarUp:
-						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
-						break;
-					case DebugHeroAction.StarUpAndLevelReset:
-						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
-						hero.Level = 0;
-						break;
-					case DebugHeroAction.StarDown:
-						hero.Star = Math.Max(hero.Star - 1, 0);
-						hero.Level = Math.Min(hero.Level, hero.MaxLevel);
-						break;
-					case DebugHeroAction.MaxStar:
-						hero.Star = HeroDef.MaxStar;
-						break;
-					default:
-						hero.XP = metaComponent?.GetMaxXPForStar(hero.Star, saga) ?? hero.XP;
-						hero.OnHeroDefChanged();
-						gameDatabase.SetHeroStats(hero);
-						return;
-				}
-				hero.XP = metaComponent?.GetXPForLevel(hero.Star, hero.Level, saga) ?? hero.XP;
-				hero.OnHeroDefChanged();
-				gameDatabase.SetHeroStats(hero);
-			});
+			public string FedId { get; set; }
+			public string Name { get; set; }
+			public int AttackCount { get; set; }
+			public int RoundsWon { get; set; }
+			public int RoundsLost { get; set; }
 		}
 
 		/// <summary>
-		/// Developer's: an outfit unlocked for an element without its price.
+		/// The guild's attacks in the current matchup (one entry per member of its offensive
+		/// bench), whether the matchup is over and when it ends, the player's assaults left (its
+		/// energy, of GuildwarInfo.MaxEnergy) and the opposing guild's name.
 		/// </summary>
-		public async Task<UserInterfaceRequestResponse> DebugAddOutfit(string outfitID, Element element)
+		public class MatchupSummary
 		{
-			var request = this.RemoteRequest("DebugAddOutfit");
-			if (request.ShouldInvoke)
-				return (UserInterfaceRequestResponse)await request.InvokeAsync(outfitID, element);
-			if (outfitDataComponent?.GetOutfitData(outfitID) == null)
-				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
-			return await DebugChange(World.CancellationToken, () =>
-			{
-				OutfitDef outfitDef = Outfits.FirstOrDefault(x => x.OutfitID == outfitID);
-				if (outfitDef == null)
-				{
-					outfitDef = new OutfitDef { OutfitID = outfitID };
-					Outfits.Add(outfitDef);
-				}
-				outfitDef.SetElement(element);
-				outfitDef.AddToUnlocked();
-			});
+			public List<MatchupAttackSummary> Attacks { get; set; } = new List<MatchupAttackSummary>();
+			public bool IsCompleted { get; set; }
+			public DateTime MatchEndTime { get; set; } = DateTime.MinValue;
+			public int AssaultRemained { get; set; }
+			public int AssaultTotal { get; set; }
+			public string OppClanName { get; set; }
 		}
-		#endregion
+
+		/// <summary>
+		/// The summary of the current matchup; empty without one.
+		/// </summary>
+		public MatchupSummary GW_GetMatchupAttackSummary()
+		{
+			GuildwarInfo info = GetGuildwarInfo();
+			MatchupSummary summary = new MatchupSummary { AssaultTotal = GuildwarInfo.MaxEnergy, AssaultRemained = info?.GetEnergy() ?? 0 };
+			MatchupInfo matchup = info?.MatchupInfo;
+			if (matchup == null || matchup.MatchupId == 0)
+				return summary;
+			summary.OppClanName = matchup.DefGuild;
+			summary.MatchEndTime = matchup.CurrentLog.EndDate;
+			summary.IsCompleted = !info.IsMatchupActive();
+			foreach (string fedId in matchup.OffBench)
+			{
+				int count = matchup.GetBattleStats(fedId, false, out int won, out int lost);
+				summary.Attacks.Add(new MatchupAttackSummary
+				{
+					FedId = fedId,
+					Name = matchup.CurrentLog.BattleLogs.FirstOrDefault(x => x.AttFedId == fedId)?.AttName,
+					AttackCount = count,
+					RoundsWon = won,
+					RoundsLost = lost,
+				});
+			}
+			return summary;
+		}
+
+		// The guild war screens' calls into the profile's guild war requests.
+
+		/// <summary>
+		/// Starts an attack on oppFedId with the two rounds' teams and leaders (GuildWarBattle);
+		/// after the battle the player comes back to the main menu.
+		/// </summary>
+		public Task<StartGuildWarMissionResult> StartGuildWarMissionTask(CancellationToken ct, string oppFedId, List<int> round1TeamUniqueIDs, int round1LeaderTraitIdx, List<int> round2TeamUniqueIDs, int round2LeaderTraitIdx)
+		{
+			return StartGuildWarMission(round1TeamUniqueIDs, round1LeaderTraitIdx, round2TeamUniqueIDs, round2LeaderTraitIdx, ct, oppFedId, MissionRedirection.MainMenu);
+		}
+
+		/// <summary>
+		/// Saves the two defense teams and their leaders, then hands the answer to callback
+		/// (GuildWarDefense).
+		/// </summary>
+		public async Task SetGuildwarDefenseTask(List<int> team1, int leader1, List<int> team2, int leader2, Action<GuildwarDefenseResponse> callback)
+		{
+			GuildwarDefenseResponse response = await SetGuildwarDefenseRequest(team1, leader1, team2, leader2);
+			callback?.Invoke(response);
+		}
+
+		/// <summary>
+		/// Whether the hero died in one of this matchup's guild war missions (it cannot attack again
+		/// until the matchup ends).
+		/// </summary>
+		public bool GW_IsChampionsDead(int uniqueId)
+		{
+			return GW_DeadChampions.TryGetValue(uniqueId, out int count) && count > 0;
+		}
 	}
 }

@@ -35,7 +35,8 @@ namespace Game
 	}
 
 	// The server side of the profile's guild war: the clan records read, changed and saved on the
-	// online platform, the missions' battles and rewards, the guardians.
+	// online platform, the missions' battles and rewards, the season's end, the clan's push
+	// notifications.
 	public partial class PlayerProfileComponent
 	{
 		public class GuildwarPlayedEventArgs : EventArgs
@@ -64,25 +65,10 @@ namespace Game
 
 		public event EventHandler<GuildwarPlayedEventArgs> GuildwarPlayedEvent;
 
-		// A guardian: the level of each of its skill rows and the skill chosen in each.
-		public class GuildWarGuardian
-		{
-			public List<int> LevelsPerRow { get; set; } = new List<int>();
-			public List<string> SelectedSkills { get; set; } = new List<string>();
-		}
-
-		[SyncReliable]
-		public GuildWarGuardian GuildWarAttackGuardian { get; set; } = new GuildWarGuardian();
-
-		[SyncReliable]
-		public GuildWarGuardian GuildWarDefenseGuardian { get; set; } = new GuildWarGuardian();
-
 		// The opponent's teams and guardian skills of the guild war mission under way.
 		public List<LoadoutHeroCollection> GuildWarOpponentSpawnInfoList { get; set; }
 
 		public List<string> GuildWarOpponentDefenseGuardianSkills { get; set; }
-
-		GuildWarDataComponent guildWarDataComponent;
 
 		public GuildwarStatus GuildwarEventStatus => GetGuildwarInfo()?.GetStatus() ?? GuildwarStatus.Unregistration;
 
@@ -263,54 +249,6 @@ namespace Game
 			return defense.Type == JTokenType.String ? JsonConvert.DeserializeObject<GuildwarDefense>((string)defense) : defense.ToObject<GuildwarDefense>();
 		}
 
-		// A defense guardian's skill must be one of the guardians' skills.
-		bool IsValidDefenseGuardianSkill(string skillId)
-		{
-			return guildWarDataComponent.GetRowForGuardianSkill(skillId) != -1;
-		}
-
-		// Chooses the guardian's skill of each row: one skill per unlocked row, each of its row.
-		SetGuardianSkillsResponse SetGuardianSkills(GuildWarGuardian guardian, List<string> skillIDs)
-		{
-			var response = new SetGuardianSkillsResponse();
-			if (skillIDs == null || skillIDs.Count != guardian.LevelsPerRow.Count)
-			{
-				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-				return response;
-			}
-			for (int row = 0; row < skillIDs.Count; row++)
-			{
-				if (guildWarDataComponent.GetRowForGuardianSkill(skillIDs[row]) != row)
-				{
-					response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-					return response;
-				}
-			}
-			guardian.SelectedSkills = new List<string>(skillIDs);
-			response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-			return response;
-		}
-
-		// The row the next upgrade applies to: the lowest-level unlocked row below the table's
-		// last level, else the next row to unlock; null when all are at their last level.
-		public int? FindGuardianSkillRowToUpgrade(GuildWarGuardian guardian)
-		{
-			CurrencyCost[][] costs = guildWarDataComponent.GuardianUpgradeCost;
-			int rows = guildWarDataComponent.GuardianSkills?.Length ?? 0;
-			if (costs == null || rows == 0)
-				return null;
-			int? best = null;
-			for (int row = 0; row < guardian.LevelsPerRow.Count && row < rows; row++)
-			{
-				int level = guardian.LevelsPerRow[row];
-				if (level < costs.Length && row < costs[level].Length && (best == null || level < guardian.LevelsPerRow[best.Value]))
-					best = row;
-			}
-			if (best == null && guardian.LevelsPerRow.Count < rows)
-				best = guardian.LevelsPerRow.Count;
-			return best;
-		}
-
 		public delegate void GuildwarDefenseSetHandler(object sender, List<int> team, List<int> team2);
 
 		// Raised once the player's guild war defense is saved.
@@ -409,6 +347,43 @@ namespace Game
 		{
 			object[] parameters = message.data.Select(x => (object)(x.Contains(':') ? x.Substring(x.IndexOf(':') + 1) : x)).ToArray();
 			return World.Localization.FormatString(message.message, parameters);
+		}
+
+		/// <summary>
+		/// The guild war's rewards at the end of a season: the war tokens still in the bank, which
+		/// leave it.
+		/// </summary>
+		Task<List<LevelRewardData>> GW_GetGuildwarEndRewards()
+		{
+			var rewards = new List<LevelRewardData>();
+			if (GW_WarTokenBank > 0)
+			{
+				rewards.Add(new CurrencyReward("WarToken", GW_WarTokenBank, Tracking.IncomeSource.GUILD_WAR));
+				GW_WarTokenBank = 0;
+			}
+			return Task.FromResult(rewards);
+		}
+
+		/// <summary>
+		/// The player joined a clan (server): what it held of another clan's guild war is
+		/// dropped, so the joined clan's record is read when next needed.
+		/// </summary>
+		public void GW_PlayerJoinedClanServer(Clan clan)
+		{
+			if (GuildwarInfoCache != null && GuildwarInfoCache.ClanId != clan?.Id)
+				GuildwarInfoCache = null;
+			if (GuildwarRecord != null && GuildwarRecord.ClanId != clan?.Id)
+				SetGuildwarInfoServer(null);
+		}
+
+		/// <summary>
+		/// The part of a leaderboard around an entry that is not a player's (a clan's), at most
+		/// limit entries, with that entry as its own.
+		/// </summary>
+		async Task<Leaderboard.LeaderboardData> GetArbitraryLeaderboardData(string leaderboardId, string entryName, int limit)
+		{
+			Leaderboard leaderboard = Session.GetService<LeaderboardService>().GetLeaderboard(leaderboardId);
+			return await leaderboard.GetArbitraryEntry(entryName, limit, World.CancellationToken);
 		}
 	}
 }

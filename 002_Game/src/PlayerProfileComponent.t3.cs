@@ -23,43 +23,6 @@ namespace Game
 			ClanGifts.Add(new ClanGiftData { GiftRewardData = reward, GiftDateReceived = dateReceived, ClanId = clanId });
 		}
 
-		/// <summary>
-		/// The guild war's rewards at the end of a season: the war tokens still in the bank, which
-		/// leave it.
-		/// </summary>
-		Task<List<LevelRewardData>> GW_GetGuildwarEndRewards()
-		{
-			var rewards = new List<LevelRewardData>();
-			if (GW_WarTokenBank > 0)
-			{
-				rewards.Add(new CurrencyReward("WarToken", GW_WarTokenBank, Tracking.IncomeSource.GUILD_WAR));
-				GW_WarTokenBank = 0;
-			}
-			return Task.FromResult(rewards);
-		}
-
-		/// <summary>
-		/// The player joined a clan (server): what it held of another clan's guild war is
-		/// dropped, so the joined clan's record is read when next needed.
-		/// </summary>
-		public void GW_PlayerJoinedClanServer(Clan clan)
-		{
-			if (GuildwarInfoCache != null && GuildwarInfoCache.ClanId != clan?.Id)
-				GuildwarInfoCache = null;
-			if (GuildwarRecord != null && GuildwarRecord.ClanId != clan?.Id)
-				SetGuildwarInfoServer(null);
-		}
-
-		/// <summary>
-		/// The part of a leaderboard around an entry that is not a player's (a clan's), at most
-		/// limit entries, with that entry as its own.
-		/// </summary>
-		async Task<Leaderboard.LeaderboardData> GetArbitraryLeaderboardData(string leaderboardId, string entryName, int limit)
-		{
-			Leaderboard leaderboard = Session.GetService<LeaderboardService>().GetLeaderboard(leaderboardId);
-			return await leaderboard.GetArbitraryEntry(entryName, limit, World.CancellationToken);
-		}
-
 		#region Clan chats
 		public void StartListenClanChatForMemberEvents(GameClanChatComponent chat)
 		{
