@@ -49,23 +49,6 @@ namespace Game
 			MobaSection = section.GetMobaInfo();
 		}
 
-		// The stats that a player's clan gives (none without a player or a clan).
-		private async Task<Dictionary<Stats.Type, StatValue>> GetClanBonus(CancellationToken ct, string fedId)
-		{
-			if (string.IsNullOrEmpty(fedId))
-			{
-				return new Dictionary<Stats.Type, StatValue>();
-			}
-			var clanComponent = await World.Clan.GetUserComponentAsync<GameClanComponent>(fedId, ct);
-			return clanComponent != null && clanComponent.HasClan ? clanComponent.ClanBonus.StatsList : new Dictionary<Stats.Type, StatValue>();
-		}
-
-		// The bonuses that the spawned teams get: the player's clan, the lent hero's owner's clan,
-		// the arena opponent's clan.
-		public ClanBonus CurrentClanBonus => GetCurrentClanBonus();
-		public ClanBonus SelectedFriendClanBonus => GetSelectedFriendClanBonus();
-		public ClanBonus SelectedArenaOpponentClanBonus => _selectedArenaOpponentClanBonus;
-
 		// How many attackers the revenge list keeps, the latest.
 		private const int REVENGE_LIST_SIZE = 5;
 

@@ -126,20 +126,6 @@ namespace Game
 		public RivalAvailability NextRivalAvailable { get; } = new RivalAvailability();
 
 		/// <summary>
-		/// A change of the player's clan that the player is told of, with the texts' parameters.
-		/// </summary>
-		public class ClanMemberEventArgs : EventArgs
-		{
-			public GameNotificationComponent.Notification.NotificationName NotifyName { get; set; }
-
-			public List<string> Parameters { get; set; } = new List<string>();
-		}
-
-		public delegate void ClanMemberEvent(ClanMemberEventArgs args);
-
-		public event ClanMemberEvent ClanUpdateEvent;
-
-		/// <summary>
 		/// Raised when the profile stops being the player's (it is released).
 		/// </summary>
 		public event EventHandler Uninitialized;

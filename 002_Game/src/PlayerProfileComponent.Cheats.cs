@@ -71,59 +71,6 @@ namespace Game
 			}
 		}
 
-		// A recruit's achievements that its recruiter hears of, each with its data, kept until the
-		// server has sent it to the recruiter's inbox (a "RecruitementProgress" message).
-		[SyncReliable, TemplateIgnore(false)]
-		public List<Dictionary<string, string>> DeferredRecruitAchievements { get; set; } = new List<Dictionary<string, string>>();
-
-		bool sendingRecruitAchievements;
-
-		public void AddDeferredRecruitAchievement(string achievementId, Dictionary<string, string> extraData)
-		{
-			var data = extraData != null ? new Dictionary<string, string>(extraData) : new Dictionary<string, string>();
-			data["type"] = "RecruitementProgress";
-			data["achievmentId"] = achievementId;
-			DeferredRecruitAchievements.Add(data);
-		}
-
-		async Task UpdateDeferredRecruitAchievements()
-		{
-			if (sendingRecruitAchievements || DeferredRecruitAchievements.Count == 0 || string.IsNullOrEmpty(RecruiterCredential))
-				return;
-			var transport = World.Messaging?.GetUserComponent<MessagingSessionComponent>(FedId)?.GetTransport(MessagingTransportType.OnlinePlatform);
-			if (transport == null)
-				return;
-			sendingRecruitAchievements = true;
-			try
-			{
-				foreach (var data in DeferredRecruitAchievements.ToList())
-				{
-					if (!await transport.PostMessage(RecruiterCredential, "", oneWay: true, attachment: data, ct: CancellationToken))
-						break;
-					DeferredRecruitAchievements.Remove(data);
-				}
-			}
-			finally
-			{
-				sendingRecruitAchievements = false;
-			}
-		}
-
-		// The recruiter heard of a recruit's achievement: the achievements that count recruits'
-		// progress hear of it in turn.
-		public void RecruitAchievement(string achievementId, JObject extraData)
-		{
-			OnRecruitAchievement?.Invoke(this, achievementId, extraData);
-		}
-
-		// On a new server day the clan members the player gave a gift to start again (as the
-		// clan's gift sending checks too).
-		void CheckResetClanRewards()
-		{
-			if (LastSentGift != GetServerTime().Date)
-				ClanRewardsSent.Clear();
-		}
-
 		#region Cheats
 		// The cheat menu's changes run where the profile is kept (the server, or the client
 		// offline), for developers only; the callback gets the answer.

@@ -802,9 +802,6 @@ namespace Game
 		// A developer's switch for the Twitch goods' processing.
 		public bool DebugTwitchGoodProcessAny { get; set; }
 
-		// Other players' matchmaking cards, by credential, once read.
-		Dictionary<string, MatcherComponent.MatcherPlayerProfileItem> MatcherPlayerProfileItemCache = new Dictionary<string, MatcherComponent.MatcherPlayerProfileItem>();
-
 		#endregion
 
 		#region Gacha

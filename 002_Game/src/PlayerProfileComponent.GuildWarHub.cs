@@ -40,35 +40,6 @@ namespace Game
 			return AnswerWithTimeout(GetAllNextDailyLoginRewardRequest(ct), callback, () => new CalendarResult());
 		}
 
-		/// <summary>
-		/// Another player's profile card (its heroes, ranks, clan), as the matcher reads it.
-		/// </summary>
-		public class GetPlayerProfileResponse : UserInterfaceRequestResponse
-		{
-			public MatcherComponent.MatcherPlayerProfileItem PlayerProfile { get; set; }
-		}
-
-		public void GetPlayerProfile(string fedId, Action<GetPlayerProfileResponse> callback)
-		{
-			MoreAsync.FireAndForgetTask(GetPlayerProfileTask(World.CancellationToken, fedId, callback));
-		}
-
-		async Task GetPlayerProfileTask(CancellationToken ct, string fedId, Action<GetPlayerProfileResponse> callback)
-		{
-			GetPlayerProfileResponse response = new GetPlayerProfileResponse();
-			try
-			{
-				response.PlayerProfile = await GetPlayerProfileBasedOnConfigAsync(fedId, ct);
-				if (response.PlayerProfile == null)
-					response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
-			}
-			catch (OperationCanceledException)
-			{
-				response.SetTimeout(false);
-			}
-			callback?.Invoke(response);
-		}
-
 		#region Developers'
 		/// <summary>
 		/// Developer's: the story starts over (no scenario played, the progression cheat off).

@@ -1,16 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
 using Ixtarex.Templates;
 using Ixtarex.Util;
+using Newtonsoft.Json.Linq;
 
 namespace Game
 {
-	// The social side of the profile: the refresh of the friends, the recruits, and the friends the
-	// player gave a gift to on the day of its last friend gift.
+	// The social side of the profile: the refresh of the friends, the gifts sent to them once a
+	// day, the friend requests answered or withdrawn, the players found for the social hub and
+	// another player's card, the recruits and the achievements a recruit sends its recruiter.
 	public partial class PlayerProfileComponent
 	{
 		// Asks for the queued tracking (recruitment, spendings) to be sent.
@@ -57,72 +60,140 @@ namespace Game
 			await PostTransaction(ct, true);
 		}
 
-		// The inbox's claim: the message's rewards go to the player once, and the profile is saved.
-		public async Task<InboxMessage.ClaimResult> ClaimInboxMessageRequest(string id, CancellationToken ct)
+		/// <summary>
+		/// Searches the players for the social hub with the config, and hands their profiles (read with the config's selector) to onResult.
+		/// </summary>
+		public void GetSocialMatches(CancellationToken ct, MatcherComponent.MatcherConfig config, Action<MatcherComponent.MatcherResult> onResult)
 		{
-			var message = GetMessage(id);
-			if (message == null)
-				return InboxMessage.ClaimResult.Invalid;
-			if (message.Status == InboxMessage.ClaimResult.Claimed)
-				return InboxMessage.ClaimResult.Claimed;
-			if (!message.IsClaimable)
-				return InboxMessage.ClaimResult.Unclaimable;
-			foreach (var reward in message.Rewards)
-				reward.Give(this, msg: message);
-			message.Status = InboxMessage.ClaimResult.Claimed;
-			message.IsRead = true;
-			await PostTransaction(ct, true);
-			return InboxMessage.ClaimResult.Success;
+			MoreAsync.FireAndForgetTask(GetSocialMatchesAsync(ct, config, onResult));
 		}
 
-		public void ClaimInboxMessage(string id, Action<UserInterfaceRequestResponse> callback = null)
+		private async Task GetSocialMatchesAsync(CancellationToken ct, MatcherComponent.MatcherConfig config, Action<MatcherComponent.MatcherResult> onResult)
 		{
-			ClaimInboxMessageTask(id, callback).FireAndForgetTask();
-		}
-
-		async Task ClaimInboxMessageTask(string id, Action<UserInterfaceRequestResponse> callback)
-		{
-			var response = new ClaimInboxMessageResponse();
-			response.SubStatus = await ClaimInboxMessageRequest(id, World.CancellationToken);
-			if (response.SubStatus == InboxMessage.ClaimResult.Success)
+			List<string> ids = await GetMatchesIdListWithConfigAsync(ct, config);
+			ct.ThrowIfCancellationRequested();
+			var result = new MatcherComponent.MatcherResult();
+			if (ids.Count > 0)
 			{
-				response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
-				response.Rewards.AddRange(GetMessage(id).Rewards);
+				result.Result.Add(await Session.GetService<StorageService>().GetBatchProfiles(string.Join(",", ids), config.Selector, ct));
+				ct.ThrowIfCancellationRequested();
 			}
-			else
+			onResult(result);
+		}
+
+		// The player's friend requests from the social service: those received (PendingRequest) or
+		// those sent (SentRequest); null without a social service.
+		async Task<List<SocialRequestObject>> AdditionalRequestsGetList(SocialConnectionType type)
+		{
+			SocialService socialService = Session?.GetService<SocialService>();
+			if (socialService == null)
+				return null;
+			if (type == SocialConnectionType.SentRequest)
+				return await socialService.GetSentPendingRequests(RequestObjectType.ConnectionApproval, null, null, CancellationToken);
+			return await socialService.GetPendingRequests(RequestObjectType.ConnectionApproval, null, null, CancellationToken);
+		}
+
+		// Answers a friend request on the social service: "declinerequest" rejects one received,
+		// "cancelrequest" withdraws one sent; "success" once done, else what failed.
+		async Task<string> RequestsRequest(CancellationToken ct, string requestId, string operation)
+		{
+			SocialService socialService = Session?.GetService<SocialService>();
+			if (socialService == null)
+				return "no social service";
+			try
 			{
-				response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+				if (operation == "declinerequest")
+				{
+					if (await socialService.MakeChoiceOnPendingRequest(SocialApi.RequestOperation.Reject, requestId, ct) == null)
+						return "rejecting the request failed";
+				}
+				else if (operation == "cancelrequest")
+					await socialService.CancelSentPendingRequest(requestId, ct);
+				else
+					return "unknown operation " + operation;
+			}
+			catch (OnlineRequestFailedException e)
+			{
+				return e.Message;
+			}
+			return "success";
+		}
+
+		/// <summary>
+		/// Another player's profile card (its heroes, ranks, clan), as the matcher reads it.
+		/// </summary>
+		public class GetPlayerProfileResponse : UserInterfaceRequestResponse
+		{
+			public MatcherComponent.MatcherPlayerProfileItem PlayerProfile { get; set; }
+		}
+
+		public void GetPlayerProfile(string fedId, Action<GetPlayerProfileResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(GetPlayerProfileTask(World.CancellationToken, fedId, callback));
+		}
+
+		async Task GetPlayerProfileTask(CancellationToken ct, string fedId, Action<GetPlayerProfileResponse> callback)
+		{
+			GetPlayerProfileResponse response = new GetPlayerProfileResponse();
+			try
+			{
+				response.PlayerProfile = await GetPlayerProfileBasedOnConfigAsync(fedId, ct);
+				if (response.PlayerProfile == null)
+					response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+			}
+			catch (OperationCanceledException)
+			{
+				response.SetTimeout(false);
 			}
 			callback?.Invoke(response);
 		}
 
-		// Saves the profile online without waiting (after the inbox changed it).
-		public void _SaveOnline()
-		{
-			PostTransaction(World.CancellationToken, true).FireAndForgetTask();
-		}
+		// Other players' matchmaking cards, by credential, once read.
+		Dictionary<string, MatcherComponent.MatcherPlayerProfileItem> MatcherPlayerProfileItemCache = new Dictionary<string, MatcherComponent.MatcherPlayerProfileItem>();
 
-		// The chats join their room or channel through the player's session.
-		public Task<ChatRoom> SubscribeToChatRoom(CancellationToken ct, string chatRoomName, string roomLanguage, string reconnectKey)
-		{
-			return Session.GetService<ChatService>().SubscribeToRoom(chatRoomName, roomLanguage, reconnectKey, ct);
-		}
-
-		public Task<ChatRoom> SubscribeToChatChannel(CancellationToken ct, string chatRoomName, string roomLanguage, string reconnectKey)
-		{
-			return Session.GetService<ChatService>().SubscribeToChannel(chatRoomName, roomLanguage, reconnectKey, ct);
-		}
-
-		// The players the player keeps a private chat with, by fed id.
+		// A recruit's achievements that its recruiter hears of, each with its data, kept until the
+		// server has sent it to the recruiter's inbox (a "RecruitementProgress" message).
 		[SyncReliable, TemplateIgnore(false)]
-		public List<string> PrivateChats { get; set; } = new List<string>();
+		public List<Dictionary<string, string>> DeferredRecruitAchievements { get; set; } = new List<Dictionary<string, string>>();
 
-		public void UpdatePrivateChatsList(string fedId, bool add)
+		bool sendingRecruitAchievements;
+
+		public void AddDeferredRecruitAchievement(string achievementId, Dictionary<string, string> extraData)
 		{
-			if (!add)
-				PrivateChats.Remove(fedId);
-			else if (!PrivateChats.Contains(fedId))
-				PrivateChats.Add(fedId);
+			var data = extraData != null ? new Dictionary<string, string>(extraData) : new Dictionary<string, string>();
+			data["type"] = "RecruitementProgress";
+			data["achievmentId"] = achievementId;
+			DeferredRecruitAchievements.Add(data);
+		}
+
+		async Task UpdateDeferredRecruitAchievements()
+		{
+			if (sendingRecruitAchievements || DeferredRecruitAchievements.Count == 0 || string.IsNullOrEmpty(RecruiterCredential))
+				return;
+			var transport = World.Messaging?.GetUserComponent<MessagingSessionComponent>(FedId)?.GetTransport(MessagingTransportType.OnlinePlatform);
+			if (transport == null)
+				return;
+			sendingRecruitAchievements = true;
+			try
+			{
+				foreach (var data in DeferredRecruitAchievements.ToList())
+				{
+					if (!await transport.PostMessage(RecruiterCredential, "", oneWay: true, attachment: data, ct: CancellationToken))
+						break;
+					DeferredRecruitAchievements.Remove(data);
+				}
+			}
+			finally
+			{
+				sendingRecruitAchievements = false;
+			}
+		}
+
+		// The recruiter heard of a recruit's achievement: the achievements that count recruits'
+		// progress hear of it in turn.
+		public void RecruitAchievement(string achievementId, JObject extraData)
+		{
+			OnRecruitAchievement?.Invoke(this, achievementId, extraData);
 		}
 	}
 }

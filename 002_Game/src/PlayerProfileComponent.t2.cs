@@ -19,29 +19,5 @@ namespace Game
 			int index = GetCurrentEventIndex(EventType.Arena);
 			return index < 0 ? schedule.First : schedule.First + TimeSpan.FromTicks(schedule.Length.Ticks * (index + 1));
 		}
-
-		[SyncReliable, TemplateIgnore(false)]
-		public bool AlreadyReceveidGuildCreateJoinReward { get; set; }
-
-		/// <summary>
-		/// Records that the player had the reward of its first clan (joined or created).
-		/// </summary>
-		public async Task JoinCreateGuildRewardRequest()
-		{
-			if (AlreadyReceveidGuildCreateJoinReward)
-				return;
-			AlreadyReceveidGuildCreateJoinReward = true;
-			await PostTransaction(CancellationToken, true);
-		}
-
-		/// <summary>
-		/// Raised when the player's contribution moved to its clan.
-		/// </summary>
-		public event EventHandler ClanContributionChanged;
-
-		public void ShowClanContributionChangeMessage()
-		{
-			ClanContributionChanged?.Invoke(this, EventArgs.Empty);
-		}
 	}
 }

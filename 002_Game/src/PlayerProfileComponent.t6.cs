@@ -17,18 +17,6 @@ namespace Game
 	// the new and returning users' login calendars and their cheats.
 	public partial class PlayerProfileComponent
 	{
-		// The player's friend requests from the social service: those received (PendingRequest) or
-		// those sent (SentRequest); null without a social service.
-		async Task<List<SocialRequestObject>> AdditionalRequestsGetList(SocialConnectionType type)
-		{
-			SocialService socialService = Session?.GetService<SocialService>();
-			if (socialService == null)
-				return null;
-			if (type == SocialConnectionType.SentRequest)
-				return await socialService.GetSentPendingRequests(RequestObjectType.ConnectionApproval, null, null, CancellationToken);
-			return await socialService.GetPendingRequests(RequestObjectType.ConnectionApproval, null, null, CancellationToken);
-		}
-
 		// Posts the profile's pending changes; "success" once they are posted, else what failed.
 		async Task<string> TransactionRequest(CancellationToken ct)
 		{
@@ -41,32 +29,6 @@ namespace Game
 			{
 				return e.Message;
 			}
-		}
-
-		// Answers a friend request on the social service: "declinerequest" rejects one received,
-		// "cancelrequest" withdraws one sent; "success" once done, else what failed.
-		async Task<string> RequestsRequest(CancellationToken ct, string requestId, string operation)
-		{
-			SocialService socialService = Session?.GetService<SocialService>();
-			if (socialService == null)
-				return "no social service";
-			try
-			{
-				if (operation == "declinerequest")
-				{
-					if (await socialService.MakeChoiceOnPendingRequest(SocialApi.RequestOperation.Reject, requestId, ct) == null)
-						return "rejecting the request failed";
-				}
-				else if (operation == "cancelrequest")
-					await socialService.CancelSentPendingRequest(requestId, ct);
-				else
-					return "unknown operation " + operation;
-			}
-			catch (OnlineRequestFailedException e)
-			{
-				return e.Message;
-			}
-			return "success";
 		}
 
 		// A message for the logs kept with the server's (it is not shown to the player).
