@@ -10,31 +10,6 @@ namespace Game
 {
 	public partial class PlayerProfileComponent
 	{
-		/// <summary>
-		/// Reads the heroes' votes again from the server; the answer goes to callback.
-		/// </summary>
-		public void RefreshHeroesVote(Action<RefreshHeroesVoteResult> callback)
-		{
-			MoreAsync.FireAndForgetTask(RefreshHeroesVoteAndTell(callback));
-		}
-
-		private async Task RefreshHeroesVoteAndTell(Action<RefreshHeroesVoteResult> callback)
-		{
-			RefreshHeroesVoteResult result = await RefreshHeroesVoteRequest(World.CancellationToken);
-			callback?.Invoke(result);
-		}
-
-		/// <summary>
-		/// The hero a friend lends, as last read from the friend's profile (null: none read or none lent).
-		/// </summary>
-		public HeroDef GetChampionLending(string friendFedId)
-		{
-			HeroDef hero = null;
-			if (friendFedId != null)
-				championLendings.TryGetValue(friendFedId, out hero);
-			return hero;
-		}
-
 		public class ChangePlayerNameResponse : TransactionResponse<ChangePlayerNameResponse.ResultStatus>
 		{
 			public enum ResultStatus
@@ -163,29 +138,6 @@ namespace Game
 			response.SetUserDetailsResult = SetUserDetailsResultType.Success;
 			await PostTransaction(ct);
 			return response;
-		}
-
-		// What an id of the cheats and rewards names: a currency of the design tables (or one the
-		// player holds), an energy, or a champion's shards (kept as a currency of the champion's id).
-		public bool IsCurrency(string id)
-		{
-			return id != null && (metaComponent?.GetCurrency(id) != null || Currencies.ContainsKey(id));
-		}
-
-		public bool IsEnergy(string id)
-		{
-			return id != null && GetEnergy(id) != null;
-		}
-
-		public bool IsShard(string id)
-		{
-			return id != null && gameDatabase?.GetHeroData(id) != null;
-		}
-
-		public int GetShardAmount(string heroId)
-		{
-			int amount;
-			return heroId != null && Currencies.TryGetValue(heroId, out amount) ? amount : 0;
 		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using Ixtarex.Util;
 using Newtonsoft.Json.Linq;
 
 namespace Game
@@ -60,6 +62,36 @@ namespace Game
 		public void CompletedAchievement(AchievementData achievement, AchievementType type)
 		{
 			OnCompletedAchievement?.Invoke(this, new AchievementArgs { Achi = achievement, Type = type });
+		}
+
+		// Tells the shop's listeners (the achievements) that an item was bought in a tab of the shop.
+		public void DispatchBuyItemFromShop(string tabName)
+		{
+			OnBuyItemFromShop?.Invoke(this, tabName);
+		}
+
+		/// <summary>
+		/// Claims an achievement's rewards (a goal, a challenge, ...) and hands the answer to the
+		/// callback; a cancelled claim answers timed out.
+		/// </summary>
+		public void ClaimAchievement(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback = null)
+		{
+			ClaimAchievementTask(type, id, callback).FireAndForgetTask();
+		}
+
+		async Task ClaimAchievementTask(AchievementType type, string id, Action<UserInterfaceRequestResponse> callback)
+		{
+			UserInterfaceRequestResponse response;
+			try
+			{
+				response = await ClaimRequest(World.CancellationToken, type, id);
+			}
+			catch (OperationCanceledException)
+			{
+				response = new UserInterfaceRequestResponse();
+				response.SetTimeout();
+			}
+			callback?.Invoke(response);
 		}
 	}
 }

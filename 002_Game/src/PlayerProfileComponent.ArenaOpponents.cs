@@ -15,40 +15,6 @@ namespace Game
 	// for a fight, and the revenge list of those who attacked the player's defense.
 	public partial class PlayerProfileComponent
 	{
-		// Clearing this Normal mission of this scenario (or any later scenario) unlocks the MOBA mode.
-		private const int MobaUnlockScenario = 3;
-		private const int MobaUnlockMission = 14;
-
-		// The MOBA players' group is the one named after the current MOBA event.
-		private string GetMobaGroupName()
-		{
-			return GetCurrentEventId(EventType.Moba);
-		}
-
-		private Task InitMobaGroupTask(CancellationToken ct)
-		{
-			return TryJoinMobaGroupServer(ct);
-		}
-
-		// Reads the stored MOBA score before it is checked, unless it is already set.
-		private async Task InitMobaScore(CancellationToken ct, bool force)
-		{
-			if (force || !IsMobaScoreSet)
-			{
-				await ReloadMobaSection(ct);
-			}
-		}
-
-		// Loads the "mobaProfile" section from the storage again and keeps what it holds.
-		private async Task ReloadMobaSection(CancellationToken ct)
-		{
-			var profile = Session.GetService<StorageService>().GetProfile();
-			await ProfileSection.LoadSections(new List<ProfileSection> { profile.GetProfileSection<MobaSection>("mobaProfile") }, ct);
-			ct.ThrowIfCancellationRequested();
-			var section = await profile.GetProfileSection<MobaSection>("mobaProfile", ct);
-			MobaSection = section.GetMobaInfo();
-		}
-
 		// How many attackers the revenge list keeps, the latest.
 		private const int REVENGE_LIST_SIZE = 5;
 
@@ -133,96 +99,6 @@ namespace Game
 			}
 			ArenaOpponentList = opponents.OrderBy(x => x.BattleRating).ThenBy(x => x.Score).ToList();
 			return RefreshArenaOpponentListResult.Result.Success;
-		}
-
-		// The friends whose lent hero the player took into a fight, with the day it was taken: a
-		// friend's hero is lent once a day.
-		[SyncReliable, TemplateIgnore(false)]
-		public Dictionary<string, DateTime> ChampionLendingUsed { get; set; } = new Dictionary<string, DateTime>();
-
-		// The heroes that friends lend, as read from their profiles (null: nothing lent).
-		private readonly Dictionary<string, HeroDef> championLendings = new Dictionary<string, HeroDef>();
-
-		public bool IsChampionUsed(string friendFedId)
-		{
-			return ChampionLendingUsed.TryGetValue(friendFedId, out DateTime used) && used.Date == GetServerTime().Date;
-		}
-
-		// A friend's hero joins the campaign's and the dungeons' fights only.
-		public bool CanHaveChampionLending(LevelType levelType)
-		{
-			return levelType == LevelType.Mission || levelType == LevelType.Dungeon;
-		}
-
-		public bool IsChampionLendingLoaded(string friendFedId)
-		{
-			return championLendings.TryGetValue(friendFedId, out HeroDef hero) && hero != null;
-		}
-
-		// Reads the hero that the friend lends from the friend's profile.
-		public async Task GetChampionLendingTask(CancellationToken ct, string friendFedId)
-		{
-			HeroHolder holder = null;
-			try
-			{
-				holder = await InspectResponse(friendFedId);
-			}
-			catch (Exception)
-			{
-			}
-			ct.ThrowIfCancellationRequested();
-			championLendings[friendFedId] = holder?.Hero;
-		}
-
-		// The friend's hero goes into the mission and counts as used today.
-		private void SelectLendedChampion(string friendFedId)
-		{
-			championLendings.TryGetValue(friendFedId, out HeroDef hero);
-			SelectedHeroLending = hero;
-			ChampionLendingUsed[friendFedId] = GetServerTime();
-		}
-
-		// The reward choices that the server holds for the player.
-		[Remote]
-		public async Task<SynchronizationFriendlyList<PendingRewardChoice>> GetPendingRewardChoicesRequest(CancellationToken ct)
-		{
-			RemoteRequestContext context = this.RemoteRequest();
-			if (context.ShouldInvoke)
-			{
-				return (SynchronizationFriendlyList<PendingRewardChoice>)await context.InvokeAsync(ct);
-			}
-			return PendingRewardChoices;
-		}
-
-		// A fusion takes the recipe's heroes, in its order, each of its star and level or more,
-		// none locked, shown or defending the arena, and its price; the heroes it takes are listed.
-		private FusionResultStatus ValidateFusion(FusionCombinationData fusion, List<int> materialUniqueIds, List<HeroDef> fusionHeroMaterials)
-		{
-			if (fusion == null || materialUniqueIds == null)
-				return FusionResultStatus.InternalError;
-			if (materialUniqueIds.Count != fusion.Materials.Count)
-				return FusionResultStatus.WrongNumberOfMaterials;
-			if (materialUniqueIds.Distinct().Count() != materialUniqueIds.Count)
-				return FusionResultStatus.WrongMaterials;
-			for (int i = 0; i < materialUniqueIds.Count; i++)
-			{
-				HeroDef hero = GetHero(materialUniqueIds[i]);
-				var material = fusion.Materials[i];
-				if (hero == null)
-					return FusionResultStatus.InvalidHero;
-				if (hero.IsLocked)
-					return FusionResultStatus.LockedHero;
-				if (IsHeroRep(hero))
-					return FusionResultStatus.RepHero;
-				if (IsInArenaDefense(hero))
-					return FusionResultStatus.ArenaDefenseHero;
-				if (hero.HeroID != material.HeroId || hero.Star < material.ZeroBasedStar || hero.Level < material.ZeroBasedLevel)
-					return FusionResultStatus.WrongMaterials;
-			}
-			if (!HasEnoughCurrency(fusion.CurrencyIdCRM(this), fusion.CostAmountCRM(this)))
-				return FusionResultStatus.NotEnoughCurrency;
-			fusionHeroMaterials.AddRange(materialUniqueIds.Select(GetHero));
-			return FusionResultStatus.Success;
 		}
 
 		// The selected arena opponent's name and team, as the arena level spawns them.

@@ -7,9 +7,10 @@ using Ixtarex.OnlinePlatform;
 namespace Game
 {
 	/// <summary>
-	/// A bingo event's rewards as the journal shows them: each task's, each full row's, each full
-	/// column's and the full grid's, whether they are earned (the tasks' achievements completed)
-	/// and claimed; a claim gives an earned reward once.
+	/// The bingo events: the player's state in each (its grid of tasks, those it has seen, what it
+	/// claimed), and the rewards as the journal shows them: each task's, each full row's, each
+	/// full column's and the full grid's, whether they are earned (the tasks' achievements
+	/// completed) and claimed; a claim gives an earned reward once.
 	/// </summary>
 	public partial class PlayerProfileComponent
 	{
@@ -20,13 +21,82 @@ namespace Game
 			public bool Claimed { get; set; }
 		}
 
-		// What the player claimed of the event, saved with its state.
-		public partial class BingoEventDataState
+		// The version of the bingo events' saved states that this build writes.
+		public static int BingoEventDataStateVersion;
+
+		// A player's state in one bingo event, saved with the profile: its grid of tasks, which
+		// the player has seen.
+		public class BingoEventDataState
 		{
+			public class Task
+			{
+				public string TaskId { get; set; }
+				public bool Displayed { get; set; }
+			}
+
+			public string Id { get; set; }
+			public int Version { get; set; }
+			public bool Expired { get; set; }
+			public DateTime StartDate { get; set; }
+			public DateTime EndDate { get; set; }
+			public List<List<Task>> Tasks { get; set; } = new List<List<Task>>();
+
+			public int RowCount => Tasks.Count;
+
+			public int ColumnCount => Tasks.Count > 0 ? Tasks.Max(x => x.Count) : 0;
+
+			public bool HasUndisplayed()
+			{
+				return Tasks.Any(row => row.Any(x => !x.Displayed));
+			}
+
+			public void SetDisplayed()
+			{
+				foreach (var task in Tasks.SelectMany(x => x))
+				{
+					task.Displayed = true;
+				}
+			}
+
+			// What the player claimed of the event, saved with its state.
 			public List<string> ClaimedTasks { get; set; } = new List<string>();
 			public List<int> ClaimedRows { get; set; } = new List<int>();
 			public List<int> ClaimedColumns { get; set; } = new List<int>();
 			public bool GridClaimed { get; set; }
+		}
+
+		public List<BingoEventDataState> BingoEventStates { get; set; }
+
+		public BingoEventDataState GetBingoEventDataState(string eventId)
+		{
+			return BingoEventStates?.FirstOrDefault(x => x.Id == eventId);
+		}
+
+		public void AddBingoEventDataState(string eventId, BingoEventData data, DateTime startDate, DateTime endDate)
+		{
+			if (BingoEventStates == null)
+			{
+				BingoEventStates = new List<BingoEventDataState>();
+			}
+			BingoEventStates.Add(new BingoEventDataState
+			{
+				Id = eventId,
+				Version = BingoEventDataStateVersion,
+				StartDate = startDate,
+				EndDate = endDate,
+				Tasks = data.Tasks.Select(row => row.Select(x => new BingoEventDataState.Task { TaskId = x.TaskId }).ToList()).ToList(),
+			});
+		}
+
+		// The running bingo event that has the achievement among its tasks, or null.
+		public string CheckBingoEventDataState(string achievementId)
+		{
+			return BingoEventStates?.FirstOrDefault(x => !x.Expired && x.Tasks.Any(row => row.Any(t => t.TaskId == achievementId)))?.Id;
+		}
+
+		public IEnumerable<string> GetAllBingoEventIds()
+		{
+			return BingoEventStates?.Where(x => !x.Expired).Select(x => x.Id) ?? Enumerable.Empty<string>();
 		}
 
 		BingoEventData GetBingoEventData(string eventId)

@@ -103,28 +103,6 @@ namespace Game
 			CaptchaData = new CaptchaData();
 		}
 
-		public delegate void RivalEvent(RivalEventArgs args);
-
-		/// <summary>
-		/// Raised when the player gets a new rival to beat.
-		/// </summary>
-		public event RivalEvent NewRivalReceived;
-
-		/// <summary>
-		/// When the next rival can be played: it tells when that time has come.
-		/// </summary>
-		public class RivalAvailability
-		{
-			public event RivalEvent RivalAvailable;
-
-			public void Notify(int missionDataIdx)
-			{
-				RivalAvailable?.Invoke(new RivalAvailableEventArgs { MissionDataIdx = missionDataIdx });
-			}
-		}
-
-		public RivalAvailability NextRivalAvailable { get; } = new RivalAvailability();
-
 		/// <summary>
 		/// Raised when the profile stops being the player's (it is released).
 		/// </summary>
@@ -150,24 +128,6 @@ namespace Game
 			}
 
 			await Task.Delay(delayMs, ct);
-		}
-
-		/// <summary>
-		/// The champion rotation (the MOBA champions lent for a while) in progress, if any.
-		/// </summary>
-		public TimeLimitedMobaChampionRotationEvent GetActiveMobaChampionRotationEvent()
-		{
-			return GameTimeLimitedEvents.Select(x => x.Event).OfType<TimeLimitedMobaChampionRotationEvent>().FirstOrDefault(x => x.IsInProgress(World));
-		}
-
-		public bool HasAnyChampionInRotation()
-		{
-			return GetActiveMobaChampionRotationEvent()?.ChampionsInRotation.Any() == true;
-		}
-
-		public IEnumerable<string> GetChampionsInRotation()
-		{
-			return GetActiveMobaChampionRotationEvent()?.ChampionsInRotation.Select(x => x.ChampionId) ?? Enumerable.Empty<string>();
 		}
 	}
 }

@@ -18,12 +18,6 @@ namespace Game
 	// recruiter, the cheat menu's profile changes.
 	public partial class PlayerProfileComponent
 	{
-		// A hero's lock, lending or avatar flags were set (the tracking hears of it).
-		public event EventHandler<CharacterOptionsEventArgs> CharacterOptionsEvent;
-
-		// A co-op match's replay team was set for the player.
-		public event EventHandler<MultiplayerSetReplayInfoEventArgs> MultiplayerSetReplayTeamInfoEvent;
-
 		// Set for the profile's own user when its client asks for a resync during a match; the
 		// next synchronization for that connection sends the profile and clears it.
 		bool ForceSynchronizationForProfileUser;
@@ -31,14 +25,6 @@ namespace Game
 		// When each time-limited event (by id) next needs its server-side update.
 		[TemplateIgnore(true)]
 		public Dictionary<string, DateTime> GameTimeLimitedEventsToUpdate { get; } = new Dictionary<string, DateTime>();
-
-		// Gear that comes from another profile (a lent hero's) is tied to this world and gets its
-		// main stat from its level and stars, as the profile's own gear does.
-		void InitGear(GearInstance gear)
-		{
-			gear.aWorld = World;
-			SetGearMainStat(gear);
-		}
 
 		// Posts a spending event's score of the current period (what was spent since the last
 		// reset) on its leaderboard; resetIndex names the period's board.

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Game.Tracking;
 using Ixtarex.Engine;
 using Ixtarex.Templates;
-using Game.Tracking;
 
 namespace Game
 {
@@ -235,5 +237,51 @@ namespace Game
 			list.Add(GetReward(new KeyValuePair<string, int>(id, amount)));
 		}
 		#endregion
+
+		// What an id of the cheats and rewards names: a currency of the design tables (or one the
+		// player holds), an energy, or a champion's shards (kept as a currency of the champion's id).
+		public bool IsCurrency(string id)
+		{
+			return id != null && (metaComponent?.GetCurrency(id) != null || Currencies.ContainsKey(id));
+		}
+
+		public bool IsEnergy(string id)
+		{
+			return id != null && GetEnergy(id) != null;
+		}
+
+		public bool IsShard(string id)
+		{
+			return id != null && gameDatabase?.GetHeroData(id) != null;
+		}
+
+		public int GetShardAmount(string heroId)
+		{
+			int amount;
+			return heroId != null && Currencies.TryGetValue(heroId, out amount) ? amount : 0;
+		}
+
+		/// <summary>
+		/// The champions' shards the player holds, by hero id (a hero's shards are kept among the
+		/// currencies under its id); heroes with none are left out.
+		/// </summary>
+		public Dictionary<string, int> GetOwnedShards()
+		{
+			return (Currencies ?? new Dictionary<string, int>())
+				.Where(x => x.Value > 0 && IsShard(x.Key))
+				.ToDictionary(x => x.Key, x => x.Value);
+		}
+
+		// The reward choices that the server holds for the player.
+		[Remote]
+		public async Task<SynchronizationFriendlyList<PendingRewardChoice>> GetPendingRewardChoicesRequest(CancellationToken ct)
+		{
+			RemoteRequestContext context = this.RemoteRequest();
+			if (context.ShouldInvoke)
+			{
+				return (SynchronizationFriendlyList<PendingRewardChoice>)await context.InvokeAsync(ct);
+			}
+			return PendingRewardChoices;
+		}
 	}
 }

@@ -270,107 +270,6 @@ namespace Game
 
 		#endregion
 
-		#region Gear sub stats reroll
-
-		public class ClientTrackingReRollStatcAcceptedArgs : EventArgs
-		{
-			public string FedID { get; set; }
-			public bool Accepted { get; set; }
-		}
-
-		public event EventHandler<ClientTrackingReRollStatcAcceptedArgs> ClientTrackingReRollStatcAccepted;
-
-		// The sub stats rolled for a gear, kept until the player keeps or discards them.
-		[SyncReliable]
-		public GearSubStats RerollGearSubStats { get; set; }
-
-		// A reroll needs no roll pending, an owned gear of the minimum level and the chosen cost.
-		GearSubStatsRerollStatus ValidateRerollGearSubStats(List<ChaosOrbCost> costs, int minGearLevel, int gearUID, int costIndex, out GearInstance gear)
-		{
-			gear = null;
-			if (RerollGearSubStats != null)
-				return GearSubStatsRerollStatus.PreviousRerollNotSelected;
-			gear = GetGear(gearUID);
-			if (gear == null)
-				return GearSubStatsRerollStatus.InvalidGearUID;
-			if (gear.Level < minGearLevel)
-				return GearSubStatsRerollStatus.GearLevelTooLow;
-			if (costs == null || costIndex < 0 || costIndex >= costs.Count)
-				return GearSubStatsRerollStatus.InternalError;
-			var cost = costs[costIndex];
-			if (!HasEnoughCurrency(cost.PrimaryCurrencyId, cost.PrimaryCurrencyQty)
-				|| (!string.IsNullOrEmpty(cost.SecondaryCurrencyId) && !HasEnoughCurrency(cost.SecondaryCurrencyId, cost.SecondaryCurrencyQty)))
-				return GearSubStatsRerollStatus.NotEnoughCurrency;
-			return GearSubStatsRerollStatus.Success;
-		}
-
-		// Only the gear whose roll is pending can take or drop it.
-		RerolledGearSubStatsSelectionStatus ValidateSelectRerolledGearSubStats(int gearUID, out GearInstance gear)
-		{
-			gear = GetGear(gearUID);
-			if (gear == null)
-				return RerolledGearSubStatsSelectionStatus.InvalidGearUID;
-			if (RerollGearSubStats == null || RerollGearSubStats.Instance != gear.Instance)
-				return RerolledGearSubStatsSelectionStatus.RerollNotDone;
-			return RerolledGearSubStatsSelectionStatus.Success;
-		}
-
-		#endregion
-
-		#region Gear power up
-
-		// A developer's power ups never fail while this is set.
-		public bool DebugBoostedPowerUpRate { get; set; }
-
-		// The owned gear of each id, or null when one of them is not owned.
-		List<GearInstance> GearIdsToInstances(List<int> gearUIDs)
-		{
-			var gears = gearUIDs.Select(GetGear).ToList();
-			return gears.Contains(null) ? null : gears;
-		}
-
-		// What the materials give: the experience each holds plus that of a first level gear of
-		// its star.
-		int GetGearXp(GearInstance gear, List<GearInstance> materials)
-		{
-			return materials.Sum(material => material.Xp + metaComponent.GetGearXPForLevel(material.Star, 1));
-		}
-
-		// Each material costs the soft currency of one power up of the gear at its level.
-		int ComputeUpgradeCost(GearInstance gear, List<GearInstance> materials)
-		{
-			return materials.Count * metaComponent.GetGearPowerUpCostValueOld(gear.Star, gear.Level);
-		}
-
-		// Adds the experience and levels the gear up to the level it reaches, at most its maximum;
-		// gives the number of level ups.
-		int PowerUpGearWithXp(GearInstance gear, int xp)
-		{
-			gear.Xp += xp;
-			int level = Math.Min(GearInstance.MAX_LEVEL, metaComponent.GetGearLevelForXP(gear.Star, gear.Xp));
-			int levelUps = 0;
-			while (gear.Level < level)
-			{
-				LevelUpGear(gear);
-				levelUps++;
-			}
-			return levelUps;
-		}
-
-		// A material leaves the inventory and the hero that wore it.
-		void RemoveGear(GearInstance gear)
-		{
-			if (gear.Equipped)
-			{
-				var hero = GetHero(gear.HeroUniqueID);
-				if (hero != null && gear.SlotIndex < hero.GearUIDs.Count && hero.GearUIDs[gear.SlotIndex] == gear.Instance)
-					hero.GearUIDs[gear.SlotIndex] = -1;
-			}
-			Gear.Remove(gear);
-		}
-
-		#endregion
-
 		#region Saving and loading
 
 		GameProfileSection gameProfileSection;
@@ -592,47 +491,6 @@ namespace Game
 		void CheckNewServerDay(object state)
 		{
 			MoreAsync.FireAndForgetTask(ResetUrcDate());
-		}
-
-		#endregion
-
-		#region Missions' rewards
-
-		public Tracking.IncomeSource GetTrackingIncomeSourceFromLevelType(LevelType levelType)
-		{
-			switch (levelType)
-			{
-				case LevelType.Mission: return Tracking.IncomeSource.ADVENTURE;
-				case LevelType.Dungeon: return Tracking.IncomeSource.BOSS_RAIDS;
-				case LevelType.Tower: return Tracking.IncomeSource.ULTIMATE_BLITZ;
-				case LevelType.Rivals: return Tracking.IncomeSource.CHALLENGERS;
-				case LevelType.Arena: return Tracking.IncomeSource.ASYNC_ATTACK;
-				case LevelType.ChampionEvent: return Tracking.IncomeSource.CHAMPION_EVENT;
-				case LevelType.Moba: return Tracking.IncomeSource.MOBA;
-				case LevelType.Coop: return Tracking.IncomeSource.COOP;
-				case LevelType.GuildWar: return Tracking.IncomeSource.GUILD_WAR;
-				default: return Tracking.IncomeSource.DEFAULT_VAUE_INCOME_SOURCE;
-			}
-		}
-
-		// The running event currencies that a mission of this difficulty can drop, each by its
-		// rate, between its least and most.
-		void AddEventCurrencyRewards(List<LevelRewardData> rewards, LevelType levelType, string scenario, string mission, Difficulty difficulty)
-		{
-			foreach (var currencyEvent in GetInProgressEvents<TimeLimitedEventCurrencyEvent>())
-			{
-				foreach (var currency in currencyEvent.EventCurrencies)
-				{
-					foreach (var condition in currency.Conditions.Where(x => x.DifficultyOrBoss == difficulty.ToString()))
-					{
-						if (GachaRandom.NonDeterministic.NextFloat < condition.Rate)
-						{
-							int amount = GachaRandom.NonDeterministic.Next(condition.MinAmount, condition.MaxAmount + 1);
-							rewards.Add(new CurrencyReward(currency.Id, amount, GetTrackingIncomeSourceFromLevelType(levelType)));
-						}
-					}
-				}
-			}
 		}
 
 		#endregion
@@ -940,11 +798,6 @@ namespace Game
 
 		#region The UI's forms of the requests
 
-		public Task<GearSubStatsRerollResponse> RerollGearSubStatsTask(CancellationToken ct, int gearUID, int costIndex)
-		{
-			return RerollGearSubStatsRequest(gearUID, costIndex);
-		}
-
 		// Redeems a coupon code and hands the answer to the callback.
 		public void UseRedeemCoupon(string coupon, Action<IrisRedeemRequestResponse> callback)
 		{
@@ -956,16 +809,6 @@ namespace Game
 			var response = await RedeemCoupon(ct, coupon);
 			IrisRedeemTracking?.Invoke(coupon, response);
 			callback?.Invoke(response);
-		}
-
-		#endregion
-
-		#region Heroes (for the requests)
-
-		// The unique ids of the player's heroes, in the heroes' order.
-		public List<int> GetHeroesList()
-		{
-			return Heroes.Select(x => x.GetUniqueID()).ToList();
 		}
 
 		#endregion

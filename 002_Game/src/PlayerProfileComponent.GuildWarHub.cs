@@ -30,11 +30,6 @@ namespace Game
 			callback?.Invoke(response);
 		}
 
-		public void PostHeroVote(string heroId, HeroVote vote, Action<VoteResult> callback)
-		{
-			MoreAsync.FireAndForgetTask(AnswerWithTimeout(HeroVoteRequest(World.CancellationToken, heroId, vote), callback, () => new VoteResult()));
-		}
-
 		public Task GetAllNextDailyLoginRewardTask(CancellationToken ct, Action<CalendarResult> callback)
 		{
 			return AnswerWithTimeout(GetAllNextDailyLoginRewardRequest(ct), callback, () => new CalendarResult());

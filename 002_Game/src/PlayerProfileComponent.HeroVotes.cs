@@ -265,5 +265,24 @@ namespace Game
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Reads the heroes' votes again from the server; the answer goes to callback.
+		/// </summary>
+		public void RefreshHeroesVote(Action<RefreshHeroesVoteResult> callback)
+		{
+			MoreAsync.FireAndForgetTask(RefreshHeroesVoteAndTell(callback));
+		}
+
+		private async Task RefreshHeroesVoteAndTell(Action<RefreshHeroesVoteResult> callback)
+		{
+			RefreshHeroesVoteResult result = await RefreshHeroesVoteRequest(World.CancellationToken);
+			callback?.Invoke(result);
+		}
+
+		public void PostHeroVote(string heroId, HeroVote vote, Action<VoteResult> callback)
+		{
+			MoreAsync.FireAndForgetTask(AnswerWithTimeout(HeroVoteRequest(World.CancellationToken, heroId, vote), callback, () => new VoteResult()));
+		}
 	}
 }

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.Util;
 
@@ -15,6 +17,17 @@ namespace Game
 			World world = GameApplication.Instance.World;
 			foreach (PlayerProfileComponent profile in world.Root.AllComponents.OfType<PlayerProfileComponent>().ToList())
 				MoreAsync.FireAndForgetTask(profile.ResetProfile(world.CancellationToken));
+		}
+
+		// A developer's fresh start (the debug setting): the saved properties take a new profile's
+		// values and the stored section is overwritten with them.
+		public async Task ResetProfile(CancellationToken ct)
+		{
+			GameProfileSection.Populate(GameProfileSection.ToJson(new PlayerProfileComponent()), this);
+			if (GameProfileSection == null)
+				return;
+			GameProfileSection.FromGameObject(GameObject);
+			await GameProfileSection.Save(false, ct);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using Ixtarex.Engine;
 using Ixtarex.Util;
 
@@ -11,6 +10,27 @@ namespace Game
 	public partial class PlayerProfileComponent
 	{
 		#region Rivals
+		public delegate void RivalEvent(RivalEventArgs args);
+
+		/// <summary>
+		/// Raised when the player gets a new rival to beat.
+		/// </summary>
+		public event RivalEvent NewRivalReceived;
+
+		/// <summary>
+		/// When the next rival can be played: it tells when that time has come.
+		/// </summary>
+		public class RivalAvailability
+		{
+			public event RivalEvent RivalAvailable;
+
+			public void Notify(int missionDataIdx)
+			{
+				RivalAvailable?.Invoke(new RivalAvailableEventArgs { MissionDataIdx = missionDataIdx });
+			}
+		}
+
+		public RivalAvailability NextRivalAvailable { get; } = new RivalAvailability();
 		// The rivals are the levels of the Rivals mode (MissionDataIdx is a level's place in the
 		// mode's list); a rival is open once its scenario is, at the player level its level names.
 		Timer nextRivalTimer;
@@ -141,52 +161,6 @@ namespace Game
 		}
 		#endregion
 
-		#region Champions
-		// What happened to the player's champions, oldest first: "+" received, "-" removed,
-		// "*" promoted.
-		public class ChampionStoryEntry
-		{
-			public string HeroID { get; set; }
-			public int Instance { get; set; }
-			public int Star { get; set; }
-			public string Tag { get; set; }
-			public DateTime Date { get; set; }
-		}
-
-		public List<ChampionStoryEntry> ChampionStory { get; set; } = new List<ChampionStoryEntry>();
-
-		public void AddChampionStory(HeroDef hero, string tag)
-		{
-			if (hero != null)
-				ChampionStory.Add(new ChampionStoryEntry { HeroID = hero.HeroID, Instance = hero.Instance, Star = hero.Star, Tag = tag, Date = GetServerTime() });
-		}
-
-		/// <summary>
-		/// Raises by one the level of one of the hero's skills that can still go up, picked at
-		/// random; null when none can.
-		/// </summary>
-		SkillComponent.SkillHudPositionId? HeroRandomSkillup(HeroDef hero)
-		{
-			HeroData heroData = gameDatabase.GetHeroData(hero.HeroID);
-			var candidates = new List<Tuple<SkillComponent.SkillHudPositionId, SkillInstance>>();
-			foreach (var skillup in hero.Skillups)
-			{
-				SkillComponent.SkillHudPositionId position;
-				Dictionary<string, SkillData> variants = null;
-				if (!Enum.TryParse(skillup.Key, out position) || heroData == null || !heroData.Skills.TryGetValue(position, out variants))
-					continue;
-				SkillData skill = variants.GetValueOrDefault("") ?? variants.Values.FirstOrDefault(x => x != null);
-				if (skill != null && skillup.Value.Level < gameDatabase.GetMaxSkillUpLevel(skill.SkillID))
-					candidates.Add(Tuple.Create(position, skillup.Value));
-			}
-			if (candidates.Count == 0)
-				return null;
-			var picked = candidates[GachaRandom.NonDeterministic.Next(0, candidates.Count)];
-			picked.Item2.Level++;
-			return picked.Item1;
-		}
-		#endregion
-
 		#region Requests
 		// Whether the requests that reach this profile may still be handled: off once it is
 		// destroyed.
@@ -195,48 +169,6 @@ namespace Game
 		void RegisterRequestShouldContinue(bool shouldContinue)
 		{
 			requestShouldContinue = shouldContinue;
-		}
-		#endregion
-
-		#region Story missions
-		// What a client asks the server to claim a story mission with.
-		public class ClaimMissionArgs
-		{
-			public string Scenario { get; set; }
-			public string Mission { get; set; }
-			public Difficulty Difficulty { get; set; }
-			public bool IsAutoReplay { get; set; }
-		}
-
-		public async Task<ClaimScenarioMissionResult> ClaimScenarioMissionRequest(CancellationToken ct, ClaimMissionArgs args)
-		{
-			var remoteRequest = this.RemoteRequest(nameof(ClaimScenarioMissionRequest));
-			if (remoteRequest.ShouldInvoke)
-				return (ClaimScenarioMissionResult)await remoteRequest.InvokeAsync(ct, args);
-			return await ServerSideClaimScenarioMission(ct, args);
-		}
-
-		/// <summary>
-		/// A story mission that is played once may be claimed as cleared, once, when it is open.
-		/// </summary>
-		async Task<ClaimScenarioMissionResult> ServerSideClaimScenarioMission(CancellationToken ct, ClaimMissionArgs args)
-		{
-			var result = new ClaimScenarioMissionResult();
-			LevelData levelData = World.GetGlobalComponent<MissionComponent>()?.GetLevelData(LevelType.Mission, args.Scenario, args.Mission);
-			if (levelData?.Difficulties.FirstOrDefault(x => x.Level == args.Difficulty) == null)
-				result.SubStatus = ClaimScenarioMissionStatus.InvalidMission;
-			else if (levelData.IsRepeatable)
-				result.SubStatus = ClaimScenarioMissionStatus.IsRepeatable;
-			else if (IsMissionCompleted(LevelType.Mission, args.Scenario, args.Mission, args.Difficulty))
-				result.SubStatus = ClaimScenarioMissionStatus.AlreadyClaimed;
-			else if (!IsMissionUnlocked(LevelType.Mission, args.Scenario, args.Mission, args.Difficulty))
-				result.SubStatus = ClaimScenarioMissionStatus.NotUnlocked;
-			else
-			{
-				await SetMissionFinished(LevelType.Mission, args.Scenario, args.Mission, args.Difficulty, ct);
-				result.SubStatus = ClaimScenarioMissionStatus.Success;
-			}
-			return result;
 		}
 		#endregion
 	}

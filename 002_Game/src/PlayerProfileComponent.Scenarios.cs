@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Ixtarex.Engine;
 using Ixtarex.Templates;
 
@@ -117,6 +116,19 @@ namespace Game
 		public bool IsMissionCompleted(LevelDescriptor levelDesc)
 		{
 			return levelDesc != null && IsMissionCompleted(levelDesc.LevelType, levelDesc.Scenario, levelDesc.Mission, levelDesc.Difficulty);
+		}
+
+		// The roadmap's goals count once their mode is open.
+		public void CheckRoadmapGoalUnlocked()
+		{
+			RoadmapGoalUnlocked = IsLevelTypeUnlocked(LevelType.RoadmapGoal);
+		}
+
+		// The scenario that the missions give a boss's dungeon (its place among the dungeons);
+		// null when the dungeon is not open.
+		string BossToScenario(string boss)
+		{
+			return World.GetGlobalComponent<MissionComponent>()?.GetDungeonScenario(boss);
 		}
 	}
 }

@@ -25,44 +25,7 @@ namespace Game
 			return Task.CompletedTask;
 		}
 
-		Timer resetChampionLendingTimer;
-
-		// A friend's hero is lent once a day: the uses of earlier days are dropped.
-		void CheckResetChampionLending()
-		{
-			DateTime today = GetServerTime().Date;
-			foreach (string friend in ChampionLendingUsed.Where(x => x.Value.Date != today).Select(x => x.Key).ToList())
-				ChampionLendingUsed.Remove(friend);
-		}
-
 		#region Cheats
-		// The friends' heroes may be taken again today.
-		public async Task DebugResetChampionLendingTask(CancellationToken ct)
-		{
-			var request = this.RemoteRequest("DebugResetChampionLendingTask", __FILE__, __METHOD__, __LINE__);
-			if (request.ShouldInvoke)
-			{
-				await request.InvokeAsync(ct);
-				return;
-			}
-			await DebugChange(ct, () => ChampionLendingUsed.Clear());
-		}
-
-		// The player's showcased hero becomes the hero lent to friends.
-		public async Task DebugSetChampionLendingTask(CancellationToken ct)
-		{
-			var request = this.RemoteRequest("DebugSetChampionLendingTask", __FILE__, __METHOD__, __LINE__);
-			if (request.ShouldInvoke)
-			{
-				await request.InvokeAsync(ct);
-				return;
-			}
-			await DebugChange(ct, () =>
-			{
-				HeroLendingInstance = RepHeroInstance;
-				IsLendingHeroManuallySet = true;
-			});
-		}
 
 		Task StartDebugAddRandomGearsTask(CancellationToken ct, int quantity, Action<UserInterfaceRequestResponse> callback)
 		{

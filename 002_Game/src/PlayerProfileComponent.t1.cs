@@ -4,12 +4,6 @@ namespace Game
 {
 	public partial class PlayerProfileComponent
 	{
-		// The roadmap's goals count once their mode is open.
-		public void CheckRoadmapGoalUnlocked()
-		{
-			RoadmapGoalUnlocked = IsLevelTypeUnlocked(LevelType.RoadmapGoal);
-		}
-
 		// The language of the texts that the profile sends (its device's language).
 		private string GetLanguage()
 		{

@@ -37,13 +37,6 @@ namespace Game
 			this.LogWarning(message);
 		}
 
-		// The scenario that the missions give a boss's dungeon (its place among the dungeons);
-		// null when the dungeon is not open.
-		string BossToScenario(string boss)
-		{
-			return World.GetGlobalComponent<MissionComponent>()?.GetDungeonScenario(boss);
-		}
-
 		// The PTR profile with this alias and private alias is taken on at the client's next
 		// start; fails when the server finds no such profile.
 		async Task<UserInterfaceRequestResponse> SwitchPtrProfileRequest(string alias, string privateAlias)
