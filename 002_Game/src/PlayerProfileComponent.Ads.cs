@@ -9,17 +9,15 @@ using Ixtarex.Util;
 
 namespace Game
 {
-	// The profile's members the screens and bridges call: the ads (pointcuts, incentivized and
-	// interstitial ads, the reward multiplier and its opt-out), the subscription's pop-up, the
-	// legal profile, the clan gifts, the events' currencies, the arena's opponents and the
-	// outfits' tasks.
+	// The ads: their rewards and the double reward, the pointcuts, interstitials and pop-ups, the
+	// reward multiplier and its opt-out, the ads' replacement, the counts of ads watched, and
+	// the ads' caps by location.
 	public partial class PlayerProfileComponent
 	{
 		GameCrmComponent GetGameCrm() => World?.CRM?.GetUserComponent<GameCrmComponent>(FedId);
 
 		GameAdsComponent GetGameAds() => World?.CRM?.GetUserComponent<GameAdsComponent>(FedId);
 
-		#region Ads
 		/// <summary>
 		/// An ad's rewards reached the player (reward id and amount); raised on the server and on
 		/// the client.
@@ -135,68 +133,76 @@ namespace Game
 			}
 			callback?.Invoke(response);
 		}
-		#endregion
 
-		#region Subscription, legal profile
-		// Whether the MOBA lobby already offered the subscription once.
-		[SyncReliable, TemplateIgnore(false)]
-		public bool IsSubscriptionPopUpShowed { get; set; }
+		// How many times the player watched an ad for each of these rewards.
+		public int AdRefreshBlackMarket { get; set; }
+		public int AdSkipChallenger { get; set; }
+		int adDoubleReward;
 
-		public void SetSubscriptionPopUpShowed(bool showed)
+		// Raises AdDoubleRewardReceived when the count goes up (on the server, and on the client as it
+		// synchronizes).
+		public int AdDoubleReward
 		{
-			IsSubscriptionPopUpShowed = showed;
+			get { return adDoubleReward; }
+			set
+			{
+				bool received = value > adDoubleReward;
+				adDoubleReward = value;
+				if (received)
+					DispatchAdDoubleRewardReceived();
+			}
+		}
+
+		// The rewards the ads gave since the player last saw them, by id.
+		public Dictionary<string, int> AdItems { get; set; } = new Dictionary<string, int>();
+
+		// The server times at which the player was rewarded for an ad, by the ad's pointcut.
+		public Dictionary<string, List<DateTime>> AdsCapping { get; set; } = new Dictionary<string, List<DateTime>>();
+
+		// An ad's reward was given: it counts against the ad's caps.
+		public void IncreaseCappingServer(string pointcut)
+		{
+			if (!AdsCapping.TryGetValue(pointcut, out var times))
+			{
+				AdsCapping[pointcut] = times = new List<DateTime>();
+			}
+			times.Add(GetServerTime());
 		}
 
 		/// <summary>
-		/// The game's version when the profile was created (major * 100 + minor).
+		/// Whether the ads of a location reached a cap: the CRM's actions at that location limit
+		/// it to at most Max within each Interval.
 		/// </summary>
-		[SyncReliable, TemplateIgnore(false)]
-		public int CreationVersion { get; set; }
-
-		/// <summary>
-		/// Set when the player's legal profile changed since the hub last told the player.
-		/// </summary>
-		public bool HasLegalProfileChanged { get; set; }
-
-		public LegalProfile MyLegalProfile => IsUnderLegalRestrictions ? LegalProfile.Restricted : LegalProfile.None;
-		#endregion
-
-		#region Events' currencies
-		public string GetEventCurrencyRedirection(string id) => GetEventCurrency(id)?.DescriptionRedirect;
-
-		public string GetEventCurrencyNotEnoughRedirection(string id) => GetEventCurrency(id)?.NotEnoughRedirect;
-
-		public string GetEventCurrencyIconName(string id) => GetEventCurrency(id)?.Icon;
-
-		/// <summary>
-		/// The events' currencies that refill like an energy (those with a cap).
-		/// </summary>
-		public List<string> GetAllActiveEventEnergies()
+		public bool IsCapped(string location)
 		{
-			return ActiveEventCurrencies.Where(x => x.EnergyCap > 0).Select(x => x.Id).Distinct().ToList();
+			var crmConfig = World.GetGlobalComponent<GameCrmComponent>()?.CrmConfig;
+			if (crmConfig == null || !AdsCapping.TryGetValue(location, out var times))
+			{
+				return false;
+			}
+			var now = GetServerTime();
+			return crmConfig.PointCutActions
+				.Where(action => action.Conditions.Any(x => x.Name == location))
+				.SelectMany(action => action.Limits)
+				.Any(limit => times.Count(x => now - x < limit.Interval) >= limit.Max);
 		}
 
-		#endregion
-
-		#region Arena
-
-		public int DebugGetCurrentSeasonIndex(EventType eventType) => GetCurrentEventIndex(eventType);
-		#endregion
-
-		#region Outfits
-		public async Task<EquipOutfitResponse> EquipOutfitTask(CancellationToken ct, string outfitID, int heroUniqueID, bool equip)
+		// In China the ads are replaced: once the CRM says so, the day's ad counters are renewed.
+		void CrmRefreshedAdsReplacement(object sender, UserComponentBase component)
 		{
-			EquipOutfitResponse response = await EquipOutfit(outfitID, heroUniqueID, equip);
-			ct.ThrowIfCancellationRequested();
-			return response;
+			var crm = component as GameCrmComponent;
+			if (crm == null || crm.FedId != FedId)
+				return;
+			crm.Initialized -= CrmInitializedAdsReplacement;
+			crm.Initialized += CrmInitializedAdsReplacement;
+			if (crm.IsInitialized)
+				CrmInitializedAdsReplacement(crm, EventArgs.Empty);
 		}
 
-		public async Task<UpgradeOutfitResponse> UpgradeOutfitTask(CancellationToken ct, string outfitID, Element element)
+		void CrmInitializedAdsReplacement(object sender, EventArgs e)
 		{
-			UpgradeOutfitResponse response = await UpgradeOutfit(outfitID, element);
-			ct.ThrowIfCancellationRequested();
-			return response;
+			if ((sender as GameCrmComponent)?.IsAdsReplacementEnabled() ?? false)
+				AdsReplacementUserDetails.LoginCheck(this);
 		}
-		#endregion
 	}
 }

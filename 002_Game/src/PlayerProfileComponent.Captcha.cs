@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
@@ -8,28 +6,10 @@ using Ixtarex.Templates;
 
 namespace Game
 {
+	// The player's captcha: a new one made and kept on the server, its answer checked once, the
+	// record of answers, failures and bans.
 	public partial class PlayerProfileComponent
 	{
-		/// <summary>
-		/// The level the player goes to once the profile is loaded (none: the boot's empty level).
-		/// </summary>
-		[SyncReliable(false, -1), TemplateIgnore(false)]
-		public string LevelToLoad { get; set; }
-
-		/// <summary>
-		/// The profile's level to load, when it names one.
-		/// </summary>
-		public bool CheckLevelToLoad(out SynchronizationComponent.LevelInfo level)
-		{
-			level = new SynchronizationComponent.LevelInfo(LevelToLoad);
-			return !string.IsNullOrEmpty(LevelToLoad);
-		}
-
-		public bool IsAgeGatingDone()
-		{
-			return MyUserDetails?.IsAgeGatingDone ?? false;
-		}
-
 		/// <summary>
 		/// The player's captcha record: answers, failures and bans.
 		/// </summary>
@@ -101,33 +81,6 @@ namespace Game
 		public void RestCaptcha()
 		{
 			CaptchaData = new CaptchaData();
-		}
-
-		/// <summary>
-		/// Raised when the profile stops being the player's (it is released).
-		/// </summary>
-		public event EventHandler Uninitialized;
-
-		/// <summary>
-		/// Raised when the profile is reset, with the datacenter it now belongs to (none: unchanged).
-		/// </summary>
-		public event EventHandler<string> ProfileResetEvent;
-
-		/// <summary>
-		/// A request that the server answers only after the delay (to try slow answers).
-		/// </summary>
-		public async Task DebugFakeRequest(int delayMs, CancellationToken ct)
-		{
-			{
-				var request = this.RemoteRequest(nameof(DebugFakeRequest));
-				if (request.ShouldInvoke)
-				{
-					await request.InvokeAsync(ct, delayMs);
-					return;
-				}
-			}
-
-			await Task.Delay(delayMs, ct);
 		}
 	}
 }

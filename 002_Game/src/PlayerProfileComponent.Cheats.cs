@@ -6,58 +6,15 @@ using System.Threading.Tasks;
 using Game.Tracking;
 using Ixtarex.Engine;
 using Ixtarex.OnlinePlatform;
-using Ixtarex.Templates;
 using Ixtarex.Util;
-using Newtonsoft.Json.Linq;
 
 namespace Game
 {
-	// The profile's members that its pieces 2, 4 to 8 and Heroes call: hero options for the
-	// tracking, lent gear, resync of the profile's user, events' scheduled updates, the spending
-	// events' leaderboard posts and seen milestones, a recruit's achievements sent to its
-	// recruiter, the cheat menu's profile changes.
+	// The developers' cheats on the profile: heroes, currencies, energies, the player level, gear,
+	// achievements, social chests, the matcher, the random loot, friends, missions, the story's
+	// progression, outfits, and a slow request.
 	public partial class PlayerProfileComponent
 	{
-		// Set for the profile's own user when its client asks for a resync during a match; the
-		// next synchronization for that connection sends the profile and clears it.
-		bool ForceSynchronizationForProfileUser;
-
-		// When each time-limited event (by id) next needs its server-side update.
-		[TemplateIgnore(true)]
-		public Dictionary<string, DateTime> GameTimeLimitedEventsToUpdate { get; } = new Dictionary<string, DateTime>();
-
-		// Posts a spending event's score of the current period (what was spent since the last
-		// reset) on its leaderboard; resetIndex names the period's board.
-		Task PostInSpendingLeaderboard(SpendingEventDataState state, string leaderboardId, int? resetIndex)
-		{
-			return LeaderboardPostSpendingEvent(DateTime.MinValue, null, state, leaderboardId, null, resetIndex);
-		}
-
-		// The client marked a spending event's milestone as seen: the profile kept on the server
-		// marks it too, with the client's rule.
-		void SetSpendingEventDisplayedServer(string id, int milestoneIndex, bool isRecurring)
-		{
-			MoreAsync.FireAndForgetTask(SetSpendingEventDisplayedRequest(CancellationToken, id, milestoneIndex, isRecurring));
-		}
-
-		public async Task SetSpendingEventDisplayedRequest(CancellationToken ct, string id, int milestoneIndex, bool isRecurring)
-		{
-			var request = this.RemoteRequest("SetSpendingEventDisplayedRequest", __FILE__, __METHOD__, __LINE__);
-			if (request.ShouldInvoke)
-			{
-				await request.InvokeAsync(ct, id, milestoneIndex, isRecurring);
-				return;
-			}
-
-			var milestone = SpendingEventStates?.Find(x => x.Id == id)?.Milestones.ElementAtOrDefault(milestoneIndex);
-			if (milestone != null && !milestone.Displayed && (isRecurring || milestone.Completed))
-			{
-				milestone.Displayed = true;
-				await PostTransaction(ct, false);
-			}
-		}
-
-		#region Cheats
 		// The cheat menu's changes run where the profile is kept (the server, or the client
 		// offline), for developers only; the callback gets the answer.
 		async Task DebugAnswer(Task<UserInterfaceRequestResponse> request, Action<UserInterfaceRequestResponse> callback)
@@ -217,6 +174,65 @@ namespace Game
 			});
 		}
 
+		Task StartDebugAddRandomGearsTask(CancellationToken ct, int quantity, Action<UserInterfaceRequestResponse> callback)
+		{
+			return DebugAnswer(DebugAddRandomGearsRequest(ct, quantity), callback);
+		}
+
+		// Pieces of gear of random sets, slots, stars and rarities, with random main stats.
+		public async Task<UserInterfaceRequestResponse> DebugAddRandomGearsRequest(CancellationToken ct, int quantity)
+		{
+			var request = this.RemoteRequest("DebugAddRandomGearsRequest", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, quantity);
+			return await DebugChange(ct, () =>
+			{
+				var random = GameRandom.NonDeterministic;
+				var slots = gearDataComponent.GearSlots;
+				int rarities = Enum.GetValues(typeof(Rarity.Type)).Length;
+				for (int i = 0; i < quantity && slots.Count > 0; i++)
+				{
+					var gear = gearDataComponent.GenerateGear((GearSetData.Type)random.Next(0, (int)GearSetData.Type.Count), GearStatsType.Random,
+						slots[random.Next(0, slots.Count)].Id, random.Next(1, GearInstance.MaxStar + 1), (Rarity.Type)random.Next(0, rarities));
+					SetGearMainStat(gear);
+					AddGear(gear);
+				}
+			});
+		}
+		// The missions that are played once may be played again: they are no longer cleared.
+		public async Task DebugResetNonRepeatableMissionsTask(CancellationToken ct)
+		{
+			var request = this.RemoteRequest("DebugResetNonRepeatableMissionsTask", __FILE__, __METHOD__, __LINE__);
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct);
+				return;
+			}
+			var missionComponent = World.GetGlobalComponent<MissionComponent>();
+			await DebugChange(ct, () =>
+			{
+				foreach (var levels in missionComponent.Levels)
+				{
+					foreach (var level in levels.Value.Where(x => !x.IsRepeatable))
+					{
+						if (!TryGetProgress(levels.Key, level.Scenario, level.Mission, out AllScenarios all, out int numScenario, out int numMission)
+							|| numScenario < 0 || numScenario >= all.Scenarios.Count || all.Scenarios[numScenario] == null)
+							continue;
+						var state = all.Scenarios[numScenario];
+						foreach (var diff in state.Difficulties.Keys)
+						{
+							var progress = state.GetMission(diff, numMission);
+							if (progress != null)
+							{
+								progress.Cleared = false;
+								progress.NextAttempt = DateTime.MinValue;
+							}
+						}
+					}
+				}
+			});
+		}
+
 		Task ClearAchievementDebugTask(CancellationToken ct, AchievementType? type, Action<UserInterfaceRequestResponse> callback)
 		{
 			return DebugAnswer(AchievementDebugRequest(ct, 0, type, null), callback);
@@ -318,6 +334,124 @@ namespace Game
 			checkItemOverflow = check;
 			return Task.CompletedTask;
 		}
-		#endregion
+
+		/// <summary>
+		/// A request that the server answers only after the delay (to try slow answers).
+		/// </summary>
+		public async Task DebugFakeRequest(int delayMs, CancellationToken ct)
+		{
+			{
+				var request = this.RemoteRequest(nameof(DebugFakeRequest));
+				if (request.ShouldInvoke)
+				{
+					await request.InvokeAsync(ct, delayMs);
+					return;
+				}
+			}
+
+			await Task.Delay(delayMs, ct);
+		}
+
+		/// <summary>
+		/// Developer's: the story starts over (no scenario played, the progression cheat off).
+		/// </summary>
+		public async Task DebugResetProgressionTask(CancellationToken ct)
+		{
+			var request = this.RemoteRequest("DebugResetProgressionTask");
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct);
+				return;
+			}
+			await DebugChange(ct, () =>
+			{
+				Scenarios.Clear();
+				DebugProgressionUnlocked = false;
+			});
+		}
+
+		/// <summary>
+		/// Developer's: a hero's level or stars changed, or the hero removed; any other action
+		/// fills its experience for its star.
+		/// </summary>
+		public void Debug_HeroAction(int heroUniqueID, DebugHeroAction action, Action<bool> callback)
+		{
+			MoreAsync.FireAndForgetTask(DebugAnswer(DebugHeroActionRequest(World.LevelCancellationToken, heroUniqueID, action),
+				response => callback?.Invoke(response.Status == UserInterfaceRequestResponse.RequestStatus.Success)));
+		}
+
+		public async Task<UserInterfaceRequestResponse> DebugHeroActionRequest(CancellationToken ct, int heroUniqueID, DebugHeroAction action)
+		{
+			var request = this.RemoteRequest("DebugHeroActionRequest");
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, heroUniqueID, action);
+			HeroDef hero = GetHero(heroUniqueID);
+			if (hero == null)
+				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
+			bool saga = gameDatabase?.GetHeroData(hero.HeroID)?.Saga != Saga.Normal;
+			return await DebugChange(ct, () =>
+			{
+				switch (action)
+				{
+					case DebugHeroAction.Remove:
+						RemoveHero(hero);
+						return;
+					case DebugHeroAction.LevelUp:
+						hero.Level = Math.Min(hero.Level + 1, hero.MaxLevel);
+						break;
+					case DebugHeroAction.ResetLevel:
+						hero.Level = 0;
+						break;
+					case DebugHeroAction.MaxLevel:
+						hero.Level = hero.MaxLevel;
+						break;
+					case DebugHeroAction.StarUp:
+						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
+						break;
+					case DebugHeroAction.StarUpAndLevelReset:
+						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
+						hero.Level = 0;
+						break;
+					case DebugHeroAction.StarDown:
+						hero.Star = Math.Max(hero.Star - 1, 0);
+						hero.Level = Math.Min(hero.Level, hero.MaxLevel);
+						break;
+					case DebugHeroAction.MaxStar:
+						hero.Star = HeroDef.MaxStar;
+						break;
+					default:
+						hero.XP = metaComponent?.GetMaxXPForStar(hero.Star, saga) ?? hero.XP;
+						hero.OnHeroDefChanged();
+						gameDatabase.SetHeroStats(hero);
+						return;
+				}
+				hero.XP = metaComponent?.GetXPForLevel(hero.Star, hero.Level, saga) ?? hero.XP;
+				hero.OnHeroDefChanged();
+				gameDatabase.SetHeroStats(hero);
+			});
+		}
+
+		/// <summary>
+		/// Developer's: an outfit unlocked for an element without its price.
+		/// </summary>
+		public async Task<UserInterfaceRequestResponse> DebugAddOutfit(string outfitID, Element element)
+		{
+			var request = this.RemoteRequest("DebugAddOutfit");
+			if (request.ShouldInvoke)
+				return (UserInterfaceRequestResponse)await request.InvokeAsync(outfitID, element);
+			if (outfitDataComponent?.GetOutfitData(outfitID) == null)
+				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
+			return await DebugChange(World.CancellationToken, () =>
+			{
+				OutfitDef outfitDef = Outfits.FirstOrDefault(x => x.OutfitID == outfitID);
+				if (outfitDef == null)
+				{
+					outfitDef = new OutfitDef { OutfitID = outfitID };
+					Outfits.Add(outfitDef);
+				}
+				outfitDef.SetElement(element);
+				outfitDef.AddToUnlocked();
+			});
+		}
 	}
 }

@@ -44,5 +44,19 @@ namespace Game
 			if (!string.IsNullOrEmpty(id))
 				Energies.Remove(id);
 		}
+
+		public string GetEventCurrencyRedirection(string id) => GetEventCurrency(id)?.DescriptionRedirect;
+
+		public string GetEventCurrencyNotEnoughRedirection(string id) => GetEventCurrency(id)?.NotEnoughRedirect;
+
+		public string GetEventCurrencyIconName(string id) => GetEventCurrency(id)?.Icon;
+
+		/// <summary>
+		/// The events' currencies that refill like an energy (those with a cap).
+		/// </summary>
+		public List<string> GetAllActiveEventEnergies()
+		{
+			return ActiveEventCurrencies.Where(x => x.EnergyCap > 0).Select(x => x.Id).Distinct().ToList();
+		}
 	}
 }

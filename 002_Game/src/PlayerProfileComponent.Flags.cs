@@ -6,8 +6,9 @@ using Ixtarex.Templates;
 namespace Game
 {
 	// The profile's saved marks of where the player stands: its public alias, whether it is under
-	// legal restrictions (shown by alias, kept from social features), the tutorial finished, the
-	// arena's winning streak, the review prompt's countdown.
+	// legal restrictions (shown by alias, kept from social features) and whether that changed, the
+	// tutorial finished and its side steps done, the arena's winning streak, the review prompt's
+	// countdown, the subscription's offer shown, the game's version at the profile's creation.
 	public partial class PlayerProfileComponent
 	{
 		[SyncReliable, TemplateIgnore(false)]
@@ -54,6 +55,38 @@ namespace Game
 		public bool IsArenaUnlock()
 		{
 			return ArenaUnlocked;
+		}
+
+		// Whether the MOBA lobby already offered the subscription once.
+		[SyncReliable, TemplateIgnore(false)]
+		public bool IsSubscriptionPopUpShowed { get; set; }
+
+		public void SetSubscriptionPopUpShowed(bool showed)
+		{
+			IsSubscriptionPopUpShowed = showed;
+		}
+
+		/// <summary>
+		/// The game's version when the profile was created (major * 100 + minor).
+		/// </summary>
+		[SyncReliable, TemplateIgnore(false)]
+		public int CreationVersion { get; set; }
+
+		/// <summary>
+		/// Set when the player's legal profile changed since the hub last told the player.
+		/// </summary>
+		public bool HasLegalProfileChanged { get; set; }
+
+		public LegalProfile MyLegalProfile => IsUnderLegalRestrictions ? LegalProfile.Restricted : LegalProfile.None;
+
+		/// <summary>
+		/// Marks a tutorial's side step done, so that it does not start again.
+		/// </summary>
+		public void SetSideStepDone(string id)
+		{
+			if (SideStepStatus == null)
+				SideStepStatus = new Dictionary<string, int>();
+			SideStepStatus[id] = 1;
 		}
 	}
 }

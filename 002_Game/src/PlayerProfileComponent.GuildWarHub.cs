@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
-using Ixtarex.Util;
 using Newtonsoft.Json;
 
 namespace Game
@@ -15,129 +14,20 @@ namespace Game
 	// developers' guild war cheats.
 	public partial class PlayerProfileComponent
 	{
-		async Task AnswerWithTimeout<T>(Task<T> request, Action<T> callback, Func<T> onTimeout) where T : UserInterfaceRequestResponse
-		{
-			T response;
-			try
-			{
-				response = await request;
-			}
-			catch (OperationCanceledException)
-			{
-				response = onTimeout();
-				response.SetTimeout(false);
-			}
-			callback?.Invoke(response);
-		}
+		// Raised when the record the screens show must be read again, and when a request changed it.
+		public event Action OnGuildwarOutdated;
+		public event Action OnGuildwarUpdated;
 
-		public Task GetAllNextDailyLoginRewardTask(CancellationToken ct, Action<CalendarResult> callback)
-		{
-			return AnswerWithTimeout(GetAllNextDailyLoginRewardRequest(ct), callback, () => new CalendarResult());
-		}
+		private bool guildwarDataOutdated;
 
-		#region Developers'
-		/// <summary>
-		/// Developer's: the story starts over (no scenario played, the progression cheat off).
-		/// </summary>
-		public async Task DebugResetProgressionTask(CancellationToken ct)
-		{
-			var request = this.RemoteRequest("DebugResetProgressionTask");
-			if (request.ShouldInvoke)
-			{
-				await request.InvokeAsync(ct);
-				return;
-			}
-			await DebugChange(ct, () =>
-			{
-				Scenarios.Clear();
-				DebugProgressionUnlocked = false;
-			});
-		}
+		public bool GW_IsGuildwarDataOutdated() => guildwarDataOutdated;
 
-		/// <summary>
-		/// Developer's: a hero's level or stars changed, or the hero removed; any other action
-		/// fills its experience for its star.
-		/// </summary>
-		public void Debug_HeroAction(int heroUniqueID, DebugHeroAction action, Action<bool> callback)
+		public void GW_SetGuildwarDataOutdated(bool outdated)
 		{
-			MoreAsync.FireAndForgetTask(DebugAnswer(DebugHeroActionRequest(World.LevelCancellationToken, heroUniqueID, action),
-				response => callback?.Invoke(response.Status == UserInterfaceRequestResponse.RequestStatus.Success)));
+			guildwarDataOutdated = outdated;
+			if (outdated)
+				OnGuildwarOutdated?.Invoke();
 		}
-
-		public async Task<UserInterfaceRequestResponse> DebugHeroActionRequest(CancellationToken ct, int heroUniqueID, DebugHeroAction action)
-		{
-			var request = this.RemoteRequest("DebugHeroActionRequest");
-			if (request.ShouldInvoke)
-				return (UserInterfaceRequestResponse)await request.InvokeAsync(ct, heroUniqueID, action);
-			HeroDef hero = GetHero(heroUniqueID);
-			if (hero == null)
-				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
-			bool saga = gameDatabase?.GetHeroData(hero.HeroID)?.Saga != Saga.Normal;
-			return await DebugChange(ct, () =>
-			{
-				switch (action)
-				{
-					case DebugHeroAction.Remove:
-						RemoveHero(hero);
-						return;
-					case DebugHeroAction.LevelUp:
-						hero.Level = Math.Min(hero.Level + 1, hero.MaxLevel);
-						break;
-					case DebugHeroAction.ResetLevel:
-						hero.Level = 0;
-						break;
-					case DebugHeroAction.MaxLevel:
-						hero.Level = hero.MaxLevel;
-						break;
-					case DebugHeroAction.StarUp:
-						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
-						break;
-					case DebugHeroAction.StarUpAndLevelReset:
-						hero.Star = Math.Min(hero.Star + 1, HeroDef.MaxStar);
-						hero.Level = 0;
-						break;
-					case DebugHeroAction.StarDown:
-						hero.Star = Math.Max(hero.Star - 1, 0);
-						hero.Level = Math.Min(hero.Level, hero.MaxLevel);
-						break;
-					case DebugHeroAction.MaxStar:
-						hero.Star = HeroDef.MaxStar;
-						break;
-					default:
-						hero.XP = metaComponent?.GetMaxXPForStar(hero.Star, saga) ?? hero.XP;
-						hero.OnHeroDefChanged();
-						gameDatabase.SetHeroStats(hero);
-						return;
-				}
-				hero.XP = metaComponent?.GetXPForLevel(hero.Star, hero.Level, saga) ?? hero.XP;
-				hero.OnHeroDefChanged();
-				gameDatabase.SetHeroStats(hero);
-			});
-		}
-
-		/// <summary>
-		/// Developer's: an outfit unlocked for an element without its price.
-		/// </summary>
-		public async Task<UserInterfaceRequestResponse> DebugAddOutfit(string outfitID, Element element)
-		{
-			var request = this.RemoteRequest("DebugAddOutfit");
-			if (request.ShouldInvoke)
-				return (UserInterfaceRequestResponse)await request.InvokeAsync(outfitID, element);
-			if (outfitDataComponent?.GetOutfitData(outfitID) == null)
-				return new UserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };
-			return await DebugChange(World.CancellationToken, () =>
-			{
-				OutfitDef outfitDef = Outfits.FirstOrDefault(x => x.OutfitID == outfitID);
-				if (outfitDef == null)
-				{
-					outfitDef = new OutfitDef { OutfitID = outfitID };
-					Outfits.Add(outfitDef);
-				}
-				outfitDef.SetElement(element);
-				outfitDef.AddToUnlocked();
-			});
-		}
-		#endregion
 
 		/// <summary>
 		/// The guild war's record read again from the server; WasGuildwarUpdated when it changed.
@@ -254,49 +144,6 @@ namespace Game
 		/// The war tokens the clan won so far this season (all its members' contributions).
 		/// </summary>
 		public int GW_GetSeasonExpectedReward() => GetGuildwarInfo()?.Contributions?.Values.Sum() ?? 0;
-
-		/// <summary>
-		/// Developer's: writs of war for the clan (and the record read again).
-		/// </summary>
-		public async Task<bool> GW_GiveEnergyCheatTask(int amount)
-		{
-			bool given = await GW_GiveEnergyCheatRequest(amount);
-			if (given)
-				GW_SetGuildwarDataOutdated(true);
-			return given;
-		}
-
-		/// <summary>
-		/// Developer's: the player's guild war record in a pop-up of the HUD.
-		/// </summary>
-		public static void GW_ShowInfoCheat(string title, string text)
-		{
-			World world = GameApplication.Instance?.World;
-			PlayerProfileComponent profile = world?.GetProfile();
-			GuildwarInfo info = profile?.GetGuildwarInfo();
-			string message = text ?? string.Empty;
-			if (info != null)
-			{
-				message += string.Format("\nstatus: {0}\nenergy: {1}/{2}\nmatchup: {3}\nauto: {4}\ndisqualified: {5}",
-					profile.GuildwarEventStatus, info.GetEnergy(), GuildwarInfo.MaxEnergy, info.MatchupInfo?.MatchupId ?? 0, info.IsAutoMatchupEnabled(), info.IsDisqualified());
-			}
-			world?.GetGlobalComponent<HudComponent>()?.OnShowDebugPopup?.Invoke(title, message, true, null);
-		}
-
-		// Raised when the record the screens show must be read again, and when a request changed it.
-		public event Action OnGuildwarOutdated;
-		public event Action OnGuildwarUpdated;
-
-		private bool guildwarDataOutdated;
-
-		public bool GW_IsGuildwarDataOutdated() => guildwarDataOutdated;
-
-		public void GW_SetGuildwarDataOutdated(bool outdated)
-		{
-			guildwarDataOutdated = outdated;
-			if (outdated)
-				OnGuildwarOutdated?.Invoke();
-		}
 
 		// An automatic matchup may start when the clan turned it on, is not disqualified and has
 		// no matchup under way.
@@ -445,6 +292,34 @@ namespace Game
 		public bool GW_IsChampionsDead(int uniqueId)
 		{
 			return GW_DeadChampions.TryGetValue(uniqueId, out int count) && count > 0;
+		}
+
+		/// <summary>
+		/// Developer's: writs of war for the clan (and the record read again).
+		/// </summary>
+		public async Task<bool> GW_GiveEnergyCheatTask(int amount)
+		{
+			bool given = await GW_GiveEnergyCheatRequest(amount);
+			if (given)
+				GW_SetGuildwarDataOutdated(true);
+			return given;
+		}
+
+		/// <summary>
+		/// Developer's: the player's guild war record in a pop-up of the HUD.
+		/// </summary>
+		public static void GW_ShowInfoCheat(string title, string text)
+		{
+			World world = GameApplication.Instance?.World;
+			PlayerProfileComponent profile = world?.GetProfile();
+			GuildwarInfo info = profile?.GetGuildwarInfo();
+			string message = text ?? string.Empty;
+			if (info != null)
+			{
+				message += string.Format("\nstatus: {0}\nenergy: {1}/{2}\nmatchup: {3}\nauto: {4}\ndisqualified: {5}",
+					profile.GuildwarEventStatus, info.GetEnergy(), GuildwarInfo.MaxEnergy, info.MatchupInfo?.MatchupId ?? 0, info.IsAutoMatchupEnabled(), info.IsDisqualified());
+			}
+			world?.GetGlobalComponent<HudComponent>()?.OnShowDebugPopup?.Invoke(title, message, true, null);
 		}
 	}
 }

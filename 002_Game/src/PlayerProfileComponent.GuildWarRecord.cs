@@ -5,9 +5,9 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	// The profile's guild war members that the guild war pieces, the battle logs and the screens
-	// read: the clan's record as the server last saved it, the season's phases, the mission's
-	// rewards and the champions that died in it.
+	// The clan's guild war record as the server last saved it, and what the battle logs and the
+	// screens read of it: the season's phases, the matchup under way and its opponents, the
+	// battles, the energy, the mission's rewards and the champions that died in it.
 	public partial class PlayerProfileComponent
 	{
 		// Where a season of the guild war stands for the player's clan.

@@ -11,126 +11,10 @@ using Newtonsoft.Json.Linq;
 
 namespace Game
 {
+	// The votes on heroes: one a hero each day, stored in the player's online profile and counted,
+	// read again from the server, and posted from the screens.
 	public partial class PlayerProfileComponent
 	{
-		#region Identity, language and time
-
-		/// <summary>
-		/// The profile's id among the profiles a message may be addressed to ("toProfileId"); -1, as
-		/// a message that names none reads, when the profile has none of its own.
-		/// </summary>
-		[SyncReliable(false, -1), TemplateIgnore(false)]
-		public long ProfileId { get; set; } = -1;
-
-		/// <summary>
-		/// The language the player plays in: the world's, which the server sets from the player's
-		/// choice (GameLocalizationComponent.SetLanguageOnServer).
-		/// </summary>
-		public LanguageInfo ProfileLanguage => World.Localization?.Language;
-
-		/// <summary>
-		/// The server's time in seconds (since 1970), as the invitations' times are counted.
-		/// </summary>
-		public double GetCurrentTime()
-		{
-			return (GetServerTime() - DateTime.UnixEpoch).TotalSeconds;
-		}
-
-		/// <summary>
-		/// What the client should read again from the server (set by the server, read by the UI).
-		/// </summary>
-		[SyncReliable(false, -1), TemplateIgnore(false)]
-		public RefreshProfileState RefreshState { get; set; }
-
-		/// <summary>
-		/// The results of the tournaments' matches the player has still to hear about.
-		/// </summary>
-		[SyncReliable(false, -1), TemplateIgnore(false)]
-		public List<MatchResultAwareness> MatchResultAwarenesses { get; set; } = new List<MatchResultAwareness>();
-
-		public MatchResultAwareness GetMatchResultAwarenessByTournamentMatchId(string matchId)
-		{
-			return MatchResultAwarenesses.FirstOrDefault(x => x.MatchId == matchId);
-		}
-
-		public void RemoveMatchResultAwareness(MatchResultAwareness match)
-		{
-			MatchResultAwarenesses.Remove(match);
-		}
-
-		#endregion
-
-		#region Level loading
-
-		/// <summary>
-		/// Goes to a level through the server: the server keeps it as the level to load, the
-		/// callback hears the result and, unless the server failed, the client switches to it.
-		/// </summary>
-		public void LoadLevelTransaction(LevelArguments level, Action<LoadLevelTransactionResult> callback = null)
-		{
-			LoadLevelTransactionAsync(World.CancellationToken, level?.TemplateFile, level?.Index ?? -1, callback).FireAndForgetTask();
-		}
-
-		/// <summary>
-		/// The level at an index of the game's list; -1: the player's default level (the hub).
-		/// </summary>
-		public void LoadLevelTransactionFromIndex(int index, Action<LoadLevelTransactionResult> callback)
-		{
-			LoadLevelTransaction(LevelArguments.FromIndex(index), callback);
-		}
-
-		async Task LoadLevelTransactionAsync(CancellationToken ct, string levelPath, int index, Action<LoadLevelTransactionResult> callback)
-		{
-			LoadLevelTransactionResult result;
-			try
-			{
-				result = await LoadLevelTransactionRequest(ct, levelPath, index);
-			}
-			catch (Exception e)
-			{
-				result = new LoadLevelTransactionResult { ServerError = true, ErrorMessage = e.Message };
-			}
-
-			callback?.Invoke(result);
-			if (!result.ServerError)
-			{
-				(World.Synchronization as GameSynchronizationComponent)?.ClientSwitchLevel(result.LevelPath);
-			}
-		}
-
-		public async Task<LoadLevelTransactionResult> LoadLevelTransactionRequest(CancellationToken ct, string levelPath, int index)
-		{
-			var request = MakeRemote(ct, true, "LoadLevelTransactionRequest");
-			if (request.ShouldInvoke)
-			{
-				return (LoadLevelTransactionResult)await request.InvokeAsync(ct, levelPath, index);
-			}
-
-			var result = new LoadLevelTransactionResult();
-			string path = levelPath;
-			if (string.IsNullOrEmpty(path))
-			{
-				// No level list is kept beside the default level, so every index leads to it.
-				path = World.GetGlobalComponent<TutorialComponent>()?.GetDefaultLevel();
-			}
-			if (string.IsNullOrEmpty(path))
-			{
-				result.ServerError = true;
-				result.ErrorMessage = "No level to load";
-				return result;
-			}
-
-			LevelToLoad = path;
-			result.LevelPath = path;
-			result.LevelToLoad = path;
-			await PostTransaction(ct, false);
-			return result;
-		}
-
-		#endregion
-
-		#region Hero votes
-
 		/// <summary>
 		/// The day each hero (by unawakened id) was last voted on.
 		/// </summary>
@@ -263,8 +147,6 @@ namespace Game
 			votes[vote] = Math.Max(0, votes[vote] + amount);
 			votes.NbVote = Math.Max(0, votes.NbVote + amount);
 		}
-
-		#endregion
 
 		/// <summary>
 		/// Reads the heroes' votes again from the server; the answer goes to callback.

@@ -6,7 +6,8 @@ using Game.Tracking;
 namespace Game
 {
 	/// <summary>
-	/// Buying an outfit for an element at one of its unlock prices (the outfit tab's unlock).
+	/// Buying an outfit for an element at one of its unlock prices (the outfit tab's unlock), and
+	/// the outfit tab's equip and upgrade.
 	/// </summary>
 	public partial class PlayerProfileComponent
 	{
@@ -53,6 +54,20 @@ namespace Game
 			outfitDef.SetElement(element);
 			outfitDef.AddToUnlocked();
 			return OutfitUnlockResultStatus.Success;
+		}
+
+		public async Task<EquipOutfitResponse> EquipOutfitTask(CancellationToken ct, string outfitID, int heroUniqueID, bool equip)
+		{
+			EquipOutfitResponse response = await EquipOutfit(outfitID, heroUniqueID, equip);
+			ct.ThrowIfCancellationRequested();
+			return response;
+		}
+
+		public async Task<UpgradeOutfitResponse> UpgradeOutfitTask(CancellationToken ct, string outfitID, Element element)
+		{
+			UpgradeOutfitResponse response = await UpgradeOutfit(outfitID, element);
+			ct.ThrowIfCancellationRequested();
+			return response;
 		}
 	}
 

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Ixtarex.Engine;
-using Ixtarex.Util;
 
 namespace Game
 {
+	// The rivals: the levels of the Rivals mode, opened at the player level each names, their
+	// cooldowns and the player told when the next one may be played.
 	public partial class PlayerProfileComponent
 	{
-		#region Rivals
 		public delegate void RivalEvent(RivalEventArgs args);
 
 		/// <summary>
@@ -119,57 +119,5 @@ namespace Game
 			World?.Synchronization?.SetComponentPropertyDirty(this, nameof(Scenarios));
 			CheckNextRivalAvailable();
 		}
-		#endregion
-
-		#region CRM
-		// Once this player's CRM component is there (and whenever it initializes again), the
-		// day's login calendars are checked, since the CRM may switch calendars off.
-		void CrmRefreshedCalendar(object sender, UserComponentBase component)
-		{
-			var crm = component as GameCrmComponent;
-			if (crm == null || crm.FedId != FedId)
-				return;
-			crm.Initialized -= CrmInitializedCalendar;
-			crm.Initialized += CrmInitializedCalendar;
-			if (crm.IsInitialized)
-				CrmInitializedCalendar(crm, EventArgs.Empty);
-		}
-
-		void CrmInitializedCalendar(object sender, EventArgs e)
-		{
-			// The calendars' rewards are asked for by the player's client.
-			if (!World.IsServer())
-				MoreAsync.FireAndForgetTask(CheckTimeLimitedCalendarAvailability(CancellationToken, null));
-		}
-
-		// In China the ads are replaced: once the CRM says so, the day's ad counters are renewed.
-		void CrmRefreshedAdsReplacement(object sender, UserComponentBase component)
-		{
-			var crm = component as GameCrmComponent;
-			if (crm == null || crm.FedId != FedId)
-				return;
-			crm.Initialized -= CrmInitializedAdsReplacement;
-			crm.Initialized += CrmInitializedAdsReplacement;
-			if (crm.IsInitialized)
-				CrmInitializedAdsReplacement(crm, EventArgs.Empty);
-		}
-
-		void CrmInitializedAdsReplacement(object sender, EventArgs e)
-		{
-			if ((sender as GameCrmComponent)?.IsAdsReplacementEnabled() ?? false)
-				AdsReplacementUserDetails.LoginCheck(this);
-		}
-		#endregion
-
-		#region Requests
-		// Whether the requests that reach this profile may still be handled: off once it is
-		// destroyed.
-		bool requestShouldContinue = true;
-
-		void RegisterRequestShouldContinue(bool shouldContinue)
-		{
-			requestShouldContinue = shouldContinue;
-		}
-		#endregion
 	}
 }

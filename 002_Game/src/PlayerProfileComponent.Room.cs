@@ -1,9 +1,7 @@
-using Ixtarex.Engine;
-
 namespace Game
 {
 	// The profile's record of the game server room the player plays in, for a reconnection to
-	// find it again, and the switch of its saves while the server holds it.
+	// find it again, its resync in a match, and the switch of its saves while the server holds it.
 	public partial class PlayerProfileComponent
 	{
 		public string CurrentRoomId { get; set; }
@@ -39,5 +37,9 @@ namespace Game
 		{
 			AutoSave = false;
 		}
+
+		// Set for the profile's own user when its client asks for a resync during a match; the
+		// next synchronization for that connection sends the profile and clears it.
+		bool ForceSynchronizationForProfileUser;
 	}
 }

@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Game.Tracking;
 using Ixtarex.Engine;
+using Ixtarex.Util;
 
 namespace Game
 {
-	// The profile's black market, its ad capping, the champions bought with their shards and the
-	// online side of the constant update.
+	// The store: what the player bought under a limitation, the cascades' offers, the in-app
+	// purchases delivered and refunded, the coupons redeemed, and the black market's offers.
 	public partial class PlayerProfileComponent
 	{
 		public BlackMarketData BlackMarket { get; set; } = new BlackMarketData();
-
-		// The server times at which the player was rewarded for an ad, by the ad's pointcut.
-		public Dictionary<string, List<DateTime>> AdsCapping { get; set; } = new Dictionary<string, List<DateTime>>();
 
 		// The offers run until the next server day.
 		public bool IsBlackMarketExpired()
@@ -51,50 +51,160 @@ namespace Game
 			BlackMarket.ExpirationDate = GetServerTime().Date.AddDays(1);
 		}
 
-		// An ad's reward was given: it counts against the ad's caps.
-		public void IncreaseCappingServer(string pointcut)
+		// A store item bought under a limitation: how often since its period began.
+		public class ItemLimitation
 		{
-			if (!AdsCapping.TryGetValue(pointcut, out var times))
-			{
-				AdsCapping[pointcut] = times = new List<DateTime>();
-			}
-			times.Add(GetServerTime());
+			public BuyLimitation Limitation { get; set; }
+			public int MaxCount { get; set; }
+			public int Days { get; set; }
+			public DateTime PeriodStart { get; set; }
+			public int Bought { get; set; }
 		}
 
-		/// <summary>
-		/// Whether the ads of a location reached a cap: the CRM's actions at that location limit
-		/// it to at most Max within each Interval.
-		/// </summary>
-		public bool IsCapped(string location)
+		// By item id or name.
+		public Dictionary<string, ItemLimitation> ItemsWithLimitations { get; set; } = new Dictionary<string, ItemLimitation>();
+
+		// By cascade id: the index of the offer that the player may buy now; the cascades start
+		// again each UTC day.
+		public Dictionary<string, int> CascadeItems { get; set; } = new Dictionary<string, int>();
+		public DateTime CascadeItemsDay { get; set; }
+
+		public bool IsSubscriptionBought { get; set; }
+
+		// The last in-app purchase delivered, and whether its rewards still wait to be shown.
+		public string LastItemId { get; set; }
+		public bool HasNewItemsAfterRestartingApp { get; set; }
+		public bool HasNewItemsInInboxAfterRestartingApp { get; set; }
+
+		public void ResetHasNewItemsAfterRestartingApp()
 		{
-			var crmConfig = World.GetGlobalComponent<GameCrmComponent>()?.CrmConfig;
-			if (crmConfig == null || !AdsCapping.TryGetValue(location, out var times))
+			HasNewItemsAfterRestartingApp = false;
+			HasNewItemsInInboxAfterRestartingApp = false;
+		}
+
+		// The tracking's id of the purchase under way, once the store's tracking tells it.
+		public string LastTrackingTransactionID { get; set; }
+
+		async Task<string> GetLastTrackingTransactionID(CancellationToken ct)
+		{
+			while (LastTrackingTransactionID == null)
+				await Task.Delay(50, ct);
+			return LastTrackingTransactionID;
+		}
+
+		// A purchase redeemed from a Google code, always delivered through the inbox.
+		public bool IsGoogleRedeem { get; set; }
+
+		static DateTime LimitationPeriodEnd(ItemLimitation limitation)
+		{
+			switch (limitation.Limitation)
 			{
+				case BuyLimitation.PerDay: return limitation.PeriodStart.AddDays(1);
+				case BuyLimitation.PerWeek: return limitation.PeriodStart.AddDays(7);
+				case BuyLimitation.Per2Weeks: return limitation.PeriodStart.AddDays(14);
+				case BuyLimitation.PerMonth: return limitation.PeriodStart.AddMonths(1);
+				case BuyLimitation.PerDays: return limitation.PeriodStart.AddDays(limitation.Days);
+				default: return DateTime.MaxValue;
+			}
+		}
+
+		// Drops the limitations whose period is over.
+		void RefreshItemsWithLimitations(DateTime now)
+		{
+			foreach (var key in ItemsWithLimitations.Where(x => now >= LimitationPeriodEnd(x.Value)).Select(x => x.Key).ToList())
+				ItemsWithLimitations.Remove(key);
+		}
+
+		void RefreshCascadeItems(DateTime now)
+		{
+			if (now.Date > CascadeItemsDay.Date)
+			{
+				CascadeItems.Clear();
+				CascadeItemsDay = now.Date;
+			}
+		}
+
+		bool IsOverBuyLimit(string itemId, BuyLimitation limitation, int maxCount, int days)
+		{
+			if (limitation == BuyLimitation.None)
 				return false;
-			}
+			RefreshItemsWithLimitations(GetServerTime());
+			ItemLimitation bought;
+			return ItemsWithLimitations.TryGetValue(itemId, out bought) && bought.Bought >= Math.Max(maxCount, 1);
+		}
+
+		void UpdateItemsWithLimitations(string itemId, BuyLimitation limitation, int maxCount, int days)
+		{
 			var now = GetServerTime();
-			return crmConfig.PointCutActions
-				.Where(action => action.Conditions.Any(x => x.Name == location))
-				.SelectMany(action => action.Limits)
-				.Any(limit => times.Count(x => now - x < limit.Interval) >= limit.Max);
+			RefreshItemsWithLimitations(now);
+			ItemLimitation bought;
+			if (!ItemsWithLimitations.TryGetValue(itemId, out bought))
+				ItemsWithLimitations[itemId] = bought = new ItemLimitation { Limitation = limitation, MaxCount = maxCount, Days = days, PeriodStart = now };
+			bought.Bought++;
 		}
 
-		// The online side of the constant update: a CRM refresh that a save put off during a game
-		// runs once the player is back in the main menu.
-		void OnUpdateOnline()
+		// An in-app item: its limitation as the CRM sets it.
+		void UpdateItemsWithLimitations(string entryId)
 		{
-			if (NeedToRefreshCRM && World.GetGlobalComponent<GameSynchronizationComponent>()?.IsInMainMenu() == true)
-			{
-				Ixtarex.Util.MoreAsync.FireAndForgetTask(RefreshCrm(World.CancellationToken));
-			}
+			var crm = World.CRM?.GetUserComponent<GameCrmComponent>(FedId);
+			var item = crm?.GetItem(entryId);
+			if (item != null)
+				UpdateItemsWithLimitations(entryId, crm.GetLimitation(item), crm.GetLimitationCount(item), crm.GetLimitationDays(item));
 		}
 
-		// Summons a champion with its shards: the gacha paid with them is rolled.
-		public void BuyShardChampion(string championId, Action<GachaUserInterfaceRequestResponse> callback)
+		bool IsCurrentCascadeItem(string cascadeId, int index)
 		{
-			var gacha = VisibleGachas.FirstOrDefault(x => x.Payments != null && x.Payments.Any(p => p.PrimaryCurrencyId == championId));
-			int paymentIdx = gacha == null ? 0 : gacha.Payments.FindIndex(p => p.PrimaryCurrencyId == championId);
-			StartGacha(gacha?.Id, paymentIdx, callback);
+			RefreshCascadeItems(GetServerTime());
+			int current;
+			return (CascadeItems.TryGetValue(cascadeId, out current) ? current : 0) == index;
+		}
+
+		// Buying an offer of a cascade unlocks the next one.
+		void SetCurrentCascadeItem(string cascadeId, int boughtIndex)
+		{
+			RefreshCascadeItems(GetServerTime());
+			CascadeItems[cascadeId] = boughtIndex + 1;
+		}
+
+		// The refunded purchases already taken back, the refunds still to take back, and those
+		// that the tracking has still to tell.
+		public List<string> RefundTransactions { get; set; } = new List<string>();
+		public List<string> RefundMessages { get; set; } = new List<string>();
+		public List<MessageContentForIAPRefundArgs> RefundTracking { get; set; } = new List<MessageContentForIAPRefundArgs>();
+
+		// The coupon pools the player redeemed (each pool once).
+		public List<string> RedeemedTwitchCouponPools { get; set; } = new List<string>();
+
+		// A developer's switch for the Twitch goods' processing.
+		public bool DebugTwitchGoodProcessAny { get; set; }
+
+		// Redeems a coupon code and hands the answer to the callback.
+		public void UseRedeemCoupon(string coupon, Action<IrisRedeemRequestResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(UseRedeemCouponTask(World.CancellationToken, coupon, callback));
+		}
+
+		async Task UseRedeemCouponTask(CancellationToken ct, string coupon, Action<IrisRedeemRequestResponse> callback)
+		{
+			var response = await RedeemCoupon(ct, coupon);
+			IrisRedeemTracking?.Invoke(coupon, response);
+			callback?.Invoke(response);
+		}
+
+		// A purchase that went through: the bought item's bundle is delivered as its items.
+		void IapStore_PurchaseCompleted(object sender, IapStoreComponent.PurchaseCompletedArgs e)
+		{
+			CurrentItemId = e.Item;
+			IsGoogleRedeem = false;
+			var item = World.CRM?.GetUserComponent<GameCrmComponent>(FedId)?.GetItem(e.Item);
+			if (item != null)
+				MoreAsync.FireAndForgetTask(_AddItems(item.BundleItems.GroupBy(x => x.Item).ToDictionary(x => x.Key, x => x.Sum(y => y.Quantity)), "menu.inbox_message_shop_purchase"));
+		}
+
+		// A code redeemed in the device's store: its items come through the inbox.
+		void IapStore_GoogleRedeemCodeClaimed(object sender, EventArgs e)
+		{
+			IsGoogleRedeem = true;
 		}
 	}
 }
