@@ -147,8 +147,8 @@ namespace Game
 					this.GroupPlayCoopReplayAutomatchFound?.Invoke(this, this.GameplayServerLink.IsRoomOwner);
 				}
 
-				// Room polling, invite info and the Connected lobby state apply only to Coop and
-				// MobaCustom lobbies.
+				// Invite info and the Connected lobby state apply only to Coop and MobaCustom
+				// lobbies; a MOBA match's room is polled too.
 				if (this.CurrentLobbyType == LobbyType.Coop || this.CurrentLobbyType == LobbyType.MobaCustom)
 				{
 					this.StartGetAutomatchRoomInfo();

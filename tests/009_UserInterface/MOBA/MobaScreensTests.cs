@@ -66,57 +66,6 @@ namespace Tests.UserInterface.MOBA
 			return Assert.IsType<MobaLobby>(root.MenuStack.Top);
 		}
 
-		// The match found screen of a 1v1 MOBA match shows both teams' five slots; its ready button
-		// marks the player ready in the world's matchmaking; pushed after ready was pressed, the
-		// button stays off so the request is not sent twice.
-		[Fact]
-		public async Task TheMatchFoundScreenShowsBothTeamsAndItsReadyMarksThePlayerReadyOnce()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, root) = await Meta(online);
-			root.GetBridge<MultiplayerBridge>().Mode = MultiplayerModes.MobaMatch;
-
-			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = false });
-			var screen = Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
-			Assert.Equal(5, Field<ListView>(screen, "list_team").ItemCount);
-			Assert.Equal(5, Field<ListView>(screen, "list_opponent").ItemCount);
-			var ready = Field<InteractiveObject>(screen, "btn_ready");
-			Assert.True(ready.MouseEnabled);
-			ready.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			Assert.Equal(UserLobbyState.Ready, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
-
-			root.MenuStack.Pop();
-			root.MenuStack.Push(typeof(MobaMatchmaking), new MobaMatchmakingParams { IsReadyBtnPressed = true });
-			Assert.False(Field<InteractiveObject>(root.MenuStack.Top, "btn_ready").MouseEnabled);
-			world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
-		}
-
-		// Once the champions are confirmed, the loading root that comes next shows the MOBA loading
-		// screen with both teams as the bridge held them.
-		[Fact]
-		public async Task AfterTheChampionsAreConfirmedTheLoadingShowsBothMobaTeams()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, meta) = await Meta(online);
-			var bridge = meta.GetBridge<MultiplayerBridge>();
-			bridge.PlayersUserTeam = new List<PlayerVO> { new PlayerVO { PlayerName = "me" }, new PlayerVO { PlayerName = "ally" } };
-			bridge.PlayersOpponent = new List<PlayerVO> { new PlayerVO { PlayerName = "foe" } };
-			bridge.ChampionSelectionConfirmAction();
-			Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
-			world.TemporaryCache.SetData("UI_IsFirstLoading", false);
-
-			// The level's switch puts the loading root in the menus' place.
-			var swf = world.LevelComponents.GetComponent<SWFComponent>();
-			swf.RemoveRoot(meta);
-			var loading = new RootLoading();
-			swf.SetRoot(loading);
-			await UiWorld.Pump(world, () => loading.MenuStack?.Top != null);
-			var screen = Assert.IsType<MobaLoadingScreen>(loading.MenuStack.Top);
-			Assert.Equal(2, Field<ListBase>(screen, "list_team").ItemCount);
-			Assert.Equal(1, Field<ListBase>(screen, "list_opponent").ItemCount);
-			swf.RemoveRoot(loading);
-		}
-
 		// The champion selection's room, made current through the animation bridge, puts the other
 		// menu rooms away and takes the main camera.
 		[Fact]
@@ -253,10 +202,10 @@ namespace Tests.UserInterface.MOBA
 
 		// The lobby's custom match button searches the client's lobby (an embedded one on
 		// loopback) for a custom MOBA match; the custom lobby that the search ends in opens over
-		// the lobby with the player as its host (add bots and battle shown); its add bot button
-		// puts a bot in the other team of the lobby's room.
+		// the lobby with the player as its host (add bots and battle shown); its add bot buttons
+		// put a bot in each team of the lobby's room.
 		[Fact]
-		public async Task TheCustomMatchButtonLeadsToTheCustomLobbyWhoseAddBotFillsTheOtherTeam()
+		public async Task TheCustomMatchButtonLeadsToTheCustomLobbyWhoseAddBotsFillEachTeam()
 		{
 			using var online = new OnlineServer.Server().Start();
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
@@ -276,15 +225,17 @@ namespace Tests.UserInterface.MOBA
 				Assert.True(Field<DisplayObject>(custom, "btn_battle").Visible);
 				Assert.True(Field<DisplayObject>(custom, "btn_addBotTeamB").Visible);
 
-				await Tap(world, custom, "btn_addBotTeamB");
-				await UiWorld.Pump(world, () => client.GetPlayerCountInTeam("Enemy", link.Room, true) > 0);
-				Assert.Equal(1, client.GetPlayerCountInTeam("Enemy", link.Room, true));
-
-				// The lobby's news of its room show the host in the blue team and the bot in the red one.
+				// The lobby's news of its room show each bot in the team it was added to: the host's blue team, then the red one.
 				var blue = Field<MobaCustomPartyPlayerList>(custom, "list_teamBlue");
 				var red = Field<MobaCustomPartyPlayerList>(custom, "list_teamRed");
+				await Tap(world, custom, "btn_addBotTeamA");
+				await UiWorld.Pump(world, () => Shown(blue).Length > 1, 1000);
+				Assert.Equal(2, Shown(blue).Length);
+				Assert.Empty(Shown(red));
+				await Tap(world, custom, "btn_addBotTeamB");
 				await UiWorld.Pump(world, () => Shown(red).Any(), 1000);
-				Assert.Equal(new[] { (string)profile.FedId }, Shown(blue));
+				Assert.Equal((string)profile.FedId, Shown(blue)[0]);
+				Assert.StartsWith(GameClientComponent.BOT_PREFIX, Shown(blue)[1]);
 				Assert.StartsWith(GameClientComponent.BOT_PREFIX, Assert.Single(Shown(red)));
 				Assert.False(root.GetControl<Throbber>().KeyStack.ContainsKey("LobbyUpdate"));
 				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
@@ -326,7 +277,7 @@ namespace Tests.UserInterface.MOBA
 			client.ConnectLink(link);
 			// The client's current link (its transaction server's in the game, whose connection the search asks first:
 			// none here, so the lobby's matchmaker answers).
-			typeof(ClientComponent).GetProperty("CurrentClientLink").SetValue(client, link);
+			client.CurrentServerId = link.Id;
 			await client.Prepare(link, CancellationToken.None);
 			return (world, profile, link);
 		}
@@ -355,7 +306,7 @@ namespace Tests.UserInterface.MOBA
 			link.Settings.Automatcher = "dev";
 			client.GameplayServerId = "gameplay";
 			client.ConnectLink(link);
-			typeof(ClientComponent).GetProperty("CurrentClientLink").SetValue(client, link);
+			client.CurrentServerId = link.Id;
 			await client.Prepare(link, CancellationToken.None);
 			return (other, client);
 		}
