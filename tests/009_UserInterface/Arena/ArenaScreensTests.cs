@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using Game;
+using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Bridges.AsyncPVP;
-using UserInterface.Bridges.AsyncPVP.VO;
 using UserInterface.Bridges.Gameplay;
 using UserInterface.Components;
-using UserInterface.Menus.Arena;
+using UserInterface.Menus.Arena.Controls;
 using UserInterface.Menus.TeamSelection;
 using Xunit;
 
@@ -15,31 +15,42 @@ namespace Tests.UserInterface.Arena
 {
 	public class ArenaScreensTests
 	{
-		// The arena shows the player's score as the profile answers it; a ranking row's battle hands its
-		// opponent to the async PvP bridge and opens the team selection for the arena's fight.
+		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+
+		// The arena, from the hub's multiplayer modes (the mode opened for the player), shows the
+		// player's score as the profile answers it and a row for each opponent the profile holds; a
+		// row's battle hands its opponent to the async PvP bridge and opens the team selection for
+		// the arena's fight.
 		[Fact]
 		public async Task TheArenaShowsTheScoreAndARowsBattleGoesToTheTeamSelection()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, _) = await UiWorld.Create(online);
+			var (world, profile) = await UiWorld.Create(online);
 			var level = new LevelData { LevelType = LevelType.Arena, Scenario = "1", Mission = "1" };
 			level.Difficulties.Add(new LevelDifficultyData { Level = Difficulty.Normal, Capacity = 3, EnergyId = "EnergyPVP", EnergyQty = 1 });
 			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Arena] = new List<LevelData> { level };
 			GameplayBridge.Difficulty = Difficulty.Normal;
 			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "1";
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			world.IsServer = true;
+			profile.UnlockMode(LevelType.Arena);
+			world.IsServer = false;
+			// The opponent the server's search found, as its sync hands it to the client.
+			var card = new PlayerProfileComponent.ArenaOpponent { FedId = "rival", PlayerName = "Rival", Level = 7, HeroesDefenseList = new List<LoadoutDataSimplified>() };
+			profile.ArenaOpponentList = new List<PlayerProfileComponent.ArenaOpponent> { new PlayerProfileComponent.ArenaOpponent { FedId = "rival", ArenaOpponentInfo = card } };
+			RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_moba", "btn_arena");
 
-			root.MenuStack.Push(typeof(global::UserInterface.Menus.Arena.Arena));
 			var arena = Assert.IsType<global::UserInterface.Menus.Arena.Arena>(root.MenuStack.Top);
-			var score = (TextBase)typeof(global::UserInterface.Menus.Arena.Arena).GetField("tf_score", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(arena);
-			await UiWorld.Pump(world, () => !string.IsNullOrEmpty(score.Text));
+			var score = Field<TextBase>(arena, "tf_score");
+			var opponents = Field<ScrollableListBase>(arena, "list_opponents");
+			await UiWorld.Pump(world, () => !string.IsNullOrEmpty(score.Text) && opponents.ItemCount == 1);
 			Assert.Equal("0", score.Text);
+			Assert.Equal(1, opponents.ItemCount);
 
-			var opponent = new AsyncOpponentVO { UniqueID = "rival", PlayerName = "Rival" };
-			arena.OnActionButtonReleased(opponent);
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+			Field<InteractiveObject>(opponents.GetItemByDataIndex(0), "btn_battle").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			Assert.IsType<TeamSelection>(root.MenuStack.Top);
-			Assert.Same(opponent, root.GetBridge<AsyncPVPBridge>().PreSelectedOpponent);
-			root.Stage.RemoveChild(root);
+			Assert.Equal("rival", root.GetBridge<AsyncPVPBridge>().PreSelectedOpponent.UniqueID);
+			UiWorld.TakeOff(root);
 		}
 	}
 }

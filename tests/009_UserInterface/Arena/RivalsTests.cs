@@ -42,17 +42,12 @@ namespace Tests.UserInterface.Arena
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
 				global::Tests.UserInterface.SOLO.SoloScreensTests.CaptchaTexts(world);
 				world.IsServer = true;
 				profile.UnlockMode(LevelType.Rivals);
 				world.IsServer = false;
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(SocialHub));
-
-				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_moba"));
-				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_rivals"));
+				RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_moba", "btn_rivals");
 				var rivals = Assert.IsType<global::UserInterface.Menus.Arena.Rivals>(root.MenuStack.Top);
 				var list = Field<ScrollableListBase>(rivals, "list_rivals");
 				Assert.Equal(1, list.ItemCount);

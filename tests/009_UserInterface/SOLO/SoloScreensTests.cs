@@ -40,60 +40,25 @@ namespace Tests.UserInterface.SOLO
 			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "unassigned";
 		}
 
-		// The adventure map shows a node per mission of its scenario; a node's mission pop-up closes off the
-		// map, and its battle opens the team selection for that mission, which lists the player's champions
-		// beside the team's slots. With no champion chosen, its battle is not started.
-		[Fact]
-		public async Task TheAdventuresMissionGoesToATeamSelectionWithThePlayersChampions()
-		{
-			using var online = new OnlineServer.Server().Start();
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
-			try
-			{
-				var (world, profile) = await UiWorld.Create(online);
-				// A champion in the player's collection (the design's stats templates are not here to reckon its stats).
-				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
-				FirstMission(world);
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-
-				root.MenuStack.Push(typeof(Adventure));
-				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
-				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
-				Assert.Equal("1", node.MissionVO.Mission);
-				Tap(node);
-				System.Exception error = null;
-				world.ExceptionOccured += (s, e) => error = error ?? e.Exception;
-				var pop = Field<AdventureMissionPopUp>(map, "mc_missionPopUp");
-				await UiWorld.Pump(world, () => false, 10);
-				Tap((InteractiveObject)pop.Content.GetChildByName("btn_close"));
-				await UiWorld.Pump(world, () => pop.Parent == null, 300);
-				Assert.Null(error);
-				Assert.Null(pop.Parent);
-				Tap(node);
-				Tap(Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
-
-				var screen = Assert.IsType<TeamSelection>(root.MenuStack.Top);
-				Assert.Equal("1", GameplayBridge.MissionID);
-				Assert.Equal(1, Field<DragDropScrollList>(screen, "list_champions").ItemCount);
-				Assert.Equal(3, Field<TeamLoadoutList>(screen, "list_team").ItemCount);
-				// No champion chosen: the battle is not offered, and a tap on it starts nothing.
-				var battle = Field<InteractiveObject>(screen, "btn_battle");
-				Assert.False(battle.MouseEnabled);
-				Tap(battle);
-				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert);
-				Assert.Same(screen, root.MenuStack.Top);
-				root.Stage.RemoveChild(root);
-			}
-			finally
-			{
-				new Database("Design/Champions.xlsx");
-			}
-		}
-
 		static async Task TapWhenReady(World world, InteractiveObject button)
 		{
 			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);    // a touch holds the buttons a moment
 			Tap(button);
+		}
+
+		/// <summary>
+		/// The hub on the menus' level (with its room), pushed on the world's frames as the scene pushes the root's
+		/// screen, then the player's taps on the named buttons, each on the screen the one before opened.
+		/// </summary>
+		internal static async Task<RootMeta> FromHub(World world, params string[] buttons)
+		{
+			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
+			foreach (string button in buttons)
+				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName(button));
+			return root;
 		}
 
 		// The engine's prefabs are not in this build (the champions' stats character); the texts that the
@@ -124,15 +89,20 @@ namespace Tests.UserInterface.SOLO
 			await TapWhenReady(world, Field<InteractiveObject>(captcha, "btn_submit"));
 		}
 
-		// A new player, from the hub's buttons: the adventure's first mission, a team of two champions
-		// with leader traits (the leader button passes the lead to the second), and its battle, which
-		// asks first for a partial team and then for the anti-bot check (the champions its question
-		// names, picked, start the battle). The mission's fight, won, spends its energy, clears it and
-		// leaves the HUD for the victory with the level's time.
+		// A new player, from the hub's buttons: the adventure map's node of the first mission opens its
+		// pop-up, which closes off the map, and its battle opens the team selection with the player's
+		// champions beside the team's three slots, no battle offered until one is chosen. Its help (the
+		// CRM's continuous play on) shows the auto replay's tab with the hints the question marks' sheet
+		// gives it. A team of two champions with leader traits (the leader button passes the lead to the
+		// second), and its battle, which asks first for a partial team and then for the anti-bot check
+		// (the champions its question names, picked, start the battle). The mission's fight, won, spends
+		// its energy, clears it and leaves the HUD for the victory with the level's time.
 		[Fact]
 		public async Task ANewPlayersFirstMissionFromTheHubStartsWithALeaderAndItsWonFightShowsTheVictoryWithItsTime()
 		{
 			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = new Newtonsoft.Json.Linq.JObject { ["game"] = new Newtonsoft.Json.Linq.JObject { ["IsContinuosPlayActive"] = true } };
+			new Database("Design/QuestionMarks.xlsx").AddTable("QuestionMarkStrings", new[] { "ID", "TitleID", "DescID" }, new[] { new object[] { "auto_replay", "hint.auto_title", "hint.auto_1,hint.auto_2" } });
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost", "CanBeAcquired", "CanBeWonInGacha" },
 				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10, true, true }, new object[] { "mercenary_water", "mercenary", "Water", "Mercenary", "Health", 10, true, true } });
 			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID" }, new object[0][]);
@@ -145,7 +115,6 @@ namespace Tests.UserInterface.SOLO
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 				CaptchaTexts(world);
 				// Two champions in the player's collection (the design's stats templates are not here to reckon
 				// their stats), and a gift of energy, as the server gives it.
@@ -154,16 +123,39 @@ namespace Tests.UserInterface.SOLO
 				world.IsServer = true;
 				profile.AddEnergy("Energy", 12, global::Game.Tracking.SpendAction.TRACKING_TODO, global::Game.Tracking.IncomeSource.TRACKING_TODO, LevelType.Mission, null, null);
 				world.IsServer = false;
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(SocialHub));
-
-				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_solo"));
-				await TapWhenReady(world, (InteractiveObject)Assert.IsType<SoloModes>(root.MenuStack.Top).GetChildByName("btn_adventure"));
+				RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
 				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
-				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
+				Assert.Equal("1", node.MissionVO.Mission);
+				System.Exception error = null;
+				world.ExceptionOccured += (s, e) => error = error ?? e.Exception;
+				await TapWhenReady(world, node);
+				var pop = Field<AdventureMissionPopUp>(map, "mc_missionPopUp");
+				await TapWhenReady(world, (InteractiveObject)pop.Content.GetChildByName("btn_close"));
+				await UiWorld.Pump(world, () => pop.Parent == null, 300);
+				Assert.Null(error);
+				Assert.Null(pop.Parent);
+				await TapWhenReady(world, node);
 				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
 				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
 				var champions = Field<DragDropScrollList>(team, "list_champions");
+				Assert.Equal((2, 3), (champions.ItemCount, Field<TeamLoadoutList>(team, "list_team").ItemCount));
+				var battle = Field<InteractiveObject>(team, "btn_battle");
+				Assert.False(battle.MouseEnabled);
+				Tap(battle);    // no champion chosen: the battle takes no touch
+				Assert.Same(team, root.MenuStack.Top);
+
+				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_help"));
+				var help = Assert.IsType<global::UserInterface.Menus.Help.Help>(root.MenuStack.Top);
+				var content = (DisplayObjectContainer)help.GetChildByName("mc_content");
+				var tabs = (ScrollableListBase)content.GetChildByName("list_tabs");
+				Assert.Equal(2, tabs.ItemCount);
+				await TapWhenReady(world, (InteractiveObject)tabs.GetItemByDataIndex(1));
+				var hints = (ScrollableListBase)((DisplayObjectContainer)((DisplayObjectContainer)content.GetChildByName("mc_pageContainer")).GetChildAt(0)).GetChildByName("list_hints");
+				Assert.True(hints.Visible);
+				Assert.Equal(2, hints.ItemCount);
+				await TapWhenReady(world, (InteractiveObject)content.GetChildByName("btn_close"));
+				Assert.Same(team, root.MenuStack.Top);
 				for (int i = 0; i < 2; i++)
 					await TapWhenReady(world, (InteractiveObject)champions.GetItemByDataIndex(i));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_leader"));
@@ -204,13 +196,14 @@ namespace Tests.UserInterface.SOLO
 				new Database("Design/Skills_Data.xlsx");
 				new Database("Design/Missions.xlsx");
 				new Database("Design/Meta.xlsx");
+				new Database("Design/QuestionMarks.xlsx");
 			}
 		}
 
 		// A mission's story, as the narrative sheet gives it (invented table name: the mission bridge's
-		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle opens
-		// the dialog before the team selection; it shows its speaker and line, a touch shows the next one,
-		// and after the last the team selection follows.
+		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle (in the
+		// adventure opened from the hub's solo modes) opens the dialog before the team selection; it shows
+		// its speaker and line, a touch shows the next one, and after the last the team selection follows.
 		[Fact]
 		public async Task TheMissionsStartDialogShowsItsLinesOneATouchThenTheTeamSelection()
 		{
@@ -223,12 +216,10 @@ namespace Tests.UserInterface.SOLO
 			{
 				var (world, profile) = await UiWorld.Create(online);
 				FirstMission(world);
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(Adventure));
-				var map = root.MenuStack.Top;
-				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
-				Tap(node);
-				Tap(Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+				RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
 
 				var dialog = Assert.IsType<Dialog>(root.MenuStack.Top);
 				Assert.Equal(("story.sage_name", "story.m1_line1"), (Field<TextBase>(dialog, "tf_name").StringID, Field<TextBase>(dialog, "tf_line").StringID));
@@ -283,8 +274,9 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
-		// The boss dungeon lists a row per mission of the dungeons open today (the design's 'Dungeon'
-		// levels); a locked mission's battle starts nothing, the unlocked one's opens the team selection.
+		// The boss dungeon, from the hub's solo modes, lists a row per mission of the dungeons open today (the
+		// design's 'Dungeon' levels); a locked mission's battle starts nothing, the unlocked one's opens the
+		// team selection.
 		[Fact]
 		public async Task TheBossDungeonListsTodaysDungeonAndItsUnlockedBattleGoesToTheTeamSelection()
 		{
@@ -299,18 +291,16 @@ namespace Tests.UserInterface.SOLO
 				world.IsServer = true;
 				profile.UnlockMode(LevelType.Dungeon);
 				world.IsServer = false;
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				RootMeta root = await FromHub(world, "btn_solo", "btn_dungeon");
 
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.BossDungeon.BossDungeon));
 				var screen = Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
 				var list = Field<ScrollableListBase>(screen, "list_missions");
 				Assert.Equal(2, list.ItemCount);
 				var first = (DungeonMissionItem)list.GetItemByDataIndex(0);
 				Assert.Equal(("1", 8), (first.ScenarioVO.ScenarioID, first.MissionVO.Difficulties[0].EnergyQty));
-				Tap(Field<InteractiveObject>(list.GetItemByDataIndex(1), "btn_battle"));
+				await TapWhenReady(world, Field<InteractiveObject>(list.GetItemByDataIndex(1), "btn_battle"));
 				Assert.Same(screen, root.MenuStack.Top);
-				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
-				Tap(Field<InteractiveObject>(first, "btn_battle"));
+				await TapWhenReady(world, Field<InteractiveObject>(first, "btn_battle"));
 				Assert.IsType<TeamSelection>(root.MenuStack.Top);
 				Assert.Equal((LevelType.Dungeon, "1", RootManager.MenuGameMode.DungeonBoss), (GameplayBridge.LevelType, GameplayBridge.MissionID, root.ActiveGameMode));
 				root.Stage.RemoveChild(root);
@@ -343,12 +333,7 @@ namespace Tests.UserInterface.SOLO
 				profile.UnlockMode(LevelType.Dungeon);
 				profile.Scenarios[LevelType.Dungeon.ToString()].ClearMission(0, Difficulty.Normal, 0, System.DateTime.MinValue);
 				world.IsServer = false;
-				world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(SocialHub));
-
-				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_solo"));
-				await TapWhenReady(world, (InteractiveObject)Assert.IsType<SoloModes>(root.MenuStack.Top).GetChildByName("btn_dungeon"));
+				RootMeta root = await FromHub(world, "btn_solo", "btn_dungeon");
 				var screen = Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
 				var row = (DungeonMissionItem)Field<ScrollableListBase>(screen, "list_missions").GetItemByDataIndex(0);
 				var rush = Field<InteractiveObject>(row, "btn_rush");

@@ -15,8 +15,8 @@ namespace Tests.UserInterface.Towers
 {
 	public class TowerScreensTests
 	{
-		// The tower shows a floor row per mission of its scenarios; only an unlocked floor's battle opens
-		// the team selection, for that floor in the tower's mode.
+		// The tower, from the hub's solo modes, shows a floor row per mission of its scenarios; only an
+		// unlocked floor's battle opens the team selection, for that floor in the tower's mode.
 		[Fact]
 		public async Task TheTowersUnlockedFloorGoesToTheTeamSelection()
 		{
@@ -35,16 +35,15 @@ namespace Tests.UserInterface.Towers
 			world.IsServer = true;
 			profile.UnlockMode(LevelType.Tower);
 			world.IsServer = false;
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-
-			root.MenuStack.Push(typeof(global::UserInterface.Menus.Tower.Tower));
-			var tower = root.MenuStack.Top;
+			RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_solo", "btn_tower");
+			var tower = Assert.IsType<global::UserInterface.Menus.Tower.Tower>(root.MenuStack.Top);
 			var list = (ScrollableListBase)tower.GetType().GetField("list_floors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tower);
 			Assert.Equal(2, list.ItemCount);
 			var first = (TowerFloorItem)list.GetItemByDataIndex(0);
 			var second = (TowerFloorItem)list.GetItemByDataIndex(1);
 			var touch = new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true);
 
+			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
 			((InteractiveObject)second.GetChildByName("btn_battle")).DispatchTouchEnd(touch);
 			Assert.Same(tower, root.MenuStack.Top);
 			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
