@@ -167,7 +167,7 @@ namespace Tests.UserInterface.HUD
 
 		// A MOBA match's level as the game loads it (its gameplay in the MOBA mode, its multiplayer
 		// component), with the in-game root and the MOBA HUD pushed on it.
-		static async Task<(World world, RootAction root, MobaHUD hud)> MobaMatch(OnlineServer.Server online)
+		internal static async Task<(World world, RootAction root, MobaHUD hud)> MobaMatch(OnlineServer.Server online)
 		{
 			var (world, profile) = await UiWorld.Create(online);
 			world.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.MOBA;
@@ -251,9 +251,10 @@ namespace Tests.UserInterface.HUD
 		}
 
 		// The match's end: the player's MOBA reward (as the server applies it to the profile), then
-		// the fight's end, won: the MOBA HUD leaves for the victory screen, which shows that reward.
+		// the fight's end, won: the MOBA HUD leaves for the victory screen, on the victory's layer,
+		// which shows that reward, each held to what is left of its weekly cap.
 		[Fact]
-		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsReward()
+		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsRewardHeldToItsWeeklyCaps()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, root, hud) = await MobaMatch(online);
@@ -261,13 +262,17 @@ namespace Tests.UserInterface.HUD
 			{
 				var (hero, goblin) = FightLevel.Create(world);
 				var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
-				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 30 }, true, 15, 1, "room1", false);
+				foreach (string id in new[] { "Pvp", "LightDarkShard", "OutfitCurrency" })
+					world.GetGlobalComponent<MOBADataComponent>().MobaRewardsWeeklyCap[id] = new MOBADataComponent.MobaRewardWeeklyCap { RewardAmount = 500 };
+				profile.MOBACurrencyLimits["Pvp"] = new PlayerProfileComponent.CurrencyLimit { AcquiredAmount = 450, ResetTime = System.DateTime.UtcNow.AddDays(3) };
+				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 100, CurrencyAmount = 30, CurrencyAmount2 = 600 }, true, 15, 1, "room1", false);
 				FightLevel.Kill(goblin);
 				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(2));    // the victory's banner
 
 				var victory = Assert.IsType<global::UserInterface.Menus.ActionResult.MobaVictory>(root.MenuStack.Top);
 				await UiWorld.Pump(world, () => victory.BasicRewards != null);
-				Assert.Equal(30, victory.BasicRewards[0].Amount);
+				Assert.Same(root.MenuStack.GetLayer(typeof(global::UserInterface.Menus.ActionResult.MobaVictory)), victory.Parent);
+				Assert.Equal(new[] { 50, 30, 500 }, victory.BasicRewards.ConvertAll(x => x.Amount));
 				Assert.Null(hud.Parent);
 			}
 			finally

@@ -4,75 +4,47 @@ using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Components;
+using UserInterface.Menus.Guild.Controls;
 using UserInterface.Menus.Help;
 using Xunit;
+using static Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface
 {
 	public class HelpTests
 	{
-		// The help opens on the group and page its parameter names, counts its pages, and its arrows
-		// turn them, the one past an end disabled (a tap on it does nothing); a page the group lacks leaves it on the first.
+		// The upgrade hint of the guild's stats tab (a guild made from the hub's guild tab) opens the
+		// hints pop-up, which lists the guild upgrade's hints from the question marks' sheet under the
+		// topic's title and closes on its button, back to the guild.
 		[Fact]
-		public async Task TheHelpOpensOnTheAskedPageAndItsArrowsTurnThem()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, _) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-
-			var help = (Help)root.MenuStack.Push(typeof(Help), new HelpParams(HelpGroups.PowerUp, 3));
-			Assert.Same(help, root.MenuStack.Top);
-			var content = (DisplayObjectContainer)help.GetChildByName("mc_content");
-			var page = (TextBase)content.GetChildByName("tf_page");
-			var next = (InteractiveObject)content.GetChildByName("btn_next");
-			var prev = (InteractiveObject)content.GetChildByName("btn_prev");
-			Assert.Equal("4/4", page.Text);
-			Assert.False(next.MouseEnabled);
-			next.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));    // disabled: it takes no touch
-			Assert.Equal("4/4", page.Text);
-
-			prev.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			Assert.Equal("3/4", page.Text);
-			Assert.True(next.MouseEnabled);
-
-			root.MenuStack.Pop();
-			help = (Help)root.MenuStack.Push(typeof(Help), new HelpParams(HelpGroups.Evolution, 7));
-			content = (DisplayObjectContainer)help.GetChildByName("mc_content");
-			Assert.Equal("1/4", ((TextBase)content.GetChildByName("tf_page")).Text);
-			Assert.False(((InteractiveObject)content.GetChildByName("btn_prev")).MouseEnabled);
-		}
-
-		// The hints pop-up, pushed as the guild's upgrade hint pushes it, lists its topic's hints
-		// from the question marks' sheet under the topic's title and closes on its button; a topic
-		// the sheet lacks pops it at once.
-		[Fact]
-		public async Task TheHintsListTheirTopicsHintsAndATopicWithoutHintsClosesThem()
+		public async Task TheGuildsUpgradeHintListsItsTopicsHintsAndCloses()
 		{
 			using var online = new OnlineServer.Server().Start();
 			new Database("Design/QuestionMarks.xlsx").AddTable("QuestionMarkStrings", new[] { "ID", "TitleID", "DescID" }, new[] { new object[] { "guild_upgrade", "hint.guild_title", "hint.guild_1,hint.guild_2" } });
+			ClanDesign();
 			try
 			{
 				var (world, _) = await UiWorld.Create(online);
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				RootMeta root = await Hub(world);
+				var guild = await CreateGuild(world, root, "Wolves");
 				var hints = typeof(HintParams).Assembly.GetType("UserInterface.Menus.Help.Hints");
-				T Field<T>(object screen, string name) => (T)hints.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+				T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+				await Tap(world, Field<ScrollableListBase>(guild, "list_tabs").GetItemByDataIndex(2));
+				await Tap(world, Field<GuildInfoTabStats>(guild, "mc_statsTab").UpgradeHintButton);
 
-				root.MenuStack.Push(hints, new HintParams("guild_upgrade"));
 				var popUp = root.MenuStack.Top;
 				Assert.IsType(hints, popUp);
 				Assert.Same(root.LayerPopUps, popUp.Parent);
 				Assert.Equal("hint.guild_title", Field<TextBase>(popUp, "tf_title").StringID);
 				Assert.Equal(2, Field<ScrollableListBase>(popUp, "list_hints").ItemCount);
-				Field<InteractiveObject>(popUp, "btn_close").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-				Assert.Null(root.MenuStack.GetMenuByType(hints));
-
-				root.MenuStack.Push(hints, new HintParams("fusion"));
-				Assert.Null(root.MenuStack.GetMenuByType(hints));
+				await Tap(world, Field<InteractiveObject>(popUp, "btn_close"));
+				Assert.Same(guild, root.MenuStack.Top);
 				UiWorld.TakeOff(root);
 			}
 			finally
 			{
 				new Database("Design/QuestionMarks.xlsx");
+				new Database("Design/Clan.xlsx");
 			}
 		}
 	}

@@ -19,42 +19,26 @@ namespace Tests.UserInterface.Results
 
 		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 
-		[Fact]
-		public async Task AMobaVictoryShowsTheMatchsRewardsHeldToWhatIsLeftOfTheirWeeklyCaps()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			var moba = world.GetGlobalComponent<MOBADataComponent>() ?? world.Global.AddComponent<MOBADataComponent>();
-			foreach (string id in new[] { "Pvp", "LightDarkShard", "OutfitCurrency" })
-				moba.MobaRewardsWeeklyCap[id] = new MOBADataComponent.MobaRewardWeeklyCap { RewardAmount = 500 };
-			profile.MOBACurrencyLimits["Pvp"] = new PlayerProfileComponent.CurrencyLimit { AcquiredAmount = 450, ResetTime = DateTime.UtcNow.AddDays(3) };
-			var won = new MOBADataComponent.MobaRewardData { PvPCurrency = 100, CurrencyAmount = 30, CurrencyAmount2 = 600 };
-			var root = await UiWorld.Root<RootMeta>(world);
-
-			root.MenuStack.Push(typeof(MobaVictory), new PlayerProfileComponent.MobaRewardEventArgs { RewardData = won });
-			var victory = (MobaVictory)root.MenuStack.Top;
-			await UiWorld.Pump(world, () => victory.BasicRewards != null);
-
-			Assert.Same(root.MenuStack.GetLayer(typeof(MobaVictory)), victory.Parent);
-			Assert.Equal(new[] { 50, 30, 500 }, victory.BasicRewards.ConvertAll(x => x.Amount));
-			Assert.Equal(100, won.PvPCurrency);
-		}
-
-		// A MOBA defeat shows the match's rewards, each held to what is left of its weekly cap on
-		// its row; its continue shows the MOBA progression first, then the score screen, whose
-		// continue goes back to the hub.
+		// A MOBA match lost (its reward and rating as the server applies them to the profile, then the
+		// fight's end): the MOBA HUD leaves for the defeat, which shows the match's rewards, each held
+		// to what is left of its weekly cap on its row; its continue shows the MOBA progression first,
+		// then the score screen, whose continue takes the player back to the hub's level.
 		[Fact]
 		public async Task AMobaDefeatShowsItsRewardsAgainstTheirWeeklyCapsAndGoesOnToTheProgressionThenTheScore()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
+			var (world, root, hud) = await global::Tests.UserInterface.HUD.HudTests.MobaMatch(online);
+			var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
+			var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
+			world.GetGlobalComponent<TutorialComponent>().DefaultLevel = "Scenes/socialhub/socialhub_online.level";    // the scene's hub level
 			var moba = world.GetGlobalComponent<MOBADataComponent>();
 			foreach (string id in new[] { "Pvp", "LightDarkShard", "OutfitCurrency" })
 				moba.MobaRewardsWeeklyCap[id] = new MOBADataComponent.MobaRewardWeeklyCap { RewardAmount = 500 };
 			profile.MOBACurrencyLimits["Pvp"] = new PlayerProfileComponent.CurrencyLimit { AcquiredAmount = 450, ResetTime = DateTime.UtcNow.AddDays(3) };
-			var root = await UiWorld.Root<RootMeta>(world);
+			profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 100, CurrencyAmount = 30 }, false, 15, 1, "room1", false);
+			global::Tests.UserInterface.HUD.FightLevel.Kill(hero);
+			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(2));    // the defeat's banner
 
-			root.MenuStack.Push(typeof(MobaDefeat), new PlayerProfileComponent.MobaRewardEventArgs { RewardData = new MOBADataComponent.MobaRewardData { PvPCurrency = 100, CurrencyAmount = 30 }, EloModification = -15 });
 			var defeat = Assert.IsType<MobaDefeat>(root.MenuStack.Top);
 			defeat.OnBackKeyPress();    // the player taps through the intro
 			var rewards = Field<ListBase>(defeat, "list_rewards");
@@ -73,7 +57,8 @@ namespace Tests.UserInterface.Results
 			Assert.Equal("menu.endscenario_defeat", Field<TextBase>(score, "tf_title").StringID);
 			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));
 			Tap(score, "btn_continue");
-			Assert.IsType(root.RootClass, root.MenuStack.Top);
+			await UiWorld.Pump(world, () => profile.LevelToLoad != null, 200, true);
+			Assert.Equal("Scenes/socialhub/socialhub_online.level", profile.LevelToLoad);
 			UiWorld.TakeOff(root);
 		}
 
@@ -158,13 +143,14 @@ namespace Tests.UserInterface.Results
 			}
 		}
 
-		// A won dungeon's HUD leaves for the victory with the level's time; on the hub's root (a
-		// developer's level beaten from the team selection) its main menu goes back to the hub.
+		// A won dungeon's HUD leaves for the victory with the level's time; its main menu takes the
+		// player back to the hub's level.
 		[Fact]
 		public async Task AWonLevelsHudLeavesForTheVictoryWithTheLevelsTimeAndItsMainMenuGoesBackToTheHub()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
+			world.GetGlobalComponent<TutorialComponent>().DefaultLevel = "Scenes/socialhub/socialhub_online.level";    // the scene's hub level
 			var root = await UiWorld.Root<RootAction>(world);
 			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.Dungeon;
 			try
@@ -176,18 +162,18 @@ namespace Tests.UserInterface.Results
 				global::Tests.UserInterface.HUD.FightLevel.Kill(goblin);
 				ui.Update(TimeSpan.FromSeconds(5));    // the fight's end, then the victory's animation
 				ui.Update(TimeSpan.FromSeconds(5));
-				Assert.Equal("1m 20s", Field<TextBase>(Assert.IsType<Victory>(root.MenuStack.Top), "tf_endTime").Text);
+				var victory = Assert.IsType<Victory>(root.MenuStack.Top);
+				Assert.Equal("1m 20s", Field<TextBase>(victory, "tf_endTime").Text);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+				Tap(victory, "btn_mainMenu");
+				await UiWorld.Pump(world, () => profile.LevelToLoad != null, 200, true);
+				Assert.Equal("Scenes/socialhub/socialhub_online.level", profile.LevelToLoad);
 			}
 			finally
 			{
 				global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = default(LevelType);
+				UiWorld.TakeOff(root);
 			}
-
-			var meta = await UiWorld.Root<RootMeta>(world);
-			meta.MenuStack.Push(typeof(Victory));
-			Tap(meta.MenuStack.Top, "btn_mainMenu");
-			Assert.IsType(meta.RootClass, meta.MenuStack.Top);
-			UiWorld.TakeOff(meta);
 		}
 	}
 }
