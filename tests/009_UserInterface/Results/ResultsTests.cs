@@ -27,8 +27,8 @@ namespace Tests.UserInterface.Results
 		public async Task AMobaDefeatShowsItsRewardsAgainstTheirWeeklyCapsAndGoesOnToTheProgressionThenTheScore()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (world, root, hud) = await global::Tests.UserInterface.HUD.HudTests.MobaMatch(online);
-			var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
+			var (world, root, _) = await global::Tests.UserInterface.HUD.HudTests.MobaMatch(online);
+			var (hero, _) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
 			var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
 			world.GetGlobalComponent<TutorialComponent>().DefaultLevel = "Scenes/socialhub/socialhub_online.level";    // the scene's hub level
 			var moba = world.GetGlobalComponent<MOBADataComponent>();
