@@ -17,6 +17,7 @@ using UserInterface.Bridges.Gacha.VO;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Menus.Gacha;
 using UserInterface.Menus.Gacha.Controls;
+using UserInterface.Menus.Inventory;
 using Xunit;
 
 namespace Tests.UserInterface.Gacha
@@ -65,7 +66,8 @@ namespace Tests.UserInterface.Gacha
 		// The player's way to the summons screen: the hub's summons button.
 		static async Task<MenuBase> Summons(World world, RootMeta root)
 		{
-			root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.SocialHub));
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.SocialHub));
 			await Touch(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_summons"));
 			return Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
 		}
@@ -125,7 +127,8 @@ namespace Tests.UserInterface.Gacha
 				Assert.Equal((soft - 250, 3), (profile.GetCurrencyAmount("Soft"), profile.Heroes.Count));
 				// It plays in the summons' room, made current, and refuses the back key while its animation runs. The disc
 				// turns behind the champion's spot; a skip then spawns the champion at once (no second disc), whose reveal
-				// names it and closes on its button, back to the summons screen.
+				// names it, its hint shows the champion's preview (the reveal's button closes that), and the reveal closes on its
+				// button, back to the summons screen.
 				var gachaRoom = Room(world, "Gacha");
 				Assert.Same(gachaRoom, root.GetBridge<AnimationBridge>().Room);
 				Assert.True(gachaRoom.Active);
@@ -137,6 +140,12 @@ namespace Tests.UserInterface.Gacha
 				var reveal = Field<GachaResultAnimation>(result, "_gachaAnimation");
 				Assert.Equal("champions.name_hero_a", Field<TextBase>(reveal, "tf_championName").StringID);
 				Assert.Single(discSpot.Children, x => x.Name == "vfx_gacha_summon_common");
+				await Touch(world, Field<InteractiveObject>(reveal, "btn_hint"));
+				var preview = Assert.IsType<ChampionPreview>(root.MenuStack.Top);
+				Assert.StartsWith("champions.name_hero_a", Field<TextBase>(preview, "tf_name").Text, System.StringComparison.OrdinalIgnoreCase);
+				Assert.Equal(8, Field<ScrollableListBase>(preview, "list_stats").ItemCount);
+				await Touch(world, Field<InteractiveObject>(preview, "btn_close"));
+				Assert.Same(result, root.MenuStack.Top);
 				await Touch(world, (InteractiveObject)reveal.GetChildByName("btn_close"));
 				Assert.Same(screen, root.MenuStack.Top);
 				UiWorld.TakeOff(root);

@@ -18,6 +18,7 @@ using UserInterface.Controls.Rewards;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.PowerUp;
 using Xunit;
+using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface.Inventory
 {
@@ -41,48 +42,38 @@ namespace Tests.UserInterface.Inventory
 
 		static void Tap(DisplayObject button) => ((InteractiveObject)button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 
-		// A tap once the buttons' freeze after the last press is over, as a player taps.
+		// A tap once the control shows and the buttons' freeze after the last press is over, as a player taps.
 		static async Task Press(World world, DisplayObject button)
 		{
-			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
-			Tap(button);
+			await UiWorld.Pump(world, () => ((InteractiveObject)button).CanTouchable() && !ButtonBase.IsSpamDisabled, 400);
+			using (world.Context.Scope())
+				Tap(button);
 		}
 
-		[Fact]
-		public async Task TheCollectionBookOpensOnItsParamsTabAndItsTabButtonShowsTheGamesChampions()
+		// The player's way to the champions: the hub's champions button, then the inventory's tab button of that name.
+		static async Task<ChampionInventory> Champions(World world, RootMeta root, string tab = null)
 		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			var root = await UiWorld.Root<RootMeta>(world);
-			int champions = world.GetGameDatabase().Heroes.Count(x => !x.DebugHero);
-
-			root.MenuStack.Push(typeof(CollectionBook), new CollectionBookParam { CollectionBookTab = CollectionBookTab.Outfits });
-			await UiWorld.Pump(world, () => root.MenuStack.Top is CollectionBook);
-			var book = (CollectionBook)root.MenuStack.Top;
-			Assert.Equal(CollectionBookTab.Outfits, book.CurrentTab);
-
-			// The tab column's champions button (named as the side stats button, hence the holder).
-			Tap(Find<DisplayObject>(Find<DisplayObject>(book, "mc_tabButtonHolder"), "btn_stats"));
-			var tab = Find<DisplayObject>(book, "mc_championsTab");
-			Assert.Equal(CollectionBookTab.Champions, book.CurrentTab);
-			Assert.True(tab.Visible);
-			Assert.Equal(champions, Find<ScrollableListBase>(tab, "list_champions").ItemCount);
-			Assert.Equal(champions == 0, Find<TextBase>(tab, "tf_emptyList").Visible);
-			Assert.EndsWith("/" + champions, Find<TextBase>(tab, "tf_championsCount").Text);
+			await Press(world, root.MenuStack.Top.GetChildByName("btn_champions"));
+			await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+			var inventory = Assert.IsType<ChampionInventory>(root.MenuStack.Top);
+			if (tab != null)
+				await Press(world, Find<DisplayObject>(Find<DisplayObject>(inventory, "mc_tabButtonHolder"), tab));
+			return inventory;
 		}
 
+		// A player without champions: the hub's champions button opens the inventory, which closes itself and says so.
 		[Fact]
 		public async Task TheChampionInventoryOfAPlayerWithoutChampionsClosesItselfAndSaysSo()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
-			var root = await UiWorld.Root<RootMeta>(world);
+			var root = await Guilds.Hub(world);
 			Assert.Empty(profile.Heroes);
-			var below = root.MenuStack.Top;
+			var hub = root.MenuStack.Top;
 
-			root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Stats) { PlayVo = false });
+			await Press(world, hub.GetChildByName("btn_champions"));
 			await UiWorld.Pump(world, () => !(root.MenuStack.Top is ChampionInventory));
-			Assert.Same(below, root.MenuStack.Top);
+			Assert.Same(hub, root.MenuStack.Top);
 			Assert.Contains("inventory is empty", root.GetControl<GenericAlert>().TextFieldMessage.Text);
 		}
 
@@ -97,16 +88,18 @@ namespace Tests.UserInterface.Inventory
 			world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
 			world.GetGlobalComponent<PlayerPartySpawnerComponent>();
 			await UiWorld.Pump(world, () => false, 1);
-			var root = await UiWorld.Root<RootMeta>(world);
+			var root = await Guilds.Hub(world);
 			await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 3);
 			return (world, root, root.GetBridge<InventoryBridge>().GetChampionFromUniqueID(Assert.Single(profile.Heroes).Instance));
 		}
 
 		static async Task WithTheChampionsTable(Func<Task> test)
 		{
-			// One champion, that the hub spawns no figure of (the characters' prefabs are not in this build).
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat", "Strength[0].tag", "Strength[0].quality" },
-				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", false, "MustHave", 2 } })
+			// One champion, a fighter (its gear tab opens), that the summons give and one fire essence awakens.
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat", "Strength[0].tag", "Strength[0].quality",
+				"CanBeWonInGacha", "CanBeAwakened", "AwakeningEssenceIDs[0]", "AwakeningEssenceAmounts[0]", "Awakened" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", true, "MustHave", 2, true, true, "EssenceFire", 1, false },
+					new object[] { "mercenary_fire_awk", "mercenary", "Mercenary", "Fire", false, "MustHave", 2, false, false, null, null, true } })
 				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
 			try
 			{
@@ -118,41 +111,29 @@ namespace Tests.UserInterface.Inventory
 			}
 		}
 
-		// The awakening's result screen, pushed as the inventory pushes it, shows the champion and its stats; continue closes it.
+		// The awakening, from the champions' awaken tab and confirmed, spends the champion's essence and awakens it; its
+		// result shows the champion and its stats, and continue closes it, back to the inventory.
 		[Fact]
-		public Task TheAwakeningsResultShowsTheChampionAndContinueClosesIt() => WithTheChampionsTable(async () =>
+		public Task TheAwakeningSpendsTheEssenceAndItsResultShowsTheChampion() => WithTheChampionsTable(async () =>
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, root, champion) = await WithAChampion(online);
-			var below = root.MenuStack.Top;
+			var profile = root.Profile;
+			profile.AddCurrency("EssenceFire", 1, IncomeSource.ACHIEVEMENT);
+			var inventory = await Champions(world, root, "btn_awaken");
 
-			var result = root.MenuStack.Push(typeof(PowerUpResultParams).Assembly.GetType("UserInterface.Menus.PowerUp.PowerUpResult"),
-				new PowerUpResultParams(champion, champion, null, PowerUpResultType.Awaken));
-			await UiWorld.Pump(world, () => false, 3);
-			Assert.Same(result, root.MenuStack.Top);
-			Assert.Equal("champions.name_mercenary_fire", Find<TextBase>(result, "tf_championName").StringID);
+			await Press(world, Find<DisplayObject>(Find<DisplayObject>(inventory, "mc_awakenTab"), "btn_awaken"));
+			await Press(world, root.GetControl<GenericAlert>().ButtonConfirm);
+			await UiWorld.Pump(world, () => root.MenuStack.Top?.Name == "menu_powerUpResult");
+			var result = root.MenuStack.Top;
+			Assert.Equal("menu_powerUpResult", result.Name);
+			Assert.Equal(("mercenary_fire_awk", 0), (Assert.Single(profile.Heroes).HeroID, profile.GetCurrencyAmount("EssenceFire")));
+			Assert.Equal("champions.name_mercenary_fire_awk", Find<TextBase>(result, "tf_championName").StringID);
 			Assert.Equal(3, Find<ScrollableListBase>(result, "list_stats").ItemCount);
-			Tap(Find<DisplayObject>(result, "btn_continue"));
-			Assert.Same(below, root.MenuStack.Top);
+			await Press(world, Find<DisplayObject>(result, "btn_continue"));
+			Assert.Same(inventory, root.MenuStack.Top);
 		});
 
-		// The champion's preview, pushed with the player's champion, shows its name and stats; close closes it.
-		[Fact]
-		public Task TheChampionsPreviewShowsTheChampionAndClosesItself() => WithTheChampionsTable(async () =>
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, root, champion) = await WithAChampion(online);
-			var below = root.MenuStack.Top;
-
-			var preview = root.MenuStack.Push(typeof(ChampionPreview), new ChampionPreviewParams(champion));
-			await UiWorld.Pump(world, () => false, 3);
-			Assert.Same(preview, root.MenuStack.Top);
-			Assert.StartsWith("champions.name_mercenary_fire", Find<TextBase>(preview, "tf_name").Text, StringComparison.OrdinalIgnoreCase);
-			Assert.Equal(8, Find<ScrollableListBase>(preview, "list_stats").ItemCount);
-			Tap(Find<DisplayObject>(preview, "btn_close"));
-			Assert.Same(below, root.MenuStack.Top);
-		});
-	
 		// The elixir lab, opened from the champion's inventory, shows the design's lab and its group's recipe; a combine the
 		// player cannot pay for says so, one it can pay for spends the material and the price and gives the result.
 		[Fact]
@@ -168,10 +149,9 @@ namespace Tests.UserInterface.Inventory
 				var (world, root, champion) = await WithAChampion(online);
 				var profile = root.Profile;
 				profile.AddCurrency("ElixirFireSmall", 4, IncomeSource.ACHIEVEMENT);
-				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Awaken) { PlayVo = false });
-				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+				var inventory = await Champions(world, root, "btn_awaken");
 
-				Tap(Find<DisplayObject>(root.MenuStack.Top, "btn_elixirLab"));
+				await Press(world, Find<DisplayObject>(inventory, "btn_elixirLab"));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is ElixirLab);
 				var lab = (ElixirLab)root.MenuStack.Top;
 				Assert.Equal(1, Find<ScrollableListBase>(lab, "list_labItems").ItemCount);
@@ -209,10 +189,8 @@ namespace Tests.UserInterface.Inventory
 				var profile = root.Profile;
 				await profile.DebugAddGearRequest(CancellationToken.None, GearSetData.Type.Energy, 0, 0, Rarity.Type.Common, null, new MainStats(GearStatsType.Attack_Flat, 10), null);
 				int soft = profile.GetCurrencyAmount("Soft");
-				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Gear) { PlayVo = false });
-				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
-
-				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_sellMany"));
+				var inventory = await Champions(world, root, "btn_gear");
+				await Press(world, Find<DisplayObject>(inventory, "btn_sellMany"));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is GearSell);
 				var sell = Assert.IsType<GearSell>(root.MenuStack.Top);
 				var list = Find<ScrollableListBase>(sell, "list_inventory");
@@ -249,11 +227,9 @@ namespace Tests.UserInterface.Inventory
 				await profile.DebugAddGearRequest(CancellationToken.None, GearSetData.Type.Energy, 0, 0, Rarity.Type.Common, null, new MainStats(GearStatsType.Attack_Flat, 10), null);
 				var gear = Assert.Single(profile.Gear);
 				int soft = profile.GetCurrencyAmount("Soft");
-				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Gear) { PlayVo = false });
-				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
-				var inventory = root.MenuStack.Top;
+				var inventory = await Champions(world, root, "btn_gear");
 
-				Tap(Find<ScrollableListBase>(inventory, "list_gearInventory").GetItemByDataIndex(0));
+				await Press(world, Find<ScrollableListBase>(inventory, "list_gearInventory").GetItemByDataIndex(0));
 				await Press(world, Find<DisplayObject>(Find<DisplayObject>(inventory, "mc_inventoryGear"), "btn_powerUp"));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is GearPowerUp);
 				var powerUp = Assert.IsType<GearPowerUp>(root.MenuStack.Top);
@@ -314,32 +290,36 @@ namespace Tests.UserInterface.Inventory
 			}
 		});
 
-		// The collection book's location button tells where its selected champion is found: a champion
-		// the gacha can give leads to the summons.
+		// The inventory's collection book button opens the book on the inventory's tab (the outfits'); the book's tab column's
+		// champions button shows the game's champions, and the location button tells where the selected one is found: a
+		// champion the summons give leads to the summons.
 		[Fact]
-		public async Task TheCollectionBooksLocationOfAGachaChampionLeadsToTheSummons()
+		public Task TheCollectionBookOpensOnTheInventorysTabAndLeadsToWhereAChampionIsFound() => WithTheChampionsTable(async () =>
 		{
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "CanBeWonInGacha" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", true } });
-			try
-			{
-				using var online = new OnlineServer.Server().Start();
-				var (world, profile) = await UiWorld.Create(online);
-				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(CollectionBook), new CollectionBookParam());
-				await UiWorld.Pump(world, () => (root.MenuStack.Top as CollectionBook)?.SelectedChampion != null);
-				var champion = ((CollectionBook)root.MenuStack.Top).SelectedChampion;
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, _) = await WithAChampion(online);
+			int champions = world.GetGameDatabase().Heroes.Count(x => !x.DebugHero);
+			var inventory = await Champions(world, root, "btn_outfits");
 
-				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_location"));
-				var location = Assert.IsType<ChampionLocation>(root.MenuStack.Top);
-				Assert.Equal(champion.NameStrId, Find<TextBase>(location, "tf_championName").StringID);
-				await Press(world, Find<DisplayObject>(location, "btn_gacha"));
-				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.Gacha);
-				Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
-			}
-			finally
-			{
-				new Database("Design/Champions.xlsx");
-			}
-		}
-}
+			await Press(world, Find<DisplayObject>(inventory, "btn_collectionBook"));
+			var book = Assert.IsType<CollectionBook>(root.MenuStack.Top);
+			Assert.Equal(CollectionBookTab.Outfits, book.CurrentTab);
+			// The tab column's champions button (named as the side stats button, hence the holder).
+			await Press(world, Find<DisplayObject>(Find<DisplayObject>(book, "mc_tabButtonHolder"), "btn_stats"));
+			var tab = Find<DisplayObject>(book, "mc_championsTab");
+			Assert.Equal(CollectionBookTab.Champions, book.CurrentTab);
+			Assert.True(tab.Visible);
+			Assert.Equal(champions, Find<ScrollableListBase>(tab, "list_champions").ItemCount);
+			Assert.False(Find<TextBase>(tab, "tf_emptyList").Visible);
+			Assert.EndsWith("/" + champions, Find<TextBase>(tab, "tf_championsCount").Text);
+
+			await UiWorld.Pump(world, () => book.SelectedChampion != null);
+			await Press(world, Find<DisplayObject>(book, "btn_location"));
+			var location = Assert.IsType<ChampionLocation>(root.MenuStack.Top);
+			Assert.Equal(book.SelectedChampion.NameStrId, Find<TextBase>(location, "tf_championName").StringID);
+			await Press(world, Find<DisplayObject>(location, "btn_gacha"));
+			await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.Gacha);
+			Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
+		});
+	}
 }

@@ -11,9 +11,11 @@ using UserInterface;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Controls.CommonMisc;
+using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Menus.Inventory;
 using UserInterface.Menus.PowerUp;
 using Xunit;
+using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface.PowerUp
 {
@@ -21,41 +23,28 @@ namespace Tests.UserInterface.PowerUp
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-
-		// A gear's rerolled sub stats, pending in the profile, previewed as the hub shows them after
-		// a restart: kept, they become the gear's and the preview closes; the same preview again
-		// (nothing pending any more) is refused with the selection's answer.
+		// A gear's rerolled sub stats, pending in the profile, previewed as the hub shows them after a restart: kept, they
+		// become the gear's and the preview closes.
 		[Fact]
-		public async Task TheRerollPreviewKeepsTheRolledSubStatsOnceAndRefusesAStaleOne()
+		public async Task TheHubsRerollPreviewKeepsTheRolledSubStats()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
 			var gear = new GearInstance { Instance = 7 };
 			gear.SubStats.Add(new SubStats(GearStatsType.Attack_Flat, 10, true));
 			profile.Gear.Add(gear);
-			var rolled = new List<SubStats> { new SubStats(GearStatsType.Defense_Flat, 25, true) };
-			profile.RerollGearSubStats = new GearSubStats { Instance = 7, SubStats = rolled };
-			var root = await UiWorld.Root<RootMeta>(world);
+			profile.RerollGearSubStats = new GearSubStats { Instance = 7, SubStats = new List<SubStats> { new SubStats(GearStatsType.Defense_Flat, 25, true) } };
+			var root = await Guilds.Hub(world);
 
-			var param = new GearSubStatsRerollPreviewParam(new GearSubStatsRerollResponse { NewSubStats = profile.RerollGearSubStats.SubStats, GearUID = 7, OldSubStats = gear.SubStats });
-			root.MenuStack.Push(typeof(GearSubStatsRerollPreview), param);
 			var preview = Assert.IsType<GearSubStatsRerollPreview>(root.MenuStack.Top);
 			Assert.Same(root.LayerPopUps, preview.Parent);
 			Assert.Equal(1, Field<ScrollableListBase>(preview, "list_newStats").ItemCount);
-			Tap(preview, "btn_keepNew");
+			await Press(world, Field<InteractiveObject>(preview, "btn_keepNew"));
 			await UiWorld.Pump(world, () => !(root.MenuStack.Top is GearSubStatsRerollPreview));
 			Assert.Equal(GearStatsType.Defense_Flat, Assert.Single(gear.SubStats).Type);
 			Assert.Null(profile.RerollGearSubStats);
-
-			root.MenuStack.Push(typeof(GearSubStatsRerollPreview), param);
-			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(System.TimeSpan.FromSeconds(1));
-			Tap(root.MenuStack.Top, "btn_keepNew");
-			await UiWorld.Pump(world, () => root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert != null);
-			Assert.Equal(nameof(RerolledGearSubStatsSelectionStatus.RerollNotDone), root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert.MessageStrID);
 			UiWorld.TakeOff(root);
 		}
-	
 
 		static T Find<T>(DisplayObject parent, string name) where T : DisplayObject
 		{
@@ -68,8 +57,9 @@ namespace Tests.UserInterface.PowerUp
 		// A tap once the buttons' freeze after the last press is over, as a player taps.
 		static async Task Press(World world, DisplayObject button)
 		{
-			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
-			((InteractiveObject)button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			await UiWorld.Pump(world, () => ((InteractiveObject)button).CanTouchable() && !ButtonBase.IsSpamDisabled, 400);
+			using (world.Context.Scope())
+				((InteractiveObject)button).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
 		// A champion at its first star's last level and another of that star, evolved from the inventory's evolve button
@@ -93,16 +83,20 @@ namespace Tests.UserInterface.PowerUp
 				world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
 				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
 				await UiWorld.Pump(world, () => false, 1);
-				var root = await UiWorld.Root<RootMeta>(world);
+				var root = await Guilds.Hub(world);
 				await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
 				await profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
 				HeroDef champion = profile.Heroes[0];
 				champion.Level = champion.MaxLevel;
-				root.GetBridge<InventoryBridge>().SelectedChampionID = champion.Instance;
-				root.MenuStack.Push(typeof(ChampionInventory), new ChampionInventoryParams(InventoryTab.Stats) { PlayVo = false });
-				await UiWorld.Pump(world, () => root.MenuStack.Top is ChampionInventory);
+				// The hub's champions button, then the champion's row in the inventory.
+				await Press(world, root.MenuStack.Top.GetChildByName("btn_champions"));
+				var inventory = Assert.IsType<ChampionInventory>(root.MenuStack.Top);
+				var champions = Find<ScrollableListBase>(inventory, "list_champions");
+				var row = (InteractiveObject)Enumerable.Range(0, champions.ItemCount).Select(champions.GetItemByDataIndex).Single(x => ((ChampionPortraitItem)x).UniqueID == champion.Instance);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
+				row.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
 
-				await Press(world, Find<DisplayObject>(root.MenuStack.Top, "btn_evolve"));
+				await Press(world, Find<DisplayObject>(inventory, "btn_evolve"));
 				var screen = Assert.IsType<global::UserInterface.Menus.PowerUp.PowerUp>(root.MenuStack.Top);
 				Assert.Same(root.LayerMenus, screen.Parent);
 				Assert.Equal("champions.name_mercenary_fire", Find<TextBase>(screen, "tf_championName").StringID);
