@@ -6,12 +6,15 @@ using UserInterface;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Components;
 using UserInterface.Menus.ActivityJournal;
+using UserInterface.Menus.ActivityJournal.Controls;
+using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Tower;
 using UserInterface.Menus.Quest.Controls;
 using UserInterface.Controls.Rewards;
 using Game;
 using UserInterface.Menus.Challenge.Controls;
 using Xunit;
+using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface.Journal
 {
@@ -21,7 +24,28 @@ namespace Tests.UserInterface.Journal
 
 		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 
-		// The hub's engagement pop-up, pushed with the live-op's image data: without a shop in its
+		/// <summary>
+		/// The player's way into the journal: the hub's roadmap button opens the roadmap, whose journal
+		/// navigation's tab (missions, dailies, roadmap, achievements, guide) opens that tab's screen.
+		/// </summary>
+		internal static async Task<(RootMeta root, object screen)> Journal(World world, JournalTab tab)
+		{
+			RootMeta root = await Guilds.Hub(world);
+			var guidance = (DisplayObjectContainer)root.MenuStack.Top.GetChildByName("mc_guidanceHolder");
+			await Guilds.Tap(world, ((SocialHubRoadmapButton)guidance.GetChildByName("btn_roadmap")).RoadmapButton);
+			Assert.IsType<Roadmap>(root.MenuStack.Top);
+			if (tab != JournalTab.Roadmap)
+			{
+				var item = (InteractiveObject)Field<ScrollableListBase>(root.GetControl<JournalNavigation>(), "list_tabs").GetItemByDataIndex((int)tab);
+				await UiWorld.Pump(world, () => item.CanTouchable() && !global::UserInterface.Components.ButtonBase.IsSpamDisabled, 400);
+				using (world.Context.Scope())
+					item.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
+			}
+			return (root, root.MenuStack.Top);
+		}
+
+		// The hub's engagement pop-up, pushed with the live-op's image data (the hub pushes it on an analytics engagement's
+		// image, which only a debug tweak asks for, and the analytics stand-in answers none): without a shop in its
 		// redirection it shows no button (the hidden one takes no tap) and a tap on its image goes where it points; an offer's
 		// redirection naming no shop item offers the go button, which leads to the shop instead.
 		[Fact]
@@ -62,10 +86,10 @@ namespace Tests.UserInterface.Journal
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				var root = await UiWorld.Root<RootMeta>(world);
+				var root = await Guilds.Hub(world);
 				Assert.Equal(1, root.GetBridge<PlayerProfileBridge>().GetCalendarCount(ignoreStatus: true));
 
-				root.MenuStack.Push(typeof(JournalToday), null);
+				await Guilds.HubTab(world, root, 0);
 				var today = Assert.IsType<JournalToday>(root.MenuStack.Top);
 				Assert.Equal(1, Field<ScrollableListBase>(today, "list_tabs").ItemCount);
 				Assert.True(Field<DisplayObject>(today, "list_news").Visible);
@@ -89,9 +113,8 @@ namespace Tests.UserInterface.Journal
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(JournalGuide), null);
-				var screen = Assert.IsType<JournalGuide>(root.MenuStack.Top);
+				var (root, shown) = await Journal(world, JournalTab.Guide);
+				var screen = Assert.IsType<JournalGuide>(shown);
 				Assert.Equal(2, screen.ListTopics.ItemCount);
 				Assert.Equal("basics", screen.CurrentTopic.Id);
 				Assert.Equal(new[] { "a", "b" }, System.Linq.Enumerable.Select(screen.CurrentTopic.Tabs, x => x.Id));
@@ -138,17 +161,15 @@ namespace Tests.UserInterface.Journal
 				await UiWorld.Pump(world, () => false, 1);    // the matchers take their quests at the next frame
 				profile.InvokeGenericAchievement("ADD_FRIEND");
 				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Completed);
-				var root = await UiWorld.Root<RootMeta>(world);
-
-				root.MenuStack.Push(typeof(DailyQuests), null);
-				var dailies = Assert.IsType<DailyQuests>(root.MenuStack.Top);
+				var (root, shown) = await Journal(world, JournalTab.Dailies);
+				var dailies = Assert.IsType<DailyQuests>(shown);
 				var list = Field<ScrollableListBase>(dailies, "list_quests");
 				Assert.Equal(1, list.ItemCount);
 				var quest = (QuestItem)list.GetItemByDataIndex(0);
 				Assert.Equal("daily_friend", quest.ItemVO.Id);
 				Assert.Equal("daily_all", Field<QuestItem>(dailies, "item_completeAll").ItemVO.Id);
 				int soft = profile.GetCurrencyAmount("Soft");
-				Tap(quest, "btn_claim");
+				await Guilds.Tap(world, Field<InteractiveObject>(quest, "btn_claim"));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is Rewards);
 				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
 				Assert.True(profile.AchievementSection.Dailies["daily_friend"].Claimed);
@@ -164,7 +185,8 @@ namespace Tests.UserInterface.Journal
 		}
 
 		// The achievements list the first of a chain of achievements only, the next one waiting
-		// for its claim; the quest screen opens on the dailies' tab and its second tab lists them.
+		// for its claim; the quest screen (nothing in the game opens it: pushed bare) opens on the dailies' tab and its
+		// second tab lists them.
 		[Fact]
 		public async Task TheAchievementsListTheFirstOfAChainAndTheQuestScreensTabsShowEachCategory()
 		{
@@ -173,10 +195,8 @@ namespace Tests.UserInterface.Journal
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online);
-				var root = await UiWorld.Root<RootMeta>(world);
-
-				root.MenuStack.Push(typeof(Achievements), null);
-				var list = Field<ScrollableListBase>(Assert.IsType<Achievements>(root.MenuStack.Top), "list_quests");
+				var (root, shown) = await Journal(world, JournalTab.Achievements);
+				var list = Field<ScrollableListBase>(Assert.IsType<Achievements>(shown), "list_quests");
 				Assert.Equal(1, list.ItemCount);
 				Assert.Equal("achi_win_01", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
 
@@ -207,10 +227,10 @@ namespace Tests.UserInterface.Journal
 				var (world, profile) = await UiWorld.Create(online);
 				await UiWorld.Pump(world, () => false, 1);
 				profile.InvokeGenericAchievement("ADD_FRIEND");
-				var root = await UiWorld.Root<RootMeta>(world);
+				var root = await Guilds.Hub(world);
 
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.Challenge.Challenge), null);
-				var list = Field<ScrollableListBase>(root.MenuStack.Top, "list_challenges");
+				await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_mission"));
+				var list = Field<ScrollableListBase>(Assert.IsType<global::UserInterface.Menus.Challenge.Challenge>(root.MenuStack.Top), "list_challenges");
 				Assert.Equal(2, list.ItemCount);
 				var done = (ChallengeItem)list.GetItemByDataIndex(0);
 				var next = (ChallengeItem)list.GetItemByDataIndex(1);
@@ -219,8 +239,7 @@ namespace Tests.UserInterface.Journal
 				Assert.True(next.ButtonStart.Visible);
 
 				int soft = profile.GetCurrencyAmount("Soft");
-				done.ButtonClaim.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-				world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(System.TimeSpan.FromSeconds(1));
+				await Guilds.Tap(world, done.ButtonClaim);
 				await UiWorld.Pump(world, () => done.ItemVO.IsClaimed);
 				Assert.Equal(soft + 50, profile.GetCurrencyAmount("Soft"));
 				Assert.False(done.ButtonClaim.Visible);
@@ -246,22 +265,20 @@ namespace Tests.UserInterface.Journal
 			{
 				var (world, profile) = await UiWorld.Create(online);
 				Assert.True(profile.AchievementSection.Goals.ContainsKey("goal_1"));    // the design goal is the player's
-				var root = await UiWorld.Root<RootMeta>(world);
-
-				root.MenuStack.Push(typeof(Roadmap), null);
-				var roadmap = Assert.IsType<Roadmap>(root.MenuStack.Top);
+				var (root, shown) = await Journal(world, JournalTab.Roadmap);
+				var roadmap = Assert.IsType<Roadmap>(shown);
 				Assert.Equal(1, Field<ScrollableListBase>(roadmap, "list_phases").ItemCount);
 				var milestones = Field<ScrollableListBase>(roadmap, "list_milestones");
 				Assert.Equal(2, milestones.ItemCount);
 				var second = milestones.GetItemByDataIndex(1);
 				Assert.Equal("roadmap.ms_2", Field<TextBase>(second, "tf_title").StringID);
-				((InteractiveObject)second).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await Guilds.Tap(world, second);
 				var goals = Assert.IsType<RoadmapGoalPopUp>(root.MenuStack.Top);
 				Assert.Equal("roadmap.ms_2", Field<TextBase>(goals, "tf_title").StringID);
 				var goal = (global::UserInterface.Menus.Challenge.Controls.ChallengeItem)Field<ScrollableListBase>(goals, "list_goals").GetItemByDataIndex(0);
 				Assert.Equal("goal_1", goal.ItemVO.Id);
 				Assert.True(goal.ButtonStart.Visible);    // the player's current goal, not done yet
-				Tap(goals, "btn_close");
+				await Guilds.Tap(world, Field<InteractiveObject>(goals, "btn_close"));
 				Assert.Same(roadmap, root.MenuStack.Top);
 				UiWorld.TakeOff(root);
 			}

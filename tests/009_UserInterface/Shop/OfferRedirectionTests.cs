@@ -11,7 +11,6 @@ using UserInterface.Menus.ActivityJournal;
 using UserInterface.Menus.ActivityJournal.Controls;
 using UserInterface.Menus.Challenge.Controls;
 using UserInterface.Menus.HUD;
-using UserInterface.Menus.HUD.Controls;
 using UserInterface.Menus.Quest.Controls;
 using UserInterface.Menus.Shop.Controls;
 using Xunit;
@@ -22,12 +21,10 @@ namespace Tests.UserInterface
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		static async Task Touch(World world, InteractiveObject button, bool tap = false)
+		static async Task Touch(World world, InteractiveObject button)
 		{
 			await UiWorld.Pump(world, () => button.CanTouchable() && !ButtonBase.IsSpamDisabled, 400);
 			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			if (tap)
-				button.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
 		}
 
 		static T Child<T>(DisplayObject parent, string name) => (T)(object)((DisplayObjectContainer)parent).GetChildByName(name);
@@ -59,13 +56,9 @@ namespace Tests.UserInterface
 				var (world, profile) = await UiWorld.Create(online, "offers");
 				profile.AddCurrency("Hard", 100, global::Game.Tracking.IncomeSource.TRACKING_TODO);
 				int hard = profile.GetCurrencyAmount("Hard");
-				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(SocialHub));
-				var hub = root.MenuStack.Top;
-
-				await Touch(world, Child<SocialHubRoadmapButton>(Child<DisplayObject>(hub, "mc_guidanceHolder"), "btn_roadmap").RoadmapButton);
-				await Touch(world, (InteractiveObject)Child<ScrollableListBase>(root.GetControl<JournalNavigation>(), "list_tabs").GetItemByDataIndex(1), tap: true);
-				var dailies = Assert.IsType<DailyQuests>(root.MenuStack.Top);
+				var (root, shown) = await Tests.UserInterface.Journal.JournalTests.Journal(world, JournalTab.Dailies);
+				var hub = root.MenuStack.GetMenuByType(typeof(SocialHub));
+				var dailies = Assert.IsType<DailyQuests>(shown);
 				var daily = (QuestItem)Field<ScrollableListBase>(dailies, "list_quests").GetItemByDataIndex(0);
 				await Touch(world, Field<InteractiveObject>(daily, "btn_go"));
 				var multiple = Assert.IsType<ShopMultipleOfferPopUp>(root.MenuStack.Top);
