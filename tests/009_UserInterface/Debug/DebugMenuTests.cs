@@ -12,6 +12,7 @@ using UserInterface.Menus.Debug;
 using UserInterface.Menus.Debug.Cheat;
 using UserInterface.Managers;
 using Xunit;
+using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface
 {
@@ -21,35 +22,39 @@ namespace Tests.UserInterface
 		static void Tap(object screen, string name) => Field<InteractiveObject>(screen, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 
 		// The debug and cheat screens are there only for a developer's profile: a player's root
-		// does not know them; a developer's root opens them on its debug layer. The cheat screen
-		// shows its first tab (QA), whose font test button opens the font test; its close closes.
+		// does not know them, and the hub hides its cheat button even where the device asks for
+		// the cheats; a developer's hub shows it, and it opens the cheat screen on the debug layer.
+		// The cheat screen shows its first tab (QA), whose font test button opens the font test;
+		// its close closes.
 		[Fact]
 		public async Task TheCheatScreenIsRegisteredOnlyForADeveloper()
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			// The device's saved preference that asks for the cheat menus.
+			profile.CheatModeRequested = true;
+			RootMeta root = await Guilds.Hub(world);
 			Assert.False(root.MenuStack.IsRegistered(typeof(Cheat)));
-			Assert.Throws<InvalidOperationException>(() => root.MenuStack.Push(typeof(Cheat)));
+			Assert.False(((InteractiveObject)root.MenuStack.Top.GetChildByName("btn_cheat")).CanTouchable());
 
 			// What the engine's profile holds for a developer's account.
 			profile.IsDeveloper = true;
-			root = await UiWorld.Root<RootMeta>(world);
+			root = await Guilds.Hub(world);
 			// Its root shows the QA strip: the debug preferences' friend code and silo, and the server's date.
 			var qaInfos = (DisplayObjectContainer)((DisplayObjectContainer)root.GetChildByName("layer_system")).GetChildByName("mc_qaInfos");
 			Assert.NotNull(qaInfos.GetChildByName("tf_userInfos"));
-			var cheat = root.MenuStack.Push(typeof(Cheat));
-			Assert.Same(cheat, root.MenuStack.Top);
+			await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_cheat"));
+			var cheat = Assert.IsType<Cheat>(root.MenuStack.Top);
 			Assert.Equal("layer_debug", cheat.Parent.Name);
 			var qa = (QualityAssuranceTab)cheat.GetChildByName("mc_qaTab");
 			Assert.True(qa.Visible && !cheat.GetChildByName("mc_gearAddTab").Visible);
-			Tap(qa, "btn_fontTest");
+			await Guilds.Tap(world, Field<InteractiveObject>(qa, "btn_fontTest"));
 			var fonts = Assert.IsType<FontTest>(root.MenuStack.Top);
 			Assert.Equal("BebasNeue", ((TextBase)fonts.GetChildByName("tf_font0")).FontName);
-			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(1));    // a second later (the buttons' guard against repeated taps)
-			Tap(fonts, "btn_close");
+			await Guilds.Tap(world, Field<InteractiveObject>(fonts, "btn_close"));
 			Assert.Same(cheat, root.MenuStack.Top);
-			// The touch test names the object a touch lands on: the screen it shows over the hidden cheats.
+			// The touch test (nothing in the game opens it: pushed bare) names the object a touch lands on: the screen it
+			// shows over the hidden cheats.
 			var touches = root.MenuStack.Push(typeof(MouseEnabledTest));
 			Assert.False(cheat.Visible);
 			touches.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
