@@ -26,7 +26,8 @@ namespace Tests.UserInterface.Gacha
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		// The mysterious pool's pop-up lists the summon's champions week by week: the current week
+		// The mysterious pool's pop-up (nothing in the game opens it or fills a summon's weeks: pushed
+		// bare) lists the summon's champions week by week: the current week
 		// first (its countdown hidden when no event of the summon runs), then the next; its close
 		// button takes it off.
 		[Fact]

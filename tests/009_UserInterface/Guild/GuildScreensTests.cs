@@ -100,8 +100,8 @@ namespace Tests.UserInterface.Guild
 			UiWorld.TakeOff(root);
 		}
 
-		// The guild advert shows the hints and the reward of the design's 'AdsGuild' row beside its
-		// champion, and its join button opens the guilds to join.
+		// The guild advert (nothing in the game opens it: pushed bare) shows the hints and the reward
+		// of the design's 'AdsGuild' row beside its champion, and its join button opens the guilds to join.
 		[Fact]
 		public async Task TheGuildAdvertShowsTheDesignsRewardAndOpensTheGuildsToJoin()
 		{

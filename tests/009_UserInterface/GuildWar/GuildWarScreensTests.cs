@@ -39,48 +39,25 @@ namespace Tests.UserInterface.GuildWar
 			UiWorld.TakeOff(root);
 		}
 
-		// A guardian's skill, pushed with the id and level the guardians' screen gives, shows the
-		// design's skill with its skill-ups, those above its level dimmed; the close button pops it.
+		// A guild's leader, back in the game once the guild war is open to her, goes from her
+		// guild's home tab to the guild war's hub and its guild button: the guild war screen lists
+		// the guild's member (who has no avatar on the clan service). Back on the guild war's hub,
+		// its guardians button opens the guardians: the first row's unlock spends the design's price
+		// and unlocks the row's skills, and a skill held shows the design's skill with its skill-ups,
+		// those above its level dimmed; the close button pops it.
 		[Fact]
-		public async Task AGuardiansSkillShowsItsDesignSkillUpsAndCloses()
+		public async Task TheGuildWarScreenListsTheGuildsMembersAndTheGuardiansShowTheirSkills()
 		{
 			using var online = new OnlineServer.Server().Start();
+			Guilds.ClanDesign();
 			var skills = new Database("Design/Skills_Data.xlsx");
 			skills.AddTable("Skills", new[] { "SkillID", "LocId", "DescriptionLocId", "SkillUpTable" }, new[] { new object[] { "guardian_shield", "skills.guardian_shield", "skills.guardian_shield_desc", "GuardianShieldUps" } });
 			skills.AddTable("GuardianShieldUps", new[] { "SkillUpLevel", "StringID", "BonusValue_flat" }, new[] { new object[] { 1, "skills.bonus_shield", 10f }, new object[] { 2, "skills.bonus_shield", 20f } });
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "guildwarguardian_neutral", "guildwarguardian", "Neutral" } });
-			try
-			{
-				var (world, _) = await UiWorld.Create(online);
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-				var popup = typeof(RootMeta).Assembly.GetType("UserInterface.Menus.GuildWar.GuardianSkillDetailsPopup");
-				root.MenuStack.Push(popup, new Dictionary<string, object> { { "id", "guardian_shield" }, { "level", 1 } });
-				var shown = root.MenuStack.Top;
-				Assert.IsType(popup, shown);
-				Assert.Equal("skills.guardian_shield", Field<TextBase>(shown, "tf_skillName").StringID);
-				var ups = Field<ListBase>(shown, "list_skillUp");
-				Assert.Equal(2, ups.ItemCount);
-				Assert.Equal((1f, 0.5f), (ups.GetItemByDataIndex(0).Alpha, ups.GetItemByDataIndex(1).Alpha));
-
-				Field<InteractiveObject>(shown, "btn_close").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-				Assert.NotSame(shown, root.MenuStack.Top);
-				root.Stage.RemoveChild(root);
-			}
-			finally
-			{
-				new Database("Design/Skills_Data.xlsx");
-				new Database("Design/Champions.xlsx");
-			}
-		}
-	
-		// A guild's leader, back in the game once the guild war is open to her, goes from her
-		// guild's home tab to the guild war's hub and its guild button: the guild war screen lists
-		// the guild's member (who has no avatar on the clan service).
-		[Fact]
-		public async Task TheGuildWarScreenListsTheGuildsMembers()
-		{
-			using var online = new OnlineServer.Server().Start();
-			Guilds.ClanDesign();
+			var war = new Database("Design/pvp_guild_war.xlsx");
+			war.AddTable("GuardianSkills", new[] { "HudPosition", "Skill0" }, new[] { new object[] { "Skill1", "guardian_shield" } });
+			war.AddTable("GuardianUpgradeCurrency", new[] { "CurrencyId" }, new[] { new object[] { "Soft" } });
+			war.AddTable("GuardianUpgradeCost", new[] { "Level", "Row0" }, new[] { new object[] { 0, 100 }, new object[] { 1, 200 } });
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online, "warlord");
@@ -104,16 +81,43 @@ namespace Tests.UserInterface.GuildWar
 				var hub = root.MenuStack.Top;
 				Assert.Equal("GuildWarHub", hub.GetType().Name);
 				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_guild"));
-				var war = root.MenuStack.Top;
-				Assert.Equal("GuildWar", war.GetType().Name);
-				var members = Field<global::UserInterface.Components.ScrollableListBase>(war, "list_contributions");
+				var screen = root.MenuStack.Top;
+				Assert.Equal("GuildWar", screen.GetType().Name);
+				var members = Field<global::UserInterface.Components.ScrollableListBase>(screen, "list_contributions");
 				Assert.Equal(1, members.ItemCount);
 				Assert.Equal("", ((global::UserInterface.Menus.GuildWar.Controls.ContributionListItem)members.GetItemByDataIndex(0)).PlayerPortrait);
+
+				root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();
+				Assert.Same(hub, root.MenuStack.Top);
+				profile.AddCurrency("Soft", 150, global::Game.Tracking.IncomeSource.TRACKING_TODO);
+				int soft = profile.GetCurrencyAmount("Soft");
+				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_guardian"));
+				var guardians = root.MenuStack.Top;
+				Assert.Equal("GuildwarGuardians", guardians.GetType().Name);
+				var row = (DisplayObjectContainer)Field<ListBase>(guardians, "List_guardians").GetItemByDataIndex(0);
+				InteractiveObject Skill() => (InteractiveObject)row.GetChildByName("btn_skill0");
+				Assert.False(Skill().CanTouchable());
+				await Guilds.Tap(world, row.GetChildByName("btn_upgrade"));
+				await UiWorld.Pump(world, () => Skill().CanTouchable() && !ButtonBase.IsSpamDisabled, 400);
+				Assert.Equal(soft - 100, profile.GetCurrencyAmount("Soft"));
+				using (world.Context.Scope())
+					Skill().DispatchTouchHold(new TouchEventArgs(TouchEventArgs.TouchType.Hold, true, true));
+				var shown = root.MenuStack.Top;
+				Assert.Equal("GuardianSkillDetailsPopup", shown.GetType().Name);
+				Assert.Equal("skills.guardian_shield", Field<TextBase>(shown, "tf_skillName").StringID);
+				var ups = Field<ListBase>(shown, "list_skillUp");
+				Assert.Equal(2, ups.ItemCount);
+				Assert.Equal((1f, 0.5f), (ups.GetItemByDataIndex(0).Alpha, ups.GetItemByDataIndex(1).Alpha));
+				await Guilds.Tap(world, Field<InteractiveObject>(shown, "btn_close"));
+				Assert.Same(guardians, root.MenuStack.Top);
 				UiWorld.TakeOff(root);
 			}
 			finally
 			{
 				new Database("Design/Clan.xlsx");
+				new Database("Design/Skills_Data.xlsx");
+				new Database("Design/Champions.xlsx");
+				new Database("Design/pvp_guild_war.xlsx");
 			}
 		}
 	}

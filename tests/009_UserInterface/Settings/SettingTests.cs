@@ -153,7 +153,8 @@ namespace Tests.UserInterface
 			UiWorld.TakeOff(root);
 		}
 
-		// The real-name registration, pushed as the compliance bridge pushes it, shows the design's
+		// The real-name registration, pushed as the compliance bridge pushes it (on a real-name restriction, which the
+		// compliance library's stand-in, knowing no country's rules, never answers), shows the design's
 		// currencies' icons for its rewards; a name that is not a real one is refused with the error
 		// alert and nothing is registered, and a valid form is registered and thanked for.
 		[Fact]
@@ -195,7 +196,7 @@ namespace Tests.UserInterface
 		}
 
 		// The disclaimer, pushed as the compliance bridge pushes it for a country that keeps the
-		// game's own flow, closes on its accept once the library has the consent, and the
+		// game's own flow (a restriction the compliance library's stand-in never answers), closes on its accept once the library has the consent, and the
 		// registration goes on to the age gate.
 		[Fact]
 		public async Task TheDisclaimersAcceptClosesItAndTheRegistrationGoesOn()
@@ -215,6 +216,7 @@ namespace Tests.UserInterface
 		// the compliance bridge's own flow as the pre-loading root starts: a birthday to come is
 		// refused; the age and gender entered are registered in the compliance library, the gate
 		// closes and the server keeps them as the player's age gating. The parental consent's wait
+		// (pushed as the bridge pushes it on a consent restriction, which the stand-in never answers)
 		// shows the pin that the bridge hands it.
 		[Fact]
 		public async Task ANewPlayerIsAskedTheirAgeABirthdayToComeIsRefusedAndTheAnswerIsKept()
