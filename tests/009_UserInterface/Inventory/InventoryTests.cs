@@ -256,24 +256,29 @@ namespace Tests.UserInterface.Inventory
 			}
 		});
 
-		// An outfit reward's details, as the profile bridge shows a reward, open the outfit's preview on the champion's
-		// element with its design name and the selling points a champion of no MOBA shows; close closes it.
+		// A challenge whose reward is an outfit (the hub's missions button, its card's reward icon) opens the outfit's
+		// preview on the reward's element with its design name and the selling points a champion of no MOBA shows; close
+		// closes it.
 		[Fact]
-		public Task AnOutfitRewardsDetailsPreviewTheOutfit() => WithTheChampionsTable(async () =>
+		public Task AChallengesOutfitRewardPreviewsTheOutfit() => WithTheChampionsTable(async () =>
 		{
 			var outfits = Database.GetDatabase("Design/Outfits.xlsx") ?? new Database("Design/Outfits.xlsx");
 			outfits.AddTable("Outfits", new[] { "OutfitID", "HeroFamily", "NameLocID", "Rarity" }, new[] { new object[] { "mercenary_pirate", "mercenary", "outfits.name_pirate", "Rare" } });
 			outfits.AddTable("OutfitUps", new[] { "OutfitID", "OutfitUpLevel", "VisualTemplate" }, new[] { new object[] { "mercenary_pirate", 0, "Characters/mercenary_pirate.template" } });
 			outfits.AddTable("SellingPoints", new[] { "OutfitID", "SellingPointLocID", "ShowOnlyIfMoba" },
 				new[] { new object[] { "mercenary_pirate", "outfits.point_look", false }, new object[] { "mercenary_pirate", "outfits.point_moba", true } });
+			var achievements = new Database("Design/Achievements.xlsx");
+			achievements.AddTable("Challenges", new[] { "Id", "StringIdDesc", "RequiredAmount", "Matcher", "Rewards" }, new[] { new object[] { "challenge_outfit", "challenge.outfit", 1u, "#Matchers&friend", "#OutfitRewards" } });
+			achievements.AddTable("Matchers", new[] { "__id__", "__type__", "String" }, new[] { new object[] { "friend", "GenericAchievement", "ADD_FRIEND" } });
+			achievements.AddTable("OutfitRewards", new[] { "__type__", "Id", "Amount", "Element" }, new[] { new object[] { "OutfitReward", "mercenary_pirate", 1, "Fire" } });
 			try
 			{
 				using var online = new OnlineServer.Server().Start();
-				var (world, root, champion) = await WithAChampion(online);
-				var below = root.MenuStack.Top;
+				var (world, root, _) = await WithAChampion(online);
+				await Press(world, root.MenuStack.Top.GetChildByName("btn_mission"));
+				var challenges = Assert.IsType<global::UserInterface.Menus.Challenge.Challenge>(root.MenuStack.Top);
+				await Press(world, Find<DisplayObject>(Find<ScrollableListBase>(challenges, "list_challenges").GetItemByDataIndex(0), "mc_rewardIcon"));
 
-				root.GetBridge<PlayerProfileBridge>().ShowRewardDetails(new RewardVO { Type = RewardType.ChampionOutfit, Id = "mercenary_pirate", ChampionVO = champion });
-				await UiWorld.Pump(world, () => false, 3);
 				var preview = Assert.IsType<OutfitPreview>(root.MenuStack.Top);
 				Assert.Equal("outfits.rarity_rare", Find<TextBase>(preview, "tf_rarityType").StringID);
 				Assert.Equal((int)Element.Fire, Find<ListBase>(preview, "list_tabs").SelectedIndex);
@@ -282,11 +287,12 @@ namespace Tests.UserInterface.Inventory
 				Assert.Equal("outfits.point_look", Find<TextBase>(points, "tf_stat").StringID);
 
 				await Press(world, Find<DisplayObject>(preview, "btn_close"));
-				Assert.Same(below, root.MenuStack.Top);
+				Assert.Same(challenges, root.MenuStack.Top);
 			}
 			finally
 			{
 				new Database("Design/Outfits.xlsx");
+				new Database("Design/Achievements.xlsx");
 			}
 		});
 
