@@ -403,10 +403,13 @@ namespace Game
 								if (this.GameplayServerLink.Room.GameStarted)
 								{
 									// The game launches only when the lobby state matches the game
-									// mode: character selection for COOP, or the custom match
-									// lobby for MOBA.
+									// mode: character selection for COOP, or for MOBA the custom match
+									// lobby or a match's champion selection once every player confirmed
+									// a champion.
 									if ((this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.CharacterSelection && this.CurrentGameMode == GameMode.COOP) ||
-										(this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby && this.CurrentGameMode == GameMode.MOBA))
+										(this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby && this.CurrentGameMode == GameMode.MOBA) ||
+										(this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading && this.CurrentGameMode == GameMode.MOBA &&
+											this.GameMatchmaking.LobbyPlayers.All(x => x.LobbyState == UserLobbyState.ChampionSelected)))
 									{
 										// This guard keeps repeated polls of a started room from
 										// launching the match twice.

@@ -94,7 +94,8 @@ namespace Tests.UserInterface.MOBA
 		// while the search goes on. Another player searching the
 		// MOBA meets the player in the same room: the room full, the match found screen shows, its
 		// ready (with the other's) opens the champion selection; each picks a champion and sees the
-		// other's, and once confirmed the loading shows both teams with their champions.
+		// other's; once both confirmed, each joins the room's game server and the loading shows both
+		// teams with their champions.
 		[Fact]
 		public async Task TheMobaButtonOpensThePartyLobbyAndAFoundMatchLeadsToTheChampionSelection()
 		{
@@ -145,10 +146,18 @@ namespace Tests.UserInterface.MOBA
 				Assert.Equal("cowboy_fire_awk", Assert.Single(bridge.PlayersOpponent).SelectedChampionVo.HeroID);
 				Assert.Equal("mercenary_fire", otherClient.GameMatchmaking.LobbyPlayers.Single(x => x.PlayerCredential == profile.FedId).SelectedHeroId);
 
-				// Both confirm; the loading root that the level's switch puts in the menus' place shows both teams.
+				// Both confirm: each client launches the match and joins the game server of the room, to which the lobby's
+				// controller hands the room's players (the player's world stands for the server's side too).
 				await Tap(world, selection, "btn_ready");
 				otherClient.NativeMarkAs(UserLobbyState.ChampionSelected);
 				Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
+				await Both(world, other, () => link.IsReady && otherClient.GameplayServerLink.IsReady, 2000);
+				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, world.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
+				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, otherClient.GameMatchmaking.CurrentLobbyState);
+				Assert.Equal(link.Room.Id, world.Server.Room.Id);
+				Assert.Equal(2, world.Server.ConnectedClientCount);
+
+				// The loading root that the engine's switch to the game server's level puts in the menus' place shows both teams.
 				world.TemporaryCache.SetData("UI_IsFirstLoading", false);
 				var swf = world.LevelComponents.GetComponent<SWFComponent>();
 				swf.RemoveRoot(root);
