@@ -36,7 +36,8 @@ namespace Tests.UserInterface.Guild
 		internal static async Task<RootMeta> Hub(World world)
 		{
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(SocialHub));
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
 			return root;
 		}
 

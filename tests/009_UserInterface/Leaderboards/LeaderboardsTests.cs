@@ -2,14 +2,15 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtarex.Engine;
+using Ixtarex.Engine.UI.Controls;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
 using UserInterface;
 using UserInterface.Components;
 using UserInterface.Controls.Social;
-using UserInterface.Menus.Leaderboards;
 using UserInterface.Menus.Leaderboards.Controls;
 using Xunit;
+using static Tests.UserInterface.Guild.GuildScreensTests;
 
 namespace Tests.UserInterface.Leaderboards
 {
@@ -17,7 +18,7 @@ namespace Tests.UserInterface.Leaderboards
 	{
 		static T Field<T>(object menu, string name) => (T)menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
 
-		// The hub's podiums open the game's first leaderboard of the design, ranked as the online
+		// The hub's rankings tab opens the game's first leaderboard of the design, ranked as the online
 		// server holds its scores, the player's own row marked, a rival's with its name and level; a row's tap shows its player.
 		[Fact]
 		public async Task TheLeaderboardListsThePlayersScoreAmongTheOthers()
@@ -33,9 +34,10 @@ namespace Tests.UserInterface.Leaderboards
 				// The rival's entry as the game posts it: its player's name and level in the custom data.
 				await other.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(30, "Rival", new CustomProperties { { "_name", "Rival" }, { "_level", "7" } }, ct: CancellationToken.None);
 				await profile.Session.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(12, profile.PlayerName, ct: CancellationToken.None);
-				RootMeta root = await UiWorld.Root<RootMeta>(world);
-
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.Leaderboards.Leaderboards), new LeaderboardParams { LeaderboardType = LeaderboardType.Regular });
+				RootMeta root = await Hub(world);
+				var rankings = (InteractiveObject)Field<ListBase>(root.MenuStack.Top, "list_tabs").GetItemByDataIndex(3);
+				Assert.True(rankings.CanTouchable());
+				await Tap(world, rankings);
 				var screen = Assert.IsType<global::UserInterface.Menus.Leaderboards.Leaderboards>(root.MenuStack.Top);
 				var ranks = Field<ScrollableListBase>(screen, "list_ranks");
 				await UiWorld.Pump(world, () => (ranks.GetItemByDataIndex(1) as RankItem)?.ItemVO != null);
@@ -48,10 +50,13 @@ namespace Tests.UserInterface.Leaderboards
 				Assert.Equal(("Rival", 7), (rival.ItemVO.Name, rival.ItemVO.Level));
 
 				// A tap on a row shows that player's profile.
-				mine.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				// (on the world's frames, as the engine's main loop gives a touch: the card's fetch goes on there)
+				Assert.True(mine.CanTouchable());
+				using (world.Context.Scope())
+					mine.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp);
 				Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
-				root.Stage.RemoveChild(root);
+				UiWorld.TakeOff(root);
 			}
 			finally
 			{
