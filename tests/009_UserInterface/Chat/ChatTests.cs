@@ -66,7 +66,8 @@ namespace Tests.UserInterface.Chat
 			await clear;
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			profile.XP = 30;
-			root.MenuStack.Push(typeof(SocialHub));
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
 			await Tap(world, root.MenuStack.Top.GetChildByName("btn_chat"));
 			return (world, root, Assert.IsType<ChatMenu>(root.MenuStack.Top));
 		}
@@ -101,8 +102,7 @@ namespace Tests.UserInterface.Chat
 				Assert.Equal(new[] { "hello", "hi" }, await Lines(bob, bobChat, 2));
 				UiWorld.TakeOff(bobRoot);
 
-				root = await UiWorld.Root<RootMeta>(alice);
-				root.MenuStack.Push(typeof(SocialHub));
+				root = await Hub(alice);
 				await Tap(alice, root.MenuStack.Top.GetChildByName("btn_chat"));
 				chat = Assert.IsType<ChatMenu>(root.MenuStack.Top);
 				Assert.Equal(new[] { "hello", "hi" }, await Lines(alice, chat, 2));
