@@ -38,7 +38,9 @@ namespace Tests.UserInterface.MOBA
 		static async Task Tap(World world, InteractiveObject button)
 		{
 			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
-			button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			// on the world's frames, as the engine's main loop gives a touch (what it starts goes on there)
+			using (world.Context.Scope())
+				button.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
 		static async Task<(World, RootMeta)> Meta(OnlineServer.Server online)
@@ -60,7 +62,8 @@ namespace Tests.UserInterface.MOBA
 		// The player's way to the MOBA's lobby: the hub's MOBA button, then the modes' MOBA button.
 		static async Task<MobaLobby> OpenMobaLobby(World world, RootMeta root)
 		{
-			root.MenuStack.Push(typeof(SocialHub));
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
 			await Tap(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_moba"));
 			await Tap(world, Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_moba");
 			return Assert.IsType<MobaLobby>(root.MenuStack.Top);
@@ -377,7 +380,8 @@ namespace Tests.UserInterface.MOBA
 
 				profile.IsDeveloper = true;
 				var root = await UiWorld.Root<RootMeta>(world);
-				root.MenuStack.Push(typeof(FakeMobaLobby));
+				using (world.Context.Scope())
+					root.MenuStack.Push(typeof(FakeMobaLobby));
 				var lobby = Assert.IsType<FakeMobaLobby>(root.MenuStack.Top);
 				Assert.Same(root.LayerMenus, lobby.Parent);
 				var rooms = Field<ScrollableListBase>(lobby, "list_rooms");

@@ -42,7 +42,8 @@ namespace Tests.UserInterface
 		static async Task Touch(World world, DisplayObjectContainer parent, string name)
 		{
 			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
-			Find<InteractiveObject>(parent, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			using (world.Context.Scope())
+				Find<InteractiveObject>(parent, name).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 		}
 
 		// The player's customer care answered a ticket (its server writes the ticket, unread, in the
@@ -61,13 +62,21 @@ namespace Tests.UserInterface
 				"storage storage_restricted", Credential.Me, null, default(StorageApi.Operation), CancellationToken.None);
 			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			root.MenuStack.Push(typeof(SocialHub));
+			using (world.Context.Scope())
+				root.MenuStack.Push(typeof(SocialHub));
 			world.IsServer = true;
-			await world.GetGlobalComponent<CustomerCareComponent>().GetCCMessagesTask(CancellationToken.None);
+			// (on the world's frames, as the server's main loop reads them)
+			Task read;
+			using (world.Context.Scope())
+				read = world.GetGlobalComponent<CustomerCareComponent>().GetCCMessagesTask(CancellationToken.None);
+			await UiWorld.Pump(world, () => read.IsCompleted, 400, true);
+			await read;
 			world.IsServer = false;
 			var notification = root.GetControl<NotificationManager>();
 			await UiWorld.Pump(world, () => notification.CurrentNotification != null, 400);
-			notification.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			// (on the world's frames, as the engine's main loop gives a touch: the answer's screen reads the tickets there)
+			using (world.Context.Scope())
+				notification.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 			// The answer's screen reads the tickets again as it opens: the player waits for its list.
 			await UiWorld.Pump(world, () => root.MenuStack.Top is CustomerCare care && care.ListCustomerCareIssue != null
 				&& !root.GetControl<Throbber>().KeyStack.ContainsKey("RefreshTicketList"), 400);
