@@ -1,3 +1,4 @@
+using Game;
 using UserInterface.Managers;
 
 namespace UserInterface
@@ -8,6 +9,15 @@ namespace UserInterface
 		public RootAction()
 		{
 			Environment = EnvironmentTypes.Action;
+		}
+
+		/// <summary>
+		/// Initiates the flow: the game opens on its HUD, the MOBA's own in a MOBA match.
+		/// </summary>
+		protected override void InitiateFlow()
+		{
+			base.InitiateFlow();
+			MenuStack.Push(Stage.World.GetGlobalComponent<GameplayComponent>().GameMode == GameMode.MOBA ? typeof(Menus.HUD.MobaHUD) : typeof(Menus.HUD.HUD));
 		}
 	}
 }

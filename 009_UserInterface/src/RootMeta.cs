@@ -11,5 +11,14 @@ namespace UserInterface
 			// The metagame's root screen, the hub (the screens go back to it: PopAllAbove(RootClass)).
 			RootClass = typeof(Menus.HUD.SocialHub);
 		}
+
+		/// <summary>
+		/// Initiates the flow: the menus open on the root screen, the hub.
+		/// </summary>
+		protected override void InitiateFlow()
+		{
+			base.InitiateFlow();
+			MenuStack.Push(RootClass);
+		}
 	}
 }

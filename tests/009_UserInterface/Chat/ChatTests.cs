@@ -8,7 +8,6 @@ using Ixtarex.Engine.UI.Flash.Text;
 using UserInterface;
 using UserInterface.Components;
 using UserInterface.Menus.Chat.Controls;
-using UserInterface.Menus.HUD;
 using Xunit;
 using static Tests.UserInterface.Guild.GuildScreensTests;
 using ChatMenu = global::UserInterface.Menus.Chat.Chat;
@@ -46,9 +45,10 @@ namespace Tests.UserInterface.Chat
 		}
 
 		/// <summary>
-		/// A player who cleared the first scenario's arena mission (as the server records a clear),
-		/// in the hub, reaches level 4 of the design's player levels (the client's profile hears the
-		/// server's experience): her chat opens, and the hub's chat button opens the chat screen.
+		/// A player who cleared the first scenario's arena mission (as the server records a clear)
+		/// reaches level 4 of the design's player levels in the mission's level (the client's profile
+		/// hears the server's experience): back in the hub, her chat opens, and the hub's chat button
+		/// opens the chat screen.
 		/// </summary>
 		static async Task<(World, RootMeta, ChatMenu)> Chat(OnlineServer.Server online, string name)
 		{
@@ -59,10 +59,9 @@ namespace Tests.UserInterface.Chat
 			await UiWorld.Pump(world, () => clear.IsCompleted, 500, true);
 			world.IsServer = false;
 			await clear;
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			await UiWorld.Root<RootAction>(world);
 			profile.XP = 30;
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(SocialHub));
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			await Tap(world, root.MenuStack.Top.GetChildByName("btn_chat"));
 			return (world, root, Assert.IsType<ChatMenu>(root.MenuStack.Top));
 		}

@@ -102,7 +102,7 @@ namespace Tests.UserInterface
 				var hints = root.MenuStack.Push(typeof(LoadingHintsTests));
 				Assert.Equal("hint_tips (1/1)", Field<TextBase>(hints, "tf_hintId").Text);
 				Tap(hints, "btn_back");
-				Assert.Null(root.MenuStack.Top);
+				Assert.IsType<global::UserInterface.Menus.HUD.SocialHub>(root.MenuStack.Top);
 				Assert.Null(error);
 
 				bool changed = false;

@@ -53,7 +53,7 @@ namespace Tests.UserInterface.Gacha
 			Assert.Equal("menu.summon_popup_mysterious_pool_next_week", Field<TextBase>(list.GetItemByDataIndex(1), "tf_title").StringID);
 
 			Field<InteractiveObject>(popUp, "btn_close").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			Assert.Null(root.MenuStack.Top);
+			Assert.IsType<global::UserInterface.Menus.HUD.SocialHub>(root.MenuStack.Top);
 			UiWorld.TakeOff(root);
 		}
 
@@ -67,8 +67,6 @@ namespace Tests.UserInterface.Gacha
 		// The player's way to the summons screen: the hub's summons button.
 		static async Task<MenuBase> Summons(World world, RootMeta root)
 		{
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.SocialHub));
 			await Touch(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_summons"));
 			return Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
 		}

@@ -31,16 +31,9 @@ namespace Tests.UserInterface.Guild
 		}
 
 		/// <summary>
-		/// The metagame's root with its hub, the screen the game opens on.
+		/// The metagame's root, which opens on its hub.
 		/// </summary>
-		internal static async Task<RootMeta> Hub(World world)
-		{
-			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			// On the world's frames, as the main loop opens it: what its focus starts (the chat's rooms) goes on there.
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(SocialHub));
-			return root;
-		}
+		internal static Task<RootMeta> Hub(World world) => UiWorld.Root<RootMeta>(world);
 
 		// The hub's tab (news, inbox, friends, rankings, guild).
 		internal static Task HubTab(World world, RootMeta root, int tab) => Tap(world, Field<ListBase>(root.MenuStack.GetMenuByType(typeof(SocialHub)), "list_tabs").GetItemByDataIndex(tab));

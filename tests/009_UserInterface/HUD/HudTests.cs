@@ -45,8 +45,8 @@ namespace Tests.UserInterface.HUD
 			}
 		}
 
-		// The hub, pushed through the meta root on the menus' level (with its room), opens on the
-		// menus' layer with the focus and shows the chat button once the player's chat is open; the
+		// The hub, which the meta root on the menus' level (with its room) opens, is on the menus'
+		// layer with the focus and shows the chat button once the player's chat is open; the
 		// button opens the chat screen over it.
 		[Fact]
 		public async Task TheHubOpensAndItsChatButtonOpensTheChat()
@@ -57,8 +57,6 @@ namespace Tests.UserInterface.HUD
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			try
 			{
-				root.MenuStack.Push(typeof(SocialHub));
-
 				var hub = Assert.IsType<SocialHub>(root.MenuStack.Top);
 				Assert.Same(root.MenuStack.GetLayer(typeof(SocialHub)), hub.Parent);
 				Assert.Same(hub, root.GetFocusedMenu());
@@ -86,7 +84,6 @@ namespace Tests.UserInterface.HUD
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			try
 			{
-				root.MenuStack.Push(typeof(SocialHub));
 				var cards = (ScrollableListBase)typeof(SocialHub).GetField("list_liveOpsFeed_0", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
 				Assert.Equal(1, cards.ItemCount);
 				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
@@ -99,7 +96,7 @@ namespace Tests.UserInterface.HUD
 			}
 		}
 
-		// The in-game root shows the HUD the game pushes (no param) on the menus' layer, with the
+		// The in-game root opens on its HUD (no param), on the menus' layer, with the
 		// time the game's HUD component tells; the minimized chat's icon there opens the chat on
 		// the root's pop-up stack, over the HUD.
 		[Fact]
@@ -110,8 +107,6 @@ namespace Tests.UserInterface.HUD
 			RootAction root = await UiWorld.Root<RootAction>(world);
 			try
 			{
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
-
 				var hud = Assert.IsType<global::UserInterface.Menus.HUD.HUD>(root.MenuStack.Top);
 				Assert.Same(root.MenuStack.GetLayer(hud.GetType()), hud.Parent);
 				world.GetGlobalComponent<HudComponent>().ShowTimer(90);
@@ -138,7 +133,6 @@ namespace Tests.UserInterface.HUD
 			RootAction root = await UiWorld.Root<RootAction>(world);
 			try
 			{
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
 				var hud = (global::UserInterface.Menus.HUD.HUD)root.MenuStack.Top;
 				FightLevel.Create(world);
 				var alert = root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>();
@@ -166,14 +160,13 @@ namespace Tests.UserInterface.HUD
 		}
 
 		// A MOBA match's level as the game loads it (its gameplay in the MOBA mode, its multiplayer
-		// component), with the in-game root and the MOBA HUD pushed on it.
+		// component), with the in-game root, which opens on the MOBA HUD.
 		internal static async Task<(World world, RootAction root, MobaHUD hud)> MobaMatch(OnlineServer.Server online)
 		{
 			var (world, profile) = await UiWorld.Create(online);
 			world.GetGlobalComponent<GameplayComponent>().GameMode = GameMode.MOBA;
 			world.LevelComponents.AddComponent<MultiplayerComponent>();
 			RootAction root = await UiWorld.Root<RootAction>(world);
-			root.MenuStack.Push(typeof(MobaHUD), null);
 			return (world, root, root.MenuStack.Top as MobaHUD);
 		}
 

@@ -62,8 +62,6 @@ namespace Tests.UserInterface.MOBA
 		// The player's way to the MOBA's lobby: the hub's MOBA button, then the modes' MOBA button.
 		static async Task<MobaLobby> OpenMobaLobby(World world, RootMeta root)
 		{
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(SocialHub));
 			await Tap(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_moba"));
 			await Tap(world, Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_moba");
 			return Assert.IsType<MobaLobby>(root.MenuStack.Top);

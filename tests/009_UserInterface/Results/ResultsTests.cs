@@ -103,7 +103,7 @@ namespace Tests.UserInterface.Results
 			using var online = new OnlineServer.Server().Start();
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "TemplatePath" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Templates/characters/champion.tx" } });
 			var (world, profile) = await UiWorld.Create(online);
-			var root = await UiWorld.Root<RootAction>(world);
+			RootAction root = null;
 			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.GuildWar;
 			try
 			{
@@ -113,7 +113,7 @@ namespace Tests.UserInterface.Results
 				profile.GuildWarOpponentSpawnInfoList = new List<LoadoutHeroCollection>();
 				for (int i = 0; i < 2; i++)
 					profile.GuildWarOpponentSpawnInfoList.Add(new LoadoutHeroCollection { Champions = { new LoadoutHero { Hero = new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 10 + i, Star = 1 } } } });
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				root = await UiWorld.Root<RootAction>(world);    // the level's root, on its HUD
 				var (hero, goblin, rounds) = global::Tests.UserInterface.HUD.FightLevel.GuildWar(world, 2);
 				// A round: its opponents beaten (each of them out of lives).
 				void Round()
@@ -151,11 +151,11 @@ namespace Tests.UserInterface.Results
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
 			world.GetGlobalComponent<TutorialComponent>().DefaultLevel = "Scenes/socialhub/socialhub_online.level";    // the scene's hub level
-			var root = await UiWorld.Root<RootAction>(world);
+			RootAction root = null;
 			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.Dungeon;
 			try
 			{
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				root = await UiWorld.Root<RootAction>(world);    // the level's root, on its HUD
 				var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
 				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
 				ui.Update(TimeSpan.FromSeconds(75));    // the level's fight

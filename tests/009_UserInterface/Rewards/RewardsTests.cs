@@ -37,7 +37,6 @@ namespace Tests.UserInterface.RewardScreens
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			try
 			{
-				root.MenuStack.Push(typeof(SocialHub));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is SelectiveRewards);
 				var popUp = Assert.IsType<SelectiveRewards>(root.MenuStack.Top);
 				Assert.Same(root.LayerPopUps, popUp.Parent);

@@ -12,8 +12,8 @@ namespace Tests.UserInterface
 	public class RootTests
 	{
 		// The root that the engine puts on the level's stage starts itself once the player's profile
-		// is there: it creates its bridges on the profile, registers the screens on their layers
-		// and tells its listeners it is ready.
+		// is there: it creates its bridges on the profile, registers the screens on their layers,
+		// tells its listeners it is ready and opens the menus on their root screen, the hub.
 		[Fact]
 		public async Task TheRootOnTheStageInitializesItsBridgesAndMenus()
 		{
@@ -22,7 +22,7 @@ namespace Tests.UserInterface
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			Assert.Same(root, world.LevelComponents.GetComponent<SWFComponent>().Stage.GetChildByName("root"));
 			Assert.Same(profile, root.GetBridge<ShopBridge>().Profile);
-			Assert.True(root.MenuStack.IsRegistered(typeof(SocialHub)));
+			Assert.Same(root.LayerMenus, Assert.IsType<SocialHub>(root.MenuStack.Top).Parent);
 		}
 
 		// A live-ops redirection "goto:<target>" pushes the screen of that target on its layer; a

@@ -18,7 +18,6 @@ using UserInterface.Menus.SOLO.Adventure.Controls;
 using UserInterface.Menus.SOLO.Controls;
 using UserInterface.Bridges.Mission.VO;
 using UserInterface.Menus.TeamSelection;
-using UserInterface.Menus.HUD;
 using UserInterface.Menus.SOLO;
 using Xunit;
 
@@ -47,15 +46,13 @@ namespace Tests.UserInterface.SOLO
 		}
 
 		/// <summary>
-		/// The hub on the menus' level (with its room), pushed on the world's frames as the scene pushes the root's
-		/// screen, then the player's taps on the named buttons, each on the screen the one before opened.
+		/// The hub on the menus' level (with its room), which the root opens, then the player's taps on the named
+		/// buttons, each on the screen the one before opened.
 		/// </summary>
 		internal static async Task<RootMeta> FromHub(World world, params string[] buttons)
 		{
 			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(SocialHub));
 			foreach (string button in buttons)
 				await TapWhenReady(world, (InteractiveObject)root.MenuStack.Top.GetChildByName(button));
 			return root;
@@ -173,10 +170,9 @@ namespace Tests.UserInterface.SOLO
 				Assert.Equal(1, loadout.LeaderTraitIdx);
 				Assert.Equal(2, System.Linq.Enumerable.Count(loadout.TeamIds, id => id >= 0));
 
-				// The mission's level: the in-game root with the HUD the game pushes, and its fight.
+				// The mission's level: the in-game root, which opens on its HUD, and its fight.
 				UiWorld.TakeOff(root);
 				action = await UiWorld.Root<RootAction>(world);
-				action.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
 				var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
 				var ui = world.LevelComponents.GetComponent<SWFComponent>();
 				ui.Update(System.TimeSpan.FromSeconds(75));
@@ -248,11 +244,11 @@ namespace Tests.UserInterface.SOLO
 			narrative.AddTable("CharacterData", new[] { "CharacterName" }, new object[0][]);
 			narrative.AddTable("Dialog_Mission_1_1_EndMission", new[] { "Character", "DescStringID" }, new[] { new object[] { "sage", "story.m1_end" } });
 			var (world, profile) = await UiWorld.Create(online);
-			var root = await UiWorld.Root<RootAction>(world);
+			RootAction root = null;
 			(GameplayBridge.LevelType, GameplayBridge.ScenarioID, GameplayBridge.MissionID) = (LevelType.Mission, "1", "1");
 			try
 			{
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.HUD), null);
+				root = await UiWorld.Root<RootAction>(world);    // the mission's root, on its HUD
 				var (hero, goblin) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
 				var ui = world.LevelComponents.GetComponent<SWFComponent>();
 				ui.Update(System.TimeSpan.FromSeconds(75));    // the fight

@@ -15,7 +15,6 @@ using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.NotificationManager;
 using UserInterface.Controls.Throbber;
 using Newtonsoft.Json.Linq;
-using UserInterface.Menus.HUD;
 using UserInterface.Menus.Setting;
 using UserInterface.Menus.Setting.Controls;
 using UserInterface.Menus.Settings;
@@ -63,8 +62,6 @@ namespace Tests.UserInterface
 				"storage storage_restricted", Credential.Me, null, default(StorageApi.Operation), CancellationToken.None);
 			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(SocialHub));
 			world.IsServer = true;
 			// (on the world's frames, as the server's main loop reads them)
 			Task read;

@@ -30,8 +30,6 @@ namespace Tests.UserInterface
 		// The player's way to the shop: the hub's shop button.
 		internal static async Task<ShopView> Shop(World world, RootMeta root)
 		{
-			using (world.Context.Scope())
-				root.MenuStack.Push(typeof(global::UserInterface.Menus.HUD.SocialHub));
 			await Touch(world, (InteractiveObject)root.MenuStack.Top.GetChildByName("btn_shop"));
 			return Assert.IsType<ShopView>(root.MenuStack.Top);
 		}
