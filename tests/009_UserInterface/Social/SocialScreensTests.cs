@@ -91,14 +91,18 @@ namespace Tests.UserInterface.Social
 			await save;
 		}
 
-		// The friends screen's tab of a category, from the hub's friends tab.
+		// The friends screen's tab of a category, from the hub's friends tab (the screen opens on
+		// the friends' tab, and a selected tab takes no touch).
 		static async Task<SocialMenu> SocialTab(World world, RootMeta root, SocialCategory category)
 		{
 			if (!(root.MenuStack.Top is SocialMenu))
 				await HubTab(world, root, 2);
 			var social = Assert.IsType<SocialMenu>(root.MenuStack.Top);
 			var tabs = Field<System.Collections.Generic.List<SocialCategory>>(social, "_tabs");
-			await Tap(world, Field<ScrollableListBase>(social, "list_tabs").GetItemByDataIndex(tabs.IndexOf(category)));
+			var list = Field<ScrollableListBase>(social, "list_tabs");
+			if (list.SelectedIndex != tabs.IndexOf(category))
+				await Tap(world, list.GetItemByDataIndex(tabs.IndexOf(category)));
+			Assert.Equal(tabs.IndexOf(category), list.SelectedIndex);
 			return social;
 		}
 
