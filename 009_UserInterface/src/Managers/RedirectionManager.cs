@@ -123,6 +123,14 @@ namespace UserInterface.Managers
 			{ RedirectionType.Inbox, typeof(UserInterface.Menus.Inbox.Inbox) },
 		};
 
+		// The shop's tab that a shop redirection names (as the redirections cached outside the menus name it).
+		private static readonly Dictionary<RedirectionType, string> ShopTabs = new Dictionary<RedirectionType, string>
+		{
+			{ RedirectionType.SpecialShop, UserInterface.Bridges.Shop.ShopBridge.TAB_INDEX_SPECIAL },
+			{ RedirectionType.GuildShop, UserInterface.Bridges.Shop.ShopBridge.TAB_INDEX_GUILD },
+			{ RedirectionType.PVPShop, UserInterface.Bridges.Shop.ShopBridge.TAB_INDEX_PVP },
+		};
+
 		/// <summary>
 		/// A live-ops id: "iap:", "survey:" and "pointcut:" go to the live-ops bridge; "goto:target"
 		/// pushes the screen registered for target. An unknown target does nothing.
@@ -164,7 +172,8 @@ namespace UserInterface.Managers
 
 		/// <summary>
 		/// Pushes the screen of a redirection type with the details it names: an offer's pop-up
-		/// opens on the offer (its cascade), the shop on the tab; a type with no screen does nothing.
+		/// opens on the offer (its cascade), the shop on the tab given, else on the tab its type names; a
+		/// type with no screen does nothing.
 		/// </summary>
 		public static void Redirect(RootManager root, RedirectionType type, DifficultyVO difficulty = null, AchievementData achievementDefinition = null,
 			string championId = null, string gachaId = null, string tabId = null, bool? fromHud = null, string currencyId = null,
@@ -174,6 +183,8 @@ namespace UserInterface.Managers
 		{
 			if (root == null || !TypeMenus.TryGetValue(type, out Type menu))
 				return;
+			if (string.IsNullOrEmpty(tabId))
+				ShopTabs.TryGetValue(type, out tabId);
 			if (menu == typeof(UserInterface.Menus.Shop.ShopView) && !string.IsNullOrEmpty(tabId))
 				root.Stage.World.TemporaryCache.SetData<string>("UI_RedirectionTabIndex", tabId);
 			bool isOffer = type == RedirectionType.CascadeOffer || type == RedirectionType.MultipleOffer;

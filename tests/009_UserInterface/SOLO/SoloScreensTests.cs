@@ -196,6 +196,54 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
+		// A player whose champions fill the inventory (the design's limit of one) while the CRM lets the special
+		// shop's inventory upgrade rise: the first mission's battle, from the hub's controls, answers with the
+		// inventory-full alert, whose shop button opens the shop on its special tab (the second of the CRM's tabs).
+		[Fact]
+		public async Task AFullChampionInventorysAlertOpensTheShopOnItsSpecialTab()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = Newtonsoft.Json.Linq.JObject.Parse("{\"game\":{\"GetUpgradeMaxLevel\":{\"SpecialShopInventory\":1}},\"offline_store\":{\"items\":["
+				+ "{\"EntryId\":\"p1\",\"Name\":\"pvp_pack\",\"Tab\":\"menu.shop_tab_pvp\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]},"
+				+ "{\"EntryId\":\"s1\",\"Name\":\"slots_pack\",\"Tab\":\"menu.shop_tab_special\",\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]}]}}");
+			new Database("Design/Gear.xlsx").AddTable("InventoryLimits", new[] { "Name", "Value" }, new[] { new object[] { "Hero", 1 } });
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "CanBeAcquired", "CanBeWonInGacha" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", true, true } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				CaptchaTexts(world);
+				FirstMission(world);
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+				RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				await TapWhenReady(world, (InteractiveObject)Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
+				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
+				var alert = root.GetControl<GenericAlert>();
+				world.IsServer = true;    // the start runs on the server's side (one world stands for both here)
+				await TapWhenReady(world, alert.ButtonConfirm);    // the partial team's warning
+				await AnswerCaptcha(world, root);
+				await UiWorld.Pump(world, () => alert.CurrentGenericAlert?.TitleStrID == "menu.error_inventory_full_champion_title", 200, true);
+				world.IsServer = false;
+				Assert.Equal("menu.error_inventory_full_champion_slots_available_body", alert.CurrentGenericAlert?.MessageStrID);
+				Assert.Null(profile.PreMissionState);
+
+				await TapWhenReady(world, alert.ButtonConfirm);
+				var shop = Assert.IsType<global::UserInterface.Menus.Shop.ShopView>(root.MenuStack.Top);
+				Assert.Equal(1, shop.ListTabs.SelectedIndex);
+				var offer = (global::UserInterface.Menus.Shop.Controls.ShopItemView)((ScrollableListBase)shop.GetChildByName("list_items")).GetItemByDataIndex(0);
+				Assert.Equal("s1", offer.ItemVO.ID);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Gear.xlsx");
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
 		// A mission's story, as the narrative sheet gives it (invented table name: the mission bridge's
 		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle (in the
 		// adventure opened from the hub's solo modes) opens the dialog before the team selection; it shows
