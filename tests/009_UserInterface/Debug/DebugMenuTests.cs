@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Game;
@@ -67,8 +68,9 @@ namespace Tests.UserInterface
 		// champions and loading hints): the animation sandbox turns to the gacha room (the characters'
 		// prefabs are not in this build), the dance party lists the design's champions, the hints' test
 		// shows the first hint and its back pops.
-		// The debug menu opens on the category given, with its members tagged [Debug]: a switch flips its
-		// value; it tells the root when it closes.
+		// A developer's hub (the cheats asked for) shows its debug button, which opens the debug menu; its
+		// "Friend" tab lists the members tagged [Debug] there: a switch flips its value; it tells the root
+		// when it closes.
 		[Fact]
 		public async Task TheDebugScreensOpenOnADevelopersRoot()
 		{
@@ -79,6 +81,7 @@ namespace Tests.UserInterface
 			{
 				var (world, profile) = await UiWorld.Create(online);
 				profile.IsDeveloper = true;
+				profile.CheatModeRequested = true;
 				world.Root.AddGameObject("PlayerFaction").AddComponent<FactionComponent>().IsPlayerFaction = true;
 				world.GetGlobalComponent<PlayerPartySpawnerComponent>();
 				await UiWorld.Pump(world, () => false, 1);
@@ -107,13 +110,17 @@ namespace Tests.UserInterface
 
 				bool changed = false;
 				root.GlobalEventDispatcher.DebugChanged += (s, e) => changed = true;
-				root.PushDebugMenu("Friend");
+				await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_debug"));
 				var debug = Assert.IsType<DHDebugMenu>(root.MenuStack.Top);
+				var tabs = (ScrollableListBase)debug.GetChildByName("list_categories");
+				var friend = Enumerable.Range(0, tabs.ItemCount).Select(tabs.GetItemByDataIndex).Single(tab => ((CommonTabButton)tab).Label == "FRIEND");    // the tabs show their categories in capitals
+				await UiWorld.Pump(world, () => ((InteractiveObject)friend).CanTouchable());
+				await Guilds.Tap(world, friend);
 				var entries = (DisplayObjectContainer)debug.GetChildByName("mc_entries");
 				Assert.NotNull(entries.GetChildByName("btn_ResetFriendRefreshTimer"));
 				var alias = (SimpleButton)entries.GetChildByName("btn_ShowFriendAlias");
 				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
-				ui.Update(TimeSpan.FromSeconds(1));    // a second after the hints' back (the buttons' guard against repeated taps)
+				ui.Update(TimeSpan.FromSeconds(1));    // a second after the tab's touch (the buttons' guard against repeated taps)
 				alias.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
 				Assert.True(DebugTweakers.ShowFriendAlias);
 				Assert.Equal("ShowFriendAlias: True", alias.Textfield.Text);

@@ -186,7 +186,7 @@ namespace Tests.UserInterface.Journal
 
 		// The achievements list the first of a chain of achievements only, the next one waiting
 		// for its claim; the quest screen (nothing in the game opens it: pushed bare) opens on the dailies' tab and its
-		// second tab lists them.
+		// second tab, tapped, lists them.
 		[Fact]
 		public async Task TheAchievementsListTheFirstOfAChainAndTheQuestScreensTabsShowEachCategory()
 		{
@@ -204,7 +204,7 @@ namespace Tests.UserInterface.Journal
 				var quest = Assert.IsType<global::UserInterface.Menus.Quest.Quest>(root.MenuStack.Top);
 				list = Field<ScrollableListBase>(quest, "list_quests");
 				Assert.Equal("daily_friend", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
-				quest.ListTabs.SelectedIndex = 1;
+				await Guilds.Tap(world, quest.ListTabs.GetItemByDataIndex(1));
 				Assert.Equal("achi_win_01", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
 				Assert.False(Field<QuestItem>(quest, "item_completeAll").Visible);
 				UiWorld.TakeOff(root);
