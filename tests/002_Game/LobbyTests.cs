@@ -13,14 +13,7 @@ namespace Tests.Game
 {
 	public class LobbyTests
 	{
-		static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
+		static int FreePort() => LoopbackPorts.Free();
 
 		/// <summary>
 		/// The game's matchmaking searches the local lobby on loopback; the room it answers with,

@@ -13,14 +13,7 @@ namespace Tests.Engine
 {
 	public class NetworkTests
 	{
-		static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
+		static int FreePort() => LoopbackPorts.Free();
 
 		/// <summary>
 		/// Runs frames of the world and of the client's connection until the task ends.

@@ -261,14 +261,7 @@ namespace Tests.UserInterface.MOBA
 		static string[] Shown(MobaPartyPlayerList team) => Enumerable.Range(0, team.ItemCount).Select(team.GetItem)
 			.OfType<GroupLobbyChampionPortraitItem>().Where(x => x.PlayerVo != null).Select(x => x.PlayerVo.FedId).ToArray();
 
-		static int FreePort()
-		{
-			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
+		static int FreePort() => LoopbackPorts.Free();
 
 		// A client world whose gameplay link goes to an embedded lobby on loopback, prepared as the
 		// client does before its rooms (the caller destroys the world: that stops the lobby).
