@@ -78,10 +78,17 @@ namespace Ixtarex.Engine
 
 		public CancellationToken LevelCancellationToken => cancellation.Token;
 
+		bool? isServer;
+
 		/// <summary>
-		/// True in a server's world, false in a client's, null when nobody said.
+		/// True in a server's world, false in a client's, null when nobody said; true too in the
+		/// body of a request that the world serves as the server's side (RemoteRequestContext).
 		/// </summary>
-		public bool? IsServer { get; set; }
+		public bool? IsServer
+		{
+			get => RemoteRequestContext.RunsServerSideOf(this) ? true : isServer;
+			set => isServer = value;
+		}
 
 		PlayMode playMode = PlayMode.PLAY;
 
