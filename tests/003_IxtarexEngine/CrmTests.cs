@@ -43,6 +43,7 @@ namespace Tests.Engine
 			var fed = new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
 			var session = await fed.OpenSession(new Credential(CredentialType.anonymous, "crm"), "secret", "device", null, null, CancellationToken.None);
 			var world = new World { IsServer = true };
+			world.Root.AddGameObject("Server").AddComponent<ServerComponent>();    // a server's world, with its server
 			var profiles = world.Global.AddComponent<Profiles>();
 			profiles.UserComponentTypes.Clear();
 			profiles.UserComponentTypes.Add(typeof(Profile));

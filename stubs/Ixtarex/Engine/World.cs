@@ -187,7 +187,7 @@ namespace Ixtarex.Engine
 		// The scene's tracking, which the engine tells of the game's inventory, friends, sign-in and bans (the game's kind).
 		public TrackingComponent Tracking => GetSceneComponent<TrackingComponent>();
 
-		public SynchronizationComponent Synchronization => Global.AllComponents.OfType<SynchronizationComponent>().FirstOrDefault() ?? GetGlobalComponent<SynchronizationComponent>();
+		public SynchronizationComponent Synchronization => GetSceneComponent<SynchronizationComponent>();
 
 		public LocalizationComponent Localization => GetSceneComponent<LocalizationComponent>();
 

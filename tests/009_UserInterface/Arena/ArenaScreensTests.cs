@@ -31,9 +31,7 @@ namespace Tests.UserInterface.Arena
 			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Arena] = new List<LevelData> { level };
 			GameplayBridge.Difficulty = Difficulty.Normal;
 			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "1";
-			world.IsServer = true;
 			profile.UnlockMode(LevelType.Arena);
-			world.IsServer = false;
 			// The opponent the server's search found, as its sync hands it to the client.
 			var card = new PlayerProfileComponent.ArenaOpponent { FedId = "rival", PlayerName = "Rival", Level = 7, HeroesDefenseList = new List<LoadoutDataSimplified>() };
 			profile.ArenaOpponentList = new List<PlayerProfileComponent.ArenaOpponent> { new PlayerProfileComponent.ArenaOpponent { FedId = "rival", ArenaOpponentInfo = card } };

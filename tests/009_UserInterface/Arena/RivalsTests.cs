@@ -44,9 +44,7 @@ namespace Tests.UserInterface.Arena
 				var (world, profile) = await UiWorld.Create(online);
 				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
 				global::Tests.UserInterface.SOLO.SoloScreensTests.CaptchaTexts(world);
-				world.IsServer = true;
 				profile.UnlockMode(LevelType.Rivals);
-				world.IsServer = false;
 				RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_moba", "btn_rivals");
 				var rivals = Assert.IsType<global::UserInterface.Menus.Arena.Rivals>(root.MenuStack.Top);
 				var list = Field<ScrollableListBase>(rivals, "list_rivals");
@@ -60,11 +58,8 @@ namespace Tests.UserInterface.Arena
 				Assert.Equal((LevelType.Rivals, "1", "1"), (GameplayBridge.LevelType, GameplayBridge.ScenarioID, GameplayBridge.MissionID));
 				await TapWhenReady(world, (InteractiveObject)Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
-				// The start runs on the server's side (one world stands for both here).
-				world.IsServer = true;
 				await global::Tests.UserInterface.SOLO.SoloScreensTests.AnswerCaptcha(world, root);
 				await UiWorld.Pump(world, () => profile.PreMissionState != null, 200, true);
-				world.IsServer = false;
 				Assert.Equal((LevelType.Rivals, "1", "1"), (profile.PreMissionState?.LevelType, profile.PreMissionState?.Scenario, profile.PreMissionState?.Mission));
 				UiWorld.TakeOff(root);
 			}

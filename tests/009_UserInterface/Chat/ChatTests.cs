@@ -54,10 +54,8 @@ namespace Tests.UserInterface.Chat
 		{
 			new Database("Design/Meta.xlsx").AddTable("PlayerLevels", new[] { "Level", "Exp" }, Enumerable.Range(1, 4).Select(l => new object[] { l, 10 * (l - 1) }).ToArray());
 			var (world, profile) = await UiWorld.Create(online, name);
-			world.IsServer = true;
 			Task clear = profile.SetMissionFinished(LevelType.Mission, "1", "14", Difficulty.Normal, System.Threading.CancellationToken.None);
 			await UiWorld.Pump(world, () => clear.IsCompleted, 500, true);
-			world.IsServer = false;
 			await clear;
 			await UiWorld.Root<RootAction>(world);
 			profile.XP = 30;

@@ -19,9 +19,7 @@ namespace Tests.UserInterface.Coop
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online);
-			world.IsServer = true;
 			profile.UnlockMode(global::Game.LevelType.Coop);
-			world.IsServer = false;
 			RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_solo", "btn_coop");
 			Assert.IsType<CoopMain>(root.MenuStack.Top);
 

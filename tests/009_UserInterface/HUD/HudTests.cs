@@ -31,11 +31,9 @@ namespace Tests.UserInterface.HUD
 			{
 				var (world, profile) = await UiWorld.Create(online);
 				Assert.False(profile.IsChatUnlocked());
-				world.IsServer = true;
 				profile.XP = 30;
 				Task clear = profile.SetMissionFinished(LevelType.Mission, "1", "14", Difficulty.Normal, System.Threading.CancellationToken.None);
 				await UiWorld.Pump(world, () => clear.IsCompleted, 500, true);
-				world.IsServer = false;
 				await clear;
 				return (world, profile);
 			}

@@ -103,8 +103,8 @@ namespace Tests.UserInterface.SOLO
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost", "CanBeAcquired", "CanBeWonInGacha" },
 				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10, true, true }, new object[] { "mercenary_water", "mercenary", "Water", "Mercenary", "Health", 10, true, true } });
 			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID" }, new object[0][]);
-			new Database("Design/Missions.xlsx").AddTable("Mission", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty" },
-				new[] { new object[] { "1", "1", "Normal", "3", "Energy", "5" }, new object[] { "1", "2", "Normal", "3", "Energy", "5" } });
+			new Database("Design/Missions.xlsx").AddTable("Mission", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "EnergyQty", "LevelFile" },
+				new[] { new object[] { "1", "1", "Normal", "3", "Energy", "5", "Levels/mission_1_1.level" }, new object[] { "1", "2", "Normal", "3", "Energy", "5", "Levels/mission_1_2.level" } });
 			var meta = new Database("Design/Meta.xlsx");
 			meta.AddTable("Energies", new[] { "Id", "RefillInterval" }, new[] { new object[] { "Energy", 300 } });
 			meta.AddTable("PlayerLevels", new[] { "Level", "Exp", "Energy" }, new[] { new object[] { 1, 0, 30 } });
@@ -117,9 +117,7 @@ namespace Tests.UserInterface.SOLO
 				// their stats), and a gift of energy, as the server gives it.
 				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
 				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_water", Instance = 2, Star = 1 });
-				world.IsServer = true;
 				profile.AddEnergy("Energy", 12, global::Game.Tracking.SpendAction.TRACKING_TODO, global::Game.Tracking.IncomeSource.TRACKING_TODO, LevelType.Mission, null, null);
-				world.IsServer = false;
 				RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
 				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
 				var node = (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0);
@@ -159,13 +157,11 @@ namespace Tests.UserInterface.SOLO
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				var alert = root.GetControl<GenericAlert>();
 				Assert.Equal("menu.teamselection_warning_partial_loadout", alert.CurrentGenericAlert.MessageStrID);
-				// The start runs on the server's side (one world stands for both here).
-				world.IsServer = true;
 				await TapWhenReady(world, alert.ButtonConfirm);
 				await AnswerCaptcha(world, root);
 				await UiWorld.Pump(world, () => profile.PreMissionState != null, 200, true);
-				world.IsServer = false;
 				Assert.Equal(("1", "1"), (profile.PreMissionState.Scenario, profile.PreMissionState.Mission));
+				Assert.Equal("Levels/mission_1_1.level", world.CurrentLevelPath);    // the start switched to the mission's level
 				var loadout = profile.GetLoadout(profile.MakeLoadoutName(LevelType.Mission, "1", "1"));
 				Assert.Equal(1, loadout.LeaderTraitIdx);
 				Assert.Equal(2, System.Linq.Enumerable.Count(loadout.TeamIds, id => id >= 0));
@@ -222,11 +218,9 @@ namespace Tests.UserInterface.SOLO
 				await TapWhenReady(world, (InteractiveObject)Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				var alert = root.GetControl<GenericAlert>();
-				world.IsServer = true;    // the start runs on the server's side (one world stands for both here)
 				await TapWhenReady(world, alert.ButtonConfirm);    // the partial team's warning
 				await AnswerCaptcha(world, root);
 				await UiWorld.Pump(world, () => alert.CurrentGenericAlert?.TitleStrID == "menu.error_inventory_full_champion_title", 200, true);
-				world.IsServer = false;
 				Assert.Equal("menu.error_inventory_full_champion_slots_available_body", alert.CurrentGenericAlert?.MessageStrID);
 				Assert.Null(profile.PreMissionState);
 
@@ -332,9 +326,7 @@ namespace Tests.UserInterface.SOLO
 				var (world, profile) = await UiWorld.Create(online);
 				GameplayBridge.Difficulty = Difficulty.Normal;
 				// The dungeons opened for the player as the server opens a mode: the first dungeon's first mission unlocked.
-				world.IsServer = true;
 				profile.UnlockMode(LevelType.Dungeon);
-				world.IsServer = false;
 				RootMeta root = await FromHub(world, "btn_solo", "btn_dungeon");
 
 				var screen = Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
@@ -373,10 +365,8 @@ namespace Tests.UserInterface.SOLO
 			{
 				var (world, profile) = await UiWorld.Create(online);
 				GameplayBridge.Difficulty = Difficulty.Normal;
-				world.IsServer = true;
 				profile.UnlockMode(LevelType.Dungeon);
 				profile.Scenarios[LevelType.Dungeon.ToString()].ClearMission(0, Difficulty.Normal, 0, System.DateTime.MinValue);
-				world.IsServer = false;
 				RootMeta root = await FromHub(world, "btn_solo", "btn_dungeon");
 				var screen = Assert.IsType<global::UserInterface.Menus.BossDungeon.BossDungeon>(root.MenuStack.Top);
 				var row = (DungeonMissionItem)Field<ScrollableListBase>(screen, "list_missions").GetItemByDataIndex(0);
@@ -389,11 +379,8 @@ namespace Tests.UserInterface.SOLO
 				var popUp = Assert.IsType<RushConfirmationPopUp>(root.MenuStack.Top);
 				Assert.Equal("2", Field<TextBase>(popUp, "tf_cost").Text);
 				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
-				// The start runs on the server's side (one world stands for both here).
-				world.IsServer = true;
 				Tap(Field<InteractiveObject>(popUp, "btn_confirm"));
 				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert != null);
-				world.IsServer = false;
 				Assert.NotNull(root.GetControl<GenericAlert>().CurrentGenericAlert);
 				Assert.Same(screen, root.MenuStack.Top);
 				Assert.Null(profile.PreMissionState);

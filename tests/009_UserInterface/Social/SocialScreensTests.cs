@@ -82,12 +82,10 @@ namespace Tests.UserInterface.Social
 		static async Task Leave(World world, PlayerProfileComponent profile, RootMeta root)
 		{
 			UiWorld.TakeOff(root);
-			world.IsServer = true;
 			Task save;
 			using (world.Context.Scope())
 				save = profile.SafetySaveProfileAsync(CancellationToken.None);
 			await UiWorld.Pump(world, () => save.IsCompleted, 400, true);
-			world.IsServer = false;
 			await save;
 		}
 
@@ -163,10 +161,7 @@ namespace Tests.UserInterface.Social
 
 				// His portrait opens his card.
 				await Tap(world, Field<InteractiveObject>(list.GetItemByDataIndex(0), "mc_portrait"));
-				// The card's request is answered on the server's side (one world stands for both here).
-				world.IsServer = true;
 				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
-				world.IsServer = false;
 				var card = Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
 				Assert.Equal("Robert", Field<TextBase>(card, "tf_playerName").Text);
 				UiWorld.TakeOff(root);

@@ -32,9 +32,7 @@ namespace Tests.UserInterface.Towers
 			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Tower] = floors;
 			GameplayBridge.Difficulty = Difficulty.Normal;
 			// The tower opened for the player as the server opens a mode: its first floor unlocked.
-			world.IsServer = true;
 			profile.UnlockMode(LevelType.Tower);
-			world.IsServer = false;
 			RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_solo", "btn_tower");
 			var tower = Assert.IsType<global::UserInterface.Menus.Tower.Tower>(root.MenuStack.Top);
 			var list = (ScrollableListBase)tower.GetType().GetField("list_floors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tower);

@@ -86,11 +86,13 @@ namespace UserInterface.Bridges.Gameplay
 			MoreAsync.FireAndForgetTask(StartTask(_lastStart, callback));
 		}
 
-		private async Task StartTask(StartMissionArgs args, Action<StartMissionResult> callback)
+		// The client's start: the profile checks it, asks the server's side and switches level.
+		private Task StartTask(StartMissionArgs args, Action<StartMissionResult> callback)
 		{
 			_lastStart = args;
-			StartMissionResult result = await Profile.ServerSideStartMission(Stage.World.CancellationToken, args);
-			callback?.Invoke(result);
+			LevelDescriptor level = args.LevelDesc;
+			return Profile.StartLevel(Stage.World.CancellationToken, level.Difficulty, args.selectedFriend, callback, level.LevelType, level.Scenario, level.Mission,
+				args.CurrentTeamUniqueIDs, args.UseSpeedStone, args.LeaderTraitIdx, args.Redirection, args.IsFake, args.IsAutoReplay);
 		}
 
 		/// <summary>
@@ -507,15 +509,16 @@ namespace UserInterface.Bridges.Gameplay
 				selectedFriend = repFriendId,
 				LeaderTraitIdx = leaderIndex,
 			};
-			_lastStart = args;
-			StartMissionResult result = await Profile.ServerSideStartMission(Stage.World.CancellationToken, args);
-			if (Profile.PreMissionState != null && Profile.PreMissionState.LevelType == LevelType.Arena)
+			await StartTask(args, result =>
 			{
-				Profile.PreMissionState.SelectedArenaOpponent = opponentId ?? string.Empty;
-				Profile.PreMissionState.IsRevenge = isRevenge;
-				Profile.PreMissionState.RevengeId = revengeId;
-			}
-			callback?.Invoke(result);
+				if (Profile.PreMissionState != null && Profile.PreMissionState.LevelType == LevelType.Arena)
+				{
+					Profile.PreMissionState.SelectedArenaOpponent = opponentId ?? string.Empty;
+					Profile.PreMissionState.IsRevenge = isRevenge;
+					Profile.PreMissionState.RevengeId = revengeId;
+				}
+				callback?.Invoke(result);
+			});
 		}
 
 		/// <summary>
