@@ -32,9 +32,14 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public event EventHandler<UserComponentBase> ComponentAdded;
 
+		// Raised for a user component of any manager: a social component tells the world's social
+		// manager (SocialBaseComponent), though another manager (the clan's) made it.
+		static event EventHandler<UserComponentBase> AnyComponentAdded;
+
 		internal void OnComponentInitialized(UserComponentBase component)
 		{
 			ComponentAdded?.Invoke(this, component);
+			AnyComponentAdded?.Invoke(this, component);
 		}
 
 		/// <summary>
@@ -84,7 +89,7 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
-		/// Waits until the component is there and initialized.
+		/// Waits until the component is there and initialized (whichever manager it tells).
 		/// </summary>
 		async Task<T> WaitForComponent<T>(Func<T> find, CancellationToken ct) where T : class
 		{
@@ -104,7 +109,7 @@ namespace Ixtarex.Engine
 				if (now != null)
 					tcs.TrySetResult(now);
 			};
-			ComponentAdded += added;
+			AnyComponentAdded += added;
 			try
 			{
 				using (ct.Register(() => tcs.TrySetCanceled()))
@@ -117,7 +122,7 @@ namespace Ixtarex.Engine
 			}
 			finally
 			{
-				ComponentAdded -= added;
+				AnyComponentAdded -= added;
 			}
 		}
 	}

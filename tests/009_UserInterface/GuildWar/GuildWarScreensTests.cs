@@ -67,12 +67,7 @@ namespace Tests.UserInterface.GuildWar
 
 				(world, profile) = await UiWorld.Create(online, "warlord");
 				// The profile's init opens the game modes of a player in a guild (InitGameModes): the guild war.
-				world.IsServer = true;
-				System.Threading.Tasks.Task modes;
-				using (world.Context.Scope())
-					modes = profile.InitGuildwarGameMode();
-				await UiWorld.Pump(world, () => modes.IsCompleted, 400, true);
-				world.IsServer = false;
+				await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400, true);
 				root = await Guilds.Hub(world);
 				await Guilds.HubTab(world, root, 4);
 				var guild = root.MenuStack.Top;

@@ -79,7 +79,7 @@ namespace Tests.UserInterface
 			// What the server's handshake does with a player's profile once it is loaded.
 			profile.MyUserDetails = new UserDetails { IsAgeGatingDone = true };
 			using (world.Context.Scope())
-				profile.OnInit();
+				await Handshake(profile);
 			await Pump(world, () => world.Social.GetUserComponent<GameSocialComponent>() != null
 				&& System.Linq.Enumerable.All(world.Global.AllComponents, c => !(c is UserComponentBase u) || u.IsInitialized)
 				&& world.GetGlobalComponent<AchievementComponent>().IsInit, 2000, true);
@@ -98,6 +98,15 @@ namespace Tests.UserInterface
 					component.SpawnPositions.Add(room.AddGameObject("SpawnPosition" + i));
 			}
 			return (world, profile);
+		}
+
+		// The handshake answers the client's connection on the server's side (a request's context marks its flow): what the
+		// profile's init starts there (the game modes' start, the messaging) goes on as the server's.
+		static async Task Handshake(PlayerProfileComponent profile)
+		{
+			_ = new RemoteRequestContext(profile, nameof(profile.OnInit));
+			profile.OnInit();
+			await Task.CompletedTask;
 		}
 
 		public static async Task<T> Root<T>(World world) where T : RootManager, new()
