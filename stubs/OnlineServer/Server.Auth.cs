@@ -42,7 +42,8 @@ namespace OnlineServer
 			{
 				return accounts.FirstOrDefault(x => x.FedId == credential.Substring(7));
 			}
-			return accounts.FirstOrDefault(x => x.Credentials.Contains(credential));
+			// A leaderboard's entry names its player by the bare fed id ("_fed_id"), which finds him too.
+			return accounts.FirstOrDefault(x => x.Credentials.Contains(credential) || x.FedId == credential);
 		}
 
 		private Account Resolve(Call call, string credential)

@@ -79,7 +79,7 @@ namespace Tests.UserInterface.Social
 		/// The player leaves: her connection closed, the server makes the profile's safety save
 		/// (which saves only what the transactions since the last save changed).
 		/// </summary>
-		static async Task Leave(World world, PlayerProfileComponent profile, RootMeta root)
+		internal static async Task Leave(World world, PlayerProfileComponent profile, RootMeta root)
 		{
 			UiWorld.TakeOff(root);
 			Task save;
@@ -116,6 +116,41 @@ namespace Tests.UserInterface.Social
 		{
 			new Database("Design/Leaderboards.xlsx");
 			new Database("Design/Meta.xlsx");
+		}
+
+		// A player who renamed herself on her card and founded a guild, then left, is on another
+		// player's rankings tab (both posted scores on the design's board): his tap on her row opens
+		// her card, with her new name and her guild.
+		[Fact]
+		public async Task ARankingsRowOpensThatPlayersCard()
+		{
+			using var online = new OnlineServer.Server().Start();
+			SocialDesign();
+			ClanDesign();
+			try
+			{
+				var (world, profile, root) = await LogIn(online, "fay", "Fayette");
+				await CreateGuild(world, root, "Lions");
+				await Leave(world, profile, root);
+
+				(world, profile, root) = await LogIn(online, "gus", null);
+				await HubTab(world, root, 3);
+				var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
+				await UiWorld.Pump(world, () => ranks.ItemCount == 2 && (ranks.GetItemByDataIndex(1) as RankItem)?.ItemVO != null);
+				var row = (RankItem)(((RankItem)ranks.GetItemByDataIndex(0)).IsPlayer ? ranks.GetItemByDataIndex(1) : ranks.GetItemByDataIndex(0));
+				using (world.Context.Scope())
+					row.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
+				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
+				var card = Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
+				Assert.Equal(("Fayette", "Lions"), (Field<TextBase>(card, "tf_playerName").Text, Field<TextBase>(card, "tf_guildName").Text));
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				BlankDesign();
+				new Database("Design/Clan.xlsx");
+			}
 		}
 
 		// A player who renamed herself on her card, then left (her profile saved), is found by her
