@@ -31,9 +31,16 @@ namespace Game
 			return clanSpecsData ?? (clanSpecsData = GetTable<ClanSpecsDataCollection>(GeneralInfoTableName)?.FirstOrDefault() ?? new ClanSpecsData());
 		}
 
+		// The ranks fill themselves from their table (their rights from its "Right." columns).
 		public ClanHierarchySpecsCollection GetClanHierarchySpecsCollection()
 		{
-			return hierarchySpecs ?? (hierarchySpecs = GetTable<ClanHierarchySpecsCollection>(ClanRightsTableName));
+			Database.Table table;
+			if (hierarchySpecs == null && GetDatabase()?.Tables.TryGetValue(ClanRightsTableName, out table) == true)
+			{
+				hierarchySpecs = new ClanHierarchySpecsCollection();
+				hierarchySpecs.FillDataWithTable(table);
+			}
+			return hierarchySpecs;
 		}
 
 		/// <summary>

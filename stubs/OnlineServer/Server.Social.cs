@@ -107,7 +107,10 @@ namespace OnlineServer
 			string route = string.Join("/", path.Skip(2));
 			if (route == "" && call.Method == "GET")
 			{
-				return Ok(PublicClan(group));
+				// A clan shown holds its members too.
+				var shown = PublicClan(group);
+				shown["members"] = members.DeepClone();
+				return Ok(shown);
 			}
 			if (route == "members" && call.Method == "GET")
 			{

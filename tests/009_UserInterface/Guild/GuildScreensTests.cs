@@ -42,14 +42,14 @@ namespace Tests.UserInterface.Guild
 
 		/// <summary>
 		/// The clan sheet's rows that the guild screens read: the guild's size, ranks (leaders and
-		/// officers edit the guild), the check-in steps of a guild of 30, and two levels of stats
+		/// officers edit the guild and register it for the guild war), the check-in steps of a guild of 30, and two levels of stats
 		/// (the second adds a stat type).
 		/// </summary>
 		internal static Database ClanDesign()
 		{
 			var clan = new Database("Design/Clan.xlsx");
 			clan.AddTable("ClanGeneralInfo", new[] { "Index", "Members.Max", "Kick.CooldownHours" }, new[] { new object[] { "Default", 30, 24 } });
-			clan.AddTable("ClanMembersRight", new[] { "Index", "Rank", "Amount.Max", "Right.EditClan" }, new[] { new object[] { 1, "Leader", 1, "YES" }, new object[] { 2, "Officer", 5, "YES" }, new object[] { 3, "Member", 30, "NO" } });
+			clan.AddTable("ClanMembersRight", new[] { "Index", "Rank", "Amount.Max", "Right.EditClan", "Right.GuildwarRegistration" }, new[] { new object[] { 1, "Leader", 1, "YES", "YES" }, new object[] { 2, "Officer", 5, "YES", "YES" }, new object[] { 3, "Member", 30, "NO", "NO" } });
 			clan.AddTable("ClanCheckIn", new[] { "ClanSize", "CheckInTable" }, new[] { new object[] { 30, "ClanCheckIn30" } });
 			clan.AddTable("ClanCheckIn30", new[] { "Step", "Rewards" }, new[] { new object[] { 1, "" }, new object[] { 5, "" }, new object[] { 10, "" }, new object[] { 20, "" } });
 			clan.AddTable("GuildStats", new[] { "Level", "LevelIncreaseCost", "StatsListId" }, new[] { new object[] { 1, 100, "GuildStats1" }, new object[] { 2, 200, "GuildStats2" } });

@@ -39,6 +39,69 @@ namespace Tests.UserInterface.GuildWar
 			UiWorld.TakeOff(root);
 		}
 
+		// A guild's leader, back in the game once she has a guild (the guild war opens to her), takes
+		// four champions (the debug menu's) and sets her two guild war defences from the guild war
+		// hub's defence button (the server marks her ready in her guild): the hub's auto-attack
+		// button then lists her as the guild's one ready warrior, on the bench, and its confirm
+		// sends the bench to the server's registration.
+		[Fact]
+		public async Task TheAutoAttackListsTheGuildsReadyWarriors()
+		{
+			using var online = new OnlineServer.Server().Start();
+			Guilds.ClanDesign();
+			string[] heroes = { "mercenary_fire", "mercenary_water", "mercenary_wind", "mercenary_light" };
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "CanBeUsedInCombat" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(heroes, x => new object[] { x, "mercenary", "Fire", true })));
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online, "warlord");
+				RootMeta root = await Guilds.Hub(world);
+				await Guilds.CreateGuild(world, root, "Lions");
+				UiWorld.TakeOff(root);
+
+				(world, profile) = await UiWorld.Create(online, "warlord");
+				await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400, true);
+				// The debug menu's champions (the engine's prefabs are not in this build).
+				global::Game.ExtensionMethods.GetGameDatabase(world).BaseCharacterTemplate = null;
+				profile.IsDeveloper = true;
+				foreach (string hero in heroes)
+					await profile.DebugAddHeroRequest(System.Threading.CancellationToken.None, hero, 0);
+				root = await Guilds.Hub(world);
+				await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_moba"));
+				await Guilds.Tap(world, Field<InteractiveObject>(Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_guildWar"));
+				var hub = root.MenuStack.Top;
+				Assert.Equal("GuildWarHub", hub.GetType().Name);
+				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_defense"));
+				var defense = root.MenuStack.Top;
+				Assert.Equal("GuildWarDefense", defense.GetType().Name);
+				var champions = Field<ScrollableListBase>(defense, "list_champions");
+				Assert.Equal(4, champions.ItemCount);
+				for (int i = 0; i < 4; i++)
+					await Guilds.Tap(world, champions.GetItemByDataIndex(i));
+				await Guilds.Tap(world, Field<InteractiveObject>(defense, "btn_setDefense"));
+				await UiWorld.Pump(world, () => profile.IsGuildwarUnlockAndHaveDefense() && !root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("SetGuildwarDefense"), 400);
+				Assert.True(profile.IsGuildwarUnlockAndHaveDefense());
+				root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();
+				Assert.Same(hub, root.MenuStack.Top);
+
+				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_autoAttack"));
+				var selection = root.MenuStack.Top;
+				Assert.Equal("GuildWarWarriorsSelection", selection.GetType().Name);
+				var members = Field<ScrollableListBase>(selection, "list_members");
+				Assert.Equal(1, members.ItemCount);
+				Assert.Equal(1f, members.GetItemByDataIndex(0).Alpha);
+				// (no live event opens the guild war's registration here: the server's rule answers so)
+				await Guilds.Tap(world, Field<InteractiveObject>(selection, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
+				Assert.Equal("guildwar.error_cannotregisteratthismoment", root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Clan.xlsx");
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
 		// A guild's leader, back in the game once the guild war is open to her, goes from her
 		// guild's home tab to the guild war's hub and its guild button: the guild war screen lists
 		// the guild's member (who has no avatar on the clan service). Back on the guild war's hub,
