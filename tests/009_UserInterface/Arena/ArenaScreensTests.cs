@@ -50,5 +50,44 @@ namespace Tests.UserInterface.Arena
 			Assert.Equal("rival", root.GetBridge<AsyncPVPBridge>().PreSelectedOpponent.UniqueID);
 			UiWorld.TakeOff(root);
 		}
+
+		// A player who opened the arena (the debug menu's unlock: its defence is her champion) and
+		// left is an opponent of another player who opened it too: his arena (from the hub's
+		// multiplayer modes) lists her.
+		[Fact]
+		public async Task TheArenaListsAnotherPlayerWithADefenceAsAnOpponent()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Ixtarex.Engine.Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "CanBeUsedInCombat" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", true } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online, "def");
+				global::Game.ExtensionMethods.GetGameDatabase(world).BaseCharacterTemplate = null;
+				profile.IsDeveloper = true;
+				await profile.DebugAddHeroRequest(System.Threading.CancellationToken.None, "mercenary_fire", 0);
+				await profile.DebugUnlockArenaRequest();
+				RootMeta root = await global::Tests.UserInterface.Guild.GuildScreensTests.Hub(world);
+				await global::Tests.UserInterface.Social.SocialScreensTests.Leave(world, profile, root);
+				string def = (string)profile.FedId;
+
+				// The last season's key, as the maker publishes it once its rewards are out (no maintenance).
+				online.Data["/" + profile.CreateLeaderboardId(profile.GetLastEventId(PlayerProfileComponent.EventType.Arena))] = new[] { (byte)'1' };
+				(world, profile) = await UiWorld.Create(online, "ari");
+				global::Game.ExtensionMethods.GetGameDatabase(world).BaseCharacterTemplate = null;
+				profile.IsDeveloper = true;
+				await profile.DebugUnlockArenaRequest();
+				root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_moba", "btn_arena");
+				var arena = Assert.IsType<global::UserInterface.Menus.Arena.Arena>(root.MenuStack.Top);
+				var opponents = Field<ScrollableListBase>(arena, "list_opponents");
+				await UiWorld.Pump(world, () => opponents.ItemCount > 0, 400);
+				Assert.Equal(1, opponents.ItemCount);
+				Assert.Equal(def, profile.ArenaOpponentList[0].FedId);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Ixtarex.Engine.Database("Design/Champions.xlsx");
+			}
+		}
 	}
 }

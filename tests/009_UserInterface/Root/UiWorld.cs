@@ -58,6 +58,8 @@ namespace Tests.UserInterface
 			_ = (world.Social, world.CRM, world.Clan, world.Messaging, world.GetGlobalComponent<GameNotificationComponent>(), world.GetGlobalComponent<InboxComponent>());
 			// The scene's matcher reads another player's card from the section the profile saves its card in.
 			world.GetGlobalComponent<MatcherComponent>().PlayerProfileSelector = GameApplication.Instance.GameProfileSelector + ".matchers";
+			// Its arena search reads the cards too, ten players at a time.
+			world.GetGlobalComponent<MatcherComponent>().ArenaMatcherConfig = new MatcherComponent.MatcherConfig { Limit = 10, Selector = GameApplication.Instance.GameProfileSelector + ".matchers" };
 			// The game's database is the client's (the hints and question marks load on clients only), on the scene's
 			// components as the scene holds it (the UI root reads it there).
 			if (world.Global.GetComponent<GameDatabase>() == null)
