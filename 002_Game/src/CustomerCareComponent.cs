@@ -40,10 +40,17 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Reads the tickets again.
+		/// Reads the tickets again: a request, whose reading on the server's side notifies the
+		/// player of an unread answer (the notifications are the server's).
 		/// </summary>
 		public async Task GetCCMessagesTask(CancellationToken ct)
 		{
+			var request = this.RemoteRequest();
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct);
+				return;
+			}
 			PlayerProfileComponent profile = World.GetProfile();
 			if (profile == null)
 				return;

@@ -61,15 +61,8 @@ namespace Tests.UserInterface
 			await profile.Session.GetService<StorageService>().SetProfileField(CustomerCareComponent.CUSTOMER_CARE_KEY, new JObject { [ticket.TicketMask] = JObject.FromObject(ticket) }.ToString(),
 				"storage storage_restricted", Credential.Me, null, default(StorageApi.Operation), CancellationToken.None);
 			world.Root.AddGameObject("SocialHub").AddComponent<SocialHUBRoomComponent>();
+			// The hub reads the tickets as it shows.
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
-			world.IsServer = true;
-			// (on the world's frames, as the server's main loop reads them)
-			Task read;
-			using (world.Context.Scope())
-				read = world.GetGlobalComponent<CustomerCareComponent>().GetCCMessagesTask(CancellationToken.None);
-			await UiWorld.Pump(world, () => read.IsCompleted, 400, true);
-			await read;
-			world.IsServer = false;
 			var notification = root.GetControl<NotificationManager>();
 			await UiWorld.Pump(world, () => notification.CurrentNotification != null, 400);
 			// (on the world's frames, as the engine's main loop gives a touch: the answer's screen reads the tickets there)
