@@ -89,15 +89,22 @@ namespace Tests.Engine
 			using var online = new OnlineServer.Server().Start();
 			online.Configs["crm"] = Newtonsoft.Json.Linq.JObject.Parse(@"{ ""game"": { ""IsMobaEnabled"": true }, ""pointcut_actions"": [ { ""id"": ""hello"", ""type"": ""popup"",
 				""conditions"": [ { ""name"": ""enter_section"", ""conditions"": [ { ""key"": ""section"", ""op"": ""=="", ""value"": ""main_menu"" } ] } ] } ] }");
-			var (world, _) = await Tests.UserInterface.UiWorld.Create(online);
-			world.IsServer = true;    // the server's side checks the point cuts (one world stands for both here)
-			var crm = world.CRM.GetUserComponent<CRMComponent>();
+			// The game's server's world (it checks the point cuts each frame): the player's profile loads there, as its
+			// handshake loads it, and the player's CRM with it.
+			World world = Tests.Game.GameWorld.Create(online);
+			world.IsServer = true;
+			world.GetGlobalComponent<global::Game.GameServerComponent>();
+			_ = world.CRM;
+			var session = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+				.OpenSession(new Credential(CredentialType.anonymous, "crm"), "secret", "device", null, null, CancellationToken.None);
+			await world.Profile.LoadPlayerProfile(session, CancellationToken.None);
+			var crm = await Pump(world, () => world.CRM.GetUserComponent<CRMComponent>() is CRMComponent c && c.IsInitialized && c.CrmConfig != null ? c : null);
 			Assert.True(world.GetGlobalComponent<global::Game.GameCrmComponent>().IsMobaEnabled());    // a game parameter from there
 			var triggered = new List<string>();
 			crm.PointcutActionTriggered += (sender, e) => triggered.AddRange(e.Actions.Select(x => x.Action.Id));
 
 			var entered = crm.EnterSection("main_menu", CancellationToken.None);
-			await Tests.UserInterface.UiWorld.Pump(world, () => entered.IsCompleted);
+			await Pump(world, () => entered.IsCompleted ? entered : null);
 			Assert.True(entered.IsCompleted && await entered);
 			Assert.Equal(new[] { "hello" }, triggered);
 		}
