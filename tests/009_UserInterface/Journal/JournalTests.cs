@@ -101,6 +101,32 @@ namespace Tests.UserInterface.Journal
 			}
 		}
 
+		// The journal's today screen, from the hub's journal tab, closes on its close button and on the back key: the hub
+		// is on top again and takes the touch of its guild tab.
+		[Fact]
+		public async Task TheJournalsTodayClosesOnItsButtonAndOnTheBackKey()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var root = await Guilds.Hub(world);
+			var hub = root.MenuStack.Top;
+
+			await Guilds.HubTab(world, root, 0);
+			var today = Assert.IsType<JournalToday>(root.MenuStack.Top);
+			await Guilds.Tap(world, Field<InteractiveObject>(today, "btn_close"));
+			Assert.Same(hub, root.MenuStack.Top);
+
+			await Guilds.HubTab(world, root, 0);
+			Assert.IsType<JournalToday>(root.MenuStack.Top);
+			await UiWorld.Pump(world, () => root.GetControl<global::UserInterface.Controls.Throbber.Throbber>()?.Shown != true, 400);    // the back key waits for the hub's throbber
+			using (world.Context.Scope())
+				root.OnBackKeyPress();    // the root's handler of the device's back key
+			Assert.Same(hub, root.MenuStack.Top);
+			await Guilds.HubTab(world, root, 4);
+			Assert.IsType<global::UserInterface.Menus.Guild.Guild>(root.MenuStack.Top);
+			UiWorld.TakeOff(root);
+		}
+
 		// The journal's guide lists the guide's topics and opens on the first one, with its tabs
 		// in the guide sheet's order, its first tab's paragraphs shown.
 		[Fact]

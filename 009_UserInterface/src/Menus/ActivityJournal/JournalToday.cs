@@ -15,13 +15,14 @@ namespace UserInterface.Menus.ActivityJournal
 	/// <summary>
 	/// Today's journal: tab 0 holds the news feed, each next tab one daily login calendar. After a
 	/// calendar's claim animation, PlayClaimAnimations goes on with the next calendar that has a
-	/// claim of today's login to show.
+	/// claim of today's login to show. The close button and the back key close it.
 	/// </summary>
 	public class JournalToday : PopUpMenu
 	{
 		private PlayerProfileBridge _profileBridge;
 		private ScrollableListBase list_tabs;
 		private ScrollableListBase list_news;
+		private SimpleButton btn_close;
 		private readonly List<DailyRewardCalendarEvent> _calendars = new List<DailyRewardCalendarEvent>();
 
 		public ScrollableListBase ListTabs
@@ -60,18 +61,26 @@ namespace UserInterface.Menus.ActivityJournal
 			list_tabs = new ScrollableListBase(ListStrategies.STRATEGY_LIST, typeof(CommonTabButton), tabsRect, tabsRect);
 			list_tabs.Name = "list_tabs";
 			mc_content.AddChild(list_tabs);
+			btn_close = new SimpleButton(Assets.commonButton.btn_large);
+			btn_close.Name = "btn_close";
+			btn_close.X = 1300f;
+			btn_close.Y = 960f;
+			btn_close.LabelID = "menu.common_btn_close";
+			mc_content.AddChild(btn_close);
 		}
 
 		protected override void RegisterFocusedListeners()
 		{
 			base.RegisterFocusedListeners();
 			list_tabs.ItemSelect += TabsItemSelectHandler;
+			btn_close.TouchEnd += CloseTouchEndHandler;
 		}
 
 		protected override void UnregisterFocusedListeners()
 		{
 			base.UnregisterFocusedListeners();
 			list_tabs.ItemSelect -= TabsItemSelectHandler;
+			btn_close.TouchEnd -= CloseTouchEndHandler;
 		}
 
 		protected override void OnFocusIn(object sender, EventArgs e)
@@ -114,6 +123,16 @@ namespace UserInterface.Menus.ActivityJournal
 				}
 			}
 			IsPendingClaimAnimation = false;
+		}
+
+		public override void OnBackKeyPress()
+		{
+			CloseTouchEndHandler(null, null);
+		}
+
+		private void CloseTouchEndHandler(object sender, TouchEventArgs touchEvent)
+		{
+			MenuStack.Pop();
 		}
 
 		private void TabsItemSelectHandler(object sender, ListViewItemEventArgs e)
