@@ -63,5 +63,48 @@ namespace Tests.UserInterface.Leaderboards
 				new Database("Design/Leaderboards.xlsx");
 			}
 		}
+
+		// The player's own card, from her row of the rankings, edited to a new name: the card shows it, and so does her
+		// card when her row is tapped again.
+		[Fact]
+		public async Task AChangedNameShowsOnThePlayersCard()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var design = new Database("Design/Leaderboards.xlsx");
+			design.AddTable("Leaderboards", new[] { "LeaderboardId", "TabStringId", "TitleStringId" }, new[] { new object[] { "hero_levels", "menu.lb_tab_levels", "menu.lb_title_levels" } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				await profile.Session.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(12, profile.PlayerName, ct: CancellationToken.None);
+				RootMeta root = await Hub(world);
+				await HubTab(world, root, 3);
+				var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
+				await UiWorld.Pump(world, () => (ranks.GetItemByDataIndex(0) as RankItem)?.ItemVO != null);
+				async Task<PlayerProfilePopUp> MyCard()
+				{
+					using (world.Context.Scope())
+						((RankItem)ranks.GetItemByDataIndex(0)).DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+					await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp);
+					return Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
+				}
+				var card = await MyCard();
+				Assert.NotEqual("Ranger42", Field<TextBase>(card, "tf_playerName").Text);
+				await Tap(world, Field<InteractiveObject>(card, "btn_edit"));
+				var rename = Assert.IsType<global::UserInterface.Menus.Shop.ChangeName>(root.MenuStack.Top);
+				Field<TextBase>(rename, "tf_input").Text = "Ranger42";
+				await Tap(world, Field<InteractiveObject>(rename, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top == card, 400, true);
+				Assert.Same(card, root.MenuStack.Top);
+				Assert.Equal("Ranger42", Field<TextBase>(card, "tf_playerName").Text);
+
+				await Tap(world, Field<InteractiveObject>(card, "btn_close"));
+				Assert.Equal("Ranger42", Field<TextBase>(await MyCard(), "tf_playerName").Text);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Leaderboards.xlsx");
+			}
+		}
 	}
 }

@@ -20,7 +20,7 @@ namespace UserInterface.Controls.Social
 	/// MatcherPlayerProfileItem), "showGuildwar" (the two guild war defenses get their tabs),
 	/// "onGroupInvite" and "onPrivateChatInvite" (each shows its button when given, for another
 	/// player). The defense tabs show one defense list at a time; the player's own card has the
-	/// edit button, which opens the name change.
+	/// edit button, which opens the name change; a changed name shows on the card.
 	/// </summary>
 	public class PlayerProfilePopUp : PopUpMenu
 	{
@@ -256,6 +256,17 @@ namespace UserInterface.Controls.Social
 		private void EditTouchEndHandler(object sender, TouchEventArgs e)
 		{
 			Root.MenuStack.Push(typeof(ChangeName));
+			((ChangeName)Root.MenuStack.Top).Callback = ChangeNameCallback;
+		}
+
+		// A changed name goes on the card, and on the card that the bridge keeps for the next time.
+		private void ChangeNameCallback(PlayerProfileComponent.ChangePlayerNameResponse response)
+		{
+			if (response.Status == PlayerProfileComponent.ChangePlayerNameResponse.RequestStatus.SUCCEED && _response != null && Root != null)
+			{
+				_response.PlayerName = Root.Profile.PlayerName;
+				tf_playerName.Text = _response.PlayerName;
+			}
 		}
 
 		private void GroupInviteTouchEndHandler(object sender, TouchEventArgs e)
