@@ -133,7 +133,8 @@ namespace UserInterface.Managers
 
 		/// <summary>
 		/// A live-ops id: "iap:", "survey:" and "pointcut:" go to the live-ops bridge; "goto:target"
-		/// pushes the screen registered for target. An unknown target does nothing.
+		/// pushes the screen registered for target, an offer's pop-up on the cascade that follows
+		/// its target. An unknown target does nothing.
 		/// </summary>
 		public static void Redirect(RootManager root, string redirectionId)
 		{
@@ -155,6 +156,9 @@ namespace UserInterface.Managers
 			}
 			if (GotoMenus.TryGetValue(parts.Last(), out Type menu))
 				Push(root, menu);
+			// An offer's pop-up names its cascade after the target ("goto:menu_cascade_offer:cascade_id").
+			else if (parts.Length > 2 && GotoMenus.TryGetValue(parts[parts.Length - 2], out menu) && typeof(UserInterface.Menus.Shop.Controls.ShopMultipleOfferPopUp).IsAssignableFrom(menu))
+				Push(root, menu, new UserInterface.Menus.Shop.Data.ShopCascadingOfferPopUpParam { CascadeId = parts.Last() });
 		}
 
 		/// <summary>

@@ -93,5 +93,34 @@ namespace Tests.UserInterface
 				new Database("Design/Achievements.xlsx");
 			}
 		}
+
+		// The hub's live-ops cards (shown beside its news) that lead to an offer's pop-up (the CRM's pop-up columns name the
+		// cascade after the target) open it on that cascade's offers.
+		[Fact]
+		public async Task TheHubsOfferCardsOpenTheirPopUpsOnTheCascadeTheyName()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = JObject.Parse("{\"game\":{\"NewsFeed\":[{\"Id\":\"news\"}],\"PopupColumns\":{\"0\":[{\"Id\":\"cascade\",\"Redirection\":\"goto:menu_cascade_offer:c1\"},"
+				+ "{\"Id\":\"multiple\",\"Redirection\":\"goto:menu_multiple_offer:c1\"}]}},\"offline_store\":{\"items\":["
+				+ "{\"EntryId\":\"c_b\",\"Name\":\"second\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"1\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":10}]}]},"
+				+ "{\"EntryId\":\"c_a\",\"Name\":\"first\",\"Keys\":{\"cascade_id\":\"c1\",\"cascade_index\":\"0\"},\"BillingMethods\":[{\"ItemPrices\":[{\"Currency\":\"Hard\",\"Price\":50}]}]}]}}");
+			var (world, _) = await UiWorld.Create(online, "cards");
+			var root = await UiWorld.Root<RootMeta>(world);
+			var hub = root.MenuStack.Top;
+			var cards = Field<ScrollableListBase>(hub, "list_liveOpsFeed_0");
+			Assert.Equal(2, cards.ItemCount);
+			foreach (var (card, popUp) in new[] { (0, typeof(ShopCascadingOfferPopUp)), (1, typeof(ShopMultipleOfferPopUp)) })
+			{
+				var item = (InteractiveObject)cards.GetItemByDataIndex(card);
+				await UiWorld.Pump(world, () => item.CanTouchable() && !ButtonBase.IsSpamDisabled, 400);
+				using (world.Context.Scope())
+					item.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_TAP, true, true));
+				Assert.IsType(popUp, root.MenuStack.Top);
+				Assert.Equal(2, Offers(root.MenuStack.Top).ItemCount);
+				await Touch(world, Child<InteractiveObject>(Child<DisplayObject>(root.MenuStack.Top, "mc_content"), "btn_close"));
+				Assert.Same(hub, root.MenuStack.Top);
+			}
+			UiWorld.TakeOff(root);
+		}
 	}
 }
