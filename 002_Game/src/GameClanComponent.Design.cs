@@ -33,7 +33,8 @@ namespace Game
 
 		public ClanHierarchySpecsCollection GetClanHierarchySpecsCollection()
 		{
-			return hierarchySpecs ?? (hierarchySpecs = GetTable<ClanHierarchySpecsCollection>(ClanRightsTableName));
+			// The ranks' collection fills itself (it reads each rank's "Right.<name>" columns).
+			return hierarchySpecs ?? (hierarchySpecs = GetDatabase()?.GetTable<ClanHierarchySpecsCollection>(ClanRightsTableName));
 		}
 
 		/// <summary>

@@ -201,5 +201,34 @@ namespace Tests.UserInterface.Guild
 				new Database("Design/Clan.xlsx");
 			}
 		}
+
+		// The guild's leader, whose rank has the upgrade right, upgrades from the stats tab with an empty bank: the
+		// not-enough-currency pop-up shows the cost, and the guild keeps its level.
+		[Fact]
+		public async Task AGuildUpgradeWithoutEnoughBankShowsTheNotEnoughCurrencyPopUp()
+		{
+			using var online = new OnlineServer.Server().Start();
+			ClanDesign().AddTable("ClanMembersRight", new[] { "Index", "Rank", "Amount.Max", "Right.EditClan", "Right.UpgradeClanLevel" },
+				new[] { new object[] { 1, "Leader", 1, "YES", "YES" }, new object[] { 2, "Officer", 5, "YES", "YES" }, new object[] { 3, "Member", 30, "NO", "NO" } });
+			try
+			{
+				var (world, _) = await UiWorld.Create(online, "leader");
+				RootMeta root = await Hub(world);
+				var guild = await CreateGuild(world, root, "Hawks");
+				await Tap(world, Field<ScrollableListBase>(guild, "list_tabs").GetItemByDataIndex(2));
+				var stats = Field<GuildInfoTabStats>(guild, "mc_statsTab");
+				Assert.True(stats.Visible);
+				await Tap(world, stats.UpgradeButton);
+				await UiWorld.Pump(world, () => root.LayerPopUps.GetChildByName("mc_popUp") != null || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
+				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
+				Assert.IsType<global::UserInterface.Controls.CommonMisc.NotEnoughCurrencyPopUp>(root.LayerPopUps.GetChildByName("mc_popUp"));
+				Assert.Equal("1", Field<TextBase>(stats, "tf_level").Text);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Clan.xlsx");
+			}
+		}
 	}
 }
