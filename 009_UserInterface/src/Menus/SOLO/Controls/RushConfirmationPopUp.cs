@@ -1,10 +1,14 @@
 using System.Linq;
 using Game;
 using Ixtarex.Engine.UI.Flash.Display;
+using Ixtarex.Util;
 using UserInterface.Assets;
 using UserInterface.Bridges.Gameplay;
+using UserInterface.Bridges.PlayerProfile;
+using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
 using UserInterface.Controls.CommonButtons;
+using UserInterface.Controls.Rewards;
 using UserInterface.Controls.Throbber;
 using UserInterface.Managers;
 
@@ -15,7 +19,9 @@ namespace UserInterface.Menus.SOLO.Controls
 	/// GameplayBridge and pushes this; it shows the speed stones the rush costs, its rush button
 	/// rushes the level with them (as a rush without confirmation does) and its cancel closes.
 	/// RushCallback takes the game's answer to a rush, whether this popup asked first or the
-	/// profile skipped it: a refused rush ends the "RushMission" throbber and tells the player.
+	/// profile skipped it: a rush plays no level, so a started one ends the mission at once as won
+	/// with its speed stones and shows its rewards; a refused rush ends the "RushMission" throbber
+	/// and tells the player.
 	/// </summary>
 	public class RushConfirmationPopUp : PopUpMenu
 	{
@@ -75,9 +81,11 @@ namespace UserInterface.Menus.SOLO.Controls
 
 		private void ConfirmTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			Root.GetControl<Throbber>().TransactionBegin("RushMission", null, true);
-			Root.GetBridge<GameplayBridge>().PlayLevel(RushCallback, useSpeedStone: true);
+			// Closed first: a rush that ends at once shows its rewards above the screen below.
+			RootManager root = Root;
 			MenuStack.Pop();
+			root.GetControl<Throbber>().TransactionBegin("RushMission", null, true);
+			root.GetBridge<GameplayBridge>().PlayLevel(RushCallback, useSpeedStone: true);
 		}
 
 		private void CancelTouchEndHandler(object sender, TouchEventArgs touchEvent)
@@ -88,12 +96,35 @@ namespace UserInterface.Menus.SOLO.Controls
 		public static void RushCallback(StartMissionResult result)
 		{
 			RootManager root = RootManager.RootInstance;
-			if (root == null || (result != null && result.SubStatus == StartMissionStatus.Success))
+			if (root == null)
 			{
+				return;
+			}
+			if (result != null && result.SubStatus == StartMissionStatus.Success)
+			{
+				EndMissionArgs args = new EndMissionArgs { Status = MissionResult.Status.Success, UseSpeedStone = true, TutoFailId = string.Empty };
+				MoreAsync.FireAndForgetTask(root.Profile.EndMission(args, root.Stage.World.CancellationToken, ShowRushRewards));
 				return;
 			}
 			root.GetControl<Throbber>()?.TransactionEnd("RushMission");
 			root.UnknownAlert(false, null);
+		}
+
+		private static void ShowRushRewards(MissionResult result)
+		{
+			RootManager root = RootManager.RootInstance;
+			if (root == null)
+			{
+				return;
+			}
+			root.GetControl<Throbber>()?.TransactionEnd("RushMission");
+			if (result.StatusCode != MissionResult.Status.Success)
+			{
+				root.UnknownAlert(false, result.ErrorMessage);
+				return;
+			}
+			InventoryBridge inventory = root.GetBridge<InventoryBridge>();
+			root.MenuStack.Push(typeof(Rewards), new RewardsParams(result.Rewards.Select(x => new RewardVO(x, inventory)).ToList(), false, null, true));
 		}
 	}
 }
