@@ -114,8 +114,9 @@ namespace Game
 
 		/// <summary>
 		/// Applies a match's result once per room: the rating goes up by the change on a win and
-		/// down on a loss (a custom lobby's match leaves it), the win or loss streak grows, and the
-		/// reward's PvP currency is given; the MOBA section is saved.
+		/// down on a loss (a custom lobby's match leaves it), the win or loss streak grows, the reward
+		/// is held to its weekly caps and counted against them, and its PvP currency is given; the
+		/// MOBA section is saved.
 		/// </summary>
 		public void ApplyMobaMatchResult(MOBADataComponent.MobaRewardData reward, bool isWinner, int eloModification, int uniqueId, string roomId, bool isCustomLobby, bool isInactive = false)
 		{
@@ -134,6 +135,15 @@ namespace Game
 					MobaSection.WinLossStreak = MobaSection.WinLossStreak < 0 ? MobaSection.WinLossStreak - 1 : -1;
 			}
 
+			if (!isInactive && reward != null)
+			{
+				// The reward is held to what is left of its weekly caps, and counts against them.
+				MOBADataComponent mobaData = World?.GetGlobalComponent<MOBADataComponent>();
+				CheckForMOBACurrencyLimit(mobaData, ref reward);
+				CountMobaReward(mobaData, "Pvp", reward.PvPCurrency);
+				CountMobaReward(mobaData, "LightDarkShard", reward.CurrencyAmount);
+				CountMobaReward(mobaData, "OutfitCurrency", reward.CurrencyAmount2);
+			}
 			if (!isInactive && reward != null && reward.PvPCurrency > 0)
 			{
 				string pvpCurrency = metaComponent?.CurrencyTypes.FirstOrDefault(id => metaComponent.GetCurrency(id)?.Category == Currency.Type.Pvp);
@@ -171,6 +181,17 @@ namespace Game
 			CurrencyLimit limit;
 			int acquired = MOBACurrencyLimits.TryGetValue(id, out limit) ? limit.AcquiredAmount : 0;
 			return Math.Max(0, Math.Min(amount, cap.RewardAmount - acquired));
+		}
+
+		// A capped reward counts against its weekly cap; the week starts with the first one counted.
+		void CountMobaReward(MOBADataComponent mobaData, string id, int amount)
+		{
+			if (amount <= 0 || mobaData?.MobaRewardsWeeklyCap == null || !mobaData.MobaRewardsWeeklyCap.ContainsKey(id))
+				return;
+			CurrencyLimit limit;
+			if (!MOBACurrencyLimits.TryGetValue(id, out limit))
+				MOBACurrencyLimits[id] = limit = new CurrencyLimit { ResetTime = GetServerTime().Date.AddDays(7) };
+			limit.AcquiredAmount += amount;
 		}
 
 		// Clearing this Normal mission of this scenario (or any later scenario) unlocks the MOBA mode.

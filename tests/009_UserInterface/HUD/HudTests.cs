@@ -243,13 +243,16 @@ namespace Tests.UserInterface.HUD
 			}
 		}
 
-		// The match's end: the player's MOBA reward (as the server applies it to the profile), then
-		// the fight's end, won: the MOBA HUD leaves for the victory screen, on the victory's layer,
-		// which shows that reward, each held to what is left of its weekly cap.
+		// The match's end: the player's MOBA reward (as the server applies it to the profile, after an
+		// earlier win's 450 PvP of this week), then the fight's end, won: the MOBA HUD leaves for the
+		// victory screen, on the victory's layer, which shows that reward, each held to what is left of
+		// its weekly cap, as the profile gave and counted it.
 		[Fact]
 		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsRewardHeldToItsWeeklyCaps()
 		{
 			using var online = new OnlineServer.Server().Start();
+			var meta = Database.GetDatabase("Design/Meta.xlsx") ?? new Database("Design/Meta.xlsx");
+			meta.AddTable("Currencies", new[] { "Id", "Category" }, new[] { new object[] { "Pvp", "Pvp" } });
 			var (world, root, hud) = await MobaMatch(online);
 			try
 			{
@@ -257,7 +260,7 @@ namespace Tests.UserInterface.HUD
 				var profile = root.GetBridge<global::UserInterface.Bridges.Multiplayer.MultiplayerBridge>().Profile;
 				foreach (string id in new[] { "Pvp", "LightDarkShard", "OutfitCurrency" })
 					world.GetGlobalComponent<MOBADataComponent>().MobaRewardsWeeklyCap[id] = new MOBADataComponent.MobaRewardWeeklyCap { RewardAmount = 500 };
-				profile.MOBACurrencyLimits["Pvp"] = new PlayerProfileComponent.CurrencyLimit { AcquiredAmount = 450, ResetTime = System.DateTime.UtcNow.AddDays(3) };
+				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 450 }, true, 15, 1, "room0", false);
 				profile.ApplyMobaMatchResult(new MOBADataComponent.MobaRewardData { PvPCurrency = 100, CurrencyAmount = 30, CurrencyAmount2 = 600 }, true, 15, 1, "room1", false);
 				FightLevel.Kill(goblin);
 				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(2));    // the victory's banner
@@ -266,11 +269,20 @@ namespace Tests.UserInterface.HUD
 				await UiWorld.Pump(world, () => victory.BasicRewards != null);
 				Assert.Same(root.MenuStack.GetLayer(typeof(global::UserInterface.Menus.ActionResult.MobaVictory)), victory.Parent);
 				Assert.Equal(new[] { 50, 30, 500 }, victory.BasicRewards.ConvertAll(x => x.Amount));
+				Assert.Equal((500, 500), (profile.GetCurrencyAmount("Pvp"), profile.MOBACurrencyLimits["Pvp"].AcquiredAmount));
+				var rewards = (ListBase)victory.GetType().GetField("list_rewards", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(victory);
+				victory.OnBackKeyPress();    // the player taps through the intro
+				await UiWorld.Pump(world, () => rewards.ItemCount == 3);
+				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(1));    // the amounts count up
+				var pvp = (global::UserInterface.Menus.ActionResult.Controls.VictoryRewardItem)rewards.GetItemByDataIndex(0);
+				Assert.Equal(50, pvp.CurrencyValue);
+				Assert.StartsWith("(500 / 500", ((TextBase)pvp.GetChildByName("tf_weekly")).Text);
 				Assert.Null(hud.Parent);
 			}
 			finally
 			{
 				UiWorld.TakeOff(root);
+				new Database("Design/Meta.xlsx");
 			}
 		}
 	}

@@ -402,11 +402,12 @@ namespace UserInterface.Menus.ActionResult
 				// currency, the raw reward counts as this week's total.
 				var weeklyCap = Stage.World.GetGlobalComponent<MOBADataComponent>().MobaRewardsWeeklyCap[BasicRewards [e.ItemIndex].Id];
 				_playerProfileBridge.Profile.MOBACurrencyLimits.TryGetValue(BasicRewards[e.ItemIndex].Id, out Game.PlayerProfileComponent.CurrencyLimit currencyLimit);
-				// Read before any clamping, so it holds the full reward amount at this point.
+				// Read before any clamping, so it holds the full reward amount at this point. The
+				// match's own reward is counted in the week's amount already.
 				var acquiredThisWeek = item.CurrencyValue;
 				if(currencyLimit != null)
 				{
-					acquiredThisWeek += currencyLimit.AcquiredAmount;
+					acquiredThisWeek = _mobaRewardArgs != null ? currencyLimit.AcquiredAmount : acquiredThisWeek + currencyLimit.AcquiredAmount;
 					if(acquiredThisWeek > weeklyCap.RewardAmount)
 					{
 						item.CurrencyValue = weeklyCap.RewardAmount - currencyLimit.AcquiredAmount;

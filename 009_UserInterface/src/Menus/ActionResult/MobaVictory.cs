@@ -316,11 +316,15 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		globalComponent.MobaRewards.TryGetValue("Win", out var value);
 		if (_mobaRewardArgs != null)
 		{
+			// The match's reward, as the profile held it to the weekly caps and counted it.
 			value = _mobaRewardArgs.RewardData;
 		}
-		// Caps the reward values against the weekly limits before they are copied into
-		// BasicRewards. The list therefore shows capped amounts.
-		_playerProfileBridge.Profile.CheckForMOBACurrencyLimit(globalComponent, ref value);
+		else
+		{
+			// Caps the design's reward against the weekly limits before it is copied into
+			// BasicRewards. The list therefore shows capped amounts.
+			_playerProfileBridge.Profile.CheckForMOBACurrencyLimit(globalComponent, ref value);
+		}
 		// The order here fixes list indices. RewardsItemTapHandler and RewardsItemDataHandler both
 		// index BasicRewards by ItemIndex.
 		BasicRewards = new List<LevelRewardData>();
@@ -403,10 +407,11 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		_playerProfileBridge.Profile.MOBACurrencyLimits.TryGetValue(BasicRewards[e.ItemIndex].Id, out var value);
 		int weeklyAmount = victoryRewardItem.CurrencyValue;
 		// When nothing has been acquired yet this week, the shown amount is this match's reward
-		// alone and is not clamped to the cap.
+		// alone and is not clamped to the cap. The match's own reward is counted in the week's
+		// amount already.
 		if (value != null)
 		{
-			weeklyAmount += value.AcquiredAmount;
+			weeklyAmount = _mobaRewardArgs != null ? value.AcquiredAmount : weeklyAmount + value.AcquiredAmount;
 			// Clamps the displayed reward to what remains under the cap. For example, with a cap
 			// of 500, 450 already acquired and a reward of 100, it shows 50 and "(500 / 500 per
 			// week)".
