@@ -347,6 +347,51 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
+		// A cleared adventure mission's rush with the CRM's speed stones on, from the mission pop-up (in the
+		// adventure opened from the hub's solo modes): confirmed with enough stones, it loads no level but ends
+		// the mission as won at once, spends its stones, closes its throbber and shows its rewards.
+		[Fact]
+		public async Task AClearedMissionsRushWithSpeedStonesEndsItWonAndShowsItsRewards()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = new Newtonsoft.Json.Linq.JObject { ["game"] = new Newtonsoft.Json.Linq.JObject { ["AreSpeedStonesActive"] = true } };
+			var (world, profile) = await UiWorld.Create(online);
+			var level = new LevelData { LevelType = LevelType.Mission, Scenario = "1", Mission = "1", IsRepeatable = true };
+			var gold = new LootTable("Gold") { LootTableDataList = { new LootTableData { Id = "Soft", Rate = 1, MinAmount = 300, MaxAmount = 300 } } };
+			level.Difficulties.Add(new LevelDifficultyData { Level = Difficulty.Normal, Capacity = 3, EnergyId = "Energy", EnergyQty = 0, SpeedStonesQty = 2, LootTables = { gold } });
+			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Mission] = new List<LevelData> { level };
+			GameplayBridge.Difficulty = Difficulty.Normal;
+			profile.Scenarios[LevelType.Mission.ToString()].ClearMission(0, Difficulty.Normal, 0, System.DateTime.MinValue);
+			profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+			profile.AddCurrency("SpeedStone", 3, global::Game.Tracking.IncomeSource.ADVENTURE);
+			int soft = profile.GetCurrencyAmount("Soft");
+			RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
+			try
+			{
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<InteractiveObject>(Field<AdventureMissionPopUp>(map, "mc_missionPopUp"), "btn_rush"));
+				var popUp = Assert.IsType<RushConfirmationPopUp>(root.MenuStack.Top);
+				await TapWhenReady(world, Field<InteractiveObject>(popUp, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Controls.Rewards.Rewards, 1000, true);
+
+				var rewards = Assert.IsType<global::UserInterface.Controls.Rewards.Rewards>(root.MenuStack.Top);
+				Assert.True(rewards._useSpeedStones);
+				var list = Field<ListBase>(rewards, "list_rewardItems");
+				Assert.Equal(1, list.ItemCount);
+				var shown = ((global::UserInterface.Controls.Rewards.RewardPortrait)list.GetItemByDataIndex(0)).RewardVO;
+				Assert.Equal(("Soft", 300), (shown.Id, shown.Amount));
+				Assert.Equal((1, soft + 300), (profile.GetCurrencyAmount("SpeedStone"), profile.GetCurrencyAmount("Soft")));
+				Assert.True(profile.PreMissionState.Cleared);
+				Assert.Null(profile.LevelToLoad);
+				Assert.False(root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("RushMission"));
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
+			}
+		}
+
 		// A cleared dungeon mission's rush (in speed stones), in the dungeon opened from the hub's solo modes, is offered only while the CRM's game
 		// parameters turn speed stones on: without them the row shows no rush. With them, the rush
 		// asks first with its cost, and without speed stones it is refused: the player is told, no
