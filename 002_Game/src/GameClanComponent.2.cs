@@ -246,6 +246,10 @@ namespace Game {
                 if (handler != null) {
                     handler(this, args);
                 }
+                // The creator is the clan's first member: the guild war opens for her as for one who joins.
+                var playerProfile = World.GetProfileComponent(FedId);
+                if (playerProfile != null)
+                    await playerProfile.InitGuildwarGameMode();
             }
             else if (result != null) {
                 // Only non-Valid results reach here. A null result produces no analytics and is

@@ -190,6 +190,13 @@ namespace Game
 
 		public async Task InitGuildwarGameMode(CancellationToken ct = default(CancellationToken))
 		{
+			// A request: a client (a guild's creator) asks the server's side.
+			var request = this.RemoteRequest(nameof(InitGuildwarGameMode));
+			if (request.ShouldInvoke)
+			{
+				await request.InvokeAsync(ct);
+				return;
+			}
 			if (World.IsServer != false)
 			{
 				var clan = World.Clan.GetUserComponent<GameClanComponent>(FedId);

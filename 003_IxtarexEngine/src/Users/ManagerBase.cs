@@ -53,7 +53,7 @@ namespace Ixtarex.Engine
 				if (component is UserComponentBase userComponent)
 				{
 					userComponent.Session = session;
-					userComponent.Manager = this;
+					userComponent.Manager = userComponent.Maker = this;
 				}
 				user.AddComponent(component);
 			}

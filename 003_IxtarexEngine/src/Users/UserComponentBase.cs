@@ -19,6 +19,10 @@ namespace Ixtarex.Engine
 
 		public ManagerBase Manager { get; set; }
 
+		// The manager whose user object holds this component (a social component's Manager is the
+		// social manager's, whoever made it): it tells that the component was added too.
+		internal ManagerBase Maker { get; set; }
+
 		public bool IsInitialized { get; private set; }
 
 		/// <summary>
@@ -41,6 +45,8 @@ namespace Ixtarex.Engine
 				return;
 			IsInitialized = true;
 			Manager?.OnComponentInitialized(this);
+			if (Maker != Manager)
+				Maker?.OnComponentInitialized(this);
 		}
 
 		protected virtual void Init()

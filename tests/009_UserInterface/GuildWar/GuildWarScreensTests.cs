@@ -39,6 +39,42 @@ namespace Tests.UserInterface.GuildWar
 			UiWorld.TakeOff(root);
 		}
 
+		// The hub's MOBA button: whether the modes' screen shows the guild war's button.
+		static async Task<bool> GuildWarAmongTheModes(World world, RootMeta root)
+		{
+			await Guilds.Tap(world, Assert.IsType<SocialHub>(root.MenuStack.Top).GetChildByName("btn_moba"));
+			return Field<InteractiveObject>(Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_guildWar").Visible;
+		}
+
+		// A player who creates a guild from the hub's guild tab finds the guild war among the MOBA
+		// modes (the hub's MOBA button), and again once she opens the game anew.
+		[Fact]
+		public async Task AGuildsCreatorFindsTheGuildWarAmongTheModesAlsoOnHerNextStart()
+		{
+			using var online = new OnlineServer.Server().Start();
+			Guilds.ClanDesign();
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online, "eve");
+				RootMeta root = await Guilds.Hub(world);
+				await Guilds.CreateGuild(world, root, "Titans");
+				for (int i = 0; i < 2; i++)
+					root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();    // the bar's back, through the guild tab's screen to the hub
+				Assert.True(await GuildWarAmongTheModes(world, root));
+				UiWorld.TakeOff(root);
+
+				(world, profile) = await UiWorld.Create(online, "eve");
+				root = await Guilds.Hub(world);
+				await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400);    // the profile's init opens the game modes
+				Assert.True(await GuildWarAmongTheModes(world, root));
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Clan.xlsx");
+			}
+		}
+
 		// A guild's leader, back in the game once the guild war is open to her, goes from her
 		// guild's home tab to the guild war's hub and its guild button: the guild war screen lists
 		// the guild's member (who has no avatar on the clan service). Back on the guild war's hub,
@@ -66,14 +102,8 @@ namespace Tests.UserInterface.GuildWar
 				UiWorld.TakeOff(root);
 
 				(world, profile) = await UiWorld.Create(online, "warlord");
-				// The profile's init opens the game modes of a player in a guild (InitGameModes): the guild war.
-				world.IsServer = true;
-				System.Threading.Tasks.Task modes;
-				using (world.Context.Scope())
-					modes = profile.InitGuildwarGameMode();
-				await UiWorld.Pump(world, () => modes.IsCompleted, 400, true);
-				world.IsServer = false;
 				root = await Guilds.Hub(world);
+				await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400);    // the profile's init opens the game modes
 				await Guilds.HubTab(world, root, 4);
 				var guild = root.MenuStack.Top;
 				Assert.True(Guilds.IsGuildInfo(guild));
