@@ -40,10 +40,11 @@ namespace Game
 				foreach (DamageModifierDelegate modifier in DamageModifier.GetInvocationList())
 					modifier(ref damage);
 			float amount = Invulnerable || GodModeCheat ? 0 : Math.Max(0, damage.Amount);
+			float before = Amount;
 			Amount = Math.Max(0, Amount - amount);
 			DamageReceivedEventArgs args = new DamageReceivedEventArgs { Amount = amount, Inflictor = damage.Inflictor, Receiver = GameObject };
 			DamageReceivedEvent?.Invoke(this, args);
-			damage.Inflictor?.GetComponent<CharacterComponent>()?.NotifyDamageDealt(new DamageDealtEventArgs { Amount = amount, Inflictor = damage.Inflictor, Receiver = GameObject });
+			damage.Inflictor?.GetComponent<CharacterComponent>()?.NotifyDamageDealt(new DamageDealtEventArgs { Amount = before - Amount, Inflictor = damage.Inflictor, Receiver = GameObject });
 			if (!Alive)
 				DeathEvent?.Invoke(this, args);
 		}

@@ -347,6 +347,7 @@ namespace Game
                     var skillUps = Enum.GetValues(typeof(SkillComponent.SkillHudPositionId))
                         .Cast<SkillComponent.SkillHudPositionId>()
                         .Where(y => y <= SkillComponent.SkillHudPositionId.Ultimate)
+                        .Distinct()
                         .ToDictionary(y => y, y => DefaultSkillUp);
 
                     Action<string, string, OutfitDef> spawnCharacter = (heroID, leaderHeroID, outfitDef) =>
@@ -504,6 +505,7 @@ namespace Game
                         var skillUps = Enum.GetValues(typeof(SkillComponent.SkillHudPositionId))
                             .Cast<SkillComponent.SkillHudPositionId>()
                             .Where(y => y <= SkillComponent.SkillHudPositionId.Ultimate)
+                            .Distinct()
                             .ToDictionary(y => y, y => DefaultSkillUp);
 
                         var character = SpawnPlayerCharacter(id, DefaultCharacterStar - 1, DefaultCharacterLevel - 1, null, skillUps, DefaultCharacterID[0]);

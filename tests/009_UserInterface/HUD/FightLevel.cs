@@ -49,12 +49,10 @@ namespace Tests.UserInterface.HUD
 		}
 
 		/// <summary>
-		/// A guild war's fight: a spawner of the opponent's team a round (a life each), the first
-		/// round's spawned at the start; the last round's running out of lives is the enemy's defeat.
+		/// A champion's prefab (the engine's prefabs are not in this build), made as the pool makes a champion.
 		/// </summary>
-		public static (CharacterComponent hero, CharacterComponent goblin, Component[] rounds) GuildWar(World world, int rounds)
+		public static void ChampionPrefab(World world)
 		{
-			// A champion's prefab (the engine's prefabs are not in this build), made as the pool makes a champion.
 			world.AnyObjectAdded += e =>
 			{
 				if (e.GameObject.Name != "champion")
@@ -65,6 +63,15 @@ namespace Tests.UserInterface.HUD
 				HealthComponent health = e.GameObject.GetComponent<HealthComponent>();
 				health.Max = health.Amount = 10;
 			};
+		}
+
+		/// <summary>
+		/// A guild war's fight: a spawner of the opponent's team a round (a life each), the first
+		/// round's spawned at the start; the last round's running out of lives is the enemy's defeat.
+		/// </summary>
+		public static (CharacterComponent hero, CharacterComponent goblin, Component[] rounds) GuildWar(World world, int rounds)
+		{
+			ChampionPrefab(world);
 			var spawners = new Component[rounds];
 			var (hero, goblin) = Create(world, (level, enemy) =>
 			{

@@ -143,6 +143,62 @@ namespace Tests.UserInterface.Results
 			}
 		}
 
+		// A lost dungeon fight's battle report, from the defeat's report button: the knight that the
+		// level's party spawner brought counts the health its hits took, not their whole amounts (two
+		// hits of 25 on an orc of 40 health: 40).
+		[Fact]
+		public async Task ADefeatsBattleReportCountsTheHealthAChampionsHitsTook()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "TemplatePath" }, new[] { new object[] { "knight_fire", "knight", "Fire", "Templates/characters/champion.tx" } });
+			var (world, profile) = await UiWorld.Create(online);
+			RootAction root = null;
+			global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = LevelType.Dungeon;
+			try
+			{
+				root = await UiWorld.Root<RootAction>(world);    // the level's root, on its HUD
+				global::Tests.UserInterface.HUD.FightLevel.ChampionPrefab(world);
+				var (hero, orc) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
+				orc.Health.Max = 40;
+				orc.Health.RestoreToFullHealth();
+				var goblin = Tests.Game.GameWorld.Character(world, "Goblin");    // an enemy that outlives the orc: the fight goes on
+				goblin.GameObject.AddComponent<HealthComponent>().Max = 10;
+				goblin.Health.RestoreToFullHealth();
+				goblin.SetFaction(orc.Faction);
+				// The level's action phase, its battle report and its party spawner of the level's knight, as its scene holds them.
+				world.GetGlobalComponent<GameplayComponent>().IsActionPhase = true;
+				world.GetGlobalComponent<BattleReportComponent>();
+				var party = world.GetGlobalComponent<PlayerPartySpawnerComponent>();
+				(party.PlayerCameraTemplate, party.PlayerVisualTemplate) = (null, null);
+				party.PlayerAIPaths.Clear();
+				party.DefaultCharacterID.Add("knight_fire");
+				world.Update();
+				CharacterComponent knight = System.Linq.Enumerable.Single(hero.Faction.AliveCharactersInTheFaction, x => x != hero);
+				for (int i = 0; i < 2; i++)
+					orc.Health.ApplyDamage(new Damage(knight.GameObject, null, null, 25, Damage.Type.SkillAOEDamage, Vector3.Zero, Vector3.Zero, Vector3.Zero, ElementalRelation.Neutral, false));
+				global::Tests.UserInterface.HUD.FightLevel.Kill(knight);
+				global::Tests.UserInterface.HUD.FightLevel.Kill(hero);
+				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
+				ui.Update(TimeSpan.FromSeconds(5));    // the fight's end, then the defeat's animation
+				ui.Update(TimeSpan.FromSeconds(5));
+
+				var defeat = root.MenuStack.Top;
+				Assert.Equal("Defeat", defeat.GetType().Name);
+				await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
+				Tap(defeat, "btn_report");
+				var report = root.MenuStack.Top;
+				Assert.Equal("StatReport", report.GetType().Name);
+				var item = Field<ScrollableListBase>(report, "list_report").GetItemByDataIndex(0);
+				Assert.Equal("40", Field<global::UserInterface.Components.ProgressBar>(item, "cmp_damage").Label);
+			}
+			finally
+			{
+				global::UserInterface.Bridges.Gameplay.GameplayBridge.LevelType = default(LevelType);
+				UiWorld.TakeOff(root);
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
 		// A won dungeon's HUD leaves for the victory with the level's time; its main menu takes the
 		// player back to the hub's level.
 		[Fact]
