@@ -7,6 +7,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
 using UserInterface;
 using UserInterface.Bridges.Social;
+using UserInterface.Bridges.Social.VO;
 using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Social;
@@ -151,8 +152,9 @@ namespace Tests.UserInterface.Social
 				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Alicia", 400);
 				await Tap(world, ((SocialItem)list.GetItemByDataIndex(0)).AssetAddBtn);
 				social = await SocialTab(world, root, SocialCategory.Friend);
-				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Alicia", 400);
-				Assert.Equal("Alicia", ((SocialItem)list.GetItemByDataIndex(0)).ItemVO?.Name);
+				// Her row there is a friend's now, not her request's.
+				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO is FriendVO, 400, true);
+				Assert.Equal("Alicia", Assert.IsType<FriendVO>(((SocialItem)list.GetItemByDataIndex(0)).ItemVO).Name);
 				await Leave(world, profile, root);
 
 				(world, profile, root) = await LogIn(online, "alice", null);

@@ -114,7 +114,7 @@ namespace UserInterface.Menus.Social.Controls
 			if (IsGuild)
 				GuildInvitationMethod?.Invoke(RequestOperation.Accept, GuildData);
 			else if (ItemVO is FriendRequestVO)
-				PendingRequestMethod?.Invoke(RequestOperation.Accept, ItemVO.Id);
+				PendingRequestMethod?.Invoke(RequestOperation.AcceptRequest, ItemVO.Id);
 			else if (ItemVO is FriendAddVO)
 				SendRequestMethod?.Invoke(ItemVO.FedID);
 		}
@@ -124,7 +124,7 @@ namespace UserInterface.Menus.Social.Controls
 			if (IsGuild)
 				GuildInvitationMethod?.Invoke(RequestOperation.Reject, GuildData);
 			else if (ItemVO is FriendRequestVO)
-				PendingRequestMethod?.Invoke(RequestOperation.Reject, ItemVO.Id);
+				PendingRequestMethod?.Invoke(RequestOperation.RejectRequest, ItemVO.Id);
 			else if (ItemVO is FriendSentRequestVO)
 				CancelSentRequestMethod?.Invoke(ItemVO.Id);
 			else if (ItemVO is FriendVO)
