@@ -208,8 +208,9 @@ namespace Game
         [SyncReliable(false, -1, SyncAttribute.DirtyAttributeMode.Manual)]
         public Dictionary<string , int> UpgradeLevels { get; set; } = new Dictionary<string, int>();
 
+        // The player's chats need their first start: the hub's refresh starts them once the chat is unlocked.
         [TemplateIgnore(true)]
-        public bool ChatNeedsRefresh { get; set; }
+        public bool ChatNeedsRefresh { get; set; } = true;
 
         #region Loadout
 

@@ -46,9 +46,8 @@ namespace Tests.UserInterface.Chat
 
 		/// <summary>
 		/// A player who cleared the first scenario's arena mission (as the server records a clear)
-		/// reaches level 4 of the design's player levels in the mission's level (the client's profile
-		/// hears the server's experience): back in the hub, her chat opens, and the hub's chat button
-		/// opens the chat screen.
+		/// and is at level 4 of the design's player levels before her menus open (as a returning
+		/// player's profile loads): her chat is open, and the hub's chat button opens the chat screen.
 		/// </summary>
 		static async Task<(World, RootMeta, ChatMenu)> Chat(OnlineServer.Server online, string name)
 		{
@@ -57,7 +56,6 @@ namespace Tests.UserInterface.Chat
 			Task clear = profile.SetMissionFinished(LevelType.Mission, "1", "14", Difficulty.Normal, System.Threading.CancellationToken.None);
 			await UiWorld.Pump(world, () => clear.IsCompleted, 500, true);
 			await clear;
-			await UiWorld.Root<RootAction>(world);
 			profile.XP = 30;
 			RootMeta root = await UiWorld.Root<RootMeta>(world);
 			await Tap(world, root.MenuStack.Top.GetChildByName("btn_chat"));
@@ -72,7 +70,7 @@ namespace Tests.UserInterface.Chat
 
 		static async Task<string[]> Lines(World world, ChatMenu chat, int count)
 		{
-			await UiWorld.Pump(world, () => chat.ChatItems.ItemCount >= count, 400);
+			await UiWorld.Pump(world, () => chat.ChatItems.ItemCount >= count, 400, true);
 			return Enumerable.Range(0, chat.ChatItems.ItemCount).Select(i => ((ChatItem)chat.ChatItems.GetItemByDataIndex(i)).ItemVO?.OriginalMessage).ToArray();
 		}
 
