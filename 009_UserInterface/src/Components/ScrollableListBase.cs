@@ -50,11 +50,13 @@ namespace UserInterface.Components
 		}
 
 		// Kept for the screens that set them: whether a touch end on an item goes on to the list's
-		// parents, whether a tap (rather than a touch end) picks an item, and whether setting the
-		// items scrolls back to the first.
+		// parents, and whether setting the items scrolls back to the first.
 		public bool PreventsTouchEndPropagation { get; set; } = true;
+		/// <summary>Whether a tap (rather than a touch end) picks an item.</summary>
 		public bool UseTouchTap { get; set; } = true;
 		public bool ResetListOnItemSet { get; set; } = true;
+
+		protected override bool SelectsOnTap => UseTouchTap;
 
 		/// <summary>Told, after each scroll, every item with its distance from the middle of the view.</summary>
 		public Action<DisplayObject, float> ItemDistance { get; set; }
@@ -163,6 +165,7 @@ namespace UserInterface.Components
 		/// <summary>Lays the items out again after their settings changed.</summary>
 		public void RefreshSettings()
 		{
+			Setting.Strategy.Init(Setting, holder);
 			Setting.Strategy.Layout();
 			TellItemDistances();
 		}

@@ -58,7 +58,7 @@ namespace Tests.UserInterface.Arena
 				await TapWhenReady(world, rival.ButtonBattle);
 				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
 				Assert.Equal((LevelType.Rivals, "1", "1"), (GameplayBridge.LevelType, GameplayBridge.ScenarioID, GameplayBridge.MissionID));
-				await TapWhenReady(world, (InteractiveObject)Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
+				await Finger.Tap(world, Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				// The start runs on the server's side (one world stands for both here).
 				world.IsServer = true;

@@ -115,7 +115,7 @@ namespace Tests.UserInterface
 				var tabs = (ScrollableListBase)debug.GetChildByName("list_categories");
 				var friend = Enumerable.Range(0, tabs.ItemCount).Select(tabs.GetItemByDataIndex).Single(tab => ((CommonTabButton)tab).Label == "FRIEND");    // the tabs show their categories in capitals
 				await UiWorld.Pump(world, () => ((InteractiveObject)friend).CanTouchable());
-				await Guilds.Tap(world, friend);
+				await Finger.Tap(world, friend);
 				var entries = (DisplayObjectContainer)debug.GetChildByName("mc_entries");
 				Assert.NotNull(entries.GetChildByName("btn_ResetFriendRefreshTimer"));
 				var alias = (SimpleButton)entries.GetChildByName("btn_ShowFriendAlias");

@@ -193,7 +193,9 @@ namespace Tests.UserInterface.HUD
 				Task<MOBATalent> choice = world.GetGlobalComponent<HudComponent>().ChooseMOBATalent(talents, System.Threading.CancellationToken.None);
 				var offer = (MobaHUDTalentSelection)hud.GetChildByName("mc_talentSelection");
 				Assert.Equal(2, offer.TalentItems.ItemCount);
-				Zone(hud, (InteractiveObject)offer.TalentItems.GetItemByDataIndex(1)).DispatchTouchEnd(Touch());
+				var talent = Zone(hud, (InteractiveObject)offer.TalentItems.GetItemByDataIndex(1));
+				talent.DispatchTouchEnd(Touch());
+				talent.DispatchTouchTap(Touch(TouchEventArgs.TouchType.Tap));    // a finger's touch ends, then taps
 				Assert.Same(talents[1], await choice);
 
 				var scoreboard = ((DisplayObjectContainer)hud.GetChildByName("mc_interfaceHolder")).GetChildByName("mc_scoreboard");

@@ -29,7 +29,7 @@ namespace Tests.UserInterface
 				var guild = await CreateGuild(world, root, "Wolves");
 				var hints = typeof(HintParams).Assembly.GetType("UserInterface.Menus.Help.Hints");
 				T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
-				await Tap(world, Field<ScrollableListBase>(guild, "list_tabs").GetItemByDataIndex(2));
+				await Finger.Tap(world, Field<ScrollableListBase>(guild, "list_tabs").GetItemByDataIndex(2));
 				await Tap(world, Field<GuildInfoTabStats>(guild, "mc_statsTab").UpgradeHintButton);
 
 				var popUp = root.MenuStack.Top;

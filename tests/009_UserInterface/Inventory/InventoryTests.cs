@@ -12,6 +12,7 @@ using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
+using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
@@ -110,6 +111,41 @@ namespace Tests.UserInterface.Inventory
 				new Database("Design/Champions.xlsx");
 			}
 		}
+
+		// Three champions: the inventory opens on the first row's; a finger on the third row picks its champion, whose
+		// row is the one marked.
+		[Fact]
+		public Task AFingerOnARowPicksItsChampion() => WithTheChampionsTable(async () =>
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, _) = await WithAChampion(online);
+			await root.Profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 1);
+			await root.Profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
+			var inventory = await Champions(world, root);
+			var list = Find<ScrollableListBase>(inventory, "list_champions");
+			var third = (ChampionPortraitItem)list.GetItemByDataIndex(2);
+			Assert.Equal(((ChampionPortraitItem)list.GetItemByDataIndex(0)).UniqueID, inventory.SelectedChampionUniqueID);
+
+			await Finger.Tap(world, third);
+			Assert.Equal((third.UniqueID, third.UniqueID, 2), (inventory.SelectedChampionUniqueID, root.GetBridge<InventoryBridge>().SelectedChampionID, list.SelectedIndex));
+			Assert.True(third.IsMainSelected);
+		});
+
+		// The inventory's grid view button lays the champions' rows out side by side, a line of them.
+		[Fact]
+		public Task TheGridViewLaysTheRowsOutSideBySide() => WithTheChampionsTable(async () =>
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, _) = await WithAChampion(online);
+			await root.Profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
+			var inventory = await Champions(world, root);
+			var list = Find<ScrollableListBase>(inventory, "list_champions");
+
+			await Press(world, Find<DisplayObject>(inventory, "btn_tabGrid"));
+			var (first, second) = (list.GetItemByDataIndex(0), list.GetItemByDataIndex(1));
+			Assert.Equal(first.Y, second.Y);
+			Assert.True(second.X > first.X);
+		});
 
 		// The awakening, from the champions' awaken tab and confirmed, spends the champion's essence and awakens it; its
 		// result shows the champion and its stats, and continue closes it, back to the inventory.
@@ -229,7 +265,7 @@ namespace Tests.UserInterface.Inventory
 				int soft = profile.GetCurrencyAmount("Soft");
 				var inventory = await Champions(world, root, "btn_gear");
 
-				await Press(world, Find<ScrollableListBase>(inventory, "list_gearInventory").GetItemByDataIndex(0));
+				await Finger.Tap(world, Find<ScrollableListBase>(inventory, "list_gearInventory").GetItemByDataIndex(0));
 				await Press(world, Find<DisplayObject>(Find<DisplayObject>(inventory, "mc_inventoryGear"), "btn_powerUp"));
 				await UiWorld.Pump(world, () => root.MenuStack.Top is GearPowerUp);
 				var powerUp = Assert.IsType<GearPowerUp>(root.MenuStack.Top);

@@ -204,7 +204,7 @@ namespace Tests.UserInterface.Journal
 				var quest = Assert.IsType<global::UserInterface.Menus.Quest.Quest>(root.MenuStack.Top);
 				list = Field<ScrollableListBase>(quest, "list_quests");
 				Assert.Equal("daily_friend", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
-				await Guilds.Tap(world, quest.ListTabs.GetItemByDataIndex(1));
+				await Finger.Tap(world, quest.ListTabs.GetItemByDataIndex(1));
 				Assert.Equal("achi_win_01", ((QuestItem)list.GetItemByDataIndex(0)).ItemVO.Id);
 				Assert.False(Field<QuestItem>(quest, "item_completeAll").Visible);
 				UiWorld.TakeOff(root);

@@ -81,7 +81,7 @@ namespace Tests.UserInterface.SOLO
 				var portrait = (ChampionPortraitItem)portraits.GetItemByDataIndex(i);
 				int level = int.Parse(Field<TextBase>(portrait, "tf_level").Text);
 				if (question.Contains(portrait.Element.ToString()) && question.Contains(level % 2 == 0 ? "even" : "odd"))
-					await TapWhenReady(world, portrait);
+					await Finger.Tap(world, portrait);
 			}
 			await TapWhenReady(world, Field<InteractiveObject>(captcha, "btn_submit"));
 		}
@@ -147,14 +147,14 @@ namespace Tests.UserInterface.SOLO
 				var content = (DisplayObjectContainer)help.GetChildByName("mc_content");
 				var tabs = (ScrollableListBase)content.GetChildByName("list_tabs");
 				Assert.Equal(2, tabs.ItemCount);
-				await TapWhenReady(world, (InteractiveObject)tabs.GetItemByDataIndex(1));
+				await Finger.Tap(world, tabs.GetItemByDataIndex(1));
 				var hints = (ScrollableListBase)((DisplayObjectContainer)((DisplayObjectContainer)content.GetChildByName("mc_pageContainer")).GetChildAt(0)).GetChildByName("list_hints");
 				Assert.True(hints.Visible);
 				Assert.Equal(2, hints.ItemCount);
 				await TapWhenReady(world, (InteractiveObject)content.GetChildByName("btn_close"));
 				Assert.Same(team, root.MenuStack.Top);
 				for (int i = 0; i < 2; i++)
-					await TapWhenReady(world, (InteractiveObject)champions.GetItemByDataIndex(i));
+					await Finger.Tap(world, champions.GetItemByDataIndex(i));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_leader"));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				var alert = root.GetControl<GenericAlert>();
@@ -219,7 +219,7 @@ namespace Tests.UserInterface.SOLO
 				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
 				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
 				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
-				await TapWhenReady(world, (InteractiveObject)Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
+				await Finger.Tap(world, Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				var alert = root.GetControl<GenericAlert>();
 				world.IsServer = true;    // the start runs on the server's side (one world stands for both here)

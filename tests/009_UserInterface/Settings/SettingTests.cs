@@ -113,8 +113,7 @@ namespace Tests.UserInterface
 			await Touch(world, setting, "btn_autoSkip");
 			Assert.Equal(!skip, preferences.AutoSkipTransitions);
 
-			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
-			((InteractiveObject)tabs.GetItemByDataIndex(1)).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			await Finger.Tap(world, tabs.GetItemByDataIndex(1));
 			await Touch(world, setting, "btn_redeem");
 			var redeem = Assert.IsType<RedeemCodePopUp>(root.MenuStack.Top);
 			await Touch(world, redeem, "btn_search");
@@ -122,8 +121,7 @@ namespace Tests.UserInterface
 			Assert.Same(redeem, root.MenuStack.Top);
 
 			root.MenuStack.Pop();
-			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled, 400);
-			((InteractiveObject)tabs.GetItemByDataIndex(3)).DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+			await Finger.Tap(world, tabs.GetItemByDataIndex(3));
 			await Touch(world, setting, "btn_credits");
 			Assert.IsType<Credits>(root.MenuStack.Top);
 			root.GetControl<FreemiumBar>().OnBackKeyPress();

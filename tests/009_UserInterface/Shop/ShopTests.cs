@@ -64,7 +64,7 @@ namespace Tests.UserInterface
 			await UiWorld.Pump(world, () => profile.GetCurrencyAmount("Hard") != hard);
 			Assert.Equal((hard - 50, soft + 500), (profile.GetCurrencyAmount("Hard"), profile.GetCurrencyAmount("Soft")));
 
-			await Touch(world, (InteractiveObject)shop.ListTabs.GetItemByDataIndex(1));
+			await Finger.Tap(world, shop.ListTabs.GetItemByDataIndex(1));
 			Assert.Equal(1, items.ItemCount);
 			Assert.Equal("e2", ((ShopItemView)items.GetItemByDataIndex(0)).ItemVO.ID);
 			await Touch(world, ((ShopItemView)items.GetItemByDataIndex(0)).AssetPurchaseButton);

@@ -101,7 +101,7 @@ namespace Tests.UserInterface.Social
 			var tabs = Field<System.Collections.Generic.List<SocialCategory>>(social, "_tabs");
 			var list = Field<ScrollableListBase>(social, "list_tabs");
 			if (list.SelectedIndex != tabs.IndexOf(category))
-				await Tap(world, list.GetItemByDataIndex(tabs.IndexOf(category)));
+				await Finger.Tap(world, list.GetItemByDataIndex(tabs.IndexOf(category)));
 			Assert.Equal(tabs.IndexOf(category), list.SelectedIndex);
 			return social;
 		}

@@ -114,8 +114,8 @@ namespace Ixtarex.Engine.UI.Controls
         }
 
         /// <summary>
-        /// Every release on an item goes through the selection rules, so a tap can both select and
-        /// raise ItemTap.
+        /// Every release on an item goes through the selection rules (unless its tap picks it), so a
+        /// tap can both select and raise ItemTap.
         /// </summary>
         protected void OnItemTouchEnd(object sender, TouchEventArgs touchEvent)
         {
@@ -127,16 +127,26 @@ namespace Ixtarex.Engine.UI.Controls
 
             ItemTouchEnd?.Invoke(this, eventArgs);
 
-            AddSelectedIndex(itemIndex);
+            if (!SelectsOnTap)
+                AddSelectedIndex(itemIndex);
         }
+
+        /// <summary>
+        /// When true, the touch's tap rather than its end picks the item (after ItemTap).
+        /// </summary>
+        protected virtual bool SelectsOnTap => false;
 
         protected void OnItemTap(object sender, TouchEventArgs touchEvent)
         {
             InteractiveObject iObject = (InteractiveObject)touchEvent.CurrentTarget;
-            ListViewItemEventArgs eventArgs = new ListViewItemEventArgs(GetItemIndex(iObject));
+            int itemIndex = GetItemIndex(iObject);
+            ListViewItemEventArgs eventArgs = new ListViewItemEventArgs(itemIndex);
             eventArgs.DisplayItem = iObject;
    
             ItemTap?.Invoke(this, eventArgs);
+
+            if (SelectsOnTap)
+                AddSelectedIndex(itemIndex);
         }
 
         protected void OnItemHold(object sender, TouchEventArgs touchEvent)
