@@ -264,7 +264,7 @@ namespace Game
                     {
                         List<int> materials = new List<int>();
                         materials.Add(profile.Heroes.Last().Instance);
-                        await profile.EvolveHeroAsync(ct, profile.Heroes.FirstOrDefault().Instance, materials, EvolveHeroTaskResultHandler);
+                        await profile.PowerUpHeroTask(ct, profile.Heroes.FirstOrDefault().Instance, materials, PowerUpHeroTaskResultHandler);
                     }
                     else
                     {

@@ -10,7 +10,7 @@ namespace Game
 	/// <summary>
 	/// The meta game's design tables: the currencies and energies, the player's levels (the
 	/// experience each needs and the energy caps it gives), the heroes' and gear's experience per
-	/// level, the inventory upgrades and the evolution costs.
+	/// level, what heroes give as power-up material, the inventory upgrades and the evolution costs.
 	/// </summary>
 	public class MetaComponent : Component
 	{
@@ -89,6 +89,7 @@ namespace Game
 
 		void OnMetaDatabaseChanged(Database database)
 		{
+			this.database = database;
 			Currencies = Rows<Currency>(database, "Currencies").Where(x => x.Id != null).ToDictionary(x => x.Id);
 			Energies = Rows<Energy>(database, "Energies").Where(x => x.Id != null).ToDictionary(x => x.Id);
 
@@ -200,6 +201,26 @@ namespace Game
 		public int GetLevelForXP(int star, int xp, bool saga)
 		{
 			return HeroTable(star, saga).LastOrDefault(x => x.XP <= xp)?.Level ?? 0;
+		}
+
+		// What a hero fed to another as power-up material gives (experience) and costs (soft
+		// currency), by its star and from its level: a row of the table its data names.
+		public class PowerUpXPData
+		{
+			public int Star { get; set; }
+			public int Level { get; set; }
+			public int XP { get; set; }
+			public int Cost { get; set; }
+		}
+
+		Database database;
+
+		// The row of a power-up table for a material of a star at a level; null when none.
+		public PowerUpXPData GetPowerUpXP(string table, int star, int zeroBasedLevel)
+		{
+			if (table == null || database == null)
+				return null;
+			return Rows<PowerUpXPData>(database, table).Where(x => x.Star == star && x.Level <= zeroBasedLevel).OrderBy(x => x.Level).LastOrDefault();
 		}
 
 		IEnumerable<LevelXPData> GearTable(int star)

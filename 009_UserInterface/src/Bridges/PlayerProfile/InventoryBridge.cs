@@ -645,6 +645,19 @@ namespace UserInterface.Bridges.PlayerProfile
 		}
 
 		/// <summary>
+		/// What feeding these champions to another costs in soft currency: each one's power-up table.
+		/// </summary>
+		public int GetPowerUpCost(IEnumerable<ChampionVO> materials)
+		{
+			return Profile == null ? 0 : materials.Sum(x => Profile.GetPowerUpXP(Profile.GetHero(x.UniqueID))?.Cost ?? 0);
+		}
+
+		public void PowerUp(int heroUID, List<int> materialUIDs, Action<PowerUpUserInterfaceRequestResponse> callback)
+		{
+			MoreAsync.FireAndForgetTask(Profile.PowerUpHeroTask(Stage.World.CancellationToken, heroUID, materialUIDs, callback));
+		}
+
+		/// <summary>
 		/// What evolving a champion costs: the evolution table's row for its star, null when none.
 		/// </summary>
 		public EvolutionCostData GetEvolutionCost(ChampionVO champion)
