@@ -408,7 +408,7 @@ namespace Game
 									// a champion.
 									if ((this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.CharacterSelection && this.CurrentGameMode == GameMode.COOP) ||
 										(this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MOBACustomMatchLobby && this.CurrentGameMode == GameMode.MOBA) ||
-										(this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading && this.CurrentGameMode == GameMode.MOBA &&
+										(this.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.ChampionSelection && this.CurrentGameMode == GameMode.MOBA &&
 											this.GameMatchmaking.LobbyPlayers.All(x => x.LobbyState == UserLobbyState.ChampionSelected)))
 									{
 										// This guard keeps repeated polls of a started room from
@@ -424,6 +424,8 @@ namespace Game
 											// the polling token, so stopping the polling on the
 											// next line does not cancel the launch.
 											MoreAsync.FireAndForgetTask(this.StartMultiplayerMatch(this.CancellationToken));
+											// The lobby's screens hear of the launch (launching state) in the room's last update.
+											this.GameMatchmaking.DispatchAnubisLobbyUpdatedEvent(this.GameplayServerLink.Room);
 											this.StoptGetAutomatchRoomInfo();
 										}
 									}

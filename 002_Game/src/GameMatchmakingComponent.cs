@@ -169,13 +169,15 @@ namespace Game
 			}
 
 			// A MOBA match is found in its room: once the room is full, its players ready up, then
-			// pick their champions.
+			// the match's champion selection loads and they pick their champions.
 			if (room.GameMode() == GameMode.MOBA && !IsCustomLobby(room))
 			{
 				if (CurrentLobbyState == MultiplayerLobbyState.SearchingForMatch && room.Full)
 					CurrentLobbyState = MultiplayerLobbyState.MatchFoundRoomBeingCreated;
 				else if (CurrentLobbyState == MultiplayerLobbyState.MatchFoundRoomBeingCreated && lobbyPlayers.Values.All(x => IsReadyChecked(x.LobbyState)))
 					CurrentLobbyState = MultiplayerLobbyState.MatchLoading;
+				else if (CurrentLobbyState == MultiplayerLobbyState.MatchLoading)
+					CurrentLobbyState = MultiplayerLobbyState.ChampionSelection;
 			}
 			OnLobbyInfoUpdated?.Invoke(this, CreateLobbyUpdate(room));
 		}

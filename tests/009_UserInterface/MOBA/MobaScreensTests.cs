@@ -95,13 +95,13 @@ namespace Tests.UserInterface.MOBA
 		// while the search goes on. Another player searching the
 		// MOBA meets the player in the same room: the room full, the match found screen shows, its
 		// ready (with the other's) opens the champion selection; each picks a champion and sees the
-		// other's; once both confirmed, each joins the room's game server and the loading shows both
-		// teams with their champions.
+		// other's while the selection's time limit runs; once both confirmed, each joins the room's game
+		// server, the selection's final countdown shows and the loading shows both teams with their champions.
 		[Fact]
 		public async Task TheMobaButtonOpensThePartyLobbyAndAFoundMatchLeadsToTheChampionSelection()
 		{
 			using var online = new OnlineServer.Server().Start();
-			online.GameConfigs["test"] = new JObject { ["game"] = new JObject { ["server_type"] = "test", ["room_capacity"] = 2 } };
+			online.GameConfigs["test"] = new JObject { ["game"] = new JObject { ["server_type"] = "test", ["room_capacity"] = 2, ["room_launch_timeout"] = 60 } };
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" },
 				new[] { new object[] { "mercenary_fire", "mercenary", "Fire" }, new object[] { "cowboy_fire_awk", "cowboy", "Fire" } });
 			// Both play in the MOBA.
@@ -134,7 +134,11 @@ namespace Tests.UserInterface.MOBA
 				await Both(world, other, () => root.MenuStack.Top is MobaChampionSelection
 					&& otherClient.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading, 2000);
 				var selection = Assert.IsType<MobaChampionSelection>(root.MenuStack.Top);
-				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading, otherClient.GameMatchmaking.CurrentLobbyState);
+				// The selection's time limit counts down what is left of the room's time to launch.
+				var timeLimit = Field<TimerText>(selection, "tf_timeLimit");
+				await Both(world, other, () => timeLimit.Visible, 1000);
+				Assert.True(timeLimit.IsPlaying);
+				Assert.InRange(timeLimit.Timer.Seconds, 1, 60);
 
 				// Each picks a champion and sees the other's pick: the player taps its champion, the other picks its own.
 				var champions = Field<ScrollableListBase>(selection, "list_champions");
@@ -152,7 +156,10 @@ namespace Tests.UserInterface.MOBA
 				await Tap(world, selection, "btn_ready");
 				otherClient.NativeMarkAs(UserLobbyState.ChampionSelected);
 				Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
-				await Both(world, other, () => link.IsReady && otherClient.GameplayServerLink.IsReady, 2000);
+				var countdown = Field<TextBase>(selection, "tf_countdown");
+				await Both(world, other, () => world.Server.ConnectedClientCount == 2 && !string.IsNullOrEmpty(countdown.Text), 2000);
+				Assert.InRange(int.Parse(countdown.Text), 0, 60);
+				Assert.False(timeLimit.Visible);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, world.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, otherClient.GameMatchmaking.CurrentLobbyState);
 				Assert.Equal(link.Room.Id, world.Server.Room.Id);
