@@ -1244,7 +1244,7 @@ namespace Ixtarex.Engine
         }
 
         /// <summary>
-        /// What a game sets up on a server once the handshake is done; nothing by default.
+        /// What a game sets up on a server's new connection before its handshake; nothing by default.
         /// </summary>
         protected virtual Task InitializeServerCore(CancellationToken ct, ClientLink link)
         {
@@ -1332,11 +1332,11 @@ namespace Ixtarex.Engine
             link.ConnectionFailed += Link_ConnectionFailed;
             link.Disconnected += Link_Disconnected;
 
-            stopWatch = Stopwatch.StartNew();
-            await Handshaking(link, ct);
+            await InitializeServerCore(ct, link);
             ct.ThrowIfCancellationRequested();
 
-            await InitializeServerCore(ct, link);
+            stopWatch = Stopwatch.StartNew();
+            await Handshaking(link, ct);
             ct.ThrowIfCancellationRequested();
 
             // Data is forwarded only after the handshake has completed.

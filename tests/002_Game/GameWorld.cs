@@ -15,6 +15,11 @@ namespace Tests.Game
 		{
 			// The application's world, which the game reads through GameApplication.Instance too (args: more of its command line).
 			World world = new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client" }.Concat(args).ToArray()).World;
+			// A device's world is a client's (as the engine's start makes it), whose scene gives the client its gameplay server's link.
+			world.IsServer = false;
+			var client = world.GetGlobalComponent<GameClientComponent>();
+			client.GameplayServerId = "gameplay";
+			client.ConnectLink(new ClientLink { Id = "gameplay", Owner = client });
 			new Database("Design/Combat_Data.xlsx").AddTable("Buffs", new[] { "Id", "Category" },
 				new[] { "Stun", "FreezeStun", "Sleep", "Fear", "Provoke", "Root" }.Select(id => new object[] { id, id }).ToArray());
 			world.Global.AddComponent<GameMatchmakingComponent>();

@@ -96,7 +96,7 @@ namespace Tests.UserInterface.MOBA
 		// MOBA meets the player in the same room: the room full, the match found screen shows, its
 		// ready (with the other's) opens the champion selection; each picks a champion and sees the
 		// other's while the selection's time limit runs; once both confirmed, each joins the room's game
-		// server, the selection's final countdown shows and the loading shows both teams with their champions.
+		// server (each link ready), the selection's final countdown shows and the loading shows both teams with their champions.
 		[Fact]
 		public async Task TheMobaButtonOpensThePartyLobbyAndAFoundMatchLeadsToTheChampionSelection()
 		{
@@ -157,7 +157,8 @@ namespace Tests.UserInterface.MOBA
 				otherClient.NativeMarkAs(UserLobbyState.ChampionSelected);
 				Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
 				var countdown = Field<TextBase>(selection, "tf_countdown");
-				await Both(world, other, () => world.Server.ConnectedClientCount == 2 && !string.IsNullOrEmpty(countdown.Text), 2000);
+				await Both(world, other, () => link.IsReady && otherClient.GameplayServerLink.IsReady && !string.IsNullOrEmpty(countdown.Text), 2000);
+				Assert.True(link.IsReady && otherClient.GameplayServerLink.IsReady);
 				Assert.InRange(int.Parse(countdown.Text), 0, 60);
 				Assert.False(timeLimit.Visible);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, world.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
@@ -279,12 +280,10 @@ namespace Tests.UserInterface.MOBA
 			LocalAnubisManager.SuperCredential = "game_server:local";
 			LocalAnubisManager.SuperPassword = "secret";
 			var client = world.GetGlobalComponent<GameClientComponent>();
-			var link = new ClientLink { Id = "gameplay", Owner = client };
+			var link = client.GameplayServerLink;
 			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
 			link.Settings.ServerType = "test";
 			link.Settings.Automatcher = "dev";
-			client.GameplayServerId = "gameplay";
-			client.ConnectLink(link);
 			// The client's current link (its transaction server's in the game, whose connection the search asks first:
 			// none here, so the lobby's matchmaker answers).
 			client.CurrentServerId = link.Id;
@@ -299,17 +298,17 @@ namespace Tests.UserInterface.MOBA
 			return until();
 		}, frames);
 
-		// Another player, whose client searches the same embedded lobby (a client world of its own, signed in, with the
-		// game's matchmaking and client, prepared as the client does before its rooms).
+		// Another player, whose client searches the same embedded lobby (a client world of its own, signed in, with its
+		// profile loaded, the game's matchmaking and a client with its gameplay server's link, prepared as the client does
+		// before its rooms).
 		static async Task<(World, GameClientComponent)> OtherPlayer(OnlineServer.Server online)
 		{
-			var other = new World();
+			var other = new World { IsServer = false };
 			other.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, "other");
 			other.Authentication.AnonymousPassword = "secret";
 			await other.Authentication.OpenAnonymousSession(CancellationToken.None);
 			other.Global.AddComponent<GameMatchmakingComponent>();
 			var client = other.GetGlobalComponent<GameClientComponent>();
-			other.Update();
 			var link = new ClientLink { Id = "gameplay", Owner = client };
 			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
 			link.Settings.ServerType = "test";
@@ -317,6 +316,17 @@ namespace Tests.UserInterface.MOBA
 			client.GameplayServerId = "gameplay";
 			client.ConnectLink(link);
 			client.CurrentServerId = link.Id;
+			other.Update();
+			Task<GameObject> loading;
+			using (other.Context.Scope())
+				loading = other.Profile.LoadPlayerProfile(other.Authentication.Session, CancellationToken.None);
+			for (int i = 0; i < 2000 && !loading.IsCompleted; i++)
+			{
+				using (other.Context.Scope())
+					other.Update();
+				await Task.Delay(5);
+			}
+			await loading;
 			await client.Prepare(link, CancellationToken.None);
 			return (other, client);
 		}
