@@ -124,6 +124,9 @@ namespace Tests.UserInterface.MOBA
 
 				// Once the player is in a room, the other player's client searches the MOBA too.
 				await UiWorld.Pump(world, () => link.Room != null, 1000);
+				// The lobby's states that the other's screens hear of in the room's updates.
+				var othersStates = new List<string>();
+				otherClient.GameMatchmaking.OnLobbyInfoUpdated += (sender, update) => othersStates.Add((string)((JObject)update)["lobbyState"]);
 				otherClient.NativeStartAutomatch(GameMode.MOBA, Difficulty.Normal, null);
 				await Both(world, other, () => root.MenuStack.Top is MobaMatchmaking, 2000);
 				var found = Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
@@ -160,6 +163,8 @@ namespace Tests.UserInterface.MOBA
 				await Both(world, other, () => link.IsReady && otherClient.GameplayServerLink.IsReady && !string.IsNullOrEmpty(countdown.Text), 2000);
 				Assert.True(link.IsReady && otherClient.GameplayServerLink.IsReady);
 				Assert.InRange(int.Parse(countdown.Text), 0, 60);
+				Assert.Contains("ChampionSelection", othersStates);
+				Assert.Equal("Launching", othersStates.Last());
 				Assert.False(timeLimit.Visible);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, world.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, otherClient.GameMatchmaking.CurrentLobbyState);
