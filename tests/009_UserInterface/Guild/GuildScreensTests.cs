@@ -215,7 +215,7 @@ namespace Tests.UserInterface.Guild
 				var (world, _) = await UiWorld.Create(online, "leader");
 				RootMeta root = await Hub(world);
 				var guild = await CreateGuild(world, root, "Hawks");
-				await Tap(world, Field<ScrollableListBase>(guild, "list_tabs").GetItemByDataIndex(2));
+				await Finger.Tap(world, Field<ScrollableListBase>(guild, "list_tabs").GetItemByDataIndex(2));
 				var stats = Field<GuildInfoTabStats>(guild, "mc_statsTab");
 				Assert.True(stats.Visible);
 				await Tap(world, stats.UpgradeButton);
