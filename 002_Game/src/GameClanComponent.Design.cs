@@ -31,16 +31,10 @@ namespace Game
 			return clanSpecsData ?? (clanSpecsData = GetTable<ClanSpecsDataCollection>(GeneralInfoTableName)?.FirstOrDefault() ?? new ClanSpecsData());
 		}
 
-		// The ranks fill themselves from their table (their rights from its "Right." columns).
 		public ClanHierarchySpecsCollection GetClanHierarchySpecsCollection()
 		{
-			Database.Table table;
-			if (hierarchySpecs == null && GetDatabase()?.Tables.TryGetValue(ClanRightsTableName, out table) == true)
-			{
-				hierarchySpecs = new ClanHierarchySpecsCollection();
-				hierarchySpecs.FillDataWithTable(table);
-			}
-			return hierarchySpecs;
+			// The ranks' collection fills itself (it reads each rank's "Right.<name>" columns).
+			return hierarchySpecs ?? (hierarchySpecs = GetDatabase()?.GetTable<ClanHierarchySpecsCollection>(ClanRightsTableName));
 		}
 
 		/// <summary>

@@ -32,14 +32,9 @@ namespace Ixtarex.Engine
 		/// </summary>
 		public event EventHandler<UserComponentBase> ComponentAdded;
 
-		// Raised for a user component of any manager: a social component tells the world's social
-		// manager (SocialBaseComponent), though another manager (the clan's) made it.
-		static event EventHandler<UserComponentBase> AnyComponentAdded;
-
 		internal void OnComponentInitialized(UserComponentBase component)
 		{
 			ComponentAdded?.Invoke(this, component);
-			AnyComponentAdded?.Invoke(this, component);
 		}
 
 		/// <summary>
@@ -58,7 +53,7 @@ namespace Ixtarex.Engine
 				if (component is UserComponentBase userComponent)
 				{
 					userComponent.Session = session;
-					userComponent.Manager = this;
+					userComponent.Manager = userComponent.Maker = this;
 				}
 				user.AddComponent(component);
 			}
@@ -89,7 +84,7 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
-		/// Waits until the component is there and initialized (whichever manager it tells).
+		/// Waits until the component is there and initialized.
 		/// </summary>
 		async Task<T> WaitForComponent<T>(Func<T> find, CancellationToken ct) where T : class
 		{
@@ -109,7 +104,7 @@ namespace Ixtarex.Engine
 				if (now != null)
 					tcs.TrySetResult(now);
 			};
-			AnyComponentAdded += added;
+			ComponentAdded += added;
 			try
 			{
 				using (ct.Register(() => tcs.TrySetCanceled()))
@@ -122,7 +117,7 @@ namespace Ixtarex.Engine
 			}
 			finally
 			{
-				AnyComponentAdded -= added;
+				ComponentAdded -= added;
 			}
 		}
 	}

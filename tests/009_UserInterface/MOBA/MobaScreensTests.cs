@@ -95,13 +95,13 @@ namespace Tests.UserInterface.MOBA
 		// while the search goes on. Another player searching the
 		// MOBA meets the player in the same room: the room full, the match found screen shows, its
 		// ready (with the other's) opens the champion selection; each picks a champion and sees the
-		// other's; once both confirmed, each joins the room's game server and the loading shows both
-		// teams with their champions.
+		// other's while the selection's time limit runs; once both confirmed, each joins the room's game
+		// server (each link ready), the selection's final countdown shows and the loading shows both teams with their champions.
 		[Fact]
 		public async Task TheMobaButtonOpensThePartyLobbyAndAFoundMatchLeadsToTheChampionSelection()
 		{
 			using var online = new OnlineServer.Server().Start();
-			online.GameConfigs["test"] = new JObject { ["game"] = new JObject { ["server_type"] = "test", ["room_capacity"] = 2 } };
+			online.GameConfigs["test"] = new JObject { ["game"] = new JObject { ["server_type"] = "test", ["room_capacity"] = 2, ["room_launch_timeout"] = 60 } };
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" },
 				new[] { new object[] { "mercenary_fire", "mercenary", "Fire" }, new object[] { "cowboy_fire_awk", "cowboy", "Fire" } });
 			// Both play in the MOBA.
@@ -124,6 +124,9 @@ namespace Tests.UserInterface.MOBA
 
 				// Once the player is in a room, the other player's client searches the MOBA too.
 				await UiWorld.Pump(world, () => link.Room != null, 1000);
+				// The lobby's states that the other's screens hear of in the room's updates.
+				var othersStates = new List<string>();
+				otherClient.GameMatchmaking.OnLobbyInfoUpdated += (sender, update) => othersStates.Add((string)((JObject)update)["lobbyState"]);
 				otherClient.NativeStartAutomatch(GameMode.MOBA, Difficulty.Normal, null);
 				await Both(world, other, () => root.MenuStack.Top is MobaMatchmaking, 2000);
 				var found = Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
@@ -134,7 +137,11 @@ namespace Tests.UserInterface.MOBA
 				await Both(world, other, () => root.MenuStack.Top is MobaChampionSelection
 					&& otherClient.GameMatchmaking.CurrentLobbyState == GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading, 2000);
 				var selection = Assert.IsType<MobaChampionSelection>(root.MenuStack.Top);
-				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.MatchLoading, otherClient.GameMatchmaking.CurrentLobbyState);
+				// The selection's time limit counts down what is left of the room's time to launch.
+				var timeLimit = Field<TimerText>(selection, "tf_timeLimit");
+				await Both(world, other, () => timeLimit.Visible, 1000);
+				Assert.True(timeLimit.IsPlaying);
+				Assert.InRange(timeLimit.Timer.Seconds, 1, 60);
 
 				// Each picks a champion and sees the other's pick: the player taps its champion, the other picks its own.
 				var champions = Field<ScrollableListBase>(selection, "list_champions");
@@ -152,7 +159,13 @@ namespace Tests.UserInterface.MOBA
 				await Tap(world, selection, "btn_ready");
 				otherClient.NativeMarkAs(UserLobbyState.ChampionSelected);
 				Assert.Equal(UserLobbyState.ChampionSelected, world.GetGlobalComponent<GameMatchmakingComponent>().MyLobbyState);
-				await Both(world, other, () => link.IsReady && otherClient.GameplayServerLink.IsReady, 2000);
+				var countdown = Field<TextBase>(selection, "tf_countdown");
+				await Both(world, other, () => link.IsReady && otherClient.GameplayServerLink.IsReady && !string.IsNullOrEmpty(countdown.Text), 2000);
+				Assert.True(link.IsReady && otherClient.GameplayServerLink.IsReady);
+				Assert.InRange(int.Parse(countdown.Text), 0, 60);
+				Assert.Contains("ChampionSelection", othersStates);
+				Assert.Equal("Launching", othersStates.Last());
+				Assert.False(timeLimit.Visible);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, world.GetGlobalComponent<GameMatchmakingComponent>().CurrentLobbyState);
 				Assert.Equal(GameMatchmakingComponent.MultiplayerLobbyState.Launching, otherClient.GameMatchmaking.CurrentLobbyState);
 				Assert.Equal(link.Room.Id, world.Server.Room.Id);
@@ -272,12 +285,10 @@ namespace Tests.UserInterface.MOBA
 			LocalAnubisManager.SuperCredential = "game_server:local";
 			LocalAnubisManager.SuperPassword = "secret";
 			var client = world.GetGlobalComponent<GameClientComponent>();
-			var link = new ClientLink { Id = "gameplay", Owner = client };
+			var link = client.GameplayServerLink;
 			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
 			link.Settings.ServerType = "test";
 			link.Settings.Automatcher = "dev";
-			client.GameplayServerId = "gameplay";
-			client.ConnectLink(link);
 			// The client's current link (its transaction server's in the game, whose connection the search asks first:
 			// none here, so the lobby's matchmaker answers).
 			client.CurrentServerId = link.Id;
@@ -292,17 +303,17 @@ namespace Tests.UserInterface.MOBA
 			return until();
 		}, frames);
 
-		// Another player, whose client searches the same embedded lobby (a client world of its own, signed in, with the
-		// game's matchmaking and client, prepared as the client does before its rooms).
+		// Another player, whose client searches the same embedded lobby (a client world of its own, signed in, with its
+		// profile loaded, the game's matchmaking and a client with its gameplay server's link, prepared as the client does
+		// before its rooms).
 		static async Task<(World, GameClientComponent)> OtherPlayer(OnlineServer.Server online)
 		{
-			var other = new World();
+			var other = new World { IsServer = false };
 			other.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, "other");
 			other.Authentication.AnonymousPassword = "secret";
 			await other.Authentication.OpenAnonymousSession(CancellationToken.None);
 			other.Global.AddComponent<GameMatchmakingComponent>();
 			var client = other.GetGlobalComponent<GameClientComponent>();
-			other.Update();
 			var link = new ClientLink { Id = "gameplay", Owner = client };
 			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
 			link.Settings.ServerType = "test";
@@ -310,6 +321,17 @@ namespace Tests.UserInterface.MOBA
 			client.GameplayServerId = "gameplay";
 			client.ConnectLink(link);
 			client.CurrentServerId = link.Id;
+			other.Update();
+			Task<GameObject> loading;
+			using (other.Context.Scope())
+				loading = other.Profile.LoadPlayerProfile(other.Authentication.Session, CancellationToken.None);
+			for (int i = 0; i < 2000 && !loading.IsCompleted; i++)
+			{
+				using (other.Context.Scope())
+					other.Update();
+				await Task.Delay(5);
+			}
+			await loading;
 			await client.Prepare(link, CancellationToken.None);
 			return (other, client);
 		}

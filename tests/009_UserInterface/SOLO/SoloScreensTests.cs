@@ -81,7 +81,7 @@ namespace Tests.UserInterface.SOLO
 				var portrait = (ChampionPortraitItem)portraits.GetItemByDataIndex(i);
 				int level = int.Parse(Field<TextBase>(portrait, "tf_level").Text);
 				if (question.Contains(portrait.Element.ToString()) && question.Contains(level % 2 == 0 ? "even" : "odd"))
-					await TapWhenReady(world, portrait);
+					await Finger.Tap(world, portrait);
 			}
 			await TapWhenReady(world, Field<InteractiveObject>(captcha, "btn_submit"));
 		}
@@ -145,14 +145,14 @@ namespace Tests.UserInterface.SOLO
 				var content = (DisplayObjectContainer)help.GetChildByName("mc_content");
 				var tabs = (ScrollableListBase)content.GetChildByName("list_tabs");
 				Assert.Equal(2, tabs.ItemCount);
-				await TapWhenReady(world, (InteractiveObject)tabs.GetItemByDataIndex(1));
+				await Finger.Tap(world, tabs.GetItemByDataIndex(1));
 				var hints = (ScrollableListBase)((DisplayObjectContainer)((DisplayObjectContainer)content.GetChildByName("mc_pageContainer")).GetChildAt(0)).GetChildByName("list_hints");
 				Assert.True(hints.Visible);
 				Assert.Equal(2, hints.ItemCount);
 				await TapWhenReady(world, (InteractiveObject)content.GetChildByName("btn_close"));
 				Assert.Same(team, root.MenuStack.Top);
 				for (int i = 0; i < 2; i++)
-					await TapWhenReady(world, (InteractiveObject)champions.GetItemByDataIndex(i));
+					await Finger.Tap(world, champions.GetItemByDataIndex(i));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_leader"));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				var alert = root.GetControl<GenericAlert>();
@@ -215,7 +215,7 @@ namespace Tests.UserInterface.SOLO
 				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
 				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
 				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
-				await TapWhenReady(world, (InteractiveObject)Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
+				await Finger.Tap(world, Field<DragDropScrollList>(team, "list_champions").GetItemByDataIndex(0));
 				await TapWhenReady(world, Field<InteractiveObject>(team, "btn_battle"));
 				var alert = root.GetControl<GenericAlert>();
 				await TapWhenReady(world, alert.ButtonConfirm);    // the partial team's warning
@@ -344,6 +344,51 @@ namespace Tests.UserInterface.SOLO
 			finally
 			{
 				new Database("Design/Missions.xlsx");
+			}
+		}
+
+		// A cleared adventure mission's rush with the CRM's speed stones on, from the mission pop-up (in the
+		// adventure opened from the hub's solo modes): confirmed with enough stones, it loads no level but ends
+		// the mission as won at once, spends its stones, closes its throbber and shows its rewards.
+		[Fact]
+		public async Task AClearedMissionsRushWithSpeedStonesEndsItWonAndShowsItsRewards()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = new Newtonsoft.Json.Linq.JObject { ["game"] = new Newtonsoft.Json.Linq.JObject { ["AreSpeedStonesActive"] = true } };
+			var (world, profile) = await UiWorld.Create(online);
+			var level = new LevelData { LevelType = LevelType.Mission, Scenario = "1", Mission = "1", IsRepeatable = true };
+			var gold = new LootTable("Gold") { LootTableDataList = { new LootTableData { Id = "Soft", Rate = 1, MinAmount = 300, MaxAmount = 300 } } };
+			level.Difficulties.Add(new LevelDifficultyData { Level = Difficulty.Normal, Capacity = 3, EnergyId = "Energy", EnergyQty = 0, SpeedStonesQty = 2, LootTables = { gold } });
+			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Mission] = new List<LevelData> { level };
+			GameplayBridge.Difficulty = Difficulty.Normal;
+			profile.Scenarios[LevelType.Mission.ToString()].ClearMission(0, Difficulty.Normal, 0, System.DateTime.MinValue);
+			profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+			profile.AddCurrency("SpeedStone", 3, global::Game.Tracking.IncomeSource.ADVENTURE);
+			int soft = profile.GetCurrencyAmount("Soft");
+			RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
+			try
+			{
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<InteractiveObject>(Field<AdventureMissionPopUp>(map, "mc_missionPopUp"), "btn_rush"));
+				var popUp = Assert.IsType<RushConfirmationPopUp>(root.MenuStack.Top);
+				await TapWhenReady(world, Field<InteractiveObject>(popUp, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Controls.Rewards.Rewards, 1000, true);
+
+				var rewards = Assert.IsType<global::UserInterface.Controls.Rewards.Rewards>(root.MenuStack.Top);
+				Assert.True(rewards._useSpeedStones);
+				var list = Field<ListBase>(rewards, "list_rewardItems");
+				Assert.Equal(1, list.ItemCount);
+				var shown = ((global::UserInterface.Controls.Rewards.RewardPortrait)list.GetItemByDataIndex(0)).RewardVO;
+				Assert.Equal(("Soft", 300), (shown.Id, shown.Amount));
+				Assert.Equal((1, soft + 300), (profile.GetCurrencyAmount("SpeedStone"), profile.GetCurrencyAmount("Soft")));
+				Assert.True(profile.PreMissionState.Cleared);
+				Assert.Null(profile.LevelToLoad);
+				Assert.False(root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("RushMission"));
+			}
+			finally
+			{
+				UiWorld.TakeOff(root);
 			}
 		}
 

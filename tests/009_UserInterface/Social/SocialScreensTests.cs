@@ -7,6 +7,7 @@ using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
 using UserInterface;
 using UserInterface.Bridges.Social;
+using UserInterface.Bridges.Social.VO;
 using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Social;
@@ -99,7 +100,7 @@ namespace Tests.UserInterface.Social
 			var tabs = Field<System.Collections.Generic.List<SocialCategory>>(social, "_tabs");
 			var list = Field<ScrollableListBase>(social, "list_tabs");
 			if (list.SelectedIndex != tabs.IndexOf(category))
-				await Tap(world, list.GetItemByDataIndex(tabs.IndexOf(category)));
+				await Finger.Tap(world, list.GetItemByDataIndex(tabs.IndexOf(category)));
 			Assert.Equal(tabs.IndexOf(category), list.SelectedIndex);
 			return social;
 		}
@@ -138,8 +139,7 @@ namespace Tests.UserInterface.Social
 				var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
 				await UiWorld.Pump(world, () => ranks.ItemCount == 2 && (ranks.GetItemByDataIndex(1) as RankItem)?.ItemVO != null);
 				var row = (RankItem)(((RankItem)ranks.GetItemByDataIndex(0)).IsPlayer ? ranks.GetItemByDataIndex(1) : ranks.GetItemByDataIndex(0));
-				using (world.Context.Scope())
-					row.DispatchTouchTap(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
+				await Finger.Tap(world, row);
 				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
 				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
 				var card = Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
@@ -184,8 +184,9 @@ namespace Tests.UserInterface.Social
 				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Alicia", 400);
 				await Tap(world, ((SocialItem)list.GetItemByDataIndex(0)).AssetAddBtn);
 				social = await SocialTab(world, root, SocialCategory.Friend);
-				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO?.Name == "Alicia", 400);
-				Assert.Equal("Alicia", ((SocialItem)list.GetItemByDataIndex(0)).ItemVO?.Name);
+				// Her row there is a friend's now, not her request's.
+				await UiWorld.Pump(world, () => list.ItemCount == 1 && (list.GetItemByDataIndex(0) as SocialItem)?.ItemVO is FriendVO, 400, true);
+				Assert.Equal("Alicia", Assert.IsType<FriendVO>(((SocialItem)list.GetItemByDataIndex(0)).ItemVO).Name);
 				await Leave(world, profile, root);
 
 				(world, profile, root) = await LogIn(online, "alice", null);
