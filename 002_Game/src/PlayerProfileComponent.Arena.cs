@@ -101,10 +101,14 @@ namespace Game
 			return (int)Math.Round(table.K_Rating * ((victory ? 1.0 : 0.0) - expected));
 		}
 
-		// The score of the fight the player just ended.
+		// The score of the fight the player just ended, what a loss costs reckoned from both
+		// players' scores: a request, as the scores are the server's.
 		async Task<MissionResult.Status> EndArenaMission(CancellationToken ct, MissionResult.Status status)
 		{
-			await CalculateNewArenaScore(ct, status == MissionResult.Status.Success, false);
+			var remote = MakeRemote(ct);
+			if (remote.ShouldInvoke)
+				return (MissionResult.Status)await remote.InvokeAsync(ct, status);
+			await CalculateNewArenaScore(ct, status == MissionResult.Status.Success, true);
 			return MissionResult.Status.Success;
 		}
 

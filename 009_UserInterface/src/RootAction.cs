@@ -17,6 +17,10 @@ namespace UserInterface
 		protected override void InitiateFlow()
 		{
 			base.InitiateFlow();
+			// An arena fight's opponent (picked on the menus' root) is the one the profile's mission fights.
+			var pvp = GetBridge<Bridges.AsyncPVP.AsyncPVPBridge>();
+			if (Profile.PreMissionState?.LevelType == LevelType.Arena)
+				pvp.PreSelectedOpponent = pvp.GetSelectedOpponent();
 			MenuStack.Push(Stage.World.GetGlobalComponent<GameplayComponent>().GameMode == GameMode.MOBA ? typeof(Menus.HUD.MobaHUD) : typeof(Menus.HUD.HUD));
 		}
 	}

@@ -125,6 +125,13 @@ namespace OnlineServer
 				{
 					return (400, new JObject { ["error"] = "a profile is an object" });
 				}
+				// A number merged into a number adds to it (a score's change); the answer is then the
+				// whole profile, where the caller reads the sum.
+				if (call.Arg("operation") == "merge" && data.Type == JTokenType.Integer && section.Type == JTokenType.Integer)
+				{
+					parent[selector.Last()] = (long)section + (long)data;
+					return Ok(account.Profile);
+				}
 				parent[selector.Last()] = data;
 				return Ok(data);
 			}

@@ -1,11 +1,9 @@
-using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using Game;
 using Ixtarex.Engine.UI.Flash.Display;
 using UserInterface;
 using UserInterface.Bridges.AsyncPVP;
-using UserInterface.Bridges.Gameplay;
 using UserInterface.Components;
 using UserInterface.Menus.Arena.Controls;
 using UserInterface.Menus.TeamSelection;
@@ -17,48 +15,21 @@ namespace Tests.UserInterface.Arena
 	{
 		static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
 
-		// The arena, from the hub's multiplayer modes (the mode opened for the player), shows the
-		// player's score as the profile answers it and a row for each opponent the profile holds; a
-		// row's battle hands its opponent to the async PvP bridge and opens the team selection for
-		// the arena's fight.
-		[Fact]
-		public async Task TheArenaShowsTheScoreAndARowsBattleGoesToTheTeamSelection()
-		{
-			using var online = new OnlineServer.Server().Start();
-			var (world, profile) = await UiWorld.Create(online);
-			var level = new LevelData { LevelType = LevelType.Arena, Scenario = "1", Mission = "1" };
-			level.Difficulties.Add(new LevelDifficultyData { Level = Difficulty.Normal, Capacity = 3, EnergyId = "EnergyPVP", EnergyQty = 1 });
-			world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Arena] = new List<LevelData> { level };
-			GameplayBridge.Difficulty = Difficulty.Normal;
-			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "1";
-			profile.UnlockMode(LevelType.Arena);
-			// The opponent the server's search found, as its sync hands it to the client.
-			var card = new PlayerProfileComponent.ArenaOpponent { FedId = "rival", PlayerName = "Rival", Level = 7, HeroesDefenseList = new List<LoadoutDataSimplified>() };
-			profile.ArenaOpponentList = new List<PlayerProfileComponent.ArenaOpponent> { new PlayerProfileComponent.ArenaOpponent { FedId = "rival", ArenaOpponentInfo = card } };
-			RootMeta root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_moba", "btn_arena");
-
-			var arena = Assert.IsType<global::UserInterface.Menus.Arena.Arena>(root.MenuStack.Top);
-			var score = Field<TextBase>(arena, "tf_score");
-			var opponents = Field<ScrollableListBase>(arena, "list_opponents");
-			await UiWorld.Pump(world, () => !string.IsNullOrEmpty(score.Text) && opponents.ItemCount == 1);
-			Assert.Equal("0", score.Text);
-			Assert.Equal(1, opponents.ItemCount);
-
-			await UiWorld.Pump(world, () => !ButtonBase.IsSpamDisabled);
-			Field<InteractiveObject>(opponents.GetItemByDataIndex(0), "btn_battle").DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));
-			Assert.IsType<TeamSelection>(root.MenuStack.Top);
-			Assert.Equal("rival", root.GetBridge<AsyncPVPBridge>().PreSelectedOpponent.UniqueID);
-			UiWorld.TakeOff(root);
-		}
-
 		// A player who opened the arena (the debug menu's unlock: its defence is her champion) and
 		// left is an opponent of another player who opened it too: his arena (from the hub's
-		// multiplayer modes) lists her.
+		// multiplayer modes) shows his score and lists her; her row's battle opens the team
+		// selection against her, whose battle starts the arena's level (its mode's first mission)
+		// against her. The fight lost, the defeat, once tapped, shows what it cost him and gave
+		// her (32 between equal scores of 1000: 16).
 		[Fact]
-		public async Task TheArenaListsAnotherPlayerWithADefenceAsAnOpponent()
+		public async Task AnotherPlayersRowInTheArenaStartsTheArenaFightAgainstHer()
 		{
 			using var online = new OnlineServer.Server().Start();
-			new Ixtarex.Engine.Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "CanBeUsedInCombat" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", true } });
+			new Ixtarex.Engine.Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "CanBeUsedInCombat" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", true } });
+			new Ixtarex.Engine.Database("Design/Arena.xlsx").AddTable("Settings", new[] { "Name", "Value" }, new[] { new object[] { "K_Rating", "32" } });
+			new Ixtarex.Engine.Database("Design/Missions.xlsx").AddTable("Arena", new[] { "Scenario", "Mission", "Level", "Capacity", "EnergyId", "IsRepeatable", "LevelFile" },
+				new[] { new object[] { "1", "1", "Normal", "3", "EnergyPVP", true, "Levels/arena.level" } });
+			RootAction action = null;
 			try
 			{
 				var (world, profile) = await UiWorld.Create(online, "def");
@@ -75,18 +46,57 @@ namespace Tests.UserInterface.Arena
 				(world, profile) = await UiWorld.Create(online, "ari");
 				global::Game.ExtensionMethods.GetGameDatabase(world).BaseCharacterTemplate = null;
 				profile.IsDeveloper = true;
+				await profile.DebugAddHeroRequest(System.Threading.CancellationToken.None, "mercenary_fire", 0);
 				await profile.DebugUnlockArenaRequest();
 				root = await global::Tests.UserInterface.SOLO.SoloScreensTests.FromHub(world, "btn_moba", "btn_arena");
 				var arena = Assert.IsType<global::UserInterface.Menus.Arena.Arena>(root.MenuStack.Top);
+				var score = Field<TextBase>(arena, "tf_score");
 				var opponents = Field<ScrollableListBase>(arena, "list_opponents");
-				await UiWorld.Pump(world, () => opponents.ItemCount > 0, 400);
+				await UiWorld.Pump(world, () => opponents.ItemCount > 0 && !string.IsNullOrEmpty(score.Text), 400);
+				Assert.Equal("1000", score.Text);
 				Assert.Equal(1, opponents.ItemCount);
 				Assert.Equal(def, profile.ArenaOpponentList[0].FedId);
+
+				await Finger.Tap(world, Field<InteractiveObject>(opponents.GetItemByDataIndex(0), "btn_battle"));
+				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				Assert.Equal(def, root.GetBridge<AsyncPVPBridge>().PreSelectedOpponent.UniqueID);
+				await Finger.Tap(world, Field<ScrollableListBase>(team, "list_champions").GetItemByDataIndex(0));
+				await Finger.Tap(world, Field<InteractiveObject>(team, "btn_battle"));
+				await Finger.Tap(world, root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().ButtonConfirm);    // a team of one of three
+				await UiWorld.Pump(world, () => profile.PreMissionState != null, 200, true);
+				Assert.Equal((LevelType.Arena, "1", "1", def), (profile.PreMissionState.LevelType, profile.PreMissionState.Scenario, profile.PreMissionState.Mission, profile.PreMissionState.SelectedArenaOpponent));
+				Assert.Equal("Levels/arena.level", world.CurrentLevelPath);
+
+				// The arena's level: the in-game root on its HUD, and its fight.
 				UiWorld.TakeOff(root);
+				action = await UiWorld.Root<RootAction>(world);
+				var (hero, _) = global::Tests.UserInterface.HUD.FightLevel.Create(world);
+				var ui = world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>();
+				async Task Seconds(System.Func<bool> until)
+				{
+					for (int i = 0; i < 20 && !until(); i++)
+					{
+						await UiWorld.Pump(world, until, 20, true);
+						ui.Update(System.TimeSpan.FromSeconds(1));
+					}
+				}
+				global::Tests.UserInterface.HUD.FightLevel.Kill(hero);
+				await Seconds(() => global::UserInterface.Managers.RootManager.IsShowClickAnywhere);
+				var defeat = (DisplayObjectContainer)action.MenuStack.Top;
+				Assert.Equal("Defeat", defeat.GetType().Name);
+				using (world.Context.Scope())
+					defeat.Stage.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));    // anywhere
+				var scores = (global::UserInterface.Menus.ActionResult.Controls.ArenaScore)defeat.GetChildByName("mc_arenaScore");
+				await Seconds(() => scores.PlayerArenaScoreItem.AsyncPvpVo != null);
+				Assert.Equal("984 <font color='#F63535'>(-16)</font>", Field<TextBase>(scores.PlayerArenaScoreItem, "tf_trophies").Text);
+				Assert.EndsWith("(+16)</font>", Field<TextBase>(scores.OpponentArenaScoreItem, "tf_trophies").Text);
 			}
 			finally
 			{
+				UiWorld.TakeOff(action);
 				new Ixtarex.Engine.Database("Design/Champions.xlsx");
+				new Ixtarex.Engine.Database("Design/Missions.xlsx");
+				new Ixtarex.Engine.Database("Design/Arena.xlsx");
 			}
 		}
 	}

@@ -57,6 +57,10 @@ namespace UserInterface.Menus.Arena
 			_pvpBridge = Root.GetBridge<AsyncPVPBridge>();
 			Root.ActiveGameMode = RootManager.MenuGameMode.Arena;
 			GameplayBridge.LevelType = LevelType.Arena;
+			// The arena's one level: its mode's first mission of the first scenario (the one that
+			// opening the mode unlocks), at the normal difficulty, as the guild war names its own.
+			GameplayBridge.ScenarioID = GameplayBridge.MissionID = "1";
+			GameplayBridge.Difficulty = Difficulty.Normal;
 			// The lists load when the screen takes the focus, once their rows' handlers listen.
 			IsDataUpToDate = false;
 		}
