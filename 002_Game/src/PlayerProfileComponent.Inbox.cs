@@ -23,6 +23,7 @@ namespace Game
 				inboxMessages = new List<InboxMessage>();
 			inboxMessages.Add(message);
 			NewInboxMessage?.Invoke(new NewInboxMessageEventArgs { Message = message });
+			InboxRefreshed?.Invoke(this, EventArgs.Empty);
 		}
 
 		public InboxMessage GetMessage(string id)

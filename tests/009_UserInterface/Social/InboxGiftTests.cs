@@ -24,11 +24,7 @@ namespace Tests.UserInterface.Social
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, profile) = await UiWorld.Create(online, "bob");
-			string player = (string)profile.FedId;
-			var federation = new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
-			var care = await federation.OpenSession(new Credential(CredentialType.anonymous, "care"), "secret", "device-care", null, null, CancellationToken.None);
-			string body = new JObject { ["body"] = new JObject { ["title"] = "Sorry", ["message"] = "For the trouble" }, ["gifts"] = new JArray(new JObject { ["name"] = "Hard", ["value"] = 50 }) }.ToString();
-			await care.GetService<MessagingService>().GetMessaging("inbox").PostMessage(player, "gift", message: new Dictionary<string, string> { ["body"] = body }, token: CancellationToken.None);
+			await SendGift(online, profile);
 
 			(world, profile) = await UiWorld.Create(online, "bob");
 			int gems = profile.GetCurrencyAmount("Hard");
@@ -47,6 +43,33 @@ namespace Tests.UserInterface.Social
 			await UiWorld.Pump(world, () => false, 20);
 			Assert.Equal(gems + 50, profile.GetCurrencyAmount("Hard"));
 			Assert.Equal(1, list.ItemCount);
+			UiWorld.TakeOff(root);
+		}
+
+		// Customer care sends the player 50 gems to her inbox.
+		static async Task SendGift(OnlineServer.Server online, global::Game.PlayerProfileComponent profile)
+		{
+			var federation = new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
+			var care = await federation.OpenSession(new Credential(CredentialType.anonymous, "care"), "secret", "device-care", null, null, CancellationToken.None);
+			string body = new JObject { ["body"] = new JObject { ["title"] = "Sorry", ["message"] = "For the trouble" }, ["gifts"] = new JArray(new JObject { ["name"] = "Hard", ["value"] = 50 }) }.ToString();
+			await care.GetService<MessagingService>().GetMessaging("inbox").PostMessage((string)profile.FedId, "gift", message: new Dictionary<string, string> { ["body"] = body }, token: CancellationToken.None);
+		}
+
+		// A gift that reaches the player while her hub is open on its inbox tab is listed there as it
+		// arrives (the player's messages are read every few seconds).
+		[Fact]
+		public async Task AGiftArrivingWhileTheInboxTabIsOpenIsListed()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online, "ann");
+			RootMeta root = await Hub(world);
+			await HubTab(world, root, 1);
+			var list = (ScrollableListBase)root.MenuStack.Top.GetType().GetField("list_messages", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
+			Assert.Equal(0, list.ItemCount);
+			await SendGift(online, profile);
+			await UiWorld.Pump(world, () => list.ItemCount == 1, 3000, true);
+			Assert.Equal(1, list.ItemCount);
+			Assert.True(((InboxMessageItem)list.GetItemByDataIndex(0)).GetChildByName("btn_claim").Visible);
 			UiWorld.TakeOff(root);
 		}
 	}

@@ -11,8 +11,8 @@ namespace UserInterface.Menus.Inbox
 {
 	/// <summary>
 	/// The inbox screen (plain): a row per message of the profile's inbox, category by category,
-	/// as the inbox bridge copies them; claiming a row's rewards asks the profile and shows the
-	/// messages again once it answers.
+	/// as the inbox bridge copies them, again as a message arrives; claiming a row's rewards asks
+	/// the profile and shows the messages again once it answers.
 	/// </summary>
 	public class Inbox : MenuBase
 	{
@@ -49,12 +49,19 @@ namespace UserInterface.Menus.Inbox
 		{
 			base.RegisterFocusedListeners();
 			list_messages.ItemData += MessageItemDataHandler;
+			Root.GlobalEventDispatcher.OnInboxRefreshed += InboxRefreshedHandler;
 		}
 
 		protected override void UnregisterFocusedListeners()
 		{
 			base.UnregisterFocusedListeners();
 			list_messages.ItemData -= MessageItemDataHandler;
+			Root.GlobalEventDispatcher.OnInboxRefreshed -= InboxRefreshedHandler;
+		}
+
+		private void InboxRefreshedHandler(Ixtarex.Engine.UI.Flash.Events.EventDispatcher sender, Ixtarex.Engine.UI.Flash.Events.Event e)
+		{
+			RefreshMessages();
 		}
 
 		private void RefreshMessages()
