@@ -115,8 +115,8 @@ namespace Game
 		/// <summary>
 		/// Applies a match's result once per room: the rating goes up by the change on a win and
 		/// down on a loss (a custom lobby's match leaves it), the win or loss streak grows, the reward
-		/// is held to its weekly caps and counted against them, and its PvP currency is given; the
-		/// MOBA section is saved.
+		/// is held to its weekly caps and counted against them, and its currencies (PvP, shards, outfit
+		/// currency) are given; the MOBA section is saved.
 		/// </summary>
 		public void ApplyMobaMatchResult(MOBADataComponent.MobaRewardData reward, bool isWinner, int eloModification, int uniqueId, string roomId, bool isCustomLobby, bool isInactive = false)
 		{
@@ -143,6 +143,8 @@ namespace Game
 				CountMobaReward(mobaData, "Pvp", reward.PvPCurrency);
 				CountMobaReward(mobaData, "LightDarkShard", reward.CurrencyAmount);
 				CountMobaReward(mobaData, "OutfitCurrency", reward.CurrencyAmount2);
+				AddCurrency("LightDarkShard", reward.CurrencyAmount, IncomeSource.MOBA);
+				AddCurrency("OutfitCurrency", reward.CurrencyAmount2, IncomeSource.MOBA);
 			}
 			if (!isInactive && reward != null && reward.PvPCurrency > 0)
 			{

@@ -173,9 +173,9 @@ namespace UserInterface.Managers
 
             Stage.World.AppFocusGained += AppFocusGainedHandler;
             Stage.World.GetGlobalComponent<GameInputManagerComponent>()
-                .AddKeyReleaseListener(OnBackKeyPress, Keyboard.Key.KEY_6);
+                .AddKeyReleaseListener(OnBackKeyPress, Keyboard.Key.KEY_BACK);
             Stage.World.GetGlobalComponent<GameInputManagerComponent>()
-                .AddKeyReleaseListener(OnMenuKeyPress, Keyboard.Key.KEY_K);
+                .AddKeyReleaseListener(OnMenuKeyPress, Keyboard.Key.KEY_MENU);
 
             // Key hints, keyboard and gamepad bindings and raw input routing are wired only on
             // Windows; the hint file is written once if it does not exist yet.

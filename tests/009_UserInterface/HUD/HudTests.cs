@@ -246,7 +246,7 @@ namespace Tests.UserInterface.HUD
 		// The match's end: the player's MOBA reward (as the server applies it to the profile, after an
 		// earlier win's 450 PvP of this week), then the fight's end, won: the MOBA HUD leaves for the
 		// victory screen, on the victory's layer, which shows that reward, each held to what is left of
-		// its weekly cap, as the profile gave and counted it.
+		// its weekly cap, as the profile gave (the three currencies in the wallet) and counted it.
 		[Fact]
 		public async Task TheMobaHudLeavesForTheVictoryWithTheMatchsRewardHeldToItsWeeklyCaps()
 		{
@@ -269,7 +269,7 @@ namespace Tests.UserInterface.HUD
 				await UiWorld.Pump(world, () => victory.BasicRewards != null);
 				Assert.Same(root.MenuStack.GetLayer(typeof(global::UserInterface.Menus.ActionResult.MobaVictory)), victory.Parent);
 				Assert.Equal(new[] { 50, 30, 500 }, victory.BasicRewards.ConvertAll(x => x.Amount));
-				Assert.Equal((500, 500), (profile.GetCurrencyAmount("Pvp"), profile.MOBACurrencyLimits["Pvp"].AcquiredAmount));
+				Assert.Equal((500, 30, 500, 500), (profile.GetCurrencyAmount("Pvp"), profile.GetCurrencyAmount("LightDarkShard"), profile.GetCurrencyAmount("OutfitCurrency"), profile.MOBACurrencyLimits["Pvp"].AcquiredAmount));
 				var rewards = (ListBase)victory.GetType().GetField("list_rewards", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(victory);
 				victory.OnBackKeyPress();    // the player taps through the intro
 				await UiWorld.Pump(world, () => rewards.ItemCount == 3);

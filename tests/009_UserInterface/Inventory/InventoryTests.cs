@@ -12,6 +12,7 @@ using UserInterface.Bridges.NotificationBridge;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
 using UserInterface.Components;
+using UserInterface.Controls.CommonButtons;
 using UserInterface.Controls.ChampionPortraitItem;
 using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
@@ -96,11 +97,12 @@ namespace Tests.UserInterface.Inventory
 
 		static async Task WithTheChampionsTable(Func<Task> test)
 		{
-			// One champion, a fighter (its gear tab opens), that the summons give and one fire essence awakens.
+			// One champion, a fighter (its gear tab opens), that the summons give and one fire essence awakens; its water kin.
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Group", "Element", "CanBeUsedInCombat", "Strength[0].tag", "Strength[0].quality",
 				"CanBeWonInGacha", "CanBeAwakened", "AwakeningEssenceIDs[0]", "AwakeningEssenceAmounts[0]", "Awakened" },
 				new[] { new object[] { "mercenary_fire", "mercenary", "Mercenary", "Fire", true, "MustHave", 2, true, true, "EssenceFire", 1, false },
-					new object[] { "mercenary_fire_awk", "mercenary", "Mercenary", "Fire", false, "MustHave", 2, false, false, null, null, true } })
+					new object[] { "mercenary_fire_awk", "mercenary", "Mercenary", "Fire", false, "MustHave", 2, false, false, null, null, true },
+					new object[] { "mercenary_water", "mercenary", "Mercenary", "Water", true, "MustHave", 2, false, false, null, null, false } })
 				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
 			try
 			{
@@ -145,6 +147,27 @@ namespace Tests.UserInterface.Inventory
 			var (first, second) = (list.GetItemByDataIndex(0), list.GetItemByDataIndex(1));
 			Assert.Equal(first.Y, second.Y);
 			Assert.True(second.X > first.X);
+		});
+
+		// Two fire champions and a water one: the grid view's element filter, touched again and again, shows the fire ones,
+		// then the water one, then all of them again.
+		[Fact]
+		public Task TheGridsElementFilterGoesThroughTheChampionsElementsAndBackToAll() => WithTheChampionsTable(async () =>
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, _) = await WithAChampion(online);
+			await root.Profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_fire", 0);
+			await root.Profile.DebugAddHeroRequest(CancellationToken.None, "mercenary_water", 0);
+			var inventory = await Champions(world, root);
+			var list = Find<ScrollableListBase>(inventory, "list_champions");
+			await Press(world, Find<DisplayObject>(inventory, "btn_tabGrid"));
+
+			var filter = Find<IconTextButton>(inventory, "btn_elementFilter");
+			foreach (var (element, count) in new[] { ("fire", 2), ("water", 1), ("all", 3) })
+			{
+				await Press(world, filter);
+				Assert.Equal(("menu.common_element_" + element, count), (filter.Textfield.StringID, list.ItemCount));
+			}
 		});
 
 		// The awakening, from the champions' awaken tab and confirmed, spends the champion's essence and awakens it; its

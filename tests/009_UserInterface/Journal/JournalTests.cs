@@ -101,8 +101,18 @@ namespace Tests.UserInterface.Journal
 			}
 		}
 
-		// The journal's today screen, from the hub's journal tab, closes on its close button and on the back key: the hub
-		// is on top again and takes the touch of its guild tab.
+		// The device's back key as the host reports it from a connected keyboard: down, then up at a later frame.
+		static async Task BackKey(World world, Keyboard keyboard)
+		{
+			using (world.Context.Scope())
+				keyboard.SetKey(Keyboard.Key.KEY_BACK, true);
+			await UiWorld.Pump(world, () => false, 1);
+			using (world.Context.Scope())
+				keyboard.SetKey(Keyboard.Key.KEY_BACK, false);
+		}
+
+		// The journal's today screen, from the hub's journal tab, closes on its close button and on the device's back key:
+		// the hub is on top again, and there the key asks whether to leave the game.
 		[Fact]
 		public async Task TheJournalsTodayClosesOnItsButtonAndOnTheBackKey()
 		{
@@ -119,11 +129,19 @@ namespace Tests.UserInterface.Journal
 			await Guilds.HubTab(world, root, 0);
 			Assert.IsType<JournalToday>(root.MenuStack.Top);
 			await UiWorld.Pump(world, () => root.GetControl<global::UserInterface.Controls.Throbber.Throbber>()?.Shown != true, 400);    // the back key waits for the hub's throbber
-			using (world.Context.Scope())
-				root.OnBackKeyPress();    // the root's handler of the device's back key
-			Assert.Same(hub, root.MenuStack.Top);
-			await Guilds.HubTab(world, root, 4);
-			Assert.IsType<global::UserInterface.Menus.Guild.Guild>(root.MenuStack.Top);
+			var keyboard = new Keyboard();
+			InputManager.ConnectDevice(keyboard);
+			try
+			{
+				await BackKey(world, keyboard);
+				Assert.Same(hub, root.MenuStack.Top);
+				await BackKey(world, keyboard);
+				Assert.Equal("android.EXIT_CONFIRMATION_AND", root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert?.TitleStrID);
+			}
+			finally
+			{
+				InputManager.DisconnectDevice(keyboard);
+			}
 			UiWorld.TakeOff(root);
 		}
 

@@ -178,16 +178,17 @@ namespace UserInterface.Menus.Inventory
         private bool isFirstTime = true;
 
         /// <summary>
-        /// Undefined is the first entry, which is the filter value before any element is chosen.
+        /// Neutral is the first entry, which is the filter value before any element is chosen, and
+        /// None, no element filter, is the last.
         /// </summary>
         private Element[] elementFilterDomain = {
-            Element.None,
+            Element.Neutral,
             Element.Fire,
             Element.Nature,
             Element.Water,
             Element.Light,
             Element.Dark,
-            Element.Neutral
+            Element.None
         };
 
         /// <summary>
