@@ -67,6 +67,16 @@ namespace Ixtarex.OnlinePlatform
 
 		public static FedRequestMessage LeaveClan(Session session, string clanId) => Make(session, Group(clanId) + "/members/me", HttpMethod.Delete);
 
+		/// <summary>
+		/// Adds the custom fields to (or replaces them in) a member's record on the clan.
+		/// </summary>
+		public static FedRequestMessage UpdateMemberCustomFields(Session session, string clanId, Credential credential, CustomProperties custom)
+		{
+			var request = Make(session, Group(clanId) + "/members/" + credential.ToUrlEncodedString(), HttpMethod.Post);
+			request.Parameters["custom"] = JObject.FromObject(custom);
+			return request;
+		}
+
 		public static FedRequestMessage KickMember(Session session, string clanId, Credential credential) => Make(session, Group(clanId) + "/members/" + credential.ToUrlEncodedString(), HttpMethod.Delete);
 
 		/// <summary>

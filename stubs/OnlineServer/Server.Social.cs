@@ -1,4 +1,4 @@
-// Stand-in for the maker's online servers: clans (groups) and their fields, social profiles, connections (pinned, aliased), the players' social infos, events, walls, messages, the profanity filter and assets.
+// Stand-in for the maker's online servers: clans (groups), their fields (with version tags) and their members' custom fields, social profiles, connections (pinned, aliased), the players' social infos, events, walls, messages, the profanity filter and assets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +38,9 @@ namespace OnlineServer
 			member["role"] = role;
 			return member;
 		}
+
+		// A clan field's version tag: its stored value's hash, quoted.
+		private static string FieldTag(JToken field) => "\"" + ((uint)(field?.ToString(Newtonsoft.Json.Formatting.None) ?? "").GetHashCode()).ToString("x") + "\"";
 
 		private static JObject PublicClan(JObject clan)
 		{
@@ -125,11 +128,17 @@ namespace OnlineServer
 			if (path.Length == 3 && call.Method == "PUT")
 			{
 				group[path[2]] = JToken.Parse(call.Arg("data") ?? "null");
+				call.Context.Response.Headers["ETag"] = FieldTag(group[path[2]]);
 				return Ok(PublicClan(group));
 			}
 			if (path.Length == 3 && call.Method == "GET" && path[2] != "members")
 			{
-				return group[path[2]] == null ? NotFound : Ok(group[path[2]].DeepClone());
+				if (group[path[2]] == null)
+				{
+					return NotFound;
+				}
+				call.Context.Response.Headers["ETag"] = FieldTag(group[path[2]]);
+				return Ok(group[path[2]].DeepClone());
 			}
 			var mine = members.FirstOrDefault(x => (string)x["fed_id"] == "fed_id:" + call.Account.FedId);
 			if (path.Length == 4 && path[2] == "invitations" && call.Method == "POST")
@@ -175,10 +184,15 @@ namespace OnlineServer
 				call.Account.Profile.Remove("clan");
 				return Ok(PublicClan(group));
 			}
-			if (path.Length == 4 && path[2] == "members" && call.Method == "GET")
+			if (path.Length == 4 && path[2] == "members" && (call.Method == "GET" || call.Method == "POST"))
 			{
 				var target = Resolve(call, path[3]);
 				var member = members.FirstOrDefault(x => target != null && (string)x["fed_id"] == "fed_id:" + target.FedId);
+				// POST: the custom fields sent are added to (or replace) those of the member's record.
+				foreach (var field in member != null && call.Method == "POST" ? JObject.Parse(call.Arg("custom") ?? "{}").Properties() : Enumerable.Empty<JProperty>())
+				{
+					(member["custom"] ??= new JObject())[field.Name] = field.Value;
+				}
 				return member == null ? NotFound : Ok(member.DeepClone());
 			}
 			return NotFound;

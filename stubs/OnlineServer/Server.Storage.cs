@@ -131,7 +131,7 @@ namespace OnlineServer
 		}
 
 		/// <summary>
-		/// SORT/NAME: POST SORT/NAME/me posts the caller's score, GET SORT/NAME reads the top,
+		/// SORT/NAME: POST SORT/NAME/me posts the caller's score (SORT/NAME/ENTRY an arbitrary entry's), GET SORT/NAME reads the top,
 		/// GET SORT/NAME/CREDENTIAL/around the page around an entry, SORT/NAME/CREDENTIAL one entry.
 		/// </summary>
 		private (int, JToken) Leaderboard(Call call, string[] path)
@@ -149,21 +149,23 @@ namespace OnlineServer
 					board = boards[key] = new Dictionary<string, JObject>();
 				}
 				string me = call.Account.FedId;
-				if (path.Length == 3 && path[2] == "me" && call.Method == "POST")
+				if (path.Length == 3 && call.Method == "POST")
 				{
+					// The caller's entry (me), or an arbitrary one (a clan's) under its name.
+					string name = path[2] == "me" ? me : path[2];
 					int score = int.Parse(call.Arg("score"));
 					string when = call.Arg("replace_when");
-					if (board.TryGetValue(me, out var old) && (when == "higher" && score <= (int)old["score"] || when == "lower" && score >= (int)old["score"]))
+					if (board.TryGetValue(name, out var old) && (when == "higher" && score <= (int)old["score"] || when == "lower" && score >= (int)old["score"]))
 					{
 						return Ok(new JObject());
 					}
 					// The entry's custom data ("_name", "_level"...) stands at its top level, beside its own fields.
 					var entry = call.Arg("custom") == null ? new JObject() : JObject.Parse(call.Arg("custom"));
-					entry["credential"] = "fed_id:" + me;
-					entry["_fed_id"] = me;
+					entry["credential"] = path[2] == "me" ? "fed_id:" + me : name;
+					entry["_fed_id"] = name;
 					entry["display_name"] = call.Arg("display_name") ?? "";
 					entry["score"] = score;
-					board[me] = entry;
+					board[name] = entry;
 					return Ok(new JObject());
 				}
 				if (path.Length == 3 && path[2] == "me" && call.Method == "DELETE")

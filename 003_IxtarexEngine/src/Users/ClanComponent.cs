@@ -255,16 +255,18 @@ namespace Ixtarex.Engine
 		protected Task<ClanRequestResult> AcceptRequestsRequestServer(CancellationToken ct, string requestId) => AnswerRequest(ct, requestId, SocialApi.RequestOperation.Accept);
 
 		/// <summary>
-		/// Sets a member's custom fields in the player's clan copy (the clan service has no call for
-		/// them).
+		/// Sets a member's custom fields on the clan's member record, so every member sees them, and
+		/// in the player's clan copy.
 		/// </summary>
-		public Task<ClanOperationResult> UpdateMemberCustomFields(CancellationToken ct, ClanMember member, CustomProperties newProperties, ClanNotifictionType? notification = ClanNotifictionType.Default)
+		public async Task<ClanOperationResult> UpdateMemberCustomFields(CancellationToken ct, ClanMember member, CustomProperties newProperties, ClanNotifictionType? notification = ClanNotifictionType.Default)
 		{
-			if (member == null || newProperties == null)
-				return Task.FromResult(ClanOperationResult.Error);
+			if (member == null || newProperties == null || !HasClan)
+				return ClanOperationResult.Error;
+			using (FedRequestMessage request = ClanApi.UpdateMemberCustomFields(Session, Clan.Id, member.FedId, newProperties))
+				await Session.JsonRequest(request, ct);
 			foreach (KeyValuePair<string, object> property in newProperties)
 				member.CustomProperties.AddOrReplace(property.Key, property.Value);
-			return Task.FromResult(ClanOperationResult.Success);
+			return ClanOperationResult.Success;
 		}
 
 		protected virtual Task<ClanOperationResult> UpdateMemberCustomFieldsServer(CancellationToken ct, ClanMember member, CustomProperties newProperties, ClanNotifictionType? notification = ClanNotifictionType.Default)

@@ -27,8 +27,13 @@ namespace Ixtarex.Engine
 
 		public GameObject Root { get; private set; }
 
-		// The server's clock: the game's server runs on this machine, so it is this machine's UTC time.
-		public DateTime GetWorldServerTime() => DateTime.UtcNow;
+		TimeSpan clockOffset;
+
+		// The server's clock: the game's server runs on this machine, so it is this machine's UTC time, which
+		// the host may set (it runs on from the time set).
+		public DateTime GetWorldServerTime() => DateTime.UtcNow + clockOffset;
+
+		public void SetServerTime(DateTime utc) => clockOffset = utc - DateTime.UtcNow;
 
 		public GameObject Global { get; private set; }
 

@@ -74,6 +74,28 @@ namespace Tests.UserInterface.Guild
 			return (MenuBase)root.MenuStack.Top;
 		}
 
+		/// <summary>
+		/// Joins a guild from the hub's guild tab as a player without one does: the search by part
+		/// of its name finds it alone, its join button asks, the confirm opens the guild's screen.
+		/// </summary>
+		internal static async Task<MenuBase> JoinGuild(World world, RootMeta root, string search, string name)
+		{
+			await HubTab(world, root, 4);
+			await Tap(world, Field<InteractiveObject>(root.MenuStack.Top, "btn_join"));
+			var join = Assert.IsType<JoinGuild>(root.MenuStack.Top);
+			Field<TextBase>(join, "tf_input").Text = search;
+			await Tap(world, Field<InteractiveObject>(join, "btn_search"));
+			var guilds = Field<ScrollableListBase>(join, "list_guildItems");
+			var info = Field<GuildSearchInfo>(join, "mc_guildInfo");
+			await UiWorld.Pump(world, () => info.Data?.Name == name, 400);
+			Assert.Equal(1, guilds.ItemCount);
+			await Tap(world, info.JoinButton);
+			await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID == "guild.join_guild_confirmation", 400);
+			await Tap(world, root.GetControl<GenericAlert>().ButtonConfirm);
+			Assert.True(IsGuildInfo(root.MenuStack.Top), "the joined guild's screen");
+			return (MenuBase)root.MenuStack.Top;
+		}
+
 		// A blank name is not searched for: the search of the guilds to join (from the hub's guild
 		// tab) is offered only for a name that is not blank.
 		[Fact]
@@ -148,20 +170,7 @@ namespace Tests.UserInterface.Guild
 
 				(world, _) = await UiWorld.Create(online, "bob");
 				root = await Hub(world);
-				await HubTab(world, root, 4);
-				await Tap(world, Field<InteractiveObject>(root.MenuStack.Top, "btn_join"));
-				var join = Assert.IsType<JoinGuild>(root.MenuStack.Top);
-				Field<TextBase>(join, "tf_input").Text = "olve";
-				await Tap(world, Field<InteractiveObject>(join, "btn_search"));
-				var guilds = Field<ScrollableListBase>(join, "list_guildItems");
-				var info = Field<GuildSearchInfo>(join, "mc_guildInfo");
-				await UiWorld.Pump(world, () => info.Data?.Name == "Wolves", 400);
-				Assert.Equal(1, guilds.ItemCount);
-				await Tap(world, info.JoinButton);
-				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID == "guild.join_guild_confirmation", 400);
-				await Tap(world, root.GetControl<GenericAlert>().ButtonConfirm);
-				var guild = root.MenuStack.Top;
-				Assert.True(IsGuildInfo(guild));
+				var guild = await JoinGuild(world, root, "olve", "Wolves");
 				await UiWorld.Pump(world, () => false, 10);
 				Assert.Equal(2, Field<GuildMembersTab>(guild, "mc_guildMembers").List_members.ItemCount);
 				// The next level's stats: the attack it keeps, and the defense it adds, shown as a bonus.

@@ -75,60 +75,97 @@ namespace Tests.UserInterface.GuildWar
 			}
 		}
 
-		// A guild's leader, back in the game once she has a guild (the guild war opens to her), takes
-		// four champions (the debug menu's) and sets her two guild war defences from the guild war
-		// hub's defence button (the server marks her ready in her guild): the hub's auto-attack
-		// button then lists her as the guild's one ready warrior, on the bench, and its confirm
-		// sends the bench to the server's registration.
+		// The hub's MOBA button, then the modes' guild war button: the guild war's hub.
+		static async Task<MenuBase> GuildWarHub(World world, RootMeta root)
+		{
+			await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_moba"));
+			await Guilds.Tap(world, Field<InteractiveObject>(Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_guildWar"));
+			Assert.Equal("GuildWarHub", root.MenuStack.Top.GetType().Name);
+			return (MenuBase)root.MenuStack.Top;
+		}
+
+		// A guild's member, back in the game once she has a guild (the guild war opens to her), takes
+		// four champions (the debug menu's); on the host's day (her profile's auto-save interval
+		// passed, so her next change saves it) she sets her two guild war defences from the guild war
+		// hub's defence button and is back on its hub.
+		static async Task<(World, RootMeta, MenuBase)> SetDefences(OnlineServer.Server online, string name, string[] heroes, System.DateTime day)
+		{
+			var (world, profile) = await UiWorld.Create(online, name);
+			await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400, true);
+			// The debug menu's champions (the engine's prefabs are not in this build).
+			global::Game.ExtensionMethods.GetGameDatabase(world).BaseCharacterTemplate = null;
+			profile.IsDeveloper = true;
+			foreach (string hero in heroes)
+				await profile.DebugAddHeroRequest(System.Threading.CancellationToken.None, hero, 0);
+			world.SetServerTime(day);
+			RootMeta root = await Guilds.Hub(world);
+			var hub = await GuildWarHub(world, root);
+			await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_defense"));
+			var defense = root.MenuStack.Top;
+			Assert.Equal("GuildWarDefense", defense.GetType().Name);
+			var champions = Field<ScrollableListBase>(defense, "list_champions");
+			Assert.Equal(4, champions.ItemCount);
+			for (int i = 0; i < 4; i++)
+				await Finger.Tap(world, champions.GetItemByDataIndex(i));
+			await Guilds.Tap(world, Field<InteractiveObject>(defense, "btn_setDefense"));
+			await UiWorld.Pump(world, () => profile.IsGuildwarUnlockAndHaveDefense() && !root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("SetGuildwarDefense"), 400);
+			Assert.True(profile.IsGuildwarUnlockAndHaveDefense());
+			root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();
+			Assert.Same(hub, root.MenuStack.Top);
+			return (world, root, hub);
+		}
+
+		// 'wara' creates a guild, 'warb' joins it, sets her defences from the guild war hub and
+		// leaves; on her next start wara sets hers. The hub's auto-attack button lists both as the
+		// guild's ready warriors, on the bench (two at least, as the CRM says). A day after the next
+		// season's registration closed (the host's clock) its confirm answers that the guild cannot
+		// register now; an hour into the following season's registration the guild registers: the
+		// screen closes and the hub shows the guild waiting for its war.
 		[Fact]
-		public async Task TheAutoAttackListsTheGuildsReadyWarriors()
+		public async Task TwoMembersWhoSetTheirDefencesAreOnTheBenchAndRegisterInTheWindow()
 		{
 			using var online = new OnlineServer.Server().Start();
+			online.Configs["crm"] = new Newtonsoft.Json.Linq.JObject { ["game"] = new Newtonsoft.Json.Linq.JObject { ["GuildwarBenchSizeMin"] = 2 } };
 			Guilds.ClanDesign();
 			string[] heroes = { "mercenary_fire", "mercenary_water", "mercenary_wind", "mercenary_light" };
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "CanBeUsedInCombat" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(heroes, x => new object[] { x, "mercenary", "Fire", true })));
+			// The next season's registration opens after its maintenance.
+			var season = global::Game.PlayerProfileComponent.EventSeasons[global::Game.PlayerProfileComponent.EventType.Guildwar];
+			var opens = season.First + System.TimeSpan.FromTicks(season.Length.Ticks * ((System.DateTime.UtcNow - season.First).Ticks / season.Length.Ticks + 1)) + season.MaintenanceLength;
+			var closed = opens + global::Game.GuildwarInfo.RegistrationLength + System.TimeSpan.FromDays(1);
 			try
 			{
-				var (world, profile) = await UiWorld.Create(online, "warlord");
+				var (world, _) = await UiWorld.Create(online, "wara");
 				RootMeta root = await Guilds.Hub(world);
 				await Guilds.CreateGuild(world, root, "Lions");
 				UiWorld.TakeOff(root);
-
-				(world, profile) = await UiWorld.Create(online, "warlord");
-				await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400, true);
-				// The debug menu's champions (the engine's prefabs are not in this build).
-				global::Game.ExtensionMethods.GetGameDatabase(world).BaseCharacterTemplate = null;
-				profile.IsDeveloper = true;
-				foreach (string hero in heroes)
-					await profile.DebugAddHeroRequest(System.Threading.CancellationToken.None, hero, 0);
+				(world, _) = await UiWorld.Create(online, "warb");
 				root = await Guilds.Hub(world);
-				await Guilds.Tap(world, root.MenuStack.Top.GetChildByName("btn_moba"));
-				await Guilds.Tap(world, Field<InteractiveObject>(Assert.IsType<MobaModeSelection>(root.MenuStack.Top), "btn_guildWar"));
-				var hub = root.MenuStack.Top;
-				Assert.Equal("GuildWarHub", hub.GetType().Name);
-				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_defense"));
-				var defense = root.MenuStack.Top;
-				Assert.Equal("GuildWarDefense", defense.GetType().Name);
-				var champions = Field<ScrollableListBase>(defense, "list_champions");
-				Assert.Equal(4, champions.ItemCount);
-				for (int i = 0; i < 4; i++)
-					await Finger.Tap(world, champions.GetItemByDataIndex(i));
-				await Guilds.Tap(world, Field<InteractiveObject>(defense, "btn_setDefense"));
-				await UiWorld.Pump(world, () => profile.IsGuildwarUnlockAndHaveDefense() && !root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("SetGuildwarDefense"), 400);
-				Assert.True(profile.IsGuildwarUnlockAndHaveDefense());
-				root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();
-				Assert.Same(hub, root.MenuStack.Top);
+				await Guilds.JoinGuild(world, root, "Lions", "Lions");
+				UiWorld.TakeOff(root);
+				(_, root, _) = await SetDefences(online, "warb", heroes, closed);
+				UiWorld.TakeOff(root);
 
+				(world, root, var hub) = await SetDefences(online, "wara", heroes, closed);
 				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_autoAttack"));
 				var selection = root.MenuStack.Top;
 				Assert.Equal("GuildWarWarriorsSelection", selection.GetType().Name);
 				var members = Field<ScrollableListBase>(selection, "list_members");
-				Assert.Equal(1, members.ItemCount);
-				Assert.Equal(1f, members.GetItemByDataIndex(0).Alpha);
-				// (no live event opens the guild war's registration here: the server's rule answers so)
+				Assert.Equal(2, members.ItemCount);
+				Assert.Equal((1f, 1f), (members.GetItemByDataIndex(0).Alpha, members.GetItemByDataIndex(1).Alpha));
 				await Guilds.Tap(world, Field<InteractiveObject>(selection, "btn_confirm"));
-				await UiWorld.Pump(world, () => root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
-				Assert.Equal("guildwar.error_cannotregisteratthismoment", root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
+				GenericAlert alert = root.GetControl<GenericAlert>();
+				await UiWorld.Pump(world, () => alert.CurrentGenericAlert != null, 400);
+				Assert.Equal("guildwar.error_cannotregisteratthismoment", alert.CurrentGenericAlert?.MessageStrID);
+				await Guilds.Tap(world, alert.ButtonConfirm);
+
+				world.SetServerTime(opens + season.Length + System.TimeSpan.FromHours(1));
+				await Guilds.Tap(world, Field<InteractiveObject>(selection, "btn_confirm"));
+				await UiWorld.Pump(world, () => root.MenuStack.Top != selection || alert.CurrentGenericAlert != null, 400);
+				Assert.Equal((null, hub), (alert.CurrentGenericAlert?.MessageStrID, root.MenuStack.Top));
+				var state = Field<TextBase>(hub, "tf_state");
+				await UiWorld.Pump(world, () => state.Text == "guildwar.status_message_auto_declare_war", 400);
+				Assert.Equal("guildwar.status_message_auto_declare_war", state.Text);
 				UiWorld.TakeOff(root);
 			}
 			finally

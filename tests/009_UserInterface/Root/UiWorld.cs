@@ -107,6 +107,7 @@ namespace Tests.UserInterface
 		static async Task Handshake(PlayerProfileComponent profile)
 		{
 			_ = new RemoteRequestContext(profile, nameof(profile.OnInit));
+			profile.AutoSave = true;    // the game server's handshake turns the profile's auto-save on before its init
 			profile.OnInit();
 			await Task.CompletedTask;
 		}
