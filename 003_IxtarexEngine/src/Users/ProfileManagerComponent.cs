@@ -20,13 +20,19 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
-		/// The player's profile object for the session (made on the first call).
+		/// The player's profile object for the session (made on the first call), holding the game profile she saved:
+		/// it is read before the object is made, which starts at the world's next frame (a new player has none stored).
 		/// </summary>
-		public System.Threading.Tasks.Task<GameObject> LoadPlayerProfile(Ixtarex.OnlinePlatform.Session session, System.Threading.CancellationToken ct)
+		public async System.Threading.Tasks.Task<GameObject> LoadPlayerProfile(Ixtarex.OnlinePlatform.Session session, System.Threading.CancellationToken ct)
 		{
 			if (session?.FedId == null)
 				throw new InvalidProfileException("A profile is loaded for a signed-in player only");
-			return CreateUserObjectAsync(session, ct);
+			Game.GameProfileSection saved = null;
+			if (GetUserComponent<MainProfileComponent>(session.FedId) == null)
+				await (saved = new Game.GameProfileSection(session.GetService<Ixtarex.OnlinePlatform.StorageService>().GetProfile())).Load(ct);
+			GameObject user = await CreateUserObjectAsync(session, ct);
+			saved?.ToGameObject(user);
+			return user;
 		}
 
 		/// <summary>

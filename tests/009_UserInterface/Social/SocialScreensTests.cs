@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -5,12 +6,15 @@ using Game;
 using Ixtarex.Engine;
 using Ixtarex.Engine.UI.Flash.Display;
 using Ixtarex.OnlinePlatform;
+using Newtonsoft.Json.Linq;
 using UserInterface;
 using UserInterface.Bridges.Social;
 using UserInterface.Bridges.Social.VO;
 using UserInterface.Components;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Social;
+using UserInterface.Menus.Inbox.Controls;
+using UserInterface.Menus.Inventory;
 using UserInterface.Menus.Leaderboards.Controls;
 using UserInterface.Menus.Shop;
 using UserInterface.Menus.Social.Controls;
@@ -119,6 +123,19 @@ namespace Tests.UserInterface.Social
 			new Database("Design/Meta.xlsx");
 		}
 
+		// The card that the other player's row of the hub's rankings tab opens.
+		static async Task<PlayerProfilePopUp> OthersCard(World world, RootMeta root)
+		{
+			await HubTab(world, root, 3);
+			var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
+			await UiWorld.Pump(world, () => ranks.ItemCount == 2 && (ranks.GetItemByDataIndex(1) as RankItem)?.ItemVO != null);
+			var row = (RankItem)(((RankItem)ranks.GetItemByDataIndex(0)).IsPlayer ? ranks.GetItemByDataIndex(1) : ranks.GetItemByDataIndex(0));
+			await Finger.Tap(world, row);
+			await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
+			Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
+			return Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
+		}
+
 		// A player who renamed herself on her card and founded a guild, then left, is on another
 		// player's rankings tab (both posted scores on the design's board): his tap on her row opens
 		// her card, with her new name and her guild.
@@ -135,14 +152,7 @@ namespace Tests.UserInterface.Social
 				await Leave(world, profile, root);
 
 				(world, profile, root) = await LogIn(online, "gus", null);
-				await HubTab(world, root, 3);
-				var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
-				await UiWorld.Pump(world, () => ranks.ItemCount == 2 && (ranks.GetItemByDataIndex(1) as RankItem)?.ItemVO != null);
-				var row = (RankItem)(((RankItem)ranks.GetItemByDataIndex(0)).IsPlayer ? ranks.GetItemByDataIndex(1) : ranks.GetItemByDataIndex(0));
-				await Finger.Tap(world, row);
-				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp || root.GetControl<GenericAlert>().CurrentGenericAlert != null, 400);
-				Assert.Null(root.GetControl<GenericAlert>().CurrentGenericAlert?.MessageStrID);
-				var card = Assert.IsType<PlayerProfilePopUp>(root.MenuStack.Top);
+				var card = await OthersCard(world, root);
 				Assert.Equal(("Fayette", "Lions"), (Field<TextBase>(card, "tf_playerName").Text, Field<TextBase>(card, "tf_guildName").Text));
 				UiWorld.TakeOff(root);
 			}
@@ -150,6 +160,80 @@ namespace Tests.UserInterface.Social
 			{
 				BlankDesign();
 				new Database("Design/Clan.xlsx");
+			}
+		}
+
+		// A returning player finds her game: she claimed a champion and soft currency that customer care sent to her
+		// inbox and renamed herself on her card, then left; on her next start the hub's champions button lists the
+		// champion, the currency is hers and her rankings row opens her card under her new name.
+		[Fact]
+		public async Task AReturningPlayerFindsHerNameChampionAndCurrency()
+		{
+			using var online = new OnlineServer.Server().Start();
+			SocialDesign();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Strength[0].tag", "Strength[0].quality" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "MustHave", 2 } })
+				.Database.AddTable("ChampionStrengths", new[] { "Strengths" }, new object[0][]);
+			try
+			{
+				// Her first start makes her account, to which customer care sends the gift.
+				var (world, profile) = await UiWorld.Create(online, "rho");
+				var care = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+					.OpenSession(new Credential(CredentialType.anonymous, "care"), "secret", "device-care", null, null, CancellationToken.None);
+				string gift = new JObject { ["gifts"] = new JArray(new JObject { ["name"] = "mercenary_fire", ["value"] = 1 }, new JObject { ["name"] = "Soft", ["value"] = 150 }) }.ToString();
+				await care.GetService<MessagingService>().GetMessaging("inbox").PostMessage((string)profile.FedId, "gift", message: new Dictionary<string, string> { ["body"] = gift }, token: CancellationToken.None);
+
+				RootMeta root;
+				(world, profile, root) = await LogIn(online, "rho", "Rhona");
+				// The engine's prefabs are not in this build: the champions' stats are reckoned without its base character.
+				world.GetGameDatabase().BaseCharacterTemplate = null;
+				await HubTab(world, root, 1);
+				var messages = Field<ScrollableListBase>(root.MenuStack.Top, "list_messages");
+				await UiWorld.Pump(world, () => messages.ItemCount == 1, 400);
+				await Tap(world, ((InboxMessageItem)messages.GetItemByDataIndex(0)).GetChildByName("btn_claim"));
+				await UiWorld.Pump(world, () => profile.Heroes.Count == 1, 400);
+				await Leave(world, profile, root);
+
+				(world, profile, root) = await LogIn(online, "rho", null);
+				Assert.Equal(150, profile.GetCurrencyAmount("Soft"));
+				await Tap(world, root.MenuStack.Top.GetChildByName("btn_champions"));
+				var inventory = Assert.IsType<ChampionInventory>(root.MenuStack.Top);
+				Assert.Equal(1, Field<ScrollableListBase>(inventory, "list_champions").ItemCount);
+				await Tap(world, Field<InteractiveObject>(root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>(), "btn_home"));
+				await HubTab(world, root, 3);
+				var ranks = Field<ScrollableListBase>(root.MenuStack.Top, "list_ranks");
+				await UiWorld.Pump(world, () => ranks.ItemCount == 1 && (ranks.GetItemByDataIndex(0) as RankItem)?.ItemVO != null);
+				await Finger.Tap(world, ranks.GetItemByDataIndex(0));
+				await UiWorld.Pump(world, () => root.MenuStack.Top is PlayerProfilePopUp, 400);
+				Assert.Equal("Rhona", Field<TextBase>(root.MenuStack.Top, "tf_playerName").Text);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				BlankDesign();
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
+		// A new player who changed nothing (her score on the design's board) has a card for others after her first
+		// start: on another player's rankings tab, her row opens it under her name.
+		[Fact]
+		public async Task ANewPlayerWhoChangedNothingHasAStoredCard()
+		{
+			using var online = new OnlineServer.Server().Start();
+			SocialDesign();
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online, "nia");
+				await profile.Session.GetService<LeaderboardService>().GetLeaderboard("hero_levels").PostScore(1, profile.PlayerName, ct: CancellationToken.None);
+				await Leave(world, profile, null);
+
+				var (_, other, root) = await LogIn(online, "gus", null);
+				Assert.Equal(profile.PlayerName, Field<TextBase>(await OthersCard(other.World, root), "tf_playerName").Text);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				BlankDesign();
 			}
 		}
 
