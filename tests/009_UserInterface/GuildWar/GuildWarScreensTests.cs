@@ -11,6 +11,7 @@ using UserInterface.Menus.Guild.Controls;
 using UserInterface.Menus.MOBA;
 using Xunit;
 using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
+using Socials = Tests.UserInterface.Social.SocialScreensTests;
 
 namespace Tests.UserInterface.GuildWar
 {
@@ -84,11 +85,9 @@ namespace Tests.UserInterface.GuildWar
 			return (MenuBase)root.MenuStack.Top;
 		}
 
-		// A guild's member, back in the game once she has a guild (the guild war opens to her), takes
-		// four champions (the debug menu's); on the host's day (her profile's auto-save interval
-		// passed, so her next change saves it) she sets her two guild war defences from the guild war
-		// hub's defence button and is back on its hub.
-		static async Task<(World, RootMeta, MenuBase)> SetDefences(OnlineServer.Server online, string name, string[] heroes, System.DateTime day)
+		// A guild's member, back in the game once she has a guild (the guild war opens to her), takes four champions (the
+		// debug menu's), sets her two guild war defences from the guild war hub's defence button and leaves.
+		static async Task SetDefences(OnlineServer.Server online, string name, string[] heroes)
 		{
 			var (world, profile) = await UiWorld.Create(online, name);
 			await UiWorld.Pump(world, () => profile.IsLevelTypeUnlocked(global::Game.LevelType.GuildWar), 400, true);
@@ -97,10 +96,8 @@ namespace Tests.UserInterface.GuildWar
 			profile.IsDeveloper = true;
 			foreach (string hero in heroes)
 				await profile.DebugAddHeroRequest(System.Threading.CancellationToken.None, hero, 0);
-			world.SetServerTime(day);
 			RootMeta root = await Guilds.Hub(world);
-			var hub = await GuildWarHub(world, root);
-			await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_defense"));
+			await Guilds.Tap(world, Field<InteractiveObject>(await GuildWarHub(world, root), "btn_defense"));
 			var defense = root.MenuStack.Top;
 			Assert.Equal("GuildWarDefense", defense.GetType().Name);
 			var champions = Field<ScrollableListBase>(defense, "list_champions");
@@ -110,17 +107,14 @@ namespace Tests.UserInterface.GuildWar
 			await Guilds.Tap(world, Field<InteractiveObject>(defense, "btn_setDefense"));
 			await UiWorld.Pump(world, () => profile.IsGuildwarUnlockAndHaveDefense() && !root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("SetGuildwarDefense"), 400);
 			Assert.True(profile.IsGuildwarUnlockAndHaveDefense());
-			root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();
-			Assert.Same(hub, root.MenuStack.Top);
-			return (world, root, hub);
+			await Socials.Leave(world, profile, root);
 		}
 
-		// 'wara' creates a guild, 'warb' joins it, sets her defences from the guild war hub and
-		// leaves; on her next start wara sets hers. The hub's auto-attack button lists both as the
-		// guild's ready warriors, on the bench (two at least, as the CRM says). A day after the next
-		// season's registration closed (the host's clock) its confirm answers that the guild cannot
-		// register now; an hour into the following season's registration the guild registers: the
-		// screen closes and the hub shows the guild waiting for its war.
+		// 'wara' creates a guild and 'warb' joins it; each, on her next start, sets her defences and leaves, and each
+		// starts again. Back in the game, wara's guild war hub's auto-attack button lists both as the guild's ready
+		// warriors, on the bench (two at least, as the CRM says). A day after the next season's registration closed (the
+		// host's clock) its confirm answers that the guild cannot register now; an hour into the following season's
+		// registration the guild registers: the screen closes and the hub shows the guild waiting for its war.
 		[Fact]
 		public async Task TwoMembersWhoSetTheirDefencesAreOnTheBenchAndRegisterInTheWindow()
 		{
@@ -132,21 +126,25 @@ namespace Tests.UserInterface.GuildWar
 			// The next season's registration opens after its maintenance.
 			var season = global::Game.PlayerProfileComponent.EventSeasons[global::Game.PlayerProfileComponent.EventType.Guildwar];
 			var opens = season.First + System.TimeSpan.FromTicks(season.Length.Ticks * ((System.DateTime.UtcNow - season.First).Ticks / season.Length.Ticks + 1)) + season.MaintenanceLength;
-			var closed = opens + global::Game.GuildwarInfo.RegistrationLength + System.TimeSpan.FromDays(1);
 			try
 			{
-				var (world, _) = await UiWorld.Create(online, "wara");
+				var (world, profile) = await UiWorld.Create(online, "wara");
 				RootMeta root = await Guilds.Hub(world);
 				await Guilds.CreateGuild(world, root, "Lions");
-				UiWorld.TakeOff(root);
-				(world, _) = await UiWorld.Create(online, "warb");
+				await Socials.Leave(world, profile, root);
+				(world, profile) = await UiWorld.Create(online, "warb");
 				root = await Guilds.Hub(world);
 				await Guilds.JoinGuild(world, root, "Lions", "Lions");
-				UiWorld.TakeOff(root);
-				(_, root, _) = await SetDefences(online, "warb", heroes, closed);
-				UiWorld.TakeOff(root);
+				await Socials.Leave(world, profile, root);
+				await SetDefences(online, "wara", heroes);
+				await SetDefences(online, "warb", heroes);
+				(world, profile) = await UiWorld.Create(online, "warb");
+				await Socials.Leave(world, profile, await Guilds.Hub(world));
 
-				(world, root, var hub) = await SetDefences(online, "wara", heroes, closed);
+				(world, profile) = await UiWorld.Create(online, "wara");
+				world.SetServerTime(opens + global::Game.GuildwarInfo.RegistrationLength + System.TimeSpan.FromDays(1));
+				root = await Guilds.Hub(world);
+				var hub = await GuildWarHub(world, root);
 				await Guilds.Tap(world, Field<InteractiveObject>(hub, "btn_autoAttack"));
 				var selection = root.MenuStack.Top;
 				Assert.Equal("GuildWarWarriorsSelection", selection.GetType().Name);
