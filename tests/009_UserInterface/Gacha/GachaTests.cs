@@ -119,6 +119,8 @@ namespace Tests.UserInterface.Gacha
 				await UiWorld.Pump(world, () => Enumerable.Range(0, root.LayerPopUps.NumChildren).Any(i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp));
 				Assert.Contains(Enumerable.Range(0, root.LayerPopUps.NumChildren), i => root.LayerPopUps.GetChildAt(i) is NotEnoughCurrencyPopUp);
 				Assert.Equal((soft - 150, hard, 2), (profile.GetCurrencyAmount("Soft"), profile.GetCurrencyAmount("Hard"), profile.Heroes.Count));
+				// its close takes it off the screen (its blocker takes the touches meant for the screen below)
+				await Touch(world, Field<InteractiveObject>((NotEnoughCurrencyPopUp)root.LayerPopUps.GetChildAt(root.LayerPopUps.NumChildren - 1), "btn_close"));
 
 				await Touch(world, ((GachaItem)holder.GetChildByName("item_common_0")).ButtonGacha);
 				await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.GachaResult);
@@ -131,7 +133,16 @@ namespace Tests.UserInterface.Gacha
 				var gachaRoom = Room(world, "Gacha");
 				Assert.Same(gachaRoom, root.GetBridge<AnimationBridge>().Room);
 				Assert.True(gachaRoom.Active);
-				result.OnBackKeyPress();
+				var keyboard = new Keyboard();
+				InputManager.ConnectDevice(keyboard);
+				try
+				{
+					await UiWorld.BackKey(world, keyboard);
+				}
+				finally
+				{
+					InputManager.DisconnectDevice(keyboard);
+				}
 				Assert.Same(result, root.MenuStack.Top);
 				var discSpot = gachaRoom.SpawnPositions[1];
 				await UiWorld.Pump(world, () => discSpot.GetChildByName("vfx_gacha_summon_common") != null, 2000);

@@ -101,16 +101,6 @@ namespace Tests.UserInterface.Journal
 			}
 		}
 
-		// The device's back key as the host reports it from a connected keyboard: down, then up at a later frame.
-		static async Task BackKey(World world, Keyboard keyboard)
-		{
-			using (world.Context.Scope())
-				keyboard.SetKey(Keyboard.Key.KEY_BACK, true);
-			await UiWorld.Pump(world, () => false, 1);
-			using (world.Context.Scope())
-				keyboard.SetKey(Keyboard.Key.KEY_BACK, false);
-		}
-
 		// The journal's today screen, from the hub's journal tab, closes on its close button and on the device's back key:
 		// the hub is on top again, and there the key asks whether to leave the game.
 		[Fact]
@@ -133,9 +123,9 @@ namespace Tests.UserInterface.Journal
 			InputManager.ConnectDevice(keyboard);
 			try
 			{
-				await BackKey(world, keyboard);
+				await UiWorld.BackKey(world, keyboard);
 				Assert.Same(hub, root.MenuStack.Top);
-				await BackKey(world, keyboard);
+				await UiWorld.BackKey(world, keyboard);
 				Assert.Equal("android.EXIT_CONFIRMATION_AND", root.GetControl<global::UserInterface.Controls.GenericAlert.GenericAlert>().CurrentGenericAlert?.TitleStrID);
 			}
 			finally

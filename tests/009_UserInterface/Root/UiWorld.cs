@@ -167,5 +167,15 @@ namespace Tests.UserInterface
 				await Task.Delay(5);
 			}
 		}
+
+		/// <summary>The device's back key as the host reports it from a connected keyboard: down, then up at a later frame.</summary>
+		public static async Task BackKey(World world, Keyboard keyboard)
+		{
+			using (world.Context.Scope())
+				keyboard.SetKey(Keyboard.Key.KEY_BACK, true);
+			await Pump(world, () => false, 1);
+			using (world.Context.Scope())
+				keyboard.SetKey(Keyboard.Key.KEY_BACK, false);
+		}
 	}
 }

@@ -80,10 +80,10 @@ namespace Tests.UserInterface
 		public async Task TheHubsNotificationOfACustomerCareAnswerOpensItOverTheSettings()
 		{
 			using var online = new OnlineServer.Server().Start();
-			var (_, root) = await OpenTheCustomerCaresAnswer(online);
+			var (world, root) = await OpenTheCustomerCaresAnswer(online);
 			new Database("Design/Notification.xlsx");
 			Assert.IsType<CustomerCare>(root.MenuStack.Top);
-			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			await Touch(world, root.GetControl<FreemiumBar>(), "btn_back");
 			Assert.IsType<Setting>(root.MenuStack.Top);
 			UiWorld.TakeOff(root);
 		}
@@ -97,7 +97,7 @@ namespace Tests.UserInterface
 			using var online = new OnlineServer.Server().Start();
 			var (world, root) = await OpenTheCustomerCaresAnswer(online);
 			new Database("Design/Notification.xlsx");
-			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			await Touch(world, root.GetControl<FreemiumBar>(), "btn_back");
 			var setting = (Setting)root.MenuStack.Top;
 			var preferences = world.GetGlobalComponent<GamePreferencesComponent>();
 			bool skip = preferences.AutoSkipTransitions;
@@ -117,7 +117,7 @@ namespace Tests.UserInterface
 			await Finger.Tap(world, tabs.GetItemByDataIndex(3));
 			await Touch(world, setting, "btn_credits");
 			Assert.IsType<Credits>(root.MenuStack.Top);
-			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			await Touch(world, root.GetControl<FreemiumBar>(), "btn_back");
 			Assert.Same(setting, root.MenuStack.Top);
 			UiWorld.TakeOff(root);
 		}
@@ -129,7 +129,7 @@ namespace Tests.UserInterface
 		{
 			using var online = new OnlineServer.Server().Start();
 			var (world, root) = await OpenTheCustomerCaresAnswer(online, "first");
-			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			await Touch(world, root.GetControl<FreemiumBar>(), "btn_back");
 			await Touch(world, root.MenuStack.Top, "btn_createHandoverCode");
 			var made = Assert.IsType<HandoverCodeGenerationPopUp>(root.MenuStack.Top);
 			await UiWorld.Pump(world, () => Find<TextBase>(made, "tf_code").Text != "", 400);
@@ -138,7 +138,7 @@ namespace Tests.UserInterface
 
 			(world, root) = await OpenTheCustomerCaresAnswer(online, "second");
 			new Database("Design/Notification.xlsx");
-			root.GetControl<FreemiumBar>().OnBackKeyPress();
+			await Touch(world, root.GetControl<FreemiumBar>(), "btn_back");
 			Assert.NotEqual(first, world.Authentication.FedId);
 			await Touch(world, root.MenuStack.Top, "btn_useHandoverCode");
 			var entry = Assert.IsType<HandoverCodeRetrievingPopUp>(root.MenuStack.Top);
