@@ -52,7 +52,7 @@ namespace Tests.UserInterface.Arena
 				var arena = Assert.IsType<global::UserInterface.Menus.Arena.Arena>(root.MenuStack.Top);
 				var score = Field<TextBase>(arena, "tf_score");
 				var opponents = Field<ScrollableListBase>(arena, "list_opponents");
-				await UiWorld.Pump(world, () => opponents.ItemCount > 0 && !string.IsNullOrEmpty(score.Text), 400);
+				await UiWorld.Pump(world, () => opponents.GetItemByDataIndex(0) != null && !string.IsNullOrEmpty(score.Text), 400);
 				Assert.Equal("1000", score.Text);
 				Assert.Equal(1, opponents.ItemCount);
 				Assert.Equal(def, profile.ArenaOpponentList[0].FedId);
