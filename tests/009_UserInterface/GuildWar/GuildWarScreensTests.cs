@@ -60,7 +60,7 @@ namespace Tests.UserInterface.GuildWar
 				RootMeta root = await Guilds.Hub(world);
 				await Guilds.CreateGuild(world, root, "Titans");
 				for (int i = 0; i < 2; i++)
-					root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();    // the bar's back, through the guild tab's screen to the hub
+					await Guilds.Tap(world, Field<InteractiveObject>(root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>(), "btn_back"));    // the bar's back, through the guild tab's screen to the hub
 				Assert.True(await GuildWarAmongTheModes(world, root));
 				UiWorld.TakeOff(root);
 
@@ -215,7 +215,7 @@ namespace Tests.UserInterface.GuildWar
 				Assert.Equal(1, members.ItemCount);
 				Assert.Equal("", ((global::UserInterface.Menus.GuildWar.Controls.ContributionListItem)members.GetItemByDataIndex(0)).PlayerPortrait);
 
-				root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>().OnBackKeyPress();
+				await Guilds.Tap(world, Field<InteractiveObject>(root.GetControl<global::UserInterface.Controls.FreemiumBar.FreemiumBar>(), "btn_back"));
 				Assert.Same(hub, root.MenuStack.Top);
 				profile.AddCurrency("Soft", 150, global::Game.Tracking.IncomeSource.TRACKING_TODO);
 				int soft = profile.GetCurrencyAmount("Soft");
