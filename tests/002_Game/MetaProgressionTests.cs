@@ -85,6 +85,7 @@ namespace Tests.Game
 
 			missions.RemoveAllDungeons();
 			Assert.Empty(missions.GetList(LevelType.Dungeon));
+			new Database("Design/Missions.xlsx");    // the sheet blank again for the other tests' worlds
 		}
 	}
 }

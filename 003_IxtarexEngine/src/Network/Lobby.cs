@@ -87,11 +87,11 @@ namespace Ixtarex.Engine
 		}
 
 		/// <summary>
-		/// Drops the connection once the lobby has closed it.
+		/// Drops the connection once the lobby has closed it (a socket that the login still connects is left to it).
 		/// </summary>
 		public void Update()
 		{
-			if (client != null && client.Client != null && client.Client.Poll(0, SelectMode.SelectRead) && client.Client.Available == 0)
+			if (client != null && client.Connected && client.Client.Poll(0, SelectMode.SelectRead) && client.Client.Available == 0)
 				Close();
 		}
 
