@@ -271,7 +271,10 @@ namespace Tests.UserInterface.HUD
 				Assert.Equal(new[] { 50, 30, 500 }, victory.BasicRewards.ConvertAll(x => x.Amount));
 				Assert.Equal((500, 30, 500, 500), (profile.GetCurrencyAmount("Pvp"), profile.GetCurrencyAmount("LightDarkShard"), profile.GetCurrencyAmount("OutfitCurrency"), profile.MOBACurrencyLimits["Pvp"].AcquiredAmount));
 				var rewards = (ListBase)victory.GetType().GetField("list_rewards", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(victory);
-				victory.OnBackKeyPress();    // the player taps through the intro
+				var keyboard = new Keyboard();    // the device's back key skips the intro
+				InputManager.ConnectDevice(keyboard);
+				await UiWorld.BackKey(world, keyboard);
+				InputManager.DisconnectDevice(keyboard);
 				await UiWorld.Pump(world, () => rewards.ItemCount == 3);
 				world.LevelComponents.GetComponent<SWFComponent>().Update(System.TimeSpan.FromSeconds(1));    // the amounts count up
 				var pvp = (global::UserInterface.Menus.ActionResult.Controls.VictoryRewardItem)rewards.GetItemByDataIndex(0);

@@ -40,7 +40,10 @@ namespace Tests.UserInterface.Results
 			world.LevelComponents.GetComponent<global::Ixtarex.Engine.SWFComponent>().Update(TimeSpan.FromSeconds(2));    // the defeat's banner
 
 			var defeat = Assert.IsType<MobaDefeat>(root.MenuStack.Top);
-			defeat.OnBackKeyPress();    // the player taps through the intro
+			var keyboard = new Keyboard();    // the device's back key skips the intro
+			InputManager.ConnectDevice(keyboard);
+			await UiWorld.BackKey(world, keyboard);
+			InputManager.DisconnectDevice(keyboard);
 			var rewards = Field<ListBase>(defeat, "list_rewards");
 			await UiWorld.Pump(world, () => rewards.ItemCount == 3);
 			var pvp = (VictoryRewardItem)rewards.GetItemByDataIndex(0);
