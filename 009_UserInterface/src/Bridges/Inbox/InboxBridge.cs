@@ -9,7 +9,8 @@ using UserInterface.Managers;
 namespace UserInterface.Bridges.Inbox
 {
 	/// <summary>
-	/// The profile's inbox messages by category; Init takes a fresh copy of them.
+	/// The profile's inbox messages by category, unread ones first, each group in the profile's
+	/// order; Init takes a fresh copy of them.
 	/// </summary>
 	public class InboxBridge : Bridge
 	{
@@ -26,7 +27,7 @@ namespace UserInterface.Bridges.Inbox
 
 		private List<InboxMessage> GetMessages(int category)
 		{
-			return _messages.Where(x => (int)x.MessageCategory == category).ToList();
+			return _messages.Where(x => (int)x.MessageCategory == category).OrderBy(x => x.IsRead).ToList();
 		}
 
 		public int GetMessageCount(int category)
