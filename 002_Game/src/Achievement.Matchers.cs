@@ -464,8 +464,8 @@ namespace Game
 
             if(this.Difficulty != null && this.Difficulty != state.Difficulty) return false;
 
-            // With HeroID set, the win counts only if the team has more than one hero. When HeroID
-            // is in the team, every other member must also be below MaxStarOtherMembers. For
+            // With HeroID set, the win counts only if the team has more than one hero and includes
+            // HeroID. Every other member must also be below MaxStarOtherMembers. For
             // example, with MaxStarOtherMembers 3, a team of HeroID plus a 4-star hero is
             // rejected.
             if (!string.IsNullOrEmpty(HeroID))
@@ -479,9 +479,9 @@ namespace Game
                 }
 
                 // If MaxStarOtherMembers is null, the star comparison is always false, so only the
-                // team size can reject.
-                if (currentTeamInfo.Count() <= 1 || (currentTeamInfo.Any(h => h.HeroID.Replace("_awk", string.Empty) == this.HeroID)
-                    && currentTeamInfo.Any(o => {
+                // team size and a missing HeroID can reject.
+                if (currentTeamInfo.Count() <= 1 || (!currentTeamInfo.Any(h => h.HeroID.Replace("_awk", string.Empty) == this.HeroID)
+                    || currentTeamInfo.Any(o => {
                         if (o.HeroID.Replace("_awk", string.Empty) != this.HeroID)
                             return o.Star >= MaxStarOtherMembers;
                         else
