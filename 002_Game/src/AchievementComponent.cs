@@ -980,9 +980,9 @@ namespace Game
             {
                 profile.AchievementSection.Weeklies = new Dictionary<string, AchievementState>();
                 // Expiry is the date of the coming Monday. DayOfWeek counts Sunday as 0, so Sunday
-                // gives 8 days ahead, Monday 7 and Saturday 2; the reset always lands on a Monday
+                // gives 1 day ahead, Monday 7 and Saturday 2; the reset always lands on a Monday
                 // at midnight.
-                profile.AchievementSection.WeeklyExpiration = now.Date.AddDays(8 - (int)now.DayOfWeek);
+                profile.AchievementSection.WeeklyExpiration = now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7);
             }
 
             foreach (var achi in Weeklies)
@@ -1048,7 +1048,7 @@ namespace Game
                         {
                             CurrentGoalList.Add(milestone.CompleteGoalData);
                             // The roadmap's own completion goal is the last milestone's completion
-                            // goal, added once here and once more below, so it can appear twice in
+                            // goal, added here; the check below keeps it from appearing twice in
                             // CurrentGoalList.
                             if (roadmap.MilestoneTabList.IndexOf(milestone) == roadmap.MilestoneTabList.Count - 1)
                             {
@@ -1065,7 +1065,8 @@ namespace Game
                         }
                     }
 
-                    if (roadmap.CompleteGoalData != null && roadmap.CompleteGoalData.EnableInTutoVersion(tutoVersion))
+                    if (roadmap.CompleteGoalData != null && roadmap.CompleteGoalData.EnableInTutoVersion(tutoVersion)
+                        && !CurrentGoalList.Contains(roadmap.CompleteGoalData))
                         CurrentGoalList.Add(roadmap.CompleteGoalData);
                 }
             }
