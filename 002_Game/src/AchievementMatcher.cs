@@ -144,9 +144,9 @@ namespace Game
                 {
                     str = str + strArray[i] + "_";
                 }
-                // The padding tests the current number, so "win_9" gives "win_010". It matches the
-                // previous branch only for properly padded ids.
-                if (result < 10)
+                // The padding tests the next number, so "win_09" gives "win_10" and "win_08" gives
+                // "win_09", the same way as the previous branch.
+                if ((result + 1) < 10)
                 {
                     str = str + "0";
                 }
