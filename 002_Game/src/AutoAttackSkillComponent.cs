@@ -579,6 +579,9 @@ namespace Game
                     ActivatedFromButton = autoAttackFromButton;
                 }
 
+                HealthComponent previousReachTargetHealth = reachTarget?.Health;
+                if (previousReachTargetHealth != null)
+                    previousReachTargetHealth.DeathEvent -= ReachTargetDeathEvent;
                 IsMovingForAutoAttack = true;
                 reachTarget = targetable;
                 HealthComponent reachTargetHealth = reachTarget.Health;
