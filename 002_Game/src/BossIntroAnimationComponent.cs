@@ -52,6 +52,7 @@ namespace Game
                 return;
             // Cleanup is posted to the world context, so it does not run inside the Morpheme event
             // that called it.
+            heroID = null;
             World.Context.Post(x =>
             {
                 if (bossGO != null)
