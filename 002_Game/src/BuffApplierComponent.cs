@@ -451,6 +451,10 @@ namespace Game {
         return false;
       }
 
+      if (!CanCleanse(affectedObject)) {
+        return false;
+      }
+
       var buffType = this.PurgeCleanseLegendary == true ? BuffType.CleanseLegendary : BuffType.Cleanse;
       var buffComponent = affectedObject.GetComponent<BuffComponent>();
       return buffComponent?.RemoveNewestBuffs(buffType, this.NumberOfBuffsToRemove, this.Applier) ?? false;
