@@ -203,9 +203,9 @@ namespace Game
             {
                 if (!player.IsBot && player.Profile != null)
                 {
-                    // An abandoned fight counts as Failure for everyone. Otherwise the winning
-                    // faction gets Success and every other player gets Abandon.
-                    var gameStatus = e.FightAbandoned ? MissionResult.Status.Failure : player.Faction == e.WinningFaction ? MissionResult.Status.Success : MissionResult.Status.Abandon;
+                    // An abandoned fight counts as Abandon for everyone. Otherwise the winning
+                    // faction gets Success and every other player gets Failure.
+                    var gameStatus = e.FightAbandoned ? MissionResult.Status.Abandon : player.Faction == e.WinningFaction ? MissionResult.Status.Success : MissionResult.Status.Failure;
 
                     player.Profile.EndCoopMatch(server.Room.GameModeDifficulty(), gameStatus);
 
