@@ -142,11 +142,13 @@ namespace Game
                 goToFollow = e.Pawn;
                 previousEnemyPosition = goToFollow.WorldPosition;
 
-                if (goToFollow.GetComponent<BlackBoardComponent>().TryGetValue(BlackBoardComponent.Keys.NodeList, out BlackBoardComponent.Knowledge knowledge))
+                path = new List<NeutralPathNodeComponent>();
+                if (goToFollow.GetComponent<BlackBoardComponent>().TryGetValue(BlackBoardComponent.Keys.NodeList, out BlackBoardComponent.Knowledge knowledge) &&
+                    knowledge.obj is List<NeutralPathNodeComponent> nodeList)
                 {
                     // A new list is built from the blackboard list, so later changes to that list
                     // don't shift the node indices used here.
-                    path = new List<NeutralPathNodeComponent>(knowledge.obj as List<NeutralPathNodeComponent>);
+                    path = new List<NeutralPathNodeComponent>(nodeList);
                 }
 
                 // We have all we need now to run, so enable updating this component.
