@@ -60,7 +60,7 @@ namespace Game
                 return;
 
             // Only the first emitter of each entry is replaced on a repeat event; the old one is
-            // unhooked but not stopped here.
+            // unhooked and stopped here.
             if (!string.IsNullOrEmpty(e.EventName) && sfxByEvents.TryGetValue(e.EventName, out var eventInfos))
             {
                 foreach (var info in eventInfos)
@@ -68,6 +68,7 @@ namespace Game
                     if (info.emitter != null)
                     {
                         info.emitter.Disposed -= SoundEmitterDisposed;
+                        info.emitter.Stop();
                     }
                     // Audio may be absent, in which case the entry is left with no emitter.
                     info.emitter = World.Audio?.CreateEmitter(info.SoundLabel, GameObject.WorldPosition);
