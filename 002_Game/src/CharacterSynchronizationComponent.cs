@@ -593,7 +593,7 @@ namespace Game
 			grid.FindGridIndices(pos, out int regionCol, out int regionRow, out Vector2 cellPosition);
 
 			x = (short)(x | ((regionCol & grid.QuantizeXAnd) << grid.QuantizeXShift));
-			y = (short)(y | ((regionRow & grid.QuantizeYAnd) << grid.QuantizeXShift));
+			y = (short)(y | ((regionRow & grid.QuantizeYAnd) << grid.QuantizeYShift));
 
 			// The low bits hold the offset inside the cell as a fraction of CellSize, scaled by
 			// QuantizeDelta. DequantizePosition divides by the same factors.
