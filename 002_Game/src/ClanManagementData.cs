@@ -55,12 +55,11 @@ namespace Game
             {
                 switch (pair.Key)
                 {
-                    // KeywordOnly stays true only when "input" is read after every other filter
-                    // key, since each filter key clears the flag. The result depends on dictionary
-                    // enumeration order.
+                    // KeywordOnly is true only when "input" is present and no other filter key is,
+                    // whatever the dictionary enumeration order.
                     case "input":
                         Keyword = dico["input"].ToString();
-                        KeywordOnly = true;
+                        KeywordOnly = !dico.ContainsKey("location") && !dico.ContainsKey("level") && !dico.ContainsKey("minMembers") && !dico.ContainsKey("maxMembers") && !dico.ContainsKey("onlyOpenClans") && !dico.ContainsKey("trophyReq");
                         break;
 
                     case "location":
