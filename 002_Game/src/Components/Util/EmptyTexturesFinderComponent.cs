@@ -65,6 +65,7 @@ namespace Game.Components.Util
                     {
                         message += "Empty texture in \"" + result + "\"\n";
                     }
+                    Console.WriteLine(message);
                 }
             }
         }
