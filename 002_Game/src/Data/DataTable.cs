@@ -81,10 +81,10 @@ namespace Game.Data
         public List<DataType> List => list.ToList();
 
         /// <summary>
-        /// Aggregate without a seed throws when no tables remain, so List fails if every table was
+        /// Aggregate starts from an empty seed, so List is empty if every table was
         /// dropped.
         /// </summary>
-        private IEnumerable<DataType> list => tables.Select(t => t.List.AsEnumerable()).Aggregate((output, list) => output.Concat(list));
+        private IEnumerable<DataType> list => tables.Select(t => t.List.AsEnumerable()).Aggregate(Enumerable.Empty<DataType>(), (output, list) => output.Concat(list));
 
         public DataTables(Database db, List<string> names)
         {
