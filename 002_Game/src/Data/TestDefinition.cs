@@ -94,6 +94,8 @@ namespace Game.Data
                 LevelPath = LevelPath,
                 NumberOfAttempts = NumberOfAttempts,
                 ExpectedResult = ExpectedResult,
+                Duration = Duration,
+                Objective = Objective,
                 TimeScale = TimeScale,
                 Timeout = Timeout,
                 Attempts = Attempts,
