@@ -68,7 +68,7 @@ namespace Game
             }
             set
             {
-                if (Difficulty != value)
+                if (Difficulty != value || World.IsMultiplayerServer())
                 {
                     // On the server this branch only marks the property dirty; it never writes
                     // Difficulty.
