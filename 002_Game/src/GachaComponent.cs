@@ -260,7 +260,10 @@ namespace Game
                     }
                     // This turns a weight into a percentage of the summed weights, rounded to 5
                     // decimals. For example, 5 out of a total of 20 gives 25.
-                    outText2.Add(lang.FormatString("gacha.chance_to_drop_x", Math.Round(reward.Value * 100f / totalRate, round)));
+                    if (lang != null)
+                    {
+                        outText2.Add(lang.FormatString("gacha.chance_to_drop_x", Math.Round(reward.Value * 100f / totalRate, round)));
+                    }
                 }
             }
             else
@@ -358,6 +361,10 @@ namespace Game
                                 var tempReward = profile.GetReward(new KeyValuePair<string, int>(info.Id, info.Quantity));
                                 if (tempReward != null)
                                 {
+                                    if (rewards.Last().Count == 0)
+                                    {
+                                        rewards.Last().Add(new List<LevelRewardData>());
+                                    }
                                     tempReward.Amount = info.Quantity;
                                     rewards.Last().Last().Add(tempReward);
                                 }
@@ -671,7 +678,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Any exception is swallowed, and the method returns whatever outData holds at that point.
+        /// Any exception is swallowed, and the method then returns null.
         /// </summary>
         public GachaData CreateExclusiveGacha(PlayerProfileComponent profile, TimeLimitedExclusiveSummon tleData)
         {
@@ -844,7 +851,10 @@ namespace Game
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                Console.WriteLine(ex);
+                outData = null;
+            }
             return outData;
         }
 
@@ -943,7 +953,10 @@ namespace Game
                 outData.DisplayOrder = tleData.DisplayOrder;
             }
             catch (Exception ex)
-            { }
+            {
+                Console.WriteLine(ex);
+                outData = null;
+            }
 
             return outData;
         }
