@@ -115,9 +115,10 @@ namespace Game
             {
 
             }
-            // Reached only when one of the checks throws; the caller then gets null in place of
-            // the list.
-            return null;
+            // Reached only when one of the checks throws; the object is left out of batching and
+            // the list is returned.
+            strippedList.Remove(go);
+            return strippedList;
 
         }
 
