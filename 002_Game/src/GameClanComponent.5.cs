@@ -75,8 +75,8 @@ namespace Game
 
             try
             {
-                // When the clan cannot be edited the method returns without invoking the callback,
-                // so callers get no response at all on this path.
+                // When the clan cannot be edited the callback receives Failed and the method
+                // returns without any network call.
                 if(CanEditClan())
                 {
                     object msgObj;
@@ -173,6 +173,11 @@ namespace Game
                 }
                 else
                 {
+                    response.ClanOperationResult = GameClanOperationResult.Failed;
+                    if(callback != null)
+                    {
+                        callback(response);
+                    }
                     return;
                 }
             }
