@@ -111,6 +111,10 @@ namespace Game
 					}
 					finally
 					{
+						if (giftCancellationSource == ctSourceLocal)
+						{
+							giftCancellationSource = null;
+						}
 						if (ctSourceLocal != null)
 						{
 							ctSourceLocal.Dispose();
