@@ -32,6 +32,8 @@ namespace Game
 			}
 
 			IsRefreshing = true;
+			try
+			{
 
 			// A set drops duplicate ids before they are joined into the comma-separated request.
 			HashSet<string> Ids = new HashSet<string>();
@@ -75,32 +77,30 @@ namespace Game
 											countryCode = country.ToString();
 
 										var birth = item["birthdate"];
+										bool hasBirth = false;
 										if ( null != birth )
 										{
-											// If the birthdate fails to parse, dtBirth stays
-											// DateTime.MinValue (year 1), so years becomes roughly
-											// the current year and the restriction check sees a
-											// very large age.
-											DateTime.TryParse( birth.ToString(), out dtBirth );
+											// If the birthdate fails to parse, the member is
+											// handled as if the birthdate were missing.
+											hasBirth = DateTime.TryParse( birth.ToString(), out dtBirth );
 											var now = await ServerTimeEx.GetServerTime( this.World, this.CancellationToken );
 											years = now.Year - dtBirth.Year;
 										}
 
-										// A member missing either country or birthdate is always
+										// A member missing either country or a parseable birthdate is always
 										// treated as restricted; with both present, a null
 										// legal-data object also yields false, so the member is
 										// not restricted.
-										if( null != country && null != birth )
+										if( null != country && hasBirth )
 											member.IsUnderCOPPA_GDPRRestriction = World.CRMLegalData?.IsRestricted(years, countryCode) == true;
 										else
 											member.IsUnderCOPPA_GDPRRestriction = true;
 
 										int isArenaUnlock;
 
-										// This indexer chain assumes "_dhc" holds "ArenaDefense"
-										// with "IsArenaUnlock"; a missing key there throws rather
-										// than falling into the else branch.
-										if (int.TryParse(item["_dhc"]["ArenaDefense"]["IsArenaUnlock"].ToString(), out isArenaUnlock))
+										// A missing "ArenaDefense" or "IsArenaUnlock" key under
+										// "_dhc" falls into the else branch.
+										if (int.TryParse(item["_dhc"]["ArenaDefense"]?["IsArenaUnlock"]?.ToString(), out isArenaUnlock))
 										{
 											// Chat opens only when the arena flag is exactly 1 and
 											// the member is above level 3, so level 3 itself stays
@@ -119,9 +119,12 @@ namespace Game
 				}
 			}
 
-			// The flag is cleared only on normal completion; an exception from the request or
-			// parsing leaves IsRefreshing true and blocks later refreshes.
-			IsRefreshing = false;
+			}
+			finally
+			{
+				// The flag is cleared on every exit, including an exception from the request or parsing.
+				IsRefreshing = false;
+			}
 			callback?.Invoke();			
 		}
 
