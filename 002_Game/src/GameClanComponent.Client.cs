@@ -292,7 +292,7 @@ namespace Game
                 {
                     // The cast assumes a successful search always returns a
                     // ClanSearchRequestResponse; any other type throws InvalidCastException, which
-                    // is not caught here.
+                    // the general catch below swallows.
                     ClanSearchRequestResponse response = (ClanSearchRequestResponse)finalResponse;
                     // The results are written to storage with the standard expiry, so the same
                     // search text is served from cache until it expires.
@@ -306,9 +306,12 @@ namespace Game
             {
                 finalResponse.SetTimeout();
             }
+            catch (Exception)
+            {
+            }
 
-            // There is no general catch here, so only cancellation is turned into a timeout; any
-            // other exception propagates and the callback is never invoked.
+            // Only cancellation is turned into a timeout; any other exception is swallowed and the
+            // callback still receives the response.
             callback?.Invoke(finalResponse);
 
             if (finalResponse.ClanOperationResult == GameClanOperationResult.Success)
