@@ -37,8 +37,8 @@ namespace Game
                 var overridenDlcSlot = GameApplication.Instance.Settings.GetComponent<GameDebugAppPreferenceComponent>()?.OverrideDLCSlot;
 
                 // Keeps retrying until a slot is known, either from storage or from the debug
-                // override. With no storage service and no override, this loop never ends, because
-                // only the cancellation check inside it can break out.
+                // override. With no storage service yet, each pass waits a second, and a
+                // cancellation ends the wait.
                 do
                 {
                     StorageService storageService = World.Authentication.Session?.GetService<StorageService>();
@@ -107,6 +107,10 @@ namespace Game
                         // This cancellation check is the only way out of the loop while no slot
                         // has been resolved.
                         ct.ThrowIfCancellationRequested();
+                    }
+                    else
+                    {
+                        await Task.Delay(1000, ct);
                     }
                 }
                 while (string.IsNullOrEmpty(dlcSlot) && string.IsNullOrEmpty(overridenDlcSlot));
@@ -267,7 +271,15 @@ namespace Game
             if (link.Lobby == null)
             {
                 link.Lobby = new Lobby(Authentication.Session);
-                await link.Lobby.Login(link.Room.LobbyHost, link.Room.LobbyPort, link.Room.Owner, ct);
+                try
+                {
+                    await link.Lobby.Login(link.Room.LobbyHost, link.Room.LobbyPort, link.Room.Owner, ct);
+                }
+                catch
+                {
+                    link.Lobby = null;
+                    throw;
+                }
                 ct.ThrowIfCancellationRequested();
             }
         }
@@ -279,12 +291,7 @@ namespace Game
                 ct = CancellationToken;
             }
 
-            if (link.Lobby == null)
-            {
-                link.Lobby = new Lobby(Authentication.Session);
-                await link.Lobby.Login(link.Room.LobbyHost, link.Room.LobbyPort, link.Room.Owner, ct);
-                ct.ThrowIfCancellationRequested();
-            }
+            await EnsureLobbyLogin(link, ct);
 
             try
             {

@@ -254,10 +254,17 @@ namespace Game
 	            if (link.TeamLobby == null)
 	            {
 	                // TeamLobby is assigned before Login completes. If login fails or is
-	                // cancelled, the link keeps an unlogged lobby, and later calls skip the login
-	                // because TeamLobby is no longer null.
+	                // cancelled, it is cleared, so a later call logs in again.
 	                link.TeamLobby = new Lobby(Authentication.Session);
-	                await link.TeamLobby.Login(link.TeamRoom.LobbyHost, link.TeamRoom.LobbyPort, link.Settings.TeamRoomUser, ct);
+	                try
+	                {
+	                    await link.TeamLobby.Login(link.TeamRoom.LobbyHost, link.TeamRoom.LobbyPort, link.Settings.TeamRoomUser, ct);
+	                }
+	                catch
+	                {
+	                    link.TeamLobby = null;
+	                    throw;
+	                }
 	                ct.ThrowIfCancellationRequested();
 	            }
 	        }
