@@ -13,8 +13,8 @@ namespace Game
     {
         /// <summary>
         /// Loops until one full pass succeeds: prepare, pick a room, connect, and get a true
-        /// lifesign from the TS link. Any exception or failed check leads to another attempt, so
-        /// cancellation shows up only as an exception that is caught here too.
+        /// lifesign from the TS link. Any exception or failed check leads to another attempt, while
+        /// cancellation of the token ends the loop by passing the cancellation to the caller.
         /// </summary>
         public async Task FirstTSConnection(ClientLink link, CancellationToken ct)
         {
@@ -59,6 +59,12 @@ namespace Game
                             return;
                         }
                     }
+
+                    throw new InvalidOperationException("Transaction server lifesign check did not succeed.");
+                }
+                catch (OperationCanceledException) when (ct.IsCancellationRequested)
+                {
+                    throw;
                 }
                 catch (Exception e)
                 {
