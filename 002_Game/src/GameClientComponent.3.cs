@@ -409,13 +409,13 @@ namespace Game
 				}
 				else
 				{
-					// The wrapped task is never started here, so the delayed retry only runs if
-					// FireAndForgetTask starts it; nothing in this method calls Start.
-					MoreAsync.FireAndForgetTask(new Task(async delegate()
+					// The delayed retry starts at once, on the game's context, and its task
+					// completes only after the reconnect attempt finishes.
+					MoreAsync.FireAndForgetTask(((Func<Task>)async delegate()
 					{
 						await Task.Delay(GameClientComponent.delayToDetectInternetConnectionMS);
 						await this.TryReconnectOnce(e, this.CancellationToken);
-					}));
+					})());
 				}
 			}
 		}
