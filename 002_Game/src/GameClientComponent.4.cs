@@ -612,9 +612,10 @@ namespace Game
                                 if (result)
                                 {
                                     doRetry = true;
-                                    source.SetResult(true);
                                 }
+                                source.TrySetResult(result);
                             }));
+                            await source.Task.WithCancellation(false, ct);
                         }
                     }
                 }
@@ -657,7 +658,7 @@ namespace Game
                         };
 
                         // HTTP 410 shows a maintenance popup. A confirming result triggers a
-                        // retry. This branch does not wait for the answer before reaching the
+                        // retry. This branch waits for the answer before reaching the
                         // retry check.
                         if (initialLifesign.ResponseHttpCode == HttpStatusCode.Gone)
                         {
@@ -671,9 +672,10 @@ namespace Game
                                 if (result)
                                 {
                                     doRetry = true;
-                                    source.SetResult(true);
                                 }
+                                source.TrySetResult(result);
                             }));
+                            await source.Task.WithCancellation(false, ct);
                         }
                         else if (initialLifesign.ResponseHttpCode == HttpStatusCode.ServiceUnavailable)
                         {
