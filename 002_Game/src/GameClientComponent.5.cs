@@ -464,10 +464,12 @@ namespace Game
             // StoreInvitation runs before the champion and revision checks. So the invite is
             // recorded even when a later check declines it.
             bool canBeInvited = mainProfile.StoreInvitation(messageData);
-            // A DeclineNoInvite answer is sent here, but execution goes on. Later checks may send
-            // a second answer or still show the popup.
+            // A DeclineNoInvite answer is sent here and processing stops.
             if (!canBeInvited && !DisableInviteCooldown)
+            {
                 MoreAsync.FireAndForgetTask(SendGroupPlayInvitationAnswer(mainProfile.FedId, (Credential)(string)messageData["fedId"], (string)messageData["roomId"], GroupInviteFriendStatus.DeclineNoInvite, CancellationToken), "Components\\Online\\GameClientComponent.GroupPlay.cs", "GroupPlayInvitationReceived", 1126);
+                return;
+            }
 
             if (gameMode == GameMode.COOP && mainProfile.CoopUnlocked)
             {
