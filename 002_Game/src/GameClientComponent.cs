@@ -174,9 +174,9 @@ namespace Game
         {
             if (room == null)
                 return "Player";
-            // Bots are counted only while the lobby is full. For example, 2 players plus 3 bots
-            // against 4 players is 9 in total, so bots are ignored and the comparison is 2 versus
-            // 4. With 10 or more in total, the comparison becomes 5 versus 4.
+            // Bots are counted only while the lobby is not full. For example, 2 players plus 3 bots
+            // against 4 players is 9 in total, so bots count and the comparison is 5 versus 4,
+            // which keeps a side of five closed. With 10 or more in total, bots are ignored.
             bool isLobbyFull = IsCustomLobbyFull(room);
             int playerFaction = GetPlayerCountInTeam("Player",room,!isLobbyFull);
             int enemyFaction = GetPlayerCountInTeam("Enemy",room,!isLobbyFull);
