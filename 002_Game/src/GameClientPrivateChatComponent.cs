@@ -197,7 +197,9 @@ namespace Game {
                 if ( ActiveChat != null ) {
                     ActiveChat.IsActiveChat = false;
                     ActiveChat.ChatMessageReceived -= MessageReceivedFromRoom;
-                    ActiveChat.ChatComp.ChatMessageReceived -= ActiveChat.PrivateChatMessageReceivedHandler;
+                    if ( ActiveChat.ChatComp != null ) {
+                        ActiveChat.ChatComp.ChatMessageReceived -= ActiveChat.PrivateChatMessageReceivedHandler;
+                    }
                 }
 
                 ActiveChat = priv_chat;
