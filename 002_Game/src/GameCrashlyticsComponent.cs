@@ -112,8 +112,11 @@ namespace Game
 			World.RemoveHandler<ProfileComponent.ProfileEventArgs> (Ixtarex.Engine.ProfileComponent.ProfileLoaded,
 			                                                        OnProfileLoaded);
 
-			// A profile that is not a PlayerProfileComponent is passed on as null.
-			InitProfileVariables (e.Profile as Game.PlayerProfileComponent);
+			// A profile that is not a PlayerProfileComponent is skipped.
+			Game.PlayerProfileComponent playerProfile = e.Profile as Game.PlayerProfileComponent;
+			if (playerProfile != null) {
+				InitProfileVariables (playerProfile);
+			}
 		}
 
 		protected async Task LogSessionInfos (CancellationToken ct)
