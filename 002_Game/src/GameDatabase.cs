@@ -859,9 +859,8 @@ namespace Game
                     // A skill whose ID is no longer in the table is dropped from the hero.
                     if (ChampionsDatabaseLoader.IsLoadingFinished && _heroes != null)
                     {
-                        // Indexes _heroes by the skills database file name, which only matches a
-                        // hero table keyed under the same file.
-                        foreach (var heroData in _heroes[database.File].Values)
+                        // Walks the heroes of every champion database file bucket.
+                        foreach (var heroData in _heroes.Values.SelectMany(d => d.Values))
                         {
                             var toReturn = new Dictionary<SkillComponent.SkillHudPositionId,Dictionary<string, SkillData>>();
                             foreach (SkillComponent.SkillHudPositionId positionId in heroData.Skills.Keys)
