@@ -9,7 +9,7 @@ namespace Game
         public override void StartListeningTask()
         {
             // The profile is looked up once and reused on later starts.
-            if (playerProfile == null)
+            if (playerProfile == null && Session != null)
             {
                 playerProfile = World.GetProfileComponent(Session.FedId);
             }
