@@ -93,13 +93,11 @@ namespace Game
 						.Select(x => { return new Credential(x.FedId); })
 						.ToList();
 
-					// The online lookup runs only for the first non-empty list; later refreshes
-					// just re-register targets and do not pick up added friends.
-					if (FriendsCredentialList.Count == 0 && newFriendsList.Count > 0)
+					// The online lookup runs for every non-empty list, so added friends are
+					// picked up on later refreshes.
+					if (newFriendsList.Count > 0)
 					{
 						List<Credential> playersOnline = await GetOnlineStatusClient(newFriendsList, ct);
-						// Assigned after the await, so a second refresh started meanwhile still
-						// sees an empty list and repeats the lookup.
 						FriendsCredentialList = newFriendsList;
 
 						bool wasAnyOnline = false;
@@ -163,7 +161,7 @@ namespace Game
 
 		private void ClanComponent_ClanReloaded(ClanComponent sender, Clan data)
 		{
-			if (ClanMembersCredentialList.Count == 0 && data != null && data.MemberCount > 0)
+			if (data != null && data.MemberCount > 0)
 			{
 				this.FireAndForgetTask(RefreshClanMembersOnlineStatus(data, CancellationToken));
 			}
@@ -183,7 +181,7 @@ namespace Game
 							.Select(x => { return new Credential((string)x.FedId); })
 							.ToList();
 
-						if (ClanMembersCredentialList.Count == 0 && newClanMembersList.Count > 0)
+						if (newClanMembersList.Count > 0)
 						{
 							List<Credential> playersOnline = await GetOnlineStatusClient(newClanMembersList, ct);
 							ClanMembersCredentialList = newClanMembersList;
