@@ -320,7 +320,8 @@ namespace Game
             connection.UnRegisterControlMessageDelegate(Connection.RequestName.Handshake, GameHandshake);
             connection.UnRegisterControlMessageDelegate(Connection.RequestName.CustomMessage, CustomRequestMessage);
 
-            if (!CancellationToken.IsCancellationRequested)
+            bool closedAsync = !CancellationToken.IsCancellationRequested;
+            if (closedAsync)
             {
                 MoreAsync.FireAndForgetTask(OnConnectionClosedAsync(connection, CancellationToken));
             }
@@ -333,7 +334,10 @@ namespace Game
             connection.DataReceived -= Connection_DataReceived;
             connection.RetryPingReachedWarningLimit -= Connection_RetryPingReachedWarningLimit;
             StopDataReceivedIntervalForConnection(connection);
-            base.OnConnectionClosed(connection);
+            if (!closedAsync)
+            {
+                base.OnConnectionClosed(connection);
+            }
         }
 
         async Task OnConnectionClosedAsync(Connection connection, CancellationToken ct)
@@ -645,7 +649,7 @@ namespace Game
 
                 if (string.IsNullOrEmpty(tsRoomId))
                 {
-                    section["ts_previous_room_id"] = section["ts_room_id"];
+                    section["ts_previous_room_id"] = Room?.Id;
                 }
 
                 section["player_name"] = playerName;
