@@ -74,10 +74,10 @@ namespace Game
                                 case RequestOperation.RejectRequest:
                                     dd.Type = SocialConnectionType.RejectedRequest;
                                     break;
-                                // Undoing a rejection (a delete) also leaves the local entry
-                                // marked RejectedRequest, not removed from the list.
+                                // Undoing a rejection (a delete) removes the local entry
+                                // from the list.
                                 case RequestOperation.DeleteRequest:
-                                    dd.Type = SocialConnectionType.RejectedRequest;
+                                    SocialData.Remove(dd);
                                     break;
                             }
                         }
