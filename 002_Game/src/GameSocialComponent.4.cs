@@ -37,6 +37,8 @@ namespace Game
                     // the requests below are queued instead of starting a parallel refresh.
                     IsRefreshing = true;
 
+                    try
+                    {
                     var profile = await World.GetAsyncProfile(ct);
                     // The token is checked after every await, so a cancelled refresh stops before
                     // it touches SocialData or issues the next request.
@@ -102,6 +104,15 @@ namespace Game
                         }
                     }
                     else
+                    {
+                        response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
+                    }
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        response.SetTimeout();
+                    }
+                    catch (Exception)
                     {
                         response.Status = UserInterfaceRequestResponse.RequestStatus.Failure;
                     }
@@ -584,8 +595,8 @@ namespace Game
             var remoteRequest = this.RemoteRequest();
             if (remoteRequest.ShouldInvoke == true)
             {
-                // Arguments are forwarded in the order fedId, alias, ct.
-                return (SocialRequestResponse)await remoteRequest.InvokeAsync(fedId, alias, ct);
+                // Arguments are forwarded in the order ct, fedId, alias, callback.
+                return (SocialRequestResponse)await remoteRequest.InvokeAsync(ct, fedId, alias, callback);
             }
 
             SocialRequestResponse response = new SocialRequestResponse();
@@ -732,7 +743,7 @@ namespace Game
                         allSocials.AddRange(await GetSocialDetailList(ct, currentAlias, 10));
                         // Results are filtered after every query, so entries whose lowercase alias
                         // does not start with the given text are dropped.
-                        allSocials = allSocials.Where(x => x.Alias.ToLower().StartsWith(@alias)).ToList();
+                        allSocials = allSocials.Where(x => x.Alias.ToLower().StartsWith(@alias.ToLower())).ToList();
                     }
                 }
                 else
