@@ -85,6 +85,7 @@ namespace Game
 											hasBirth = DateTime.TryParse( birth.ToString(), out dtBirth );
 											var now = await ServerTimeEx.GetServerTime( this.World, this.CancellationToken );
 											years = now.Year - dtBirth.Year;
+											if (now.Date < dtBirth.Date.AddYears(years)) years--;
 										}
 
 										// A member missing either country or a parseable birthdate is always

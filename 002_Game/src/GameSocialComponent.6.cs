@@ -89,6 +89,7 @@ namespace Game
 								    	DateTime.TryParse(birthdateToken.ToString(), out birthdate);
                                         DateTime serverTime = await this.World.GetServerTime(ct);
                                         age = serverTime.Year - birthdate.Year;
+                                        if (serverTime.Date < birthdate.Date.AddYears(age)) age--;
 								    }
 								    var token = info["country"];
 								    if (token != null)
