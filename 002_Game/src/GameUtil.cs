@@ -97,8 +97,8 @@ namespace Game
         
         public static Curve CreateLinearCurve(float[] x, float[] y)
         {
-            // Despite the name, every key uses Constant interpolation.
-            return CreateCurve(x, y, Enumerable.Repeat<CurveInterpolation>(CurveInterpolation.Constant, x.Length).ToArray<CurveInterpolation>());
+            // Every key uses Linear interpolation.
+            return CreateCurve(x, y, Enumerable.Repeat<CurveInterpolation>(CurveInterpolation.Linear, x.Length).ToArray<CurveInterpolation>());
         }
         public static bool IsPcDev()
         {
