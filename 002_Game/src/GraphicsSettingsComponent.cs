@@ -371,10 +371,6 @@ namespace Game
 				case "enableSoftVFX":
 				// Soft VFX needs render-to-texture support.
 				global::Game.SoftVFXComponent.EnableSoftVFX = System.Convert.ToBoolean(value, CultureInfo.InvariantCulture) && global::Ixtarex.Engine.PostProcessManager.QueryFeature(glitch.video.E_VIDEO_DRIVER_FEATURE.EVDF_RENDER_TO_TEXTURE);
-				if (global::Game.SoftVFXComponent.EnableSoftVFX)
-				{
-					global::Game.SoftVFXComponent.EnableSoftVFX = false;
-				}
 				break;
 				case "enableSceneNodeMultiThread":
 				global::Ixtarex.Engine.StaticBatchingComponent.IsRunTimeSoftwareTransformSceneNodeMultiThread = System.Convert.ToBoolean(value, CultureInfo.InvariantCulture);
