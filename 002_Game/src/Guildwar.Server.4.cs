@@ -41,6 +41,7 @@ namespace Game
 						response.SubStatus = StartMatchupResponse.StartMatchupStatus.PromotionNeeded;
 						return response;
 					}
+					var verify_status = StartMatchupResponse.StartMatchupStatus.Success;
 					var servInfo = await RunGuildwarServerTask(async lambda_info => {
 						if (lambda_info == null) return false;
 						bool changed = false;
@@ -50,6 +51,7 @@ namespace Game
 							changed = true;
 						}
 						var start_matchup_error = await VerifyOffBench(offensive_bench, lambda_info, clanCmp);
+						verify_status = start_matchup_error;
 						// The offensive bench is stored only when it is valid and differs from the
 						// stored one. Otherwise the verify status is kept, which may be Success
 						// when nothing changed.
@@ -66,12 +68,12 @@ namespace Game
 						return changed;
 					});
 					// A null result leaves SubStatus as whatever the lambda set. Otherwise it is
-					// overwritten with Success, including any error status set inside the lambda.
+					// set to the bench verification status from the lambda.
 					if (servInfo == null)
 					{
 						return response;
 					}
-					response.SubStatus = StartMatchupResponse.StartMatchupStatus.Success;
+					response.SubStatus = verify_status;
 				}
 				catch (Exception) { }
 				return response;
