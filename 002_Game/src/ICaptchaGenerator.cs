@@ -167,9 +167,12 @@ namespace Game
         {
             // The answer matches when it has the same count and contains every expected tile,
             // whatever the order.
-            var r = CaptchaList.SingleOrDefault(c => c.Id == id && c.Answer.Count == answer.Count &&
-                                                     !c.Answer.Except(answer).Any());
-            return r != null;
+            lock (CaptchaList)
+            {
+                var r = CaptchaList.SingleOrDefault(c => c.Id == id && c.Answer.Count == answer.Count &&
+                                                         !c.Answer.Except(answer).Any());
+                return r != null;
+            }
         }
 
         // Private implementation
