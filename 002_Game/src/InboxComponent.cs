@@ -32,7 +32,8 @@ namespace Game
         #region //message formatter
         /// <summary>
         /// All three ref values change only when msg splits on "--" into exactly three parts. A
-        /// part wrapped in braces has every leading '{' and trailing '}' removed. For example,
+        /// part wrapped in braces has every leading '{' and trailing '}' removed; the first and last
+        /// parts need only start or end with a brace. For example,
         /// "{A--B--C}" gives "A", "B" and "C".
         /// </summary>
         public static void FormatMessageTexts(ref string title, ref string subtitle, ref string msg)
@@ -41,7 +42,7 @@ namespace Game
                 string[] parts = msg.Split(new string[]{"--"}, StringSplitOptions.None);
                 if (parts.Length == 3){
                     title = parts[0];
-                    if (title.StartsWith("{") && title.EndsWith("}")){
+                    if (title.StartsWith("{") || title.EndsWith("}")){
                         title = title.TrimStart('{').TrimEnd('}');
                     }
                     
@@ -51,7 +52,7 @@ namespace Game
                     }
 
                     msg = parts[2];
-                    if (msg.StartsWith("{") && msg.EndsWith("}")){
+                    if (msg.StartsWith("{") || msg.EndsWith("}")){
                         msg = msg.TrimStart('{').TrimEnd('}');
                     }
                 }

@@ -46,12 +46,32 @@ namespace Tests.UserInterface.Social
 			UiWorld.TakeOff(root);
 		}
 
+		// Customer care writes its message as one text, "{Title--Subtitle--Message}": the player's
+		// inbox shows the gift under that title and text, without the outer braces.
+		[Fact]
+		public async Task ACustomerCareGiftWrittenAsOneBracedTextShowsItsTitleAndTextWithoutBraces()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online, "cid");
+			await SendGift(online, profile, "{Sorry--Our apologies--For the trouble}");
+
+			(world, profile) = await UiWorld.Create(online, "cid");
+			RootMeta root = await Hub(world);
+			await HubTab(world, root, 1);
+			var list = (ScrollableListBase)root.MenuStack.Top.GetType().GetField("list_messages", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.MenuStack.Top);
+			Assert.Equal(1, list.ItemCount);
+			var item = (InboxMessageItem)list.GetItemByDataIndex(0);
+			Assert.Equal("Sorry", ((TextBase)item.GetChildByName("tf_title")).Text);
+			Assert.Equal("For the trouble", ((TextBase)item.GetChildByName("tf_body")).Text);
+			UiWorld.TakeOff(root);
+		}
+
 		// Customer care sends the player 50 gems to her inbox.
-		static async Task SendGift(OnlineServer.Server online, global::Game.PlayerProfileComponent profile)
+		static async Task SendGift(OnlineServer.Server online, global::Game.PlayerProfileComponent profile, string message = "For the trouble")
 		{
 			var federation = new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost);
 			var care = await federation.OpenSession(new Credential(CredentialType.anonymous, "care"), "secret", "device-care", null, null, CancellationToken.None);
-			string body = new JObject { ["body"] = new JObject { ["title"] = "Sorry", ["message"] = "For the trouble" }, ["gifts"] = new JArray(new JObject { ["name"] = "Hard", ["value"] = 50 }) }.ToString();
+			string body = new JObject { ["body"] = new JObject { ["title"] = "Sorry", ["message"] = message }, ["gifts"] = new JArray(new JObject { ["name"] = "Hard", ["value"] = 50 }) }.ToString();
 			await care.GetService<MessagingService>().GetMessaging("inbox").PostMessage((string)profile.FedId, "gift", message: new Dictionary<string, string> { ["body"] = body }, token: CancellationToken.None);
 		}
 
