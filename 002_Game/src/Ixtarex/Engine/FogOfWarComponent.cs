@@ -273,7 +273,7 @@ namespace Ixtarex.Engine
 				Target = null;
 			}
 
-			if (Size != 0)
+			if (Size != 0 && Camera != null)
 			{
 				Target = new RenderTarget(Size, Size, PixelFormat.A8, DepthFormat.Z24S8, RenderTargetOptions.Manual);
 				Target.ColorTexture.Name = "FogOfWar";
