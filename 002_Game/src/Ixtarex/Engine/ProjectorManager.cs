@@ -182,8 +182,8 @@ namespace Ixtarex.Engine
                     // The sampler is rebound to a solid transparent black texture before the
                     // render target is disposed, so the global parameter is not left on the
                     // released texture.
-                    using (Texture2D black = Texture2D.FromSolidColor(new Color(0, 0, 0, 0), PixelFormat.RGBA8888))
-                        Material.AddGlobalParameter("ProjectorSampler", typeof(Texture2D)).SetValue((Texture)black);
+                    Texture2D black = Texture2D.FromSolidColor(new Color(0, 0, 0, 0), PixelFormat.RGBA8888);
+                    Material.AddGlobalParameter("ProjectorSampler", typeof(Texture2D)).SetValue((Texture)black);
                     target.Dispose();
                     target = null;
                 }
