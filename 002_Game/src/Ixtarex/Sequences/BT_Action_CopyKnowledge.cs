@@ -96,9 +96,9 @@ namespace Ixtarex.Sequences
                 if (knowledg.obj is System.Collections.IList)
                 {
                     // This branch only matches a list whose runtime type is List<object>. Any
-                    // other generic list that reaches the cast throws there, because the earlier
-                    // typed branches are the only ones that catch specific list types.
-                    if (((System.Collections.IList)knowledg.obj).GetType().GetGenericTypeDefinition() != null)
+                    // other list falls through and, if no later branch matches, the block
+                    // reports Failure.
+                    if (knowledg.obj is List<object>)
                     {
                         List<object> listObj = (List<object>)knowledg.obj;
                         List<object> listObjCopied = new List<object>();
