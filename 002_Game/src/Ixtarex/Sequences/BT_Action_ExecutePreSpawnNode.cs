@@ -195,8 +195,7 @@ namespace Ixtarex.Sequences
         }
 
         /// <summary>
-        /// Leaving does not remove NodeExitTime from the blackboard. On a later arrival, that stale
-        /// exit time is still read.
+        /// Leaving clears NodeExitTime on the blackboard, so the next arrival sets its own exit time.
         /// </summary>
         void LeaveNode()
         {
@@ -205,6 +204,7 @@ namespace Ixtarex.Sequences
                 charComp.CanBeMoved = false;
             }
             hasArrived = false;
+            BB.AddKnowledge(Game.BlackBoardComponent.Keys.NodeExitTime, (object)null);
         }
     }
 }
