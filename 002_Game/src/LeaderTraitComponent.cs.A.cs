@@ -60,6 +60,10 @@ namespace Game
 				}
 			}
 			LeaderTrait = null;
+			if (this.StatModifierChanged != null)
+			{
+				this.StatModifierChanged(this, EventArgs.Empty);
+			}
 		}
 		private bool CanBeApplied(HeroData leaderHeroData, LeaderTraitCondition condition)
 		{
