@@ -583,9 +583,12 @@ namespace Game
 				// started, not when it finished.
 				var timestamp = currentTime;
 				leaderboardData = await GetLeaderboardFromServer(leaderboardId, method, forEntryId, ct);
+				if (leaderboardData == null)
+				{
+					return null;
+				}
 				cacheEntry = Tuple.Create(timestamp, leaderboardData);
-				// A failed fetch still caches the empty LeaderboardData returned by
-				// GetLeaderboardFromServer. Later calls get that empty result until it is removed.
+				// A failed request returns null from GetLeaderboardFromServer and is not cached.
 				leaderboardCache[Tuple.Create(leaderboardId, method)] = cacheEntry;
 
 				if (method != RequestMethod.Rank)
@@ -657,8 +660,8 @@ namespace Game
 								// Rank is 1-based. The shortfall is how far the player sits from
 								// the bottom. Example: DefaultAroundMeSize 50, totalEntries 120,
 								// Rank 100 gives 51 + 20 = 71 entries kept.
-								int position = leaderboardData.myEntry.Rank; // 1 based
-								if (position + DefaultAroundMeSize > leaderboardData.totalEntries)
+								int position = leaderboardData.myEntry?.Rank ?? 0; // 1 based
+								if (leaderboardData.myEntry != null && position + DefaultAroundMeSize > leaderboardData.totalEntries)
 								{
 									retEntriesCount = DefaultAroundMeSize + 1 + (leaderboardData.totalEntries - position);
 								}
@@ -677,6 +680,7 @@ namespace Game
 				}
 				catch (Ixtarex.OnlinePlatform.OnlineRequestFailedException)
 				{
+					return null;
 				}
 			}
 
