@@ -40,8 +40,8 @@ namespace Game
             set
             {
                 // Clearing the rig marks the old rig dirty before the reference is dropped, so
-                // that rig rebuilds without this light. parentLightRig itself is kept, so
-                // GetParentLightRig can still return it afterwards.
+                // that rig rebuilds without this light. parentLightRig is cleared too, so
+                // GetParentLightRig no longer returns it afterwards.
                 if (value == null)
                 {
                     if (parentLightRig != null)
@@ -50,6 +50,7 @@ namespace Game
                         isShapeDirty = true;
                     }
                     parentLightRigGO = null;
+                    parentLightRig = null;
                     // Yellow is the marker colour for a light that is not in a rig, the same
                     // colour OnCreate uses.
                     gizmoColor = Color.Yellow;
@@ -98,8 +99,8 @@ namespace Game
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("None", "");
-                // Keys are object names. Two rigs with the same name make Add throw.
-                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => dic.Add(l.GameObject.Name, l.GameObject.Path));
+                // Keys are object names. A name already in use falls back to the object's path.
+                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => dic[dic.ContainsKey(l.GameObject.Name) ? l.GameObject.Path : l.GameObject.Name] = l.GameObject.Path);
                 return dic;
             }
         }

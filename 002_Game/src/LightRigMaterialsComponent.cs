@@ -79,11 +79,11 @@ namespace Game
         {
             get
             {
-                // "None" maps to null so the drop-down can clear the rig. Two rigs with the same
-                // name make Add throw.
+                // "None" maps to null so the drop-down can clear the rig. A name already in use
+                // falls back to the object's path.
                 var dic = new Dictionary<string, string>();
                 dic.Add("None", null);
-                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => { dic.Add(l.GameObject.Name, l.GameObject.Path); });
+                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => { dic[dic.ContainsKey(l.GameObject.Name) ? l.GameObject.Path : l.GameObject.Name] = l.GameObject.Path; });
                 return dic;
             }
         }

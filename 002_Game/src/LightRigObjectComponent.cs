@@ -63,9 +63,10 @@ namespace Game
             get
             {
                 var dic = new Dictionary<string, string>();
-                // "None" maps to null to clear the rig. Duplicate rig names make Add throw.
+                // "None" maps to null to clear the rig. A name already in use falls back to the
+                // object's path.
                 dic.Add("None", null);
-                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => { dic.Add(l.GameObject.Name, l.GameObject.Path); });
+                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => { dic[dic.ContainsKey(l.GameObject.Name) ? l.GameObject.Path : l.GameObject.Name] = l.GameObject.Path; });
                 return dic;
             }
         }
