@@ -26,8 +26,8 @@ namespace Game
         {
             set
             {
-                // Clearing the rig keeps the cached parentLightRig, so GetParentLightRig() still
-                // returns it until a new rig is set.
+                // Clearing the rig also clears the cached parentLightRig, so GetParentLightRig()
+                // looks it up again.
                 if (value == null)
                 {
                     // Marks the old rig dirty so it drops this object from its shape.
@@ -38,6 +38,7 @@ namespace Game
                     }
 
                     parentLightRigGO = null;
+                    parentLightRig = null;
                     return;
                 }
 

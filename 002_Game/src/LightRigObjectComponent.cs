@@ -23,10 +23,11 @@ namespace Game
         {
             set
             {
-                // Clearing keeps the cached parentLightRig.
+                // Clearing also clears the cached parentLightRig.
                 if (value == null)
                 {
                     parentLightRigGO = null;
+                    parentLightRig = null;
                     return;
                 }
 
