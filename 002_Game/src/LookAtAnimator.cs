@@ -42,8 +42,8 @@ namespace Game
 
         public override void PreUpdate(Time dt)
         {
-            // This calls base.Update, not base.PreUpdate.
-            base.Update(dt);
+            // This calls base.PreUpdate.
+            base.PreUpdate(dt);
             
             if (transitionToTargetStarted || transitionFromTargetStarted)
             {
