@@ -236,9 +236,8 @@ using Component = Ixtarex.Engine.Component;
 
                         if ((freeSpawnPoint != null) && freeSpawnPoint.IsAvailable)
                         {
-                            // A negative maximum means no cap. Zero makes this check block every
-                            // spawn, while SpawnInFormation treats zero as no cap.
-                            if ((MaximumNumberOfPawns < 0) || (NumberOfPawnSpawned < MaximumNumberOfPawns))
+                            // A maximum of zero or less means no cap, as in SpawnInFormation.
+                            if ((MaximumNumberOfPawns <= 0) || (NumberOfPawnSpawned < MaximumNumberOfPawns))
                             {
                                 freeSpawnPoint.ResetSpawner();
 
