@@ -79,7 +79,7 @@ namespace Game
       {
         if (SetFrameIdLatencySamples == null)
           return 0;
-        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Average(x => (int)x.Latency);
+        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Select(x => (int)x.Latency).DefaultIfEmpty(0).Average();
       }
     }
     public int ServerFPSAvg
@@ -88,7 +88,7 @@ namespace Game
       {
         if (SetFrameIdLatencySamples == null)
           return 0;
-        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Average(x => (int)x.FPS); ;
+        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Select(x => (int)x.FPS).DefaultIfEmpty(0).Average(); ;
       }
     }
     /// <summary>
@@ -271,6 +271,9 @@ namespace Game
         {
           ServerFrameId = CurrentFrameId;
           aServerFPS = World.DeltaTime.Milliseconds;
+
+          foreach (var stale in connectionSyncInfo.Keys.Where(c => !connections.Contains(c)).ToList())
+            connectionSyncInfo.Remove(stale);
 
           foreach (var connection in connections)
           {
