@@ -180,16 +180,26 @@ namespace Game
                                 }
                                 else if (applicationRole.IsClientOffline || (player.IsLocalPlayer && applicationRole.IsClientMultiplayer))
                                 {
-                                    using (var cts = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, fightManager.FightCancellationToken))
-                                    {
-                                        MoreAsync.FireAndForgetTask(HumanTalentChoice(level, talentsToChooseFrom, cts.Token));
-                                    }
+                                    var cts = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, fightManager.FightCancellationToken);
+                                    MoreAsync.FireAndForgetTask(DisposeWhenDone(HumanTalentChoice(level, talentsToChooseFrom, cts.Token), cts));
                                 }
 
                                 break;
                             }
                     }
                 }
+            }
+        }
+
+        async Task DisposeWhenDone(Task task, CancellationTokenSource cts)
+        {
+            try
+            {
+                await task;
+            }
+            finally
+            {
+                cts.Dispose();
             }
         }
 
@@ -236,9 +246,14 @@ namespace Game
             }
 
             previousTalentChoiceTask = AskPlayerForTalentChoice(level, talentsToChooseFrom, ct);
-            await previousTalentChoiceTask;
-
-            previousTalentChoiceTask = null;
+            try
+            {
+                await previousTalentChoiceTask;
+            }
+            finally
+            {
+                previousTalentChoiceTask = null;
+            }
         }
 
         async Task AskPlayerForTalentChoice(int level, MOBATalent[] talentsToChooseFrom, CancellationToken ct)
@@ -426,10 +441,8 @@ namespace Game
                 {
                     disconnectedPlayerCancellationTokenSource = new CancellationTokenSource();
 
-                    using (var cts = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, fightManager.FightCancellationToken, disconnectedPlayerCancellationTokenSource.Token))
-                    {
-                        MoreAsync.FireAndForgetTask(LetBotChooseTalentsAfterDelay(cts.Token));
-                    }
+                    var cts = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, fightManager.FightCancellationToken, disconnectedPlayerCancellationTokenSource.Token);
+                    MoreAsync.FireAndForgetTask(DisposeWhenDone(LetBotChooseTalentsAfterDelay(cts.Token), cts));
                 }
             }
         }
