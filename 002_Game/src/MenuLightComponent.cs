@@ -36,13 +36,15 @@ namespace Game
             if (lightManager == null || shadowMap == null || NewLight == null)
                 return;
 
+            // Only the first directional light in the active rig is swapped; with none, nothing
+            // is changed.
+            oldLight = lightManager.ActiveLightRig.AllActiveComponents.OfType<DirectionalLightGameComponent>().FirstOrDefault();
+            if (oldLight == null)
+                return;
+
             // Saved so OnDeactivate can put the scene's shadow range back.
             oldShadowDistance = shadowMap.CascadeSplit0;
             shadowMap.CascadeSplit0 = NewShadowDistance;
-
-            // Only the first directional light in the active rig is swapped; with none, the
-            // dereference below fails.
-            oldLight = lightManager.ActiveLightRig.AllActiveComponents.OfType<DirectionalLightGameComponent>().FirstOrDefault();
 
             // swap the properties
             var swap = oldLight.GameObject.WorldRotation;
@@ -82,7 +84,7 @@ namespace Game
 
         public override void OnDeactivate()
         {
-            if (lightManager == null || shadowMap == null || NewLight == null)
+            if (lightManager == null || shadowMap == null || NewLight == null || oldLight == null)
                 return;
 
             // Relies on oldLight captured by OnActivate; the rig light must not be changed between
