@@ -171,8 +171,10 @@ namespace Game
 
         async Task Test(CancellationToken ct)
         {
-            // FirstOrDefault gives null if the profile does not own heroId.
-            var heroUniqueId = profile.Heroes.FirstOrDefault(x => x.HeroID == heroId).GetUniqueID();
+            // If the profile does not own heroId, the first owned hero is used instead.
+            var hero = profile.Heroes.FirstOrDefault(x => x.HeroID == heroId) ?? profile.Heroes.FirstOrDefault();
+            heroId = hero.HeroID;
+            var heroUniqueId = hero.GetUniqueID();
 
             gameClient.NativeMarkAs(UserLobbyState.Bot);
             gameClient.NativeSetMobaChampion(heroUniqueId, heroId);
