@@ -196,9 +196,8 @@ namespace Game
                 {
                     e.GameMode = T_GameMode.MOBA;
                 }
-                // gameplay is dereferenced here without the null check used just above, so this
-                // line needs a gameplay component to be present.
-                if (gameplay.GameMode == GameMode.COOP)
+                // gameplay may be absent here, in which case the co-op details are skipped.
+                if (gameplay?.GameMode == GameMode.COOP)
                 {
                     if (World.Client.CurrentClientLink?.Room != null)
                     {
