@@ -538,7 +538,7 @@ namespace Game
 				{
 					// The sender's id is stored, so the timeout simulation targets the client that
 					// asked for it.
-					fakeTimeoutForClient = source.FedId;
+					fakeTimeoutForClient = source?.FedId ?? default;
 				}
 			}
 		}
