@@ -100,7 +100,7 @@ namespace Game
             base.OnPostStart();
 
             // subscribe to buffs used here only on server or offline client!
-            if (World.IsServerOrClientOffline())
+            if (World.IsServerOrClientOffline() && this.permanentBuffManager != null)
             {
                 // Only appliers on this object whose BuffID matches are tracked, and only where
                 // buff state is authoritative.
