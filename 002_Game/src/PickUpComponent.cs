@@ -314,6 +314,8 @@ namespace Game
                     // spawn doesn't play it.
                     if (Visual.Enabled)
                         vfxAnimator?.TriggerEnd();
+                    if (vfxAnimator == null)
+                        Visual.Enabled = false;
                     if (loopingActiveSFX != null)
                     {
                         loopingActiveSFX.SetVXNState("end");
