@@ -163,9 +163,9 @@ namespace Game
         #region Champions stuff
         public List<HeroDef> GetElementRelatedHeroes(Element bestElement, List<HeroDef> teamHeroes)
         {
-            // Suggestions are made only for teams of at least four heroes. With four or more the
-            // fill target below is zero or less, so at most one hero is returned.
-            if (teamHeroes.Count < 4)
+            // Suggestions are made only for teams of fewer than four heroes. With four or more the
+            // fill target below is zero or less, so there is nothing to suggest.
+            if (teamHeroes.Count >= 4)
                 return null;
 
             List<int> heroIndex = null;
