@@ -247,7 +247,7 @@ namespace Game
             {
                 // The old gear is unequipped first; if that fails, oldGear stays set and the slot
                 // is left unchanged.
-                var resUnequip = await UnequipGearRequest(ct, gearUID, heroUID, false);
+                var resUnequip = await UnequipGearRequest(ct, oldGear.Instance, heroUID, false);
                 if (resUnequip == UnequipGearStatus.Success)
                     oldGear = null;
             }
