@@ -75,7 +75,7 @@ namespace Game
 			var eventId = GetCurrentEventId(eventType);
 			if (InMaintenanceEvent.ContainsKey(eventId) == false)
 			{
-				GameCrmComponent crm = await World.CRM?.GetUserComponentAsync<GameCrmComponent>(FedId, ct);
+				GameCrmComponent crm = World.CRM != null ? await World.CRM.GetUserComponentAsync<GameCrmComponent>(FedId, ct) : null;
 				ct.ThrowIfCancellationRequested();
 				// The maintenance end is recorded only when the CRM component resolves; a null CRM
 				// leaves the id unrecorded so a later refresh retries.
