@@ -250,7 +250,7 @@ namespace Game
 				{
 					LeaderboardEntry leaderboardEntry = data.entries[i];
 					TournamentRewards tournamentRewards = null;
-					Ixtarex.OnlinePlatform.SocialEvent.RankedRewards rankedRewards = leaderboardRewards.Find(r => { return (r as Ixtarex.OnlinePlatform.SocialEvent.RankedRewards)?.RankInterval.Contains(leaderboardEntry.Rank) ?? false; }) as Ixtarex.OnlinePlatform.SocialEvent.RankedRewards;
+					Ixtarex.OnlinePlatform.SocialEvent.RankedRewards rankedRewards = leaderboardRewards.Find(r => { int[] ri = (r as Ixtarex.OnlinePlatform.SocialEvent.RankedRewards)?.RankInterval; return ri != null && ri.Length > 0 && leaderboardEntry.Rank >= ri.Min() && leaderboardEntry.Rank <= ri.Max(); }) as Ixtarex.OnlinePlatform.SocialEvent.RankedRewards;
 
 					if (rankedRewards != null)
 					{
