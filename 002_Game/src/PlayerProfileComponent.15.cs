@@ -36,9 +36,9 @@ namespace Game
                 {
                     var entry = await clan.GetLeaderboard(leaderboardId).GetArbitraryEntry(clan.Clan.Id, 1);
                     var ourEntry = entry;
-                    // The percentile is the rank divided by the number of entries, so with rank 10
-                    // of 200 it is 0.05.
-                    var percentile = ourEntry.myEntry.Rank / ourEntry.totalEntries;
+                    // The percentile is the rank as a percentage of the number of entries, so with
+                    // rank 10 of 200 it is 5.
+                    var percentile = (int)((long)ourEntry.myEntry.Rank * 100 / ourEntry.totalEntries);
                     List<Reward> rewards = null;
 
                     // Rewards are checked in list order and the first matching tier wins, so the

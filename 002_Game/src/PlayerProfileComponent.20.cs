@@ -219,7 +219,7 @@ namespace Game
 
 				if( leaderData != null && leaderData.myEntry != null && leaderData.myEntry.Rank >= 0 )
 				{
-					int percentile = ( leaderData.myEntry.Rank / leaderData.totalEntries );
+					int percentile = ( int )( ( long )leaderData.myEntry.Rank * 100 / leaderData.totalEntries );
 
 					List<Reward> rewards = null;
 
