@@ -112,7 +112,7 @@ namespace Game
 					{
 						foreach (var currency in metaComponent.GetCurrenciesByCategory(Currency.Type.Potion))
 						{
-							var count = args.PotionsEarned.GetValueOrDefault(currency.Id) - args.PotionsSpent.GetValueOrDefault(currency.Id);
+							var count = (args.PotionsEarned?.GetValueOrDefault(currency.Id) ?? 0) - (args.PotionsSpent?.GetValueOrDefault(currency.Id) ?? 0);
 							if (count > 0)
 							{
 								AddCurrency(currency.Id, 
@@ -331,7 +331,7 @@ namespace Game
 								{
 									mail = new InboxMessage(InboxMessage.Category.Inbox, new InboxMessage.LocInfo("menu.teamselection_auto_replay"), new InboxMessage.LocInfo("menu.teamselection_auto_replay"), null, InboxMessage.Sender.Ixtarex.ToString(), 99);
 									if (lr.Id != null)
-										_autoReplayMessages.Add(lr.Id, mail.Id);
+										_autoReplayMessages[lr.Id] = mail.Id;
 									mail.Rewards.Add(lr.Clone());
 									AddMessage(mail);
 								}
