@@ -737,8 +737,16 @@ namespace Game
         /// </summary>
         private async Task OnLinkAccount(TaskCompletionSource<bool> e, CancellationToken ct)
         {
-            await ForceSaveProfile(ct);
-            // If the save throws, the result is never set, so the link stays waiting.
+            try
+            {
+                await ForceSaveProfile(ct);
+            }
+            catch (Exception ex)
+            {
+                // If the save throws, the link is completed with that exception.
+                e.TrySetException(ex);
+                throw;
+            }
             e.TrySetResult(true);
         }
 
