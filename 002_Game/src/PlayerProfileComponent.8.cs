@@ -69,7 +69,7 @@ namespace Game
                         int minimumLevel;
                         int maximumLevel;
                         int actionLevel;
-                        if (int.TryParse(levelsTab[0], out minimumLevel) && int.TryParse(levelsTab[1], out maximumLevel) && int.TryParse(actionInfoTab[1], out actionLevel))
+                        if (levelsTab.Length > 1 && int.TryParse(levelsTab[0], out minimumLevel) && int.TryParse(levelsTab[1], out maximumLevel) && int.TryParse(actionInfoTab[1], out actionLevel))
                         {
                             // A maximum of 0 means no upper bound given and is treated as 10. A
                             // range of "2-0" therefore accepts levels 2 to 10.
@@ -566,7 +566,7 @@ namespace Game
                             }
                         }
                         eventInfo.Milestones.Add(m);
-                        if (eventData.Data.IsRecurring)
+                        if (eventData.Data.IsRecurring && i < state.Milestones.Count)
                         {
                             // Each iteration overwrites this value, so the summary keeps the last
                             // milestone's recurrence.
