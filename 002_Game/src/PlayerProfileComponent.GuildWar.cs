@@ -53,8 +53,9 @@ namespace Game
                 bool victory_triggered = false;
                 bool war_over = false;
                 GuildwarInfo info = null;
-                info = await RunGuildwarServerTask(_ =>
+                info = await RunGuildwarServerTask(gwInfo =>
                 {
+                    info = gwInfo;
                     victory_triggered = attackRoundsWon > 0;
                     war_over = info == null || war_over;
                     if (war_over || info == null) return false;
@@ -85,12 +86,12 @@ namespace Game
 
                     if (defLog != null)
                     {
-                        GuildwarInfo info2 = await RunGuildwarOpponentServerTask(info.MatchupInfo?.MatchupClanId, _ =>
+                        GuildwarInfo info2 = await RunGuildwarOpponentServerTask(info.MatchupInfo?.MatchupClanId, oppInfo =>
                         {
                             if (victory_triggered)
-                                info.SetLoseMatchupDef(defLog);
+                                oppInfo.SetLoseMatchupDef(defLog);
                             else
-                                info.SetWinMatchupDef(defLog);
+                                oppInfo.SetWinMatchupDef(defLog);
 
                             return true;
                         });
@@ -269,8 +270,9 @@ namespace Game
                     bool victory_triggered = false;
                     bool war_over = false;
                     GuildwarInfo info = null;
-                    info = await RunGuildwarServerTaskFake(fakeAttackerFedId, _ =>
+                    info = await RunGuildwarServerTaskFake(fakeAttackerFedId, gwInfo =>
                     {
+                        info = gwInfo;
                         victory_triggered = attackRoundsWon > 0;
                         war_over = info == null || war_over;
                         if (war_over || info == null) return false;
@@ -299,12 +301,12 @@ namespace Game
 
                         if (defLog != null)
                         {
-                            GuildwarInfo info2 = await RunGuildwarOpponentServerTaskFake(oppFedId, info.MatchupInfo?.MatchupClanId, _ =>
+                            GuildwarInfo info2 = await RunGuildwarOpponentServerTaskFake(oppFedId, info.MatchupInfo?.MatchupClanId, oppInfo =>
                             {
                                 if (victory_triggered)
-                                    info.SetLoseMatchupDef(defLog);
+                                    oppInfo.SetLoseMatchupDef(defLog);
                                 else
-                                    info.SetWinMatchupDef(defLog);
+                                    oppInfo.SetWinMatchupDef(defLog);
 
                                 return true;
                             });
