@@ -154,16 +154,21 @@ namespace Game
 						}
 						catch (Exception eee)
 						{
-							// Ignored
+							// The sections were not stored, so the save is not reported as done.
+							ct.ThrowIfCancellationRequested();
+							return;
 						}
 						ct.ThrowIfCancellationRequested();
 					}
 				}
 				catch (Exception)
 				{
+					// The sections were not stored, so the save is not reported as done.
+					ct.ThrowIfCancellationRequested();
+					return;
 				}
-				// Cancellation is rechecked after the swallowed errors so that ProfileSaved and
-				// the CRM refresh never run for a cancelled save.
+				// Cancellation is rechecked so that ProfileSaved and the CRM refresh never run for
+				// a cancelled save.
 				ct.ThrowIfCancellationRequested();
 
 				ProfileSaved?.Invoke(this, EventArgs.Empty);
