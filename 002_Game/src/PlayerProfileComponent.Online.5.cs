@@ -26,10 +26,9 @@ namespace Game
 
             ShopBuyResponse response = new ShopBuyResponse();
 
-            // The null-conditional stops only at World.CRM. When there is no CRM, crm is null and
-            // the next line throws instead of returning Unknown.
+            // When there is no CRM, crm is null, item stays null and the result is Unknown.
             GameCrmComponent crm = (GameCrmComponent)World.CRM?.GetUserComponent<CRMComponent>(FedId);
-            OfflineStoreItem item = crm.GetOfflineStoreItem(shopId);
+            OfflineStoreItem item = crm?.GetOfflineStoreItem(shopId);
             if (item != null)
             {
                 BuyLimitation cachedLimitation = crm.GetLimitation(item);
