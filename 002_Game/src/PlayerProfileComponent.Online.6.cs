@@ -248,7 +248,10 @@ namespace Game
 								TeamIds = new List<int> { secondaryHeroId },
 							});
 							RefreshClanMemberInfo = DateTime.MinValue;
-							await (clan?.UpdatePlayerInClanServer(World.CancellationToken, this, false));
+							if (clan != null)
+							{
+								await clan.UpdatePlayerInClanServer(World.CancellationToken, this, false);
+							}
 						}
 
 					}
