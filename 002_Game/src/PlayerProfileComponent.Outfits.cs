@@ -37,7 +37,7 @@ namespace Game
             {
                 response.SubStatus = UpgradeOutfitStatus.UpgradedToMaxLevel;
             }
-            else if (!HasEnoughCurrency(Currency.Type.Soft.ToString(), soft.Amount))
+            else if (soft != null && !HasEnoughCurrency(Currency.Type.Soft.ToString(), soft.Amount))
             {
                 response.SubStatus = UpgradeOutfitStatus.NotEnoughCurrency;
             }
@@ -47,7 +47,10 @@ namespace Game
             }
             else
             {
-                RemoveCurrency(Currency.Type.Soft.ToString(), soft.Amount, Game.Tracking.SpendSource.OUTFIT_UPGRADE);
+                if (soft != null)
+                {
+                    RemoveCurrency(Currency.Type.Soft.ToString(), soft.Amount, Game.Tracking.SpendSource.OUTFIT_UPGRADE);
+                }
                 costDefs.ForEach((c) => EditCost(c.CostType, -c.Amount, Game.Tracking.SpendSource.OUTFIT_UPGRADE));
 
                 // These hero piece costs come from the outfit's current element, before SetElement
