@@ -37,7 +37,20 @@ namespace Game
                 // -1 marks the cache as empty; ResetArenaScoreCache sets this sentinel. This
                 // overload reads the field but never writes the cache. It returns -1 on cancel or
                 // error, and 0 when the stored text does not parse.
-                if (this.CachedArenaScore == -1)
+                if (!string.IsNullOrEmpty(fedId))
+                {
+                    string req = await Session.GetService<StorageService>().GetProfileField
+                    (
+                        PlayerAsyncPvPInfo.DataKeyPlayerArenaScore,
+                        PermId.StorageRoERestrictedAccess,
+                        fedId,
+                        ct
+                    );
+                    ct.ThrowIfCancellationRequested();
+
+                    int.TryParse(req, out score);
+                }
+                else if (this.CachedArenaScore == -1)
                 {
                     string req = await Session.GetService<StorageService>().GetProfileField
                     (
@@ -67,16 +80,15 @@ namespace Game
         }
 
         /// <summary>
-        /// forUser selects whose profile field is read, but the result is cached in the shared
-        /// CachedArenaScore either way. Later calls return that value no matter which user was
-        /// asked for.
+        /// forUser selects whose profile field is read. A score read for another user is always
+        /// fetched from the server and is not stored in the shared CachedArenaScore.
         /// </summary>
         public async Task<int> GetArenaScore(CancellationToken ct, string forUser = "")
         {
             int score = -1;
             try
             {
-                if (this.CachedArenaScore == -1)
+                if (!string.IsNullOrEmpty(forUser) || this.CachedArenaScore == -1)
                 {
                     string scoreString = string.Empty;
                     if(!string.IsNullOrEmpty(forUser))
@@ -102,8 +114,11 @@ namespace Game
 
                     ct.ThrowIfCancellationRequested();
                     int.TryParse(scoreString, out score);
-                    this.CachedArenaScore = score;
-                    AddArenaStory(score, false);
+                    if (string.IsNullOrEmpty(forUser))
+                    {
+                        this.CachedArenaScore = score;
+                        AddArenaStory(score, false);
+                    }
                 }
                 else
                 {
@@ -534,7 +549,7 @@ namespace Game
                         int count = Math.Min(heroes.Count, 4);
                         // Each pass keeps any opponent inside both windows, then widens score by
                         // 10 each way and battle rating by 100 each way. The loop runs only when
-                        // the pool holds at least Limit entries, and stops once ArenaOpponentList
+                        // the pool holds at least Limit distinct players, and stops once ArenaOpponentList
                         // reaches Limit.
                         while (--count >= 0)
                         {
@@ -551,7 +566,7 @@ namespace Game
 
                         while
                         (
-                            (opponentList.Count >= matcherCmp.ArenaMatcherConfig.Limit
+                            (opponentList.Select(x => x.Player.PlayerFedID).Distinct().Count() >= matcherCmp.ArenaMatcherConfig.Limit
                             && this.ArenaOpponentList.Count < matcherCmp.ArenaMatcherConfig.Limit)
                         )
                         {
@@ -764,6 +779,11 @@ namespace Game
             if (!_coopChampionUsage.ContainsKey(UId))
             {
                 _coopChampionUsage[UId] = new CoopChampionInfo(ctNextResetTime);
+            }
+
+            if (!_coopChampionUsage[UId].DifficultyAvailability.ContainsKey((int)difficulty))
+            {
+                _coopChampionUsage[UId].DifficultyAvailability[(int)difficulty] = new CoopChampionInfo.Availability();
             }
 
             // The reset time is set only on first use, so later uses do not push the reset window

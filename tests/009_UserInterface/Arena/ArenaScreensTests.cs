@@ -20,7 +20,8 @@ namespace Tests.UserInterface.Arena
 		// multiplayer modes) shows his score and lists her; her row's battle opens the team
 		// selection against her, whose battle starts the arena's level (its mode's first mission)
 		// against her. The fight lost, the defeat, once tapped, shows what it cost him and gave
-		// her (32 between equal scores of 1000: 16).
+		// her (32 between his score of 1000 and hers of 0, never set as her arena opened before
+		// the last season was out: all 32).
 		[Fact]
 		public async Task AnotherPlayersRowInTheArenaStartsTheArenaFightAgainstHer()
 		{
@@ -88,8 +89,8 @@ namespace Tests.UserInterface.Arena
 					defeat.Stage.DispatchTouchEnd(new TouchEventArgs(TouchEventArgs.TouchType.TOUCH_END, true, true));    // anywhere
 				var scores = (global::UserInterface.Menus.ActionResult.Controls.ArenaScore)defeat.GetChildByName("mc_arenaScore");
 				await Seconds(() => scores.PlayerArenaScoreItem.AsyncPvpVo != null);
-				Assert.Equal("984 <font color='#F63535'>(-16)</font>", Field<TextBase>(scores.PlayerArenaScoreItem, "tf_trophies").Text);
-				Assert.EndsWith("(+16)</font>", Field<TextBase>(scores.OpponentArenaScoreItem, "tf_trophies").Text);
+				Assert.Equal("968 <font color='#F63535'>(-32)</font>", Field<TextBase>(scores.PlayerArenaScoreItem, "tf_trophies").Text);
+				Assert.EndsWith("(+32)</font>", Field<TextBase>(scores.OpponentArenaScoreItem, "tf_trophies").Text);
 			}
 			finally
 			{
