@@ -170,6 +170,7 @@ namespace Game
 		private Dictionary<IntPtr, int> previousSourceHeight = new Dictionary<IntPtr, int>(MoreRuntime.IntPtrEqualityComparer);
 
 		private RenderTarget dofRT = null;
+		private Dictionary<IntPtr, RenderTarget> dofRTs = new Dictionary<IntPtr, RenderTarget>(MoreRuntime.IntPtrEqualityComparer);
 		private Material dofMaterial = null;
 
 		public PostProdProcess()
@@ -331,7 +332,7 @@ namespace Game
 						angle.Radians = World.TotalTime.Seconds;
 					// The added term swings by ±0.02 at 6 radians per second of world time.
 					// Outside play the angle stays 0, so nothing is added.
-					VignetteIntensity += GameMath.Sin(angle * 6f) * 0.02f;
+					material.GetParameter("vignetteIntensity").SetValue(VignetteEnable ? VignetteIntensity + GameMath.Sin(angle * 6f) * 0.02f : 0f);
 				}
 
 				material.GetParameter("camNearFar").SetValue(new Vector2(renderInfo.Camera.Near, renderInfo.Camera.Far));
@@ -385,6 +386,7 @@ namespace Game
 			int prevSourceHeight = 0;
 			previousSourceWidth.TryGetValue(viewId, out prevSourceWidth);
 			previousSourceHeight.TryGetValue(viewId, out prevSourceHeight);
+			dofRTs.TryGetValue(viewId, out dofRT);
 			// Sizes are tracked per view id, so each view compares against its own last size. The
 			// first frame of a view finds no entry, reads 0x0, and so always creates the target.
 			if (source.Width != prevSourceWidth || source.Height != prevSourceHeight)
@@ -402,6 +404,7 @@ namespace Game
 				// The DOF target is a quarter of the view size, e.g. 1920x1080 gives 480x270. A
 				// single 16-bit luminance channel is kept per pixel, with no depth and no mips.
 				dofRT = new RenderTarget(renderInfo.Width / 4, renderInfo.Height / 4, PixelFormat.Luminance_16, DepthFormat.None, RenderTargetOptions.WithoutMips);
+				dofRTs[viewId] = dofRT;
 			}
 
 			if (dofMaterial == null)
@@ -498,6 +501,13 @@ namespace Game
 				dofMaterial.Dispose();
 				dofMaterial = null;
 			}
+
+			foreach (RenderTarget rt in dofRTs.Values)
+			{
+				if (rt != null && rt != dofRT)
+					rt.Dispose();
+			}
+			dofRTs.Clear();
 
 			if (dofRT != null)
 			{
