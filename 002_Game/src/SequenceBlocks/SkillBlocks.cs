@@ -111,14 +111,15 @@ namespace Game.SequenceBlocks
         }
 
         /// <summary>
-        /// Returns true only when an instance was found; a failed lookup leaves this.instance as it
-        /// was on the connection path.
+        /// Returns true only when an instance was found; a failed lookup leaves this.instance null
+        /// on the connection path.
         /// </summary>
         protected override bool ResolveInstance(IScriptContext context)
         {
             // Default behavior: If the instance connection is connected, use the instance connection
             if (this.InstanceConnection.Connected && useInstanceConnection)
             {
+                this.instance = null;
                 var robot = this.InstanceConnection.GetValue(context);
 
                 if (robot != null)
@@ -319,6 +320,7 @@ namespace Game.SequenceBlocks
 		}
 		protected override void ResolveProperty(IScriptContext context, bool throwException = true)
 		{
+			this.obj = null;
 
 			if (this.InstanceConnection.Connected)
 			{
@@ -365,8 +367,7 @@ namespace Game.SequenceBlocks
 				}
 			}
 
-			// obj is not cleared first, so a failed lookup reuses whatever the previous call
-			// found.
+			// obj is cleared first, so a failed lookup leaves it null.
 			if (this.obj != null)
 			{
 				this.property = MoreReflection.GetFieldOrProperty(obj.GetType(), this.PropertyName.Value, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);

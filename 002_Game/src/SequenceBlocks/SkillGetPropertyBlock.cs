@@ -24,6 +24,8 @@ namespace Game.SequenceBlocks
 		/// </summary>
 		protected override void ResolveProperty( IScriptContext context, bool throwException = true )
 		{
+			obj = null;
+
 			if( InstanceConnection.Connected )
 			{
 				var value = InstanceConnection.GetValue( context );
@@ -66,8 +68,7 @@ namespace Game.SequenceBlocks
 				}
 			}
 
-			// obj is not cleared here, so an object resolved by an earlier call stays in use if
-			// this one finds nothing.
+			// obj is cleared first, so a failed lookup leaves it null.
 			if( null != obj )
 			{
 				property = MoreReflection.GetFieldOrProperty( obj.GetType(), this.PropertyName.Value, BindingFlags.Public | BindingFlags.Instance );
