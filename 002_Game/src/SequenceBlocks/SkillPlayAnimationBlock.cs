@@ -141,8 +141,9 @@ namespace Game.SequenceBlocks
 			}
 			if (null == drone)
 				throw new SequenceException (String.Format ("An instance containing a {0} must be provided to {1}", nameof(DroneComponent), nameof(DronePlayAnimationBlock)));
-			// Unlike the base block, no result is set, so the flow does not continue to "out".
+			// As in the base block, the flow continues to "out".
 			drone.PlaySkillAnimation (AnimationName);
+			result.Set(OutConnection, BehaviorTreeFlowResult.Running, true);
 
 		}
 		public Connection InstanceConnection { get; private set; }
