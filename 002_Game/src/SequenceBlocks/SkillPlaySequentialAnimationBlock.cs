@@ -76,8 +76,9 @@ namespace Game.SequenceBlocks
         {
             base.Init(context);
             // Built once at Init, so slot changes made afterwards are not seen until the next
-            // Init. If every slot is -1 this is empty and Run fails on the index and the modulo.
+            // Init. If every slot is -1 this is empty and Run plays nothing.
             validAnimations = animationNames.Where(x => x != -1).ToArray();
+            currentIndex = 0;
         }
 
         public override void Run(Connection input, IScriptContext context, RunResult result)
@@ -85,9 +86,12 @@ namespace Game.SequenceBlocks
             GameObject gameObject = context.GetScriptOwner().GetGameObject() as GameObject;
             // The index advances even when the owner has no SkillComponent, so the sequence
             // position still moves on.
-            gameObject?.GetComponent<SkillComponent>()?.PlaySkillAnimation(validAnimations[currentIndex]);
-            // With three valid animations the index runs 0, 1, 2, 0, ...
-            currentIndex = (currentIndex + 1) % validAnimations.Length;
+            if (validAnimations.Length > 0)
+            {
+                gameObject?.GetComponent<SkillComponent>()?.PlaySkillAnimation(validAnimations[currentIndex]);
+                // With three valid animations the index runs 0, 1, 2, 0, ...
+                currentIndex = (currentIndex + 1) % validAnimations.Length;
+            }
 
             result.Set(OutConnection, BehaviorTreeFlowResult.Succeeded);
         }
