@@ -118,6 +118,9 @@ namespace Game.SequenceBlocks {
         }
 
         public override void Run(Connection input, IScriptContext context, RunResult result) {
+            if (method == null) {
+                throw new SequenceException(this, $"Method '{MethodName}' was not found in {nameof(SkillSoundComponent)}.");
+            }
             object[] parameters = new object[numParametersMethodCalled];
             parameters[0] = SoundName;
             int paramIndex = 1;
