@@ -61,8 +61,10 @@ namespace Game.SequenceBlocks {
 
             RefreshConnections(connections);
 
-            // AddRange appends without clearing, so each rebuild adds to the existing lists.
+            // The lists are cleared before AddRange, so each rebuild replaces the existing entries.
             // Indices pair inputs with outputs only while the lists hold one entry per pair.
+            InputContextConnections.Clear();
+            OutputContextConnections.Clear();
             InputContextConnections.AddRange(Connections.Where(x => x.Type == ConnectionType.PARAMETER && x != timeProperty.Connection));
             OutputContextConnections.AddRange(Connections.Where(x => x.Type == ConnectionType.RESULT));
         }
