@@ -63,10 +63,12 @@ namespace Game.SequenceBlocks
             if (health.Alive)
             {
                 health.DeathEvent += OnDeathEvent;
-                // The timer callback captures the HealthComponent so the expiry can find its entry
-                // and unsubscribe from the same component.
-                SkillComponent.SkillDelayedCall call = skill.AddDelay(Time.FromSeconds(timeProperty.Evaluate(context)), false, () => OnDelayExpired(health));
-                callsInProgress.Add(Tuple.Create(healthComponentOwner, call, context));
+                // The timer callback captures the HealthComponent and this run's entry, so the
+                // expiry resolves its own run and unsubscribes from the same component.
+                Tuple<GameObject, SkillComponent.SkillDelayedCall, IScriptContext> entry = null;
+                SkillComponent.SkillDelayedCall call = skill.AddDelay(Time.FromSeconds(timeProperty.Evaluate(context)), false, () => OnDelayExpired(health, entry));
+                entry = Tuple.Create(healthComponentOwner, call, context);
+                callsInProgress.Add(entry);
             }
             else
             {
@@ -105,13 +107,11 @@ namespace Game.SequenceBlocks
             }
         }
 
-        void OnDelayExpired(HealthComponent monitoredHealth)
+        void OnDelayExpired(HealthComponent monitoredHealth, Tuple<GameObject, SkillComponent.SkillDelayedCall, IScriptContext> call)
         {
-            // No entry means the death handler already resolved this run, so a late timer does
-            // nothing.
-            var call = callsInProgress.FirstOrDefault(x => x.Item1 == monitoredHealth.GameObject);
-
-            if (null != call)
+            // An entry no longer listed means the death handler already resolved this run, so a
+            // late timer does nothing.
+            if (null != call && callsInProgress.Contains(call))
             {
                 monitoredHealth.DeathEvent -= OnDeathEvent;
                 skill.RemoveDelayedCall(call.Item2);
