@@ -45,7 +45,7 @@ namespace Game.SequenceBlocks
 
         public override void Run(Connection input, IScriptContext context, RunResult result)
         {
-            // Subscribes once, on the first run, because the Morpheme component is only fetched
+            // Subscribes on the first run after init or stop, because the Morpheme component is only fetched
             // here.
             if(null == morpheme)
             {
@@ -66,6 +66,7 @@ namespace Game.SequenceBlocks
             if(null != morpheme)
             {
                 morpheme.OnDiscreteEvent -= OnDiscreteEvent;
+                morpheme = null;
             }
         }
 
