@@ -131,7 +131,7 @@ namespace Game
                     }
                     else if (valueType.IsPrimitive || valueType == typeof(string))
                     {
-                        col.Add(Convert.ChangeType(str3, valueType));
+                        col.Add(Convert.ChangeType(str3, valueType, CultureInfo.InvariantCulture));
                     }
                 }
                 obj = col;
@@ -158,7 +158,7 @@ namespace Game
             }
             else
             {
-                obj = System.Convert.ChangeType(cellValue, keyType);
+                obj = System.Convert.ChangeType(cellValue, keyType, CultureInfo.InvariantCulture);
             }
 
             return obj;
