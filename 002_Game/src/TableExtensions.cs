@@ -254,10 +254,9 @@ namespace Game
         public override void Clear() => dict.Clear();
 
         /// <summary>
-        /// The non-generic enumerator yields key/value pairs, but the generic one yields only
-        /// values.
+        /// Both the non-generic and the generic enumerator yield only values.
         /// </summary>
-        public IEnumerator GetEnumerator() => dict.GetEnumerator();
+        public IEnumerator GetEnumerator() => dict.Values.GetEnumerator();
 
         IEnumerator<V> IEnumerable<V>.GetEnumerator() => dict.Values.GetEnumerator();
 
