@@ -63,8 +63,10 @@ namespace Game
                 currentProcess = System.Diagnostics.Process.GetCurrentProcess();
             }
 
-            // The 64-bit size is cast to int, so values above int.MaxValue do not fit.
-            int memory = (int)currentProcess.PrivateMemorySize64;
+            currentProcess.Refresh();
+
+            // The 64-bit size is capped at int.MaxValue so that it fits in an int.
+            int memory = (int)Math.Min(currentProcess.PrivateMemorySize64, int.MaxValue);
 
             if (memoryPeak < memory)
             {
