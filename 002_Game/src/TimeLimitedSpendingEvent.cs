@@ -761,18 +761,32 @@ namespace Game
                     // plus "_" plus the index. During the event only periods older than the
                     // current index are paid, so the period still in progress stays open. At the
                     // end of the event every posted period is paid.
+                    bool allPaid = true;
+                    var paidIndexes = new List<int>();
                     foreach (int postedIndex in currentState.PostedLeaderboardIndexes)
                     {
                         if (isEnd == true || postedIndex < index)
                         {
-                            await profile.GiveSpendingEventLeaderboardRewards(Id, LeaderboardId + string.Format("_{0}", postedIndex), LeaderboardRewards, Data, EndDate);
+                            if (await profile.GiveSpendingEventLeaderboardRewards(Id, LeaderboardId + string.Format("_{0}", postedIndex), LeaderboardRewards, Data, EndDate))
+                            {
+                                paidIndexes.Add(postedIndex);
+                            }
+                            else
+                            {
+                                allPaid = false;
+                            }
                         }
                     }
 
                     // Paid indexes are removed only after the loop, because removing items from
-                    // the list while the foreach walks it would throw. The same condition is used
-                    // here as inside the loop, so exactly the paid indexes are removed.
-                    currentState.PostedLeaderboardIndexes.RemoveAll(x => isEnd == true || x < index);
+                    // the list while the foreach walks it would throw. Only the indexes whose
+                    // payout succeeded are removed, so the others are tried again later.
+                    currentState.PostedLeaderboardIndexes.RemoveAll(x => paidIndexes.Contains(x));
+
+                    if (!allPaid)
+                    {
+                        return false;
+                    }
                 }
             }
             catch (Exception)
