@@ -117,9 +117,9 @@ namespace Game
 					return;
 				}
 				CharacterComponent characterComponent = this.currentTarget as CharacterComponent;
-				// The cast assumes every targetable object here is a CharacterComponent. Otherwise
-				// this line throws.
-				if (characterComponent.Faction.IsAllyWithPlayer())
+				// A targetable object that is not a CharacterComponent, or has no faction, shows no
+				// ring.
+				if (characterComponent != null && characterComponent.Faction != null && characterComponent.Faction.IsAllyWithPlayer())
 				{
 					if (characterComponent.IsChampion)
 					{
