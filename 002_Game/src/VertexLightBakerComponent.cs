@@ -28,18 +28,29 @@ namespace Game
 
         private bool useBaseFileName;
 
+        static readonly object vertexColorStreamLock = new object();
+        static int vertexColorStreamUsers;
+
         public VertexLightBakerComponent()
         {
             // Requests the second vertex colour stream for the component's lifetime; the finalizer
-            // turns it off again.
-            ColladaFactory.SetNeedVertexColor1Stream(true);
+            // of the last live instance turns it off again.
+            lock (vertexColorStreamLock)
+            {
+                vertexColorStreamUsers++;
+                ColladaFactory.SetNeedVertexColor1Stream(true);
+            }
             if (MainLoop.IsEditor)
                 ColladaFactory.SetCustomHardwareTransformFeedbackeffect("TransformSceneNode.bdae");
         }
 
         ~VertexLightBakerComponent()
         {
-            ColladaFactory.SetNeedVertexColor1Stream(false);
+            lock (vertexColorStreamLock)
+            {
+                if (--vertexColorStreamUsers == 0)
+                    ColladaFactory.SetNeedVertexColor1Stream(false);
+            }
         }
 
         protected override void OnCreate()
