@@ -22,8 +22,8 @@ namespace Game
         public override void OnStart()
         {
             base.OnStart();
-            // Cached once at start; PlayVictoryAnimation dereferences it without a null check, so
-            // a level with no player faction fails there.
+            // Cached once at start; it stays null in a level with no player faction, which
+            // PlayVictoryAnimation and the spawn path both tolerate.
             playerFaction = World.EnumerateActiveComponents<FactionComponent>().FirstOrDefault(x => x.IsPlayerFaction);
         }
 
@@ -36,8 +36,9 @@ namespace Game
                                          MethodBlock.EventOut done)
         {
             // Hides every faction character, alive or not, before the async spawn begins.
-            foreach (var c in playerFaction.CharactersInTheFaction)
-                c.GameObject.Enabled = false;
+            if (playerFaction != null)
+                foreach (var c in playerFaction.CharactersInTheFaction)
+                    c.GameObject.Enabled = false;
 
             // The level cancellation token stops the spawn when the level ends, in which case done
             // is never triggered.
