@@ -869,7 +869,7 @@ namespace Ixtarex.Engine
         {
             // Queued actions replayed from OnConstantUpdate pass this check because they are only
             // replayed while point cuts are allowed.
-            if (AllowPointcuts)
+            if (AllowPointcuts || args.Actions.All(x => x.Action.Type == "show_ad_button"))
             {
                 PointcutActionTriggered?.Invoke(this, args);
             }
