@@ -79,11 +79,11 @@ namespace Ixtarex.Engine
         }
 
         /// <summary>
-        /// The finalizer body is empty, so a component that is never disposed does not release its
-        /// native object here.
+        /// The finalizer releases the native object of a component that is never disposed.
         /// </summary>
         ~CRMComponent()
         {
+            Dispose2(false);
         }
 
         public static string GetJson()
