@@ -674,7 +674,7 @@ namespace Ixtarex.Engine
                     }
 
                     // This retries recursively, beginning again with a lifesign check.
-                    return await GetCurrentClientLinkAsync(ct);
+                    return await GetCurrentClientLinkAsyncTask(ct);
                 }
             }
             finally
@@ -1290,12 +1290,15 @@ namespace Ixtarex.Engine
 
         public async Task ConnectToServer(ClientLink link, CancellationToken ct)
         {
-            // An offline link needs no room or server. The old link is paused and the new one
-            // becomes current immediately.
-            if (link.Offline && link.Settings.PauseCurrentLinkUponConnection)
+            // An offline link needs no room or server. With PauseCurrentLinkUponConnection, the
+            // old link is paused and the new one becomes current immediately.
+            if (link.Offline)
             {
-                await PauseCurrentLink(link, ct);
-                CurrentClientLink = link;
+                if (link.Settings.PauseCurrentLinkUponConnection)
+                {
+                    await PauseCurrentLink(link, ct);
+                    CurrentClientLink = link;
+                }
                 return;
             }
 

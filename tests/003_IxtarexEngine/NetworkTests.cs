@@ -175,6 +175,31 @@ namespace Tests.Engine
 			Assert.False(LocalAnubisManager.Started);
 		}
 
+		// A wait for the client's current link that an offline link's connection ends: the link
+		// becomes current and the wait answers it (the wait started over for the new link through
+		// the shared wait that it was itself, and never ended).
+		[Fact]
+		public async Task AWaitForTheCurrentLinkEndsWithTheOfflineLinkThatConnects()
+		{
+			new GameApplication(new string[0]);
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			world.Update();
+			var link = new ClientLink { Id = "offline", Owner = client, Offline = true };
+			client.Links.Add(link);
+			try
+			{
+				var waiting = client.GetCurrentClientLinkAsync(CancellationToken.None);
+				await client.ConnectToServer(link, CancellationToken.None);
+				Assert.Same(link, await waiting.WaitAsync(TimeSpan.FromSeconds(10)));
+			}
+			finally
+			{
+				world.Destroy();
+			}
+		}
+
 		/// <summary>
 		/// With no server connected to search for them, the clients' links ask the embedded lobby
 		/// with their request's game arguments: a room of the mode asked for is found or made, and
