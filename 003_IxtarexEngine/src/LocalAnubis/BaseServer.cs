@@ -109,7 +109,8 @@ namespace Ixtarex.Engine.LocalAnubis
         /// <returns></returns>
         public bool IsUserConnected(Credential fedId)
         {
-            return connectionContexts.Any(x => (string)x.FedId == (string)fedId && x.Connected);
+            lock (connectionContexts)
+                return connectionContexts.Any(x => (string)x.FedId == (string)fedId && x.Connected);
         }
 
         private async Task Run(CancellationToken cancellationToken)
@@ -139,9 +140,12 @@ namespace Ixtarex.Engine.LocalAnubis
 
         protected virtual void Update()
         {
-            foreach (var c in connectionContexts
-                .Where(x => !x.Closed)
-                .ToArray())
+            ConnectionContext[] contexts;
+            lock (connectionContexts)
+                contexts = connectionContexts
+                    .Where(x => !x.Closed)
+                    .ToArray();
+            foreach (var c in contexts)
             {
                 if (!c.Connected || c.DetectDisconnection())
                     c.CloseSocket();
@@ -163,7 +167,8 @@ namespace Ixtarex.Engine.LocalAnubis
         private async Task ProcessMessages(TcpClient socket, CancellationToken ct)
         {
             var connectionContext = new ConnectionContext(socket, ServerName);
-            connectionContexts.Add(connectionContext);
+            lock (connectionContexts)
+                connectionContexts.Add(connectionContext);
             try
             {
                 // process connection specifics
@@ -212,7 +217,8 @@ namespace Ixtarex.Engine.LocalAnubis
             }
             finally
             {
-                connectionContexts.Remove(connectionContext);
+                lock (connectionContexts)
+                    connectionContexts.Remove(connectionContext);
                 connectionContext.Dispose();
             }
         }

@@ -212,7 +212,10 @@ namespace Ixtarex.Engine.LocalAnubis
 
         private void ClearUserSockets(Room room)
         {
-            foreach (var c in connectionContexts.Where(c => c.Room?.Id == room.Id))
+            ConnectionContext[] contexts;
+            lock (connectionContexts)
+                contexts = connectionContexts.Where(c => c.Room?.Id == room.Id).ToArray();
+            foreach (var c in contexts)
             {
                 c.Reset();
             }
@@ -221,7 +224,10 @@ namespace Ixtarex.Engine.LocalAnubis
         public void DeleteRoom(Room room, ConnectionContext exceptRequester = null)
         {
             Rooms.Remove(room);
-            foreach (var connection in connectionContexts.Where(c => c.Room?.Id == room.Id))
+            ConnectionContext[] contexts;
+            lock (connectionContexts)
+                contexts = connectionContexts.Where(c => c.Room?.Id == room.Id).ToArray();
+            foreach (var connection in contexts)
             {
                 if (exceptRequester != null && connection.FedId == exceptRequester.FedId)
                 {
