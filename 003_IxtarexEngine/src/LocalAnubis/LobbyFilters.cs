@@ -39,7 +39,7 @@ namespace Ixtarex.Engine.LocalAnubis
             { "game_started", new Filter<bool?>("game_started", EQ_BOOL) },
             { "reservation", new Filter<JArray>("reservations", CONTAINS) },
             { "tag", new Filter<JArray>("tags", CONTAINS) },
-            { "max_tags", new Filter<JArray>("tags", delegate (JArray x, string y) { return x.Select(item => item.ToObject<string>()).Count() < int.Parse(y); }) },
+            { "max_tags", new Filter<JArray>("tags", delegate (JArray x, string y) { return (x == null ? 0 : x.Select(item => item.ToObject<string>()).Count()) < int.Parse(y); }) },
             { "available_slots", new Filter<int?>("available_slots", GE_INT) }
         };
 
