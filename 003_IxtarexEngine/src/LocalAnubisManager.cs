@@ -178,9 +178,10 @@ namespace Ixtarex.Engine
 			}
 			catch
 			{
-				// Stop only acts when all three are started, so after a partial start the servers
-				// already running are left running.
-				Stop();
+				// After a partial start, the servers already running are stopped one by one.
+				if (Lobby?.Started ?? false) Lobby.Stop();
+				if (HttpLobby?.Started ?? false) HttpLobby.Stop();
+				if (Finder?.Started ?? false) Finder.Stop();
 				throw;
 			}
 		}

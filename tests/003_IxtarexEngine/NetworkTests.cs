@@ -200,6 +200,43 @@ namespace Tests.Engine
 			}
 		}
 
+		// The embedded lobby cannot start while its web lobby's port is taken; once the port is
+		// free, the next connection's preparation starts it (the lobby of the failed start kept
+		// its port, so every later start failed).
+		[Fact]
+		public async Task TheEmbeddedLobbyStartsOnceItsWebLobbysPortIsFree()
+		{
+			using var online = new OnlineServer.Server().Start();
+			int httpPort = FreePort();
+			new GameApplication(new[]
+			{
+				"-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-localAnubisLobbyPort", FreePort().ToString(), "-localAnubisHttpLobbyPort", httpPort.ToString(), "-localAnubisFinderPort", FreePort().ToString(),
+			});
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			var link = new ClientLink { Id = "local", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			try
+			{
+				using (var taken = new HttpListener())
+				{
+					taken.Prefixes.Add($"http://localhost:{httpPort}/");
+					taken.Start();
+					await Assert.ThrowsAnyAsync<Exception>(() => client.Prepare(link, CancellationToken.None));
+				}
+				await client.Prepare(link, CancellationToken.None);
+				Assert.True(LocalAnubisManager.Started);
+			}
+			finally
+			{
+				world.Destroy();
+			}
+		}
+
 		/// <summary>
 		/// With no server connected to search for them, the clients' links ask the embedded lobby
 		/// with their request's game arguments: a room of the mode asked for is found or made, and
