@@ -650,7 +650,14 @@ namespace Ixtarex.Engine
 			// connection is dropped.
 			while (Connections.Any(x => x.State == Connection.ConnectionState.Closed))
 			{
-				Room room = await GetRoomInfo(Room, ct);
+				Room room = null;
+				try
+				{
+					room = await GetRoomInfo(Room, ct);
+				}
+				catch (Exception e) when (!(e is OperationCanceledException))
+				{
+				}
 				foreach (var closedConnection in Connections.Where(c => c.State == Connection.ConnectionState.Closed && room?.GetMember(c.FedId) == null).ToList())
 				{
 					RemoveConnection(closedConnection);
@@ -813,7 +820,7 @@ namespace Ixtarex.Engine
 			{
 				startLevelArguments = LevelArguments.FromFile(GameApplication.Instance.Args.Level);
 			}
-			else if (Room.GetAttributeOrDefault("loadFromCurrentLevel", false))
+			else if (Room != null && Room.GetAttributeOrDefault("loadFromCurrentLevel", false))
 			{
 				var path = Room.GetAttribute<string>("levelPath");
 				if (TemplateManager.Default.Templates.Any(x => x.Name == "CurrentLevel"))
