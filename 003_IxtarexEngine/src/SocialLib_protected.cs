@@ -424,11 +424,12 @@ namespace Ixtarex.Engine
         public void CancelAllRequests()
         {
             CancelAllRequests_private();
-            foreach(var req in pendingRequests)
+            var requests = new List<KeyValuePair<int, TaskCompletionSource<SnsResult>>>(pendingRequests);
+            pendingRequests.Clear();
+            foreach(var req in requests)
             {
                 req.Value.TrySetResult(SnsResult.Cancelled);
             }
-            pendingRequests.Clear();
         }
 
         /// <summary>
@@ -469,7 +470,7 @@ namespace Ixtarex.Engine
         {
             JToken jsonRefreshTokenResponse = null;
             try {
-                jsonRefreshTokenResponse =  response.LoadObject()["token"]["refresh_token"];
+                jsonRefreshTokenResponse =  response.LoadObject()["token"]?["refresh_token"];
             } catch(Newtonsoft.Json.JsonReaderException) {}
             if(jsonRefreshTokenResponse != null)
             {
