@@ -348,6 +348,9 @@ namespace Ixtarex.Engine.UI.Controls
                 else
                     displayObject = AddDisplayItem(i);
 
+                if (displayObject == null)
+                    break;
+
                 ListViewItemEventArgs eventArgs = new ListViewItemEventArgs(i);
                 eventArgs.DisplayItem = displayObject;
 
