@@ -223,11 +223,11 @@ namespace Ixtarex.Engine.UI.Controls
                 }
             }
 
-            // Each wheel step moves the handle 10 units horizontally.
-            Vector2 deltaPos = new Vector2(isIncrease ? 10 : -10, 0);
+            // Each wheel step moves the handle 10 units along the active axis.
+            float step = isIncrease ? 10 : -10;
+            Vector2 deltaPos = YScroll ? new Vector2(0, step) : new Vector2(step, 0);
 
-            // Wheel scrolling forces horizontal mode, and this stays in effect after the call.
-            YScroll = false;
+            // Wheel scrolling keeps the bar's current axis.
             
             StartDraggingHandle(deltaPos);
 
