@@ -324,6 +324,7 @@ namespace Ixtarex.Engine
             // Events are read after PostUpdate has run, so handlers see the bone poses of the same
             // frame.
             UpdateEvents();
+            UpdateBroadcastedMessages();
 
             this.MorphemeUpdateEndEvent?.Invoke(this, EventArgs.Empty);
         }
