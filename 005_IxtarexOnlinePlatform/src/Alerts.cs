@@ -19,8 +19,11 @@ namespace Ixtarex.OnlinePlatform
     /// </summary>
     public class Alert
     {
-        [JsonProperty("type")]
+        [JsonIgnore]
         public AlertType Type { get; private set; }
+        
+        [JsonProperty("type")]
+        private string TypeName { get { return Type; } }
         
         public Alert(JObject obj)
         {
@@ -211,8 +214,8 @@ namespace Ixtarex.OnlinePlatform
         }
         
         /// <summary>
-        /// Reconnects after each stream end; cancellations inside are swallowed so only other
-        /// errors reach the retry loop.
+        /// Ends with each stream end so the retry loop reconnects; cancellations inside are
+        /// swallowed so only other errors reach the retry loop.
         /// </summary>
         async Task Listen(IEnumerable<Credential> targets, IEnumerable<AlertType> types, CancellationToken ct)
         {
@@ -230,6 +233,8 @@ namespace Ixtarex.OnlinePlatform
                             
                             using (StreamReader listeningStreamReader = new StreamReader(listeningStream))
                             {
+                                bool received = false;
+                                
                                 while (!ct.IsCancellationRequested)
                                 {
                                     Alert alert = await Read(listeningStreamReader, ct);
@@ -237,11 +242,16 @@ namespace Ixtarex.OnlinePlatform
                                     if (ct.IsCancellationRequested)
                                         return;
                                     
-                                    // A null alert means the stream ended without data, so the
-                                    // connection is reopened.
+                                    // A null alert means the stream ended; without any alert it
+                                    // counts as a failure so the retry backoff applies.
                                     if (alert == null)
-                                        break;
+                                    {
+                                        if (received)
+                                            return;
+                                        throw new IOException("Event stream ended without data");
+                                    }
                                     
+                                    received = true;
                                     OnAlertReceived(alert);
                                 }
                             }
