@@ -291,6 +291,8 @@ namespace Ixtarex.OnlinePlatform
                                 // the failure count starts over.
                                 endStreamStep = 0;
                             }
+                            // A disconnect sent by the server ends listening and is returned as is.
+                            break;
                         }
                     }
                     catch (EndOfStreamException x) //When server side socket is closed, it reads null. Treat this as a disconnection and reconnect
