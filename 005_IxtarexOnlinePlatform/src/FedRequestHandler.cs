@@ -48,7 +48,7 @@ namespace Ixtarex.OnlinePlatform
 					// timeout.
 					mergedCts.Token.ThrowIfCancellationRequested();
 					stopwatch.Stop();
-					Log.Info($"Request {response?.RequestMessage?.RequestUri} took {stopwatch.ElapsedMilliseconds} ms",  tag:fedRequest.LogContext.Add(response?.GetLogContext()));
+					Log.Info($"Request {response?.RequestMessage?.RequestUri} took {stopwatch.ElapsedMilliseconds} ms",  tag:fedRequest?.LogContext.Add(response?.GetLogContext()));
 					return response;
 				}
 				catch (OperationCanceledException ocex)
