@@ -67,7 +67,7 @@ namespace Ixtarex.OnlinePlatform
         }
 
         /// <summary>
-        /// The operator is read from a leading "!", but the "!" stays in Value. The type is Or if
+        /// The operator is read from a leading "!", which is removed from Value. The type is Or if
         /// any comma is present, else Range if any dash is present, for example "3-7", and
         /// otherwise Single. A negative single number such as "-5" is therefore typed as Range.
         /// </summary>
@@ -78,7 +78,7 @@ namespace Ixtarex.OnlinePlatform
                 // A null input throws here and is rethrown as ArgumentException naming the input
                 // as the parameter.
                 OperatorEnum operator_ = value.StartsWith("!") ? OperatorEnum.NotEqual : OperatorEnum.Equal;
-                var ret = new RoomFilter(value, operator_);
+                var ret = new RoomFilter(operator_ == OperatorEnum.NotEqual ? value.Substring(1) : value, operator_);
 
                 if(value.Contains(","))
                 {
