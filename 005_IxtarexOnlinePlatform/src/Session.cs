@@ -1371,7 +1371,7 @@ namespace Ixtarex.OnlinePlatform
 
         public Task< JArray > GetAccountsForDeviceId( string deviceId, CancellationToken ct )
         {
-            return GetAccountsForDeviceId( deviceId, /*allGames*/ false, CancellationToken );
+            return GetAccountsForDeviceId( deviceId, /*allGames*/ false, ct );
         }
 
         // Find the accounts used on the device
@@ -1398,7 +1398,7 @@ namespace Ixtarex.OnlinePlatform
 
         public Task< bool > HasAccountsForDeviceId( string deviceId, CancellationToken ct )
         {
-            return HasAccountsForDeviceId( deviceId, /*allGames*/ false, CancellationToken );
+            return HasAccountsForDeviceId( deviceId, /*allGames*/ false, ct );
         }
 
         public async Task< bool > HasAccountsForDeviceId( string deviceId, bool allGames, CancellationToken ct )
