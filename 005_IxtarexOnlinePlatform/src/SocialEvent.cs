@@ -36,7 +36,7 @@ namespace Ixtarex.OnlinePlatform
 
 			// Known keys become properties; every other key, including unknown ones, is kept in
 			// Fields under its own name.
-			foreach (JProperty p in (eventObj as JObject)?.Properties())
+			foreach (JProperty p in (eventObj as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
 			{
 				var pName = p.Name;
 				switch (pName)
