@@ -396,8 +396,8 @@ namespace Ixtarex.OnlinePlatform
 		{
 			get
 			{
-				// Iterates the raw "devices" token; enumeration assumes the key is present.
-				foreach (var c in (JsonProfile["devices"]))
+				// Iterates the raw "devices" token; an absent key yields no devices.
+				foreach (var c in (JsonProfile["devices"] ?? new JArray()))
 				{
 					yield return new Device(c);
 				}
