@@ -58,7 +58,7 @@ namespace Ixtarex.Collections
 			get { return list [index]; }
 			set {
 				// An equal value is not written and raises no events.
-				if (!list [index].Equals (value)) {
+				if (!EqualityComparer<T>.Default.Equals (list [index], value)) {
 					list [index] = value;
 					OnItemChanged (list [index]);
 				}
