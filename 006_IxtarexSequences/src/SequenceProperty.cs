@@ -110,8 +110,8 @@ namespace Ixtarex.Sequences
 				}
 				else
 				{
-					// When backed by reflection, the stored value is left untouched, so Evaluate
-					// and IsDefaultValue do not see this write.
+					// When backed by reflection, the stored value is left untouched, so
+					// IsDefaultValue does not see this write.
 					PropertyInfo.SetValue(instance, value);
 				}
 				
@@ -133,7 +133,7 @@ namespace Ixtarex.Sequences
 			if (UseConnection && Connection != null)
 				return Connection.GetValue (context);
 			else
-				return immediateValue;
+				return ImmediateValue;
 		}
 		
 		public bool UseConnection { get; set; }
