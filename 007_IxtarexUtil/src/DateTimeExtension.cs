@@ -25,9 +25,9 @@ namespace Ixtarex.Util
 		private static readonly DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		public static long ToEpoch(this DateTime datetime)
 		{
-			// Rounds fractional seconds to the nearest; a local-kind value is subtracted without
-			// conversion to UTC.
-			return Convert.ToInt64(datetime.Subtract(epoch).TotalSeconds, CultureInfo.InvariantCulture);
+			// Rounds fractional seconds to the nearest; a local-kind value is converted to UTC
+			// before subtraction.
+			return Convert.ToInt64((datetime.Kind == DateTimeKind.Local ? datetime.ToUniversalTime() : datetime).Subtract(epoch).TotalSeconds, CultureInfo.InvariantCulture);
 		}
 
 		public static int GetAge(this DateTime birthday)
