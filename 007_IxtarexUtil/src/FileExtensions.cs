@@ -53,9 +53,9 @@ namespace Ixtarex.Util
 		/// <param name="path">The file to read.</param>
 		public static Stream ReadAsStream(string path)
 		{
-			// Opens for read and write with the default sharing, so it fails if the file is
-			// read-only or missing.
-			return new FileStream(path, FileMode.Open);
+			// Opens for read only and shares read and write access with others, so it fails if
+			// the file is missing.
+			return new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		}
 
 		/// <summary>
