@@ -282,9 +282,9 @@ namespace Game
 					trackNames = new ItemName[6];
 					auxElement = new string[] {"", "", "", "", "", ""};
 					id = new int[6];
-					// The six flushed slots count as already sent, so the final flush below fires
-					// only if something new was filled after this batch.
-					countNoTrack += 6;
+					// Every index before this flush counts as already sent, so the final flush
+					// below fires only if something new was filled after this batch.
+					countNoTrack = i;
 				}
 
 				if (itemsGrouped[i] is LevelRewardData)
@@ -577,6 +577,7 @@ namespace Game
 
 					GearTrackableItem gear = (gears[i] as GearTrackableItem);
 					auxElement[i % 6] = gear.TrackingId;
+					alreadyTracked = false;
 					
 					product?.AddItem(gear.TrackingId, "GEAR", 1);
 
