@@ -522,12 +522,12 @@ namespace Game
 		/// <param name="action">Ban action</param>
 		protected override void TrackBanEvent(BaseBanAction action)
 		{
-			// A repeat of the same ban action sends nothing. The field is set before the call, so
-			// a nested call with the same action returns at once.
+			// A repeat of the same ban action sends nothing. The field is set before the call to
+			// the tracking overload.
 			if (this.ban != action)
 			{
 				this.ban = action;
-				TrackBanEvent(action);
+				TrackBanEvent((Tracking.BanAction)action);
 			}
 		}
 
