@@ -495,6 +495,11 @@ namespace Game
                 // "_difficulty10" has to be stripped before "_difficulty1". Otherwise
                 // "x_difficulty10" would become "x0", and the trailing zero would stay in the enum
                 // name.
+                tmpMname = tmpMname.Replace("_difficulty15", "");
+                tmpMname = tmpMname.Replace("_difficulty14", "");
+                tmpMname = tmpMname.Replace("_difficulty13", "");
+                tmpMname = tmpMname.Replace("_difficulty12", "");
+                tmpMname = tmpMname.Replace("_difficulty11", "");
                 tmpMname = tmpMname.Replace("_difficulty10", "");
                 tmpMname = tmpMname.Replace("_difficulty1", "");
                 tmpMname = tmpMname.Replace("_difficulty2", "");
