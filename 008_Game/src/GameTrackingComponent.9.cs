@@ -164,6 +164,7 @@ namespace Game
             }
             // The display level and stars come from the profile hero whose id equals the character
             // name. If none matches, both stay 0.
+            if (myPlayer.Profile != null)
             foreach (HeroDef item in myPlayer.Profile.Heroes)
             {
                 if (item.HeroID == myPlayer.CharacterObject.Name)
