@@ -504,6 +504,7 @@ namespace Game
             }
             else if (ExtensionMethods.GetMetaGame(World) != null)
             {
+                profile = profileCmp;
                 profileCmp.InteractionItemEvent += OnInteractionItems_Server;
                 profileCmp.InteractionGearEvent += OnInteractionGear_Server;
                 profileCmp.OnPlayerLevelUp += OnProgressionEvent_Server;
@@ -666,7 +667,7 @@ namespace Game
                 }
                 else if (!isLaunchTracked)
                 {
-                    TrackInventoryStatus(Game.Tracking.InventoryTrigger.TrackingInventoryChange_1_Launch_FreshInstall);
+                    TrackInventoryStatus(Game.Tracking.InventoryTrigger.TrackingInventoryChange_1_Launch_NotFreshInstall);
                 }
 
                 // This is set only when the profile resolved. A cancelled or null fetch leaves it
