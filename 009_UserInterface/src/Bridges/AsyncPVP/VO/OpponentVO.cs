@@ -1,6 +1,7 @@
 using Game;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UserInterface.Bridges.PlayerProfile;
 using UserInterface.Bridges.PlayerProfile.VO;
@@ -103,9 +104,9 @@ namespace UserInterface.Bridges.AsyncPVP.VO
       Rewards = new List<RewardVO>();
       if (data.MinimumRank.Contains('%'))
       {
-        // e.g. "5%" becomes 0.05; Convert uses the current culture, so a decimal separator can
-        // parse differently.
-        MinimumPercent = (float)Convert.ToDouble(data.MinimumRank.Replace("%", "")) / 100f;
+        // e.g. "5%" becomes 0.05; Convert uses the invariant culture, so '.' is the decimal
+        // separator on every device.
+        MinimumPercent = (float)Convert.ToDouble(data.MinimumRank.Replace("%", ""), CultureInfo.InvariantCulture) / 100f;
       }
       else
       {
