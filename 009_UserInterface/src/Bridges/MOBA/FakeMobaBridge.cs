@@ -105,9 +105,9 @@ namespace UserInterface.Bridges.MOBA
 
         public List<PlayerVO> GetPlayerList(string roomId)
         {
-            // Throws NullReferenceException when no cached room has this id, because Find then
-            // returns null.
-            return this.Rooms.Find(x => x.RoomId == roomId).Players;
+            // Returns an empty list when no cached room has this id.
+            var room = this.Rooms.Find(x => x.RoomId == roomId);
+            return room != null ? room.Players : new List<PlayerVO>();
         }
 
         EventHandler<GameClientComponent.UIRoomInfo> OnRoomReadyHandler;
