@@ -382,9 +382,10 @@ namespace UserInterface.Bridges.MOBA
             // found yields -1, which lets the join go ahead.
             if (this.Root != null && (this.Root.GetBridge<InventoryBridge>()?.GetChampionInventoryCount(new ChampionFilter(-1, -1, null, true, true, null, true)) ?? -1) == 0)
             {
-                // The accept handler is removed here without a matching re-subscribe; only
-                // OnGroupPlayRoomExit or ExitGroupPlayTeamRoom add it back.
+                // The accept handler is removed and added back here, so later invitations are
+                // still handled.
                 _gameClientComponent.GroupPlayRoomInviteAccepted -= OnGroupPlayRoomInviteAccepted;
+                _gameClientComponent.GroupPlayRoomInviteAccepted += OnGroupPlayRoomInviteAccepted;
 
                 Root.GetControl<GenericAlert>().Alert("menu.error_not_enough_moba_champions_body",
                                                         "menu.error_not_enough_moba_champions_title",
@@ -440,6 +441,8 @@ namespace UserInterface.Bridges.MOBA
             {
                 // Restores the subscriptions that joining or creating a room removed, so the
                 // player can join or host a new party afterwards.
+                _gameClientComponent.GroupPlayRoomInviteAccepted -= OnGroupPlayRoomInviteAccepted;
+                _gameClientComponent.GroupPlayRoomCreated -= OnGroupPlayRoomCreated;
                 _gameClientComponent.GroupPlayRoomInviteAccepted += OnGroupPlayRoomInviteAccepted;
                 _gameClientComponent.GroupPlayRoomCreated += OnGroupPlayRoomCreated;
                 _gameClientComponent.GroupPlayRoomExit -= OnGroupPlayRoomExit;
