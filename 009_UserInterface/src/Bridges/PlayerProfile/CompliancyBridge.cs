@@ -403,6 +403,7 @@ namespace UserInterface.Bridges.PlayerProfile
             Ixtarex.Engine.CompliancyComponent.CompliancyErrors err = compliancyComponent.RegisterUnsafe(name, phone, nationalID);
             if (err != Ixtarex.Engine.CompliancyComponent.CompliancyErrors.NONE)
             {
+                Root.GetControl<Throbber>().TransactionEnd("RealInfoRegistration");
                 compliancyComponent.RegisterResultReceived -= RegisterResult;
             }
         }
