@@ -272,9 +272,12 @@ namespace UserInterface.Bridges.Setting
 
         public async void TriggerAutoLogin(Sns sns, Action<SnsResult> callback)
         {
-            // If the social component is null the awaited task is null and the await throws, so
-            // this needs AsyncLoadDependencies to have completed.
-            SnsResult result = await _socialComponent?.TriggerAutoLogin(sns, Stage.World.CancellationToken);
+            // Reports Error without trying when the social component is not loaded or unavailable.
+            SnsResult result = SnsResult.Error;
+            if (_socialComponent != null)
+            {
+                result = await _socialComponent.TriggerAutoLogin(sns, Stage.World.CancellationToken);
+            }
 
             callback?.Invoke(result);
         }
@@ -310,11 +313,13 @@ namespace UserInterface.Bridges.Setting
         private void ParseMessage()
         {
             CustomerCareIssueList.Clear();
-            // The null conditional does not protect the loop: a null Tickets collection or
-            // component makes foreach throw.
-            foreach (var message in _customerCareComponent?.Tickets)
+            // The loop is skipped when the component or its Tickets collection is missing.
+            if (_customerCareComponent?.Tickets != null)
             {
-                CustomerCareIssueList.Add(new CustomerCareIssueVO(message));
+                foreach (var message in _customerCareComponent.Tickets)
+                {
+                    CustomerCareIssueList.Add(new CustomerCareIssueVO(message));
+                }
             }
 
             Comparison<CustomerCareIssueVO> sortTimeCom = CustomerCareIssueVO.CompareTime;
