@@ -581,7 +581,7 @@ namespace UserInterface.Bridges.Social
                     if (_gameClanComponent?.Clan?.Members != null)
                     {
                         var member = _gameClanComponent.Clan.Members.Find(x => (string)x.FedId == socialItemVO.FedID);
-                        socialItemVO.IsOnline = member.IsSocialPlayerOnline();
+                        if (member != null) socialItemVO.IsOnline = member.IsSocialPlayerOnline();
                     }
                 }
             }
