@@ -77,7 +77,16 @@ namespace UserInterface.Bridges.Sound
         {
             base.Destroy();
 
-            // LoopedEmitters and VOEmitters are not stopped or cleared here, only SoundEmitters.
+            // LoopedEmitters and VOEmitters are stopped and cleared here, as well as SoundEmitters.
+            foreach (SoundEmitter item in LoopedEmitters.Values)
+            {
+                item?.Stop();
+                item?.Dispose();
+            }
+
+            LoopedEmitters.Clear();
+            StopVOSFX();
+
             foreach (SoundEmitter item in SoundEmitters.Values)
             {
                 // stop if actually playing music
@@ -248,14 +257,12 @@ namespace UserInterface.Bridges.Sound
             if (MusicStack.Count > 0)
             {
                 SoundEmitter emitter = GetEmitter(MusicStack[MusicStack.Count - 1]);
-                // Resume runs even if the emitter is invalid or null; the validity check has no
-                // effect.
+                // Resume runs only if the emitter is valid and not null.
                 if (emitter != null && emitter.IsValid())
                 {
+                    emitter.Resume(fade);
+                    currentEmitter = emitter;
                 }
-
-                emitter.Resume(fade);
-                currentEmitter = emitter;
             }
         }
 
@@ -306,8 +313,7 @@ namespace UserInterface.Bridges.Sound
         public SoundEmitter PlayVO(string label, bool disposeOnStop = false)
         {
             SoundEmitter emitter;
-            // A null entry falls through to the else branch, but Add then throws on the existing
-            // key.
+            // A null entry falls through to the else branch, which replaces it.
             if (VOEmitters.ContainsKey(label) && VOEmitters[label] != null)
             {
                 emitter = VOEmitters[label];
@@ -316,7 +322,7 @@ namespace UserInterface.Bridges.Sound
             {
                 // disposeOnStop is not passed to CreateEmitter.
                 emitter = Stage.World.Audio.CreateEmitter(label);
-                VOEmitters.Add(label, emitter);
+                VOEmitters[label] = emitter;
             }
             emitter?.Play();
 
