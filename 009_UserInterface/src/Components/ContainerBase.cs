@@ -97,9 +97,9 @@ namespace UserInterface.Components
             base.Show();
             if (ViewId != "unassigned")
             {
-                // Root is assigned only in Init, so Show with an assigned ViewId relies on the
-                // container having been added. A missing bridge is skipped.
-                Root.GetBridge<TutorialBridge>()?.DispatchEnterView(ViewId, true);
+                // Root is assigned only in Init, so the view is not reported while the container
+                // is off the stage. A missing bridge is skipped.
+                Root?.GetBridge<TutorialBridge>()?.DispatchEnterView(ViewId, true);
             }
         }
 
@@ -108,7 +108,7 @@ namespace UserInterface.Components
             base.Hide();
             if (ViewId != "unassigned")
             {
-                Root.GetBridge<TutorialBridge>()?.DispatchExitView(ViewId);
+                Root?.GetBridge<TutorialBridge>()?.DispatchExitView(ViewId);
             }
         }
 
