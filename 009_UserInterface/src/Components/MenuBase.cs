@@ -408,7 +408,7 @@ namespace UserInterface.Components
             {
                 // Shown only when the menu asks for it, chat is unlocked and the profile has no
                 // legal restrictions; otherwise hidden.
-                if (ShowMinimizedChat && Root.Profile.IsChatUnlocked() && !TrackingBridgeRef.Profile.IsUnderLegalRestrictions)
+                if (ShowMinimizedChat && Root.Profile.IsChatUnlocked() && TrackingBridgeRef != null && !TrackingBridgeRef.Profile.IsUnderLegalRestrictions)
                 {
                     minimizedChat.Show();
                 }
