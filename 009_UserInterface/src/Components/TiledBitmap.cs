@@ -64,7 +64,7 @@ namespace UserInterface.Components
             double multiply = Math.Max(1, Math.Ceiling((_resizedWidth - _originalWidth * 2) / (_tiledBitmap.Width)));
 
             // Work out width
-            _resizedWidth = (_originalWidth * 2) + (float)multiply * _originalWidth;
+            _resizedWidth = (_originalWidth * 2) + (float)multiply * _tiledBitmap.Width;
             // Middle width in pixels, at least one tile. With the example above, 20 × 11 = 220.
             _centerSize = Math.Max(_tiledBitmap.Width, (int)(_tiledBitmap.Width * multiply));
         }
