@@ -127,7 +127,7 @@ namespace UserInterface.Controls.CommonButtons {
 		}
 
 		/// <summary>
-		/// Keeps the stage from the first add; the handler then detaches itself.
+		/// Keeps the stage from each add; the handler then detaches itself until the next removal.
 		/// </summary>
 		private void AddedToStageHandler(object sender, EventArgs e) {
 			this._stage = this.Stage;
@@ -138,6 +138,8 @@ namespace UserInterface.Controls.CommonButtons {
 		/// Drops the stage touch-end listener so the stage stops calling this button.
 		/// </summary>
 		private void RemovedFromStageHandler(object sender, EventArgs e) {
+			base.AddedToStage -= this.AddedToStageHandler;
+			base.AddedToStage += this.AddedToStageHandler;
 			if(this._stage == null)
 				return;
 			this._stage.CaptureTouchEnd -= this.StageCaptureTouchEndHandler;
