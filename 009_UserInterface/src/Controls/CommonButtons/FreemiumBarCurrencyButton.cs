@@ -110,7 +110,7 @@ namespace UserInterface.Controls.CommonButtons
             // The 90x90 icon is offset to -42, -16, so it sticks out to the left of and above the
             // background.
             this.mc_currency.Bounds = new Rectangle(0f, 0f, 90f, 90f);
-            this.mc_currency.Currency = currency;
+            this.Currency = currency;
             ((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_currency);
             ((DisplayObject)this.Textfield).X = 18f;
             ((DisplayObject)this.Textfield).Y = 25f;
