@@ -97,6 +97,10 @@ namespace UserInterface.Controls.CommonMisc
 
             this._reservedEventArgs = new DragDropListViewItemEventArgs(dataIndex, touchEvent.StagePos);
             this._reservedEventArgs.DisplayItem = src;
+            this._lastPos = touchEvent.StagePos;
+            this._checkingCount = 0;
+            this._factorX = 0f;
+            this._factorY = 0f;
 
             // Listening on Stage rather than the item keeps events coming after the finger leaves
             // the item.
@@ -107,7 +111,8 @@ namespace UserInterface.Controls.CommonMisc
         private void OnTouchMove(object sender, TouchEventArgs touchEvent)
         {
             var dif = touchEvent.StagePos - this._lastPos;
-            if (dif.X == dif.Y)
+            this._lastPos = touchEvent.StagePos;
+            if (dif.X == 0f && dif.Y == 0f)
             {
                 return;
             }
