@@ -32,12 +32,12 @@ namespace UserInterface.Controls.CommonMisc
 			mc_vfxHolder = new Sprite();
 			mc_vfxHolder.Name = "mc_vfxHolder";
 
-			mc_glow = new UserInterface.Components.BitmapBase(UserInterface.Assets.menuMain.fx_menu_new_item_ring);
+			mc_glow = new UserInterface.Components.BitmapBase(UserInterface.Assets.menuMain.fx_circle_falloff);
 			mc_glow.Name = "fx_circle_falloff";
 			mc_glow.Center(0.5f);
 			mc_vfxHolder.AddChild(mc_glow);
 
-			mc_ring = new UserInterface.Components.BitmapBase(UserInterface.Assets.menuMain.fx_circle_falloff);
+			mc_ring = new UserInterface.Components.BitmapBase(UserInterface.Assets.menuMain.fx_menu_new_item_ring);
 			mc_ring.Name = "fx_menu_new_item_ring";
 			mc_ring.Center(0.5f);
 			mc_vfxHolder.AddChild(mc_ring);
