@@ -41,5 +41,28 @@ namespace Tests.UserInterface.Base
 			Assert.Equal("second", alert.CurrentGenericAlert.MessageStrID);
 			Assert.True(alert.Visible && alert.IsBusy);
 		}
+
+		// An urgent alert that comes while one alert is shown and another waits shows at once; the
+		// one it interrupted comes back after it, then the one that waited, each once.
+		[Fact]
+		public async Task AnUrgentAlertBringsBackTheOneItInterruptedBeforeTheOnesThatWait()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, _) = await UiWorld.Create(online);
+			RootMeta root = await UiWorld.Root<RootMeta>(world);
+			GenericAlert alert = root.GetControl<GenericAlert>();
+
+			alert.Alert("shown");
+			alert.Alert("waiting");
+			alert.Alert("urgent", isUrgent: true);
+			Assert.Equal("urgent", alert.CurrentGenericAlert.MessageStrID);
+			root.CloseAlertPopup();
+			Assert.Equal("shown", alert.CurrentGenericAlert.MessageStrID);
+			root.CloseAlertPopup();
+			Assert.Equal("waiting", alert.CurrentGenericAlert.MessageStrID);
+			root.CloseAlertPopup();
+			Assert.False(alert.IsBusy);
+			UiWorld.TakeOff(root);
+		}
 	}
 }

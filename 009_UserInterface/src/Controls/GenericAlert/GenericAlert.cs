@@ -239,7 +239,6 @@ namespace UserInterface.Controls.GenericAlert
 			if (_isBusy)
 			{
 				// If  busy, don't show directly, instead hide current popup and enqueue it so it shows as soon as this ends
-				Hide ();
 				// The order of these two enqueues sets the final order: the urgent alert first,
 				// then the interrupted one.
 				_queue.Enqueue (args);
@@ -250,7 +249,7 @@ namespace UserInterface.Controls.GenericAlert
 				{
 					_queue.Enqueue (_queue.Dequeue ());
 				}
-				ResolveQueue ();
+				Hide ();
 
 			}
 			else
