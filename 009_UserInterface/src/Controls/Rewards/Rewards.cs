@@ -57,7 +57,7 @@ namespace UserInterface.Controls.Rewards
         public bool _showBooster;
         public bool _useSpeedStones;
         private InventoryBridge _inventoryBridge;
-        bool isSkipped = true;
+        bool isSkipped = false;
         int secondsToClose = -1;
 
         protected List<RewardVO> _rewards;
@@ -611,8 +611,8 @@ namespace UserInterface.Controls.Rewards
 
         private void SkipTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            // isSkipped starts out true, so every timeline step whose tween has OnAnimationUpdate
-            // hooked in already collapses on its first update. Only the chest appearance, which is
+            // Once isSkipped is true, every timeline step whose tween has OnAnimationUpdate
+            // hooked in collapses on its next update. Only the chest appearance, which is
             // added with zero duration, does not use it.
             isSkipped = true;
         }
@@ -980,7 +980,7 @@ namespace UserInterface.Controls.Rewards
         private void PlayGearInfo()
         {
             // This runs for every reward screen. The gear panel and sell button are built only for
-            // a single gear portrait, but the auto-replay check below applies to any single-item
+            // a single gear portrait, but the auto-replay check below applies to any reward
             // list.
             if (list_rewardItems.ItemCount == 1)
             {
@@ -1086,19 +1086,19 @@ namespace UserInterface.Controls.Rewards
                         btn_close.X = 230f;
                     }
                 }
+            }
 
-                // During auto-replay, manual buttons are hidden and the countdown length comes
-                // from CRM. Without a CRM component nothing changes.
-                if (Stage.World.TemporaryCache.GetData<bool>("AutoReplay"))
+            // During auto-replay, manual buttons are hidden and the countdown length comes
+            // from CRM. Without a CRM component nothing changes.
+            if (Stage.World.TemporaryCache.GetData<bool>("AutoReplay"))
+            {
+                GameCrmComponent crm = Stage.World.CRM?.GetUserComponent<GameCrmComponent>(Root.Profile.FedId);
+                if (crm != null)
                 {
-                    GameCrmComponent crm = Stage.World.CRM?.GetUserComponent<GameCrmComponent>(Root.Profile.FedId);
-                    if (crm != null)
-                    {
-                        btn_sell.Visible = false;
-                        btn_close.Visible = false;
-                        tf_autoReplayNote.Visible = true;
-                        secondsToClose = crm.GetRewardScreenSeconds();
-                    }
+                    btn_sell.Visible = false;
+                    btn_close.Visible = false;
+                    tf_autoReplayNote.Visible = true;
+                    secondsToClose = crm.GetRewardScreenSeconds();
                 }
             }
         }
