@@ -115,7 +115,7 @@ namespace UserInterface.Controls.TeamLoadoutList
         
         protected virtual void AddedToStageHandler(object sender, EventArgs e)
         {
-            // Runs once. ItemData is subscribed only while the control is on stage.
+            // Runs once per addition. ItemData is subscribed only while the control is on stage.
             AddedToStage -= AddedToStageHandler;
 
             RemovedFromStage += RemovedFromStageHandler;
@@ -127,6 +127,7 @@ namespace UserInterface.Controls.TeamLoadoutList
             RemovedFromStage -= RemovedFromStageHandler;
             
             ItemData -= ItemDataHandler;
+            AddedToStage += AddedToStageHandler;
         }
 
         #endregion
@@ -344,9 +345,18 @@ namespace UserInterface.Controls.TeamLoadoutList
 
         protected Sprite mc_locks;
 
+        private readonly List<LockedSlot> _locks = new List<LockedSlot>();
+
         protected virtual void DrawLocks()
         {
             if(_type != LoadoutTypes.PlayerTeam) return;
+
+            foreach (LockedSlot old in _locks)
+            {
+                old.TouchTap -= OnEmptyItemTap;
+                mc_locks.RemoveChild(old);
+            }
+            _locks.Clear();
             
             // A lower item count locks more of the slots 1 to 3. For example, a count of 2 asks
             // for locks on slots 2 and 3.
@@ -375,6 +385,7 @@ namespace UserInterface.Controls.TeamLoadoutList
             locked.ScaleX = 0.75f;
             locked.ScaleY = 0.75f;
             mc_locks.AddChild(locked);
+            _locks.Add(locked);
             // Bounds are taken in this control's space, the same space that holds mc_locks, so the
             // lock centres on its portrait.
             var gridBounds = grid.GetBounds(this);
