@@ -12,6 +12,8 @@ namespace UserInterface.Controls.Throbber
     {
         public SystemThrobber() : base() { }
 
+        private bool _stageInputBlocked;
+
         public new void TransactionBegin(string key, bool alwaysVisible = true) 
         {
             // Block mouse input to HUD
@@ -21,6 +23,7 @@ namespace UserInterface.Controls.Throbber
                 // transaction ends.
                 this.Stage.MouseChildren = false;
                 this.Stage.MouseEnabled = false;
+                _stageInputBlocked = true;
             }
 
             base.TransactionBegin(key, null, alwaysVisible);
@@ -38,15 +41,17 @@ namespace UserInterface.Controls.Throbber
             base.TransactionEnd(key);
 
             // Restore mouse input to HUD
-            if (Root.MenuStack.Top is HUD && KeyStack.Count == 0)
+            if (_stageInputBlocked && KeyStack.Count == 0)
             {
                 this.Stage.MouseChildren = true;
                 this.Stage.MouseEnabled = true;
+                _stageInputBlocked = false;
             }
 
             // Cancels a delayed show that has not fired yet, so the overlay does not appear after
             // its work is done.
-            InvokeCancellationToken();
+            if (KeyStack.Count == 0)
+                InvokeCancellationToken();
         }
 
         private void ShowWithDelay(object param)
