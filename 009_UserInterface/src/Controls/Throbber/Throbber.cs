@@ -129,13 +129,13 @@ namespace UserInterface.Controls.Throbber
             if (KeyStack.Count > 0)
                 return;
 
-            NotificationBridge bridge = Root.GetBridge<NotificationBridge>();
+            NotificationBridge bridge = Root?.GetBridge<NotificationBridge>();
             if (bridge != null)
             {
                 bridge.ResumeNotifications(Name);
             }
 
-            Root.GlobalEventDispatcher.DispatchOnThrobberHide();
+            Root?.GlobalEventDispatcher.DispatchOnThrobberHide();
             base.Hide();
         }
 
