@@ -134,8 +134,8 @@ namespace UserInterface.Debug.Menus.Main
             _visualClock.Y = 10;
             _holder.AddChild(_visualClock);
 
-            // The tab sits below the background strip, so it stays visible and can be tapped again
-            // after the bar slides.
+            // The tab sits below the background strip and outside the holder, so it stays in place
+            // and can be tapped again after the bar slides.
             _blueButton = new Sprite();
             _blueButton.Name = "blueButton";
             _blueButton.Graphics.BeginFill(new Color32(Color32.ParseHex("000cff"), 255));
@@ -143,7 +143,7 @@ namespace UserInterface.Debug.Menus.Main
             _blueButton.Y = 200;
             _blueButton.TouchEnd += BlueButtonClicked;
 
-            _holder.AddChild(_blueButton);
+            AddChild(_blueButton);
 
             #endregion
 			
