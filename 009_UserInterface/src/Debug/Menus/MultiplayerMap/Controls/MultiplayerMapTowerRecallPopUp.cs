@@ -200,13 +200,16 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
             // Four slots match the four fixed AddChampion calls below.
             this._selectedTeam.ItemCount = 4;
             this._closeButton.TouchEnd += OnCloseTouched;
-            // ChampionIdList must hold at least four ids; with fewer, the index access throws
-            // partway through and leaves the list partly filled. Ids beyond the fourth are never
-            // shown.
-            this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[0]));
-            this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[1]));
-            this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[2]));
-            this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[3]));
+            // ChampionIdList may hold fewer than four ids; only the ids present are added. Ids
+            // beyond the fourth are never shown.
+            if (this._data.ChampionIdList.Count > 0)
+                this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[0]));
+            if (this._data.ChampionIdList.Count > 1)
+                this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[1]));
+            if (this._data.ChampionIdList.Count > 2)
+                this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[2]));
+            if (this._data.ChampionIdList.Count > 3)
+                this._selectedTeam.AddChampion(this._inventoryBridge.GetChampionFromUniqueID(this._data.ChampionIdList[3]));
         }
 
         private void OnRecallTouched(object sender, TouchEventArgs touchEvent)
