@@ -37,9 +37,10 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
             set
             {
                 this._isEnemi = value;
-                // The transform is applied whatever value is assigned, so setting false does not
-                // restore the original colours.
-                _holder.ColorTransform = new ColorTransform(new Vector2(1, 0), new Vector2(0, 0), new Vector2(0, 0), new Vector2(1, 0));
+                // The enemy tint keeps only red and alpha; setting false restores the original colours.
+                _holder.ColorTransform = value
+                    ? new ColorTransform(new Vector2(1, 0), new Vector2(0, 0), new Vector2(0, 0), new Vector2(1, 0))
+                    : new ColorTransform(new Vector2(1, 0), new Vector2(1, 0), new Vector2(1, 0), new Vector2(1, 0));
             }
         }
         #endregion
