@@ -157,7 +157,7 @@ namespace UserInterface.Managers
             crmResult += $"silo: {GameApplication.Instance.Silo}\n";
 
             crmResult += "crm campaigns:\n";
-            using (GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>())
+            GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>();
             {
                 foreach (string tag in crmComponent.CrmConfig.Tags)
                     crmResult += $"- {tag}\n";
@@ -202,7 +202,7 @@ namespace UserInterface.Managers
         [Debug("Debug")]
         private static void ShowDeltaDNADebug()
         {
-            using (GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>())
+            GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>();
             {
                 string result = $"UserID: {crmComponent.GetDeltaDNAUserID()}";
                 RootManager rm = GameApplication.Instance.World.LevelComponents.GetComponent<SWFComponent>().Stage.GetChildByName(Global.RootName) as RootManager;
@@ -223,7 +223,7 @@ namespace UserInterface.Managers
         [Debug("Newsfeed")]
         private static void DebugNewsfeed()
         {
-            using (GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>())
+            GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>();
             {
                 crmComponent.DebugNewsfeed();
             }
@@ -235,7 +235,7 @@ namespace UserInterface.Managers
         [Debug("Newsfeed")]
         private static void DebugNewsfeedPopup()
         {
-            using (GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>())
+            GameCrmComponent crmComponent = (GameCrmComponent)GameApplication.Instance.World.CRM?.GetUserComponent<CRMComponent>();
             {
                 crmComponent.DebugNewsfeedPopup();
             }
