@@ -83,9 +83,9 @@ namespace UserInterface.Managers
 
                         // Example: "{~%crit}" gives prefix "~%" and key "crit".
                         int numberIndex = id.FindIndex(x => char.IsLetter(x));
-                        string channel = id.Substring(numberIndex, id.Length - numberIndex - 1);
+                        string channel = numberIndex >= 0 ? id.Substring(numberIndex, id.Length - numberIndex - 1) : null;
 
-                        if (values.ContainsKey(channel))
+                        if (numberIndex >= 0 && values.ContainsKey(channel))
                         {
                             NumberOperations numberOperation = NumberOperations.None;
 
