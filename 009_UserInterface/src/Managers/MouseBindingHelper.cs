@@ -58,6 +58,11 @@ namespace UserInterface.Managers
 						{
 							interactiveObject = ((DisplayObject)mouseMoveUIObj).Parent;
 						}
+						// The hovered object still contains the cursor here, so it keeps the hover.
+						if (mouseMoveUIObj == m_mouseInThisObj)
+						{
+							break;
+						}
 						// Only an object that is not already hovered gets MOUSE_IN. The first
 						// match in registration order wins, and the loop stops there.
 						if (((DisplayObject)interactiveObject).LocalToGlobal(((DisplayObject)mouseMoveUIObj).GetBounds((DisplayObject)interactiveObject)).ContainsPoint(m_lastMousePos) && mouseMoveUIObj != m_mouseInThisObj)
