@@ -424,7 +424,7 @@ namespace UserInterface.Managers
 
             // A close button means the answer is Close. Otherwise, HUD menus other than SocialHub
             // and the RedeemCode menu treat dismissal as Confirm, and everything else as Cancel.
-            if (this.GetControl<GenericAlert>().CurrentGenericAlert?.ShowCloseButton ?? false) {
+            if (isSystemAlert ? (GetControl<SystemAlert>().CurrentGenericAlert?.ShowCloseButton ?? false) : (this.GetControl<GenericAlert>().CurrentGenericAlert?.ShowCloseButton ?? false)) {
                 popupAnswer.Action = PopUpAction.Close;
             } else if (GetFocusedMenu() is HUD && !(GetFocusedMenu() is SocialHub) || GetFocusedMenu() is RedeemCode) {
 				popupAnswer.Action = PopUpAction.Confirm;
