@@ -26,8 +26,8 @@ namespace Game
         {
             set
             {
-                // Clearing the rig keeps the cached parentLightRig, so GetParentLightRig() still
-                // returns it until a new rig is set.
+                // Clearing the rig also clears the cached parentLightRig, so GetParentLightRig()
+                // looks it up again.
                 if (value == null)
                 {
                     // Marks the old rig dirty so it drops this object from its shape.
@@ -38,6 +38,7 @@ namespace Game
                     }
 
                     parentLightRigGO = null;
+                    parentLightRig = null;
                     return;
                 }
 
@@ -79,11 +80,11 @@ namespace Game
         {
             get
             {
-                // "None" maps to null so the drop-down can clear the rig. Two rigs with the same
-                // name make Add throw.
+                // "None" maps to null so the drop-down can clear the rig. A name already in use
+                // falls back to the object's path.
                 var dic = new Dictionary<string, string>();
                 dic.Add("None", null);
-                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => { dic.Add(l.GameObject.Name, l.GameObject.Path); });
+                World.Root.AllComponents.OfType<LightRigGameComponent>().ForEach(l => { dic[dic.ContainsKey(l.GameObject.Name) ? l.GameObject.Path : l.GameObject.Name] = l.GameObject.Path; });
                 return dic;
             }
         }

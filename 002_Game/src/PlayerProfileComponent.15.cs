@@ -36,9 +36,9 @@ namespace Game
                 {
                     var entry = await clan.GetLeaderboard(leaderboardId).GetArbitraryEntry(clan.Clan.Id, 1);
                     var ourEntry = entry;
-                    // The percentile is the rank divided by the number of entries, so with rank 10
-                    // of 200 it is 0.05.
-                    var percentile = ourEntry.myEntry.Rank / ourEntry.totalEntries;
+                    // The percentile is the rank as a percentage of the number of entries, so with
+                    // rank 10 of 200 it is 5.
+                    var percentile = (int)((long)ourEntry.myEntry.Rank * 100 / ourEntry.totalEntries);
                     List<Reward> rewards = null;
 
                     // Rewards are checked in list order and the first matching tier wins, so the
@@ -163,9 +163,9 @@ namespace Game
         #region Champions stuff
         public List<HeroDef> GetElementRelatedHeroes(Element bestElement, List<HeroDef> teamHeroes)
         {
-            // Suggestions are made only for teams of at least four heroes. With four or more the
-            // fill target below is zero or less, so at most one hero is returned.
-            if (teamHeroes.Count < 4)
+            // Suggestions are made only for teams of fewer than four heroes. With four or more the
+            // fill target below is zero or less, so there is nothing to suggest.
+            if (teamHeroes.Count >= 4)
                 return null;
 
             List<int> heroIndex = null;

@@ -175,6 +175,68 @@ namespace Tests.Engine
 			Assert.False(LocalAnubisManager.Started);
 		}
 
+		// A wait for the client's current link that an offline link's connection ends: the link
+		// becomes current and the wait answers it (the wait started over for the new link through
+		// the shared wait that it was itself, and never ended).
+		[Fact]
+		public async Task AWaitForTheCurrentLinkEndsWithTheOfflineLinkThatConnects()
+		{
+			new GameApplication(new string[0]);
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			world.Update();
+			var link = new ClientLink { Id = "offline", Owner = client, Offline = true };
+			client.Links.Add(link);
+			try
+			{
+				var waiting = client.GetCurrentClientLinkAsync(CancellationToken.None);
+				await client.ConnectToServer(link, CancellationToken.None);
+				Assert.Same(link, await waiting.WaitAsync(TimeSpan.FromSeconds(10)));
+			}
+			finally
+			{
+				world.Destroy();
+			}
+		}
+
+		// The embedded lobby cannot start while its web lobby's port is taken; once the port is
+		// free, the next connection's preparation starts it (the lobby of the failed start kept
+		// its port, so every later start failed).
+		[Fact]
+		public async Task TheEmbeddedLobbyStartsOnceItsWebLobbysPortIsFree()
+		{
+			using var online = new OnlineServer.Server().Start();
+			int httpPort = FreePort();
+			new GameApplication(new[]
+			{
+				"-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-localAnubisLobbyPort", FreePort().ToString(), "-localAnubisHttpLobbyPort", httpPort.ToString(), "-localAnubisFinderPort", FreePort().ToString(),
+			});
+			LocalAnubisManager.SuperCredential = "game_server:local";
+			LocalAnubisManager.SuperPassword = "secret";
+			var world = GameApplication.Instance.World;
+			world.IsServer = false;
+			var client = world.Root.AddGameObject("Client").AddComponent<ClientComponent>();
+			var link = new ClientLink { Id = "local", Owner = client };
+			link.Settings.ServerLocation = ClientComponent.ServerLocation.Embedded;
+			try
+			{
+				using (var taken = new HttpListener())
+				{
+					taken.Prefixes.Add($"http://localhost:{httpPort}/");
+					taken.Start();
+					await Assert.ThrowsAnyAsync<Exception>(() => client.Prepare(link, CancellationToken.None));
+				}
+				await client.Prepare(link, CancellationToken.None);
+				Assert.True(LocalAnubisManager.Started);
+			}
+			finally
+			{
+				world.Destroy();
+			}
+		}
+
 		/// <summary>
 		/// With no server connected to search for them, the clients' links ask the embedded lobby
 		/// with their request's game arguments: a room of the mode asked for is found or made, and
