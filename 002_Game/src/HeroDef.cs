@@ -8,7 +8,7 @@ namespace Game
 	/// An owned hero: its design id, progression, equipped gear (by gear instance, -1 for an empty
 	/// slot), skill-ups and outfit.
 	/// </summary>
-	public class HeroDef : InventoryInstance
+	public class HeroDef : InventoryInstance, IGearSetter
 	{
 		public const int MaxGear = 6;
 

@@ -315,6 +315,24 @@ namespace Tests.UserInterface.Inventory
 			}
 		});
 
+		// A piece picked in the champion's gear tab and equipped there: the champion wears it in the piece's slot.
+		[Fact]
+		public Task TheInventorysEquipPutsThePieceOnTheChampion() => WithTheChampionsTable(async () =>
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root, _) = await WithAChampion(online);
+			var profile = root.Profile;
+			await profile.DebugAddGearRequest(CancellationToken.None, GearSetData.Type.Energy, 2, 0, Rarity.Type.Common, null, new MainStats(GearStatsType.Attack_Flat, 10), null);
+			var (gear, hero) = (Assert.Single(profile.Gear), Assert.Single(profile.Heroes));
+			var inventory = await Champions(world, root, "btn_gear");
+
+			await Finger.Tap(world, Find<ScrollableListBase>(inventory, "list_gearInventory").GetItemByDataIndex(0));
+			await Press(world, Find<DisplayObject>(Find<DisplayObject>(inventory, "mc_inventoryGear"), "btn_equip"));
+			await UiWorld.Pump(world, () => hero.Gear.ElementAtOrDefault(2) != null);
+			Assert.Same(gear, hero.Gear.ElementAt(2));
+			Assert.Equal((gear.Instance, hero.Instance), (hero.GearUIDs[2], gear.HeroUniqueID));
+		});
+
 		// A challenge whose reward is an outfit (the hub's missions button, its card's reward icon) opens the outfit's
 		// preview on the reward's element with its design name and the selling points a champion of no MOBA shows; close
 		// closes it.
