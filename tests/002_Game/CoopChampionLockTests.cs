@@ -17,7 +17,6 @@ namespace Tests.Game
 		{
 			using var online = new OnlineServer.Server().Start();
 			World world = GameWorld.Create(online);
-			world.IsServer = true;
 			var server = world.GetGlobalComponent<GameServerComponent>();
 			server.COOPChampionLockPerDifficulty = true;
 			server.COOPChampionLockPerEvent = false;

@@ -56,11 +56,11 @@ namespace Tests.UserInterface.Base
 			alert.Alert("waiting");
 			alert.Alert("urgent", isUrgent: true);
 			Assert.Equal("urgent", alert.CurrentGenericAlert.MessageStrID);
-			root.CloseAlertPopup();
+			await Finger.Tap(world, alert.ButtonConfirm);
 			Assert.Equal("shown", alert.CurrentGenericAlert.MessageStrID);
-			root.CloseAlertPopup();
+			await Finger.Tap(world, alert.ButtonConfirm);
 			Assert.Equal("waiting", alert.CurrentGenericAlert.MessageStrID);
-			root.CloseAlertPopup();
+			await Finger.Tap(world, alert.ButtonConfirm);
 			Assert.False(alert.IsBusy);
 			UiWorld.TakeOff(root);
 		}
