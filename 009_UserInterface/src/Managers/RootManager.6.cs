@@ -143,11 +143,11 @@ namespace UserInterface.Managers
                         // root's profile.
                         Action<Game.MatcherComponent.MatcherPlayerProfileItem> matcherPlayerItem = new Action<Game.MatcherComponent.MatcherPlayerProfileItem>(die);
                         this.GetBridge<PlayerProfileBridge>().GetPlayerProfileRequest((string)this.mExtraRoot.Profile.FedId, matcherPlayerItem);
-                        // Battle rating, XP and level are read from this root's Profile, which is
-                        // not always the one the request used.
-                        this.mPlayerBR = this.Profile.GetPlayerProfileBattleRating();
-                        this.mPlayerEXP = this.Profile.XP;
-                        this.mPlayerLevel = this.Profile.GetPlayerLevel();
+                        // Battle rating, XP and level are read from the extra root's Profile, the
+                        // same one the request used.
+                        this.mPlayerBR = this.mExtraRoot.Profile.GetPlayerProfileBattleRating();
+                        this.mPlayerEXP = this.mExtraRoot.Profile.XP;
+                        this.mPlayerLevel = this.mExtraRoot.Profile.GetPlayerLevel();
                     }
                     else if (extraScreenId == RootManager.ExtraScreen.ExtraScreenSinglePlayerAP || extraScreenId == RootManager.ExtraScreen.ExtraScreenSinglePlayerIGM)
                     {
