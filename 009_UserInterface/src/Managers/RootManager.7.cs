@@ -187,7 +187,7 @@ namespace UserInterface.Managers
                     mExtraRoot?.layer_menus.RemoveChild(mc_fakeSkillButton[j]);
                 }
 
-                if (e.Visible)
+                if (e != null && e.Visible)
                 {
                     mc_extraSkillDetail[j] = new HUDSkillDetail(e.SkillData);
                     mc_extraSkillDetail[j].Name = "mc_extraSkillDetail_" + j;
