@@ -276,7 +276,7 @@ namespace UserInterface.Managers
 
                 component.PreloadNewsFeedIcons();
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException)
             {
             }
         }
