@@ -41,6 +41,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
         private TextBase tf_gold;
         private TextBase tf_level;
         private SimpleButton btn_addFriend;
+        private RootManager _friendRequestRoot;
 
         public PlayerRecordVO PlayerRecordVo {
             get { return _playerRecordVo; }
@@ -235,6 +236,7 @@ namespace UserInterface.Menus.ActionResult.Controls {
                 if (root != null) {
                     // This transaction key must match the one passed to TransactionEnd in
                     // OnFriendRequestSent.
+                    _friendRequestRoot = root;
                     root.GetControl<Throbber>().TransactionBegin("AddFriendRequest");
                     // The response arrives later through OnFriendRequestSent, which looks up the
                     // root again from the stage at that time.
@@ -267,10 +269,12 @@ namespace UserInterface.Menus.ActionResult.Controls {
                         root.GetControl<GenericAlert>().Alert("menu.social_friend_request_sent_body", "menu.social_friend_request_sent_title", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                     }
 
-                    // This runs for every status, but only when the row is still on stage and the
-                    // root is found.
+                    // This runs for every status when the row is still on stage and the root is
+                    // found; otherwise the root saved at request time ends the transaction.
                     root.GetControl<Throbber>().TransactionEnd("AddFriendRequest");
                 }
+            } else if (_friendRequestRoot != null) {
+                _friendRequestRoot.GetControl<Throbber>().TransactionEnd("AddFriendRequest");
             }
         }
     }
