@@ -39,6 +39,9 @@ namespace UserInterface.Menus.ActionResult.Controls
 		NineSliceBase mc_background;
 		Sprite mc_screen;
 
+		float _baseBackgroundHeight;
+		float _baseConfirmY;
+
 		public Game.LevelRewardData Reward
 		{
 			get
@@ -82,6 +85,8 @@ namespace UserInterface.Menus.ActionResult.Controls
 			btn_confirm.Name = "btn_confirm";
 			btn_confirm.X = (mc_background.Width - btn_confirm.Width) * 0.5f;
 			btn_confirm.Y = mc_background.Height - btn_confirm.Height - 30;
+			_baseBackgroundHeight = mc_background.Height;
+			_baseConfirmY = btn_confirm.Y;
 			btn_confirm.Label = "OK";
 			mc_content.AddChild(btn_confirm);
 
@@ -194,6 +199,9 @@ namespace UserInterface.Menus.ActionResult.Controls
 
 		void RefreshDisplay()
 		{
+			mc_background.Resize(mc_background.Width, _baseBackgroundHeight);
+			btn_confirm.Y = _baseConfirmY;
+
 			btn_champion.Visible = false;
 			mc_gearHolder.Visible = false;
 			mc_scrollHolder.Visible = false;
@@ -223,9 +231,8 @@ namespace UserInterface.Menus.ActionResult.Controls
 					{
 						float offset = (mc_gearHolder.GearVO.SubStats.Count - 2) * 33;
 
-						// Growth is applied to the current size, so assigning gear rewards
-						// repeatedly to the same instance keeps enlarging the panel and moving the
-						// button.
+						// Growth is applied to the default size, which is restored on every
+						// refresh before this point.
 						mc_background.Resize(mc_background.Width, mc_background.Height + offset);
 
 						btn_confirm.Y = btn_confirm.Y + offset;
