@@ -922,6 +922,7 @@ namespace UserInterface.Menus.ActionResult
 							SpeedController.Name = "mc_notEnoughSpeedShards";
 							base.Root.LayerPopUps.AddChild(SpeedController);
 							SpeedController.Show();
+							this.RemoveBlocker(null);
 							return;
 						}
 						}
