@@ -479,7 +479,7 @@ namespace UserInterface.Menus.ActionResult
                 GameClanComponent clanComponent = Stage.World.Clan.GetUserComponent<GameClanComponent>(Root.Profile.FedId);
                 tf_playerName.Text = LocalizationManager.ApplyFontAsLengthEncode(Root.Profile.PlayerName);
                 // A player without a clan shows "-".
-                tf_playerGuild.Text = LocalizationManager.ApplyFontAsLengthEncode(clanComponent.HasClan ? LocalizationManager.ApplyFontAsLengthEncode(clanComponent.Clan.Name) : "-");
+                tf_playerGuild.Text = LocalizationManager.ApplyFontAsLengthEncode(clanComponent.HasClan ? clanComponent.Clan.Name : "-");
 
                 #region Update Avatar
 
