@@ -768,7 +768,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		Tween.DelayedCall(1600f, new Tween.DelayedDelegate(PlayTitleAnimation), (object)null, tweenCancellationToken);
 		// A zero-length tween with a 2500 ms delay acts only as a timer that ends the intro. The
 		// alpha stays at 0.
-		TweenMax.To((object)tf_continue, 0, new
+		tween_timer = TweenMax.To((object)tf_continue, 0, new
 		{
 			delay = 2500,
 			alpha = 0f,
