@@ -213,9 +213,9 @@ namespace UserInterface.Menus.ActionResult
         
         private void RequestAdCallback(Game.GameAdsComponent.AdsRequestResponse obj)
         {
-            // The button stays disabled after any response, so after a timeout or error the player
-            // can only close the popup.
-            btn_incentivize.MouseEnabled = false;
+            // The button is enabled again after any response, so after a timeout or error the player
+            // can request the ad once more.
+            btn_incentivize.MouseEnabled = true;
             // The response can arrive after the popup has left the stack; with no Root there is
             // nothing left to update.
             if (Root == null)
