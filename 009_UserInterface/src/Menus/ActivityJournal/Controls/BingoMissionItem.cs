@@ -352,6 +352,8 @@ namespace UserInterface.Menus.ActivityJournal.Controls
             // A tile in both the last row and the last column claims the whole-grid reward. A
             // last-row tile claims a column reward, and a last-column tile claims a row reward.
             // Any other tile claims its own mission by ItemVO.Id, so ItemVO must be set there.
+            // BingoItem sets RowIndex to the tile's place in its row, which is its column, and
+            // ColumnIndex to its row's place in the grid.
             if (IsLastRow && IsLastColumn)
             {
                 // Last item
@@ -536,7 +538,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 
         protected virtual void CompleteAnimationFinished()
         {
-            var rootManager = (RootManager)Stage.GetChildByName(Global.RootName);
+            var rootManager = (RootManager)Stage?.GetChildByName(Global.RootName);
             // The claim is recorded locally and the tile redrawn before the root check, so the
             // tile shows as claimed even if the rest is skipped.
             this.Rewards.Claimed = true;
