@@ -132,7 +132,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     {
       CurrencyEventInfoItem item = e.DisplayItem as CurrencyEventInfoItem;
       string text = this.Texts.ElementAtOrDefault(e.ItemIndex);
-      item.Textfield.IsUpperCase = text?.Contains("{icon.") ?? true;
+      item.Textfield.IsUpperCase = !(text?.Contains("{icon.") ?? false);
       item.Text = text;
     }
 
