@@ -11,6 +11,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
   public class CurrencyEventMilestoneItem : Sprite
   {
     private MilestoneState _state;
+    private bool _stateApplied;
 
     public string Milestone
     {
@@ -32,10 +33,11 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       }
       set
       {
-        // Because of this early return, assigning the enum's default value before any other state
-        // leaves the constructor's look in place. That look is colour 15396086 with the off notch.
-        if (this._state == value)
+        // The early return skips a repeated assignment only once a state's look has been applied,
+        // so the first assignment always replaces the constructor's look (colour 15396086, off notch).
+        if (this._stateApplied && this._state == value)
           return;
+        this._stateApplied = true;
         this._state = value;
         switch (this._state)
         {
