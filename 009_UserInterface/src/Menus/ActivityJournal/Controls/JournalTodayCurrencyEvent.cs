@@ -123,7 +123,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			set
 			{
 				// Unchanged values skip reformatting the localized text.
-				if (_nextRewardAmount == value)
+				if (_nextRewardAmount == value && !string.IsNullOrEmpty(tf_nextRewardAmount.Text))
 				{
 					return;
 				}
@@ -413,7 +413,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 					if (!string.IsNullOrEmpty(EventInfos.Image) && !EventInfos.Image.Contains("/"))
 					{
 						mc_currency.BasePath = "";
-						currencySprite = gameCRM.GetIconPath(EventInfos.Image, DownloadCallback);
+						currencySprite = gameCRM?.GetIconPath(EventInfos.Image, DownloadCallback);
 
 						if (!string.IsNullOrEmpty(currencySprite))
 						{
@@ -525,21 +525,20 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 		
 		private void ClaimTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			Root.GetControl<Throbber>().TransactionBegin("ClaimSpendingEvent", btn_claim);
-			Root.Profile.ClaimSpendingEventMilestoneRewards(EventId, ClaimCallBack);
+			Throbber throbber = Root.GetControl<Throbber>();
+			throbber.TransactionBegin("ClaimSpendingEvent", btn_claim);
+			Root.Profile.ClaimSpendingEventMilestoneRewards(EventId, obj => { throbber.TransactionEnd("ClaimSpendingEvent"); ClaimCallBack(obj); });
 		}
 
 		/// <summary>
-		/// The panel may be gone by the time the server replies; the throbber transaction stays
-		/// open when the callback returns early.
+		/// The panel may be gone by the time the server replies; the throbber transaction has
+		/// already been ended on the throbber that began it.
 		/// </summary>
 		private void ClaimCallBack(ClaimedSpendingEventMilestoneRewards obj)
 		{
 			if (Root == null) { return; }
 			InventoryBridge inventory = Root.GetBridge<InventoryBridge>();
 			if (inventory == null || obj == null) { return; }
-
-			Root.GetControl<Throbber>().TransactionEnd("ClaimSpendingEvent");
 			
 			List<RewardVO> Rewards = new List<RewardVO>();
 			List<RewardVO> InboxRewards = new List<RewardVO>();
