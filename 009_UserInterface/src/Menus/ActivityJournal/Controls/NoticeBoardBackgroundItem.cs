@@ -18,6 +18,8 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 
 		private Tween _tween;
 
+		private bool _isRemovedFromStage;
+
 		public bool IsDownloadableImage;
 
 		public bool IsDownloading;
@@ -48,6 +50,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			// The handler unsubscribes itself and stops any pending retry, so no download restarts
 			// for a panel that is off screen.
 			RemovedFromStage -= RemovedFromStageHandler;
+			_isRemovedFromStage = true;
 			_tween?.Kill(complete: false);
 			_tween = null;
 		}
@@ -71,8 +74,11 @@ namespace UserInterface.Menus.ActivityJournal.Controls
 			else
 			{
 				// On failure a retry is scheduled one second later; the tween is kept so leaving
-				// the stage can cancel it.
-				_tween = Tween.DelayedCall(1000f, RetryDownloading);
+				// the stage can cancel it. No retry is scheduled once the panel has left the stage.
+				if (!_isRemovedFromStage)
+				{
+					_tween = Tween.DelayedCall(1000f, RetryDownloading);
+				}
 			}
 		}
 
