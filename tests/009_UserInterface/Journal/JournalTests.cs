@@ -161,6 +161,30 @@ namespace Tests.UserInterface.Journal
 			}
 		}
 
+		// A guide tab with no paragraphs (an empty cell in the guide sheet) opens with an empty hint
+		// list.
+		[Fact]
+		public async Task TheJournalsGuideOpensOnATabWithoutParagraphs()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var guide = new Database("Design/player_guide.xlsx");
+			guide.AddTable("GuideTopics", new[] { "Id", "Enabled", "TopicTitleString", "TabList" }, new[] { new object[] { "basics", true, "guide.basics", "a" } });
+			guide.AddTable("GuideTabs", new[] { "Id", "TabTitleString", "Paragraphs" }, new[] { new object[] { "a", "guide.a", null } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				var (root, shown) = await Journal(world, JournalTab.Guide);
+				var screen = Assert.IsType<JournalGuide>(shown);
+				Assert.Equal("a", screen.CurrentTab.Id);
+				Assert.Equal(0, Field<ScrollableListBase>(screen, "list_hints").ItemCount);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/player_guide.xlsx");
+			}
+		}
+
 		// The achievements' design sheet as the game reads it: a daily that counts a generic action,
 		// the dailies' "complete all", their matchers as typed rows, and the daily's reward.
 		static void QuestSheet()

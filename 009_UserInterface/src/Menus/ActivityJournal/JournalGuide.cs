@@ -215,6 +215,12 @@ namespace UserInterface.Menus.ActivityJournal
             list_topics.ItemDeselect += TopicsItemDeselectHandler;
             list_topics.ItemData += TopicsItemDataHandler;
 
+            if (list_hints != null)
+            {
+                list_hints.ItemData -= HintsItemDataHandler;
+                list_hints.ItemData += HintsItemDataHandler;
+            }
+
             btn_redirection.TouchEnd += RedirectionTouchEndHandler;
         }
 
@@ -462,7 +468,7 @@ namespace UserInterface.Menus.ActivityJournal
             {
                 list_hints.Visible = true;
                 // One hint item per paragraph string id.
-                list_hints.ItemCount = CurrentTab.ParagraphStrIds.Length;
+                list_hints.ItemCount = CurrentTab.ParagraphStrIds?.Length ?? 0;
                 mc_reward_01.ImagePath = CurrentTab.ImgPath1;
                 mc_reward_02.ImagePath = CurrentTab.ImgPath2;
                 tf_rewards.StringID = CurrentTab.TabImgTitleString;
