@@ -35,6 +35,8 @@ namespace UserInterface.Menus.ActivityJournal
 
         private static System.Collections.Generic.Dictionary<FastTokenKey, int> __FastAccessMap;
 
+        private VFX _lockedVfx;
+
         public GoalData RawData { get; set; }
         public RoadmapGoalItem()
         {
@@ -188,14 +190,20 @@ namespace UserInterface.Menus.ActivityJournal
                     this.mc_locked.Visible = true;
 
                     // Special goals get an extra effect while locked.
-                    if (ItemVO.IsSpecial)
+                    if (ItemVO.IsSpecial && !list_vfxInstances.Contains(_lockedVfx))
                     {
-                        this.PlayVFX("3d/VFX/menus/missions/vfx_menus_missions_final_locked.bdae", 214, 207, 117);
+                        _lockedVfx = this.PlayVFX("3d/VFX/menus/missions/vfx_menus_missions_final_locked.bdae", 214, 207, 117);
                     }
                 }
                 else
                 {
                     this.tf_label.Visible = false;
+                }
+
+                // The locked effect is released once the goal is no longer a locked special goal.
+                if (list_vfxInstances.Contains(_lockedVfx) && !(ItemVO.IsSpecial && this.mc_locked.Visible))
+                {
+                    this.ReleaseVFX(_lockedVfx);
                 }
 
                 // Every reward visual is hidden first and at most one is shown again. Only the
