@@ -47,6 +47,7 @@ namespace UserInterface.Menus.ActivityJournal
             this.RemovedFromStage -= RemovedFromStageHandler;
             _tween?.Kill(false);
             _tween = null;
+            _crmComponent = null;
         }
 
         private void OnDownloadComplete(GameCrmComponent.NewsfeedRequestResponse response)
@@ -61,17 +62,18 @@ namespace UserInterface.Menus.ActivityJournal
                 Throbber = null;
                 Blocker?.Parent?.RemoveChild(Blocker);
                 Blocker = null;
-                // The component is dropped only on success, because a retry reads it back from
-                // this field.
+                // The component is dropped on success or removal, because a retry reads it back
+                // from this field.
                 _crmComponent = null;
                 _tween?.Kill(false);
                 _tween = null;
             }
             else
             {
-                // Failure keeps the blocker and throbber on screen and schedules the next attempt
-                // after 1000 ms with the same key.
-                _tween = Tween.DelayedCall(1000,RetryDownloading,null);
+                // Failure keeps the blocker and throbber on screen and, while the item is still
+                // attached, schedules the next attempt after 1000 ms with the same key.
+                if (_crmComponent != null)
+                    _tween = Tween.DelayedCall(1000,RetryDownloading,null);
             }
         }
 
