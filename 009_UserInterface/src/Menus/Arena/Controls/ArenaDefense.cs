@@ -436,7 +436,7 @@ namespace UserInterface.Menus.Arena.Controls
         private void TeamItemTouchEndHandler(object sender, ListViewItemEventArgs e)
         {
             // Tapping an empty team slot does nothing.
-            if (list_team.Champions[e.ItemIndex] == null)
+            if (list_team.Champions.ElementAtOrDefault(e.ItemIndex) == null)
                 return;
 
             ChampionVO cvo = list_team.RemoveChampion(e.ItemIndex);
