@@ -80,6 +80,8 @@ namespace UserInterface.Menus.Challenge.Controls
 
 		protected List<VFX> list_vfxInstances = new List<VFX>();
 
+		private Stage claimStage;
+
 		public RootManager rootClass { get; set; }
 
 		public int Index { get; set; } = -1;
@@ -379,13 +381,17 @@ namespace UserInterface.Menus.Challenge.Controls
 		}
 
 		/// <summary>
-		/// Reply callback for ClaimReward. If the card has left the stage or lost its VO, nothing
-		/// below runs.
+		/// Reply callback for ClaimReward. If the card has left the stage or lost its VO, only the
+		/// throbber and the stage input are restored.
 		/// </summary>
 		protected virtual void OnClaimHandler(UserInterfaceRequestResponse response)
 		{
 			if (Stage == null || ItemVO == null)
+			{
+				(claimStage?.GetChildByName(Global.RootName) as RootManager)?.GetControl<Throbber>().TransactionEnd("ChallengeClaimReward");
+				RestoreClaimInput();
 				return;
+			}
 
 			RootManager root = ((Stage as Stage).GetChildByName(Global.RootName) as RootManager);
 
@@ -424,6 +430,16 @@ namespace UserInterface.Menus.Challenge.Controls
 			{
 				Stage.MouseEnabled = true;
 				Stage.MouseChildren = true;
+			}
+		}
+
+		private void RestoreClaimInput()
+		{
+			if (claimStage != null)
+			{
+				claimStage.MouseEnabled = true;
+				claimStage.MouseChildren = true;
+				claimStage = null;
 			}
 		}
 
@@ -497,7 +513,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		/// <summary>
 		/// Claim sequence: swap to the completed label, block all stage input, fade in icons and
 		/// label, then start the VFX and send the request on timers. Input stays blocked until
-		/// OnClaimHandler runs.
+		/// OnClaimHandler runs or the claim is abandoned.
 		/// </summary>
 		private void PlayClaimAnimation()
 		{
@@ -516,9 +532,13 @@ namespace UserInterface.Menus.Challenge.Controls
 
 			Stage.MouseChildren = false;
 			Stage.MouseEnabled = false;
+			claimStage = Stage as Stage;
 
 			if (ItemVO == null || Stage == null || Parent == null)
+			{
+				RestoreClaimInput();
 				return;
+			}
 
 			mc_completeIcon2.Alpha = 0f;
 			mc_completeIcon1.Alpha = 0f;
@@ -551,6 +571,12 @@ namespace UserInterface.Menus.Challenge.Controls
 				{
 					ReleaseVFX(vfx_completed);
 					vfx_completed = null;
+				}
+
+				if (Stage == null || ItemVO == null)
+				{
+					RestoreClaimInput();
+					return;
 				}
 
 				ClaimRewardRequest();
@@ -699,8 +725,8 @@ namespace UserInterface.Menus.Challenge.Controls
 
 			btn_start.Visible = ItemVO.IsReady && !ItemVO.IsCompleted;
 
-			// Each refresh with the start button visible adds another tracked start VFX. They are
-			// freed together in ReleaseVFXs.
+			// VFX tracked from an earlier refresh are released first, so only one start VFX plays.
+			ReleaseVFXs();
 			if (btn_start.Visible)
 			{
 				if (ItemVO.IsSpecial)
