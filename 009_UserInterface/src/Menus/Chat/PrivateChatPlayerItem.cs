@@ -207,6 +207,9 @@ namespace UserInterface.Menus.Chat
             btn_invite.TouchEnd -= InviteTouchEndHandler;
             btn_invite.TouchEnd += InviteTouchEndHandler;
 
+            mc_playerAvatar.TouchEnd -= PlayerAvatarTouchEndHandler;
+            mc_playerAvatar.TouchEnd += PlayerAvatarTouchEndHandler;
+
             CaptureTouchTap += TouchTapHandler;
         }
 
@@ -215,6 +218,7 @@ namespace UserInterface.Menus.Chat
             base.Destroy();
 
             btn_invite.TouchEnd -= InviteTouchEndHandler;
+            mc_playerAvatar.TouchEnd -= PlayerAvatarTouchEndHandler;
             CaptureTouchTap -= TouchTapHandler;
         }
 
