@@ -149,9 +149,11 @@ namespace UserInterface.Menus.Coop.Controls
 			// The item count is set on each show so the list rebuilds from Champions, ReservedIds
 			// and the server time as they stand when the popup opens.
 			list_champions.ItemCount = Champions.Count;
-			// Confirm is enabled only if a selection survived from before; a fresh list has index
-			// -1.
-			btn_confirm.MouseEnabled = list_champions.SelectedIndex >= 0;
+			// Confirm is enabled only if a selection survived from before and that champion is
+			// still available; a fresh list has index -1.
+			ChampionVO selectedChampion = Champions.ElementAtOrDefault(list_champions.SelectedIndex);
+			btn_confirm.MouseEnabled = list_champions.SelectedIndex >= 0 && selectedChampion != null
+				&& !(selectedChampion.CoopNextPossibleUse > Root.Profile.GetServerTime() || (ReservedIds?.Contains(selectedChampion.UniqueID) ?? false) || selectedChampion.BattleRating < Root.Profile.GetActiveCOOPBossEvent()?.GetMinBR(Root.GetBridge<MultiplayerBridge>().GameClientComponent.MultiplayerDifficulty));
 		}
 
 		public override void Hide()
