@@ -429,6 +429,9 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
                 AddChild(goal_quests_milestone);
             }
 
+            if (goal_quests_roadmap == null)
+                return;
+
             goal_quests_roadmap.ItemVO = _questBridge.GetGoalQuestRoadmapItem(GOALS_QUEST_INDEX, list_goal_topics.SelectedIndex);
             goal_quests_roadmap.Icon = _questBridge.GetAchievementIcon(goal_quests_roadmap.ItemVO.Type);
 
