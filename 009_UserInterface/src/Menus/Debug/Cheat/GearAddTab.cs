@@ -297,9 +297,9 @@ namespace UserInterface.Menus.Debug.Cheat
 			// after a new preview.
 			mc_gearDetail.ButtonRemove.Label = "Take it!";
 
-			// Preview level is 0 for the first entry, otherwise index*3+1; for example, index 2
-			// gives 7.
-			int level = list_gearLevel.SelectedIndex == 0 ? 0 : ((list_gearLevel.SelectedIndex) *3 +1);
+			// Preview level is 0 for the first entry, otherwise index*3; for example, index 2
+			// gives 6.
+			int level = list_gearLevel.SelectedIndex == 0 ? 0 : ((list_gearLevel.SelectedIndex) *3);
 			// An invalid main stat index, which the Random button sets, becomes null so the
 			// generator picks the stat itself.
 			var mainStat = (list_gearMainStat.SelectedIndex == Ixtarex.Engine.UI.Controls.ListView.INVALID_INDEX) ?
