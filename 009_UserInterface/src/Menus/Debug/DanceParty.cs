@@ -273,7 +273,7 @@ namespace UserInterface.Menus.Debug
             // Leaving the menu turns off the fusion room this menu turned on, then sets the social
             // hub room as well.
             _animationBridge.SetCurrentRoom(RoomTypes.FusionRoom, false);
-            _animationBridge.SetCurrentRoom(RoomTypes.SocialHUB, false);
+            _animationBridge.SetCurrentRoom(RoomTypes.SocialHUB, true);
         }
 
         protected override void OnFocusIn(object sender, EventArgs e)
