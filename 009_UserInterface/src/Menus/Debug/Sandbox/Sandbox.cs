@@ -399,10 +399,13 @@ namespace UserInterface.Menus.Debug.Sandbox
             // reload.
             if (list_champions.Visible)
             {
+                var wasSwitching = _isSwitching;
+                _isSwitching = true;
                 list_champions.ItemCount = _inventoryBridge.DebugGetAllChampionCount(list_element.SelectedIndex,
                     list_awaken.SelectedIndex);
                 // Clears list selection after every reload; the loadouts keep their entries.
                 list_champions.SelectedIndex = -1;
+                _isSwitching = wasSwitching;
             }
             else
             {
