@@ -259,6 +259,7 @@ namespace UserInterface.Menus.Debug
 				// Recycled rows are given their selected state again here, since a row display
 				// object can be reused for another index.
 				item.IsSelected = list_gachas.SelectedIndex == e.ItemIndex;
+				item.LabelID = Root.Profile.GeAllGachas()[e.ItemIndex].Id;
 			}
 		}
 	}
