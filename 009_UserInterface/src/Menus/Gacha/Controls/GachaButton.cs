@@ -155,7 +155,7 @@ namespace UserInterface.Menus.Gacha.Controls
                 tf_cost.TextColor = 0xeaecf6;
                 // The primary amount is written before the quantity check, but the free branch
                 // below replaces it with a localized label.
-                tf_cost.Text = string.Format("<Font face='LatinTitle'>{0}</Font>", TextUtilities.FormatNumber(_gachaVO.PrimaryCurrencyQty));
+                tf_cost.HtmlText = string.Format("<Font face='LatinTitle'>{0}</Font>", TextUtilities.FormatNumber(_gachaVO.PrimaryCurrencyQty));
                 if (_gachaVO.PrimaryCurrencyQty > 0)
                 {                                        
                     // Event currencies and event energy take an empty base path, so their icon
