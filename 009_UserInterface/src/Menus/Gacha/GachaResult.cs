@@ -165,9 +165,12 @@ namespace UserInterface.Menus.Gacha
             _animationBridge.Room.ChangeBackgroundScene("default");
 
             // Unhooks the handler so this animation can no longer pop the menu.
-            _gachaAnimation.AnimationComplete -= OnAnimationCompleteHandler;
-            _gachaAnimation.Kill();
-            _gachaAnimation = null;
+            if (_gachaAnimation != null)
+            {
+                _gachaAnimation.AnimationComplete -= OnAnimationCompleteHandler;
+                _gachaAnimation.Kill();
+                _gachaAnimation = null;
+            }
         }
 
         private async void OnGachaResultHandler(HeroReward heroReward)
