@@ -192,10 +192,15 @@ namespace UserInterface.Menus.Guild.Controls
 
             // Button handlers are attached on every Show and detached in Hide, so a hidden menu
             // does not react to its buttons.
+            btn_viewProfile.TouchEnd -= OnViewProfileTouchEndHandler;
             btn_viewProfile.TouchEnd += OnViewProfileTouchEndHandler;
+            btn_addFriend.TouchEnd -= OnAddFriendTouchEndHandler;
             btn_addFriend.TouchEnd += OnAddFriendTouchEndHandler;
+            btn_promote.TouchEnd -= OnPromoteTouchEndHandler;
             btn_promote.TouchEnd += OnPromoteTouchEndHandler;
+            btn_demote.TouchEnd -= OnDemoteTouchEndHandler;
             btn_demote.TouchEnd += OnDemoteTouchEndHandler;
+            btn_kick.TouchEnd -= OnKickTouchEndHandler;
             btn_kick.TouchEnd += OnKickTouchEndHandler;
 
             // Starts transparent so the tween below fades it in from 0 to 1 over 250.
