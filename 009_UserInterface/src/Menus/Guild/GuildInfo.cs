@@ -300,7 +300,7 @@ namespace UserInterface.Menus.Guild
 
 			// The bank balance can change while this menu is out of focus. Stats are rebuilt when
 			// the cached balance differs, even though the rest of the data counts as current.
-			if (IsDataUpToDate && guildComponent != null && this.guildBankMoney != guildComponent.Clan.GetClanGuildBankMoney())
+			if (IsDataUpToDate && guildComponent != null && (!guildComponent.HasClan || this.guildBankMoney != guildComponent.Clan.GetClanGuildBankMoney()))
 			{
 				RefreshStats();
 			}
@@ -416,7 +416,7 @@ namespace UserInterface.Menus.Guild
 
 		private void RefreshRequestsPending()
 		{
-			if (guildComponent != null ||  (guildComponent.HasClan && guildComponent.Clan.Membership == ClanMembership.OwnerApproved))
+			if (guildComponent != null &&  (guildComponent.HasClan && guildComponent.Clan.Membership == ClanMembership.OwnerApproved))
 			{
 				Root.GetControl<Throbber>().TransactionBegin("PendingRequestsData", null, true);
                 guildComponent.GetPendingRequest(guildComponent.Clan.Id, RequestCallBack);
