@@ -222,7 +222,7 @@ namespace UserInterface.Menus.Guild
             // The flag is set as soon as the request starts, not in the callback, so a refocus
             // before the reply arrives does not start a second search. Only clearing
             // IsDataUpToDate makes the screen search again.
-            if (this.IsDataUpToDate == false)
+            if (this.IsDataUpToDate == false && guildComponent != null)
             {
                 Root.GetControl<UserInterface.Controls.Throbber.Throbber>().TransactionBegin("SearchGuild", null, true);
                 if (_param != null)
@@ -235,8 +235,9 @@ namespace UserInterface.Menus.Guild
                 }
                 else
                 {
-                    // An empty dictionary sends no search term. FromSearch is still false here, so
+                    // An empty dictionary sends no search term. FromSearch is set to false here, so
                     // the results are read from the non-search set.
+                    FromSearch = false;
                     guildComponent?.SearchClan(temp, OnGuildSearchedAtStart);
                 }
                 this.IsDataUpToDate = true;
