@@ -64,7 +64,7 @@ namespace UserInterface.Menus.GuildWar.Controls
         {
             get
             {
-                return list_rewards.Visible;
+                return mc_rewardHolder.Visible;
             }
             set
             {
