@@ -641,7 +641,7 @@ namespace UserInterface.Menus.GuildWar
 
 			if (AroundMe)
 			{
-				if (this.GuildwarLeaderboard.Ranks.Count > 0)
+				if (this.GuildwarLeaderboard.Ranks?.Count > 0)
 				{
 					var firstEntryIndex = this.GuildwarLeaderboard.Ranks[0].Rank;
 					// The list holds ranks starting at the first entry's rank. With a first rank
@@ -725,7 +725,7 @@ namespace UserInterface.Menus.GuildWar
 			{
 				return;
 			}
-			var rank = this.GuildwarLeaderboard.Rank;
+			var rank = this.GuildwarLeaderboard?.Rank;
 
 			if (rank == null)
 			{
