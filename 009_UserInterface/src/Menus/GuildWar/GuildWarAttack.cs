@@ -492,7 +492,7 @@ namespace UserInterface.Menus.GuildWar
 			// The instance goes back to the pool before the references are cleared; OnPush creates
 			// fresh ones.
 			cmp_vfxPool.ReleaseInstance(vfx_burning);
-			cmp_vfxPool = null;
+			mc_attackBanner.RemoveChild(cmp_vfxPool);
 			cmp_vfxPool = null;
 			vfx_burning = null;
 		}
