@@ -317,11 +317,15 @@ namespace UserInterface.Menus.GuildWar
             base.OnFocusIn(sender, e);
 
             // IsDataUpToDate is set first so the lists and labels are filled only once per pushed
-            // log; the champion lists only grow, so running this block a second time would add
-            // duplicate champions.
+            // log; the champion lists are made anew so a new log does not keep the previous
+            // battle's champions, while SetLoadout still empties the slots of the old ones.
             if (LogData != null && !IsDataUpToDate)
             {
                 IsDataUpToDate = (true);
+                opponentChampionListR1 = new List<ChampionVO>();
+                opponentChampionListR2 = new List<ChampionVO>();
+                playerChampionListR1 = new List<ChampionVO>();
+                playerChampionListR2 = new List<ChampionVO>();
                 tf_playerName.Text = LocalizationManager.ApplyFontAsLengthEncode(LogData.AttName);
                 tf_playerLevel.Text = LocalizationManager.ApplyFontAsLengthEncode(LogData.AttClan);
                 tf_opponentName.Text = LocalizationManager.ApplyFontAsLengthEncode(LogData.DefName);
