@@ -203,7 +203,7 @@ namespace UserInterface.Menus.GuildWar {
         protected override void Destroy() {
             base.Destroy();
             _inventoryBridge = null;
-            _championList.Clear();
+            _championList?.Clear();
             _championList = null;
         }
 
