@@ -1573,13 +1573,13 @@ namespace UserInterface.Menus.GuildWar
         }
 
         /// <summary>
-        /// Clears IsDataUpToDate so the next OnFocusIn reloads. It also passes false to
+        /// Clears IsDataUpToDate so the next OnFocusIn reloads. It also passes true to
         /// GW_SetGuildwarDataOutdated.
         /// </summary>
         public void ForceCriticalUpdate()
         {
             this.IsDataUpToDate = false;
-            Root.Profile.GW_SetGuildwarDataOutdated(false);
+            Root.Profile.GW_SetGuildwarDataOutdated(true);
         }
 
         /// <summary>
