@@ -653,6 +653,7 @@ namespace UserInterface.Menus.GuildWar
 			}
 			catch
 			{
+				Root?.GetControl<Throbber>().TransactionEnd("UnlockGuardians");
 				Root.GetControl<GenericAlert>().Alert("menu.error_transaction_unknown_body",
 						"menu.error_transaction_unknown_title", "menu.common_btn_ok", "menu.common_btn_cancel",
 						null, false, false, null, null);
