@@ -45,6 +45,7 @@ namespace UserInterface.Menus.HUD.Controls
 
         private void FacebookLoginCallback(SnsResult obj)
         {
+            this.btn_facebook.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.Facebook));
             // The throbber is closed before the alert opens, so the alert is not shown under the
             // loading indicator.
             Root.GetControl<Throbber>().TransactionEnd("snsConnect");
@@ -68,6 +69,7 @@ namespace UserInterface.Menus.HUD.Controls
 
         private void FacebookLogoutCallback(SnsResult obj)
         {
+            this.btn_facebook.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.Facebook));
             Root.GetControl<Throbber>().TransactionEnd("snsConnect");
             Root.GetControl<GenericAlert>().Alert("menu.settings_facebook_disconnect_body_" + obj.ToString(), "menu.settings_facebook_disconnect_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false, false);
         }
@@ -93,12 +95,14 @@ namespace UserInterface.Menus.HUD.Controls
 
         private void GooglePlayGamesLoginCallback(SnsResult obj)
         {
+            this.btn_google.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.GooglePlayGames));
             Root.GetControl<Throbber>().TransactionEnd("snsConnect");
             Root.GetControl<GenericAlert>().Alert("android.settings_googleplaygames_connect_body_" + obj.ToString(), "android.settings_googleplaygames_connect_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false, false);
         }
 
         private void GooglePlayGamesLogoutCallback(SnsResult obj)
         {
+            this.btn_google.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.GooglePlayGames));
             Root.GetControl<Throbber>().TransactionEnd("snsConnect");
             // The title reuses the connect title key, while the body uses the disconnect key.
             Root.GetControl<GenericAlert>().Alert("android.settings_googleplaygames_disconnect_body_" + obj.ToString(), "android.settings_googleplaygames_connect_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false, false);
@@ -177,7 +181,8 @@ namespace UserInterface.Menus.HUD.Controls
             this.btn_twitch.Y = 410f;
             this.mc_content.AddChild(this.btn_twitch);
 
-            // Login state is read once when the popup is built and stored as a known value.
+            // Login state is read when the popup is built and after each login or logout result,
+            // and stored as a known value.
             this.btn_facebook.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.Facebook));
             this.btn_twitch.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.Twitch));
 
@@ -242,12 +247,14 @@ namespace UserInterface.Menus.HUD.Controls
 
         private void TwitchLoginCallback(SnsResult obj)
         {
+            this.btn_twitch.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.Twitch));
             Root.GetControl<Throbber>().TransactionEnd("snsConnect");
             Root.GetControl<GenericAlert>().Alert("menu.settings_twitch_connect_body_" + obj.ToString(), "menu.settings_twitch_connect_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false, false);
         }
 
         private void TwitchLogoutCallback(SnsResult obj)
         {
+            this.btn_twitch.IsLoggedIn = new bool?(Root.GetBridge<SettingBridge>().IsSocialNetworkLoggedIn(Sns.Twitch));
             Root.GetControl<Throbber>().TransactionEnd("snsConnect");
             Root.GetControl<GenericAlert>().Alert("menu.settings_twitch_disconnect_body_" + obj.ToString(), "menu.settings_twitch_disconnect_title", "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false, false);
         }
