@@ -139,9 +139,9 @@ namespace UserInterface.Menus.HUD.Controls{
 			// Nothing happens before the indicator has a Parent, because coordinates are converted
 			// through it.
 			if( _data != null && Parent != null ) {
-				// The art and tweens are rebuilt only when the health description changes, not on
-				// every position update.
-				if( _currentHealthDescription != _data.HealthDescription ) {
+				// The art and tweens are rebuilt when the health description changes, or when a shown
+				// low-health marker lost its tweens while hidden, not on every position update.
+				if( _currentHealthDescription != _data.HealthDescription || ( _data.Visible && _data.HealthDescription == OffscreenMarkerHealthDescription.LowHealth && tween_pulse == null ) ) {
 					// Stops the previous shake and pulse first, so two sets never run together.
 					KillTweens( );
 					if(_data.HealthDescription == OffscreenMarkerHealthDescription.HighHealth) {
