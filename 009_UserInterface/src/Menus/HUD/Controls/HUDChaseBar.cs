@@ -94,9 +94,9 @@ namespace UserInterface.Menus.HUD.Controls
 
             mc_barFull = new AssetBase(menuHUD.hud_chase_bar_full);
             mc_barFull.Name = "mc_barFull";
-            // Read before any child is added to the bar, so this may not be the filled bar's width
-            // that AddBarricade positions against.
-            _barWidth = mc_bar.Width;
+            // Taken from the filled bar at native scale, which is the track AddBarricade positions
+            // against.
+            _barWidth = mc_barFull.Width;
             mc_barFull.Y = mc_barFull.Height * -0.5f;
             // Shifts the empty bar left by however much wider it is than the full bar, so both
             // share the same right edge.
