@@ -758,6 +758,7 @@ namespace UserInterface.Menus.HUD.Controls
 			SkillData = null;
 
 			ClearCharges();
+			_chargeCount = 0;
 		}
 
 		// create skill damage zone
@@ -1513,7 +1514,7 @@ namespace UserInterface.Menus.HUD.Controls
 			{
 				if (_channelingPercent > 0 && _channelingPercent < 1)
 				{
-					ChannelingProgressBar.Visible = false;
+					ChannelingProgressBar.Visible = true;
 					// The bar shows what remains of the channel. For example, 0.25 done shows
 					// 0.75.
 					ChannelingProgressBar.Percent = 1 - _channelingPercent;
