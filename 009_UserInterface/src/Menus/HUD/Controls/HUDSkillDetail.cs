@@ -90,9 +90,10 @@ namespace UserInterface.Menus.HUD.Controls {
             tf_level.Width = textWidth * 0.5f;
             tf_level.Align = TextFormatAlign.RIGHT;
             tf_level.UseDefaultShadow = false;
-            // Assigned before tf_level is added as a child, so the level text is formatted but
-            // tf_level is never placed in the display list here.
+            // Assigned before tf_level is added as a child, so the level text is formatted before
+            // tf_level is placed in the display list.
             Level = 1;
+            AddChild(tf_level);
 
             tf_description = new TextBase();
             tf_description.Name = "tf_description";
