@@ -150,9 +150,9 @@ namespace UserInterface.Menus.HUD.Controls
                 tf_desc.Align = TextFormatAlign.Right;
                 tf_desc.X = 20;
 
-                // After the flip the background width is negative, so this puts the icon at the
-                // far edge, on the opposite side from odd rows.
-                mc_iconHolder.X = mc_background.Width;
+                // After the flip the background spans from 0 to its positive width, so this puts
+                // the icon at the far edge, on the opposite side from odd rows.
+                mc_iconHolder.X = Math.Abs(mc_background.Width);
             }
             else
             {
