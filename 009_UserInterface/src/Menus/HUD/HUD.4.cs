@@ -125,6 +125,8 @@ namespace UserInterface.Menus.HUD
 			RefreshAnchoring();
 		}
 
+		private float? _skill5TextfieldBaseY;
+
 		/// <summary>
 		/// Offsets must be calculated before anything is anchored, because every padding below
 		/// reads them. Chat and root layout are refreshed before the controls are anchored to them.
@@ -147,6 +149,10 @@ namespace UserInterface.Menus.HUD
 			}
 			if (btn_skill5 != null)
 			{
+				if (!_skill5TextfieldBaseY.HasValue)
+				{
+					_skill5TextfieldBaseY = btn_skill5.Textfield.Y;
+				}
 				btn_skill5.Anchor(Control.HAnchorType.Right, (float)(730 + IphonexRightInputOffset));
 				btn_skill5.Anchor(Control.VAnchorType.Bottom, 25f);
 				if (GameplayBridge.LevelType == LevelType.Arena)
@@ -156,9 +162,9 @@ namespace UserInterface.Menus.HUD
 				}
 				else
 				{
-					// Outside arena this adds to the current Y instead of setting it, so each
-					// refresh moves the text down another 95.
-					btn_skill5.Textfield.Y += 95f;
+					// Outside arena the text sits 95 below its original Y, whatever the number of
+					// refreshes.
+					btn_skill5.Textfield.Y = _skill5TextfieldBaseY.Value + 95f;
 					btn_skill5.Textfield.FontSize = 50;
 				}
 			}
