@@ -144,7 +144,8 @@ namespace UserInterface.Menus.HUD
 
                     bossHealthbar.BuffsVisible = _gameMode == GameMode.GuildWar || e.BuffIconsVisible; // Temporary fix to force buffs display only on the DPS Bar at the moment in GW because there no generic implementation at the moment available
                     bossHealthbar.IsFocused = e.UpdateInfo.IsFocused;
-                    bossHealthbar.Visible = RootManager.ShowBossHealthBar && e.HealthBarVisible;
+                    bossHealthbar.Visible = RootManager.ShowBossHealthBar && e.UpdateInfo.CharacterRole == CharacterRole.Boss ||
+                                            (RootManager.ShowBossHealthBar && e.HealthBarVisible && _gameMode != GameMode.Boss);
                     bossHealthbar.CharacterComponent = e.UpdateInfo.Damageable as CharacterComponent;
                     bossHealthbar.DebugText = e.UpdateInfo.DebugText;
 
