@@ -35,7 +35,7 @@ namespace UserInterface.Menus.HUD
 			tf_countdownDeco.Text = countdownTime;
 			// With repeat 1 and yoyo the background runs out and back once, 500 ms each way,
 			// ending where it began.
-			Utilities.TweenLite.To(tf_countdownBg, 500, new Utilities.TweenLiteArgs(){y = 0.6f, repeat = 1, yoyo = true, token = mc_countdownHolder});
+			Utilities.TweenLite.To(tf_countdownBg, 500, new Utilities.TweenLiteArgs(){alpha = 0.6f, repeat = 1, yoyo = true, token = mc_countdownHolder});
 			// From() animates toward the values just set, so the number starts large at y 0 and
 			// settles at 560 and 1.5 scale over 500 ms.
 			Utilities.TweenLite.From(mc_countdownHolder, 500, new Utilities.TweenLiteArgs{scaleX = 6f, scaleY = 5f, y = 0f, token = mc_countdownHolder});
