@@ -444,10 +444,10 @@ namespace UserInterface.Menus.HUD
 						while (enumerator.MoveNext())
 						{
 							CombatText combatText = enumerator.Current;
-							// Texts merge when the type matches and an earlier text contains this
+							// Texts merge when the type matches and an earlier text equals this
 							// one's text; the first one seen is kept and its StackNum grows. Two
 							// "Crit" texts of one type become one entry stacked twice.
-							CombatText text = list.Find((CombatText x) => x.Type == combatText.Type && x.Text.Contains(combatText.Text));
+							CombatText text = list.Find((CombatText x) => x.Type == combatText.Type && x.Text == combatText.Text);
 							if (text != null)
 							{
 								text.StackNum++;

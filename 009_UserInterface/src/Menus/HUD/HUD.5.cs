@@ -192,15 +192,15 @@ namespace UserInterface.Menus.HUD
                     healthbar.BuffComponent = e.UpdateInfo.BuffsToUpdate;
                 }
 
-                // Combat texts of the same type whose text is contained in an earlier one are
-                // merged into that earlier entry, whose StackNum goes up. The first item of each
+                // Combat texts of the same type whose text equals an earlier one's are merged
+                // into that earlier entry, whose StackNum goes up. The first item of each
                 // group is the event's own object, so its StackNum is changed in place.
                 if (e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0)
                 {
                     List<CombatText> combatTextsToStack = new List<CombatText>();
                     foreach (CombatText combatText in e.UpdateInfo.CombatTexts)
                     {
-                        CombatText currentCombatText = combatTextsToStack.Find(x => x.Type == combatText.Type && x.Text.Contains(combatText.Text));
+                        CombatText currentCombatText = combatTextsToStack.Find(x => x.Type == combatText.Type && x.Text == combatText.Text);
                         if (currentCombatText != null)
                         {
                             currentCombatText.StackNum++;

@@ -163,8 +163,9 @@ namespace UserInterface.Menus.HUD
                 this.mc_miniMap.UpdateLayout();
                 this.btn_ping.Visible = false;
                 this.mc_minimapScreen.Visible = true;
-                // This handler is added every time the map opens. Since the close path does not
-                // remove it, it is attached once more on each open.
+                // This handler is added every time the map opens. It is removed first so it is
+                // attached only once however often the map opens.
+                this.mc_miniMap.HitZone.TouchEnd -= this.MinimapTouchEndHandler;
                 this.mc_miniMap.HitZone.TouchEnd += this.MinimapTouchEndHandler;
                 base.RegisterTouchMapTarget(this.mc_miniMap.HitZone, false, 0);
                 PositionUtilities.SetFullScreen(this.mc_minimapScreen, base.Stage, true);
@@ -516,7 +517,7 @@ namespace UserInterface.Menus.HUD
                     bool flag7 = e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0;
                     if (flag7)
                     {
-                        // Texts with the same type whose text contains an earlier one's text are
+                        // Texts with the same type whose text equals an earlier one's text are
                         // merged into that earlier entry by raising its StackNum. Three identical
                         // damage texts become one entry stacked twice. The earlier entry is the
                         // same object taken from the event's list, so that object is changed too.
@@ -526,7 +527,7 @@ namespace UserInterface.Menus.HUD
                             while (enumerator.MoveNext())
                             {
                                 CombatText ct2 = enumerator.Current;
-                                CombatText combatText = list.Find((CombatText x) => x.Type == ct2.Type && x.Text.Contains(ct2.Text));
+                                CombatText combatText = list.Find((CombatText x) => x.Type == ct2.Type && x.Text == ct2.Text);
                                 bool flag8 = combatText != null;
                                 if (flag8)
                                 {
