@@ -120,8 +120,11 @@ namespace UserInterface.Menus.HUD
                     }
                     // Both extra buttons follow the blocked state of the updated skill, so they
                     // are disabled together with the main attack.
-                    btn_attackMinion.IsSkillDisabled = e.SkillToUpdate.IsSkillBlocked ;
-                    btn_attackBuilding.IsSkillDisabled = e.SkillToUpdate.IsSkillBlocked;
+                    if (e.SkillToUpdate != null)
+                    {
+                        btn_attackMinion.IsSkillDisabled = e.SkillToUpdate.IsSkillBlocked ;
+                        btn_attackBuilding.IsSkillDisabled = e.SkillToUpdate.IsSkillBlocked;
+                    }
                     btn_attackMinion.IsAutoAttackUsed = btn_attack.IsAutoAttackUsed;
                     btn_attackBuilding.IsAutoAttackUsed = btn_attack.IsAutoAttackUsed;
                     }
