@@ -746,7 +746,7 @@ namespace UserInterface.Menus.HUD
                 case 4:
                 {
                     //  If User has Joined Clan
-                    if (Stage.World.Clan.GetUserComponent<GameClanComponent>(Root.Profile.FedId).HasClan)
+                    if (Stage.World.Clan.GetUserComponent<GameClanComponent>(Root.Profile.FedId)?.HasClan == true)
                     {
                         MenuStack.Push(typeof(GuildInfo), null);
                     }
