@@ -318,6 +318,8 @@ namespace UserInterface.Menus.Help
 			
 			// The counter is one-based, so Page 0 of 3 shows "1/3".
 			tf_page.Text = (CurrentHelp.Page + 1) + "/" + CurrentHelp.PageCount;
+			tf_title.Visible = true;
+			tf_page.Visible = true;
 			
 			// A single-page help shows no arrows at all.
 			btn_next.Visible = btn_prev.Visible = (CurrentHelp.PageCount > 1);
