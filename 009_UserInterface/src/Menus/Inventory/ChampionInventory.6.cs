@@ -680,6 +680,10 @@ namespace UserInterface.Menus.Inventory
 			{
 				mc_ratingTab.ListStrengths.ItemCount = SelectedChampion.Strengths.Count;
 			}
+			else
+			{
+				mc_ratingTab.ListStrengths.ItemCount = 0;
+			}
 
 			mc_ratingTab.ClosePreview();
 		}
