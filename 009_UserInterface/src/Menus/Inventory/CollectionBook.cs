@@ -146,7 +146,7 @@ namespace UserInterface.Menus.Inventory
             {
                 Name = "tf_obtained",
                 X = 6,
-                Y = 1110,
+                Y = 1110 - mc_championHolder.Y,
                 Width = 1000,
                 FontName = "BebasNeue",
                 FontSize = 50,
@@ -723,7 +723,7 @@ namespace UserInterface.Menus.Inventory
             btn_shop = new SimpleButton(Assets.commonButton.btn_large)
             {
                 Name = "btn_shop",
-                X = 230,
+                X = btn_unlock1.X,
                 Y = 1015,
                 LabelID = "menu.shop_title"
             };
