@@ -1105,9 +1105,9 @@ namespace UserInterface.Menus.Inventory.Controls
                     }
                     
                     // The last unlock cost is passed on unless its primary currency is "Hard", in
-                    // which case null is sent. UnlockCost must be non-empty here, or Last()
-                    // throws.
-                    UpdateOutfit?.Invoke(_currentOutfitData, _currentOutfitData.UnlockCost.Last().PrimaryCurrencyId != "Hard" ? _currentOutfitData.UnlockCost.Last() : null, upgradeCosts);
+                    // which case null is sent. An empty UnlockCost also sends null.
+                    OutfitUnlockCost lastUnlockCost = _currentOutfitData.UnlockCost?.LastOrDefault();
+                    UpdateOutfit?.Invoke(_currentOutfitData, lastUnlockCost != null && lastUnlockCost.PrimaryCurrencyId != "Hard" ? lastUnlockCost : null, upgradeCosts);
                 }
                 #endregion
             }
