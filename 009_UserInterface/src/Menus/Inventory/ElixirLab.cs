@@ -168,9 +168,9 @@ namespace UserInterface.Menus.Inventory
                 if (_selectedItemIndex < scrollPosition || _selectedItemIndex > scrollPosition + list_labItems.VisibleItems - 1)
                 {
                     // When the remembered lab row is off-screen, scroll so that it shows. The
-                    // target is clamped against ItemCount minus VisibleItems minus 2, so it never
+                    // target is clamped against ItemCount minus VisibleItems, so it never
                     // goes past the last full page.
-                    scrollPosition = Math.Min(_selectedItemIndex, list_labItems.ItemCount - list_labItems.VisibleItems - 2);
+                    scrollPosition = Math.Min(_selectedItemIndex, list_labItems.ItemCount - list_labItems.VisibleItems);
                 }
                 // A position of 0 already matches the list's top, so DisplayList is only called to
                 // scroll further down.
