@@ -585,7 +585,7 @@ namespace UserInterface.Menus.Inventory
             for (int i = 0, count = list_gearSets.VisibleItems; i < count; ++i)
             {
                 DisplayObject item = list_gearSets.GetItemByDataIndex(list_gearSets.Value + i);
-                GearSetsItemDataHandler(list_gearSets, new ListViewItemEventArgs(i) { DisplayItem = item });
+                GearSetsItemDataHandler(list_gearSets, new ListViewItemEventArgs(list_gearSets.Value + i) { DisplayItem = item });
             }
         }
 
