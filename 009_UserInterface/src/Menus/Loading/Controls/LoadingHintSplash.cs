@@ -47,12 +47,14 @@ namespace UserInterface.Menus.Loading.Controls
 		{
 			await mc_splash.Load(_loadingHintVO.Image1);
 			this.mc_splash.Width = UserInterface.Config.Global.Master.Width;
+			this.mc_splash.X = 0;
 			this.mc_splash.ScaleY = this.mc_splash.ScaleX;
 			this.mc_splash.Y = (this.mc_splash.Height - UserInterface.Config.Global.Master.Height) * -0.5f;
 			if (this.mc_splash.Height < UserInterface.Config.Global.Master.Height)
 			{
 				this.mc_splash.Height = UserInterface.Config.Global.Master.Height;
 				this.mc_splash.ScaleX = this.mc_splash.ScaleY;
+				this.mc_splash.Y = 0;
 				this.mc_splash.X = (this.mc_splash.Width - UserInterface.Config.Global.Master.Width) * -0.5f;
 			}
 		}
