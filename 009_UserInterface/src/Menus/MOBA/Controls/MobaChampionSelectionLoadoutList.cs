@@ -137,7 +137,7 @@ namespace UserInterface.Menus.MOBA.Controls
 
         /// <summary>
         /// Players are matched by FedId. The first portrait whose player is missing from players is
-        /// returned; if all are present, the last match is returned instead of null.
+        /// returned; if all are present, null is returned.
         /// </summary>
         public PlayerVO FindWhoLeft(List<PlayerVO> players)
         {
@@ -158,7 +158,7 @@ namespace UserInterface.Menus.MOBA.Controls
                 }
             }
 
-            return playerVo;
+            return null;
         }
     }
 }

@@ -27,6 +27,7 @@ namespace UserInterface.Menus.MOBA.Controls
         protected List<SimpleButton> list_kickButtons;
         protected Sprite mc_namesHolder;
         protected Sprite mc_kickBtnsHolder;
+        private Action<PlayerVO> savedPlayerKicked;
         #endregion
 
         #region Getter & Setter
@@ -63,16 +64,25 @@ namespace UserInterface.Menus.MOBA.Controls
         protected override void AddedToStageHandler(object sender, EventArgs e)
         {
             base.AddedToStageHandler(sender, e);
+            if (OnPlayerKicked == null)
+                OnPlayerKicked = savedPlayerKicked;
+            savedPlayerKicked = null;
+            if (mc_kickBtnsHolder != null)
+            {
+                mc_kickBtnsHolder.TouchEnd -= KickBtnsTouchEndHandler;
+                mc_kickBtnsHolder.TouchEnd += KickBtnsTouchEndHandler;
+            }
         }
 
         /// <summary>
         /// Drops the kick callback and the touch subscription, so a list taken off stage no longer
-        /// reports kicks. The holder is kept, and the subscription is not restored when the list
-        /// returns to the stage.
+        /// reports kicks. The holder is kept, and both are restored when the list returns to the
+        /// stage.
         /// </summary>
         protected override void RemovedFromStageHandler(object sender, EventArgs e)
         {
             base.RemovedFromStageHandler(sender, e);
+            savedPlayerKicked = OnPlayerKicked;
             OnPlayerKicked = null;
             if (mc_kickBtnsHolder != null)
                 mc_kickBtnsHolder.TouchEnd -= KickBtnsTouchEndHandler;
@@ -108,8 +118,7 @@ namespace UserInterface.Menus.MOBA.Controls
             list_kickButtons.Clear();
 
             // Example: with ItemCount 5, total_spacing is 856*4*0.25 = 856. Items 1 to 4 then get
-            // X = -428, -142.67, 142.67 and 428 at Y 305. With ItemCount 2, the divisor
-            // ItemCount-2 is zero.
+            // X = -428, -142.67, 142.67 and 428 at Y 305. With ItemCount 2, item 1 sits at X 0.
             for (int i = 0; i < ItemCount; i++)
             {
                 var item = GetItem(i);
@@ -133,7 +142,7 @@ namespace UserInterface.Menus.MOBA.Controls
                 {
                     float total_spacing = 856 * (ItemCount-1) * 0.25f;
                     item.Y = 305;
-                    item.X = total_spacing * -.5f + (i - 1) * total_spacing / (ItemCount - 2);
+                    item.X = ItemCount == 2 ? 0 : total_spacing * -.5f + (i - 1) * total_spacing / (ItemCount - 2);
                 }
 
                 textName.Y = item.Y + 95;
@@ -222,7 +231,7 @@ namespace UserInterface.Menus.MOBA.Controls
 
         /// <summary>
         /// This returns the first shown player whose FedId is missing from the given list. If no
-        /// shown player is missing, it returns the match from the last checked slot.
+        /// shown player is missing, it returns null.
         /// </summary>
         public PlayerVO FindWhoLeft(List<PlayerVO> players)
         {
@@ -239,7 +248,7 @@ namespace UserInterface.Menus.MOBA.Controls
                     return item.PlayerVo;
                 }
             }
-            return missingPlayer;
+            return null;
         }
 
         /// <summary>
