@@ -208,8 +208,8 @@ namespace UserInterface.Menus.MOBA.Controls
                 result.PlayerVo = playerVo;
                 if (index != -1)
                 {
-                    // This bound check protects only the name text. The visibility lines further
-                    // down index both lists without any check.
+                    // This bound check protects only the name text. The name visibility line
+                    // further down indexes list_names without any check.
                     if (index < list_names.Count) // has list_names been initialized
                     {
                         list_names[index].Text = playerVo.PlayerName;
@@ -225,7 +225,7 @@ namespace UserInterface.Menus.MOBA.Controls
                 }
 
                 list_names[index].Visible = !isOpponent;
-                list_qMark[index].Visible = false;
+                if (index < list_qMark.Count) list_qMark[index].Visible = false;
             }
 
             return result;
