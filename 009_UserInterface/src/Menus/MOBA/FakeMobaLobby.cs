@@ -162,14 +162,24 @@ public class FakeMobaLobby : MenuBase, IFastAccess
 
     private void JoinTouchEndHandler(object sender, Ixtarex.Engine.UI.Flash.Display.TouchEventArgs touchEvent)
     {
-        // Nothing is selected when GetItemByDataIndex returns null, and then the tap does nothing.
-        FakeMobaRoomItem item = this.list_rooms.GetItemByDataIndex(this.list_rooms.SelectedIndex) as FakeMobaRoomItem;
-
-        if (item != null)
+        // The selected room is looked up by its stored id; when no room in the current list has
+        // that id, the tap does nothing.
+        int roomIndex = -1;
+        for (int i = 0; i < this._mobaBridge.Rooms.Count; i++)
         {
+            if (this._mobaBridge.Rooms[i].RoomId == this._selectedRoomId)
+            {
+                roomIndex = i;
+                break;
+            }
+        }
+
+        if (roomIndex >= 0)
+        {
+            var roomVo = this._mobaBridge.Rooms[roomIndex];
             // A room counts as full when the player count reaches Capacity; joining is refused and
             // only an alert is shown, with no request sent.
-            if (item.RoomVo.Players.Count >= item.RoomVo.Capacity)
+            if (roomVo.Players.Count >= roomVo.Capacity)
             {
                 this.Root.GetControl<GenericAlert>().Alert("Full", "Warning", "menu.common_btn_ok", "menu.common_btn_cancel", null);
                 return;
@@ -177,7 +187,7 @@ public class FakeMobaLobby : MenuBase, IFastAccess
             // The transaction name here must be the same as the one passed to TransactionEnd in
             // OnRoomJoinedHandler, or the throbber stays on screen.
             this.Root.GetControl<Throbber>().TransactionBegin("FakeMobbaJoinRoom");
-            this._mobaBridge.JoinRoomRequest(item.RoomVo.RoomId, OnRoomJoinedHandler);
+            this._mobaBridge.JoinRoomRequest(roomVo.RoomId, OnRoomJoinedHandler);
         }
 
     }
