@@ -105,8 +105,17 @@ public class FakeMobaRoom : MenuBase, IFastAccess
         // before the reply comes back, so a second focus does not send a second request.
         if (this.IsDataUpToDate == false)
         {
-            this.Root.GetControl<Throbber>().TransactionBegin("FakeMobaFetchData");
-            this.Root.GetBridge<FakeMobaBridge>().GetPlayerListRequest(OnPlayerListHandler);
+            Throbber throbber = this.Root.GetControl<Throbber>();
+            throbber.TransactionBegin("FakeMobaFetchData");
+            this.Root.GetBridge<FakeMobaBridge>().GetPlayerListRequest(roomVo =>
+            {
+                if (this.Root == null || this.Stage == null)
+                {
+                    throbber.TransactionEnd("FakeMobaFetchData");
+                    this.IsDataUpToDate = false;
+                }
+                OnPlayerListHandler(roomVo);
+            });
             this.IsDataUpToDate = true;
         }
     }
@@ -114,8 +123,8 @@ public class FakeMobaRoom : MenuBase, IFastAccess
     #region Methods
     private void OnPlayerListHandler(MobaRoomVO roomVo)
     {
-        // If the menu has left the stage, the reply is ignored, and then TransactionEnd is never
-        // called for that request.
+        // If the menu has left the stage, the reply is ignored here; the request's callback ends
+        // the transaction and marks the data as stale.
         if (this.Root != null && this.Stage != null)
         {
             this.Root.GetControl<Throbber>().TransactionEnd("FakeMobaFetchData");
