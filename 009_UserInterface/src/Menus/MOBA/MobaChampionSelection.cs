@@ -1752,14 +1752,15 @@ namespace UserInterface.Menus.MOBA
                 // Pickable champions sort as 0 and unpickable ones as 1, so the unusable ones go
                 // to the bottom. Inventory order is kept within each group.
                 Champions = Champions.OrderBy(x => IsCoopAvailableChampion(x) ? 1 : 0).ToList();
-                if (Root.Profile.GetActiveCOOPBossEvent() == null)
+                var coopBossEvent = Root.Profile.GetActiveCOOPBossEvent();
+                if (coopBossEvent == null)
                 {
-                    new TimeLimitedCOOPBossEvent();
+                    coopBossEvent = new TimeLimitedCOOPBossEvent();
                 }
 
                 // Co-op always has as many loadout slots as the event's capacity for the chosen
                 // difficulty, so empty slots can take bots.
-                list_loadout.ItemCount = Root.Profile.GetActiveCOOPBossEvent().GetCapacity(_multiplayerBridge
+                list_loadout.ItemCount = coopBossEvent.GetCapacity(_multiplayerBridge
                     .GameClientComponent.MultiplayerDifficulty);
                 // Check if user have a clan to enable the button
                 var _clanComponent = Stage.World.Clan.GetUserComponent<GameClanComponent>((Root.Profile).FedId);
