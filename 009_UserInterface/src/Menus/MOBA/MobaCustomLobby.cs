@@ -961,6 +961,9 @@ namespace UserInterface.Menus.MOBA
                     break;
             }
 
+            if (playerItem.FriendVO == null)
+                return;
+
             bool playerIsInTeam = false;
             for (int i = 0; i < list_teamBlue.ItemCount; i++)
             {
