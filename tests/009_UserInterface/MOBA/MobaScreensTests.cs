@@ -196,6 +196,44 @@ namespace Tests.UserInterface.MOBA
 			}
 		}
 
+		// A found match's popup blocks the back key; its close button, on screen, lets the player
+		// leave: the popup closes, back on the hub, and the search's state is cleared.
+		[Fact]
+		public async Task TheMatchFoundPopupsCloseButtonTakesThePlayerBackToTheHub()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.GameConfigs["test"] = new JObject { ["game"] = new JObject { ["server_type"] = "test", ["room_capacity"] = 2, ["room_launch_timeout"] = 60 } };
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire" } });
+			var (world, profile, link) = await LobbyWorld(online);
+			profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+			profile.UpdateHeroOption();
+			var (other, otherClient) = await OtherPlayer(online);
+			try
+			{
+				var root = await UiWorld.Root<RootMeta>(world);
+				var lobby = await OpenMobaLobby(world, root);
+				await Tap(world, lobby, "btn_battle");
+				await Tap(world, root.GetControl<GenericAlert>().ButtonConfirm);
+				await UiWorld.Pump(world, () => link.Room != null, 1000);
+				otherClient.NativeStartAutomatch(GameMode.MOBA, Difficulty.Normal, null);
+				await Both(world, other, () => root.MenuStack.Top is MobaMatchmaking, 2000);
+				var found = Assert.IsType<MobaMatchmaking>(root.MenuStack.Top);
+
+				var close = Field<InteractiveObject>(found, "btn_close");
+				Assert.True(close.CanTouchable());
+				await Tap(world, close);
+				Assert.IsType<SocialHub>(root.MenuStack.Top);
+				Assert.Equal(MobaStates.None, root.GetBridge<MultiplayerBridge>().CurrentMobaState);
+				world.LevelComponents.GetComponent<SWFComponent>().RemoveRoot(root);
+			}
+			finally
+			{
+				other.Destroy();
+				world.Destroy();
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
 		// The guild wars' ad shows the champion it advertises (its portrait and name from the
 		// champion's design row); its button takes the player to the guild search.
 		[Fact]

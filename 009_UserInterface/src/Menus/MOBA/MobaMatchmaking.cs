@@ -220,6 +220,7 @@ namespace UserInterface.Menus.MOBA
             btn_close.Name = "btn_close";
             btn_close.X = 1620;
             btn_close.Y = 78;
+            mc_content.AddChild(btn_close);
 
             BlockerAlpha = 0.9f;
             _mobaBridge = Root.GetBridge<MultiplayerBridge>();
