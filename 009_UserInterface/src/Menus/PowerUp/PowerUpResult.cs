@@ -270,7 +270,7 @@ namespace UserInterface.Menus.PowerUp
 
             mc_battleRatingUpgrade.oldBattleRating = 0;
             // The battle-rating counter shows only the gain, counting up from 0.
-            mc_battleRatingUpgrade.currentBattleRating = PoweredUpChampion.BattleRating - OriginalChampion.BattleRating;
+            mc_battleRatingUpgrade.currentBattleRating = __ch.BattleRating - OriginalChampion.BattleRating;
 
             // levelup animation
             if (ResultType == PowerUpResultType.PowerUp)
@@ -525,9 +525,10 @@ namespace UserInterface.Menus.PowerUp
         private DisplayObject TierItemCreationHandler(int itemIndex, object[] args)
         {
             var asset = commonIcons.icon_star;
-            if (PoweredUpChampion.Awakened)
+            var __ch = PoweredUpChampion ?? OriginalChampion;
+            if (__ch.Awakened)
                 asset = commonIcons.icon_star_awaken;
-            else if (!PoweredUpChampion.CanBeAwakened)
+            else if (!__ch.CanBeAwakened)
                 asset = commonIcons.icon_star_weak;
 
             BitmapBase icon = new BitmapBase(asset);
