@@ -39,9 +39,8 @@ namespace UserInterface.Menus.PowerUp
             OriginalChampion = championOriginal;
             PoweredUpChampion = championPoweredUp;
             // Every constructor chains here, so this replaces the empty list from the initializer;
-            // the shorter constructors pass null, leaving AdditionalStats null unless a list is
-            // given.
-            AdditionalStats = additionalStats;
+            // the shorter constructors pass null, which falls back to a new empty list.
+            AdditionalStats = additionalStats ?? new List<PowerUpStat>();
             Type = type;
         }
     }
