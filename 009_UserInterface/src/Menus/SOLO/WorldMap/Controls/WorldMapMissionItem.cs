@@ -481,17 +481,20 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
                     if( MissionVO.IsLastMission )
                     {
                         // Boss unlocked
-                        string path = "heroPortraits/" + MissionVO.Difficulties[(int) ScenarioVO.Difficulty].LoadoutVO[0].HeroID + ".png";
-
-                        mc_background.Img = menuWorldMap.worldMap_path_orange_boss;
-
-                        mc_portrait.Visible = true;
-                        mc_icon.Visible = false;
-
-                        // The portrait is loaded again only when the hero changes.
-                        if( mc_portrait.ImagePath != path )
+                        if( MissionVO.Difficulties[(int) ScenarioVO.Difficulty].LoadoutVO.Count > 0 )
                         {
-                            await mc_portrait.Load( path );
+                            string path = "heroPortraits/" + MissionVO.Difficulties[(int) ScenarioVO.Difficulty].LoadoutVO[0].HeroID + ".png";
+
+                            mc_background.Img = menuWorldMap.worldMap_path_orange_boss;
+
+                            mc_portrait.Visible = true;
+                            mc_icon.Visible = false;
+
+                            // The portrait is loaded again only when the hero changes.
+                            if( mc_portrait.ImagePath != path )
+                            {
+                                await mc_portrait.Load( path );
+                            }
                         }
                     }
                     else
