@@ -157,7 +157,7 @@ namespace UserInterface.Menus.Setting.Controls
 
             // While a tutorial runs, this popup is registered as an exception target and the
             // tutorial layer is hidden so it does not cover the popup; OnPop shows the layer again
-            // only on cancel.
+            // unless the controller tutorial is pushed.
             if (Root.GetBridge<TutorialBridge>().IsTutorialRunning)
             {
                 Root.GetBridge<TutorialBridge>().RegisterExceptionTarget(this);
@@ -187,10 +187,14 @@ namespace UserInterface.Menus.Setting.Controls
                 {
                     MenuStack.Push(typeof(global::UserInterface.Menus.HUD.TutorialGamepad), null);
                 }
+                else if (Root.GetBridge<TutorialBridge>().IsTutorialRunning)
+                {
+                    Root.LayerTutorial.Visible = true;
+                }
             }
             else
             {
-                // On confirm the tutorial layer stays hidden here, since the controller tutorial
+                // On confirm the tutorial layer stays hidden only when the controller tutorial
                 // is pushed instead.
                 if (Root.GetBridge<TutorialBridge>().IsTutorialRunning)
                 {
