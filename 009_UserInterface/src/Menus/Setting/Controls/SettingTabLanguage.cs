@@ -207,7 +207,7 @@ namespace UserInterface.Menus.Setting.Controls
 		/// <summary>
 		/// Flags the language change before any await, so code that runs while the switch is in
 		/// progress can check IsChangingLanguage. The flag is cleared only inside reloadMenus, one
-		/// second after the server call returns or is cancelled.
+		/// second after the server call returns, fails or is cancelled.
 		/// </summary>
 		private async void ChangeLanguage(LanguageInfo language)
 		{
@@ -262,15 +262,14 @@ namespace UserInterface.Menus.Setting.Controls
 			root.LayerNavigation.Visible = false;
 			root.LayerMenus.Visible = false;
 
-			// A cancelled level token is swallowed so the menus and hub still reload after a
-			// cancelled switch. Other exceptions escape an async void method and skip the reload,
-			// leaving the throbber transaction open and the menu layers hidden.
+			// A cancelled level token or a failed server call is swallowed so the menus and hub
+			// still reload after a cancelled or failed switch.
 			try
 			{
 				await LocalizationManager.LocalizationComponent.SetClientAndServerLanguageAsync
 					  (language, stage.Component.World.LevelCancellationToken);
 			}
-			catch (OperationCanceledException)
+			catch (Exception)
 			{
 			}
 
