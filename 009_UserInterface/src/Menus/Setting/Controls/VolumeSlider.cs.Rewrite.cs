@@ -127,7 +127,8 @@ namespace UserInterface.Menus.Setting.Controls
 
         private void RemovedFromStageHandler(object sender, EventArgs e)
         {
-            CaptureTouchEnd -= StageCaptureTouchEndHandler;
+            if (Stage != null)
+                Stage.CaptureTouchEnd -= StageCaptureTouchEndHandler;
             TouchBegin -= TouchBeginHandler;
         }
 
