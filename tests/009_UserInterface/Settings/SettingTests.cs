@@ -88,6 +88,32 @@ namespace Tests.UserInterface
 			UiWorld.TakeOff(root);
 		}
 
+		// The customer care's FAQ tab: its first category, labelled as the events, lists the events'
+		// question, and its fourth, labelled as the general one, lists the general questions.
+		[Fact]
+		public async Task TheCustomerCaresFaqCategoriesListTheQuestionsOfTheirLabels()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, root) = await OpenTheCustomerCaresAnswer(online);
+			new Database("Design/Notification.xlsx");
+			var care = (CustomerCare)root.MenuStack.Top;
+			var categories = Find<ScrollableListBase>(care, "list_faqCategories");
+			var questions = Find<ScrollableListBase>(care, "list_faqQuestions");
+			await Finger.Tap(world, Find<ScrollableListBase>(care, "list_tabs").GetItemByDataIndex(0));
+
+			await Finger.Tap(world, categories.GetItemByDataIndex(0));
+			Assert.Equal("menu.shop_tab_event", Find<TextBase>(care, "tf_faqContentTitle").StringID);
+			Assert.Equal(1, questions.ItemCount);
+			Assert.Equal("customercare.EventQuestion0", ((CustomerCareFAQItem)questions.GetItemByDataIndex(0)).TitleStrId);
+
+			await Touch(world, care, "btn_back");
+			await Finger.Tap(world, categories.GetItemByDataIndex(3));
+			Assert.Equal("china.settings_cc_faqs_general", Find<TextBase>(care, "tf_faqContentTitle").StringID);
+			Assert.Equal(2, questions.ItemCount);
+			Assert.Equal("customercare.GeneralQuestion0", ((CustomerCareFAQItem)questions.GetItemByDataIndex(0)).TitleStrId);
+			UiWorld.TakeOff(root);
+		}
+
 		// In the settings (reached from the customer care's answer), the toggles write the game's
 		// preferences; the redeem tab opens the code's pop-up, which sends no empty code; the about
 		// tab's credits open and the bar's back closes them.

@@ -1047,7 +1047,7 @@ namespace UserInterface.Menus.Setting {
             // empty list.
             FAQList.Clear();
             switch (type) {
-                case 0: // General
+                case 3: // General
                     for (int i = 0; i < 2; i++) {
                         string question = LocalizationManager.FromStringID("customercare.GeneralQuestion" + i);
                         string answer = LocalizationManager.FromStringID("customercare.GeneralAnswer" + i);
@@ -1072,7 +1072,7 @@ namespace UserInterface.Menus.Setting {
                         }
                     }
                     break;
-                case 3: // Events
+                case 0: // Events
                     for (int i = 0; i < 1; i++) {
                         string question = LocalizationManager.FromStringID("customercare.EventQuestion" + i);
                         string answer = LocalizationManager.FromStringID("customercare.EventAnswer"+i);
