@@ -239,7 +239,7 @@ namespace UserInterface.Menus.Setting
 				{
 					if (HintXBoxCommonA.strHintXBoxCommonA[i] == sourceName)
 					{
-						int num2 = Array.IndexOf(HintXBoxCommonA.strHintXBoxCommonA, sourceName);
+						int num2 = i;
 						HintXBoxCommonA.strHintXBoxCommonA[num2] = "";
 						parentClass.ResetHintXBoxCommonA(num2);
 					}
