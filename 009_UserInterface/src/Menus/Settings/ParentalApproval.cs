@@ -307,7 +307,7 @@ namespace UserInterface.Menus.Settings
             }
 
             // Convert down to our coords
-            float inputBottom = currentInput.GetBounds(this).Bottom + 100f;
+            float inputBottom = currentInput.GetBounds(this).Bottom + ((float)ContentY.Value - mc_content.Y) + 100f;
 
             // Scales the keyboard's pixel height into UI units. For example, a 600 px keyboard on
             // a 2400 px screen with a Master height of 1080 gives 0.25 × 1080 = 270.

@@ -496,7 +496,7 @@ namespace UserInterface.Menus.Settings
 
 			// The 100 units are a margin kept between the focused field and the top of the
 			// keyboard.
-			float InputBottom = currentInput.GetBounds(this).Bottom + 100;
+			float InputBottom = currentInput.GetBounds(this).Bottom + (this.ContentY.Value - mc_content.Y) + 100;
 			// Converts the keyboard height from device pixels to layout units. The cast comes
 			// before the division so the ratio is not truncated when both values are integers.
 			// Example: a 600 px keyboard on a 1200 px screen with a layout height of 1080 covers
