@@ -210,7 +210,7 @@ namespace UserInterface.Menus.Shop
                     mc_content.Y = (float)ContentY - (keyboardHeight - remaining) - 20.0f;
                 }
             }
-            else if ((((float)e.KeyboardHeight / (float)e.ScreenHeight) * Global.Master.Height - 20.0f) < inputBounds.Bottom)
+            else if ((((float)e.KeyboardHeight / (float)e.ScreenHeight) * Global.Master.Height) > (Global.Master.Height - inputBounds.Bottom))
             {
                 // Other platforms use a fixed lift of 100.
                 mc_content.Y = (float)ContentY - 100.0f;

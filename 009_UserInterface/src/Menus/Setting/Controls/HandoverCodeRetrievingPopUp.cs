@@ -271,10 +271,10 @@ namespace UserInterface.Menus.Setting.Controls
 				if (keyboardHeight > bottomSpace)
 					mc_content.Y = ContentY.Value - (keyboardHeight - bottomSpace) - 20f;
 			}
-			else if ((float)e.KeyboardHeight / e.ScreenHeight * Config.Global.Master.Height - 20f < inputBounds.Bottom)
+			else if ((float)e.KeyboardHeight / e.ScreenHeight * Config.Global.Master.Height > Config.Global.Master.Height - inputBounds.Bottom)
 			{
-				// Other platforms use a fixed 100-unit shift when the scaled keyboard height less
-				// 20 is under the input's bottom edge.
+				// Other platforms use a fixed 100-unit shift when the scaled keyboard is taller than
+				// the space below the input.
 				mc_content.Y = ContentY.Value - 100;
 			}
 		}
