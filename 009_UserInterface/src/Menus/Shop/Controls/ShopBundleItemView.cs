@@ -295,7 +295,7 @@ namespace UserInterface.Menus.Shop.Controls
                 // refresh while the hint shows.
                 string s = tf_name.PlainText;
                 tf_name.Text = "";
-                tf_name.Width -= 90;
+                tf_name.Width = mc_background.Width - 90 - 90;
                 tf_name.Text = s;
             }
 
@@ -308,7 +308,7 @@ namespace UserInterface.Menus.Shop.Controls
 
                     OutfitDataComponent outfitDataComp = root?.Profile.World.GetGlobalComponent<OutfitDataComponent>();
 
-                    OutfitData outfitData = outfitDataComp.GetOutfitData(_itemVO.DisplayOutfitId);
+                    OutfitData outfitData = outfitDataComp?.GetOutfitData(_itemVO.DisplayOutfitId);
                     if (outfitData != null)
                     {
                         OutfitRenderData renderData = outfitDataComp.GetOutfitRenderData(
