@@ -29,11 +29,12 @@ namespace UserInterface.Menus.Shop.Controls
                 _imagePath = imgPath;
             }
 
-            BitmapData bData = await BitmapData.FromFileAsync(_imagePath);
+            string requestedPath = _imagePath;
+            BitmapData bData = await BitmapData.FromFileAsync(requestedPath);
 
             // A newer Load changed the path while this one awaited, so this result is dropped and
             // the last known success is returned.
-            if (_imagePath != imgPath)
+            if (_imagePath != requestedPath)
                 return new ImageLoadingResult(LastLoadingSucceeded);
 
             LastLoadingSucceeded = (bData != null);
