@@ -297,10 +297,16 @@ namespace UserInterface.Menus.TeamSelection
             }
             list_friendsRep.ClearInteractions();
             list_champions.ClearInteractions();
-            // These callbacks are cleared without the null check OnFocusIn uses, so a FreemiumBar
-            // control has to exist whenever focus leaves.
-            Root.GetControl<FreemiumBar>().OnBackPressed = null;
-            Root.GetControl<FreemiumBar>().OnHomePressed = null;
+            // These callbacks are cleared with the same checks OnFocusIn uses when setting them.
+            if (Root.Environment == RootManager.EnvironmentTypes.Metagame)
+            {
+                FreemiumBar freemiumBar = Root.GetControl<FreemiumBar>();
+                if (freemiumBar != null)
+                {
+                    freemiumBar.OnBackPressed = null;
+                    freemiumBar.OnHomePressed = null;
+                }
+            }
         }
 
         protected override void OnPop(object sender, EventArgs e)
