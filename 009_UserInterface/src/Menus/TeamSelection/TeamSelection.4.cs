@@ -572,9 +572,16 @@ namespace UserInterface.Menus.TeamSelection
             // Muting keeps the bulk selection from firing select handlers, which would add each
             // champion to the team a second time.
             list_champions.IsMute = true;
-            // The map is cleared but not refilled for the loaded team, so later lookups by
-            // UniqueID for these champions will not find them.
+            // The map is cleared and refilled for the loaded team, so later lookups by UniqueID
+            // for these champions find their data index.
             map_selectedIndexes.Clear();
+            foreach (var team in battleTeam)
+            {
+                if (team != null)
+                {
+                    map_selectedIndexes[team.UniqueID] = _championList.FindIndex(x => x.UniqueID == team.UniqueID);
+                }
+            }
             list_champions.SelectedIndexes = itemIndexes;
             list_champions.IsMute = false;
 
