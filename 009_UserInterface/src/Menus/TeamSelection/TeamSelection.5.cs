@@ -124,7 +124,7 @@ namespace UserInterface.Menus.TeamSelection
                 // A mission can replace the skills of the first enemy. Those skills are then shown
                 // through the full ChampionPreview instead of the simple one.
                 List<SkillData> skillsOverride = _gameplayBridge.GetMission().BossSkillOverride;
-                if (skillsOverride != null)
+                if (skillsOverride != null && championPortrait != null)
                 {
                     _inventoryBridge.OverrideChampionSkills(championPortrait.ChampionVO, skillsOverride);
                 }
@@ -136,9 +136,9 @@ namespace UserInterface.Menus.TeamSelection
                     {
                         item.Visible = false;
                     }
-                    championPortrait.ChampionPreviewType = skillsOverride != null ? typeof(ChampionPreview) : typeof(SimpleChampionPreview);
                     if (championPortrait != null)
                     {
+                        championPortrait.ChampionPreviewType = skillsOverride != null ? typeof(ChampionPreview) : typeof(SimpleChampionPreview);
                         // Boss layout: the first portrait is scaled to 1.4x and the list and
                         // rating move to fixed boss positions. Every other portrait stays hidden.
                         championPortrait.ScaleX = 1.4f;
@@ -310,6 +310,7 @@ namespace UserInterface.Menus.TeamSelection
                         mc_seasonEndTimer.Timer = timer;
                         mc_seasonEndTimer.ResumeTimer();
                         // The end-of-season handler is attached only while season time remains.
+                        mc_seasonEndTimer.TimerComplete -= OnArenaSeasonEnd;
                         mc_seasonEndTimer.TimerComplete += OnArenaSeasonEnd;
                     }
 
