@@ -101,10 +101,11 @@ namespace UserInterface.Utilities
             }
 
             target.Graphics.BeginFill(color);
-            target.Graphics.DrawRect(bounds.X + lineThickness, bounds.Y, bounds.Right - lineThickness * 2.0f, lineThickness);
-            target.Graphics.DrawRect(bounds.X, bounds.Y, lineThickness, bounds.Bottom);
-            target.Graphics.DrawRect(bounds.Right - lineThickness, bounds.Y, lineThickness, bounds.Bottom);
-            target.Graphics.DrawRect(bounds.X + lineThickness, bounds.Bottom - lineThickness, bounds.Right - lineThickness * 2.0f, lineThickness);
+            target.Graphics.DrawRect(bounds.X + lineThickness, bounds.Y, bounds.Width - lineThickness * 2.0f, lineThickness);
+            target.Graphics.DrawRect(bounds.X, bounds.Y, lineThickness, bounds.Height);
+            target.Graphics.DrawRect(bounds.Right - lineThickness, bounds.Y, lineThickness, bounds.Height);
+            target.Graphics.DrawRect(bounds.X + lineThickness, bounds.Bottom - lineThickness, bounds.Width - lineThickness * 2.0f, lineThickness);
+            target.Graphics.EndFill();
             return target;
         }
 
