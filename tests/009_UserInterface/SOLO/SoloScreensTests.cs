@@ -238,6 +238,41 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
+		// A player whose saved team for the first mission holds her champion: the mission's battle opens the team
+		// selection with it in its first slot and picked in her list; a touch on that slot takes it off the team
+		// and unpicks it.
+		[Fact]
+		public async Task ASavedTeamsChampionTouchedInItsSlotLeavesTheTeam()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "CanBeAcquired", "CanBeWonInGacha" }, new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", true, true } });
+			try
+			{
+				var (world, profile) = await UiWorld.Create(online);
+				FirstMission(world);
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+				profile.LoadoutInfos[profile.MakeLoadoutName(LevelType.Mission, "1", "1")] = new PlayerProfileComponent.Loadout { TeamIds = new List<int> { 1 }, LeaderTraitIdx = -1 };
+				RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+				var team = Assert.IsType<TeamSelection>(root.MenuStack.Top);
+				var slots = Field<TeamLoadoutList>(team, "list_team");
+				var champions = Field<DragDropScrollList>(team, "list_champions");
+				Assert.Equal(1, slots.Champions[0]?.UniqueID);
+				Assert.Equal(new[] { 0 }, champions.SelectedIndexes);
+
+				await Finger.Tap(world, slots.GetItemByDataIndex(0));
+				Assert.Null(slots.Champions[0]);
+				Assert.Empty(champions.SelectedIndexes);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+			}
+		}
+
 		// A mission's story, as the narrative sheet gives it (invented table name: the mission bridge's
 		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle (in the
 		// adventure opened from the hub's solo modes) opens the dialog before the team selection; it shows

@@ -40,7 +40,7 @@ namespace UserInterface.Menus.TeamSelection
 			tf_leaderSkillLabel = Add(mc_leaderHolder, new TextBase(), "tf_leaderSkillLabel", 200f, 0f);
 			tf_leaderSkillValue = Add(mc_leaderHolder, new TextBase(), "tf_leaderSkillValue", 200f, 50f);
 			tf_tip = Add(mc_contentHolder, new TextBase(), "tf_tip", 0f, 900f);
-			list_team = Add(mc_contentHolder, new TeamLoadoutList(), "list_team", 0f, 300f);
+			list_team = Add(mc_contentHolder, new TeamLoadoutList(typeof(TeamSelectionChampionPortrait)), "list_team", 0f, 300f);
 			teamBattleRating = Add(mc_contentHolder, new BattleRating(), "teamBattleRating", 0f, 200f);
 			list_opponents = Add(mc_contentHolder, new TeamLoadoutList(), "list_opponents", 800f, 300f);
 			opponentBattleRating = Add(mc_contentHolder, new BattleRating(), "opponentBattleRating", 800f, 200f);
