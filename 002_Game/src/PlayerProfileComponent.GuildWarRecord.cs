@@ -26,9 +26,10 @@ namespace Game
 		public const string GuildwarRoundLoadoutParamName = "guildwar_round1";
 		public const string GuildwarRoundLoadoutParamName2 = "guildwar_round2";
 
-		// The names the two defense teams are saved under.
-		public static string GuildwarDefenseLoadoutName => "GuildwarDefense";
-		public static string GuildwarDefenseLoadoutName2 => "GuildwarDefense2";
+		// The names the two defense teams are saved under, as the defense screen makes them
+		// (MakeLoadoutName of the guild war with "Defense" and "Defense2").
+		public static string GuildwarDefenseLoadoutName => "GuildWar_Defense";
+		public static string GuildwarDefenseLoadoutName2 => "GuildWar_Defense2";
 
 		// The clan's record the server read last (server only).
 		public GuildwarInfo GuildwarInfoCache { get; set; }

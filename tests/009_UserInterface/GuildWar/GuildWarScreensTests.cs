@@ -103,10 +103,14 @@ namespace Tests.UserInterface.GuildWar
 			var champions = Field<ScrollableListBase>(defense, "list_champions");
 			Assert.Equal(4, champions.ItemCount);
 			for (int i = 0; i < 4; i++)
-				await Finger.Tap(world, champions.GetItemByDataIndex(i));
+				if (!champions.SelectedIndexes.Contains(i))    // the game's own first defences are picked already
+					await Finger.Tap(world, champions.GetItemByDataIndex(i));
 			await Guilds.Tap(world, Field<InteractiveObject>(defense, "btn_setDefense"));
 			await UiWorld.Pump(world, () => profile.IsGuildwarUnlockAndHaveDefense() && !root.GetControl<global::UserInterface.Controls.Throbber.Throbber>().KeyStack.ContainsKey("SetGuildwarDefense"), 400);
 			Assert.True(profile.IsGuildwarUnlockAndHaveDefense());
+			// The screen reads back the defences it saved: all four champions stay picked, nothing left to save.
+			Assert.Equal(4, champions.SelectedIndexes.Count);
+			Assert.False(Field<InteractiveObject>(defense, "btn_setDefense").MouseEnabled);
 			await Socials.Leave(world, profile, root);
 		}
 
