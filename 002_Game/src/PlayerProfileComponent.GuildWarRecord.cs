@@ -22,9 +22,10 @@ namespace Game
 			War = AfterMatchup,
 		}
 
-		// The names the two rounds' attacking teams are saved under.
-		public const string GuildwarRoundLoadoutParamName = "guildwar_round1";
-		public const string GuildwarRoundLoadoutParamName2 = "guildwar_round2";
+		// The names the two rounds' attacking teams are saved under, as the mission's start makes
+		// them (MakeLoadoutName of the guild war with "Round0" and "Round1").
+		public const string GuildwarRoundLoadoutParamName = "GuildWar_Round0";
+		public const string GuildwarRoundLoadoutParamName2 = "GuildWar_Round1";
 
 		// The names the two defense teams are saved under, as the defense screen makes them
 		// (MakeLoadoutName of the guild war with "Defense" and "Defense2").
