@@ -23,10 +23,10 @@ namespace UserInterface.Menus.HUD
 	{
 		protected Vector2 GetPositionModifier(DisplayObject target)
 		{
-			// The HUD is laid out against a fixed 1024x768 master size. The stage's full size is
-			// converted into the target parent's local space and divided back by the master size,
-			// giving a per-axis factor. For example, a stage of 1024x768 with an unscaled parent
-			// gives (1, 1).
+			// The HUD is laid out against a fixed 1024x768 master size. The stage's full size, scaled
+			// by the master size, is converted into the target parent's local space and divided back
+			// by the master size, giving the stage's size in that space, by which callers multiply a
+			// screen ratio. For example, a stage of 1024x768 with an unscaled parent gives (1024, 768).
 			var masterSize = new Vector2(1024f, 768f);
 			return target.Parent.GlobalToLocal(masterSize * new Vector2(Stage.StageWidth, Stage.StageHeight)) / masterSize;
 		}
