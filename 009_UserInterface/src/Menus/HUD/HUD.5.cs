@@ -144,7 +144,8 @@ namespace UserInterface.Menus.HUD
 
                     bossHealthbar.BuffsVisible = _gameMode == GameMode.GuildWar || e.BuffIconsVisible; // Temporary fix to force buffs display only on the DPS Bar at the moment in GW because there no generic implementation at the moment available
                     bossHealthbar.IsFocused = e.UpdateInfo.IsFocused;
-                    bossHealthbar.Visible = RootManager.ShowBossHealthBar && e.HealthBarVisible;
+                    bossHealthbar.Visible = RootManager.ShowBossHealthBar && e.UpdateInfo.CharacterRole == CharacterRole.Boss ||
+                                            (RootManager.ShowBossHealthBar && e.HealthBarVisible && _gameMode != GameMode.Boss);
                     bossHealthbar.CharacterComponent = e.UpdateInfo.Damageable as CharacterComponent;
                     bossHealthbar.DebugText = e.UpdateInfo.DebugText;
 
@@ -191,15 +192,15 @@ namespace UserInterface.Menus.HUD
                     healthbar.BuffComponent = e.UpdateInfo.BuffsToUpdate;
                 }
 
-                // Combat texts of the same type whose text is contained in an earlier one are
-                // merged into that earlier entry, whose StackNum goes up. The first item of each
+                // Combat texts of the same type whose text equals an earlier one's are merged
+                // into that earlier entry, whose StackNum goes up. The first item of each
                 // group is the event's own object, so its StackNum is changed in place.
                 if (e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0)
                 {
                     List<CombatText> combatTextsToStack = new List<CombatText>();
                     foreach (CombatText combatText in e.UpdateInfo.CombatTexts)
                     {
-                        CombatText currentCombatText = combatTextsToStack.Find(x => x.Type == combatText.Type && x.Text.Contains(combatText.Text));
+                        CombatText currentCombatText = combatTextsToStack.Find(x => x.Type == combatText.Type && x.Text == combatText.Text);
                         if (currentCombatText != null)
                         {
                             currentCombatText.StackNum++;
