@@ -908,7 +908,7 @@ namespace Game
                 // Example: now 2024-style 14:30 with offset 5 gives tomorrow at 05:00. The new
                 // expiry is only set after the old states are dropped, so a cancel between the two
                 // leaves the old expiry and the reset runs again on the next load.
-                profile.AchievementSection.DailyExpiration = now.Date.AddDays(1).AddHours((double)crm.DailyQuestHourResetOffset());
+                profile.AchievementSection.DailyExpiration = now.Date.AddDays(1).AddHours(crm.DailyQuestHourResetOffset());
             }
 
 

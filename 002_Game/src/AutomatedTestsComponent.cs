@@ -192,15 +192,15 @@ namespace Game
                 case 1:
                     return this.results;
                 case 2:
-                    return ((System.Object)(this.loadingStartTime));
+                    return this.loadingStartTime;
                 case 3:
-                    return ((System.Object)(this.totalUpdatedTime));
+                    return this.totalUpdatedTime;
                 case 4:
-                    return ((System.Object)(this.firstUpdate));
+                    return this.firstUpdate;
                 case 5:
-                    return ((System.Object)(this.enableTest));
+                    return this.enableTest;
                 case 6:
-                    return ((System.Object)(this.sendResult));
+                    return this.sendResult;
                 default:
                     throw new Ixtarex.Aspects.FastAccessException(token);
             }

@@ -315,7 +315,7 @@ namespace Game
         {
             if (level != 0)
             {
-                (this as Component).SetFastValue(token, level - 1, value);
+                this.SetFastValue(token, level - 1, value);
             }
             else
             {
@@ -385,7 +385,7 @@ namespace Game
         {
             if (level != 0)
             {
-                return (this as Component).GetFastValue(token, level - 1);
+                return this.GetFastValue(token, level - 1);
             }
 
             switch (token)

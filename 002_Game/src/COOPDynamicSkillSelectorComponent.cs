@@ -50,7 +50,7 @@ namespace Game
                     var skillSlotIndex = skillTable.GetFieldIndex("SkillSlot");
                     var skillTemplateIndex = skillTable.GetFieldIndex("SkillTemplate");
                     
-                    foreach (var row in (object[][])skillTable.Rows)
+                    foreach (var row in skillTable.Rows)
                     {
                         // The slot cell is converted to a HUD position. The template cell is read
                         // as a string, and any other type gives null.

@@ -27,7 +27,7 @@ namespace Game
             if (objLow.GetLoadError() == TemplateExtensions.LoadError.TemplateNotFound)
             {
                 // no low end template then copy the default template and find the lod body part
-                TObject objLowCopy = TObject.FromFile(visualTemplatePath).Copy() as TObject;
+                TObject objLowCopy = TObject.FromFile(visualTemplatePath).Copy();
 
                 // we expect the baseclass to be like:
                 // HumanoidAdult_ChristmasHoodieParka.bdae HumanoidAdult_ChristmasHoodieParka.bdae

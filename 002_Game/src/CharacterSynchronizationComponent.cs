@@ -199,8 +199,8 @@ namespace Game
 
 				CharacterRemoteState state = new CharacterRemoteState()
 				{
-					PositionX = (short)(x),
-					PositionY = (short)(y),
+					PositionX = x,
+					PositionY = y,
 					HorizontalRotation = (short)character.HorizontalRotation.Degrees,
 					MoveInputsX = (byte)((character.MoveInput.X + 1.0f) * 127.0f),
 					MoveInputsY = (byte)((character.MoveInput.Y + 1.0f) * 127.0f),
@@ -670,7 +670,7 @@ namespace Game
 		{
 			// The network id is looked up once and cached, then written as a short.
 			if (characterNetworkId == -1)
-				characterNetworkId = (int)character.GameObject.GetNetworkId();
+				characterNetworkId = character.GameObject.GetNetworkId();
 
 			binWriter.Write((short)(characterNetworkId));
 
@@ -689,7 +689,7 @@ namespace Game
 				}
 			}
 
-			binWriter.Write((byte)(remoteStateMask));
+			binWriter.Write(remoteStateMask);
 
 			if (RemoteStateFieldWriteDirtyFlag[(int)RemoteStateField.Position] || forceAllField)
 			{
@@ -729,7 +729,7 @@ namespace Game
 			{
 				// The read flags record which fields this packet carried. Health is applied on the
 				// client only when its flag is set.
-				remoteState.RemoteStateFieldReadDirtyFlag[i] = (remoteStateMask & ((byte)1 << i)) != 0;
+				remoteState.RemoteStateFieldReadDirtyFlag[i] = (remoteStateMask & (1 << i)) != 0;
 			}
 
 			if (remoteState.RemoteStateFieldReadDirtyFlag[(int)RemoteStateField.Position])

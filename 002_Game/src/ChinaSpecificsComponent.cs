@@ -354,7 +354,7 @@ namespace Game
 		/// </summary>
 		private async Task<byte[]> RetrieveRemoteAsset(string assetName, Session session, CancellationToken ct)
 		{
-			byte[] data = await session?.GetService<AssetsService>().GetAsset(assetName, (RangeHeaderValue)null, ct);
+			byte[] data = await session?.GetService<AssetsService>().GetAsset(assetName, null, ct);
 			ct.ThrowIfCancellationRequested();
 			if (data != null)
 			{

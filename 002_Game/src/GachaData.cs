@@ -155,27 +155,27 @@ namespace Game
                 resultDebug.Add(string.Format("Rolls ({0}):", debugRolls));
                 foreach (var ret in d_returns.OrderBy(x => x.Key))
                     resultDebug.Add(string.Format(" {0}: {1} {2}%", ret.Key, ret.Value,
-                        (float) ret.Value / (float) debugRolls * 100f));
+                        ret.Value / (float) debugRolls * 100f));
 
                 resultDebug.Add("By tiers:");
                 foreach (var ret in d_starReturns.OrderBy(x => x.Key))
                     resultDebug.Add(string.Format(" {0}: {1} {2}%", ret.Key, ret.Value,
-                        (float) ret.Value / (float) debugRolls * 100f));
+                        ret.Value / (float) debugRolls * 100f));
 
                 resultDebug.Add("By elements:");
                 foreach (var ret in d_themeReturns)
                     resultDebug.Add(string.Format(" {0}: {1} {2}%", ret.Key, ret.Value,
-                        (float) ret.Value / (float) debugRolls * 100f));
+                        ret.Value / (float) debugRolls * 100f));
 
                 resultDebug.Add("By classes:");
                 foreach (var ret in d_classTypes)
                     resultDebug.Add(string.Format(" {0}: {1} {2}%", ret.Key, ret.Value,
-                        (float) ret.Value / (float) debugRolls * 100f));
+                        ret.Value / (float) debugRolls * 100f));
 
                 resultDebug.Add("By featured ids:");
                 foreach (var ret in d_featuredRewardType.OrderBy(x => x.Key))
                     resultDebug.Add(string.Format(" {0}: {1} {2}%", ret.Key, ret.Value,
-                        (float) ret.Value / (float) debugRolls * 100f));
+                        ret.Value / (float) debugRolls * 100f));
 
 
                 if (returnErrors.Count > 0)
@@ -209,7 +209,7 @@ namespace Game
                     resultDebug.Add(string.Format("Rolls ({0}):", debugRolls));
                     foreach (var ret in d_returns.OrderBy(x => x.Key))
                         resultDebug.Add(string.Format(" {0}: {1} {2}%", ret.Key, ret.Value,
-                            (float) ret.Value / (float) debugRolls * 100f));
+                            ret.Value / (float) debugRolls * 100f));
                 }
             }
 

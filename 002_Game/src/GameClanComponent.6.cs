@@ -20,10 +20,10 @@ namespace Game
 			ClanOperationRequestResponse inviteRequestResponse = new ClanOperationRequestResponse();
 			try
 			{
-				PlayerProfileComponent profile = ((ManagerBase)((Component)this).World.Profile)?.GetUserComponent<PlayerProfileComponent>();
+				PlayerProfileComponent profile = ((ManagerBase)this.World.Profile)?.GetUserComponent<PlayerProfileComponent>();
 				// Marks member events up to now as seen before accepting, so this player's own
 				// join is not later raised as an unseen clan event.
-				await profile.SetLastMemberEventSeen(((Component)this).World.CancellationToken, DateTime.UtcNow);
+				await profile.SetLastMemberEventSeen(this.World.CancellationToken, DateTime.UtcNow);
 				profile.LastClanEventNotificationSent = DateTime.UtcNow;
 				ClanRequestResult requestResult = await AcceptPendingInvitationRequest(ct, id);
 				if (requestResult.Result == ClanOperationResult.Success && requestResult.Request?.Clan != null)
@@ -37,7 +37,7 @@ namespace Game
 						Action<object, GameClanComponent.JoinClanEventData> joinClanEvent = this.JoinClanEvent;
 						if (joinClanEvent != null)
 						{
-							joinClanEvent(this, new JoinClanEventData(requestResult.Request.Clan, ((Component)this).World.GetProfileComponent()));
+							joinClanEvent(this, new JoinClanEventData(requestResult.Request.Clan, this.World.GetProfileComponent()));
 						}
 						// Only removed once the clan has been fetched. If GetClan returns no clan,
 						// the invitation stays in the list and the callback gets the default
@@ -78,7 +78,7 @@ namespace Game
 						}
 						// Sent last, after listeners and analytics have run. The avatar argument
 						// is empty here.
-						await this.SentMemberEventMessage(ClanChatMemberEvent.guild_joined, getResult.Clan.Name, (string)((UserComponentBase)this).FedId, profile.PlayerName, "", "");
+						await this.SentMemberEventMessage(ClanChatMemberEvent.guild_joined, getResult.Clan.Name, (string)this.FedId, profile.PlayerName, "", "");
 					}
 				}
 			}
@@ -249,7 +249,7 @@ namespace Game
 						guildInteractionEvent(this, arg);
 					}
 				}
-				((Component)this).World.Localization?.FormatString((LocId)toastTextLocId, new object[]
+				this.World.Localization?.FormatString((LocId)toastTextLocId, new object[]
 				{
 					message,
 					localizedRank

@@ -174,7 +174,7 @@ namespace Game
 				CustomProperties customProperties = new CustomProperties();
 
 				await SetMemberProperties(ct, customProperties, profile);
-				await UpdateMemberCustomFieldsServer(CancellationToken, Clan.Me, customProperties, notify ? (ClanNotifictionType?)ClanNotifictionType.InfoChange : (ClanNotifictionType?)null);
+				await UpdateMemberCustomFieldsServer(CancellationToken, Clan.Me, customProperties, notify ? ClanNotifictionType.InfoChange : null);
 			}
 		}
 

@@ -249,7 +249,7 @@ namespace Game
 			{
 				// The remote path returns the server's list directly and skips the profile logic
 				// below.
-				var result = await (Task<object>)request.InvokeAsync(gameMode, ct);
+				var result = await request.InvokeAsync(gameMode, ct);
 				return (List<String>)result;
 			}
 
@@ -447,7 +447,7 @@ namespace Game
 			try
 			{
 				var result = await this.GameMatchmaking.ConfirmChampionSelection(this.GameplayServerLink, this.CancellationToken);
-				GameMatchmakingComponent.ChampionSelectionState currentSelection = (GameMatchmakingComponent.ChampionSelectionState)result;
+				GameMatchmakingComponent.ChampionSelectionState currentSelection = result;
 
 				// Valid marks the player as Ready. Error shows nothing. Any other state shows a
 				// popup, but only while the lobby is still in character selection.

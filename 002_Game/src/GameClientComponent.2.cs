@@ -610,7 +610,7 @@ namespace Game
                     return; // probably already logged in openSession
             }
 
-            OnConnectionError(CurrentClientLink, e as Exception);
+            OnConnectionError(CurrentClientLink, e);
         }
 
         /// <summary>

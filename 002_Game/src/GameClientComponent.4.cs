@@ -291,7 +291,7 @@ namespace Game
             {
                 World.Dlc.DlcProgress += (o, data) =>
                 {
-                    Logs.Diagnostics.Console.Instance.WriteLine("DLC Progress : {0}", ((float)data.DownloadedSize / (float)data.DownloadTotalSize).ToString(".0##"));
+                    Logs.Diagnostics.Console.Instance.WriteLine("DLC Progress : {0}", (data.DownloadedSize / (float)data.DownloadTotalSize).ToString(".0##"));
                 };
             }
             bool existsDevSilo = TalrolinStream.Exists(Path.Combine(GameApplication.Instance.DataPath, "DH6"));
@@ -306,7 +306,7 @@ namespace Game
                 // the DLC progress handler stays subscribed.
                 World.Dlc.DlcProgress -= (o, data) =>
                 {
-                    Console.WriteLine("DLC Progress : {0}", ((float)data.DownloadedSize / (float)data.DownloadTotalSize).ToString(".0##"));
+                    Console.WriteLine("DLC Progress : {0}", (data.DownloadedSize / (float)data.DownloadTotalSize).ToString(".0##"));
                 };
             }
             // Cancels any pending DLC wait so awaiters do not hang after the component is
@@ -654,7 +654,7 @@ namespace Game
                             Message = lifesignInfo != null ? lifesignInfo.Message : "",
                             StackTrace = initialLifesign.WebException?.StackTrace ?? "",
                             TitleTextId = String.IsNullOrEmpty(lifesignInfo?.MessageToClientStringID) ? "tech.error_connection_failed_title" : "tech.error_unknown_exception",
-                            AllowClose = (bool)(lifesignInfo?.AllowClose ?? true)
+                            AllowClose = lifesignInfo?.AllowClose ?? true
                         };
 
                         // HTTP 410 shows a maintenance popup. A confirming result triggers a

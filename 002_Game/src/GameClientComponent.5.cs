@@ -321,7 +321,7 @@ namespace Game
                         }
                         // Both sides must run the same revision. A missing "serverRevision" field
                         // compares as null and is therefore declined.
-                        if (GameApplication.Instance.Revision.ToString() != (string)messageData["serverRevision"]?.ToString())
+                        if (GameApplication.Instance.Revision.ToString() != (messageData["serverRevision"]?.ToString()))
                         {
                             MoreAsync.FireAndForgetTask(SendGroupPlayInvitationAnswer(mainProfile.FedId, (Credential)(string)messageData["fedId"], (string)messageData["roomId"], GroupInviteFriendStatus.DeclineRevisionMissmatch, CancellationToken), "Components\\Online\\GameClientComponent.GroupPlay.cs", "InboxComponent_GroupPlayInvitationReceived", 1010);
                             return;

@@ -442,15 +442,15 @@ namespace Game
 					// Value-type members come back as a fresh boxed copy, so changing the returned
 					// object does not alter the component; write the value back through the
 					// setter.
-					return (object)ContructionTime;
+					return ContructionTime;
 				case 19:
 					return dlcSlot;
 				case 20:
-					return (object)WatingForReadyLoopCancellationTokenSource;
+					return WatingForReadyLoopCancellationTokenSource;
 				case 21:
-					return (object)isCheckTSConnectionTaskRunning;
+					return isCheckTSConnectionTaskRunning;
 				case 22:
-					return (object)socketError;
+					return socketError;
 				case 23:
 					return lastRoomInfo;
 				case 24:
@@ -458,69 +458,69 @@ namespace Game
 				case 25:
 					return lastUserFaction;
 				case 26:
-					return (object)ReconnectingToGS;
+					return ReconnectingToGS;
 				case 27:
-					return (object)WasInMultiplayerGame;
+					return WasInMultiplayerGame;
 				case 28:
-					return (object)HasPendingMultiplayerErrorMsg;
+					return HasPendingMultiplayerErrorMsg;
 				case 29:
-					return (object)PreviousMultiplayerGameMode;
+					return PreviousMultiplayerGameMode;
 				case 30:
-					return (object)isResumingTS;
+					return isResumingTS;
 				case 31:
 					return dlcTaskCompletionSource;
 				case 32:
-					return (object)isFirstTime;
+					return isFirstTime;
 				case 33:
-					return (object)isFakeOnlineError;
+					return isFakeOnlineError;
 				case 34:
 					return reconnectTask;
 				case 35:
 					return ServerClientId;
 				case 36:
-					return (object)everBeenConnected;
+					return everBeenConnected;
 				case 37:
-					return (object)popupShown;
+					return popupShown;
 				case 38:
-					return (object)lastConnectTime;
+					return lastConnectTime;
 				case 39:
 					return eveStatusTaskSource;
 				case 40:
-					return (object)firstTimeInShowEarlyPopup;
+					return firstTimeInShowEarlyPopup;
 				case 41:
 					return noInternetTaskSource;
 				case 42:
-					return (object)matchmakingCancellationToken;
+					return matchmakingCancellationToken;
 				case 43:
-					return (object)StartMultiplayerMatchTokenSource;
+					return StartMultiplayerMatchTokenSource;
 				case 44:
-					return (object)currentAutomatchState;
+					return currentAutomatchState;
 				case 45:
 					return ClientMobaInteractionEvent;
 				case 46:
-					return (object)getAutomatchRoomInfoCancellationTokenSource;
+					return getAutomatchRoomInfoCancellationTokenSource;
 				case 47:
-					return (object)isLaunchingGame;
+					return isLaunchingGame;
 				case 48:
-					return (object)AutomatchTokenSource;
+					return AutomatchTokenSource;
 				case 49:
-					return (object)AutomatchStopByUser;
+					return AutomatchStopByUser;
 				case 50:
-					return (object)MultiplayerCharacter;
+					return MultiplayerCharacter;
 				case 51:
 					return MultiplayerSelectedHeroId;
 				case 52:
-					return (object)MultiplayerSelectedUniqueHeroId;
+					return MultiplayerSelectedUniqueHeroId;
 				case 53:
-					return (object)MultiplayerSelectedHeroLevel;
+					return MultiplayerSelectedHeroLevel;
 				case 54:
-					return (object)MultiplayerSelectedHeroStar;
+					return MultiplayerSelectedHeroStar;
 				case 55:
 					return MobaTeamName;
 				case 56:
 					return MobaAvatarHeroId;
 				case 57:
-					return (object)roomOwnerCanReceiveInvite;
+					return roomOwnerCanReceiveInvite;
 				case 58:
 					// Lists and JSON tokens come back as the live instance, so changes made to the
 					// returned object are seen by the component without a write.
@@ -528,7 +528,7 @@ namespace Game
 				case 59:
 					return invitedFriends;
 				case 60:
-					return (object)GetGroupPlayTeamRoomInfoCancellationTokenSource;
+					return GetGroupPlayTeamRoomInfoCancellationTokenSource;
 				case 61:
 					return inviteSentConfirmation;
 				case 62:
@@ -560,93 +560,93 @@ namespace Game
 				case 75:
 					return GroupPlayRoomError;
 				case 76:
-					return (object)IdleRoomCanReceiveInviteTokenSource;
+					return IdleRoomCanReceiveInviteTokenSource;
 				case 77:
 					return FriendInteraction;
 				case 78:
 					return pendingAnswers;
 				case 79:
-					return (object)StartTeamAutomatchTokenSource;
+					return StartTeamAutomatchTokenSource;
 				case 80:
-					return (object)this.DelayBeforeMakingRoomPublicSec;
+					return DelayBeforeMakingRoomPublicSec;
 				case 81:
-					return (object)this.ConnectedState;
+					return ConnectedState;
 				case 82:
 					return this.GameplayServerId;
 				case 83:
-					return (object)this.ReconnectingToServer;
+					return ReconnectingToServer;
 				case 84:
-					return (object)this.PrivateMatchRoomCapacity;
+					return PrivateMatchRoomCapacity;
 				case 85:
-					return (object)this.AllowReconnection;
+					return AllowReconnection;
 				case 86:
 					return this.LastRequestExeption;
 				case 87:
-					return (object)this.IsOptionalUpdate;
+					return IsOptionalUpdate;
 				case 88:
-					return (object)this.IsLinkingProfiles;
+					return IsLinkingProfiles;
 				case 89:
-					return (object)this.GameplayServerLink;
+					return GameplayServerLink;
 				case 90:
-					return (object)this.TransactionServerLink;
+					return TransactionServerLink;
 				case 91:
-					return (object)this.IsInMultiplayerGame;
+					return IsInMultiplayerGame;
 				case 92:
-					return (object)this.CurrentGameMode;
+					return CurrentGameMode;
 				case 93:
-					return (object)this.MultiplayerDifficulty;
+					return MultiplayerDifficulty;
 				case 94:
-					return (object)this.CurrentLobbyType;
+					return CurrentLobbyType;
 				case 95:
-					return (object)this.ClientIdVersion;
+					return ClientIdVersion;
 				case 96:
-					return (object)this.ServerClientIdVersion;
+					return ServerClientIdVersion;
 				case 97:
-					return (object)this.UpTime;
+					return UpTime;
 				case 98:
-					return (object)this.DlcSlot;
+					return DlcSlot;
 				case 99:
 					return this.GameMatchmaking;
 				case 100:
-					return (object)this.EnableTransactionServerInMatchmaking;
+					return EnableTransactionServerInMatchmaking;
 				case 101:
-					return (object)this.DLCTask;
+					return DLCTask;
 				case 102:
-					return (object)this.IsCurrentLinkTransactionServer;
+					return IsCurrentLinkTransactionServer;
 				case 103:
-					return (object)this.IsCurrentLinkGameServer;
+					return IsCurrentLinkGameServer;
 				case 104:
-					return (object)this.ServerProcessId;
+					return ServerProcessId;
 				case 105:
-					return (object)this.IsProfileReleaseFromTS;
+					return IsProfileReleaseFromTS;
 				case 106:
-					return (object)this.GroupPlayTeamRoomCapacity;
+					return GroupPlayTeamRoomCapacity;
 				case 107:
-					return (object)this.GroupPlayInviteTimeoutSec;
+					return GroupPlayInviteTimeoutSec;
 				case 108:
-					return (object)this.GroupPlayNextInviteDelaySec;
+					return GroupPlayNextInviteDelaySec;
 				case 109:
-					return (object)this.GroupPlayReceivedNextInviteDelaySec;
+					return GroupPlayReceivedNextInviteDelaySec;
 				case 110:
-					return (object)this.GroupPlayInvalidStateNextInviteDelaySec;
+					return GroupPlayInvalidStateNextInviteDelaySec;
 				case 111:
-					return (object)this.GroupPlayNextInviteDeclineDelaySec;
+					return GroupPlayNextInviteDeclineDelaySec;
 				case 112:
-					return (object)this.GroupPlayNextInviteBlockDelaySec;
+					return GroupPlayNextInviteBlockDelaySec;
 				case 113:
-					return (object)this.GroupPlayIdleRoomDelaySec;
+					return GroupPlayIdleRoomDelaySec;
 				case 114:
-					return (object)this.GroupPlayAutoDeclineDelaySec;
+					return GroupPlayAutoDeclineDelaySec;
 				case 115:
-					return (object)this.GroupPlayRoomTimeoutSec;
+					return GroupPlayRoomTimeoutSec;
 				case 116:
-					return (object)this.CanReceiveInvite;
+					return CanReceiveInvite;
 				case 117:
-					return (object)this.CanAcceptInvite;
+					return CanAcceptInvite;
 				case 118:
-					return (object)this.IsGroupPlayBattleStarted;
+					return IsGroupPlayBattleStarted;
 				case 119:
-					return (object)this.EnableClientFixForTeamAutomatchRaceCondition;
+					return EnableClientFixForTeamAutomatchRaceCondition;
 				// Unknown tokens throw here as in the setter, so a token valid for writing is
 				// always valid for reading too.
 				default:

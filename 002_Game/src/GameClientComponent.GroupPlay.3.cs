@@ -337,7 +337,7 @@ namespace Game
 	        {
 	            await UpdateTeamRoomUser(GameplayServerLink,
 	                                     GameplayServerLink.TeamRoomUser.Credential,
-	                                     (JObject) JObject.FromObject(new { IsReady = ready }),
+	                                     JObject.FromObject(new { IsReady = ready }),
 	                                     CancellationToken);
 	        }
 	        catch

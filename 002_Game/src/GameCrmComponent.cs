@@ -358,7 +358,7 @@ namespace Game
 		// The price before the discount, or null when the item replaced none.
 		public float? GetOfflineReplacedPrice(string entryId)
 		{
-			return float.TryParse(FindItemKey(GetOfflineStoreItem(entryId), "replaced_price"), NumberStyles.Float, CultureInfo.InvariantCulture, out float price) ? price : (float?)null;
+			return float.TryParse(FindItemKey(GetOfflineStoreItem(entryId), "replaced_price"), NumberStyles.Float, CultureInfo.InvariantCulture, out float price) ? price : null;
 		}
 
 		// The quantity before the bonus, or 0 when the item replaced none.

@@ -754,7 +754,7 @@ namespace Game
                             string parentBuff = data[parentBuffId] as string;
                             // Each override copies its parent buff's row and keeps only a new Id
                             // and VFX template. Overrides whose parent is not found are skipped.
-                            int parentIndex = ((object[][])table.Rows).FindIndex(x => x[buffIdFieldIndex] as string == parentBuff);
+                            int parentIndex = table.Rows.FindIndex(x => x[buffIdFieldIndex] as string == parentBuff);
                             if (parentIndex != -1)
                             {
                                 BuffData newBuff = SmartTableLoader.LoadObject<BuffData>(table, parentIndex);

@@ -84,7 +84,7 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
   /// <summary>
   /// The stored value is one of the listed strings, with the empty string as the default option.
   /// </summary>
-  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("OverrideSilo", "OverrideSilo", (object)"", new string[] { "", "mdc", "hdc", "bdc" }, new object[] { "", "mdc", "hdc", "bdc" })]
+  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("OverrideSilo", "OverrideSilo", "", new string[] { "", "mdc", "hdc", "bdc" }, new object[] { "", "mdc", "hdc", "bdc" })]
   [global::Ixtarex.Engine.AbstractSettingsComponent.ExportSettingsAttribute((global::Ixtarex.Engine.ExporterSettingsComponent.FileType)1, (global::Ixtarex.Engine.ExporterSettingsComponent.FileId)4, "OverrideSilo")]
   public string OverrideSilo { get; set; } = "";
 
@@ -100,7 +100,7 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
   [global::Ixtarex.Engine.AbstractSettingsComponent.ExportSettingsAttribute((global::Ixtarex.Engine.ExporterSettingsComponent.FileType)1, (global::Ixtarex.Engine.ExporterSettingsComponent.FileId)4, "ResetProfile")]
   public bool ResetProfile { get; set; }
 
-  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("TutorialVersion", "TutorialVersion", (object)"", new string[] { "", "A", "B", "C", "D", "E", "F", "G" }, new object[] { "", "A", "B", "C", "D", "E", "F", "G" })]
+  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("TutorialVersion", "TutorialVersion", "", new string[] { "", "A", "B", "C", "D", "E", "F", "G" }, new object[] { "", "A", "B", "C", "D", "E", "F", "G" })]
   [global::Ixtarex.Engine.AbstractSettingsComponent.ExportSettingsAttribute((global::Ixtarex.Engine.ExporterSettingsComponent.FileType)1, (global::Ixtarex.Engine.ExporterSettingsComponent.FileId)4, "TutorialVersion")]
   public string TutorialVersion { get; set; } = "";
 
@@ -116,7 +116,7 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
   /// The control's default is the empty string, which is not one of the listed options, while the
   /// initializer sets "Online".
   /// </summary>
-  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("MOBAClientMode", "MOBAClientMode", (object)"", new string[] { "Remote", "Online" }, new object[] { "Remote", "Online" })]
+  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("MOBAClientMode", "MOBAClientMode", "", new string[] { "Remote", "Online" }, new object[] { "Remote", "Online" })]
   [global::Ixtarex.Engine.AbstractSettingsComponent.ExportSettingsAttribute((global::Ixtarex.Engine.ExporterSettingsComponent.FileType)1, (global::Ixtarex.Engine.ExporterSettingsComponent.FileId)4, "MOBAClientMode")]
   public string MOBAClientMode { get; set; } = "Online";
 
@@ -132,7 +132,7 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
   [global::Ixtarex.Engine.AbstractSettingsComponent.ExportSettingsAttribute((global::Ixtarex.Engine.ExporterSettingsComponent.FileType)1, (global::Ixtarex.Engine.ExporterSettingsComponent.FileId)4, "StartTalrolinProfiler")]
   public bool StartTalrolinProfiler { get; set; }
 
-  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("ClientMode", "ClientMode", (object)"Undefined", new string[] { "Undefined", "QuickLaunch", "Embedded", "Remote" }, new object[] { "Undefined", "QuickLaunch", "Embedded", "Remote" })]
+  [global::Ixtarex.Engine.AppPreferencesComboBoxPropertyAttribute("ClientMode", "ClientMode", "Undefined", new string[] { "Undefined", "QuickLaunch", "Embedded", "Remote" }, new object[] { "Undefined", "QuickLaunch", "Embedded", "Remote" })]
   [global::Ixtarex.Engine.AbstractSettingsComponent.ExportSettingsAttribute((global::Ixtarex.Engine.ExporterSettingsComponent.FileType)1, (global::Ixtarex.Engine.ExporterSettingsComponent.FileId)4, "ClientMode")]
   public string ClientMode { get; set; } = "Undefined";
 
@@ -183,7 +183,7 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
     // The object goes through the template text form with the "j" format and is then parsed back
     // with JObject.Parse. The dump therefore holds whatever that template serialization writes,
     // and it throws if that text is not a valid JSON object.
-    return JObject.Parse(global::Ixtarex.Templates.TObject.FromObject((object)this).ToString("j"));
+    return JObject.Parse(global::Ixtarex.Templates.TObject.FromObject(this).ToString("j"));
   }
 
   public void SyncFromJToken(JToken data) {
@@ -192,12 +192,12 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
     TemplateContext templateContext = this.World.CreateTemplateContext();
     // The JSON text is read as template source under the name "AppPreference.tx". That name labels
     // the parsed source and does not point to a file on disk.
-    TObject example = TemplateReader.FromString(((object)data).ToString(), "AppPreference.tx").ReadDefaultTemplate();
+    TObject example = TemplateReader.FromString(data.ToString(), "AppPreference.tx").ReadDefaultTemplate();
     // The current template is saved before applying because ApplyTo may replace it. It is put back
     // afterwards so that loading JSON changes property values while the component keeps its
     // original template binding.
     TObject template = this.Template;
-    example.ApplyTo((ITemplatable)this, (ApplyOptions)3, templateContext);
+    example.ApplyTo(this, (ApplyOptions)3, templateContext);
     ((ITemplatable)this).Template = template;
   }
 
@@ -323,67 +323,67 @@ public class GameDebugAppPreferenceComponent : global::Ixtarex.Engine.AbstractSe
     // exactly as SetFastValue expects.
     switch (token) {
       case 1:
-        return (object)this.ClientIdVersion;
+        return ClientIdVersion;
       case 2:
-        return (object)this.Silo;
+        return Silo;
       case 3:
-        return (object)this.Credential;
+        return Credential;
       case 4:
-        return (object)this.DeviceId;
+        return DeviceId;
       case 5:
-        return (object)this.FriendCode;
+        return FriendCode;
       case 6:
-        return (object)this.GWMatchupClanName;
+        return GWMatchupClanName;
       case 7:
-        return (object)this.ServerTransactionDelay;
+        return ServerTransactionDelay;
       case 8:
-        return (object)this.LB_NoExpirationCheck;
+        return LB_NoExpirationCheck;
       case 9:
-        return (object)this.SkipTutorial;
+        return SkipTutorial;
       case 10:
-        return (object)this.EnableCrashlogGeneration;
+        return EnableCrashlogGeneration;
       case 11:
-        return (object)this.OverrideClientIdVersion;
+        return OverrideClientIdVersion;
       case 12:
-        return (object)this.OverrideDLCSlot;
+        return OverrideDLCSlot;
       case 13:
-        return (object)this.OverrideSilo;
+        return OverrideSilo;
       case 14:
-        return (object)this.OverrideCredential;
+        return OverrideCredential;
       case 15:
-        return (object)this.OverridePassword;
+        return OverridePassword;
       case 16:
-        return (object)this.ResetProfile;
+        return ResetProfile;
       case 17:
-        return (object)this.TutorialVersion;
+        return TutorialVersion;
       case 18:
-        return (object)this.MOBAGameServerIP;
+        return MOBAGameServerIP;
       case 19:
-        return (object)this.MOBAClientMode;
+        return MOBAClientMode;
       case 20:
-        return (object)this.IgnoreElo;
+        return IgnoreElo;
       case 21:
-        return (object)this.IsDevBuild;
+        return IsDevBuild;
       case 22:
-        return (object)this.StartTalrolinProfiler;
+        return StartTalrolinProfiler;
       case 23:
-        return (object)this.ClientMode;
+        return ClientMode;
       case 24:
-        return (object)this.RemoteIp;
+        return RemoteIp;
       case 25:
-        return (object)this.CommandArguments;
+        return CommandArguments;
       case 26:
-        return (object)this.OverwriteAge;
+        return OverwriteAge;
       case 27:
-        return (object)this.SimulateChinaBuild;
+        return SimulateChinaBuild;
       case 28:
-        return (object)this.SimulateBigView;
+        return SimulateBigView;
       case 29:
-        return (object)this.IsPTRU;
+        return IsPTRU;
       case 30:
-        return (object)this.PTRUCredToImport;
+        return PTRUCredToImport;
       case 31:
-        return (object)this.VersionPTRU;
+        return VersionPTRU;
       default:
         throw new global::Ixtarex.Aspects.FastAccessException(token);
     }

@@ -260,7 +260,7 @@ namespace Game
 			var remote = this.RemoteRequest(nameof(GetOnlineStatus));
 			if (remote.ShouldInvoke)
 			{
-				return (List<Credential>)await (Task<object>)remote.InvokeAsync(credentialList, ct);
+				return (List<Credential>)await remote.InvokeAsync(credentialList, ct);
 			}
 			// A null lookup result becomes an empty list for the caller.
 			return await FindHolosSessions(credentialList, ct) ?? new List<Credential>();

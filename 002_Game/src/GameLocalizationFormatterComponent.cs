@@ -56,7 +56,7 @@ namespace Game
             {
                 if (keyValuePair.Value is int)
                 {
-                    formatParamsDictionary[keyValuePair.Key] = FormatNumber(culture, (long)((int)keyValuePair.Value));
+                    formatParamsDictionary[keyValuePair.Key] = FormatNumber(culture, (int)keyValuePair.Value);
                 }
                 else if (keyValuePair.Value is float)
                 {

@@ -49,7 +49,7 @@ namespace Game
 			{
 				// On a hit, the level goes into the bits from 24 upward; for level 2, token 5
 				// becomes 0x02000005.
-				fastToken = (Int32)((fastToken | (level << 24)));
+				fastToken = (fastToken | (level << 24));
 			}
 			return fastToken;
 		}
@@ -72,7 +72,7 @@ namespace Game
 			System.Object result = default(System.Object);
 			if (level != 0)
 			{
-				result = (System.Object)base.__n7e112281d370f3d69a0cd4d1(token, level - 1);
+				result = base.__n7e112281d370f3d69a0cd4d1(token, level - 1);
 			}
 			else
 			{

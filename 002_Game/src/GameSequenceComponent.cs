@@ -20,12 +20,12 @@ namespace Game
 			}
 			set
 			{
-				string value_ = (string)(value);
+				string value_ = value;
 				global::Game.TutorialComponent __iqv1 = base.World.GetGlobalComponent<Game.TutorialComponent>();
 				// When no tutorial component exists in the world, the path is stored unchanged;
 				// otherwise GetAltFilename may rewrite it in place.
 				__iqv1?.GetAltFilename(ref value_);
-				base.SequencePath = (string)(value_);
+				base.SequencePath = value_;
 			}
 		}
 

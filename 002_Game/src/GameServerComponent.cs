@@ -562,7 +562,7 @@ namespace Game
                     { "spent" , userProfile.TotalSpent},
                     { "last_played" , userProfile.LastSession.ToISO8601()},
                     { "total_playtime" , userProfile.TotalPlaytime.ToString()},
-                    { "last_purchase" , userProfile.TotalSpent != 0 ? userProfile.LastPurchase.ToISO8601() : (string)null}
+                    { "last_purchase" , userProfile.TotalSpent != 0 ? userProfile.LastPurchase.ToISO8601() : null}
                 };
 
                 // Post rank + statistics 
@@ -819,7 +819,7 @@ namespace Game
             var remoteRequest = this.RemoteRequest(nameof(SwitchPtrProfile));
             if (remoteRequest.ShouldInvoke)
             {
-                return (string)await (Task<object>)remoteRequest.InvokeAsync(world, alias, privateAlias, ct);
+                return (string)await remoteRequest.InvokeAsync(world, alias, privateAlias, ct);
             }
 
             try
@@ -884,7 +884,7 @@ namespace Game
 
             var storageService = connection.Session.GetService<StorageService>();
 
-            var progressionMgr = World.Profile as ProfileManagerComponent;
+            var progressionMgr = World.Profile;
         
             GameObject profileGO = null;
 

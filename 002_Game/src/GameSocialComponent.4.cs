@@ -172,7 +172,7 @@ namespace Game
             SocialConnectionListResponse response = new SocialConnectionListResponse();
             try
             {
-                response = (SocialConnectionListResponse)await GetFriendListRequest(ct, connectionType, timeSinceLastLogin, limit, online);
+                response = await GetFriendListRequest(ct, connectionType, timeSinceLastLogin, limit, online);
 
                 if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
                 {
@@ -318,7 +318,7 @@ namespace Game
                 }
             }
 
-            return (SocialRequestResponse)response;
+            return response;
         }
 
         /// <summary>
@@ -433,13 +433,13 @@ namespace Game
                     }
                 }
 
-                var existing = (SocialDataObject)(SocialData.Find(x => x.FedId == connection.FedId));
+                var existing = SocialData.Find(x => x.FedId == connection.FedId);
                 if (existing == null)
                 {
                     var socialData = new SocialDataObject(connection);
                     // With no local entry, a connection is created directly without approval. The
                     // local entry is added even when that fails, and then it has no RequestId.
-                    response = (SocialRequestResponse)await AddFriendRequest(ct, connection.FedId, requiredApproval: false, alertKairos: false);
+                    response = await AddFriendRequest(ct, connection.FedId, requiredApproval: false, alertKairos: false);
                     if (response.Status == UserInterfaceRequestResponse.RequestStatus.Success)
                     {
                         socialData.UpdateData(SocialConnectionType.Friend, response.Request.Id);

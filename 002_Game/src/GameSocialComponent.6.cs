@@ -195,7 +195,7 @@ namespace Game
             var remoteRequest = this.RemoteRequest(nameof(ValidateRecruitmentCodeRequest));
             if (remoteRequest.ShouldInvoke)
             {
-                return (ValidateRecruitmentCodeResponse)await (Task<object>)remoteRequest.InvokeAsync(ct, currentCredential, currentAlias, code);
+                return (ValidateRecruitmentCodeResponse)await remoteRequest.InvokeAsync(ct, currentCredential, currentAlias, code);
             }
 
             var retVal = new ValidateRecruitmentCodeResponse();

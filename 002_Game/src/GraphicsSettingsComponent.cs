@@ -271,7 +271,7 @@ namespace Game
 				{
 					CurrentLevel = 4f;
 				}
-				global::Ixtarex.Engine.Texture.DefaultAnisotropy = (float)System.Convert.ToDouble((System.Object)CurrentLevel, CultureInfo.InvariantCulture);
+				global::Ixtarex.Engine.Texture.DefaultAnisotropy = (float)System.Convert.ToDouble(CurrentLevel, CultureInfo.InvariantCulture);
 				break;
 				case "renderTargetMSAA":
 				global::Ixtarex.Engine.AntialiasingSetting currentAntialiasingSetting = AntialiasingSetting.NoAntialiasing;

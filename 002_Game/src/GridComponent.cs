@@ -202,16 +202,16 @@ namespace Game
 			// The shift is one more than the floor of log2 of the cell count, giving enough bits
 			// for every cell index. Example: 3 cells give log2 of about 1.58, so 2 bits and a mask
 			// of 3.
-			QuantizeXShift = (int)Math.Log((double)this.NbCellX, 2) + 1;
-			QuantizeYShift = (int)Math.Log((double)this.NbCellY, 2) + 1;
+			QuantizeXShift = (int)Math.Log(NbCellX, 2) + 1;
+			QuantizeYShift = (int)Math.Log(NbCellY, 2) + 1;
 
-			QuantizeXAnd = (int)Math.Pow(2.0, (double)QuantizeXShift) - 1;
-			QuantizeYAnd = (int)Math.Pow(2.0, (double)QuantizeYShift) - 1;
+			QuantizeXAnd = (int)Math.Pow(2.0, QuantizeXShift) - 1;
+			QuantizeYAnd = (int)Math.Pow(2.0, QuantizeYShift) - 1;
 
 			// The bits left over from 16 hold the position inside a cell. Example: a 2-bit cell
 			// index leaves 14 bits, so QuantizeDeltaX is 16383.
-			QuantizeDeltaX = (float)(Math.Pow(2.0, (double)(16 - QuantizeXShift)) - 1.0);
-			QuantizeDeltaY = (float)(Math.Pow(2.0, (double)(16 - QuantizeYShift)) - 1.0);
+			QuantizeDeltaX = (float)(Math.Pow(2.0, 16 - QuantizeXShift) - 1.0);
+			QuantizeDeltaY = (float)(Math.Pow(2.0, 16 - QuantizeYShift) - 1.0);
 			QuantizeDeltaXAnd = (int)QuantizeDeltaX;
 			QuantizeDeltaYAnd = (int)QuantizeDeltaY;
 
@@ -874,7 +874,7 @@ namespace Game
 					{
 						if (IsCellInRange(cellRange.pos2D, rangeSq, cellRange.x, cellRange.y, x, y))
 						{
-							var cellCharacterList = this.cells[(int)x, (int)y].characters;
+							var cellCharacterList = this.cells[x, y].characters;
 
 							for (int j = 0, count = cellCharacterList.Count; j < count; ++j)
 							{
@@ -971,7 +971,7 @@ namespace Game
 					{
 						if (IsCellInRange(cellRange.pos2D, rangeSq, cellRange.x, cellRange.y, x, y))
 						{
-							List<IFactionVisible> objectList = cells[(int)x, (int)y].factionVisibleObjects;
+							List<IFactionVisible> objectList = cells[x, y].factionVisibleObjects;
 							for (int j = 0, count = objectList.Count; j < count; ++j)
 							{
 								var object1 = objectList[j];

@@ -24,7 +24,7 @@ namespace Game
             // result is returned as is.
             var remoteRequest = this.RemoteRequest("FakeGuildwarCombatRequest");
             if (remoteRequest.ShouldInvoke)
-                return (MissionResult)await (System.Threading.Tasks.Task<object>)remoteRequest.InvokeAsync(new object[] { combatRoundResults, oppFedId, fakeAttackerFedId });
+                return (MissionResult)await remoteRequest.InvokeAsync(new object[] { combatRoundResults, oppFedId, fakeAttackerFedId });
 
             try
             {
@@ -68,7 +68,7 @@ namespace Game
         {
             var remoteRequest = this.RemoteRequest("GW_GiveEnergyCheatRequest");
             if (remoteRequest.ShouldInvoke)
-                return (bool)await (System.Threading.Tasks.Task<object>)remoteRequest.InvokeAsync(new object[] { energy_count });
+                return (bool)await remoteRequest.InvokeAsync(new object[] { energy_count });
 
             try
             {
@@ -183,7 +183,7 @@ namespace Game
             {
                 var remoteRequest = this.RemoteRequest("ResetGuildwarField_CHEAT");
                 if (remoteRequest.ShouldInvoke)
-                    return (bool)await (System.Threading.Tasks.Task<object>)remoteRequest.InvokeAsync(new object[0]);
+                    return (bool)await remoteRequest.InvokeAsync(new object[0]);
 
                 if (!World.IsDev())
                     return false;

@@ -19,7 +19,7 @@ namespace Game
 			var request = this.RemoteRequest("SetGuildwarMatchupSeenRequest");
 			if(request.ShouldInvoke)
 			{
-				await (Task<object>) request.InvokeAsync(new object[0]);
+				await request.InvokeAsync(new object[0]);
 				return;
 			}
 
@@ -100,7 +100,7 @@ namespace Game
 		{
 			var request = this.RemoteRequest("GW_IncWarTokenBankRequest");
 			if(request.ShouldInvoke)
-				return (bool) await (Task<object>) request.InvokeAsync(new object[] { amount });
+				return (bool) await request.InvokeAsync(new object[] { amount });
 			
 			try
 			{
@@ -123,7 +123,7 @@ namespace Game
 		{
 			var request = this.RemoteRequest("GW_GetMatchupEndRewardsRequest");
 			if(request.ShouldInvoke)
-				return (CheckMatchupEndResponse) await (Task<object>) request.InvokeAsync(new object[0]);
+				return (CheckMatchupEndResponse) await request.InvokeAsync(new object[0]);
 
 			CheckMatchupEndResponse response = new CheckMatchupEndResponse();
 

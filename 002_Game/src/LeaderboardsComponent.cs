@@ -610,7 +610,7 @@ namespace Game
 			if (rpc.ShouldInvoke)
 			{
 				// On a client this forwards to the server and casts the remote result back.
-				return (LeaderboardData)await (Task<object>)rpc.InvokeAsync(leaderboardId, method,forEntryId, ct);
+				return (LeaderboardData)await rpc.InvokeAsync(leaderboardId, method, forEntryId, ct);
 			}
 
 			// For a remote call, the caller's session is used so that self and friends queries

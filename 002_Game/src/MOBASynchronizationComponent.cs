@@ -79,7 +79,7 @@ namespace Game
       {
         if (SetFrameIdLatencySamples == null)
           return 0;
-        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Select(x => (int)x.Latency).DefaultIfEmpty(0).Average();
+        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Select(x => x.Latency).DefaultIfEmpty(0).Average();
       }
     }
     public int ServerFPSAvg
@@ -88,7 +88,7 @@ namespace Game
       {
         if (SetFrameIdLatencySamples == null)
           return 0;
-        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Select(x => (int)x.FPS).DefaultIfEmpty(0).Average(); ;
+        return (int)SetFrameIdLatencySamples.Where(x => { return x.Latency != -1; }).Select(x => x.FPS).DefaultIfEmpty(0).Average(); ;
       }
     }
     /// <summary>

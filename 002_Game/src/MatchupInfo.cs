@@ -65,7 +65,7 @@ namespace Game
             
             // For example, 10 attackers and 10 defenders give 3.418 expected lost rounds per
             // defender, so the floor is 3 and the remainder is 0.418.
-            var ratio_atk_per_def = ((float)nb_attaquer * atk_per_def) / nb_defender;
+            var ratio_atk_per_def = (nb_attaquer * atk_per_def) / nb_defender;
             var ratio_floor = GameMath.Floor(ratio_atk_per_def);
             var ratio_remainder = ratio_atk_per_def - ratio_floor;
 

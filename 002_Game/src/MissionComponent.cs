@@ -206,7 +206,7 @@ namespace Game
 		public int? GetDungeonScenarioIndex(string dungeonName)
 		{
 			int index = dungeons.FindIndex(x => x.Scenario == dungeonName);
-			return index < 0 ? (int?)null : index + 1;
+			return index < 0 ? null : index + 1;
 		}
 
 		public string GetDungeonScenario(string dungeonName)

@@ -47,7 +47,7 @@ namespace Game
 			else {
 				// Multiplies by 100 and rounds to a whole percent; for example 0.125 gives 12,
 				// since Convert.ToInt32 rounds halves to even.
-				return localization.FormatString(PercentageStringId, localization.FormatNumber((long)Convert.ToInt32(100 * value)));
+				return localization.FormatString(PercentageStringId, localization.FormatNumber(Convert.ToInt32(100 * value)));
 			}
 		}
 

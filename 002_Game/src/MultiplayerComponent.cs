@@ -898,7 +898,7 @@ namespace Game
         private async void StartCountdown(int delay)
         {
             backupRoomId = generateBackupRoomId();
-            CurrentLobbyStateEndTime = DateTime.UtcNow.AddMilliseconds((double)delay);
+            CurrentLobbyStateEndTime = DateTime.UtcNow.AddMilliseconds(delay);
 
             GameServerComponent gs = World.Server as GameServerComponent;
 

@@ -22,7 +22,7 @@ namespace Game
             // When the remote context says to invoke, the request is forwarded and this method
             // does no local work.
             if (remoteContext.ShouldInvoke)
-                return (List<string>)await (Task<object>)remoteContext.InvokeAsync(ct, config);
+                return (List<string>)await remoteContext.InvokeAsync(ct, config);
 
             List<string> result = null;
             try
@@ -159,7 +159,7 @@ namespace Game
             var remoteContext = MakeRemote(ct, false, "GetPlayerProfileRequest", @"D:\Projects\DHC\Android\trunk\Game\Components\Meta\MatcherComponent.PlayerProfile.cs", "GetPlayerProfileRequest", 230, 4000);
             if (remoteContext.ShouldInvoke)
             {
-                var result = (MatcherComponent.MatcherPlayerProfileItem)await (Task<object>)remoteContext.InvokeAsync(credential, ct);
+                var result = (MatcherComponent.MatcherPlayerProfileItem)await remoteContext.InvokeAsync(credential, ct);
                 return result;
             }
             MatcherComponent.MatcherPlayerProfileItem item =null;

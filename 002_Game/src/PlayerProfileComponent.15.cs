@@ -231,7 +231,7 @@ namespace Game
             var remote = MakeRemote(ct, false, "EvolveHero");
             if (remote.ShouldInvoke)
             {
-                return (EvolutionUserInterfaceRequestResponse)await (Task<object>)remote.InvokeAsync(ct, heroToPowerUpUID, materialHeroesUID);
+                return (EvolutionUserInterfaceRequestResponse)await remote.InvokeAsync(ct, heroToPowerUpUID, materialHeroesUID);
             }
 
             // Duplicate material UIDs collapse to one here, so a hero listed twice is counted and

@@ -317,7 +317,7 @@ namespace Game
 			TimeLimitedCOOPBossEvent timeEvent = profile.CachedGameTimeLimitedEvents.Where(x => x.Event is TimeLimitedCOOPBossEvent)?.FirstOrDefault()?.Event as TimeLimitedCOOPBossEvent;
 			if (timeEvent != null)
 			{
-				await (profile as PlayerProfileComponent).PostInCoopLeaderboardDebug(Difficulty.Normal, timeEvent.Id);
+				await profile.PostInCoopLeaderboardDebug(Difficulty.Normal, timeEvent.Id);
 			}
 		}
 

@@ -77,7 +77,7 @@ namespace Game
 			{
 				// The remote path forwards the same arguments and returns the remote response
 				// unchanged.
-				GearSubStatsRerollResponse response = ( GearSubStatsRerollResponse )await ( Task<object> )remoteRequestContext.InvokeAsync( gearToRerollSubStatsUID, costIndex );
+				GearSubStatsRerollResponse response = ( GearSubStatsRerollResponse )await remoteRequestContext.InvokeAsync(gearToRerollSubStatsUID, costIndex);
 				return response;
 			}
 		}
@@ -120,7 +120,7 @@ namespace Game
 			}
 			else
 			{
-				RerolledGearSubStatsSelectionResponse response = ( RerolledGearSubStatsSelectionResponse )await ( Task<object> )remoteRequestContext.InvokeAsync( gearToRerollSubStatsUID, selectsNewSubStats );
+				RerolledGearSubStatsSelectionResponse response = ( RerolledGearSubStatsSelectionResponse )await remoteRequestContext.InvokeAsync(gearToRerollSubStatsUID, selectsNewSubStats);
 				return response;
 			}
 		}

@@ -46,7 +46,7 @@ namespace Game
 			var remote = MakeRemote(ct, false, "PowerUpHero");
 			if (remote.ShouldInvoke)
 			{
-				return (PowerUpUserInterfaceRequestResponse)await (Task<object>)remote.InvokeAsync(ct, heroToPowerUpUID, materialHeroesUID);
+				return (PowerUpUserInterfaceRequestResponse)await remote.InvokeAsync(ct, heroToPowerUpUID, materialHeroesUID);
 			}
 
 			var response = new PowerUpUserInterfaceRequestResponse { Status = UserInterfaceRequestResponse.RequestStatus.Failure };

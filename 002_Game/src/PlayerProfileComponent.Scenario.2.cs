@@ -531,7 +531,7 @@ namespace Game
                 };
             }
 
-            var result = (ClaimScenarioMissionResult)await ClaimScenarioMissionRequest(ct, new ClaimMissionArgs
+            var result = await ClaimScenarioMissionRequest(ct, new ClaimMissionArgs
             {
                 Scenario = scenario,
                 Mission = mission,

@@ -53,7 +53,7 @@ namespace Game
 						// that scenario.
 						if (IsScenarioCleared(levelType, numScenario, diff))
 						{
-							allScenarios.UnlockDifficulty(numScenario, (Difficulty)(diff + 1));
+							allScenarios.UnlockDifficulty(numScenario, diff + 1);
 						}
 						// Mode unlocks only come from Normal clears. Scenario 1 mission 5 never
 						// triggers one.

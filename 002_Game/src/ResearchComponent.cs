@@ -71,7 +71,7 @@ namespace Game
 			{
 				Building building = row.Type == BuildingType.Hero
 					? new HeroBuilding { Element = row.Element, Stat = row.HeroStat }
-					: (Building)new PlayerBuilding { Stat = row.PlayerStat };
+					: new PlayerBuilding { Stat = row.PlayerStat };
 				building.Id = row.Id;
 				building.Type = row.Type;
 				building.Name = row.Name;

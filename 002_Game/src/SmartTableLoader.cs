@@ -297,7 +297,7 @@ namespace Game
         public static T[] LoadTableAsArray<T>(this Table table)
         {
             System.Type elemType = typeof(T);
-            var list1 = (Array)Array.CreateInstance(elemType, (table.Rows.Length));
+            var list1 = Array.CreateInstance(elemType, (table.Rows.Length));
             try
             {
                 var fieldHeaders = table.LoadHeader();

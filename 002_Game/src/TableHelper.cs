@@ -16,7 +16,7 @@ namespace Game
 		/// Rows are read as jagged object arrays, indexed [row][column]. The cast fails if a cell
 		/// does not hold a T.
 		/// </summary>
-		public T this [int y, int x] { get { return (T)((object[][])table.Rows)[y] [x]; } }
+		public T this [int y, int x] { get { return (T)table.Rows[y] [x]; } }
 	}
 
 	public class TableView<T> where T : IConvertible
@@ -31,6 +31,6 @@ namespace Game
 		/// <summary>
 		/// Always reads the first column of row i.
 		/// </summary>
-		public T this [int i] { get { return (T)((object[][])table.Rows)[i] [0]; } }
+		public T this [int i] { get { return (T)table.Rows[i] [0]; } }
 	}
 }

@@ -159,7 +159,7 @@ namespace Game
 			if (parent != null)
 			{
 				if (string.IsNullOrEmpty(DatabasePath))
-					DatabasePath = ((TableComponent)parent).DatabasePath;
+					DatabasePath = parent.DatabasePath;
 
 				if (string.IsNullOrEmpty(Table))
 					Table = parent.Table;
@@ -225,7 +225,7 @@ namespace Game
 				// A row matches only when its SpawnData.Id equals StatOverrideID and, if the table
 				// has a Difficulty column, that cell parses to the current difficulty. Without
 				// that column the first row with the matching Id is used.
-				object[] foundRow = ((object[][])table.Rows).FirstOrDefault(x =>
+				object[] foundRow = table.Rows.FirstOrDefault(x =>
 				{
 					if (x[spawnDataIDIndex] as string != statOverrideID)
 						return false;

@@ -456,7 +456,7 @@ namespace Ixtarex.Engine
                             // - it's ok to fail to refresh if the server is not available, any other problem is rethrown
                             if (!(e is IOnlineRequestException) && !(e is OperationCanceledException) && !(e is CrmSection.InvalidDataException))
                             {
-                                ExceptionDispatchInfo.Capture(e as Exception).Throw();
+                                ExceptionDispatchInfo.Capture(e).Throw();
                             }
 
                             // for the OperationCanceledException, rethrow only if our own token was cancelled

@@ -15,9 +15,9 @@ namespace Ixtarex.Engine
 		/// Static fields keep these callback delegates alive for the life of the process. If they
 		/// were locals, native code could call into a collected delegate.
 		/// </summary>
-		private static PushZip pushZipDelegate = (PushZip)pushZip;
+		private static PushZip pushZipDelegate = pushZip;
 
-		private static PopZip popZipDelegate = (PopZip)popZip;
+		private static PopZip popZipDelegate = popZip;
 
 		/// <summary>
 		/// The flag is marshalled as a single byte, matching a native one-byte bool instead of the
@@ -32,7 +32,7 @@ namespace Ixtarex.Engine
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 		public delegate int GetFontParamProc(string name, int size, IntPtr nativeStruct);
 
-		protected static GetFontParamProc GetFontParamsDelegate = (GetFontParamProc)GetFontParams;
+		protected static GetFontParamProc GetFontParamsDelegate = GetFontParams;
 
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 		public delegate IntPtr GetTextureProc(string exportName);
@@ -45,7 +45,7 @@ namespace Ixtarex.Engine
 
 		public static OnGameSwfRenderProc AfterRender;
 
-		protected static GetTextureProc GetTextureDelegate = (GetTextureProc)GetTexture;
+		protected static GetTextureProc GetTextureDelegate = GetTexture;
 
 		/// <summary>
 		/// Counts archives pushed by GetFile during one load. It goes back to zero only in
@@ -62,13 +62,13 @@ namespace Ixtarex.Engine
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 		public delegate void OnHyperlink(string url);
 
-		protected static OnGetFile OnGetFileDelegate = (OnGetFile)GetFile;
+		protected static OnGetFile OnGetFileDelegate = GetFile;
 
-		protected static OnLoading OnBeginLoadingDelegate = (OnLoading)BeginLoading;
+		protected static OnLoading OnBeginLoadingDelegate = BeginLoading;
 
-		protected static OnLoading OnEndLoadingDelegate = (OnLoading)EndLoading;
+		protected static OnLoading OnEndLoadingDelegate = EndLoading;
 
-		protected static OnHyperlink OnHyperlinkDelegate = (OnHyperlink)Hyperlink;
+		protected static OnHyperlink OnHyperlinkDelegate = Hyperlink;
 
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 		public delegate void OnScreenConnectedFunction();

@@ -41,7 +41,7 @@ namespace Ixtarex.OnlinePlatform
             };
             request.Parameters.TryAdd("comment", comment);
             // Cast to JToken so the array is embedded as JSON rather than as a string.
-            request.Parameters.TryAdd("credentials", (JToken)users);
+            request.Parameters.TryAdd("credentials", users);
             request.Parameters.TryAdd("actionParams", actions);
             request.Parameters.TryAdd("actionId", (int?)action.Id);
             request.Parameters.TryAdd("reasonId", (int?)reason.Id);

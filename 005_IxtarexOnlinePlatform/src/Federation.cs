@@ -115,7 +115,7 @@ namespace Ixtarex.OnlinePlatform
 		/// </summary>
 		public async Task<ConfigStatus> GetEveStatus(CancellationToken ct)
 		{
-			using (var request = new FedRequestMessage(OnlineService.EnvironmentSwitcher, $"config/{Uri.EscapeDataString(ClientId)}/status", (Session)null))
+			using (var request = new FedRequestMessage(OnlineService.EnvironmentSwitcher, $"config/{Uri.EscapeDataString(ClientId)}/status", null))
 			using (var response = await SendRequest(request, ct))
 			{
 				string status = Json.LoadObject(await response.GetMessage()).SafeGetString("status");
@@ -175,7 +175,7 @@ namespace Ixtarex.OnlinePlatform
 			{
 				try
 				{
-					using (var request = new FedRequestMessage(OnlineService.EnvironmentSwitcher, $"config/{Uri.EscapeDataString(ClientId)}", (Session)null))
+					using (var request = new FedRequestMessage(OnlineService.EnvironmentSwitcher, $"config/{Uri.EscapeDataString(ClientId)}", null))
 					{
 						request.Parameters.TryAdd("datacenter", DatacenterName);
 						using (var response = await SendRequest(request, CancellationToken.None))

@@ -69,7 +69,7 @@ namespace Ixtarex.OnlinePlatform
 			parameters.TryAdd("country_geolocation", countryGeolocation);
 			parameters.TryAdd("team_room_id", teamRoomId);
 			parameters.TryAdd("max_tags", maxTags);
-			parameters.TryAdd("default_room_args", (JToken)defaultRoomArgs);
+			parameters.TryAdd("default_room_args", defaultRoomArgs);
 			return request;
 		}
 

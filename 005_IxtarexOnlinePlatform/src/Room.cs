@@ -305,7 +305,7 @@ namespace Ixtarex.OnlinePlatform
             get
             {
                 string date = json["controller_connect_timeout"]?.ToObject<string>();
-                return string.IsNullOrEmpty(date) ? (DateTime?)null : DateTimeUtil.FromISO8601(date);
+                return string.IsNullOrEmpty(date) ? null : DateTimeUtil.FromISO8601(date);
             }
             set
             {

@@ -42,16 +42,16 @@ namespace Ixtarex.OnlinePlatform
 				switch (pName)
 				{
 					case "id":
-						Id = ((JToken)p.Value).ToString();
+						Id = p.Value.ToString();
 						break;
 					case "name":
-						Name = ((JToken)p.Value).ToString();
+						Name = p.Value.ToString();
 						break;
 					case "start_date":
-						StartDate = ((JToken)p.Value).ToString().FromISO8601();
+						StartDate = p.Value.ToString().FromISO8601();
 						break;
 					case "end_date":
-						EndDate = ((JToken)p.Value).ToString().FromISO8601();
+						EndDate = p.Value.ToString().FromISO8601();
 						break;
 					case "tournament":
 						{
@@ -63,7 +63,7 @@ namespace Ixtarex.OnlinePlatform
 							LeaderboardId = tournamentObj["leaderboard"]["name"].Value<string>();
 							LeaderboardSort = tournamentObj["leaderboard"]["order"].Value<string>();
 
-							switch (((JToken)tournamentObj).Value<string>("type"))
+							switch (tournamentObj.Value<string>("type"))
 							{
 								case "award_by_rank":
 									TournamentType = TournamentMethod.Rank;
@@ -84,7 +84,7 @@ namespace Ixtarex.OnlinePlatform
 
 							LeaderboardRewards = new List<TournamentRewards>();
 
-							foreach (var r in (((JToken)tournamentObj).Value<JArray>("awards") ?? new JArray()))
+							foreach (var r in (tournamentObj.Value<JArray>("awards") ?? new JArray()))
 							{
 								var gifts = (r.Value<JArray>("gifts") ?? new JArray()).Select(x => new Reward { Item = x.Value<string>("name"), Quantity = x.Value<int>("value") }).ToList();
 
@@ -137,7 +137,7 @@ namespace Ixtarex.OnlinePlatform
 					case "_version":
 						// Parsed with the invariant culture so the revision does not depend on the
 						// machine locale.
-						Revision = Convert.ToInt32(((JToken)p.Value).ToString(), System.Globalization.CultureInfo.InvariantCulture);
+						Revision = Convert.ToInt32(p.Value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 						break;
 					default:
 						Fields[p.Name] = p.Value;

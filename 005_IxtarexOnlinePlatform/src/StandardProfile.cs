@@ -257,7 +257,7 @@ namespace Ixtarex.OnlinePlatform
 			}
 			set
 			{
-				JsonProfile["location"] = value != null ? JToken.FromObject(value) : null as JToken;
+				JsonProfile["location"] = value != null ? JToken.FromObject(value) : null;
 			}
 		}
 
@@ -335,7 +335,7 @@ namespace Ixtarex.OnlinePlatform
 			}
 			set
 			{
-				JsonProfile["pending_clan"] = value != null ? JToken.FromObject(value) : null as JToken;
+				JsonProfile["pending_clan"] = value != null ? JToken.FromObject(value) : null;
 			}
 		}
 

@@ -231,7 +231,7 @@ namespace Game
             
             // Unlike the destroy handler, this assumes the stage and root exist. A missing root
             // here throws on rm.Environment.
-            RootManager rm = (swc.Stage as DisplayObjectContainer).GetChildByName(UserInterface.Config.Global.RootName) as RootManager;
+            RootManager rm = swc.Stage.GetChildByName(UserInterface.Config.Global.RootName) as RootManager;
             if(rm.Environment == RootManager.EnvironmentTypes.Metagame || rm.Environment == RootManager.EnvironmentTypes.Action)
             {
                 rm.RootInitialized += OnMenuStackInit;

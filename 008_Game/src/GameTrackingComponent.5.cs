@@ -162,7 +162,7 @@ namespace Game
 				{
                     battleRating[i] = profile.GetChampionBattleRating(hero[i]);
                     level[i] = hero[i].DisplayLevel;
-                    star[i] = ((InventoryInstance)hero[i]).DisplayStar;
+                    star[i] = hero[i].DisplayStar;
                     // If "CHAMPIONS_" plus the upper-cased id names no enum value, TryParse leaves
                     // the slot as the enum's default value.
                     Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + hero[i]?.HeroID.ToUpper(), out itemName[i]);
@@ -171,7 +171,7 @@ namespace Game
 				{
                     battleRating[i] = profile.GetChampionBattleRating(hero[i]);
                     level[i] = hero[i].DisplayLevel;
-                    star[i] = ((InventoryInstance)hero[i]).DisplayStar;
+                    star[i] = hero[i].DisplayStar;
                     Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + hero[i]?.HeroID.ToUpper(), out itemName[i]);
                 }
 				else if (lending != null && haveLendIem == false)
@@ -181,7 +181,7 @@ namespace Game
                     Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + lending?.HeroID.ToUpper(), out lendingHeroItemName);
                     battleRating[i] = profile.GetChampionBattleRating(lending);
                     level[i] = lending.DisplayLevel;
-                    star[i] = ((InventoryInstance)lending).DisplayStar;
+                    star[i] = lending.DisplayStar;
                     Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + lending?.HeroID.ToUpper(), out itemName[i]);
                     haveLendIem = true;
 				}

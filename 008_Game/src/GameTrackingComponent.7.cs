@@ -165,7 +165,7 @@ namespace Game
                             // flags is counted only as gold killed.
                             if (typeLoot.HasFlag(RandomLootType.Gold))
                             {
-                                goldKilledAmount += ((LevelRewardData) item).Amount;
+                                goldKilledAmount += item.Amount;
                                 if (((CurrencyReward) item).IsKillOrOpen)
                                 {
                                     goldKilled = 1;
@@ -182,67 +182,67 @@ namespace Game
                                 // matching the goldCurrency and heroCurrency totals below.
                                 if ((int)((CurrencyReward) item).CurrencyId == 121384)
                                 {
-                                    goldRandomLoot += ((LevelRewardData) item).Amount;
+                                    goldRandomLoot += item.Amount;
                                 }
 
                                 if ((int)((CurrencyReward) item).CurrencyId == 121383)
                                 {
-                                    gemRandomLoot += ((LevelRewardData) item).Amount;
+                                    gemRandomLoot += item.Amount;
                                 }
                             }
                             else if (typeLoot.HasFlag(RandomLootType.Campaign))
                             {
                                  if ((int)((CurrencyReward) item).CurrencyId == 121383)
                                 {
-                                    gemRandomLoot += ((LevelRewardData) item).Amount;
+                                    gemRandomLoot += item.Amount;
                                 }
                             }
                             else if(((CurrencyReward)item).IsDestructibleLoot)
                             {
                                 if ((int)((CurrencyReward) item).CurrencyId == 121384)
                                 {
-                                    goldRandomLoot += ((LevelRewardData) item).Amount;
+                                    goldRandomLoot += item.Amount;
                                 }
                                 else if ((int)((CurrencyReward) item).CurrencyId == 121383)
                                 {
-                                    gemRandomLoot += ((LevelRewardData) item).Amount;
+                                    gemRandomLoot += item.Amount;
                                 }
                             }
                             // This chain runs for every currency reward, whatever its loot type
                             // above.
                             if ((int)((CurrencyReward) item).CurrencyId == 121383)
                             {
-                                heroCurrency += ((LevelRewardData) item).Amount;
+                                heroCurrency += item.Amount;
                             }
                             else if ((int)((CurrencyReward) item).CurrencyId == 121384)
                             {
-                                goldCurrency += ((LevelRewardData) item).Amount;
+                                goldCurrency += item.Amount;
                             }
                             else if ((int)((CurrencyReward) item).CurrencyId == 121386)
                             {
-                                pvpCurrency += ((LevelRewardData) item).Amount;
+                                pvpCurrency += item.Amount;
                             }
                             else if ((int)((CurrencyReward) item).CurrencyId == 310327)
                             {
-                                pvpEnergy += ((LevelRewardData) item).Amount;
+                                pvpEnergy += item.Amount;
                             }
                             else if ((int)((CurrencyReward) item).CurrencyId == 324428)
                             {
-                                guildCurrency += ((LevelRewardData) item).Amount;
+                                guildCurrency += item.Amount;
                             }
                             else if (item.Id.ToLower().Contains("eventcurrency"))
                             {
                                 // The event currency keeps only the last matching reward; it is
                                 // not summed.
-                                currencyEventName = ((LevelRewardData) item).Id;
-                                currencyEventAmount = ((LevelRewardData) item).Amount;
+                                currencyEventName = item.Id;
+                                currencyEventAmount = item.Amount;
                             }
                             else
                             {
                                 // name, itemAmount and itemType hold one item only; a later item
                                 // reward overwrites an earlier one of any kind.
                                 name = ((CurrencyReward) item).ItemName.ToString();
-                                itemAmount = ((LevelRewardData)item).Amount;
+                                itemAmount = item.Amount;
                                 itemType = "CURRENCY";
                             }
                         }
@@ -251,7 +251,7 @@ namespace Game
                             // Energy rewards with any other currency id are not counted.
                             if ((int)((EnergyReward) item).CurrencyId == 121385)
                             {
-                                energy += ((LevelRewardData) item).Amount;
+                                energy += item.Amount;
                             }
                         }
                         else if (item is TrackableItem)
@@ -270,7 +270,7 @@ namespace Game
                         {
                             itemType = "CURRENCY";
                             name = ItemName.CURRENCY_Shard.ToString();
-                            itemAmount = ((LevelRewardData)item).Amount;
+                            itemAmount = item.Amount;
                             
                         }
                     }

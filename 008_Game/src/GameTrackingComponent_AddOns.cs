@@ -242,7 +242,7 @@ namespace Game
 								CurrencyReward currencyReward = earned as CurrencyReward;
 								if (currencyReward != null && currencyReward.ItemName == itemName && itemName != Tracking.ItemName.undefined)
 								{
-									((LevelRewardData)currencyReward).IsTracked = true;
+									currencyReward.IsTracked = true;
 								}
 							}
 						}
@@ -906,27 +906,27 @@ namespace Game
 					Product product2 = new Product();
 					if (num > 0)
 					{
-						product.AddVirtualCurrency("HARD", "PREMIUM", (long)num);
+						product.AddVirtualCurrency("HARD", "PREMIUM", num);
 					}
 					if (num2 > 0)
 					{
-						product.AddVirtualCurrency("GOLD", "PREMIUM", (long)num2);
+						product.AddVirtualCurrency("GOLD", "PREMIUM", num2);
 					}
 					if (pvpEnergy > 0)
 					{
-						product.AddVirtualCurrency("ENERGY", "PREMIUM", (long)pvpEnergy);
+						product.AddVirtualCurrency("ENERGY", "PREMIUM", pvpEnergy);
 					}
 					if (num3 > 0)
 					{
-						product.AddVirtualCurrency("PVP", "PREMIUM", (long)num3);
+						product.AddVirtualCurrency("PVP", "PREMIUM", num3);
 					}
 					if (guildPointEnergy > 0)
 					{
-						product.AddVirtualCurrency("ENERGY_PVP", "PREMIUM", (long)guildPointEnergy);
+						product.AddVirtualCurrency("ENERGY_PVP", "PREMIUM", guildPointEnergy);
 					}
 					if (rareDisk > 0)
 					{
-						product.AddVirtualCurrency("GUILD_CURRENCY", "PREMIUM", (long)rareDisk);
+						product.AddVirtualCurrency("GUILD_CURRENCY", "PREMIUM", rareDisk);
 					}
 					Transaction transaction2 = new Transaction(source.From.ToString(), "TRADE", product, product2);
 					transaction2.AddParam("xp_earned", num4);

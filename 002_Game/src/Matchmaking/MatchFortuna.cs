@@ -788,7 +788,7 @@ public class Player {
         {
             // Reports 1 until at least 10 matches are counted and there is at least one loss.
             if (nbMatchs_Lost != 0 && nbMatchs >= 10)
-                return (float)nbMatchs_Win / (float)nbMatchs_Lost;
+                return nbMatchs_Win / (float)nbMatchs_Lost;
             return 1f;
         }
     }
@@ -814,7 +814,7 @@ public class Player {
             // With no losses in a full window the ratio is capped at the window size, 10.
             if (nbLost == 0)
                 return matchHistoryRollingSize;
-            return (float)nbWin / (float)nbLost;
+            return nbWin / (float)nbLost;
         }
     }
 

@@ -97,7 +97,7 @@ namespace Game.SequenceBlocks
             var parameters = parameterConnections.Select(x => x.GetValue(context)).ToArray();
 
             // Throws if the owner is not a GameObject.
-            var text = (context.GetScriptOwner().GetGameObject() as GameObject).World.Localization.FormatString((LocId)StringID, parameters);
+            var text = context.GetScriptOwner().GetGameObject().World.Localization.FormatString((LocId)StringID, parameters);
 
             // The text is stored only if something reads the result.
             if (ResultConnection.Connected)

@@ -65,7 +65,7 @@ namespace Game.SequenceBlocks
 		protected override object ResolveSender(IScriptContext context)
 		{
             // The sender is looked up on each resolve and is not cached.
-            GameObject robot = context.GetScriptOwner().GetGameObject() as GameObject;
+            GameObject robot = context.GetScriptOwner().GetGameObject();
             
             // But if the component name is set, get it
             object o = string.IsNullOrEmpty(this.ComponentInstanceName)
@@ -157,7 +157,7 @@ namespace Game.SequenceBlocks
 
                 if (cachedInstance == null)
                 {
-                    var robot = context.GetScriptOwner().GetGameObject() as GameObject;
+                    var robot = context.GetScriptOwner().GetGameObject();
 
                     // Or, if the instance name is set, find the component with correct name
                     object o = string.IsNullOrEmpty(this.ComponentInstanceName)
@@ -355,7 +355,7 @@ namespace Game.SequenceBlocks
 			{
 				// Alternative behavior: If the instance connection is not connected, search for the component on this
 				// GameObject and use that if found
-				var robot = context.GetScriptOwner().GetGameObject() as GameObject;
+				var robot = context.GetScriptOwner().GetGameObject();
 				// If the instance name is set, find the component with correct name
 				object o = string.IsNullOrEmpty(this.ComponentInstanceName)
 					? null
@@ -468,7 +468,7 @@ namespace Game.SequenceBlocks
 			base.Init(context);
             // Throws a NullReferenceException rather than the SequenceException when the owner is
             // not a GameObject.
-            skill = (context.GetScriptOwner().GetGameObject() as GameObject).GetComponent<SkillComponent>();
+            skill = context.GetScriptOwner().GetGameObject().GetComponent<SkillComponent>();
 			if (skill == null)
 			{
 				throw new SequenceException("A SkillWaitBlock must only by used in a Skill sequence.");

@@ -100,7 +100,7 @@ namespace Game.SequenceBlocks
         {
             base.Init(context);
 
-            var owner = context.GetScriptOwner().GetGameObject() as GameObject;
+            var owner = context.GetScriptOwner().GetGameObject();
             skillCombo = owner?.GetComponent<SkillComboComponent>();
             if (null == skillCombo)
                 throw new SequenceException("A SkillComboSwitchBlock must be set in a skill where there is a SkillComboComponent");

@@ -61,7 +61,7 @@ namespace Game.SequenceBlocks {
         public override void Init(IScriptContext context) {
             base.Init(context);
 
-            var parameters = (context.GetScriptOwner().GetGameObject() as Ixtarex.Engine.GameObject)
+            var parameters = context.GetScriptOwner().GetGameObject()
                 .GetComponents<SkillCustomParametersComponent>()
                 .SelectMany(x => x.Parameters)
                 .Where(x => x.Key == ParameterName);

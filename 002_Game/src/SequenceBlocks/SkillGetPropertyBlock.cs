@@ -48,7 +48,7 @@ namespace Game.SequenceBlocks
 				}
 			} else
 			{
-				GameObject go = context.GetScriptOwner().GetGameObject() as GameObject;
+				GameObject go = context.GetScriptOwner().GetGameObject();
 				if( !string.IsNullOrEmpty( this.InstanceName.Value ) )
 				{
 					// Lookup order is the owner's FindObject, then the owner's descendants, then

@@ -109,7 +109,7 @@ namespace Game.SequenceBlocks
 
 		public override void Run(Connection input, IScriptContext context, RunResult result)
 		{
-			GameObject skillOwner = context.GetScriptOwner().GetGameObject() as GameObject;
+			GameObject skillOwner = context.GetScriptOwner().GetGameObject();
 			SkillComponent skill = null != skillOwner ? skillOwner.GetComponent<SkillComponent>() : null;
 			// Without a SkillComponent on the owner, nothing plays but flow still continues to
 			// "out".
@@ -190,7 +190,7 @@ namespace Game.SequenceBlocks
 		public override void Init(IScriptContext context)
 		{
 			base.Init(context);
-			var owner = context.GetScriptOwner().GetGameObject() as GameObject;
+			var owner = context.GetScriptOwner().GetGameObject();
 			this.autoAttackSkill = owner?.GetComponent<AutoAttackSkillComponent>();
 		}
 

@@ -27,7 +27,7 @@ namespace Game.SequenceBlocks {
         {
             base.Init(context);
 
-            var robot = context.GetScriptOwner().GetGameObject() as GameObject;
+            var robot = context.GetScriptOwner().GetGameObject();
             // Resolved once at Init; if the owner is not a GameObject or has no SkillComponent
             // this stays null and Run throws.
             skill = robot?.GetComponent<SkillComponent>();

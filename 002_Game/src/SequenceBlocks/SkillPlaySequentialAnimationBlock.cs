@@ -83,7 +83,7 @@ namespace Game.SequenceBlocks
 
         public override void Run(Connection input, IScriptContext context, RunResult result)
         {
-            GameObject gameObject = context.GetScriptOwner().GetGameObject() as GameObject;
+            GameObject gameObject = context.GetScriptOwner().GetGameObject();
             // The index advances even when the owner has no SkillComponent, so the sequence
             // position still moves on.
             if (validAnimations.Length > 0)

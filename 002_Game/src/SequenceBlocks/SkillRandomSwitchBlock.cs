@@ -26,7 +26,7 @@ namespace Game.SequenceBlocks {
 
         public override void Init(IScriptContext context) {
             base.Init(context);
-            skill = (context.GetScriptOwner().GetGameObject() as GameObject).GetComponent<SkillComponent>();
+            skill = context.GetScriptOwner().GetGameObject().GetComponent<SkillComponent>();
         }
 
         void RandomSwitchBlock_Changed(object sender, EventArgs e) {

@@ -111,7 +111,7 @@ namespace Game.SequenceBlocks {
         public override void Init(IScriptContext context) {
             base.Init(context);
 
-            skillSound = (context.GetScriptOwner().GetGameObject() as GameObject)?.GetComponent<SkillSoundComponent>();
+            skillSound = context.GetScriptOwner().GetGameObject()?.GetComponent<SkillSoundComponent>();
             if (skillSound == null) {
                 throw new SequenceException(this, $"There is no {nameof(SkillSoundComponent)} in the skill GameObject.");
             }

@@ -72,7 +72,7 @@ namespace Game.SequenceBlocks {
         public override void Init(IScriptContext context) {
             base.Init(context);
 
-            skill = (context.GetScriptOwner().GetGameObject() as Ixtarex.Engine.GameObject).GetComponent<SkillComponent>();
+            skill = context.GetScriptOwner().GetGameObject().GetComponent<SkillComponent>();
             if (skill == null) {
                 throw new SequenceException("A SkillWaitAndKeepContextBlock must only by used in a Skill sequence.");
             }

@@ -40,7 +40,7 @@ namespace Game.SequenceBlocks
             base.Init(context);
             // Throws a NullReferenceException rather than the SequenceException when the script
             // owner is not a GameObject.
-            skill = (context.GetScriptOwner().GetGameObject() as GameObject).GetComponent<SkillComponent>();
+            skill = context.GetScriptOwner().GetGameObject().GetComponent<SkillComponent>();
             if (null == skill)
                 throw new SequenceException("A SkillWaitAndMonitorHealthBlock must only by used in a Skill sequence.");
 

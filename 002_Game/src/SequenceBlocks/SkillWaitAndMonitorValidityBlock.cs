@@ -41,7 +41,7 @@ namespace Game.SequenceBlocks {
         public override void Init(IScriptContext context) {
             base.Init(context);
 
-            skill = (context.GetScriptOwner().GetGameObject() as GameObject).GetComponent<SkillComponent>();
+            skill = context.GetScriptOwner().GetGameObject().GetComponent<SkillComponent>();
             if (skill == null) {
                 throw new SequenceException("A SkillWaitAndMonitorValidityBlock must only by used in a Skill sequence.");
             }

@@ -38,7 +38,7 @@ namespace Game.SequenceBlocks
         public override void Init(IScriptContext context)
         {
             base.Init(context);
-            skill = (context.GetScriptOwner().GetGameObject() as GameObject).GetComponent<SkillComponent>();
+            skill = context.GetScriptOwner().GetGameObject().GetComponent<SkillComponent>();
 
             EventTriggered += new EventTriggeredEventHandler(context.scriptContext_EventTriggered);
         }

@@ -142,7 +142,7 @@ namespace Game.Util
 				}
 				else if ("+-*/^".IndexOf(c) >= 0)
 				{
-					result.Add(expectOperand && c == '-' ? (IToken)new Negate() : new BinaryOperator(c));
+					result.Add(expectOperand && c == '-' ? new Negate() : new BinaryOperator(c));
 					expectOperand = true;
 					i++;
 				}

@@ -39,7 +39,7 @@ namespace Ixtarex.Engine.LocalAnubis
                 ServerType = serverType,
                 Automatcher = parameters["automatcher"],
                 TeamRoomId = parameters["team_room_id"],
-                Score = parameters["score"] != null ? int.Parse(parameters["score"]) : (int?)null,
+                Score = parameters["score"] != null ? int.Parse(parameters["score"]) : null,
                 DefaultRoomArgs = parameters["default_room_args"] != null ? JObject.Parse(parameters["default_room_args"]) : null,
             };
             var automatcher = settings.Automatcher != null && gameConfig.Automatchers != null

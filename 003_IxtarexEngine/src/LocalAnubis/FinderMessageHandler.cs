@@ -39,7 +39,7 @@ namespace Ixtarex.Engine.LocalAnubis
                 string clientId = await GetClientId(context, ct);
                 if (parts.Length == 2)
                 {
-                    int? limit = query["limit"] != null ? int.Parse(query["limit"]) : (int?)null;
+                    int? limit = query["limit"] != null ? int.Parse(query["limit"]) : null;
                     var filters = query.AllKeys.Where(k => k != null && k.StartsWith("filter_"))
                         .ToDictionary(k => k.Substring("filter_".Length), k => query[k].UnescapeDataString());
                     response = Lobby.FindRooms(clientId, filters, limit, serverType).ToCompactString();

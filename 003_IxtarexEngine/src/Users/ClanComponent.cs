@@ -108,7 +108,7 @@ namespace Ixtarex.Engine
 			return HasClan ? ClanOperationResult.Success : ClanOperationResult.Error;
 		}
 
-		static int? Unset(int value) => value == int.MinValue ? (int?)null : value;
+		static int? Unset(int value) => value == int.MinValue ? null : value;
 
 		/// <summary>
 		/// Edits the player's clan: each field given (not null, a size above 0) is written to the
@@ -130,7 +130,7 @@ namespace Ixtarex.Engine
 			{
 				{ "name", name },
 				{ "description", description },
-				{ "member_limit", maxMembers > 0 ? (object)maxMembers : null },
+				{ "member_limit", maxMembers > 0 ? maxMembers : null },
 				{ "membership", membership == null ? null : (string)membership },
 				{ "avatar", avatarUrl },
 				{ "matchmaking_score", Unset(matchmakingScore) },

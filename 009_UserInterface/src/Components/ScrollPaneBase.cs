@@ -106,7 +106,7 @@ namespace UserInterface.Components
         private void CheckPreventPropagation(TouchEventArgs touchEvent)
         {
             // Check if PreventEventPropagation is true and touchEvent target is neither this pane nor a child of it
-            if (PreventEventPropagation && !DisplayObjectUtilities.IsDisplayObjectOrChildOf(touchEvent.Target as DisplayObject, this))
+            if (PreventEventPropagation && !DisplayObjectUtilities.IsDisplayObjectOrChildOf(touchEvent.Target, this))
             {
                 // Stop the propagation of the touchEvent
                 touchEvent.StopImmediatePropaggation();

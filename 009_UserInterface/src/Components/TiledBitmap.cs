@@ -100,17 +100,17 @@ namespace UserInterface.Components
             float y3 = 0;
 
             Graphics.BeginBitmapFill(_leftBitmapData, new Matrix(), false, false);
-            Graphics.DrawRect(x, y, (float)_originalWidth, (float)_originalHeight);
+            Graphics.DrawRect(x, y, _originalWidth, _originalHeight);
 
             matrix = Matrix.ScaleTranslationMatrix(new Vector3(leftScaleX, 1, 1), new Vector3(leftTranslateX, 0, 0));
 
             Graphics.BeginBitmapFill(_tiledBitmap, matrix, true, false);
-            Graphics.DrawRect(x2, y2, sizeX, (float)_originalHeight);
+            Graphics.DrawRect(x2, y2, sizeX, _originalHeight);
 
             // Bitmap fills are anchored at the shape origin, so the right image is translated to
             // x3 to start at its own rectangle.
             Graphics.BeginBitmapFill(_rightBitmapData, Matrix.TranslationMatrix(new Vector3(x3, y3, 0)), false, false);
-            Graphics.DrawRect(x3, y3, (float)_originalWidth, (float)_originalHeight);
+            Graphics.DrawRect(x3, y3, _originalWidth, _originalHeight);
             Graphics.EndFill();
         }
 

@@ -127,7 +127,7 @@ namespace UserInterface.Components
 
 				// The absolute value keeps text refresh on the same schedule whether counting up
 				// or down.
-				var _dt = (Time)(Stage.World.DeltaTime * System.Math.Abs(TimeModifier));
+				var _dt = Stage.World.DeltaTime * System.Math.Abs(TimeModifier);
 				elapsedTime += _dt;
 
 				float timerInMS = Timer.Milliseconds;

@@ -105,7 +105,7 @@ namespace UserInterface.Components
             vfx.Name = "vfx";
             vfx.UniformScale = _uniformScale;
             vfx.Loop = Loop;
-            (mc_worldDisplay as DisplayObjectContainer).AddChild(vfx);
+            mc_worldDisplay.AddChild(vfx);
         }
 
         public void ReleaseVFX()
@@ -118,7 +118,7 @@ namespace UserInterface.Components
                     {
                         _manager.ReleaseInstance(vfx);
                     }
-                    (mc_worldDisplay as DisplayObjectContainer).RemoveChild(vfx);
+                    mc_worldDisplay.RemoveChild(vfx);
                     vfx = null;
                 }
                 // The field is nulled after disposal so the next LoadVFX builds a new display.

@@ -117,7 +117,7 @@ namespace UserInterface.Managers
 				}
 				}
 
-				if (rectangle.Right <= 0f || rectangle.Bottom <= 0f || rectangle.Left >= (float)StageWidth || rectangle.Top >= (float)StageHeight)
+				if (rectangle.Right <= 0f || rectangle.Bottom <= 0f || rectangle.Left >= StageWidth || rectangle.Top >= StageHeight)
 				{
 					return false;
 				}
@@ -168,12 +168,12 @@ namespace UserInterface.Managers
 				l = default(Line3);
 				// The ray starts at the stage centre, pulled back by the camera distance. On an
 				// 800x600 stage with distance 500 it starts at (400, 300, -500).
-				l.Start = new Vector3((float)(StageWidth / 2), (float)(StageHeight / 2), -CameraDistance);
+				l.Start = new Vector3(StageWidth / 2, StageHeight / 2, -CameraDistance);
 				l.End = new Vector3(vector.X, vector.Y, 0f);
 				DisplayObject displayObject2 = null;
 				if (obj.Stage != null)
 				{
-					displayObject2 = ((DisplayObject)obj.Stage).GetTopMost(global::Ixtarex.Engine.UI.Flash.Geom.Matrix.Identity, l, forceIgnoreTouchMask: false);
+					displayObject2 = obj.Stage.GetTopMost(global::Ixtarex.Engine.UI.Flash.Geom.Matrix.Identity, l, forceIgnoreTouchMask: false);
 				}
 				if (displayObject2 == obj || (displayObject2 != null && displayObject2 is HUDTouchZone) || obj is ActionButton)
 				{

@@ -98,7 +98,7 @@ namespace UserInterface.Managers
 			}
 			// The bounds only have to overlap the stage. A rectangle that touches an edge exactly
 			// counts as off screen.
-			if (rectangle.Right <= 0f || rectangle.Bottom <= 0f || rectangle.Left >= (float)KeyMappingManager.StageWidth || rectangle.Top >= (float)KeyMappingManager.StageHeight)
+			if (rectangle.Right <= 0f || rectangle.Bottom <= 0f || rectangle.Left >= StageWidth || rectangle.Top >= StageHeight)
 			{
 				return false;
 			}
@@ -144,7 +144,7 @@ namespace UserInterface.Managers
 					Line3 line = default(Line3);
 					// The ray starts at the centre of the stage, CameraDistance in front of it,
 					// and goes to the control's centre at z = 0.
-					line.Start = new Vector3((float)(KeyMappingManager.StageWidth / 2), (float)(KeyMappingManager.StageHeight / 2), -KeyMappingManager.CameraDistance);
+					line.Start = new Vector3(KeyMappingManager.StageWidth / 2, KeyMappingManager.StageHeight / 2, -KeyMappingManager.CameraDistance);
 					line.End = new Vector3(center.X, center.Y, 0f);
 					DisplayObject displayObject2 = null;
 					if (obj.Stage != null)

@@ -145,7 +145,7 @@ namespace UserInterface.Managers
                                 // Floats within 1e-6 of a whole number are formatted as integers.
                                 // So 3.0f prints as 3, while 3.5f keeps its fraction.
                                 if(GameMath.Abs(floatValue - (int)floatValue) < 1e-6f)
-                                    result = LocalizationComponent.FormatNumber((long)(int)floatValue);
+                                    result = LocalizationComponent.FormatNumber((int)floatValue);
                                 else
                                     result = LocalizationComponent.FormatNumber(floatValue);
                             }

@@ -37,14 +37,14 @@ namespace UserInterface.Managers
 					if (m_mouseInThisObj != null)
 					{
 						InteractiveObject interactiveObject = m_mouseInThisObj;
-						if (((DisplayObject)m_mouseInThisObj).Parent != null)
+						if (m_mouseInThisObj.Parent != null)
 						{
-							interactiveObject = ((DisplayObject)m_mouseInThisObj).Parent;
+							interactiveObject = m_mouseInThisObj.Parent;
 						}
-						Rectangle rectangle = ((DisplayObject)interactiveObject).LocalToGlobal(((DisplayObject)m_mouseInThisObj).GetBounds((DisplayObject)interactiveObject));
+						Rectangle rectangle = interactiveObject.LocalToGlobal(m_mouseInThisObj.GetBounds(interactiveObject));
 						if (!rectangle.ContainsPoint(m_lastMousePos))
 						{
-							Matrix absoluteMatrix = ((DisplayObject)m_mouseInThisObj).GetAbsoluteMatrix();
+							Matrix absoluteMatrix = m_mouseInThisObj.GetAbsoluteMatrix();
 							Vector2 tPoint = absoluteMatrix.Inverse() * m_lastMousePos;
 							TouchEventArgs e = new TouchEventArgs(TouchEventArgs.TouchType.MOUSE_OUT, movable: true, bubbles: true, 0, capture: true, tPoint, m_lastMousePos);
 							m_mouseInThisObj.DispatchMouseOut(e);
@@ -54,9 +54,9 @@ namespace UserInterface.Managers
 					if (mouseMoveUIObj.CanTouchable())
 					{
 						InteractiveObject interactiveObject = mouseMoveUIObj;
-						if (((DisplayObject)mouseMoveUIObj).Parent != null)
+						if (mouseMoveUIObj.Parent != null)
 						{
-							interactiveObject = ((DisplayObject)mouseMoveUIObj).Parent;
+							interactiveObject = mouseMoveUIObj.Parent;
 						}
 						// The hovered object still contains the cursor here, so it keeps the hover.
 						if (mouseMoveUIObj == m_mouseInThisObj)
@@ -65,9 +65,9 @@ namespace UserInterface.Managers
 						}
 						// Only an object that is not already hovered gets MOUSE_IN. The first
 						// match in registration order wins, and the loop stops there.
-						if (((DisplayObject)interactiveObject).LocalToGlobal(((DisplayObject)mouseMoveUIObj).GetBounds((DisplayObject)interactiveObject)).ContainsPoint(m_lastMousePos) && mouseMoveUIObj != m_mouseInThisObj)
+						if (interactiveObject.LocalToGlobal(mouseMoveUIObj.GetBounds(interactiveObject)).ContainsPoint(m_lastMousePos) && mouseMoveUIObj != m_mouseInThisObj)
 						{
-							Matrix absoluteMatrix2 = ((DisplayObject)mouseMoveUIObj).GetAbsoluteMatrix();
+							Matrix absoluteMatrix2 = mouseMoveUIObj.GetAbsoluteMatrix();
 							Vector2 tPoint2 = absoluteMatrix2.Inverse() * m_lastMousePos;
 							TouchEventArgs e2 = new TouchEventArgs(TouchEventArgs.TouchType.MOUSE_IN, movable: true, bubbles: true, 0, capture: true, tPoint2, m_lastMousePos);
 							mouseMoveUIObj.DispatchMouseIn(e2);
@@ -75,7 +75,7 @@ namespace UserInterface.Managers
 							// object's MOUSE_IN.
 							if (m_mouseInThisObj != null)
 							{
-								absoluteMatrix2 = ((DisplayObject)m_mouseInThisObj).GetAbsoluteMatrix();
+								absoluteMatrix2 = m_mouseInThisObj.GetAbsoluteMatrix();
 								tPoint2 = absoluteMatrix2.Inverse() * m_lastMousePos;
 								TouchEventArgs e3 = new TouchEventArgs(TouchEventArgs.TouchType.MOUSE_OUT, movable: true, bubbles: true, 0, capture: true, tPoint2, m_lastMousePos);
 								m_mouseInThisObj.DispatchMouseOut(e3);

@@ -27,7 +27,7 @@ namespace UserInterface.Managers
 			// The cast uses "as", so a Profile that is not a MainProfileComponent gives null and
 			// the IsDeveloper read throws. Profile must already hold a MainProfileComponent when
 			// this runs.
-			if ((Profile as MainProfileComponent).IsDeveloper)
+			if (Profile.IsDeveloper)
 			{
 				// Debug screens are registered only for developer profiles, so on other profiles
 				// these types are never added to MenuStack. They all go on layer_debug, keeping

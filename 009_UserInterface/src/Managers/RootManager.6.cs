@@ -59,7 +59,7 @@ namespace UserInterface.Managers
                     this.mExtraRoot = new RootManager(false);
                     this.mExtraRoot.Name = "extra_root";
                     // Index 0 puts the extra root below every other child of the stage.
-                    this.Stage.AddChildAt((DisplayObject)this.mExtraRoot, 0);
+                    this.Stage.AddChildAt(mExtraRoot, 0);
                     // The profile comes from this root; when that is null, the world's profile
                     // component is used instead, if there is one.
                     this.mExtraRoot.Profile = this.Profile;
@@ -82,21 +82,21 @@ namespace UserInterface.Managers
                     this.mExtraRoot.MasterBounds.Graphics.EndFill();
                     this.mExtraRoot.MasterBounds.Alpha = 0.1f;
                     this.mExtraRoot.MasterBounds.Visible = false;
-                    this.mExtraRoot.AddChild((DisplayObject)this.mExtraRoot.MasterBounds);
+                    this.mExtraRoot.AddChild(mExtraRoot.MasterBounds);
                     // CreateLayers must run before the popup type is registered and before the
                     // background is added, because both use layers that it creates.
                     this.mExtraRoot.CreateLayers();
                     this.mExtraRoot.UpdateLayout();
                     // Profile popups on the extra root open in its own popup layer, not in this
                     // root's.
-                    this.mExtraRoot.MenuStack.RegisterMenuType(typeof(PlayerProfilePopUp), (DisplayObjectContainer)this.mExtraRoot.layer_popUps);
+                    this.mExtraRoot.MenuStack.RegisterMenuType(typeof(PlayerProfilePopUp), mExtraRoot.layer_popUps);
                     this.mExtraRoot.ShowFiller();
                     BitmapBase bitmapBase1 = new BitmapBase(Assets.uiBackground.background_default);
                     bitmapBase1.Name = "background_def";
                     bitmapBase1.MouseChildren = false;
                     bitmapBase1.MouseEnabled = false;
                     DisplayObjectContainer layerBackground1 = this.mExtraRoot.layer_background;
-                    layerBackground1?.AddChild((DisplayObject)bitmapBase1);
+                    layerBackground1?.AddChild(bitmapBase1);
                     // This zero-sized, hidden sprite is held by this instance. Its Visible flag is
                     // reset whenever a profile screen is entered or left.
                     this.mProfilePopUpVisibility = new Sprite();
@@ -106,7 +106,7 @@ namespace UserInterface.Managers
                     this.mProfilePopUpVisibility.Width = 0.0f;
                     this.mProfilePopUpVisibility.Height = 0.0f;
                     this.mProfilePopUpVisibility.Visible = false;
-                    this.mExtraRoot.AddChild((DisplayObject)this.mProfilePopUpVisibility);
+                    this.mExtraRoot.AddChild(mProfilePopUpVisibility);
                 }
                 if (this.mExtraRoot == null)
                 {
@@ -164,7 +164,7 @@ namespace UserInterface.Managers
                         this.mc_background.Name = "mc_background";
                         this.mc_background.MouseChildren = false;
                         this.mc_background.MouseEnabled = false;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_background);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_background);
                         this.tf_title = new TextBase();
                         this.tf_title.Name = "tf_title";
                         this.tf_title.FontName = "BebasNeue";
@@ -172,31 +172,31 @@ namespace UserInterface.Managers
                         this.tf_title.TextColor = 13686517U;
                         this.tf_title.Filters = new Filter[1]
                         {
-                            (Filter) new GlowFilter(Ixtarex.Engine.Color32.FromARGB(2856795591U), 28f, 24f, 2f, false)
+                            new GlowFilter(Ixtarex.Engine.Color32.FromARGB(2856795591U), 28f, 24f, 2f, false)
                         };
                         this.tf_title.MouseEnabled = false;
                         this.tf_title.Y = 80f;
                         this.tf_title.Width = this.mc_background.Width;
                         // The title shows the current mission objective from the HUD component.
                         this.tf_title.StringID = this._hudComponent.GetCurrentMissionObjectiveString();
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.tf_title);
+                        this.mExtraRoot?.layer_menus.AddChild(tf_title);
                         this.mc_separatorV1 = new AssetBase(Assets.menuPlayerProfile.playerProfile_separator01);
                         this.mc_separatorV1.Name = "mc_separatorV1";
                         // The vertical separators sit at one, two and three quarters of the master
                         // width. With a width of 1920 they are at 480, 960 and 1440.
                         this.mc_separatorV1.X = UserInterface.Config.Global.Master.Width / 4f;
                         this.mc_separatorV1.Y = 500f;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_separatorV1);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_separatorV1);
                         this.mc_separatorV2 = new AssetBase(Assets.menuPlayerProfile.playerProfile_separator01);
                         this.mc_separatorV2.Name = "mc_separatorV2";
                         this.mc_separatorV2.X = this.mc_separatorV1.X * 2f;
                         this.mc_separatorV2.Y = 500f;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_separatorV2);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_separatorV2);
                         this.mc_separatorV3 = new AssetBase(Assets.menuPlayerProfile.playerProfile_separator01);
                         this.mc_separatorV3.Name = "mc_separatorV3";
                         this.mc_separatorV3.X = this.mc_separatorV1.X * 3f;
                         this.mc_separatorV3.Y = 500f;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_separatorV3);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_separatorV3);
                         this.mc_separatorH1 = new AssetBase(Assets.menuPlayerProfile.playerProfile_separator01);
                         this.mc_separatorH1.Name = "mc_separatorH1";
                         // Rotating by -90 turns the separator's native height into its horizontal
@@ -205,7 +205,7 @@ namespace UserInterface.Managers
                         this.mc_separatorH1.X = UserInterface.Config.Global.Master.Width / 2f - this.mc_separatorH1.NativeHeight / 2f;
                         this.mc_separatorH1.Y = 420f;
                         this.mc_separatorH1.RotationZ = -90f;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_separatorH1);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_separatorH1);
                         this.mc_extraChampionPortrait = new HUDChampionPortrait();
                         this.mc_extraChampionPortrait.Name = "mc_extraChampionPortrait";
                         this.mc_extraChampionPortrait.X = 160f;
@@ -223,9 +223,9 @@ namespace UserInterface.Managers
                             this.mc_extraChampionPortrait.HeroID = playerCharacter.HeroID;
                             this.mc_extraChampionPortrait.Element = playerCharacter.Element;
                             this.mc_extraChampionPortrait.IsAlive = health.Alive;
-                            this.mc_extraChampionPortrait.GameObject = ((Ixtarex.Engine.Component)playerCharacter).GameObject;
+                            this.mc_extraChampionPortrait.GameObject = playerCharacter.GameObject;
                         }
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_extraChampionPortrait);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_extraChampionPortrait);
                         Sprite childByName = this.mc_extraChampionPortrait?.GetChildByName("mc_content") as Sprite;
                         Sprite extraScalablesHolder = childByName?.GetChildByName("mc_scalablesHolder") as Sprite;
                         // The portrait is squashed and its health bar and shadow are hidden,
@@ -240,13 +240,13 @@ namespace UserInterface.Managers
                         this.mc_championGlowBar.X = -14f;
                         this.mc_championGlowBar.Y = -33f;
                         this.mc_championGlowBar.Width = this.mc_extraChampionPortrait.Width;
-                        this.mc_extraChampionPortrait.AddChild((DisplayObject)this.mc_championGlowBar);
+                        this.mc_extraChampionPortrait.AddChild(mc_championGlowBar);
                         BitmapBase bitmapBase2 = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
                         bitmapBase2.Name = "bottomChampionGlowBar";
                         bitmapBase2.X = -14f;
                         bitmapBase2.Y = 170f;
                         bitmapBase2.Width = this.mc_extraChampionPortrait.Width;
-                        this.mc_extraChampionPortrait.AddChild((DisplayObject)bitmapBase2);
+                        this.mc_extraChampionPortrait.AddChild(bitmapBase2);
 
                         // The enemy loadout is requested with no level type, "unassigned"
                         // identifiers and the hardest difficulty (Nightmare).
@@ -276,7 +276,7 @@ namespace UserInterface.Managers
                             this.mc_extraBossPortrait.Element = flag ? Game.Element.Nature : enemyLoadout[0].Element;
                         }
                         this.mc_extraBossPortrait.IsAlive = true;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_extraBossPortrait);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_extraBossPortrait);
                         Sprite childByName2 = this.mc_extraBossPortrait?.GetChildByName("mc_content") as Sprite;
                         Sprite bossExtraScalablesHolder = childByName2?.GetChildByName("mc_scalablesHolder") as Sprite;
                         childByName2.GetChildByName("mc_portrait").ScaleY = 0.85f;
@@ -287,13 +287,13 @@ namespace UserInterface.Managers
                         this.mc_opponentGlowBar.X = -14f;
                         this.mc_opponentGlowBar.Y = -33f;
                         this.mc_opponentGlowBar.Width = this.mc_extraBossPortrait.Width;
-                        this.mc_extraBossPortrait.AddChild((DisplayObject)this.mc_opponentGlowBar);
+                        this.mc_extraBossPortrait.AddChild(mc_opponentGlowBar);
                         BitmapBase bitmapBase3 = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
                         bitmapBase3.Name = "bottomOpponentGlowBar";
                         bitmapBase3.X = -14f;
                         bitmapBase3.Y = 170f;
                         bitmapBase3.Width = this.mc_extraChampionPortrait.Width;
-                        this.mc_extraBossPortrait.AddChild((DisplayObject)bitmapBase3);
+                        this.mc_extraBossPortrait.AddChild(bitmapBase3);
                         string stringWithId1 = LocalizationManager.FromStringID("menu.scenario_recommended_element");
                         // The pattern matches "<br>", so a line break in the localized text
                         // becomes a space and the label stays on one line.
@@ -306,14 +306,14 @@ namespace UserInterface.Managers
                         this.tf_teamElementLabel.Y = 190f;
                         this.tf_teamElementLabel.Width = this.mc_background.Width;
                         this.tf_teamElementLabel.Text = newValue1;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.tf_teamElementLabel);
+                        this.mExtraRoot?.layer_menus.AddChild(tf_teamElementLabel);
                         this.mc_teamElementHolder = new Sprite();
                         this.mc_teamElementHolder.Name = "mc_teamElementHolder";
                         this.mc_teamElementHolder.X = this.mc_background.Width / 2f;
                         // Each element icon holder sits 60 below its label and is centred
                         // horizontally on the background.
                         this.mc_teamElementHolder.Y = this.tf_teamElementLabel.Y + 60f;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_teamElementHolder);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_teamElementHolder);
                         string stringWithId2 = LocalizationManager.FromStringID("menu.scenario_enemy_element");
                         string newValue2 = Regex.Replace(stringWithId2, "\\u003Cbr>", " ");
                         this.tf_opponentElementLabel = new TextBase();
@@ -324,12 +324,12 @@ namespace UserInterface.Managers
                         this.tf_opponentElementLabel.Y = 300f;
                         this.tf_opponentElementLabel.Width = this.mc_background.Width;
                         this.tf_opponentElementLabel.Text = newValue2;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.tf_opponentElementLabel);
+                        this.mExtraRoot?.layer_menus.AddChild(tf_opponentElementLabel);
                         this.mc_opponentElementHolder = new Sprite();
                         this.mc_opponentElementHolder.Name = "mc_opponentElementHolder";
                         this.mc_opponentElementHolder.X = this.mc_background.Width / 2f;
                         this.mc_opponentElementHolder.Y = this.tf_opponentElementLabel.Y + 60f;
-                        this.mExtraRoot?.layer_menus.AddChild((DisplayObject)this.mc_opponentElementHolder);
+                        this.mExtraRoot?.layer_menus.AddChild(mc_opponentElementHolder);
                         // Co-op takes its elements from the active boss event; other modes take
                         // them from the enemy loadout.
                         if (this.Stage.World.GetGlobalComponent<Game.GameplayComponent>().GameMode == Game.GameMode.COOP)
@@ -379,7 +379,7 @@ namespace UserInterface.Managers
                 elementIcon.ScaleX = 0.5f;
                 elementIcon.ScaleY = 0.5f;
                 elementIcon.X = 0.0f;
-                this.mc_opponentElementHolder.AddChild((DisplayObject)elementIcon);
+                this.mc_opponentElementHolder.AddChild(elementIcon);
             }
             // A neutral boss has no recommended element to show, so the team label is hidden.
             // The recommendation is still computed but no icon is added.
@@ -393,7 +393,7 @@ namespace UserInterface.Managers
             elementIcon1.ScaleX = 0.5f;
             elementIcon1.ScaleY = 0.5f;
             elementIcon1.X = 0.0f;
-            this.mc_teamElementHolder.AddChild((DisplayObject)elementIcon1);
+            this.mc_teamElementHolder.AddChild(elementIcon1);
         }
     }
 }

@@ -431,7 +431,7 @@ namespace UserInterface.Managers
 
             mProfilePopUp = mExtraRoot?.MenuStack.Top as PlayerProfilePopUp;
 
-            var mc_content = mProfilePopUp as PlayerProfilePopUp;
+            var mc_content = mProfilePopUp;
             var mc_blocker = mc_content?.GetChildByName("mc_blocker") as Sprite;
 
             if (mc_blocker != null)

@@ -466,7 +466,7 @@ namespace UserInterface.Managers
 		{
 			if (touchEvent.Target is DisplayObject)
 			{
-				DisplayObject displayObject = touchEvent.Target as DisplayObject;
+				DisplayObject displayObject = touchEvent.Target;
 				Sprite sprite = new Sprite();
 				NineSliceBase nineSliceBase = new NineSliceBase(menuTutorial.tutorial_bark, 400f, 110f, 2f);
 				nineSliceBase.Name = "mc_background";

@@ -165,11 +165,11 @@ namespace UserInterface.Utilities
 			// list.
 			if (((DisplayObjectContainer)list.GetChildByName("holder")).Mask != null)
 			{
-				((DisplayObjectContainer)list).RemoveChild(((DisplayObjectContainer)list.GetChildByName("holder")).Mask);
+				list.RemoveChild(((DisplayObjectContainer)list.GetChildByName("holder")).Mask);
 			}
 
 			var shape = Draw.DrawRectangle(bounds);
-			((DisplayObjectContainer)list).AddChild(shape);
+			list.AddChild(shape);
 			((DisplayObjectContainer)list.GetChildByName("holder")).Mask = shape;
 		}
 	}

@@ -30,7 +30,7 @@ namespace Ixtarex.Engine
 			return null;
 		}
 
-		int? GetInt(string name) => int.TryParse(Get(name), out int value) ? value : (int?)null;
+		int? GetInt(string name) => int.TryParse(Get(name), out int value) ? value : null;
 
 		public string Level => Get("level");
 		public bool Server => Get("server") == "true";

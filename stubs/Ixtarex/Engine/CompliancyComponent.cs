@@ -68,7 +68,7 @@ namespace Ixtarex.Engine
 			return RequestRestrictions();
 		}
 
-		public RESTRICTION? GetCurrentRegistrationRestriction() => IsRestrictionsUpdated ? RESTRICTION.UNRESTRICTED : (RESTRICTION?)null;
+		public RESTRICTION? GetCurrentRegistrationRestriction() => IsRestrictionsUpdated ? RESTRICTION.UNRESTRICTED : null;
 
 		public bool HasRestriction(RESTRICTION restriction) => GetCurrentRegistrationRestriction() == restriction;
 

@@ -89,7 +89,7 @@ namespace Ixtarex.Engine
 			if (!state.Owned)
 				throw new System.IO.IOException("A memory stream over a caller's buffer cannot grow");
 			int grown = System.Math.Max(capacity, state.Capacity * 2);
-			state.Buffer = Marshal.ReAllocHGlobal(state.Buffer, (IntPtr)grown);
+			state.Buffer = Marshal.ReAllocHGlobal(state.Buffer, grown);
 			state.Capacity = grown;
 		}
 

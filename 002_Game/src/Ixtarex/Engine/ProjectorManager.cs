@@ -183,7 +183,7 @@ namespace Ixtarex.Engine
                     // render target is disposed, so the global parameter is not left on the
                     // released texture.
                     Texture2D black = Texture2D.FromSolidColor(new Color(0, 0, 0, 0), PixelFormat.RGBA8888);
-                    Material.AddGlobalParameter("ProjectorSampler", typeof(Texture2D)).SetValue((Texture)black);
+                    Material.AddGlobalParameter("ProjectorSampler", typeof(Texture2D)).SetValue(black);
                     target.Dispose();
                     target = null;
                 }

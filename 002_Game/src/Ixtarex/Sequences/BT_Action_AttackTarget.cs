@@ -25,9 +25,9 @@ namespace Ixtarex.Sequences
 		public override void Init(IScriptContext context)
 		{
 			base.Init(context);
-			Ixtarex.Engine.SequenceComponent sequenceComponent = context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent;
+			Ixtarex.Engine.SequenceComponent sequenceComponent = context.GetScriptOwner();
 			Ixtarex.Engine.World world = sequenceComponent.World;
-			Ixtarex.Engine.GameObject actor = sequenceComponent.GetGameObject() as Ixtarex.Engine.GameObject;
+			Ixtarex.Engine.GameObject actor = sequenceComponent.GetGameObject();
 			charComp = actor.GetComponent<Game.CharacterComponent>();
 			BB = charComp.BlackBoard;
 			hud = actor.World.GetGlobalComponent<Game.HudComponent>();

@@ -16,9 +16,9 @@ namespace Ixtarex.Sequences
 		public override void Init(IScriptContext context)
 		{
 			base.Init(context);
-			Ixtarex.Engine.SequenceComponent sequenceComponent = context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent;
+			Ixtarex.Engine.SequenceComponent sequenceComponent = context.GetScriptOwner();
 			Ixtarex.Engine.World world = sequenceComponent.World;
-			Ixtarex.Engine.GameObject actor = sequenceComponent.GetGameObject() as Ixtarex.Engine.GameObject;
+			Ixtarex.Engine.GameObject actor = sequenceComponent.GetGameObject();
 			character = actor.GetComponent<Game.CharacterComponent>();
 		}
 

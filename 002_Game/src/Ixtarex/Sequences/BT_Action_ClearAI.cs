@@ -16,7 +16,7 @@ namespace Ixtarex.Sequences
 		public override void Init(IScriptContext context)
 		{		
 			base.Init(context);
-			Ixtarex.Engine.GameObject actor = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as Ixtarex.Engine.GameObject;
+			Ixtarex.Engine.GameObject actor = context.GetScriptOwner().GetGameObject();
 			BB = actor.GetComponent<Game.BlackBoardComponent>();
 		}
 

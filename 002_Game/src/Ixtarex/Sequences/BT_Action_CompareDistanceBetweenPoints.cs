@@ -56,7 +56,7 @@ namespace Ixtarex.Sequences
 		public override void Init(IScriptContext context)
 		{
 			base.Init(context);
-			Ixtarex.Engine.GameObject gameObject = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as Ixtarex.Engine.GameObject;
+			Ixtarex.Engine.GameObject gameObject = context.GetScriptOwner().GetGameObject();
 			BB = gameObject.GetComponent<Game.BlackBoardComponent>();
 		}
 
@@ -69,8 +69,8 @@ namespace Ixtarex.Sequences
 			}
 			Game.BlackBoardComponent.Knowledge loc1_knw,loc2_knw;
 			Vector3 loc1, loc2;
-			if (BB.TryGetValue((Game.BlackBoardComponent.Keys)A_Location, out loc1_knw)
-				&& BB.TryGetValue((Game.BlackBoardComponent.Keys)B_Location, out loc2_knw)
+			if (BB.TryGetValue(A_Location, out loc1_knw)
+				&& BB.TryGetValue(B_Location, out loc2_knw)
 				&& Game.BlackBoardComponent.TryToExtractPositionFromObject(loc1_knw.obj, out loc1)
 				&& Game.BlackBoardComponent.TryToExtractPositionFromObject(loc2_knw.obj, out loc2))
 			{

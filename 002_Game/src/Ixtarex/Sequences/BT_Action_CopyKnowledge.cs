@@ -28,7 +28,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);
-            GameObject mainGO = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as GameObject;
+            GameObject mainGO = context.GetScriptOwner().GetGameObject();
             BB = mainGO.GetComponent<Game.BlackBoardComponent>();
         }
 

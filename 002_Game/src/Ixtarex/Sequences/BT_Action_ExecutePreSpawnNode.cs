@@ -34,7 +34,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);
-            GameObject mainGO = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as GameObject;
+            GameObject mainGO = context.GetScriptOwner().GetGameObject();
             charComp = mainGO.GetComponent<Game.CharacterComponent>();
             characterAnimator = charComp.GetAnimator<Game.CharacterAnimatorComponent>();
             // The damage handler is attached only when LeaveNodeWhenHit is set at Init, and OnStop
@@ -204,7 +204,7 @@ namespace Ixtarex.Sequences
                 charComp.CanBeMoved = false;
             }
             hasArrived = false;
-            BB.AddKnowledge(Game.BlackBoardComponent.Keys.NodeExitTime, (object)null);
+            BB.AddKnowledge(Game.BlackBoardComponent.Keys.NodeExitTime, null);
         }
     }
 }

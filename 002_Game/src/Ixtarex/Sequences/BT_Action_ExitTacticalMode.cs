@@ -25,7 +25,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);
-            GameObject mainGO = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as GameObject;
+            GameObject mainGO = context.GetScriptOwner().GetGameObject();
             this.aiController = mainGO.AllComponents.OfType<Game.AIControllerComponent>().FirstOrDefault();
             BB = mainGO.GetComponent<Game.BlackBoardComponent>();
         }

@@ -26,7 +26,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);
-            var mainGO = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as GameObject;
+            var mainGO = context.GetScriptOwner().GetGameObject();
             character = mainGO.GetComponent<Game.CharacterComponent>();
             BB = character.BlackBoard;
         }

@@ -18,7 +18,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);
-            GameObject mainGO = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as GameObject;
+            GameObject mainGO = context.GetScriptOwner().GetGameObject();
             character = mainGO.GetComponent<Game.CharacterComponent>();
         }
 

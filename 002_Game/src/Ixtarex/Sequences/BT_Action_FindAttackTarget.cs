@@ -36,7 +36,7 @@ namespace Ixtarex.Sequences
 		public override void Init(IScriptContext context)
 		{
 			base.Init(context);
-			GameObject actor = (context.GetScriptOwner() as Ixtarex.Engine.SequenceComponent).GetGameObject() as GameObject;
+			GameObject actor = context.GetScriptOwner().GetGameObject();
 			character = actor.GetComponent<Game.CharacterComponent>();
 			BB = actor.GetComponent<Game.BlackBoardComponent>();
 		}

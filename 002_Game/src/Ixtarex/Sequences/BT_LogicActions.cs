@@ -30,7 +30,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);      
-            GameObject go = (context.GetScriptOwner() as SequenceComponent).GetGameObject() as GameObject;
+            GameObject go = context.GetScriptOwner().GetGameObject();
             BB = go.GetComponent<BlackBoardComponent>();
             character = go.GetComponent<CharacterComponent>();
         }
@@ -75,8 +75,8 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);      
-            var seq = context.GetScriptOwner() as SequenceComponent;
-            GameObject go = seq.GetGameObject() as GameObject;
+            var seq = context.GetScriptOwner();
+            GameObject go = seq.GetGameObject();
             health = go.GetComponent<Game.HealthComponent>();
         }
 
@@ -108,7 +108,7 @@ namespace Ixtarex.Sequences
         public override void Init(IScriptContext context)
         {
             base.Init(context);      
-            GameObject go = (context.GetScriptOwner() as SequenceComponent).GetGameObject() as GameObject;
+            GameObject go = context.GetScriptOwner().GetGameObject();
             character = go.GetComponent<CharacterComponent>();
             // Skills are sorted by HUD position, so if several share the AttackSource id, the
             // first in that order is used.

@@ -44,7 +44,7 @@ namespace Ixtarex.Sequences
 
             // Assumes the script owner is a SequenceComponent on a GameObject; any other owner
             // makes this line throw.
-            GameObject go = (context.GetScriptOwner() as SequenceComponent).GetGameObject() as GameObject;
+            GameObject go = context.GetScriptOwner().GetGameObject();
             BB = go.GetComponent<BlackBoardComponent>();
         }
 

@@ -45,7 +45,7 @@ namespace UserInterface.Bridges.AsyncPVP
 			AsyncOpponentVO vo = new AsyncOpponentVO(data);
             // Expected score uses the cached arena score, which stays -1 until something sets it,
             // so values computed before that use -1 as the player's score.
-            vo.ExpectedScore = Profile.ComputeArenaPoint(true, (double)CachedArenaScore, vo.Score);
+            vo.ExpectedScore = Profile.ComputeArenaPoint(true, CachedArenaScore, vo.Score);
             return vo;
 		}
 
@@ -76,7 +76,7 @@ namespace UserInterface.Bridges.AsyncPVP
 		{
 			// The cast needs callback to also be that delegate type; a plain
 			// UserInterfaceRequestResponse action makes the cast throw InvalidCastException.
-			Profile.LoadArenaOpponent((System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult>)callback);
+			Profile.LoadArenaOpponent(callback);
 		}
 		
 		public void RequestOpponents(bool isFreeRefresh, System.Action<PlayerProfileComponent.RefreshArenaOpponentListResult> callback)

@@ -683,7 +683,7 @@ namespace UserInterface.Bridges.MOBA
                     vo.PlayerChampionVo = Root.GetBridge<InventoryBridge>().GetPreviewChampion((string)item["avatarHeroId"]);
                     // The server level is one-based while champion levels start at zero, so a
                     // level 10 player shows a level 9 avatar champion.
-                    vo.PlayerChampionVo.Level = (int)vo.PlayerLevel - 1; // internal level starts w zero
+                    vo.PlayerChampionVo.Level = vo.PlayerLevel - 1; // internal level starts w zero
                 }
 
                 if (!item["selectedHeroId"].IsNullOrEmpty())

@@ -442,7 +442,7 @@ namespace UserInterface.Bridges.PlayerProfile
                     break;
 
                 case RewardType.ChampionOutfit:
-                    var outfitData = ((DisplayObject)Root).Stage.World.GetGlobalComponent<OutfitDataComponent>().GetOutfitData(reward.Id);
+                    var outfitData = Root.Stage.World.GetGlobalComponent<OutfitDataComponent>().GetOutfitData(reward.Id);
 
                     if (outfitData != null)
                     {

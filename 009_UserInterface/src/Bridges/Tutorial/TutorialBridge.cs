@@ -76,7 +76,7 @@ namespace UserInterface.Bridges.Tutorial
     {
       get
       {
-        return Enumerable.ElementAtOrDefault<string>((IEnumerable<string>) this.ViewStack, this.ViewStack.Count - 1) ?? UNASSIGNED_ID;
+        return Enumerable.ElementAtOrDefault<string>(ViewStack, this.ViewStack.Count - 1) ?? UNASSIGNED_ID;
       }
     }
 
@@ -158,7 +158,7 @@ namespace UserInterface.Bridges.Tutorial
         this._tutorialComponent.TutorialFailureEvent -= new EventHandler<TutorialEventArgs>(this.TutorialFailureHandler);
         this._tutorialComponent.TutorialReconnectionEvent -= new EventHandler<TutorialEventArgs>(this.TutorialReconnectionHandler);
       }
-      this._tutorialComponent = (TutorialComponent) null;
+      this._tutorialComponent = null;
       this._targets.Clear();
       foreach (DisplayObject exceptionTarget in this._exceptionTargets)
         exceptionTarget.RemovedFromStage -= new EventHandler(this.ExceptionTargetRemovedHandler);
@@ -197,7 +197,7 @@ namespace UserInterface.Bridges.Tutorial
       args.TutorialVO = this.CreateTutorialVO(tdata);
       args.TutorialId = tdata.Id;
       if (this.TutorialBegin != null)
-        this.TutorialBegin((object) this, args);
+        this.TutorialBegin(this, args);
       this.CurrentTutorialId = tdata.Id;
     }
 
@@ -206,7 +206,7 @@ namespace UserInterface.Bridges.Tutorial
       this.IsContextualTutorialRunning = true;
       if (this.ContextualTutorialBegin == null)
         return;
-      this.ContextualTutorialBegin((object) this, new EventArgs());
+      this.ContextualTutorialBegin(this, new EventArgs());
     }
 
     private void TutorialEndedHandler(object sender, TutorialEventArgs e)
@@ -216,7 +216,7 @@ namespace UserInterface.Bridges.Tutorial
       args.TutorialId = e.Tdata?.Id;
       if (this.TutorialEnded == null)
         return;
-      this.TutorialEnded((object) this, args);
+      this.TutorialEnded(this, args);
     }
 
     /// <summary>
@@ -232,13 +232,13 @@ namespace UserInterface.Bridges.Tutorial
       args.TutorialId = e.Tdata?.Id;
       args.TutorialVO.IsSideStep = true;
       CompliancyBridge compliancyBridge = this.Root.GetBridge<CompliancyBridge>();
-      ((SynchronizationContext) this.Stage.World.Context).Post((SendOrPostCallback) (async x =>
+      Stage.World.Context.Post(async x =>
       {
         while (compliancyBridge.IsInRegistrationProcess)
           await Task.Delay(50);
         if (this.TutorialIngameBegin != null)
-          this.TutorialIngameBegin((object) this, args);
-      }), (object) null);
+          this.TutorialIngameBegin(this, args);
+      }, null);
     }
 
     private void TutorialFailureHandler(object sender, TutorialEventArgs e)
@@ -247,7 +247,7 @@ namespace UserInterface.Bridges.Tutorial
       args.TutorialId = e.Tdata?.Id;
       if (this.TutorialFailed == null)
         return;
-      this.TutorialFailed((object) this, args);
+      this.TutorialFailed(this, args);
     }
 
     /// <summary>
@@ -259,7 +259,7 @@ namespace UserInterface.Bridges.Tutorial
       UITutorialEventArgs args = new UITutorialEventArgs();
       args.TutorialId = this.CurrentTutorialId;
       if (this.TutorialEnd != null)
-        this.TutorialEnd((object) this, args);
+        this.TutorialEnd(this, args);
       // Pending redirections are only dropped outside the metagame, where the callback will reload
       // the hub anyway.
       if (this.Root.Environment != RootManager.EnvironmentTypes.Metagame)
@@ -268,8 +268,8 @@ namespace UserInterface.Bridges.Tutorial
         this.DispatchTutorialBegin(e.Tdata);
       // The alert must stay clickable even though the tutorial mask is active; the callback
       // removes the exception again.
-      this.RegisterExceptionTarget((DisplayObject) this.Root.GetControl<GenericAlert>());
-      this.Root.GetControl<SystemAlert>().Alert("tutorial.reconnection_body", "tutorial.reconnection_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.TutorialReconnectionCallback), false, false, (string) null, (object) e.Tdata, true, true, false, false);
+      this.RegisterExceptionTarget(this.Root.GetControl<GenericAlert>());
+      this.Root.GetControl<SystemAlert>().Alert("tutorial.reconnection_body", "tutorial.reconnection_title", "menu.common_btn_ok", "menu.common_btn_cancel", new PopUpAnswerHandler(this.TutorialReconnectionCallback), false, false, null, e.Tdata, true, true, false, false);
     }
 
     /// <summary>
@@ -279,7 +279,7 @@ namespace UserInterface.Bridges.Tutorial
     /// </summary>
     private void TutorialReconnectionCallback(object sender, PopUpAnswer args)
     {
-      this.UnregisterExceptionTarget((DisplayObject) this.Root.GetControl<GenericAlert>());
+      this.UnregisterExceptionTarget(this.Root.GetControl<GenericAlert>());
       this.Root.GetControl<GenericAlert>().Flush();
       this.Root.GetControl<Throbber>().Flush();
       if (this.Root.Environment != RootManager.EnvironmentTypes.Metagame)
@@ -309,7 +309,7 @@ namespace UserInterface.Bridges.Tutorial
     {
       if (!Ixtarex.Engine.MainLoop.IsEditor)
         this.Root.GetControl<Throbber>().TransactionBegin("InitTuto", null, true);
-      ((SynchronizationContext) this.Stage.World.Context).Post((SendOrPostCallback) (async x =>
+      Stage.World.Context.Post(async x =>
       {
         while (!(this.Profile?.TutorialReady ?? false))
         {
@@ -317,8 +317,8 @@ namespace UserInterface.Bridges.Tutorial
             return;
           await Task.Delay(50);
         }
-        this.Stage.World.Context.DelayedPost(new SendOrPostCallback(this.StartTutorialCallback), (object) null);
-      }), (object) null);
+        this.Stage.World.Context.DelayedPost(new SendOrPostCallback(this.StartTutorialCallback), null);
+      }, null);
     }
 
     private void StartTutorialCallback(object state)
@@ -336,7 +336,7 @@ namespace UserInterface.Bridges.Tutorial
       {
         this._tutorialComponent.StartTutorial();
         if (this.TutorialStarted != null)
-          this.TutorialStarted((object) this, new UITutorialEventArgs());
+          this.TutorialStarted(this, new UITutorialEventArgs());
       }
       this.Root?.GetControl<Throbber>().TransactionEnd("InitTuto");
     }
@@ -399,14 +399,14 @@ namespace UserInterface.Bridges.Tutorial
         if (tutorial.Id == tutorialId)
           return this.CreateTutorialVO(tutorial);
       }
-      return new TutorialVO((TutorialData) null);
+      return new TutorialVO(null);
     }
 
     public TutorialTarget GetTargetById(string targetID)
     {
       if (string.IsNullOrEmpty(targetID))
-        return (TutorialTarget) null;
-      return this._targets.GetValueOrDefault<string, TutorialTarget>(targetID, (TutorialTarget) null);
+        return null;
+      return this._targets.GetValueOrDefault<string, TutorialTarget>(targetID, null);
     }
 
     public void EndTutorial(string id, bool success)
@@ -461,7 +461,7 @@ namespace UserInterface.Bridges.Tutorial
       args.ViewId = viewId;
       if (this.EnterView == null)
         return;
-      this.EnterView((object) this, args);
+      this.EnterView(this, args);
     }
 
     /// <summary>
@@ -475,7 +475,7 @@ namespace UserInterface.Bridges.Tutorial
       args.ViewId = viewId;
       if (this.ExitView == null)
         return;
-      this.ExitView((object) this, args);
+      this.ExitView(this, args);
     }
 
     public void DispatchAction(string actionId)
@@ -484,7 +484,7 @@ namespace UserInterface.Bridges.Tutorial
       args.ActionId = actionId;
       if (this.Action == null)
         return;
-      this.Action((object) this, args);
+      this.Action(this, args);
     }
 
     public void RegisterTarget(
@@ -577,7 +577,7 @@ namespace UserInterface.Bridges.Tutorial
       args.TutorialId = tutorialId;
       if (this.TutorialBegin == null)
         return;
-      this.TutorialBegin((object) this, args);
+      this.TutorialBegin(this, args);
     }
 
     public void DebugDispatchTutorialEnd(string tutorialId)
@@ -586,7 +586,7 @@ namespace UserInterface.Bridges.Tutorial
       args.TutorialId = tutorialId;
       if (this.TutorialEnd == null)
         return;
-      this.TutorialEnd((object) this, args);
+      this.TutorialEnd(this, args);
     }
 
     /// <summary>
@@ -595,7 +595,7 @@ namespace UserInterface.Bridges.Tutorial
     /// </summary>
     private void CreateTargetDebugText(string targetId, DisplayObjectContainer target)
     {
-      Vector2 center = target.GetBounds((DisplayObject) target).Center;
+      Vector2 center = target.GetBounds(target).Center;
       TextBase textBase = new TextBase();
       textBase.Name = "tf_tutoDebugText";
       textBase.Width = 500f;
@@ -609,14 +609,14 @@ namespace UserInterface.Bridges.Tutorial
       textBase.X = center.X - textBase.Width * 0.5f;
       textBase.Y = center.Y - 15f;
       textBase.MouseEnabled = false;
-      target.AddChild((DisplayObject) textBase);
+      target.AddChild(textBase);
       Sprite drawRectangle = Draw.DrawRectangle(textBase.Width, textBase.Height, 16777215U, null);
       drawRectangle.Name = "mc_tutoDebugBg";
       drawRectangle.X = textBase.X;
       drawRectangle.Y = textBase.Y - textBase.Height * 0.5f + 3f;
       drawRectangle.MouseEnabled = false;
       drawRectangle.MouseChildren = false;
-      target.AddChildAt((DisplayObject) drawRectangle, target.GetChildIndex((DisplayObject) textBase));
+      target.AddChildAt(drawRectangle, target.GetChildIndex(textBase));
     }
 
     public delegate void TutorialEventHandler(object sender, UITutorialEventArgs args);

@@ -33,7 +33,7 @@ namespace UserInterface.Controls.CommonButtons
             {
                 base.IsSelected = value;
                 if (mc_icon != null)
-                    Colorize.Tint(mc_icon, value ? (uint)0xeaecf6 : (uint)0xa1bffe, 100);
+                    Colorize.Tint(mc_icon, value ? 0xeaecf6 : (uint)0xa1bffe, 100);
             }
         }
 

@@ -23,7 +23,7 @@ namespace UserInterface.Controls.CommonButtons
                 if (mc_selected.Visible == value)
                     return;
                 
-                Textfield.TextColor = value ? (uint)0xeaecf6 : (uint)0x73a5da;
+                Textfield.TextColor = value ? 0xeaecf6 : (uint)0x73a5da;
 
                 mc_selected.Visible = value;
                 mc_background.Visible = !value;

@@ -81,8 +81,8 @@ namespace UserInterface.Controls.CommonButtons
             // The background goes in at index 0 so that it draws behind the icon and the value
             // text that Init adds later.
             this.mc_background = new BitmapBase(backgroundPath);
-            ((DisplayObject)this.mc_background).Name = "mc_background";
-            ((DisplayObjectContainer)this.mc_content).AddChildAt((DisplayObject)this.mc_background, 0);
+            mc_background.Name = "mc_background";
+            mc_content.AddChildAt(mc_background, 0);
             this.Init();
         }
 
@@ -92,8 +92,8 @@ namespace UserInterface.Controls.CommonButtons
         public CurrencyButton(float width = 412f, float height = 140f, uint color = 13853440u)
         {
             this.mc_background = Draw.DrawRoundRectangle(width, height, 30f, color, null);
-            ((DisplayObject)this.mc_background).Name = "mc_background";
-            ((DisplayObjectContainer)this.mc_content).AddChildAt((DisplayObject)this.mc_background, 0);
+            mc_background.Name = "mc_background";
+            mc_content.AddChildAt(mc_background, 0);
             this.Init();
         }
 
@@ -104,35 +104,35 @@ namespace UserInterface.Controls.CommonButtons
             // fit. For example, a height of 100 gives a side of 50.
             float num1 = 70f;
 
-            if (((DisplayObject)this.mc_background).Height < num1 * 2f)
+            if (mc_background.Height < num1 * 2f)
             {
-                num1 = ((DisplayObject)this.mc_background).Height * 0.5f;
+                num1 = mc_background.Height * 0.5f;
             }
 
-            ((DisplayObject)this.Textfield).X = ((DisplayObject)this.mc_background).X;
-            ((DisplayObject)this.Textfield).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height * 0.5f;
-            ((DisplayObject)this.Textfield).Width = ((DisplayObject)this.mc_background).Width;
+            Textfield.X = mc_background.X;
+            Textfield.Y = mc_background.Y + mc_background.Height * 0.5f;
+            Textfield.Width = mc_background.Width;
             this.mc_icon = new CurrencyIcon();
-            ((DisplayObject)this.mc_icon).Name = "mc_icon";
+            mc_icon.Name = "mc_icon";
             // The icon rectangle is centered on the icon's origin, so the X and Y set in
             // RefreshDisplay mark its center.
             this.mc_icon.Bounds = new Ixtarex.Engine.UI.Flash.Geom.Rectangle(num1 * -0.5f, num1 * -0.5f, num1, num1);
             // Every button starts with the "Soft" currency icon until CurrencyIconPath is set.
             this.mc_icon.IconPath = UserInterface.Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath("Soft");
-            ((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_icon);
+            mc_content.AddChild(mc_icon);
             this.tf_value = new TextBase();
-            ((DisplayObject)this.tf_value).Name = "tf_value";
+            tf_value.Name = "tf_value";
             this.tf_value.TextColor = 15396086u;
-            this.tf_value.Align = ((TextFormatAlign)0);
+            this.tf_value.Align = 0;
             this.tf_value.VAlign = ((TextFormatVAlign)3);
-            ((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.tf_value);
+            mc_content.AddChild(tf_value);
             // This is assigned to the field, not the property. RefreshDisplay first runs when
             // CurrencyValue or LabelPosition is set.
             this._labelPosition = LabelPositions.Top;
             // Touches and content bounds follow the background's bounds, not the icon or text, so
             // text that runs past the background is not hit-testable.
-            this.HitRect = ((DisplayObject)this.mc_background).GetBounds((DisplayObject)this);
-            this.mc_content.ContentBounds = new System.Nullable<Ixtarex.Engine.UI.Flash.Geom.Rectangle>(((DisplayObject)this.mc_background).GetBounds((DisplayObject)this));
+            this.HitRect = mc_background.GetBounds(this);
+            this.mc_content.ContentBounds = new System.Nullable<Ixtarex.Engine.UI.Flash.Geom.Rectangle>(mc_background.GetBounds(this));
         }
 
         protected override void SetDisabledState()
@@ -149,42 +149,42 @@ namespace UserInterface.Controls.CommonButtons
         {
             // Top and Bottom split the height into quarter bands. One row is centered at Height/4,
             // the other at Height/4*2.75. With a height of 140 that gives 35 and 96.25.
-            if (this.LabelPosition == LabelPositions.Bottom || (int)this.LabelPosition == 0)
+            if (this.LabelPosition == LabelPositions.Bottom || LabelPosition == 0)
             {
-                ((DisplayObject)this.tf).Width = ((DisplayObject)this.mc_background).Width - 10f;
-                ((DisplayObject)this.tf).X = ((DisplayObject)this.mc_background).X + 5f;
-                ((DisplayObject)this.tf_value).Width = ((DisplayObject)this.mc_background).Width - ((DisplayObject)this.mc_icon).Width - 10f;
-                ((DisplayObject)this.mc_icon).X = ((DisplayObject)this.mc_background).X + ((DisplayObject)this.mc_icon).Width / 2f + (((DisplayObject)this.mc_background).Width - (((DisplayObject)this.mc_icon).Width + this.ValueTextField.TextWidth + 10f)) / 2f;
-                ((DisplayObject)this.tf_value).X = ((DisplayObject)this.mc_icon).X + ((DisplayObject)this.mc_icon).Width / 2f + 5f;
+                tf.Width = mc_background.Width - 10f;
+                tf.X = mc_background.X + 5f;
+                tf_value.Width = mc_background.Width - mc_icon.Width - 10f;
+                mc_icon.X = mc_background.X + mc_icon.Width / 2f + (mc_background.Width - (mc_icon.Width + this.ValueTextField.TextWidth + 10f)) / 2f;
+                tf_value.X = mc_icon.X + mc_icon.Width / 2f + 5f;
 
                 if (this.LabelPosition == LabelPositions.Bottom)
                 {
-                    ((DisplayObject)this.tf).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height / 4f * 2.75f + this.LabelPosOffset;
-                    ((DisplayObject)this.tf_value).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height / 4f + this.ValuePosOffest;
-                    ((DisplayObject)this.mc_icon).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height / 4f + this.ValuePosOffest;
+                    tf.Y = mc_background.Y + mc_background.Height / 4f * 2.75f + this.LabelPosOffset;
+                    tf_value.Y = mc_background.Y + mc_background.Height / 4f + this.ValuePosOffest;
+                    mc_icon.Y = mc_background.Y + mc_background.Height / 4f + this.ValuePosOffest;
                 }
                 else
                 {
-                    ((DisplayObject)this.tf).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height / 4f + this.LabelPosOffset;
-                    ((DisplayObject)this.tf_value).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height / 4f * 2.75f + this.ValuePosOffest;
-                    ((DisplayObject)this.mc_icon).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height / 4f * 2.75f + this.ValuePosOffest;
+                    tf.Y = mc_background.Y + mc_background.Height / 4f + this.LabelPosOffset;
+                    tf_value.Y = mc_background.Y + mc_background.Height / 4f * 2.75f + this.ValuePosOffest;
+                    mc_icon.Y = mc_background.Y + mc_background.Height / 4f * 2.75f + this.ValuePosOffest;
                 }
             }
             else if (this.LabelPosition == LabelPositions.Left)
             {
-                ((DisplayObject)this.tf).Width = ((DisplayObject)this.mc_background).Width - 55f;
-                ((DisplayObject)this.tf).X = 55f;
-                ((DisplayObject)this.tf).Y = ((DisplayObject)this.mc_background).Height * 0.5f;
+                tf.Width = mc_background.Width - 55f;
+                tf.X = 55f;
+                tf.Y = mc_background.Height * 0.5f;
                 // In the Left layout, the caption sits from X = 55 to the right edge, and the
                 // value is right-aligned in the first Width - 59 pixels with the icon drawn over
                 // its end.
-                this.tf.Align = ((TextFormatAlign)0);
-                ((DisplayObject)this.tf_value).Width = ((DisplayObject)this.mc_background).Width - 59f;
+                this.tf.Align = 0;
+                tf_value.Width = mc_background.Width - 59f;
                 this.tf_value.Align = ((TextFormatAlign)1);
-                ((DisplayObject)this.tf_value).Y = ((DisplayObject)this.mc_background).Height * 0.5f;
-                ((DisplayObject)this.tf_value).X = 0f;
-                ((DisplayObject)this.mc_icon).X = ((DisplayObject)this.tf_value).Width - ((DisplayObject)this.mc_icon).Width;
-                ((DisplayObject)this.mc_icon).Y = ((DisplayObject)this.mc_background).Y + ((DisplayObject)this.mc_background).Height * 0.5f;
+                tf_value.Y = mc_background.Height * 0.5f;
+                tf_value.X = 0f;
+                mc_icon.X = tf_value.Width - mc_icon.Width;
+                mc_icon.Y = mc_background.Y + mc_background.Height * 0.5f;
             }
         }
 

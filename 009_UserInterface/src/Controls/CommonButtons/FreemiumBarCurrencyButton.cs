@@ -100,43 +100,43 @@ namespace UserInterface.Controls.CommonButtons
         {
             // The background is added first so that it draws under the icon and the amount.
             this.mc_background = new BitmapBase(Assets.uiFreemiumBar.background_currency);
-            ((DisplayObject)this.mc_background).Alpha = 0.7f;
-            ((DisplayObject)this.mc_background).Name = "mc_background";
-            ((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_background);
+            mc_background.Alpha = 0.7f;
+            mc_background.Name = "mc_background";
+            mc_content.AddChild(mc_background);
             this.mc_currency = new CurrencyIcon();
-            ((DisplayObject)this.mc_currency).Name = "mc_currency";
-            ((DisplayObject)this.mc_currency).X = -42f;
-            ((DisplayObject)this.mc_currency).Y = -16f;
+            mc_currency.Name = "mc_currency";
+            mc_currency.X = -42f;
+            mc_currency.Y = -16f;
             // The 90x90 icon is offset to -42, -16, so it sticks out to the left of and above the
             // background.
             this.mc_currency.Bounds = new Rectangle(0f, 0f, 90f, 90f);
             this.Currency = currency;
-            ((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_currency);
-            ((DisplayObject)this.Textfield).X = 18f;
-            ((DisplayObject)this.Textfield).Y = 25f;
+            mc_content.AddChild(mc_currency);
+            Textfield.X = 18f;
+            Textfield.Y = 25f;
             this.Textfield.FontName = "LatinTitle";
             this.Textfield.Align = TextFormatAlign.Center;
             this.Textfield.FontSize = 40;
             this.Textfield.TextColor = 15396086u;
-            ((DisplayObject)this.Textfield).Width = 130f;
+            Textfield.Width = 130f;
             this.Textfield.Multiline = false;
-            ((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.tf);
+            mc_content.AddChild(tf);
             this.mc_refillHolder = new Sprite();
-            ((DisplayObject)this.mc_refillHolder).Name = "mc_refillHolder";
-            ((DisplayObject)this.mc_refillHolder).X = -40f;
-            ((DisplayObject)this.mc_refillHolder).Y = 30f;
-            ((DisplayObject)this.mc_refillHolder).Alpha = 0f;
-            ((InteractiveObject)this.mc_refillHolder).MouseEnabled = false;
-            ((DisplayObjectContainer)this).AddChild((DisplayObject)this.mc_refillHolder);
+            mc_refillHolder.Name = "mc_refillHolder";
+            mc_refillHolder.X = -40f;
+            mc_refillHolder.Y = 30f;
+            mc_refillHolder.Alpha = 0f;
+            mc_refillHolder.MouseEnabled = false;
+            this.AddChild(mc_refillHolder);
             NineSliceBase nineSliceBase = new NineSliceBase(menuTutorial.tutorial_bark, 240f, 100f, 2f);
-            ((DisplayObject)nineSliceBase).Name = "mc_background";
-            ((DisplayObject)nineSliceBase).Alpha = 0.6f;
-            ((DisplayObjectContainer)this.mc_refillHolder).AddChild((DisplayObject)nineSliceBase);
+            nineSliceBase.Name = "mc_background";
+            nineSliceBase.Alpha = 0.6f;
+            mc_refillHolder.AddChild(nineSliceBase);
             this.mc_refillTimer = new TimerText();
-            ((DisplayObject)this.mc_refillTimer).Name = "mc_refill";
-            ((DisplayObject)this.mc_refillTimer).X = 5f;
-            ((DisplayObject)this.mc_refillTimer).Y = 30f;
-            ((DisplayObject)this.mc_refillTimer.Textfield).Width = ((DisplayObject)nineSliceBase).Width - 10f;
+            mc_refillTimer.Name = "mc_refill";
+            mc_refillTimer.X = 5f;
+            mc_refillTimer.Y = 30f;
+            mc_refillTimer.Textfield.Width = nineSliceBase.Width - 10f;
             this.mc_refillTimer.Textfield.FontName = "Roboto";
             this.mc_refillTimer.Textfield.FontSize = 30;
             this.mc_refillTimer.Textfield.TextColor = 16768374u;
@@ -145,7 +145,7 @@ namespace UserInterface.Controls.CommonButtons
             this.mc_refillTimer.IsRewinding = true;
             this.mc_refillTimer.StopsAtZero = true;
             this.mc_refillTimer.StopTimer();
-            ((DisplayObjectContainer)this.mc_refillHolder).AddChild((DisplayObject)this.mc_refillTimer);
+            mc_refillHolder.AddChild(mc_refillTimer);
             // The hit area is taken from the bounds at this point, before the popup turns visible.
             this.HitRect = this.LocalBounds;
             this.PressAnimationScale = 0.85f;
@@ -196,7 +196,7 @@ namespace UserInterface.Controls.CommonButtons
             {
                 // Alpha 0 means hidden, so a tap fades the popup in over 350. Any other alpha,
                 // even partway through the fade, hides it at once.
-                if (((DisplayObject)this.mc_refillHolder).Alpha == 0f)
+                if (mc_refillHolder.Alpha == 0f)
                 {
                     this._tween = Tween.To(this.mc_refillHolder, 350f, new { Alpha = 1 }, null);
                 }
@@ -211,9 +211,9 @@ namespace UserInterface.Controls.CommonButtons
         {
             // With no root, for example when the button is off stage, the timer stays stopped at
             // zero.
-            RootManager root = DisplayObjectUtilities.GetRoot((DisplayObject)this);
+            RootManager root = DisplayObjectUtilities.GetRoot(this);
 
-            if (((object)root) != null)
+            if (root != null)
             {
                 // The time is loaded for this button's currency again. A zero result switches the
                 // popup to "maxed".
@@ -230,7 +230,7 @@ namespace UserInterface.Controls.CommonButtons
                 this._tween.Kill(false);
             }
 
-            ((DisplayObject)this.mc_refillHolder).Alpha = 0f;
+            mc_refillHolder.Alpha = 0f;
         }
 
         /// <summary>

@@ -257,7 +257,7 @@ namespace UserInterface.Controls.CommonMisc
 			{
 				answer.Add(_captchaResponse.Captcha.Puzzle[x]);
 			});
-			_validationResponse = await captchaComponent.ValidateAnswerTask(ct, base.Root.Profile, (_captchaResponse.Captcha as BaseCaptchaResult).Id, answer);
+			_validationResponse = await captchaComponent.ValidateAnswerTask(ct, base.Root.Profile, _captchaResponse.Captcha.Id, answer);
 			// If cancelled during the await, this throws before any UI is touched, so the throbber
 			// transaction begun above stays open.
 			ct.ThrowIfCancellationRequested();

@@ -72,7 +72,7 @@ namespace UserInterface.Controls.CommonMisc
             tf_text.Name = "tf_text";
             tf_text.FontName = "Roboto";
             tf_text.FontSize = 30;
-            tf_text.TextColor = (uint)0x9698f4;
+            tf_text.TextColor = 0x9698f4;
             tf_text.Align = TextFormatAlign.Left;
             tf_text.VAlign = TextFormatVAlign.Bottom;
             tf_text.Width = width - margin * 2;

@@ -28,7 +28,7 @@ namespace UserInterface.Controls.CommonMisc
 					newFirstMainItemIndex = i + firstVisibleItemIndex;
 				}
 				// Rounds down to a multiple of the step, e.g. index 7 with step 3 gives 6.
-				int num2 = (int)Math.Floor((double)newFirstMainItemIndex / (double)Setting.IndexIncrements);
+				int num2 = (int)Math.Floor(newFirstMainItemIndex / (double)Setting.IndexIncrements);
 				newFirstMainItemIndex = num2 * Setting.IndexIncrements;
 			}
 			if (children.Length != 0 && children[0].Y > Setting.ElasticBoundsDistance)

@@ -218,7 +218,7 @@ namespace UserInterface.Controls.FreemiumBar
                     // the last measurement, so it is not counted in the width.
                     if (flag)
                         str2 += "...";
-                    string rhsVal2 = LocalizationManager.ApplyFontAsLengthEncode(string.Format("<Font color='#{0}'> {1}: </Font>", (object)10600446U.ToString("X6"), (object)rhsVal));
+                    string rhsVal2 = LocalizationManager.ApplyFontAsLengthEncode(string.Format("<Font color='#{0}'> {1}: </Font>", 10600446U.ToString("X6"), rhsVal));
                     this.tf_chat.Text = str2;
                     this.tf_username.Text = rhsVal2;
                     // Places the name right before the first visible character. For example, with
@@ -248,23 +248,23 @@ namespace UserInterface.Controls.FreemiumBar
             // over the alpha. The frame tween is not stored, so it is not killed here.
             if (this.tween_chat != null)
                 this.tween_chat.Kill();
-            this.tween_chat = (TweenMax)null;
+            this.tween_chat = null;
             // Fades in over 1500 ms, holds for 1500 ms, then fades back out (yoyo with one
             // repeat), about 4.5 s in total.
-            this.tween_chat = TweenMax.To((object)this.mc_content, 1500L, (object)new
+            this.tween_chat = TweenMax.To(mc_content, 1500L, new
             {
                 alpha = 1,
                 yoyo = true,
                 repeat = 1,
                 repeatDelay = 1500
-            }, int.MinValue, (TweenComplete)null);
-            TweenMax.To((object)this.mc_chatFrame, 1500L, (object)new
+            }, int.MinValue, null);
+            TweenMax.To(mc_chatFrame, 1500L, new
             {
                 alpha = 1,
                 yoyo = true,
                 repeat = 1,
                 repeatDelay = 1500
-            }, int.MinValue, (TweenComplete)null);
+            }, int.MinValue, null);
         }
 
         private void TouchEndHandler(object sender, TouchEventArgs touchEvent)

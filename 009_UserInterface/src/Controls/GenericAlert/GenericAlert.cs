@@ -75,7 +75,7 @@ namespace UserInterface.Controls.GenericAlert
 			tf_message.Name = "tf_message";
 			tf_message.FontName = "Roboto";
 			tf_message.FontSize = 35;
-			tf_message.TextColor = (uint)0xD0D6F5;
+			tf_message.TextColor = 0xD0D6F5;
 			tf_message.Multiline = true;
 			tf_message.MouseEnabled = false;
 			tf_message.AntiSpillType = AntiSpillType.Shrink;
@@ -88,7 +88,7 @@ namespace UserInterface.Controls.GenericAlert
 			tf_title.Name = "tf_title";
 			tf_title.FontName = "BebasNeue";
 			tf_title.FontSize = 80;
-			tf_title.TextColor = (uint)0xD0D6F5;
+			tf_title.TextColor = 0xD0D6F5;
 			tf_title.MouseEnabled = false;
 			tf_title.Multiline = false;
 			tf_title.AntiSpillType = AntiSpillType.Aggressive;

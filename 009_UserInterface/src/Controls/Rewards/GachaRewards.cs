@@ -42,7 +42,7 @@ namespace UserInterface.Controls.Rewards
 			this.mc_scrollPane.X = 200;
 			// The pane's "mc_bounds" child sets the visible scroll area; it is sized here from the
 			// master width.
-			DisplayObject mc_bounds = (DisplayObject)(this.mc_scrollPane.GetChildByName("mc_bounds") as Sprite);
+			DisplayObject mc_bounds = this.mc_scrollPane.GetChildByName("mc_bounds") as Sprite;
 			mc_bounds.Width = Global.Master.Width - 450;
 			mc_bounds.Height = 300;
 			this.AddChild(mc_scrollPane);

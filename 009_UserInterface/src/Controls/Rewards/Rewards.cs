@@ -386,7 +386,7 @@ namespace UserInterface.Controls.Rewards
                 // handler, so currency portraits show multiplied values.
                 if (_hasDoubledRewards)
                 {
-                    _incentivizedMultiplier = (float)Root.Profile.GetAdRewardMultiplier();
+                    _incentivizedMultiplier = Root.Profile.GetAdRewardMultiplier();
                     list_rewardItems.ItemCount = _rewards.Count();
                     // Clearing the flag here means the next return to this screen pops it instead
                     // of multiplying again.
@@ -564,7 +564,7 @@ namespace UserInterface.Controls.Rewards
                     Rewards = rewards,
                     Multiplier = Root.Profile.GetAdRewardMultiplier(),
                     IncentivizeCallback = IncentivizeCallback,
-                    IgnoreDuration = Ixtarex.Engine.Time.FromSeconds((float)Root.Profile.GetAdRewardMultiplierDisabledTime())
+                    IgnoreDuration = Ixtarex.Engine.Time.FromSeconds(Root.Profile.GetAdRewardMultiplierDisabledTime())
                 };
                 
                 // If nothing can be multiplied, the offer is skipped and the screen closes.

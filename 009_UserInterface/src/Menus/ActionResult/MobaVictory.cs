@@ -130,84 +130,84 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	{
 		base.Init();
 		mc_vfxHolder = new WorldDisplay();
-		((DisplayObject)mc_vfxHolder).Name = "mc_vfxHolder";
-		((MenuBase)this).AddChild((DisplayObject)(object)mc_vfxHolder);
+		mc_vfxHolder.Name = "mc_vfxHolder";
+		this.AddChild(mc_vfxHolder);
 		list_vfxInstances = new List<VFX>();
 		mc_titleHolder = new Sprite();
-		((DisplayObject)mc_titleHolder).Name = "mc_titleHolder";
-		((InteractiveObject)mc_titleHolder).MouseEnabled = false;
-		((DisplayObjectContainer)mc_titleHolder).MouseChildren = false;
+		mc_titleHolder.Name = "mc_titleHolder";
+		mc_titleHolder.MouseEnabled = false;
+		mc_titleHolder.MouseChildren = false;
 		Sprite titleHolder = mc_titleHolder;
 		Rectangle master = Global.Master;
-		((DisplayObject)titleHolder).X = master.Center.X;
-		((DisplayObject)mc_titleHolder).Y = 250f;
-		((DisplayObject)mc_titleHolder).Visible = false;
-		((MenuBase)this).AddChild((DisplayObject)(object)mc_titleHolder);
+		titleHolder.X = master.Center.X;
+		mc_titleHolder.Y = 250f;
+		mc_titleHolder.Visible = false;
+		this.AddChild(mc_titleHolder);
 		tf_rewardsLabel = new TextBase();
-		((DisplayObject)tf_rewardsLabel).Name = "tf_missionName";
-		((DisplayObject)tf_rewardsLabel).X = -512f;
-		((DisplayObject)tf_rewardsLabel).Y = 104f;
+		tf_rewardsLabel.Name = "tf_missionName";
+		tf_rewardsLabel.X = -512f;
+		tf_rewardsLabel.Y = 104f;
 		tf_rewardsLabel.FontName = "Roboto-Bold";
 		tf_rewardsLabel.FontSize = 40;
 		tf_rewardsLabel.TextColor = 13686517u;
-		((DisplayObject)tf_rewardsLabel).Width = 1024f;
+		tf_rewardsLabel.Width = 1024f;
 		tf_rewardsLabel.IsUpperCase = true;
 		tf_rewardsLabel.StringID = "menu.mobarewards_subtitle_rewards";
-		((DisplayObject)tf_rewardsLabel).Visible = false;
-		((DisplayObject)tf_rewardsLabel).Filters = TextColors.BasicShadow;
-		((DisplayObjectContainer)mc_titleHolder).AddChild((DisplayObject)(object)tf_rewardsLabel);
+		tf_rewardsLabel.Visible = false;
+		tf_rewardsLabel.Filters = TextColors.BasicShadow;
+		mc_titleHolder.AddChild(tf_rewardsLabel);
 		tf_victoryDeco = new TextBase();
-		((DisplayObject)tf_victoryDeco).Name = "tf_victoryDeco";
-		((DisplayObject)tf_victoryDeco).X = -512f;
-		((DisplayObject)tf_victoryDeco).Y = -6f;
+		tf_victoryDeco.Name = "tf_victoryDeco";
+		tf_victoryDeco.X = -512f;
+		tf_victoryDeco.Y = -6f;
 		tf_victoryDeco.FontName = "BebasNeue";
 		tf_victoryDeco.FontSize = 200;
 		tf_victoryDeco.TextColor = 15396086u;
-		((DisplayObject)tf_victoryDeco).Width = 1024f;
+		tf_victoryDeco.Width = 1024f;
 		tf_victoryDeco.StringID = "menu.endscenario_victory";
-		((DisplayObject)tf_victoryDeco).Filters = (Filter[])new Filter[1] { (Filter)new GlowFilter(Color32.FromARGB(3431153857u), 64f, 32f, 1f, false) };
-		((DisplayObject)tf_victoryDeco).Alpha = 0f;
-		((DisplayObjectContainer)mc_titleHolder).AddChild((DisplayObject)(object)tf_victoryDeco);
+		tf_victoryDeco.Filters = (new Filter[1] { new GlowFilter(Color32.FromARGB(3431153857u), 64f, 32f, 1f, false) });
+		tf_victoryDeco.Alpha = 0f;
+		mc_titleHolder.AddChild(tf_victoryDeco);
 		tf_victory = new TextBase();
-		((DisplayObject)tf_victory).Name = "tf_victory";
-		((DisplayObject)tf_victory).X = -512f;
-		((DisplayObject)tf_victory).Y = -6f;
+		tf_victory.Name = "tf_victory";
+		tf_victory.X = -512f;
+		tf_victory.Y = -6f;
 		tf_victory.FontName = "BebasNeue";
 		tf_victory.FontSize = 200;
 		tf_victory.TextColor = 15396086u;
-		((DisplayObject)tf_victory).Width = 1024f;
-		((DisplayObject)tf_victory).Filters = (Filter[])new Filter[1] { (Filter)new GlowFilter(Color32.FromARGB(3145941185u), 48f, 24f, 1f, false) };
+		tf_victory.Width = 1024f;
+		tf_victory.Filters = (new Filter[1] { new GlowFilter(Color32.FromARGB(3145941185u), 48f, 24f, 1f, false) });
 		tf_victory.StringID = "menu.endscenario_victory";
-		((DisplayObjectContainer)mc_titleHolder).AddChild((DisplayObject)(object)tf_victory);
+		mc_titleHolder.AddChild(tf_victory);
 		mc_decotitleHolder = new Sprite();
-		((DisplayObject)mc_decotitleHolder).Name = "mc_decotitleHolder";
-		((InteractiveObject)mc_decotitleHolder).MouseEnabled = false;
-		((DisplayObjectContainer)mc_decotitleHolder).MouseChildren = false;
+		mc_decotitleHolder.Name = "mc_decotitleHolder";
+		mc_decotitleHolder.MouseEnabled = false;
+		mc_decotitleHolder.MouseChildren = false;
 		Sprite decoTitleHolder = mc_decotitleHolder;
 		master = Global.Master;
-		((DisplayObject)decoTitleHolder).X = master.Center.X;
-		((DisplayObject)mc_decotitleHolder).Y = 250f;
-		((DisplayObject)mc_decotitleHolder).Visible = false;
-		((MenuBase)this).AddChild((DisplayObject)(object)mc_decotitleHolder);
+		decoTitleHolder.X = master.Center.X;
+		mc_decotitleHolder.Y = 250f;
+		mc_decotitleHolder.Visible = false;
+		this.AddChild(mc_decotitleHolder);
 		tf_decoVictory = new TextBase();
-		((DisplayObject)tf_decoVictory).Name = "tf_decoVictory";
-		((DisplayObject)tf_decoVictory).X = -512f;
-		((DisplayObject)tf_decoVictory).Y = -6f;
+		tf_decoVictory.Name = "tf_decoVictory";
+		tf_decoVictory.X = -512f;
+		tf_decoVictory.Y = -6f;
 		tf_decoVictory.FontName = "BebasNeue";
 		tf_decoVictory.FontSize = 200;
 		tf_decoVictory.TextColor = 15396086u;
-		((DisplayObject)tf_decoVictory).Width = 1024f;
-		((DisplayObject)tf_decoVictory).Filters = (Filter[])new Filter[1] { (Filter)new GlowFilter(Color32.FromARGB(3145941185u), 48f, 24f, 1f, false) };
+		tf_decoVictory.Width = 1024f;
+		tf_decoVictory.Filters = (new Filter[1] { new GlowFilter(Color32.FromARGB(3145941185u), 48f, 24f, 1f, false) });
 		tf_decoVictory.StringID = "menu.endscenario_victory";
-		((DisplayObjectContainer)mc_decotitleHolder).AddChild((DisplayObject)(object)tf_decoVictory);
+		mc_decotitleHolder.AddChild(tf_decoVictory);
 		tf_continue = new TextBase();
-		((DisplayObject)tf_continue).Name = "tf_continue";
+		tf_continue.Name = "tf_continue";
 		tf_continue.FontSize = 50;
-		((DisplayObject)tf_continue).Width = 800f;
+		tf_continue.Width = 800f;
 		TextBase continueText = tf_continue;
 		master = Global.Master;
-		((DisplayObject)continueText).X = master.Center.X - 400f;
-		((DisplayObject)tf_continue).Y = 900f;
+		continueText.X = master.Center.X - 400f;
+		tf_continue.Y = 900f;
 		// The continue prompt is chosen by input mode. Gamepad is checked first, then keyboard,
 		// then touch.
 		if (ControlModeManager.IsGamePadMode())
@@ -222,67 +222,67 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		{
 			tf_continue.StringID = "menu.moba_tap_to_continue";
 		}
-		((DisplayObject)tf_continue).Alpha = 0f;
-		((MenuBase)this).AddChild((DisplayObject)(object)tf_continue);
+		tf_continue.Alpha = 0f;
+		this.AddChild(tf_continue);
 		mc_championHolder = new Sprite();
-		((DisplayObject)mc_championHolder).Name = "mc_championHolder";
-		((DisplayObject)mc_championHolder).Visible = false;
-		((DisplayObject)mc_championHolder).ScaleX = 0.95f;
-		((DisplayObject)mc_championHolder).ScaleY = 0.95f;
-		((DisplayObject)mc_championHolder).X = 438f;
-		((DisplayObject)mc_championHolder).Y = 450f;
-		((MenuBase)this).AddChild((DisplayObject)(object)mc_championHolder);
+		mc_championHolder.Name = "mc_championHolder";
+		mc_championHolder.Visible = false;
+		mc_championHolder.ScaleX = 0.95f;
+		mc_championHolder.ScaleY = 0.95f;
+		mc_championHolder.X = 438f;
+		mc_championHolder.Y = 450f;
+		this.AddChild(mc_championHolder);
 		BitmapBase championBackground = new BitmapBase(menuVictory.victory_bg_02);
-		((DisplayObject)championBackground).Name = "mc_championBackground";
-		((DisplayObject)championBackground).X = -167f;
-		((DisplayObject)championBackground).Y = -80f;
-		((DisplayObject)championBackground).ScaleY = 1.25f;
-		((DisplayObjectContainer)mc_championHolder).AddChildAt((DisplayObject)(object)championBackground, 0);
+		championBackground.Name = "mc_championBackground";
+		championBackground.X = -167f;
+		championBackground.Y = -80f;
+		championBackground.ScaleY = 1.25f;
+		mc_championHolder.AddChildAt(championBackground, 0);
 		list_rewards = new ListBase(typeof(VictoryRewardItem));
-		((DisplayObject)list_rewards).Name = "list_rewards";
-		((DisplayObject)list_rewards).X = 1427f;
-		((DisplayObject)list_rewards).Y = 430f;
-		((DisplayObject)list_rewards).ScaleX = 1f;
-		((DisplayObject)list_rewards).ScaleY = 1f;
-		((DisplayObject)list_rewards).Visible = false;
+		list_rewards.Name = "list_rewards";
+		list_rewards.X = 1427f;
+		list_rewards.Y = 430f;
+		list_rewards.ScaleX = 1f;
+		list_rewards.ScaleY = 1f;
+		list_rewards.Visible = false;
 		list_rewards.CreateItemFunction = new CreateItemDelegate(CreateListRewardsItemHandler);
-		((MenuBase)this).AddChild((DisplayObject)(object)list_rewards);
+		this.AddChild(list_rewards);
 		BitmapBase rewardBackground = new BitmapBase(menuVictory.victory_bg_02);
-		((DisplayObject)rewardBackground).Name = "mc_rewardBackground";
-		((DisplayObject)rewardBackground).X = -60f;
-		((DisplayObject)rewardBackground).Y = -60f;
-		((DisplayObject)rewardBackground).ScaleY = 1.25f;
-		((DisplayObjectContainer)list_rewards).AddChildAt((DisplayObject)(object)rewardBackground, 0);
+		rewardBackground.Name = "mc_rewardBackground";
+		rewardBackground.X = -60f;
+		rewardBackground.Y = -60f;
+		rewardBackground.ScaleY = 1.25f;
+		list_rewards.AddChildAt(rewardBackground, 0);
 		mc_buttonHolder = new Sprite();
-		((DisplayObject)mc_buttonHolder).Name = "mc_buttonHolder";
-		((DisplayObject)mc_buttonHolder).Visible = false;
-		((MenuBase)this).AddChild((DisplayObject)(object)mc_buttonHolder);
+		mc_buttonHolder.Name = "mc_buttonHolder";
+		mc_buttonHolder.Visible = false;
+		this.AddChild(mc_buttonHolder);
 		btn_continue = new SimpleButton(commonButton.btn_large);
-		((DisplayObject)btn_continue).Name = "btn_continue";
-		((DisplayObject)btn_continue).ScaleX = (((DisplayObject)btn_continue).ScaleY = 0.95f);
-		((DisplayObject)btn_continue).X = 1650f;
-		((DisplayObject)btn_continue).Y = 1030f;
+		btn_continue.Name = "btn_continue";
+		btn_continue.ScaleX = (btn_continue.ScaleY = 0.95f);
+		btn_continue.X = 1650f;
+		btn_continue.Y = 1030f;
 		btn_continue.LabelID = "menu.moba_btn_continue";
 		btn_continue.Textfield.FontSize = 50;
-		((DisplayObject)btn_continue.Textfield).Filters = TextColors.BasicShadow;
+		btn_continue.Textfield.Filters = TextColors.BasicShadow;
 		btn_continue.SfxTouchEnd = "sfx_ui_confirm";
-		((DisplayObjectContainer)mc_buttonHolder).AddChild((DisplayObject)(object)btn_continue);
+		mc_buttonHolder.AddChild(btn_continue);
 		btn_pvpShop = new SimpleButton(commonButton.btn_large);
-		((DisplayObject)btn_pvpShop).Name = "btn_pvpShop";
-		((DisplayObject)btn_pvpShop).X = 600f;
-		((DisplayObject)btn_pvpShop).Y = 1030f;
-		((DisplayObject)btn_pvpShop).ScaleX = (((DisplayObject)btn_pvpShop).ScaleY = 0.75f);
+		btn_pvpShop.Name = "btn_pvpShop";
+		btn_pvpShop.X = 600f;
+		btn_pvpShop.Y = 1030f;
+		btn_pvpShop.ScaleX = (btn_pvpShop.ScaleY = 0.75f);
 		btn_pvpShop.LabelID = "menu.mobarewards_btn_pvp_shop";
 		btn_pvpShop.Textfield.FontSize = 50;
-		((DisplayObject)btn_pvpShop.Textfield).Filters = TextColors.BasicShadow;
-		((DisplayObject)btn_pvpShop).Visible = false;
-		((DisplayObjectContainer)mc_buttonHolder).AddChild((DisplayObject)(object)btn_pvpShop);
+		btn_pvpShop.Textfield.Filters = TextColors.BasicShadow;
+		btn_pvpShop.Visible = false;
+		mc_buttonHolder.AddChild(btn_pvpShop);
 		mc_mobaProgression = new MobaProgression();
-		((DisplayObject)mc_mobaProgression).Name = "mc_mobaProgression";
-		((DisplayObject)mc_mobaProgression).Visible = false;
-		((MenuBase)this).AddChild((DisplayObject)(object)mc_mobaProgression);
+		mc_mobaProgression.Name = "mc_mobaProgression";
+		mc_mobaProgression.Visible = false;
+		this.AddChild(mc_mobaProgression);
 		// Cached once here. It is read in OnFocusIn, the item handlers and the intro steps.
-		_playerProfileBridge = ((MenuBase)this).Root.GetBridge<PlayerProfileBridge>();
+		_playerProfileBridge = this.Root.GetBridge<PlayerProfileBridge>();
 	}
 
 	protected override void OnPush(object sender, MenuEventArgs e)
@@ -310,7 +310,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		{
 			return;
 		}
-		MOBADataComponent globalComponent = ((MenuBase)this).Stage.World.GetGlobalComponent<MOBADataComponent>();
+		MOBADataComponent globalComponent = this.Stage.World.GetGlobalComponent<MOBADataComponent>();
 		// "Win" is only a fallback. When the push param carries MobaRewardEventArgs, its
 		// RewardData replaces it.
 		globalComponent.MobaRewards.TryGetValue("Win", out var value);
@@ -329,19 +329,19 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		// index BasicRewards by ItemIndex.
 		BasicRewards = new List<LevelRewardData>();
 		CurrencyReward pvpReward = new CurrencyReward();
-		((LevelRewardData)pvpReward).Id = "Pvp";
-		((LevelRewardData)pvpReward).Amount = value.PvPCurrency;
-		BasicRewards.Add((LevelRewardData)(object)pvpReward);
+		pvpReward.Id = "Pvp";
+		pvpReward.Amount = value.PvPCurrency;
+		BasicRewards.Add(pvpReward);
 		CurrencyReward shardReward = new CurrencyReward();
-		((LevelRewardData)shardReward).Id = "LightDarkShard";
-		((LevelRewardData)shardReward).Amount = value.CurrencyAmount;
-		BasicRewards.Add((LevelRewardData)(object)shardReward);
+		shardReward.Id = "LightDarkShard";
+		shardReward.Amount = value.CurrencyAmount;
+		BasicRewards.Add(shardReward);
 		CurrencyReward outfitReward = new CurrencyReward();
-		((LevelRewardData)outfitReward).Id = "OutfitCurrency";
-		((LevelRewardData)outfitReward).Amount = value.CurrencyAmount2;
-		BasicRewards.Add((LevelRewardData)(object)outfitReward);
+		outfitReward.Id = "OutfitCurrency";
+		outfitReward.Amount = value.CurrencyAmount2;
+		BasicRewards.Add(outfitReward);
 		PlayIntroAnimation();
-		((MenuBase)this).Stage.World.TemporaryCache.SetData<bool>("UI_IsPostActionPhase", true);
+		this.Stage.World.TemporaryCache.SetData<bool>("UI_IsPostActionPhase", true);
 		IsDataUpToDate = true;
 	}
 
@@ -350,8 +350,8 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		base.RegisterFocusedListeners();
 		list_rewards.ItemData += new ItemDataDelegate(RewardsItemDataHandler);
 		list_rewards.ItemTap += new ItemTapDelegate(RewardsItemTapHandler);
-		((InteractiveObject)btn_continue).TouchEnd += new TouchEventHandler(ContinueTouchEndHandler);
-		((InteractiveObject)btn_pvpShop).TouchEnd += new TouchEventHandler(PvpShopTouchEndHandler);
+		btn_continue.TouchEnd += new TouchEventHandler(ContinueTouchEndHandler);
+		btn_pvpShop.TouchEnd += new TouchEventHandler(PvpShopTouchEndHandler);
 	}
 
 	protected override void UnregisterFocusedListeners()
@@ -359,14 +359,14 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		base.UnregisterFocusedListeners();
 		list_rewards.ItemData -= new ItemDataDelegate(RewardsItemDataHandler);
 		list_rewards.ItemTap -= new ItemTapDelegate(RewardsItemTapHandler);
-		((InteractiveObject)btn_continue).TouchEnd -= new TouchEventHandler(ContinueTouchEndHandler);
-		((InteractiveObject)btn_pvpShop).TouchEnd -= new TouchEventHandler(PvpShopTouchEndHandler);
+		btn_continue.TouchEnd -= new TouchEventHandler(ContinueTouchEndHandler);
+		btn_pvpShop.TouchEnd -= new TouchEventHandler(PvpShopTouchEndHandler);
 	}
 
 	private void RewardsItemTapHandler(object sender, ListViewItemEventArgs e)
 	{
-		RewardVO reward = new RewardVO(BasicRewards[e.ItemIndex], ((MenuBase)this).Root.GetBridge<InventoryBridge>(), true);
-		((MenuBase)this).Root.GetBridge<PlayerProfileBridge>().ShowRewardDetails(reward);
+		RewardVO reward = new RewardVO(BasicRewards[e.ItemIndex], this.Root.GetBridge<InventoryBridge>(), true);
+		this.Root.GetBridge<PlayerProfileBridge>().ShowRewardDetails(reward);
 	}
 
 	/// <summary>
@@ -382,11 +382,11 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			Y = 175 * itemIndex
 		};
 		TextBase weeklyText = new TextBase();
-		((DisplayObject)weeklyText).Name = "tf_weekly";
+		weeklyText.Name = "tf_weekly";
 		weeklyText.Align = TextFormatAlign.Left;
-		((DisplayObject)weeklyText).Y = 100f;
-		((DisplayObjectContainer)victoryRewardItem).AddChild((DisplayObject)(object)weeklyText);
-		return (DisplayObject)(object)victoryRewardItem;
+		weeklyText.Y = 100f;
+		victoryRewardItem.AddChild(weeklyText);
+		return victoryRewardItem;
 	}
 
 	private void RewardsItemDataHandler(object sender, ListViewItemEventArgs e)
@@ -394,16 +394,16 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		VictoryRewardItem victoryRewardItem = (VictoryRewardItem)e.DisplayItem;
 		victoryRewardItem.CurrencyIcon = BasicRewards[e.ItemIndex].Id;
 		victoryRewardItem.CurrencyValue = BasicRewards[e.ItemIndex].Amount;
-		TextBase weeklyText = ((DisplayObjectContainer)victoryRewardItem).GetChildByName("tf_weekly") as TextBase;
+		TextBase weeklyText = victoryRewardItem.GetChildByName("tf_weekly") as TextBase;
 		// Item data can arrive after the menu has left the stage. In that case the icon and amount
 		// are set but the weekly line is left empty.
-		if (((MenuBase)this).Stage == null || ((MenuBase)this).Stage.World == null)
+		if (this.Stage == null || this.Stage.World == null)
 		{
 			return;
 		}
 		// The weekly cap is looked up with the indexer, so each reward Id in BasicRewards ("Pvp",
 		// "LightDarkShard", "OutfitCurrency") needs an entry in MobaRewardsWeeklyCap.
-		MOBADataComponent.MobaRewardWeeklyCap mobaRewardWeeklyCap = ((MenuBase)this).Stage.World.GetGlobalComponent<MOBADataComponent>().MobaRewardsWeeklyCap[BasicRewards[e.ItemIndex].Id];
+		MOBADataComponent.MobaRewardWeeklyCap mobaRewardWeeklyCap = this.Stage.World.GetGlobalComponent<MOBADataComponent>().MobaRewardsWeeklyCap[BasicRewards[e.ItemIndex].Id];
 		_playerProfileBridge.Profile.MOBACurrencyLimits.TryGetValue(BasicRewards[e.ItemIndex].Id, out var value);
 		int weeklyAmount = victoryRewardItem.CurrencyValue;
 		// When nothing has been acquired yet this week, the shown amount is this match's reward
@@ -426,7 +426,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 
 	private void OnIntroAnimationEndHandler(ITween tween, object param)
 	{
-		if (((MenuBase)this).Root == null || ((MenuBase)this).Stage == null)
+		if (this.Root == null || this.Stage == null)
 		{
 			return;
 		}
@@ -436,27 +436,27 @@ public class MobaVictory : MenuBase, IVFXPlayable
 
 	private void ContinueTouchEndHandler(object sender, TouchEventArgs touchEvent)
 	{
-		((DisplayObject)((MenuBase)this).Root.GetControl<Background>()).Alpha = 1f;
+		this.Root.GetControl<Background>().Alpha = 1f;
 		ReleaseVFX();
-		AchievementComponent globalComponent = ((MenuBase)this).Stage.World.GetGlobalComponent<AchievementComponent>();
+		AchievementComponent globalComponent = this.Stage.World.GetGlobalComponent<AchievementComponent>();
 		// The first Continue shows the progression view in place. A second Continue, or an
 		// inactive player, or no achievement component, goes straight to MobaScore.
-		if (!((DisplayObject)mc_mobaProgression).Visible && !(_mobaRewardArgs?.WasInactive ?? false) && globalComponent != null)
+		if (!mc_mobaProgression.Visible && !(_mobaRewardArgs?.WasInactive ?? false) && globalComponent != null)
 		{
-			((DisplayObject)mc_titleHolder).Visible = false;
-			((DisplayObject)mc_championHolder).Visible = false;
-			((DisplayObject)list_rewards).Visible = false;
+			mc_titleHolder.Visible = false;
+			mc_championHolder.Visible = false;
+			list_rewards.Visible = false;
 			mc_mobaProgression.RefreshData(true);
-			((Control)mc_mobaProgression).Show();
+			mc_mobaProgression.Show();
 			mc_mobaProgression.ProcessEndOfMobaMatch(true);
 		}
 		else
 		{
-			MenuStack menuStack = ((MenuBase)this).MenuStack;
+			MenuStack menuStack = this.MenuStack;
 			// Pop comes before Push so that MobaScore replaces this menu rather than stacking on
 			// it.
 			menuStack.Pop();
-			menuStack.Push(typeof(MobaScore), (object)true);
+			menuStack.Push(typeof(MobaScore), true);
 		}
 	}
 
@@ -472,19 +472,19 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			tween_timer.Kill();
 		}
 		tween_timer = null;
-		if (((MenuBase)this).Stage == null || ((MenuBase)this).Root == null)
+		if (this.Stage == null || this.Root == null)
 		{
 			return;
 		}
 		mc_mobaScore = new ArenaScoreItem();
-		((DisplayObject)mc_mobaScore).Name = "mc_mobaScore";
-		((DisplayObject)mc_mobaScore).X = -155f;
-		((DisplayObject)mc_mobaScore).Y = -75f;
-		((DisplayObject)mc_mobaScore).ScaleX = 1f;
-		((DisplayObject)mc_mobaScore).ScaleY = 1f;
-		((DisplayObject)mc_mobaScore).Alpha = 1f;
-		((DisplayObject)mc_mobaScore.AssetBackground).Visible = false;
-		((DisplayObjectContainer)mc_championHolder).AddChild((DisplayObject)(object)mc_mobaScore);
+		mc_mobaScore.Name = "mc_mobaScore";
+		mc_mobaScore.X = -155f;
+		mc_mobaScore.Y = -75f;
+		mc_mobaScore.ScaleX = 1f;
+		mc_mobaScore.ScaleY = 1f;
+		mc_mobaScore.Alpha = 1f;
+		mc_mobaScore.AssetBackground.Visible = false;
+		mc_championHolder.AddChild(mc_mobaScore);
 		AsyncOpponentVO asyncOpponentVO = new AsyncOpponentVO(null);
 		asyncOpponentVO.PlayerName = _playerProfileBridge.GetPlayerName();
 		int eloScore = _playerProfileBridge.Profile.MobaSection.EloScore;
@@ -496,15 +496,15 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		mc_mobaScore.AsyncPvpVo = asyncOpponentVO;
 		mc_mobaScore.ScoreDifference = _mobaRewardArgs?.EloModification ?? 0;
 		mc_champion = new VictoryRewardChampionItem();
-		((DisplayObject)mc_champion).Name = "mc_champion";
-		((DisplayObject)mc_champion).X = 550f;
-		((DisplayObject)mc_champion).Y = 185f;
-		((DisplayObject)mc_champion).Visible = false;
-		((DisplayObjectContainer)mc_championHolder).AddChild((DisplayObject)(object)mc_champion);
+		mc_champion.Name = "mc_champion";
+		mc_champion.X = 550f;
+		mc_champion.Y = 185f;
+		mc_champion.Visible = false;
+		mc_championHolder.AddChild(mc_champion);
 		ChampionVO championVO = null;
 		// The cached player is read and released in one call. A second OnIntroStep2 in the same
 		// session would find no player and show no champion.
-		PlayerVO playerVO = ((MenuBase)this).Root.GetAndReleaseCachedData<PlayerVO>("UI_MobaCurrentPlayer", null);
+		PlayerVO playerVO = this.Root.GetAndReleaseCachedData<PlayerVO>("UI_MobaCurrentPlayer", null);
 		if (playerVO != null)
 		{
 			championVO = playerVO.SelectedChampionVo;
@@ -513,13 +513,13 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			if (championVO.UniqueID != -1)
 			{
 				mc_champion.ChampionVO = championVO;
-				((DisplayObject)mc_champion).Visible = true;
+				mc_champion.Visible = true;
 			}
 		}
 		if (championVO != null && _mobaRewardArgs != null && championVO.UniqueID != -1)
 		{
 			int chosenXPAmount = _mobaRewardArgs.RewardData.ChosenXPAmount;
-			InventoryBridge bridge = ((MenuBase)this).Root.GetBridge<InventoryBridge>();
+			InventoryBridge bridge = this.Root.GetBridge<InventoryBridge>();
 			// The level is recomputed from the pre-reward XP so the bar starts where the hero was
 			// before this match.
 			championVO.Level = bridge.GetLevelForXP(championVO.Star, championVO.XP, championVO.Saga != 0);
@@ -548,24 +548,24 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			}
 		}
 		// Lifts the title up to y 190 over 300 ms to make room for the panels.
-		TweenLite.To((object)mc_titleHolder, 300, new TweenLiteArgs(null, 190f, 1f, 1f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null), int.MinValue, null);
-		((InteractiveObject)((MenuBase)this).Stage).TouchEnd -= new TouchEventHandler(OnIntroStep2);
+		TweenLite.To(mc_titleHolder, 300, new TweenLiteArgs(null, 190f, 1f, 1f, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null), int.MinValue, null);
+		Stage.TouchEnd -= new TouchEventHandler(OnIntroStep2);
 		OnIntroStep3(null, null);
 	}
 
 	private void OnIntroStep3(object sender, TouchEventArgs touchEvent)
 	{
-		((InteractiveObject)((MenuBase)this).Stage).TouchEnd -= new TouchEventHandler(OnIntroStep3);
-		((DisplayObject)tf_continue).Visible = false;
-		((DisplayObject)mc_decotitleHolder).Visible = false;
-		((DisplayObject)tf_rewardsLabel).Visible = true;
-		((DisplayObject)tf_rewardsLabel).Alpha = 0f;
+		Stage.TouchEnd -= new TouchEventHandler(OnIntroStep3);
+		tf_continue.Visible = false;
+		mc_decotitleHolder.Visible = false;
+		tf_rewardsLabel.Visible = true;
+		tf_rewardsLabel.Alpha = 0f;
 		// The label fades in while the champion and reward panels slide in at 200 ms. The buttons
 		// follow at 1200 ms.
-		TweenLite.To((object)tf_rewardsLabel, 500, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, 1f, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null), int.MinValue, null);
-		Tween.DelayedCall(200f, new Tween.DelayedDelegate(PlayChampionAnimation), (object)null, (TweenCancellationToken)null);
-		Tween.DelayedCall(200f, new Tween.DelayedDelegate(PlayRewardAnimation), (object)null, (TweenCancellationToken)null);
-		Tween.DelayedCall(1200f, new Tween.DelayedDelegate(PlayButtonsAnimation), (object)null, (TweenCancellationToken)null);
+		TweenLite.To(tf_rewardsLabel, 500, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, 1f, null, null, null, null, null, 0, 0, false, false, null, null, null, null, null, null, null, null, null, null), int.MinValue, null);
+		Tween.DelayedCall(200f, new Tween.DelayedDelegate(PlayChampionAnimation), null, null);
+		Tween.DelayedCall(200f, new Tween.DelayedDelegate(PlayRewardAnimation), null, null);
+		Tween.DelayedCall(1200f, new Tween.DelayedDelegate(PlayButtonsAnimation), null, null);
 		RootManager.IsShowClickAnywhere = false;
 	}
 
@@ -573,11 +573,11 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	{
 		// The shop redirect only runs when Environment is 0. The redirect target and tab are
 		// stored in the cache before LoadHUB, which reads them.
-		if (((MenuBase)this).Root.Environment == 0)
+		if (this.Root.Environment == 0)
 		{
-			((MenuBase)this).Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(ShopView));
-			((MenuBase)this).Stage.World.TemporaryCache.SetData<string>("UI_RedirectionTabIndex", ShopBridge.TAB_INDEX_PVP);
-			((MenuBase)this).Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().LoadHUB();
+			this.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(ShopView));
+			this.Stage.World.TemporaryCache.SetData<string>("UI_RedirectionTabIndex", ShopBridge.TAB_INDEX_PVP);
+			this.Root.GetBridge<UserInterface.Bridges.Gameplay.GameplayBridge>().LoadHUB();
 		}
 	}
 
@@ -589,7 +589,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	private void ExpAnimationCompleHandler(ITween tween, object param)
 	{
 		VictoryRewardChampionItem victoryRewardChampionItem = (VictoryRewardChampionItem)param;
-		InventoryBridge bridge = ((MenuBase)this).Root.GetBridge<InventoryBridge>();
+		InventoryBridge bridge = this.Root.GetBridge<InventoryBridge>();
 		// The check uses Level + 1 < MaxLevel, so reaching the final level is handled by the
 		// separate branch below and is not treated as an ordinary level-up.
 		if (victoryRewardChampionItem.LevelPercent >= 1f && victoryRewardChampionItem.ChampionVO.Level + 1 < victoryRewardChampionItem.ChampionVO.MaxLevel)
@@ -609,10 +609,10 @@ public class MobaVictory : MenuBase, IVFXPlayable
 				yoyo = true,
 				cancelationToken = this
 			}, int.MinValue, null);
-			((MenuBase)this).Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_hero_level_up");
+			this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_hero_level_up");
 			if (victoryRewardChampionItem.VfxManager == null)
 			{
-				victoryRewardChampionItem.VfxManager = ((MenuBase)this).Root.VfxManager;
+				victoryRewardChampionItem.VfxManager = this.Root.VfxManager;
 			}
 			victoryRewardChampionItem.PlayLevelUpVFX();
 			// LevelPercent is read after XPForLevel and XPForPreviousLevel have been updated. This
@@ -629,7 +629,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			victoryRewardChampionItem.ChampionVO.Level = victoryRewardChampionItem.ChampionVO.MaxLevel;
 			victoryRewardChampionItem.Level = victoryRewardChampionItem.ChampionVO.DisplayMaxLevel;
 			victoryRewardChampionItem.LevelUpTF.Text = LocalizationManager.FromStringID("menu.common_max_level");
-			((MenuBase)this).Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_hero_level_up");
+			this.Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_hero_level_up");
 			TweenMax.To(victoryRewardChampionItem.LevelProgressBar, 50, new
 			{
 				tint = 12303291,
@@ -638,7 +638,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 				cancelationToken = this
 			}, int.MinValue, null);
 		}
-		((MenuBase)this).Root.GetBridge<SoundBridge>().StopLoopedSFX("sfx_ui_hero_XP_increase");
+		this.Root.GetBridge<SoundBridge>().StopLoopedSFX("sfx_ui_hero_XP_increase");
 		_isExpSFXPlaying = false;
 	}
 
@@ -646,11 +646,11 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	{
 		// Back mirrors the on-screen flow. During the intro it skips ahead. Once the buttons are
 		// visible it acts as Continue.
-		if (((DisplayObject)tf_continue).Visible)
+		if (tf_continue.Visible)
 		{
 			OnIntroStep2(null, null);
 		}
-		else if (((DisplayObject)mc_buttonHolder).Visible)
+		else if (mc_buttonHolder.Visible)
 		{
 			ContinueTouchEndHandler(null, null);
 		}
@@ -675,14 +675,14 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			// while the asset loaded. Adding a child to a dead menu would leak the instance.
 			VFX vfx = await VfxManager.GetInstanceAsync(ct, filename, default(VFXManager.ReleaseMode));
 			ct.ThrowIfCancellationRequested();
-			((DisplayObject)vfx).Name = "mc_vfx_" + list_vfxInstances.Count;
+			vfx.Name = "mc_vfx_" + list_vfxInstances.Count;
 			vfx.UniformScale = scale;
 			vfx.Loop = false;
-			((DisplayObject)vfx).X = posX;
-			((DisplayObject)vfx).Y = posY;
-			((DisplayObject)vfx).RotationX = rotationX;
-			((DisplayObject)vfx).RotationY = rotationY;
-			((DisplayObjectContainer)mc_vfxHolder).AddChild((DisplayObject)(object)vfx);
+			vfx.X = posX;
+			vfx.Y = posY;
+			vfx.RotationX = rotationX;
+			vfx.RotationY = rotationY;
+			mc_vfxHolder.AddChild(vfx);
 			// Every instance is tracked here so ReleaseVFX can hand it back to the manager. A VFX
 			// added to the holder but not to this list would never be released.
 			list_vfxInstances.Add(vfx);
@@ -707,16 +707,16 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	/// </summary>
 	public void ReleaseVFX()
 	{
-		if (((MenuBase)this).Stage != null && ((MenuBase)this).Root != null && VfxManager != null)
+		if (this.Stage != null && this.Root != null && VfxManager != null)
 		{
 			foreach (VFX vfx in list_vfxInstances)
 			{
-				((MenuBase)this).Root.VfxManager.ReleaseInstance(vfx);
+				this.Root.VfxManager.ReleaseInstance(vfx);
 			}
 			// The list and the holder are cleared together so the mc_vfx_ name counter restarts at
 			// zero with no stale children left behind.
 			list_vfxInstances.Clear();
-			((DisplayObjectContainer)mc_vfxHolder).RemoveAllChildren();
+			mc_vfxHolder.RemoveAllChildren();
 		}
 	}
 
@@ -730,12 +730,12 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		item.LevelPercent = xpFrom;
 		if (item.VfxManager == null)
 		{
-			item.VfxManager = ((MenuBase)this).Root.VfxManager;
+			item.VfxManager = this.Root.VfxManager;
 		}
 		item.PlayExpVFX();
 		// The duration scales with the distance actually travelled. If xpFrom equals the clamped
 		// target, the tween has zero duration and completes at once.
-		TweenMax.To((object)item, (int)(1200f * (Math.Min(xpTo, 1f) - xpFrom)), new
+		TweenMax.To(item, (int)(1200f * (Math.Min(xpTo, 1f) - xpFrom)), new
 		{
 			delay = delay,
 			LevelPercent = Math.Min(xpTo, 1f),
@@ -747,7 +747,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		// ExpAnimationCompleHandler stops it and resets the flag after the last segment.
 		if (!_isExpSFXPlaying)
 		{
-			((MenuBase)this).Root.GetBridge<SoundBridge>().PlayLoopedSFX("sfx_ui_hero_XP_increase", false);
+			this.Root.GetBridge<SoundBridge>().PlayLoopedSFX("sfx_ui_hero_XP_increase", false);
 			_isExpSFXPlaying = true;
 		}
 	}
@@ -758,17 +758,17 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	/// </summary>
 	private async void PlayIntroAnimation()
 	{
-		((DisplayObject)((MenuBase)this).Root.GetControl<Background>()).Alpha = 0.1f;
+		this.Root.GetControl<Background>().Alpha = 0.1f;
 		await PlayVFXAsync("Templates/vfx/menus/victory/vfx_menus_victory_emblem.tx", 1024f, 570f, 100f, 0f, 0f);
-		((MenuBase)this).Root.GetBridge<SoundBridge>().PlayMusic("m_ui_moba_match_win");
-		TweenMax.To(((MenuBase)this).Root.GetControl<Background>(), 1500, new
+		this.Root.GetBridge<SoundBridge>().PlayMusic("m_ui_moba_match_win");
+		TweenMax.To(this.Root.GetControl<Background>(), 1500, new
 		{
 			alpha = 0.8f
 		}, int.MinValue, null);
-		Tween.DelayedCall(1600f, new Tween.DelayedDelegate(PlayTitleAnimation), (object)null, tweenCancellationToken);
+		Tween.DelayedCall(1600f, new Tween.DelayedDelegate(PlayTitleAnimation), null, tweenCancellationToken);
 		// A zero-length tween with a 2500 ms delay acts only as a timer that ends the intro. The
 		// alpha stays at 0.
-		tween_timer = TweenMax.To((object)tf_continue, 0, new
+		tween_timer = TweenMax.To(tf_continue, 0, new
 		{
 			delay = 2500,
 			alpha = 0f,
@@ -782,13 +782,13 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	/// </summary>
 	private void PlayTitleAnimation(object param)
 	{
-		((DisplayObject)mc_titleHolder).Y = 785f;
-		((DisplayObject)mc_titleHolder).Alpha = 1f;
-		((DisplayObject)mc_titleHolder).Visible = true;
-		((DisplayObject)mc_decotitleHolder).Visible = true;
-		((DisplayObject)mc_decotitleHolder).Y = 765f;
-		((DisplayObject)tf_victoryDeco).Alpha = 0f;
-		TweenMax.To((object)tf_victoryDeco, 500, new
+		mc_titleHolder.Y = 785f;
+		mc_titleHolder.Alpha = 1f;
+		mc_titleHolder.Visible = true;
+		mc_decotitleHolder.Visible = true;
+		mc_decotitleHolder.Y = 765f;
+		tf_victoryDeco.Alpha = 0f;
+		TweenMax.To(tf_victoryDeco, 500, new
 		{
 			delay = 0,
 			alpha = 0.6f,
@@ -796,7 +796,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			yoyo = true,
 			cancelationToken = this
 		}, int.MinValue, null);
-		TweenMax.From((object)mc_titleHolder, 200, new
+		TweenMax.From(mc_titleHolder, 200, new
 		{
 			delay = 0,
 			alpha = 0f,
@@ -804,7 +804,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			scaleY = 4f,
 			cancelationToken = this
 		}, int.MinValue, null);
-		TweenMax.To((object)mc_decotitleHolder, 300, new
+		TweenMax.To(mc_decotitleHolder, 300, new
 		{
 			delay = 0,
 			alpha = 0f,
@@ -812,18 +812,18 @@ public class MobaVictory : MenuBase, IVFXPlayable
 			scaleY = 4f,
 			cancelationToken = this
 		}, int.MinValue, null);
-		TweenMax.To((object)mc_titleHolder, 375, new
+		TweenMax.To(mc_titleHolder, 375, new
 		{
 			delay = 725,
 			y = 240
 		}, int.MinValue, null);
 		// tf_victory and tf_victoryDeco fade out at 700 ms, just before the rise.
-		TweenMax.To((object)tf_victory, 75, new
+		TweenMax.To(tf_victory, 75, new
 		{
 			delay = 700,
 			alpha = 0
 		}, int.MinValue, null);
-		TweenMax.To((object)tf_victoryDeco, 75, new
+		TweenMax.To(tf_victoryDeco, 75, new
 		{
 			delay = 700,
 			alpha = 0
@@ -832,13 +832,13 @@ public class MobaVictory : MenuBase, IVFXPlayable
 
 	private void PlayChampionAnimation(object param)
 	{
-		TweenMax.From((object)mc_championHolder, 300, new
+		TweenMax.From(mc_championHolder, 300, new
 		{
 			x = -1024,
 			alpha = 0f,
 			ease = new Tween.EaseDelegate(Easing.Exponential.EaseOut)
 		}, int.MinValue, null);
-		((DisplayObject)mc_championHolder).Visible = true;
+		mc_championHolder.Visible = true;
 	}
 
 	/// <summary>
@@ -846,12 +846,12 @@ public class MobaVictory : MenuBase, IVFXPlayable
 	/// </summary>
 	private void PlayRewardAnimation(object param)
 	{
-		if (((MenuBase)this).Stage == null || ((MenuBase)this).Root == null)
+		if (this.Stage == null || this.Root == null)
 		{
 			return;
 		}
 		list_rewards.ItemCount = BasicRewards.Count;
-		TweenMax.From((object)list_rewards, 300, new
+		TweenMax.From(list_rewards, 300, new
 		{
 			x = 3072,
 			alpha = 0f,
@@ -863,7 +863,7 @@ public class MobaVictory : MenuBase, IVFXPlayable
 		TweenDelegate stopSfxHandler = delegate
 		{
 			isSfxPlaying = false;
-			((MenuBase)this).Root.GetBridge<SoundBridge>().StopLoopedSFX("sfx_ui_hero_XP_increase");
+			this.Root.GetBridge<SoundBridge>().StopLoopedSFX("sfx_ui_hero_XP_increase");
 		};
 		for (int i = 0; i < list_rewards.ItemCount; i++)
 		{
@@ -874,9 +874,9 @@ public class MobaVictory : MenuBase, IVFXPlayable
 				if (!isSfxPlaying)
 				{
 					isSfxPlaying = true;
-					((MenuBase)this).Root.GetBridge<SoundBridge>().PlayLoopedSFX("sfx_ui_hero_XP_increase", false);
+					this.Root.GetBridge<SoundBridge>().PlayLoopedSFX("sfx_ui_hero_XP_increase", false);
 				}
-				TweenMax.From((object)victoryRewardItem, 500, new
+				TweenMax.From(victoryRewardItem, 500, new
 				{
 					delay = 100,
 					CurrencyValue = 0,
@@ -884,16 +884,16 @@ public class MobaVictory : MenuBase, IVFXPlayable
 				}, int.MinValue, null);
 			}
 		}
-		((DisplayObject)list_rewards).Visible = true;
+		list_rewards.Visible = true;
 	}
 
 	private void PlayButtonsAnimation(object param)
 	{
-		TweenMax.From((object)mc_buttonHolder, 300, new
+		TweenMax.From(mc_buttonHolder, 300, new
 		{
 			y = 558,
 			alpha = 0
 		}, int.MinValue, null);
-		((DisplayObject)mc_buttonHolder).Visible = true;
+		mc_buttonHolder.Visible = true;
 	}
 }

@@ -25,11 +25,11 @@ namespace UserInterface.Menus.ActionResult
 		{
 			get
 			{
-				return ((DisplayObject)checkMark).Visible;
+				return checkMark.Visible;
 			}
 			set
 			{
-				((DisplayObject)checkMark).Visible = value;
+				checkMark.Visible = value;
 			}
 		}
 
@@ -45,26 +45,26 @@ namespace UserInterface.Menus.ActionResult
 			: base()
 		{
 			emptyBox = new BitmapBase(Assets.menuSettings.settings_checkbox_empty);
-			((DisplayObject)emptyBox).Name = "emptyBox";
-			((DisplayObjectContainer)this).AddChild((DisplayObject)(object)emptyBox);
+			emptyBox.Name = "emptyBox";
+			this.AddChild(emptyBox);
 			checkMark = new BitmapBase(Assets.menuSettings.settings_checkbox_full);
-			((DisplayObject)checkMark).Name = "checkMark";
-			((DisplayObject)checkMark).Visible = false;
-			((DisplayObjectContainer)this).AddChild((DisplayObject)(object)checkMark);
-			((Sprite)this).HitRect = ((DisplayObject)emptyBox).GetBounds((DisplayObject)(object)this);
+			checkMark.Name = "checkMark";
+			checkMark.Visible = false;
+			this.AddChild(checkMark);
+			this.HitRect = emptyBox.GetBounds(this);
 			tf_label = new TextBase();
-			((DisplayObject)tf_label).Name = "tf_label";
-			((DisplayObject)tf_label).X = 115f;
-			((DisplayObject)tf_label).Y = 40f;
+			tf_label.Name = "tf_label";
+			tf_label.X = 115f;
+			tf_label.Y = 40f;
 			tf_label.TextColor = 9869556u;
-			((DisplayObject)tf_label).Width = 650f;
+			tf_label.Width = 650f;
 			tf_label.FontName = "Roboto";
 			tf_label.FontSize = 35;
 			tf_label.IsUpperCase = false;
-			((InteractiveObject)tf_label).MouseEnabled = false;
-			tf_label.Align = (TextFormatAlign)0;
+			tf_label.MouseEnabled = false;
+			tf_label.Align = 0;
 			tf_label.AntiSpillType = (AntiSpillType)3;
-			((DisplayObjectContainer)this).AddChild((DisplayObject)(object)tf_label);
+			this.AddChild(tf_label);
 		}
 
 		void IFastAccess.SetFastValue(int token, int level, object value)

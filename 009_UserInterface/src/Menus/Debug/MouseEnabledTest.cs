@@ -55,7 +55,7 @@ namespace UserInterface.Menus.Debug
 
 		private void StageTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			tf_target.Text = (touchEvent.Target as DisplayObject)?.Name;
+			tf_target.Text = touchEvent.Target?.Name;
 		}
 
 		private void CloseTouchEndHandler(object sender, TouchEventArgs touchEvent)

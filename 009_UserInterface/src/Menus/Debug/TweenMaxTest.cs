@@ -849,7 +849,7 @@ namespace UserInterface.Menus.Debug
                     // 255 / interval truncates to 10, so the second band starts at y = 250 and the
                     // third at y = 500. Each band is 11 rows of cells (j = 0, 25 … 250), so each
                     // reaches 275 pixels down.
-                    k = (UInt32)(j + interval * (255 / interval));
+                    k = j + interval * (255 / interval);
                     // Second band: red = i and blue = j, with green fixed at 0.
                     color = 0xff000000 | i << 16 | j;
                     mc_colorPicker.Graphics.BeginFill(Color32.FromARGB(color));
@@ -866,7 +866,7 @@ namespace UserInterface.Menus.Debug
                 j = 0;
                 while (j < 255)
                 {
-                    k = (UInt32)(j + interval * 2 * (255 / interval));
+                    k = j + interval * 2 * (255 / interval);
                     // Third band: red = i and green = j, with blue fixed at 0.
                     color = 0xff000000 | i << 16 | j << 8;
                     mc_colorPicker.Graphics.BeginFill(Color32.FromARGB(color));

@@ -99,7 +99,7 @@ namespace UserInterface.Menus.Gacha
 				for (int i = 0; i < (gacha.Payments?.Count ?? 0); i++)
 				{
 					GachaVO vo = gachaBridge.GetGachaVO(gacha, i);
-					Sprite item = i == 0 ? new GachaItem { GachaVO = vo } : (Sprite)new GachaPaymentItem { GachaVO = vo };
+					Sprite item = i == 0 ? new GachaItem { GachaVO = vo } : new GachaPaymentItem { GachaVO = vo };
 					item.Name = "item_" + gacha.Id + "_" + i;
 					item.Y = 250f * _payments.Count;
 					_payments[item] = (gacha.Id, i, vo);

@@ -55,9 +55,9 @@ namespace UserInterface.Menus.Gacha
         protected override void Init()
         {
             base.Init();
-            _playerProfileBridge = Root.GetBridge<PlayerProfileBridge>() as PlayerProfileBridge;
-            _gachaBridge = Root.GetBridge<GachaBridge>() as GachaBridge;
-            _animationBridge = Root.GetBridge<AnimationBridge>() as AnimationBridge;
+            _playerProfileBridge = Root.GetBridge<PlayerProfileBridge>();
+            _gachaBridge = Root.GetBridge<GachaBridge>();
+            _animationBridge = Root.GetBridge<AnimationBridge>();
 
             // Input stays off until the result screen starts, where tweenShowScreen enables it.
             mc_modelHitzone = new SlideZone(800, 950);

@@ -1277,7 +1277,7 @@ namespace UserInterface.Menus.Guild
 			return new CommonTabButton
 			{
 				Name = "item_" + itemIndex,
-				X = (float)(itemIndex * 296),
+				X = itemIndex * 296,
 				SfxTouchEnd = "sfx_ui_tabs"
 			};
 		}

@@ -50,7 +50,7 @@ namespace UserInterface.Menus.Guild
       this.mc_background.Name = "mc_background";
       this.mc_background.MouseChildren = false;
       this.mc_background.MouseEnabled = false;
-      this.mc_content.AddChild((DisplayObject) this.mc_background);
+      this.mc_content.AddChild(mc_background);
       this.mc_rewardHolder = new Sprite();
       this.mc_rewardHolder.Name = "mc_rewardHolder";
       this.mc_rewardHolder.ScaleX = 0.85f;
@@ -60,7 +60,7 @@ namespace UserInterface.Menus.Guild
       this.mc_rewardFrame = new NineSliceBase(Assets.menuStarterPack.pack01_gemFrame, 600f, 300f, 2f);
       this.mc_rewardFrame.Name = "mc_rewardFrame";
       this.mc_rewardFrame.X = 50f;
-      this.mc_rewardHolder.AddChild((DisplayObject) this.mc_rewardFrame);
+      this.mc_rewardHolder.AddChild(mc_rewardFrame);
       AssetBase assetBase = new AssetBase(Assets.menuHeroInventory.glow_element_dark);
       assetBase.Name = "mc_glow";
       assetBase.ScaleX = 1.4f;
@@ -68,19 +68,19 @@ namespace UserInterface.Menus.Guild
       assetBase.X = 350f;
       assetBase.Y = 40f;
       Colorize.Brightness(assetBase, 80);
-      this.mc_rewardHolder.AddChild((DisplayObject) assetBase);
+      this.mc_rewardHolder.AddChild(assetBase);
       this.mc_rewardPortrait = new RewardPortrait();
       this.mc_rewardPortrait.Name = "mc_rewardPortrait";
       this.mc_rewardPortrait.X = 450f;
       this.mc_rewardPortrait.Y = 150f;
-      this.mc_rewardHolder.AddChild((DisplayObject) this.mc_rewardPortrait);
+      this.mc_rewardHolder.AddChild(mc_rewardPortrait);
       this.mc_championPortrait = new RewardPortrait();
       this.mc_championPortrait.Name = nameof (mc_championPortrait);
       this.mc_championPortrait.ScaleX = 0.6f;
       this.mc_championPortrait.ScaleY = 0.6f;
       this.mc_championPortrait.X = 250f;
       this.mc_championPortrait.Y = 140f;
-      this.mc_rewardHolder.AddChild((DisplayObject) this.mc_championPortrait);
+      this.mc_rewardHolder.AddChild(mc_championPortrait);
       this.tf_title = new TextBase();
       this.tf_title.Name = "tf_title";
       this.tf_title.FontName = "BebasNeue";
@@ -94,7 +94,7 @@ namespace UserInterface.Menus.Guild
       this.tf_title.Y = 80f;
       this.tf_title.Width = this.mc_background.Width;
       this.tf_title.StringID = "guild.guild_ad_popup_title";
-      this.mc_content.AddChild((DisplayObject) this.tf_title);
+      this.mc_content.AddChild(tf_title);
       Rectangle rect1 = new Rectangle(0.0f, -1024f, 830f, 2048f);
       Rectangle rect2 = new Rectangle(0.0f, 0.0f, 830f, 630f);
       // The mask reaches 100 past each side of the list and keeps the 630 height of the visible
@@ -108,15 +108,15 @@ namespace UserInterface.Menus.Guild
       // The hint list is display-only; disabling mouse input keeps it from taking touches.
       this.list_hints.MouseChildren = false;
       this.list_hints.MouseEnabled = false;
-      this.mc_content.AddChild((DisplayObject) this.list_hints);
-      this.mc_content.AddChild((DisplayObject) this.mc_rewardHolder);
+      this.mc_content.AddChild(list_hints);
+      this.mc_content.AddChild(mc_rewardHolder);
       this.btn_close = new CloseButton();
       this.btn_close.Name = "btn_close";
       this.btn_close.ScaleX = 1.2f;
       this.btn_close.ScaleY = 1.2f;
       this.btn_close.X = 1249f;
       this.btn_close.Y = 83f;
-      this.mc_content.AddChild((DisplayObject) this.btn_close);
+      this.mc_content.AddChild(btn_close);
       this.btn_createGuild = new SimpleButton(Assets.commonButton.btn_large);
       this.btn_createGuild.Name = "btn_createGuild";
       this.btn_createGuild.Textfield.Filters = TextColors.BasicShadow;
@@ -125,14 +125,14 @@ namespace UserInterface.Menus.Guild
       // value.
       this.btn_createGuild.X = (float) ((double) this.mc_background.ResizedWidth * 0.5 - 250.0);
       this.btn_createGuild.Y = 775f;
-      this.mc_content.AddChild((DisplayObject) this.btn_createGuild);
+      this.mc_content.AddChild(btn_createGuild);
       this.btn_joinGuild = new SimpleButton(Assets.commonButton.btn_large);
       this.btn_joinGuild.Name = "btn_joinGuild";
       this.btn_joinGuild.Textfield.Filters = TextColors.BasicShadow;
       this.btn_joinGuild.LabelID = "guild.join_guild_title";
       this.btn_joinGuild.X = (float) ((double) this.mc_background.ResizedWidth * 0.5 + 250.0);
       this.btn_joinGuild.Y = 775f;
-      this.mc_content.AddChild((DisplayObject) this.btn_joinGuild);
+      this.mc_content.AddChild(btn_joinGuild);
       // Centres the background on the stage, then shifts everything 200 to the right. The mirrored
       // character added straight to this menu sits outside mc_content and is not moved by this.
       this.mc_content.X = Global.Master.Center.X - this.mc_background.ResizedWidth * 0.5f + 200f;
@@ -143,7 +143,7 @@ namespace UserInterface.Menus.Guild
       // A negative width mirrors the image horizontally. X was first moved right by the original
       // width so the mirrored image covers the same area it did before the flip.
       this.mc_boonSister.Width = -this.mc_boonSister.Width;
-      this.AddChild((DisplayObject) this.mc_boonSister);
+      this.AddChild(mc_boonSister);
     }
 
     protected override void Destroy() => base.Destroy();
@@ -235,7 +235,7 @@ namespace UserInterface.Menus.Guild
       {
         // Only the first hint is a template. It receives the reward amount, the currency icon and
         // the currency name, in that order.
-        string id = LocalizationManager.ParseStringID(this._hints[e.ItemIndex], (object) this._rewardVO.Amount, (object) CurrencyData.GetCurrencyLocIcon(this._rewardVO.Id), (object) CurrencyData.GetCurrencyLocId(this._rewardVO.Id));
+        string id = LocalizationManager.ParseStringID(this._hints[e.ItemIndex], _rewardVO.Amount, CurrencyData.GetCurrencyLocIcon(this._rewardVO.Id), CurrencyData.GetCurrencyLocId(this._rewardVO.Id));
         // The first hint's id is built from the reward data; later items use their hint id as
         // stored.
         displayItem.SetText(id, 1200);

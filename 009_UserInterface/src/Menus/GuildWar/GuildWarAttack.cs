@@ -584,7 +584,7 @@ namespace UserInterface.Menus.GuildWar
 			CommonTabButton commonTabButton = new CommonTabButton
 			{
 				Name = "item_" + itemIndex,
-				X = (float)(itemIndex * 296),
+				X = itemIndex * 296,
 				SfxTouchEnd = "sfx_ui_tabs"
 			};
 			switch (_activeTabs[itemIndex])

@@ -872,13 +872,13 @@ namespace UserInterface.Menus.GuildWar
 				if (!restrictedRect.ContainsPoint(localPos))
 				{
 					if (localPos.X < restrictedRect.X)
-						localPos.X = (float)restrictedRect.X;
+						localPos.X = restrictedRect.X;
 					else if (localPos.X > restrictedRect.Right)
-						localPos.X = (float)restrictedRect.Right;
+						localPos.X = restrictedRect.Right;
 					if (localPos.Y < restrictedRect.Y)
-						localPos.Y = (float)restrictedRect.Y;
+						localPos.Y = restrictedRect.Y;
 					else if (localPos.Y > restrictedRect.Bottom)
-						localPos.Y = (float)restrictedRect.Bottom;
+						localPos.Y = restrictedRect.Bottom;
 				}
 
 				mc_draggingItem.X = localPos.X;

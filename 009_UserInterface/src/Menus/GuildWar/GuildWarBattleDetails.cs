@@ -68,16 +68,16 @@ namespace UserInterface.Menus.GuildWar
             mc_bannerHolder = new Sprite
             {
                 Name = ("banner"),
-                Y = (float)80
+                Y = 80
             };
             AddChild(mc_bannerHolder);
 
             mc_resultImage = new BitmapBase
             {
                 Name = ("mc_resultImage"),
-                X = (float)1026,
-                Y = (float)320,
-                Alpha = (float)0
+                X = 1026,
+                Y = 320,
+                Alpha = 0
             };
             mc_bannerHolder.AddChild(mc_resultImage);
 
@@ -87,8 +87,8 @@ namespace UserInterface.Menus.GuildWar
                 MouseEnabled = (false),
                 MouseChildren = (false),
                 X = (Global.Master.Center.X),
-                Y = (float)350,
-                Alpha = (float)0
+                Y = 350,
+                Alpha = 0
             };
             mc_bannerHolder.AddChild(mc_titleHolder);
 
@@ -97,33 +97,33 @@ namespace UserInterface.Menus.GuildWar
             tf_drawDeco = new TextBase
             {
                 Name = ("tf_drawDeco"),
-                X = (float)-512,
-                Y = (float)-6
+                X = -512,
+                Y = -6
             };
             tf_drawDeco.FontName = "BebasNeue";
-            tf_drawDeco.FontSize = (int)200;
-            tf_drawDeco.TextColor = (uint)15396086;
-            tf_drawDeco.Width = (float)1024;
+            tf_drawDeco.FontSize = 200;
+            tf_drawDeco.TextColor = 15396086;
+            tf_drawDeco.Width = 1024;
             tf_drawDeco.StringID = ("guildwar.log_draw");
             tf_drawDeco.Filters = (new Filter[]
             {
-                new GlowFilter(Color32.FromARGB((uint)3431153857), 64, 32, 1, false)
+                new GlowFilter(Color32.FromARGB(3431153857), 64, 32, 1, false)
             });
             mc_titleHolder.AddChild(tf_drawDeco);
 
             tf_draw = new TextBase
             {
                 Name = ("tf_draw"),
-                X = (float)-512,
-                Y = (float)-6
+                X = -512,
+                Y = -6
             };
             tf_draw.FontName = "BebasNeue";
-            tf_draw.FontSize = (int)200;
-            tf_draw.TextColor = (uint)15396086;
-            tf_draw.Width = (float)1024;
+            tf_draw.FontSize = 200;
+            tf_draw.TextColor = 15396086;
+            tf_draw.Width = 1024;
             tf_draw.Filters = (new Filter[]
             {
-                new GlowFilter(Color32.FromARGB((uint)3145941185), 48, 24, 1, false)
+                new GlowFilter(Color32.FromARGB(3145941185), 48, 24, 1, false)
             });
             tf_draw.StringID = ("guildwar.log_draw");
             mc_titleHolder.AddChild(tf_draw);
@@ -131,13 +131,13 @@ namespace UserInterface.Menus.GuildWar
             mc_playerHolder = new Sprite
             {
                 Name = ("mc_playerHolder"),
-                X = (float)150,
-                Y = (float)165,
-                Alpha = (float)0
+                X = 150,
+                Y = 165,
+                Alpha = 0
             };
             mc_bannerHolder.AddChild(mc_playerHolder);
 
-            Sprite tf_bg = Draw.DrawRectangle(152, 152, (uint)3039921);
+            Sprite tf_bg = Draw.DrawRectangle(152, 152, 3039921);
             tf_bg.Name = ("bg");
             // The background goes in at index 0 so it is drawn behind the portrait; the 152 box
             // with the 142 portrait at offset 5 leaves a 5 pixel frame.
@@ -146,8 +146,8 @@ namespace UserInterface.Menus.GuildWar
             mc_playerPortrait = new ImageLoaderBase(142, 142)
             {
                 Name = ("mc_playerPortrait"),
-                X = (float)5,
-                Y = (float)5
+                X = 5,
+                Y = 5
             };
             mc_playerPortrait.Graphics.Clear();
             mc_playerPortrait.BasePath = ("./Menus/assets/png/_loaded/");
@@ -157,13 +157,13 @@ namespace UserInterface.Menus.GuildWar
             tf_playerName = new TextBase
             {
                 Name = ("tf_playerName"),
-                X = (float)183,
-                Y = (float)61,
-                Width = (float)600
+                X = 183,
+                Y = 61,
+                Width = 600
             };
             tf_playerName.FontName = "BebasNeue";
-            tf_playerName.FontSize = (int)55;
-            tf_playerName.TextColor = (uint)15396086;
+            tf_playerName.FontSize = 55;
+            tf_playerName.TextColor = 15396086;
             tf_playerName.UseDefaultShadow = (false);
             tf_playerName.IsUpperCase = (true);
             tf_playerName.Align = (TextFormatAlign.Left);
@@ -173,13 +173,13 @@ namespace UserInterface.Menus.GuildWar
             tf_playerLevel = new TextBase
             {
                 Name = ("tf_playerLevel"),
-                X = (float)183,
-                Y = (float)105,
-                Width = (float)600
+                X = 183,
+                Y = 105,
+                Width = 600
             };
             tf_playerLevel.FontName = "Roboto";
-            tf_playerLevel.FontSize = (int)30;
-            tf_playerLevel.TextColor = (uint)9869556;
+            tf_playerLevel.FontSize = 30;
+            tf_playerLevel.TextColor = 9869556;
             tf_playerLevel.UseDefaultShadow = (false);
             tf_playerLevel.IsUpperCase = (false);
             tf_playerLevel.Align = (TextFormatAlign.Left);
@@ -188,21 +188,21 @@ namespace UserInterface.Menus.GuildWar
             mc_opponentHolder = new Sprite
             {
                 Name = ("mc_opponentHolder"),
-                X = (float)1745,
-                Y = (float)165,
-                Alpha = (float)0
+                X = 1745,
+                Y = 165,
+                Alpha = 0
             };
             mc_bannerHolder.AddChild(mc_opponentHolder);
 
-            Sprite tf_bg1 = Draw.DrawRectangle(152, 152, (uint)3039921);
+            Sprite tf_bg1 = Draw.DrawRectangle(152, 152, 3039921);
             tf_bg1.Name = ("bg");
             mc_opponentHolder.AddChild(tf_bg1);
 
             mc_opponentPortrait = new ImageLoaderBase(142, 142)
             {
                 Name = ("mc_opponentPortrait"),
-                X = (float)5,
-                Y = (float)5
+                X = 5,
+                Y = 5
             };
             mc_opponentPortrait.Graphics.Clear();
             mc_opponentPortrait.BasePath = ("./Menus/assets/png/_loaded/");
@@ -214,13 +214,13 @@ namespace UserInterface.Menus.GuildWar
             tf_opponentName = new TextBase
             {
                 Name = ("tf_opponentName"),
-                X = (float)-620,
-                Y = (float)61,
-                Width = (float)600
+                X = -620,
+                Y = 61,
+                Width = 600
             };
             tf_opponentName.FontName = "BebasNeue";
-            tf_opponentName.FontSize = (int)55;
-            tf_opponentName.TextColor = (uint)15396086;
+            tf_opponentName.FontSize = 55;
+            tf_opponentName.TextColor = 15396086;
             tf_opponentName.UseDefaultShadow = (false);
             tf_opponentName.IsUpperCase = (true);
             tf_opponentName.Align = (TextFormatAlign.Right);
@@ -230,13 +230,13 @@ namespace UserInterface.Menus.GuildWar
             tf_opponentGuild = new TextBase
             {
                 Name = ("tf_opponentGuild"),
-                X = (float)-620,
-                Y = (float)105,
-                Width = (float)600
+                X = -620,
+                Y = 105,
+                Width = 600
             };
             tf_opponentGuild.FontName = "Roboto";
-            tf_opponentGuild.FontSize = (int)30;
-            tf_opponentGuild.TextColor = (uint)9869556;
+            tf_opponentGuild.FontSize = 30;
+            tf_opponentGuild.TextColor = 9869556;
             tf_opponentGuild.UseDefaultShadow = (false);
             tf_opponentGuild.IsUpperCase = (false);
             tf_opponentGuild.Align = (TextFormatAlign.Right);
@@ -245,22 +245,22 @@ namespace UserInterface.Menus.GuildWar
             mc_round1 = new GuildwarResultItem
             {
                 Name = ("mc_round1"),
-                X = (float)245,
-                Y = (float)658,
+                X = 245,
+                Y = 658,
                 Label = LocalizationManager.ParseStringID("guildwar.defense_round", new Dictionary<string, object> { { "num", "1" } }),
                 hasRewards = (false),
-                Alpha = (float)0
+                Alpha = 0
             };
             AddChild(mc_round1);
 
             mc_round2 = new GuildwarResultItem
             {
                 Name = ("mc_round2"),
-                X = (float)245,
-                Y = (float)867,
+                X = 245,
+                Y = 867,
                 Label = LocalizationManager.ParseStringID("guildwar.defense_round", new Dictionary<string, object> { { "num", "2" } }),
                 hasRewards = (false),
-                Alpha = (float)0
+                Alpha = 0
             };
             AddChild(mc_round2);	
 		}
@@ -462,8 +462,8 @@ namespace UserInterface.Menus.GuildWar
                 }
                 // The avatars start 50 ms after focus and the rounds 400 ms later, so the banner
                 // settles before the round rows slide in. Both calls share tweenCancellationToken.
-                Ixtarex.Engine.UI.Animation.Tween.DelayedCall((float)50, new Ixtarex.Engine.UI.Animation.Tween.DelayedDelegate(PlayAvatarAnimation), null, tweenCancellationToken);
-                Ixtarex.Engine.UI.Animation.Tween.DelayedCall((float)450, new Ixtarex.Engine.UI.Animation.Tween.DelayedDelegate(PlayRoundAnimation), null, tweenCancellationToken);
+                Ixtarex.Engine.UI.Animation.Tween.DelayedCall(50, new Ixtarex.Engine.UI.Animation.Tween.DelayedDelegate(PlayAvatarAnimation), null, tweenCancellationToken);
+                Ixtarex.Engine.UI.Animation.Tween.DelayedCall(450, new Ixtarex.Engine.UI.Animation.Tween.DelayedDelegate(PlayRoundAnimation), null, tweenCancellationToken);
             }
         }
 

@@ -204,8 +204,8 @@ namespace UserInterface.Menus.GuildWar
 
 			btn_hint = new SimpleButton(Assets.commonButton.button_help, true);
 			btn_hint.Name = "btn_hint";
-			(btn_hint as InteractiveObject).X = 1980;
-			(btn_hint as InteractiveObject).Y = 175;
+			btn_hint.X = 1980;
+			btn_hint.Y = 175;
 			btn_hint.SfxTouchEnd = null;
 			this.AddChild(btn_hint);
 		}

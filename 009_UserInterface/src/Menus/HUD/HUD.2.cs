@@ -399,30 +399,30 @@ namespace UserInterface.Menus.HUD
                 InputBindingHelper.BindKey(btn_skipTransition, InputSource.B, null);
 
                 //action bind for auto battle
-                InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetKey(KBFUNC.AUTOPLAY), null);
+                InputBindingHelper.BindKey(btn_autoMode, KeyMapHelper.GetKey(KBFUNC.AUTOPLAY), null);
 
-                InputBindingHelper.BindKey((DisplayObject)btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTOPLAY, DIRECTION.NONE), null);
+                InputBindingHelper.BindKey(btn_autoMode, KeyMapHelper.GetSrc(GPFUNC.AUTOPLAY, DIRECTION.NONE), null);
 
                 //action bind for tactical mode
-                InputBindingHelper.BindKey((DisplayObject)btn_tacticalMode, KeyMapHelper.GetKey(KBFUNC.TACTICAL_MODE), null);
+                InputBindingHelper.BindKey(btn_tacticalMode, KeyMapHelper.GetKey(KBFUNC.TACTICAL_MODE), null);
 
-                InputBindingHelper.BindKey((DisplayObject)btn_tacticalMode, KeyMapHelper.GetSrc(GPFUNC.TACTICAL_MODE, DIRECTION.NONE), null);
+                InputBindingHelper.BindKey(btn_tacticalMode, KeyMapHelper.GetSrc(GPFUNC.TACTICAL_MODE, DIRECTION.NONE), null);
 
                 //action bind for potion
                 if (btn_potion != null)
                 {
-                    InputBindingHelper.BindKey((DisplayObject)btn_potion, KeyMapHelper.GetKey(KBFUNC.POTION), null);
+                    InputBindingHelper.BindKey(btn_potion, KeyMapHelper.GetKey(KBFUNC.POTION), null);
                 }
 
                 if (btn_potion != null)
                 {
-                    InputBindingHelper.BindKey((DisplayObject)btn_potion, KeyMapHelper.GetSrc(GPFUNC.POTION, DIRECTION.NONE), null);
+                    InputBindingHelper.BindKey(btn_potion, KeyMapHelper.GetSrc(GPFUNC.POTION, DIRECTION.NONE), null);
                 }
 
                 //action extra speed
-                InputBindingHelper.BindKey((DisplayObject)btn_slowMode, KeyMapHelper.GetKey(KBFUNC.SPEED), SpeedGamepadKeyEndHandler);
+                InputBindingHelper.BindKey(btn_slowMode, KeyMapHelper.GetKey(KBFUNC.SPEED), SpeedGamepadKeyEndHandler);
 
-                InputBindingHelper.BindKey((DisplayObject)btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.SPEED, DIRECTION.NONE), SpeedGamepadKeyEndHandler);
+                InputBindingHelper.BindKey(btn_slowMode, KeyMapHelper.GetSrc(GPFUNC.SPEED, DIRECTION.NONE), SpeedGamepadKeyEndHandler);
 
                 // Extra skill buttons get gamepad bindings only in story mode and have no keyboard
                 // binding.
@@ -431,12 +431,12 @@ namespace UserInterface.Menus.HUD
                     //action other skills
                     if (btn_skill4 != null)
                     {
-                        InputBindingHelper.BindKey((DisplayObject)btn_skill4, KeyMapHelper.GetSrc(GPFUNC.SKILL_4, DIRECTION.NONE), null);
+                        InputBindingHelper.BindKey(btn_skill4, KeyMapHelper.GetSrc(GPFUNC.SKILL_4, DIRECTION.NONE), null);
                     }
 
                     if (btn_skill5 != null)
                     {
-                        InputBindingHelper.BindKey((DisplayObject)btn_skill5, KeyMapHelper.GetSrc(GPFUNC.SKILL_5, DIRECTION.NONE), null);
+                        InputBindingHelper.BindKey(btn_skill5, KeyMapHelper.GetSrc(GPFUNC.SKILL_5, DIRECTION.NONE), null);
                     }
                 }
             }

@@ -369,8 +369,8 @@ namespace UserInterface.Menus.HUD
                     mc_debuffBar.Visible = (value.HasGotCC && value.Percent > 0f);
                     if (mc_debuffBar.Visible)
                     {
-                        DisplayObject child = ((DisplayObjectContainer)mc_debuffBar).GetChildByName("mc_debuffBarFill");
-                        (((DisplayObjectContainer)mc_debuffBar).GetChildByName("mc_debuffIcon") as ImageLoaderBase).ImagePath = value.GetCCDebuffIcon();
+                        DisplayObject child = mc_debuffBar.GetChildByName("mc_debuffBarFill");
+                        (mc_debuffBar.GetChildByName("mc_debuffIcon") as ImageLoaderBase).ImagePath = value.GetCCDebuffIcon();
                         // The fill shrinks as the debuff runs out: a progress of 0.25 leaves the
                         // bar at three quarters width.
                         child.ScaleX = 1f - value.GetCCDebuffProgress();

@@ -137,11 +137,11 @@ namespace UserInterface.Menus.HUD
 			Root.UpdateLayoutByRequest();
 			Root.GetControl<MinimizedChat>().UpdateLayout();
 			mc_guildwarScore.Anchor(Control.VAnchorType.Top, 0f);
-			btn_attack.Anchor(Control.HAnchorType.Right, (float)(55 + IphonexRightInputOffset));
+			btn_attack.Anchor(Control.HAnchorType.Right, 55 + IphonexRightInputOffset);
 			btn_attack.Anchor(Control.VAnchorType.Bottom, 55f);
 			if (btn_skill4 != null)
 			{
-				btn_skill4.Anchor(Control.HAnchorType.Right, (float)(550 + IphonexRightInputOffset));
+				btn_skill4.Anchor(Control.HAnchorType.Right, 550 + IphonexRightInputOffset);
 			}
 			if (btn_skill4 != null)
 			{
@@ -153,7 +153,7 @@ namespace UserInterface.Menus.HUD
 				{
 					_skill5TextfieldBaseY = btn_skill5.Textfield.Y;
 				}
-				btn_skill5.Anchor(Control.HAnchorType.Right, (float)(730 + IphonexRightInputOffset));
+				btn_skill5.Anchor(Control.HAnchorType.Right, 730 + IphonexRightInputOffset);
 				btn_skill5.Anchor(Control.VAnchorType.Bottom, 25f);
 				if (GameplayBridge.LevelType == LevelType.Arena)
 				{
@@ -168,64 +168,64 @@ namespace UserInterface.Menus.HUD
 					btn_skill5.Textfield.FontSize = 50;
 				}
 			}
-			btn_skill3.Anchor(Control.HAnchorType.Right, (float)(28 + IphonexRightInputOffset));
+			btn_skill3.Anchor(Control.HAnchorType.Right, 28 + IphonexRightInputOffset);
 			btn_skill3.Anchor(Control.VAnchorType.Bottom, 300f);
-			btn_skill2.Anchor(Control.HAnchorType.Right, (float)(255 + IphonexRightInputOffset));
+			btn_skill2.Anchor(Control.HAnchorType.Right, 255 + IphonexRightInputOffset);
 			btn_skill2.Anchor(Control.VAnchorType.Bottom, 240f);
 			if (_gameMode == GameMode.GM_VISION)
 			{
 				btn_skill1.ScaleX = 1.15f;
 				btn_skill1.ScaleY = 1.15f;
-				btn_skill1.Anchor(Control.HAnchorType.Right, (float)(100 + IphonexRightInputOffset));
+				btn_skill1.Anchor(Control.HAnchorType.Right, 100 + IphonexRightInputOffset);
 				btn_skill1.Anchor(Control.VAnchorType.Bottom, 100f);
 				btn_attack.Visible = false;
 			}
 			else
 			{
-				btn_skill1.Anchor(Control.HAnchorType.Right, (float)(350 + IphonexRightInputOffset));
+				btn_skill1.Anchor(Control.HAnchorType.Right, 350 + IphonexRightInputOffset);
 				btn_skill1.Anchor(Control.VAnchorType.Bottom, 45f);
 			}
 			if (btn_potion != null)
 			{
 				// When a camera inset exists on the right, the potion button gets 20 more: an
 				// inset of 90 gives 70 + 90 + 20 = 180.
-				btn_potion.HPadding = (float)(70 + IphonexRightCameraOffset + ((IphonexRightCameraOffset > 0) ? 20 : 0));
+				btn_potion.HPadding = 70 + IphonexRightCameraOffset + ((IphonexRightCameraOffset > 0) ? 20 : 0);
 				btn_potion.HAnchor = Control.HAnchorType.Right;
 				btn_potion.VAnchor = Control.VAnchorType.Bottom;
 				btn_potion.UpdateLayout();
 			}
 			if (mc_chaseBar != null)
 			{
-				mc_chaseBar.HPadding = (float)IphonexRightCameraOffset;
+				mc_chaseBar.HPadding = IphonexRightCameraOffset;
 				mc_chaseBar.UpdateLayout();
 			}
 			if (mc_killcount != null)
 			{
-				mc_killcount.HPadding = (float)IphonexRightCameraOffset;
+				mc_killcount.HPadding = IphonexRightCameraOffset;
 				mc_killcount.UpdateLayout();
 			}
 			if (mc_objectives != null)
 			{
-				mc_objectives.HPadding = (float)IphonexRightCameraOffset;
+				mc_objectives.HPadding = IphonexRightCameraOffset;
 				mc_objectives.UpdateLayout();
 			}
 			if (mc_escort != null)
 			{
-				mc_escort.HPadding = (float)IphonexRightCameraOffset;
+				mc_escort.HPadding = IphonexRightCameraOffset;
 				mc_escort.UpdateLayout();
 			}
 			if (mc_crystalDefence != null)
 			{
-				mc_crystalDefence.HPadding = (float)IphonexRightCameraOffset;
+				mc_crystalDefence.HPadding = IphonexRightCameraOffset;
 				mc_crystalDefence.UpdateLayout();
 			}
 			list_champions.AnchorBounds = new Rectangle(0, 0, 400, 800);
 			// While a tutorial runs the champion list uses a fixed 122 and ignores the camera
 			// inset.
-			list_champions.Anchor(Control.HAnchorType.Left, (float)(TutorialBridgeRef.IsTutorialRunning ? 122 : (32 + IphonexLeftCameraOffset)));
+			list_champions.Anchor(Control.HAnchorType.Left, TutorialBridgeRef.IsTutorialRunning ? 122 : (32 + IphonexLeftCameraOffset));
 			list_champions.Anchor(Control.VAnchorType.Top, 42f);
 			list_opponents.AnchorBounds = new Rectangle(-300, 0, 400, 800);
-			list_opponents.Anchor(Control.HAnchorType.Right, (float)(32 + IphonexRightCameraOffset));
+			list_opponents.Anchor(Control.HAnchorType.Right, 32 + IphonexRightCameraOffset);
 			list_opponents.Anchor(Control.VAnchorType.Top, 92f);
 			list_speedBtns.AnchorBounds = new Rectangle(0, 0, 400, 106);
 			list_speedBtns.Anchor(Control.HAnchorType.Left, 32f);
@@ -238,7 +238,7 @@ namespace UserInterface.Menus.HUD
 			RefreshBossHealthBars();
 			cmp_channelingBar.Anchor(Control.VAnchorType.Bottom, 300f);
 			mc_debuffBar.Anchor(Control.VAnchorType.Bottom, 170f);
-			btn_tacticalMode.Anchor(Control.HAnchorType.Right, (float)(38 + IphonexEdgeOffset));
+			btn_tacticalMode.Anchor(Control.HAnchorType.Right, 38 + IphonexEdgeOffset);
 			btn_tacticalMode.Anchor(Control.VAnchorType.Top, 285f);
 			btn_pause.Anchor(Control.HAnchorType.Right, 38f);
 			btn_pause.Anchor(Control.VAnchorType.Top, 20f);
@@ -250,7 +250,7 @@ namespace UserInterface.Menus.HUD
 			{
 				if ((PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.IPHONE && Root.IsWiderThanMaster) || Root.IsDeviceIphoneX)
 				{
-					tf_timer.Anchor(Control.HAnchorType.Percent, (float)(Root.IsDeviceIphoneX ? -370 : -310));
+					tf_timer.Anchor(Control.HAnchorType.Percent, Root.IsDeviceIphoneX ? -370 : -310);
 				}
 				else
 				{
@@ -262,7 +262,7 @@ namespace UserInterface.Menus.HUD
 			{
 				if ((PlatformInfo.CurrentPlatform == PlatformInfo.PlatformType.IPHONE && Root.IsWiderThanMaster) || Root.IsDeviceIphoneX)
 				{
-					tf_timer.Anchor(Control.HAnchorType.Percent, (float)(Root.IsDeviceIphoneX ? -195 : -160));
+					tf_timer.Anchor(Control.HAnchorType.Percent, Root.IsDeviceIphoneX ? -195 : -160);
 				}
 				else
 				{
@@ -272,10 +272,10 @@ namespace UserInterface.Menus.HUD
 			}
 			else
 			{
-				tf_timer.Anchor(Control.HAnchorType.Right, (float)((_gameMode == GameMode.GM_BATTLEOFHEROES) ? 50 : 130));
+				tf_timer.Anchor(Control.HAnchorType.Right, (_gameMode == GameMode.GM_BATTLEOFHEROES) ? 50 : 130);
 				tf_timer.Anchor(Control.VAnchorType.Top, 52f);
 			}
-			btn_move.Anchor(Control.HAnchorType.Left, (float)(70 + IphonexLeftInputOffset));
+			btn_move.Anchor(Control.HAnchorType.Left, 70 + IphonexLeftInputOffset);
 			btn_move.Anchor(Control.VAnchorType.Bottom, 60f);
 			btn_debug.Anchor(Control.HAnchorType.Left, 700f);
 			btn_debug.Anchor(Control.VAnchorType.Bottom, 70f);
@@ -283,11 +283,11 @@ namespace UserInterface.Menus.HUD
 			btn_activeFPS.Anchor(Control.VAnchorType.Top, 250f);
 			btn_onlineDisconnect.Anchor(Control.HAnchorType.Left, 700f);
 			btn_onlineDisconnect.Anchor(Control.VAnchorType.Bottom, 180f);
-			btn_skipTransition.Anchor(Control.HAnchorType.Right, (float)(25 + IphonexRightInputOffset));
+			btn_skipTransition.Anchor(Control.HAnchorType.Right, 25 + IphonexRightInputOffset);
 			btn_skipTransition.Anchor(Control.VAnchorType.Top, 150f);
-			mc_cancelZone.Anchor(Control.HAnchorType.Right, (float)(390 + IphonexRightInputOffset));
+			mc_cancelZone.Anchor(Control.HAnchorType.Right, 390 + IphonexRightInputOffset);
 			mc_cancelZone.Anchor(Control.VAnchorType.Top, 380f);
-			mc_AILockZone.Anchor(Control.HAnchorType.Right, (float)(60 + IphonexRightInputOffset));
+			mc_AILockZone.Anchor(Control.HAnchorType.Right, 60 + IphonexRightInputOffset);
 			mc_AILockZone.Anchor(Control.VAnchorType.Top, 460f);
 			mc_comboText.HAnchor = Control.HAnchorType.Left;
 			mc_comboText.VAnchor = Control.VAnchorType.Bottom;
@@ -426,8 +426,8 @@ namespace UserInterface.Menus.HUD
 				item.AmountPerLargeNotch = e.LargeNotches;
 				// These hold how many notches fit the bar, not the amount per notch: a total of
 				// 1200 with 100 per large notch gives 12. A notch amount of zero gives infinity.
-				item.LargeNotches = num2 / (float)e.LargeNotches;
-				item.SmallNotches = num2 / (float)e.SmallNotches;
+				item.LargeNotches = num2 / e.LargeNotches;
+				item.SmallNotches = num2 / e.SmallNotches;
 				item.RefreshNotches();
 				CharacterComponent component = e.Owner.GetComponent<CharacterComponent>();
 				item.Element = ((component != null) ? component.Element : Element.Neutral);

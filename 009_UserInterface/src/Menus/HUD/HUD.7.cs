@@ -202,7 +202,7 @@ namespace UserInterface.Menus.HUD {
             // Focus not acquired by other menus and can continue to change the GameSpeed
 
             for (int i = 0; i < list_speedBtns.ItemCount; ++i) {
-                DisplayObject glow = ((list_speedBtns.GetItemByDataIndex(i) as UserInterface.Controls.CommonButtons.SimpleButton).Content as DisplayObjectContainer).GetChildByName("mc_tacticalGlow");
+                DisplayObject glow = (list_speedBtns.GetItemByDataIndex(i) as UserInterface.Controls.CommonButtons.SimpleButton).Content.GetChildByName("mc_tacticalGlow");
 
                 // Glows are only switched in gamepad mode. With touch or mouse, glows keep
                 // whatever visibility they last had.
@@ -467,7 +467,7 @@ namespace UserInterface.Menus.HUD {
             glowMC.Name = "mc_tacticalGlow";
             glowMC.X = -36;
             glowMC.Y = -37;
-            (itemToAdd.Content as DisplayObjectContainer).AddChild(glowMC);
+            itemToAdd.Content.AddChild(glowMC);
 
             // icon is the arrows, icons, and x0.5 text
             BitmapBase icon = new BitmapBase();
@@ -478,7 +478,7 @@ namespace UserInterface.Menus.HUD {
                     icon.Img = Assets.menuHUD.hud_automod_off;
                     icon.X = 35.5f;
                     icon.Y = 35;
-                    (itemToAdd.Content as DisplayObjectContainer).AddChild(icon);
+                    itemToAdd.Content.AddChild(icon);
                     break;
 
                 case 1:
@@ -489,14 +489,14 @@ namespace UserInterface.Menus.HUD {
                     tfHalf.X = 23;
                     tfHalf.Y = 50;
                     tfHalf.IsUpperCase = false;
-                    (itemToAdd.Content as DisplayObjectContainer).AddChild(tfHalf);
+                    itemToAdd.Content.AddChild(tfHalf);
                     break;
 
                 case 2:
                     icon.Img = Assets.menuHUD.hud_automod_on;
                     icon.X = 37;
                     icon.Y = 34;
-                    (itemToAdd.Content as DisplayObjectContainer).AddChild(icon);
+                    itemToAdd.Content.AddChild(icon);
                     break;
                 default:
                     break;

@@ -190,7 +190,7 @@ namespace UserInterface.Menus.HUD
                 debugText.AntiSpillType = AntiSpillType.Simple;
                 debugText.Multiline = true;
 
-                this.mc_debugTextHolder.AddChild((Ixtarex.Engine.UI.Flash.Display.DisplayObject)debugText);
+                this.mc_debugTextHolder.AddChild(debugText);
                 _debugTextByID.Add(id, debugText);
             }
 

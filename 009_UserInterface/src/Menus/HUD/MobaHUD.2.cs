@@ -417,7 +417,7 @@ namespace UserInterface.Menus.HUD
 			// The drag zone keeps the screen's aspect ratio with 480 as its short side. For
 			// example, at 1920x1080 the ratio is about 1.78, which gives a zone of about 853x480.
 			// In portrait, the width stays 480 and the height scales by H/W.
-			float ratio = (float)Stage.StageWidth / (float)Stage.StageHeight;
+			float ratio = Stage.StageWidth / (float)Stage.StageHeight;
 			if (ratio > 1)
 			{
 				mc_hiddenDragZone = Draw.DrawRectangle(480 * ratio, 480, 0x000000);

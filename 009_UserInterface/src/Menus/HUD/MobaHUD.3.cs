@@ -99,9 +99,9 @@ namespace UserInterface.Menus.HUD
 			// Three repeating tweens (-1 repeat) drive latency polling, the update loop and
 			// drawing at their own intervals; each is killed and nulled again in
 			// UnregisterFocusedListeners.
-			this.tick_ping = TweenLite.To(this, (float)this._pingCheckInterval, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, -1, false, false, null, null, null, null, null, null, null, new TweenDelegate(this.OnLatencyUpdateHandler), null, this), int.MinValue, null);
-			this.tick_update = TweenLite.To(this, (float)this._updateInterval, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, -1, false, false, null, null, null, null, null, null, null, new TweenDelegate(this.OnUpdate), null, this), int.MinValue, null);
-			this.tick_draw = TweenLite.To(this, (float)this._drawInterval, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, -1, false, false, null, null, null, null, null, null, null, new TweenDelegate(this.OnDraw), null, this), int.MinValue, null);
+			this.tick_ping = TweenLite.To(this, _pingCheckInterval, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, -1, false, false, null, null, null, null, null, null, null, new TweenDelegate(this.OnLatencyUpdateHandler), null, this), int.MinValue, null);
+			this.tick_update = TweenLite.To(this, _updateInterval, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, -1, false, false, null, null, null, null, null, null, null, new TweenDelegate(this.OnUpdate), null, this), int.MinValue, null);
+			this.tick_draw = TweenLite.To(this, _drawInterval, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, -1, false, false, null, null, null, null, null, null, null, new TweenDelegate(this.OnDraw), null, this), int.MinValue, null);
 			base.Stage.StageResized += this.StageResizedHandler;
 		}
 

@@ -84,7 +84,7 @@ namespace UserInterface.Menus.HUD
 			// gives 0.25.
 			localPos.X = localPos.X / mc_miniMap.MapWidth;
 			localPos.Y = localPos.Y / mc_miniMap.MapHeight;
-			(_minimapComponent as Game.MinimapComponent)?.UpdateMinimapCameraMovement(true, localPos);
+			_minimapComponent?.UpdateMinimapCameraMovement(true, localPos);
 		}
 
 		private void MinimapTouchMoveHandler(object sender, Ixtarex.Engine.UI.Flash.Display.TouchEventArgs touchEvent)
@@ -94,7 +94,7 @@ namespace UserInterface.Menus.HUD
 				Ixtarex.Engine.Vector2 localPos = mc_miniMap.HitZone.GlobalToLocal(touchEvent.StagePos);
 				localPos.X = localPos.X / mc_miniMap.MapWidth;
 				localPos.Y = localPos.Y / mc_miniMap.MapHeight;
-				(_minimapComponent as Game.MinimapComponent)?.UpdateMinimapCameraMovement(true, localPos);
+				_minimapComponent?.UpdateMinimapCameraMovement(true, localPos);
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace UserInterface.Menus.HUD
 			if(_multiplayerComponent.MyPlayer != null && _multiplayerComponent.MyPlayer.Character != null && !_multiplayerComponent.MyPlayer.Character.IsDead)
 			{
 				Ixtarex.Engine.Vector2 myPlayerPosition = mc_miniMap.GetMinimapObjPosByCharacter(_multiplayerComponent.MyPlayer.Character);
-				(_minimapComponent as Game.MinimapComponent)?.UpdateMinimapCameraMovement(false, myPlayerPosition);
+				_minimapComponent?.UpdateMinimapCameraMovement(false, myPlayerPosition);
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace UserInterface.Menus.HUD
 				// Unlike the touch-out path this recenters even on a dead character.
 				if(_multiplayerComponent.MyPlayer?.Character != null)
 				{
-					(_minimapComponent as Game.MinimapComponent)?.UpdateMinimapCameraMovement(false, mc_miniMap.GetMinimapObjPosByCharacter(_multiplayerComponent.MyPlayer.Character));
+					_minimapComponent?.UpdateMinimapCameraMovement(false, mc_miniMap.GetMinimapObjPosByCharacter(_multiplayerComponent.MyPlayer.Character));
 				}
 			}
 			else if(mc_minimapScreen.Visible == true)
@@ -138,7 +138,7 @@ namespace UserInterface.Menus.HUD
 					Ixtarex.Engine.Vector2 localPos = mc_miniMap.HitZone.GlobalToLocal(touchEvent.StagePos);
 					localPos.X = localPos.X / mc_miniMap.MapWidth;
 					localPos.Y = localPos.Y / mc_miniMap.MapHeight;
-					(_pingComponent as Game.PingComponent)?.RequestMinimapPing(Game.MOBAPingType.Minimap, localPos);
+					_pingComponent?.RequestMinimapPing(Game.MOBAPingType.Minimap, localPos);
 					// Sending a ping also shrinks the minimap back to normal size and shows the
 					// ping button again.
 					mc_miniMap.ScaleX = 1f;
@@ -315,7 +315,7 @@ namespace UserInterface.Menus.HUD
 						if(_multiplayerComponent.MyPlayer.Character != null)
 						{
 							Ixtarex.Engine.Vector2 myPlayerPosition = mc_miniMap.GetMinimapObjPosByCharacter(_multiplayerComponent.MyPlayer.Character);
-							(_minimapComponent as Game.MinimapComponent)?.UpdateMinimapCameraMovement(false, myPlayerPosition);
+							_minimapComponent?.UpdateMinimapCameraMovement(false, myPlayerPosition);
 						}
 						mc_death.Visible = true;
 						mc_deathBg.Visible = true;

@@ -332,7 +332,7 @@ namespace UserInterface.Menus.HUD
             MobaHUDChampionPortrait championPortrait = new MobaHUDChampionPortrait();
             championPortrait.Name = "mc_hero_" + itemIndex;
             // Ally portraits run leftward 65 units apart. For example, index 2 sits at X = -130.
-            championPortrait.X = (float)(itemIndex * -65);
+            championPortrait.X = itemIndex * -65;
             championPortrait.Y = 0f;
             championPortrait.ScaleX = championPortrait.ScaleY = 0.35f;
             list_champions.AddChild(championPortrait);
@@ -345,7 +345,7 @@ namespace UserInterface.Menus.HUD
             MobaHUDChampionPortrait championPortrait = new MobaHUDChampionPortrait();
             championPortrait.Name = "mc_hero_" + itemIndex;
             // Opponent portraits run rightward from 495. For example, index 2 sits at X = 625.
-            championPortrait.X = (float)(itemIndex * 65 + 495);
+            championPortrait.X = itemIndex * 65 + 495;
             championPortrait.Y = 0f;
             championPortrait.ScaleX = championPortrait.ScaleY = 0.35f;
             championPortrait.SetAsOpponent();

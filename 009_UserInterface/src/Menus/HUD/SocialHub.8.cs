@@ -312,7 +312,7 @@ namespace UserInterface.Menus.HUD
         {
             // Only touches on the bare stage drive the gamepad. Touches on any control are left to
             // that control.
-            if ((((object) touchEvent.Target) != base.Stage) || this._isInTransition)
+            if ((touchEvent.Target != base.Stage) || this._isInTransition)
             {
                 return;
             }

@@ -198,7 +198,7 @@ namespace UserInterface.Menus.Help
 		{
 			Ixtarex.Engine.UI.Flash.Display.Sprite sprite = new Ixtarex.Engine.UI.Flash.Display.Sprite();
 			sprite.Name = "item_" + itemIndex;
-			sprite.Y = (float)(75 * itemIndex);
+			sprite.Y = 75 * itemIndex;
 			BitmapBase bitmapBase = new BitmapBase(menuPopup.popup_bulletPoint);
 			bitmapBase.Name = "mc_dot";
 			bitmapBase.X = -50f;

@@ -231,7 +231,7 @@ namespace UserInterface.Menus.Inventory
 		private void SpawnModel(string heroId, string outfitId)
 		{
 			ChampionVO champion = _currentTab == CollectionBookTab.Champions ? SelectedChampion : SelectedOutfitChampion;
-			_animationBridge.SpawnCharacterAt(heroId, 0, null, outfitId, outfitId == null ? (int?)null : 0);
+			_animationBridge.SpawnCharacterAt(heroId, 0, null, outfitId, outfitId == null ? null : 0);
 			if (champion != null)
 				_animationBridge.SetRoomBackground(champion.UniverseBackgroundPath, champion.UniverseOffset);
 		}
@@ -334,7 +334,7 @@ namespace UserInterface.Menus.Inventory
 
 		private static void RefreshElementButton(IconTextButton button, ChampionFilter filter)
 		{
-			Element? element = filter.Elements == null ? (Element?)null : filter.Elements[0];
+			Element? element = filter.Elements == null ? null : filter.Elements[0];
 			string name = element == null ? "all" : element.Value == Element.Neutral ? "neutral" : element.Value.ToString().ToLower();
 			string icon = element == null || element.Value == Element.Neutral ? Assets.uiThrobber.loader_all_on : "uiThrobber/loader_" + name + "_on.png";
 			button.AddIcon(icon);
@@ -512,7 +512,7 @@ namespace UserInterface.Menus.Inventory
 		private void ChampionsFilterTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
 			// Every champion that has outfits, or only the ones the player has obtained.
-			OutfitChampionFilter.HasBeenObtained = OutfitChampionFilter.HasBeenObtained == true ? (bool?)null : true;
+			OutfitChampionFilter.HasBeenObtained = OutfitChampionFilter.HasBeenObtained == true ? null : true;
 			RefreshOutfitFiltersDisplay();
 			RefreshOutfitsData();
 		}

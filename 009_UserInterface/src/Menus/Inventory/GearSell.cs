@@ -358,7 +358,7 @@ namespace UserInterface.Menus.Inventory
 
         private void SellTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            ((GenericAlert)Root.GetControl<GenericAlert>()).Alert(LocalizationManager.ParseStringID("menu.champions_gear_mass_popup_confirm_body", SelectedGearIDs.Count, SelectedGearValue), "menu.champions_gear_popup_sell_title", "menu.common_btn_ok", "menu.common_btn_cancel", SellGearConfirmation, true, false);
+            Root.GetControl<GenericAlert>().Alert(LocalizationManager.ParseStringID("menu.champions_gear_mass_popup_confirm_body", SelectedGearIDs.Count, SelectedGearValue), "menu.champions_gear_popup_sell_title", "menu.common_btn_ok", "menu.common_btn_cancel", SellGearConfirmation, true, false);
         }
 
         private void currencyIconTouchEnd(object sender, TouchEventArgs touchEvent)

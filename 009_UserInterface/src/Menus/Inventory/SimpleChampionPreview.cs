@@ -414,61 +414,61 @@ namespace UserInterface.Menus.Inventory
             {
                 case 0x00000001: /* private List<Type> _shownStats */
                 {
-                    return (System.Collections.Generic.List<Game.Stats.Type>)_shownStats;
+                    return _shownStats;
                     
                 }
 
                 case 0x00000002: /* private CloseButton btn_close */
                 {
-                    return (UserInterface.Controls.CommonButtons.CloseButton)btn_close;
+                    return btn_close;
                     
                 }
 
                 case 0x00000003: /* private ChampionPortraitItem btn_champion */
                 {
-                    return (UserInterface.Controls.ChampionPortraitItem.ChampionPortraitItem)btn_champion;
+                    return btn_champion;
                     
                 }
 
                 case 0x00000004: /* private TextBase tf_name */
                 {
-                    return (UserInterface.Components.TextBase)tf_name;
+                    return tf_name;
                     
                 }
 
                 case 0x00000005: /* private ElementIcon mc_element */
                 {
-                    return (UserInterface.Controls.CommonMisc.ElementIcon)mc_element;
+                    return mc_element;
                     
                 }
 
                 case 0x00000006: /* private LinearStarComponent cmp_tier */
                 {
-                    return (UserInterface.Controls.StarComponent.LinearStarComponent)cmp_tier;
+                    return cmp_tier;
                     
                 }
 
                 case 0x00000007: /* private TextBase tf_level */
                 {
-                    return (UserInterface.Components.TextBase)tf_level;
+                    return tf_level;
                     
                 }
 
                 case 0x00000008: /* private ScrollableListBase list_stats */
                 {
-                    return (UserInterface.Components.ScrollableListBase)list_stats;
+                    return list_stats;
                     
                 }
 
                 case 0x00000009: /* private ListBase list_skills */
                 {
-                    return (UserInterface.Components.ListBase)list_skills;
+                    return list_skills;
                     
                 }
 
                 case 0x0000000A: /* public ChampionVO ChampionVO */
                 {
-                    return (UserInterface.Bridges.PlayerProfile.VO.ChampionVO)ChampionVO;
+                    return ChampionVO;
                     
                 }
             

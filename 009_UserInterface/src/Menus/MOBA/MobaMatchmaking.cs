@@ -154,7 +154,7 @@ namespace UserInterface.Menus.MOBA
             tf_debug.Width = 650;
             tf_debug.Height = 80;
             tf_debug.Align = default(TextFormatAlign);
-            tf_debug.Visible = (Root.Profile as Game.PlayerProfileComponent).IsDeveloper;
+            tf_debug.Visible = Root.Profile.IsDeveloper;
             mc_content.AddChild(tf_debug);
 
             tf_ready = new TextBase();
@@ -286,7 +286,7 @@ namespace UserInterface.Menus.MOBA
 
             // Team switching needs a developer profile and the debug tweaker both on. The null
             // checks keep this false when Root or its profile is missing.
-            bool canSwitchTeam = (null != Root && null != Root.Profile && (Root.Profile as Game.PlayerProfileComponent).IsDeveloper && DebugTweakers.EnableTeamSwitching);
+            bool canSwitchTeam = (null != Root && null != Root.Profile && Root.Profile.IsDeveloper && DebugTweakers.EnableTeamSwitching);
             btn_team1.Visible = canSwitchTeam;
             btn_team2.Visible = canSwitchTeam;
             
@@ -418,7 +418,7 @@ namespace UserInterface.Menus.MOBA
                 // The text is cleared on every refresh so the room lines do not pile up across
                 // calls.
                 tf_debug.Text = "";
-                if ((_mobaBridge.Profile as Game.PlayerProfileComponent).IsDeveloper == true)
+                if (_mobaBridge.Profile.IsDeveloper == true)
                 {
                     if(roomVo.RoomId != null)
                     {
@@ -478,7 +478,7 @@ namespace UserInterface.Menus.MOBA
                             // If the player who just became ready is the local profile, the Ready
                             // button is locked. A missing profile is compared as an empty
                             // credential.
-                            if (player.FedId == (string)((_mobaBridge.Profile as Game.PlayerProfileComponent)?.FedId ?? (Ixtarex.OnlinePlatform.Credential)""))
+                            if (player.FedId == (string)(_mobaBridge.Profile?.FedId ?? (Ixtarex.OnlinePlatform.Credential)""))
                             {
                                 btn_ready.MouseEnabled = false;
                                 btn_ready.MouseChildren = false;

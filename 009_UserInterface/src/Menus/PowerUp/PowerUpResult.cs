@@ -125,7 +125,7 @@ namespace UserInterface.Menus.PowerUp
 
             tf_result = new TextBase();
             tf_result.Name = "tf_result";
-            tf_result.X = (int)(537);
+            tf_result.X = 537;
             tf_result.Y = 165;
             tf_result.Width = 1024;
             tf_result.FontName = "BebasNeue";

@@ -367,7 +367,7 @@ namespace UserInterface.Menus.Quest
 			mc_levelUpPopUp.CloseButton.TouchEnd += LevelUpEndHandler;
 			mc_levelUpPopUp.LevelUpVO = _playerProfileBridge.PlayerLevelUpData;
 			((Sprite)Root.GetChildByName("layer_popUps")).AddChild(mc_levelUpPopUp);
-			((Control)mc_levelUpPopUp).Show();
+			mc_levelUpPopUp.Show();
 			mc_levelUpPopUp.PlayAnimation();
 			// Cleared after handing the data to the popup so focus handling does not show it
 			// again.

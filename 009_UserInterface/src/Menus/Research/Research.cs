@@ -289,7 +289,7 @@ namespace UserInterface.Menus.Research
                 }
                 case 2:
                 {
-                    return ((object)(this._selectedType));
+                    return this._selectedType;
                 }
                 case 3:
                 {
@@ -305,7 +305,7 @@ namespace UserInterface.Menus.Research
                 }
                 case 6:
                 {
-                    return ((object)(this.SelectedType));
+                    return this.SelectedType;
                 }
                 default:
                 {

@@ -729,7 +729,7 @@ namespace UserInterface.Menus.Setting {
             comp.Textfield.FontSize = 60;
             comp.Textfield.TextColor = 15396086;
             comp.Textfield.Multiline = true;
-            return (DisplayObject)comp;
+            return comp;
         }
 
         // FAQ - Categories Item

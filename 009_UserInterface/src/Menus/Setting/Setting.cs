@@ -188,17 +188,17 @@ namespace UserInterface.Menus.Setting
 			AddChild(list_tabs);
 			// Only client worlds get this subscription, and Destroy removes it under the same
 			// check so the handler is not left on Authentication after the menu is gone.
-			if (((DisplayObject)Root).Stage.World.Synchronization.IsClient)
+			if (Root.Stage.World.Synchronization.IsClient)
 			{
-				((DisplayObject)Root).Stage.World.Authentication.TransferCodeAction += settingTabGeneral.Auth_TransferCodeActionCallback;
+				Root.Stage.World.Authentication.TransferCodeAction += settingTabGeneral.Auth_TransferCodeActionCallback;
 			}
 		}
 
 		protected override void Destroy()
 		{
-			if (((DisplayObject)Root).Stage.World.Synchronization.IsClient)
+			if (Root.Stage.World.Synchronization.IsClient)
 			{
-				((DisplayObject)Root).Stage.World.Authentication.TransferCodeAction -= settingTabGeneral.Auth_TransferCodeActionCallback;
+				Root.Stage.World.Authentication.TransferCodeAction -= settingTabGeneral.Auth_TransferCodeActionCallback;
 			}
 			base.Destroy();
 			// Settings are saved on destroy. _settingBridge and _settingVo are only set in OnPush,
@@ -362,7 +362,7 @@ namespace UserInterface.Menus.Setting
 			newsIcon.Y = 12f;
 			newsIcon.MouseChildren = false;
 			newsIcon.MouseEnabled = false;
-			((DisplayObjectContainer)commonTabButton.Content).AddChild(newsIcon);
+			commonTabButton.Content.AddChild(newsIcon);
 			return commonTabButton;
 		}
 
@@ -408,7 +408,7 @@ namespace UserInterface.Menus.Setting
 					commonTabButton.LabelID = "android.GRAPHICS";
 				}
 			}
-			NewsIcon newsIcon = ((DisplayObjectContainer)commonTabButton.Content).GetChildByName("mc_news") as NewsIcon;
+			NewsIcon newsIcon = commonTabButton.Content.GetChildByName("mc_news") as NewsIcon;
 			// Every button gets a news icon when created, but it is hidden each time data is
 			// bound.
 			newsIcon.Visible = false;
@@ -475,7 +475,7 @@ namespace UserInterface.Menus.Setting
 			// Ok is handled only while this menu is on top of the stack, because the answer can
 			// arrive after another menu was pushed. Both answers hide tabs 0 to 3 and switch to a
 			// later tab.
-			if (args.Action == PopUpAnswer.PopUpAction.Confirm && ((DisplayObject)base.MenuStack.Top).Name == "menu_setting")
+			if (args.Action == PopUpAnswer.PopUpAction.Confirm && MenuStack.Top.Name == "menu_setting")
 			{
 				if (RootManager.IsControllerConnected)
 				{

@@ -73,10 +73,10 @@ namespace UserInterface.Menus.Settings
 			// quarter of the width left after two buttons. With a background 1320 wide: num3 = 660
 			// and num4 = (1320 - 960) * 0.25 = 90. So the left column starts at 90, the right at
 			// 750, and the gap between the columns is 180, twice each side margin.
-			float num4 = (mc_background.Width - (float)(num * 2)) * 0.25f;
+			float num4 = (mc_background.Width - num * 2) * 0.25f;
 			btn_eula = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_eula.Name = "btn_eula";
-			btn_eula.X = num3 - (float)num - num4;
+			btn_eula.X = num3 - num - num4;
 			btn_eula.Y = 622f;
 			btn_eula.Height = num2;
 			btn_eula.Width = num;
@@ -103,7 +103,7 @@ namespace UserInterface.Menus.Settings
 			mc_content.AddChild(btn_terms);
 			btn_privacy = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_privacy.Name = "btn_privacy";
-			btn_privacy.X = num3 - (float)num - num4;
+			btn_privacy.X = num3 - num - num4;
 			btn_privacy.Y = 522f;
 			btn_privacy.Height = num2;
 			btn_privacy.Width = num;

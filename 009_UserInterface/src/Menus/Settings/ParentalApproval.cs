@@ -311,7 +311,7 @@ namespace UserInterface.Menus.Settings
 
             // Scales the keyboard's pixel height into UI units. For example, a 600 px keyboard on
             // a 2400 px screen with a Master height of 1080 gives 0.25 × 1080 = 270.
-            float keyboardHeight = ((float)e.KeyboardHeight / (float)e.ScreenHeight) * UserInterface.Config.Global.Master.Height;
+            float keyboardHeight = (e.KeyboardHeight / (float)e.ScreenHeight) * UserInterface.Config.Global.Master.Height;
 
             float globalSpaceTop = UserInterface.Config.Global.Master.Height - keyboardHeight;
             if (inputBottom > globalSpaceTop) {

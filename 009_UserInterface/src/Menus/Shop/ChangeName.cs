@@ -202,7 +202,7 @@ namespace UserInterface.Menus.Shop
                 // 800 px keyboard on a 2400 px screen with a stage height of 1080 gives 360. If
                 // the input bottom sits at 800, remaining is 280, so the content moves up by 80 +
                 // 20 = 100.
-                float keyboardHeight = ((float)e.KeyboardHeight / (float)e.ScreenHeight) * Global.Master.Height;
+                float keyboardHeight = (e.KeyboardHeight / (float)e.ScreenHeight) * Global.Master.Height;
                 if (keyboardHeight > remaining)
                 {
                     // The offset is taken from ContentY and not from the current Y, so repeated
@@ -210,7 +210,7 @@ namespace UserInterface.Menus.Shop
                     mc_content.Y = (float)ContentY - (keyboardHeight - remaining) - 20.0f;
                 }
             }
-            else if ((((float)e.KeyboardHeight / (float)e.ScreenHeight) * Global.Master.Height) > (Global.Master.Height - inputBounds.Bottom))
+            else if (((e.KeyboardHeight / (float)e.ScreenHeight) * Global.Master.Height) > (Global.Master.Height - inputBounds.Bottom))
             {
                 // Other platforms use a fixed lift of 100.
                 mc_content.Y = (float)ContentY - 100.0f;

@@ -175,7 +175,7 @@ namespace UserInterface.Menus.TeamSelection
 				mc_locked.Alpha = 0;
 				TweenLite.To(mc_locked, 300, new TweenLiteArgs(alpha: 1, onComplete: tweenCompleteCallback), int.MinValue, _cancellationToken);
 			} else {
-				DisplayObject fullAutoCheck = ((DisplayObjectContainer)mc_autoReplayCheckBox).GetChildByName("mc_fullAuto");
+				DisplayObject fullAutoCheck = mc_autoReplayCheckBox.GetChildByName("mc_fullAuto");
 				fullAutoCheck.Visible = !fullAutoCheck.Visible;
 				
 				RefreshContinuosPlay();
@@ -190,7 +190,7 @@ namespace UserInterface.Menus.TeamSelection
 		private void AfterLossCheckBoxTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
 			Root.GetBridge<SoundBridge>().PlaySFX("sfx_ui_move");
-			DisplayObject fullLoss = ((DisplayObjectContainer)mc_afterLossCheckBox).GetChildByName("mc_fullLoss");
+			DisplayObject fullLoss = mc_afterLossCheckBox.GetChildByName("mc_fullLoss");
 			fullLoss.Visible = !fullLoss.Visible;
 			
 			RefreshContinuosPlay();
@@ -606,13 +606,13 @@ namespace UserInterface.Menus.TeamSelection
 				mc_draggingItem.UseBitmapBase = true;
 				mc_draggingItem.ChampionVO = item.ChampionVO;
 				
-				Rectangle itemBounds = (item as DisplayObject).GetBounds(Stage);
+				Rectangle itemBounds = item.GetBounds(Stage);
 				// The drag copy starts at the source portrait's center, shifted 5 up and left.
 				Vector2 position = GlobalToLocal(itemBounds.Center);
-				(mc_draggingItem as DisplayObject).X = position.X - 5.0f;
-				(mc_draggingItem as DisplayObject).Y = position.Y - 5.0f;
+				mc_draggingItem.X = position.X - 5.0f;
+				mc_draggingItem.Y = position.Y - 5.0f;
 				
-				AddChild(mc_draggingItem as DisplayObject);
+				AddChild(mc_draggingItem);
 				
 				_dragItemIndexOfChampionsList = e.ItemIndex;
 				
@@ -643,12 +643,12 @@ namespace UserInterface.Menus.TeamSelection
 		{
 			if (mc_draggingItem != null)
 			{
-				var itemBounds = (mc_draggingItem as DisplayObject).GetBounds(Stage);
+				var itemBounds = mc_draggingItem.GetBounds(Stage);
 				var draggingItemPosition = GlobalToLocal(itemBounds.Center);
 				var teamItems = list_team.GetAllItems();
 				foreach (var teamItem in teamItems)
 				{
-					var itemTeamBounds = (teamItem as DisplayObject).GetBounds(Stage);
+					var itemTeamBounds = teamItem.GetBounds(Stage);
 					var itemTeamPosition = GlobalToLocal(itemTeamBounds.Center);
 					
 					// A drop lands on the first team slot whose center is within 150 on both axes

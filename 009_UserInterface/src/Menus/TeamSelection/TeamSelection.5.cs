@@ -330,7 +330,7 @@ namespace UserInterface.Menus.TeamSelection
         {
             // ElementAtOrDefault returns null for an index outside the team, including -1, so
             // having no leader is handled here.
-            ChampionVO leader = list_team.Champions.ElementAtOrDefault((int)TeamLeaderIndex);
+            ChampionVO leader = list_team.Champions.ElementAtOrDefault(TeamLeaderIndex);
 
             if (leader == null)
             {
@@ -599,7 +599,7 @@ namespace UserInterface.Menus.TeamSelection
             // Play badass addition anim
             if (idx != -1)
             {
-                ChampionPortraitItem championPortrait = list_team.GetItem((int)idx);
+                ChampionPortraitItem championPortrait = list_team.GetItem(idx);
 
                 if (championPortrait != null)
                 {

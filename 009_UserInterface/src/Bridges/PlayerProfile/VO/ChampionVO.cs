@@ -508,7 +508,7 @@ namespace UserInterface.Bridges.PlayerProfile.VO
                 }
                 // Progress within the current level, e.g. XP 150 between thresholds 100 and 200
                 // gives 0.5.
-                return (float)(this.XP - this.XPForPreviousLevel) / (float)(this.XPForLevel - this.XPForPreviousLevel);
+                return (this.XP - this.XPForPreviousLevel) / (float)(this.XPForLevel - this.XPForPreviousLevel);
             }
         }
 

@@ -73,7 +73,7 @@ namespace UserInterface.Debug.Menus.Main
             nameText.Text = "Albataur";
             nameText.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             nameText.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            nameText.TextColor = ((uint)(0xffffff));
+            nameText.TextColor = 0xffffff;
             _holder.AddChild(nameText);
 
             levelText = new TextBase();
@@ -83,7 +83,7 @@ namespace UserInterface.Debug.Menus.Main
             levelText.Text = "Level 10";
             levelText.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             levelText.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            levelText.TextColor = ((uint)(0xffffff));
+            levelText.TextColor = 0xffffff;
             _holder.AddChild(levelText);
 
             soloEnergyText = new TextBase();
@@ -93,7 +93,7 @@ namespace UserInterface.Debug.Menus.Main
             soloEnergyText.Text = "Solo Energy 10/10";
             soloEnergyText.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             soloEnergyText.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            soloEnergyText.TextColor = ((uint)(0xffffff));
+            soloEnergyText.TextColor = 0xffffff;
             _holder.AddChild(soloEnergyText);
 
             multiplayerEnergyText = new TextBase();
@@ -104,7 +104,7 @@ namespace UserInterface.Debug.Menus.Main
             multiplayerEnergyText.Text = "Multiplayer Energy Energy 3/3";
             multiplayerEnergyText.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             multiplayerEnergyText.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            multiplayerEnergyText.TextColor = ((uint)(0xffffff));
+            multiplayerEnergyText.TextColor = 0xffffff;
             _holder.AddChild(multiplayerEnergyText);
 
             gemText = new TextBase();
@@ -115,7 +115,7 @@ namespace UserInterface.Debug.Menus.Main
             gemText.Text = "Gems 100";
             gemText.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             gemText.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            gemText.TextColor = ((uint)(0xffffff));
+            gemText.TextColor = 0xffffff;
             _holder.AddChild(gemText);
 
             goldText = new TextBase();
@@ -126,7 +126,7 @@ namespace UserInterface.Debug.Menus.Main
             goldText.Text = "Gold 1000";
             goldText.Align = Ixtarex.Engine.UI.Flash.Text.TextFormatAlign.LEFT;
             goldText.VAlign = Ixtarex.Engine.UI.Flash.Text.TextFormatVAlign.CENTER;
-            goldText.TextColor = ((uint)(0xffffff));
+            goldText.TextColor = 0xffffff;
             _holder.AddChild(goldText);
 
             _visualClock = new VisualClock();

@@ -70,7 +70,7 @@ namespace UserInterface.Menus.ActionResult.Controls
         {
             base.Init();
 
-            _arenaBridge = Root.GetBridge<AsyncPVPBridge>() as AsyncPVPBridge;
+            _arenaBridge = Root.GetBridge<AsyncPVPBridge>();
 
             #region Init Player score
 

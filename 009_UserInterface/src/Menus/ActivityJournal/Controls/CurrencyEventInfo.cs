@@ -29,39 +29,39 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     public CurrencyEventInfo()
     {
       NineSliceBase background = new NineSliceBase(UserInterface.Assets.menuPopup.popup_strechable, 1000, 800, 2f);
-      ((DisplayObject) background).Name = "mc_background";
-      ((DisplayObjectContainer) mc_content).AddChild((DisplayObject) background);
+      background.Name = "mc_background";
+      mc_content.AddChild(background);
 
       const int kMaskPadding = 28;
       Rectangle listBounds = new Rectangle(0, 0, 930, 548);
       this.list_texts = new ScrollableListBase(ListStrategies.VERTICAL, typeof(Sprite), listBounds, new Rectangle?(), 1f, 1, 15f, 0.0f, false, 0.1f, 0.1f, 0.75f, 20f);
-      ((DisplayObject) this.list_texts).Name = "list_texts";
-      ((DisplayObject) this.list_texts).X = (float) 87;
-      ((DisplayObject) this.list_texts).Y = (float) 204;
+      list_texts.Name = "list_texts";
+      list_texts.X = 87;
+      list_texts.Y = 204;
       // The mask reaches 28 px above and below the list bounds, giving a 604-high window (548 + 2
       // × 28) from y = -28. Row content within that margin stays visible.
       this.list_texts.AddMask(new Rectangle(0f, -kMaskPadding, listBounds.Width, listBounds.Height + kMaskPadding * 2));
       this.list_texts.CreateItemFunction = new ScrollableListView.CreateItemDelegate(this.TextItemCreationHandler);
-      ((DisplayObjectContainer) this.mc_content).AddChild((DisplayObject) this.list_texts);
+      mc_content.AddChild(list_texts);
 
       // btn_close
       this.btn_close = new CloseButton();
-      ((DisplayObject) this.btn_close).Name = "btn_close";
-      ((DisplayObject) this.btn_close).X = ((DisplayObject) background).Width - ((DisplayObject) this.btn_close).Width * 0.5f - 30f;
-      ((DisplayObject) this.btn_close).Y = (float) 80;
-      ((DisplayObjectContainer) this.mc_content).AddChild((DisplayObject) this.btn_close);
+      btn_close.Name = "btn_close";
+      btn_close.X = background.Width - btn_close.Width * 0.5f - 30f;
+      btn_close.Y = 80;
+      mc_content.AddChild(btn_close);
 
       // tf_title
       this.tf_title = new TextBase();
-      ((DisplayObject) this.tf_title).Name = "tf_title";
-      ((DisplayObject) this.tf_title).X = (float) 100;
-      ((DisplayObject) this.tf_title).Y = (float) 80;
-      ((DisplayObject) this.tf_title).Width = ((DisplayObject) background).Width - ((DisplayObject) this.tf_title).X * 2f;
+      tf_title.Name = "tf_title";
+      tf_title.X = 100;
+      tf_title.Y = 80;
+      tf_title.Width = background.Width - tf_title.X * 2f;
       this.tf_title.FontName = "BebasNeue";
       this.tf_title.FontSize = 80;
       this.tf_title.TextColor = 15396086U;
-      ((DisplayObject) this.tf_title).Filters = TextColors.GetShadowByColor(255U, 1);
-      ((DisplayObjectContainer) this.mc_content).AddChild((DisplayObject) this.tf_title);
+      tf_title.Filters = TextColors.GetShadowByColor(255U, 1);
+      mc_content.AddChild(tf_title);
 
       this.BlockerAlpha = 0.9f;
       this.CenterContent();
@@ -70,7 +70,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     protected override void RegisterEventListeners()
     {
       base.RegisterEventListeners();
-      ((InteractiveObject) this.btn_close).TouchEnd += new TouchEventHandler(this.CloseTouchEndHandler);
+      btn_close.TouchEnd += new TouchEventHandler(this.CloseTouchEndHandler);
       // Every handler added here is removed in UnregisterEventListeners, so the two methods stay
       // paired.
       this.list_texts.ItemData += new global::Ixtarex.Engine.UI.Controls.List.ItemDataDelegate(this.TextItemDataHandler);
@@ -79,7 +79,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     protected override void UnregisterEventListeners()
     {
       base.UnregisterEventListeners();
-      ((InteractiveObject) this.btn_close).TouchEnd -= new TouchEventHandler(this.CloseTouchEndHandler);
+      btn_close.TouchEnd -= new TouchEventHandler(this.CloseTouchEndHandler);
       this.list_texts.ItemData -= new global::Ixtarex.Engine.UI.Controls.List.ItemDataDelegate(this.TextItemDataHandler);
     }
 
@@ -93,7 +93,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       base.Hide();
       // The popup detaches itself on hide, so Parent must be set here and it has to be added to a
       // parent again before the next Show.
-      this.Parent.RemoveChild((DisplayObject) this);
+      this.Parent.RemoveChild(this);
     }
 
     // Private methods
@@ -106,7 +106,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     private DisplayObject TextItemCreationHandler(int itemIndex, object[] args)
     {
       CurrencyEventInfoItem item = new CurrencyEventInfoItem();
-      ((DisplayObject) item).Name = "item_" + (object) itemIndex;
+      item.Name = "item_" + itemIndex;
       // The first row gets header styling only when PointActionLabel is non-empty, because SetData
       // puts the label at index 0 only in that case. Otherwise index 0 holds the description or an
       // action line and uses body styling.
@@ -125,7 +125,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
       // ElementAtOrDefault yields null when the index is past the end of Texts. Texts and
       // SpendingEvent must already be set by SetData before the list creates any row.
       item.Text = this.Texts.ElementAtOrDefault(itemIndex);
-      return (DisplayObject) item;
+      return item;
     }
 
     private void TextItemDataHandler(object sender, ListViewItemEventArgs e)

@@ -35,19 +35,19 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     public CurrencyEventInfoItem()
     {
       this.Textfield = new TextBase();
-      ((DisplayObject) this.Textfield).Name = "tf";
-      ((DisplayObject) this.Textfield).Width = 830f;
-      ((DisplayObject) this.Textfield).Height = 120f;
+      Textfield.Name = "tf";
+      Textfield.Width = 830f;
+      Textfield.Height = 120f;
       this.Textfield.Align = TextFormatAlign.LEFT;
       this.Textfield.VAlign = TextFormatVAlign.CENTER;
       this.Textfield.AntiSpillType = AntiSpillType.BOUNDS;
-      ((TextBase) this.Textfield).IsUpperCase = true;
-      base.AddChild((DisplayObject) this.Textfield);
+      Textfield.IsUpperCase = true;
+      base.AddChild(Textfield);
       // This is an invisible rectangle placed behind the text that only defines the row's measured
       // size.
-      this.Bounds = Draw.DrawRectangle(0.0f, 0.0f, this.Textfield.Width, 30f, 0U, (Sprite) null);
-      ((DisplayObject) this.Bounds).Alpha = 0.0f;
-      base.AddChildAt((DisplayObject) this.Bounds, 0);
+      this.Bounds = Draw.DrawRectangle(0.0f, 0.0f, this.Textfield.Width, 30f, 0U, null);
+      Bounds.Alpha = 0.0f;
+      base.AddChildAt(Bounds, 0);
     }
 
     /// <summary>
@@ -56,7 +56,7 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     /// </summary>
     public override Rectangle UpdateLocalBounds()
     {
-      return ((DisplayObject) this.Bounds).GetBounds((DisplayObject) this);
+      return Bounds.GetBounds(this);
     }
   }
 }

@@ -65,20 +65,20 @@ namespace UserInterface.Menus.ActivityJournal.Controls
     public CurrencyEventMilestoneItem()
     {
       this.mc_notch = new BitmapBase(menuEvent.event_currency_progressBar_separator_off);
-      ((DisplayObject) this.mc_notch).Name = "mc_notch";
-      ((DisplayObject) this.mc_notch).X = -2f;
-      ((DisplayObject) this.mc_notch).Y = -2f;
-      base.AddChild((DisplayObject) this.mc_notch);
+      mc_notch.Name = "mc_notch";
+      mc_notch.X = -2f;
+      mc_notch.Y = -2f;
+      base.AddChild(mc_notch);
 
       this.tf_milestone = new TextBase();
-      ((DisplayObject) this.tf_milestone).Name = "tf_milestone";
-      ((DisplayObject) this.tf_milestone).X = -75f;
-      ((DisplayObject) this.tf_milestone).Y = 100f;
-      ((DisplayObject) this.tf_milestone).Width = 150f;
+      tf_milestone.Name = "tf_milestone";
+      tf_milestone.X = -75f;
+      tf_milestone.Y = 100f;
+      tf_milestone.Width = 150f;
       this.tf_milestone.FontName = "BebasNeue";
       this.tf_milestone.FontSize = 50;
       this.tf_milestone.TextColor = 15396086U;
-      base.AddChild((DisplayObject) this.tf_milestone);
+      base.AddChild(tf_milestone);
     }
   }
 }

@@ -187,17 +187,17 @@ namespace UserInterface.Menus.Arena.Controls
             item1.ScaleX = item1.ScaleY = 1.175f;
             item1.IsMainSelected = false;
 
-            ChampionPortraitItem item2 = (ChampionPortraitItem)list_team.GetItem(1);
+            ChampionPortraitItem item2 = list_team.GetItem(1);
             item2.X = -286;
             item2.Y = 260;
             item2.ShowArenaDefenseIcon = true;
 
-            ChampionPortraitItem item3 = (ChampionPortraitItem)list_team.GetItem(2);
+            ChampionPortraitItem item3 = list_team.GetItem(2);
             item3.X = 0;
             item3.Y = 260;
             item3.ShowArenaDefenseIcon = true;
 
-            ChampionPortraitItem item4 = (ChampionPortraitItem)list_team.GetItem(3);
+            ChampionPortraitItem item4 = list_team.GetItem(3);
             item4.X = 286;
             item4.Y = 260;
             item4.ShowArenaDefenseIcon = true;

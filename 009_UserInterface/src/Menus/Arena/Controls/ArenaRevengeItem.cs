@@ -213,7 +213,7 @@ namespace UserInterface.Menus.Arena.Controls
             {
                 Name = "mc_inputHitzone"
             };
-            mc_inputHitzone.Graphics.BeginFill((uint)0xFF0000);
+            mc_inputHitzone.Graphics.BeginFill(0xFF0000);
             mc_inputHitzone.Graphics.DrawRect(bounds);
             mc_inputHitzone.Graphics.EndFill();
             // Near-zero alpha instead of Visible = false keeps the red fill on the display list as

@@ -267,7 +267,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
 			mc_disabled.Visible = false;
 			// Mission numbers above 9 move left to fit the second digit. The call throws if
 			// Mission is not an integer.
-			tf_missionNum.X = (float)(((int.Parse(base.MissionVO.Mission) > 9) ? 163 : 180));
+			tf_missionNum.X = ((int.Parse(base.MissionVO.Mission) > 9) ? 163 : 180);
 			if(MissionVO.Unlocked[(int)base.ScenarioVO.Difficulty])
 			{
 				list_enemies.Alpha = 1f;
@@ -347,7 +347,7 @@ namespace UserInterface.Menus.BossDungeon.Controls
 				this._cancellationToken = new TweenCancellationToken();
 				// Below Y 200 the bark sits at 150, beneath the row. Farther down it sits at -160,
 				// above the row.
-				mc_rushUnavailable.Y = (float)((this.Y > 200f) ? -160 : 150);
+				mc_rushUnavailable.Y = (this.Y > 200f) ? -160 : 150;
                 TweenDelegate arg_8B_0 = delegate(ITween tween, object param)
 				{
                     // Runs when the fade-in completes. It fades back to 0 after a 3000 delay on

@@ -360,7 +360,7 @@ namespace UserInterface.Menus.Challenge.Controls
 			// several.
 			if (ItemVO != null && ItemVO.Rewards.Count > 0)
 			{
-				(((Stage as Stage)?.GetChildByName(Global.RootName) as RootManager).GetBridge<PlayerProfileBridge>()).ShowRewardDetails(ItemVO.Rewards[0]);
+				((Stage?.GetChildByName(Global.RootName) as RootManager).GetBridge<PlayerProfileBridge>()).ShowRewardDetails(ItemVO.Rewards[0]);
 			}
 		}
 
@@ -393,7 +393,7 @@ namespace UserInterface.Menus.Challenge.Controls
 				return;
 			}
 
-			RootManager root = ((Stage as Stage).GetChildByName(Global.RootName) as RootManager);
+			RootManager root = (Stage.GetChildByName(Global.RootName) as RootManager);
 
 			if (response.Status == UserInterfaceRequestResponse.RequestStatus.TIMEOUT)
 			{
@@ -484,7 +484,7 @@ namespace UserInterface.Menus.Challenge.Controls
 			if (ItemVO == null || Stage == null)
 				return;
 
-			RootManager rootObject = ((Stage as Stage).GetChildByName(Global.RootName) as RootManager);
+			RootManager rootObject = (Stage.GetChildByName(Global.RootName) as RootManager);
 
 			rootObject.GetBridge<SoundBridge>().PlaySFX("sfx_ui_confirm");
 			rootObject.GetBridge<ChallengeBridge>().MissionRedirection(ItemVO, true);
@@ -502,7 +502,7 @@ namespace UserInterface.Menus.Challenge.Controls
 
 			if (ItemVO.IsCompleted && !ItemVO.IsClaimed)
 			{
-				RootManager rootObject = ((Stage as Stage).GetChildByName(Global.RootName) as RootManager);
+				RootManager rootObject = (Stage.GetChildByName(Global.RootName) as RootManager);
 
 				rootObject.GetControl<Throbber>().TransactionBegin("ChallengeClaimReward", null, true);
 
@@ -532,7 +532,7 @@ namespace UserInterface.Menus.Challenge.Controls
 
 			Stage.MouseChildren = false;
 			Stage.MouseEnabled = false;
-			claimStage = Stage as Stage;
+			claimStage = Stage;
 
 			if (ItemVO == null || Stage == null || Parent == null)
 			{
@@ -967,7 +967,7 @@ namespace UserInterface.Menus.Challenge.Controls
 		{
 			// Enter is sent only when a root is found, and exit follows at once, so the view is
 			// reported as opened and then closed in one call.
-			RootManager root = ((Stage as Stage)?.GetChildByName(Global.RootName) as RootManager);
+			RootManager root = (Stage?.GetChildByName(Global.RootName) as RootManager);
 			root?.GetBridge<TutorialBridge>().DispatchEnterView("menu_victory_rewardPopup", true);
 
 			if (root == null)

@@ -362,7 +362,7 @@ namespace UserInterface.Menus.Guild.Controls
 
                 // ERROR responses are cast to FriendRequestResponse to read SubStatus.
                 // Sub-statuses other than these two show no alert.
-                if (((GameSocialComponent.FriendRequestResponse)obj).SubStatus == FriendRequestStatus.AlreadyFriend)
+                if (obj.SubStatus == FriendRequestStatus.AlreadyFriend)
                 {
                     Root.GetControl<GenericAlert>()
                     .Alert("menu.error_friends_request_already_sent",
@@ -371,7 +371,7 @@ namespace UserInterface.Menus.Guild.Controls
                         "menu.common_btn_cancel", null, false, false,
                         null, null, true, true);
                 }
-                else if (((GameSocialComponent.FriendRequestResponse)obj).SubStatus == FriendRequestStatus.TooManyFriends)
+                else if (obj.SubStatus == FriendRequestStatus.TooManyFriends)
                 {
                     Root.GetControl<GenericAlert>()
                         .Alert("menu.error_friends_too_many_friends",
@@ -510,7 +510,7 @@ namespace UserInterface.Menus.Guild.Controls
 
             // A touch on the menu itself or on any of its buttons must not close it before the
             // button's own handler runs.
-            if (touchEvent != null && ((DisplayObject)touchEvent.Target).IsDisplayObjectChildOf(this))
+            if (touchEvent != null && touchEvent.Target.IsDisplayObjectChildOf(this))
                 return;
 
             // The pending timer is killed so it cannot fire removeToolTip again after the menu is

@@ -134,7 +134,7 @@ namespace UserInterface.Menus.GuildWar.Controls
                 Multiline = true,
                 StringID = "menu.common_no_leader_trait"
             };
-            ((DisplayObjectContainer)mc_leaderHolder).AddChild(tf_leaderSkillValue);
+            mc_leaderHolder.AddChild(tf_leaderSkillValue);
             tf_leaderSkillLabel = new TextBase
             {
                 Name = "tf_leaderSkillLabel",
@@ -149,7 +149,7 @@ namespace UserInterface.Menus.GuildWar.Controls
                 IsUpperCase = true,
                 StringID = "menu.common_leader_trait"
             };
-            ((DisplayObjectContainer)mc_leaderHolder).AddChild(tf_leaderSkillLabel);
+            mc_leaderHolder.AddChild(tf_leaderSkillLabel);
             mc_separator = new BitmapBase(Assets.menuGuildwars.guildwars_defense_separator)
             {
                 Name = "mc_separator",
@@ -165,7 +165,7 @@ namespace UserInterface.Menus.GuildWar.Controls
                 X = 5f,
                 Y = 3f
             };
-            ((DisplayObjectContainer)mc_leaderHolder).AddChild(btn_leader);
+            mc_leaderHolder.AddChild(btn_leader);
             BitmapBase bitmapBase = new BitmapBase(Assets.menuTeamSelection.icon_btn_leader)
             {
                 Name = "mc_icon",
@@ -175,7 +175,7 @@ namespace UserInterface.Menus.GuildWar.Controls
             bitmapBase.Center(0.5f);
             bitmapBase.X = 67f;
             bitmapBase.Y = 65f;
-            ((DisplayObjectContainer)btn_leader.Content).AddChild(bitmapBase);
+            btn_leader.Content.AddChild(bitmapBase);
             Team_selectedIndexes = new Dictionary<int, int>();
             TeamScale = 0.8f;
             base.AddedToStage += AddedToStageHandler;

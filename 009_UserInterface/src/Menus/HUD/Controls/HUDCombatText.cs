@@ -289,7 +289,7 @@ namespace UserInterface.Menus.HUD.Controls
                 // completion event never fires.
                 if (Stage == null) return;
                 UserInterface.Utilities.TweenLite.To(mc_holder, (int)props.Delay, new UserInterface.Utilities.TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, 0, false, false, null, 
-                                                                                      list_props.Count > 0 ? (UserInterface.Utilities.TweenDelegate)PlayTween : onAllAnimationComplete, 
+                                                                                      list_props.Count > 0 ? PlayTween : onAllAnimationComplete, 
                                                                                       list_props, null, null, null, null, null, null, null), int.MinValue, null);
             };
 

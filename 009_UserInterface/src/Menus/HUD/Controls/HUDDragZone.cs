@@ -75,7 +75,7 @@ namespace UserInterface.Menus.HUD.Controls {
         #region IFastAccess implementation
 
         void IFastAccess.SetFastValue (int token, int level, object value) { if (level > 0) { base.SetFastValue (token, level - 1, value); return; } switch (token) { case 1: _isCancelling = (bool) value; break; case 2: mc_idle = (BitmapBase) value; break; case 3: mc_over = (BitmapBase) value; break;case 4: this.IdlePath = (System.String) value; break; case 5: this.OverPath = (System.String) value; break; case 6: this.IsOver = (System.Boolean) value; break;default: throw new FastAccessException (token); }}
-        object IFastAccess.GetFastValue (int token, int level) { if (level > 0) { return base.GetFastValue (token, level - 1); }switch (token) { case 1: return (System.Object) _isCancelling; case 2: return (System.Object) mc_idle; case 3: return (System.Object) mc_over;case 4: return (System.Object) this.IdlePath; case 5: return (System.Object) this.OverPath; case 6: return (System.Object) this.IsOver;default: throw new FastAccessException (token); } }
+        object IFastAccess.GetFastValue (int token, int level) { if (level > 0) { return base.GetFastValue (token, level - 1); }switch (token) { case 1: return _isCancelling; case 2: return mc_idle; case 3: return mc_over; case 4: return IdlePath; case 5: return OverPath; case 6: return IsOver; default: throw new FastAccessException (token); } }
         /// <summary>
         /// Each map key is only resolved here. A key not found is passed to the base map at level +
         /// 1, and the level is packed above bit 24 of the token. Set/GetFastValue then step down

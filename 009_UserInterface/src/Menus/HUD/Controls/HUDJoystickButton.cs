@@ -274,7 +274,7 @@ namespace UserInterface.Menus.HUD.Controls
             // see that release as a plain touch end.
             if (touchEvent.TouchID == this._touchID && sender != this)
             {
-                ((global::Ixtarex.Engine.UI.Flash.Events.Event)touchEvent).StopImmediatePropaggation();
+                touchEvent.StopImmediatePropaggation();
             }
             if (this.IsDragging && touchEvent.TouchID == this._touchID)
             {
@@ -371,8 +371,8 @@ namespace UserInterface.Menus.HUD.Controls
                 // The outer hit area is a third of the screen width and the screen height minus
                 // 370, offset left and up from the button. For example, on a 1920×1080 screen it
                 // is 633×710, at X = -259.9 and Y = -472.5.
-                hitRect.Width = (float)((int)(global::UserInterface.Config.Global.Master.Width * 0.33f));
-                hitRect.Height = (float)((int)(global::UserInterface.Config.Global.Master.Height - 370f));
+                hitRect.Width = (int)(global::UserInterface.Config.Global.Master.Width * 0.33f);
+                hitRect.Height = (int)(global::UserInterface.Config.Global.Master.Height - 370f);
                 hitRect.X = hitRect.Width * -0.3f - 70f;
                 hitRect.Y = hitRect.Height * -0.75f + 60f;
                 base.HitRect = hitRect;

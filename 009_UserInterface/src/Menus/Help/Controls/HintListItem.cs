@@ -83,7 +83,7 @@ namespace UserInterface.Menus.Help.Controls
 			// falls back to 80.
 			this.tf_description.StringID = textId;
 			this.tf_description.Height = (float)((this.tf_description.TextHeight > 0) ? this.tf_description.TextHeight : DEFAULT_HEIGHT);
-			this.tf_description.Width = (float)width;
+			this.tf_description.Width = width;
 		}
 
 		void IFastAccess.SetFastValue(int token, int level, object value)

@@ -70,7 +70,7 @@ namespace UserInterface.Menus.Inventory.Controls
         public void RefreshData(RootManager root)
         {
             // ChampionVO must be set before this call, since its HeroID picks the outfit list.
-            List<OutfitData> list = ((OutfitDataComponent)root.Stage.World.GetGlobalComponent<OutfitDataComponent>()).GetOutfitDataListByHeroId(this.ChampionVO.HeroID);
+            List<OutfitData> list = root.Stage.World.GetGlobalComponent<OutfitDataComponent>().GetOutfitDataListByHeroId(this.ChampionVO.HeroID);
             int num = 0;
             if (this.NotClassic)
             {

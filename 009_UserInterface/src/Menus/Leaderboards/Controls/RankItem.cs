@@ -75,7 +75,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
     {
       this.mc_background = new AssetBase(menuLeaderboards.leaderboard_frame_normal);
       this.mc_background.Name = "mc_background";
-      this.AddChild((DisplayObject) this.mc_background);
+      this.AddChild(mc_background);
       this.mc_selectedBackground = new AssetBase(menuLeaderboards.leaderboard_frame_normal_selected);
       this.mc_selectedBackground.Name = "mc_selectedBackground";
       // The selected frame is offset by -35 and -24 so that its larger art surrounds the normal
@@ -83,20 +83,20 @@ namespace UserInterface.Menus.Leaderboards.Controls
       this.mc_selectedBackground.X = -35f;
       this.mc_selectedBackground.Y = -24f;
       this.mc_selectedBackground.Visible = false;
-      this.AddChild((DisplayObject) this.mc_selectedBackground);
+      this.AddChild(mc_selectedBackground);
       // The portrait backing is 6 pixels larger than the 109 by 100 loader, which sits 3 pixels
       // in, leaving a 3 pixel border on every side.
-      this.mc_portraitBg = Draw.DrawRectangle(0.0f, 0.0f, 115f, 106f, 5597864U, (Sprite) null);
+      this.mc_portraitBg = Draw.DrawRectangle(0.0f, 0.0f, 115f, 106f, 5597864U, null);
       this.mc_portraitBg.Name = "mc_portraitBg";
       this.mc_portraitBg.X = 125f;
       this.mc_portraitBg.Y = 11f;
-      this.AddChild((DisplayObject) this.mc_portraitBg);
+      this.AddChild(mc_portraitBg);
       this.mc_portrait = new ImageLoaderBase(109f, 100f);
       this.mc_portrait.Name = "mc_portrait";
       this.mc_portrait.X = 128f;
       this.mc_portrait.Y = 14f;
       this.mc_portrait.Graphics.Clear();
-      this.AddChild((DisplayObject) this.mc_portrait);
+      this.AddChild(mc_portrait);
       this.tf_alias = new TextBase();
       this.tf_alias.Name = "tf_alias";
       this.tf_alias.X = 110f;
@@ -109,7 +109,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
       this.tf_alias.Align = TextFormatAlign.Center;
       this.tf_alias.IsUpperCase = true;
       this.tf_alias.Visible = false;
-      this.AddChild((DisplayObject) this.tf_alias);
+      this.AddChild(tf_alias);
       this.tf_members = new TextBase();
       this.tf_members.Name = "tf_members";
       this.tf_members.X = 560f;
@@ -121,12 +121,12 @@ namespace UserInterface.Menus.Leaderboards.Controls
       this.tf_members.UseDefaultShadow = false;
       this.tf_members.IsUpperCase = false;
       this.tf_members.Align = TextFormatAlign.Left;
-      this.AddChild((DisplayObject) this.tf_members);
+      this.AddChild(tf_members);
       this.mc_guildRankBaseIcon = new BitmapBase(menuGuild.guild_ranking_icon_BR);
       this.mc_guildRankBaseIcon.Name = "mc_battleRatingIcon";
       this.mc_guildRankBaseIcon.X = 980f;
       this.mc_guildRankBaseIcon.Y = 15f;
-      this.AddChild((DisplayObject) this.mc_guildRankBaseIcon);
+      this.AddChild(mc_guildRankBaseIcon);
       this.tf_rank = new TextBase();
       this.tf_rank.Name = "tf_rank";
       this.tf_rank.X = 0.0f;
@@ -138,7 +138,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
       this.tf_rank.Filters = TextColors.BasicShadow;
       this.tf_rank.IsUpperCase = false;
       this.tf_rank.Align = TextFormatAlign.Center;
-      this.AddChild((DisplayObject) this.tf_rank);
+      this.AddChild(tf_rank);
       this.tf_userName = new TextBase();
       this.tf_userName.Name = "tf_userName";
       this.tf_userName.X = 290f;
@@ -152,7 +152,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
       this.tf_userName.UseDefaultShadow = false;
       this.tf_userName.IsUpperCase = true;
       this.tf_userName.Align = TextFormatAlign.Left;
-      this.AddChild((DisplayObject) this.tf_userName);
+      this.AddChild(tf_userName);
       this.tf_userLevel = new TextBase();
       this.tf_userLevel.Name = "tf_userLevel";
       this.tf_userLevel.X = 290f;
@@ -166,13 +166,13 @@ namespace UserInterface.Menus.Leaderboards.Controls
       // Level text is right aligned only for Arabic, and this is decided once at construction, so
       // a later language change does not update it.
       this.tf_userLevel.Align = LocalizationManager.CurrentLanguage.LanguageCode == LanguageInfo.ArabicModernStandard.LanguageCode ? TextFormatAlign.Right : TextFormatAlign.Left;
-      this.AddChild((DisplayObject) this.tf_userLevel);
+      this.AddChild(tf_userLevel);
       this.mc_battleRating = new BattleRating();
       this.mc_battleRating.Name = "mc_battleRating";
       this.mc_battleRating.ScaleX = this.mc_battleRating.ScaleY = 0.75f;
       this.mc_battleRating.X = 560f;
       this.mc_battleRating.Y = 13f;
-      this.AddChild((DisplayObject) this.mc_battleRating);
+      this.AddChild(mc_battleRating);
       this.tf_score = new TextBase();
       this.tf_score.Name = "tf_score";
       this.tf_score.X = 1070f;
@@ -183,10 +183,10 @@ namespace UserInterface.Menus.Leaderboards.Controls
       this.tf_score.UseDefaultShadow = false;
       this.tf_score.IsUpperCase = false;
       this.tf_score.Align = TextFormatAlign.Center;
-      this.AddChild((DisplayObject) this.tf_score);
+      this.AddChild(tf_score);
       // Hit testing uses the background's bounds, while layout uses the fixed BoundsRect returned
       // by UpdateLocalBounds.
-      this.HitRect = this.mc_background.GetBounds((DisplayObject) this);
+      this.HitRect = this.mc_background.GetBounds(this);
       // A fixed 1288 by 127 rectangle keeps a row's layout size independent of the offset selected
       // frame and any glow filters.
       this.BoundsRect = new Rectangle(0.0f, 0.0f, 1288f, 127f);
@@ -236,7 +236,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
       // The encoded text is checked for the Arabic font marker, and right-to-left names are right
       // aligned.
       this.tf_userName.Align = !this.tf_userName.Text.Contains("ArabicRegular") ? TextFormatAlign.Left : TextFormatAlign.Right;
-      this.tf_userLevel.Text = LocalizationManager.FromStringID("menu.arena_level") + " " + (object) this.ItemVO.Level;
+      this.tf_userLevel.Text = LocalizationManager.FromStringID("menu.arena_level") + " " + ItemVO.Level;
       this.mc_battleRating.BattleRatingAmount = this.ItemVO.BattleRating;
       this.tf_rank.Text = this.ItemVO.Rank.ToString();
       // When DisplayScore is false the score is blanked instead of being left at its previous
@@ -254,7 +254,7 @@ namespace UserInterface.Menus.Leaderboards.Controls
       {
         this.tf_alias.Text = LocalizationManager.ApplyFontAsLengthEncode(this.ItemVO.Alias);
         // The member cap is passed as the fixed value "30".
-        this.tf_members.Text = LocalizationManager.ParseStringID("guild.member_amount", (object) this.ItemVO.Members.ToString(), (object) "30");
+        this.tf_members.Text = LocalizationManager.ParseStringID("guild.member_amount", this.ItemVO.Members.ToString(), "30");
       }
       else if (string.IsNullOrEmpty(this.ItemVO.Portrait))
       {
@@ -357,41 +357,41 @@ namespace UserInterface.Menus.Leaderboards.Controls
       switch (token)
       {
         case 1:
-          return (object) this.mc_background;
+          return mc_background;
         case 2:
-          return (object) this.mc_selectedBackground;
+          return mc_selectedBackground;
         case 3:
-          return (object) this.mc_portraitBg;
+          return mc_portraitBg;
         case 4:
-          return (object) this.mc_portrait;
+          return mc_portrait;
         case 5:
-          return (object) this.tf_userName;
+          return tf_userName;
         case 6:
-          return (object) this.tf_userLevel;
+          return tf_userLevel;
         case 7:
-          return (object) this.tf_rank;
+          return tf_rank;
         case 8:
-          return (object) this.tf_score;
+          return tf_score;
         case 9:
-          return (object) this.mc_battleRating;
+          return mc_battleRating;
         case 10:
-          return (object) this.tf_alias;
+          return tf_alias;
         case 11:
-          return (object) this.tf_members;
+          return tf_members;
         case 12:
-          return (object) this.mc_guildRankBaseIcon;
+          return mc_guildRankBaseIcon;
         case 13:
-          return (object) this.IsGuild;
+          return IsGuild;
         case 14:
-          return (object) this.IsCoop;
+          return IsCoop;
         case 15:
-          return (object) this.ItemVO;
+          return ItemVO;
         case 16:
-          return (object) this.BoundsRect;
+          return BoundsRect;
         case 17:
-          return (object) this.IsPlayer;
+          return IsPlayer;
         case 18:
-          return (object) this.RateIcon;
+          return RateIcon;
         default:
           throw new FastAccessException(token);
       }

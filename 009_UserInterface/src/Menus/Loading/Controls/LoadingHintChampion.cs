@@ -108,7 +108,7 @@ namespace UserInterface.Menus.Loading.Controls
 			{
 				// Rows are stacked 212 apart, so the third row (index 2) sits at Y = 424.
 				Name = "item_" + itemIndex,
-				Y = (float)(itemIndex * 212)
+				Y = itemIndex * 212
 			};
 		}
 

@@ -94,7 +94,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_adsGachaDisclaimer.Height = 205;
             tf_adsGachaDisclaimer.FontName = "Roboto";
             tf_adsGachaDisclaimer.FontSize = 35;
-            tf_adsGachaDisclaimer.TextColor = (uint)0xEAECF6;
+            tf_adsGachaDisclaimer.TextColor = 0xEAECF6;
             tf_adsGachaDisclaimer.Multiline = true;
             tf_adsGachaDisclaimer.StringID = "menu.shop_ads_gacha_disclaimer";
             tf_adsGachaDisclaimer.Visible = false;
@@ -123,7 +123,7 @@ namespace UserInterface.Menus.Shop.Controls
             // ad-replacement buttons share one position and only one is expected to be visible at
             // a time.
             btn_adsReplacement.GetYAdsReplacementButton = 25;
-            btn_adsReplacement.Textfield.TextColor = (uint)0xEAECF6;
+            btn_adsReplacement.Textfield.TextColor = 0xEAECF6;
             btn_adsReplacement.LabelID = "china.shop_iv_ads_replacement_btn";
             btn_adsReplacement.Visible = false;
             AddChild(btn_adsReplacement);
@@ -135,7 +135,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_remainFreeTimes.Y = 703;
             tf_remainFreeTimes.FontName = "Roboto";
             tf_remainFreeTimes.FontSize = 30;
-            tf_remainFreeTimes.TextColor = (uint)0xEAECF6;
+            tf_remainFreeTimes.TextColor = 0xEAECF6;
             tf_remainFreeTimes.IsUpperCase = false;
 			tf_remainFreeTimes.Visible = true;
             AddChild(tf_remainFreeTimes);
@@ -148,7 +148,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_asReplacementGachaDisclaimer.Height = 205;
             tf_asReplacementGachaDisclaimer.FontName = "Roboto";
             tf_asReplacementGachaDisclaimer.FontSize = 35;
-            tf_asReplacementGachaDisclaimer.TextColor = (uint)0xEAECF6;
+            tf_asReplacementGachaDisclaimer.TextColor = 0xEAECF6;
             tf_asReplacementGachaDisclaimer.Multiline = true;
             tf_asReplacementGachaDisclaimer.StringID = "china.shop_iv_ads_replacement_gacha_disclaimer";
             tf_asReplacementGachaDisclaimer.Visible = false;
@@ -168,7 +168,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_amount.Width = 460;
             tf_amount.FontName = "BebasNeue";
             tf_amount.FontSize = 80;
-            tf_amount.TextColor = (uint)0xEAECF6;
+            tf_amount.TextColor = 0xEAECF6;
             tf_amount.UseDefaultShadow = false;
             AddChild(tf_amount);
 
@@ -179,7 +179,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_name.Width = mc_background.Width - 90;
             tf_name.FontName = "BebasNeue";
             tf_name.FontSize = 80;
-            tf_name.TextColor = (uint)0xA1BFFE;
+            tf_name.TextColor = 0xA1BFFE;
             tf_name.UseDefaultShadow = false;
             AddChild(tf_name);
 
@@ -190,7 +190,7 @@ namespace UserInterface.Menus.Shop.Controls
             tf_limitation.Width = mc_background.Width * 0.5f;
             tf_limitation.FontName = "Roboto";
             tf_limitation.FontSize = 30;
-            tf_limitation.TextColor = (uint)0xEAECF6;
+            tf_limitation.TextColor = 0xEAECF6;
             tf_limitation.Text = "";
             tf_limitation.UseDefaultShadow = false;
             AddChild(tf_limitation);

@@ -207,7 +207,7 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
 			_selectedTeam.ItemTap += TeamItemTapHandler;
 
 			// Roster.
-			_championsRoster.ItemCount = (int)_inventoryBridge.GetChampionInventoryCount();
+			_championsRoster.ItemCount = _inventoryBridge.GetChampionInventoryCount();
 
 			// Selected Team.
 			_selectedTeam.ItemCount = 4;
@@ -227,7 +227,7 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
 		private void ChampionsItemDataHandler(Object sender, ListViewItemEventArgs e)
 		{
 			// Data
-			ChampionVO championVO = (ChampionVO)_inventoryBridge.GetChampionFromSortedList(e.ItemIndex);
+			ChampionVO championVO = _inventoryBridge.GetChampionFromSortedList(e.ItemIndex);
 
 			// Display
 			ChampionPortraitItem championPortraitItem = (ChampionPortraitItem)e.DisplayItem;
@@ -249,7 +249,7 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
 			}
 
 			// Add to team.
-			_selectedTeam.AddChampion((ChampionVO)_inventoryBridge.GetChampionFromSortedList(e.ItemIndex));
+			_selectedTeam.AddChampion(_inventoryBridge.GetChampionFromSortedList(e.ItemIndex));
 		}
 
 		private void HeroesItemDeselectHandler(Object sender, ListViewItemEventArgs e)
@@ -265,7 +265,7 @@ namespace UserInterface.Debug.Menus.MultiplayerMap.Controls
 			}
 
 			// Remove from team.
-			_selectedTeam.RemoveChampion((ChampionVO)_inventoryBridge.GetChampionFromSortedList(e.ItemIndex));
+			_selectedTeam.RemoveChampion(_inventoryBridge.GetChampionFromSortedList(e.ItemIndex));
 		}
 
 		private void TeamItemTapHandler(Object sender, ListViewItemEventArgs e)

@@ -162,16 +162,16 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
         {
             base.RegisterEventListeners();
 
-            (list_tabs as ScrollableListBase).ItemData += TabsItemDataHandler;
+            list_tabs.ItemData += TabsItemDataHandler;
             list_tabs.TouchMove += TabsTouchMoveHandler;
-            (list_tabs as ScrollableListBase).ItemSelect += TabsItemSelectHandler;
-            (list_tabs as ScrollableListBase).ItemDeselect += TabsItemDeselectHandler;
+            list_tabs.ItemSelect += TabsItemSelectHandler;
+            list_tabs.ItemDeselect += TabsItemDeselectHandler;
 
             list_goal_topics.ItemSelect += TopicsItemSelectHandler;
             list_goal_topics.ItemDeselect += TopicsItemDeselectHandler;
             list_goal_topics.ItemData += TopicsItemDataHandler;
 
-            (list_goal_quests as ScrollableListBase).ItemData += QuestItemDataHandler;
+            list_goal_quests.ItemData += QuestItemDataHandler;
 
             _questBridge.OnQuestEvent += QuestEventHandler;
         }
@@ -180,16 +180,16 @@ namespace UserInterface.Menus.Debug.Cheat.Controls
         {
             base.UnregisterEventListeners();
 
-            (list_tabs as ScrollableListBase).ItemData -= TabsItemDataHandler;
+            list_tabs.ItemData -= TabsItemDataHandler;
             list_tabs.TouchMove -= TabsTouchMoveHandler;
-            (list_tabs as ScrollableListBase).ItemSelect -= TabsItemSelectHandler;
-            (list_tabs as ScrollableListBase).ItemDeselect -= TabsItemDeselectHandler;
+            list_tabs.ItemSelect -= TabsItemSelectHandler;
+            list_tabs.ItemDeselect -= TabsItemDeselectHandler;
 
             list_goal_topics.ItemSelect -= TopicsItemSelectHandler;
             list_goal_topics.ItemDeselect -= TopicsItemDeselectHandler;
             list_goal_topics.ItemData -= TopicsItemDataHandler;
 
-            (list_goal_quests as ScrollableListBase).ItemData -= QuestItemDataHandler;
+            list_goal_quests.ItemData -= QuestItemDataHandler;
 
             _questBridge.OnQuestEvent -= QuestEventHandler;
         }

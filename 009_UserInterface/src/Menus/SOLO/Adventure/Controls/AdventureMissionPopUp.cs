@@ -95,139 +95,139 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			// Created here, before Init, because Init sizes mc_block and several text fields from
 			// the background's width and height.
 			mc_background = new AssetBase(menuWorldMap_v2.worldmap_bg_popup);
-			((DisplayObject)mc_background).Name = "mc_background";
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)(object)mc_background);
+			mc_background.Name = "mc_background";
+			mc_content.AddChild(mc_background);
 		}
 		override protected void Init()
 		{
 			base.Init();
 			// Invisible hit area, 100 wider than the background, placed at index 0 behind all
 			// other children. Taps on it count as inside the popup in StageTouchTapHandler.
-			mc_block = Draw.DrawRectangle(0f, 0f, ((DisplayObject)((DisplayObject)mc_background)).Width + 100f, ((DisplayObject)((DisplayObject)mc_background)).Height);
-			((DisplayObject)((DisplayObject)mc_block)).Alpha = 0.0001f;
-			base.AddChildAt((DisplayObject)(object)mc_block, 0);
+			mc_block = Draw.DrawRectangle(0f, 0f, mc_background.Width + 100f, mc_background.Height);
+			mc_block.Alpha = 0.0001f;
+			base.AddChildAt(mc_block, 0);
 			this.mc_missionImg = new AssetBase();
-			((DisplayObject)((DisplayObject)this.mc_missionImg)).Name = "mc_missionImg";
-			((DisplayObject)((DisplayObject)this.mc_missionImg)).X = 16f;
-			((DisplayObject)((DisplayObject)this.mc_missionImg)).Y = 16f;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_missionImg);
+			mc_missionImg.Name = "mc_missionImg";
+			mc_missionImg.X = 16f;
+			mc_missionImg.Y = 16f;
+			mc_content.AddChild(mc_missionImg);
 			this.mc_titleBackground = new BitmapBase(menuWorldMap_v2.worldmap_bg_popup_titleBg);
-			((DisplayObject)((DisplayObject)this.mc_titleBackground)).Name = "mc_titleBackground";
-			((DisplayObject)((DisplayObject)this.mc_titleBackground)).X = 16f;
-			((DisplayObject)((DisplayObject)this.mc_titleBackground)).Y = 16f;
-			((DisplayObject)((DisplayObject)this.mc_titleBackground)).ScaleY = 1.1f;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_titleBackground);
+			mc_titleBackground.Name = "mc_titleBackground";
+			mc_titleBackground.X = 16f;
+			mc_titleBackground.Y = 16f;
+			mc_titleBackground.ScaleY = 1.1f;
+			mc_content.AddChild(mc_titleBackground);
 			this.tf_title = new TextBase();
-			((DisplayObject)((DisplayObject)this.tf_title)).Name = "tf_title";
-			((DisplayObject)((DisplayObject)this.tf_title)).Width = ((DisplayObject)((DisplayObject)mc_background)).Width;
-			((DisplayObject)((DisplayObject)this.tf_title)).Y = (float)((((Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode)) ? 45: 75));
-			((DisplayObject)((DisplayObject)this.tf_title)).X = 40f;
+			tf_title.Name = "tf_title";
+			tf_title.Width = mc_background.Width;
+			tf_title.Y = (((Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode)) ? 45 : 75);
+			tf_title.X = 40f;
 			this.tf_title.FontName = "BebasNeue";
 			this.tf_title.FontSize = 70;
-			((DisplayObject)((DisplayObject)this.tf_title)).Filters = TextColors.LightBlueShadowLarge;
+			tf_title.Filters = TextColors.LightBlueShadowLarge;
 			this.tf_title.Align = ((((Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode)) ? TextFormatAlign.Right: TextFormatAlign.Left));
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.tf_title);
+			mc_content.AddChild(tf_title);
 			this.tf_nodeName = new TextBase();
-			((DisplayObject)((DisplayObject)this.tf_nodeName)).Name = "tf_nodeName";
-			((DisplayObject)((DisplayObject)this.tf_nodeName)).Width = ((DisplayObject)((DisplayObject)mc_background)).Width - 100f;
-			((DisplayObject)((DisplayObject)this.tf_nodeName)).Height = 91f;
-			((DisplayObject)((DisplayObject)this.tf_nodeName)).X = 40f;
-			((DisplayObject)((DisplayObject)this.tf_nodeName)).Y = 110f;
+			tf_nodeName.Name = "tf_nodeName";
+			tf_nodeName.Width = mc_background.Width - 100f;
+			tf_nodeName.Height = 91f;
+			tf_nodeName.X = 40f;
+			tf_nodeName.Y = 110f;
 			this.tf_nodeName.FontName = "BebasNeue";
 			this.tf_nodeName.TextColor = 9869556u;
 			this.tf_nodeName.FontSize = 40;
-			((DisplayObject)((DisplayObject)this.tf_nodeName)).Filters = TextColors.BasicShadow;
+			tf_nodeName.Filters = TextColors.BasicShadow;
 			this.tf_nodeName.Align = ((((Managers.LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode)) ? TextFormatAlign.Right: TextFormatAlign.Left));
 			this.tf_nodeName.VAlign = TextFormatVAlign.Bottom;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.tf_nodeName);
+			mc_content.AddChild(tf_nodeName);
 			this.tf_desc = new TextBase();
-			((DisplayObject)((DisplayObject)this.tf_desc)).Name = "tf_desc";
-			((DisplayObject)((DisplayObject)this.tf_desc)).Width = ((DisplayObject)((DisplayObject)mc_background)).Width - 100f;
-			((DisplayObject)((DisplayObject)this.tf_desc)).Height = 100f;
-			((DisplayObject)((DisplayObject)this.tf_desc)).X = 40f;
-			((DisplayObject)((DisplayObject)this.tf_desc)).Y = 320f;
+			tf_desc.Name = "tf_desc";
+			tf_desc.Width = mc_background.Width - 100f;
+			tf_desc.Height = 100f;
+			tf_desc.X = 40f;
+			tf_desc.Y = 320f;
 			this.tf_desc.Align = TextFormatAlign.Left;
 			this.tf_desc.VAlign = TextFormatVAlign.Bottom;
 			this.tf_desc.FontName = "Roboto";
 			this.tf_desc.TextColor = 9869556u;
 			this.tf_desc.FontSize = 35;
 			this.tf_desc.Multiline = true;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.tf_desc);
+			mc_content.AddChild(tf_desc);
 			this.tf_rewards = new TextBase();
-			((DisplayObject)((DisplayObject)this.tf_rewards)).Name = "tf_rewards";
-			((DisplayObject)((DisplayObject)this.tf_rewards)).Width = ((DisplayObject)((DisplayObject)mc_background)).Width;
-			((DisplayObject)((DisplayObject)this.tf_rewards)).Y = 460f;
+			tf_rewards.Name = "tf_rewards";
+			tf_rewards.Width = mc_background.Width;
+			tf_rewards.Y = 460f;
 			this.tf_rewards.FontName = "BebasNeue";
 			this.tf_rewards.FontSize = 40;
-			((DisplayObject)((DisplayObject)this.tf_rewards)).Filters = TextColors.LightBlueShadowLarge;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.tf_rewards);
+			tf_rewards.Filters = TextColors.LightBlueShadowLarge;
+			mc_content.AddChild(tf_rewards);
 			this.mc_scrollPane = new ScrollPaneBase();
-			((DisplayObject)((DisplayObject)this.mc_scrollPane)).Name = "mc_scrollPane";
+			mc_scrollPane.Name = "mc_scrollPane";
 			this.mc_scrollPane.ScrollHorizontally = true;
 			this.mc_scrollPane.ScrollVertically = false;
-			((DisplayObject)((DisplayObject)this.mc_scrollPane)).X = 20f;
-			((DisplayObject)((DisplayObject)this.mc_scrollPane)).Y = 490f;
+			mc_scrollPane.X = 20f;
+			mc_scrollPane.Y = 490f;
 			// These bounds and mask sizes are the standard layout. RefreshRush narrows both for
 			// the extended one.
-			Sprite scrollBounds = ((DisplayObjectContainer)mc_scrollPane).GetChildByName("mc_bounds") as Sprite;
-			((DisplayObject)scrollBounds).Width = 616f;
-			((DisplayObject)scrollBounds).Height = 190f;
+			Sprite scrollBounds = mc_scrollPane.GetChildByName("mc_bounds") as Sprite;
+			scrollBounds.Width = 616f;
+			scrollBounds.Height = 190f;
 			// The mask starts 4 left of the bounds and is 4 wider, so it covers -4 to 616.
-			DisplayObject scrollMask = ((DisplayObjectContainer)mc_scrollPane).GetChildByName("mc_mask") as Sprite;
-			((DisplayObject)scrollMask).X = 0f - 4f;
-			((DisplayObject)scrollMask).Width = 620f;
-			((DisplayObject)scrollMask).Height = ((DisplayObject)scrollBounds).Height;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.mc_scrollPane);
+			DisplayObject scrollMask = mc_scrollPane.GetChildByName("mc_mask") as Sprite;
+			scrollMask.X = 0f - 4f;
+			scrollMask.Width = 620f;
+			scrollMask.Height = scrollBounds.Height;
+			mc_content.AddChild(mc_scrollPane);
 			this.btn_battle = new PurchaseButton(commonButton.btn_large_orange, 110f, 110f, 268f, 11f, 200f, 64f, 10f, 90f, 64f, false, 0.74f);
-			((DisplayObject)((DisplayObject)this.btn_battle)).Name = "btn_battle";
-			((DisplayObject)((DisplayObject)this.btn_battle)).X = 115f;
-			((DisplayObject)((DisplayObject)this.btn_battle)).Y = 720f;
-			((DisplayObject)((DisplayObject)this.btn_battle)).ScaleX = 0.8f;
-			((DisplayObject)((DisplayObject)this.btn_battle)).ScaleY = 0.8f;
+			btn_battle.Name = "btn_battle";
+			btn_battle.X = 115f;
+			btn_battle.Y = 720f;
+			btn_battle.ScaleX = 0.8f;
+			btn_battle.ScaleY = 0.8f;
 			btn_battle.SfxTouchEnd = "sfx_ui_button_special";
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.btn_battle);
+			mc_content.AddChild(btn_battle);
 			// Hidden until RefreshRush finds speed stones active for a repeatable mission.
 			this.btn_rush = new PurchaseButton3(commonButton.btn_large, 0.74f);
-			((DisplayObject)((DisplayObject)this.btn_rush)).Name = "btn_rush";
-			((DisplayObject)((DisplayObject)this.btn_rush)).X = 157f;
-			((DisplayObject)((DisplayObject)this.btn_rush)).Y = 740f;
-			((DisplayObject)((DisplayObject)this.btn_rush)).ScaleX = ((DisplayObject)((DisplayObject)this.btn_rush)).ScaleY = 0.94f;
+			btn_rush.Name = "btn_rush";
+			btn_rush.X = 157f;
+			btn_rush.Y = 740f;
+			btn_rush.ScaleX = btn_rush.ScaleY = 0.94f;
 			btn_rush.SfxTouchEnd = "sfx_ui_button_special";
-			((DisplayObject)((DisplayObject)this.btn_rush)).Visible = false;
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.btn_rush);
+			btn_rush.Visible = false;
+			mc_content.AddChild(btn_rush);
 			this.btn_close = new CloseButton();
-			((DisplayObject)((DisplayObject)this.btn_close)).Name = "btn_close";
-			((DisplayObject)((DisplayObject)this.btn_close)).X = 581f;
-			((DisplayObject)((DisplayObject)this.btn_close)).Y = 67f;
-			((DisplayObject)((DisplayObject)this.btn_close)).ScaleX = 0.9f;
-			((DisplayObject)((DisplayObject)this.btn_close)).ScaleY = 0.9f;
+			btn_close.Name = "btn_close";
+			btn_close.X = 581f;
+			btn_close.Y = 67f;
+			btn_close.ScaleX = 0.9f;
+			btn_close.ScaleY = 0.9f;
 			btn_close.SfxTouchEnd = "sfx_ui_back";
-			((DisplayObjectContainer)this.mc_content).AddChild((DisplayObject)this.btn_close);
+			mc_content.AddChild(btn_close);
 			this.mc_rushUnavailable = new Sprite();
-			((DisplayObject)((DisplayObject)this.mc_rushUnavailable)).Name = "mc_rushUnavailable";
-			((DisplayObject)((DisplayObject)this.mc_rushUnavailable)).X = 0f;
-			((DisplayObject)((DisplayObject)this.mc_rushUnavailable)).Y = 570f;
-			((DisplayObject)((DisplayObject)this.mc_rushUnavailable)).Alpha = 0f;
-			((DisplayObjectContainer)this.mc_rushUnavailable).MouseChildren = (((InteractiveObject)this.mc_rushUnavailable).MouseEnabled = false);
-			((InteractiveObject)this.mc_rushUnavailable).HitRect = new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0f, 0f, 2f, 2f);
+			mc_rushUnavailable.Name = "mc_rushUnavailable";
+			mc_rushUnavailable.X = 0f;
+			mc_rushUnavailable.Y = 570f;
+			mc_rushUnavailable.Alpha = 0f;
+			mc_rushUnavailable.MouseChildren = (mc_rushUnavailable.MouseEnabled = false);
+			mc_rushUnavailable.HitRect = new Ixtarex.Engine.UI.Flash.Geom.Rectangle(0f, 0f, 2f, 2f);
 			// Added to the popup itself rather than mc_content, so the content slide tweens do not
 			// move it. Alpha 0, no mouse input and a 2 by 2 hit rect keep it from blocking taps.
-			base.AddChild((DisplayObject)this.mc_rushUnavailable);
+			base.AddChild(mc_rushUnavailable);
 			var barkBackground = new NineSliceBase(menuTutorial.tutorial_bark, 630f, 200f, 2f);
-			((DisplayObject)barkBackground).Name = "mc_background";
-			((DisplayObjectContainer)this.mc_rushUnavailable).AddChild((DisplayObject)barkBackground);
+			barkBackground.Name = "mc_background";
+			mc_rushUnavailable.AddChild(barkBackground);
 			this.tf_rushUnavailable = new TextBase();
-			((DisplayObject)((DisplayObject)this.tf_rushUnavailable)).Name = "tf_rushUnavailable";
-			((DisplayObject)((DisplayObject)this.tf_rushUnavailable)).Width = 500f;
-			((DisplayObject)((DisplayObject)this.tf_rushUnavailable)).Height = 140f;
-			((DisplayObject)((DisplayObject)this.tf_rushUnavailable)).X = 60f;
-			((DisplayObject)((DisplayObject)this.tf_rushUnavailable)).Y = 20f;
+			tf_rushUnavailable.Name = "tf_rushUnavailable";
+			tf_rushUnavailable.Width = 500f;
+			tf_rushUnavailable.Height = 140f;
+			tf_rushUnavailable.X = 60f;
+			tf_rushUnavailable.Y = 20f;
 			this.tf_rushUnavailable.FontName = "Roboto";
 			this.tf_rushUnavailable.FontSize = 30;
 			this.tf_rushUnavailable.TextColor = 15396086u;
 			this.tf_rushUnavailable.Multiline = true;
 			this.tf_rushUnavailable.StringID = "menu.teamselection_speed_stone_error_not_completed_cheater";
-			((DisplayObjectContainer)this.mc_rushUnavailable).AddChild((DisplayObject)this.tf_rushUnavailable);
+			mc_rushUnavailable.AddChild(tf_rushUnavailable);
 		}
 		override protected void Destroy()
 		{
@@ -236,17 +236,17 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 		override protected void RegisterEventListeners()
 		{
 			base.RegisterEventListeners();
-			((InteractiveObject)this.btn_close).TouchEnd += new TouchEventHandler(CloseTouchEndHandler);
-			((InteractiveObject)this.btn_battle).TouchEnd += new TouchEventHandler(BattleTouchEnd);
-			((InteractiveObject)this.btn_rush).TouchEnd += new TouchEventHandler(RushTouchEndHandler);
+			btn_close.TouchEnd += new TouchEventHandler(CloseTouchEndHandler);
+			btn_battle.TouchEnd += new TouchEventHandler(BattleTouchEnd);
+			btn_rush.TouchEnd += new TouchEventHandler(RushTouchEndHandler);
 		}
 		override protected void UnregisterEventListeners()
 		{
 			base.UnregisterEventListeners();
-			((InteractiveObject)this.btn_close).TouchEnd -= new TouchEventHandler(CloseTouchEndHandler);
-			((InteractiveObject)this.btn_battle).TouchEnd -= new TouchEventHandler(BattleTouchEnd);
-			((InteractiveObject)this.btn_rush).TouchEnd -= new TouchEventHandler(RushTouchEndHandler);
-			((InteractiveObject)((DisplayObject)this).Parent).TouchTap -= new TouchEventHandler(StageTouchTapHandler);
+			btn_close.TouchEnd -= new TouchEventHandler(CloseTouchEndHandler);
+			btn_battle.TouchEnd -= new TouchEventHandler(BattleTouchEnd);
+			btn_rush.TouchEnd -= new TouchEventHandler(RushTouchEndHandler);
+			Parent.TouchTap -= new TouchEventHandler(StageTouchTapHandler);
 			// Dropping the callbacks stops the popup from reporting menu states after its
 			// listeners are removed.
 			this.GetCurrentMenuState = null;
@@ -292,7 +292,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 				{
 					TweenLite.To(mc_rushUnavailable, 300, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, 0f, null, null, null, null, null, 3000, 0, false, false, null, null, null, null, null, null, null, null, null, null), int.MinValue, _cancellationToken);
 				};
-				((DisplayObject)mc_rushUnavailable).Alpha = 0f;
+				mc_rushUnavailable.Alpha = 0f;
 				// Fades in to alpha 1 over 300. hideTween runs when this fade completes and takes
 				// the notice back to 0. Both tweens share the token, so a later tap can cancel
 				// either.
@@ -317,7 +317,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 		{
 			// Taps on the popup itself, on any descendant (mc_block included) or on a map node do
 			// not close it.
-			var isChild = DisplayObjectUtilities.IsDisplayObjectChildOf((DisplayObject)touchEvent.Target, this);
+			var isChild = DisplayObjectUtilities.IsDisplayObjectChildOf(touchEvent.Target, this);
 			var isMapNode = touchEvent.Target is AdventureMapNode;
 			if (touchEvent.Target != this && !isChild && !isMapNode)
 			{
@@ -355,7 +355,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			btn_battle.CostAsset.FontSize = 70;
 			btn_battle.LabelAsset.FontSize = 70;
 			btn_battle.LabelID = "menu.common_btn_battle";
-			((DisplayObject)btn_battle.LabelAsset).Visible = true;
+			btn_battle.LabelAsset.Visible = true;
 			var completed = MissionVo.IsCompleted[(int)DifficultyVo.Level];
 			var unlocked = MissionVo.Unlocked[(int)DifficultyVo.Level];
 			// Enabled for an unlocked mission not yet completed, or for a completed repeatable
@@ -366,8 +366,8 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			// reward list can change the content's size.
 			RefreshRush();
 			RefreshDropInfo();
-			((DisplayObject)((DisplayObject)this.mc_content)).X = ((DisplayObject)((DisplayObject)this.mc_content)).Width;
-			((DisplayObject)((DisplayObject)this.mc_content)).Alpha = 0.5f;
+			mc_content.X = mc_content.Width;
+			mc_content.Alpha = 0.5f;
 			// Slides in from one content width to the right to X = -10, while fading from 0.5 to
 			// 1.
 			TweenLite.To(mc_content, 350, new TweenLiteArgs(-10f, null, null, null, null, null, null, null, null, 1f, null, null, null, null, null, 0, 0, false, false, Ixtarex.Engine.UI.Animation.Easing.Exponential.EaseOut, null, null, null, null, null, null, null, null, null), int.MinValue, null);
@@ -375,7 +375,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			// MISSION_POPUP_IDLE.
 			TweenLite.To(this, 10, new TweenLiteArgs(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, 0, true, false, null, OnIntroStart, null, null, null, null, null, null, null, null), int.MinValue, null);
 			base.Show();
-			((InteractiveObject)((DisplayObject)this).Parent).TouchTap += new TouchEventHandler(StageTouchTapHandler);
+			Parent.TouchTap += new TouchEventHandler(StageTouchTapHandler);
 		}
 		/// <summary>
 		/// Items appear in this order: gear sets, champions, critters, champion shards, essences,
@@ -452,13 +452,13 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 			// Transparent 2 by 2 spacers widen the scrollable content at both ends: one at -35,
 			// one at the right edge of the items added so far.
 			spacer = Draw.DrawRectangle(2f, 2f);
-			((DisplayObject)spacer).X = 0 - 35f;
-			((DisplayObject)spacer).Alpha = 0f;
-			((DisplayObjectContainer)this.mc_scrollPane.Content).AddChild((DisplayObject)spacer);
+			spacer.X = 0 - 35f;
+			spacer.Alpha = 0f;
+			mc_scrollPane.Content.AddChild(spacer);
 			spacer = Draw.DrawRectangle(2f, 2f);
-			((DisplayObject)spacer).X = ((DisplayObject)this.mc_scrollPane.Content).Width;
-			((DisplayObject)spacer).Alpha = 0f;
-			((DisplayObjectContainer)this.mc_scrollPane.Content).AddChild((DisplayObject)spacer);
+			spacer.X = mc_scrollPane.Content.Width;
+			spacer.Alpha = 0f;
+			mc_scrollPane.Content.AddChild(spacer);
 		}
 		/// <summary>
 		/// Forces each item to 140 by 140 and places it by the pane content's current child count,
@@ -467,11 +467,11 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 		/// </summary>
 		private void AddDropInfoItem(Sprite Item, float xOffset = 0, float yOffset = 0)
 		{
-			((DisplayObject)Item).Width = 140f;
-			((DisplayObject)Item).Height = 140f;
-			((DisplayObject)Item).Y = 92f + yOffset;
-			((DisplayObject)Item).X = ((DisplayObjectContainer)this.mc_scrollPane.Content).NumChildren * 165 + 95 + yOffset;
-			((DisplayObjectContainer)this.mc_scrollPane.Content).AddChild((DisplayObject)Item);
+			Item.Width = 140f;
+			Item.Height = 140f;
+			Item.Y = 92f + yOffset;
+			Item.X = mc_scrollPane.Content.NumChildren * 165 + 95 + yOffset;
+			mc_scrollPane.Content.AddChild(Item);
 		}
 		private void RefreshRush()
 		{
@@ -483,35 +483,35 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 				// In the extended layout every element shifts, and the battle button is raised to
 				// 630 and shrunk so btn_rush fits below it at 740.
 				mc_background.LoadBitmap(menuWorldMap_v2.worldmap_bg_popup_extended);
-				((DisplayObject)((DisplayObject)this.mc_missionImg)).X = 46f;
-				((DisplayObject)((DisplayObject)this.mc_missionImg)).ScaleX = ((DisplayObject)((DisplayObject)this.mc_missionImg)).ScaleY = 0.9f;
-				((DisplayObject)((DisplayObject)this.mc_titleBackground)).X = 46f;
-				((DisplayObject)((DisplayObject)this.tf_title)).X = 70f;
-				((DisplayObject)((DisplayObject)this.tf_nodeName)).X = 70f;
-				((DisplayObject)((DisplayObject)this.tf_desc)).X = 70f;
-				((DisplayObject)((DisplayObject)this.tf_desc)).Y = 285f;
+				mc_missionImg.X = 46f;
+				mc_missionImg.ScaleX = mc_missionImg.ScaleY = 0.9f;
+				mc_titleBackground.X = 46f;
+				tf_title.X = 70f;
+				tf_nodeName.X = 70f;
+				tf_desc.X = 70f;
+				tf_desc.Y = 285f;
 				this.tf_desc.FontSize = 32;
-				((DisplayObject)((DisplayObject)this.tf_rewards)).Y = 410f;
-				((DisplayObject)((DisplayObject)this.mc_scrollPane)).X = 30f;
-				((DisplayObject)((DisplayObject)this.mc_scrollPane)).Y = 430f;
-				((DisplayObject)((DisplayObject)this.btn_battle)).X = 135f;
-				((DisplayObject)((DisplayObject)this.btn_battle)).Y = 630f;
-				((DisplayObject)((DisplayObject)this.btn_battle)).ScaleX = ((DisplayObject)((DisplayObject)this.btn_battle)).ScaleY = 0.75f;
-				((DisplayObject)((DisplayObject)this.btn_close)).X = 551f;
+				tf_rewards.Y = 410f;
+				mc_scrollPane.X = 30f;
+				mc_scrollPane.Y = 430f;
+				btn_battle.X = 135f;
+				btn_battle.Y = 630f;
+				btn_battle.ScaleX = btn_battle.ScaleY = 0.75f;
+				btn_close.X = 551f;
 				// Narrower pane for the extended layout: the mask spans 20 to 575 within bounds
 				// 580 wide.
-				Sprite scrollBounds = ((DisplayObjectContainer)mc_scrollPane).GetChildByName("mc_bounds") as Sprite;
-				((DisplayObject)scrollBounds).Width = 580f;
-				DisplayObject scrollMask = ((DisplayObjectContainer)mc_scrollPane).GetChildByName("mc_mask") as Sprite;
-				((DisplayObject)scrollMask).X = 20f;
-				((DisplayObject)scrollMask).Width = 555f;
-				((DisplayObject)((DisplayObject)this.btn_rush)).Visible = true;
+				Sprite scrollBounds = mc_scrollPane.GetChildByName("mc_bounds") as Sprite;
+				scrollBounds.Width = 580f;
+				DisplayObject scrollMask = mc_scrollPane.GetChildByName("mc_mask") as Sprite;
+				scrollMask.X = 20f;
+				scrollMask.Width = 555f;
+				btn_rush.Visible = true;
 				this.btn_rush.PrimaryCurrencyId = "SpeedStone";
 				this.btn_rush.PrimaryCurrencyQty = DifficultyVo.SpeedStonesQty;
 				this.btn_rush.SecondaryCurrencyId = "Energy";
 				// Rush costs speed stones plus the same energy as a normal battle.
 				this.btn_rush.SecondaryCurrencyQty = DifficultyVo.EnergyQty;
-				((DisplayObject)btn_rush.LabelAsset).Visible = true;
+				btn_rush.LabelAsset.Visible = true;
 				this.btn_rush.CostAsset.FontSize = 60;
 				this.btn_rush.CostAsset2.FontSize = 60;
 				this.btn_rush.LabelAsset.FontSize = 70;
@@ -526,21 +526,21 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 				// and then shows the unavailable notice.
 				var completed = MissionVo.IsCompleted[(int)DifficultyVo.Level];
 				var unlocked = MissionVo.Unlocked[(int)DifficultyVo.Level];
-				((DisplayObject)((DisplayObject)this.btn_rush)).Alpha = (((unlocked & completed)) ? 1f : 0.5f);
+				btn_rush.Alpha = (((unlocked & completed)) ? 1f : 0.5f);
 			}
 		}
 		public override void Hide()
 		{
 			// Slides out by the content's width while fading to 0, then detaches itself. The
 			// Parent check covers a popup already removed.
-			TweenLite.To(mc_content, 350, new TweenLiteArgs(((DisplayObject)((DisplayObject)this.mc_content)).Width, null, null, null, null, null, null, null, null, 0f, null, null, null, null, null, 0, 0, false, false, null, delegate(ITween tween, object param)
+			TweenLite.To(mc_content, 350, new TweenLiteArgs(mc_content.Width, null, null, null, null, null, null, null, null, 0f, null, null, null, null, null, 0, 0, false, false, null, delegate(ITween tween, object param)
 				{
-					if (((DisplayObject)this).Parent != null)
+					if (this.Parent != null)
 					{
-						((DisplayObject)this).Parent.RemoveChild(this);
+						this.Parent.RemoveChild(this);
 					}
 				}, null, null, null, null, null, null, null, null), int.MinValue, null);
-			((InteractiveObject)((DisplayObject)this).Stage).TouchTap -= new TouchEventHandler(StageTouchTapHandler);
+			Stage.TouchTap -= new TouchEventHandler(StageTouchTapHandler);
 		}
 		private void OnIntroStart(ITween tween, object param)
 		{
@@ -797,7 +797,7 @@ namespace UserInterface.Menus.SOLO.Adventure.Controls
 				
 			}
 			// Same rule as in SetFastValue: a nonzero level is handed on one level lower.
-			return (object)__n7e112281d370f3d69a0cd4d1(token, level - 1);
+			return __n7e112281d370f3d69a0cd4d1(token, level - 1);
 		}
 		/// <summary>
 		/// Maps a member key to its token with the level in the upper bits. Synchronized on a

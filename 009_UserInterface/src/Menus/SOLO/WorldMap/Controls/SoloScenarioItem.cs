@@ -975,11 +975,11 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			if (level != 0) result = this.__GetFastValue(token, level - 1);
 			else switch (token)
 				{
-					case 1: result = OnClose; break; case 2: result = _bgWidth; break; case 3: result = _bgHeight; break; case 4: result = _bgColor; break; case 5: result = _listWidth; break; case 6: result = (object)Difficulty; break; case 7: result = _isOpen; break; case 8: result = _scenarioVO; break; case 9: result = mc_holder; break; case 10: result = mc_background; break; case 11: result = mc_mask; break; case 12: result = mc_frame; break; case 13: result = mc_disabled; break; case 14: result = mc_lock; break; case 15: result = mc_bitmap; break; case 16: result = tf_scenarioName; break; case 17: result = tf_missionName; break; case 18: result = list_missions; break; case 19: result = tf_rewardsLabel; break; case 20: result = list_loots; break; case 21: result = (object)mc_starComp; break; case 22: result = btn_difficulty; break; case 23: result = btn_dropInfos; break; case 24: result = btn_close; break; case 25: result = mc_rewardsFrame; break; case 26: result = btn_lore; break; case 27: result = mc_separator; break; case 28: result = mc_newsIcon; break; case 29: result = (object)FocusedMissionIndex; break;
-					case 30: result = (object)BgWidth; break;
-					case 31: result = (object)IsOpen; break;
+					case 1: result = OnClose; break; case 2: result = _bgWidth; break; case 3: result = _bgHeight; break; case 4: result = _bgColor; break; case 5: result = _listWidth; break; case 6: result = Difficulty; break; case 7: result = _isOpen; break; case 8: result = _scenarioVO; break; case 9: result = mc_holder; break; case 10: result = mc_background; break; case 11: result = mc_mask; break; case 12: result = mc_frame; break; case 13: result = mc_disabled; break; case 14: result = mc_lock; break; case 15: result = mc_bitmap; break; case 16: result = tf_scenarioName; break; case 17: result = tf_missionName; break; case 18: result = list_missions; break; case 19: result = tf_rewardsLabel; break; case 20: result = list_loots; break; case 21: result = mc_starComp; break; case 22: result = btn_difficulty; break; case 23: result = btn_dropInfos; break; case 24: result = btn_close; break; case 25: result = mc_rewardsFrame; break; case 26: result = btn_lore; break; case 27: result = mc_separator; break; case 28: result = mc_newsIcon; break; case 29: result = FocusedMissionIndex; break;
+					case 30: result = BgWidth; break;
+					case 31: result = IsOpen; break;
 					case 32: result = ScenarioVO; break;
-					case 33: result = (object)UpdatesDisplay; break;
+					case 33: result = UpdatesDisplay; break;
 					case 34: result = ButtonDifficulty; break;
 					case 35: result = ListMissions; break;
 					case 36: result = AssetLock; break;
@@ -987,7 +987,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 					case 38: result = AssetHolder; break;
 					case 39: result = AssetMask; break;
 					case 40: result = AssetRedDot; break;
-					case 41: result = (object)ShowRedDot; break;
+					case 41: result = ShowRedDot; break;
 					default: throw new FastAccessException(token);
 				} 
 			return result;
