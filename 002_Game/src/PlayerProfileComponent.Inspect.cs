@@ -3,7 +3,7 @@ using Ixtarex.Engine;
 
 namespace Game
 {
-	// PlayerProfileComponent.Heroes.2's ClanUnlocked and InspectRequest, moved aside: nothing calls
+	// ClanUnlocked and InspectRequest, moved aside from PlayerProfileComponent.OutfitRequests: nothing calls
 	// them, and what they name stands in no file (MainHeroList; a CrmComponent that hands requests
 	// on, HandleRequestEnumerate, Then, MergeAsync). They wait out of the build (Excluded.props).
 	public partial class PlayerProfileComponent
