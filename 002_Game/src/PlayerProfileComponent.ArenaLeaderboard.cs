@@ -24,24 +24,24 @@ namespace Game
         {
             if (this.World.IsServer())
             {
-                MatcherComponent.MatcherPlayerProfileItem result11 = null;
+                MatcherComponent.MatcherPlayerProfileItem profileItem = null;
                 try
                 {
                     var tempObjList = JsonConvert.DeserializeObject<List<JObject>>(result);
                     if (tempObjList.Count == 1)
                     {
-                        result11 = new MatcherComponent.MatcherPlayerProfileItem(tempObjList.First());
+                        profileItem = new MatcherComponent.MatcherPlayerProfileItem(tempObjList.First());
                         
                         // Rank lookups are best effort. A failed lookup leaves the rank at its
                         // default, and the league lookup below still runs with that value.
                         try
                         {
                             string leaderboardArenaId = this.GetCurrentLeaderboardId(EventType.Arena);
-                            LeaderboardData leaderboardData = await this.Session.GetService<LeaderboardService>()
+                            LeaderboardData arenaLeaderboardData = await this.Session.GetService<LeaderboardService>()
                                           .GetLeaderboard(leaderboardArenaId, LeaderboardSort.Descending)
-                                          .GetArbitraryEntry(result11.FedId, 1, ct);
-                            if (leaderboardData.myEntry is object)
-                                result11.ArenaRank = leaderboardData.myEntry.Rank;
+                                          .GetArbitraryEntry(profileItem.FedId, 1, ct);
+                            if (arenaLeaderboardData.myEntry is object)
+                                profileItem.ArenaRank = arenaLeaderboardData.myEntry.Rank;
                         }
                         catch (Exception)
                         {
@@ -50,11 +50,11 @@ namespace Game
                         try
                         {
                             string leaderboardMobaId = this.GetCurrentLeaderboardId(EventType.Moba);
-                            LeaderboardData leaderboardData2 = await this.Session.GetService<LeaderboardService>()
+                            LeaderboardData mobaLeaderboardData = await this.Session.GetService<LeaderboardService>()
                                           .GetLeaderboard(leaderboardMobaId, LeaderboardSort.Descending)
-                                          .GetArbitraryEntry(result11.FedId, 1, ct);
-                            if (leaderboardData2.myEntry is object)
-                                result11.MobaRank = leaderboardData2.myEntry.Rank;
+                                          .GetArbitraryEntry(profileItem.FedId, 1, ct);
+                            if (mobaLeaderboardData.myEntry is object)
+                                profileItem.MobaRank = mobaLeaderboardData.myEntry.Rank;
                         }
                         catch (Exception)
                         {
@@ -65,27 +65,27 @@ namespace Game
                         {
                             // League badges depend on the ranks found above, so this must run
                             // after both rank lookups.
-                            ArenaTableComponent.LeagueInfo leagueInfo = arenaTableComponent.GetLeagueInfo(this, EventType.Arena, result11.ArenaRank, result11.ArenaScore, 0);
-                            if (leagueInfo is object)
-                                result11.ArenaLeagueImagePath = leagueInfo.LeagueImagePath;
+                            ArenaTableComponent.LeagueInfo arenaLeagueInfo = arenaTableComponent.GetLeagueInfo(this, EventType.Arena, profileItem.ArenaRank, profileItem.ArenaScore, 0);
+                            if (arenaLeagueInfo is object)
+                                profileItem.ArenaLeagueImagePath = arenaLeagueInfo.LeagueImagePath;
                             
-                            ArenaTableComponent.LeagueInfo leagueInfo2 = arenaTableComponent.GetLeagueInfo(this, EventType.Moba, result11.MobaRank, result11.MobaScore, 0);
-                            if (leagueInfo2 is object)
-                                result11.MobaLeagueImagePath = leagueInfo2.LeagueImagePath;
+                            ArenaTableComponent.LeagueInfo mobaLeagueInfo = arenaTableComponent.GetLeagueInfo(this, EventType.Moba, profileItem.MobaRank, profileItem.MobaScore, 0);
+                            if (mobaLeagueInfo is object)
+                                profileItem.MobaLeagueImagePath = mobaLeagueInfo.LeagueImagePath;
                         }
                         
                         // Friendship and clan are looked up through this player's components,
                         // about the opponent's id.
-                        var component2 = this.World.Social.GetUserComponent<GameSocialComponent>(this.FedId);
-                        if (component2 is object)
-                            result11.IsFriend = component2.IsFriend(result11.FedId);
+                        var socialComponent = this.World.Social.GetUserComponent<GameSocialComponent>(this.FedId);
+                        if (socialComponent is object)
+                            profileItem.IsFriend = socialComponent.IsFriend(profileItem.FedId);
                         
-                        var component3 = this.World.Clan.GetUserComponent<GameClanComponent>(this.FedId);
-                        if (component3 is object && !string.IsNullOrEmpty(result11.ClanId))
+                        var clanComponent = this.World.Clan.GetUserComponent<GameClanComponent>(this.FedId);
+                        if (clanComponent is object && !string.IsNullOrEmpty(profileItem.ClanId))
                         {
-                            GetClanResult getClanResult = await component3.GetClan(ct, result11.ClanId);
+                            GetClanResult getClanResult = await clanComponent.GetClan(ct, profileItem.ClanId);
                             // A missing clan leaves ClanInfo null instead of throwing.
-                            result11.ClanInfo = getClanResult?.Clan?.GetPublicInfo();
+                            profileItem.ClanInfo = getClanResult?.Clan?.GetPublicInfo();
                         }
                     }
                 }
@@ -94,7 +94,7 @@ namespace Game
                 }
                 // If a later step throws, the outer catch returns the partly filled profile, not
                 // null.
-                return result11;
+                return profileItem;
             }
             return null;
         }

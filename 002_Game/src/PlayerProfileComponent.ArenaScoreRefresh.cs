@@ -60,11 +60,11 @@ namespace Game
                     AddArenaStory(score, fxFirst: false);
                 }
             }
-            catch (OnlineRequestFailedException ex2)
+            catch (OnlineRequestFailedException ex)
             {
                 // Forbidden on the player's own field means the score is treated as unset and
                 // reinitialised; for another user the default is just returned.
-                if (ex2.Response?.StatusCode == HttpStatusCode.Forbidden && string.IsNullOrEmpty(forUser))
+                if (ex.Response?.StatusCode == HttpStatusCode.Forbidden && string.IsNullOrEmpty(forUser))
                 {
                     try
                     {
@@ -95,21 +95,21 @@ namespace Game
                 ct.ThrowIfCancellationRequested();
                 if (list.Count > 0)
                 {
-                    string text = list.First().Id;
+                    string groupId = list.First().Id;
                     int i = 2;
-                    bool flag = false;
+                    bool joined = false;
                     // At most two join attempts; a non-OK response without an exception also uses
                     // up an attempt.
-                    for (; i > 0 && !flag; i--)
+                    for (; i > 0 && !joined; i--)
                     {
                         try
                         {
-                            System.Net.Http.HttpResponseMessage val = await ClanService.JoinClan(World.CancellationToken, text);
+                            System.Net.Http.HttpResponseMessage joinResponse = await ClanService.JoinClan(World.CancellationToken, groupId);
                             ct.ThrowIfCancellationRequested();
-                            if (val != null && val.StatusCode == System.Net.HttpStatusCode.OK)
+                            if (joinResponse != null && joinResponse.StatusCode == System.Net.HttpStatusCode.OK)
                             {
                                 IsInArenaGroup = true;
-                                flag = true;
+                                joined = true;
                             }
                         }
                         catch (OnlineRequestFailedException ex)
@@ -120,7 +120,7 @@ namespace Game
                             {
                                 try
                                 {
-                                    await ClanService.LeaveClan(text, World.CancellationToken);
+                                    await ClanService.LeaveClan(groupId, World.CancellationToken);
                                     ct.ThrowIfCancellationRequested();
                                 }
                                 catch

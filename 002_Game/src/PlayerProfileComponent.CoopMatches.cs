@@ -271,12 +271,12 @@ namespace Game
 					}
 
 					string lang = GetLanguage();
-					LocalizationCollection collection1 = new LocalizationCollection(lang);
-					LocalizationCollection collection2 = new LocalizationCollection(lang);
-					LocalizationCollection collection3 = new LocalizationCollection(lang);
-					collection1.AddStringList(null, title);
-					collection2.AddStringList(null, subtitle);
-					collection3.AddStringList(null, messageDesc);
+					LocalizationCollection titleCollection = new LocalizationCollection(lang);
+					LocalizationCollection subtitleCollection = new LocalizationCollection(lang);
+					LocalizationCollection messageCollection = new LocalizationCollection(lang);
+					titleCollection.AddStringList(null, title);
+					subtitleCollection.AddStringList(null, subtitle);
+					messageCollection.AddStringList(null, messageDesc);
 
 					await messageService.Send(leaderboardEntry.Credential,
 											  GlobalMessageType.LeaderboardRewardType, 
@@ -286,12 +286,12 @@ namespace Game
 											  }, 
 											  new Dictionary<string, string>(2)
 											  {
-												    {  "space_title", collection1.SerializedCollection },
-													{  "space_subtitle" , collection2.SerializedCollection }
+												    {  "space_title", titleCollection.SerializedCollection },
+													{  "space_subtitle" , subtitleCollection.SerializedCollection }
 											  },
 											  new Dictionary<string, string>(1)
 											  {
-													{ "space_message", collection3.SerializedCollection }
+													{ "space_message", messageCollection.SerializedCollection }
 											  },
 											  tournamentRewards.Rewards,
 											  new Dictionary<string, object>(3)

@@ -222,9 +222,9 @@ namespace Game
                     // Names are joined with a trailing space after each one. For example, entries
                     // A and B give "A B ". An empty Maintenance list gives an empty string.
                     var output = string.Empty;
-                    foreach (var v in maintenance.Maintenance)
+                    foreach (var maintenanceEntry in maintenance.Maintenance)
                     {
-                        output += $"{v.Name} ";
+                        output += $"{maintenanceEntry.Name} ";
                     }
 
                     return output;
@@ -482,11 +482,11 @@ namespace Game
             // The gear data component is used without a null check, unlike the picker properties
             // above.
             var component = GameApplication.Instance.World.GetGearDataComponent();
-            foreach (var go in GameApplication.Instance.World.Root.AllComponents.OfType<PlayerProfileComponent>())
+            foreach (var profileComponent in GameApplication.Instance.World.Root.AllComponents.OfType<PlayerProfileComponent>())
             {
                 // Random stats are rolled per profile inside the loop, so each profile gets its
                 // own stat roll for the same set, slot, star and rarity.
-                go.AddGear(gearSetType, component.GetRandomGearStatsBySlotIndex(slotIndex), slotIndex, star, rarity);
+                profileComponent.AddGear(gearSetType, component.GetRandomGearStatsBySlotIndex(slotIndex), slotIndex, star, rarity);
             }
         }
 

@@ -55,12 +55,12 @@ namespace Game
 
 				// Adding skill lock value for each hero
 
-				foreach (var _kvp in args.SkillLockValueDict)
+				foreach (var skillLock in args.SkillLockValueDict)
 				{
-					var _hero = GetHero(_kvp.Key);
-					if (_hero != null && _hero.SkillLockValues != _kvp.Value)
+					var hero = GetHero(skillLock.Key);
+					if (hero != null && hero.SkillLockValues != skillLock.Value)
 					{
-						_hero.SkillLockValues = _kvp.Value;
+						hero.SkillLockValues = skillLock.Value;
 					}
 				}
 
@@ -266,8 +266,7 @@ namespace Game
 					var roundResults = new List<bool>();
 					roundResults.Add((args.GuildWarRoundResults.ElementAtOrDefault(0)));
 					roundResults.Add((args.GuildWarRoundResults.ElementAtOrDefault(1)));
-					var roundResultsData = await EndGuildwarMission(roundResults, args.GuildWarDeathCount);
-					result = roundResultsData;
+					result = await EndGuildwarMission(roundResults, args.GuildWarDeathCount);
 
 					ct.ThrowIfCancellationRequested();
 					result.GuildWarRoundResults = args.GuildWarRoundResults;
@@ -283,44 +282,44 @@ namespace Game
 						//Cap the rewards levels
 						var arenaReward = result.Rewards.Find (l => l.Id == Currency.Type.Rating.ToString());
 						if (arenaReward != null) {
-							ArenaTableComponent g = World.GetGlobalComponent<ArenaTableComponent> ();
+							ArenaTableComponent arenaTable = World.GetGlobalComponent<ArenaTableComponent> ();
 							int arenaRank = await GetArenaRankServer (ct);
-							var info = g.GetLeagueInfo(this, EventType.Arena, arenaRank, MyArenaScoreAtStart + g.K_Rating);
+							var info = arenaTable.GetLeagueInfo(this, EventType.Arena, arenaRank, MyArenaScoreAtStart + arenaTable.K_Rating);
 							arenaReward.Amount = info.CurrencyWon;
 						}
 					}
 					TrackingSource previousSource = default(TrackingSource);
-					foreach (var lr in result.Rewards)
+					foreach (var levelReward in result.Rewards)
 					{
 						//Store Source
-						if (lr.Source != Tracking.IncomeSource.IAP_BUNDLE)
-							previousSource = lr.Source;
+						if (levelReward.Source != Tracking.IncomeSource.IAP_BUNDLE)
+							previousSource = levelReward.Source;
 						else
 						{
-							lr.Source = previousSource;
+							levelReward.Source = previousSource;
 
-							lr.Mission = preMissionData.Mission;
-							lr.DifficultyGroup = preMissionData.DifficultyGroup;
-							lr.LvlType = preMissionData.LevelType;
+							levelReward.Mission = preMissionData.Mission;
+							levelReward.DifficultyGroup = preMissionData.DifficultyGroup;
+							levelReward.LvlType = preMissionData.LevelType;
 						}
 
 
-						if (args.IsAutoReplay && lr.Amount > 0)
+						if (args.IsAutoReplay && levelReward.Amount > 0)
 						{
-							if (lr.Id == Currency.Type.Exp.ToString())
-								lr.Give(this, team);
+							if (levelReward.Id == Currency.Type.Exp.ToString())
+								levelReward.Give(this, team);
 							else
 							{
 								InboxMessage mail = null;
-								if (lr.Id != null)
+								if (levelReward.Id != null)
 								{
-									var _id = _autoReplayMessages.GetValueOrDefault(lr.Id, "");
-									if (!string.IsNullOrEmpty(_id))
-										mail = GetMessage(_id);
+									var messageId = _autoReplayMessages.GetValueOrDefault(levelReward.Id, "");
+									if (!string.IsNullOrEmpty(messageId))
+										mail = GetMessage(messageId);
 									if (mail != null)
 									{
 										if (mail.Status != InboxMessage.ClaimResult.Claimed && mail.Status != InboxMessage.ClaimResult.Deleted)
-											mail.Rewards[0].Amount += lr.GetAmount(this, true);
+											mail.Rewards[0].Amount += levelReward.GetAmount(this, true);
 										else
 											mail = null;
 									}
@@ -330,16 +329,16 @@ namespace Game
 								if (mail == null)
 								{
 									mail = new InboxMessage(InboxMessage.Category.Inbox, new InboxMessage.LocInfo("menu.teamselection_auto_replay"), new InboxMessage.LocInfo("menu.teamselection_auto_replay"), null, InboxMessage.Sender.Ixtarex.ToString(), 99);
-									if (lr.Id != null)
-										_autoReplayMessages[lr.Id] = mail.Id;
-									mail.Rewards.Add(lr.Clone());
+									if (levelReward.Id != null)
+										_autoReplayMessages[levelReward.Id] = mail.Id;
+									mail.Rewards.Add(levelReward.Clone());
 									AddMessage(mail);
 								}
 							}
 
 						}
 						else
-							lr.Give(this, team);
+							levelReward.Give(this, team);
 					}
 				}
 

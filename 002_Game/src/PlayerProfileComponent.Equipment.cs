@@ -318,7 +318,7 @@ namespace Game
             HeroDef hero = GetHero(heroUID);
             if (hero != null)
             {
-                var gearSetTypeCountDictionary = new int[21];
+                var gearSetTypeCountDictionary = new int[(int)GearSetData.Type.Count];
 
                 foreach (var x in hero.Gear)
                 {

@@ -77,8 +77,7 @@ namespace Game
 			{
 				// The remote path forwards the same arguments and returns the remote response
 				// unchanged.
-				GearSubStatsRerollResponse response = ( GearSubStatsRerollResponse )await remoteRequestContext.InvokeAsync(gearToRerollSubStatsUID, costIndex);
-				return response;
+				return ( GearSubStatsRerollResponse )await remoteRequestContext.InvokeAsync(gearToRerollSubStatsUID, costIndex);
 			}
 		}
 
@@ -120,8 +119,7 @@ namespace Game
 			}
 			else
 			{
-				RerolledGearSubStatsSelectionResponse response = ( RerolledGearSubStatsSelectionResponse )await remoteRequestContext.InvokeAsync(gearToRerollSubStatsUID, selectsNewSubStats);
-				return response;
+				return ( RerolledGearSubStatsSelectionResponse )await remoteRequestContext.InvokeAsync(gearToRerollSubStatsUID, selectsNewSubStats);
 			}
 		}
 

@@ -147,8 +147,7 @@ namespace Game
 			byte[] prfData = null;
 			try
 			{
-				byte[] response = await Session.GetService<StorageService>().GetData(eventId, "storage", World.Authentication.SuperCredential, ct);
-				prfData = response;
+				prfData = await Session.GetService<StorageService>().GetData(eventId, "storage", World.Authentication.SuperCredential, ct);
 				ct.ThrowIfCancellationRequested();
 			}
 			catch

@@ -34,8 +34,7 @@ namespace Game
                 var clan = await this.World.Clan.GetUserComponentAsync<GameClanComponent>(this.FedId, this.CancellationToken);
                 if (clan != null && clan.Clan != null)
                 {
-                    var entry = await clan.GetLeaderboard(leaderboardId).GetArbitraryEntry(clan.Clan.Id, 1);
-                    var ourEntry = entry;
+                    var ourEntry = await clan.GetLeaderboard(leaderboardId).GetArbitraryEntry(clan.Clan.Id, 1);
                     // The percentile is the rank as a percentage of the number of entries, so with
                     // rank 10 of 200 it is 5.
                     var percentile = (int)((long)ourEntry.myEntry.Rank * 100 / ourEntry.totalEntries);

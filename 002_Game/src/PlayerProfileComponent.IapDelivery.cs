@@ -182,9 +182,7 @@ namespace Game
 
 			try
 			{
-				UserInterfaceRequestResponse ret = await LoadMessageRequest(World.CancellationToken);
-				CustomerCareResponse tempResponse = (CustomerCareResponse)ret;
-				customerCareResponse = tempResponse;
+				customerCareResponse = (CustomerCareResponse)await LoadMessageRequest(World.CancellationToken);
 			}
 			catch (OperationCanceledException)
 			{
@@ -201,15 +199,13 @@ namespace Game
 		async Task<UserInterfaceRequestResponse> LoadMessageRequest(CancellationToken ct)
 		{
 			CustomerCareResponse customerCareResponse = new CustomerCareResponse();
-			object responseObj;
 			var remoteRequestContext = this.RemoteRequest();
 			bool forbidden = false;
 			// On a client that should forward the call, the remote result is returned as is and
 			// local storage is never read.
 			if (remoteRequestContext.ShouldInvoke)
 			{
-				responseObj = await remoteRequestContext.InvokeAsync(ct);
-				return (UserInterfaceRequestResponse)responseObj;
+				return (UserInterfaceRequestResponse)await remoteRequestContext.InvokeAsync(ct);
 			}
 
 			try

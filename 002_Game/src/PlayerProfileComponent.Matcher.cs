@@ -159,8 +159,7 @@ namespace Game
             var remoteContext = MakeRemote(ct, false, "GetPlayerProfileRequest", @"D:\Projects\DHC\Android\trunk\Game\Components\Meta\MatcherComponent.PlayerProfile.cs", "GetPlayerProfileRequest", 230, 4000);
             if (remoteContext.ShouldInvoke)
             {
-                var result = (MatcherComponent.MatcherPlayerProfileItem)await remoteContext.InvokeAsync(credential, ct);
-                return result;
+                return (MatcherComponent.MatcherPlayerProfileItem)await remoteContext.InvokeAsync(credential, ct);
             }
             MatcherComponent.MatcherPlayerProfileItem item =null;
 

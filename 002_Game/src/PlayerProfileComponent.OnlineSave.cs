@@ -47,20 +47,18 @@ namespace Game
 						}
 
 						var profile = await Session.GetService<StorageService>().GetProfile().GetStandardProfile(ct);
-						var standardProfile = profile;
 						try
 						{
-							PrepareStandard(standardProfile);
+							PrepareStandard(profile);
 						}
 						catch (Exception)
 						{
 						}
 
 						var snapshot = await Session.GetService<StorageService>().GetProfile().GetProfileSection<SnapshotSection>("snapshot", ct);
-						var snapshotProfile = snapshot;
 						try
 						{
-							PrepareSnapshot(snapshotProfile);
+							PrepareSnapshot(snapshot);
 						}
 						catch (Exception)
 						{
@@ -72,7 +70,6 @@ namespace Game
 							await GameProfileSection.ReplaceStarterPackMatcher(matchersProfileSection, ct);
 						}
 
-						var manager = MobaSection;
 						try
 						{
 							await PrepareMatchers(matchersProfileSection, ct);

@@ -19,8 +19,7 @@ namespace Game
 			invoke.Queueable = false;
 			if (invoke.ShouldInvoke)
 			{
-				var response = await invoke.InvokeAsync(outfitId, element);
-				return (UserInterfaceRequestResponse)response;
+				return (UserInterfaceRequestResponse)await invoke.InvokeAsync(outfitId, element);
 			}
 			var result = new UserInterfaceRequestResponse();
 			if (!IsDeveloper)

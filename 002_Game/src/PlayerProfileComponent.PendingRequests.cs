@@ -23,10 +23,10 @@ namespace Game
 			{
 				requests.Sort((x, y) => DateTime.Compare(y.Creation, x.Creation));
 				requests.RemoveRange(0, max_requests);
-				foreach (SocialRequestObject o in requests)
+				foreach (SocialRequestObject request in requests)
 				{
 					await Session.GetService<SocialService>()
-						.MakeChoiceOnPendingRequest(RequestOperation.Reject, o.Id, ct);
+						.MakeChoiceOnPendingRequest(RequestOperation.Reject, request.Id, ct);
 				}
 			}
 		}
@@ -53,12 +53,12 @@ namespace Game
 				return (UserInterfaceRequestResponse) await context.InvokeAsync(choiceIndex, rewardIndexes);
 			}
 
-			var succ = new UserInterfaceRequestResponse {Status = UserInterfaceRequestResponse.RequestStatus.Failure};
-			if (rewardIndexes.Distinct().Count() != rewardIndexes.Count) return succ;
+			var response = new UserInterfaceRequestResponse {Status = UserInterfaceRequestResponse.RequestStatus.Failure};
+			if (rewardIndexes.Distinct().Count() != rewardIndexes.Count) return response;
 			var choice = PendingRewardChoices.ElementAtOrDefault(choiceIndex);
-			if (choice == null) return succ;
+			if (choice == null) return response;
 			int rewardCount = choice.RewardsToChoose.Count();
-			if (rewardIndexes.Any(i => i < 0 || i >= rewardCount)) return succ;
+			if (rewardIndexes.Any(i => i < 0 || i >= rewardCount)) return response;
 
 			for (int rewardIndex = 0;
 				rewardIndex <
@@ -70,9 +70,9 @@ namespace Game
 
 			PendingRewardChoices.Remove(choice);
 
-			succ.Status = UserInterfaceRequestResponse.RequestStatus.Success;
+			response.Status = UserInterfaceRequestResponse.RequestStatus.Success;
 			await PostTransaction(CancellationToken);
-			return succ;
+			return response;
 		}
 
 		public async Task PtruSwitchProfileOnClientRestart(string alias, string privateAlias, Action<UserInterfaceRequestResponse> callback)

@@ -37,13 +37,13 @@ namespace Game
                 {
                     if (message.Type == "refundIAP")
                     {
-                        var s = message.AdditionalData.SafeGetString("body", null);
-                        if (s != null)
+                        var body = message.AdditionalData.SafeGetString("body", null);
+                        if (body != null)
                         {
-                            string transactionId = JObject.Parse(s)["transaction"]?.ToString();
+                            string transactionId = JObject.Parse(body)["transaction"]?.ToString();
                             if (!currentRefundTransactions.Contains(transactionId))
                             {
-                                refunds.Add(s);
+                                refunds.Add(body);
                             }
                         }
                     }

@@ -239,7 +239,7 @@ namespace Game
                         string Name = crm.FindItemKey(item, "StringId");
                         InboxMessage.LocInfo titleLocInfo = new InboxMessage.LocInfo(Name);
                         InboxMessage.LocInfo bodyLocInfo = new InboxMessage.LocInfo("menu.inbox_message_shop_purchase");
-                        InboxMessage.LocInfo extra01 = null;
+                        InboxMessage.LocInfo extraLocInfo = null;
                         // For a champion StringId, the greedy capture takes everything between
                         // "name_" and the last "_" after it. It then forms
                         // menu.inbox_<capture>_message as an extra line in the message.
@@ -249,11 +249,11 @@ namespace Game
                             var match = System.Text.RegularExpressions.Regex.Match(Name, pattern);
                             if (match.Success && match.Groups.Count == 2)
                             {
-                                extra01 = new InboxMessage.LocInfo($"menu.inbox_{match.Groups[1].ToString()}_message");
+                                extraLocInfo = new InboxMessage.LocInfo($"menu.inbox_{match.Groups[1].ToString()}_message");
                             }
                         }
                         
-                        message = new InboxMessage(InboxMessage.Category.Inbox, titleLocInfo, bodyLocInfo, extra01, InboxMessage.Sender.Shop.ToString(), 99);
+                        message = new InboxMessage(InboxMessage.Category.Inbox, titleLocInfo, bodyLocInfo, extraLocInfo, InboxMessage.Sender.Shop.ToString(), 99);
                     }
 
                     if (gachaResult.Status == GachaStatus.None)
@@ -391,8 +391,7 @@ namespace Game
                     IRISCoupon.ResolvedCoupon resolved = new IRISCoupon.ResolvedCoupon();
                     if (coupons.CouponId == coupon)
                     {
-                        IRISCoupon.ResolvedCoupon temp = coupons;
-                        resolved = temp;
+                        resolved = coupons;
                     }
 
                     foreach (var item in resolved.Shopitems)
@@ -441,8 +440,7 @@ namespace Game
                     }
                     catch (Exception e)
                     {
-                        string responseData = coupon;
-                        Ixtarex.Log.Error(e.ToString(), null, responseData, e);
+                        Ixtarex.Log.Error(e.ToString(), null, coupon, e);
                     }
                 }
             }

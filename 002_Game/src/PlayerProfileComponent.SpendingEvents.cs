@@ -345,8 +345,7 @@ namespace Game
             var request = this.RemoteRequest();
             if (request.ShouldInvoke)
             {
-                var di = await request.InvokeAsync(ct, eventId);
-                return (ClaimedSpendingEventMilestoneRewards)di;
+                return (ClaimedSpendingEventMilestoneRewards)await request.InvokeAsync(ct, eventId);
             }
 
             var response = new ClaimedSpendingEventMilestoneRewards();
