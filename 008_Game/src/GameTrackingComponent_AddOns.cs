@@ -14,41 +14,41 @@ namespace Game
 	{
 		private void TrackOtherSpent(List<object> data, TrackingData trData)
 		{
-			foreach (object obj in data)
+			foreach (CurrencySpentArgs spent in data)
 			{
 				// Pack and offer purchases are skipped here, so no entry is reported twice.
-				if (((CurrencySpentArgs)obj).Action != Tracking.SpendAction.Buy_Pack && ((CurrencySpentArgs)obj).Action != Tracking.SpendAction.Buy_Offer)
+				if (spent.Action != Tracking.SpendAction.Buy_Pack && spent.Action != Tracking.SpendAction.Buy_Offer)
 				{
 					Tracking.ItemName itemName = Tracking.ItemName.undefined;
-					Tracking.ItemName itemName2 = Tracking.ItemName.undefined;
-					int num = ((CurrencySpentArgs)obj).Quantity;
+					Tracking.ItemName packName = Tracking.ItemName.undefined;
+					int itemAmount = spent.Quantity;
 					// The stored level is zero-based and is reported one-based, e.g. Level 4 is
 					// sent as 5. A reward's DisplayLevel below replaces it as it stands.
-					int num2 = ((CurrencySpentArgs)obj).Level + 1;
+					int itemLevel = spent.Level + 1;
 					Tracking.Currency currencyId = Tracking.Currency.undefined;
 					int quantity = 0;
-					bool flag = false;
-					string text = "";
-					string text2 = "";
-					string text3 = "";
-					Tracking.ItemName itemName3;
-					int num3;
-					string empty;
-					if (((CurrencySpentArgs)obj).Bought?.Count > 0)
+					bool markEarnedAsTracked = false;
+					string contentId = "";
+					string gearId = "";
+					string outfitId = "";
+					Tracking.ItemName secondCurrency;
+					int secondCurrencyQuantity;
+					string ddnaName;
+					if (spent.Bought?.Count > 0)
 					{
 						// Only the first bought reward describes the spend; any further entries in
 						// Bought are ignored.
-						LevelRewardData levelRewardData = (from c in ((CurrencySpentArgs)obj).Bought
+						LevelRewardData levelRewardData = (from c in spent.Bought
 						select c).FirstOrDefault();
 						itemName = GetItemName(levelRewardData);
-						num = levelRewardData.Amount;
-						num2 = levelRewardData.DisplayLevel;
-						text = (levelRewardData?.MessageCtId ?? string.Empty);
+						itemAmount = levelRewardData.Amount;
+						itemLevel = levelRewardData.DisplayLevel;
+						contentId = (levelRewardData?.MessageCtId ?? string.Empty);
 						// Experience rewards with no display level fall back to the player's
 						// current level.
-						if (levelRewardData.Id == Currency.Type.Exp.ToString() && num2 == 0)
+						if (levelRewardData.Id == Currency.Type.Exp.ToString() && itemLevel == 0)
 						{
-							num2 = profile.GetPlayerLevel();
+							itemLevel = profile.GetPlayerLevel();
 						}
 						if (levelRewardData is EnergyReward && itemName == Tracking.ItemName.undefined)
 						{
@@ -57,20 +57,20 @@ namespace Game
 					}
 					else
 					{
-						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.UPGRADE)
+						if (spent.Action == Tracking.SpendAction.UPGRADE)
 						{
-							num = 1;
+							itemAmount = 1;
 							// For gear upgrades BundleName holds "gearId:level", e.g. "sword:3"
 							// gives gear id "sword" and level 3. A name without a colon, or a
 							// non-numeric level, throws here. The name is then cleared so the item
 							// lookups below see an empty string.
-							string[] array = ((CurrencySpentArgs)obj).BundleName.Split(new char[]
+							string[] gearAndLevel = spent.BundleName.Split(new char[]
 							{
 								':'
 							});
-							text2 = array[0];
-							num2 = Convert.ToInt32(array[1]);
-							((CurrencySpentArgs)obj).BundleName = "";
+							gearId = gearAndLevel[0];
+							itemLevel = Convert.ToInt32(gearAndLevel[1]);
+							spent.BundleName = "";
 						}
 					}
 					// Item name fallbacks, tried in order until one succeeds: the spent item, the
@@ -78,90 +78,90 @@ namespace Game
 					// energy literal.
 					if (itemName == Tracking.ItemName.undefined)
 					{
-						itemName = GetItemName(((CurrencySpentArgs)obj).Item);
+						itemName = GetItemName(spent.Item);
 					}
 					if (itemName == Tracking.ItemName.undefined)
 					{
-						Enum.TryParse<Tracking.ItemName>(((CurrencySpentArgs)obj).BundleName, out itemName);
+						Enum.TryParse<Tracking.ItemName>(spent.BundleName, out itemName);
 					}
 					if (itemName == Tracking.ItemName.undefined)
 					{
-						itemName = GetItemName(((CurrencySpentArgs)obj).BundleName);
+						itemName = GetItemName(spent.BundleName);
 					}
-					if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).BundleName == "EnergyPVP")
+					if (itemName == Tracking.ItemName.undefined && spent.BundleName == "EnergyPVP")
 					{
 						itemName = Tracking.ItemName.Energy_PVP;
 					}
-					GetCurrencyPaid(((CurrencySpentArgs)obj).Id, ((CurrencySpentArgs)obj).Quantity, out currencyId, out quantity);
-					bool flag2 = ((CurrencySpentArgs)obj).SecondCurrency != 0;
-					itemName3 = (Tracking.ItemName)(flag2 ? ((int)((CurrencySpentArgs)obj).SecondCurrency) : 0);
-					num3 = (flag2 ? ((CurrencySpentArgs)obj).QuantitySecondCurrency : 0);
+					GetCurrencyPaid(spent.Id, spent.Quantity, out currencyId, out quantity);
+					bool hasSecondCurrency = spent.SecondCurrency != Tracking.ItemName.undefined;
+					secondCurrency = (hasSecondCurrency ? spent.SecondCurrency : Tracking.ItemName.undefined);
+					secondCurrencyQuantity = (hasSecondCurrency ? spent.QuantitySecondCurrency : 0);
 					// When the only price is a second currency and the primary amount equals it,
 					// the primary amount is zeroed so the same cost is not reported twice.
-					if (currencyId == Tracking.Currency.undefined && itemName3 != Tracking.ItemName.undefined && quantity == num3)
+					if (currencyId == Tracking.Currency.undefined && secondCurrency != Tracking.ItemName.undefined && quantity == secondCurrencyQuantity)
 					{
 						quantity = 0;
 					}
-					empty = "";
+					ddnaName = "";
 					// Event currencies are reported as the second currency, with the raw id kept
 					// as the DDNA name; the primary amount moves into the second quantity and is
 					// cleared, so the order of these three assignments matters.
-					if (((CurrencySpentArgs)obj).Id.ToUpper().Contains("EVENTCURRENCY"))
+					if (spent.Id.ToUpper().Contains("EVENTCURRENCY"))
 					{
-						itemName3 = Tracking.ItemName.Event_Currency;
-						num3 = quantity;
-						empty = ((CurrencySpentArgs)obj).Id;
+						secondCurrency = Tracking.ItemName.Event_Currency;
+						secondCurrencyQuantity = quantity;
+						ddnaName = spent.Id;
 						quantity = 0;
 					}
 					// Essence spends are tracked only from the essence upgrade and fusion screens;
 					// on any other screen the whole entry is skipped.
-					if (!IsEssence(itemName3) || ((CurrencySpentArgs)obj).Location == Tracking.Screen.Essence_Upgrade || ((CurrencySpentArgs)obj).Location == Tracking.Screen.Essence_Fusion)
+					if (!IsEssence(secondCurrency) || spent.Location == Tracking.Screen.Essence_Upgrade || spent.Location == Tracking.Screen.Essence_Fusion)
 					{
-						if (((CurrencySpentArgs)obj).Bought?.Count > 0)
+						if (spent.Bought?.Count > 0)
 						{
-							bool flag3 = false;
-							itemName2 = GetItemName(((CurrencySpentArgs)obj).BundleName);
+							bool isPack = false;
+							packName = GetItemName(spent.BundleName);
 							// Starter and special packs are reported as the pack itself with
 							// amount 1, instead of as the first reward inside them.
-							if (itemName2 == Tracking.ItemName.Starter_Pack)
+							if (packName == Tracking.ItemName.Starter_Pack)
 							{
-								flag3 = true;
+								isPack = true;
 							}
-							else if (itemName2 == Tracking.ItemName.Special_Pack)
+							else if (packName == Tracking.ItemName.Special_Pack)
 							{
-								flag3 = true;
+								isPack = true;
 							}
 							// Shop inventory bundles override the item name, but a non-pack reward
 							// below may still replace it.
-							if (((CurrencySpentArgs)obj).BundleName.ToUpper() == "SPECIALSHOPINVENTORY" || ((CurrencySpentArgs)obj).BundleName.ToUpper() == "GUILDSHOPINVENTORY")
+							if (spent.BundleName.ToUpper() == "SPECIALSHOPINVENTORY" || spent.BundleName.ToUpper() == "GUILDSHOPINVENTORY")
 							{
 								itemName = Tracking.ItemName.Shop_Inventory;
 							}
-							if (!flag3)
+							if (!isPack)
 							{
-								LevelRewardData levelRewardData2 = (from c in ((CurrencySpentArgs)obj).Bought
+								LevelRewardData boughtReward = (from c in spent.Bought
 								select c).FirstOrDefault();
-								if (levelRewardData2 is CurrencyReward)
+								if (boughtReward is CurrencyReward)
 								{
-									if (((CurrencyReward)levelRewardData2).CurrencyId == Tracking.Currency.Common_Disc)
+									if (((CurrencyReward)boughtReward).CurrencyId == Tracking.Currency.Common_Disc)
 									{
 										itemName = Tracking.ItemName.Common_Disc;
 									}
 									else
 									{
-										if (((CurrencyReward)levelRewardData2).CurrencyId == Tracking.Currency.Rare_Disc)
+										if (((CurrencyReward)boughtReward).CurrencyId == Tracking.Currency.Rare_Disc)
 										{
 											itemName = Tracking.ItemName.Rare_Disc;
 										}
 										else
 										{
-											if (((CurrencyReward)levelRewardData2).CurrencyId == Tracking.Currency.Epic_Disc)
+											if (((CurrencyReward)boughtReward).CurrencyId == Tracking.Currency.Epic_Disc)
 											{
 												itemName = Tracking.ItemName.Epic_Disc;
 											}
 											else
 											{
-												if (((CurrencyReward)levelRewardData2).CurrencyId == Tracking.Currency.Energy_PVP)
+												if (((CurrencyReward)boughtReward).CurrencyId == Tracking.Currency.Energy_PVP)
 												{
 													itemName = Tracking.ItemName.Energy_PVP;
 												}
@@ -170,72 +170,72 @@ namespace Game
 													// Only currency rewards outside the disc and PVP
 													// energy cases set the flag that marks matching
 													// earned rewards as tracked further down.
-													itemName = ((CurrencyReward)levelRewardData2).ItemName;
-													flag = true;
+													itemName = ((CurrencyReward)boughtReward).ItemName;
+													markEarnedAsTracked = true;
 												}
 											}
 										}
 									}
 								}
-								if (levelRewardData2 is ShardReward)
+								if (boughtReward is ShardReward)
 								{
 									itemName = Tracking.ItemName.Shards;
 								}
-								num = levelRewardData2.Amount;
-								num2 = 0;
+								itemAmount = boughtReward.Amount;
+								itemLevel = 0;
 							}
 							else
 							{
-								itemName = itemName2;
-								num = 1;
-								num2 = 0;
+								itemName = packName;
+								itemAmount = 1;
+								itemLevel = 0;
 							}
 						}
-						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.UNLOCK)
+						if (spent.Action == Tracking.SpendAction.UNLOCK)
 						{
 							// Champion unlocks take their item from "CHAMPIONS_" plus the bundle
 							// name. A failed parse sets the item to None, so this overrides any
 							// name found earlier.
-							Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + ((CurrencySpentArgs)obj).BundleName.ToUpper(), out itemName);
+							Enum.TryParse<Tracking.ItemName>("CHAMPIONS_" + spent.BundleName.ToUpper(), out itemName);
 						}
-						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.SpendAction.Open_Chest)
+						if (itemName == Tracking.ItemName.undefined && spent.Action == Tracking.SpendAction.Open_Chest)
 						{
 							itemName = Tracking.ItemName.Chest;
 						}
-						if (itemName == Tracking.ItemName.undefined && ((CurrencySpentArgs)obj).Action == Tracking.SpendAction.REFILL && ((CurrencySpentArgs)obj).Location != Tracking.Screen.Level_Rewards)
+						if (itemName == Tracking.ItemName.undefined && spent.Action == Tracking.SpendAction.REFILL && spent.Location != Tracking.Screen.Level_Rewards)
 						{
 							itemName = Tracking.ItemName.Energy_Refill;
-							num = 1;
-							num2 = 0;
+							itemAmount = 1;
+							itemLevel = 0;
 						}
-						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.Skip_Timer)
+						if (spent.Action == Tracking.SpendAction.Skip_Timer)
 						{
-							num = 1;
-							num2 = 0;
+							itemAmount = 1;
+							itemLevel = 0;
 						}
-						if (((CurrencySpentArgs)obj).Action == Tracking.SpendAction.BUY && ((CurrencySpentArgs)obj).Location == Tracking.Screen.Inventory)
+						if (spent.Action == Tracking.SpendAction.BUY && spent.Location == Tracking.Screen.Inventory)
 						{
-							num = 1;
+							itemAmount = 1;
 						}
 						// Free tickets report no item, level, amount or primary currency, only the
 						// ticket as second currency.
-						if (itemName3 == Tracking.ItemName.Free_Ticket)
+						if (secondCurrency == Tracking.ItemName.Free_Ticket)
 						{
 							itemName = Tracking.ItemName.undefined;
-							num2 = 0;
+							itemLevel = 0;
 							quantity = 0;
-							num = 0;
+							itemAmount = 0;
 						}
 						// Level reward spends are sent with no item, amount or level.
-						if (((CurrencySpentArgs)obj).Location == Tracking.Screen.Level_Rewards)
+						if (spent.Location == Tracking.Screen.Level_Rewards)
 						{
 							itemName = Tracking.ItemName.undefined;
-							num = 0;
-							num2 = 0;
+							itemAmount = 0;
+							itemLevel = 0;
 						}
 						// Earned currency rewards matching the spent item are flagged as already
 						// tracked, so the earned pass does not report them a second time.
-						if (flag)
+						if (markEarnedAsTracked)
 						{
 							foreach (LevelRewardData earned in trData.Earned)
 							{
@@ -247,29 +247,29 @@ namespace Game
 							}
 						}
 						int discount = 0;
-						int num5 = 0;
+						int itemAmountDiscount = 0;
 						// A positive discount percentage is sent in the item amount field in place
 						// of the quantity.
-						int discountPercentage = GetDiscountPercentage(((CurrencySpentArgs)obj).BundleName, out discount, out num5);
+						int discountPercentage = GetDiscountPercentage(spent.BundleName, out discount, out itemAmountDiscount);
 						if (discountPercentage > 0)
 						{
-							num = discountPercentage;
+							itemAmount = discountPercentage;
 						}
 						// Token spends move both this entry and the shared current screen to the
 						// token shop, because later events read CurrentScreen.
 						if (currencyId == Tracking.Currency.Tokens)
 						{
-							if (((CurrencySpentArgs)obj).Location.ToString().ToUpper().Contains("SHOP"))
+							if (spent.Location.ToString().ToUpper().Contains("SHOP"))
 							{
-								((CurrencySpentArgs)obj).Location = Tracking.Screen.Token_Shop;
+								spent.Location = Tracking.Screen.Token_Shop;
 								GameTrackingComponent.CurrentScreen = Tracking.Screen.Token_Shop;
 							}
 						}
-						if (currencyId == Tracking.Currency.Tokens && ((CurrencySpentArgs)obj).BundleName.ToUpper().Contains("TOKEN"))
+						if (currencyId == Tracking.Currency.Tokens && spent.BundleName.ToUpper().Contains("TOKEN"))
 						{
-							((CurrencySpentArgs)obj).Location = Tracking.Screen.Token_Shop;
+							spent.Location = Tracking.Screen.Token_Shop;
 							GameTrackingComponent.CurrentScreen = Tracking.Screen.Token_Shop;
-							if (((CurrencySpentArgs)obj).BundleName.ToUpper().Contains("COWBOY"))
+							if (spent.BundleName.ToUpper().Contains("COWBOY"))
 							{
 								itemName = Tracking.ItemName.Token_Cowboy;
 							}
@@ -280,49 +280,49 @@ namespace Game
 						}
 						// Token ids turn the paid amount into a second-currency spend, the same
 						// way event currency does above.
-						if (((CurrencySpentArgs)obj).Id.ToUpper().Contains("COWBOYTOKEN"))
+						if (spent.Id.ToUpper().Contains("COWBOYTOKEN"))
 						{
-							itemName3 = Tracking.ItemName.Token_Cowboy;
-							num3 = quantity;
+							secondCurrency = Tracking.ItemName.Token_Cowboy;
+							secondCurrencyQuantity = quantity;
 							currencyId = Tracking.Currency.undefined;
 							quantity = 0;
-							((CurrencySpentArgs)obj).Location = Tracking.Screen.Token_Shop;
+							spent.Location = Tracking.Screen.Token_Shop;
 							GameTrackingComponent.CurrentScreen = Tracking.Screen.Token_Shop;
 						}
 						else
 						{
-							if (((CurrencySpentArgs)obj).Id.ToUpper().Contains("FOXNINJATOKEN"))
+							if (spent.Id.ToUpper().Contains("FOXNINJATOKEN"))
 							{
-								itemName3 = Tracking.ItemName.Token_Fox;
-								num3 = quantity;
+								secondCurrency = Tracking.ItemName.Token_Fox;
+								secondCurrencyQuantity = quantity;
 								currencyId = Tracking.Currency.undefined;
 								quantity = 0;
-								((CurrencySpentArgs)obj).Location = Tracking.Screen.Token_Shop;
+								spent.Location = Tracking.Screen.Token_Shop;
 								GameTrackingComponent.CurrentScreen = Tracking.Screen.Token_Shop;
 							}
 							else
 							{
 								if (currencyId == Tracking.Currency.Event_Currency_A)
 								{
-									((CurrencySpentArgs)obj).Location = Tracking.Screen.EVENT_SHOP;
+									spent.Location = Tracking.Screen.EVENT_SHOP;
 								}
 								else
 								{
 									if (currencyId == Tracking.Currency.Event_Currency_B)
 									{
-										((CurrencySpentArgs)obj).Location = Tracking.Screen.EVENT_SHOP;
+										spent.Location = Tracking.Screen.EVENT_SHOP;
 									}
 									else
 									{
 										if (currencyId == Tracking.Currency.Event_Currency_C)
 										{
-											((CurrencySpentArgs)obj).Location = Tracking.Screen.EVENT_SHOP;
+											spent.Location = Tracking.Screen.EVENT_SHOP;
 										}
 										else
 										{
-											if (((CurrencySpentArgs)obj).BundleName.ToUpper().Contains("ROW") && ((CurrencySpentArgs)obj).BundleName.ToUpper().Contains("LEVEL"))
+											if (spent.BundleName.ToUpper().Contains("ROW") && spent.BundleName.ToUpper().Contains("LEVEL"))
 											{
-												((CurrencySpentArgs)obj).Location = Tracking.Screen.Level_Rewards;
+												spent.Location = Tracking.Screen.Level_Rewards;
 											}
 										}
 									}
@@ -334,66 +334,65 @@ namespace Game
 							// Chests are counted as event chests only when the first bought
 							// reward's id contains "EVENT"; a missing Bought list or id yields
 							// null, which is not true.
-							bool? flag4 = ((CurrencySpentArgs)obj).Bought?.FirstOrDefault()?.Id?.ToUpper().Contains("EVENT");
-							if (flag4 == true)
+							bool? isEventChest = spent.Bought?.FirstOrDefault()?.Id?.ToUpper().Contains("EVENT");
+							if (isEventChest == true)
 							{
-								if (((CurrencySpentArgs)obj).BundleName.ToUpper().Contains("GACHA"))
+								if (spent.BundleName.ToUpper().Contains("GACHA"))
 								{
 									itemName = Tracking.ItemName.Event_Gacha;
-									num = 1;
+									itemAmount = 1;
 								}
 								else
 								{
 									itemName = Tracking.ItemName.Event_Currency;
 								}
-								((CurrencySpentArgs)obj).Location = Tracking.Screen.Event;
+								spent.Location = Tracking.Screen.Event;
 							}
 						}
 						// Speed stones and shards always report a second quantity of 1, whatever
 						// was paid.
-						if (((CurrencySpentArgs)obj).Id.ToUpper() == "SPEEDSTONE")
+						if (spent.Id.ToUpper() == "SPEEDSTONE")
 						{
 							currencyId = Tracking.Currency.undefined;
 							quantity = 0;
-							itemName3 = Tracking.ItemName.SPEEDSTONE;
-							num3 = 1;
+							secondCurrency = Tracking.ItemName.SPEEDSTONE;
+							secondCurrencyQuantity = 1;
 						}
 						else
 						{
-							if (((CurrencySpentArgs)obj).Id.ToUpper() == "SPEEDSHARD")
+							if (spent.Id.ToUpper() == "SPEEDSHARD")
 							{
 								currencyId = Tracking.Currency.undefined;
 								quantity = 0;
-								itemName3 = Tracking.ItemName.SPEEDSHARD;
-								num3 = 1;
+								secondCurrency = Tracking.ItemName.SPEEDSHARD;
+								secondCurrencyQuantity = 1;
 							}
 						}
 						GameTrackingComponent.TrackEventSpentArgs trackEventSpentArgs = new GameTrackingComponent.TrackEventSpentArgs();
-						trackEventSpentArgs.Location = ((CurrencySpentArgs)obj).Location;
-						trackEventSpentArgs.Action = ((CurrencySpentArgs)obj).Action;
+						trackEventSpentArgs.Location = spent.Location;
+						trackEventSpentArgs.Action = spent.Action;
 						trackEventSpentArgs.CurrencyAmount = quantity;
 						trackEventSpentArgs.CurrencyID = currencyId;
 						trackEventSpentArgs.Item = itemName;
-						trackEventSpentArgs.PackName = itemName2;
-						trackEventSpentArgs.ItemAmount = num;
-						trackEventSpentArgs.ItemLevel = num2;
-						trackEventSpentArgs.ItemAmountDiscount = num5;
+						trackEventSpentArgs.PackName = packName;
+						trackEventSpentArgs.ItemAmount = itemAmount;
+						trackEventSpentArgs.ItemLevel = itemLevel;
+						trackEventSpentArgs.ItemAmountDiscount = itemAmountDiscount;
 						trackEventSpentArgs.PriceDiscount = discount;
-						trackEventSpentArgs.QuantitySecondCurrency = num3;
-						trackEventSpentArgs.SecondCurrency = itemName3;
+						trackEventSpentArgs.QuantitySecondCurrency = secondCurrencyQuantity;
+						trackEventSpentArgs.SecondCurrency = secondCurrency;
 						trackEventSpentArgs.MissionType = Tracking.MissionType.undefined;
 						trackEventSpentArgs.MissionName = Tracking.MissionName.undefined;
-						trackEventSpentArgs.GearID = text2;
+						trackEventSpentArgs.GearID = gearId;
 						trackEventSpentArgs.TleID = "";
 						// The pedestal flag is sent as 0 or 1.
 						trackEventSpentArgs.IsPiedestal = (isPiedestalClicked ? 1 : 0);
-						trackEventSpentArgs.OutfitID = text3;
+						trackEventSpentArgs.OutfitID = outfitId;
 						trackEventSpentArgs.joker = 0;
 						trackEventSpentArgs.KeepStats = Tracking.YesNo.NA;
-						trackEventSpentArgs.ContentID = text;
-						trackEventSpentArgs.DDNAName = empty;
-						GameTrackingComponent.TrackEventSpentArgs args = trackEventSpentArgs;
-						TrackSpentCurrency(args);
+						trackEventSpentArgs.ContentID = contentId;
+						trackEventSpentArgs.DDNAName = ddnaName;
+						TrackSpentCurrency(trackEventSpentArgs);
 					}
 				}
 			}
@@ -405,26 +404,26 @@ namespace Game
 		/// </summary>
 		private void TrackEarnedData(TrackingData data)
 		{
-			Dictionary<string, Dictionary<string, Dictionary<TrackingSource, List<object>>>> dictionary = new Dictionary<string, Dictionary<string, Dictionary<TrackingSource, List<object>>>>();
-			List<object> list = new List<object>();
-			foreach (object item in data.Earned)
+			Dictionary<string, Dictionary<string, Dictionary<TrackingSource, List<object>>>> groups = new Dictionary<string, Dictionary<string, Dictionary<TrackingSource, List<object>>>>();
+			List<object> rewards = new List<object>();
+			foreach (object earned in data.Earned)
 			{
-				list.Add(item);
+				rewards.Add(earned);
 			}
-			foreach (object item2 in data.EarnedShop)
+			foreach (object shopItem in data.EarnedShop)
 			{
-				list.Add(item2);
+				rewards.Add(shopItem);
 			}
-			foreach (object obj in list)
+			foreach (object entry in rewards)
 			{
 				// Shop items carry no message ids, so they always fall into the empty transaction
 				// and content group.
 				TrackingSource trackingSource = default(TrackingSource);
-				string text = "";
-				string text2 = "";
-				if (obj is LevelRewardData)
+				string transactionId = "";
+				string contentId = "";
+				if (entry is LevelRewardData)
 				{
-					trackingSource = ((LevelRewardData)obj).Source;
+					trackingSource = ((LevelRewardData)entry).Source;
 					if (trackingSource == (TrackingSource)Tracking.IncomeSource.COOP && !coopPlayed)
 					{
 						// This returns from the whole method, not just this item: one Coop reward
@@ -432,146 +431,146 @@ namespace Game
 						// already grouped.
 						return;
 					}
-					text = ((LevelRewardData)obj).MessageTrId;
-					text2 = ((LevelRewardData)obj).MessageCtId;
-					if (text == null)
+					transactionId = ((LevelRewardData)entry).MessageTrId;
+					contentId = ((LevelRewardData)entry).MessageCtId;
+					if (transactionId == null)
 					{
-						text = "";
+						transactionId = "";
 					}
-					if (text2 == null)
+					if (contentId == null)
 					{
-						text2 = "";
+						contentId = "";
 					}
 				}
 				else
 				{
-					if (obj is ShopItem)
+					if (entry is ShopItem)
 					{
-						trackingSource = ((ShopItem)obj).Source;
+						trackingSource = ((ShopItem)entry).Source;
 					}
 				}
-				if (!dictionary.ContainsKey(text))
+				if (!groups.ContainsKey(transactionId))
 				{
-					dictionary.Add(text, new Dictionary<string, Dictionary<TrackingSource, List<object>>>());
+					groups.Add(transactionId, new Dictionary<string, Dictionary<TrackingSource, List<object>>>());
 				}
-				if (!dictionary[text].ContainsKey(text2))
+				if (!groups[transactionId].ContainsKey(contentId))
 				{
-					dictionary[text].Add(text2, new Dictionary<TrackingSource, List<object>>());
+					groups[transactionId].Add(contentId, new Dictionary<TrackingSource, List<object>>());
 				}
-				if (!dictionary[text][text2].ContainsKey(trackingSource))
+				if (!groups[transactionId][contentId].ContainsKey(trackingSource))
 				{
-					dictionary[text][text2].Add(trackingSource, new List<object>());
+					groups[transactionId][contentId].Add(trackingSource, new List<object>());
 				}
-				dictionary[text][text2][trackingSource].Add(obj);
+				groups[transactionId][contentId][trackingSource].Add(entry);
 			}
-			foreach (string current in dictionary.Keys)
+			foreach (string transaction in groups.Keys)
 			{
-				foreach (string current2 in dictionary[current].Keys)
+				foreach (string content in groups[transaction].Keys)
 				{
-					foreach (TrackingSource current3 in dictionary[current][current2].Keys)
+					foreach (TrackingSource source in groups[transaction][content].Keys)
 					{
-						List<object> list2 = new List<object>();
-						List<object> list3 = new List<object>();
-						List<object> list4 = new List<object>();
-						List<object> list5 = new List<object>();
-						List<object> list6 = new List<object>();
-						foreach (object current4 in dictionary[current][current2][current3])
+						List<object> currencies = new List<object>();
+						List<object> items = new List<object>();
+						List<object> gears = new List<object>();
+						List<object> creatorOutfits = new List<object>();
+						List<object> twitchOutfits = new List<object>();
+						foreach (object entry in groups[transaction][content][source])
 						{
 							// Rewards are sorted into currencies, items, gear, content creator
 							// outfits and Twitch outfits. Within currency rewards the id checks
 							// run in order, so an id containing "OUTFITCURRENCY" counts as an item
 							// before the plainer "OUTFIT" test is reached. Ids that match nothing
 							// count as currencies.
-							if (current4 is TrackableCurrency)
+							if (entry is TrackableCurrency)
 							{
-								if (current4 is EnergyReward)
+								if (entry is EnergyReward)
 								{
-									if (((EnergyReward)current4).Id.ToUpper().Contains("SNK"))
+									if (((EnergyReward)entry).Id.ToUpper().Contains("SNK"))
 									{
-										list3.Add(current4);
+										items.Add(entry);
 									}
 									else
 									{
-										list2.Add(current4);
+										currencies.Add(entry);
 									}
 								}
 								else
 								{
-									if (((LevelRewardData)current4).Id == Currency.Type.Exp.ToString())
+									if (((LevelRewardData)entry).Id == Currency.Type.Exp.ToString())
 									{
-										list2.Add(current4);
+										currencies.Add(entry);
 									}
 									else
 									{
-										if (current4 is CurrencyReward)
+										if (entry is CurrencyReward)
 										{
-											if (((CurrencyReward)current4).Id.ToUpper().Contains("STONE"))
+											if (((CurrencyReward)entry).Id.ToUpper().Contains("STONE"))
 											{
-												list3.Add(current4);
+												items.Add(entry);
 											}
 											else
 											{
-												if (((CurrencyReward)current4).Id.ToUpper().Contains("SHARD"))
+												if (((CurrencyReward)entry).Id.ToUpper().Contains("SHARD"))
 												{
-													list3.Add(current4);
+													items.Add(entry);
 												}
 												else
 												{
-													if (((CurrencyReward)current4).Id.ToUpper().Contains("ESSENCE"))
+													if (((CurrencyReward)entry).Id.ToUpper().Contains("ESSENCE"))
 													{
-														list3.Add(current4);
+														items.Add(entry);
 													}
 													else
 													{
-														if (((CurrencyReward)current4).Id.ToUpper().Contains("HEALTHPOTION"))
+														if (((CurrencyReward)entry).Id.ToUpper().Contains("HEALTHPOTION"))
 														{
-															list3.Add(current4);
+															items.Add(entry);
 														}
 														else
 														{
-															if (((CurrencyReward)current4).Id.ToUpper().Contains("OUTFITCURRENCY"))
+															if (((CurrencyReward)entry).Id.ToUpper().Contains("OUTFITCURRENCY"))
 															{
-																list3.Add(current4);
+																items.Add(entry);
 															}
 															else
 															{
-																if (((CurrencyReward)current4).Id.ToUpper().Contains("CHAOS"))
+																if (((CurrencyReward)entry).Id.ToUpper().Contains("CHAOS"))
 																{
-																	list3.Add(current4);
+																	items.Add(entry);
 																}
 																else
 																{
-																	if (((CurrencyReward)current4).Id.ToUpper().Contains("EVENTCURRENCY"))
+																	if (((CurrencyReward)entry).Id.ToUpper().Contains("EVENTCURRENCY"))
 																	{
-																		list3.Add(current4);
+																		items.Add(entry);
 																	}
 																	else
 																	{
-																		if (((CurrencyReward)current4).Id.ToUpper().Contains("SNK"))
+																		if (((CurrencyReward)entry).Id.ToUpper().Contains("SNK"))
 																		{
-																			list3.Add(current4);
+																			items.Add(entry);
 																		}
 																		else
 																		{
-																			if (((CurrencyReward)current4).Id.ToUpper().Contains("COWBOY"))
+																			if (((CurrencyReward)entry).Id.ToUpper().Contains("COWBOY"))
 																			{
-																				list3.Add(current4);
+																				items.Add(entry);
 																			}
 																			else
 																			{
-																				if (((CurrencyReward)current4).Id.ToUpper().Contains("FOX"))
+																				if (((CurrencyReward)entry).Id.ToUpper().Contains("FOX"))
 																				{
-																					list3.Add(current4);
+																					items.Add(entry);
 																				}
 																				else
 																				{
-																					if (((CurrencyReward)current4).Id.ToUpper().Contains("OUTFIT"))
+																					if (((CurrencyReward)entry).Id.ToUpper().Contains("OUTFIT"))
 																					{
-																						list5.Add(current4);
+																						creatorOutfits.Add(entry);
 																					}
 																					else
 																					{
-																						list2.Add(current4);
+																						currencies.Add(entry);
 																					}
 																				}
 																			}
@@ -586,9 +585,9 @@ namespace Game
 										}
 										else
 										{
-											if (current4 is ShardReward)
+											if (entry is ShardReward)
 											{
-												list3.Add(current4);
+												items.Add(entry);
 											}
 										}
 									}
@@ -596,33 +595,33 @@ namespace Game
 							}
 							else
 							{
-								if (current4 is TrackableItem)
+								if (entry is TrackableItem)
 								{
-									list3.Add(current4);
+									items.Add(entry);
 								}
 								else
 								{
-									if (current4 is GearTrackableItem)
+									if (entry is GearTrackableItem)
 									{
-										list4.Add(current4);
+										gears.Add(entry);
 									}
 									else
 									{
-										if (current4 is HeroExpReward)
+										if (entry is HeroExpReward)
 										{
-											list2.Add(current4);
+											currencies.Add(entry);
 										}
 										else
 										{
-											if (current4 is OutfitReward && ((LevelRewardData)current4).Source == Tracking.IncomeSource.Content_Creator)
+											if (entry is OutfitReward && ((LevelRewardData)entry).Source == Tracking.IncomeSource.Content_Creator)
 											{
-												list5.Add((OutfitReward)current4);
+												creatorOutfits.Add((OutfitReward)entry);
 											}
 											else
 											{
-												if (((OutfitReward)current4).Id.ToUpper().Contains("TWITCH"))
+												if (((OutfitReward)entry).Id.ToUpper().Contains("TWITCH"))
 												{
-													list6.Add((OutfitReward)current4);
+													twitchOutfits.Add((OutfitReward)entry);
 												}
 											}
 										}
@@ -630,27 +629,27 @@ namespace Game
 								}
 							}
 						}
-						if (list2.Count > 0)
+						if (currencies.Count > 0)
 						{
-							TrackCurrenciesEarned(list2, current, current2, current3);
+							TrackCurrenciesEarned(currencies, transaction, content, source);
 						}
-						if (list3.Count > 0)
+						if (items.Count > 0)
 						{
 							// Item tracking also receives the spent list of the same tracking
 							// data.
-							TrackItemsEarned(list3, current, current2, current3, data.Spent);
+							TrackItemsEarned(items, transaction, content, source, data.Spent);
 						}
-						if (list4.Count > 0)
+						if (gears.Count > 0)
 						{
-							TrackGearsEarned(list4, current3);
+							TrackGearsEarned(gears, source);
 						}
-						if (list5.Count > 0)
+						if (creatorOutfits.Count > 0)
 						{
-							TrackCCOutfitsEarned(list5, (Tracking.IncomeSource)current3);
+							TrackCCOutfitsEarned(creatorOutfits, (Tracking.IncomeSource)source);
 						}
-						if (list6.Count > 0)
+						if (twitchOutfits.Count > 0)
 						{
-							TrackTwitchOutfitsEarned(list6, (Tracking.IncomeSource)current3);
+							TrackTwitchOutfitsEarned(twitchOutfits, (Tracking.IncomeSource)source);
 						}
 					}
 				}
@@ -676,9 +675,9 @@ namespace Game
 		/// </summary>
 		private void TrackCurrenciesEarned(List<object> currencies, string transaction, string content, TrackingSource source)
 		{
-			int num = 0;
-			int num2 = 0;
-			int num3 = 0;
+			int hardEarned = 0;
+			int softEarned = 0;
+			int pvpEarned = 0;
 			int pvpEnergy = 0;
 			int guildPointEnergy = 0;
 			int step = 0;
@@ -690,92 +689,92 @@ namespace Game
 			int tokenFox = 0;
 			int scissor = 0;
 			bool isBoostApplicable = false;
-			string text = "0";
+			string tleEventId = "0";
 			Tracking.MissionName missionName = Tracking.MissionName.undefined;
 			Tracking.MissionType missionType = Tracking.MissionType.undefined;
-			foreach (object current in currencies)
+			foreach (object reward in currencies)
 			{
 				isBoostApplicable = IsBoostApplicable((Tracking.IncomeSource)source);
-				if (current is EnergyReward)
+				if (reward is EnergyReward)
 				{
-					if (((EnergyReward)current).Id.ToUpper().Contains("PVP"))
+					if (((EnergyReward)reward).Id.ToUpper().Contains("PVP"))
 					{
 						// Energy ids containing "PVP" go into guildPointEnergy, and the plain
 						// "ENERGY" id goes into pvpEnergy; the sums follow these ids, not the
 						// variable names.
-						guildPointEnergy += ((EnergyReward)current).GetAmount(profile, isBoostApplicable);
+						guildPointEnergy += ((EnergyReward)reward).GetAmount(profile, isBoostApplicable);
 					}
 					else
 					{
-						if (((EnergyReward)current).Id.ToUpper() == "ENERGY")
+						if (((EnergyReward)reward).Id.ToUpper() == "ENERGY")
 						{
-							pvpEnergy += ((EnergyReward)current).GetAmount(profile, isBoostApplicable);
+							pvpEnergy += ((EnergyReward)reward).GetAmount(profile, isBoostApplicable);
 						}
 					}
 					// Step keeps the value of the last energy or currency reward in the group.
-					step = ((EnergyReward)current).Step;
+					step = ((EnergyReward)reward).Step;
 				}
 				else
 				{
-					if (((LevelRewardData)current).Id == Currency.Type.Exp.ToString())
+					if (((LevelRewardData)reward).Id == Currency.Type.Exp.ToString())
 					{
-						xp += ((LevelRewardData)current).GetAmount(profile, isBoostApplicable);
+						xp += ((LevelRewardData)reward).GetAmount(profile, isBoostApplicable);
 					}
 					else
 					{
-						if (current is HeroExpReward)
+						if (reward is HeroExpReward)
 						{
-							heroXp += ((HeroExpReward)current).GetAmount(profile, isBoostApplicable);
+							heroXp += ((HeroExpReward)reward).GetAmount(profile, isBoostApplicable);
 						}
 						else
 						{
-							if (current is CurrencyReward)
+							if (reward is CurrencyReward)
 							{
-								if (((CurrencyReward)current).Id.ToUpper() == "SOFT")
+								if (((CurrencyReward)reward).Id.ToUpper() == "SOFT")
 								{
-									num2 += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+									softEarned += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 								}
 								else
 								{
-									if (((CurrencyReward)current).Id.ToUpper() == "HARD")
+									if (((CurrencyReward)reward).Id.ToUpper() == "HARD")
 									{
-										num += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+										hardEarned += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 									}
 									else
 									{
-										if (((CurrencyReward)current).Id.ToUpper() == "PVP")
+										if (((CurrencyReward)reward).Id.ToUpper() == "PVP")
 										{
-											num3 += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+											pvpEarned += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 										}
 										else
 										{
-											if (((CurrencyReward)current).Id == "GuildCurrency")
+											if (((CurrencyReward)reward).Id == "GuildCurrency")
 											{
-												rareDisk += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+												rareDisk += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 											}
 											else
 											{
-												if (((CurrencyReward)current).Id == "RareMillenium")
+												if (((CurrencyReward)reward).Id == "RareMillenium")
 												{
-													rareShard += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+													rareShard += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 												}
 												else
 												{
-													if (((CurrencyReward)current).Id == "TokenCowboy")
+													if (((CurrencyReward)reward).Id == "TokenCowboy")
 													{
-														tokenCowboy += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+														tokenCowboy += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 													}
 													else
 													{
-														if (((CurrencyReward)current).Id == "TokenFox")
+														if (((CurrencyReward)reward).Id == "TokenFox")
 														{
-															tokenFox += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+															tokenFox += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 														}
 														else
 														{
-															if (((CurrencyReward)current).Id == "Scissor")
+															if (((CurrencyReward)reward).Id == "Scissor")
 															{
-																scissor += ((CurrencyReward)current).GetAmount(profile, isBoostApplicable);
+																scissor += ((CurrencyReward)reward).GetAmount(profile, isBoostApplicable);
 															}
 														}
 													}
@@ -791,47 +790,47 @@ namespace Game
 								{
 									source = (TrackingSource)Tracking.IncomeSource.Currency_Reward;
 								}
-								step = ((CurrencyReward)current).Step;
+								step = ((CurrencyReward)reward).Step;
 							}
 						}
 					}
 				}
-				if (current is LevelRewardData)
+				if (reward is LevelRewardData)
 				{
 					// The mission lookup runs for every reward, so the last one decides the
 					// mission fields. For Mission_Reward with no stored mission, the reward's own
 					// mission data is used.
-					this.findMission(source, out missionName, out missionType, out text);
+					this.findMission(source, out missionName, out missionType, out tleEventId);
 					if (source == (TrackingSource)Tracking.IncomeSource.Mission_Reward && missionName == Tracking.MissionName.undefined)
 					{
 						missionType = Tracking.MissionType.Campaign;
-						GetMissionInfo(((LevelRewardData)current).DifficultyGroup, ((LevelRewardData)current).LvlType, ((LevelRewardData)current).Mission, out missionName, out missionType);
+						GetMissionInfo(((LevelRewardData)reward).DifficultyGroup, ((LevelRewardData)reward).LvlType, ((LevelRewardData)reward).Mission, out missionName, out missionType);
 					}
 				}
 				// TLE rewards take the content id as their event id and clear content, then skip
 				// the coop check for this item.
 				if (source.From == Tracking.IncomeSource.Tle_Reward || source.From == Tracking.IncomeSource.Tle_Milestone)
 				{
-					if (current is LevelRewardData)
+					if (reward is LevelRewardData)
 					{
-						text = ((LevelRewardData)current).MessageCtId;
+						tleEventId = ((LevelRewardData)reward).MessageCtId;
 						content = "";
 						continue;
 					}
 				}
 				if (source.From == Tracking.IncomeSource.COOP)
 				{
-					text = profile?.GetActiveCOOPBossEvent()?.Id;
+					tleEventId = profile?.GetActiveCOOPBossEvent()?.Id;
 				}
 			}
-			int num4 = xp + heroXp;
+			int xpEarned = xp + heroXp;
 			// Hard currency from purchases is not reported as income here.
 			if (source.From == Tracking.IncomeSource.Purchase)
 			{
-				num = 0;
+				hardEarned = 0;
 			}
 			// Nothing is sent when no tracked amount is positive.
-			if (num <= 0 && num2 <= 0 && pvpEnergy <= 0 && num3 <= 0 && guildPointEnergy <= 0 && num4 <= 0 && rareDisk <= 0 && rareShard <= 0 && tokenCowboy <= 0 && tokenFox <= 0 && scissor <= 0)
+			if (hardEarned <= 0 && softEarned <= 0 && pvpEnergy <= 0 && pvpEarned <= 0 && guildPointEnergy <= 0 && xpEarned <= 0 && rareDisk <= 0 && rareShard <= 0 && tokenCowboy <= 0 && tokenFox <= 0 && scissor <= 0)
 			{
 				return;
 			}
@@ -841,23 +840,23 @@ namespace Game
 				source = (TrackingSource)Tracking.IncomeSource.Guild_Purchase;
 			}
 			string currentTLEBoostActif = "";
-			// Text "0" means no TLE event was found. Only then are the PVP or XP boost names used;
+			// An event id of "0" means no TLE event was found. Only then are the PVP or XP boost names used;
 			// the soft currency boost wins regardless.
 			if (isBoostApplicable)
 			{
-				if (num2 > 0)
+				if (softEarned > 0)
 				{
 					currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.SoftCurrencyBoost, false);
 				}
 				else
 				{
-					if (num3 > 0 && text == "0")
+					if (pvpEarned > 0 && tleEventId == "0")
 					{
 						currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.PvpBoost, false);
 					}
 					else
 					{
-						if (num4 > 0 && text == "0")
+						if (xpEarned > 0 && tleEventId == "0")
 						{
 							currentTLEBoostActif = profile.GetCurrentTLEBoostActif(PlayerStats.Type.XPBoost, false);
 						}
@@ -866,33 +865,33 @@ namespace Game
 			}
 			if (currentTLEBoostActif != "")
 			{
-				text = currentTLEBoostActif;
+				tleEventId = currentTLEBoostActif;
 			}
-			if (text == null)
+			if (tleEventId == null)
 			{
-				text = "";
+				tleEventId = "";
 			}
 			// Inbox rewards report the content id in the event field and leave content empty.
 			if (source == (TrackingSource)Tracking.IncomeSource.Inbox)
 			{
-				text = content;
+				tleEventId = content;
 				content = "";
 			}
-			int currencyAmount = profile.GetCurrencyAmount("CommonDisc");
-			int currencyAmount2 = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
-			int currencyAmount3 = profile.GetCurrencyAmount("RareDisc");
-			int currencyAmount4 = profile.GetCurrencyAmount("RareShard");
-			int currencyAmount5 = profile.GetCurrencyAmount(Currency.Type.Soft.ToString());
-			int energyAmount = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
-			int currencyAmount6 = profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
-			int energyAmount2 = profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString());
-			int currencyAmount7 = profile.GetCurrencyAmount("GuildCurrency");
-			int currencyAmount8 = profile.GetCurrencyAmount("RareMillenium");
-			int currencyAmount9 = profile.GetCurrencyAmount("TokenCowboy");
-			int currencyAmount10 = profile.GetCurrencyAmount("TokenFox");
-			int currencyAmount11 = profile.GetCurrencyAmount("Scissor");
+			int commonDiscBalance = profile.GetCurrencyAmount("CommonDisc");
+			int hardBalance = profile.GetCurrencyAmount(Currency.Type.Hard.ToString());
+			int rareDiscBalance = profile.GetCurrencyAmount("RareDisc");
+			int rareShardBalance = profile.GetCurrencyAmount("RareShard");
+			int softBalance = profile.GetCurrencyAmount(Currency.Type.Soft.ToString());
+			int energyBalance = profile.GetEnergyAmount(Energy.Type.Energy.ToString());
+			int pvpBalance = profile.GetCurrencyAmount(Currency.Type.Pvp.ToString());
+			int pvpEnergyBalance = profile.GetEnergyAmount(Energy.Type.EnergyPVP.ToString());
+			int guildCurrencyBalance = profile.GetCurrencyAmount("GuildCurrency");
+			int rareMilleniumBalance = profile.GetCurrencyAmount("RareMillenium");
+			int tokenCowboyBalance = profile.GetCurrencyAmount("TokenCowboy");
+			int tokenFoxBalance = profile.GetCurrencyAmount("TokenFox");
+			int scissorBalance = profile.GetCurrencyAmount("Scissor");
 			Tracking.YesNo doubleBoostActive = (profile.IsAdRewardMultiplierActive() ? Tracking.YesNo.YES : Tracking.YesNo.NO);
-			TrackCurrencyIncomes(doubleBoostActive, content, currencyAmount, "", currencyAmount2, num, (Tracking.IncomeSource)source, step, missionName, missionType, currencyAmount3, currencyAmount4, currencyAmount5, num2, energyAmount, pvpEnergy, currencyAmount6, num3, energyAmount2, guildPointEnergy, currencyAmount7, rareDisk, currencyAmount8, rareShard, currencyAmount9, tokenCowboy, currencyAmount10, tokenFox, currencyAmount11, scissor, text, transaction, num4);
+			TrackCurrencyIncomes(doubleBoostActive, content, commonDiscBalance, "", hardBalance, hardEarned, (Tracking.IncomeSource)source, step, missionName, missionType, rareDiscBalance, rareShardBalance, softBalance, softEarned, energyBalance, pvpEnergy, pvpBalance, pvpEarned, pvpEnergyBalance, guildPointEnergy, guildCurrencyBalance, rareDisk, rareMilleniumBalance, rareShard, tokenCowboyBalance, tokenCowboy, tokenFoxBalance, tokenFox, scissorBalance, scissor, tleEventId, transaction, xpEarned);
 			// The DDNA transaction is sent only for sources outside purchases, mission rewards and
 			// raids. Any exception while building or recording it is dropped, so analytics cannot
 			// interrupt the caller.
@@ -900,53 +899,53 @@ namespace Game
 			{
 				try
 				{
-					Product product = new Product();
+					Product productsReceived = new Product();
 					// The second product stays empty; the transaction lists only what was
 					// received.
-					Product product2 = new Product();
-					if (num > 0)
+					Product productsSpent = new Product();
+					if (hardEarned > 0)
 					{
-						product.AddVirtualCurrency("HARD", "PREMIUM", num);
+						productsReceived.AddVirtualCurrency("HARD", "PREMIUM", hardEarned);
 					}
-					if (num2 > 0)
+					if (softEarned > 0)
 					{
-						product.AddVirtualCurrency("GOLD", "PREMIUM", num2);
+						productsReceived.AddVirtualCurrency("GOLD", "PREMIUM", softEarned);
 					}
 					if (pvpEnergy > 0)
 					{
-						product.AddVirtualCurrency("ENERGY", "PREMIUM", pvpEnergy);
+						productsReceived.AddVirtualCurrency("ENERGY", "PREMIUM", pvpEnergy);
 					}
-					if (num3 > 0)
+					if (pvpEarned > 0)
 					{
-						product.AddVirtualCurrency("PVP", "PREMIUM", num3);
+						productsReceived.AddVirtualCurrency("PVP", "PREMIUM", pvpEarned);
 					}
 					if (guildPointEnergy > 0)
 					{
-						product.AddVirtualCurrency("ENERGY_PVP", "PREMIUM", guildPointEnergy);
+						productsReceived.AddVirtualCurrency("ENERGY_PVP", "PREMIUM", guildPointEnergy);
 					}
 					if (rareDisk > 0)
 					{
-						product.AddVirtualCurrency("GUILD_CURRENCY", "PREMIUM", rareDisk);
+						productsReceived.AddVirtualCurrency("GUILD_CURRENCY", "PREMIUM", rareDisk);
 					}
-					Transaction transaction2 = new Transaction(source.From.ToString(), "TRADE", product, product2);
-					transaction2.AddParam("xp_earned", num4);
-					transaction2.AddParam("missionName", missionName.ToString());
-					transaction2.AddParam("mission_Type", missionType.ToString());
-					transaction2.AddParam("tle_Event_ID", text);
-					transaction2.AddParam("stepId", step);
-					transaction2.AddParam("transactionID", transaction);
-					transaction2.AddParam("userLevel", this.profile.GetPlayerLevel());
-					transaction2.AddParam("userXP", this.profile.GetPlayerExpToCurrentLevel());
-					transaction2.AddParam("commonDiscBalance", currencyAmount);
-					transaction2.AddParam("energyBalance", energyAmount);
-					transaction2.AddParam("gemBalance", currencyAmount2);
-					transaction2.AddParam("goldBalance", currencyAmount5);
-					transaction2.AddParam("guildCoinBalance", currencyAmount7);
-					transaction2.AddParam("pvpCoinBalance", currencyAmount6);
-					transaction2.AddParam("pvpEnergyBalance", energyAmount2);
-					transaction2.AddParam("rareDiscBalance", currencyAmount3);
-					transaction2.AddParam("rareShardBalance", currencyAmount4);
-					DDNA.Instance?.RecordEvent(transaction2);
+					Transaction ddnaTransaction = new Transaction(source.From.ToString(), "TRADE", productsReceived, productsSpent);
+					ddnaTransaction.AddParam("xp_earned", xpEarned);
+					ddnaTransaction.AddParam("missionName", missionName.ToString());
+					ddnaTransaction.AddParam("mission_Type", missionType.ToString());
+					ddnaTransaction.AddParam("tle_Event_ID", tleEventId);
+					ddnaTransaction.AddParam("stepId", step);
+					ddnaTransaction.AddParam("transactionID", transaction);
+					ddnaTransaction.AddParam("userLevel", this.profile.GetPlayerLevel());
+					ddnaTransaction.AddParam("userXP", this.profile.GetPlayerExpToCurrentLevel());
+					ddnaTransaction.AddParam("commonDiscBalance", commonDiscBalance);
+					ddnaTransaction.AddParam("energyBalance", energyBalance);
+					ddnaTransaction.AddParam("gemBalance", hardBalance);
+					ddnaTransaction.AddParam("goldBalance", softBalance);
+					ddnaTransaction.AddParam("guildCoinBalance", guildCurrencyBalance);
+					ddnaTransaction.AddParam("pvpCoinBalance", pvpBalance);
+					ddnaTransaction.AddParam("pvpEnergyBalance", pvpEnergyBalance);
+					ddnaTransaction.AddParam("rareDiscBalance", rareDiscBalance);
+					ddnaTransaction.AddParam("rareShardBalance", rareShardBalance);
+					DDNA.Instance?.RecordEvent(ddnaTransaction);
 				}
 				catch (Exception)
 				{
