@@ -30,17 +30,17 @@ namespace Game
             }
             if (profile == null)
                 return;
-            // There are four team slots. team.Count must not exceed num, or the loop below indexes
-            // past the arrays.
-            const int num = 4;
-            var arrayChampion = new string[num];
-            var arrayLevel = new int[num];
-            var arrayStar = new int[num];
-            var arrayBr = new int[num];
-            var heroAsync = new HeroDef[4];
+            // There are four team slots. team.Count must not exceed teamSlots, or the loop below
+            // indexes past the arrays.
+            const int teamSlots = 4;
+            var arrayChampion = new string[teamSlots];
+            var arrayLevel = new int[teamSlots];
+            var arrayStar = new int[teamSlots];
+            var arrayBr = new int[teamSlots];
+            var heroAsync = new HeroDef[teamSlots];
             // Empty or missing slots keep "0" and 0, so the stored record and the event always
             // have all four champion keys.
-            for (var i = 0; i<num; i++) {
+            for (var i = 0; i<teamSlots; i++) {
                 arrayChampion[i] = "0";
                 arrayLevel[i] = 0;
                 arrayStar[i] = 0;

@@ -15,9 +15,7 @@ namespace Game
         {
             try
             {
-                var result = await TrackingDataRequest(ct, null);
-
-                TrackingData diff = result;
+                TrackingData diff = await TrackingDataRequest(ct, null);
 
                 // Checked after the request so that a cancelled run stores nothing and returns
                 // false.

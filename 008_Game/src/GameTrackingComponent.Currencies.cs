@@ -107,17 +107,17 @@ namespace Game
                 // Each reward sum keys on a raw currency id, while item counts below key on
                 // ItemName. A reward can therefore count toward both a currency total and
                 // itemsSpent.
-                hardtoSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 121383).Sum(x => x.Amount);
-                goldToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 121384).Sum(x => x.Amount);
-                pvpCointToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 121386).Sum(x => x.Amount);
-                maxEnergy = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 121385).Sum(x => x.Amount);
-                coinGTToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 324428).Sum(x => x.Amount);
+                hardtoSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.HARD_CURRENCY).Sum(x => x.Amount);
+                goldToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.SOFT_CURRENCY_1).Sum(x => x.Amount);
+                pvpCointToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.SOFT_CURRENCY_3).Sum(x => x.Amount);
+                maxEnergy = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.SOFT_CURRENCY_2).Sum(x => x.Amount);
+                coinGTToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.SOFT_CURRENCY_5).Sum(x => x.Amount);
 
-                zbToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 350974).Sum(x => x.Amount);
+                zbToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.SOFT_CURRENCY_6).Sum(x => x.Amount);
 
-                jokerToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 356533).Sum(x => x.Amount);
-                potionOfEscapeRToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 356532).Sum(x => x.Amount);
-                potionOfEscapeSRToSpend = currenciesReward.Where(x => (int)((TrackableCurrency)x).CurrencyId == 356525).Sum(x => x.Amount);
+                jokerToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.BRONZESKULL).Sum(x => x.Amount);
+                potionOfEscapeRToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.SILVERSKULL).Sum(x => x.Amount);
+                potionOfEscapeSRToSpend = currenciesReward.Where(x => ((TrackableCurrency)x).CurrencyId == Game.Tracking.Currency.GOLDSKULL).Sum(x => x.Amount);
 
                 // The boost flag, step, mission info and message id are overwritten by every
                 // reward. After the loop they hold the values from the last reward that set them.
@@ -300,9 +300,9 @@ namespace Game
                     // ElementAt walks the dictionary on each call, so this loop is quadratic in
                     // the number of distinct items. Item order follows the dictionary's
                     // enumeration order.
-                    var item2 = itemsSpent.ElementAt(k);
-                    amountCount[j] = item2.Value;
-                    itemNameCount[j] = item2.Key;
+                    var spentItem = itemsSpent.ElementAt(k);
+                    amountCount[j] = spentItem.Value;
+                    itemNameCount[j] = spentItem.Key;
                     levelCount[j] = 0;
 
                     // Slot 0 must hold a defined item name, both for the batch to be sent and
@@ -313,7 +313,7 @@ namespace Game
                         itemNameCount[0] = Game.Tracking.ItemName.CPP_NAME_BT01;
                     }
 
-                    if (item2.Key == Game.Tracking.ItemName.DIVINE_TICKET)
+                    if (spentItem.Key == Game.Tracking.ItemName.DIVINE_TICKET)
                     {
                         tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.DrawTicket, false);
                     }
@@ -508,7 +508,7 @@ namespace Game
                     if (connection == null)
                         channel = null;
                     else
-                        channel = connection.GetChannel(default(TransportProtocol), true);
+                        channel = connection.GetChannel(TransportProtocol.Any, true);
                 }
 
                 if (channel != null)
@@ -544,7 +544,7 @@ namespace Game
                     Game.Tracking.MissionType missionType = Game.Tracking.MissionType.undefined;
                     Game.Tracking.MissionName missionName = Game.Tracking.MissionName.undefined;
                     MissionComponent component = this.World.GetGlobalComponent<MissionComponent>();
-                    LevelData levelData = component.GetLevelData(e.LvlType, e.Scenario, e.Mission, false, new int?());
+                    LevelData levelData = component.GetLevelData(e.LvlType, e.Scenario, e.Mission, false, null);
 
                     if (levelData != null)
                         this.GetMissionInfo(levelData, out missionName, out missionType);

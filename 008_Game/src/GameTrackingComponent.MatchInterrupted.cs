@@ -178,7 +178,7 @@ namespace Game
             // and the second memory value is always 0.
             TrackMobaMatchInteraction(0, 0, 0, ItemName.undefined, 0, e.GameMode, 0, (int)lobbyTime.TotalSeconds,
                 gameID, MissionDificulty.PVP, e.MobaAction, TemplateLifetimeManagerComponent.MemoryPeak,
-                "", 0, default(Result), "", mPeak, 0);
+                "", 0, Result.undefined, "", mPeak, 0);
 
             var ge = new GameEvent("gamemodeplayed");
             ge.AddParam("moba_Action", e.MobaAction.ToString());

@@ -178,55 +178,55 @@ namespace Game
                                     openChest = 1;
                                 }
 
-                                // Ids 121384 and 121383 are read here as gold and hero currency,
-                                // matching the goldCurrency and heroCurrency totals below.
-                                if ((int)((CurrencyReward) item).CurrencyId == 121384)
+                                // SOFT_CURRENCY_1 and HARD_CURRENCY are read here as gold and hero
+                                // currency, matching the goldCurrency and heroCurrency totals below.
+                                if (((CurrencyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_1)
                                 {
                                     goldRandomLoot += item.Amount;
                                 }
 
-                                if ((int)((CurrencyReward) item).CurrencyId == 121383)
+                                if (((CurrencyReward) item).CurrencyId == Tracking.Currency.HARD_CURRENCY)
                                 {
                                     gemRandomLoot += item.Amount;
                                 }
                             }
                             else if (typeLoot.HasFlag(RandomLootType.Campaign))
                             {
-                                 if ((int)((CurrencyReward) item).CurrencyId == 121383)
+                                 if (((CurrencyReward) item).CurrencyId == Tracking.Currency.HARD_CURRENCY)
                                 {
                                     gemRandomLoot += item.Amount;
                                 }
                             }
                             else if(((CurrencyReward)item).IsDestructibleLoot)
                             {
-                                if ((int)((CurrencyReward) item).CurrencyId == 121384)
+                                if (((CurrencyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_1)
                                 {
                                     goldRandomLoot += item.Amount;
                                 }
-                                else if ((int)((CurrencyReward) item).CurrencyId == 121383)
+                                else if (((CurrencyReward) item).CurrencyId == Tracking.Currency.HARD_CURRENCY)
                                 {
                                     gemRandomLoot += item.Amount;
                                 }
                             }
                             // This chain runs for every currency reward, whatever its loot type
                             // above.
-                            if ((int)((CurrencyReward) item).CurrencyId == 121383)
+                            if (((CurrencyReward) item).CurrencyId == Tracking.Currency.HARD_CURRENCY)
                             {
                                 heroCurrency += item.Amount;
                             }
-                            else if ((int)((CurrencyReward) item).CurrencyId == 121384)
+                            else if (((CurrencyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_1)
                             {
                                 goldCurrency += item.Amount;
                             }
-                            else if ((int)((CurrencyReward) item).CurrencyId == 121386)
+                            else if (((CurrencyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_3)
                             {
                                 pvpCurrency += item.Amount;
                             }
-                            else if ((int)((CurrencyReward) item).CurrencyId == 310327)
+                            else if (((CurrencyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_4)
                             {
                                 pvpEnergy += item.Amount;
                             }
-                            else if ((int)((CurrencyReward) item).CurrencyId == 324428)
+                            else if (((CurrencyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_5)
                             {
                                 guildCurrency += item.Amount;
                             }
@@ -249,7 +249,7 @@ namespace Game
                         else if (item is EnergyReward)
                         {
                             // Energy rewards with any other currency id are not counted.
-                            if ((int)((EnergyReward) item).CurrencyId == 121385)
+                            if (((EnergyReward) item).CurrencyId == Tracking.Currency.SOFT_CURRENCY_2)
                             {
                                 energy += item.Amount;
                             }

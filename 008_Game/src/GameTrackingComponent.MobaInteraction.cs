@@ -208,7 +208,7 @@ namespace Game
             // the event. If nothing was stored, or storage is null, team falls back to 0.
             if (MobaAction.Battle_End == e.MobaAction)
             {
-                int num = storage?.Get("JoinEvent", 0) ?? 0;
+                int joinEvent = storage?.Get("JoinEvent", 0) ?? 0;
                 guid = storage?.Get("MatchGuid", "");
                 team = storage?.Get("Team", 0) ?? 0;
                 Convert.ToDateTime(storage?.Get("Time", DateTime.Today));
