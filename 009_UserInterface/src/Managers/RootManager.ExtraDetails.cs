@@ -564,15 +564,15 @@ namespace UserInterface.Managers
                 // The two guild war defense lists are replaced by the local loadouts whenever
                 // their length or any ChampionID at the same position differs. Lists with the same
                 // IDs in the same order keep the response's entries.
-                var list1 = playerProfileComponent.GetSimplifiedLoadoutHero(PlayerProfileComponent.GuildwarDefenseLoadoutName, false, false);
-                var list2 = playerProfileComponent.GetSimplifiedLoadoutHero(PlayerProfileComponent.GuildwarDefenseLoadoutName2, false, false);
+                var defenseLoadout1 = playerProfileComponent.GetSimplifiedLoadoutHero(PlayerProfileComponent.GuildwarDefenseLoadoutName, false, false);
+                var defenseLoadout2 = playerProfileComponent.GetSimplifiedLoadoutHero(PlayerProfileComponent.GuildwarDefenseLoadoutName2, false, false);
 
-                var isDirty = list1.Count != response.GuildwarDefenseList1.Count;
+                var isDirty = defenseLoadout1.Count != response.GuildwarDefenseList1.Count;
                 if (!isDirty)
                 {
-                    for (int j = 0; j < list1.Count; j++)
+                    for (int j = 0; j < defenseLoadout1.Count; j++)
                     {
-                        if (list1[j].ChampionID != response.GuildwarDefenseList1[j].ChampionID)
+                        if (defenseLoadout1[j].ChampionID != response.GuildwarDefenseList1[j].ChampionID)
                         {
                             isDirty = true;
                             break;
@@ -581,15 +581,15 @@ namespace UserInterface.Managers
                 }
                 if (isDirty)
                 {
-                    response.GuildwarDefenseList1 = list1;
+                    response.GuildwarDefenseList1 = defenseLoadout1;
                 }
 
-                isDirty = list2.Count != response.GuildwarDefenseList2.Count;
+                isDirty = defenseLoadout2.Count != response.GuildwarDefenseList2.Count;
                 if (!isDirty)
                 {
-                    for (int j = 0; j < list2.Count; j++)
+                    for (int j = 0; j < defenseLoadout2.Count; j++)
                     {
-                        if (list2[j].ChampionID != response.GuildwarDefenseList2[j].ChampionID)
+                        if (defenseLoadout2[j].ChampionID != response.GuildwarDefenseList2[j].ChampionID)
                         {
                             isDirty = true;
                             break;
@@ -598,7 +598,7 @@ namespace UserInterface.Managers
                 }
                 if (isDirty)
                 {
-                    response.GuildwarDefenseList2 = list2;
+                    response.GuildwarDefenseList2 = defenseLoadout2;
                 }
             }
 

@@ -91,12 +91,11 @@ namespace UserInterface.Managers
                     // root's.
                     this.mExtraRoot.MenuStack.RegisterMenuType(typeof(PlayerProfilePopUp), mExtraRoot.layer_popUps);
                     this.mExtraRoot.ShowFiller();
-                    BitmapBase bitmapBase1 = new BitmapBase(Assets.uiBackground.background_default);
-                    bitmapBase1.Name = "background_def";
-                    bitmapBase1.MouseChildren = false;
-                    bitmapBase1.MouseEnabled = false;
-                    DisplayObjectContainer layerBackground1 = this.mExtraRoot.layer_background;
-                    layerBackground1?.AddChild(bitmapBase1);
+                    BitmapBase defaultBackground = new BitmapBase(Assets.uiBackground.background_default);
+                    defaultBackground.Name = "background_def";
+                    defaultBackground.MouseChildren = false;
+                    defaultBackground.MouseEnabled = false;
+                    this.mExtraRoot.layer_background?.AddChild(defaultBackground);
                     // This zero-sized, hidden sprite is held by this instance. Its Visible flag is
                     // reset whenever a profile screen is entered or left.
                     this.mProfilePopUpVisibility = new Sprite();
@@ -226,12 +225,12 @@ namespace UserInterface.Managers
                             this.mc_extraChampionPortrait.GameObject = playerCharacter.GameObject;
                         }
                         this.mExtraRoot?.layer_menus.AddChild(mc_extraChampionPortrait);
-                        Sprite childByName = this.mc_extraChampionPortrait?.GetChildByName("mc_content") as Sprite;
-                        Sprite extraScalablesHolder = childByName?.GetChildByName("mc_scalablesHolder") as Sprite;
+                        Sprite championContent = this.mc_extraChampionPortrait?.GetChildByName("mc_content") as Sprite;
+                        Sprite extraScalablesHolder = championContent?.GetChildByName("mc_scalablesHolder") as Sprite;
                         // The portrait is squashed and its health bar and shadow are hidden,
                         // because this view shows no health.
-                        childByName.GetChildByName("mc_portrait").ScaleY = 0.85f;
-                        childByName.GetChildByName("mc_hpBarShadow").Visible = false;
+                        championContent.GetChildByName("mc_portrait").ScaleY = 0.85f;
+                        championContent.GetChildByName("mc_hpBarShadow").Visible = false;
                         extraScalablesHolder.GetChildByName("mc_healthBar").Visible = false;
                         this.mc_championGlowBar = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
                         this.mc_championGlowBar.Name = "mc_championGlowBar";
@@ -241,20 +240,20 @@ namespace UserInterface.Managers
                         this.mc_championGlowBar.Y = -33f;
                         this.mc_championGlowBar.Width = this.mc_extraChampionPortrait.Width;
                         this.mc_extraChampionPortrait.AddChild(mc_championGlowBar);
-                        BitmapBase bitmapBase2 = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
-                        bitmapBase2.Name = "bottomChampionGlowBar";
-                        bitmapBase2.X = -14f;
-                        bitmapBase2.Y = 170f;
-                        bitmapBase2.Width = this.mc_extraChampionPortrait.Width;
-                        this.mc_extraChampionPortrait.AddChild(bitmapBase2);
+                        BitmapBase bottomChampionGlowBar = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
+                        bottomChampionGlowBar.Name = "bottomChampionGlowBar";
+                        bottomChampionGlowBar.X = -14f;
+                        bottomChampionGlowBar.Y = 170f;
+                        bottomChampionGlowBar.Width = this.mc_extraChampionPortrait.Width;
+                        this.mc_extraChampionPortrait.AddChild(bottomChampionGlowBar);
 
                         // The enemy loadout is requested with no level type, "unassigned"
                         // identifiers and the hardest difficulty (Nightmare).
-                        List<ChampionVO> enemyLoadout = this.GetBridge<GameplayBridge>().GetEnemyLoadout(new Game.LevelType?(), "unassigned", "unassigned", Game.Difficulty.Nightmare);
+                        List<ChampionVO> enemyLoadout = this.GetBridge<GameplayBridge>().GetEnemyLoadout(null, "unassigned", "unassigned", Game.Difficulty.Nightmare);
                         // The fixed guardian opponent is used only while the tutorial runs, the
                         // profile has zero XP and the loadout is empty. Outside co-op, every other
                         // case reads enemyLoadout[0], so the loadout must hold at least one entry.
-                        bool flag = this.GetBridge<TutorialBridge>() != null && this.GetBridge<TutorialBridge>().IsTutorialRunning && (this.Profile.XP == 0 && enemyLoadout.Count == 0);
+                        bool useTutorialGuardian = this.GetBridge<TutorialBridge>() != null && this.GetBridge<TutorialBridge>().IsTutorialRunning && (this.Profile.XP == 0 && enemyLoadout.Count == 0);
                         this.mc_extraBossPortrait = new HUDChampionPortrait();
                         this.mc_extraBossPortrait.Name = "mc_extraBossPortrait";
                         // The opponent is placed in the last quarter at the same offset as the
@@ -272,15 +271,15 @@ namespace UserInterface.Managers
                         }
                         else
                         {
-                            this.mc_extraBossPortrait.HeroID = flag ? "mobaspiritguardian_nature" : enemyLoadout[0].HeroID;
-                            this.mc_extraBossPortrait.Element = flag ? Game.Element.Nature : enemyLoadout[0].Element;
+                            this.mc_extraBossPortrait.HeroID = useTutorialGuardian ? "mobaspiritguardian_nature" : enemyLoadout[0].HeroID;
+                            this.mc_extraBossPortrait.Element = useTutorialGuardian ? Game.Element.Nature : enemyLoadout[0].Element;
                         }
                         this.mc_extraBossPortrait.IsAlive = true;
                         this.mExtraRoot?.layer_menus.AddChild(mc_extraBossPortrait);
-                        Sprite childByName2 = this.mc_extraBossPortrait?.GetChildByName("mc_content") as Sprite;
-                        Sprite bossExtraScalablesHolder = childByName2?.GetChildByName("mc_scalablesHolder") as Sprite;
-                        childByName2.GetChildByName("mc_portrait").ScaleY = 0.85f;
-                        childByName2.GetChildByName("mc_hpBarShadow").Visible = false;
+                        Sprite bossContent = this.mc_extraBossPortrait?.GetChildByName("mc_content") as Sprite;
+                        Sprite bossExtraScalablesHolder = bossContent?.GetChildByName("mc_scalablesHolder") as Sprite;
+                        bossContent.GetChildByName("mc_portrait").ScaleY = 0.85f;
+                        bossContent.GetChildByName("mc_hpBarShadow").Visible = false;
                         bossExtraScalablesHolder.GetChildByName("mc_healthBar").Visible = false;
                         this.mc_opponentGlowBar = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
                         this.mc_opponentGlowBar.Name = "mc_opponentGlowBar";
@@ -288,16 +287,16 @@ namespace UserInterface.Managers
                         this.mc_opponentGlowBar.Y = -33f;
                         this.mc_opponentGlowBar.Width = this.mc_extraBossPortrait.Width;
                         this.mc_extraBossPortrait.AddChild(mc_opponentGlowBar);
-                        BitmapBase bitmapBase3 = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
-                        bitmapBase3.Name = "bottomOpponentGlowBar";
-                        bitmapBase3.X = -14f;
-                        bitmapBase3.Y = 170f;
-                        bitmapBase3.Width = this.mc_extraChampionPortrait.Width;
-                        this.mc_extraBossPortrait.AddChild(bitmapBase3);
-                        string stringWithId1 = LocalizationManager.FromStringID("menu.scenario_recommended_element");
+                        BitmapBase bottomOpponentGlowBar = new BitmapBase(Assets.uiHeroPortrait.portrait_selected);
+                        bottomOpponentGlowBar.Name = "bottomOpponentGlowBar";
+                        bottomOpponentGlowBar.X = -14f;
+                        bottomOpponentGlowBar.Y = 170f;
+                        bottomOpponentGlowBar.Width = this.mc_extraChampionPortrait.Width;
+                        this.mc_extraBossPortrait.AddChild(bottomOpponentGlowBar);
+                        string recommendedElementText = LocalizationManager.FromStringID("menu.scenario_recommended_element");
                         // The pattern matches "<br>", so a line break in the localized text
                         // becomes a space and the label stays on one line.
-                        string newValue1 = Regex.Replace(stringWithId1, "\\u003Cbr>", " ");
+                        string recommendedElementLine = Regex.Replace(recommendedElementText, "\\u003Cbr>", " ");
                         this.tf_teamElementLabel = new TextBase();
                         this.tf_teamElementLabel.Name = "tf_teamElementLabel";
                         this.tf_teamElementLabel.FontName = "Roboto";
@@ -305,7 +304,7 @@ namespace UserInterface.Managers
                         this.tf_teamElementLabel.TextColor = 15396086U;
                         this.tf_teamElementLabel.Y = 190f;
                         this.tf_teamElementLabel.Width = this.mc_background.Width;
-                        this.tf_teamElementLabel.Text = newValue1;
+                        this.tf_teamElementLabel.Text = recommendedElementLine;
                         this.mExtraRoot?.layer_menus.AddChild(tf_teamElementLabel);
                         this.mc_teamElementHolder = new Sprite();
                         this.mc_teamElementHolder.Name = "mc_teamElementHolder";
@@ -314,8 +313,8 @@ namespace UserInterface.Managers
                         // horizontally on the background.
                         this.mc_teamElementHolder.Y = this.tf_teamElementLabel.Y + 60f;
                         this.mExtraRoot?.layer_menus.AddChild(mc_teamElementHolder);
-                        string stringWithId2 = LocalizationManager.FromStringID("menu.scenario_enemy_element");
-                        string newValue2 = Regex.Replace(stringWithId2, "\\u003Cbr>", " ");
+                        string enemyElementText = LocalizationManager.FromStringID("menu.scenario_enemy_element");
+                        string enemyElementLine = Regex.Replace(enemyElementText, "\\u003Cbr>", " ");
                         this.tf_opponentElementLabel = new TextBase();
                         this.tf_opponentElementLabel.Name = "tf_opponentElementLabel";
                         this.tf_opponentElementLabel.FontName = "Roboto";
@@ -323,7 +322,7 @@ namespace UserInterface.Managers
                         this.tf_opponentElementLabel.TextColor = 15396086U;
                         this.tf_opponentElementLabel.Y = 300f;
                         this.tf_opponentElementLabel.Width = this.mc_background.Width;
-                        this.tf_opponentElementLabel.Text = newValue2;
+                        this.tf_opponentElementLabel.Text = enemyElementLine;
                         this.mExtraRoot?.layer_menus.AddChild(tf_opponentElementLabel);
                         this.mc_opponentElementHolder = new Sprite();
                         this.mc_opponentElementHolder.Name = "mc_opponentElementHolder";
@@ -373,13 +372,13 @@ namespace UserInterface.Managers
             this.tf_opponentElementLabel.Visible = true;
             if (this.tf_opponentElementLabel.Visible)
             {
-                ElementIcon elementIcon = new ElementIcon();
-                elementIcon.Name = "mc_element";
-                elementIcon.Element = bossElement;
-                elementIcon.ScaleX = 0.5f;
-                elementIcon.ScaleY = 0.5f;
-                elementIcon.X = 0.0f;
-                this.mc_opponentElementHolder.AddChild(elementIcon);
+                ElementIcon bossElementIcon = new ElementIcon();
+                bossElementIcon.Name = "mc_element";
+                bossElementIcon.Element = bossElement;
+                bossElementIcon.ScaleX = 0.5f;
+                bossElementIcon.ScaleY = 0.5f;
+                bossElementIcon.X = 0.0f;
+                this.mc_opponentElementHolder.AddChild(bossElementIcon);
             }
             // A neutral boss has no recommended element to show, so the team label is hidden.
             // The recommendation is still computed but no icon is added.
@@ -387,13 +386,13 @@ namespace UserInterface.Managers
             Game.Element recommendedElement = missionBridge.GetRecommendedElement(bossElement);
             if (!this.tf_teamElementLabel.Visible)
                 return;
-            ElementIcon elementIcon1 = new ElementIcon();
-            elementIcon1.Name = "mc_element";
-            elementIcon1.Element = recommendedElement;
-            elementIcon1.ScaleX = 0.5f;
-            elementIcon1.ScaleY = 0.5f;
-            elementIcon1.X = 0.0f;
-            this.mc_teamElementHolder.AddChild(elementIcon1);
+            ElementIcon recommendedElementIcon = new ElementIcon();
+            recommendedElementIcon.Name = "mc_element";
+            recommendedElementIcon.Element = recommendedElement;
+            recommendedElementIcon.ScaleX = 0.5f;
+            recommendedElementIcon.ScaleY = 0.5f;
+            recommendedElementIcon.X = 0.0f;
+            this.mc_teamElementHolder.AddChild(recommendedElementIcon);
         }
     }
 }
