@@ -349,10 +349,11 @@ namespace UserInterface.Managers
         public void UpdateExtraPlayerProfile()
         {
             // A profile request is sent only while the twin view is connected and the extra root
-            // exists. The reply is handled by dif, which refreshes the popup in place.
+            // exists. The reply is handled by RefreshExtraProfilePopUp, which refreshes the popup
+            // in place.
             if (Ixtarex.Engine.GameApplication.IsTwinViewConnected && mExtraRoot != null)
             {
-                Action<MatcherComponent.MatcherPlayerProfileItem> callback = dif;
+                Action<MatcherComponent.MatcherPlayerProfileItem> callback = RefreshExtraProfilePopUp;
                 GetBridge<PlayerProfileBridge>().GetPlayerProfileRequest((String)mExtraRoot.Profile.FedId, callback);
             }
 
@@ -420,7 +421,7 @@ namespace UserInterface.Managers
         /// close and edit buttons are hidden, the defense tab is reset and the three defense lists
         /// are rescaled and placed 90 units apart.
         /// </summary>
-        private void die(MatcherComponent.MatcherPlayerProfileItem response)
+        private void ShowExtraProfilePopUp(MatcherComponent.MatcherPlayerProfileItem response)
         {
 
             var parameters = new Dictionary<string, object>();
@@ -503,7 +504,7 @@ namespace UserInterface.Managers
             mProfilePopUpVisibility.Visible = true; //Makes the Screen Visible to add Clickable Perimeter
         }
 
-        private void dif(MatcherComponent.MatcherPlayerProfileItem response)
+        private void RefreshExtraProfilePopUp(MatcherComponent.MatcherPlayerProfileItem response)
         {
 
             // The popup reference is taken from the top of the extra menu stack if it hasn't been

@@ -138,9 +138,9 @@ namespace UserInterface.Managers
                         this.mThrobberVisibility = this.layer_throbber.Visible;
                         this.layer_throbber.Visible = false;
                         this.mProfilePopUpVisibility.Visible = false;
-                        // The profile request is answered through die, with the FedId of the extra
-                        // root's profile.
-                        Action<Game.MatcherComponent.MatcherPlayerProfileItem> matcherPlayerItem = new Action<Game.MatcherComponent.MatcherPlayerProfileItem>(die);
+                        // The profile request is answered through ShowExtraProfilePopUp, with the
+                        // FedId of the extra root's profile.
+                        Action<Game.MatcherComponent.MatcherPlayerProfileItem> matcherPlayerItem = new Action<Game.MatcherComponent.MatcherPlayerProfileItem>(ShowExtraProfilePopUp);
                         this.GetBridge<PlayerProfileBridge>().GetPlayerProfileRequest((string)this.mExtraRoot.Profile.FedId, matcherPlayerItem);
                         // Battle rating, XP and level are read from the extra root's Profile, the
                         // same one the request used.
