@@ -158,15 +158,15 @@ namespace Game
                 }
             }
 
-            Product product = null;
-            Product product1 = null;
+            Product productsReceived = null;
+            Product productsSpent = null;
             // The event created here is not used afterwards. If construction throws, both products
             // stay null, and every product call below and the purchase event are skipped.
             try
             {
                 GameEvent gameEvent = new GameEvent("transaction");
-                product = new Product();
-                product1 = new Product();
+                productsReceived = new Product();
+                productsSpent = new Product();
             }
             catch (Exception)
             {
@@ -231,17 +231,17 @@ namespace Game
                     potionOfEscapeSRBalance, potionOfEscapeSRToSpend, tleId, transaction_id, xp_earned);
 
                 if (hardtoSpend > 0)
-                    product?.AddVirtualCurrency("HARD", "PREMIUM", hardtoSpend);
+                    productsReceived?.AddVirtualCurrency("HARD", "PREMIUM", hardtoSpend);
                 if (goldToSpend > 0)
-                    product?.AddVirtualCurrency("GOLD", "PREMIUM", goldToSpend);
+                    productsReceived?.AddVirtualCurrency("GOLD", "PREMIUM", goldToSpend);
                 if (maxEnergy > 0)
-                    product?.AddVirtualCurrency("ENERGY", "PREMIUM", maxEnergy);
+                    productsReceived?.AddVirtualCurrency("ENERGY", "PREMIUM", maxEnergy);
                 if (pvpCointToSpend > 0)
-                    product?.AddVirtualCurrency("PVP", "PREMIUM", pvpCointToSpend);
+                    productsReceived?.AddVirtualCurrency("PVP", "PREMIUM", pvpCointToSpend);
                 if (energyPvpToSpend > 0)
-                    product?.AddVirtualCurrency("ENERGY_PVP", "PREMIUM", energyPvpToSpend);
+                    productsReceived?.AddVirtualCurrency("ENERGY_PVP", "PREMIUM", energyPvpToSpend);
                 if (coinGTToSpend > 0)
-                    product?.AddVirtualCurrency("GUILD_CURRENCY", "PREMIUM", coinGTToSpend);
+                    productsReceived?.AddVirtualCurrency("GUILD_CURRENCY", "PREMIUM", coinGTToSpend);
             }
 
             if (itemsSpent.Count > 0)
@@ -273,16 +273,16 @@ namespace Game
                     // here and the last 2 go out after the loop.
                     if (k != 0 && k % MAXSplit == 0)
                     {
-                        Game.Tracking.IncomeCriteria criteria1 = FindItemCriteria(source);
+                        Game.Tracking.IncomeCriteria criteria = FindItemCriteria(source);
                         // For sale sources, the boost event id is kept on flushed batches only
                         // when the criteria resolves to the generic divine draw sale.
                         if (source == Game.Tracking.IncomeSource.INCOME_SOURCE_DRAW_SELL || source == Game.Tracking.IncomeSource.INCOME_SOURCE_TICKET_SELL)
                         {
-                            if (criteria1 != Game.Tracking.IncomeCriteria.DIVINE_DRAW_SELL) { tleId = ""; }
+                            if (criteria != Game.Tracking.IncomeCriteria.DIVINE_DRAW_SELL) { tleId = ""; }
                         }
 
                         if (tleId == null) { tleId = ""; }
-                        TrackItemIncomes(content_id, criteria1, source, stepId, amountCount[0], amountCount[1], amountCount[2], amountCount[3], amountCount[4], amountCount[5],
+                        TrackItemIncomes(content_id, criteria, source, stepId, amountCount[0], amountCount[1], amountCount[2], amountCount[3], amountCount[4], amountCount[5],
                             itemNameCount[0], itemNameCount[1], itemNameCount[2], itemNameCount[3], itemNameCount[4], itemNameCount[5],
                             levelCount[0], levelCount[1], levelCount[2], levelCount[3], levelCount[4], levelCount[5],
                             missionName, missionType, "", tleId, transaction_id);
@@ -318,7 +318,7 @@ namespace Game
                         tleId = profile.GetCurrentTLEBoostActif(PlayerStats.Type.DrawTicket, false);
                     }
 
-                    product?.AddItem(itemNameCount[j].ToString(), GetCategoryItem(itemNameCount[j].ToString()), amountCount[j]);
+                    productsReceived?.AddItem(itemNameCount[j].ToString(), GetCategoryItem(itemNameCount[j].ToString()), amountCount[j]);
                     j++;
                 }
 
@@ -338,14 +338,14 @@ namespace Game
             }
 
             //Quand on est en Shop, on track les currencies spend et somme sur l'event IAP event. En scoot state on le track a part.
-            if ((product != null && product1 != null) && source != Game.Tracking.IncomeSource.SHOP && 
+            if ((productsReceived != null && productsSpent != null) && source != Game.Tracking.IncomeSource.SHOP && 
                 source != Game.Tracking.IncomeSource.INCOME_SOURCE_MISSION_END && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SHFL_LEVEL_REWARD
                 && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SOCIAL_ACCOUNT_REWARD && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SOCIAL_LEVEL_REWARD
                 && source != Game.Tracking.IncomeSource.INCOME_SOURCE_SCOOT_EVENT)
             {
 
                 // The second product is always empty, and the first one holds what was received.
-                Transaction transaction = new Transaction(source.ToString(), "PURCHASE", product, product1);
+                Transaction transaction = new Transaction(source.ToString(), "PURCHASE", productsReceived, productsSpent);
                 transaction.AddParam("xp_earned", xp_earned);
                 transaction.AddParam("missionName", missionName.ToString());
                 transaction.AddParam("mission_Type", missionType.ToString());
