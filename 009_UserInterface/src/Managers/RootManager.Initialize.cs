@@ -102,7 +102,7 @@ namespace UserInterface.Managers
 
             AddChild(MasterBounds);
 
-            // Layers must exist before layout, helpers and controls are created, since those are
+            // Layers must exist before layout, bridges and controls are created, since those are
             // placed into them.
             CreateLayers();
 
@@ -112,7 +112,7 @@ namespace UserInterface.Managers
             CreateControls();
 
             // Loading screens and the CRM, CRM oil battle and no-HUD balance test action modes
-            // skip loading helper data entirely.
+            // skip loading bridge data entirely.
             if (Environment == EnvironmentTypes.Loading || (Environment == EnvironmentTypes.Action
                                                             && (Stage.World.GetGlobalComponent<GameplayComponent>().GameMode ==
                                                                 GameMode.GameMode_CRM ||
@@ -128,7 +128,7 @@ namespace UserInterface.Managers
             }
 
             // Stops initialization before menus are registered if the root was cancelled while
-            // helper data was loading.
+            // bridge data was loading.
             RootCancellationTokenSource?.Token.ThrowIfCancellationRequested();
 
             PreloadIrisAssets();
@@ -205,21 +205,21 @@ namespace UserInterface.Managers
 
         private async Task AsyncLoadDeps()
         {
-            // With no helpers there is nothing to wait for, so the profile fetch and timeout are
+            // With no bridges there is nothing to wait for, so the profile fetch and timeout are
             // skipped as well.
             if (BridgesByType.Count == 0)
                 return;
 
             var managedTasks = new List<Task>();
             // The linked source lets either the world's cancellation or the local timeout stop
-            // every helper load; it is disposed in finally once all loads finish.
+            // every bridge load; it is disposed in finally once all loads finish.
             var tokenSource = CancellationTokenSource.CreateLinkedTokenSource(Stage.World.CancellationToken, default(CancellationToken));
 
             try
             {
                 if (MainLoop.IsEditor)
                 {
-                    // In the editor the whole load, profile and helpers together, gets 5 seconds;
+                    // In the editor the whole load, profile and bridges together, gets 5 seconds;
                     // outside it gets 30 seconds and the player profile is fetched first.
                     tokenSource.CancelAfter(5000);
                 }
@@ -234,7 +234,7 @@ namespace UserInterface.Managers
                 {
                     var bridge = kvp.Value;
 
-                    // Each helper loads on the thread pool in parallel; a timeout inside one load
+                    // Each bridge loads on the thread pool in parallel; a timeout inside one load
                     // is swallowed so the others and the wait below still complete.
                     managedTasks.Add(Task.Run(async () => {
                         try
@@ -247,7 +247,7 @@ namespace UserInterface.Managers
                     }));
                 }
 
-                // Only cancellations are caught per helper, so any other exception from a load
+                // Only cancellations are caught per bridge, so any other exception from a load
                 // surfaces here and stops Initialize.
                 await Task.WhenAll(managedTasks.ToArray());
             }
