@@ -33,7 +33,7 @@ using UserInterface.Utilities;
 
 namespace UserInterface.Managers
 {
-	// The root's older start, which nothing calls: Initialize (RootManager.9) is the one the root runs.
+	// The root's older start, which nothing calls: Initialize (RootManager.Initialize) is the one the root runs.
 	public partial class RootManager
 	{
 		/// <summary>
