@@ -232,8 +232,8 @@ namespace UserInterface.Menus.HUD
 			list_speedBtns.Anchor(Control.VAnchorType.Bottom, 100f);
 			// The auto button cancels the root's X offset, with a further 50 shift in training.
 			// Slow mode and speed are placed 130 to its right, so they must follow its anchoring.
-			float value = -Root.X - ((_gameMode == GameMode.Training) ? 50 : 0);
-			btn_autoMode.Anchor(Control.HAnchorType.Percent, value);
+			float autoModePadding = -Root.X - ((_gameMode == GameMode.Training) ? 50 : 0);
+			btn_autoMode.Anchor(Control.HAnchorType.Percent, autoModePadding);
 			btn_autoMode.Anchor(Control.VAnchorType.Bottom, 26f);
 			RefreshBossHealthBars();
 			cmp_channelingBar.Anchor(Control.VAnchorType.Bottom, 300f);
@@ -320,11 +320,11 @@ namespace UserInterface.Menus.HUD
 		{
 			if (Root.IsDeviceIphoneX)
 			{
-				bool flag = MainLoop.GetOrientation() == MainLoop.Orientation.LEFT;
+				bool isOrientationLeft = MainLoop.GetOrientation() == MainLoop.Orientation.LEFT;
 				IphonexLeftInputOffset = 250;
 				IphonexRightInputOffset = 200;
-				IphonexLeftCameraOffset = (flag ? 90 : 0);
-				IphonexRightCameraOffset = (flag ? 0 : 90);
+				IphonexLeftCameraOffset = (isOrientationLeft ? 90 : 0);
+				IphonexRightCameraOffset = (isOrientationLeft ? 0 : 90);
 				IphonexEdgeOffset = 90;
 				// In UP orientation the camera insets come from the device's reported safe area
 				// instead of the fixed 90.
@@ -350,42 +350,42 @@ namespace UserInterface.Menus.HUD
 				// Bars measure health plus shield against max health plus shield, so a full shield
 				// shows as a filled part of the same bar. If both maxima are zero these ratios
 				// divide by zero.
-				float num = e.UpdateInfo.HealthAmount + e.UpdateInfo.ShieldAmount;
-				float num2 = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
+				float healthAndShield = e.UpdateInfo.HealthAmount + e.UpdateInfo.ShieldAmount;
+				float maxHealthAndShield = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
 				// Withered fraction is the share of base health lost from the current max: base
 				// 1000 with max 800 gives 1 - 800/1000 = 0.2. The cast assumes every damageable
 				// here is a CharacterComponent.
-				float num3 = 1f - e.UpdateInfo.MaxHealth / ((CharacterComponent)e.UpdateInfo.Damageable).Stats.GetCalculatedStats(CalculatedStatLevel.Base).Health;
+				float witheredPercent = 1f - e.UpdateInfo.MaxHealth / ((CharacterComponent)e.UpdateInfo.Damageable).Stats.GetCalculatedStats(CalculatedStatLevel.Base).Health;
 				if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.ESCORT && mc_escort != null)
 				{
 					mc_escort.HeroID = e.Owner.GetComponent<CharacterComponent>().HeroID;
-					mc_escort.UpdateHealth(num / num2, e.UpdateInfo.ShieldAmount / num2);
+					mc_escort.UpdateHealth(healthAndShield / maxHealthAndShield, e.UpdateInfo.ShieldAmount / maxHealthAndShield);
 					mc_escort.Show();
 				}
-				UserInterface.Menus.HUD.Controls.HUDHealthBar item;
+				UserInterface.Menus.HUD.Controls.HUDHealthBar healthBar;
 				// Bars come from a pool when one is free. New bars get their fixed scale and
 				// shared animation component only here, so pooled bars keep those from when they
 				// were created.
 				if (_healthBarsPool.Count == 0)
 				{
-					item = new UserInterface.Menus.HUD.Controls.HUDHealthBar(_combatTextPool);
-					item.ScaleX = (item.ScaleY = 0.75f);
-					item.CombatTextAnimationComponent = _combatTextAnimationComponent;
+					healthBar = new UserInterface.Menus.HUD.Controls.HUDHealthBar(_combatTextPool);
+					healthBar.ScaleX = (healthBar.ScaleY = 0.75f);
+					healthBar.CombatTextAnimationComponent = _combatTextAnimationComponent;
 				}
 				else
 				{
-					item = UserInterface.Utilities.ListUtilities.Pop(_healthBarsPool);
+					healthBar = UserInterface.Utilities.ListUtilities.Pop(_healthBarsPool);
 				}
 				// Inserting at index 0 puts the newest bar beneath the bars already in the holder.
-				mc_healthBarsHolder.AddChildAt(item, 0);
-				item.Name = "mc_healthBar_" + e.Owner.Name;
+				mc_healthBarsHolder.AddChildAt(healthBar, 0);
+				healthBar.Name = "mc_healthBar_" + e.Owner.Name;
 				// Rebuilding the bar and the boss bar is skipped when the pooled bar already has
 				// this type and role. Ally bars are still refreshed on every registration.
-				if (item.CharacterType != e.UpdateInfo.HealthBarType || item.CharacterRole != e.UpdateInfo.CharacterRole)
+				if (healthBar.CharacterType != e.UpdateInfo.HealthBarType || healthBar.CharacterRole != e.UpdateInfo.CharacterRole)
 				{
-					item.CharacterType = e.UpdateInfo.HealthBarType;
-					item.CharacterRole = e.UpdateInfo.CharacterRole;
-					item.RefreshBar();
+					healthBar.CharacterType = e.UpdateInfo.HealthBarType;
+					healthBar.CharacterRole = e.UpdateInfo.CharacterRole;
+					healthBar.RefreshBar();
 					if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.ALLY && e.UpdateInfo.CharacterRole != CharacterRole.MASTER)
 					{
 						UserInterface.Menus.HUD.Controls.HUDBossHealthBar bossHealthBar = GetBossHealthBar(e.UpdateInfo.BossHealthBarIndex);
@@ -396,7 +396,7 @@ namespace UserInterface.Menus.HUD
 						bossHealthBar.CharacterRole = e.UpdateInfo.CharacterRole;
 						bossHealthBar.PercentOfShield = 0f;
 						bossHealthBar.Percent = e.UpdateInfo.HealthAmount / e.UpdateInfo.MaxHealth;
-						bossHealthBar.WitheredPercent = num3;
+						bossHealthBar.WitheredPercent = witheredPercent;
 						bossHealthBar.LoadBossPortrait(e.Owner.GetComponent<CharacterComponent>());
 						bossHealthBar.CharacterComponent = (e.UpdateInfo.Damageable as CharacterComponent);
 						if (e.UpdateInfo.BuffsToUpdate != null)
@@ -407,34 +407,34 @@ namespace UserInterface.Menus.HUD
 				}
 				else if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.ALLY)
 				{
-					item.RefreshBar();
+					healthBar.RefreshBar();
 				}
 				// The modifier is computed once from the first bar and reused for every later bar
 				// until it is reset to zero.
 				if (HealthBarPositionModifier == Vector2.Zero)
 				{
-					HealthBarPositionModifier = GetPositionModifier(item);
+					HealthBarPositionModifier = GetPositionModifier(healthBar);
 				}
-				item.PositionOfTop = e.UpdateInfo.HealthBarScreenPos * HealthBarPositionModifier;
-				item.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * HealthBarPositionModifier;
-				item.BuffsVisible = (e.BuffIconsVisible && e.UpdateInfo.HealthBarType != HudHealthBarsComponent.HealthBarType.ALLY);
-				item.PercentOfShield = e.UpdateInfo.ShieldAmount / num2;
-				item.EnduredDmgPercent = e.UpdateInfo.DamageEnduredAmount / num2;
-				item.Percent = num / num2;
-				item.WitheredPercent = num3;
-				item.AmountPerSmallNotch = e.SmallNotches;
-				item.AmountPerLargeNotch = e.LargeNotches;
+				healthBar.PositionOfTop = e.UpdateInfo.HealthBarScreenPos * HealthBarPositionModifier;
+				healthBar.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * HealthBarPositionModifier;
+				healthBar.BuffsVisible = (e.BuffIconsVisible && e.UpdateInfo.HealthBarType != HudHealthBarsComponent.HealthBarType.ALLY);
+				healthBar.PercentOfShield = e.UpdateInfo.ShieldAmount / maxHealthAndShield;
+				healthBar.EnduredDmgPercent = e.UpdateInfo.DamageEnduredAmount / maxHealthAndShield;
+				healthBar.Percent = healthAndShield / maxHealthAndShield;
+				healthBar.WitheredPercent = witheredPercent;
+				healthBar.AmountPerSmallNotch = e.SmallNotches;
+				healthBar.AmountPerLargeNotch = e.LargeNotches;
 				// These hold how many notches fit the bar, not the amount per notch: a total of
 				// 1200 with 100 per large notch gives 12. A notch amount of zero gives infinity.
-				item.LargeNotches = num2 / e.LargeNotches;
-				item.SmallNotches = num2 / e.SmallNotches;
-				item.RefreshNotches();
-				CharacterComponent component = e.Owner.GetComponent<CharacterComponent>();
-				item.Element = ((component != null) ? component.Element : Element.Neutral);
-				item.PlayerName = e.PlayerName;
-				if (item.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null)
+				healthBar.LargeNotches = maxHealthAndShield / e.LargeNotches;
+				healthBar.SmallNotches = maxHealthAndShield / e.SmallNotches;
+				healthBar.RefreshNotches();
+				CharacterComponent character = e.Owner.GetComponent<CharacterComponent>();
+				healthBar.Element = ((character != null) ? character.Element : Element.Neutral);
+				healthBar.PlayerName = e.PlayerName;
+				if (healthBar.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null)
 				{
-					item.BuffComponent = e.UpdateInfo.BuffsToUpdate;
+					healthBar.BuffComponent = e.UpdateInfo.BuffsToUpdate;
 				}
 				if (e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0)
 				{
@@ -458,19 +458,19 @@ namespace UserInterface.Menus.HUD
 							}
 						}
 					}
-					item.AddCombatTexts(list);
+					healthBar.AddCombatTexts(list);
 				}
-				item.BarHolder.Visible = e.HealthBarVisible;
+				healthBar.BarHolder.Visible = e.HealthBarVisible;
 				// Add throws if this owner already has a bar, so a second registration for the
 				// same owner without an unregister in between fails here.
-				_healthBarsByGO.Add(e.Owner, item);
-				item.Visible = true;
-				item.MeterVisible = false;
+				_healthBarsByGO.Add(e.Owner, healthBar);
+				healthBar.Visible = true;
+				healthBar.MeterVisible = false;
 				// Enemy bars update their meters and leave at once, so all shared setup has to
 				// come before this branch.
 				if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.ENEMY)
 				{
-					item.UpdateMeters(e.UpdateInfo.MetersToUpdate);
+					healthBar.UpdateMeters(e.UpdateInfo.MetersToUpdate);
 					return;
 				}
 			}
