@@ -133,13 +133,13 @@ namespace UserInterface.Menus.HUD
             _hudComponent.OnHUDReady();
             // The tracking entry decides the name under which frame rate is recorded: the mission
             // name if a match record exists, else Arena if an arena record exists, else Moba.
-            LocalStorageComponent component = base.Stage.World.GetGlobalComponent<LocalStorageComponent>();
-            Dictionary<string, string> tracking_match_started = (component != null) ? component.Get<Dictionary<string, string>>("tracking_match_started", null) : null;
+            LocalStorageComponent localStorage = base.Stage.World.GetGlobalComponent<LocalStorageComponent>();
+            Dictionary<string, string> tracking_match_started = (localStorage != null) ? localStorage.Get<Dictionary<string, string>>("tracking_match_started", null) : null;
             if (tracking_match_started != null)
             {
                 HudComponent.recordFpsName = tracking_match_started["mission"];
             }
-            else if (((component != null) ? component.Get<Dictionary<string, string>>("tracking_match_started_arena", null) : null) != null)
+            else if (((localStorage != null) ? localStorage.Get<Dictionary<string, string>>("tracking_match_started_arena", null) : null) != null)
             {
                 HudComponent.recordFpsName = "Arena";
             }
@@ -190,9 +190,9 @@ namespace UserInterface.Menus.HUD
             }
             // Without a tactical mode component the tactical button is hidden and tactical mode is
             // treated as inactive.
-            bool flag = _tacticalModeComponent?.IsAvailable() ?? false;
-            btn_tacticalMode.Visible = flag;
-            isTacticalActive = flag;
+            bool isTacticalAvailable = _tacticalModeComponent?.IsAvailable() ?? false;
+            btn_tacticalMode.Visible = isTacticalAvailable;
+            isTacticalActive = isTacticalAvailable;
             RefreshSelectedChampionState(_hudComponent.GetPlayerObject());
             RefreshAutomodeDisplay();
             RefreshTacticalDisplay();
@@ -203,10 +203,10 @@ namespace UserInterface.Menus.HUD
             mc_mapBlocker.Multitouch = InteractiveObject.MultitouchMode.EDGE;
             mc_touchMap.Multitouch = InteractiveObject.MultitouchMode.EDGE;
             Stage.Component.MultiTouch = true;
-            MinimizedChat control = Root?.GetControl<MinimizedChat>();
-            if (control != null)
+            MinimizedChat minimizedChat = Root?.GetControl<MinimizedChat>();
+            if (minimizedChat != null)
             {
-                control.Multitouch = InteractiveObject.MultitouchMode.EDGE;
+                minimizedChat.Multitouch = InteractiveObject.MultitouchMode.EDGE;
             }
 
             btn_debug.Visible = Root.Profile.ShowCheatMenus;
@@ -302,10 +302,10 @@ namespace UserInterface.Menus.HUD
             Stage.Component.MultiTouch = false;
             mc_mapBlocker.Multitouch = InteractiveObject.MultitouchMode.SINGLE;
             mc_touchMap.Multitouch = InteractiveObject.MultitouchMode.SINGLE;
-            MinimizedChat control = Root?.GetControl<MinimizedChat>();
-            if (control != null)
+            MinimizedChat minimizedChat = Root?.GetControl<MinimizedChat>();
+            if (minimizedChat != null)
             {
-                control.Multitouch = InteractiveObject.MultitouchMode.SINGLE;
+                minimizedChat.Multitouch = InteractiveObject.MultitouchMode.SINGLE;
             }
             // An open skill detail panel is removed and dropped, so the next one is built fresh.
             if (mc_skillDetail != null)
@@ -361,19 +361,19 @@ namespace UserInterface.Menus.HUD
         {
             foreach (KeyValuePair<GameObject, HUDHealthBar> keyValuePair in _healthBarsByGO)
             {
-                HUDHealthBar value = keyValuePair.Value;
-                if (value.CharacterRole == CharacterRole.Player && value.Visible && value.BuffsVisible)
+                HUDHealthBar healthBar = keyValuePair.Value;
+                if (healthBar.CharacterRole == CharacterRole.Player && healthBar.Visible && healthBar.BuffsVisible)
                 {
                     // The crowd-control bar follows only the visible player health bar and is
                     // hidden when the player has no crowd control or no health left.
-                    mc_debuffBar.Visible = (value.HasGotCC && value.Percent > 0f);
+                    mc_debuffBar.Visible = (healthBar.HasGotCC && healthBar.Percent > 0f);
                     if (mc_debuffBar.Visible)
                     {
                         DisplayObject child = mc_debuffBar.GetChildByName("mc_debuffBarFill");
-                        (mc_debuffBar.GetChildByName("mc_debuffIcon") as ImageLoaderBase).ImagePath = value.GetCCDebuffIcon();
+                        (mc_debuffBar.GetChildByName("mc_debuffIcon") as ImageLoaderBase).ImagePath = healthBar.GetCCDebuffIcon();
                         // The fill shrinks as the debuff runs out: a progress of 0.25 leaves the
                         // bar at three quarters width.
-                        child.ScaleX = 1f - value.GetCCDebuffProgress();
+                        child.ScaleX = 1f - healthBar.GetCCDebuffProgress();
                     }
                 }
             }
@@ -383,25 +383,25 @@ namespace UserInterface.Menus.HUD
         {
             foreach (KeyValuePair<GameObject, HUDHealthBar> keyValuePair in _healthBarsByGO)
             {
-                HUDHealthBar value = keyValuePair.Value;
-                if (value.Visible && value.BuffsVisible)
+                HUDHealthBar healthBar = keyValuePair.Value;
+                if (healthBar.Visible && healthBar.BuffsVisible)
                 {
                     // Progress is updated only for bars that have some buff or debuff, which skips
                     // empty holders on every tick.
-                    if (value.DebuffList.Count > 0 || value.BuffList.Count > 0 || value.LegendaryBuffList.Count > 0)
+                    if (healthBar.DebuffList.Count > 0 || healthBar.BuffList.Count > 0 || healthBar.LegendaryBuffList.Count > 0)
                     {
-                        value.UpdateBuffProgress();
+                        healthBar.UpdateBuffProgress();
                     }
                 }
             }
             foreach (KeyValuePair<CharacterSpawnInfo, HUDChampionPortrait> keyValuePair in _portraitsByChampion)
             {
-                HUDChampionPortrait value = keyValuePair.Value;
-                if (value.Visible && value.HolderBuffs.Visible)
+                HUDChampionPortrait portrait = keyValuePair.Value;
+                if (portrait.Visible && portrait.HolderBuffs.Visible)
                 {
-                    if (value.DebuffList.Count > 0 || value.BuffList.Count > 0)
+                    if (portrait.DebuffList.Count > 0 || portrait.BuffList.Count > 0)
                     {
-                        value.UpdateBuffProgress();
+                        portrait.UpdateBuffProgress();
                     }
                 }
             }
