@@ -480,7 +480,7 @@ namespace UserInterface.Menus.HUD
                 HealthComponent health = charComp.Health;
                 ShieldComponent shield = charComp.Shield;
 
-                float val = health.Amount + shield.ShieldsHPAmount;
+                float healthAndShield = health.Amount + shield.ShieldsHPAmount;
                 float max = health.Max + shield.ShieldsHPMax;
                 
                 // When there are no final stats, the divisor becomes 0.
@@ -534,7 +534,7 @@ namespace UserInterface.Menus.HUD
                     
                     // All three ratios share the combined max. With 600 health, 200 shield, 1000
                     // max health, 400 max shield and 140 endured, this gives 0.57, 0.14 and 0.1.
-                    portrait.UpdateHealth(val / max, shield.ShieldsHPAmount / max, enduredDamage / max);
+                    portrait.UpdateHealth(healthAndShield / max, shield.ShieldsHPAmount / max, enduredDamage / max);
                     portrait.WitheredPercent = witheringPercent;
                     portrait.IsAlive = health.Alive;
                     portrait.RefreshBuffs(charComp.Buff);
