@@ -93,17 +93,13 @@ namespace UserInterface.Menus.HUD
             MobaHUDStates currentState = this._currentState;
             // This runs once per match start. It waits until the local player has a faction, then
             // moves to PlayRun so the later ticks do nothing.
-            bool flag = currentState == MobaHUDStates.InitRun && this._multiplayerComponent != null;
-
-            if (flag)
+            if (currentState == MobaHUDStates.InitRun && this._multiplayerComponent != null)
             {
                 PlayerComponent myPlayer = this._multiplayerComponent.MyPlayer;
-                bool flag2 = ((myPlayer != null) ? myPlayer.Faction : null) != null;
-                if (flag2)
+                if (((myPlayer != null) ? myPlayer.Faction : null) != null)
                 {
                     this._myPlayerComponent = this._multiplayerComponent.MyPlayer;
-                    bool flag3 = this._myPlayerComponent == null;
-                    if (flag3)
+                    if (this._myPlayerComponent == null)
                     {
                         this._myPlayerComponent = this.GetMyPlayerComponent();
                     }
@@ -119,8 +115,7 @@ namespace UserInterface.Menus.HUD
         {
             // This relies on the enum order: every state of the play phase, PlayStart through PlayEnd,
             // counts as in play.
-            bool flag = this._currentState >= MobaHUDStates.PlayStart && this._currentState <= MobaHUDStates.PlayEnd;
-            if (flag)
+            if (this._currentState >= MobaHUDStates.PlayStart && this._currentState <= MobaHUDStates.PlayEnd)
             {
                 RefreshPortraits();
                 RefreshPlayersXp();
@@ -135,11 +130,10 @@ namespace UserInterface.Menus.HUD
             // stale data until they are shown.
             foreach (KeyValuePair<GameObject, HUDHealthBar> keyValuePair in this._healthBarsByGO)
             {
-                HUDHealthBar value = keyValuePair.Value;
-                bool flag = value.Visible && value.BuffsVisible;
-                if (flag)
+                HUDHealthBar healthBar = keyValuePair.Value;
+                if (healthBar.Visible && healthBar.BuffsVisible)
                 {
-                    value.RefreshBuffsData();
+                    healthBar.RefreshBuffsData();
                 }
             }
             base.OnRefreshBuffs(tween, param);
@@ -154,8 +148,7 @@ namespace UserInterface.Menus.HUD
         {
             // A limit of zero or less leaves the minimap small and ignores the tap.
             // OnPingCountReset sets the limit back to 3.
-            bool flag = this._pingLimit <= 0;
-            if (!flag)
+            if (this._pingLimit > 0)
             {
                 this.mc_miniMap.ScaleX = 2f;
                 this.mc_miniMap.ScaleY = 2f;
@@ -215,8 +208,7 @@ namespace UserInterface.Menus.HUD
         {
             // Pings need a living local character, because the ping is placed at that character's
             // minimap position.
-            bool flag = this._multiplayerComponent.MyPlayer != null && this._multiplayerComponent.MyPlayer.Character != null && !this._multiplayerComponent.MyPlayer.Character.IsDead;
-            if (flag)
+            if (this._multiplayerComponent.MyPlayer != null && this._multiplayerComponent.MyPlayer.Character != null && !this._multiplayerComponent.MyPlayer.Character.IsDead)
             {
                 Vector2 minimapObjPosByCharacter = this.mc_miniMap.GetMinimapObjPosByCharacter(this._multiplayerComponent.MyPlayer.Character);
                 PingComponent pingComponent = this._pingComponent;
@@ -230,8 +222,7 @@ namespace UserInterface.Menus.HUD
 
         private void CommandsDefenceTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            bool flag = this._multiplayerComponent.MyPlayer != null && this._multiplayerComponent.MyPlayer.Character != null && !this._multiplayerComponent.MyPlayer.Character.IsDead;
-            if (flag)
+            if (this._multiplayerComponent.MyPlayer != null && this._multiplayerComponent.MyPlayer.Character != null && !this._multiplayerComponent.MyPlayer.Character.IsDead)
             {
                 Vector2 minimapObjPosByCharacter = this.mc_miniMap.GetMinimapObjPosByCharacter(this._multiplayerComponent.MyPlayer.Character);
                 PingComponent pingComponent = this._pingComponent;
@@ -244,8 +235,7 @@ namespace UserInterface.Menus.HUD
 
         private void CommandsRallyTouchEndHandler(object sender, TouchEventArgs touchEvent)
         {
-            bool flag = this._multiplayerComponent.MyPlayer != null && this._multiplayerComponent.MyPlayer.Character != null && !this._multiplayerComponent.MyPlayer.Character.IsDead;
-            if (flag)
+            if (this._multiplayerComponent.MyPlayer != null && this._multiplayerComponent.MyPlayer.Character != null && !this._multiplayerComponent.MyPlayer.Character.IsDead)
             {
                 Vector2 minimapObjPosByCharacter = this.mc_miniMap.GetMinimapObjPosByCharacter(this._multiplayerComponent.MyPlayer.Character);
                 PingComponent pingComponent = this._pingComponent;
@@ -260,8 +250,8 @@ namespace UserInterface.Menus.HUD
         {
             // Structure deaths such as gates, doors, spawn points and inhibitors get no kill
             // notice and no sound here.
-            bool flag = deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_GATE || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_DOOR || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_SPAWN_POINT || deadCharacter.MinimapIconType == MinimapIconType.Core;
-            if (!flag)
+            bool isStructure = deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_GATE || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_DOOR || deadCharacter.MinimapIconType == MinimapIconType.MINIMAP_ICON_SPAWN_POINT || deadCharacter.MinimapIconType == MinimapIconType.Core;
+            if (!isStructure)
             {
                 PlayerComponent playerByCharacter = this.GetPlayerByCharacter(deadCharacter);
                 // The last flag is true only when the dead character belongs to the local player.
@@ -274,8 +264,7 @@ namespace UserInterface.Menus.HUD
                         {
                             // Tower music is chosen by whether the killer's faction is allied with
                             // the player. A killer without a faction plays nothing.
-                            bool flag2 = killerCharacter.Faction != null;
-                            if (flag2)
+                            if (killerCharacter.Faction != null)
                             {
                                 SoundBridge soundBridge = this._soundBridge;
                                 if (soundBridge != null)
@@ -287,25 +276,23 @@ namespace UserInterface.Menus.HUD
                         }
                     case MinimapIconType.JungleBoss:
                         {
-                            SoundBridge soundBridge2 = this._soundBridge;
-                            if (soundBridge2 != null)
+                            SoundBridge soundBridge = this._soundBridge;
+                            if (soundBridge != null)
                             {
-                                soundBridge2.PlaySFX("sfx_moba_boss_killed");
+                                soundBridge.PlaySFX("sfx_moba_boss_killed");
                             }
                             break;
                         }
                     default:
                         {
-                            bool flag3 = minimapIconType == MinimapIconType.Core;
-                            if (flag3)
+                            if (minimapIconType == MinimapIconType.Core)
                             {
-                                bool flag4 = killerCharacter.Faction != null;
-                                if (flag4)
+                                if (killerCharacter.Faction != null)
                                 {
-                                    SoundBridge soundBridge3 = this._soundBridge;
-                                    if (soundBridge3 != null)
+                                    SoundBridge soundBridge = this._soundBridge;
+                                    if (soundBridge != null)
                                     {
-                                        soundBridge3.PlayMusic(killerCharacter.Faction.IsAllyWithPlayer() ? "m_ui_moba_inhibitor_destroyed_positive" : "m_ui_moba_inhibitor_destroyed_negative");
+                                        soundBridge.PlayMusic(killerCharacter.Faction.IsAllyWithPlayer() ? "m_ui_moba_inhibitor_destroyed_positive" : "m_ui_moba_inhibitor_destroyed_negative");
                                     }
                                 }
                             }
@@ -319,13 +306,11 @@ namespace UserInterface.Menus.HUD
         {
             MobaHUDSkillVfxButton mobaHUDSkillVfxButton = null;
             // Only skill position 3 has the VFX button. Other positions do nothing.
-            bool flag = hudPosition == SkillHudPositionId.POS_3;
-            if (flag)
+            if (hudPosition == SkillHudPositionId.POS_3)
             {
                 mobaHUDSkillVfxButton = (this.btn_skill3 as MobaHUDSkillVfxButton);
             }
-            bool flag2 = mobaHUDSkillVfxButton != null;
-            if (flag2)
+            if (mobaHUDSkillVfxButton != null)
             {
                 mobaHUDSkillVfxButton.AssetDisabled.Alpha = 1f;
                 mobaHUDSkillVfxButton.IsLocked = false;
@@ -339,11 +324,9 @@ namespace UserInterface.Menus.HUD
             this._mobaRewardArgs = e;
             // The result screen opens only once the game result has also arrived. Until then the
             // reward args are only stored.
-            bool flag = this._gameResultArgs != null;
-            if (flag)
+            if (this._gameResultArgs != null)
             {
-                bool flag2 = this._mobaRewardArgs != null && this._mobaRewardArgs.NoRewards;
-                if (flag2)
+                if (this._mobaRewardArgs != null && this._mobaRewardArgs.NoRewards)
                 {
                     // When there are no rewards, the score screen is shown and given only whether
                     // the match was won.
@@ -351,8 +334,7 @@ namespace UserInterface.Menus.HUD
                 }
                 else
                 {
-                    bool flag3 = this._gameResultArgs.GameResult == ResultScreenEventArgs.Result.VICTORY;
-                    if (flag3)
+                    if (this._gameResultArgs.GameResult == ResultScreenEventArgs.Result.VICTORY)
                     {
                         this.ExitHUD(typeof(MobaVictory), this._mobaRewardArgs);
                     }
@@ -370,8 +352,7 @@ namespace UserInterface.Menus.HUD
             this.tf_scoreTeam2.Text = enemyScore.ToString();
             // Each side's sound plays only when its score goes up. The stored scores must be
             // updated after the comparison, or nothing would ever play.
-            bool flag = this._playerTeamScore < playerScore;
-            if (flag)
+            if (this._playerTeamScore < playerScore)
             {
                 SoundBridge soundBridge = this._soundBridge;
                 if (soundBridge != null)
@@ -379,13 +360,12 @@ namespace UserInterface.Menus.HUD
                     soundBridge.PlaySFX("sfx_moba_scoring_ally");
                 }
             }
-            bool flag2 = this._enemyTeamScore < enemyScore;
-            if (flag2)
+            if (this._enemyTeamScore < enemyScore)
             {
-                SoundBridge soundBridge2 = this._soundBridge;
-                if (soundBridge2 != null)
+                SoundBridge soundBridge = this._soundBridge;
+                if (soundBridge != null)
                 {
-                    soundBridge2.PlaySFX("sfx_moba_scoring_ennemy");
+                    soundBridge.PlaySFX("sfx_moba_scoring_ennemy");
                 }
             }
             this._playerTeamScore = playerScore;
@@ -404,30 +384,28 @@ namespace UserInterface.Menus.HUD
 
         protected override void HealthBarRegisterHandler(object sender, HealthBarRegisterEventArgs e)
         {
-            bool flag = this.Root == null;
-            if (!flag)
+            if (this.Root != null)
             {
                 if (e.IsNew)
                 {
-                    HUDHealthBar hudhealthBar2;
+                    HUDHealthBar healthBar;
                     MobaHUDHealthBar mobaHUDHealthBar;
                     // Bars are created only when the pool is empty. New bars are scaled to 0.75,
                     // flagged for low-end shaders, and inserted at index 0 so they sit beneath the
                     // existing children.
                     if (this._healthBarsPool.Count == 0)
                     {
-                        hudhealthBar2 = (mobaHUDHealthBar = new MobaHUDHealthBar(this._combatTextPool));
-                        hudhealthBar2.CombatTextAnimationComponent = this._combatTextAnimationComponent;
-                        DisplayObject displayObject = hudhealthBar2;
-                        displayObject.ScaleX = (displayObject.ScaleY = 0.75f);
-                        hudhealthBar2.IsLowEndDevice = ColladaFactory.FindShaderDefine("LOW_END");
-                        this.mc_healthBarsHolder.AddChildAt(hudhealthBar2, 0);
+                        healthBar = (mobaHUDHealthBar = new MobaHUDHealthBar(this._combatTextPool));
+                        healthBar.CombatTextAnimationComponent = this._combatTextAnimationComponent;
+                        healthBar.ScaleX = (healthBar.ScaleY = 0.75f);
+                        healthBar.IsLowEndDevice = ColladaFactory.FindShaderDefine("LOW_END");
+                        this.mc_healthBarsHolder.AddChildAt(healthBar, 0);
                     }
                     else
                     {
                         // Pooled bars are cast to MobaHUDHealthBar, so every bar put into the pool
                         // must be that subtype.
-                        hudhealthBar2 = (mobaHUDHealthBar = (UserInterface.Utilities.ListUtilities.Pop(this._healthBarsPool) as MobaHUDHealthBar));
+                        healthBar = (mobaHUDHealthBar = (UserInterface.Utilities.ListUtilities.Pop(this._healthBarsPool) as MobaHUDHealthBar));
                     }
                     PlayerComponent playerByCharacter = this.GetPlayerByCharacter(e.Owner.GetComponent<CharacterComponent>());
                     if (playerByCharacter != null)
@@ -440,9 +418,9 @@ namespace UserInterface.Menus.HUD
                     {
                         mobaHUDHealthBar.PlayerName = null;
                     }
-                    hudhealthBar2.Name = "mc_healthBar_" + e.Owner.Name;
-                    float num = e.UpdateInfo.HealthAmount + e.UpdateInfo.ShieldAmount;
-                    float num2 = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
+                    healthBar.Name = "mc_healthBar_" + e.Owner.Name;
+                    float healthAndShield = e.UpdateInfo.HealthAmount + e.UpdateInfo.ShieldAmount;
+                    float maxHealthAndShield = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
                     IDamageable damageable = e.UpdateInfo.Damageable;
                     CharacterComponent cc = damageable as CharacterComponent;
                     CharacterRole characterRole = CharacterRole.Neutral;
@@ -454,68 +432,63 @@ namespace UserInterface.Menus.HUD
                     // bar art is rebuilt only when the type or role has actually changed.
                     if (damageable.Faction != null)//주황색(ally) 이나 적(enemy) 정보를 기반으로 hud healthbar 사진 교환
                     {
-                        bool flag3 = damageable.Faction.IsAllyWithPlayer();
-                        if (flag3)
+                        if (damageable.Faction.IsAllyWithPlayer())
                         {
                             characterRole = CharacterRole.Ally;
                         }
                         else
                         {
-                            bool flag4 = damageable.Faction.IsEnemyTowardsPlayer();
-                            if (flag4)
+                            if (damageable.Faction.IsEnemyTowardsPlayer())
                             {
                                 characterRole = CharacterRole.Enemy;
                             }
                         }
-                        bool flag5 = hudhealthBar2.CharacterType != healthBarType || hudhealthBar2.CharacterRole != characterRole;
-                        if (flag5)
+                        if (healthBar.CharacterType != healthBarType || healthBar.CharacterRole != characterRole)
                         {
-                            hudhealthBar2.CharacterType = healthBarType;
-                            hudhealthBar2.CharacterRole = characterRole;
-                            hudhealthBar2.RefreshBar();
+                            healthBar.CharacterType = healthBarType;
+                            healthBar.CharacterRole = characterRole;
+                            healthBar.RefreshBar();
                         }
                     }
                     // The position modifier is worked out from the first bar registered and then
                     // reused for every bar. A zero vector means it has not been computed yet.
                     if (this.HealthBarPositionModifier == Vector2.Zero)
                     {
-                        this.HealthBarPositionModifier = this.GetPositionModifier(hudhealthBar2);
+                        this.HealthBarPositionModifier = this.GetPositionModifier(healthBar);
                     }
                     // The screen position is scaled by the shared modifier and then pushed down 45
                     // units for character bars or 95 for every other bar type.
                     // HealthBarUpdateHandler repeats this offset, so change both together.
-                    Vector2 vector = e.UpdateInfo.HealthBarScreenPos * this.HealthBarPositionModifier;
-                    vector.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER) ? 45 : 95);
-                    hudhealthBar2.PositionOfTop = vector;
-                    hudhealthBar2.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * this.HealthBarPositionModifier;
-                    hudhealthBar2.BuffsVisible = e.BuffIconsVisible;
+                    Vector2 topPosition = e.UpdateInfo.HealthBarScreenPos * this.HealthBarPositionModifier;
+                    topPosition.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER) ? 45 : 95);
+                    healthBar.PositionOfTop = topPosition;
+                    healthBar.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * this.HealthBarPositionModifier;
+                    healthBar.BuffsVisible = e.BuffIconsVisible;
                     // Percentages are set only when the combined maximum is at least the combined
                     // current amount. For example, health 300 plus shield 100 against max 1000
                     // plus shield max 200 gives 400/1200: shield about 0.083 and fill about 0.333.
-                    if (num2 >= num)
+                    if (maxHealthAndShield >= healthAndShield)
                     {
-                        hudhealthBar2.PercentOfShield = e.UpdateInfo.ShieldAmount / num2;
-                        hudhealthBar2.ChippedPercent = num / num2;
-                        hudhealthBar2.Percent = num / num2;
+                        healthBar.PercentOfShield = e.UpdateInfo.ShieldAmount / maxHealthAndShield;
+                        healthBar.ChippedPercent = healthAndShield / maxHealthAndShield;
+                        healthBar.Percent = healthAndShield / maxHealthAndShield;
                     }
                     mobaHUDHealthBar.XpPercent = 0f;
-                    hudhealthBar2.AmountPerSmallNotch = e.SmallNotches;
-                    hudhealthBar2.AmountPerLargeNotch = e.LargeNotches;
+                    healthBar.AmountPerSmallNotch = e.SmallNotches;
+                    healthBar.AmountPerLargeNotch = e.LargeNotches;
                     // The notch counts are the combined maximum divided by the amount each notch
                     // stands for. For example, 1500 with 500 per large notch gives 3 large
                     // notches. The per-notch amounts stored here are the ones the update handler
                     // divides by later.
-                    hudhealthBar2.LargeNotches = num2 / e.LargeNotches;
-                    hudhealthBar2.SmallNotches = num2 / e.SmallNotches;
-                    hudhealthBar2.RefreshNotches();
-                    hudhealthBar2.Element = ((cc != null) ? cc.Element : Element.Count);
-                    bool flag6 = hudhealthBar2.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null;
-                    if (flag6)
+                    healthBar.LargeNotches = maxHealthAndShield / e.LargeNotches;
+                    healthBar.SmallNotches = maxHealthAndShield / e.SmallNotches;
+                    healthBar.RefreshNotches();
+                    healthBar.Element = ((cc != null) ? cc.Element : Element.Count);
+                    if (healthBar.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null)
                     {
-                        hudhealthBar2.BuffComponent = e.UpdateInfo.BuffsToUpdate;
+                        healthBar.BuffComponent = e.UpdateInfo.BuffsToUpdate;
                     }
-                    bool flag7 = e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0;
-                    if (flag7)
+                    if (e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0)
                     {
                         // Texts with the same type whose text equals an earlier one's text are
                         // merged into that earlier entry by raising its StackNum. Three identical
@@ -526,30 +499,28 @@ namespace UserInterface.Menus.HUD
                         {
                             while (enumerator.MoveNext())
                             {
-                                CombatText ct2 = enumerator.Current;
-                                CombatText combatText = list.Find((CombatText x) => x.Type == ct2.Type && x.Text == ct2.Text);
-                                bool flag8 = combatText != null;
-                                if (flag8)
+                                CombatText newText = enumerator.Current;
+                                CombatText combatText = list.Find((CombatText x) => x.Type == newText.Type && x.Text == newText.Text);
+                                if (combatText != null)
                                 {
                                     combatText.StackNum++;
                                 }
                                 else
                                 {
-                                    list.Add(ct2);
+                                    list.Add(newText);
                                 }
                             }
                         }
-                        hudhealthBar2.AddCombatTexts(list);
+                        healthBar.AddCombatTexts(list);
                     }
                     // Dictionary.Add throws if the owner already has a bar, so each owner must be
                     // released before it registers as new again.
-                    this._healthBarsByGO.Add(e.Owner, hudhealthBar2);
+                    this._healthBarsByGO.Add(e.Owner, healthBar);
                     mobaHUDHealthBar.AssetLevelHolder.Visible = (cc != null && cc.IsChampion && !cc.IsJungleCreep);
-                    hudhealthBar2.MeterVisible = false;
-                    bool flag9 = e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER;
-                    if (flag9)
+                    healthBar.MeterVisible = false;
+                    if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER)
                     {
-                        hudhealthBar2.UpdateMeters(e.UpdateInfo.MetersToUpdate);
+                        healthBar.UpdateMeters(e.UpdateInfo.MetersToUpdate);
                         return;
                     }
                 }
@@ -559,22 +530,20 @@ namespace UserInterface.Menus.HUD
                     // Release path: the bar goes back to the pool, is cleared and hidden, so the
                     // next new registration can pop and reuse it.
                     this._healthBarsByGO.TryGetValue(e.Owner, out hudhealthBar);
-                    bool flag10 = hudhealthBar != null;
-                    if (flag10)
+                    if (hudhealthBar != null)
                     {
                         hudhealthBar.BuffComponent = null;
                         this._healthBarsByGO.Remove(e.Owner);
                         this._healthBarsPool.Add(hudhealthBar);
                         hudhealthBar.Clear();
                         hudhealthBar.Visible = false;
-                        MobaHUDHealthBar mobaHUDHealthBar2 = hudhealthBar as MobaHUDHealthBar;
+                        MobaHUDHealthBar mobaHUDHealthBar = hudhealthBar as MobaHUDHealthBar;
                         // PlayerName is cleared only on the executing thread. When released from
                         // another thread, the name stays until the register path sets it again on
                         // reuse.
-                        bool flag11 = mobaHUDHealthBar2.PlayerName != null && GameApplication.Instance.Context.IsOnExecutingThread;
-                        if (flag11)
+                        if (mobaHUDHealthBar.PlayerName != null && GameApplication.Instance.Context.IsOnExecutingThread)
                         {
-                            mobaHUDHealthBar2.PlayerName = null;
+                            mobaHUDHealthBar.PlayerName = null;
                         }
                     }
                 }
@@ -591,18 +560,15 @@ namespace UserInterface.Menus.HUD
                 CharacterComponent characterComponent = damageable as CharacterComponent;
                 // Champions count as visible even when the event says hidden. This only decides
                 // whether the rest of the update runs.
-                bool flag = damageable != null && (characterComponent != null && characterComponent.IsChampion || e.HealthBarVisible);
-                bool flag2 = hudhealthBar.Visible != flag;
-                if (flag2)
+                bool shouldShow = damageable != null && (characterComponent != null && characterComponent.IsChampion || e.HealthBarVisible);
+                if (hudhealthBar.Visible != shouldShow)
                 {
-                    hudhealthBar.Visible = flag;
+                    hudhealthBar.Visible = shouldShow;
                 }
-                bool flag3 = !hudhealthBar.Visible;
-                if (!flag3)
+                if (hudhealthBar.Visible)
                 {
                     HudHealthBarsComponent.HealthBarType healthBarType = e.UpdateInfo.HealthBarType;
-                    bool flag4 = hudhealthBar.CharacterType != healthBarType || hudhealthBar.CharacterRole != e.UpdateInfo.CharacterRole;
-                    if (flag4)
+                    if (hudhealthBar.CharacterType != healthBarType || hudhealthBar.CharacterRole != e.UpdateInfo.CharacterRole)
                     {
                         hudhealthBar.CharacterType = healthBarType;
                         hudhealthBar.CharacterRole = e.UpdateInfo.CharacterRole;
@@ -610,45 +576,42 @@ namespace UserInterface.Menus.HUD
                         mobaHUDHealthBar.AssetLevelHolder.Visible = (characterComponent != null && characterComponent.IsChampion && !characterComponent.IsJungleCreep);
                         hudhealthBar.MeterVisible = false;
                     }
-                    float num = e.UpdateInfo.HealthAmount + e.UpdateInfo.ShieldAmount;
-                    float num2 = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
+                    float healthAndShield = e.UpdateInfo.HealthAmount + e.UpdateInfo.ShieldAmount;
+                    float maxHealthAndShield = e.UpdateInfo.MaxHealth + e.UpdateInfo.ShieldMax;
                     Vector2 healthBarPositionModifier = this.HealthBarPositionModifier;
-                    Vector2 vector = e.UpdateInfo.HealthBarScreenPos * this.HealthBarPositionModifier;
-                    vector.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER) ? 45 : 95);
-                    hudhealthBar.PositionOfTop = vector;
+                    Vector2 topPosition = e.UpdateInfo.HealthBarScreenPos * this.HealthBarPositionModifier;
+                    topPosition.Y += ((healthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER) ? 45 : 95);
+                    hudhealthBar.PositionOfTop = topPosition;
                     hudhealthBar.PositionOfBottom = e.UpdateInfo.CharacterScreenPos * this.HealthBarPositionModifier;
                     hudhealthBar.BuffsVisible = e.BuffIconsVisible;
                     hudhealthBar.ElementVisible = false;
-                    if (num2 >= num)
+                    if (maxHealthAndShield >= healthAndShield)
                     {
-                        hudhealthBar.PercentOfShield = e.UpdateInfo.ShieldAmount / num2;
-                        hudhealthBar.ChippedPercent = num / num2;
-                        hudhealthBar.Percent = num / num2;
+                        hudhealthBar.PercentOfShield = e.UpdateInfo.ShieldAmount / maxHealthAndShield;
+                        hudhealthBar.ChippedPercent = healthAndShield / maxHealthAndShield;
+                        hudhealthBar.Percent = healthAndShield / maxHealthAndShield;
                     }
                     // These reuse the per-notch amounts stored at registration, so a changed
                     // maximum moves the notch count but not the notch size.
-                    hudhealthBar.LargeNotches = num2 / hudhealthBar.AmountPerLargeNotch;
-                    hudhealthBar.SmallNotches = num2 / hudhealthBar.AmountPerSmallNotch;
+                    hudhealthBar.LargeNotches = maxHealthAndShield / hudhealthBar.AmountPerLargeNotch;
+                    hudhealthBar.SmallNotches = maxHealthAndShield / hudhealthBar.AmountPerSmallNotch;
                     hudhealthBar.RefreshNotches();
                     hudhealthBar.ChannelingRemainingRatio = e.UpdateInfo.ChannelingTime;
                     // This final assignment overrides the visibility worked out above, but it
                     // comes after all the fields are refreshed.
                     hudhealthBar.Visible = e.HealthBarVisible;
                     hudhealthBar.DebugText = e.UpdateInfo.DebugText;
-                    bool flag5 = hudhealthBar.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null;
-                    if (flag5)
+                    if (hudhealthBar.BuffsVisible && e.UpdateInfo.BuffsToUpdate != null)
                     {
                         hudhealthBar.BuffComponent = e.UpdateInfo.BuffsToUpdate;
                     }
-                    bool flag6 = e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0;
-                    if (flag6)
+                    if (e.UpdateInfo.CombatTexts != null && e.UpdateInfo.CombatTexts.Count > 0)
                     {
                         hudhealthBar.AddCombatTexts(e.UpdateInfo.CombatTexts);
                     }
                     // Character bars refresh their meters. All other bar types keep the meter
                     // hidden.
-                    bool flag7 = e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER;
-                    if (flag7)
+                    if (e.UpdateInfo.HealthBarType == HudHealthBarsComponent.HealthBarType.CHARACTER)
                     {
                         hudhealthBar.UpdateMeters(e.UpdateInfo.MetersToUpdate);
                         return;
