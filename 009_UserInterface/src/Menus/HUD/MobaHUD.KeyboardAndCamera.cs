@@ -107,12 +107,12 @@ namespace UserInterface.Menus.HUD
       }
     }
 
-    private void CommandsSelfGamepadKeyHandler(InputSource arg1, float arg2)
+    private void CommandsSelfGamepadKeyHandler(InputSource inputSource, float value)
     {
       // Pings only on a full press (value 1) of the left direction of the push-to-talk input, and
       // only while the player's character exists and is alive.
-      if(arg1 == KeyMapHelper.GetSrc(GPFUNC.PUSH_TO_TALK, DIRECTION.LEFT) 
-			&& arg2 == 1f && _multiplayerComponent.MyPlayer != null && _multiplayerComponent.MyPlayer.Character != null && !_multiplayerComponent.MyPlayer.Character.IsDead)
+      if(inputSource == KeyMapHelper.GetSrc(GPFUNC.PUSH_TO_TALK, DIRECTION.LEFT) 
+			&& value == 1f && _multiplayerComponent.MyPlayer != null && _multiplayerComponent.MyPlayer.Character != null && !_multiplayerComponent.MyPlayer.Character.IsDead)
         _pingComponent?.RequestQuickPing(MOBAPingType.Ally);
     }
 
