@@ -40,10 +40,10 @@ namespace UserInterface.Menus.HUD
 			this.btn_move.TouchBegin += this.MoveTouchBeginHandler;
 			if (base.Stage != null)
 			{
-				bool? flag = base.Stage.World.GetGlobalComponent<GamePreferencesComponent>()?.IsAdvancedMobaHudOn;
+				bool? isAdvancedHudOn = base.Stage.World.GetGlobalComponent<GamePreferencesComponent>()?.IsAdvancedMobaHudOn;
 				// Advanced-HUD attack buttons are only hooked when the preference is explicitly
 				// true; a missing preference component yields null and counts as off.
-				if ((flag.GetValueOrDefault() && flag != null))
+				if ((isAdvancedHudOn.GetValueOrDefault() && isAdvancedHudOn != null))
 				{
 					this.btn_attack.TouchBegin += this.AttackTouchBeginHandler;
 					this.btn_attackMinion.TouchBegin += this.AttackTouchBeginHandler;
@@ -163,8 +163,8 @@ namespace UserInterface.Menus.HUD
 			{
 				// This repeats the check from RegisterFocusedListeners, so if the preference
 				// changes while focused, the attack handlers are left attached.
-				bool? flag = base.Stage.World.GetGlobalComponent<GamePreferencesComponent>()?.IsAdvancedMobaHudOn;
-				if ((flag.GetValueOrDefault() && flag != null))
+				bool? isAdvancedHudOn = base.Stage.World.GetGlobalComponent<GamePreferencesComponent>()?.IsAdvancedMobaHudOn;
+				if ((isAdvancedHudOn.GetValueOrDefault() && isAdvancedHudOn != null))
 				{
 					this.btn_attack.TouchBegin -= this.AttackTouchBeginHandler;
 					this.btn_attackMinion.TouchBegin -= this.AttackTouchBeginHandler;
