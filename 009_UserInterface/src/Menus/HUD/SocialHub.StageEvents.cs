@@ -54,47 +54,47 @@ namespace UserInterface.Menus.HUD
             {
                 case ChatType.RegularChat:
                     {
-                        string text = message.OriginalSenderName;
-                        string str2 = message.OriginalMessage;
-                        this.tf_chat.Text = LocalizationManager.ApplyFontAsLengthEncode(str2);
-                        str2 = this.tf_chat.Text;
+                        string senderName = message.OriginalSenderName;
+                        string chatText = message.OriginalMessage;
+                        this.tf_chat.Text = LocalizationManager.ApplyFontAsLengthEncode(chatText);
+                        chatText = this.tf_chat.Text;
                         // Preview text is shown in the regular face even where the encoder picked
                         // the title face. This swap is done again on every trimming pass because
                         // each pass re-encodes the text.
-                        str2 = str2.Replace("face='LatinTitle'", "face='LatinRegular'");
-                        string str3 = "...";
-                        bool flag = false;
-                        int num = 0;
+                        chatText = chatText.Replace("face='LatinTitle'", "face='LatinRegular'");
+                        string ellipsis = "...";
+                        bool isTrimmed = false;
+                        int trimPasses = 0;
                         // Shrinks the preview until it fits on one line no wider than 630 units.
                         // Each pass cuts three characters from the plain text and then re-applies
                         // the font encoding, so the markup is rebuilt and never cut in half. The
                         // loop stops after 100 passes, so a very long message is trimmed by at
                         // most 300 characters and can still overflow.
-                        while (((this.tf_chat.TextWidth > 630) || (this.tf_chat.NumLines > 1)) && (num < 100))
+                        while (((this.tf_chat.TextWidth > 630) || (this.tf_chat.NumLines > 1)) && (trimPasses < 100))
                         {
-                            str2 = this.tf_chat.PlainText;
+                            chatText = this.tf_chat.PlainText;
                             // This assumes the plain text has at least three characters. A shorter
                             // text that is still too wide would make Substring throw.
-                            str2 = str2.Substring(0, str2.Length - 3);
-                            str2 = LocalizationManager.ApplyFontAsLengthEncode(str2);
-                            str2 = str2.Replace("face='LatinTitle'", "face='LatinRegular'");
-                            this.tf_chat.Text = str2;
-                            flag = true;
-                            num++;
+                            chatText = chatText.Substring(0, chatText.Length - 3);
+                            chatText = LocalizationManager.ApplyFontAsLengthEncode(chatText);
+                            chatText = chatText.Replace("face='LatinTitle'", "face='LatinRegular'");
+                            this.tf_chat.Text = chatText;
+                            isTrimmed = true;
+                            trimPasses++;
                         }
                         // The ellipsis is added only if the text was trimmed, and only after the
                         // loop. Adding it inside the loop would count it in the width and trim it
                         // off again.
-                        if (flag)
+                        if (isTrimmed)
                         {
-                            str2 = str2 + str3;
+                            chatText = chatText + ellipsis;
                         }
                         // The sender name is drawn in a fixed colour, formatted as six hex digits,
                         // and is followed by a colon. It sits in its own text field so the message
                         // can be placed right after it.
-                        text = LocalizationManager.ApplyFontAsLengthEncode(string.Format("<Font color='#{0}'> {1}: </Font>", 0xA1BFFEu.ToString("X6"), text));
-                        this.tf_chat.Text = str2;
-                        this.tf_username.Text = text;
+                        senderName = LocalizationManager.ApplyFontAsLengthEncode(string.Format("<Font color='#{0}'> {1}: </Font>", 0xA1BFFEu.ToString("X6"), senderName));
+                        this.tf_chat.Text = chatText;
+                        this.tf_username.Text = senderName;
                         // The message starts 5 units after the measured end of the name. The frame
                         // width is the two text widths plus a fixed margin of 0x91 (145).
                         this.tf_chat.X = this.tf_username.X + this.tf_username.TextWidth + 5f;
@@ -167,34 +167,34 @@ namespace UserInterface.Menus.HUD
                 container.Name = "name_" + id;
                 container.Alpha = 0f;
                 TweenMax.To(container, 1000, new { alpha = 1, scope = this });
-                BitmapBase item = new BitmapBase(menuSocialHub.socialHub_frame_text);
-                item.Name = "textBackground";
-                container.AddChild(item);
-                TextBase base2 = new TextBase();
-                base2.Name = "tf_name" + id;
-                base2.Width = 400f;
-                base2.AntiSpillType = AntiSpillType.NoAntiSpill;
-                base2.Multiline = false;
-                base2.FontSize = 0x37;
-                base2.TextColor = 0xccff;
-                base2.UseDefaultShadow = true;
-                base2.Text = playerName;
-                container.AddChild(base2);
-                item.Width = base2.TextWidth + 50f;
-                item.Height = base2.TextHeight;
+                BitmapBase textBackground = new BitmapBase(menuSocialHub.socialHub_frame_text);
+                textBackground.Name = "textBackground";
+                container.AddChild(textBackground);
+                TextBase nameText = new TextBase();
+                nameText.Name = "tf_name" + id;
+                nameText.Width = 400f;
+                nameText.AntiSpillType = AntiSpillType.NoAntiSpill;
+                nameText.Multiline = false;
+                nameText.FontSize = 0x37;
+                nameText.TextColor = 0xccff;
+                nameText.UseDefaultShadow = true;
+                nameText.Text = playerName;
+                container.AddChild(nameText);
+                textBackground.Width = nameText.TextWidth + 50f;
+                textBackground.Height = nameText.TextHeight;
                 // The background is 50 units wider than the name and is centred on the text inside
                 // the 400-wide field, which leaves 25 units of padding on each side.
-                item.X = ((base2.Width - base2.TextWidth) / 2f) - 25f;
-                item.Y = -30f;
+                textBackground.X = ((nameText.Width - nameText.TextWidth) / 2f) - 25f;
+                textBackground.Y = -30f;
                 this.mc_debugTextHolder.AddChild(container);
                 this._podiumNameById.Add(id, container);
             }
             // screenPosition is a 0..1 fraction of the stage. For example, (0.5, 0.5) on a
             // 2000x1000 stage gives (1000, 500) before it is converted to holder-local space.
             // Subtracting 200 centres the 400-wide label on that point.
-            Vector2 vector = this.mc_debugTextHolder.GlobalToLocal(screenPosition * new Vector2(base.Stage.StageWidth, base.Stage.StageHeight));
-            container.X = vector.X - 200f;
-            container.Y = vector.Y - 40f;
+            Vector2 localPosition = this.mc_debugTextHolder.GlobalToLocal(screenPosition * new Vector2(base.Stage.StageWidth, base.Stage.StageHeight));
+            container.X = localPosition.X - 200f;
+            container.Y = localPosition.Y - 40f;
             return true;
         }
 
@@ -274,14 +274,14 @@ namespace UserInterface.Menus.HUD
             }
             // The live-ops feeds fill the space between their top and the solo button, minus 150.
             // Their masks are 40 shorter than that. A small stage can make this height negative.
-            float num = (this.btn_solo.Y - this.list_liveOpsFeed_0.Y) - 150f;
-            Rectangle rectangle = new Rectangle(0f, 20f, 300f, num);
-            this.list_liveOpsFeed_0.ViewBounds = rectangle;
-            this.list_liveOpsFeed_0.ListBounds = rectangle;
-            this.list_liveOpsFeed_0.ListMask.Height = num - 40f;
-            this.list_liveOpsFeed_1.ViewBounds = rectangle;
-            this.list_liveOpsFeed_1.ListBounds = rectangle;
-            this.list_liveOpsFeed_1.ListMask.Height = num - 40f;
+            float feedHeight = (this.btn_solo.Y - this.list_liveOpsFeed_0.Y) - 150f;
+            Rectangle feedBounds = new Rectangle(0f, 20f, 300f, feedHeight);
+            this.list_liveOpsFeed_0.ViewBounds = feedBounds;
+            this.list_liveOpsFeed_0.ListBounds = feedBounds;
+            this.list_liveOpsFeed_0.ListMask.Height = feedHeight - 40f;
+            this.list_liveOpsFeed_1.ViewBounds = feedBounds;
+            this.list_liveOpsFeed_1.ListBounds = feedBounds;
+            this.list_liveOpsFeed_1.ListMask.Height = feedHeight - 40f;
         }
 
         public override void OnBackKeyPress()
@@ -371,18 +371,18 @@ namespace UserInterface.Menus.HUD
                 this.mc_debugTextHolder.AddChild(child);
                 this._debugTextByID.Add(id, child);
             }
-            uint num = textColor.ToColor32().ToARGB();
+            uint argbColor = textColor.ToColor32().ToARGB();
             // The text is re-encoded only when the size, colour or raw text changes. The
             // comparison is made against the encoded text that is stored in the field.
-            if(child.FontSize != fontSize || child.TextColor != num || child.Text != text)
+            if(child.FontSize != fontSize || child.TextColor != argbColor || child.Text != text)
             {
                 child.FontSize = fontSize;
-                child.TextColor = num;
+                child.TextColor = argbColor;
                 child.Text = LocalizationManager.ApplyFontAsLengthEncode(text);
             }
-            Vector2 vector = this.mc_debugTextHolder.GlobalToLocal(screenPosition * new Vector2(base.Stage.StageWidth, base.Stage.StageHeight));
-            child.X = vector.X - 200f;
-            child.Y = vector.Y;
+            Vector2 localPosition = this.mc_debugTextHolder.GlobalToLocal(screenPosition * new Vector2(base.Stage.StageWidth, base.Stage.StageHeight));
+            child.X = localPosition.X - 200f;
+            child.Y = localPosition.Y;
             return true;
         }
 
