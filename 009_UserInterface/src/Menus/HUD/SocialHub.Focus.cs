@@ -179,7 +179,7 @@ namespace UserInterface.Menus.HUD
             PlayerProfileBridge bridge = Root.GetBridge<PlayerProfileBridge>();
             bridge?.RefreshChats(false);
             bridge?.SaveChineseLicenseString();
-            InboxBridge bridge2 = Root.GetBridge<InboxBridge>();
+            InboxBridge inboxBridge = Root.GetBridge<InboxBridge>();
             // These four arrays run in parallel: index i of each describes the same tab. Their
             // length must match the ItemCount of 5 set below.
             tabIconUriArr = new string[5]
@@ -224,12 +224,12 @@ namespace UserInterface.Menus.HUD
             mc_guidanceHolder.Y = list_tabs.Y - 14f;
             mc_chatFrame.Y = btn_chat.Y - 61f;
             mc_chatHolder.Y = btn_chat.Y - 39f;
-            CompliancyBridge bridge3 = Root.GetBridge<CompliancyBridge>();
-            if (bridge3 != null)
+            CompliancyBridge compliancyBridge = Root.GetBridge<CompliancyBridge>();
+            if (compliancyBridge != null)
             {
                 // The register button shows only when registration was skipped and has not been
                 // completed since.
-                btn_register.Visible = (bridge3.IsRegistrationSkipped() && !bridge3.IsRegistrationDone());
+                btn_register.Visible = (compliancyBridge.IsRegistrationSkipped() && !compliancyBridge.IsRegistrationDone());
             }
 
             Tween.DelayedCall(1000f, CheckForCoppa, null, tweenCancellationToken);
@@ -254,7 +254,7 @@ namespace UserInterface.Menus.HUD
             btn_debug.Alpha = ((!RootManager.VideoCaptureDisplay) ? 1 : 0);
             btn_jump.Alpha = ((!RootManager.VideoCaptureDisplay) ? 1 : 0);
             btn_main.Alpha = ((!RootManager.VideoCaptureDisplay) ? 1 : 0);
-            bridge2.Init();
+            inboxBridge.Init();
             Root.GetBridge<AnimationBridge>().SetCurrentRoom(RoomTypes.SocialHUB, true);
             if (!IsDataUpToDate)
             {
@@ -293,11 +293,11 @@ namespace UserInterface.Menus.HUD
 
             RefreshPromotion();
             mc_debugTextHolder.Visible = true;
-            FreemiumBar control = Root.GetControl<FreemiumBar>();
-            if (control != null)
+            FreemiumBar freemiumBar = Root.GetControl<FreemiumBar>();
+            if (freemiumBar != null)
             {
-                control.PlayerAvatar = bridge.GetPlayerAvatar();
-                control.PlayerBattleRate = bridge.GetPlayerBattleRate();
+                freemiumBar.PlayerAvatar = bridge.GetPlayerAvatar();
+                freemiumBar.PlayerBattleRate = bridge.GetPlayerBattleRate();
             }
 
             // The menu set-up waits 1000 ms on the first focus and 100 ms afterwards. A null
@@ -306,18 +306,18 @@ namespace UserInterface.Menus.HUD
             Tween.DelayedCall((!IsFirstFocus.GetValueOrDefault()) ? 100 : 1000, InitializeMainMenu, base.MenuStack.TargetMenu is EngagementPopup, tweenCancellationToken);
             // Category 2 is checked before category 1. Only the first unread message of one
             // category is claimed per focus.
-            if (bridge2.GetUnreadMessageCount(2) > 0)
+            if (inboxBridge.GetUnreadMessageCount(2) > 0)
             {
-                MessageVO item = bridge2.GetItem(2, 0);
-                bridge2.Claim(item.Id, null);
+                MessageVO message = inboxBridge.GetItem(2, 0);
+                inboxBridge.Claim(message.Id, null);
             }
-            else if (bridge2.GetUnreadMessageCount(1) > 0)
+            else if (inboxBridge.GetUnreadMessageCount(1) > 0)
             {
-                MessageVO item2 = bridge2.GetItem(1, 0);
-                bridge2.Claim(item2.Id, null);
+                MessageVO message = inboxBridge.GetItem(1, 0);
+                inboxBridge.Claim(message.Id, null);
                 // A category 1 message is also shown as an alert with its own title and body. A
                 // category 2 message is claimed silently.
-                Root.GetControl<GenericAlert>().Alert(item2.Body, item2.Title, "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false);
+                Root.GetControl<GenericAlert>().Alert(message.Body, message.Title, "menu.common_btn_ok", "menu.common_btn_cancel", null, false, false, null, null, true, true, false);
             }
 
             // Reopens a pending sub-stat reroll preview, but only if the gear still exists. The
