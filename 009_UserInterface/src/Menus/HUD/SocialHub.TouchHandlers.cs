@@ -254,31 +254,31 @@ namespace UserInterface.Menus.HUD
 		void JumpTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
 			var crm = GameApplication.Instance.World.CRM;
-			var component = crm?.GetUserComponent<GameCrmComponent>();
+			var crmComponent = crm?.GetUserComponent<GameCrmComponent>();
 
-			var redeemMenuInfo = component.GetRedeemMenuInfo();
+			var redeemMenuInfo = crmComponent.GetRedeemMenuInfo();
 			MenuStack.Push(typeof(RedeemCodePopUp), redeemMenuInfo);
 		}
 
 	    DisplayObject TabBtnCreateItemHandler(int itemIndex, params object[] args)
 		{
-			var obj = new MainTabButton(tabIconUriArr.ElementAtOrDefault(itemIndex));
-			obj.Name = "btn_tab" + itemIndex;
-	        obj.LabelID = tabLabelArr.ElementAtOrDefault(itemIndex);
+			var tabButton = new MainTabButton(tabIconUriArr.ElementAtOrDefault(itemIndex));
+			tabButton.Name = "btn_tab" + itemIndex;
+	        tabButton.LabelID = tabLabelArr.ElementAtOrDefault(itemIndex);
 			// tabIndexArr and redDotTypes are indexed directly and throw when itemIndex is out of
 			// range, while the icon and label arrays fall back to default values.
-			obj.TabIndex = tabIndexArr[itemIndex];
-			obj.AssetRedDot.SetType(redDotTypes[itemIndex]);    
+			tabButton.TabIndex = tabIndexArr[itemIndex];
+			tabButton.AssetRedDot.SetType(redDotTypes[itemIndex]);    
 			// Tabs are stacked vertically 124 units apart.
-			obj.Y = itemIndex * 124;
+			tabButton.Y = itemIndex * 124;
 
 			if (PlatformId.Windows == GameApplication.Instance.PlatformId)
 			{
-			    SetKeyboardHintIDTab(obj, itemIndex, isHintKeyPress);
+			    SetKeyboardHintIDTab(tabButton, itemIndex, isHintKeyPress);
 
 				// NUM_FUNCTIONS means no key; tab index 5 and unknown indexes are left unbound.
 				KeyMapping.KBFUNC keyMapInput = KeyMapping.KBFUNC.COUNT;
-				switch (obj.TabIndex)
+				switch (tabButton.TabIndex)
 				{
 					case 0:
 						keyMapInput = KeyMapping.KBFUNC.MAIN_MENU_VIEW;
@@ -302,13 +302,13 @@ namespace UserInterface.Menus.HUD
 				}
 				if (keyMapInput != KeyMapping.KBFUNC.COUNT)
 				{
-					InputBindingHelper.BindKey(obj, KeyMapping.KeyMapHelper.GetKey(keyMapInput));
+					InputBindingHelper.BindKey(tabButton, KeyMapping.KeyMapHelper.GetKey(keyMapInput));
 				}
 			}
 
 			// The hit area extends 10 units beyond the top-left of the button.
-			obj.ResetBound(new Rectangle(-10,-10,110,110));
-			return obj;
+			tabButton.ResetBound(new Rectangle(-10,-10,110,110));
+			return tabButton;
 		}
 
 		void SocialHUBRequestMenuHandler(object sender, string e)
@@ -462,18 +462,18 @@ namespace UserInterface.Menus.HUD
 		{
 			var index = GetIndexByLiveOpsFeedList(sender as ScrollableListBase);
 			var crm = GameApplication.Instance.World.CRM;
-			var component = crm?.GetUserComponent<GameCrmComponent>();
+			var crmComponent = crm?.GetUserComponent<GameCrmComponent>();
 
-			var items = component.GetPopupItems(index);
+			var items = crmComponent.GetPopupItems(index);
 			var feedItem = items.ElementAtOrDefault(e.ItemIndex);
-			var obj = e.DisplayItem as SocialHubLiveOpsFeedItem;
-			if (feedItem == null || obj == null) return;
+			var feedItemView = e.DisplayItem as SocialHubLiveOpsFeedItem;
+			if (feedItem == null || feedItemView == null) return;
 
-			obj.SetItem(feedItem, Root.Profile);
+			feedItemView.SetItem(feedItem, Root.Profile);
 			if (feedItem.IsIrisAsset)
 			{
-				obj.IsImageLoaded = false;
-				obj.AssetIcon.BasePath = "";
+				feedItemView.IsImageLoaded = false;
+				feedItemView.AssetIcon.BasePath = "";
 				// The indexer overwrites an existing entry and Add inserts a new one, so a
 				// recycled list cell replaces the record for the same image instead of throwing.
 				if (LiveOpsFeedImages.ContainsKey(feedItem.SmallImage))
@@ -482,37 +482,37 @@ namespace UserInterface.Menus.HUD
 					LiveOpsFeedImages.Add(feedItem.SmallImage, new LiveOpsFeedImage(index, e.ItemIndex));
 				// The image path arrives asynchronously; the captured display item may have been
 				// recycled for another row by then.
-				Action<GameCrmComponent.NewsfeedRequestResponse> callback = (obj2) =>
+				Action<GameCrmComponent.NewsfeedRequestResponse> callback = (response) =>
 				{
-					obj.AssetIcon.ImagePath = obj2.Path;
-					obj.IsImageLoaded = true;
+					feedItemView.AssetIcon.ImagePath = response.Path;
+					feedItemView.IsImageLoaded = true;
 				};
-				component.GetNewsFeedImagePath(feedItem.SmallImage, callback);
+				crmComponent.GetNewsFeedImagePath(feedItem.SmallImage, callback);
 			}
 			else
 			{
-				obj.IsImageLoaded = true;
-				obj.AssetIcon.BasePath = "./Menus/assets/png/_loaded/";
+				feedItemView.IsImageLoaded = true;
+				feedItemView.AssetIcon.BasePath = "./Menus/assets/png/_loaded/";
 			}
 			// reset vfx for this object
-			obj.ReleaseVFX();
-			obj.PlayVFX(
+			feedItemView.ReleaseVFX();
+			feedItemView.PlayVFX(
 						"Templates/vfx/menus/hud/visual/v_vfx_menus_hud_button_highlight.tx",
 				125, 145, 125, 0, 0, Root.VfxManager);
 			// The highlight VFX is forced into its Idle clip, and the holder is placed at child
 			// index 0 so it draws behind the item's content.
-			if (obj.VfxHolder.Children.Length != 0)
+			if (feedItemView.VfxHolder.Children.Length != 0)
 			{
-				((obj.VfxHolder.GetChildAt(0) as Ixtarex.Engine.UI.VFX.VFX)).GameObject.
+				((feedItemView.VfxHolder.GetChildAt(0) as Ixtarex.Engine.UI.VFX.VFX)).GameObject.
 					GetComponent<EmbeddedAnimatorComponent>().CurrentClipName = "Idle";
 			}
-			obj.Content.AddChildAt(obj.VfxHolder, 0);
+			feedItemView.Content.AddChildAt(feedItemView.VfxHolder, 0);
 		}
 
 		void LiveOpsFeedItemTapHandler(object sender, ListViewItemEventArgs e)
 		{
-			var obj = e.DisplayItem as SocialHubLiveOpsFeedItem;
-			Root.GetBridge<LiveOpsBridge>().LiveOpRedirection(obj.FeedItem.Redirection);
+			var feedItemView = e.DisplayItem as SocialHubLiveOpsFeedItem;
+			Root.GetBridge<LiveOpsBridge>().LiveOpRedirection(feedItemView.FeedItem.Redirection);
 		}
 
 		void SocialHUBChestStatusHandler(object sender, HudComponent.SocialHUBChestStatusEventArgs e)
