@@ -457,28 +457,28 @@ namespace UserInterface.Menus.HUD
         {
             EngagementImageData data = new EngagementImageData();
 
-            object obj;
-            if (config.TryGetValue("imagePath", out obj))
+            object configValue;
+            if (config.TryGetValue("imagePath", out configValue))
             {
                 // Backslashes become forward slashes, so "a\b.png" is stored as "a/b.png".
-                data.ImageAdd = obj.ToString().Replace("\\", "/");
+                data.ImageAdd = configValue.ToString().Replace("\\", "/");
             }
 
-            if (config.TryGetValue("width", out obj))
+            if (config.TryGetValue("width", out configValue))
             {
                 // Convert.ToInt16 throws on values outside -32768..32767 and on non-numeric
                 // strings, so one bad size value stops the whole engagement.
-                data.Width = Convert.ToInt16(obj);
+                data.Width = Convert.ToInt16(configValue);
             }
 
-            if (config.TryGetValue("height", out obj))
+            if (config.TryGetValue("height", out configValue))
             {
-                data.Height = Convert.ToInt16(obj);
+                data.Height = Convert.ToInt16(configValue);
             }
 
-            if (config.TryGetValue("redirection", out obj))
+            if (config.TryGetValue("redirection", out configValue))
             {
-                data.Redirection = obj.ToString();
+                data.Redirection = configValue.ToString();
             }
 
             //  Immediately Opening this screen seems odd, so open it after putting this menu on back of the Stack.
