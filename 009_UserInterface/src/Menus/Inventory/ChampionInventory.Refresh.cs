@@ -470,25 +470,25 @@ namespace UserInterface.Menus.Inventory
 		{
 			CenterOnChampion(uniqueID);
 			// FindIndex returns -1 for an unknown ID, and that -1 is passed on as the list index.
-			int num = Champions.FindIndex((ChampionVO x) => x.UniqueID == uniqueID);
-			DisplayObject displayItem = list_champions.GetItemByDataIndex(num);
-			ChampionsItemTapHandler(new ListViewItemEventArgs(num)
+			int championIndex = Champions.FindIndex((ChampionVO x) => x.UniqueID == uniqueID);
+			DisplayObject displayItem = list_champions.GetItemByDataIndex(championIndex);
+			ChampionsItemTapHandler(new ListViewItemEventArgs(championIndex)
 			{
 				DisplayItem = displayItem
 			});
 			// SelectedIndex is set after the tap handler has run.
-			list_champions.SelectedIndex = num;
+			list_champions.SelectedIndex = championIndex;
 		}
 
 		public void CenterOnChampion(int uniqueID)
 		{
-			int num = Champions.FindIndex((ChampionVO x) => x.UniqueID == uniqueID);
+			int championIndex = Champions.FindIndex((ChampionVO x) => x.UniqueID == uniqueID);
 			// The list scrolls only when the target is outside the window from Value to Value +
 			// VisibleItems - 2. For example, with Value 10 and VisibleItems 6, an index of 20
 			// calls DisplayList(17) and centres it.
-			if (num > list_champions.Value + list_champions.VisibleItems - 2 || num < list_champions.Value)
+			if (championIndex > list_champions.Value + list_champions.VisibleItems - 2 || championIndex < list_champions.Value)
 			{
-				list_champions.DisplayList((int)MathEx.Round(num - list_champions.VisibleItems * 0.5f));
+				list_champions.DisplayList((int)MathEx.Round(championIndex - list_champions.VisibleItems * 0.5f));
 			}
 		}
 		#endregion
