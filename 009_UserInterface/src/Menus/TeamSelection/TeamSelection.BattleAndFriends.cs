@@ -672,8 +672,8 @@ namespace UserInterface.Menus.TeamSelection
 							scrollableListViewToBeRemovedFrom.SelectedIndexes.Remove(dataIndexOfChampionFromSelectedIndexes);
 
 							// Removes championPortrait from team
-							var item = scrollableListViewToBeRemovedFrom.GetItemByDataIndex(dataIndexOfChampionFromSelectedIndexes) as TeamSelectionChampionPortrait;
-							RemoveChampionFromTeam(teamItem.ChampionVO, item);
+							var removedPortrait = scrollableListViewToBeRemovedFrom.GetItemByDataIndex(dataIndexOfChampionFromSelectedIndexes) as TeamSelectionChampionPortrait;
+							RemoveChampionFromTeam(teamItem.ChampionVO, removedPortrait);
 						}
 
 						// Animate listItem
@@ -688,8 +688,8 @@ namespace UserInterface.Menus.TeamSelection
 						// replace can find and clear it.
 						map_selectedIndexes[mc_draggingItem.ChampionVO.UniqueID] = _dragItemIndexOfChampionsList;
 						list_friendsRep.SelectedIndexes.Add(_dragItemIndexOfChampionsList);
-						var item2 = list_friendsRep.GetItemByDataIndex(_dragItemIndexOfChampionsList) as TeamSelectionChampionPortrait;
-						AddChampionToTeam(mc_draggingItem.ChampionVO, item2, list_team.GetItemIndex(teamItem));
+						var friendPortrait = list_friendsRep.GetItemByDataIndex(_dragItemIndexOfChampionsList) as TeamSelectionChampionPortrait;
+						AddChampionToTeam(mc_draggingItem.ChampionVO, friendPortrait, list_team.GetItemIndex(teamItem));
 						break;
 					}
 				}
