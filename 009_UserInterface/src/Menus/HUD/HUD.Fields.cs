@@ -16,7 +16,7 @@ namespace UserInterface.Menus.HUD
 	/// </summary>
 	public partial class HUD
 	{
-		// The fast-access table's tokens by member (HUD.10 builds it).
+		// The fast-access table's tokens by member (HUD.FastAccess builds it).
 		private static Dictionary<FastTokenKey, int> __FastAccessMap;
 		protected GameMode _gameMode;
 		protected HudComponent _hudComponent;
