@@ -4,7 +4,7 @@ using Ixtarex.OnlinePlatform;
 
 namespace Game
 {
-    // Guildwar.Server.7's private clan search, moved aside: nothing calls it, and the command and
+    // Guildwar.Server.Guardians' private clan search, moved aside: nothing calls it, and the command and
     // game-clan API it names (FindClanCommand, RequestGameClan, RequestFindClan, a clan's Key and
     // MetaKey) stands in no file. It waits out of the build (Excluded.props).
     public partial class PlayerProfileComponent
