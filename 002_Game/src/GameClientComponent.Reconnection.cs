@@ -53,11 +53,11 @@ namespace Game
 
 		private void SetDatacenter(string datacenter)
 		{
-			GameDebugAppPreferenceComponent component = GameApplication.Instance.Settings.GetComponent<GameDebugAppPreferenceComponent>();
+			GameDebugAppPreferenceComponent preferences = GameApplication.Instance.Settings.GetComponent<GameDebugAppPreferenceComponent>();
 			// Saves preferences only when the datacenter actually changes.
-			if (component != null && component.Silo != datacenter)
+			if (preferences != null && preferences.Silo != datacenter)
 			{
-				component.Silo = datacenter;
+				preferences.Silo = datacenter;
 				AppPreferences.SavePreferences();
 			}
 		}
@@ -74,17 +74,17 @@ namespace Game
 
 		protected override async Task checkLifesign(Connection connection, CancellationToken ct)
 		{
-			ResultWithException resultWithException = await connection.CheckLifesign(ct);
+			ResultWithException lifesign = await connection.CheckLifesign(ct);
 			// A failed lifesign on the caller's token gets one more try with its own 20000 ms
 			// timeout, independent of ct; only a second failure reaches ProcessException.
-			if (!resultWithException)
+			if (!lifesign)
 			{
 				CancellationTokenSource timeoutCancellation = new CancellationTokenSource();
 				timeoutCancellation.CancelAfter(20000);
-				resultWithException = await connection.CheckLifesign(timeoutCancellation.Token);
-				if (!resultWithException)
+				lifesign = await connection.CheckLifesign(timeoutCancellation.Token);
+				if (!lifesign)
 				{
-					this.ProcessException(connection, resultWithException.Exception);
+					this.ProcessException(connection, lifesign.Exception);
 				}
 			}
 		}
@@ -96,8 +96,8 @@ namespace Game
 			{
 				return;
 			}
-			HudComponent globalComponent = base.World.GetGlobalComponent<HudComponent>();
-			HudComponent.ShowThrobberDelegate onShowThrobber = (globalComponent != null) ? globalComponent.OnShowThrobber : null;
+			HudComponent hud = base.World.GetGlobalComponent<HudComponent>();
+			HudComponent.ShowThrobberDelegate onShowThrobber = (hud != null) ? hud.OnShowThrobber : null;
 			if (onShowThrobber != null)
 			{
 				onShowThrobber(isLoading, key, true);
@@ -113,8 +113,8 @@ namespace Game
 		{
 			this.ShowLoading(false, "ReconnectToMultiplayer");
 			string textId = (this.CurrentGameMode == GameMode.MOBA) ? "menu.error_moba_reconnect_game_over_body" : "menu.error_coop_reconnect_game_over_body";
-			HudComponent globalComponent = base.World.GetGlobalComponent<HudComponent>();
-			HudComponent.ShowErrorPopupDelegate onShowErrorPopup = (globalComponent != null) ? globalComponent.OnShowErrorPopup : null;
+			HudComponent hud = base.World.GetGlobalComponent<HudComponent>();
+			HudComponent.ShowErrorPopupDelegate onShowErrorPopup = (hud != null) ? hud.OnShowErrorPopup : null;
 			if (onShowErrorPopup != null)
 			{
 				onShowErrorPopup(base.World.Localization.FormatString(new LocId("menu.error_moba_reconnect_error_title", false)), base.World.Localization.FormatString(textId), false, new List<HudComponent.ButtonAction>
@@ -178,10 +178,10 @@ namespace Game
 			this.GameMatchmaking.CurrentLobbyState = GameMatchmakingComponent.MultiplayerLobbyState.None;
 			this.NativeStopAutomatch(true, false);
 			PlayerProfileComponent profile = base.World.GetProfile();
-			string text = (profile != null) ? profile.LevelToLoad : null;
+			string savedLevel = (profile != null) ? profile.LevelToLoad : null;
 			// With no saved level to load, resuming falls back to the online social hub level.
-			string text2 = string.IsNullOrEmpty(text) ? "Scenes/socialhub/socialhub_online.level" : text;
-			MoreAsync.FireAndForgetTask(this.ResumeTransactionServer(base.CancellationToken, true, text2, null, true));
+			string levelToLoad = string.IsNullOrEmpty(savedLevel) ? "Scenes/socialhub/socialhub_online.level" : savedLevel;
+			MoreAsync.FireAndForgetTask(this.ResumeTransactionServer(base.CancellationToken, true, levelToLoad, null, true));
 		}
 
 		public override Task<ResultWithException> CloseConnection(ClientLink link, CancellationToken ct)
@@ -299,10 +299,10 @@ namespace Game
 			if (e is ControlRequestFailedException)
 			{
 				ControlRequestFailedException ex = (ControlRequestFailedException)e;
-				JToken jtoken = null;
+				JToken action = null;
 				// Only a failed Ping control request is ignored; other failed control requests are
 				// reported.
-				return ex.Request.TryGetValue("action", out jtoken) && jtoken.Value<string>() == "Ping";
+				return ex.Request.TryGetValue("action", out action) && action.Value<string>() == "Ping";
 			}
 			if (e is ControlRequestTimeoutException)
 			{
@@ -336,13 +336,13 @@ namespace Game
 					MoreAsync.FireAndForgetTask(this.TryReconnectOnce(e, base.CancellationToken));
 					return;
 				}
-				HudComponent globalComponent = base.World.GetGlobalComponent<HudComponent>();
-				if (globalComponent != null)
+				HudComponent hud = base.World.GetGlobalComponent<HudComponent>();
+				if (hud != null)
 				{
 					this.showingErrorPopup = true;
 					if (e is RemoteRequestException)
 					{
-						HudComponent.ShowErrorPopupDelegate onShowErrorPopup = globalComponent.OnShowErrorPopup;
+						HudComponent.ShowErrorPopupDelegate onShowErrorPopup = hud.OnShowErrorPopup;
 						if (onShowErrorPopup != null)
 						{
 							onShowErrorPopup("server error", string.Format("{0}\n{1}", e.ToString().Truncate(300), e.StackTrace), false, new List<HudComponent.ButtonAction>
@@ -360,14 +360,14 @@ namespace Game
 						return;
 					}
 					this.ShowLoading(false, "ReconnectToMultiplayer");
-					string text = this.FormatErrorMessageFromException(e, true, true);
+					string message = this.FormatErrorMessageFromException(e, true, true);
 					// A gameplay server error outside a game offers Cancel, which ends matchmaking
 					// and closes the lobby; otherwise the button reconnects.
 					string textId = (isGSError && !this.IsInMultiplayerGame) ? "menu.common_btn_cancel" : "tech.ReconnectButton";
-					HudComponent.ShowErrorPopupDelegate onShowErrorPopup2 = globalComponent.OnShowErrorPopup;
-					if (onShowErrorPopup2 != null)
+					HudComponent.ShowErrorPopupDelegate showConnectionErrorPopup = hud.OnShowErrorPopup;
+					if (showConnectionErrorPopup != null)
 					{
-						onShowErrorPopup2(base.World.Localization.FormatString("tech.error_connection_failed_title"), text, false, new List<HudComponent.ButtonAction>
+						showConnectionErrorPopup(base.World.Localization.FormatString("tech.error_connection_failed_title"), message, false, new List<HudComponent.ButtonAction>
 						{
 							new HudComponent.ButtonAction
 							{
@@ -442,9 +442,9 @@ namespace Game
 				{
 					try
 					{
-						ResultWithException resultWithException = await base.CurrentClientLink.Connection.CheckLifesign(ct);
+						ResultWithException lifesign = await base.CurrentClientLink.Connection.CheckLifesign(ct);
 						ct.ThrowIfCancellationRequested();
-						if (resultWithException)
+						if (lifesign)
 						{
 							return true;
 						}
@@ -488,16 +488,16 @@ namespace Game
 			base.OnLinkConnected(link);
 			if (link.Connection != null)
 			{
-				GameDebugAppPreferenceComponent component = GameApplication.Instance.Settings.GetComponent<GameDebugAppPreferenceComponent>();
+				GameDebugAppPreferenceComponent preferences = GameApplication.Instance.Settings.GetComponent<GameDebugAppPreferenceComponent>();
 				Session session = base.World.Authentication.Session;
-				if (session != null && component.Credential != session.Credential.FormattedCredential)
+				if (session != null && preferences.Credential != session.Credential.FormattedCredential)
 				{
-					component.Credential = session.Credential.FormattedCredential;
+					preferences.Credential = session.Credential.FormattedCredential;
 					AppPreferences.SavePreferences();
 				}
-				if (component.ResetProfile)
+				if (preferences.ResetProfile)
 				{
-					component.ResetProfile = false;
+					preferences.ResetProfile = false;
 					AppPreferences.SavePreferences();
 					IOfflineStorage localStorage = base.World.LocalStorage;
 					if (localStorage != null)
@@ -576,8 +576,7 @@ namespace Game
 		{
 			// All reconnect attempts go through reconnectTask, so concurrent callers share its
 			// RunTask handling instead of each starting a separate TryReconnectOnceInner.
-			ResultWithException resultWithException = await this.reconnectTask.RunTask(() => this.TryReconnectOnceInner(e, ct));
-			return resultWithException;
+			return await this.reconnectTask.RunTask(() => this.TryReconnectOnceInner(e, ct));
 		}
 
 		public override void DisconnectFromServers()
