@@ -341,7 +341,7 @@ namespace Game
             {
                 return link;
             }
-            return Links.FirstOrDefault(x => x.Id == "ts");
+            return Links.FirstOrDefault(x => x.Id == TS);
         }
 
         private static void ShowDebugInfos(bool doShow)
