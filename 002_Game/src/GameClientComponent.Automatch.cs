@@ -446,8 +446,7 @@ namespace Game
 		{
 			try
 			{
-				var result = await this.GameMatchmaking.ConfirmChampionSelection(this.GameplayServerLink, this.CancellationToken);
-				GameMatchmakingComponent.ChampionSelectionState currentSelection = result;
+				GameMatchmakingComponent.ChampionSelectionState currentSelection = await this.GameMatchmaking.ConfirmChampionSelection(this.GameplayServerLink, this.CancellationToken);
 
 				// Valid marks the player as Ready. Error shows nothing. Any other state shows a
 				// popup, but only while the lobby is still in character selection.
