@@ -221,9 +221,9 @@ namespace Game
                             // Talent names are reported with the localisation prefix and suffix
                             // stripped, and every entry gets a trailing comma, so
                             // "skills.mobatalents_x_shortdesc" becomes "x,".
-                            string temptalnetname = talent.Replace("skills.mobatalents_", "");
-                            temptalnetname = temptalnetname.Replace("_shortdesc", "");
-                            talents += temptalnetname + ",";
+                            string talentName = talent.Replace("skills.mobatalents_", "");
+                            talentName = talentName.Replace("_shortdesc", "");
+                            talents += talentName + ",";
                         }
                     }
                     e.AFKTime = MyPlayer.PlayerStateIdleCount;
