@@ -15,10 +15,10 @@ namespace Game
     {
         public async Task<UserInterfaceRequestResponse> GiveRecruitmentRewardRequest(CancellationToken ct, Credential curCredential, Credential recruiterCredential, string recruiterName)
         {
-            RemoteRequestContext remoteL2136C8 = this.RemoteRequest("GiveRecruitmentRewardRequest", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "GiveRecruitmentRewardRequest", 2135);
-            if (remoteL2136C8.ShouldInvoke)
+            RemoteRequestContext remoteRequest = this.RemoteRequest("GiveRecruitmentRewardRequest", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "GiveRecruitmentRewardRequest", 2135);
+            if (remoteRequest.ShouldInvoke)
             {
-                return (UserInterfaceRequestResponse)await remoteL2136C8.InvokeAsync(ct, curCredential, recruiterCredential, recruiterName);
+                return (UserInterfaceRequestResponse)await remoteRequest.InvokeAsync(ct, curCredential, recruiterCredential, recruiterName);
             }
 
             UserInterfaceRequestResponse response = new UserInterfaceRequestResponse();
@@ -85,10 +85,10 @@ namespace Game
 
         public async Task<SendGiftResponse> SendGiftRequest(CancellationToken ct, Credential targetCredential, string message)
         {
-            RemoteRequestContext remoteL22D62C = this.RemoteRequest("SendGiftRequest", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "SendGiftRequest", 2222);
-            if (remoteL22D62C.ShouldInvoke)
+            RemoteRequestContext remoteRequest = this.RemoteRequest("SendGiftRequest", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "SendGiftRequest", 2222);
+            if (remoteRequest.ShouldInvoke)
             {
-                return (SendGiftResponse)await remoteL22D62C.InvokeAsync(ct, targetCredential, message);
+                return (SendGiftResponse)await remoteRequest.InvokeAsync(ct, targetCredential, message);
             }
 
             SendGiftResponse response = new SendGiftResponse();
@@ -119,10 +119,10 @@ namespace Game
 
         public async Task<SendNotificationResponse> SendNotificationRequest(CancellationToken ct, Credential targetCredential, string message)
         {
-            RemoteRequestContext remoteL22F546 = this.RemoteRequest("SendNotificationRequest", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "SendNotificationRequest", 2287);
-            if (remoteL22F546.ShouldInvoke)
+            RemoteRequestContext remoteRequest = this.RemoteRequest("SendNotificationRequest", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "SendNotificationRequest", 2287);
+            if (remoteRequest.ShouldInvoke)
             {
-                return (SendNotificationResponse)await remoteL22F546.InvokeAsync(ct, targetCredential, message);
+                return (SendNotificationResponse)await remoteRequest.InvokeAsync(ct, targetCredential, message);
             }
 
             SendNotificationResponse response = new SendNotificationResponse();
@@ -147,10 +147,10 @@ namespace Game
         }
         public async Task DebugResetRecruiter()
         {
-            RemoteRequestContext remoteL23140C = this.RemoteRequest("DebugResetRecruiter", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "DebugResetRecruiter", 2618);
-            if (remoteL23140C.ShouldInvoke)
+            RemoteRequestContext remoteRequest = this.RemoteRequest("DebugResetRecruiter", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "DebugResetRecruiter", 2618);
+            if (remoteRequest.ShouldInvoke)
             {
-                await remoteL23140C.InvokeAsync();
+                await remoteRequest.InvokeAsync();
             }
 
             World.Profile.GetUserComponent<PlayerProfileComponent>(FedId).RecruiterCredential = null;
@@ -158,10 +158,10 @@ namespace Game
 
         public async Task DebugResetRecruits()
         {
-            RemoteRequestContext remoteL23175A = this.RemoteRequest("DebugResetRecruits", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "DebugResetRecruits", 2630);
-            if (remoteL23175A.ShouldInvoke)
+            RemoteRequestContext remoteRequest = this.RemoteRequest("DebugResetRecruits", "D:\\Projects\\DHC\\Android\\trunk\\Game\\Components\\Meta\\GameSocialComponent.cs", "DebugResetRecruits", 2630);
+            if (remoteRequest.ShouldInvoke)
             {
-                await remoteL23175A.InvokeAsync();
+                await remoteRequest.InvokeAsync();
             }
 
             World.Profile.GetUserComponent<PlayerProfileComponent>(FedId).RecruitedAmount = 0;
