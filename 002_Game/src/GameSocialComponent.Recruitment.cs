@@ -155,14 +155,14 @@ namespace Game
 		public async Task<bool> StartReceivingRecruitmentRewardRequest(CancellationToken ct, string achievmentId, string recruiterCredential, Dictionary<string, string> extraData = null)
 		{
 			bool privateRequestSuccess = false;
-			var privateComponent1 = await this.World.Messaging.GetUserComponentAsync<MessagingSessionComponent>(this.FedId, this.World.CancellationToken);
+			var messagingSession = await this.World.Messaging.GetUserComponentAsync<MessagingSessionComponent>(this.FedId, this.World.CancellationToken);
 			this.World.CancellationToken.ThrowIfCancellationRequested();
-			if (privateComponent1 != null)
+			if (messagingSession != null)
 			{
 				if (extraData == null) extraData = new Dictionary<string, string>();
 				extraData["type"] = "RecruitementProgress";
 				extraData["achievmentId"] = achievmentId;
-				privateRequestSuccess = await privateComponent1.GetTransport(MessagingTransportType.PubNub).PostMessage(recruiterCredential, "", true, false, default, null, false, false, extraData, this.World.CancellationToken);
+				privateRequestSuccess = await messagingSession.GetTransport(MessagingTransportType.PubNub).PostMessage(recruiterCredential, "", true, false, default, null, false, false, extraData, this.World.CancellationToken);
 				this.World.CancellationToken.ThrowIfCancellationRequested();
 			}
 			return privateRequestSuccess;
