@@ -19,12 +19,12 @@ namespace Game
 			{
 				if (HasClan)
 				{
-					PlayerProfileComponent component = base.World.GetProfileComponent();
+					PlayerProfileComponent profile = base.World.GetProfileComponent();
 					// On a new server day the per-day sent list is reset before CanSendGift reads
 					// it.
-					if (component != null && component.LastSentGift != component.GetServerTime().Date)
+					if (profile != null && profile.LastSentGift != profile.GetServerTime().Date)
 					{
-						component.ClanRewardsSent.Clear();
+						profile.ClanRewardsSent.Clear();
 					}
 					List<Credential> blockedUsers = new List<Credential>();
 					List<Credential> limitReachedUsers = new List<Credential>();
@@ -32,21 +32,21 @@ namespace Game
 					List<Credential> sentForTheDayUsers = new List<Credential>();
 					// Cutoff is midnight N days back. For example, with server time on the 10th
 					// and a minimum of 3, members who logged in on or after the 7th qualify.
-					DateTime dateTime = component.GetServerTime().AddDays(-GameCrmComponent.GuildSendGiftMinLastLogin(component)).Date;
+					DateTime dateTime = profile.GetServerTime().AddDays(-GameCrmComponent.GuildSendGiftMinLastLogin(profile)).Date;
 					// Checks run in precedence order and each credential lands in at most one
 					// list. Members with an older last login, or not found in the clan, get no
 					// response entry.
 					foreach (Credential credential in credentials)
 					{
-						if (component.LastSentGift == component.GetServerTime().Date)
+						if (profile.LastSentGift == profile.GetServerTime().Date)
 						{
 							sentForTheDayUsers.Add(credential);
 						}
-						else if (IsGiftLimitReached(component))
+						else if (IsGiftLimitReached(profile))
 						{
 							limitReachedUsers.Add(credential);
 						}
-						else if (!CanSendGift(credential, component))
+						else if (!CanSendGift(credential, profile))
 						{
 							alreadySentUsers.Add(credential);
 						}
@@ -70,20 +70,20 @@ namespace Game
 					args.GuildTag = Clan.GetClanAlias();
 					args.IsPrivate = Clan.Membership == ClanMembership.OwnerApproved;
 					// Ranks other than the three checked below are reported as LEADER.
-					Game.Tracking.GuildRank owner = Game.Tracking.GuildRank.LEADER;
+					Game.Tracking.GuildRank rank = Game.Tracking.GuildRank.LEADER;
 					if (Clan.Me.GetRank() == ClanHierarchy.Leader)
 					{
-						owner = Game.Tracking.GuildRank.LEADER;
+						rank = Game.Tracking.GuildRank.LEADER;
 					}
 					else if (Clan.Me.GetRank() == ClanHierarchy.Member)
 					{
-						owner = Game.Tracking.GuildRank.MEMBER;
+						rank = Game.Tracking.GuildRank.MEMBER;
 					}
 					else if (Clan.Me.GetRank() == ClanHierarchy.Officer)
 					{
-						owner = Game.Tracking.GuildRank.OFFICER;
+						rank = Game.Tracking.GuildRank.OFFICER;
 					}
-					args.rank = owner;
+					args.rank = rank;
 					this.GuildInteractionEvent?.Invoke(this, args);
 					// The linked source lets the caller's token and a newer call both cancel this
 					// wait; it is disposed in the finally below.
@@ -120,27 +120,27 @@ namespace Game
 							ctSourceLocal.Dispose();
 						}
 					}
-					foreach (Credential item in limitReachedUsers)
+					foreach (Credential credential in limitReachedUsers)
 					{
 						response.Add(new ClanGiftOperationRequestResponse
 						{
-							Credential = (string)item,
+							Credential = (string)credential,
 							ClanOperationResult = GameClanOperationResult.GiftLimitReach
 						});
 					}
-					foreach (Credential item2 in alreadySentUsers)
+					foreach (Credential credential in alreadySentUsers)
 					{
 						response.Add(new ClanGiftOperationRequestResponse
 						{
-							Credential = (string)item2,
+							Credential = (string)credential,
 							ClanOperationResult = GameClanOperationResult.GiftAlreadySent
 						});
 					}
-					foreach (Credential item3 in sentForTheDayUsers)
+					foreach (Credential credential in sentForTheDayUsers)
 					{
 						response.Add(new ClanGiftOperationRequestResponse
 						{
-							Credential = (string)item3,
+							Credential = (string)credential,
 							ClanOperationResult = GameClanOperationResult.GiftSentForTheDay
 						});
 					}
@@ -177,12 +177,12 @@ namespace Game
 				response.ClanOperationResult = await CheckInRequest(ct);
 				if (response.ClanOperationResult == GameClanOperationResult.Success)
 				{
-					PlayerProfileComponent component = base.World.Profile?.GetUserComponent<PlayerProfileComponent>();
+					PlayerProfileComponent profile = base.World.Profile?.GetUserComponent<PlayerProfileComponent>();
 					// The join/create reward is requested only once per profile. The component is
 					// dereferenced without a null check.
-					if (!component.AlreadyReceveidGuildCreateJoinReward)
+					if (!profile.AlreadyReceveidGuildCreateJoinReward)
 					{
-						await component.JoinCreateGuildRewardRequest();
+						await profile.JoinCreateGuildRewardRequest();
 						ct.ThrowIfCancellationRequested();
 					}
 					GuildInteractionArgs args = new GuildInteractionArgs();
@@ -196,20 +196,20 @@ namespace Game
 					args.GuildName = Clan.Name;
 					args.GuildTag = Clan.GetClanAlias();
 					args.IsPrivate = Clan.Membership == ClanMembership.OwnerApproved;
-					Game.Tracking.GuildRank owner = Game.Tracking.GuildRank.LEADER;
+					Game.Tracking.GuildRank rank = Game.Tracking.GuildRank.LEADER;
 					if (Clan.Me.GetRank() == ClanHierarchy.Leader)
 					{
-						owner = Game.Tracking.GuildRank.LEADER;
+						rank = Game.Tracking.GuildRank.LEADER;
 					}
 					else if (Clan.Me.GetRank() == ClanHierarchy.Member)
 					{
-						owner = Game.Tracking.GuildRank.MEMBER;
+						rank = Game.Tracking.GuildRank.MEMBER;
 					}
 					else if (Clan.Me.GetRank() == ClanHierarchy.Officer)
 					{
-						owner = Game.Tracking.GuildRank.OFFICER;
+						rank = Game.Tracking.GuildRank.OFFICER;
 					}
-					args.rank = owner;
+					args.rank = rank;
 					this.GuildInteractionEvent?.Invoke(this, args);
 				}
 			}
@@ -240,12 +240,12 @@ namespace Game
 					{
 						// A missing or null alias is filtered as an empty string rather than
 						// skipped.
-						string text = creationData.CustomProperties.Get(ALIAS_PROPNAME, string.Empty);
-						if (text == null)
+						string alias = creationData.CustomProperties.Get(ALIAS_PROPNAME, string.Empty);
+						if (alias == null)
 						{
-							text = string.Empty;
+							alias = string.Empty;
 						}
-						string profaneName = text;
+						string profaneName = alias;
 						StandardProfile profile = await storageService.GetProfile().GetStandardProfile(ct);
 						// Falls back to "en" when the profile or its language is missing.
 						FilteredMessage filteredMessage = await profanityService.FilterMessage(profile?.Language ?? "en", profaneName, ct);
