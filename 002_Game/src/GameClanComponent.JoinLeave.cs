@@ -139,9 +139,8 @@ namespace Game
             try
             {
                 GameClanOperationResult ret = GameClanOperationResult.ServiceOrComponentIsNull;
-                string clanIdInternal = clanId;
 
-                Clan clan = GetSearchedClanList().FirstOrDefault(x => x.Id == clanIdInternal);
+                Clan clan = GetSearchedClanList().FirstOrDefault(x => x.Id == clanId);
                 if (clan != null)
                 {
                     PlayerProfileComponent player_profile = World.Profile?.GetUserComponent<PlayerProfileComponent>();
@@ -186,8 +185,7 @@ namespace Game
                         await player_profile.SetLastMemberEventSeen(World.CancellationToken, DateTime.UtcNow).ConfigureAwait(false);
                         player_profile.LastClanEventNotificationSent = DateTime.UtcNow;
 
-                        GameClanOperationResult TemResult;
-                        ret = TemResult = await JoinClan(ct, clanIdInternal).ConfigureAwait(false);
+                        ret = await JoinClan(ct, clanId).ConfigureAwait(false);
 
                         // A cancellation after JoinClan returns makes the callback report a
                         // timeout, whatever JoinClan returned.
