@@ -116,8 +116,6 @@ namespace Game
                             }
                         }
 
-                        var clanOperationResult = response;
-
                         // Name is passed as null, -1 and the int.MinValue arguments are sent for
                         // the fields this edit leaves alone; a null description is sent as an
                         // empty string.
@@ -129,7 +127,7 @@ namespace Game
                             updateClan.Avatar,
                             int.MinValue, int.MinValue, "", updateClan.CustomProperties);
 
-                        clanOperationResult.ClanOperationResult = ToGameResult(result);
+                        response.ClanOperationResult = ToGameResult(result);
 
                         if (response.ClanOperationResult == GameClanOperationResult.Success)
                         {
@@ -198,15 +196,15 @@ namespace Game
             {
                 var loadingInfo = new { Title = World.Localization.FormatString("menu.LoadingTxt"), Message = World.Localization.FormatString("menu.LoadingMsg"), Blocking = true, Icon = "", Extra = "" };
 
-                var cr = await GetClan(ct, clanId);
+                var getResult = await GetClan(ct, clanId);
                 ct.ThrowIfCancellationRequested();
                 // The loaded clan is not stored here; only the operation result reaches the
                 // callback.
-                response.ClanOperationResult = ToGameResult(cr.Result);
+                response.ClanOperationResult = ToGameResult(getResult.Result);
 
-                if (cr.Result == ClanOperationResult.Success)
+                if (getResult.Result == ClanOperationResult.Success)
                 {
-                    var clan = cr.Clan;
+                    var clan = getResult.Clan;
                 }
             }
             catch (OperationCanceledException)
@@ -225,11 +223,9 @@ namespace Game
             var response = new ClanOperationRequestResponse();
             try
             {
-                var clanOperationResult = response;
                 // The kick result decides everything below; the chat message and tracking event
                 // are sent only on success.
-                var result = await KickMember(ct, member.Credential);
-                clanOperationResult.ClanOperationResult = result;
+                response.ClanOperationResult = await KickMember(ct, member.Credential);
                 if (response.ClanOperationResult == GameClanOperationResult.Success)
                 {
                     // Missing clan or profile names fall back to an empty string or null so the
@@ -286,11 +282,9 @@ namespace Game
                         // its default result.
                         if(CanAcceptRequests())
                         {
-                            var clanOperationResult = response;
-
                             var result = await InviteMember(ct, credential);
 
-                            clanOperationResult.ClanOperationResult = ToGameResult(result);
+                            response.ClanOperationResult = ToGameResult(result);
                             if (response.ClanOperationResult == GameClanOperationResult.Success)
                             {
                                 // The invite is recorded locally right after success so a repeat
