@@ -98,9 +98,9 @@ namespace Game
                                 bool status = false;
                                 try
                                 {
-                                    using (var api1 = ClanApi.ShowClan(Session, clan_id))
+                                    using (var showClanRequest = ClanApi.ShowClan(Session, clan_id))
                                     {
-                                        var res = await Session.JsonRequest(api1, CancellationToken);
+                                        var res = await Session.JsonRequest(showClanRequest, CancellationToken);
                                         var json = res.Token as Newtonsoft.Json.Linq.JObject;
                                         // verify that guildwar does not exist
                                         if (json != null && json["_guildwar"]?.IsNullOrEmpty() != false)
