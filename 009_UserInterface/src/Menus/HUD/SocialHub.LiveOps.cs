@@ -54,7 +54,7 @@ namespace UserInterface.Menus.HUD
                         socialBridge.RefreshPrivateChatAvailableGuildMembers();
                         socialBridge.RefreshPrivateChatAvailableFriends();
 
-                        // OPT-52120 : Open Private Chat: Get Contacts
+                        // Open Private Chat: Get Contacts
                         _chatBridge.contactsLoaded = true;
 
                         if (btn.ShowRedDot == false)
@@ -129,7 +129,7 @@ namespace UserInterface.Menus.HUD
                     btn_challenge.ClaimButton.ReleaseVFX();
                 }
 
-                // SU-4179: Show the pulse eﬀect on the current mission with maximum of Chapter index 2 and Challenge index 7
+                // Show the pulse eﬀect on the current mission with maximum of Chapter index 2 and Challenge index 7
                 if (_unclaimedChallengeVO.ChapterId < 3 && _unclaimedChallengeVO.Index < 8 && !battleStarted &&
                     !TutorialBridgeRef.IsContextualTutorialRunning && Root.GetControl<Managers.TutorialManager>().Visible == false)
                 {
@@ -230,7 +230,7 @@ namespace UserInterface.Menus.HUD
                     Root.MenuStack.Push(typeof(SelectiveRewards), new SelectiveRewardsParams(Root.Profile.GetPendingRewardChoiceIndexAvailableForCategory("moba_progression"), rewards, false, pendingReward.NumberOfRewardsToChoose));
                 }
 
-                //  Guild, SU-8430: Main menu guild red dot when there is chest reward to claim.
+                //  Guild: Main menu guild red dot when there is chest reward to claim.
                 MainTabButton tabBtn = list_tabs.GetItemByDataIndex(2) as MainTabButton;
 
                 // This check only turns the dot on, so a dot already set by the friends refresh is
@@ -617,7 +617,7 @@ namespace UserInterface.Menus.HUD
             // The shop is refreshed before the promotion so the promotion reads current shop data.
             _shopBridge.Refresh();
             //NOTE : Refresh Promotion Each time CRM is ready.
-            //SOCIALHUB-1161 : Each Time promotion is refreshed, button is reset. Call RefreshAsset()
+            //Each Time promotion is refreshed, button is reset. Call RefreshAsset()
             RefreshPromotion();
 
             //MobaArmory.Replacement: CRM Refresh
@@ -769,7 +769,7 @@ namespace UserInterface.Menus.HUD
                 return;
             }
 
-            //  LiveOps-3534 Website handling: when pressing on website banner added links from the LiveOps UI, the same pattern of pressing external links should be used.
+            //  Website handling: when pressing on website banner added links from the LiveOps UI, the same pattern of pressing external links should be used.
             if (btn_promo.CurrentRedirection.Contains("https:") || btn_promo.CurrentRedirection.Contains("http:"))
             {
                 Root.GetBridge<Bridges.LiveOps.LiveOpsBridge>().Redirect("menu_news");
