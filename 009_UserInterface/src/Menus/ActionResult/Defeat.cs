@@ -129,9 +129,8 @@ namespace UserInterface.Menus.ActionResult
 		{
 			get
 			{
-				bool flag = base.Root != null;
 				VFXManager result;
-				if (flag)
+				if (base.Root != null)
 				{
 					result = base.Root.VfxManager;
 				}
@@ -447,11 +446,10 @@ namespace UserInterface.Menus.ActionResult
 			// Quest and challenge data are parsed only when the challenge bridge is initialised.
 			// PlayButtonsAnimation later asks both about unclaimed rewards for the news badge.
 			ChallengeBridge bridge = base.Root.GetBridge<ChallengeBridge>();
-			bool isInit = bridge.IsInit;
-			if (isInit)
+			if (bridge.IsInit)
 			{
-				QuestBridge bridge2 = base.Root.GetBridge<QuestBridge>();
-				bridge2.ParseRawData();
+				QuestBridge questBridge = base.Root.GetBridge<QuestBridge>();
+				questBridge.ParseRawData();
 				bridge.ParseRawData();
 			}
 			this._playerProfile = base.Root.GetBridge<PlayerProfileBridge>();
@@ -507,8 +505,7 @@ namespace UserInterface.Menus.ActionResult
 			base.Stage.CaptureTouchBegin -= this.StageCaptureTouchBeginHandler;
 			this.btn_report.TouchEnd -= this.ReportTouchEndHandler;
 			this.btn_groupReplay.TouchEnd -= this.GroupReplayTouchEndHandler;
-			bool isNotNull = this.tick_timer != null;
-			if (isNotNull)
+			if (this.tick_timer != null)
 			{
 				this.tick_timer.Kill();
 				this.tick_timer = null;
@@ -523,8 +520,7 @@ namespace UserInterface.Menus.ActionResult
 		{
 			base.OnPush(sender, e);
 			base.Root.GetBridge<SoundBridge>().PlayMusic("m_ui_defeat");
-			bool flag = e.Param != null && e.Param is ResultScreenParams;
-			if (flag)
+			if (e.Param != null && e.Param is ResultScreenParams)
 			{
 				this._resultScreenArgs = (e.Param as ResultScreenParams);
 			}
@@ -544,8 +540,7 @@ namespace UserInterface.Menus.ActionResult
 			this.RefreshData();
 			this.TouchBeginInMenu = false;
 			PositionUtilities.SetFullScreen(this.mc_inputBlocker, this.Stage, true);
-			bool isDataUpToDate = this.IsDataUpToDate;
-			if (isDataUpToDate)
+			if (this.IsDataUpToDate)
 			{
 				this.btn_link.Alpha = 1f;
 			}
@@ -559,8 +554,7 @@ namespace UserInterface.Menus.ActionResult
 				// arena, the tap-to-continue prompt.
 				Tween.DelayedCall(800f, new Tween.DelayedDelegate(this.PlayTitleAnimation), null, this.tweenCancellationToken);
 				Tween.DelayedCall(2100f, new Tween.DelayedDelegate(this.PlayTipAnimation), null, this.tweenCancellationToken);
-				bool flag = GameplayBridge.LevelType != LevelType.Arena;
-				if (flag)
+				if (GameplayBridge.LevelType != LevelType.Arena)
 				{
 					Tween.DelayedCall(2600f, new Tween.DelayedDelegate(this.PlayButtonsAnimation), null, this.tweenCancellationToken);
 				}
@@ -569,12 +563,10 @@ namespace UserInterface.Menus.ActionResult
 					Tween.DelayedCall(2600f, new Tween.DelayedDelegate(this.ShowTapToContine), null, this.tweenCancellationToken);
 				}
 				base.Stage.World.TemporaryCache.SetData<bool>("UI_IsPostActionPhase", true);
-				bool flag2 = this._resultScreenArgs != null;
-				if (flag2)
+				if (this._resultScreenArgs != null)
 				{
 					// A default EndTime means none was given, and the timer text stays empty.
-					bool flag3 = this._resultScreenArgs.EndTime != default(Time);
-					if (flag3)
+					if (this._resultScreenArgs.EndTime != default(Time))
 					{
 						this.tf_endTime.Text = TextUtilities.FormatTime((double)this._resultScreenArgs.EndTime.Milliseconds);
 					}
@@ -607,8 +599,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void onFlushThrobber()
 		{
-			bool flag = base.Root.GetControl<Throbber>().KeyStack.ContainsKey("DefeatReplay");
-			if (flag)
+			if (base.Root.GetControl<Throbber>().KeyStack.ContainsKey("DefeatReplay"))
 			{
 				this.RemoveBlocker(null);
 			}
@@ -679,11 +670,9 @@ namespace UserInterface.Menus.ActionResult
 			base.Root.ReleaseCachedData("MultiplayerTeamReplayId");
 			base.Root.ReleaseCachedData("MultiplayerTeamReplayMode");
 			base.Root.ReleaseCachedData("MultiplayerTeamReplayDifficulty");
-			bool touchBeginInMenu = this.TouchBeginInMenu;
-			if (touchBeginInMenu)
+			if (this.TouchBeginInMenu)
 			{
-				bool isGoOnAfterLoss = this.IsGoOnAfterLoss();
-				if (isGoOnAfterLoss)
+				if (this.IsGoOnAfterLoss())
 				{
 					this.ShowStopAlert(new PopUpConfirmHandler(this.GameModeTouchEndHandler));
 				}
@@ -694,8 +683,7 @@ namespace UserInterface.Menus.ActionResult
 					// scenario and mission ids, and PVE stores its difficulty as well. Outside
 					// battle, the stack rewinds to Adventure, or pushes SoloModes then Adventure
 					// when Adventure is absent.
-					bool flag = base.Root.Environment == RootManager.EnvironmentTypes.Action;
-					if (flag)
+					if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 					{
 						base.TutorialBridgeRef.DispatchExitView(this.ViewId);
 						LevelType levelType = GameplayBridge.LevelType;
@@ -747,8 +735,7 @@ namespace UserInterface.Menus.ActionResult
 					}
 					else
 					{
-						bool flag2 = base.MenuStack.GetMenuIndexInStack(typeof(Adventure)) != MenuStack.INVALID_INDEX;
-						if (flag2)
+						if (base.MenuStack.GetMenuIndexInStack(typeof(Adventure)) != MenuStack.INVALID_INDEX)
 						{
 							base.MenuStack.PopAllAbove(typeof(Adventure));
 						}
@@ -772,11 +759,9 @@ namespace UserInterface.Menus.ActionResult
 			base.Root.ReleaseCachedData("MultiplayerTeamReplayId");
 			base.Root.ReleaseCachedData("MultiplayerTeamReplayMode");
 			base.Root.ReleaseCachedData("MultiplayerTeamReplayDifficulty");
-			bool touchBeginInMenu = this.TouchBeginInMenu;
-			if (touchBeginInMenu)
+			if (this.TouchBeginInMenu)
 			{
-				bool isGoOnAfterLoss = this.IsGoOnAfterLoss();
-				if (isGoOnAfterLoss)
+				if (this.IsGoOnAfterLoss())
 				{
 					this.ShowStopAlert(new PopUpConfirmHandler(this.MainMenuTouchEndHandler));
 				}
@@ -797,16 +782,14 @@ namespace UserInterface.Menus.ActionResult
 						base.Stage.World.TemporaryCache.SetData<string>("UI_PrevMissionId", GameplayBridge.MissionID);
 						base.Stage.World.TemporaryCache.SetData<Difficulty>("UI_PrevScenarioDifficulty", GameplayBridge.Difficulty);
 					}
-					bool flag = base.Root.Environment == RootManager.EnvironmentTypes.Action;
-					if (flag)
+					if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 					{
 						base.TutorialBridgeRef.DispatchExitView(this.ViewId);
 						this._gameplayBridge.LoadHUB();
 					}
 					else
 					{
-						bool flag2 = base.MenuStack.GetMenuIndexInStack(base.Root.RootClass) != MenuStack.INVALID_INDEX;
-						if (flag2)
+						if (base.MenuStack.GetMenuIndexInStack(base.Root.RootClass) != MenuStack.INVALID_INDEX)
 						{
 							base.MenuStack.PopAllAbove(base.Root.RootClass);
 						}
@@ -824,11 +807,9 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void RegroupTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			bool touchBeginInMenu = this.TouchBeginInMenu;
-			if (touchBeginInMenu)
+			if (this.TouchBeginInMenu)
 			{
-				bool isGoOnAfterLoss = this.IsGoOnAfterLoss();
-				if (isGoOnAfterLoss)
+				if (this.IsGoOnAfterLoss())
 				{
 					this.ShowStopAlert(new PopUpConfirmHandler(this.RegroupTouchEndHandler));
 				}
@@ -841,8 +822,7 @@ namespace UserInterface.Menus.ActionResult
 
 		private void ProfileEnergyChangedHandler(object sender, EnergyChangedEventArgs args)
 		{
-			bool flag = args.ChangedEnergy == this.btn_energy.Currency;
-			if (flag)
+			if (args.ChangedEnergy == this.btn_energy.Currency)
 			{
 				PlayerProfileBridge bridge = base.Root.GetBridge<PlayerProfileBridge>();
 				this.btn_energy.CurrencyValue = bridge.GetCurrencyAmount(this.btn_energy.Currency);
@@ -858,16 +838,13 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void ReplayLevelCallback(StartMissionResult obj)
 		{
-			bool flag = base.Root == null || base.Stage == null;
-			if (!flag)
+			if (base.Root != null && base.Stage != null)
 			{
-				bool flag2 = obj == null || obj.SubStatus != StartMissionStatus.Success;
-				if (flag2)
+				if (obj == null || obj.SubStatus != StartMissionStatus.Success)
 				{
 					base.Root.GetControl<Throbber>().TransactionEnd("DefeatReplay");
 				}
-				bool flag3 = obj == null;
-				if (flag3)
+				if (obj == null)
 				{
 					base.Root.UnknownAlert(false, null);
 				}
@@ -883,21 +860,20 @@ namespace UserInterface.Menus.ActionResult
 						// every other case.
 						case StartMissionStatus.NotEnoughEnergy:
 						{
-							string text = "Energy";
+							string currencyId = "Energy";
 							LevelType levelType = GameplayBridge.LevelType;
 							if (levelType == LevelType.Arena || levelType == LevelType.PVP)
 							{
-								text = "EnergyPVP";
+								currencyId = "EnergyPVP";
 							}
 							else if (levelType == LevelType.Dungeon)
 							{
-								bool flag4 = GameplayBridge.ScenarioID == "10";
-								if (flag4)
+								if (GameplayBridge.ScenarioID == "10")
 								{
-									text = "EnergySNK";
+									currencyId = "EnergySNK";
 								}
 							}
-							NotEnoughCurrencyPopUp NotEnoughcurrency = new NotEnoughCurrencyPopUp(text, base.MenuStack, default(int?), base.Root, default(int?));
+							NotEnoughCurrencyPopUp NotEnoughcurrency = new NotEnoughCurrencyPopUp(currencyId, base.MenuStack, default(int?), base.Root, default(int?));
 							NotEnoughcurrency.Name = "mc_notEnoughEnergy";
 							base.Root.LayerPopUps.AddChild(NotEnoughcurrency);
 							NotEnoughcurrency.Show();
@@ -913,8 +889,7 @@ namespace UserInterface.Menus.ActionResult
 							base.Root.ReleaseCachedData("GoOnAfterLoss");
 							this.tf_autoReplayTime.Visible = false;
 							PlayerProfileComponent profile = base.Stage.World.GetProfile();
-							bool flag5 = profile != null;
-							if (flag5)
+							if (profile != null)
 							{
 								profile.StopAutoReplay();
 							}
@@ -951,28 +926,26 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void LinkTouchEndHandler(object sender, TouchEventArgs touchEvent)
 		{
-			bool flag = base.Root == null || base.Stage == null;
-			if (!flag)
+			if (base.Root != null && base.Stage != null)
 			{
-				bool isGoOnAfterLoss = this.IsGoOnAfterLoss();
-				if (isGoOnAfterLoss)
+				if (this.IsGoOnAfterLoss())
 				{
 					this.ShowStopAlert(new PopUpConfirmHandler(this.LinkTouchEndHandler));
 				}
 				else
 				{
-					string text = tf_tip.StringID;
-					if (text != null)
+					string hintId = tf_tip.StringID;
+					if (hintId != null)
 					{
-						if (!(text == "menu.failure_hints_mission"))
+						if (!(hintId == "menu.failure_hints_mission"))
 						{
-							if (!(text == "menu.failure_hints_team_not_full"))
+							if (!(hintId == "menu.failure_hints_team_not_full"))
 							{
-								if (!(text == "menu.failure_hints_team_not_fully_geared"))
+								if (!(hintId == "menu.failure_hints_team_not_fully_geared"))
 								{
-									if (!(text == "menu.failure_hints_dungeon"))
+									if (!(hintId == "menu.failure_hints_dungeon"))
 									{
-										if (text == "menu.failure_hints_tower")
+										if (hintId == "menu.failure_hints_tower")
 										{
 											base.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(Gacha.Gacha));
 										}
@@ -1006,8 +979,7 @@ namespace UserInterface.Menus.ActionResult
 							base.Stage.World.TemporaryCache.SetData<Type>("UI_Redirection", typeof(Menus.PowerUp.PowerUp));
 						}
 					}
-					bool flag2 = base.Root.Environment == RootManager.EnvironmentTypes.Action;
-					if (flag2)
+					if (base.Root.Environment == RootManager.EnvironmentTypes.Action)
 					{
 						this._gameplayBridge.LoadHUB();
 					}
@@ -1025,8 +997,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		public override void OnBackKeyPress()
 		{
-			bool visible = this.btn_mainMenu.Visible;
-			if (visible)
+			if (this.btn_mainMenu.Visible)
 			{
 				this.TouchBeginInMenu = true;
 				this.MainMenuTouchEndHandler(null, null);
@@ -1043,8 +1014,7 @@ namespace UserInterface.Menus.ActionResult
 			try
 			{
 				VfxManager = ((vfxManager != null) ? vfxManager : VfxManager);
-				bool flag = VfxManager != null;
-				if (flag)
+				if (VfxManager != null)
 				{
 					CancellationToken ct = taskTokenSource.Token;
 					VFX vfxInstance = await VfxManager.GetInstanceAsync(ct, filename, VFXManager.ReleaseMode.Manual);
@@ -1074,8 +1044,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		public void ReleaseVFX()
 		{
-			bool flag = base.Stage != null && base.Root != null && this.VfxManager != null;
-			if (flag)
+			if (base.Stage != null && base.Root != null && this.VfxManager != null)
 			{
 				foreach (VFX instance in this.list_vfxInstances)
 				{
@@ -1093,8 +1062,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void PlayButtonsAnimation(object param)
 		{
-			bool flag = base.Root == null || base.Stage == null;
-			if (!flag)
+			if (base.Root != null && base.Stage != null)
 			{
 				Tween.DelayedCall(150f, new Tween.DelayedDelegate(this.RemoveBlocker), null, this.tweenCancellationToken);
 				TweenMax.From(this.btn_mainMenu, 300, new { x = 1536, alpha = 0f }, int.MinValue, null);
@@ -1107,12 +1075,10 @@ namespace UserInterface.Menus.ActionResult
 				this.btn_mainMenu.Visible = true;
 				this.btn_mode.Visible = true;
 				NewsIcon icon = this.btn_mainMenu.Content.GetChildByName("mc_news") as NewsIcon;
-				bool flag2 = icon != null && base.Root != null;
-				if (flag2)
+				if (icon != null && base.Root != null)
 				{
 					icon.Visible = (base.Root.GetBridge<QuestBridge>().CheckUnclaimedQuest() || base.Root.GetBridge<ChallengeBridge>().CheckUnclaimedChallenge());
-					bool visible = icon.Visible;
-					if (visible)
+					if (icon.Visible)
 					{
 						icon.PlayAnimation();
 					}
@@ -1172,12 +1138,10 @@ namespace UserInterface.Menus.ActionResult
 				this.MouseChildren = true;
 				// The countdown starts only when the CRM user component is found. Otherwise
 				// secondsToReplay stays -1 and the label stays hidden.
-				bool flag3 = this.IsGoOnAfterLoss();
-				if (flag3)
+				if (this.IsGoOnAfterLoss())
 				{
 					GameCrmComponent crmProfile = base.Stage.World.CRM?.GetUserComponent<GameCrmComponent>(base.Root.Profile.FedId);
-					bool flag5 = crmProfile != null;
-					if (flag5)
+					if (crmProfile != null)
 					{
 						this.tf_autoReplayTime.Visible = true;
 						this.secondsToReplay = crmProfile.GetAutoReplaySeconds();
@@ -1188,13 +1152,11 @@ namespace UserInterface.Menus.ActionResult
 					// If the root cache still holds "AutoReplay" without the go-on-after-loss
 					// condition, auto-replay is ended here. The flag is released and the profile
 					// stops auto-replay.
-					bool cachedData = base.Root.GetCachedData<bool>("AutoReplay", false);
-					if (cachedData)
+					if (base.Root.GetCachedData<bool>("AutoReplay", false))
 					{
 						base.Root.ReleaseCachedData("AutoReplay");
 						PlayerProfileComponent profile = base.Stage.World.GetProfile();
-						bool flag6 = profile != null;
-						if (flag6)
+						if (profile != null)
 						{
 							profile.StopAutoReplay();
 						}
@@ -1205,8 +1167,7 @@ namespace UserInterface.Menus.ActionResult
 
 		private void ShowTapToContine(object obj)
 		{
-			bool flag = base.Root == null || base.Stage == null;
-			if (!flag)
+			if (base.Root != null && base.Stage != null)
 			{
 				RootManager.IsShowClickAnywhere = true;
 				this.MouseEnabled = false;
@@ -1241,8 +1202,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void OnArenaScoreCallback(int score)
 		{
-			bool flag = base.Root == null || base.Stage == null || this.mc_arenaScore == null;
-			if (!flag)
+			if (base.Root != null && base.Stage != null && this.mc_arenaScore != null)
 			{
 				AsyncOpponentVO vo = new AsyncOpponentVO(null)
 				{
@@ -1254,15 +1214,13 @@ namespace UserInterface.Menus.ActionResult
 				this.mc_arenaScore.PlayerArenaScoreItem.AsyncPvpVo = vo;
 				// Without the arena table component, neither difference is set and the opponent
 				// score stays as received.
-				bool flag2 = base.Root?.Stage?.World.GetGlobalComponent<ArenaTableComponent>() != null;
-				if (flag2)
+				if (base.Root?.Stage?.World.GetGlobalComponent<ArenaTableComponent>() != null)
 				{
 					// With no stored failure result the difference is 0. The opponent shows the
 					// mirrored change: a player difference of -15 and an opponent score of 1200
 					// give 1215 and +15.
 					this.mc_arenaScore.PlayerArenaScoreItem.ScoreDifference = ((this._playerProfile != null && this._playerProfile.Profile != null) ? (int?)this._playerProfile.Profile.ArenaScoreFailureResult : null) ?? 0;
-					bool flag3 = this.mc_arenaScore.OpponentArenaScoreItem.AsyncPvpVo != null;
-					if (flag3)
+					if (this.mc_arenaScore.OpponentArenaScoreItem.AsyncPvpVo != null)
 					{
 						this.mc_arenaScore.OpponentArenaScoreItem.AsyncPvpVo.Score -= this.mc_arenaScore.PlayerArenaScoreItem.ScoreDifference;
 					}
@@ -1341,13 +1299,11 @@ namespace UserInterface.Menus.ActionResult
 		private void RefreshData()
 		{
 			this.MissionName = this._gameplayBridge.GetMissionName(default(LevelType?), "unassigned", "unassigned");
-			bool flag = GameplayBridge.LevelType == LevelType.Coop;
-			if (flag)
+			if (GameplayBridge.LevelType == LevelType.Coop)
 			{
 				// Coop clears the hint only before the intro, so a later focus keeps the dungeon
 				// hint that PlayButtonsAnimation set.
-				bool flag2 = !this.IsDataUpToDate;
-				if (flag2)
+				if (!this.IsDataUpToDate)
 				{
 					this.tf_tip.StringID = "";
 				}
@@ -1370,8 +1326,7 @@ namespace UserInterface.Menus.ActionResult
 				break;
 			case "menu.failure_hints_team_not_full":
 				this.btn_link.Label = LocalizationManager.FromStringID("menu.endscenario_bring_more");
-				bool flag3 = GameplayBridge.LevelType == LevelType.Arena;
-				if (flag3)
+				if (GameplayBridge.LevelType == LevelType.Arena)
 				{
 					AsyncPVPBridge bridge = base.Root.GetBridge<AsyncPVPBridge>();
 					// In arena, the link is withheld once the pre-selected opponent's attempts are
@@ -1388,8 +1343,7 @@ namespace UserInterface.Menus.ActionResult
 				this.btn_link.Visible = true;
 				break;
 			case "menu.failure_hints_dungeon":
-				bool flag4 = GameplayBridge.LevelType != LevelType.Coop;
-				if (flag4)
+				if (GameplayBridge.LevelType != LevelType.Coop)
 				{
 					this.btn_link.LabelID = "menu.endscenario_summon_more";
 					this.btn_link.Visible = true;
@@ -1406,8 +1360,7 @@ namespace UserInterface.Menus.ActionResult
 			LevelType levelType = GameplayBridge.LevelType;
 			if (levelType != LevelType.PVP && levelType != LevelType.Arena)
 			{
-				bool flag5 = levelType == LevelType.Dungeon;
-				if (flag5)
+				if (levelType == LevelType.Dungeon)
 				{
 					this.btn_energy.Currency = ((diffVO != null) ? diffVO.EnergyId : "Energy");
 					this.btn_energy.IconPath = CurrencyData.GetCurrencyIconPath(this.btn_energy.Currency);
@@ -1419,22 +1372,22 @@ namespace UserInterface.Menus.ActionResult
 				this.btn_energy.IconPath = CurrencyData.GetCurrencyIconPath("EnergyPVP");
 			}
 
-			PlayerProfileBridge bridge2 = base.Root.GetBridge<PlayerProfileBridge>();
-			DifficultyVO diffVO2 = this._gameplayBridge.GetDifficulty(default(LevelType?), "unassigned", "unassigned", null);
+			PlayerProfileBridge profileBridge = base.Root.GetBridge<PlayerProfileBridge>();
+			DifficultyVO replayDiffVO = this._gameplayBridge.GetDifficulty(default(LevelType?), "unassigned", "unassigned", null);
 			// Without difficulty data, replay costs 0 "Energy". Auto-replay costs the same energy
 			// plus one SpeedShard.
-			this.btn_replay.CurrencyId = ((diffVO2 != null) ? diffVO2.EnergyId : "Energy");
-			this.btn_replay.Cost = ((diffVO2 != null) ? diffVO2.EnergyQty : 0);
-			this.btn_autoReplay.PrimaryCurrencyId = ((diffVO2 != null) ? diffVO2.EnergyId : "Energy");
-			this.btn_autoReplay.PrimaryCurrencyQty = ((diffVO2 != null) ? diffVO2.EnergyQty : 0);
+			this.btn_replay.CurrencyId = ((replayDiffVO != null) ? replayDiffVO.EnergyId : "Energy");
+			this.btn_replay.Cost = ((replayDiffVO != null) ? replayDiffVO.EnergyQty : 0);
+			this.btn_autoReplay.PrimaryCurrencyId = ((replayDiffVO != null) ? replayDiffVO.EnergyId : "Energy");
+			this.btn_autoReplay.PrimaryCurrencyQty = ((replayDiffVO != null) ? replayDiffVO.EnergyQty : 0);
 			this.btn_autoReplay.SecondaryCurrencyId = "SpeedShard";
 			this.btn_autoReplay.SecondaryCurrencyQty = 1;
 			this.btn_autoReplay.RefreshDisplay();
-			this.btn_energy.CurrencyValue = bridge2.GetCurrencyAmount(this.btn_energy.Currency);
-			this.btn_energy.MaxEnergyValue = bridge2.GetEnergyMaxAmount(this.btn_energy.Currency);
-			this.btn_energy.EnergyRefillTime = bridge2.GetEnergyRefillTime(this.btn_energy.Currency);
+			this.btn_energy.CurrencyValue = profileBridge.GetCurrencyAmount(this.btn_energy.Currency);
+			this.btn_energy.MaxEnergyValue = profileBridge.GetEnergyMaxAmount(this.btn_energy.Currency);
+			this.btn_energy.EnergyRefillTime = profileBridge.GetEnergyRefillTime(this.btn_energy.Currency);
 			this.btn_energy.Visible = (GameplayBridge.LevelType != LevelType.Coop);
-			this.btn_currency.CurrencyValue = bridge2.GetCurrencyAmount(this.btn_currency.Currency);
+			this.btn_currency.CurrencyValue = profileBridge.GetCurrencyAmount(this.btn_currency.Currency);
 			// The speed-shard balance shows only while auto-replay is on.
 			this.btn_currency.Visible = this.IsGoOnAfterLoss();
 		}
@@ -1455,8 +1408,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void ReplayLevel()
 		{
-			bool flag = this.IsGoOnAfterLoss();
-			if (flag)
+			if (this.IsGoOnAfterLoss())
 			{
 				this.mc_inputBlocker.Visible = true;
 				base.Root.GetControl<Throbber>().TransactionBegin("DefeatReplay", null, true);
@@ -1473,16 +1425,14 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		private void OnTimerUpdateHandler(ITween tween, object param)
 		{
-			bool flag = this.secondsToReplay >= 0 && this.IsGoOnAfterLoss();
-			if (flag)
+			if (this.secondsToReplay >= 0 && this.IsGoOnAfterLoss())
 			{
 				this.tf_autoReplayTime.Text = LocalizationManager.ParseStringID("menu.endscenario_autoreplay_timer", new object[]
 				{
 					this.secondsToReplay
 				});
 				this.secondsToReplay--;
-				bool flag2 = this.secondsToReplay < 0;
-				if (flag2)
+				if (this.secondsToReplay < 0)
 				{
 					this.ReplayLevel();
 				}
@@ -1495,8 +1445,7 @@ namespace UserInterface.Menus.ActionResult
 		/// </summary>
 		public void ShowStopAlert(PopUpConfirmHandler callback)
 		{
-			bool flag = this.tick_timer != null;
-			if (flag)
+			if (this.tick_timer != null)
 			{
 				this.tick_timer.Kill();
 				this.tick_timer = null;
@@ -1512,25 +1461,21 @@ namespace UserInterface.Menus.ActionResult
 		private void StopConfirmationHandler(object sender, PopUpAnswer args)
 		{
 			PopUpAnswer.PopUpAction action = args.Action;
-			bool flag = action == PopUpAnswer.PopUpAction.Confirm;
-			if (flag)
+			if (action == PopUpAnswer.PopUpAction.Confirm)
 			{
 				base.Root.ReleaseCachedData("AutoReplay");
 				base.Root.ReleaseCachedData("GoOnAfterLoss");
 				this.tf_autoReplayTime.Visible = false;
 				((PopUpConfirmHandler)args.Params)(null, null);
 				PlayerProfileComponent profile = base.Stage.World.GetProfile();
-				bool flag2 = profile != null;
-				if (flag2)
+				if (profile != null)
 				{
 					profile.StopAutoReplay();
 				}
 			}
 			else
 			{
-				action = args.Action;
-				bool flag3 = action == PopUpAnswer.PopUpAction.Cancel;
-				if (flag3)
+				if (action == PopUpAnswer.PopUpAction.Cancel)
 				{
 					this.tick_timer = TweenLite.To(this, 1000, new TweenLiteArgs
 					{
