@@ -300,19 +300,19 @@ namespace UserInterface.Menus.Arena.Controls
             bridge.SetDefense(champs, leaderIdx, SetDefenseCallback);
         }
 
-        private void SetDefenseCallback(ArenaDefenseResponse obj)
+        private void SetDefenseCallback(ArenaDefenseResponse response)
         {
             var throbber = Root.GetControl<Throbber>();
             // The transaction started in SetDefenseTouchEndHandler is ended before any status
             // check, so the throbber closes on every response.
             throbber.TransactionEnd("SetDefense");
-            switch (obj.Status)
+            switch (response.Status)
             {
                 case Game.UserInterfaceRequestResponse.RequestStatus.OK:
                     Root.UpdateExtraPlayerProfile();
                     break;
                 case Game.UserInterfaceRequestResponse.RequestStatus.InvalidParameters:
-                    switch (obj.ArenaDefenseStatus)
+                    switch (response.ArenaDefenseStatus)
                     {
                         // Only the cooldown status shows a popup; other invalid-parameter statuses
                         // fall through silently.
