@@ -12,15 +12,15 @@ namespace Ixtarex.Util
 			Dictionary<K, V> cache = new Dictionary<K, V>();
 			return (K k) =>
 			{
-				V val;
+				V value;
 				// The plain dictionary is captured by the closure and shared by every call, so the
 				// returned function must not be called from several threads at once.
-				if (!cache.TryGetValue(k, out val))
+				if (!cache.TryGetValue(k, out value))
 				{
-					val = f(k);
-					cache[k] = val;
+					value = f(k);
+					cache[k] = value;
 				}
-				return val;
+				return value;
 			};
 		}
 
@@ -29,14 +29,14 @@ namespace Ixtarex.Util
 			ConcurrentDictionary<K, V> cache = new ConcurrentDictionary<K, V>();
 			return (K k) =>
 			{
-				V val;
-				if (!cache.TryGetValue(k, out val))
+				V value;
+				if (!cache.TryGetValue(k, out value))
 				{
 					// Two threads missing the same key may both run f; the last write wins.
-					val = f(k);
-					cache[k] = val;
+					value = f(k);
+					cache[k] = value;
 				}
-				return val;
+				return value;
 			};
 		}
 	}
@@ -56,15 +56,15 @@ namespace Ixtarex.Util
 		/// <returns>The object corresponding to the given key</returns>
 		public V Get(K key, Func<K, V> create = null)
 		{
-			V val;
-			if (!this.data.TryGetValue(key, out val))
+			V value;
+			if (!this.data.TryGetValue(key, out value))
 			{
 				// The per-call delegate wins over the one given at construction; if both are null
 				// this throws NullReferenceException.
-				val = (create ?? this.create)(key);
-				this.data[key] = val;
+				value = (create ?? this.create)(key);
+				this.data[key] = value;
 			}
-			return val;
+			return value;
 		}
 
 		public V this[K key]
