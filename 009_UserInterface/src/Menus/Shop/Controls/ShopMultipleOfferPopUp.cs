@@ -227,9 +227,9 @@ namespace UserInterface.Menus.Shop.Controls
 				Game.OutfitData outfitData = base.Root.Stage.World.GetGlobalComponent<OutfitDataComponent>().GetOutfitData(this._targetItemVo.DisplayOutfitId);
 				if (outfitData != null)
 				{
-					string text = LocalizationManager.FromStringID("menu.common_element_" + this._targetItemVo.SelectedOutfitElement.ToString().ToLower());
-					string text2 = LocalizationManager.ParseStringID("menu.shop_outfits_popup_confirm_single_body", text, outfitData.NameLocID + "_family");
-					Root.GetControl<GenericAlert>().Alert(text2, "menu.shop_outfits_popup_confirm_single_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, showCancelButton: true);
+					string elementName = LocalizationManager.FromStringID("menu.common_element_" + this._targetItemVo.SelectedOutfitElement.ToString().ToLower());
+					string body = LocalizationManager.ParseStringID("menu.shop_outfits_popup_confirm_single_body", elementName, outfitData.NameLocID + "_family");
+					Root.GetControl<GenericAlert>().Alert(body, "menu.shop_outfits_popup_confirm_single_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, showCancelButton: true);
 					return;
 				}
 			}
@@ -246,7 +246,7 @@ namespace UserInterface.Menus.Shop.Controls
 				{
 					statNameById = CurrencyData.GetCurrencyLocId(this._targetItem.ItemCurrency);
 				}
-				string text3;
+				string currencyName;
 				string itemCost = TextUtilities.FormatNumber(this._targetItem.ItemCost, 3, 2, 2);
 				// A real-money price comes from the store display price, not from ItemCost. It
 				// carries no currency name or icon, because the formatted price already includes
@@ -254,13 +254,13 @@ namespace UserInterface.Menus.Shop.Controls
 				if (this._targetItemVo.Currency == "RealMoney")
 				{
 					itemCost = LocalizationManager.ApplyFontAsLengthEncode(_shopBridge.GetDisplayPrice(this._targetItemVo.ID));
-					text3 = "";
+					currencyName = "";
 				}
 				else
 				{
-					text3 = ((!string.IsNullOrEmpty(statNameById)) ? LocalizationManager.FromStringID(statNameById) : "");
+					currencyName = ((!string.IsNullOrEmpty(statNameById)) ? LocalizationManager.FromStringID(statNameById) : "");
 				}
-				string text4 = (this._targetItem.ItemVO.Currency == "RealMoney") ? "" : CurrencyData.GetCurrencyLocIcon(this._targetItemVo.Currency);
+				string currencyIcon = (this._targetItem.ItemVO.Currency == "RealMoney") ? "" : CurrencyData.GetCurrencyLocIcon(this._targetItemVo.Currency);
 				// Each placeholder is forced to a non-null string before it is put into the
 				// parameter dictionary.
 				if (string.IsNullOrEmpty(itemCost))
@@ -271,7 +271,7 @@ namespace UserInterface.Menus.Shop.Controls
 				{
 					this._targetItemVo.ItemTitle = "";
 				}
-				string text5 = LocalizationManager.ParseStringID("menu.purchase_confirmation_body", new Dictionary<string, object>
+				string body = LocalizationManager.ParseStringID("menu.purchase_confirmation_body", new Dictionary<string, object>
 				{
 					{
 						"cost",
@@ -279,7 +279,7 @@ namespace UserInterface.Menus.Shop.Controls
 					},
 					{
 						"currencyname",
-						text3
+						currencyName
 					},
 					{
 						"itemname",
@@ -287,12 +287,12 @@ namespace UserInterface.Menus.Shop.Controls
 					},
 					{
 						"currencyicon",
-						text4
+						currencyIcon
 					}
 				});
 				// Empty placeholders leave runs of spaces in the body text. These runs are
 				// collapsed to a single space.
-				text5 = Regex.Replace(text5, "\\s+", " ");
+				body = Regex.Replace(body, "\\s+", " ");
 				// Soft and hard currency use the custom confirm popup, which also receives the
 				// item VO. Every other currency uses the generic alert.
 				if (this._targetItemVo.Currency == "Soft" || this._targetItemVo.Currency == "Hard")
@@ -301,7 +301,7 @@ namespace UserInterface.Menus.Shop.Controls
 					shopPurchaseConfirmPopUp.OnClosed = OnPurchaseConfirmHandler;
 					ShopWarningPopUpParam param = new ShopWarningPopUpParam
 					{
-						Body = text5,
+						Body = body,
 						Title = LocalizationManager.FromStringID("menu.purchase_confirmation_title"),
 						ItemVO = this._targetItemVo
 					};
@@ -312,7 +312,7 @@ namespace UserInterface.Menus.Shop.Controls
 				}
 				else
 				{
-					Root.GetControl<GenericAlert>().Alert(text5, "menu.purchase_confirmation_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, showCancelButton: true);
+					Root.GetControl<GenericAlert>().Alert(body, "menu.purchase_confirmation_title", "menu.common_btn_ok", "menu.common_btn_cancel", OnPurchaseConfirmHandler, showCancelButton: true);
 				}
 			}
 		}
@@ -360,7 +360,7 @@ namespace UserInterface.Menus.Shop.Controls
 		/// This is the response handler for every purchase path. Each branch must eventually end
 		/// the "ShopPurchase" transaction.
 		/// </summary>
-		private void ItemPurchaseCallback(BuyItemUserInterfaceRequestResponse obj)
+		private void ItemPurchaseCallback(BuyItemUserInterfaceRequestResponse response)
 		{
 			if (base.Root == null)
 			{
@@ -369,17 +369,17 @@ namespace UserInterface.Menus.Shop.Controls
 			// The index of the first visible row is taken before any RefreshData call. It is used
 			// below to scroll the rebuilt list back near where the player was.
 			int itemIndex = this.list_shop.GetItemIndex(this.list_shop.GetAllDisplayItems()[0]);
-			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
+			if (response.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
-				base.Root.TimeoutAlert(true, null, null, obj.TimeoutHandled);
+				base.Root.TimeoutAlert(true, null, null, response.TimeoutHandled);
 			}
-			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.OK)
+			else if (response.Status == UserInterfaceRequestResponse.RequestStatus.OK)
 			{
 				this._shopBridge.Refresh();
 				// A null DeliveryType is treated as not inbox delivery.
 				if (this._targetItemVo.DeliveryType?.Equals("Inbox") == true)
 				{
-					if (obj.IsIAP)
+					if (response.IsIAP)
 					{
 						this._popUpShown = true;
 						// IAP purchases delivered to the inbox do not report success here. A long
@@ -410,13 +410,13 @@ namespace UserInterface.Menus.Shop.Controls
 						// FirstOrDefault yields the default when Rewards is empty.
 						this._purchasedRewards = new List<RewardVO>
 						{
-							new RewardVO(obj.Rewards.FirstOrDefault(), base.Root?.GetBridge<InventoryBridge>())
+							new RewardVO(response.Rewards.FirstOrDefault(), base.Root?.GetBridge<InventoryBridge>())
 						};
 						break;
 					case ShopItemViewTypes.InventoryUpgrade:
 					default:
 						this.RefreshData();
-						this._purchasedRewards = this._shopBridge.GetRewardsByShopId(obj.ShopId, obj.IsIAP);
+						this._purchasedRewards = this._shopBridge.GetRewardsByShopId(response.ShopId, response.IsIAP);
 						break;
 					}
 					// The success alert appears only when there is at least one reward to show.
@@ -429,7 +429,7 @@ namespace UserInterface.Menus.Shop.Controls
 			}
 			else
 			{
-				switch (obj.Result)
+				switch (response.Result)
 				{
 				case ShopItem.BuyResult.NotEnoughCurrency:
 					// The cost is truncated to an int for the not-enough-currency popup, so 12.9
@@ -446,15 +446,15 @@ namespace UserInterface.Menus.Shop.Controls
 				{
 					BuyLimitation limitationTime = this._targetItemVo.LimitationTime;
 					int limitationCount = this._targetItemVo.LimitationCount;
-					string text2 = "menu.error_transaction_failed_limit_title";
+					string titleId = "menu.error_transaction_failed_limit_title";
 					string numperperiod = "";
 					// For limits without a special case, this fallback id is built from the enum
 					// name, so Yearly would become "menu.common_timeperiod_yearly".
-					string text = "menu.common_timeperiod_" + limitationTime.ToString().ToLower();
+					string periodText = "menu.common_timeperiod_" + limitationTime.ToString().ToLower();
 					switch (limitationTime)
 					{
 					case BuyLimitation.Per2Weeks:
-						text = LocalizationManager.ParseStringID("menu.shop_perweeks_x", new Dictionary<string, object>
+						periodText = LocalizationManager.ParseStringID("menu.shop_perweeks_x", new Dictionary<string, object>
 						{
 							{
 								"numpurchase",
@@ -467,7 +467,7 @@ namespace UserInterface.Menus.Shop.Controls
 						});
 						break;
 					case BuyLimitation.PerDay:
-						text = LocalizationManager.ParseStringID("menu.shop_perday", new Dictionary<string, object>
+						periodText = LocalizationManager.ParseStringID("menu.shop_perday", new Dictionary<string, object>
 						{
 							{
 								"num",
@@ -476,7 +476,7 @@ namespace UserInterface.Menus.Shop.Controls
 						});
 						break;
 					case BuyLimitation.PerDays:
-						text = LocalizationManager.ParseStringID("menu.shop_perdays_x", new Dictionary<string, object>
+						periodText = LocalizationManager.ParseStringID("menu.shop_perdays_x", new Dictionary<string, object>
 						{
 							{
 								"numpurchase",
@@ -489,7 +489,7 @@ namespace UserInterface.Menus.Shop.Controls
 						});
 						break;
 					case BuyLimitation.PerMonth:
-						text = LocalizationManager.ParseStringID("menu.shop_permonth", new Dictionary<string, object>
+						periodText = LocalizationManager.ParseStringID("menu.shop_permonth", new Dictionary<string, object>
 						{
 							{
 								"num",
@@ -498,7 +498,7 @@ namespace UserInterface.Menus.Shop.Controls
 						});
 						break;
 					case BuyLimitation.PerWeek:
-						text = LocalizationManager.ParseStringID("menu.shop_perweek", new Dictionary<string, object>
+						periodText = LocalizationManager.ParseStringID("menu.shop_perweek", new Dictionary<string, object>
 						{
 							{
 								"num",
@@ -511,10 +511,10 @@ namespace UserInterface.Menus.Shop.Controls
 					{
 						{
 							"numperperiod",
-							text
+							periodText
 						}
 					});
-					Root.GetControl<GenericAlert>().Alert(numperperiod, text2);
+					Root.GetControl<GenericAlert>().Alert(numperperiod, titleId);
 					break;
 				}
 				case ShopItem.BuyResult.PurchaseCountReached:
@@ -554,7 +554,7 @@ namespace UserInterface.Menus.Shop.Controls
 			}
 			// Purchases whose shop id mentions ShopInventory rebuild the list again, whatever the
 			// outcome. This covers the failure branches, which do not call RefreshData themselves.
-			if (obj?.ShopId != null && obj.ShopId.Contains("ShopInventory"))
+			if (response?.ShopId != null && response.ShopId.Contains("ShopInventory"))
 			{
 				this.RefreshData();
 			}
