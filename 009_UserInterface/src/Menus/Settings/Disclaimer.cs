@@ -30,35 +30,35 @@ namespace UserInterface.Menus.Settings
 		protected override void Init()
 		{
 			base.Init();
-			BitmapBase bitmapBase = new BitmapBase(UserInterface.Assets.menuRivals.rivals_picture);
-			bitmapBase.Name = "mc_portrait";
-			bitmapBase.X = 1200f;
-			bitmapBase.Y = 20f;
+			BitmapBase portrait = new BitmapBase(UserInterface.Assets.menuRivals.rivals_picture);
+			portrait.Name = "mc_portrait";
+			portrait.X = 1200f;
+			portrait.Y = 20f;
 			// Goes into the popup itself at child index 1, not into mc_content, so the centring
 			// below does not move it.
-			AddChildAt(bitmapBase, 1);
+			AddChildAt(portrait, 1);
 			mc_background = new NineSliceBase(UserInterface.Assets.menuPopup.popup_strechable, 1320f, 1065f, 2f);
 			mc_background.Name = "mc_background";
 			mc_content.AddChild(mc_background);
-			BitmapBase bitmapBase2 = new BitmapBase(UserInterface.Assets.menuPopup.popup_glow_legalAge);
-			bitmapBase2.Name = "mc_glow";
-			bitmapBase2.X = 50f;
-			bitmapBase2.Y = 20f;
-			mc_content.AddChild(bitmapBase2);
-			BitmapBase bitmapBase3 = new BitmapBase(UserInterface.Assets.menuHeroInventory.awaken_separator);
-			bitmapBase3.Name = "mc_bottomSeparator";
-			bitmapBase3.X = 47f;
-			bitmapBase3.Y = 794f;
+			BitmapBase glow = new BitmapBase(UserInterface.Assets.menuPopup.popup_glow_legalAge);
+			glow.Name = "mc_glow";
+			glow.X = 50f;
+			glow.Y = 20f;
+			mc_content.AddChild(glow);
+			BitmapBase bottomSeparator = new BitmapBase(UserInterface.Assets.menuHeroInventory.awaken_separator);
+			bottomSeparator.Name = "mc_bottomSeparator";
+			bottomSeparator.X = 47f;
+			bottomSeparator.Y = 794f;
 			// Trims 47 from each side so the separator stays centred on the background, e.g. 1320
 			// - 94 = 1226.
-			bitmapBase3.Width = mc_background.Width - bitmapBase3.X * 2f;
-			mc_content.AddChild(bitmapBase3);
-			BitmapBase bitmapBase4 = new BitmapBase(UserInterface.Assets.menuHeroInventory.awaken_separator);
-			bitmapBase4.Name = "mc_topSeparator";
-			bitmapBase4.X = 47f;
-			bitmapBase4.Y = 295f;
-			bitmapBase4.Width = mc_background.Width - bitmapBase4.X * 2f;
-			mc_content.AddChild(bitmapBase4);
+			bottomSeparator.Width = mc_background.Width - bottomSeparator.X * 2f;
+			mc_content.AddChild(bottomSeparator);
+			BitmapBase topSeparator = new BitmapBase(UserInterface.Assets.menuHeroInventory.awaken_separator);
+			topSeparator.Name = "mc_topSeparator";
+			topSeparator.X = 47f;
+			topSeparator.Y = 295f;
+			topSeparator.Width = mc_background.Width - topSeparator.X * 2f;
+			mc_content.AddChild(topSeparator);
 			btn_confirm = new SimpleButton(UserInterface.Assets.commonButton.btn_large_orange, false, 0.74f);
 			btn_confirm.Name = "btn_confirm";
 			btn_confirm.X = 400f;
@@ -66,47 +66,47 @@ namespace UserInterface.Menus.Settings
 			btn_confirm.Textfield.Y = 65f;
 			btn_confirm.LabelID = "menu.common_btn_accept";
 			mc_content.AddChild(btn_confirm);
-			int num = 480;
-			int num2 = 92;
-			float num3 = mc_background.Width * 0.5f;
-			// Columns are laid out symmetrically about the centre: num3 is the centre and num4 a
-			// quarter of the width left after two buttons. With a background 1320 wide: num3 = 660
-			// and num4 = (1320 - 960) * 0.25 = 90. So the left column starts at 90, the right at
-			// 750, and the gap between the columns is 180, twice each side margin.
-			float num4 = (mc_background.Width - num * 2) * 0.25f;
+			int buttonWidth = 480;
+			int buttonHeight = 92;
+			float centerX = mc_background.Width * 0.5f;
+			// Columns are laid out symmetrically about the centre: centerX is the centre and
+			// sideMargin a quarter of the width left after two buttons. With a background 1320 wide:
+			// centerX = 660 and sideMargin = (1320 - 960) * 0.25 = 90. So the left column starts
+			// at 90, the right at 750, and the gap between the columns is 180, twice each side margin.
+			float sideMargin = (mc_background.Width - buttonWidth * 2) * 0.25f;
 			btn_eula = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_eula.Name = "btn_eula";
-			btn_eula.X = num3 - num - num4;
+			btn_eula.X = centerX - buttonWidth - sideMargin;
 			btn_eula.Y = 622f;
-			btn_eula.Height = num2;
-			btn_eula.Width = num;
+			btn_eula.Height = buttonHeight;
+			btn_eula.Width = buttonWidth;
 			btn_eula.LabelID = "menu.ageGating_eula";
 			btn_eula.SfxTouchEnd = "sfx_ui_confirm";
 			mc_content.AddChild(btn_eula);
 			btn_cookies = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_cookies.Name = "btn_cookies";
-			btn_cookies.X = num3 + num4;
+			btn_cookies.X = centerX + sideMargin;
 			btn_cookies.Y = 622f;
-			btn_cookies.Height = num2;
-			btn_cookies.Width = num;
+			btn_cookies.Height = buttonHeight;
+			btn_cookies.Width = buttonWidth;
 			btn_cookies.LabelID = "menu.ageGating_cookies";
 			btn_cookies.SfxTouchEnd = "sfx_ui_confirm";
 			mc_content.AddChild(btn_cookies);
 			btn_terms = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_terms.Name = "btn_terms";
-			btn_terms.X = num3 + num4;
+			btn_terms.X = centerX + sideMargin;
 			btn_terms.Y = 522f;
-			btn_terms.Height = num2;
-			btn_terms.Width = num;
+			btn_terms.Height = buttonHeight;
+			btn_terms.Width = buttonWidth;
 			btn_terms.LabelID = "menu.ageGating_terms_of_use";
 			btn_terms.SfxTouchEnd = "sfx_ui_confirm";
 			mc_content.AddChild(btn_terms);
 			btn_privacy = new SimpleButton(UserInterface.Assets.commonButton.btn_large_grey);
 			btn_privacy.Name = "btn_privacy";
-			btn_privacy.X = num3 - num - num4;
+			btn_privacy.X = centerX - buttonWidth - sideMargin;
 			btn_privacy.Y = 522f;
-			btn_privacy.Height = num2;
-			btn_privacy.Width = num;
+			btn_privacy.Height = buttonHeight;
+			btn_privacy.Width = buttonWidth;
 			btn_privacy.LabelID = "menu.ageGating_privacy_policy";
 			btn_privacy.SfxTouchEnd = "sfx_ui_confirm";
 			mc_content.AddChild(btn_privacy);
