@@ -86,15 +86,15 @@ namespace Game
         {
             var profile = (PlayerProfileComponent)sender;
 
-            int val = 0;
+            int levelSum = 0;
 
             foreach (var hero in profile.Heroes)
             {
                 // Each level counts one higher, so 3 heroes at levels 0, 2 and 4 give 9.
-                val += hero.Level + 1;
+                levelSum += hero.Level + 1;
             }
 
-            SetValue(profile, val);
+            SetValue(profile, levelSum);
         }
 
         private bool Matches(uint level)
@@ -150,17 +150,17 @@ namespace Game
         {
             var profile = (PlayerProfileComponent)sender;
 
-            int val = 0;
+            int count = 0;
 
             foreach (var hero in profile.Heroes)
             {
                 if (Matches(hero, true))
                 {
-                    val += 1;
+                    count += 1;
                 }
             }
 
-            SetValue(profile, val);
+            SetValue(profile, count);
         }
 
         private bool Matches(HeroDef hero, bool added)
@@ -213,15 +213,15 @@ namespace Game
         {
             var profile = (PlayerProfileComponent)sender;
 
-            int val = 0;
+            int levelSum = 0;
 
             foreach (var gear in profile.Gear)
             {
                 // As with heroes, each gear level counts one higher.
-                val += gear.Level + 1;
+                levelSum += gear.Level + 1;
             }
 
-            SetValue(profile, val);
+            SetValue(profile, levelSum);
         }
 
         private bool Matches(uint level)
@@ -253,8 +253,8 @@ namespace Game
                 var profile = (PlayerProfileComponent)sender;
                 // Spent energy may arrive as a negative delta; the absolute value keeps the total
                 // rising.
-                int val = Math.Abs(args.Delta);
-                this.AddValue(profile, val);
+                int spent = Math.Abs(args.Delta);
+                this.AddValue(profile, spent);
             }
         }
 
