@@ -21,12 +21,12 @@ namespace Game
             var fieldIndex = table.GetFieldIndex(field);
             for (int i = 0; i < table.Rows.Length; i++)
             {
-                T val = default(T);
-                if (Database.TryConvert<T>(table.Rows[i][fieldIndex], ref val))
+                T cellValue = default(T);
+                if (Database.TryConvert<T>(table.Rows[i][fieldIndex], ref cellValue))
                 {
                     // The match uses Equals on the converted value, so a null cell that converts
                     // to a null reference would throw here.
-                    if (val.Equals(value))
+                    if (cellValue.Equals(value))
                         return i;
                 }
             }
@@ -75,8 +75,8 @@ namespace Game
                 var elemType = importedSet.GetElementType(typeName);
                 if (elemType == null)
                     continue;
-                var obj = SmartTableLoader.LoadRow(table, fieldHeaders, reflexion, row, elemType);
-                importedSet.AddElement(obj);
+                var element = SmartTableLoader.LoadRow(table, fieldHeaders, reflexion, row, elemType);
+                importedSet.AddElement(element);
             }
             return importedSet;
         }
@@ -100,19 +100,19 @@ namespace Game
                 {
                     foreach (var fieldOrPropertyInfo in obj.GetType().GetFieldsOrProperties(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public).Where(x => x.Settable && x.Name == pair.Value.Path))
                     {
-                        var val = fieldOrPropertyInfo.GetValue(obj);
+                        var memberValue = fieldOrPropertyInfo.GetValue(obj);
                         // Only collections that the type itself instantiated get filled; a null
                         // member is left null.
-                        if (val == null)
+                        if (memberValue == null)
                             continue;
-                        var t = val.GetType();
+                        var t = memberValue.GetType();
                         if (!t.IsGenericType)
                             continue;
 
-                        if (val is IList || val is IDictionary)
+                        if (memberValue is IList || memberValue is IDictionary)
                         {
-                            var v = row[pair.Value.FieldIdx];
-                            if (v == null)
+                            var cell = row[pair.Value.FieldIdx];
+                            if (cell == null)
                                 continue;
 
                             var tDecl = t.GenericTypeArguments[0];
@@ -123,7 +123,7 @@ namespace Game
                             {
                                 var tKey = tDecl;
                                 tDecl = t.GenericTypeArguments[1];
-                                var col = (IDictionary)val;
+                                var col = (IDictionary)memberValue;
                                 object key;
                                 if (tKey.IsEnum)
                                 {
@@ -133,11 +133,11 @@ namespace Game
                                 {
                                     key = System.Convert.ChangeType(pair.Value.SubScript, tKey);
                                 }
-                                col.Add(key, System.Convert.ChangeType(v, tDecl));
+                                col.Add(key, System.Convert.ChangeType(cell, tDecl));
                             }
                             else
                             {
-                                var col = (IList)val;
+                                var col = (IList)memberValue;
                                 var idx = System.Convert.ToInt32(pair.Value.SubScript);
                                 // Pads the list with defaults up to the subscript, so a header
                                 // like "Items[3]" on an empty list grows it to four entries, with
@@ -156,20 +156,20 @@ namespace Game
                                 // element already in the slot is reused rather than recreated.
                                 if (pair.Value.Attribute != null)
                                 {
-                                    item = col[idx] == null ? SmartTableLoader.Create(v, tDecl, table, tDecl) : col[idx];
+                                    item = col[idx] == null ? SmartTableLoader.Create(cell, tDecl, table, tDecl) : col[idx];
                                     var prop = tDecl.GetProperty(pair.Value.Attribute);
                                     if (prop.PropertyType.IsEnum)
                                     {
-                                        prop.SetValue(item, System.Enum.Parse(prop.PropertyType, v as string));
+                                        prop.SetValue(item, System.Enum.Parse(prop.PropertyType, cell as string));
                                     }
                                     else
                                     {
-                                        prop.SetValue(item, System.Convert.ChangeType(v, prop.PropertyType));
+                                        prop.SetValue(item, System.Convert.ChangeType(cell, prop.PropertyType));
                                     }
                                 }
                                 else
                                 {
-                                    item = SmartTableLoader.Create(v, tDecl, table, tDecl);
+                                    item = SmartTableLoader.Create(cell, tDecl, table, tDecl);
 
                                 }
                                 col[idx] = item;
@@ -214,10 +214,10 @@ namespace Game
 
         public override void AddElement(object element)
         {
-            var obj = element as IHasId<K>;
+            var hasId = element as IHasId<K>;
             var v = element as V;
-            // Elements that do not implement IHasId<K> make obj null and throw here.
-            dict[obj.GetId()] = v;
+            // Elements that do not implement IHasId<K> make hasId null and throw here.
+            dict[hasId.GetId()] = v;
         }
 
         public override System.Type GetElementType(string typeName)
