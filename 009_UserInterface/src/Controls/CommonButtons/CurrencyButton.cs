@@ -102,11 +102,11 @@ namespace UserInterface.Controls.CommonButtons
         {
             // The icon side is 70, but it is capped at half the background height so that two rows
             // fit. For example, a height of 100 gives a side of 50.
-            float num1 = 70f;
+            float iconSide = 70f;
 
-            if (mc_background.Height < num1 * 2f)
+            if (mc_background.Height < iconSide * 2f)
             {
-                num1 = mc_background.Height * 0.5f;
+                iconSide = mc_background.Height * 0.5f;
             }
 
             Textfield.X = mc_background.X;
@@ -116,7 +116,7 @@ namespace UserInterface.Controls.CommonButtons
             mc_icon.Name = "mc_icon";
             // The icon rectangle is centered on the icon's origin, so the X and Y set in
             // RefreshDisplay mark its center.
-            this.mc_icon.Bounds = new Ixtarex.Engine.UI.Flash.Geom.Rectangle(num1 * -0.5f, num1 * -0.5f, num1, num1);
+            this.mc_icon.Bounds = new Ixtarex.Engine.UI.Flash.Geom.Rectangle(iconSide * -0.5f, iconSide * -0.5f, iconSide, iconSide);
             // Every button starts with the "Soft" currency icon until CurrencyIconPath is set.
             this.mc_icon.IconPath = UserInterface.Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath("Soft");
             mc_content.AddChild(mc_icon);
@@ -284,22 +284,22 @@ namespace UserInterface.Controls.CommonButtons
                 };
             }
 
-            int num1;
+            int token;
 
-            if (!__FastAccessMap.TryGetValue(fastTokenKey, out num1))
+            if (!__FastAccessMap.TryGetValue(fastTokenKey, out token))
             {
                 // A name that is not found here is looked up in ButtonBase one level up. Its
                 // result already carries that level.
-                num1 = ButtonBase.dte(fastTokenKey, level + 1);
+                token = ButtonBase.dte(fastTokenKey, level + 1);
             }
             else
             {
                 // The hierarchy level goes in bits 24 and up, and the token in the low bits. For
                 // example, token 10 at level 1 gives 0x0100000A.
-                num1 |= level << 24;
+                token |= level << 24;
             }
 
-            return num1;
+            return token;
         }
     }
 }
