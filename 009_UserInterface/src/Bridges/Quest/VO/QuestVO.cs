@@ -55,27 +55,23 @@ namespace UserInterface.Bridges.Quest.VO
 		{
 			get
 			{
-				bool isCompleted = this.IsCompleted;
 				int result;
-				if (isCompleted)
+				if (this.IsCompleted)
 				{
-					bool flag = !this.IsClaimed;
-					if (flag)
+					if (!this.IsClaimed)
 					{
 						result = 1;
 						return result;
 					}
 					// Completed quests always return here, so only incomplete ones reach the count
 					// check below.
-					bool isClaimed = this.IsClaimed;
-					if (isClaimed)
+					if (this.IsClaimed)
 					{
 						result = 4;
 						return result;
 					}
 				}
-				bool flag2 = this.CurrentCount > 0u;
-				if (flag2)
+				if (this.CurrentCount > 0u)
 				{
 					result = 2;
 				}
@@ -106,25 +102,20 @@ namespace UserInterface.Bridges.Quest.VO
 			this.IsClaimed = (rawData.state == AchievementState.State.Claimed);
 			// A null IsOptional counts as not optional.
 			bool? isOptional = rawData.IsOptional;
-			bool flag = isOptional != null;
-			if (flag)
+			if (isOptional != null)
 			{
-				isOptional = rawData.IsOptional;
-				bool? num = isOptional;
-				bool num2 = true;
-				this.IsOptional = (num.GetValueOrDefault() == num2 & num != null);
+				this.IsOptional = (isOptional == true);
 			}
 			else
 			{
 				this.IsOptional = false;
 			}
-			// Type is the first of the 21 QuestType values whose name equals MenuRedirection
-			// exactly; with no match it keeps its default value.
-			for (int i = 0; i < 21; i++)
+			// Type is the first of the QuestType values before Count whose name equals
+			// MenuRedirection exactly; with no match it keeps its default value.
+			for (int i = 0; i < (int)QuestType.Count; i++)
 			{
 				QuestType questType = (QuestType)i;
-				bool flag2 = questType.ToString() == rawData.MenuRedirection;
-				if (flag2)
+				if (questType.ToString() == rawData.MenuRedirection)
 				{
 					this.Type = questType;
 					break;
@@ -132,8 +123,7 @@ namespace UserInterface.Bridges.Quest.VO
 			}
 			// With null raw rewards the list stays empty, and CheckIfFullscreenClaim then returns
 			// false.
-			bool flag3 = rawData.Rewards != null;
-			if (flag3)
+			if (rawData.Rewards != null)
 			{
 				rawData.Rewards.ForEach(delegate(LevelRewardData x)
 				{
@@ -149,8 +139,7 @@ namespace UserInterface.Bridges.Quest.VO
 		{
 			foreach (RewardVO rewardVO in this.Rewards)
 			{
-				bool isFullScreenClaim = rewardVO.IsFullScreenClaim;
-				if (isFullScreenClaim)
+				if (rewardVO.IsFullScreenClaim)
 				{
 					return true;
 				}
