@@ -288,18 +288,14 @@ namespace UserInterface.Menus.HUD.Controls
             mc_content.AddChild(mc_rewardHolder);
             mc_currencyBackground = new BitmapBase(Assets.commonMisc.frame_reward);
             mc_currencyBackground.Name = "mc_currencyBackground";
-            BitmapBase bitmapBase = mc_currencyBackground;
             // The chained assignment gives the frame the same 0.65 scale on both axes.
-            float num3 = (mc_currencyBackground.ScaleY = 0.65f);
-            bitmapBase.ScaleX = num3;
+            mc_currencyBackground.ScaleX = mc_currencyBackground.ScaleY = 0.65f;
             mc_currencyBackground.X = -14f;
             mc_currencyBackground.Y = -8f;
             mc_rewardHolder.AddChild(mc_currencyBackground);
             mc_rewardIcon = new BitmapBase();
             mc_rewardIcon.Name = "mc_rewardIcon";
-            BitmapBase bitmapBase2 = mc_rewardIcon;
-            num3 = (mc_rewardIcon.ScaleY = 0.7f);
-            bitmapBase2.ScaleX = num3;
+            mc_rewardIcon.ScaleX = mc_rewardIcon.ScaleY = 0.7f;
             mc_rewardIcon.X = 71f;
             mc_rewardIcon.Y = 67f;
             mc_rewardHolder.AddChild(mc_rewardIcon);
@@ -322,9 +318,7 @@ namespace UserInterface.Menus.HUD.Controls
             mc_rewardHolder.AddChild(mc_championShardPortrait);
             mc_gearItem = new GearFullInfoItem();
             mc_gearItem.Name = "mc_gearItem";
-            GearFullInfoItem gearItem = mc_gearItem;
-            num3 = (mc_gearItem.ScaleY = 0.75f);
-            gearItem.ScaleX = num3;
+            mc_gearItem.ScaleX = mc_gearItem.ScaleY = 0.75f;
             mc_gearItem.X = 5f;
             mc_gearItem.Visible = false;
             mc_rewardHolder.AddChild(mc_gearItem);
