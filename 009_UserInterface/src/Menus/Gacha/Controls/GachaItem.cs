@@ -131,12 +131,12 @@ namespace UserInterface.Menus.Gacha.Controls
             string currencyLocId = CurrencyData.GetCurrencyLocId(_gachaVO.PrimaryCurrencyId);
             // A currency with no localization id gets a single space, so the name placeholder is
             // still filled.
-            string text = string.IsNullOrEmpty(currencyLocId) ? " " : LocalizationManager.FromStringID(currencyLocId);
+            string currencyName = string.IsNullOrEmpty(currencyLocId) ? " " : LocalizationManager.FromStringID(currencyLocId);
             tf_currency.Text = LocalizationManager.ParseStringID("menu.summon_summon_using", new Dictionary<string, object>
 			{
 				{
 					"item_or_currency_name",
-					text
+					currencyName
 				}
 			});
 			tf_currencyCount.Text = LocalizationManager.ParseStringID("menu.summon_you_can_summon", new Dictionary<string, object>
@@ -149,29 +149,29 @@ namespace UserInterface.Menus.Gacha.Controls
 			// Passes the same data on to the button.
 			btn_gacha.GachaVO = _gachaVO;
 
-			string text2 = "";
+			string iconPath = "";
             // Lowercased so the substring tests match regardless of the id's casing.
             string currencyCode = _gachaVO.PrimaryCurrencyId.ToLower();
             // "shard" must be tested before "hard", since "shard" contains "hard"; swapping them
             // would give shard currencies the hard-currency icon.
             if (currencyCode.Contains("shard"))
 			{
-				text2 = CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
+				iconPath = CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
 			}
 			else if (currencyCode.Contains("hard"))
 			{
-				text2 = "shop/icon_hard.png";
+				iconPath = "shop/icon_hard.png";
 			}
 			else if (currencyCode.Contains("soft"))
 			{
-				text2 =  "shop/icon_soft.png";
+				iconPath =  "shop/icon_soft.png";
 			}
 			else
 			{
-				text2 = CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
+				iconPath = CurrencyData.GetCurrencyIconPath(_gachaVO.PrimaryCurrencyId);
 			}
 
-			await icon_currency.Load(text2);
+			await icon_currency.Load(iconPath);
         }
     }
 }
