@@ -750,17 +750,17 @@ namespace UserInterface.Menus.ActionResult
 				// was cancelled, no instance may exist, hence the null check.
 				if(null != list_vfxInstances.LastOrDefault()) {
 
-					Ixtarex.Engine.GameObject obj = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_bg");
-					if (obj != null) obj.Enabled = false;
+					Ixtarex.Engine.GameObject meshBg = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_bg");
+					if (meshBg != null) meshBg.Enabled = false;
 
-					Ixtarex.Engine.GameObject obj2 = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_bg_divider");
-					if (obj2 != null) obj2.Enabled = false;
+					Ixtarex.Engine.GameObject bgDivider = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_bg_divider");
+					if (bgDivider != null) bgDivider.Enabled = false;
 
-					Ixtarex.Engine.GameObject obj3 = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_flare_purple");
-					if (obj3 != null) obj3.Enabled = false;
+					Ixtarex.Engine.GameObject purpleFlare = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_flare_purple");
+					if (purpleFlare != null) purpleFlare.Enabled = false;
 
-					Ixtarex.Engine.GameObject obj4 = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_divider");
-					if (obj4 != null) obj4.Enabled = false;
+					Ixtarex.Engine.GameObject divider = list_vfxInstances.LastOrDefault().GameObject.FindObject("_vfx_defeat/_bone_mesh_holder/_mesh_divider");
+					if (divider != null) divider.Enabled = false;
 				}
 			}
 
