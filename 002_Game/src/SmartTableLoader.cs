@@ -52,12 +52,12 @@ namespace Game
             object obj = null;
             if (str != null && str.Contains('#'))
             {
-                var list = re.Matches(str);
-                if (list.Count > 0)
+                var matches = re.Matches(str);
+                if (matches.Count > 0)
                 {
-                    foreach (Match key in list)
+                    foreach (Match match in matches)
                     {
-                        var groups = key.Groups;
+                        var groups = match.Groups;
                         string dbname = groups[1].ToString();
                         string tablename = groups[2].ToString();
                         string args = groups[3].ToString();
@@ -87,9 +87,9 @@ namespace Game
                                     var row = GetRow(importedSet, field, value);
                                     if (row != null)
                                     {
-                                        var cache2 = new Dictionary<Type, Dictionary<FieldOrPropertyInfo, int>>();
+                                        var reflexion = new Dictionary<Type, Dictionary<FieldOrPropertyInfo, int>>();
                                         var type = importedSet.GetType(row, propertyType);
-                                        obj = LoadRow(importedSet, LoadHeader(importedSet), cache2, row, type);
+                                        obj = LoadRow(importedSet, LoadHeader(importedSet), reflexion, row, type);
                                     }
                                 }
                             }
@@ -122,16 +122,16 @@ namespace Game
                 var col = (IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(propertyType.GenericTypeArguments[0]));
                 var cellString = cellValue as string;
                 var valueType = propertyType.GenericTypeArguments[0];
-                foreach (string str2 in cellString.Split(','))
+                foreach (string part in cellString.Split(','))
                 {
-                    string str3 = str2.Trim();
+                    string item = part.Trim();
                     if (valueType.IsEnum)
                     {
-                        col.Add(Enum.Parse(valueType, str3));
+                        col.Add(Enum.Parse(valueType, item));
                     }
                     else if (valueType.IsPrimitive || valueType == typeof(string))
                     {
-                        col.Add(Convert.ChangeType(str3, valueType, CultureInfo.InvariantCulture));
+                        col.Add(Convert.ChangeType(item, valueType, CultureInfo.InvariantCulture));
                     }
                 }
                 obj = col;
@@ -238,12 +238,12 @@ namespace Game
                     if ((match != null) && (match.Groups.Count == 3))
                     {
                         string path = match.Groups[1].ToString();
-                        string str4 = match.Groups[2].ToString();
+                        string subScript = match.Groups[2].ToString();
                         headers[str] = new MyFieldInfo
                         {
                             FieldIdx = i,
                             Path = path,
-                            SubScript = str4
+                            SubScript = subScript
                         };
                     }
                 }
@@ -253,13 +253,13 @@ namespace Game
                     if ((match2 != null) && (match2.Groups.Count == 4))
                     {
                         string path = match2.Groups[1].ToString();
-                        string str4 = match2.Groups[2].ToString();
+                        string subScript = match2.Groups[2].ToString();
                         string attr = match2.Groups[3].ToString();
                         headers[str] = new MyFieldInfo
                         {
                             FieldIdx = i,
                             Path = path,
-                            SubScript = str4,
+                            SubScript = subScript,
                             Attribute = attr
                         };
                     }
@@ -271,21 +271,21 @@ namespace Game
         public static IList LoadTableAsList(this Table table , System.Type elemType)
         {
             // The capacity is preset to the row count. Each row may load as a subtype of elemType.
-            var list1 = (IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(elemType) ,( table.Rows.Length));
+            var list = (IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(elemType) ,( table.Rows.Length));
             try
             {
                 var fieldHeaders = table.LoadHeader();
                 for (int i = 0; i < table.Rows.Length; i++)
                 {
                     var obj = LoadObject(table, fieldHeaders, i, table.GetType(table.Rows[i],elemType));
-                    list1.Add(obj);
+                    list.Add(obj);
                 }
             }
             finally
             {
 
             }
-            return list1;
+            return list;
         }
 
 
@@ -297,21 +297,21 @@ namespace Game
         public static T[] LoadTableAsArray<T>(this Table table)
         {
             System.Type elemType = typeof(T);
-            var list1 = Array.CreateInstance(elemType, (table.Rows.Length));
+            var array = Array.CreateInstance(elemType, (table.Rows.Length));
             try
             {
                 var fieldHeaders = table.LoadHeader();
                 for (int i = 0; i < table.Rows.Length; i++)
                 {
                     var obj = LoadObject(table, fieldHeaders, i, table.GetType(table.Rows[i], elemType));
-                    list1.SetValue(obj, i);
+                    array.SetValue(obj, i);
                 }
             }
             finally
             {
 
             }
-            return (T[])(object)list1;
+            return (T[])(object)array;
         }
 
         public static IDictionary LoadTableAsDict(this Table table, string keyColumn , System.Type keyType , System.Type valueType)
