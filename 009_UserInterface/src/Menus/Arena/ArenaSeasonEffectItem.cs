@@ -94,14 +94,14 @@ namespace UserInterface.Menus.Arena
 				itemName = keyValuePair.Key.ToString().ToLower();
 				break;
 			}
-			string text = LocalizationManager.FromStringID("menu.common_champion_stat_" + itemName + "_abbr_caps");
+			string statName = LocalizationManager.FromStringID("menu.common_champion_stat_" + itemName + "_abbr_caps");
 			// Percent wins whenever it is non-zero; zero counts as a gain and gets "+" and the
 			// gain colour.
-			float num = ((keyValuePair.Value.Percent != 0f) ? keyValuePair.Value.Percent : keyValuePair.Value.Flat);
-			string text2 = "";
+			float effectValue = ((keyValuePair.Value.Percent != 0f) ? keyValuePair.Value.Percent : keyValuePair.Value.Flat);
+			string valueText = "";
 			if (keyValuePair.Value.Percent != 0f)
 			{
-				text2 = TextUtilities.FormatPercentage(keyValuePair.Value.Percent);
+				valueText = TextUtilities.FormatPercentage(keyValuePair.Value.Percent);
 			}
 			else
 			{
@@ -112,16 +112,16 @@ namespace UserInterface.Menus.Arena
 				case global::Game.Stats.Type.CritDamage:
 				case global::Game.Stats.Type.HealDealtMultiplier:
 				case global::Game.Stats.Type.DamageReceivedMultiplier:
-					text2 = TextUtilities.FormatPercentage(keyValuePair.Value.Flat);
+					valueText = TextUtilities.FormatPercentage(keyValuePair.Value.Flat);
 					break;
 				default:
 					// Example: Flat -3.456 gives "-3.46", which already carries its own sign.
-					text2 = Math.Round(keyValuePair.Value.Flat, 2).ToString();
+					valueText = Math.Round(keyValuePair.Value.Flat, 2).ToString();
 					break;
 				}
 			}
-			textBase.TextColor = (uint)((!(num >= 0f)) ? 16135477 : 6683171);
-			textBase.Text = $"{((num >= 0f) ? ("+" + text2) : text2)} {text}";
+			textBase.TextColor = (uint)((!(effectValue >= 0f)) ? 16135477 : 6683171);
+			textBase.Text = $"{((effectValue >= 0f) ? ("+" + valueText) : valueText)} {statName}";
 		}
 
 		public override Rectangle UpdateLocalBounds()
