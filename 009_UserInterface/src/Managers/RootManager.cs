@@ -356,9 +356,9 @@ namespace UserInterface.Managers
 			}
 		}
 
-		private void InputManager_OnInputReceived(IInputDevice obj)
+		private void InputManager_OnInputReceived(IInputDevice device)
 		{
-			if (obj is global::Ixtarex.Engine.Mouse && IsGamepadSupport)
+			if (device is global::Ixtarex.Engine.Mouse && IsGamepadSupport)
 			{
 				MouseBindingHelper.MouseMoveEvent();
 			}
@@ -374,11 +374,11 @@ namespace UserInterface.Managers
 			int i = 0;
 			while (i < PlayerProfileComponent.PRELOAD_ASSET_SET_IRIS.Length)
 			{
-				(string DBKey, string AssetName) tuple2 = PlayerProfileComponent.PRELOAD_ASSET_SET_IRIS[i];
-				string item = tuple2.DBKey;
-				string item2 = tuple2.AssetName;
-				DebugLog.Log("Asking preload for " + item2 + " " + item);
-				ConnectivityPackDownloaderBridge.NewReference(item, item2);
+				(string DBKey, string AssetName) preload = PlayerProfileComponent.PRELOAD_ASSET_SET_IRIS[i];
+				string dbKey = preload.DBKey;
+				string assetName = preload.AssetName;
+				DebugLog.Log("Asking preload for " + assetName + " " + dbKey);
+				ConnectivityPackDownloaderBridge.NewReference(dbKey, assetName);
 				i++;
 			}
 		}
@@ -420,17 +420,17 @@ namespace UserInterface.Managers
 			// controls no longer stay on screen after the root goes away.
 			if (ControlsByType != null)
 			{
-				foreach (KeyValuePair<Type, Control> item in ControlsByType)
+				foreach (KeyValuePair<Type, Control> entry in ControlsByType)
 				{
-					item.Value.Parent.RemoveChild(item.Value);
+					entry.Value.Parent.RemoveChild(entry.Value);
 				}
 				ControlsByType.Clear();
 			}
 			if (BridgesByType != null)
 			{
-				foreach (KeyValuePair<Type, UserInterface.Bridges.Bridge> item2 in BridgesByType)
+				foreach (KeyValuePair<Type, UserInterface.Bridges.Bridge> entry in BridgesByType)
 				{
-					item2.Value.Destroy();
+					entry.Value.Destroy();
 				}
 				BridgesByType.Clear();
 			}
