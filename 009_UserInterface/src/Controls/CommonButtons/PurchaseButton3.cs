@@ -197,36 +197,36 @@ namespace UserInterface.Controls.CommonButtons
 				this.mc_currencyIcon.ImagePath = UserInterface.Bridges.PlayerProfile.CurrencyData.GetCurrencyIconPath (this.PrimaryCurrencyId);
 				this.tf_cost.Text = TextUtilities.FormatNumber (this.PrimaryCurrencyQty, 3, 2, 2);
 				this.tf_cost.Width += 8f;
-				float num = 5f;
+				float gap = 5f;
 				// Row width is label + 5 gap + icon + 5 gap + cost. For example, 200 + 5 + 90 + 5
 				// + 41 = 341, which fits in the 371-wide hit rect without shrinking.
-				float num2 = this.tf_label.TextWidth + num + this.mc_currencyIcon.Bounds.Width + num + this.tf_cost.TextWidth;
+				float rowWidth = this.tf_label.TextWidth + gap + this.mc_currencyIcon.Bounds.Width + gap + this.tf_cost.TextWidth;
 				float width = this.HitRect.Width;
 				// Label and cost shrink one point at a time and are measured again after each
 				// step, until the row fits the hit-rect width or the label reaches 13. Only the
 				// label size is checked, so the cost font keeps shrinking as long as the label
 				// does.
-				while (num2 > width && this.tf_label.FontSize > 13) {
+				while (rowWidth > width && this.tf_label.FontSize > 13) {
 					this.tf_label.FontSize--;
 					this.tf_label.RefreshText ();
 					this.tf_cost.FontSize--;
 					this.tf_cost.RefreshText ();
-					num2 = this.tf_label.TextWidth + num + this.mc_currencyIcon.Bounds.Width + num + this.tf_cost.TextWidth;
+					rowWidth = this.tf_label.TextWidth + gap + this.mc_currencyIcon.Bounds.Width + gap + this.tf_cost.TextWidth;
 				}
 				if (LocalizationManager.CurrentLanguage.LanguageCode == Ixtarex.Engine.LanguageInfo.ArabicModernStandard.LanguageCode) {
 					this.tf_label.Align = TextFormatAlign.Right;
 					// In Arabic the row reads icon, cost, label from left to right, with the label
 					// right-aligned. It starts at half the spare width, so 371 - 341 = 30 spare
 					// gives an icon X of 15 - 4 = 11.
-					this.mc_currencyIcon.X = (width - num2) * 0.5f - 4f;
-					this.tf_cost.X = this.mc_currencyIcon.X + this.mc_currencyIcon.Bounds.Width + num - 8f;
-					this.tf_label.X = this.tf_cost.X + this.tf_cost.TextWidth + num + 8f;
+					this.mc_currencyIcon.X = (width - rowWidth) * 0.5f - 4f;
+					this.tf_cost.X = this.mc_currencyIcon.X + this.mc_currencyIcon.Bounds.Width + gap - 8f;
+					this.tf_label.X = this.tf_cost.X + this.tf_cost.TextWidth + gap + 8f;
 				} else {
 					// In other languages the row reads label, icon, cost, centred the same way:
 					// with 30 spare the label starts at X 15.
-					this.tf_label.X = this.HitRect.X + (width - num2) * 0.5f;
-					this.mc_currencyIcon.X = this.tf_label.X + this.tf_label.TextWidth + num + 4f;
-					this.tf_cost.X = this.mc_currencyIcon.X + this.mc_currencyIcon.Bounds.Width + num - 5f;
+					this.tf_label.X = this.HitRect.X + (width - rowWidth) * 0.5f;
+					this.mc_currencyIcon.X = this.tf_label.X + this.tf_label.TextWidth + gap + 4f;
+					this.tf_cost.X = this.mc_currencyIcon.X + this.mc_currencyIcon.Bounds.Width + gap - 5f;
 				}
 			} else {
 				// With two currencies the positions are fixed and there is no shrink loop. Fitting
