@@ -342,18 +342,18 @@ namespace UserInterface.Controls.CommonButtons
                 };
             }
 
-            int num1;
+            int token;
 
-            if (!__FastAccessMap.TryGetValue(fastTokenKey, out num1))
+            if (!__FastAccessMap.TryGetValue(fastTokenKey, out token))
             {
-                num1 = ButtonBase.dte(fastTokenKey, level + 1);
+                token = ButtonBase.dte(fastTokenKey, level + 1);
             }
             else
             {
-                num1 |= level << 24;
+                token |= level << 24;
             }
 
-            return num1;
+            return token;
         }
     }
 }
