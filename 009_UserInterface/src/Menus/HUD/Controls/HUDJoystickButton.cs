@@ -211,15 +211,15 @@ namespace UserInterface.Menus.HUD.Controls
             // centre. For example, a touch at (-120, 50) with the inner rect X = -70 and Bottom =
             // 80 gives a centre of (-70, 50).
             this.Origin = base.GlobalToLocal(touchEvent.StagePos);
-            float num = GameMath.Max(this.InnerHitRect.X, this.Origin.X);
-            num = GameMath.Min(this.InnerHitRect.Right, num);
-            float num2 = GameMath.Max(this.InnerHitRect.Y, this.Origin.Y);
-            num2 = GameMath.Min(this.InnerHitRect.Bottom - 20f, num2);
-            this.mc_dragZone.X = num;
-            this.mc_dragZone.Y = num2;
+            float centerX = GameMath.Max(this.InnerHitRect.X, this.Origin.X);
+            centerX = GameMath.Min(this.InnerHitRect.Right, centerX);
+            float centerY = GameMath.Max(this.InnerHitRect.Y, this.Origin.Y);
+            centerY = GameMath.Min(this.InnerHitRect.Bottom - 20f, centerY);
+            this.mc_dragZone.X = centerX;
+            this.mc_dragZone.Y = centerY;
             this.mc_handle.X = this.Origin.X;
             this.mc_handle.Y = this.Origin.Y;
-            this.Origin = new Vector2(num, num2);
+            this.Origin = new Vector2(centerX, centerY);
             // The indicator only fades in when the touch landed outside the clamped area, so the
             // handle already points away from the centre.
             if (Vector2.Distance(this.Origin, new Vector2(this.mc_handle.X, this.mc_handle.Y)) > 0f && this.mc_indicator != null)
