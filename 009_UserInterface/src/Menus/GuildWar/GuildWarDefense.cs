@@ -592,8 +592,8 @@ namespace UserInterface.Menus.GuildWar {
                     
                     // A drop hits a slot when the portrait's centre is within 150 of the slot's
                     // centre on both axes, a 300 by 300 square.
-                    float num3 = 150f;
-                    if (Math.Abs(vectorDragItemSelf.X - vectorTeamSelf.X) < num3 && Math.Abs(vectorDragItemSelf.Y - vectorTeamSelf.Y) < num3)
+                    float hitDistance = 150f;
+                    if (Math.Abs(vectorDragItemSelf.X - vectorTeamSelf.X) < hitDistance && Math.Abs(vectorDragItemSelf.Y - vectorTeamSelf.Y) < hitDistance)
                     {
                         // An occupied slot is cleared first: its map entry, its list selection and
                         // its team membership are removed. Only then does the dragged champion
@@ -635,8 +635,8 @@ namespace UserInterface.Menus.GuildWar {
                     var rectangleTeamSelf = championPortraitItem_Red.GetBounds(base.Stage);
                     var vectorTeamSelf = base.GlobalToLocal(rectangleTeamSelf.Center);
 
-                    float num3 = 150f;
-                    if (Math.Abs(vectorDragItemSelf.X - vectorTeamSelf.X) < num3 && Math.Abs(vectorDragItemSelf.Y - vectorTeamSelf.Y) < num3)
+                    float hitDistance = 150f;
+                    if (Math.Abs(vectorDragItemSelf.X - vectorTeamSelf.X) < hitDistance && Math.Abs(vectorDragItemSelf.Y - vectorTeamSelf.Y) < hitDistance)
                     {
                         if (championPortraitItem_Red.ChampionVO != null)
                         {
