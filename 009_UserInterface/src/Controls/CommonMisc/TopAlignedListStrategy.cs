@@ -16,11 +16,11 @@ namespace UserInterface.Controls.CommonMisc
 			{
 				return;
 			}
-			float num = GetMoveDistance(y, firstVisibleItemIndex, applyElasticDistance);
+			float moveDistance = GetMoveDistance(y, firstVisibleItemIndex, applyElasticDistance);
 			for (int i = 0; i < children.Length; i++)
 			{
 				DisplayObject displayObject = children[i];
-				displayObject.Y += num;
+				displayObject.Y += moveDistance;
 				// Y plus the scaled top gives the item's visible top edge; rounding to two
 				// decimals lets float drift still match the view top.
 				if ((float)Math.Round((double)((float)((double)displayObject.Y + (double)displayObject.LocalBounds.Top) - (1f - Setting.ItemScale) * displayObject.LocalBounds.Top), 2) == Setting.ViewBounds.Top)
@@ -28,17 +28,17 @@ namespace UserInterface.Controls.CommonMisc
 					newFirstMainItemIndex = i + firstVisibleItemIndex;
 				}
 				// Rounds down to a multiple of the step, e.g. index 7 with step 3 gives 6.
-				int num2 = (int)Math.Floor(newFirstMainItemIndex / (double)Setting.IndexIncrements);
-				newFirstMainItemIndex = num2 * Setting.IndexIncrements;
+				int stepCount = (int)Math.Floor(newFirstMainItemIndex / (double)Setting.IndexIncrements);
+				newFirstMainItemIndex = stepCount * Setting.IndexIncrements;
 			}
 			if (children.Length != 0 && children[0].Y > Setting.ElasticBoundsDistance)
 			{
 				// Shifting every child equally keeps their spacing while pinning the first at the
 				// elastic bound.
-				float num3 = Setting.ElasticBoundsDistance - children[0].Y;
+				float shift = Setting.ElasticBoundsDistance - children[0].Y;
 				for (int j = 0; j < children.Length; j++)
 				{
-					children[j].Y += num3;
+					children[j].Y += shift;
 				}
 			}
 		}
