@@ -98,27 +98,27 @@ namespace Game
         /// </summary>
         private bool CanTrackAchievement(PlayerProfileComponent profile, string id)
         {
-            string[] strArray = id.Split(new char[] { '_' });
-            int result = 0;
-            if (int.TryParse(strArray[strArray.Length - 1], out result))
+            string[] parts = id.Split(new char[] { '_' });
+            int tier = 0;
+            if (int.TryParse(parts[parts.Length - 1], out tier))
             {
-                string str = "";
-                if (result > 1)
+                string previousId = "";
+                if (tier > 1)
                 {
-                    for (int num2 = 0; num2 < (strArray.Length - 1); num2++)
+                    for (int i = 0; i < (parts.Length - 1); i++)
                     {
-                        str = str + strArray[num2] + "_";
+                        previousId = previousId + parts[i] + "_";
                     }
                     // Keeps the two-digit padding. For example, 9 becomes "09" and 10 stays "10".
                     // Numbers of three digits or more are not padded.
-                    if ((result - 1) < 10)
+                    if ((tier - 1) < 10)
                     {
-                        str = str + "0";
+                        previousId = previousId + "0";
                     }
-                    str = str + (result - 1);
-                    if (profile.AchievementSection.Achievements.ContainsKey(str))
+                    previousId = previousId + (tier - 1);
+                    if (profile.AchievementSection.Achievements.ContainsKey(previousId))
                     {
-                        AchievementState state = profile.AchievementSection.Achievements[str];
+                        AchievementState state = profile.AchievementSection.Achievements[previousId];
                         if (!state.Completed && !state.Claimed)
                         {
                             return false;
@@ -135,25 +135,25 @@ namespace Game
         /// </summary>
         private string FindNextAchievement(PlayerProfileComponent profile, string id)
         {
-            string[] strArray = id.Split(new char[] { '_' });
-            int result = 0;
-            if (int.TryParse(strArray[strArray.Length - 1], out result))
+            string[] parts = id.Split(new char[] { '_' });
+            int tier = 0;
+            if (int.TryParse(parts[parts.Length - 1], out tier))
             {
-                string str = "";
-                for (int i = 0; i < (strArray.Length - 1); i++)
+                string nextId = "";
+                for (int i = 0; i < (parts.Length - 1); i++)
                 {
-                    str = str + strArray[i] + "_";
+                    nextId = nextId + parts[i] + "_";
                 }
                 // The padding tests the next number, so "win_09" gives "win_10" and "win_08" gives
                 // "win_09", the same way as the previous branch.
-                if ((result + 1) < 10)
+                if ((tier + 1) < 10)
                 {
-                    str = str + "0";
+                    nextId = nextId + "0";
                 }
-                str = str + (result + 1);
-                if (profile.AchievementSection.Achievements.ContainsKey(str))
+                nextId = nextId + (tier + 1);
+                if (profile.AchievementSection.Achievements.ContainsKey(nextId))
                 {
-                    return str;
+                    return nextId;
                 }
             }
             return "";
@@ -337,25 +337,24 @@ namespace Game
             // both sides counts as a match.
             if (type == base.GetType().Name)
             {
-                bool flag = true;
+                bool allMatch = true;
                 foreach (PropertyInfo info in base.GetType().GetProperties())
                 {
                     if ((info != null) && (info.Name != "IsRecruitment"))
                     {
-                        string str = extraData[info.Name]?.ToString();
-                        string str2 = string.Format("{0}", info.GetValue(this));
-                        if (!string.IsNullOrEmpty(str) || !string.IsNullOrEmpty(str2))
+                        string received = extraData[info.Name]?.ToString();
+                        string own = string.Format("{0}", info.GetValue(this));
+                        if (!string.IsNullOrEmpty(received) || !string.IsNullOrEmpty(own))
                         {
-                            bool flag2 = str2 == str;
-                            if (!flag2)
+                            if (own != received)
                             {
-                                flag = false;
+                                allMatch = false;
                                 break;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (allMatch)
                 {
                     this.AddProgress(profile, 1, true);
                 }
