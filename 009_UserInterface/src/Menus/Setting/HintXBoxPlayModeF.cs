@@ -148,21 +148,20 @@ namespace UserInterface.Menus.Setting
 		/// </summary>
 		private void RestoreButtonView(int index)
 		{
-			int num = 0;
-			string[] array = strHintXBoxPlayModeF;
-			foreach (string text in array)
+			int row = 0;
+			foreach (string name in strHintXBoxPlayModeF)
 			{
-				if (btn_HintXBoxPlayModeF[num]?.LabelID == "" && num != index)
+				if (btn_HintXBoxPlayModeF[row]?.LabelID == "" && row != index)
 				{
-					btn_HintXBoxPlayModeF[num].AddBackground(commonButton.btn_large, doGlow: false, centerBG: true);
-					btn_HintXBoxPlayModeF[num].LabelID = text;
+					btn_HintXBoxPlayModeF[row].AddBackground(commonButton.btn_large, doGlow: false, centerBG: true);
+					btn_HintXBoxPlayModeF[row].LabelID = name;
 				}
-				else if (btn_HintXBoxPlayModeF[num]?.LabelID == "" && num == index && isClickAnywhere)
+				else if (btn_HintXBoxPlayModeF[row]?.LabelID == "" && row == index && isClickAnywhere)
 				{
-					btn_HintXBoxPlayModeF[num].AddBackground(commonButton.btn_large, doGlow: false, centerBG: true);
-					btn_HintXBoxPlayModeF[num].LabelID = text;
+					btn_HintXBoxPlayModeF[row].AddBackground(commonButton.btn_large, doGlow: false, centerBG: true);
+					btn_HintXBoxPlayModeF[row].LabelID = name;
 				}
-				num++;
+				row++;
 			}
 		}
 
@@ -230,18 +229,17 @@ namespace UserInterface.Menus.Setting
 				// blanked. IndexOf finds only the first match.
 				if (strHintXBoxPlayModeF.Contains(sourceName))
 				{
-					int num = Array.IndexOf(strHintXBoxPlayModeF, sourceName);
-					strHintXBoxPlayModeF[num] = "";
-					BackToDefault(num);
+					int heldRow = Array.IndexOf(strHintXBoxPlayModeF, sourceName);
+					strHintXBoxPlayModeF[heldRow] = "";
+					BackToDefault(heldRow);
 				}
 				// Entries 0 and 1 of the shared HintXBoxCommonA list are never checked.
 				for (int i = 2; i < HintXBoxCommonA.strHintXBoxCommonA.Count(); i++)
 				{
 					if (HintXBoxCommonA.strHintXBoxCommonA[i] == sourceName)
 					{
-						int num2 = i;
-						HintXBoxCommonA.strHintXBoxCommonA[num2] = "";
-						parentClass.ResetHintXBoxCommonA(num2);
+						HintXBoxCommonA.strHintXBoxCommonA[i] = "";
+						parentClass.ResetHintXBoxCommonA(i);
 					}
 				}
 				// This must come after the clearing above. If the edited row already held this
@@ -320,12 +318,11 @@ namespace UserInterface.Menus.Setting
 		/// </summary>
 		public void setButton(string[] button)
 		{
-			int num = 0;
-			string[] array = button;
-			foreach (string text in array)
+			int row = 0;
+			foreach (string name in button)
 			{
-				strHintXBoxPlayModeF[num] = text;
-				num++;
+				strHintXBoxPlayModeF[row] = name;
+				row++;
 			}
 		}
 
