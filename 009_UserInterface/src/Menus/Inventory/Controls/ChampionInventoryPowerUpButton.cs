@@ -32,13 +32,11 @@ namespace UserInterface.Menus.Inventory.Controls
 
         object IFastAccess.GetFastValue(int token, int level)
         {
-            object obj2;
             if (level == 0)
             {
                 return null;
             }
-            obj2 = base.__n7e112281d370f3d69a0cd4d1(token, level - 1);
-            return obj2;
+            return base.__n7e112281d370f3d69a0cd4d1(token, level - 1);
         }
 
         /// <summary>
@@ -52,15 +50,15 @@ namespace UserInterface.Menus.Inventory.Controls
             {
                 __FastAccessMap = new Dictionary<FastTokenKey, int>();
             }
-            if (!__FastAccessMap.TryGetValue(fastTokenKey, out int num))
+            if (!__FastAccessMap.TryGetValue(fastTokenKey, out int token))
             {
                 // Keys not found here go to the parent type with level raised by one.
-                num = RedDotButton.dqe(fastTokenKey, level + 1);
-                return num;
+                token = RedDotButton.dqe(fastTokenKey, level + 1);
+                return token;
             }
-            // Level occupies bits 24 and up of the result, e.g. num 5 with level 2 gives 5 | (2 <<
+            // Level occupies bits 24 and up of the result, e.g. token 5 with level 2 gives 5 | (2 <<
             // 24) = 33554437.
-            return (num | (level << 0x18));
+            return (token | (level << 0x18));
         }
 
         private static Dictionary<FastTokenKey, int> __FastAccessMap;
