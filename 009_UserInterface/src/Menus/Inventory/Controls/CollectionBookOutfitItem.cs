@@ -71,7 +71,7 @@ namespace UserInterface.Menus.Inventory.Controls
         {
             // ChampionVO must be set before this call, since its HeroID picks the outfit list.
             List<OutfitData> list = root.Stage.World.GetGlobalComponent<OutfitDataComponent>().GetOutfitDataListByHeroId(this.ChampionVO.HeroID);
-            int num = 0;
+            int unlockedCount = 0;
             if (this.NotClassic)
             {
                 // Filtering before counting keeps the numerator and the denominator over the same
@@ -79,17 +79,17 @@ namespace UserInterface.Menus.Inventory.Controls
                 list = list.FindAll((OutfitData x) => x.Rarity != Rarity.Type.Common);
                 // A profile outfit counts only if it is in the hero's list and unlocked for the
                 // champion's element.
-                num = root.Profile.Outfits.Count((OutfitDef x) => list.Exists((OutfitData y) => y.OutfitID == x.OutfitID) && x.IsUnlocked(this.ChampionVO.Element));
+                unlockedCount = root.Profile.Outfits.Count((OutfitDef x) => list.Exists((OutfitData y) => y.OutfitID == x.OutfitID) && x.IsUnlocked(this.ChampionVO.Element));
             }
             else
             {
-                num = root.Profile.Outfits.Count((OutfitDef x) => list.Exists((OutfitData y) => y.OutfitID == x.OutfitID) && x.IsUnlocked(this.ChampionVO.Element));
+                unlockedCount = root.Profile.Outfits.Count((OutfitDef x) => list.Exists((OutfitData y) => y.OutfitID == x.OutfitID) && x.IsUnlocked(this.ChampionVO.Element));
             }
             // For example, 3 unlocked of 5 reads "3/5".
-            this.tf_count.Text = string.Format("{0}/{1}", num, list.Count);
+            this.tf_count.Text = string.Format("{0}/{1}", unlockedCount, list.Count);
             // Any incomplete set keeps the first colour, including an empty list, which reads
             // "0/0".
-            if (num == 0 || num < list.Count)
+            if (unlockedCount == 0 || unlockedCount < list.Count)
             {
                 this.tf_count.TextColor = 5923946u;
                 return;
@@ -127,27 +127,20 @@ namespace UserInterface.Menus.Inventory.Controls
         }
         object IFastAccess.GetFastValue(int token, int level)
         {
-            object result;
             if (level != 0)
             {
-                object fastValue = base.__n7e112281d370f3d69a0cd4d1(token, level - 1);
-                result = fastValue;
-                return result;
+                return base.__n7e112281d370f3d69a0cd4d1(token, level - 1);
             }
             switch (token)
             {
             case 1:
-                result = this.tf_count;
-                return result;
+                return this.tf_count;
             case 2:
-                result = this.mc_gradientBg;
-                return result;
+                return this.mc_gradientBg;
             case 3:
-                result = this.HasBackground;
-                return result;
+                return this.HasBackground;
             case 4:
-                result = this.NotClassic;
-                return result;
+                return this.NotClassic;
             default:
                 throw new FastAccessException(token);
             }
@@ -158,8 +151,7 @@ namespace UserInterface.Menus.Inventory.Controls
         [MethodImpl(MethodImplOptions.Synchronized)]
         protected static int GetFastAccessToken(FastTokenKey fastTokenKey, int level)
         {
-            bool flag = CollectionBookOutfitItem.__FastAccessMap == null;
-            if (flag)
+            if (CollectionBookOutfitItem.__FastAccessMap == null)
             {
                 CollectionBookOutfitItem.__FastAccessMap = new Dictionary<FastTokenKey, int>(4)
                 {
@@ -190,8 +182,7 @@ namespace UserInterface.Menus.Inventory.Controls
                 };
             }
             int result;
-            bool flag2 = !CollectionBookOutfitItem.__FastAccessMap.TryGetValue(fastTokenKey, out result);
-            if (flag2)
+            if (!CollectionBookOutfitItem.__FastAccessMap.TryGetValue(fastTokenKey, out result))
             {
                 // Names this class doesn't know are looked up in the base class, one level further
                 // up.
