@@ -272,16 +272,16 @@ namespace Game
 		{
 			// Squared 2D distance avoids a square root; the order is the same as with true
 			// distance. Ties keep the first unit found.
-			float value = float.MaxValue;
+			float nearestDistanceSq = float.MaxValue;
 			CharacterComponent result = null;
 			foreach (CharacterComponent characterComponent in characterList)
 			{
 				if (characterComponent.CanBeSelectedBy(this.towerCharacter, true))
 				{
-					float num = characterComponent.Transform.Position.Distance2DSq(this.TowerCharacter.Transform.Position);
-					if (num < value)
+					float distanceSq = characterComponent.Transform.Position.Distance2DSq(this.TowerCharacter.Transform.Position);
+					if (distanceSq < nearestDistanceSq)
 					{
-						value = num;
+						nearestDistanceSq = distanceSq;
 						result = characterComponent;
 					}
 				}
@@ -298,8 +298,8 @@ namespace Game
 			}
 			// Reach is measured to the edge of the hitbox: with range 6 and radius 0.5, a centre
 			// up to 6.5 away is in range, and 6.5 squared is 42.25.
-			float num = this.Range + character.HitBoxRadius;
-			return this.TowerCharacter.Transform.Position.Distance2DSq(character.Transform.Position) <= num * num;
+			float reach = this.Range + character.HitBoxRadius;
+			return this.TowerCharacter.Transform.Position.Distance2DSq(character.Transform.Position) <= reach * reach;
 		}
 
 		// Token: 0x06002968 RID: 10600 RVA: 0x00087504 File Offset: 0x00085704
@@ -356,8 +356,8 @@ namespace Game
 		public Vector3 FindExitPoint(CharacterComponent character)
 		{
 			Vector3 position = character.Transform.Position;
-			Vector3 position2 = this.towerCharacter.Transform.Position;
-			float num = this.safeRange + character.HitBoxRadius;
+			Vector3 towerPosition = this.towerCharacter.Transform.Position;
+			float reach = this.safeRange + character.HitBoxRadius;
 			LaneComponent lane = character.GetLane();
 			if (lane != null)
 			{
@@ -365,24 +365,24 @@ namespace Game
 				// on the lane path.
 				for (int i = 0; i < lane.WayPoints.Count - 1; i++)
 				{
-					Vector3 vector = lane.WayPoints[i];
-					Vector3 vector2 = lane.WayPoints[i + 1];
-					Line2 line = new Line2(new Vector2(vector.X, vector.Z), new Vector2(vector2.X, vector2.Z));
-					Vector2? vector3 = line.FindIntersectionPointWithCircle(new Vector2(position2.X, position2.Z), num, true);
-					if (vector3 != null)
+					Vector3 wayPoint = lane.WayPoints[i];
+					Vector3 nextWayPoint = lane.WayPoints[i + 1];
+					Line2 line = new Line2(new Vector2(wayPoint.X, wayPoint.Z), new Vector2(nextWayPoint.X, nextWayPoint.Z));
+					Vector2? crossing = line.FindIntersectionPointWithCircle(new Vector2(towerPosition.X, towerPosition.Z), reach, true);
+					if (crossing != null)
 					{
-						return new Vector3(vector3.Value.X, position2.Y, vector3.Value.Y);
+						return new Vector3(crossing.Value.X, towerPosition.Y, crossing.Value.Y);
 					}
 				}
 			}
 			// The fallback pushes straight out from the tower in the horizontal plane. At distance
 			// 4 with a reach of 6.7, the push is 2.7, along the offset scaled by 2.7 / 4. A
 			// character exactly at the tower centre divides by zero.
-			Vector3 a = (position - position2).WithY(0f);
-			float length = a.Length;
-			float num2 = num - length;
-			Vector3 vector4 = a * (num2 / length);
-			return position + vector4;
+			Vector3 offset = (position - towerPosition).WithY(0f);
+			float length = offset.Length;
+			float push = reach - length;
+			Vector3 pushOffset = offset * (push / length);
+			return position + pushOffset;
 		}
 
 		// Token: 0x1400028C RID: 652
