@@ -973,8 +973,8 @@ namespace Game
 
             if (TalrolinStream.Exists(skillPath))
             {
-                var obj = await TObject.FromFileAsync(skillPath);
-                skill.TemplateConstants = SkillEffectComponent.GetTemplateConstants(World, obj);
+                var template = await TObject.FromFileAsync(skillPath);
+                skill.TemplateConstants = SkillEffectComponent.GetTemplateConstants(World, template);
 
                 // For now, we are loading all template constants even for skills that have been computed at bake time for description.
                 // It makes no sense to have them in-game or to have them sent though the network.
@@ -1010,7 +1010,7 @@ namespace Game
                     skill.TemplateConstants = reducedConstants;
                 }
 
-                var equations = SkillBaseEquationComponentUtil.ExtractEquationIDs(obj);
+                var equations = SkillBaseEquationComponentUtil.ExtractEquationIDs(template);
                 foreach (var equationID in equations)
                 {
                     // No need to check for empty string, there's no special equation to handle need
@@ -1019,7 +1019,7 @@ namespace Game
                 }
                 // The template is released only after both the constants and the equation IDs have
                 // been read from it.
-                TemplateManager.Default.ReleaseTemplate(obj);
+                TemplateManager.Default.ReleaseTemplate(template);
             }
         }
 
@@ -1286,9 +1286,9 @@ namespace Game
         public int GetMaxSkillUpLevel(string skillID)
         {
             var list = GetSkillUpData(skillID);
-            int? val =  list?.MaxByOrDefault(x => x.SkillUpLevel)?.SkillUpLevel;
+            int? maxLevel =  list?.MaxByOrDefault(x => x.SkillUpLevel)?.SkillUpLevel;
             // A skill without skill-up data counts as max level 1.
-            return val.HasValue ? val.Value : 1;
+            return maxLevel.HasValue ? maxLevel.Value : 1;
         }
 
         internal EquationAndMultipliers GetCombatEquation(string equationID, bool isPVECharacter)
