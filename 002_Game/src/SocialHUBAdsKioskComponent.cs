@@ -39,9 +39,9 @@ namespace Game
                 dictionary.Add("(None)", "");
                 if (gameDatabase != null)
                 {
-                    foreach (HeroData item3 in gameDatabase.Heroes)
+                    foreach (HeroData hero in gameDatabase.Heroes)
                     {
-                        dictionary.Add(item3.HeroID, item3.HeroID);
+                        dictionary.Add(hero.HeroID, hero.HeroID);
                     }
                 }
                 return dictionary;
