@@ -873,10 +873,10 @@ namespace UserInterface.Menus.ActionResult
 									currencyId = "EnergySNK";
 								}
 							}
-							NotEnoughCurrencyPopUp NotEnoughcurrency = new NotEnoughCurrencyPopUp(currencyId, base.MenuStack, default(int?), base.Root, default(int?));
-							NotEnoughcurrency.Name = "mc_notEnoughEnergy";
-							base.Root.LayerPopUps.AddChild(NotEnoughcurrency);
-							NotEnoughcurrency.Show();
+							NotEnoughCurrencyPopUp notEnoughEnergy = new NotEnoughCurrencyPopUp(currencyId, base.MenuStack, default(int?), base.Root, default(int?));
+							notEnoughEnergy.Name = "mc_notEnoughEnergy";
+							base.Root.LayerPopUps.AddChild(notEnoughEnergy);
+							notEnoughEnergy.Show();
 							this.RemoveBlocker(null);
 							return;
 						}
@@ -893,10 +893,10 @@ namespace UserInterface.Menus.ActionResult
 							{
 								profile.StopAutoReplay();
 							}
-							NotEnoughCurrencyPopUp SpeedController = new NotEnoughCurrencyPopUp("SpeedShard", base.MenuStack, default(int?), base.Root, default(int?));
-							SpeedController.Name = "mc_notEnoughSpeedShards";
-							base.Root.LayerPopUps.AddChild(SpeedController);
-							SpeedController.Show();
+							NotEnoughCurrencyPopUp notEnoughSpeedShards = new NotEnoughCurrencyPopUp("SpeedShard", base.MenuStack, default(int?), base.Root, default(int?));
+							notEnoughSpeedShards.Name = "mc_notEnoughSpeedShards";
+							base.Root.LayerPopUps.AddChild(notEnoughSpeedShards);
+							notEnoughSpeedShards.Show();
 							this.RemoveBlocker(null);
 							return;
 						}
