@@ -11,7 +11,6 @@ using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {
-	// Token: 0x02000818 RID: 2072
 	[Scriptable]
 	[Component("Gameplay/Tower", false)]
 	internal class TowerComponent : Component, IFastAccess
@@ -55,7 +54,6 @@ namespace Game
 		[Scriptable]
 		public bool EnemyChampionsDive { get; set; }
 
-		// Token: 0x0600295A RID: 10586 RVA: 0x00086E44 File Offset: 0x00085044
 		public override void OnPostStart()
 		{
 			base.OnPostStart();
@@ -80,14 +78,12 @@ namespace Game
 			this.applicationRole = new ApplicationRole(base.World);
 		}
 
-		// Token: 0x0600295B RID: 10587 RVA: 0x00086F28 File Offset: 0x00085128
 		public override void OnStop()
 		{
 			base.OnStop();
 			this.fightManager.FightOverEvent -= this.OnFightOver;
 		}
 
-		// Token: 0x0600295C RID: 10588 RVA: 0x00086F48 File Offset: 0x00085148
 		private void OnDeathEvent(object sender, DamageReceivedEventArgs e)
 		{
 			if (TowerComponent.TrackTowerDeathEvent != null)
@@ -109,13 +105,11 @@ namespace Game
 			}
 		}
 
-		// Token: 0x0600295D RID: 10589 RVA: 0x000870D8 File Offset: 0x000852D8
 		private void OnFightOver(object sender, FightOverEventArgs e)
 		{
 			this.ResetTargets();
 		}
 
-		// Token: 0x0600295E RID: 10590 RVA: 0x000870E0 File Offset: 0x000852E0
 		private void ResetTargets()
 		{
 			this.towerCharacter.RemoveTarget();
@@ -127,7 +121,6 @@ namespace Game
 			this.RemoveCharactersInRange(this.alliedChampionsWithinRange, false);
 		}
 
-		// Token: 0x0600295F RID: 10591 RVA: 0x00087140 File Offset: 0x00085340
 		public void EnsureTargetValidity()
 		{
 			CharacterComponent characterComponent = this.towerCharacter.TauntTarget as CharacterComponent;
@@ -137,7 +130,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002960 RID: 10592 RVA: 0x00087184 File Offset: 0x00085384
 		public void AddTargetableCharacter(CharacterComponent character)
 		{
 			// Only the authoritative side (server or offline client) picks targets, and only while
@@ -150,7 +142,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002961 RID: 10593 RVA: 0x00087200 File Offset: 0x00085400
 		public void RemoveTargetableCharacter(CharacterComponent character)
 		{
 			if (this.towerCharacter.TauntTarget == character)
@@ -159,7 +150,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002962 RID: 10594 RVA: 0x00087218 File Offset: 0x00085418
 		private void RemoveCharactersInRange(List<CharacterComponent> list, bool isEnemy)
 		{
 			foreach (CharacterComponent characterComponent in list)
@@ -176,7 +166,6 @@ namespace Game
 			list.Clear();
 		}
 
-		// Token: 0x06002963 RID: 10595 RVA: 0x00087284 File Offset: 0x00085484
 		public void AddCharacterInRange(CharacterComponent character, bool isEnemy)
 		{
 			if (isEnemy)
@@ -206,7 +195,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002964 RID: 10596 RVA: 0x000872F4 File Offset: 0x000854F4
 		public void RemoveCharacterInRange(CharacterComponent character, bool isEnemy)
 		{
 			switch (character.CharacterType)
@@ -243,7 +231,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002965 RID: 10597 RVA: 0x00087384 File Offset: 0x00085584
 		private void FindTarget()
 		{
 			if (this.applicationRole.IsServerOrClientOffline)
@@ -267,7 +254,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002966 RID: 10598 RVA: 0x00087410 File Offset: 0x00085610
 		private CharacterComponent GetNearest(List<CharacterComponent> characterList)
 		{
 			// Squared 2D distance avoids a square root; the order is the same as with true
@@ -289,7 +275,6 @@ namespace Game
 			return result;
 		}
 
-		// Token: 0x06002967 RID: 10599 RVA: 0x000874A8 File Offset: 0x000856A8
 		public bool IsInRange(CharacterComponent character)
 		{
 			if (character == null || character.IsDead)
@@ -302,7 +287,6 @@ namespace Game
 			return this.TowerCharacter.Transform.Position.Distance2DSq(character.Transform.Position) <= reach * reach;
 		}
 
-		// Token: 0x06002968 RID: 10600 RVA: 0x00087504 File Offset: 0x00085704
 		public bool IsDangerousFor(CharacterComponent character)
 		{
 			// Never dangerous while dives are allowed or the tower is dead. Otherwise dangerous
@@ -312,7 +296,6 @@ namespace Game
 			return !this.EnemyChampionsDive && this.towerCharacter != null && !this.towerCharacter.IsDead && (!this.AreMinionsTanking() || this.TowerCharacter.TauntTarget == character || (character.HasEnemyNearby() && (((this.TowerCharacter.TauntTarget as CharacterComponent)?.IsMinion ?? true) || character.Health.HealthRatio < 0.4f || this.IsOutnumbered(character))));
 		}
 
-		// Token: 0x06002969 RID: 10601 RVA: 0x000875A9 File Offset: 0x000857A9
 		public bool CanChampionAttack(CharacterComponent champion)
 		{
 			// A dive needs minions tanking, at least 70% health, not being outnumbered and not
@@ -321,7 +304,6 @@ namespace Game
 			return this.EnemyChampionsDive || (this.towerCharacter != null && !this.towerCharacter.IsDead && this.AreMinionsTanking() && champion.Health.HealthRatio >= 0.7f && !this.IsOutnumbered(champion) && this.towerCharacter.TauntTarget != champion && (champion.AutoAttackSkill.IsSingleTarget || this.enemyChampionsWithinRange.Any((CharacterComponent x) => x.IsControlledByHumanPlayer)));
 		}
 
-		// Token: 0x0600296A RID: 10602 RVA: 0x000875F0 File Offset: 0x000857F0
 		private bool AreMinionsTanking()
 		{
 			int count = this.enemyMinionsWithinRange.Count;
@@ -329,7 +311,6 @@ namespace Game
 			return count >= 2 || (count == 1 && this.enemyMinionsWithinRange.First<CharacterComponent>().Health.HealthRatio >= 0.3f);
 		}
 
-		// Token: 0x0600296B RID: 10603 RVA: 0x0008763C File Offset: 0x0008583C
 		private bool IsOutnumbered(CharacterComponent champion)
 		{
 			// Outnumbered means at least two more enemy champions than allies nearby, counting the
@@ -337,7 +318,6 @@ namespace Game
 			return champion.EnemyChampionsNearby.Count > champion.AlliedChampionsNearby.Count + 1;
 		}
 
-		// Token: 0x0600296C RID: 10604 RVA: 0x00087658 File Offset: 0x00085858
 		public float GetRatioBeforeEnteringDangerZone(CharacterComponent character, Vector3 start, Vector3 end)
 		{
 			// Returns the fraction of start to end that can be walked before entering the safe
@@ -352,7 +332,6 @@ namespace Game
 			return line.FindIntersectionRatioWithCircle(this.pos2D, this.safeRange + character.HitBoxRadius, true);
 		}
 
-		// Token: 0x0600296D RID: 10605 RVA: 0x000876C0 File Offset: 0x000858C0
 		public Vector3 FindExitPoint(CharacterComponent character)
 		{
 			Vector3 position = character.Transform.Position;
@@ -385,19 +364,14 @@ namespace Game
 			return position + pushOffset;
 		}
 
-		// Token: 0x1400028C RID: 652
 		public static event EventHandler<CharacterComponent.TrackProgressionDeathEventArgs> TrackTowerDeathEvent;
 
-		// Token: 0x04001A35 RID: 6709
 		private Vector2 pos2D = Vector2.Zero;
 
-		// Token: 0x04001A37 RID: 6711
 		private List<CharacterComponent> enemyMinionsWithinRange = new List<CharacterComponent>();
 
-		// Token: 0x04001A38 RID: 6712
 		private List<CharacterComponent> enemyChampionsWithinRange = new List<CharacterComponent>();
 
-		// Token: 0x04001A39 RID: 6713
 		private List<CharacterComponent> alliedChampionsWithinRange = new List<CharacterComponent>();
 	}
 

@@ -6,7 +6,6 @@ using Ixtarex.Util;
 
 namespace Game
 {
-	// Token: 0x0200082F RID: 2095
 	[KeepInHeadlessMode(false)]
 	[Component("MOBA/Tower Range", false)]
 	internal class TowerRangeVFXComponent : Component, IFastAccess
@@ -22,7 +21,6 @@ namespace Game
 
 		public float BufferRadius { get; set; }
 
-		// Token: 0x06002AA9 RID: 10921 RVA: 0x0008922E File Offset: 0x0008742E
 		protected override void OnCreate()
 		{
 			base.OnCreate();
@@ -31,7 +29,6 @@ namespace Game
 			this.character.Health.DeathEvent += this.OnDeath;
 		}
 
-		// Token: 0x06002AAA RID: 10922 RVA: 0x0008926E File Offset: 0x0008746E
 		public override void OnPostStart()
 		{
 			base.OnPostStart();
@@ -42,7 +39,6 @@ namespace Game
 			this.UpdateEnabled();
 		}
 
-		// Token: 0x06002AAB RID: 10923 RVA: 0x0008925C File Offset: 0x0008745C
 		public override void OnUpdate()
 		{
 			base.OnUpdate();
@@ -55,14 +51,12 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002AAC RID: 10924 RVA: 0x000892A8 File Offset: 0x000874A8
 		public override void OnStop()
 		{
 			base.OnStop();
 			this.character.AutoAttackSkill.OnTargetPicked -= this.OnAutoAttackTargetPicked;
 		}
 
-		// Token: 0x06002AAD RID: 10925 RVA: 0x000892CC File Offset: 0x000874CC
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
@@ -70,21 +64,18 @@ namespace Game
 			this.character.Health.DeathEvent -= this.OnDeath;
 		}
 
-		// Token: 0x06002AAE RID: 10926 RVA: 0x0008930A File Offset: 0x0008750A
 		private void OnAutoAttackTargetPicked(object sender, SkillComponent.TargetPickedEventArgs e)
 		{
 			this.UpdateTarget(e.Target?.GameObject);
 			this.UpdateEnabled();
 		}
 
-		// Token: 0x06002AAF RID: 10927 RVA: 0x0008931E File Offset: 0x0008751E
 		private void OnDeath(object sender, DamageReceivedEventArgs e)
 		{
 			this.UpdateTarget(null);
 			this.UpdateEnabled();
 		}
 
-		// Token: 0x06002AB0 RID: 10928 RVA: 0x0008932D File Offset: 0x0008752D
 		private void CharacterPropertyChanged(Component sender, string propertyName)
 		{
 			if (propertyName == "Faction")
@@ -94,7 +85,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002AB1 RID: 10929 RVA: 0x0008936C File Offset: 0x0008756C
 		private void UpdateTarget(GameObject newTargetGO)
 		{
 			// Hides all rings first, so at most one colour shows after a retarget.
@@ -139,7 +129,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002AB2 RID: 10930 RVA: 0x000894B8 File Offset: 0x000876B8
 		private void UpdateCircleVFX(GameObject vfx, bool enable)
 		{
 			// Only acts on a change of state. Rescaling happens just then, so a range change while
@@ -157,7 +146,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002AB3 RID: 10931 RVA: 0x0008951B File Offset: 0x0008771B
 		private void UpdateEnabled()
 		{
 			// Per-frame updates run only while the tower is alive, hostile and has no target. Once
@@ -165,16 +153,12 @@ namespace Game
 			this.Enabled = (!this.character.IsDead && !this.isAllyWithPlayer && this.currentTarget == null);
 		}
 
-		// Token: 0x04001A94 RID: 6804
 		private CharacterComponent character;
 
-		// Token: 0x04001A95 RID: 6805
 		private MainCharacterManagerComponent mainCharacterManager;
 
-		// Token: 0x04001A96 RID: 6806
 		private ITargetable currentTarget;
 
-		// Token: 0x04001A97 RID: 6807
 		private bool isAllyWithPlayer;
 	}
 
