@@ -11,7 +11,6 @@ using Component = Ixtarex.Engine.Component;
 
 namespace Game
 {
-	// Token: 0x02000818 RID: 2072
 	[Scriptable]
 	[Component("Gameplay/Tower", false)]
 	internal class TowerComponent : Component, IFastAccess
@@ -55,7 +54,6 @@ namespace Game
 		[Scriptable]
 		public bool EnemyChampionsDive { get; set; }
 
-		// Token: 0x0600295A RID: 10586 RVA: 0x00086E44 File Offset: 0x00085044
 		public override void OnPostStart()
 		{
 			base.OnPostStart();
@@ -80,14 +78,12 @@ namespace Game
 			this.applicationRole = new ApplicationRole(base.World);
 		}
 
-		// Token: 0x0600295B RID: 10587 RVA: 0x00086F28 File Offset: 0x00085128
 		public override void OnStop()
 		{
 			base.OnStop();
 			this.fightManager.FightOverEvent -= this.OnFightOver;
 		}
 
-		// Token: 0x0600295C RID: 10588 RVA: 0x00086F48 File Offset: 0x00085148
 		private void OnDeathEvent(object sender, DamageReceivedEventArgs e)
 		{
 			if (TowerComponent.TrackTowerDeathEvent != null)
@@ -109,13 +105,11 @@ namespace Game
 			}
 		}
 
-		// Token: 0x0600295D RID: 10589 RVA: 0x000870D8 File Offset: 0x000852D8
 		private void OnFightOver(object sender, FightOverEventArgs e)
 		{
 			this.ResetTargets();
 		}
 
-		// Token: 0x0600295E RID: 10590 RVA: 0x000870E0 File Offset: 0x000852E0
 		private void ResetTargets()
 		{
 			this.towerCharacter.RemoveTarget();
@@ -127,7 +121,6 @@ namespace Game
 			this.RemoveCharactersInRange(this.alliedChampionsWithinRange, false);
 		}
 
-		// Token: 0x0600295F RID: 10591 RVA: 0x00087140 File Offset: 0x00085340
 		public void EnsureTargetValidity()
 		{
 			CharacterComponent characterComponent = this.towerCharacter.TauntTarget as CharacterComponent;
@@ -137,7 +130,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002960 RID: 10592 RVA: 0x00087184 File Offset: 0x00085384
 		public void AddTargetableCharacter(CharacterComponent character)
 		{
 			// Only the authoritative side (server or offline client) picks targets, and only while
@@ -150,7 +142,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002961 RID: 10593 RVA: 0x00087200 File Offset: 0x00085400
 		public void RemoveTargetableCharacter(CharacterComponent character)
 		{
 			if (this.towerCharacter.TauntTarget == character)
@@ -159,7 +150,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002962 RID: 10594 RVA: 0x00087218 File Offset: 0x00085418
 		private void RemoveCharactersInRange(List<CharacterComponent> list, bool isEnemy)
 		{
 			foreach (CharacterComponent characterComponent in list)
@@ -176,7 +166,6 @@ namespace Game
 			list.Clear();
 		}
 
-		// Token: 0x06002963 RID: 10595 RVA: 0x00087284 File Offset: 0x00085484
 		public void AddCharacterInRange(CharacterComponent character, bool isEnemy)
 		{
 			if (isEnemy)
@@ -206,7 +195,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002964 RID: 10596 RVA: 0x000872F4 File Offset: 0x000854F4
 		public void RemoveCharacterInRange(CharacterComponent character, bool isEnemy)
 		{
 			switch (character.CharacterType)
@@ -243,7 +231,6 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002965 RID: 10597 RVA: 0x00087384 File Offset: 0x00085584
 		private void FindTarget()
 		{
 			if (this.applicationRole.IsServerOrClientOffline)
@@ -267,21 +254,20 @@ namespace Game
 			}
 		}
 
-		// Token: 0x06002966 RID: 10598 RVA: 0x00087410 File Offset: 0x00085610
 		private CharacterComponent GetNearest(List<CharacterComponent> characterList)
 		{
 			// Squared 2D distance avoids a square root; the order is the same as with true
 			// distance. Ties keep the first unit found.
-			float value = float.MaxValue;
+			float nearestDistanceSq = float.MaxValue;
 			CharacterComponent result = null;
 			foreach (CharacterComponent characterComponent in characterList)
 			{
 				if (characterComponent.CanBeSelectedBy(this.towerCharacter, true))
 				{
-					float num = characterComponent.Transform.Position.Distance2DSq(this.TowerCharacter.Transform.Position);
-					if (num < value)
+					float distanceSq = characterComponent.Transform.Position.Distance2DSq(this.TowerCharacter.Transform.Position);
+					if (distanceSq < nearestDistanceSq)
 					{
-						value = num;
+						nearestDistanceSq = distanceSq;
 						result = characterComponent;
 					}
 				}
@@ -289,7 +275,6 @@ namespace Game
 			return result;
 		}
 
-		// Token: 0x06002967 RID: 10599 RVA: 0x000874A8 File Offset: 0x000856A8
 		public bool IsInRange(CharacterComponent character)
 		{
 			if (character == null || character.IsDead)
@@ -298,11 +283,10 @@ namespace Game
 			}
 			// Reach is measured to the edge of the hitbox: with range 6 and radius 0.5, a centre
 			// up to 6.5 away is in range, and 6.5 squared is 42.25.
-			float num = this.Range + character.HitBoxRadius;
-			return this.TowerCharacter.Transform.Position.Distance2DSq(character.Transform.Position) <= num * num;
+			float reach = this.Range + character.HitBoxRadius;
+			return this.TowerCharacter.Transform.Position.Distance2DSq(character.Transform.Position) <= reach * reach;
 		}
 
-		// Token: 0x06002968 RID: 10600 RVA: 0x00087504 File Offset: 0x00085704
 		public bool IsDangerousFor(CharacterComponent character)
 		{
 			// Never dangerous while dives are allowed or the tower is dead. Otherwise dangerous
@@ -312,7 +296,6 @@ namespace Game
 			return !this.EnemyChampionsDive && this.towerCharacter != null && !this.towerCharacter.IsDead && (!this.AreMinionsTanking() || this.TowerCharacter.TauntTarget == character || (character.HasEnemyNearby() && (((this.TowerCharacter.TauntTarget as CharacterComponent)?.IsMinion ?? true) || character.Health.HealthRatio < 0.4f || this.IsOutnumbered(character))));
 		}
 
-		// Token: 0x06002969 RID: 10601 RVA: 0x000875A9 File Offset: 0x000857A9
 		public bool CanChampionAttack(CharacterComponent champion)
 		{
 			// A dive needs minions tanking, at least 70% health, not being outnumbered and not
@@ -321,7 +304,6 @@ namespace Game
 			return this.EnemyChampionsDive || (this.towerCharacter != null && !this.towerCharacter.IsDead && this.AreMinionsTanking() && champion.Health.HealthRatio >= 0.7f && !this.IsOutnumbered(champion) && this.towerCharacter.TauntTarget != champion && (champion.AutoAttackSkill.IsSingleTarget || this.enemyChampionsWithinRange.Any((CharacterComponent x) => x.IsControlledByHumanPlayer)));
 		}
 
-		// Token: 0x0600296A RID: 10602 RVA: 0x000875F0 File Offset: 0x000857F0
 		private bool AreMinionsTanking()
 		{
 			int count = this.enemyMinionsWithinRange.Count;
@@ -329,7 +311,6 @@ namespace Game
 			return count >= 2 || (count == 1 && this.enemyMinionsWithinRange.First<CharacterComponent>().Health.HealthRatio >= 0.3f);
 		}
 
-		// Token: 0x0600296B RID: 10603 RVA: 0x0008763C File Offset: 0x0008583C
 		private bool IsOutnumbered(CharacterComponent champion)
 		{
 			// Outnumbered means at least two more enemy champions than allies nearby, counting the
@@ -337,7 +318,6 @@ namespace Game
 			return champion.EnemyChampionsNearby.Count > champion.AlliedChampionsNearby.Count + 1;
 		}
 
-		// Token: 0x0600296C RID: 10604 RVA: 0x00087658 File Offset: 0x00085858
 		public float GetRatioBeforeEnteringDangerZone(CharacterComponent character, Vector3 start, Vector3 end)
 		{
 			// Returns the fraction of start to end that can be walked before entering the safe
@@ -352,12 +332,11 @@ namespace Game
 			return line.FindIntersectionRatioWithCircle(this.pos2D, this.safeRange + character.HitBoxRadius, true);
 		}
 
-		// Token: 0x0600296D RID: 10605 RVA: 0x000876C0 File Offset: 0x000858C0
 		public Vector3 FindExitPoint(CharacterComponent character)
 		{
 			Vector3 position = character.Transform.Position;
-			Vector3 position2 = this.towerCharacter.Transform.Position;
-			float num = this.safeRange + character.HitBoxRadius;
+			Vector3 towerPosition = this.towerCharacter.Transform.Position;
+			float reach = this.safeRange + character.HitBoxRadius;
 			LaneComponent lane = character.GetLane();
 			if (lane != null)
 			{
@@ -365,39 +344,34 @@ namespace Game
 				// on the lane path.
 				for (int i = 0; i < lane.WayPoints.Count - 1; i++)
 				{
-					Vector3 vector = lane.WayPoints[i];
-					Vector3 vector2 = lane.WayPoints[i + 1];
-					Line2 line = new Line2(new Vector2(vector.X, vector.Z), new Vector2(vector2.X, vector2.Z));
-					Vector2? vector3 = line.FindIntersectionPointWithCircle(new Vector2(position2.X, position2.Z), num, true);
-					if (vector3 != null)
+					Vector3 wayPoint = lane.WayPoints[i];
+					Vector3 nextWayPoint = lane.WayPoints[i + 1];
+					Line2 line = new Line2(new Vector2(wayPoint.X, wayPoint.Z), new Vector2(nextWayPoint.X, nextWayPoint.Z));
+					Vector2? crossing = line.FindIntersectionPointWithCircle(new Vector2(towerPosition.X, towerPosition.Z), reach, true);
+					if (crossing != null)
 					{
-						return new Vector3(vector3.Value.X, position2.Y, vector3.Value.Y);
+						return new Vector3(crossing.Value.X, towerPosition.Y, crossing.Value.Y);
 					}
 				}
 			}
 			// The fallback pushes straight out from the tower in the horizontal plane. At distance
 			// 4 with a reach of 6.7, the push is 2.7, along the offset scaled by 2.7 / 4. A
 			// character exactly at the tower centre divides by zero.
-			Vector3 a = (position - position2).WithY(0f);
-			float length = a.Length;
-			float num2 = num - length;
-			Vector3 vector4 = a * (num2 / length);
-			return position + vector4;
+			Vector3 offset = (position - towerPosition).WithY(0f);
+			float length = offset.Length;
+			float push = reach - length;
+			Vector3 pushOffset = offset * (push / length);
+			return position + pushOffset;
 		}
 
-		// Token: 0x1400028C RID: 652
 		public static event EventHandler<CharacterComponent.TrackProgressionDeathEventArgs> TrackTowerDeathEvent;
 
-		// Token: 0x04001A35 RID: 6709
 		private Vector2 pos2D = Vector2.Zero;
 
-		// Token: 0x04001A37 RID: 6711
 		private List<CharacterComponent> enemyMinionsWithinRange = new List<CharacterComponent>();
 
-		// Token: 0x04001A38 RID: 6712
 		private List<CharacterComponent> enemyChampionsWithinRange = new List<CharacterComponent>();
 
-		// Token: 0x04001A39 RID: 6713
 		private List<CharacterComponent> alliedChampionsWithinRange = new List<CharacterComponent>();
 	}
 
