@@ -868,6 +868,9 @@ namespace Game
                     instance.SyncFromJToken(debugSettings);
                 }
             }
+            // A client's PTR settings (a profile to import, the developer's rights) count only on a
+            // server whose own data marks it a PTR one, as the client's data marks it.
+            bool isPTRU = (instance?.IsPTRU ?? false) && TalrolinStream.Exists(System.IO.Path.Combine(GameApplication.Instance.DataPath, "PTRU"));
 
 
             var clientTime = new DateTime(request.Value<long>("localTime"));
@@ -901,7 +904,7 @@ namespace Game
 
             try
             {
-                if ((instance?.IsPTRU ?? false) && !string.IsNullOrEmpty(instance?.PTRUCredToImport))
+                if (isPTRU && !string.IsNullOrEmpty(instance?.PTRUCredToImport))
                 {
                     await progressionMgr?.ImportProfile(connection.Session, (Credential)instance.PTRUCredToImport, Credential.Me, false, ct);
                 }
@@ -925,13 +928,13 @@ namespace Game
                     await playerProfile.ReloadProfileAsync(ct);
                 }
 
-                if (instance?.IsPTRU ?? false)
+                if (isPTRU)
                 {
                     playerProfile.IsPTRU = true;
                     playerProfile.VersionPTRU = ProfileManagerComponent.CurrentVersionPTRU;
                     playerProfile.IsDeveloper = true;
                 }
-                else if(!(instance?.IsPTRU ?? false) && playerProfile.IsPTRU)
+                else if(!isPTRU && playerProfile.IsPTRU)
                 {
                     playerProfile.IsPTRU = false;
                 }
