@@ -416,14 +416,14 @@ namespace Game {
             }
         }
 
-        public void ProcessPendingChats() {
+        public void ProcessPendingChats( List<string> savedChatsList = null ) {
             if ( !CheckForPending )
                 return;
 
-            // Pending ids are started with loadOnStart set to true, so the membership check is
-            // skipped for them.
+            // Pending ids of saved chats are started with loadOnStart set to true, so the
+            // membership check is skipped for them; queued invitations still take it.
             foreach ( string fedId in PendingInviteIds ) {
-                StartPrivateChat( fedId, false, true );
+                StartPrivateChat( fedId, false, savedChatsList != null && savedChatsList.Contains( fedId ) );
             }
             PendingInviteIds.Clear();
             // The queue is processed only once. After this, failed invitations are no longer
@@ -595,7 +595,7 @@ namespace Game {
                     PendingInviteIds.Add( fedID );
                 }
             }
-            ProcessPendingChats();
+            ProcessPendingChats( savedChatsList );
         }
 
         #region Nested classes
