@@ -299,9 +299,9 @@ namespace Game
         {
             await CloseTransactionServerConnection();
 
+            await connectionMutex.WaitAsync(CancellationToken);
             try
             {
-                await connectionMutex.WaitAsync(CancellationToken);
                 await ConnectGameplayServer(CancellationToken);
 
                 // Reads the local player id from the transaction server link after it was closed;
@@ -310,8 +310,8 @@ namespace Game
             }
             finally
             {
-                // Released in finally so a failed connect or RPC does not leave the mutex held. If
-                // LockAsync throws, Release still runs.
+                // Released in finally so a failed connect or RPC does not leave the mutex held. A
+                // wait that throws never took it, so it is not released then.
                 connectionMutex.Release();
             }
         }
