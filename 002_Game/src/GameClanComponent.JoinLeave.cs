@@ -158,7 +158,7 @@ namespace Game
                     bool isAbleToClanJoin = sinceLastKickedTs.TotalHours > GetClanSpecs().KickHours;
 
                     // The checks run in this order, and only the first failing one is reported.
-                    if (0 < clan.CustomProperties.Get(TROPHIES_REQUIREMENT_PROPNAME, 0))
+                    if (0 < clan.CustomProperties.Get(TROPHIES_REQUIREMENT_PROPNAME, 0) && await player_profile.GetArenaScore(ct).ConfigureAwait(false) < clan.CustomProperties.Get(TROPHIES_REQUIREMENT_PROPNAME, 0))
                     {
                         ret = GameClanOperationResult.NotEnoughTrophies;
                     }
