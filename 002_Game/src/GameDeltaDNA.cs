@@ -29,13 +29,14 @@ namespace Game
         public override void Init(string userId = null)
         {
             CreateDelegated ();
-            MoreAsync.FireAndForgetTask(InitAsync(CancellationToken));
 
-            // Created once so a later Init call keeps any token result already set.
+            // Created once so a later Init call keeps any token result already set, and before
+            // InitAsync starts, so its wait for the token sees it.
             if (pnRegistrationTCS == null)
             {
                 pnRegistrationTCS = new TaskCompletionSource<bool>();
             }
+            MoreAsync.FireAndForgetTask(InitAsync(CancellationToken));
             // This method has to be called in order to mark the current device for receiving push notifications
             NativeNotificationSystem.Instance.DeviceTokenReceived += SetPushNotificationToken;
         }

@@ -106,5 +106,21 @@ namespace Tests.Game
 			Assert.Single(analytics.RecordedEvents);
 			UiWorld.TakeOff(root);
 		}
+
+		// The analytics' start, as the SDK starts them once the player is in (her profile and CRM
+		// there): they wait for the device's push token, then start with it, for her.
+		[Fact]
+		public async Task TheAnalyticsStartOnceTheDevicesPushTokenIsThere()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var (world, profile) = await UiWorld.Create(online);
+			var analytics = world.GetGlobalComponent<GameDeltaDNA>();
+			analytics.Init();
+			await UiWorld.Pump(world, () => analytics.HasStarted, 5);
+			Assert.False(analytics.HasStarted);
+			NativeNotificationSystem.Instance.OnDeviceTokenReceived("device-token");
+			await UiWorld.Pump(world, () => analytics.HasStarted);
+			Assert.Equal((true, "device-token", (string)profile.FedId), (analytics.HasStarted, analytics.AndroidRegistrationID, analytics.UserID));
+		}
 	}
 }
