@@ -55,10 +55,8 @@ namespace Game
                 // throws. The target method must take the stored Args followed by the callback as
                 // its last parameter.
                 MethodInfo method = typeof(PlayerProfileComponent).GetMethod(MethodName);
-                // The callback is appended to the stored list itself, so calling DoAction twice
-                // passes the callback twice and the argument count no longer matches.
-                Args.Add(callback);
-                method.Invoke(profile, Args.ToArray());
+                // The callback goes after a copy of the stored Args, so DoAction can run again.
+                method.Invoke(profile, new List<object>(Args) { callback }.ToArray());
             }
         }
         public class ButtonActionRedirect : ButtonAction
