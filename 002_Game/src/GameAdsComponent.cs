@@ -494,9 +494,9 @@ namespace Game
                         case "Gacha":
                         case "AdsGacha":
                             levelRewardData = LootTableData.Generate(profile, World.GetGlobalComponent<AdsLootTableComponent>().LootTableDataList, World.GetGlobalComponent<GameDatabase>(), World.GetGlobalComponent<GearDataComponent>());
-                            levelRewardData.Source = trackingSource;
                             if (levelRewardData != null)
                             {
+                                levelRewardData.Source = trackingSource;
                                 levelRewardData.Give(profile);
                             }
                             profile.DispatchBuyItemFromShop("ads");
