@@ -68,9 +68,9 @@ namespace Game
 				{
 					health.DeathEvent += this.OnDeathEvent;
 				}
+				Vector3 position = this.towerCharacter.Transform.Position;
+				this.pos2D = new Vector2(position.X, position.Z);
 			}
-			Vector3 position = this.towerCharacter.Transform.Position;
-			this.pos2D = new Vector2(position.X, position.Z);
 			// Set after the null check on towerCharacter, so a tower without a CharacterComponent
 			// leaves Range at 0 and safeRange at 0.2.
 			this.safeRange = this.Range + 0.2f;
