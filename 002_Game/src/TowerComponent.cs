@@ -107,7 +107,8 @@ namespace Game
 
 		private void OnFightOver(object sender, FightOverEventArgs e)
 		{
-			this.ResetTargets();
+			if (this.towerCharacter != null)
+				this.ResetTargets();
 		}
 
 		private void ResetTargets()
