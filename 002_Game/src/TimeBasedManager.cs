@@ -44,7 +44,7 @@ namespace Game
                 Id = eventIdGenerator++,
                 NextTrigger = time,
                 IsRecurring = true,
-                RecurringSpan = new DateTime(0, 0, 0, recurringSpan.Hours, recurringSpan.Minutes, recurringSpan.Seconds)
+                Period = recurringSpan
             };
 
             TimeEvents.Add(evt);
