@@ -71,11 +71,11 @@ namespace Game
         }
 
         /// <summary>
-        /// A monthly step is expressed as a DateTime whose Month field is 1.
+        /// A monthly step is expressed as a DateTime one month past the FileTime epoch.
         /// </summary>
         internal Event CreateMonthlyEvent(DateTime firstTrigger)
         {
-            return CreateEvent(firstTrigger, new DateTime(0, 1, 0));
+            return CreateEvent(firstTrigger, DateTime.FromFileTimeUtc(0).AddMonths(1));
         }
 
         internal bool CancelEvent(int id)
@@ -138,11 +138,11 @@ namespace Game
                 if (currentEvent.RecurringSpan != null)
                 {
                     var time = currentEvent.RecurringSpan.Value;
-                    // Each field of RecurringSpan is added as a calendar offset, year first, so a
-                    // month step follows the actual month lengths.
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddYears(time.Year);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddMonths(time.Month);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddDays(time.Day);
+                    // Each field of RecurringSpan past the FileTime epoch is added as a calendar
+                    // offset, year first, so a month step follows the actual month lengths.
+                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddYears(time.Year - DateTime.FromFileTimeUtc(0).Year);
+                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddMonths(time.Month - 1);
+                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddDays(time.Day - 1);
                     currentEvent.NextTrigger = currentEvent.NextTrigger.AddHours(time.Hour);
                     currentEvent.NextTrigger = currentEvent.NextTrigger.AddMinutes(time.Minute);
                     currentEvent.NextTrigger = currentEvent.NextTrigger.AddSeconds(time.Second);
