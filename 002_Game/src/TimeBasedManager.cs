@@ -169,8 +169,8 @@ namespace Game
                 TimeEvents = TimeEvents.OrderBy(x => x.NextTrigger).ToList();
                 // The due time is the gap from server time to the earliest trigger. A period of -1
                 // ms disables repeating, so each call arms a single shot. A trigger already in the
-                // past gives a negative due time.
-                timer.Change(TimeEvents.First().NextTrigger - World.GetWorldServerTime(), new TimeSpan(0, 0, 0, 0, -1));
+                // past is due at once.
+                timer.Change(TimeSpan.FromTicks(Math.Max(0, (TimeEvents.First().NextTrigger - World.GetWorldServerTime()).Ticks)), new TimeSpan(0, 0, 0, 0, -1));
             }
         }
     }
