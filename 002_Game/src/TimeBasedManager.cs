@@ -159,6 +159,8 @@ namespace Game
                 // an advanced NextTrigger.
                 TimeEvents.Remove(currentEvent);
             }
+
+            CheckCallback();
         }
 
         void CheckCallback()
