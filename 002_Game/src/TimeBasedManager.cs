@@ -174,6 +174,10 @@ namespace Game
                 // past is due at once.
                 timer.Change(TimeSpan.FromTicks(Math.Max(0, (TimeEvents.First().NextTrigger - World.GetWorldServerTime()).Ticks)), new TimeSpan(0, 0, 0, 0, -1));
             }
+            else
+            {
+                timer.Change(Timeout.Infinite, Timeout.Infinite);
+            }
         }
     }
 }
