@@ -26,8 +26,8 @@ namespace Game
             var response = new UpgradeOutfitResponse();
 
             var outfitDef = Outfits.Find(x => x.OutfitID == outfitID);
-            // Every cost entry for the target element is charged, including any soft entry. That
-            // entry is also removed separately as currency below.
+            // Every cost entry for the target element is charged. A soft entry is charged as
+            // currency below, and only there.
             var costDefs = outfitDef.OutfitItems.FindAll((x) => x.Element == element);
             var soft = costDefs.Find((x) => x.CostType == Game.CostItem.Type.Soft);
 
@@ -50,6 +50,7 @@ namespace Game
                 if (soft != null)
                 {
                     RemoveCurrency(Currency.Type.Soft.ToString(), soft.Amount, Game.Tracking.SpendSource.OUTFIT_UPGRADE);
+                    costDefs.Remove(soft);
                 }
                 costDefs.ForEach((c) => EditCost(c.CostType, -c.Amount, Game.Tracking.SpendSource.OUTFIT_UPGRADE));
 
