@@ -69,7 +69,7 @@ namespace Game
 							}
 							else
 							{
-							if ((!MobaUnlocked && numScenario > MobaUnlockScenario) || (numScenario == MobaUnlockScenario && numMission >= MobaUnlockMission))
+							if (!MobaUnlocked && (numScenario > MobaUnlockScenario || (numScenario == MobaUnlockScenario && numMission >= MobaUnlockMission)))
 							{
 								MobaUnlocked = true;
                                 UnlockMode(LevelType.Moba);
