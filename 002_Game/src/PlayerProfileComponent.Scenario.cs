@@ -106,7 +106,7 @@ namespace Game
 									}
 											else
 									{
-												if (scenario == "7" && mission == "14")
+												if (scenario == "7" && mission == "14" && !IsLevelTypeUnlocked(LevelType.Tower))
 										{
 													DateTime serverTime = GetServerTime();
 											UnlockMode(LevelType.Tower);
