@@ -139,10 +139,9 @@ namespace Ixtarex.Engine
 									?? serverConfigs?.Value<JObject>(GetEscapedClientId()))
 									?? new JObject();
 
-								// Unlike GetClientConfig, this merge writes into the default
-								// object inside GameCampaign, so that object gets the ClientId
-								// overrides too.
-								GameParameters = defaultConfig;
+								// Clone, as GetClientConfig does, so the default object inside
+								// GameCampaign does not get the ClientId overrides too.
+								GameParameters = (JObject)defaultConfig.DeepClone();
 								GameParameters.Merge(clientUpdateConfig, new JsonMergeSettings{MergeArrayHandling = MergeArrayHandling.Concat});
 
 								// Raised only on a successful fetch. Non-OK responses and null

@@ -81,6 +81,25 @@ namespace Tests.Engine
 			world.Destroy();
 		}
 
+		// A game server's settings: the defaults, then the entry for its application's client id; a
+		// client's settings take each list entry from them once.
+		[Fact]
+		public async Task AClientsSettingsTakeTheServersListsOnce()
+		{
+			using var online = new OnlineServer.Server().Start();
+			online.Configs["game"] = Newtonsoft.Json.Linq.JObject.Parse(@"{ ""_ServerConfig"": { ""default"": { ""RegionsAllowed"": [ ""FR"" ] },
+				""test-client"": { ""RegionsAllowed"": [ ""US"" ] } } }");
+			new GameApplication(new[] { "-environmentSwitcherUrl", online.EnvironmentSwitcherUrl, "-clientId", "test-client",
+				"-superCredential", "game_server:local", "-superPassword", "secret" });
+			var world = new World { IsServer = true };
+			var settings = world.Root.AddGameObject("Server").AddComponent<CRMServerSettingsComponent>();
+			await Pump(world, () => settings.GameParameters);
+
+			Assert.Equal(new[] { "FR", "US" }, settings.GameParameters["RegionsAllowed"].ToObject<string[]>());
+			Assert.Equal(new[] { "FR", "US" }, settings.GetClientConfig("test-client")["RegionsAllowed"].ToObject<string[]>());
+			world.Destroy();
+		}
+
 		// A player's CRM reads the configuration the server publishes (its game parameters), keeps
 		// its limits in the game's new profile, and the point cut that the configuration names fires.
 		[Fact]
