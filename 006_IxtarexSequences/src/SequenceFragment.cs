@@ -36,9 +36,7 @@ namespace Ixtarex.Sequences
 		public void RemoveBlocks(IEnumerable<Block> blocksToRemove)
 		{
 			/// remove blocks and associated links 
-			links.RemoveAll (l => blocksToRemove.Contains(l.Source.Block));
-			// Only links whose source is a removed block go; a link from a kept block into a
-			// removed one stays until RemoveDanglingLinks runs.
+			links.RemoveAll (l => blocksToRemove.Contains(l.Source.Block) || blocksToRemove.Contains(l.Target.Block));
 			blocks.RemoveAll (b => blocksToRemove.Contains(b));
 		}
 		

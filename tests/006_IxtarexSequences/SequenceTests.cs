@@ -73,6 +73,19 @@ namespace Tests.Sequences
 		}
 
 		[Fact]
+		public void RemovingABlockFromAFragmentDropsTheLinksIntoIt()
+		{
+			Sequence sequence = SequenceLoader.FromString("<Sequence><Blocks><Constant Id=\"a.0\" /><If Id=\"a.1\" /></Blocks><Links>"
+				+ "<Link Id=\"l.0\" Source=\"a.0.get\" Target=\"a.1.Bool\" /></Links></Sequence>", null);
+			SequenceFragment fragment = sequence.GetGlobalFragment();
+
+			fragment.RemoveBlocks(sequence.Blocks.OfType<IfBlock>().ToList());
+
+			Assert.IsType<ConstantBlock>(fragment.Blocks.Single());
+			Assert.Empty(fragment.Links);
+		}
+
+		[Fact]
 		public void FactoryBuildsBlocksByShortName()
 		{
 			Assert.IsType<ChangeStateBlock>(BlockFactory.FromName("ChangeState").CreateBlock());
