@@ -319,8 +319,8 @@ namespace Ixtarex.Engine
             Room room = null;
             List<string> badRooms = new List<string>();
             // Each pass excludes every room rejected so far: the rejected room's id joins badRooms
-            // and the "id" filter is replaced with an "In" filter over the whole list. After
-            // rejecting rooms A and B, the third request carries id In [A, B]. The list only
+            // and the "id" filter is replaced with a "NotEqual" filter over the whole list. After
+            // rejecting rooms A and B, the third request carries id not in [A, B]. The list only
             // grows, and the loop ends only when AutomatchPostCondition accepts a room.
             do
             {
@@ -329,7 +329,7 @@ namespace Ixtarex.Engine
                 if (null != room)
                 {
                     badRooms.Add(room.Id);
-                    settings.Filters["id"] = RoomFilter.CreateInstance(badRooms, RoomFilter.OperatorEnum.Equal);
+                    settings.Filters["id"] = RoomFilter.CreateInstance(badRooms, RoomFilter.OperatorEnum.NotEqual);
                 }
 
                 // Any non-empty "_teamAutomatch" value in args switches to TeamAutomatch. Both
