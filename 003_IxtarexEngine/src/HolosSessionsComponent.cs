@@ -9,7 +9,6 @@ using Ixtarex.Util;
 
 namespace Ixtarex.Engine
 {
-    [Component("Online Platform/Social/Friends", false)]
     public class HolosSessionAlertEventArgs : EventArgs
     {
         public Credential SessionOwner { get; set; }
@@ -20,6 +19,7 @@ namespace Ixtarex.Engine
     /// Watches the chosen targets for session alerts on the server and forwards each alert to the
     /// client through a remote call.
     /// </summary>
+    [Component("Online Platform/Social/Friends", false)]
     public class HolosSessionsComponent : SocialBaseComponent
     {
         public event EventHandler<HolosSessionAlertEventArgs> OnHolosSessionAlertReceived;
