@@ -80,5 +80,31 @@ namespace Tests.UserInterface.Bridges
 				new Database("Design/Gacha.xlsx").AddTable("Gacha", new[] { "Id" }, new object[0][]);
 			}
 		}
+
+		// A skill whose design describes it by element: the champion as the inventory bridge shows
+		// it reads the description of its element (a fire champion's leader skill, the fire one).
+		[Fact]
+		public async Task ASkillDescribedByElementReadsItsElementsDescription()
+		{
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10 } });
+			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID", "DescriptionLocId", "DescriptionByElement" },
+				new[] { new object[] { "leader_Attack", "leaderskills.leader_attack_desc", true } });
+			try
+			{
+				using var online = new OnlineServer.Server().Start();
+				var (world, profile) = await UiWorld.Create(online, "leader");
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+				RootMeta root = await UiWorld.Root<RootMeta>(world);
+				var champion = root.GetBridge<InventoryBridge>().GetChampionFromUniqueID(1);
+				Assert.Equal("leaderskills.leader_attack_desc_fire", champion.Skills[(int)SkillComponent.SkillHudPositionId.LeaderSkill].DescriptionLocId);
+				root.Stage.RemoveChild(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+				new Database("Design/Skills_Data.xlsx");
+			}
+		}
 	}
 }

@@ -32,11 +32,10 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 				IsTinted = data.IsTinted;
 				IsLeader = data.IsLeaderSkill;
 				LeaderElement = data.LeaderSkillElement;
+				DescriptionLocId = data.DescriptionLocId;
 
 				if (data.DescriptionByElement)
 					DescriptionLocId = string.Format("{0}_{1}", DescriptionLocId, Element.ToString().ToLower());
-
-				DescriptionLocId = data.DescriptionLocId;
 			}
 		}
 
