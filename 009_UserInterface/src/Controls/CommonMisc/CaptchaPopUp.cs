@@ -261,11 +261,11 @@ namespace UserInterface.Controls.CommonMisc
 			// If cancelled during the await, this throws before any UI is touched, so the throbber
 			// transaction begun above stays open.
 			ct.ThrowIfCancellationRequested();
-			// With a null response nothing runs here: the throbber stays open and the pop-up stays
-			// on the stack.
+			// The validation transaction is ended before the response is checked, so it closes
+			// even for a null response, which leaves the pop-up on the stack.
+			Root.GetControl<Throbber>().TransactionEnd("CaptchaValidationRequest");
 			if (_validationResponse != null)
 			{
-				Root.GetControl<Throbber>().TransactionEnd("CaptchaValidationRequest");
 				switch (_validationResponse.Status)
 				{
 					case UserInterfaceRequestResponse.RequestStatus.SUCCESS:
