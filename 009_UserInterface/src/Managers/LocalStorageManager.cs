@@ -18,7 +18,7 @@ namespace UserInterface.Managers
         /// <summary>
         /// Adventure scenario mode.
         /// </summary>
-        public const string KEY_SOLO_LAST_PLAYED_ADVENTURE_SCENARIO_MISSION = "HISTORY.SOLO_LAST_PLAYED_ADVENTURE_SCENARIO";
+        public const string KEY_SOLO_LAST_PLAYED_ADVENTURE_SCENARIO_MISSION = "HISTORY.SOLO_LAST_PLAYED_ADVENTURE_SCENARIO_MISSION";
 
         /// <summary>
         /// The Loot Drop table that a user have seen (play a story mission). 
