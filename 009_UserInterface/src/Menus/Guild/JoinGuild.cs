@@ -306,9 +306,9 @@ namespace UserInterface.Menus.Guild
                     break;
                 case Game.UserInterfaceRequestResponse.RequestStatus.Timeout:
                     Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
-                    break;
-                // Any other status also falls back to the non-search set. Timeout leaves the list
-                // as it was.
+                    goto default;
+                // Any other status also falls back to the non-search set, a timeout after its
+                // alert.
                 default:
                     FromSearch = false;
                     this.list_guildItems.ItemCount = guildComponent.GetSearchedClanCount(FromSearch);
