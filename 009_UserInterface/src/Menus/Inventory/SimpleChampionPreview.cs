@@ -265,7 +265,7 @@ namespace UserInterface.Menus.Inventory
 
         private void SkillsItemDataHandler(object sender, ListViewItemEventArgs e)
         {
-            ((ChampionInventorySkillItem)e.DisplayItem).SkillVO = ChampionVO.Skills[e.ItemIndex];
+            ((ChampionInventorySkillItem)e.DisplayItem).SkillVO = ChampionVO.ValidSkills[e.ItemIndex];
         }
 
         public override void OnBackKeyPress()
@@ -303,6 +303,7 @@ namespace UserInterface.Menus.Inventory
                 // The level number is wrapped in a font tag so it shows in the name color, while
                 // the prefix keeps the gold color of tf_level.
                 tf_level.Text = LocalizationManager.FromStringID("menu.common_level_abbr_caps") + " <font color='" + 0xEAECF6u  +"'>" + ChampionVO.DisplayLevel + @"</font>";
+                list_skills.ItemCount = ChampionVO.ValidSkills.Count;
 
                 // Setting ItemCount makes the list ask StatsItemDataHandler to fill each row, so
                 // it comes last, after the champion fields are set.
