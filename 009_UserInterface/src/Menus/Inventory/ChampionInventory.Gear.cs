@@ -338,6 +338,7 @@ namespace UserInterface.Menus.Inventory
 		{
 			if (obj.Status == UserInterfaceRequestResponse.RequestStatus.Timeout)
 			{
+				Root.GetControl<Throbber>().TransactionEnd("InventoryEquipGear");
 				Root.TimeoutAlert(false, null, null, obj.TimeoutHandled);
 			}
 			else if (obj.Status == UserInterfaceRequestResponse.RequestStatus.SUCCESS)
