@@ -94,6 +94,12 @@ namespace UserInterface.Menus.HUD.Controls
 			this.tf_stack.TextColor = 0xEAECF6;
 			this.mc_stack.AddChild(this.tf_stack);
 			
+			this.AddedToStage += this.AddedToStageHandler;
+		}
+
+		private void AddedToStageHandler(object sender, System.EventArgs e)
+		{
+			this.RefreshStackDisplay();
 		}
 
 		private void RefreshIcon()
@@ -115,8 +121,8 @@ namespace UserInterface.Menus.HUD.Controls
 
 		private void RefreshStackDisplay ()
 		{
-			// Until this is on stage with a parent, the value is stored but not shown; nothing
-			// here runs the refresh again later.
+			// Until this is on stage with a parent, the value is stored but not shown; the
+			// refresh runs again when it is added to the stage.
 			if (this.Stage == null || this.Parent == null)
 			{
 				return;
