@@ -21,6 +21,11 @@ namespace UserInterface.Menus.MOBA.Controls
             mc_background = new NineSliceBase(menuMoba.moba_frame_friendInvitation);
             mc_background.Name = "mc_background";
             AddChildAt(mc_background, 0);
+            // The hit bounds and the overlay were taken from the lobby row's background, so they
+            // are taken again from the invitation frame.
+            HitBounds = mc_background.GetBounds(this);
+            mc_darkOverlay.Width = HitBounds.Width;
+            mc_darkOverlay.Height = HitBounds.Height;
 
             mc_playerAvatar.Bounds = new Rectangle(0, 0, 153, 153);
             mc_playerAvatar.X = 14;
