@@ -87,17 +87,17 @@ namespace Tests.UserInterface.Bridges
 		public async Task ASkillDescribedByElementReadsItsElementsDescription()
 		{
 			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost" },
-				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10 } });
+				new[] { new object[] { "mercenary_water", "mercenary", "Water", "Mercenary", "Attack", 10 } });
 			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID", "DescriptionLocId", "DescriptionByElement" },
 				new[] { new object[] { "leader_Attack", "leaderskills.leader_attack_desc", true } });
 			try
 			{
 				using var online = new OnlineServer.Server().Start();
 				var (world, profile) = await UiWorld.Create(online, "leader");
-				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_fire", Instance = 1, Star = 1 });
+				profile.Heroes.Add(new HeroDef { aWorld = world, HeroID = "mercenary_water", Instance = 1, Star = 1 });
 				RootMeta root = await UiWorld.Root<RootMeta>(world);
 				var champion = root.GetBridge<InventoryBridge>().GetChampionFromUniqueID(1);
-				Assert.Equal("leaderskills.leader_attack_desc_fire", champion.Skills[(int)SkillComponent.SkillHudPositionId.LeaderSkill].DescriptionLocId);
+				Assert.Equal("leaderskills.leader_attack_desc_water", champion.Skills[(int)SkillComponent.SkillHudPositionId.LeaderSkill].DescriptionLocId);
 				root.Stage.RemoveChild(root);
 			}
 			finally

@@ -399,7 +399,7 @@ namespace UserInterface.Bridges.PlayerProfile
 					continue;
 				SkillInstance instance;
 				def.Skillups.TryGetValue(skill.SkillID, out instance);
-				skills[(int)position.Key] = new SkillVO(instance, skill, champion.UniqueID);
+				skills[(int)position.Key] = new SkillVO(instance, skill, champion.UniqueID, element: champion.Element);
 			}
 			champion.Skills = skills;
 			champion.ValidSkills = skills.Values.Where(x => !string.IsNullOrEmpty(x.SkillID) && x.SkillID != INVALID_SKILLID).ToList();
@@ -713,7 +713,7 @@ namespace UserInterface.Bridges.PlayerProfile
 		public void OverrideChampionSkills(ChampionVO champion, List<SkillData> skills)
 		{
 			if (champion != null)
-				champion.SkillOverride = skills.Select(x => new SkillVO(null, x, champion.UniqueID)).ToList();
+				champion.SkillOverride = skills.Select(x => new SkillVO(null, x, champion.UniqueID, element: champion.Element)).ToList();
 		}
 
 		/// <summary>

@@ -15,10 +15,11 @@ namespace UserInterface.Bridges.PlayerProfile.VO
 		/// championUID defaults to -1 when no champion is tied to the skill. A null instance leaves
 		/// Level at 1, and null data leaves every data-derived field unset.
 		/// </summary>
-		public SkillVO(SkillInstance instance, SkillData data, int championUID = -1, bool isBossCoop = false)
+		public SkillVO(SkillInstance instance, SkillData data, int championUID = -1, bool isBossCoop = false, Element element = Element.Fire)
 		{
 			ChampionUniqueID = championUID;
 			IsBossCoop = isBossCoop;
+			Element = element;
 			if (instance != null)
 			{
 				Level = instance.Level;
