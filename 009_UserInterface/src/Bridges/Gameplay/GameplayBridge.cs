@@ -145,7 +145,7 @@ namespace UserInterface.Bridges.Gameplay
 				var mission = new MissionVO { Scenario = scenarioId, Mission = missionId, IsLastMission = m == count, IsRepeatable = level?.IsRepeatable ?? false };
 				foreach (LevelDifficultyData difficulty in level?.Difficulties ?? new List<LevelDifficultyData>())
 				{
-					mission.Difficulties.Add(new DifficultyVO { Level = difficulty.Level, Capacity = difficulty.Capacity, EnergyId = difficulty.EnergyId, EnergyQty = difficulty.EnergyQty, SpeedStonesQty = difficulty.SpeedStonesQty });
+					mission.Difficulties.Add(new DifficultyVO { Level = difficulty.Level, Capacity = difficulty.Capacity, EnergyId = difficulty.EnergyId, EnergyQty = difficulty.EnergyQty, SpeedStonesQty = difficulty.SpeedStonesQty, LoadoutVO = GetEnemyLoadout(levelType, scenarioId, missionId, difficulty.Level) });
 					mission.Unlocked.Add(Profile?.IsMissionUnlocked(levelType, scenarioId, missionId, difficulty.Level) ?? false);
 					mission.IsCompleted.Add(IsMissionCompleted(levelType, scenarioId, missionId, difficulty.Level));
 				}
@@ -192,7 +192,7 @@ namespace UserInterface.Bridges.Gameplay
 		{
 			Difficulty wanted = difficulty ?? Difficulty;
 			LevelDifficultyData data = GetLevelData(levelType, scenarioId, missionId)?.Difficulties.FirstOrDefault(x => x.Level == wanted);
-			return data == null ? null : new DifficultyVO { Level = data.Level, Capacity = data.Capacity, EnergyId = data.EnergyId, EnergyQty = data.EnergyQty, SpeedStonesQty = data.SpeedStonesQty };
+			return data == null ? null : new DifficultyVO { Level = data.Level, Capacity = data.Capacity, EnergyId = data.EnergyId, EnergyQty = data.EnergyQty, SpeedStonesQty = data.SpeedStonesQty, LoadoutVO = GetEnemyLoadout(levelType, scenarioId, missionId, wanted) };
 		}
 
 		/// <summary>
