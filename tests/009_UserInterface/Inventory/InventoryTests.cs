@@ -18,7 +18,6 @@ using UserInterface.Controls.CommonMisc;
 using UserInterface.Controls.GenericAlert;
 using UserInterface.Controls.Rewards;
 using UserInterface.Menus.Inventory;
-using UserInterface.Menus.Inventory.Controls;
 using UserInterface.Menus.PowerUp;
 using Xunit;
 using Guilds = Tests.UserInterface.Guild.GuildScreensTests;
@@ -405,33 +404,5 @@ namespace Tests.UserInterface.Inventory
 			await UiWorld.Pump(world, () => root.MenuStack.Top is global::UserInterface.Menus.Gacha.Gacha);
 			Assert.IsType<global::UserInterface.Menus.Gacha.Gacha>(root.MenuStack.Top);
 		});
-
-		// A champion's simple preview, pushed as a boss portrait's hold pushes it, lists the champion's skills: a champion
-		// with a leader trait shows its leader skill.
-		[Fact]
-		public async Task TheSimplePreviewListsTheChampionsSkills()
-		{
-			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost" },
-				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10 } });
-			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID" }, new object[0][]);
-			try
-			{
-				using var online = new OnlineServer.Server().Start();
-				var (world, _) = await UiWorld.Create(online);
-				world.GetGameDatabase().BaseCharacterTemplate = null;    // no stats character (the engine's prefabs are not in this build)
-				var root = await Guilds.Hub(world);
-				var champion = root.GetBridge<InventoryBridge>().GetPreviewChampion("mercenary_fire");
-				root.MenuStack.Push(typeof(SimpleChampionPreview), new ChampionPreviewParams(champion));
-
-				var skills = Find<ListBase>(Assert.IsType<SimpleChampionPreview>(root.MenuStack.Top), "list_skills");
-				Assert.Equal(1, skills.ItemCount);
-				Assert.Equal("leader_Attack", ((ChampionInventorySkillItem)skills.GetItemByDataIndex(0)).SkillVO.SkillID);
-			}
-			finally
-			{
-				new Database("Design/Champions.xlsx");
-				new Database("Design/Skills_Data.xlsx");
-			}
-		}
 	}
 }

@@ -273,6 +273,43 @@ namespace Tests.UserInterface.SOLO
 			}
 		}
 
+		// A boss stage (the first mission, its enemy team one champion with a leader trait): its battle, from the adventure opened
+		// from the hub, opens the team selection, where a hold on the boss's portrait opens its simple preview, which lists its
+		// leader skill.
+		[Fact]
+		public async Task TheBossPortraitsHoldShowsItsPreviewWithItsSkills()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Champions.xlsx").AddTable("Heroes", new[] { "HeroID", "Family", "Element", "Group", "LeaderTraitStat", "LeaderTraitPercentageBoost" },
+				new[] { new object[] { "mercenary_fire", "mercenary", "Fire", "Mercenary", "Attack", 10 } });
+			new Database("Design/Skills_Data.xlsx").AddTable("Skills", new[] { "SkillID" }, new object[0][]);
+			try
+			{
+				var (world, _) = await UiWorld.Create(online);
+				world.GetGameDatabase().BaseCharacterTemplate = null;    // the engine's prefabs are not in this build (the champions' stats character)
+				FirstMission(world);
+				world.GetGlobalComponent<MissionComponent>().Levels[LevelType.Mission][0].Difficulties[0].Loadouts.Add(new LevelLoadoutData { aWorld = world, ChampionId = "mercenary_fire" });
+				RootMeta root = await FromHub(world, "btn_solo", "btn_adventure");
+				var map = Assert.IsType<Adventure>(root.MenuStack.Top);
+				await TapWhenReady(world, (AdventureMapNode)((DisplayObjectContainer)map.GetChildByName("mc_map")).GetChildAt(0));
+				await TapWhenReady(world, Field<AdventureMissionPopUp>(map, "mc_missionPopUp").BattleButton);
+				var boss = (InteractiveObject)Field<TeamLoadoutList>(Assert.IsType<TeamSelection>(root.MenuStack.Top), "list_opponents").GetItemByDataIndex(0);
+				await UiWorld.Pump(world, () => boss.CanTouchable(), 400);
+				using (world.Context.Scope())
+					boss.DispatchTouchHold(new TouchEventArgs(TouchEventArgs.TouchType.Hold, true, true));
+
+				var skills = Field<ListBase>(Assert.IsType<global::UserInterface.Menus.Inventory.SimpleChampionPreview>(root.MenuStack.Top), "list_skills");
+				Assert.Equal(1, skills.ItemCount);
+				Assert.Equal("leader_Attack", ((global::UserInterface.Menus.Inventory.Controls.ChampionInventorySkillItem)skills.GetItemByDataIndex(0)).SkillVO.SkillID);
+				UiWorld.TakeOff(root);
+			}
+			finally
+			{
+				new Database("Design/Champions.xlsx");
+				new Database("Design/Skills_Data.xlsx");
+			}
+		}
+
 		// A mission's story, as the narrative sheet gives it (invented table name: the mission bridge's
 		// "Dialog_" with the level type, scenario, mission and trigger): the mission pop-up's battle (in the
 		// adventure opened from the hub's solo modes) opens the dialog before the team selection; it shows
