@@ -69,7 +69,7 @@ namespace Game
 							}
 							else
 							{
-							if ((!MobaUnlocked && numScenario > MobaUnlockScenario) || (numScenario == MobaUnlockScenario && numMission >= MobaUnlockMission))
+							if (!MobaUnlocked && (numScenario > MobaUnlockScenario || (numScenario == MobaUnlockScenario && numMission >= MobaUnlockMission)))
 							{
 								MobaUnlocked = true;
                                 UnlockMode(LevelType.Moba);
@@ -106,7 +106,7 @@ namespace Game
 									}
 											else
 									{
-												if (scenario == "7" && mission == "14")
+												if (scenario == "7" && mission == "14" && !IsLevelTypeUnlocked(LevelType.Tower))
 										{
 													DateTime serverTime = GetServerTime();
 											UnlockMode(LevelType.Tower);
