@@ -163,6 +163,7 @@ namespace Game
             var room = GameplayServerLink.TeamRoom;
             if (room != null)
             {
+                GameplayServerLink.TeamRoomUser["lobbyReady"] = ready;
                 await UpdateTeamRoomUser(GameplayServerLink, GameplayServerLink.TeamRoomUser.FedId, GameplayServerLink.TeamRoomUser.ToJObject(), CancellationToken);
             }
         }
