@@ -99,6 +99,7 @@ namespace Game
 				}
 				catch(Exception)
 				{
+					failureCallback?.Invoke();
 				}
 				// Synchronization is unpaused even when the resume above threw.
 				World.Synchronization.Paused = false;
