@@ -26,7 +26,9 @@ namespace Game
             }
             else
             {
-                var response = new StartMatchupResponse();
+                // Starts as DevModeException, so a request that stops early or throws outside dev is
+                // not reported as a success.
+                var response = new StartMatchupResponse { SubStatus = StartMatchupResponse.StartMatchupStatus.DevModeException };
                 GameClanComponent clanCmp = null;
                 // Tracks how far the transaction got; steps 1 to 3 run inside the server task and
                 // 4 to 7 after it.
@@ -36,7 +38,7 @@ namespace Game
                     clanCmp = await World.Clan.GetUserComponentAsync<GameClanComponent>(FedId, World.CancellationToken);
                     var clanCmpId = clanCmp?.Clan?.Id;
                     // A forced opponent clan is honoured only on dev servers; elsewhere the
-                    // request returns a default response without doing anything.
+                    // request returns DevModeException without doing anything.
                     if (!String.IsNullOrEmpty(cheat_force_clan_name) && !World.IsDev())
                     {
                         return response;
