@@ -127,7 +127,7 @@ namespace UserInterface.Menus.SOLO.Controls
         public void PlayVFX(string filename, float posX, float posY, float scale, float rotationX, float rotationY, VFXManager vfxManager = null)
         {
             // Asking again for the file last spawned does nothing. currentFilename is only
-            // recorded once a manager exists.
+            // recorded once a spawn has loaded and was not cancelled.
             if (filename == this.currentFilename)
             {
                 return;
@@ -167,12 +167,11 @@ namespace UserInterface.Menus.SOLO.Controls
             // with the same file tries again.
             if (this._vfxManager != null)
             {
-                this.currentFilename = filename;
-
                 VFX instance = await this._vfxManager.GetInstanceAsync(ct, filename, VFXManager.ReleaseMode.SKIP_ANIMATIONS);
                 // This is where a spawn that was replaced, or cancelled by leaving the stage,
                 // stops before anything is placed or added.
                 ct.ThrowIfCancellationRequested();
+                this.currentFilename = filename;
 
                 instance.Name = "mc_instance";
                 instance.UniformScale = scale;
