@@ -546,13 +546,12 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 				}
 			}
 
-			// ScenarioVO is assigned only when a new item is created. A reused item keeps the VO
-			// it already holds.
+			// A reused item takes this scenario's VO as a new one does.
 			if (missionItem == null)
 			{
 				missionItemPool.Add(missionItem = new SoloMissionItem());
-				missionItem.ScenarioVO = this._scenarioVO;
 			}
+			missionItem.ScenarioVO = this._scenarioVO;
 
 			return missionItem;
 		}
