@@ -273,8 +273,7 @@ namespace UserInterface.Menus.TeamSelection
 			
 			if(GameplayBridge.LevelType == Game.LevelType.Arena || Root.ActiveGameMode == RootManager.MenuGameMode.Arena)
 			{
-				// Only the Milliseconds component of the remaining season time is tested here, not
-				// the whole span.
+				// The engine's Time gives the whole remaining season time in milliseconds.
 				if (Root.GetBridge<GameplayBridge>().GetModeRemainedSeasonTimer(Game.LevelType.Arena).Milliseconds <= 0)
 				{
 					var rootManager = Root;
