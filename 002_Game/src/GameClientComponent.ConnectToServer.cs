@@ -31,9 +31,9 @@ namespace Game
                 ct.ThrowIfCancellationRequested();
                 link.Room = await GetRoom(link, null, ct);
             }
-            catch (Exception e) { }
-            // Any exception from connecting or fetching the room is caught above, so this check is
-            // where those failures surface as a ConnectionException to the caller.
+            catch (Exception) { throw; }
+            // Failures from connecting or fetching the room reach the caller as they are; this
+            // check rejects a room that came back missing or invalid.
             if (link.Room == null || !link.Room.IsValid)
                 throw new ConnectionException($"Failed to obtain a valid room: {link.Room?.ToString()}");
             OnBeginConnectToServer(link);
@@ -199,7 +199,16 @@ namespace Game
                 }
                 catch (Exception e)
                 {
+                    // A failed or timed-out reconnect falls back as when there is no game to
+                    // resume; only the caller's own cancellation ends here with nothing more.
                     var operationCanceled = e as OperationCanceledException;
+                    if (operationCanceled == null || !ct.IsCancellationRequested)
+                    {
+                        if (IsInMultiplayerGame)
+                            ReconnectToTSFromMultiplayer();
+                        else
+                            World.Synchronization.StartSynchronization(true, null);
+                    }
                 }
             }
             else
