@@ -134,10 +134,11 @@ namespace Game
 					}
 					else
 					{
-						await TryReconnectOnce(null, ct);
-						// The failure callback runs after the single reconnect attempt, whether or
-						// not that attempt succeeded.
-						failureCallback?.Invoke();
+						// The failure callback runs only when the single reconnect attempt fails.
+						if(!await TryReconnectOnce(null, ct))
+						{
+							failureCallback?.Invoke();
+						}
 					}
 				}
 				catch(Exception)
