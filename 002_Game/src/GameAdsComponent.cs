@@ -68,12 +68,12 @@ namespace Game
                 get { return subStatus; }
                 set {
                     subStatus = value;
-                    // Finished and RewardReceived map to OK, and Timeout maps to Error. Every
-                    // other value, including Error, Canceled and CappingReached, maps to
+                    // Finished and RewardReceived map to OK, and Timeout and Error map to Error.
+                    // Every other value, including Canceled and CappingReached, maps to
                     // WorkInProgress. A new status that should end a request with OK or Error has
                     // to be added here.
                     this.Status = subStatus == AdRequestStatus.Finished || subStatus == AdRequestStatus.RewardReceived
-                        ? UserInterfaceRequestResponse.RequestStatus.OK : subStatus == AdRequestStatus.Timeout ? UserInterfaceRequestResponse.RequestStatus.Error
+                        ? UserInterfaceRequestResponse.RequestStatus.OK : subStatus == AdRequestStatus.Timeout || subStatus == AdRequestStatus.Error ? UserInterfaceRequestResponse.RequestStatus.Error
                         : UserInterfaceRequestResponse.RequestStatus.WorkInProgress; }
             }
 
