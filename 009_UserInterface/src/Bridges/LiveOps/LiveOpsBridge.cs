@@ -268,6 +268,7 @@ namespace UserInterface.Bridges.LiveOps
 
 			if(Profile == null)
 			{
+				RequestAdCallback(new GameAdsComponent.AdsRequestResponse(GameAdsComponent.AdRequestStatus.Error));
 				return;
 			}
 
