@@ -140,7 +140,8 @@ namespace UserInterface.Controls.Throbber
         }
 
         /// <summary>
-        /// Drops all keys at once without ending each one, after FlushThrobber subscribers run.
+        /// Drops all keys at once without ending each one, after FlushThrobber subscribers run,
+        /// then hides as the end of the last key does.
         /// </summary>
         public void Flush()
         {
@@ -159,7 +160,7 @@ namespace UserInterface.Controls.Throbber
             }
 
             KeyStack.Clear();
-            base.Hide();
+            TransactionEnd(null);
         }
                 
         private void RefreshStackText()
