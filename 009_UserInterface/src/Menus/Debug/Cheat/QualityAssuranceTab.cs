@@ -441,9 +441,18 @@ namespace UserInterface.Menus.Debug.Cheat
             Root.GetControl<Throbber>().TransactionBegin("resetProgression", btn_resetProgression);
 
             // A fresh CancellationToken cannot be cancelled, so this reset always runs to
-            // completion or throws. If it throws, the histories are not cleared and the throbber
-            // stays open.
-            await Root.Profile.DebugResetProgressionTask(new System.Threading.CancellationToken());
+            // completion or throws. If it throws, the histories are not cleared, the throbber ends
+            // and the unknown-error alert shows.
+            try
+            {
+                await Root.Profile.DebugResetProgressionTask(new System.Threading.CancellationToken());
+            }
+            catch
+            {
+                Root.GetControl<Throbber>().TransactionEnd("resetProgression");
+                Root.UnknownAlert();
+                return;
+            }
 
             // This clears the same six histories as the narrative and red-dot resets together, but
             // only after the server progression reset succeeds.
