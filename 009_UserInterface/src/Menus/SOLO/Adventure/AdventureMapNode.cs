@@ -504,14 +504,12 @@ namespace UserInterface.Menus.SOLO.Adventure
                     filename = file;
                 }
             }
-            // Requires VfxManager to be set, since CreateVFX calls it directly.
+            // Requires VfxManager to be set, since CreateVFX calls it directly; CreateVFX also
+            // lists the instance for ReleaseVFX.
             VFX vfx = CreateVFX(filename, posX, posY, scale, rotationX, rotationY, false);
 
             parent?.AddChild(vfx);
             vfx.Visible = true;
-
-
-            list_vfxInstances.Add(vfx);
 
             MainMenuRoomComponent.SetupSkinAndVFXForMenuHierarchy(vfx.GameObject, true);
         }
