@@ -82,10 +82,10 @@ namespace Game
         
         info = await this.RunGuildwarServerTask(new GuildwarAction(func1));
         
-        BattleLog defLog = null;
+        BattleLog defLog = attLog != null ? await this.GW_GetDefenseBattleLog(this.GW_AttackerFedId, this.GW_DefenderFedId, attLog) : null;
         ServerLogger.LogEvent("endwar", ("victory_trigger", victory_triggered ? "True" : "False"), ("war_is_over", war_over ? "True" : "False"), ("misson_status", GetMissionResult(attLog).ToString()));
         
-        info = await RunGuildwarOpponentServerTask(GW_DefenderClanId, new GuildwarAction(async (lambda_info) =>
+        await RunGuildwarOpponentServerTask(GW_DefenderClanId, new GuildwarAction(async (lambda_info) =>
         {
           return lambda_info.Defense(defLog, victory_triggered, info);
         }));
