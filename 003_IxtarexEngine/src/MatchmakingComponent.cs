@@ -441,7 +441,7 @@ namespace Ixtarex.Engine
         {
             // The raw nullable fields are copied, not the public properties, so unset values stay
             // null here. The defaults in the property getters, such as Joins 3 or ScoreMaxRange
-            // 100, are not sent. Country and TeamRoomId are not copied here at all.
+            // 100, are not sent. TeamRoomId is not copied here; the team settings step sets it.
             AutomatchSettings settings = new AutomatchSettings
             {
                 RoomUser = new RoomUser(session),
@@ -457,6 +457,7 @@ namespace Ixtarex.Engine
                 Instant = instant,
                 Host = host,
                 Port = port,
+                Country = country,
                 CountryGeolocation = country_geolocation,
             };
             // The host settings step runs before the team settings step. Both read the same args,

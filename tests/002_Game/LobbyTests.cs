@@ -101,6 +101,38 @@ namespace Tests.Game
 		}
 
 		/// <summary>
+		/// A search asks the matchmaker for the country that the scene set on the game's matchmaking.
+		/// </summary>
+		[Fact]
+		public async Task AutomatchAsksForTheMatchmakingsCountry()
+		{
+			using var online = new OnlineServer.Server().Start();
+			var world = GameWorld.Create(online);
+			world.Authentication.AnonymousCredential = new Credential(CredentialType.anonymous, "a");
+			world.Authentication.AnonymousPassword = "secret";
+			await world.Authentication.OpenAnonymousSession(CancellationToken.None);
+			int port = FreePort();
+			using var matchmaker = new HttpListener();
+			matchmaker.Prefixes.Add($"http://localhost:{port}/");
+			matchmaker.Start();
+			var matchmaking = world.GameMatchmaking();
+			matchmaking.ServerType = "test";
+			matchmaking.Host = "localhost";
+			matchmaking.Port = port;
+			matchmaking.Country = "FR";
+			Task<Room> search = matchmaking.Automatch(CancellationToken.None);
+			var context = await matchmaker.GetContextAsync();
+			string asked = context.Request.Url.Query + "&" + await new System.IO.StreamReader(context.Request.InputStream).ReadToEndAsync();
+			byte[] room = System.Text.Encoding.UTF8.GetBytes("{\"id\":\"r\"}");
+			context.Response.ContentType = "application/json";
+			await context.Response.OutputStream.WriteAsync(room);
+			context.Response.Close();
+			Assert.Equal("r", (await search).Id);
+			Assert.Contains("country=FR", asked);
+			world.Destroy();
+		}
+
+		/// <summary>
 		/// The champion check of the lobby: no pick is an error, a teammate's champion a duplicate,
 		/// the same champion on the other team is allowed.
 		/// </summary>
