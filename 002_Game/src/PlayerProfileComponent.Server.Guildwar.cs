@@ -82,7 +82,7 @@ namespace Game
         
         info = await this.RunGuildwarServerTask(new GuildwarAction(func1));
         
-        BattleLog defLog = attLog != null ? await this.GW_GetDefenseBattleLog(this.GW_AttackerFedId, this.GW_DefenderFedId, attLog) : null;
+        BattleLog defLog = await this.GW_GetDefenseBattleLog(this.GW_AttackerFedId, this.GW_DefenderFedId, attLog);
         ServerLogger.LogEvent("endwar", ("victory_trigger", victory_triggered ? "True" : "False"), ("war_is_over", war_over ? "True" : "False"), ("misson_status", GetMissionResult(attLog).ToString()));
         
         await RunGuildwarOpponentServerTask(GW_DefenderClanId, new GuildwarAction(async (lambda_info) =>
