@@ -108,8 +108,8 @@ namespace Game
             public void DoAction(PlayerProfileComponent profile, Action<UserInterfaceRequestResponse> callback)
             {
                 // Notifications built with a null button action, such as gear sets and clan
-                // events, throw here.
-                ButtonAction.DoAction(profile, callback);
+                // events, have nothing to do.
+                ButtonAction?.DoAction(profile, callback);
             }
         }
 
