@@ -172,9 +172,13 @@ namespace Game
                 // because the session event carries no profile.
                 ProfileFedId = e.Profile.FedId;
 
+                // World-wide handlers: detached first, so that each is attached once however many
+                // profiles load.
+                World.RemoveHandler<AchievementMatcher.AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementCompletedEvent, RootedEvent);
                 World.AddHandler<AchievementMatcher.AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementCompletedEvent, RootedEvent);
                 // The alerts component exists only once a messaging session is created, so the
                 // friend-request handler is attached then rather than here.
+                World.Messaging.SessionCreated -= MessagingEventCreated;
                 World.Messaging.SessionCreated += MessagingEventCreated;
                 if (profileComponent != null)
                 {
@@ -188,6 +192,7 @@ namespace Game
                     customerCareComponent = World.GetGlobalComponent<CustomerCareComponent>();
                     if (customerCareComponent != null)
                     {
+                        customerCareComponent.CustomerCareShowNotification -= OnNotificationReceived;
                         customerCareComponent.CustomerCareShowNotification += OnNotificationReceived;
                     }
                 }

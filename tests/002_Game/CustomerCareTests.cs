@@ -35,5 +35,34 @@ namespace Tests.Game
 			Assert.Equal(("billing", "Lost gems", 1, 4), (ticket.Type, ticket.Title, ticket.Status, ticket.Rated));
 			Assert.Equal(new[] { "first", "second" }, ticket.MessageList.Select(x => x.MessageContent));
 		}
+
+		// With two players' profiles loaded on the game's server, the server reading the tickets of
+		// the one whose ticket was answered (its server writes it, unread) notifies her once.
+		[Fact]
+		public async Task AnAnsweredTicketIsNotifiedOnceWithTwoPlayersOnTheServer()
+		{
+			using var online = new OnlineServer.Server().Start();
+			new Database("Design/Notification.xlsx").AddTable("Notification", new[] { "NotificationName" }, new object[0][]);
+			World world = GameWorld.Create(online);
+			world.IsServer = true;
+			var notifications = world.GetGlobalComponent<GameNotificationComponent>();
+			_ = (world.Messaging, world.GetGlobalComponent<GameServerComponent>());
+			foreach (string name in new[] { "first", "second" })
+			{
+				var session = await new Federation("test-client", online.EnvironmentSwitcherUrl, "local", 10000, 3, Federation.Protocol.HttpPost)
+					.OpenSession(new Credential(CredentialType.anonymous, name), "secret", "device", null, null, CancellationToken.None);
+				Task<GameObject> loading;
+				using (world.Context.Scope())
+					loading = world.Profile.LoadPlayerProfile(session, CancellationToken.None);
+				await Tests.UserInterface.UiWorld.Pump(world, () => loading.IsCompleted && world.GetProfileComponent(session.FedId)?.IsInitialized == true, 2000, true);
+			}
+			var answered = new CustomerCareTicket { TicketID = 1, TicketMask = "answered", Title = "Lost gems", Type = "billing" };
+			await world.GetProfile().Session.GetService<StorageService>().SetProfileField(CustomerCareComponent.CUSTOMER_CARE_KEY, new JObject { [answered.TicketMask] = JObject.FromObject(answered) }.ToString(),
+				"storage storage_restricted", Credential.Me, null, default(StorageApi.Operation), CancellationToken.None);
+
+			await world.GetGlobalComponent<CustomerCareComponent>().GetCCMessagesTask(CancellationToken.None);
+
+			Assert.Single(notifications.NotificationQueue);
+		}
 	}
 }
