@@ -562,7 +562,7 @@ namespace UserInterface.Menus.SOLO.WorldMap.Controls
 			if (rootManager != null)
 			{
 				GameplayBridge bridge = rootManager.GetBridge<GameplayBridge>();
-				DropInfosPopUp dropInfosPopUp = new DropInfosPopUp(bridge.GetDropTableInfo(LevelType.Mission, this._scenarioVO.ScenarioID, "", null));
+				DropInfosPopUp dropInfosPopUp = new DropInfosPopUp(bridge.GetDropTableInfo(this._scenarioVO.LevelType, this._scenarioVO.ScenarioID, "", null));
 				rootManager.LayerPopUps.AddChild(dropInfosPopUp);
 				dropInfosPopUp.Show();
 				bridge.SetLootTableExposed(this._scenarioVO.LevelType, this._scenarioVO.ScenarioID);
