@@ -687,8 +687,7 @@ namespace Ixtarex.Engine
 				LevelArguments startLevelArguments = await GetStartLevelArguments(ct);
 				ct.ThrowIfCancellationRequested();
 				await World.LoadLevel(startLevelArguments, ct);
-				// Failures and cancellation are swallowed, so callers cannot tell from this task
-				// whether the level loaded.
+				// A failure reaches the caller; a cancellation ends the task quietly.
 				return;
 			}
 			catch (OperationCanceledException)
@@ -697,7 +696,7 @@ namespace Ixtarex.Engine
 			}
 			catch (Exception)
 			{
-				return;
+				throw;
 			}
 		}
 
