@@ -120,6 +120,7 @@ namespace Game
         public List<Notification> NotificationQueue { get; set; } = new List<Notification>();
         private CustomerCareComponent customerCareComponent;
         private Credential ProfileFedId { get; set; }
+        private int serverProfileCount;
 
         protected override void OnCreate()
         {
@@ -168,9 +169,8 @@ namespace Game
             PlayerProfileComponent profileComponent = World.GetProfileComponent(e.Profile.FedId);
             if(World.IsServer())
             {
-                // Stored so that MessagingEventCreated can find this player's alerts component,
-                // because the session event carries no profile.
                 ProfileFedId = e.Profile.FedId;
+                serverProfileCount++;
 
                 // World-wide handlers: detached first, so that each is attached once however many
                 // profiles load.
@@ -210,10 +210,13 @@ namespace Game
             PlayerProfileComponent profileComponent = World.GetProfileComponent(e.Profile.FedId);
             if (World.IsServer())
             {
-                // These handlers are world-wide and not tied to one profile, so unloading any
-                // profile detaches them for every profile.
-                World.RemoveHandler<AchievementMatcher.AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementCompletedEvent, RootedEvent);
-                World.Messaging.SessionCreated -= MessagingEventCreated;
+                // These handlers are world-wide and not tied to one profile, so they are detached
+                // only when the last loaded profile unloads.
+                if (--serverProfileCount == 0)
+                {
+                    World.RemoveHandler<AchievementMatcher.AchievementProgressionEventArgs>(AchievementMatcher.AnyAchievementCompletedEvent, RootedEvent);
+                    World.Messaging.SessionCreated -= MessagingEventCreated;
+                }
                 if (profileComponent != null)
                 {
                     profileComponent.NewRivalReceived -= OnNotificationReceived;
@@ -223,7 +226,7 @@ namespace Game
                     profileComponent.NewGearSet -= OnNotificationReceived;
                     profileComponent.MilestoneCompleted -= OnNotificationReceived;
                     profileComponent.NewInboxMessage -= OnNotificationReceived;
-                    if (customerCareComponent != null)
+                    if (customerCareComponent != null && serverProfileCount == 0)
                     {
                         customerCareComponent.CustomerCareShowNotification -= OnNotificationReceived;
                     }
@@ -248,7 +251,7 @@ namespace Game
 
         private void MessagingEventCreated(object sender, MessagingSessionComponent cmp)
         {
-            AlertsComponent alertAPI = World.Messaging.GetUserComponent<AlertsComponent>(ProfileFedId);
+            AlertsComponent alertAPI = World.Messaging.GetUserComponent<AlertsComponent>(cmp.FedId);
             if (alertAPI != null)
             {
                 alertAPI.NewAlert += KairosEvent;
