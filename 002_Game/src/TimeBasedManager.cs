@@ -30,8 +30,11 @@ namespace Game
                 NextTrigger = time,
             };
 
-            TimeEvents.Add(evt);
-            CheckCallback();
+            lock (timer)
+            {
+                TimeEvents.Add(evt);
+                CheckCallback();
+            }
 
             return evt;
         }
@@ -47,8 +50,11 @@ namespace Game
                 Period = recurringSpan
             };
 
-            TimeEvents.Add(evt);
-            CheckCallback();
+            lock (timer)
+            {
+                TimeEvents.Add(evt);
+                CheckCallback();
+            }
 
             return evt;
         }
@@ -64,8 +70,11 @@ namespace Game
                 RecurringSpan = recurringSpan
             };
 
-            TimeEvents.Add(evt);
-            CheckCallback();
+            lock (timer)
+            {
+                TimeEvents.Add(evt);
+                CheckCallback();
+            }
 
             return evt;
         }
@@ -82,12 +91,15 @@ namespace Game
         {
             // Removes every event with that id. The timer is re-armed only if something was
             // removed.
-            bool success = TimeEvents.RemoveAll(x => x.Id == id) > 0;
+            lock (timer)
+            {
+                bool success = TimeEvents.RemoveAll(x => x.Id == id) > 0;
 
-            if (success)
-                CheckCallback();
+                if (success)
+                    CheckCallback();
 
-            return success;
+                return success;
+            }
         }
 
         int eventIdGenerator;
@@ -106,61 +118,72 @@ namespace Game
 
         public void Callback(object state)
         {
-            Event currentEvent = TimeEvents.First();
-
-            int count = 1;
-
-            if(currentEvent.IsRecurring)
+            // The timer thread and the game thread share the list, so both go through the lock.
+            // A shot already on its way when the list changed finds nothing due, and re-arms.
+            lock (timer)
             {
-                double ms = (World.GetWorldServerTime() - currentEvent.Start).TotalMilliseconds;
-                double p = ms;
-
-                if(currentEvent.Period != null)
+                if (TimeEvents.Count == 0 || TimeEvents.First().NextTrigger > World.GetWorldServerTime())
                 {
-                    p = currentEvent.Period.Value.TotalMilliseconds;
-                }
-                else if(currentEvent.RecurringSpan != null)
-                {
-                    // The recurring span is measured from the FileTime epoch, 1601-01-01 UTC.
-                    p = (currentEvent.RecurringSpan.Value - DateTime.FromFileTimeUtc(0)).TotalMilliseconds;
+                    CheckCallback();
+                    return;
                 }
 
-                // count is how many periods fit in the time elapsed since Start. For example, 2500
-                // ms elapsed with a 1000 ms period gives 2. With neither Period nor RecurringSpan
-                // set, p equals ms and count is 1.
-                count = (int)(ms / p);                
+                Event currentEvent = TimeEvents.First();
+
+                int count = 1;
+
+                if(currentEvent.IsRecurring)
+                {
+                    double ms = (World.GetWorldServerTime() - currentEvent.Start).TotalMilliseconds;
+                    double p = ms;
+
+                    if(currentEvent.Period != null)
+                    {
+                        p = currentEvent.Period.Value.TotalMilliseconds;
+                    }
+                    else if(currentEvent.RecurringSpan != null)
+                    {
+                        // The recurring span is measured from the FileTime epoch, 1601-01-01 UTC.
+                        p = (currentEvent.RecurringSpan.Value - DateTime.FromFileTimeUtc(0)).TotalMilliseconds;
+                    }
+
+                    // count is how many periods fit in the time elapsed since Start. For example, 2500
+                    // ms elapsed with a 1000 ms period gives 2. With neither Period nor RecurringSpan
+                    // set, p equals ms and count is 1.
+                    count = (int)(ms / p);                
+                }
+
+                OnEventTriggered?.Invoke(currentEvent, count);
+
+                if (currentEvent.IsRecurring)
+                {
+                    if (currentEvent.RecurringSpan != null)
+                    {
+                        var time = currentEvent.RecurringSpan.Value;
+                        // Each field of RecurringSpan past the FileTime epoch is added as a calendar
+                        // offset, year first, so a month step follows the actual month lengths.
+                        currentEvent.NextTrigger = currentEvent.NextTrigger.AddYears(time.Year - DateTime.FromFileTimeUtc(0).Year);
+                        currentEvent.NextTrigger = currentEvent.NextTrigger.AddMonths(time.Month - 1);
+                        currentEvent.NextTrigger = currentEvent.NextTrigger.AddDays(time.Day - 1);
+                        currentEvent.NextTrigger = currentEvent.NextTrigger.AddHours(time.Hour);
+                        currentEvent.NextTrigger = currentEvent.NextTrigger.AddMinutes(time.Minute);
+                        currentEvent.NextTrigger = currentEvent.NextTrigger.AddSeconds(time.Second);
+                    }
+
+                    if (currentEvent.Period != null)
+                    {
+                        currentEvent.NextTrigger += currentEvent.Period.Value;
+                    }
+                }
+                else
+                {
+                    // One-shot events are removed after firing. Recurring ones stay in the list with
+                    // an advanced NextTrigger.
+                    TimeEvents.Remove(currentEvent);
+                }
+
+                CheckCallback();
             }
-
-            OnEventTriggered?.Invoke(currentEvent, count);
-
-            if (currentEvent.IsRecurring)
-            {
-                if (currentEvent.RecurringSpan != null)
-                {
-                    var time = currentEvent.RecurringSpan.Value;
-                    // Each field of RecurringSpan past the FileTime epoch is added as a calendar
-                    // offset, year first, so a month step follows the actual month lengths.
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddYears(time.Year - DateTime.FromFileTimeUtc(0).Year);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddMonths(time.Month - 1);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddDays(time.Day - 1);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddHours(time.Hour);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddMinutes(time.Minute);
-                    currentEvent.NextTrigger = currentEvent.NextTrigger.AddSeconds(time.Second);
-                }
-
-                if (currentEvent.Period != null)
-                {
-                    currentEvent.NextTrigger += currentEvent.Period.Value;
-                }
-            }
-            else
-            {
-                // One-shot events are removed after firing. Recurring ones stay in the list with
-                // an advanced NextTrigger.
-                TimeEvents.Remove(currentEvent);
-            }
-
-            CheckCallback();
         }
 
         void CheckCallback()
