@@ -133,6 +133,8 @@ namespace UserInterface.Bridges.PlayerProfile
                 tutorialComponent.TutorialStartedEvent -= TriggerRegRewardsPointcut;
             }
             compliancyComponent.ResetAgeEventReceived -= OnResetAgeEventReceived;
+            compliancyComponent.RestrictionsReceived -= OnRestrictionsReceivedFirstTime;
+            compliancyComponent.RestrictionsReceived -= OnRestrictionsReceived;
             
             Ixtarex.Engine.CompliancyComponent cc = compliancyComponent;
             cc.TimeCheckingTimer -= OnTimer;
